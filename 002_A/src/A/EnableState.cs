@@ -1,0 +1,11 @@
+namespace A
+{
+	/// <summary>
+	/// Two-valued disabled or enabled state.
+	/// </summary>
+	public enum EnableState
+	{
+		Disabled,
+		Enabled
+	}
+}

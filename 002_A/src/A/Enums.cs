@@ -1,0 +1,171 @@
+using System;
+
+namespace A
+  {
+  /// <summary>
+  /// Restore treats only no_compress as skipping decryption; auto acts like compress.
+  /// </summary>
+  public enum compression_mode
+    {
+    compress = 0,
+    auto = 1,
+    no_compress = 2,
+    }
+
+  public enum Severity_Level
+    {
+    Low = 0,
+    Medium = 1,
+    High = 2,
+    }
+
+  public enum Access_Level
+    {
+    None = 0,
+    Read = 1,
+    Read_Write = 2,
+    }
+
+  public enum Switch_State
+    {
+    Off = 0,
+    On = 1,
+    }
+
+  public enum Direction
+    {
+    Input = 0,
+    Output = 1,
+    }
+
+  public enum Match_Mode
+    {
+    Exact = 0,
+    Prefix = 1,
+    Contains = 2,
+    }
+
+  public enum Byte_Order
+    {
+    Little_Endian = 0,
+    Big_Endian = 1,
+    }
+
+  public enum Sort_Order
+    {
+    Ascending = 0,
+    Descending = 1,
+    }
+
+  public enum Visibility_State
+    {
+    Hidden = 0,
+    Visible = 1,
+    }
+  }
+
+namespace Com.ValmeRix.Timing.Logging
+  {
+  public enum LogLevel
+    {
+    Debug = 0,
+    Info = 1,
+    Success = 2,
+    Warning = 3,
+    Error = 4,
+    Off = 5,
+    }
+  }
+
+namespace Com.ValmeRix.Timing.Misc
+  {
+  /// <summary>
+  /// VM on an enum marks it as an exported type for Find_Exported_Types.
+  /// </summary>
+  [Serializable]
+  [A.VM]
+  public enum AddressFormat
+    {
+    Hex = 0,
+    Decimal = 1,
+    }
+
+  [Serializable]
+  public enum FeatureAvailablility
+    {
+    Everyone = 0,
+    EngineeringOnly = 1,
+    AdvancedCustomer = 2,
+    Nobody = 3,
+    }
+
+  [Serializable]
+  [A.VM]
+  public enum HexFormat
+    {
+    Coder = 0,
+    Compact = 1,
+    DashUpper = 2,
+    CoderDash = 3,
+    ASCIIDump = 4,
+    MultiLine = 5,
+    CoderCommaSeparatedList = 6,
+    }
+
+  [Serializable]
+  [A.VM]
+  public enum LineOutputFormat
+    {
+    Tab = 0,
+    CSV = 1,
+    Text = 2,
+    HTML = 3,
+    }
+
+  [Serializable]
+  public enum LogicMode
+    {
+    Active_High = 0,
+    Active_Low = 1,
+    }
+
+  [Serializable]
+  public enum ProcessorID
+    {
+    None = 0,
+    BB3 = 1,
+    F380 = 2,
+    Gecko = 3,
+    }
+
+  [Serializable]
+  public enum SenseResistor
+    {
+    /// <summary>
+    /// The values are the resistance in ohms, not positions, so do not renumber them.
+    /// </summary>
+    Ohm_10k = 10000,
+    Ohm_1 = 1,
+    }
+
+  [Serializable]
+  public enum SignalState
+    {
+    Logic0 = 0,
+    Logic1 = 1,
+    }
+
+  [Serializable]
+  public enum StringPadding
+    {
+    Null = 0,
+    Space = 1,
+    }
+
+  [Serializable]
+  public enum TimingToolID
+    {
+    ClockBuilderPro = 0,
+    Other = 1,
+    }
+  }

@@ -1,0 +1,31 @@
+using System.IO;
+using Com.ValmeRix.Timing.Misc;
+
+namespace A
+{
+	public static class HexTemplateWriter 
+	{
+		public static void Write(ushort value, string path)
+		{
+			string text = Path.GetTempFileName();
+			QB.TA(LN.H(9446), text);
+			try
+			{
+				// Loads a fixed hex template, copied to a temporary file, writes the two bytes of
+				// value at two neighbouring addresses, and saves the result to path.
+				ZQ hexFile = new ZQ(ZQ.Format.IntelHex, text);
+				byte[] bytes = OA.LX(value);
+				ushort address = 0xA98;
+				hexFile.YX(address, bytes[0]);
+				hexFile.YX((ushort)(address + 1), bytes[1]);
+				hexFile.P(ZQ.Format.IntelHex, path);
+
+			}
+			finally
+			{
+				// The temporary copy is deleted even if loading or saving fails.
+				DT.J(text);
+			}
+		}
+	}
+}

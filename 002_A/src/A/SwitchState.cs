@@ -1,0 +1,11 @@
+namespace A
+{
+	/// <summary>
+	/// Two-valued on or off switch.
+	/// </summary>
+	public enum SwitchState
+	{
+		Off,
+		On
+	}
+}

@@ -1,0 +1,16 @@
+using System.ComponentModel;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>
+    /// Selects which of three labels is used for display.
+    /// </summary>
+    public enum DisplayLabelAttributeSource
+    {
+        DisplayName,
+
+        ValueLabel1,
+
+        ValueLabel2
+    }
+}

@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+
+namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
+{
+    /// <summary>
+    /// Implemented by controls that reload their state when the board screen refreshes.
+    /// </summary>
+    public interface IRefreshableEVBControl
+    {
+        Task Refresh(EVBControlRefreshReason reason);
+    }
+}

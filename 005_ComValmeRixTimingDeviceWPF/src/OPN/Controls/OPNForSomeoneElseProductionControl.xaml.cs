@@ -1,0 +1,57 @@
+using System;
+using System.Windows.Controls;
+using Com.ValmeRix.Timing.Device.OPN;
+using Com.ValmeRix.Timing.Device.WPF.Services.Common.Controls;
+
+
+namespace Com.ValmeRix.Timing.Device.WPF.OPN.Controls
+{
+    /// <summary>
+    /// Interaction logic for OPNForSomeoneElseProductionControl.xaml
+    /// </summary>
+    public partial class OPNForSomeoneElseProductionControl : UserControl
+    {
+        public bool Is_Valid
+        {
+            get
+            {
+                return m_request_info_controller.Is_Valid;
+            }
+        }
+
+
+        public OPNForSomeoneElseProductionControl()
+        {
+            InitializeComponent();
+        }
+
+
+        /// <summary>
+        /// For a third party the name takes true and the PO number takes false, the reverse of the
+        /// for-myself forms.
+        /// </summary>
+        public void Bind(OPNUserEnteredInformation data, Action check_is_valid_callback)
+        {
+            m_request_info_controller = new ServiceRequestInfoController(data, check_is_valid_callback);
+
+            m_request_info_controller.Bind(NameTB, OPNUserEnteredInformation.Prop_Name.Name, true);
+            m_request_info_controller.Bind(QuantityTB, OPNUserEnteredInformation.Prop_Quantity.Name, true);
+            m_request_info_controller.Bind(MarkingTB, OPNUserEnteredInformation.Prop_Likely_Marking.Name, true);
+            m_request_info_controller.Bind(PONumberTB, OPNUserEnteredInformation.Prop_PO_Number.Name, false);
+            m_request_info_controller.Bind(RequiredDateTB, OPNUserEnteredInformation.Prop_Required_Date.Name, true);
+            m_request_info_controller.Bind(EmailTB, OPNUserEnteredInformation.Prop_Email.Name, false);
+        }
+        
+
+        /// <summary>
+        /// Requires Bind to have run first.
+        /// </summary>
+        public void Clear()
+        {
+            m_request_info_controller.Clear();
+        }
+
+
+        ServiceRequestInfoController m_request_info_controller;
+    }
+}

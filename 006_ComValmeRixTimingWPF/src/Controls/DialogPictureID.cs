@@ -1,0 +1,20 @@
+namespace Com.ValmeRix.Timing.WPF.Controls
+{
+    /// <summary>
+    /// 
+    /// </summary>
+    public enum DialogPictureID
+    {
+        /// <summary>
+        /// None comes first, so a default-initialised value means no picture.
+        /// </summary>
+        None,
+        Alert,
+        Blocked,
+        Complete,
+        Critical,
+        Help,
+        Info,
+        Warning
+    }
+}

@@ -1,0 +1,38 @@
+namespace Com.ValmeRix.Timing.WPF.Windows
+{
+    public enum CloseRequestResult
+    {
+        Closed,
+        Cancelled
+    }
+            
+    /// <summary>
+    /// 
+    /// </summary>
+    public enum WindowAction
+    {
+        /// <summary>
+        /// These are the actions passed to IActionHandler&lt;WindowAction&gt; implementers such as
+        /// wizards.
+        /// </summary>
+        Close,
+        Minimize,
+        Maximize,
+        Dock
+    }
+
+    /// <summary>
+    /// 
+    /// </summary>
+    public enum WizardTransitionType
+    {
+        /// <summary>
+        /// Cancel, Close and Finish all end the wizard; Previous and Next move between pages.
+        /// </summary>
+        Cancel,
+        Previous,
+        Next,
+        Close,
+        Finish
+    }
+}

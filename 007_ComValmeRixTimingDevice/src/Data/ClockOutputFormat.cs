@@ -1,0 +1,50 @@
+using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Misc;
+using System;
+using System.Numerics;
+
+
+namespace Com.ValmeRix.Timing.Device.Data
+{
+    [Serializable]
+    public class ClockOutputFormat : NotifyPropertyChanged, IClockOutputFormat
+    {
+        /// <summary>
+        /// Key names under which values are stored in the base data store; changing them breaks
+        /// lookup of stored values.
+        /// </summary>
+        public static readonly string Mode_Key = "Output_Mode";
+        public static readonly string IO_Voltage_Key = "IO_Voltage";
+
+        public OutputModeID Mode
+        {
+            get { return GetData<OutputModeID>(Mode_Key); }
+            set { SetData(Mode_Key, value); }
+        }
+
+        public string Mode_String
+        {
+            get
+            {
+                // Computed from Mode on every read.
+                string s = TimingUtils.ToString(Mode);
+                return s;
+            }
+        }
+
+        public string Mode_String_Short
+        {
+            get
+            {
+                string s = TimingUtils.ToStringShort(Mode);
+                return s;
+            }
+        }
+
+        public double IO_Voltage
+        {
+            get { return GetData<double>(IO_Voltage_Key); }
+            set { SetData(IO_Voltage_Key, value); }
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using Com.ValmeRix.Timing.Misc;
+
+namespace Com.ValmeRix.Timing.Device.Data {
+	[System.Serializable]
+	public class DummyDesignClockInputConfigList<TDesign>:DesignClockInputConfigList<DummyDesignClockInputConfig,TDesign> where TDesign:class, ISingleDeviceDesignWithPlan {
+	}
+}

@@ -1,0 +1,6 @@
+using Com.ValmeRix.Timing.Misc;
+namespace Com.ValmeRix.Timing.Device.Data {
+	[System.Serializable]
+	public class DummyDesignClockOutputConfigList<TDesign>:DesignClockOutputConfigList<DummyDesignClockOutputConfig,TDesign> where TDesign:class, ISingleDeviceDesignWithPlan {
+	}
+}

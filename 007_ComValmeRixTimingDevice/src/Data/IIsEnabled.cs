@@ -1,0 +1,5 @@
+namespace Com.ValmeRix.Timing.Device.Data {
+   public interface IIsEnabled {
+      bool Is_Enabled { get; }
+   }
+}

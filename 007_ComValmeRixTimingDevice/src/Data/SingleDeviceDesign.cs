@@ -1,0 +1,40 @@
+using System;
+using Com.ValmeRix.Timing.DiffPlex;
+using Com.ValmeRix.Timing.Misc;
+
+namespace Com.ValmeRix.Timing.Device.Data
+{
+    /// <summary>
+    /// Base for one device design; the string keys name the stored properties shared by every
+    /// design kind.
+    /// </summary>
+    [Serializable]
+    public abstract class SingleDeviceDesign : NotifyPropertyChanged
+    {
+        protected SingleDeviceDesign()
+        {
+        }
+
+        public static readonly string Setting_Overrides_Key = "Setting_Overrides";
+        public static readonly string Config_Key = "Config";
+        public static readonly string Part_ID_Key = "Part_ID";
+        public static readonly string Notes_Key = "Notes";
+        public static readonly string OPN_ID_Key = "OPN_ID";
+        public static readonly string OPN_Revision_Key = "OPN_Revision";
+        public static readonly string Check_Result_Key = "Check_Result";
+        public static readonly string Planner_Config_Key = "Planner_Config";
+        public static readonly string Power_Est_Assumptions_Key = "Power_Est_Assumptions";
+        public static readonly string Device_Revision_Key = "Device_Revision";
+        public static readonly string User_Scratch_Key = "User_Scratch";
+        public static readonly string User_Scratch_Padding_Key = "User_Scratch_Padding";
+
+        public static string Phase_Noise_Estimate_Key = "Phase_Noise_Estimate";
+
+        /// <summary>
+        /// Both messages have the same text, so a reader cannot tell from it which of the two
+        /// failures happened.
+        /// </summary>
+        public static string No_Freq_Plan_String = "(Failed to run design check.  No attempt to calculate phase noise estimate.)";
+        public static string Error_Calculating_Freq_Plan_String = "(Failed to run design check.  No attempt to calculate phase noise estimate.)";
+    }
+}

@@ -1,0 +1,3 @@
+namespace Com.ValmeRix.Timing.Device.IO
+{
+}

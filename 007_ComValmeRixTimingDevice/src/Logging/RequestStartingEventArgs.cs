@@ -1,0 +1,9 @@
+namespace Com.ValmeRix.Timing.Device.Logging
+{
+	public class RequestStartingEventArgs : RequestEventArgs
+	{
+		public RequestStartingEventArgs() : base()
+		{
+		}
+	}
+}

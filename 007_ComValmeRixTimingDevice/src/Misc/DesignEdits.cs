@@ -1,0 +1,2 @@
+namespace Com.ValmeRix.Timing.Device.Misc {
+}

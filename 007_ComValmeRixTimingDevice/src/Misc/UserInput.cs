@@ -1,0 +1,4 @@
+using Com.ValmeRix.Timing.Device.IO;
+
+namespace Com.ValmeRix.Timing.Device.Misc {
+}

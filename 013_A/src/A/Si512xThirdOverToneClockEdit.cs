@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace A
+{
+	/// <summary>
+	/// GMZ.xaml 的互動邏輯
+	/// </summary>
+	public partial class Si512xThirdOverToneClockEdit : UserControl
+	{
+		/// <summary>
+		/// This editor has no content and no bindings.
+		/// </summary>
+		public Si512xThirdOverToneClockEdit()
+		{
+			InitializeComponent();
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using System;
+
+namespace Com.ValmeRix.Timing.Device.Si533x.Data
+{
+    /// <summary>
+    /// Enum names are stored in saved designs, so renaming a member breaks loading older files.
+    /// </summary>
+    [Serializable]
+    public enum Si533xClockInputModeID
+    {
+        Xtal,
+        DifferentialClock,
+        SingleEndedClock_CMOS,
+        SingleEndedClock_SSTL_HSTL
+    }
+
+    [Serializable]
+    public enum Si533xClockInputPin
+    {
+        IN1_2,
+        IN3,
+        IN4,
+        IN5_6,
+        /// <summary>
+        /// None comes last, so adding a pin before it shifts its numeric value.
+        /// </summary>
+        None
+    }
+}

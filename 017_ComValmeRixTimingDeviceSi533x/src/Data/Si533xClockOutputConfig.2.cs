@@ -1,0 +1,73 @@
+using System;
+
+namespace Com.ValmeRix.Timing.Device.Si533x.Data
+{
+    /// <summary>
+    /// Member names go into saved XML; keep them stable and add new members at the end.
+    /// </summary>
+    [Serializable]
+    public enum Si533xClockOutputEnabledMode
+    {
+        /// <summary>
+        /// Unused is the first member and is therefore the default for a new output.
+        /// </summary>
+        Unused,
+        Enable_AB,
+        Enable_A,
+        Enable_B,
+    }
+
+    [Serializable]
+    public enum Si533xClockOutputSource
+    {
+        PLL,
+        Input,
+    }
+
+    [Serializable]
+    public enum Si533xOutputDisabledStateID
+    {
+        StopLow,
+        StopHigh,
+        HiZ,
+        AlwaysOn
+    }
+
+    [Serializable]
+    public enum Si533xSpreadSpectrumDirection
+    {
+        Down,
+        Center,
+    }
+
+    /// <summary>
+    /// Function a control pin takes. None is the default, so an unset pin reads as None.
+    /// </summary>
+    [Serializable]
+    public enum Si533xPinControlledFunction
+    {
+        None,
+        I2C_Lsb,
+        Frequency_Increase,
+        Frequency_Decrease,
+        Frequency_Select0,
+        Frequency_Select1,
+        Reset,
+        OEB_All,
+        Spread_Spectrum_Enabled,
+        Phase_Increment,
+        Phase_Decrement,
+        OEB0,
+        OEB1,
+        OEB2,
+        OEB3,
+        /// <summary>
+        /// CLKIN, FDBK and GND are the defaults the pin list gives fixed pins on some parts.
+        /// </summary>
+        CLKIN,
+        FDBK,
+        REFCLKSE,
+        FDBKSE,
+        GND,
+    }
+}

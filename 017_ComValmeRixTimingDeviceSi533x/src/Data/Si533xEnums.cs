@@ -1,0 +1,42 @@
+using System;
+
+namespace Com.ValmeRix.Timing.Device.Si533x.Data
+{
+    /// <summary>
+    /// Where a configuration is written: volatile registers or NVM.
+    /// </summary>
+    [Serializable]
+    public enum Si533xUserDeviceTarget
+    {
+        /// <summary>
+        /// Volatile is the default for a new profile, as Init_List sets no target.
+        /// </summary>
+        Volatile,
+        NVM,
+    }
+
+    [Serializable]
+    public enum Si533xInputUseType
+    {
+        PLL,
+        Buffer,
+        None,
+    }
+
+    [Serializable]
+    public enum Si533xI2CBusVoltage
+    {
+        Voltage_2p5,
+        Voltage_1p8,
+    }
+
+    [Serializable]
+    public enum Si533xLoopBandwidth
+    {
+        /// <summary>
+        /// MHz_1_6 is both the enum default and the value new profiles get.
+        /// </summary>
+        MHz_1_6,
+        kHz_475,
+    }
+}

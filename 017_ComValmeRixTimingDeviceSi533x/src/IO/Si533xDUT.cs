@@ -1,0 +1,153 @@
+using Com.ValmeRix.Timing.Device.API;
+using Com.ValmeRix.Timing.Device.Common1.IO;
+using Com.ValmeRix.Timing.Device.IO;
+using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB;
+using Com.ValmeRix.Timing.Device.Si533x.Misc;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Com.ValmeRix.Timing.Device.Si533x.IO
+{
+	public class Si533xDUT : DUT<Si533xRegisterMap, Si533xRegmapRevision, Si533xDeviceRevision, Si533xField, Si533xRegmapSetting, Si533xRegmapRegister>
+	{
+		private bool ignoreMask;
+
+		private Hashtable modifyMasks;
+
+		private HashSet<int> writeAllMasks;
+
+		public override string Chip_Type => "";
+
+		public override Si533xRegisterMap Reg_Map => Si533xGlobals.Reg_Map;
+
+		public override Si533xDeviceRevision Device_Revision => Si533xDeviceRevision.A;
+
+		public bool Ignore_Mask
+		{
+			get
+			{
+				return ignoreMask;
+			}
+			set
+			{
+				ignoreMask = value;
+			}
+		}
+
+		public Si533xDUT(ICommonEVB1 evb)
+			: base(PartFamilyID.SI533X, evb)
+		{
+			base.Part_ID = evb.Part_ID_Or_Fallback;
+			InitializeMasks();
+		}
+
+		public Si533xDUT(IRegisterProgrammer reg_programmer, PartID part_id)
+			: base(PartFamilyID.SI533X, reg_programmer)
+		{
+			base.Part_ID = part_id;
+			InitializeMasks();
+		}
+
+		public Si533xDUT(IRegisterProgrammer programmer)
+			: base(PartFamilyID.SI533X, programmer)
+		{
+			InitializeMasks();
+			// Detection failure is not fatal; the part is left as UNDEFINED, so the masks set
+			// before it come from the SI5332 lists.
+			try
+			{
+				DetectPartID();
+			}
+			catch (Exception)
+			{
+				base.Part_ID = PartID.UNDEFINED;
+			}
+		}
+
+		public override void Soft_Reset()
+		{
+		}
+
+		public List<A.WFL> Dump_Registers()
+		{
+			List<A.WFL> list = new List<A.WFL>();
+			// Registers 0 through 350 are dumped, one read per address, giving 351 entries.
+			for (uint num = 0u; num < 351; num++)
+			{
+				list.Add(new A.WFL
+				{
+					WZ = num,
+					ZZ = Read_Register(num)
+				});
+			}
+			return list;
+		}
+
+		public static Si533xDUT Create_Field_Programmer_DUT(IFieldProgrammerDeviceAPI api, ReadyForProgrammingScan scan)
+		{
+			return new Si533xDUT(api.Programmer);
+		}
+
+		protected override void Write_DUT_Byte(uint address, byte data)
+		{
+			// Ignore_Mask and write-all addresses bypass masking; other masked addresses need a
+			// read before the write.
+			if (Ignore_Mask || writeAllMasks.Contains((int)address))
+			{
+				base.Write_DUT_Byte(address, data);
+				return;
+			}
+			if (modifyMasks.ContainsKey((int)address))
+			{
+				byte num = (byte)modifyMasks[(int)address];
+				// Only bits set in the mask come from data; the rest keep their current value.
+				// Mask 0x0F, current 0xA5 and data 0x3C give 0xAC.
+				int num2 = Read_DUT_Byte(address) & ~num;
+				int num3 = data & num;
+				int num4 = num2 | num3;
+				base.Write_DUT_Byte(address, (byte)num4);
+			}
+			else
+			{
+				base.Write_DUT_Byte(address, data);
+			}
+		}
+
+		private void InitializeMasks()
+		{
+			Ignore_Mask = false;
+			// Any part other than SI5333, including UNDEFINED, uses the SI5332 mask lists.
+			ChipTypeOption chipType = (base.Part_ID == PartID.SI5333) ? ChipTypeOption.SI5333 : ChipTypeOption.SI5332;
+			modifyMasks = RegisterLists.GetModifyMasks(chipType);
+			writeAllMasks = new HashSet<int>();
+			foreach (int writeAllMask in RegisterLists.GetWriteAllMasks(chipType))
+			{
+				writeAllMasks.Add(writeAllMask);
+			}
+		}
+
+		private void DetectPartID()
+		{
+			byte b = Read_Register(2u);
+			switch (b)
+			{
+			case 38:
+				base.Part_ID = PartID.SI5332;
+				break;
+			case 56:
+				base.Part_ID = PartID.SI5333;
+				break;
+			default:
+				base.Part_ID = PartID.SI5332;
+				break;
+			}
+		}
+
+		public override Si533xDeviceRevision Read_Device_Revision()
+		{
+			return Si533xDeviceRevision.A;
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Xml.Serialization;
+
+namespace Com.ValmeRix.Timing.Device.Si5332.Data.Multiprofile
+{
+    /// <summary>
+    /// None stays first at zero so an unset field never reads as a real function.
+    /// </summary>
+    [Serializable]
+    public enum Si5332MultiprofileFunction
+    {
+        None = 0,           // Unset value
+        Inputs,             // Input configuration
+        Output_Frequencies, // Output frequency configuration
+        Output_Drivers,     // Output driver configuration
+        Output_Skew,        // Output skew configuration
+        Output_Enable,      // Output enable/disable
+        Host_Interface      // Address and strap configuration in multiprofile
+    }
+}

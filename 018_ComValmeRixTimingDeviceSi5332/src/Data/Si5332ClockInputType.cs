@@ -1,0 +1,16 @@
+namespace Com.ValmeRix.Timing.Device.Si5332.Data
+{
+    /// <summary>
+    /// Values are fixed explicitly, so renumbering any member changes what a stored or serialized
+    /// setting maps to.
+    /// </summary>
+    public enum Si5332ClockInputType
+    {
+        Unused = 0,
+        Enabled_Xtal = 1,
+        Enabled_Embedded_Xtal = 2,
+        Enabled_Osc = 3,
+        Enabled_Differential = 4,
+        Enabled_LVCMOS = 5
+    }
+}

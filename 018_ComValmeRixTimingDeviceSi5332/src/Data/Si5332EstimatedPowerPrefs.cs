@@ -1,0 +1,15 @@
+using Com.ValmeRix.Timing.Device.Data;
+using Com.ValmeRix.Timing.Device.FrequencyPlan;
+using Com.ValmeRix.Timing.Device.Si5332.Misc;
+using System;
+
+namespace Com.ValmeRix.Timing.Device.Si5332.Data
+{
+	/// <summary>
+	/// Gives the power-estimate preferences a concrete Si5332 type. It adds no members.
+	/// </summary>
+	[Serializable]
+	public class Si5332EstimatedPowerPrefs : EstimatedPowerPrefs
+	{
+	}
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Xml.Serialization;
+
+namespace Com.ValmeRix.Timing.Device.Si5332.Data
+{
+    /// <summary>
+    /// Shared across families, so a member being valid here does not mean every device accepts it.
+    /// </summary>
+    [Serializable]
+    public enum Si5332InputSource
+    {
+        // Every product family has specific combinations. This enumeration is the collective list.
+        None,               // For 5332: No input source selected for PLL
+        PLL,
+        PLL_Input,          // For 5339C Busy bit
+        IN1,
+        IN2,
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Com.ValmeRix.Timing.Device.Si5332.Data
+{
+    /// <summary>
+    /// Zero means no package choice, which is also the default of an unset field.
+    /// </summary>
+    [Serializable]
+    public enum Si5332PackageSelection
+    {
+        None = 0,
+        External_Crystal = 1,
+        External_Crystal_Automotive = 2,
+        Internal_50M_Crystal = 3
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Xml.Serialization;
+
+namespace Com.ValmeRix.Timing.Device.Si5332.Data
+{
+    /// <summary>
+    /// Int-based flags, so each member must stay a distinct single bit to combine cleanly.
+    /// </summary>
+    [Serializable]
+    [Flags]
+    public enum Si5332PinControlledSelection
+    {
+        None = 0x0000,
+        OEB = 0x0001,           // OEB
+        FS = 0x0002,            // Frequency Select
+        SS = 0x0004,            // SS_N
+        I2C_Address = 0x0008,   // I2C Address is pin controlled
+        In_Sel_0 = 0x0010,
+        In_Sel_1 = 0x0020,
+        /// <summary>
+        /// Reset and LOS sit above the multiprofile bits, leaving 0x0040 through 0x0800 for six
+        /// selects.
+        /// </summary>
+        Reset = 0x1000,
+
+        LOS = 0x2000,           // Loss of Signal (5339C only)
+
+        // Multiprofile shift register loaded by 6 pins for 5357
+        Multiprofile_Sel_0 = 0x0040,
+        Multiprofile_Sel_1 = 0x0080,
+        Multiprofile_Sel_2 = 0x0100,
+        Multiprofile_Sel_3 = 0x0200,
+        Multiprofile_Sel_4 = 0x0400,
+        Multiprofile_Sel_5 = 0x0800,
+
+    }
+}

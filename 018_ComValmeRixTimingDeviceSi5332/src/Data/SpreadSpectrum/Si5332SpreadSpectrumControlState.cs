@@ -1,0 +1,16 @@
+using System;
+using System.Xml.Serialization;
+
+namespace Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum
+{
+    /// <summary>
+    /// Unnumbered, so values follow declaration order and reordering changes serialized data.
+    /// </summary>
+    [Serializable]
+    public enum Si5332SpreadSpectrumControlState
+    {
+        Disabled,
+        Pin_Controlled,
+        Reg_Controlled
+    }
+}

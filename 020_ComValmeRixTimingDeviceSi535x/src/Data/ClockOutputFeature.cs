@@ -1,0 +1,20 @@
+using NativeInterop;
+using System;
+
+namespace Com.ValmeRix.Timing.Device.Si535x.Data
+{
+	/// <summary>
+	/// This is a flags set with one bit per feature, so features combine, e.g. Invert | PLLA =
+	/// 0x09.
+	/// </summary>
+	[Serializable,Flags,DesignMarker]
+	public enum ClockOutputFeature
+	{
+		None			=	0x00,
+		Invert			=	0x01,
+		SpreadSpectrum	=	0x02,
+		VCXO			=	0x04,
+		PLLA			=	0x08,
+		PLLB			=	0x10
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Com.ValmeRix.Timing.Device.Si535x.Data
+{
+	/// <summary>
+	/// Values are implicit from 0, so QFN_20 is the default.
+	/// </summary>
+	[Serializable]
+	public enum Si535xPackageType
+	{
+		QFN_20,
+		QFN_16,
+		MSOP_10
+	}
+}

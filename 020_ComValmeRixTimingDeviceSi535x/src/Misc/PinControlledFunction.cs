@@ -1,0 +1,33 @@
+using System;
+using NativeInterop;
+
+namespace Com.ValmeRix.Timing.Device.Si535x.Misc
+{
+	/// <summary>
+	/// This is a flags set, so functions can be combined; None (0) means no pin function.
+	/// </summary>
+	[Serializable,Flags]
+	public enum PinControlledFunction
+	{
+		None = 0,
+		[Description("Output Enable 0")]
+		Output_Enable_0 = 0x01,
+		[Description("Output Enable 1")]
+		Output_Enable_1 = 0x02,
+		[Description("Output Enable 2")]
+		Output_Enable_2 = 0x04,
+		[Description("Enable Spread Spectrum")]
+		Enable_Spread_Spectrum = 0x0800,
+		[Description("Frequency Select 0")]
+		Frequency_Select_0 = 0x1000,
+		[Description("Frequency Select 1")]
+		Frequency_Select_1 = 0x2000,
+		/// <summary>
+		/// Description text supplies the display name for each member.
+		/// </summary>
+		[Description("LOL")]
+		LOL = 0x030000,
+		[Description("Power Down")]
+		PDN = 0x020000
+	}
+}

@@ -1,0 +1,28 @@
+using System;
+using System.ComponentModel;
+
+namespace A {
+    /// <summary>
+    /// Attaches a handler to an INotifyPropertyChanged source through the LZ and OZ hooks of HCL.
+    /// </summary>
+    public sealed class PropertyChangedListener : HCL<INotifyPropertyChanged, PropertyChangedEventArgs>, IDisposable {
+        static public PropertyChangedListener Create(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) {
+            return new PropertyChangedListener(target, handler);
+        }
+
+        protected override void LZ(INotifyPropertyChanged target) {
+            target.PropertyChanged += new PropertyChangedEventHandler(BZ);
+        }
+
+        protected override void OZ(INotifyPropertyChanged target) {
+            // Removal works because a new delegate on the same method and target compares equal to
+            // the one added in LZ.
+            target.PropertyChanged -= new PropertyChangedEventHandler(BZ);
+        }
+
+        private PropertyChangedListener(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) :
+          base(target, handler){
+        }
+    }
+
+}

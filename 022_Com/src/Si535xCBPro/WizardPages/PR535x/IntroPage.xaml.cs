@@ -1,0 +1,41 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+using Com.ValmeRix.Timing.WPF.Wizard;
+using Com.ValmeRix.Timing.Device.WPF.Controls;
+using Com.ValmeRix.Timing.Device.Si535x.Data;
+
+namespace Si535xCBPro.WizardPages.PR535x
+{
+    /// <summary>
+    /// Interaction logic for IntroPage.xaml
+    /// </summary>
+    public partial class IntroPage : PR535xCBProPartWizardPageControl
+    {
+        public IntroPage()
+        {
+            InitializeComponent();
+            Size_Mode_Width = WizardPageSizeMode.FIXED;
+            Size_Mode_Height = WizardPageSizeMode.FIXED;
+        }
+
+        /// <summary>
+        /// The overview page disables Back and Next and hides the write-to-board button, so the
+        /// wizard is left only through the new-design control.
+        /// </summary>
+        public override void Show(WizardShowPageMode mode)
+        {
+            base.Show(mode);
+
+            base.Wizard.Set_Header(String.Empty, null);
+
+            this.Wizard[WizardButtonID.BACK] = WizardButtonState.DISABLED;
+            this.Wizard[WizardButtonID.NEXT] = WizardButtonState.DISABLED;
+            this.Wizard[Wizard2.Write_To_EVB_Button_ID] = WizardButtonState.ENABLED_INVISIBLE;
+
+            // Initialized after the buttons are set, so the control works with the current design.
+            this._newDesign.Init(base.Design);
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+
+namespace Com.ValmeRix.Timing.Device.Si55xx.Data
+{
+    [Serializable()]
+    public enum Si55xxHoldoverReferenceType
+    {
+        /// <summary>
+        /// None
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// Use TCXO in holdover mode
+        /// </summary>
+        TCXO,
+
+        /// <summary>
+        /// Use OCXO in holdover mode
+        /// </summary>
+        OCXO
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace Com.ValmeRix.Timing.Device.Si55xx.Data
+{
+    [Serializable()]
+    public enum Si55xxPLLID
+    {
+        /// <summary>
+        /// R is the RF PLL; A and B are the two DSPLLs.
+        /// </summary>
+        [A.DFL("RFPLL")]
+        R, 
+
+        [A.DFL("DSPLL A")]
+        A, 
+
+        [A.DFL("DSPLL B")]
+        B
+    }
+}

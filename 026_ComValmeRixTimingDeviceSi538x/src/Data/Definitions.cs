@@ -1,0 +1,385 @@
+using System;
+using System.Xml.Serialization;
+using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.Data;
+using Com.ValmeRix.Timing.Device;
+using Com.ValmeRix.Timing.ComponentModel;
+using A = Com.ValmeRix.Timing.ComponentModel;
+
+using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
+using Com.ValmeRix.Timing.Device.Si538x.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.IO;
+
+namespace Com.ValmeRix.Timing.Device.Si538x.Data
+{
+    /// <summary>
+    /// Kinds of inner-loop calibration.
+    /// </summary>
+    public enum InnerLoopCalibration
+    {
+        GainCal = default(int),
+        PiCal
+    }
+
+    #region Part
+
+    /// <summary>
+    /// Serialized by name into saved designs, like the other Serializable enums here.
+    /// </summary>
+    [Serializable]
+    public enum Si5388GradeID
+    {
+        None = default(int),
+        ModuleCapable,
+        NotModuleCapable
+    }
+
+    /// <summary>
+    /// Defines the mode setup for the Si5388.
+    /// </summary>
+    [Serializable]
+    public enum Si5388ModeID
+    {
+        None = default(int),
+        GM,
+        BC,
+        Generic
+    }
+
+    [Serializable]
+    public enum Si5388PTPFunctionID
+    {
+        None = default(int),
+        Sysclock,
+        OnePPS
+    }
+
+    [Serializable]
+    public enum Si538xApplicationID
+    {
+        None = default(int),
+        General_Purpose,
+        SerDes_56G,
+    }
+    #endregion
+
+    #region Clocks
+
+    #region Input
+
+    [Serializable]
+    [VerboseTranslation]
+    public enum Si538xInputPortID
+    {
+        /// <summary>
+        /// None and the non-IN ports use negative values, so non-negative values stay free for IN0
+        /// to IN4.
+        /// </summary>
+        None = -1,
+
+        IN0 = 0,
+
+        IN1 = 1,
+
+        IN2 = 2,
+
+        IN3 = 3,
+
+        IN4 = 4,
+
+        XA_XB = -2,
+
+        REF = -3
+    }
+
+    /// <summary>
+    /// Groups ports by kind, as XA_XB, REF or IN.
+    /// </summary>
+    public enum Si538xInputPortType
+    {
+        XA_XB = 0,
+        REF,
+        IN
+    }
+
+    /// <summary>
+    /// Has IN5, which Si538xInputPortID does not have, so the two enums cannot be cast one to the
+    /// other across the whole range.
+    /// </summary>
+    [Serializable]
+    [VerboseTranslation]
+    public enum Si538xInputClockID
+    {
+        IN0 = default(int),
+        IN1,
+        IN2,
+        IN3,
+        IN4,
+        IN5
+    }
+
+    /// <summary>
+    /// The voltage swing for an input buffer.
+    /// </summary>
+    [Serializable]
+    [VerboseTranslation]
+    public enum Si538xVoltageSwingMode
+    {
+        /// <summary>
+        /// Values are set explicitly, so serialized numbers do not shift.
+        /// </summary>
+        None = 0,
+        Normal = 1,
+        High = 2,
+        RailToRail = 3
+    }
+
+    /// <summary>
+    /// The configurations and attributes of the LOS clock validation timer, (t). 
+    /// This timer is used to verify whether the input is stable before rejecting/accepting
+    /// the input clock as the selected reference or the synthesizer feedback clock. 
+    /// When LOS_VALID_TIME is reached and the FOS detector has detected the clock frequency difference 
+    /// between the output of the DSPLL divider and the input to PFD is within the limits of IN_OOF/FB_OOF threshold, 
+    /// then the corresponding IN_SEL_VALID/FB_IN_SEL_VALID status is set, indicating that LOS and FOS detectors 
+    /// detect the input of that clock/PLL to be stable and is qualified 
+    /// to use the input for phase/delay tracking and apply frequency lock.
+    /// </summary>
+    [Serializable]
+    public enum Si538xLOSValidationTime
+    {
+        /// <summary>
+        /// T2ms is the default as value zero.
+        /// </summary>
+        T2ms = default(int),
+        T100ms,
+        T200ms,
+        T1000ms
+    }
+
+    /// <summary>
+    /// Buffer mode of an input.
+    /// </summary>
+    [Serializable]
+    public enum Si538xInputBufferMode
+    {
+        None = default(int),
+
+        /// <summary>
+        /// Pulsed_CMOS is written as "CMOS" in XML, so older files with "CMOS" still load.
+        /// </summary>
+        [XmlEnum("CMOS")]
+        Pulsed_CMOS,
+        Standard_CMOS,
+        Non_Standard_CMOS,
+        Fixed_CMOS,
+
+        Differential
+    }
+
+    #endregion
+
+    #region Features
+
+    /// <summary>
+    /// Chooses when ramping applies: on input switch and holdover exit, on holdover exit only, or
+    /// never.
+    /// </summary>
+    [Serializable]
+    public enum Si538xRampMode
+    {
+        InputSwitchAndHOExit = default(int),
+        HOExitOnly,
+        Disabled
+    }
+
+    /// <summary>
+    /// Order runs from never supported to always supported.
+    /// </summary>
+    public enum Si538xStaticPhaseDelaySupport
+    {
+        Never = default(int),
+        FactoryWithoutWarning,
+        FactoryWithWarning,
+        Always
+    }
+
+    #endregion
+
+    #region PLLs
+
+    /// <summary>
+    /// Features a PLL may support.
+    /// </summary>
+    public enum Si538xPLLFeature
+    {
+        InputClockAssignment = default(int),
+        OutputClockAssignment,
+        LOL,
+        Bandwidth,
+        DCO,
+        Holdover,
+        HoldoverBandwidth,
+        HitlessSwitching,
+        FineHitlessSwitching,
+        HitlessSwitchingHelper,
+        FOTF,
+        PinBasedInputSelect,
+        IODelay,
+        FreeRun
+    }
+
+    [Serializable]
+    public enum Si538xWirelessUnlockMode
+    {
+        /// <summary>
+        /// Off is shown to users as "Disabled".
+        /// </summary>
+        [A.DisplayLabel("Disabled")]
+        Off = default(int),
+
+        [A.DisplayLabel("Mode #1")]
+        Mode1,
+
+        /// <summary>
+        /// Mode2 is stored in XML as "Everything"; renaming it would break saved designs.
+        /// </summary>
+        [XmlEnum("Everything")]
+        [A.DisplayLabel("Mode #2")]
+        Mode2,
+    }
+
+    /// <summary>
+    /// Unlock modes.
+    /// </summary>
+    [Serializable]
+    public enum Si539xPUnlockMode
+    {
+        None = 0,
+        InputsAndDomain3,
+        Everything,
+    }
+
+    /// <summary>
+    /// Sets whether free-run-only counts all available PLLs or only the assigned ones.
+    /// </summary>
+    public enum Si538xFreeRunOnlyTest
+    {
+        IfAllAvailablePLLsAreFreeRun = default(int),
+        IfAllAssignedPLLsAreFreeRun,
+    }
+
+    #region Calibration
+
+    /// <summary>
+    /// DCO is controlled either through FINC/FDEC pins or by direct register writes.
+    /// </summary>
+    [Serializable]
+    public enum Si538xDCOMode
+    {
+        FincFdec = default(int),
+
+        DirectWrite
+    }
+
+    /// <summary>
+    /// DCO setting fields.
+    /// </summary>
+    public enum Si538xDCOSettingID
+    {
+        Numerator = default(int),
+        Denominator,
+
+        StepWord
+    }
+
+    /// <summary>
+    /// Steps go either by a fixed word or by an exact value.
+    /// </summary>
+    public enum Si538xDCOStepMode
+    {
+        ByWord = default(int),
+
+        ByExact,
+    }
+
+    /// <summary>
+    /// NotSupported is zero, so an unset scheme means no DCO; the other values name the divider
+    /// used.
+    /// </summary>
+    [Serializable]
+    public enum Si538xDCOScheme
+    {
+        NotSupported = default(int),
+
+        MOuter = 1,
+        N,
+        MInner,
+
+        OnePPS
+    }
+
+    /// <summary>
+    /// PLLs A to D map to indices 0 to 3.
+    /// </summary>
+    [Serializable]
+    public enum Si538xPLLID
+    {
+        A = default(int),
+        B = 1,
+        C = 2,
+        D = 3,
+    }
+
+    /// <summary>
+    /// PLL type.
+    /// </summary>
+    public enum Si538xPLLType
+    {
+        None = default(int),
+        Si5347,
+        Si5345
+    }
+
+    #endregion
+
+    #endregion
+
+    #region Pad Power
+
+    /// <summary>
+    /// Common enum definition for interfacing to UI, shared by many chips
+    /// </summary>
+    [Serializable]
+    public enum Si538xPadPowerIO
+    {
+        /// <summary>
+        /// Pad power source.
+        /// </summary>
+        VddCore = default(int),
+        V3P3
+    }
+
+    /// <summary>
+    /// XTAL modes.
+    /// </summary>
+    [Serializable]
+    [VerboseTranslation]
+    public enum Si538xXTALMode
+    {
+        None = default(int),
+
+        Custom,
+
+        /// <summary>
+        /// The numbers are fixed explicitly because serialized values depend on them.
+        /// </summary>
+        LTE = 2,
+        LTE204B = 3,
+
+        WiMax = 4
+    }
+
+    #endregion
+
+    #endregion
+}

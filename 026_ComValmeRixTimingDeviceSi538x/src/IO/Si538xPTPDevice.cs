@@ -1,0 +1,19 @@
+using A = Com.ValmeRix.Timing.EJA.U7;
+
+namespace Com.ValmeRix.Timing.Device.Si538x.IO
+{
+	public class Si538xPTPDevice
+	{
+		public readonly A.SWL Port;
+		/// <summary>
+		/// The port is kept as given and cannot be replaced afterwards.
+		/// </summary>
+		public Si538xPTPDevice(A.SWL port)
+		{
+			Port = port;
+		}
+		public Si538xPTPDevice(int port_number) : this (new A.SWL (port_number))
+		{
+		}
+	}
+}

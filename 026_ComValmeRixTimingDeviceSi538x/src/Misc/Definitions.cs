@@ -1,0 +1,201 @@
+using System;
+
+namespace Com.ValmeRix.Timing.Device.Si538x.Misc
+{
+    /// <summary>
+    /// Architectures.
+    /// </summary>
+    public enum Si538xArchID
+    {
+        Unknown = default(int),
+        Si5345,
+        Si5347,
+        Si5348,
+        Si5341,
+        Si5380,
+        Si5381,
+        Custom
+    }
+
+    /// <summary>
+    /// Design export formats.
+    /// </summary>
+    [Serializable]
+    public enum Si538xDesignExportFormat
+    {
+        EasyDUTWrites = default(int)
+    }
+
+    /// <summary>
+    /// Unknown is -1, so any value of zero or more is a real revision.
+    /// </summary>
+    [Serializable]
+    public enum Si538xDeviceRevision
+    {
+        Unknown = -1,
+        A = 0,
+        B = 1,
+        C = 2,
+        D = 3,
+        E = 4
+    }
+
+    public enum Si538xDieProcessTarget
+    {
+        TTTT = default(int),
+        ffTT
+    }
+
+    /// <summary>
+    /// Values 3 is skipped, so B0 is 4; numbers must be kept for any stored data.
+    /// </summary>
+    [Serializable]
+    public enum Si538xDieRevision
+    {
+        Unknown = -1,
+        A0 = 0,
+        A1 = 1,
+        A2 = 2,
+        B0 = 4,
+        B1 = 5,
+        C0 = 6
+    }
+
+    /// <summary>
+    /// Each variant joins a die revision with a variant code, some for the ffTT process corner.
+    /// </summary>
+    public enum Si538xDieVariant
+    {
+        A2V1 = default(int),
+        A2V1ffTT,
+        B0V0,
+        B0V2,
+        B0V0ffTT,
+        B1V0,
+        B1V0ffTT,
+        B1V2,
+        C0V0,
+        C0V2,
+        C0V8
+    }
+
+    /// <summary>
+    /// Divider categories.
+    /// </summary>
+    public enum Si538xDividerCategory
+    {
+        MInner = default(int),
+        MOuter,
+        N,
+        P,
+        R
+    }
+
+    /// <summary>
+    /// Development is 15 and Unknown is -1, so values are not continuous.
+    /// </summary>
+    [Serializable]
+    public enum Si538xFirmwareType
+    {
+        Production = 0,
+        Hotfix = 1,
+        CustomerSpecial = 2,
+        PreRelease = 3,
+        Experimental = 4,
+        Development = 15,
+        Unknown = -1
+    }
+
+    /// <summary>
+    /// Unknown is zero so default values count as unknown.
+    /// </summary>
+    [Serializable]
+    public enum Si538xGenerationID
+    {
+        Unknown = default(int),
+        First = 1,
+        Second = 2,
+    }
+
+    /// <summary>
+    /// Who may use a grade.
+    /// </summary>
+    [Serializable]
+    public enum Si538xGradeAvailability
+    {
+        Anyone = default(int),
+        Engineering,
+        AdvancedCustomer,
+        None
+    }
+
+    /// <summary>
+    /// Loop bandwidth table sets.
+    /// </summary>
+    [Serializable]
+    public enum Si538xLoopBandwidthTableType
+    {
+        Standard = default(int),
+        Si5380,
+        Si5380_New
+    }
+
+    /// <summary>
+    /// A table is used either for warnings and limits or for coefficients.
+    /// </summary>
+    public enum Si538xLoopBandwidthTableUse
+    {
+        WarningAndLimits = default(int),
+        Coefficients
+    }
+
+    [Serializable]
+    public enum Si538xLoopBandwidthType
+    {
+        Nominal = default(int),
+        Fast,
+        Holdover
+    }
+
+    /// <summary>
+    /// Packages.
+    /// </summary>
+    [Serializable]
+    public enum Si538xPackageID
+    {
+        QFN64 = default(int),
+        QFN44,
+        F380_LGA56,
+        BB3_LGA56,
+        LGA64,
+        LGA44
+    }
+
+    [Serializable]
+    public enum Si538xRegmapRevision
+    {
+        A = default(int),
+        B,
+        C
+    }
+
+    /// <summary>
+    /// Divider plan types.
+    /// </summary>
+    public enum Si538xRevBDivBugPlanType
+    {
+        Original = default(int),
+        DitherFixOnly,
+        FullFixRevB,
+        FullFixRevD
+    }
+
+    /// <summary>
+    /// Temperature grades.
+    /// </summary>
+    [Serializable]
+    public enum Si538xTemperatureGrade
+    {
+        Industrial = default(int)
+    }
+}

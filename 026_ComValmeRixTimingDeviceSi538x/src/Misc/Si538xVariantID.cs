@@ -1,0 +1,8 @@
+namespace Com.ValmeRix.Timing.Device.Si538x.Misc
+{
+    /// <summary>
+    /// Members take implicit values from zero in declaration order, so inserting or reordering
+    /// shifts every later value; append new variants before Custom with care.
+    /// </summary>
+    public enum Si538xVariantID { Unknown, Si5341, Si5345, Si5349, Si5380, Si5347, Si5348, Si5383, Si5388, Si5381, Custom };
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Com.ValmeRix.Timing.Device.Si538x.PTP
+{
+    /// <summary>
+    /// Network type enumeration.
+    /// </summary>
+    [Serializable]
+    public enum PTPNetworkType
+    {
+        /// <summary>
+        /// Generic is 0, the default for an unset field.
+        /// </summary>
+        Generic = 0,
+        Engineered
+    };
+}

@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+using Com.ValmeRix.Timing.WPF.Misc;
+
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
+{
+	/// <summary>
+	/// Si5348VCF.xaml 的交互逻辑
+	/// </summary>
+	internal partial class VCF : UserControl
+	{
+		/// <summary>
+		/// Static view with no state or design binding.
+		/// </summary>
+		internal VCF()
+		{
+			InitializeComponent();
+		}
+	}
+}

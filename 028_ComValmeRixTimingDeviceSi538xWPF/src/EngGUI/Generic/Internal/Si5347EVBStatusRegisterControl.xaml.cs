@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
+{
+    /// <summary>
+    /// Interaction logic for Si5347EVBStatusRegisterControl.xaml
+    /// </summary>
+    public partial class Si5347EVBStatusRegisterControl : UserControl
+    {
+        /// <summary>
+        /// Status register panel with no code-behind logic; its content comes from the XAML alone.
+        /// </summary>
+        public Si5347EVBStatusRegisterControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls;
+
+
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.RegisterButtons
+{
+    /// <summary>
+    /// Interaction logic for F_DEC_REG_Button.xaml
+    /// </summary>
+    public class F_DEC_REG_Button : WriteRegisterBitButton
+    {
+
+        public F_DEC_REG_Button()
+        {
+           // Each click writes the bit once, giving one step down.
+           Setting_Name = Si5380Field.F_DEC_REG.ToString();
+           Description = "Decrement IN0 frequency by frequency slew rate.";
+        }
+
+    }
+
+}

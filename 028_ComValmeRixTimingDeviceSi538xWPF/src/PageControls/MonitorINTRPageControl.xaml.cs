@@ -1,0 +1,27 @@
+using Com.ValmeRix.Timing.Device.Si538x.WPF.Controls;
+using Com.ValmeRix.Timing.WPF.Wizard;
+
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
+{
+    /// <summary>
+    /// Interaction logic for MonitorINTRPageControl.xaml
+    /// </summary>
+    public partial class MonitorINTRPageControl : Si538xWizardPageControl
+    {
+        public MonitorINTRPageControl()
+            : base()
+        {
+            this.InitializeComponent();
+            this.Sizes_To_Parent();
+        }
+
+        public override void Show(WizardShowPageMode mode)
+        {
+            base.Show(mode);
+            INTR_Config_Control.Bind(this.Design);
+            // Next is hidden rather than disabled, so this page cannot move forward to a following
+            // page.
+            base.Wizard[WizardButtonID.Btn_Next] = WizardButtonState.Hidden;
+        }
+    }
+}

@@ -1,0 +1,213 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using A;
+using Com.ValmeRix.Timing.ClockBuilderApp.Common;
+using Com.ValmeRix.Timing.Device.API;
+using Com.ValmeRix.Timing.Device.Data;
+using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.WPF.Misc;
+using Com.ValmeRix.Timing.WPF.Controls;
+using Com.ValmeRix.Timing.WPF.Misc;
+using DevExpress.Xpf.Editors;
+
+namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Windows;
+
+/// <summary>
+/// Interaction logic for PreferencesWindow.xaml
+/// </summary>
+public class PreferencesWindow : Window, IComponentConnector
+{
+	private readonly ISingleDeviceDesignWithPlan _design;
+
+	internal SiCheckEdit Check_Enable_Other_Polling;
+
+	internal SiCheckEdit Check_Enable_Advanced;
+
+	internal FeatureUnlockPasswordControl Passwd_Control;
+
+	internal StackPanel Panel_Engineering;
+
+	internal SiCheckEdit Check_Show_Engineering_Names;
+
+	internal DY Show_Registers_Control;
+
+	internal Button Button_Enable_Standard_Warnings;
+
+	internal Button Button_OK;
+
+	internal Button Button_Cancel;
+
+	private bool _contentLoaded;
+
+	public PreferencesWindow(ISingleDeviceDesignWithPlan design)
+	{
+		InitializeComponent();
+		_design = design;
+		base.Icon = WPF.Misc.SiApp.Engine.Icon;
+		Passwd_Control.Password = MyApp.Prefs.Protected_Features_Password;
+		Check_Show_Engineering_Names.Bind(MyApp.Prefs, TimingAppWindowWithProtectedFeaturesPasswordPrefs.Show_Engineering_Register_Names_Key);
+		Passwd_Control.PasswordUpdated += new EventHandler<FeatureUnlockPasswordControl.PasswordUpdatedEventArgs>(Passwd_Control_PasswordUpdated);
+		Check_Enable_Advanced.IsChecked = Passwd_Control.Is_Password_Valid;
+		Check_Enable_Other_Polling.IsChecked = MyApp.Prefs.Enable_Other_Polling;
+		Show_Registers_Control.BZ(GQ.ZZ(4439), PartFamilyID.Si535x_536x_537x_Fixed_Freq_OPN);
+		base.Unloaded += PreferencesWindow_Unloaded;
+		Update_Controls();
+	}
+
+	private void Button_Cancel_Click(object sender, RoutedEventArgs e)
+	{
+		Close();
+	}
+
+	private async void Button_OK_Click(object sender, RoutedEventArgs e)
+	{
+		bool? isChecked = Check_Enable_Advanced.IsChecked;
+		bool flag = false;
+		if (isChecked.GetValueOrDefault() == flag && isChecked.HasValue)
+		{
+			ZRL.HZ();
+			MyApp.Prefs.Protected_Features_Password = "";
+		}
+		else
+		{
+			Passwd_Control.Set_In_API();
+			MyApp.Prefs.Protected_Features_Password = Passwd_Control.Password;
+		}
+		MyApp.Prefs.Set_Engineering_Name_Enable_Disable();
+		bool enable_Other_Polling = MyApp.Prefs.Enable_Other_Polling;
+		isChecked = Check_Enable_Other_Polling.IsChecked;
+		if (!(enable_Other_Polling == isChecked.GetValueOrDefault() && isChecked.HasValue))
+		{
+			MainPrefs prefs = MyApp.Prefs;
+			isChecked = Check_Enable_Other_Polling.IsChecked;
+			prefs.Enable_Other_Polling = isChecked.Value;
+			if (MyApp.Prefs.Enable_Other_Polling)
+			{
+				MasterDeviceAPIFactory.Start_Polling();
+			}
+			else
+			{
+				MasterDeviceAPIFactory.Stop_Polling();
+			}
+		}
+		Close();
+	}
+
+	private void Check_Enable_Advanced_EditValueChanged(object sender, EditValueChangedEventArgs e)
+	{
+		Update_Controls();
+		bool? isChecked = Check_Enable_Advanced.IsChecked;
+		bool flag = true;
+		if (isChecked.GetValueOrDefault() == flag && isChecked.HasValue)
+		{
+			UIUtils.Run_On_UI_Thread_After_Delay(10, Focus_Password);
+		}
+	}
+
+	private void Passwd_Control_PasswordUpdated(object sender, FeatureUnlockPasswordControl.PasswordUpdatedEventArgs e)
+	{
+		Update_Controls();
+	}
+
+	private void Button_Enable_Standard_Warnings_Click(object sender, RoutedEventArgs e)
+	{
+		MyApp.Prefs.Enable_Standard_Warnings();
+	}
+
+	private void PreferencesWindow_Unloaded(object sender, RoutedEventArgs e)
+	{
+		MyApp.Prefs.Setup_Service_From_Python_Custom_Sources();
+	}
+
+	private void Update_Controls()
+	{
+		FeatureUnlockPasswordControl passwdControl = Passwd_Control;
+		bool? isChecked = Check_Enable_Advanced.IsChecked;
+		bool flag = true;
+		passwdControl.SetVisible(isChecked.GetValueOrDefault() == flag && isChecked.HasValue);
+		StackPanel engineeringPanel = Panel_Engineering;
+		isChecked = Check_Enable_Advanced.IsChecked;
+		flag = true;
+		engineeringPanel.SetVisible(isChecked.GetValueOrDefault() == flag && isChecked.HasValue && (Passwd_Control.Unlocked_Features & FeatureUnlockPasswordControl.Feature.Engineering_Data) != 0);
+		isChecked = Check_Enable_Advanced.IsChecked;
+		flag = false;
+		bool isEnabled;
+		if (!(isChecked.GetValueOrDefault() == flag && isChecked.HasValue))
+		{
+			isChecked = Check_Enable_Advanced.IsChecked;
+			flag = true;
+			isEnabled = isChecked.GetValueOrDefault() == flag && isChecked.HasValue && Passwd_Control.Is_Password_Valid;
+		}
+		else
+		{
+			isEnabled = true;
+		}
+		Button_OK.IsEnabled = isEnabled;
+	}
+
+	[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+	[DebuggerNonUserCode]
+	public void InitializeComponent()
+	{
+		if (!_contentLoaded)
+		{
+			_contentLoaded = true;
+			Uri resourceLocator = new Uri(GQ.ZZ(4273), UriKind.Relative);
+			Application.LoadComponent(this, resourceLocator);
+		}
+	}
+
+	[DebuggerNonUserCode]
+	[EditorBrowsable(EditorBrowsableState.Never)]
+	[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+	void IComponentConnector.Connect(int connectionId, object target)
+	{
+		switch (connectionId)
+		{
+		case 1:
+			Check_Enable_Other_Polling = (SiCheckEdit)target;
+			break;
+		case 2:
+			Check_Enable_Advanced = (SiCheckEdit)target;
+			Check_Enable_Advanced.EditValueChanged += Check_Enable_Advanced_EditValueChanged;
+			break;
+		case 3:
+			Passwd_Control = (FeatureUnlockPasswordControl)target;
+			break;
+		case 4:
+			Panel_Engineering = (StackPanel)target;
+			break;
+		case 5:
+			Check_Show_Engineering_Names = (SiCheckEdit)target;
+			break;
+		case 6:
+			Show_Registers_Control = (DY)target;
+			break;
+		case 7:
+			Button_Enable_Standard_Warnings = (Button)target;
+			Button_Enable_Standard_Warnings.Click += Button_Enable_Standard_Warnings_Click;
+			break;
+		case 8:
+			Button_OK = (Button)target;
+			Button_OK.Click += Button_OK_Click;
+			break;
+		case 9:
+			Button_Cancel = (Button)target;
+			Button_Cancel.Click += Button_Cancel_Click;
+			break;
+		default:
+			_contentLoaded = true;
+			break;
+		}
+	}
+
+	private void Focus_Password()
+	{
+		Passwd_Control.Set_Focus();
+	}
+}

@@ -1,0 +1,14 @@
+using System.Runtime.CompilerServices;
+namespace A {
+    public  class KSZ {
+        public KSZ() {
+
+        }
+        public static void WZ() {
+            // Times one PDF export of FSZ with fixed HTML and logs the elapsed time.
+            OYL stopwatch = new OYL(true);
+            new A.FSZ { OZ = { Html = ESZ.ZZ(3205) } }.ExportToPdf(ESZ.ZZ(3519), null);
+            EPK.BZ(ESZ.ZZ(3568), stopwatch.Elapsed);
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using Com.ValmeRix.Timing.WPF.Misc;
+using Com.ValmeRix.Timing.WPF.Wizard;
+
+using Com.ValmeRix.Timing.Device.WPF.CBPro;
+using Com.ValmeRix.Timing.Device.PTPModule.WPF.Controls;
+using Com.ValmeRix.Timing.Device.PTPModule.Data;
+
+namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.Pages
+{
+    /// <summary>
+    /// Interaction logic for NewDesignIntroPageControl.xaml
+    /// </summary>
+    public partial class NewDesignIntroPageControl : PTPModuleWizardPageControl
+    {
+        public NewDesignIntroPageControl()
+        {
+            InitializeComponent();
+
+            this.Size_Mode_Width = WizardPageSizeMode.Fill_Parent;
+            this.Size_Mode_Height = WizardPageSizeMode.Fill_Parent;
+        }
+
+
+        /// <summary>
+        /// The intro page keeps the user on this step: Previous and Next are disabled and only the
+        /// write-to-board button is enabled.
+        /// </summary>
+        public override void Show(WizardShowPageMode mode)
+        {
+            base.Show(mode);
+
+            Wizard.Set_Header("", null);
+            Wizard[WizardButtonID.Previous_Page] = WizardButtonState.Disabled;
+            Wizard[WizardButtonID.Next_Page] = WizardButtonState.Disabled;
+            Wizard[(Wizard2 as IPartWizardEngine).Write_To_EVB_Button_ID] = WizardButtonState.Enabled;
+
+            // Called on each Show so the intro content reflects the current design.
+            Intro_Control.Init(Design);
+
+        }
+    }
+}

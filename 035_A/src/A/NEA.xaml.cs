@@ -1,0 +1,13 @@
+namespace A
+{
+    public partial class NEA : System.Windows.Controls.UserControl
+    {
+        /// <summary>
+        /// The constructor only loads the markup, which declares no content.
+        /// </summary>
+        public NEA()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,159 @@
+using System.Collections.Generic;
+using System.ComponentModel;
+using Com.ValmeRix.Timing.Device.Si533x.Data;
+using Com.ValmeRix.Timing.Device.Si533x.Misc;
+using Com.ValmeRix.Timing.Device.Data;
+using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.Si533x.Publication;
+using Com.ValmeRix.Timing.WPF.Wizard;
+using Com.ValmeRix.Timing.Device.WPF.CBPro;
+using Com.ValmeRix.Timing.Device.Si533x.IO;
+using Enc_SiPartFamilyWizard = A.QUA;
+
+
+
+namespace A
+{
+    /// <summary>
+    /// Chooses which setup pages appear, and in what order, from the chip variant, the design mode
+    /// and the number of output profiles.
+    /// </summary>
+    class QMA : PartFamilyWizardHelper< Si533xDesign, Si533xAPI, TMA >
+    {
+        internal QMA(IPartWizardEngine< Si533xDesign, Si533xAPI, TMA > engine)
+          : base(engine)
+        {
+        }
+
+
+        protected override IEnumerable< TMA > Intro_Pages
+        {
+            get
+            {
+                yield return TMA.WZ;
+            }
+        }
+
+
+        protected override IEnumerable< TMA > Frequency_Plan_Exempt_Pages
+        {
+            get
+            {
+                yield return TMA.WZ;
+            }
+        }
+
+
+
+        void On_Design_Property_Changed(object sender, PropertyChangedEventArgs e)
+        {
+        }
+
+
+
+        protected override WizardPageControl Create_Page_Control(TMA page_id)
+        {
+            return base.Create_Page_Control(page_id);
+        }
+
+
+
+        /// <summary>
+        /// The pages are collected into a set, so adding one twice has no effect, and the final
+        /// order comes from the base helper rather than from the order of these calls.
+        /// </summary>
+        protected override IEnumerable< WizardPageFlowInfo< TMA > > Peek_Page_Order()
+        {
+            HashSet< TMA > e = new HashSet<TMA>();
+
+            if(Wizard.Wizard_Data.Design_Mode == WizardDesignMode.Part)
+            {
+                e.Add(TMA.WZ);                    // device selection
+            }
+
+            e.Add(TMA.ZZ);   // Design_Name
+
+            if(Design.Part_ID != PartID._3337)
+            {
+                e.Add(TMA.AZ);                       // Output selection
+            }
+
+
+
+            // Variants _3335 and _3336 get only the profile pages, never the reference clock, PLL,
+            // output configuration, review or apply pages added in the else branch.
+            if (Design.Part_ID == PartID._3335 || Design.Part_ID == PartID._3336)
+            {
+                e.Add(TMA.YZ);   // Output Profile summary
+                // With one profile only the summary page shows; two profiles add IZ and three or
+                // more add DZ as well. Zero or a negative count adds neither.
+                if (Design.Config.Misc.Number_Of_Profiles > 1)
+                    e.Add(TMA.IZ);
+                if (Design.Config.Misc.Number_Of_Profiles > 2)
+                    e.Add(TMA.DZ);
+            }
+            else
+            {
+                if (Design.Part_ID != PartID._5341X)
+                    e.Add(TMA.FZ);
+                // Variant _3337 gets the single LZ page in place of the KZ and OZ pair, and it
+                // also skips output selection.
+                if (Design.Part_ID != PartID._3337)
+                { // Analog PLL Settings
+                    e.Add(TMA.KZ); e.Add(TMA.OZ); }
+                else
+                    e.Add(TMA.LZ);   // Clock M divider
+                e.Add(TMA.GZ);   // Output configuration
+                e.Add(TMA.BZ);    // Design review
+                e.Add(TMA.RZ);    // Apply or save changes
+            }
+
+
+
+            return Create_Peek_Page_Order_Via_Show_Page_Hashset(e);
+        }
+
+
+        /// <summary>
+        /// The shortcuts must follow the same variant and profile rules as Peek_Page_Order, or the
+        /// overview would link to pages the wizard does not show.
+        /// </summary>
+        public override IEnumerable< WizardPageShortcut > Define_Dashboard_Shortcuts()
+        {
+            // The label text depends on whether the design supports a design ID.
+            yield return new WizardPageShortcut(TMA.ZZ, Design.Meta.Supports_Design_ID ? Enc_SiPartFamilyWizard.ZZ(17303) : Enc_SiPartFamilyWizard.ZZ(17278), true);
+
+            if(Design.Part_ID != PartID._3337)
+            {
+                yield return new WizardPageShortcut(TMA.AZ, Enc_SiPartFamilyWizard.ZZ(17338), true);                    // Output selection
+            }
+
+            if (Design.Part_ID == PartID._3335 || Design.Part_ID == PartID._3336)
+            {
+                yield return new WizardPageShortcut(TMA.YZ, Enc_SiPartFamilyWizard.ZZ(17385) , true);     // Output Profile summary
+                if (Design.Config.Misc.Number_Of_Profiles > 1)
+                {
+                    yield return new WizardPageShortcut(TMA.IZ, Enc_SiPartFamilyWizard.ZZ(17404) , true);
+                }
+                if (Design.Config.Misc.Number_Of_Profiles > 2)
+                {
+                    yield return new WizardPageShortcut(TMA.DZ, Enc_SiPartFamilyWizard.ZZ(17423) , true);
+                }
+            }
+            else
+            {
+                // Variant _5341X has no FZ shortcut, which matches its missing FZ page.
+                if (Design.Part_ID != PartID._5341X) yield return new WizardPageShortcut(TMA.FZ, Enc_SiPartFamilyWizard.ZZ(17442) , true);                      // XTAL/ Ref Clock Frequency + MHz
+                if (Design.Part_ID != PartID._3337) { yield return new WizardPageShortcut(TMA.KZ, Enc_SiPartFamilyWizard.ZZ(17471) , true); yield return new WizardPageShortcut(TMA.OZ, Enc_SiPartFamilyWizard.ZZ(17496) , true); }      // PLL configuration
+                else yield return new WizardPageShortcut(TMA.LZ, Enc_SiPartFamilyWizard.ZZ(17523) , true);                  // Clock M divider
+                yield return new WizardPageShortcut(TMA.GZ, Enc_SiPartFamilyWizard.ZZ(17570) , true);
+                yield return new WizardPageShortcut(TMA.BZ, Enc_SiPartFamilyWizard.ZZ(17613) , true);
+                yield return new WizardPageShortcut(TMA.RZ, Enc_SiPartFamilyWizard.ZZ(17666) , true);
+            }
+
+
+        }
+
+
+    }
+}

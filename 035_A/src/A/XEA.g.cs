@@ -1,0 +1,71 @@
+#pragma warning disable 1591
+
+namespace A {
+    
+    
+    internal class XEA : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+        
+        internal System.Windows.Controls.Grid layoutRoot;
+
+        internal Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox diagramGroupBox;
+
+        internal A.XCA inputView;
+
+        internal A.NCA outputView;
+
+        internal Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox notesGroupBox;
+
+        private bool _contentLoaded;
+
+        public XEA() {
+            this.InitializeComponent();
+        }
+
+        public void GZ(Com.ValmeRix.Timing.Device.Si533x.Data.Si533xDesign design) {
+            this.inputView.OZ(design);
+            this.outputView.IZ(design);
+        }
+        
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent() {
+            if (this._contentLoaded) return;
+            this._contentLoaded = true;
+            var name = QUA.ZZ(2379);
+            System.Uri resourceLocater = new System.Uri(name, System.UriKind.Relative);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+		}
+        
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        internal System.Delegate _CreateDelegate(System.Type delegateType, string handler) {
+            return System.Delegate.CreateDelegate(delegateType, this, handler);
+        }
+        
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            switch (connectionId) {
+            case 1:
+                this.layoutRoot = ((System.Windows.Controls.Grid)(target));
+                return;
+            case 2:
+                this.diagramGroupBox = ((Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox)(target));
+                return;
+            case 3:
+                this.inputView = ((A.XCA)(target));
+                return;
+            case 4:
+                this.outputView = ((A.NCA)(target));
+                return;
+            case 5:
+                this.notesGroupBox = ((Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox)(target));
+                return;
+            }
+            this._contentLoaded = true;
+        }
+    }
+}
+
+#pragma warning restore 1591

@@ -1,0 +1,20 @@
+using Com.ValmeRix.Timing.Device.Si533x.Data;
+
+namespace A
+{
+    public partial class BHA : System.Windows.Controls.UserControl, CJA
+    {
+        public BHA()
+        {
+            InitializeComponent();
+        }
+
+        public void VF(Si533xDesign design)
+        {
+            // Swaps the QUA.ZZ(1893) token in the run text for the part ID.
+            this.Run_PartID.Text = this.Run_PartID.Text.Replace(QUA.ZZ(1893), design.Part_ID.ToString());
+            this.Design_Control.VF(design);
+            this.Config_Control.OZ(design);
+        }
+    }
+}

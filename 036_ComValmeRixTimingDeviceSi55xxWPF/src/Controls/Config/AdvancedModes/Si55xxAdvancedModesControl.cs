@@ -1,0 +1,42 @@
+using System.Windows.Controls;
+using Com.ValmeRix.Timing.Device.Si55xx.Data;
+using Com.ValmeRix.Timing.WPF.Controls;
+using Com.ValmeRix.Timing.WPF.Misc;
+
+namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.AdvancedModes
+   {
+   public partial class Si55xxAdvancedModesControl:UserControl
+      {
+      #region Design
+
+      private Si55xxDesign DA;
+
+      #endregion
+
+      #region Constructors
+
+      public Si55xxAdvancedModesControl()
+         {
+         InitializeComponent();
+         }
+
+      #endregion
+
+      public void Bind(Si55xxDesign design)
+         {
+         DA = design;
+
+         // Binds the checkbox to Topology.Enable_Anti_PTP.
+         Anti_PTP.Bind(DA.Config.Topology, "Enable_Anti_PTP");
+
+         Update_UI_State();
+         }
+
+      private void Update_UI_State()
+         {
+         // Evaluated only at Bind, so a later change to Anti_PTP_Supported does not update the
+         // checkbox until Bind runs again.
+         Anti_PTP.IsEnabled = DA.Config.Topology.Anti_PTP_Supported;
+         }
+      }
+   }

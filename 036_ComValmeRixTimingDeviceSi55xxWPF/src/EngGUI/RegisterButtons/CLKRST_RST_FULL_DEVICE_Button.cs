@@ -1,0 +1,13 @@
+namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.RegisterButtons
+{
+  /// <summary>
+  /// Button that writes the CLKRST_RST_FULL_DEVICE field; Setting_Name must match the enum name.
+  /// </summary>
+  public class CLKRST_RST_FULL_DEVICE_Button : Device.WPF.EngGUI.Controls.WriteRegisterBitButton
+  {
+    public CLKRST_RST_FULL_DEVICE_Button() {
+      Setting_Name = Si5500Field.CLKRST_RST_FULL_DEVICE.ToString();
+      Description = Strings.ZNhPPdyeauOs;
+    }
+  }
+}

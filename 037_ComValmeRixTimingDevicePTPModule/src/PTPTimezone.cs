@@ -1,0 +1,15 @@
+using System;
+
+namespace Com.ValmeRix.Timing.Device.PTPModule.Data
+{
+    [Serializable]
+    public enum PTPTimezone
+    {
+        /// <summary>
+        /// Timezone handling choice.
+        /// </summary>
+        None,
+        TZ,
+        DST
+    }
+}

@@ -1,0 +1,8 @@
+namespace A
+{
+    /// <summary>
+    /// AKA
+    /// </summary>
+    internal partial class AKA {
+    }
+}

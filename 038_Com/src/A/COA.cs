@@ -1,0 +1,14 @@
+using Com.ValmeRix.Timing.Device.WPF.Controls;
+
+namespace A
+{
+  /// <summary>
+  /// Output mode control; adds nothing to its base.
+  /// </summary>
+  public class COA : ClockOutputConfigModeControl
+  {
+    public COA()
+    {
+    }
+  }
+}

@@ -1,0 +1,40 @@
+using Com.ValmeRix.Timing.Device.Si5332.Data;
+using Com.ValmeRix.Timing.Misc;
+using DevExpress.Xpf.Bars;
+using DevExpress.Xpf.Editors;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Media.Media3D;
+
+namespace A
+{
+  /// <summary>
+  /// Creates its EGA child on the first VZ call and adds it once; later calls only reconfigure that
+  /// same child.
+  /// </summary>
+  public class HOA : Grid, SFA
+  {
+    SFA TabC;
+
+    public HOA()
+    {
+    }
+
+    public void VZ(Si5332Design design)
+    {
+      if (TabC == null)
+      {
+        TabC = new EGA();
+        TabC.VZ(design);
+        // The cast to Control throws if the SFA instance is not a Control.
+        this.Children.Add((Control)TabC);
+      }
+      else
+      {
+        TabC.VZ(design);
+      }
+    }
+
+
+  }
+}

@@ -1,0 +1,151 @@
+#pragma warning disable 1591
+
+namespace A {
+    
+    
+    /// <summary>
+    /// POA_XGA
+    /// </summary>
+    public partial class POA : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+        internal System.Windows.Controls.Grid mainGrid;
+        internal System.Windows.Controls.Grid inputGrid;
+        internal System.Windows.Controls.ColumnDefinition column0;
+        internal System.Windows.Controls.ColumnDefinition column1;
+        internal System.Windows.Controls.ColumnDefinition column2;
+        internal System.Windows.Controls.ColumnDefinition column3;
+        internal System.Windows.Controls.ColumnDefinition column4;
+        internal System.Windows.Controls.ColumnDefinition column5;
+        internal System.Windows.Controls.ColumnDefinition column6;
+        internal System.Windows.Controls.ColumnDefinition column7;
+        internal System.Windows.Controls.ColumnDefinition column8;
+        internal Com.ValmeRix.Timing.WPF.Controls.HelpTooltipControl frequencyRangeHelp;
+        internal System.Windows.Controls.Label label1;
+        internal MRA clockInputModeControl;
+        internal QRA xtalControl;
+        internal UOA inputFrequencyControl;
+        internal System.Windows.Controls.Label label2;
+        internal System.Windows.Controls.Label label3;
+        internal DRA settingsControl1;
+        internal JRA settingsControl2;
+        internal UOA frequencyControl2;
+        internal URA ballCountControl;
+        internal URA ballCountNAControl;
+        internal System.Windows.Documents.Run partInfoRun;
+        internal System.Windows.Documents.Run inputLineTitleRun;
+        internal HBA designInfoControl;
+        private bool _contentLoaded;
+        /// <summary>
+        /// InitializeComponent
+        /// </summary>
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        public void InitializeComponent() {
+            if (_contentLoaded) {
+                return;
+            }
+            _contentLoaded = true;
+            System.Uri resourceLocater = new System.Uri("/Com.ValmeRix.Timing.Device.Si5332.WPF;component/poa_xga.xaml", System.UriKind.Relative);
+            
+            #line 1 "..\..\poa_xga.xaml"
+            System.Windows.Application.LoadComponent(this, resourceLocater);
+            
+            #line default
+            #line hidden
+        }
+        
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        internal System.Delegate _CreateDelegate(System.Type delegateType, string handler) {
+            return System.Delegate.CreateDelegate(delegateType, this, handler);
+        }
+        
+        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
+        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
+            switch (connectionId) {
+            case 1:
+            this.mainGrid = ((System.Windows.Controls.Grid)(target));
+            return;
+            case 2:
+            this.inputGrid = ((System.Windows.Controls.Grid)(target));
+            return;
+            case 3:
+            this.column0 = ((System.Windows.Controls.ColumnDefinition)(target));
+            return;
+            case 4:
+            this.column1 = ((System.Windows.Controls.ColumnDefinition)(target));
+            return;
+            case 5:
+            this.column2 = ((System.Windows.Controls.ColumnDefinition)(target));
+            return;
+            case 6:
+            this.column3 = ((System.Windows.Controls.ColumnDefinition)(target));
+            return;
+            case 7:
+            this.column4 = ((System.Windows.Controls.ColumnDefinition)(target));
+            return;
+            case 8:
+            this.column5 = ((System.Windows.Controls.ColumnDefinition)(target));
+            return;
+            case 9:
+            this.column6 = ((System.Windows.Controls.ColumnDefinition)(target));
+            return;
+            case 10:
+            this.column7 = ((System.Windows.Controls.ColumnDefinition)(target));
+            return;
+            case 11:
+            this.column8 = ((System.Windows.Controls.ColumnDefinition)(target));
+            return;
+            case 12:
+            this.frequencyRangeHelp = ((Com.ValmeRix.Timing.WPF.Controls.HelpTooltipControl)(target));
+            return;
+            case 13:
+            this.label1 = ((System.Windows.Controls.Label)(target));
+            return;
+            case 14:
+            this.clockInputModeControl = ((MRA)(target));
+            return;
+            case 15:
+            this.xtalControl = ((QRA)(target));
+            return;
+            case 16:
+            this.inputFrequencyControl = ((UOA)(target));
+            return;
+            case 17:
+            this.label2 = ((System.Windows.Controls.Label)(target));
+            return;
+            case 18:
+            this.label3 = ((System.Windows.Controls.Label)(target));
+            return;
+            case 19:
+            this.settingsControl1 = ((DRA)(target));
+            return;
+            case 20:
+            this.settingsControl2 = ((JRA)(target));
+            return;
+            case 21:
+            this.frequencyControl2 = ((UOA)(target));
+            return;
+            case 22:
+            this.ballCountControl = ((URA)(target));
+            return;
+            case 23:
+            this.ballCountNAControl = ((URA)(target));
+            return;
+            case 24:
+            this.partInfoRun = ((System.Windows.Documents.Run)(target));
+            return;
+            case 25:
+            this.inputLineTitleRun = ((System.Windows.Documents.Run)(target));
+            return;
+            case 26:
+            this.designInfoControl = ((HBA)(target));
+            return;
+            }
+            this._contentLoaded = true;
+        }
+    }
+}
+
+#pragma warning restore 1591

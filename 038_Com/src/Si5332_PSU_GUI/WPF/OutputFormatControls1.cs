@@ -1,0 +1,2 @@
+namespace Si5332_PSU_GUI.WPF {
+}
