@@ -1,0 +1,70 @@
+using System;
+
+namespace A
+{
+	/// <summary>
+	/// Marks an assembly or a type as exported: Serialization_Helper.Find_Exported_Types takes it
+	/// into the serializer's known types.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
+	public class VM : Attribute
+	{
+	}
+
+	/// <summary>
+	/// Display text of a member or type (ZG.GetText).
+	/// </summary>
+	[AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
+	public class XM : Attribute
+	{
+		public string Text { get; protected set; }
+
+		public XM(string text)
+		{
+			Text = text;
+		}
+	}
+
+	/// <summary>Tooltip text (ZG.GetTooltip).</summary>
+	public class KT : XM
+	{
+		public KT(string text) : base(text) { }
+	}
+
+	/// <summary>Label text (ZG.GetTypeAttributeLabel).</summary>
+	public class AT : XM
+	{
+		public AT(string text) : base(text) { }
+	}
+
+	/// <summary>English text (ZG.GetEnglishLanguge).</summary>
+	public class HT : XM
+	{
+		public HT(string text) : base(text) { }
+	}
+
+	/// <summary>Which attribute text ZG.ToText reads: E the text, H the tooltip, K the label.</summary>
+	public enum TK
+	{
+		E,
+		H,
+		K,
+	}
+
+	/// <summary>
+	/// Description of a command-line option, shown in the help.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = false)]
+	public class CP : XM
+	{
+		public CP(string description) : base(description) { }
+	}
+
+	/// <summary>
+	/// Marks a command-line option as a switch: it takes no value.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Property, AllowMultiple = false)]
+	public class QP : Attribute
+	{
+	}
+}

@@ -1,0 +1,76 @@
+using System;
+using Com.ValmeRix.Timing.Logging;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>
+    /// The program's diagnostic log: each call formats its message and writes it, with its level,
+    /// to the trace listeners and to Message_Logged. The short names are the same calls.
+    /// </summary>
+    public class Log
+    {
+        public const string NULL_STRING = "";
+
+        public static event EventHandler<Log_Message_Args> Message_Logged;
+
+        public class Log_Message_Args : EventArgs
+        {
+            public DateTime Timestamp;
+            public LogLevel Level;
+            public string Message;
+        }
+
+        protected Log() { }
+
+        static string Format(string format, object[] args)
+        {
+            if (format == null)
+                return "";
+            return args == null || args.Length == 0 ? format : string.Format(format, args);
+        }
+
+        static string Format(Exception ex, string format, object[] args)
+        {
+            string text = Format(format, args);
+            return ex == null ? text : (text.Length > 0 ? text + ": " : "") + ex.GetType().Name + ": " + ex.Message;
+        }
+
+        public static void Write(LogLevel level, string message)
+        {
+            System.Diagnostics.Trace.WriteLine(message, level.ToString());
+            Message_Logged?.Invoke(null, new Log_Message_Args { Timestamp = DateTime.Now, Level = level, Message = message });
+        }
+
+        public static void Flush() { System.Diagnostics.Trace.Flush(); }
+
+        public static void L(LogLevel level, string format, params object[] args) { Write(level, Format(format, args)); }
+
+        public static void Debug(string format, params object[] args) { L(LogLevel.Debug, format, args); }
+        public static void Info(string format, params object[] args) { L(LogLevel.Info, format, args); }
+        public static void Warning(string format, params object[] args) { L(LogLevel.Warning, format, args); }
+        public static void Error(string format, params object[] args) { L(LogLevel.Error, format, args); }
+        public static void Error(Exception ex, string format, params object[] args) { Write(LogLevel.Error, Format(ex, format, args)); }
+
+        // The same calls under the other names used by callers
+        public static void Trace(string format, params object[] args) { Debug(format, args); }
+        public static void d(string format, params object[] args) { Debug(format, args); }
+        public static void BREAKPOINT(string format, params object[] args) { Debug(format, args); }
+        public static void I(string format, params object[] args) { Info(format, args); }
+        public static void O(string format, params object[] args) { Info(format, args); }
+        public static void it(string format, params object[] args) { Info(format, args); }
+        public static void Write(string format, params object[] args) { Info(format, args); }
+        public static void WriteLine(string format, params object[] args) { Info(format, args); }
+        public static void Write_Line(string format, params object[] args) { Info(format, args); }
+        public static void Message(string format, params object[] args) { Info(format, args); }
+        public static void Event(string format, params object[] args) { Info(format, args); }
+        public static void Diagnostic_Event(string format, params object[] args) { Info(format, args); }
+        public static void Progress(string format, params object[] args) { Info(format, args); }
+        public static void WARN(string format, params object[] args) { Warning(format, args); }
+        public static void F(string format, params object[] args) { Error(format, args); }
+        public static void F(Exception ex) { Error(ex, null); }
+        public static void P(Exception ex, string format, params object[] args) { Error(ex, format, args); }
+        public static void Err(Exception ex, string format, params object[] args) { Error(ex, format, args); }
+        public static void ERR(Exception ex, string format, params object[] args) { Error(ex, format, args); }
+        public static void Exception(Exception ex, string format, params object[] args) { Error(ex, format, args); }
+    }
+}

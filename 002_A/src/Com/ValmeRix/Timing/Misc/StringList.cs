@@ -1,0 +1,31 @@
+using System;
+using System.Collections.Generic;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>
+    /// A list of lines; ToString joins them with new lines.
+    /// </summary>
+    [Serializable]
+    public class StringList : List<string>
+    {
+        public StringList() { }
+        public StringList(params string[] items) : base(items ?? new string[0]) { }
+        public StringList(IEnumerable<string> items) : base(items) { }
+
+        public void AddFormat(string format, params object[] args)
+        {
+            Add(args == null || args.Length == 0 ? format : string.Format(format, args));
+        }
+
+        public string Join(string separator)
+        {
+            return string.Join(separator, this);
+        }
+
+        public override string ToString()
+        {
+            return Join(Environment.NewLine);
+        }
+    }
+}
