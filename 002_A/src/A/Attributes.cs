@@ -68,3 +68,42 @@ namespace A
 	{
 	}
 }
+
+namespace A
+{
+	/// <summary>First value label of an enum value (ReflectionHelper.ValueLabel1).</summary>
+	public class DFL : XM
+	{
+		public DFL(string text) : base(text) { }
+	}
+
+	/// <summary>Second value label of an enum value (ReflectionHelper.ValueLabel2).</summary>
+	public class IFL : XM
+	{
+		public IFL(string text) : base(text) { }
+	}
+
+	/// <summary>Order in which a divider range is walked: E counts up from the smallest divider, H the other way.</summary>
+	public enum YT
+	{
+		E,
+		H,
+	}
+
+	/// <summary>
+	/// A common divisor of fractions with the two limits it is checked against (WC.SX).
+	/// </summary>
+	public class HK
+	{
+		public Com.ValmeRix.Timing.Misc.RationalFraction Divisor;
+		public Com.ValmeRix.Timing.Misc.RationalFraction Max_More_One;
+		public Com.ValmeRix.Timing.Misc.RationalFraction Max_Less_One;
+
+		public HK(Com.ValmeRix.Timing.Misc.RationalFraction divisor, Com.ValmeRix.Timing.Misc.RationalFraction maxMoreOne, Com.ValmeRix.Timing.Misc.RationalFraction maxLessOne)
+		{
+			Divisor = divisor;
+			Max_More_One = maxMoreOne;
+			Max_Less_One = maxLessOne;
+		}
+	}
+}

@@ -110,6 +110,7 @@ namespace Com.ValmeRix.Timing.Misc
     ASCIIDump = 4,
     MultiLine = 5,
     CoderCommaSeparatedList = 6,
+    None = 7,
     }
 
   [Serializable]

@@ -47,5 +47,18 @@ namespace A {
             // Interning makes repeated lookups of one offset share a single string instance.
             return string.Intern (s);
         }
+
+        /// <summary>
+        /// The same lookup under the name that other files call it by.
+        /// </summary>
+        internal static string ZZ(int E) {
+            return H (E);
+        }
+    }
+
+    /// <summary>
+    /// The base library's string table under the name its files use; LN reads it.
+    /// </summary>
+    internal class IIL : LN {
     }
 }

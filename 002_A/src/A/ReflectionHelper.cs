@@ -764,14 +764,14 @@ namespace A
                 : Enumerable.Empty<TAttribute>();
         }
 
-        public static string LabelText<TAttribute>(object value) where TAttribute : YT
+        public static string LabelText<TAttribute>(object value) where TAttribute : XM
         {
             ///<summary>
             ///    Give back the text of the label attribute of the given type on the given enum value, or null if there is none.
             ///<summary>
 
-            YT attribute;
-            attribute = (YT)EnumValueAttribute<TAttribute>(value);
+            XM attribute;
+            attribute = (XM)EnumValueAttribute<TAttribute>(value);
             return attribute != null
                 ? attribute.Text
                 : null;
@@ -793,7 +793,7 @@ namespace A
 
         public static string DisplayName(this object value)
         {
-            return LabelText<YT>(value);
+            return LabelText<XM>(value);
         }
 
         public static string DisplayText(DisplayLabelAttributeSource source, object value)

@@ -50,5 +50,22 @@ namespace A {
             // Interned, so repeated lookups of one offset return the same instance.
             return string.Intern(str);
         }
+
+        /// <summary>
+        /// The same lookup under the name that other files call it by.
+        /// </summary>
+        internal static String ZZ(int offset) {
+            return Get(offset);
+        }
+
+        internal static String GetString(int offset) {
+            return Get(offset);
+        }
+    }
+
+    /// <summary>
+    /// The string table under the name 021's files use; StringTable reads it.
+    /// </summary>
+    internal class UPL : StringTable {
     }
 }

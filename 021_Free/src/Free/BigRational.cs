@@ -221,5 +221,12 @@ namespace Free
 		public static explicit operator BigInteger(BigRational value) { return value.GetWholePart(); }
 		public static explicit operator long(BigRational value) { return (long)value.GetWholePart(); }
 		public static explicit operator int(BigRational value) { return (int)value.GetWholePart(); }
+		public static explicit operator ulong(BigRational value) { return (ulong)value.GetWholePart(); }
+		public static explicit operator uint(BigRational value) { return (uint)value.GetWholePart(); }
+		public static explicit operator ushort(BigRational value) { return (ushort)value.GetWholePart(); }
+		public static explicit operator short(BigRational value) { return (short)value.GetWholePart(); }
+		public static explicit operator byte(BigRational value) { return (byte)value.GetWholePart(); }
+		public static explicit operator sbyte(BigRational value) { return (sbyte)value.GetWholePart(); }
+		public static explicit operator float(BigRational value) { return (float)(double)value; }
 	}
 }

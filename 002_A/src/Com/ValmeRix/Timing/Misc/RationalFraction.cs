@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Misc
     /// <summary>
     /// RationalFraction wraps BigRational - the main difference is XML serialization
     /// </summary>
-    public class RationalFraction : ICloneable, IDotNetCloneable< RationalFraction >, IComparable< RationalFraction >, IComparable, IXmlSerializable
+    public partial class RationalFraction : ICloneable, IDotNetCloneable< RationalFraction >, IComparable< RationalFraction >, IComparable, IXmlSerializable
     {
         /// <summary>
         /// Default number of fraction digits used by the presentation when no length is specified

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>The number format RationalFraction writes decimals in (the current culture's).</summary>
+    public static class NumberFormat
+    {
+        public static string DecimalSeparator { get { return CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator; } }
+    }
+
+    public static class NumberParser
+    {
+        /// <summary>The number written in value (invariant culture), or null when it is none.</summary>
+        public static double? GetDecimalValueFromString(string value)
+        {
+            double d;
+            if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out d))
+                return d;
+            return null;
+        }
+
+        /// <summary>True for a whole number that a BigInteger holds exactly.</summary>
+        public static bool ValueIsCanonicable(double value)
+        {
+            return !double.IsNaN(value) && !double.IsInfinity(value) && Math.Floor(value) == value;
+        }
+    }
+
+    public static class ByteUtils
+    {
+        public static string ToHexString(byte[] bytes)
+        {
+            StringBuilder sb = new StringBuilder(bytes.Length * 2);
+            foreach (byte b in bytes)
+                sb.Append(b.ToString("X2"));
+            return sb.ToString();
+        }
+    }
+
+    public static class Math2
+    {
+        public static double Round(double value, int digits) { return Math.Round(value, digits); }
+    }
+
+    public static class String3
+    {
+        public static string Repeat(string text, int count)
+        {
+            return count <= 0 ? "" : new StringBuilder(text.Length * count).Insert(0, text, count).ToString();
+        }
+
+        public static string Join(this IEnumerable<string> items, string separator)
+        {
+            return string.Join(separator, items);
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using A;
+using Free;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Numerics;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>
+    /// The number helpers under the names that RationalFraction uses; the work is done by WC.
+    /// </summary>
+    public static class NumberUtils
+    {
+        /// <summary>Which end of a range of numbers a search prefers.</summary>
+        public enum NumberFlavor
+        {
+            Small,
+            Large,
+        }
+
+        /// <summary>
+        /// The decimal digits of a fraction below one; Overflow counts the expansions cut short at
+        /// the digit limit.
+        /// </summary>
+        public class CanonicalForm
+        {
+            public readonly WC.OC Form;
+            public CanonicalForm(WC.OC form) { Form = form; }
+            public string Digits { get { return Form.H; } }
+            public int Overflow { get { return Form.U ? 1 : 0; } }
+            public bool InfinitePresentation { get { return Form.L; } }
+            public override string ToString() { return Form.ToString(); }
+        }
+
+        public static bool IsValid(double value)
+        {
+            return !double.IsNaN(value) && !double.IsInfinity(value);
+        }
+
+        public static CanonicalForm Canonicalize(BigRational value, int maxDigits, bool detectPeriodic)
+        {
+            return new CanonicalForm(WC.HX(value, maxDigits, detectPeriodic));
+        }
+
+        public static CanonicalForm Canonicalize(BigInteger numerator, BigInteger denominator, int maxDigits, bool detectPeriodic)
+        {
+            return new CanonicalForm(WC.HX(numerator, denominator, maxDigits, detectPeriodic));
+        }
+
+        public static RationalFraction LCM(IList values)
+        {
+            return new RationalFraction(WC.LCM(values));
+        }
+
+        public static RationalFraction FindLCM(RationalFraction first, RationalFraction second)
+        {
+            return WC.LCM(first, second);
+        }
+
+        public static RationalFraction FindLCM(IList<RationalFraction> values)
+        {
+            RationalFraction result = values[0];
+            for (int i = 1; i < values.Count; i++)
+                result = WC.LCM(result, values[i]);
+            return result;
+        }
+
+        public static ulong Max_Unsigned_Value(int bits)
+        {
+            return bits >= 64 ? ulong.MaxValue : (1UL << bits) - 1;
+        }
+    }
+}

@@ -1,0 +1,98 @@
+using System;
+using System.Numerics;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>
+    /// The short names under which the parts call RationalFraction's operators and conversions;
+    /// each forwards to the operator or method of RationalFraction.cs. Arguments of the number
+    /// types reach them through RationalFraction's implicit conversions.
+    /// </summary>
+    public partial class RationalFraction
+    {
+        /// <summary>
+        /// The result of an explicit conversion, which callers cast or assign to the number type
+        /// they need.
+        /// </summary>
+        public struct Converted
+        {
+            readonly RationalFraction value;
+            public Converted(RationalFraction value) { this.value = value; }
+            public static implicit operator double(Converted c) { return (double)c.value; }
+            public static implicit operator double?(Converted c) { return (double?)c.value; }
+            public static implicit operator float(Converted c) { return (float)c.value; }
+            public static implicit operator decimal(Converted c) { return (decimal)c.value; }
+            public static implicit operator long(Converted c) { return (long)c.value; }
+            public static implicit operator ulong(Converted c) { return (ulong)c.value; }
+            public static implicit operator int(Converted c) { return (int)c.value; }
+            public static implicit operator uint(Converted c) { return (uint)c.value; }
+            public static implicit operator short(Converted c) { return (short)c.value; }
+            public static implicit operator ushort(Converted c) { return (ushort)c.value; }
+            public static implicit operator byte(Converted c) { return (byte)c.value; }
+            public static implicit operator sbyte(Converted c) { return (sbyte)c.value; }
+            public static implicit operator BigInteger(Converted c) { return (BigInteger)c.value; }
+        }
+
+        // Conversions
+        public static RationalFraction OA(RationalFraction value) { return value; }
+        public static RationalFraction GX(RationalFraction value) { return value; }
+        public static RationalFraction Of(RationalFraction value) { return value; }
+        public static Converted GA(RationalFraction value) { return new Converted(value); }
+        public static Converted ZX(RationalFraction value) { return new Converted(value); }
+
+        // Arithmetic
+        public static RationalFraction UZ(RationalFraction a, RationalFraction b) { return a + b; }
+        public static RationalFraction KX(RationalFraction a, RationalFraction b) { return a + b; }
+        public static RationalFraction PZ(RationalFraction a, RationalFraction b) { return a - b; }
+        public static RationalFraction YX(RationalFraction a, RationalFraction b) { return a - b; }
+        public static RationalFraction MZ(RationalFraction a, RationalFraction b) { return a * b; }
+        public static RationalFraction QA(RationalFraction a, RationalFraction b) { return a * b; }
+        public static RationalFraction AX(RationalFraction a, RationalFraction b) { return a * b; }
+        public static RationalFraction HZ(RationalFraction a, RationalFraction b) { return a / b; }
+        public static RationalFraction EX(RationalFraction a, RationalFraction b) { return a / b; }
+        public static RationalFraction CZ(RationalFraction a, RationalFraction b) { return a % b; }
+        public static RationalFraction HX(RationalFraction a, RationalFraction b) { return a % b; }
+        public static RationalFraction AM(RationalFraction a, RationalFraction b) { return Pow(a, b); }
+        public static RationalFraction XZ(RationalFraction a) { return -a; }
+        public static RationalFraction QX(RationalFraction a) { return -a; }
+        public static RationalFraction BA(RationalFraction a) { return Abs(a); }
+        public static RationalFraction NX(RationalFraction a) { return Abs(a); }
+        public static RationalFraction CA(RationalFraction a, RationalFraction b) { return Min(a, b); }
+        public static RationalFraction HF(RationalFraction a, RationalFraction b) { return Min(a, b); }
+        public static RationalFraction HA(RationalFraction a, RationalFraction b) { return Max(a, b); }
+        public static RationalFraction GCD(RationalFraction a, RationalFraction b) { return A.WC.P(a, b); }
+
+        // Comparisons
+        public static bool KA(RationalFraction a, RationalFraction b) { return a == b; }
+        public static bool VX(RationalFraction a, RationalFraction b) { return a == b; }
+        public static bool EQ(RationalFraction a, RationalFraction b) { return a == b; }
+        public static bool SF(RationalFraction a, RationalFraction b) { return a == b; }
+        public static bool LA(RationalFraction a, RationalFraction b) { return a != b; }
+        public static bool BX(RationalFraction a, RationalFraction b) { return a != b; }
+        public static bool NEQ(RationalFraction a, RationalFraction b) { return a != b; }
+        public static bool WA(RationalFraction a, RationalFraction b) { return a < b; }
+        public static bool TX(RationalFraction a, RationalFraction b) { return a < b; }
+        public static bool LT(RationalFraction a, RationalFraction b) { return a < b; }
+        public static bool ZA(RationalFraction a, RationalFraction b) { return a <= b; }
+        public static bool JX(RationalFraction a, RationalFraction b) { return a <= b; }
+        public static bool FA(RationalFraction a, RationalFraction b) { return a > b; }
+        public static bool OX(RationalFraction a, RationalFraction b) { return a > b; }
+        public static bool GT(RationalFraction a, RationalFraction b) { return a > b; }
+        public static bool AA(RationalFraction a, RationalFraction b) { return a >= b; }
+        public static bool CX(RationalFraction a, RationalFraction b) { return a >= b; }
+
+        // Readable names used by HKL and the parts
+        public static RationalFraction Create(RationalFraction value) { return value; }
+        public static RationalFraction DivideBy(RationalFraction a, RationalFraction b) { return a / b; }
+        public static Converted GetValue(RationalFraction value) { return new Converted(value); }
+        public static bool IsNegative(RationalFraction value, RationalFraction zero) { return value < zero; }
+
+        // Instance names
+        public RationalFraction QZ() { return Floor(); }
+        public RationalFraction W() { return Floor(); }
+        public RationalFraction SX() { return Ceil(); }
+        public bool F() { return IsWholeNumber(); }
+        public string DM(int remainderLength, bool localize) { return GetRemainderAfterDot(remainderLength, localize); }
+        public string ToNString(int remainderLength, bool localize) { return GetRemainderAfterDot(remainderLength, localize); }
+    }
+}
