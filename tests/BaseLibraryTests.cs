@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Numerics;
+using A;
+using Com.ValmeRix.Timing.Misc;
 using Free.Misc;
 using Xunit;
 
@@ -6,6 +10,90 @@ namespace Tests
 {
 	public class BaseLibraryTests
 	{
+		// D4 rational arithmetic
+
+		[Fact]
+		public void Rational_arithmetic_stays_exact()
+		{
+			RationalFraction third = new RationalFraction(1, 3);
+			RationalFraction sixth = new RationalFraction(1, 6);
+			Assert.Equal("1/2", (third + sixth).ToFractionString());
+			Assert.Equal("4/9", RationalFraction.Pow(new RationalFraction(2, 3), 2).ToFractionString());
+			Assert.Equal("7/2", new RationalFraction("3.5").ToFractionString());
+			Assert.Equal("-7/2", new RationalFraction("-3.5").ToFractionString());
+			Assert.Equal("2500/1", new RationalFraction("2.5 k").ToFractionString());
+			Assert.Equal("3 1/2", new RationalFraction(7, 2).ToMixedString());
+			Assert.True(new RationalFraction(7, 2) > 3.4);
+			// The short names the parts call are the same operators
+			Assert.Equal(third + sixth, RationalFraction.UZ(third, sixth));
+			Assert.Equal(3.5, (double)RationalFraction.GA(new RationalFraction(7, 2)));
+		}
+
+		[Fact]
+		public void Rational_division_with_remainder_and_rounding()
+		{
+			var r = RationalFraction.DivRem(new RationalFraction(7, 2), new RationalFraction(1));
+			Assert.Equal("3/1", r.quotinent.ToFractionString());
+			Assert.Equal("1/2", r.remainder.ToFractionString());
+			Assert.Equal("3/1", new RationalFraction(10, 3).Floor().ToFractionString());
+			Assert.Equal("4/1", new RationalFraction(10, 3).Ceil().ToFractionString());
+		}
+
+		[Fact]
+		public void Rational_rejects_zero_denominator_bad_text_and_unfit_normalization()
+		{
+			Assert.Throws<DivideByZeroException>(() => new RationalFraction(1, 0));
+			Assert.Throws<FormattedException>(() => new RationalFraction("three"));
+			// 1000/3 cannot be brought within 8-bit numerator and denominator
+			Assert.Throws<FormattedException>(() => RationalFraction.Normalize(new RationalFraction(1000, 3), (byte)8, (byte)8));
+			Assert.Throws<Exception>(() => RationalFraction.Pow(new RationalFraction(2), new RationalFraction(1, 2)));
+		}
+
+		// D4 text and table output
+
+		[Fact]
+		public void Text_output_joins_lines_per_format_and_renders_bars()
+		{
+			var lines = new List<string> { "A", "B" };
+			Assert.Equal("<p>\tA<br />" + Environment.NewLine + "\tB", TextFunctions.JoinLines(LineOutputFormat.HTML, lines));
+			Assert.Equal(">>\tA" + Environment.NewLine + ">>\tB", TextFunctions.JoinLines(LineOutputFormat.Text, lines));
+			Assert.Equal("2 Bytes", TextFunctions.Pluralize(2, "Byte", true));
+			Assert.Equal("1 Byte", TextFunctions.Pluralize(1, "Byte", true));
+			Assert.Throws<System.ArgumentException>(() => TextFunctions.RenderBar(new TextFunctions.BarOptions { Minimum = 1, Maximum = 0 }));
+		}
+
+		[Fact]
+		public void Table_rows_pack_and_parse_back()
+		{
+			string line = CsvWriter.PackLine(';', new object[] { "Address", 16, null, "Value" });
+			Assert.Equal("Address;16;;Value", line);
+			Assert.Equal(new[] { "Address", "16", "", "Value" }, CsvReader.ParseLine(';', line));
+		}
+
+		// D4 hex files
+
+		[Fact]
+		public void Hex_data_compares_by_checksum()
+		{
+			Hex_Data data = new Hex_Data();
+			data.Add(0x10, new byte[] { 0x01, 0x02, 0x03, 0x04 });
+			Assert.Equal((byte?)0x03, data.Get(0x12));
+			Assert.Null(data.Get(0x14));
+
+			Hex_Data copy = data.Clone();
+			Assert.Equal(data.Get_MD5_Checksum(), copy.Get_MD5_Checksum());
+			// A change in the last byte of a block counts too
+			copy.Set(0x13, 0xFF);
+			Assert.NotEqual(data.Get_MD5_Checksum(), copy.Get_MD5_Checksum());
+			Assert.Equal((ulong)(1 + 2 + 3 + 0xFF), copy.Get_Checksum(0));
+		}
+
+		[Fact]
+		public void Hex_data_refuses_to_save_nothing()
+		{
+			Assert.Throws<Exception>(() => new Hex_Data().To_String(Hex_Data.Format.IntelHex));
+		}
+
 		[Fact]
 		public void Factor_gives_prime_factors_in_order_with_repeats()
 		{

@@ -638,16 +638,15 @@ namespace A
             List<byte> L = new List<byte>();
             foreach (Block B in Data)
             {
-                // The loop uses a strict less-than, so the byte at Ending_Address is not hashed.
-                // Each present byte contributes its 4-byte address (BitConverter, machine byte
-                // order) followed by the value, so the same bytes at different addresses hash
-                // differently.
-                for (uint k = B.Starting_Address; k < B.Ending_Address; k++)
+                // Each present byte, up to and including Ending_Address, contributes its 4-byte
+                // address (BitConverter, machine byte order) followed by the value, so the same
+                // bytes at different addresses hash differently.
+                for (ulong k = B.Starting_Address; k <= B.Ending_Address; k++)
                 {
-                    var value = B.Get(k);
+                    var value = B.Get((uint)k);
                     if (value != null)
                     {
-                        L.AddRange(BitConverter.GetBytes(k));
+                        L.AddRange(BitConverter.GetBytes((uint)k));
                         L.Add((Byte)value);
                     }
                 }

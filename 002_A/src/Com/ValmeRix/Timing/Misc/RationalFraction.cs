@@ -1267,12 +1267,11 @@ namespace Com.ValmeRix.Timing.Misc
             if (match.Success)
             {
                 // parse and prepare the values
-                string decimalPointString = match.Result( "${1}" );
-                t1 = match.Result( "${2}" );
-                // The first pattern's group 1 holds only the integer, so this re-match on it
-                // normally fails and the integer branch below handles it; group 2 captured into t1
-                // is then what gets checked as a prefix name.
-                match = Regex.Match( decimalPointString, @"^((?<1>-?\d+)\.(?<2>\d+))$" );
+                // The number is the integer (group 1) with the digits after the point (group 2);
+                // group 4 is the optional metric prefix name.
+                string decimalPointString = match.Groups[ 2 ].Length > 0 ? match.Result( "${1}.${2}" ) : match.Result( "${1}" );
+                t1 = match.Result( "${4}" );
+                match = Regex.Match( decimalPointString, @"^((?<1>-?\d+)\.(?<2>\d+))$", RegexOptions.ExplicitCapture );
                 if (match.Success)
                 {
                     BigInteger whole = ( match.Result( "${1}" ) == "" ) ? ( new BigInteger( 0 ) ) : BigInteger.Parse( match.Result( "${1}" ) );
