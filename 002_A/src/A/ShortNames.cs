@@ -174,18 +174,6 @@ namespace A
 		}
 	}
 
-	/// <summary>Array helpers under their short names.</summary>
-	public static class VT
-	{
-		/// <summary>A reversed copy.</summary>
-		public static T[] U<T>(IEnumerable<T> items)
-		{
-			T[] copy = System.Linq.Enumerable.ToArray(items);
-			Array.Reverse(copy);
-			return copy;
-		}
-	}
-
 	public static partial class QB
 	{
 		public static void TA(string text, string path) { System.IO.File.WriteAllText(path, text); }
@@ -198,31 +186,10 @@ namespace A
 		public static byte[] LX(ushort value) { return BasicTypeEx.UInt16ToBytes(value); }
 	}
 
-	/// <summary>FileX under the short name its callers use.</summary>
-	public static class DT
-	{
-		public static void J(string path) { FileX.Delete_File(path, false); }
-		public static void J(string path, bool quiet) { FileX.Delete_File(path, quiet); }
-	}
-
 	/// <summary>File helpers of Binary_File.</summary>
 	public static class FileX
 	{
-		/// <summary>
-		/// Deletes the file if it exists; quiet also passes over an empty name and a file that
-		/// cannot be deleted.
-		/// </summary>
-		public static void Delete_File(string path, bool quiet)
-		{
-			if (quiet)
-			{
-				if (string.IsNullOrEmpty(path))
-					return;
-				try { System.IO.File.Delete(path); } catch (Exception) { }
-			}
-			else
-				System.IO.File.Delete(path);
-		}
+		public static void Delete_File(string path, bool quiet) { DT.J(path, quiet); }
 	}
 
 	/// <summary>Parsing helpers of Binary_File.</summary>
@@ -243,5 +210,36 @@ namespace A
 	{
 		public Addr_Data() { }
 		public Addr_Data(uint address, byte value) : base(address, value) { }
+	}
+}
+
+namespace A
+{
+	/// <summary>ProcessResult under the short names: Q the process, U its output lines, L its error lines.</summary>
+	public class AP : Free.Misc.ProcessResult
+	{
+		public AP(Free.Misc.ProcessResult result) : base(result.Process, result.StandardOutput, result.StandardError) { }
+		public System.Diagnostics.Process Q { get { return Process; } }
+		public List<string> U { get { return StandardOutput; } }
+		public List<string> L { get { return StandardError; } }
+	}
+
+	/// <summary>ProcessRunner under its short name.</summary>
+	public static class MP
+	{
+		public static AP H(System.Diagnostics.ProcessStartInfo startInfo, Free.Misc.GML outputCallback) { return new AP(Free.Misc.ProcessRunner.Run(startInfo, outputCallback)); }
+	}
+
+	public static partial class QB
+	{
+		/// <summary>The arguments as one command line, each quoted where it holds a space or a quote.</summary>
+		public static string MX(string[] arguments)
+		{
+			return string.Join(" ", System.Linq.Enumerable.Select(arguments, a =>
+				a.Length > 0 && a.IndexOfAny(new[] { ' ', '\t', '"' }) < 0 ? a : "\"" + a.Replace("\"", "\\\"") + "\""));
+		}
+
+		/// <summary>Queues the work on the thread pool.</summary>
+		public static void EE(Action work) { System.Threading.ThreadPool.QueueUserWorkItem(_ => work()); }
 	}
 }

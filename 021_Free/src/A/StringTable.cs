@@ -62,10 +62,11 @@ namespace A {
             return Get(offset);
         }
     }
+}
 
-    /// <summary>
-    /// The string table under the name 021's files use; StringTable reads it.
-    /// </summary>
-    internal class UPL : StringTable {
-    }
+/// <summary>
+/// The string table under the name 021's files use (in namespace A and in Free.Misc alike);
+/// StringTable reads it.
+/// </summary>
+internal class UPL : A.StringTable {
 }
