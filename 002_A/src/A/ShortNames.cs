@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Com.ValmeRix.Timing.Misc;
+using System.Reflection;
 
 namespace A
 {
@@ -92,6 +93,7 @@ namespace A
 		}
 
 		public void JX(string format, params object[] args) { AddFormat(format, args); }
+		public void Add(params string[] items) { AddRange(items); }
 		public void J(string format, params object[] args) { AddFormat(format, args); }
 		public int Length { get { return Count; } }
 	}
@@ -241,5 +243,150 @@ namespace A
 
 		/// <summary>Queues the work on the thread pool.</summary>
 		public static void EE(Action work) { System.Threading.ThreadPool.QueueUserWorkItem(_ => work()); }
+	}
+}
+
+namespace A
+{
+	/// <summary>EncryptedStream under the short names Serialization_Helper uses: T opens for writing, J for reading, U is the data stream, O closes.</summary>
+	public class JL : EncryptedStream
+	{
+		public JL(Stream_Mode mode, string password, string path, bool compress) : base(mode, password, path, compress) { }
+		public JL(Stream_Mode mode, string password, System.IO.Stream stream, bool compress) : base(mode, password, stream, compress) { }
+
+		public static JL T(string password, string path, bool compress) { return new JL(Stream_Mode.Write, password, path, compress); }
+		public static JL T(string password, System.IO.Stream stream, bool compress) { return new JL(Stream_Mode.Write, password, stream, compress); }
+		public static JL J(string password, string path, bool compress) { return new JL(Stream_Mode.Read, password, path, compress); }
+		public static JL J(string password, System.IO.Stream stream, bool compress) { return new JL(Stream_Mode.Read, password, stream, compress); }
+
+		public System.IO.Stream U { get { return Data_Stream; } }
+		public void O() { Close(); }
+	}
+
+	/// <summary>A stopwatch, started on creation when asked.</summary>
+	public class AZ : System.Diagnostics.Stopwatch
+	{
+		public AZ(bool start)
+		{
+			if (start)
+				Start();
+		}
+	}
+
+	/// <summary>A string writer that reports the given encoding, so that XML written to it declares that encoding.</summary>
+	public class TT : System.IO.StringWriter
+	{
+		readonly System.Text.Encoding encoding;
+		public TT(System.Text.Encoding encoding) { this.encoding = encoding; }
+		public override System.Text.Encoding Encoding { get { return encoding; } }
+	}
+
+	/// <summary>Text to UTF-8 bytes (E) and back (K).</summary>
+	public static class YK
+	{
+		public static byte[] E(string text) { return System.Text.Encoding.UTF8.GetBytes(text); }
+		public static string K(byte[] bytes) { return System.Text.Encoding.UTF8.GetString(bytes); }
+	}
+}
+
+namespace A
+{
+	/// <summary>TextFunctions under the second set of short names the parts call.</summary>
+	public static class HYL
+	{
+		public static string GZ(string format, params object[] args) { return TextFunctions.Format(format, args); }
+		public static string BZ(string format, params object[] args) { return TextFunctions.Format(format, args); }
+		public static void EZ(ref string text, string pattern, string replacement) { TextFunctions.RegexReplace(ref text, pattern, replacement); }
+		public static string JZ(double amount, string unit, bool showAmount) { return TextFunctions.Pluralize(amount, unit, showAmount); }
+		public static string BF(long bytes, int decimals) { return TextFunctions.FormatBytes(bytes, decimals); }
+		public static string IZ(string text, int count) { return TextFunctions.Repeat(text, count); }
+		public static string PA(string text, int width) { return TextFunctions.WrapText(text, width); }
+		public static char QA(string hex) { return TextFunctions.HexToChar(hex); }
+		public static string QZ(object value, string indent) { return TextFunctions.Indent(value, indent); }
+	}
+
+	/// <summary>A message with its log level.</summary>
+	public class AH : EventArgs
+	{
+		public string Message;
+		public Com.ValmeRix.Timing.Logging.LogLevel Level;
+		public override string ToString() { return Message; }
+	}
+
+	/// <summary>Names the item and the property of it that changed.</summary>
+	public class CL : EventArgs
+	{
+		public readonly object Item;
+		public readonly string Property_Name;
+		public CL(object item, string propertyName)
+		{
+			Item = item;
+			Property_Name = propertyName;
+		}
+	}
+
+	/// <summary>Arguments of a Custom_Event_Handler.</summary>
+	public class TE : EventArgs
+	{
+	}
+
+	/// <summary>SerializableDictionary under its short name.</summary>
+	[Serializable]
+	public class FO<TKey, TValue> : SerializableDictionary<TKey, TValue>
+	{
+	}
+}
+
+namespace A
+{
+	/// <summary>ZG's reflection helpers under the short names their callers use.</summary>
+	public static partial class ZG
+	{
+		public static object LX(object obj, string name) { return GetMemberValue(obj, name); }
+		public static bool KX(Type type, Type attribute) { return IsDefinedAttribute(type, attribute); }
+		public static MemberInfo XX(object obj, string name) { return GetMember(obj, name); }
+	}
+
+	public static partial class QB
+	{
+		/// <summary>True when a value of type can be used as a target.</summary>
+		public static bool KA(Type type, Type target) { return type != null && target.IsAssignableFrom(type); }
+
+		/// <summary>True for the number types.</summary>
+		public static bool EA(Type type)
+		{
+			type = Nullable.GetUnderlyingType(type) ?? type;
+			switch (Type.GetTypeCode(type))
+			{
+				case TypeCode.Byte: case TypeCode.SByte: case TypeCode.Int16: case TypeCode.UInt16:
+				case TypeCode.Int32: case TypeCode.UInt32: case TypeCode.Int64: case TypeCode.UInt64:
+				case TypeCode.Single: case TypeCode.Double: case TypeCode.Decimal:
+					return true;
+				default:
+					return false;
+			}
+		}
+	}
+
+	/// <summary>Value conversion.</summary>
+	public static class BU
+	{
+		/// <summary>value converted to type (enums from their name or number, nullables to their underlying type).</summary>
+		public static object Q(object value, Type type)
+		{
+			if (value == null || type.IsInstanceOfType(value))
+				return value;
+			Type target = Nullable.GetUnderlyingType(type) ?? type;
+			if (target.IsEnum)
+				return value is string ? Enum.Parse(target, (string)value) : Enum.ToObject(target, value);
+			return Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
+		}
+	}
+
+	/// <summary>Serialization_Helper under its short name; SZ is its XmlSerializer.</summary>
+	public class UYL<T> : Serialization_Helper<T>
+	{
+		public UYL(bool Auto_Serialize_Exported_Types) : base(Auto_Serialize_Exported_Types) { }
+		public System.Xml.Serialization.XmlSerializer SZ { get { return XmlSerializer; } }
 	}
 }

@@ -11,7 +11,7 @@ using System.Security.Permissions;
 
 namespace A
 {
-	public static class ZG
+	public static partial class ZG
 	{
 		public enum UG
 		{
