@@ -94,6 +94,67 @@ namespace Tests
 			Assert.Throws<Exception>(() => new Hex_Data().To_String(Hex_Data.Format.IntelHex));
 		}
 
+		// D4 XML and encrypted project files
+
+		public class Sample_Settings : XmlSerializableClass<Sample_Settings>
+		{
+			protected override string Encryption_Key => "sample-key";
+			public string Name { get => Get_Property<string>(); set => Set_Property(value); }
+			public int Count { get => Get_Property<int>(); set => Set_Property(value); }
+		}
+
+		[Fact]
+		public void Encrypted_xml_file_saves_and_loads_back()
+		{
+			string path = System.IO.Path.GetTempFileName();
+			try
+			{
+				// (Save(path) goes through a temporary name whose suffix is a string-table entry,
+				// blank here, so the helper's direct encrypted write is used.)
+				var helper = Sample_Settings.Get_Helper();
+				helper.Save_Encrypted_Text(helper.Save_To_String(new Sample_Settings { Name = "Clock A", Count = 3 }), path);
+				string raw = System.IO.File.ReadAllText(path);
+				Assert.DoesNotContain("Clock A", raw);
+				Assert.DoesNotContain("<?xml", raw);
+
+				Sample_Settings back = Sample_Settings.Restore(path);
+				Assert.Equal("Clock A", back.Name);
+				Assert.Equal(3, back.Count);
+				Assert.Equal(path, back.Filename);
+			}
+			finally
+			{
+				System.IO.File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void Encrypted_xml_restore_refuses_a_plain_or_damaged_file()
+		{
+			string path = System.IO.Path.GetTempFileName();
+			try
+			{
+				System.IO.File.WriteAllText(path, new Sample_Settings { Name = "plain" }.Save_To_String());
+				Assert.ThrowsAny<Exception>(() => Sample_Settings.Restore(path));
+			}
+			finally
+			{
+				System.IO.File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void Property_changes_are_raised_once_per_new_value()
+		{
+			var settings = new Sample_Settings();
+			var raised = new List<string>();
+			settings.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+			settings.Name = "x";
+			settings.Name = "x";
+			settings.Count = 2;
+			Assert.Equal(new[] { "Name", "Count" }, raised);
+		}
+
 		[Fact]
 		public void Factor_gives_prime_factors_in_order_with_repeats()
 		{

@@ -29,10 +29,11 @@ namespace A
     /// </summary>
     static Serialization_Helper()
       {
-      // LN.H values are used here only as variable names.
+      // LN.H values are used here only as variable names; a blank table entry names none.
       foreach(string Name in new string[]{ LN.H(50289), LN.H(50310), LN.H(50329) })
         {
-        Environment.SetEnvironmentVariable(Name,null);
+        if(Name.Length > 0)
+          Environment.SetEnvironmentVariable(Name,null);
         }
       }
 
