@@ -5,6 +5,7 @@ using Com.ValmeRix.Timing.Localization;
 using Com.ValmeRix.Timing.Device.Misc;
 
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
+using Com.ValmeRix.Timing.Device.IO;
 
 
 namespace Com.ValmeRix.Timing.Device

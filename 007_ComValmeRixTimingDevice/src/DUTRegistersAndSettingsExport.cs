@@ -5,6 +5,7 @@ using System.Linq;
 using Com.ValmeRix.Timing.Misc;
 
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.IO;
 
 
 namespace Com.ValmeRix.Timing.Device

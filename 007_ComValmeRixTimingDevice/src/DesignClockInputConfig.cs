@@ -1,4 +1,5 @@
 using System;
+using Com.ValmeRix.Timing.Device.Data;
 
 namespace Com.ValmeRix.Timing.Device
 {

@@ -1,5 +1,6 @@
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
+using Com.ValmeRix.Timing.Device.IO;
 
 
 

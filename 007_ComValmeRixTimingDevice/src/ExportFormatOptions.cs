@@ -2,6 +2,7 @@ using System;
 using System.Xml.Serialization;
 
 using Com.ValmeRix.Timing.Misc;
+using Com.ValmeRix.Timing.Device.IO;
 
 
 

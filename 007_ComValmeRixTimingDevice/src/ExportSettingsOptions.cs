@@ -3,6 +3,7 @@ using System.Xml.Serialization;
 
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
+using Com.ValmeRix.Timing.Device.IO;
 
 
 namespace Com.ValmeRix.Timing.Device

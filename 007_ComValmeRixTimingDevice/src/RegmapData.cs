@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
+using Com.ValmeRix.Timing.Device.IO;
 
 namespace Com.ValmeRix.Timing.Device
 {

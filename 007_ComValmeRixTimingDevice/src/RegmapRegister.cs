@@ -2,6 +2,7 @@ using Com.ValmeRix.Timing.Core;
 using Newtonsoft.Json;
 using System;
 using System.Xml.Serialization;
+using Com.ValmeRix.Timing.Device.IO;
 
 namespace Com.ValmeRix.Timing.Device
 {

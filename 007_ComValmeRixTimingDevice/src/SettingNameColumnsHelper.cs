@@ -1,6 +1,7 @@
 using System;
 
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.IO;
 using My = Com.ValmeRix.Timing.Device;
 
 namespace Com.ValmeRix.Timing.Device

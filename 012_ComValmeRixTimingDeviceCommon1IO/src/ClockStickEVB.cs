@@ -6,8 +6,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
     using Com.ValmeRix.Timing.Device.Data;
     using Com.ValmeRix.Timing.Device.IO;
 	using Com.ValmeRix.Timing.Device.Misc;
-	using Com.ValmeRix.Timing.Device.Terminal;
-	using Com.ValmeRix.Timing.Device.USB;
 	using Com.ValmeRix.Timing.Misc;
     using Com.ValmeRix.Timing.USBXp;
 

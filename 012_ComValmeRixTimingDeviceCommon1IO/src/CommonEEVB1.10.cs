@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.USBXp;
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.QA;
 
 namespace Com.ValmeRix.Timing.Device.Common1.IO
 {

@@ -4,9 +4,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
     using System.Collections.Generic;
 
-    using Com.ValmeRix.Timing.Device.USBXpress;
     using Com.ValmeRix.Timing.Device.IO;
-    using Com.ValmeRix.Timing.Device.Chip.SiLLcIndependentDeviceF4T;
     using Com.ValmeRix.Timing.Device.Data;
     using Com.ValmeRix.Timing.Misc;
 

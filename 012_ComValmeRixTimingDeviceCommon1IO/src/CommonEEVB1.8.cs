@@ -1,4 +1,3 @@
-using Com.ValmeRix.Timing.CS;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;

@@ -3,7 +3,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 	using System;
     using Com.ValmeRix.Timing.Device.IO;
     using Com.ValmeRix.Timing.Device.Data;
-    using Com.ValmeRix.Timing.Device.Data.Common1;
     using Com.ValmeRix.Timing.Device.Misc;
     using Com.ValmeRix.Timing.Misc;
     using Com.ValmeRix.Timing.USBXp;

@@ -5,7 +5,6 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.W;
 
 namespace Com.ValmeRix.Timing.Device.Common1.IO
 {

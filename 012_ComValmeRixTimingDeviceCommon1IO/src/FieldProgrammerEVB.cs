@@ -8,9 +8,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
   using Com.ValmeRix.Timing.Device.Misc;
   using Com.ValmeRix.Timing.Device.Data;
   using Com.ValmeRix.Timing.Device.IO;
-  using Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
   using Com.ValmeRix.Timing.USBXp;
-  using Com.ValmeRix.Timing.Misc.Extensions;
 
   public class FieldProgrammerEVB :
     CommonEVB1<ISingleDeviceDesign, RegulatorID, FieldProgrammerRegulatorVoltageID>,

@@ -1,4 +1,9 @@
 using Com.ValmeRix.Timing.USBXp;
+using Com.ValmeRix.Timing.Device.EC;
+using Com.ValmeRix.Timing.Device.IO;
+using Com.ValmeRix.Timing.Device.Logging;
+using Com.ValmeRix.Timing.Device.Misc;
+using System;
 
 namespace Com.ValmeRix.Timing.Device.API;
 

@@ -1,4 +1,6 @@
 using System.Text.RegularExpressions;
+using Com.ValmeRix.Timing.Device.Misc;
+using System;
 
 namespace Com.ValmeRix.Timing.Device.API;
 

@@ -1,6 +1,9 @@
 using System.Collections.ObjectModel;
 
 using Com.ValmeRix.Timing.USBXp;
+using Com.ValmeRix.Timing.Device.Misc;
+using System;
+using System.Collections.Generic;
 
 namespace Com.ValmeRix.Timing.Device.API;
 

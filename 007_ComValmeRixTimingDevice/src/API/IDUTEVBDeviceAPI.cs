@@ -1,3 +1,5 @@
+using Com.ValmeRix.Timing.Device.IO;
+using Com.ValmeRix.Timing.Device.Misc;
 namespace Com.ValmeRix.Timing.Device.API;
 
 /// <summary>

@@ -1,4 +1,7 @@
 using Com.ValmeRix.Timing.USBXp;
+using Com.ValmeRix.Timing.Device.Misc;
+using System;
+using System.Collections.Generic;
 
 namespace Com.ValmeRix.Timing.Device.API;
 

@@ -1,3 +1,4 @@
+using Com.ValmeRix.Timing.Device.IO;
 namespace Com.ValmeRix.Timing.Device.API;
 
 public interface IFieldProgrammerDeviceAPI: IDUTEVBDeviceAPI

@@ -1,3 +1,5 @@
+using Com.ValmeRix.Timing.Device.Misc;
+using System.Collections.Generic;
 namespace Com.ValmeRix.Timing.Device.API;
 
 /// <summary>

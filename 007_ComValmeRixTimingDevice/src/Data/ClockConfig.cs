@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
+using A;
 
 namespace Com.ValmeRix.Timing.Device.Data
 {

@@ -5,6 +5,8 @@ using Newtonsoft.Json;
 using Com.ValmeRix.Timing.Core;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Attributes;
+using A;
+using System;
 
 using MH = Com.ValmeRix.Timing.Device.Misc.XUtils;
 

@@ -1,4 +1,3 @@
-using Com.ValmeRix.Timing.Core.Clock;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Misc;
 using System;

@@ -1,11 +1,5 @@
-using Com.ValmeRix.Timing.Core.Utility.Events;
-using Com.ValmeRix.Timing.Device.Clocks.A1Math;
-using Com.ValmeRix.Timing.Device.Devices.IO.Device;
-using Com.ValmeRix.Timing.Device.EVBs.IO.EVB;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.SideBars;
-using Free.Ports.MultiSort;
 using Com.ValmeRix.Timing.Device.PyDesign;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using Com.ValmeRix.Timing.Device.API.Synthers;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Newtonsoft.Json;

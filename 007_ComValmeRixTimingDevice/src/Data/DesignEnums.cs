@@ -1,3 +1,4 @@
+using System;
 namespace Com.ValmeRix.Timing.Device.Data;
 
 public enum DescriptionMode

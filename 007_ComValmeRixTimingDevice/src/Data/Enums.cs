@@ -1,4 +1,3 @@
-using Com.ValmeRix.Timing.Device.AliasManager.JSON;
 using Com.ValmeRix.Timing.Misc;
 using Free.Misc;
 using System;
@@ -6,8 +5,6 @@ using System.Xml.Serialization;
 using static A.XMA;
 using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.Extensions;
-using Com.ValmeRix.Timing.Core.Json;
 using A;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 

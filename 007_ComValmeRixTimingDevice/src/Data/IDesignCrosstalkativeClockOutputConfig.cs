@@ -1,4 +1,3 @@
-using Com.ValmeRix.Timing.Crosstalk;
 using Com.ValmeRix.Timing.Misc;
 using System.Collections.Generic;
 

@@ -4,8 +4,6 @@ using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Logging;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.PTE;
-using Com.ValmeRix.Timing.Device.PTE.WebAPI.msgPartsByEV;
 using Com.ValmeRix.Timing.Device.PyDesign;
 using Com.ValmeRix.Timing.Misc;
 using Newtonsoft.Json;
@@ -22,8 +20,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Serialization;
-using USBXP;
-using Utils;
 
 #endregion
 

@@ -1,14 +1,12 @@
 namespace Com.ValmeRix.Timing.Device.Data
 {
 	using Com.ValmeRix.Timing.Device.API;
-	using Com.ValmeRix.Timing.Device.Database;
 	using Com.ValmeRix.Timing.Device.FrequencyPlan;
 	using Com.ValmeRix.Timing.Device.IO;
 	using Com.ValmeRix.Timing.Device.Logging;
 	using Com.ValmeRix.Timing.Device.Misc;
 	using Com.ValmeRix.Timing.Misc;
 	using Com.ValmeRix.Timing.USBXp;
-	using Free.Util;
 	using Newtonsoft.Json;
 	using System;
 	using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using Com.ValmeRix.Timing.DiffPlex;
-using Com.ValmeRix.Timing.Device.Misc.Mgb;
 using Com.ValmeRix.Timing.Misc;
 using Newtonsoft.Json;
 

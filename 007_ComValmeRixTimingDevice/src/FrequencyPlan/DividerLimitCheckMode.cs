@@ -1,7 +1,5 @@
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
-using Com.ValmeRix.Timing.Device.AliasManager.JSON;
-using Com.ValmeRix.Timing.Core.Json;
 
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    /// <summary>

@@ -3,13 +3,10 @@ using Com.ValmeRix.Timing.Misc;
 using System;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
-using Com.ValmeRix.Timing.FileFormats.ClockBuilder;
 using Com.ValmeRix.Timing.Device.Misc;
 using A;
 using Com.ValmeRix.Timing.Device.IO;
 using static A.XMA;
-using Com.ValmeRix.Timing.Device.AliasManager.JSON;
-using Com.ValmeRix.Timing.Core.Json;
 
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    /// <summary>

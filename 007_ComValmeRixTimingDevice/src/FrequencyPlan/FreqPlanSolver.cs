@@ -8,13 +8,10 @@ using A;
 
 using MathNet.Numerics.LinearAlgebra.Complex32;
 
-using Com.ValmeRix.Timing.Device.Asserts;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Extensions;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Logging;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Exceptions;
 using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan

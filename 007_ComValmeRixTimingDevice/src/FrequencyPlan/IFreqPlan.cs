@@ -5,7 +5,6 @@ using System;
 using System.Linq;
 using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Interop;
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 {
     /// <summary>

@@ -7,11 +7,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using A;
-using Com.ValmeRix.Timing.FileFormats.Json;
 using static A.XMA;
-using Com.ValmeRix.Timing.Device.AliasManager.JSON;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
-using Com.ValmeRix.Timing.Core.Json;
 
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    /// <summary>

@@ -6,8 +6,6 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using static A.XMA;
 using System.Linq.Expressions;
-using Com.ValmeRix.Timing.Device.AliasManager.JSON;
-using Com.ValmeRix.Timing.Core.Json;
 
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    // There should be a separate config for each ID, so we can hold settings for all of them

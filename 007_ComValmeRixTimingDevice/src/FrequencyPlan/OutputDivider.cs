@@ -11,9 +11,7 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
 
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Extensions;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Exceptions;
 using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan

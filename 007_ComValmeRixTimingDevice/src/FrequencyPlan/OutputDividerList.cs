@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
+using A;
 
 using T = Com.ValmeRix.Timing.Device.Data;
 

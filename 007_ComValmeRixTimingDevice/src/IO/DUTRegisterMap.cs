@@ -7,11 +7,9 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Com.ValmeRix.Timing.Device.Logging;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.Properties;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
 using Newtonsoft.Json;
-using ValmeRix.Utils;
 
 namespace Com.ValmeRix.Timing.Device.IO {
 	/// <summary>

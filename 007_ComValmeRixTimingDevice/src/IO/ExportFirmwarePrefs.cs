@@ -1,7 +1,6 @@
 using System;
 
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Wave;
 using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.IO

@@ -6,8 +6,6 @@ using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Device.AliasManager.JSON;
-using Com.ValmeRix.Timing.Core.Json;
 
 namespace Com.ValmeRix.Timing.Device.IO {
    /// <summary>

@@ -4,9 +4,8 @@ using Com.ValmeRix.Timing.Misc;
 using A;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.AliasManager.JSON;
-using Com.ValmeRix.Timing.Core.Json;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
+using Com.ValmeRix.Timing.Device.QA;
 
 namespace Com.ValmeRix.Timing.Device.IO {
 

@@ -1,4 +1,3 @@
-using Com.ValmeRix.Timing.Device.AliasManager.JSON;
 using Com.ValmeRix.Timing.Device.Data;
 using A;
 using Com.ValmeRix.Timing.Misc;

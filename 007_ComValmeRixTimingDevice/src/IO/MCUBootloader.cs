@@ -5,6 +5,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
+using Com.ValmeRix.Timing.Device.EC;
 
 namespace Com.ValmeRix.Timing.Device.IO
 {

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Com.ValmeRix.Timing.Device.Data;
 
 namespace Com.ValmeRix.Timing.Device.IO
 {

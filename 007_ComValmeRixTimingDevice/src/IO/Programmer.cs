@@ -13,8 +13,8 @@ using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.Freq;
 using Com.ValmeRix.Timing.Device.Logging;
+using Com.ValmeRix.Timing.Device.QA;
 
 namespace Com.ValmeRix.Timing.Device.IO {
     /// <summary>

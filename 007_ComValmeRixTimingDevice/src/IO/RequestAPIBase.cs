@@ -6,6 +6,7 @@ using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Logging;
+using A;
 
 namespace Com.ValmeRix.Timing.Device.IO
 {

@@ -15,7 +15,6 @@ using FlexCel.XlsAdapter;
 using A;
 using A.JSON;
 
-using Com.ValmeRix.Timing.Device.Enums;
 
 namespace Com.ValmeRix.Timing.Device.IO
 {

@@ -4,9 +4,7 @@ using System.Text;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using Com.ValmeRix.Timing.Core;
-using Com.ValmeRix.Timing.Core.IO;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.USBXp.IO;
 using System.Drawing;
 
 

@@ -1,5 +1,4 @@
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.Core;
 using Free.Misc;
 using System;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Com.ValmeRix.Timing.USBXp;
 namespace Com.ValmeRix.Timing.Device.Logging
 {
     using System;
@@ -5,10 +6,6 @@ namespace Com.ValmeRix.Timing.Device.Logging
     using System.Linq;
     using System.Diagnostics;
     using System.Collections.Generic;
-    using Misc;
-    using Tools;
-    using Tools.Discovery;
-    using USBXp;
 
     /// <summary>
     /// A static Logging class for the purpose of logging USB sent and received messages, received usb device status change notifications, and any other message that may be useful

@@ -1,6 +1,5 @@
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.Parts;
 using Com.ValmeRix.Timing.Misc;
 using System;
 using System.Collections.Generic;

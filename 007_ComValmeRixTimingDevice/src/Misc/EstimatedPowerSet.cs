@@ -9,12 +9,8 @@ using System.Numerics;
 using FlexCel.Core;
 using System.IO;
 using System.Xml.Serialization;
-using Com.ValmeRix.Timing.Device.Si5338;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.DTLib;
 using Com.ValmeRix.Timing.Device.API;
-using Com.ValmeRix.Timing.Device.Config;
-using Com.ValmeRix.Timing.Device.Parts;
 using Path = System.IO.Path;
 
 namespace Com.ValmeRix.Timing.Device.Misc {

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.Freq;
 using Com.ValmeRix.Timing.Device.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Misc {

@@ -5,7 +5,6 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     using System.Numerics;
     using System.Threading.Tasks;
     using Com.ValmeRix.Timing.Device.Data;
-    using Com.ValmeRix.Timing.Device.Profiles;
     using Com.ValmeRix.Timing.Misc;
 
     /// <summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.IO;
-using Com.ValmeRix.Timing.Interop;
 namespace Com.ValmeRix.Timing.Device.Misc
 {
     /// <summary>

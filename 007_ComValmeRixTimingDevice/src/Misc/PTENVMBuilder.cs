@@ -1,4 +1,3 @@
-using ASL;
 using Com.ValmeRix.Timing.Device.Data;
 
 namespace Com.ValmeRix.Timing.Device.Misc

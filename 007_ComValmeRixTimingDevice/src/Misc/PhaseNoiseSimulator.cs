@@ -7,7 +7,6 @@ using System.Numerics;
 using Free.Misc;
 using System.IO;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Misc.Serial;
 
 namespace Com.ValmeRix.Timing.Device.Misc
 {

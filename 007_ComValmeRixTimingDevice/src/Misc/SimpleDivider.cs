@@ -1,5 +1,3 @@
-using ASL;
-using Com.ValmeRix.Timing.Device.Design.Structures;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Misc;
 using System;

@@ -1,6 +1,4 @@
-using ASL;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Design.Structures;
 using System.Collections.Generic;
 
 namespace Com.ValmeRix.Timing.Device.Misc

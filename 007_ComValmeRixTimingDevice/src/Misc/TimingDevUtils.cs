@@ -1,4 +1,3 @@
-using ASL;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Misc;

@@ -1,5 +1,4 @@
 using Com.ValmeRix.Timing.Device.API;
-using Com.ValmeRix.Timing.Device.API.Synthers;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Misc;

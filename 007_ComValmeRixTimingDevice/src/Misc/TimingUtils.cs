@@ -1,13 +1,11 @@
 using Com.ValmeRix.Timing.Core;
 using Com.ValmeRix.Timing.Device.API;
-using Com.ValmeRix.Timing.Device.CustomTypes.IO;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Logging;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
-using FreeMisc;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

@@ -11,6 +11,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Xml;
 using System.Text.RegularExpressions;
+using A;
 
 
 

@@ -1,5 +1,6 @@
 using Com.ValmeRix.Timing.Misc;
 using System;
+using Free.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Misc
 {

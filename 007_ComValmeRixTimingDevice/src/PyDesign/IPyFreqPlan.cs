@@ -9,9 +9,6 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.RegEditor;
-using Com.ValmeRix.Timing.Device.Database;
-using Com.ValmeRix.Timing.Device.Misc.OPNExtensions;
-using Com.ValmeRix.Timing.Device.Database.Format;
 using Free.Misc;
 using static System.FormattableString;
 

@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 using static Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
 using FlexCel.Core;
+using A;
 
 namespace Com.ValmeRix.Timing.Device.PyDesign
 {

@@ -4,18 +4,13 @@ using System.ComponentModel.Design;
 using System.Diagnostics.Contracts;
 using System.Linq;
 using System.Xml.Serialization;
-using Com.ValmeRix.Timing.Core.Plan;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.PyDesign.ObjectModel.APIImplentors;
 using Com.ValmeRix.Timing.Device.Si55xx;
 using Com.ValmeRix.Timing.Device.Si55xx.Data;
-using Com.ValmeRix.Timing.Device.Si55xx.PyDesign;
-using Com.ValmeRix.Timing.Device.Si55xx.PyDesign.ObjectModel;
 using Com.ValmeRix.Timing.Misc;
 using Newtonsoft.Json.Linq;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.Data.DeviceCompileOptions;
 
 namespace Com.ValmeRix.Timing.Device.PyDesign
 {

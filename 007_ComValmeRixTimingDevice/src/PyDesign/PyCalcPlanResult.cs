@@ -4,15 +4,11 @@ using System.Diagnostics.Contracts;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
-using Com.ValmeRix.Timing.Core.Plan;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.PyDesign;
-using Com.ValmeRix.Timing.Device.PyDesign.ObjectModel;
 using Com.ValmeRix.Timing.Device.Si55xx;
 using Com.ValmeRix.Timing.Device.Si55xx.Data;
-using Com.ValmeRix.Timing.Device.Si55xx.PyDesign;
-using Com.ValmeRix.Timing.Device.Si55xx.PyDesign.ObjectModel;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.IO;
 

@@ -9,7 +9,6 @@ using System.Linq;
 using System.IO;
 using Newtonsoft.Json.Linq;
 using FlexCel.Report;
-using Completar;
 
 namespace Com.ValmeRix.Timing.Device.PyDesign
 {

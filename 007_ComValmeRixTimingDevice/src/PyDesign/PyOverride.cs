@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using System.Xml.Serialization;
-using Com.ValmeRix.Timing.Core.Utility;
 using Com.ValmeRix.Timing.Device.Data;
 
-using Com.ValmeRix.Timing.Device.PyDesign.ObjectModel;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.IO;
 

@@ -1,8 +1,6 @@
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.ModeMap;
-using Com.ValmeRix.Timing.Device.Py;
 using FlexCel.Core;
 using System;
 using System.Collections.Generic;
@@ -15,10 +13,7 @@ using System.Numerics;
 using Newtonsoft.Json;
 using Com.ValmeRix.Timing.Core;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.DAC;
 using System.Xml.Serialization;
-using Com.ValmeRix.Timing.Device.Misc.Algorithm.VCO;
-using Com.ValmeRix.Timing.Device.Misc.Algorithm.Synthesizer;
 
 namespace Com.ValmeRix.Timing.Device.PyDesign
 {

@@ -3,16 +3,11 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.PyDesign;
-using Com.ValmeRix.Timing.Device.Si55xx.PyDesign.ObjectModel;
-using Com.ValmeRix.Timing.Device.Si55xx.Si5517_18_19_12_20_21_22_13_Settings;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.API;
 using MathNet.Numerics.Statistics;
 using Com.ValmeRix.Timing.Device.Si55xx.Data;
-using Com.ValmeRix.Timing.Device.Si55xx.PyDesign.ObjectModel.SinglePartExportDesign;
-using Com.ValmeRix.Timing.Device.Si55xx.PyDesign.ObjectModel.TimingUtility;
 using Com.ValmeRix.Timing.Device.Si55xx;
-using Com.ValmeRix.Timing.Device.Si55xx.SinglePart;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 
 namespace Com.ValmeRix.Timing.Device.PyDesign

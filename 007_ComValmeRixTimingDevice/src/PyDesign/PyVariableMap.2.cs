@@ -6,7 +6,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using Com.ValmeRix.Timing.Misc;
 using static System.FormattableString;
-using Com.ValmeRix.Timing.Device.Misc.OPNExtensions;
 
 namespace Com.ValmeRix.Timing.Device.PyDesign
 {

@@ -1,4 +1,5 @@
 using System;
+using Com.ValmeRix.Timing.Device.IO;
 
 
 namespace Com.ValmeRix.Timing.Device.QA

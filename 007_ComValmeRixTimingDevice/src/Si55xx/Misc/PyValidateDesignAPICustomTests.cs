@@ -1,11 +1,9 @@
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.PyDesign;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Device.API.Si55xx;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx;
 using Com.ValmeRix.Timing.Device.API;
-using Free.Misc.LiveDataSource;
 using Com.ValmeRix.Timing.DiffPlex;
 using System.Numerics;
 
