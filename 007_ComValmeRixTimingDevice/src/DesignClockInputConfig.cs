@@ -1,3 +1,4 @@
+using FrequencyRangeList = A.NAL;
 using System;
 using Com.ValmeRix.Timing.Device.Data;
 

@@ -1,3 +1,4 @@
+using DoubleRangeCollection = A.NAL;
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;

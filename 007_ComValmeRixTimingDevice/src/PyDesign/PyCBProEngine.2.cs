@@ -12,7 +12,11 @@ using Com.ValmeRix.Timing.Device.API;
 
 namespace Com.ValmeRix.Timing.Device.PyDesign {
 
-    public interface IPyCBProEngine {
+    /// <summary>
+    /// The bank selects which variable set, User or ZalvoLix, the plan is computed for
+    /// (Calc_Plan); Clear_Plan clears only the plan of the given bank.
+    /// </summary>
+    public partial interface IPyCBProEngine {
         void Set_Design(PyBank bank, PyCBProDictionary design_hash, bool sim=false);
         DesignCheckResult Check(bool ignore_incomplete_data_entry);
         PyCalcPlanResult Calc_Plan(PyVariableMap varmap, IDUTRegisterMap regmap, PyBank bank);
@@ -37,6 +41,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign {
 
         private PyFreqPlannerCodeSource m_source_type;
         private int m_json_index;
+        private string m_source_dir;
         /// <summary>
         /// A random name per engine instance, so captures from separate instances land in separate
         /// folders under the simulated data root.
@@ -48,6 +53,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign {
             // A caller-supplied code path is always treated as a Custom source;
             // py_library_module_name is not used here.
             this.Source_Type = PyFreqPlannerCodeSource.Custom;
+            m_source_dir = python_code_pathname;
             base.Initialize(python_code_pathname, py_server_created_callback);
         }
 
@@ -80,6 +86,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign {
 
             // The source type must be set before Initialize so the server starts with the folder
             // chosen above.
+            m_source_dir = python_code_dir;
             base.Initialize(python_code_dir, py_server_created_callback);
         }
 
@@ -284,6 +291,16 @@ namespace Com.ValmeRix.Timing.Device.PyDesign {
 
         private string Get_Input_Vars() {
             return CrossProcessSingletonInstance.Get_Input_Vars();
+        }
+
+        PyVariableMap IPyCBProEngine.Get_Input_Vars() {
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<PyVariableMap>(Get_Input_Vars());
+        }
+
+        string A.TNK.Source_Dir {
+            get {
+                return m_source_dir;
+            }
         }
 
     }

@@ -16,20 +16,13 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         SourceObfuscated,
         SourceOriginalCopy,
         Custom,
+        CustomCBProCopy,
     }
 
-    public interface IPyCBProEngine
+    public partial interface IPyCBProEngine
         : A.TNK
     {
         PyFreqPlannerCodeSource Source_Type { get; }
-        /// <summary>
-        /// The bank selects which variable set, User or ZalvoLix, the plan is computed for.
-        /// </summary>
-        PyCalcPlanResult Calc_Plan(PyVariableMap varmap, IO.IDUTRegisterMap regmap, PyBank bank);
-        /// <summary>
-        /// Clears only the plan of the given bank.
-        /// </summary>
-        void Clear_Plan(PyBank bank);
         PyVariableMap Get_Input_Vars();
     }
 }

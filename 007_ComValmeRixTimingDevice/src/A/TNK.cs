@@ -1,0 +1,10 @@
+namespace A
+{
+	/// <summary>
+	/// A planner engine that runs code from a folder: the folder it was started from.
+	/// </summary>
+	public interface TNK
+	{
+		string Source_Dir { get; }
+	}
+}
