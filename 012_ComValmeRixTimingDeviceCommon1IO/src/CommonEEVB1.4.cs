@@ -680,6 +680,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			return this.Run_And_Log_And_Return(log_msg, vars.AZ);
 		}//Read_Voltage_Regulator_Enable
 
+#if false // repeated: built from CommonEEVB1.8.cs (its body; RAZ, the closure this one logs through, is not in the code)
 		public override void Set_Voltage_Regulator_Level(RegulatorID regulator, RegulatorVoltageID voltage, bool enable_after_set = true, bool pause_for_settle_time = false)
 		{
 			//copy the current argument values for limiting scope
@@ -694,6 +695,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 				Regulator_Label(vars.AZ), vars.ZZ);
 			this.Run_And_Log_Void(log_msg, vars.LZ);
 		}
+#endif
 
 		/// <summary>
 		/// Set a voltage regulator to a given voltage, setting the digipot
@@ -775,6 +777,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			this.Run_And_Log_Void(log_msg, vars.KZ);
 		}//Set_Voltage_Regulator_Digipot
 
+#if false // repeated: built from CommonEEVB1.8.cs (its body; IAZ, the closure this one logs through, is not in the code)
 		/// <summary>
 		/// Reads the two bytes inside the digipot latch for the desired regulator.
 		/// </summary>
@@ -790,6 +793,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			string log_msg = Fast_Mode > 0 ? LS.EmptyString : string.Format(LS.T("Read the set R1, R2 values for regulator {0}"), Regulator_Label(vars.ZZ));
 			return this.Run_And_Log_And_Return(log_msg, vars.AZ);
 		}//Read_Voltage_Regulator_Digipot
+#endif
 
 		/// <summary>
 		/// Perform a write command on all 14 regulators in the DUT/EVB system.

@@ -90,7 +90,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			return Numbers.Round(Pointer.To_Signed(Read_Temperature_Sensor_Raw()) / 128d, 2);
 		}
 
-		private void Write_Eeprom_Defaults()
+		private void WriteDefaultEeprom__MethodBody()
 		{
 			// Zeroes the digipot offsets for every regulator paired with every voltage entry, so
 			// the number of writes is the product of both table sizes; an empty table means no

@@ -108,7 +108,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             }
         }
 
-        private CommonEEVB1.DigipotResistors Read_Voltage_Regulator_Digipot(CommonEEVB1.RegulatorID Regulator_ID)
+        public CommonEEVB1.DigipotResistors Read_Voltage_Regulator_Digipot(CommonEEVB1.RegulatorID Regulator_ID)
         {
             CommonEEVB1.RegulatorInfo regulator = Tables.Regulators[Regulator_ID];
 
@@ -151,20 +151,24 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         #region Adc
 
+#if false // repeated: built from CommonEEVB1.5.cs (the signature the families' EEVB interfaces name)
         public Int16 Read_ADC(CommonEEVB1.ADCChannel ADC_Channel)
         {
             // The unchecked cast keeps the low 16 bits of the raw reading as a signed value, so a
             // raw reading of 0xFFFF becomes -1.
             return unchecked((short)Raw_Read_ADC(ADC_Channel));
         }
+#endif
 
         #endregion
 
         #region MCU
+#if false // repeated: built from CommonEEVB1.5.cs
         public UInt32 Read_ADC(byte Uc_Port_Index, byte MCU_Pin, byte Uc_Channel_Number)
         {
             return MCU.Read_ADC(Uc_Port_Index, MCU_Pin, Uc_Channel_Number);
         }
+#endif
         #endregion
 
         #region Voltage Mux
@@ -184,13 +188,16 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             );
         }
 
+#if false // repeated: built from CommonEEVB1.5.cs
         public double Measure_Internal_Voltage(CommonEEVB1.RegulatorID Regulator_ID)
         {
             var vdChannel = Tables.Regulators[Regulator_ID].Voltage_Sense_Channel_ID;
 
             return Measure_Internal_Voltage(vdChannel);
         }
+#endif
 
+#if false // repeated: built from CommonEEVB1.5.cs
         void Set_Voltage_Mux(CommonEEVB1.VoltageMuxChannel Channel)
         {
             // All three 8-to-1 muxes are cleared first, so two sense channels are never connected
@@ -213,6 +220,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 I2C_Write(info.Device, channelNumber);
             }
         }
+#endif
 
         #endregion
 
@@ -232,6 +240,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             return Measure_With_Current_Mux(parameters);
         }
 
+#if false // repeated: built from CommonEEVB1.5.cs
         public double Measure_Internal_Current(CommonEEVB1.RegulatorID Regulator_ID)
         {
             CommonEEVB1.CurrentMuxChannel? currentChannel = Tables.Regulators[Regulator_ID].Current_Sense_Channel_ID;
@@ -243,7 +252,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             return Measure_Internal_Current(currentChannel.Value);
         }
+#endif
 
+#if false // repeated: built from CommonEEVB1.5.cs (the families' interfaces name its default argument)
         public double Measure_External_Current(bool High_Gain)
         {
             var parameters = new CurrentMuxMeasurement
@@ -258,7 +269,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             // by 0.05.
             return Measure_With_Current_Mux(parameters);
         }
+#endif
 
+#if false // repeated: built from CommonEEVB1.5.cs
         void Set_Current_Mux(CommonEEVB1.CurrentMuxChannel Channel)
         {
             Reset_Current_Mux();
@@ -268,11 +281,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             Select_Current_Mux_Channel(Channel);
         }
+#endif
 
+#if false // repeated: built from CommonEEVB1.5.cs
         void Set_Instrument_Amplifier_Mux(CommonEEVB1.InstrumentAmplifierMuxChannel Channel)
         {
             I2C_Write(CommonEEVB1.I2CDevice.AnalogMux2x4To1_4, (byte)Channel);
         }
+#endif
 
         #endregion
 
@@ -290,6 +306,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             Set_Voltage_Regulator_Level(Regulator_ID, CommonEEVB1.RegulatorVoltageID.V3P30, true, false);
         }
 
+#if false // repeated: built from CommonEEVB1.5.cs
         void Calibrate_Regulator(CommonEEVB1.RegulatorID regulatorID, CommonEEVB1.RegulatorVoltageID voltageLevel)
         {
             var level = Tables.Regulator_Voltages[voltageLevel];
@@ -407,6 +424,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             throw new ArgumentException("VReg did not match with 0.1V @ 0 offsets. Pin:{0}, Target: {1}, Minimum Allowable: {2}, Actual:{3}"._(
                 regulatorID, level.Voltage, bestMesurement, minError));
         }
+#endif
 
         /// <summary>
         /// sets the measurement mode

@@ -31,7 +31,12 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// <summary>
         /// The always-resident 33 registers, resides address space 0x00-0x20, 0x11D-0x21D.  size = 34 bytes
         /// </summary>
-        Volatile
+        Volatile,
+
+        /// <summary>
+        /// The digipots' name for their volatile (RAM) wiper memory.
+        /// </summary>
+        RAM = Volatile
     };
 
 
