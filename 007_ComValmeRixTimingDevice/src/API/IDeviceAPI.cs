@@ -4,6 +4,7 @@ using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Logging;
 using Com.ValmeRix.Timing.Device.Misc;
 using System;
+using Lock_Token = A.JUK;
 
 namespace Com.ValmeRix.Timing.Device.API;
 

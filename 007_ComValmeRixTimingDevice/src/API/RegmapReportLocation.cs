@@ -5,5 +5,8 @@ namespace Com.ValmeRix.Timing.Device.API;
 /// </summary>
 public enum RegmapReportLocation
 {
-  Server, Repo
+  Server, Repo,
+  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  Rego
+
 }

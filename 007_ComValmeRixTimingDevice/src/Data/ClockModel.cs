@@ -29,13 +29,139 @@ public enum ClockConfigMode
   /// <summary>
   /// Written to XML as "ZDB" rather than by its member name.
   /// </summary>
-  [XmlEnum ("ZDB")] ZDM
+  [XmlEnum ("ZDB")] ZDM,
+  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  Accept,
+  Active,
+  Auto,
+  Auto_Select,
+  Automatic,
+  Bypass,
+  CKOUT,
+  CLKIn,
+  CMOS,
+  Cascade_Slave,
+  ClkPin,
+  Clock_Disabled,
+  Clock_Off,
+  Custom_Frequency,
+  DCO,
+  DIFFERENTIAL,
+  DISABLED = Disabled,
+  Differential,
+  Disable,
+  Disabled_And_Stopped_Low,
+  Disabled_Low,
+  Divided,
+  Divider,
+  Enable,
+  Enable_CMU_LVCMOS,
+  Enable_CMU_LVDS,
+  EnabledWithCoProp,
+  Exact,
+  External_Differential,
+  FIXEDCLOCK,
+  FIXEDTIMINGELEMENT,
+  FLO,
+  Fixed,
+  FosDCO,
+  Free,
+  FreeRunning,
+  Free_Run,
+  Free_Running,
+  Free_Running_Xtal_or_Oscillator,
+  Frequency,
+  FrequencyXtal,
+  Frequency_Targeted,
+  GENERIC,
+  GPIO,
+  Generic,
+  HS_Buffer,
+  HS_LSW,
+  HighPerformance,
+  Hitless,
+  IDLE,
+  Ignore,
+  Inactive,
+  Input,
+  LVCMOS,
+  LVDS,
+  LVPECL,
+  Loop_PLL,
+  LowPower,
+  Manual,
+  NA,
+  NCLK,
+  No,
+  None,
+  Normal,
+  NormalMode,
+  NotDefined,
+  NotUsed,
+  OFF,
+  ON,
+  Off,
+  On,
+  On_Enabled,
+  OscDividerInput,
+  OutOfPlan,
+  Output_Disabled,
+  Output_Only,
+  PLL,
+  PLL_Input,
+  PLL_Source_VCXO,
+  PowerDown,
+  Read_Only,
+  Readonly,
+  SIMPLIFIED_OUTPUT_CONFIGURATION,
+  SINGLE_ENDED,
+  SKIP,
+  SYNCE,
+  Selectable,
+  Si55x_Output_Disable_Input_IDrive_0_67,
+  Si55x_Output_LVDS_100_Input_PECL_LVDS_LVCMOS_3_3,
+  Si55x_Zero_Delay,
+  Single_Ended,
+  Specify,
+  Stopped,
+  SyntheSizer,
+  Synthesized,
+  USER,
+  Unknown,
+  Used,
+  UsedInFrequencyPlan,
+  Used_As_Reference,
+  User,
+  UserFrequency,
+  VCO,
+  ZDB,
+  ZeroDelay
+
 }
 
 [Serializable]
 public enum ClockType
 {
-  Input, Output, Other
+  Input, Output, Other,
+  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  CKOUT,
+  CRAM,
+  ClockInput,
+  Clock_Out,
+  Clock_Source,
+  Clock_Source_LOS,
+  Config,
+  External_Feedback_Input,
+  Free_Run,
+  INPUT = Input,
+  Internal,
+  NVM,
+  OUTPUT = Output,
+  Reference,
+  Specified_Phase,
+  SyncE,
+  Unknown
+
 }
 
 [Serializable]
@@ -47,12 +173,35 @@ public enum ClockPairMode
   /// </summary>
   [XmlEnum ("DCLCK")] DCLK,
   SYSREF, SYSCLK
-  , OnePPS
+  , OnePPS,
+  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  DEDICATED_1PPS,
+  DEDICATED_J,
+  DIFFERENTIAL,
+  Disabled,
+  NONE = None,
+  One_PPS = OnePPS,
+  Pair,
+  SHARE_J,
+  SHARE_SYSCLK,
+  Split,
+  Subclass1,
+  Sysref_to_DCLK
+
 }
 
 public enum ClockPairConfigMode
 {
-  JESD204_Only, One_PPS_Only, Both
+  JESD204_Only, One_PPS_Only, Both,
+  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  BOTH_AVAIL,
+  Default,
+  IntGroup,
+  NonIntGroup,
+  ONLY_1PPS,
+  ONLY_JESD204,
+  SYSREF_Only
+
 }
 
 [Serializable]
@@ -79,4 +228,11 @@ public enum CrosstalkState
   /// Matches any harmonic but never the fundamental alone.
   /// </summary>
   Harmonic_Any = Harmonic_Second | Harmonic_Third | Harmonic_Fourth,
+  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  NONE = None,
+  No_Crosstalk,
+  PROBABLE,
+  Present,
+  Undefined
+
 }

@@ -170,7 +170,10 @@ namespace Com.ValmeRix.Timing.Device.Data
             OK,
             Info,
             Warning,
-            Error
+            Error,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            Pass
+
         }
 
         public ResultSummary Summarize(ISingleDeviceDesign design)

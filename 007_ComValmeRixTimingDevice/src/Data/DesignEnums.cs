@@ -3,19 +3,36 @@ namespace Com.ValmeRix.Timing.Device.Data;
 
 public enum DescriptionMode
 {
-  Wizard, Verbose
+  Wizard, Verbose,
+  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  Default,
+  Full,
+  MetaPart
+
 }
 
 [Serializable]
 public enum DesignCheckCategory
 {
-  Error, Warning, Note
+  Error, Warning, Note,
+  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  Design,
+  Errata,
+  Rules,
+  Train,
+  Warnings
+
 }
 
 [Serializable]
 public enum DesignCheckIgnoreFilter
 {
-  ExcludeIgnored, IncludeIgnored, IgnoredOnly
+  ExcludeIgnored, IncludeIgnored, IgnoredOnly,
+  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  Ignore_Off,
+  Ignore_On_And_Off,
+  No_Ignored
+
 }
 
 public enum DesignProfileAdjustmentType
@@ -28,7 +45,12 @@ public enum DesignReportUse
   PrivateOPNOrDraftDataSheetAddendum,
   PublicOPNDataSheetAddendum,
   BasePartDataSheetAddendum,
-  PlanWidgetAndDashboard
+  PlanWidgetAndDashboard,
+  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  Customer,
+  Datasheet,
+  Release
+
 }
 
 /// <summary>
@@ -39,7 +61,11 @@ public enum DesignWriteOrder
   /// <summary>
   /// Names the two possible sequences.
   /// </summary>
-  ConfigThenPlan, PlanThenConfig
+  ConfigThenPlan, PlanThenConfig,
+  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  B_First_A_Second,
+  MCU_After
+
 }
 
 public enum DeviceConfigurationMethod

@@ -64,6 +64,19 @@ namespace Com.ValmeRix.Timing.Device.Data {
 			/// Checks access to read protected info.
 			/// </summary>
 			EngineeringIfAllowedElseCustomer,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			AllActiveSettings,
+			COMPLETE_OP,
+			CSharpSetup,
+			Description_Only,
+			DesignFile,
+			DifferencesOnly,
+			Human,
+			Normal,
+			PTE_NVM_REFERENCE,
+			Plain_Text,
+			User
+
 		}
 		[System.Serializable]
 		public enum ReportUse {
@@ -71,6 +84,15 @@ namespace Com.ValmeRix.Timing.Device.Data {
 			BasePart,
 			OPN,
 			APITest,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			Customer,
+			Customer_Distribution,
+			Designer,
+			EVB,
+			External,
+			Production,
+			Submit_to_Tech_Support
+
 		}
 	}
 }

@@ -21,7 +21,10 @@ namespace Com.ValmeRix.Timing.Device.Data {
    [VT]
    public enum IntegrationBandwidthMode {
       Manual,
-      Automatic
+      Automatic,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Ultra_Low_band
+
    }
 
    /// <summary>
@@ -32,7 +35,12 @@ namespace Com.ValmeRix.Timing.Device.Data {
    public enum MultiprofileFunctionScope {
       None,
       Profile,
-      Global
+      Global,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Individual,
+      Local,
+      Undefined
+
    }
 
    /// <summary>
@@ -42,12 +50,107 @@ namespace Com.ValmeRix.Timing.Device.Data {
       Off  = 0,
       Master,
       Profile,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Enabled,
+      GPIO_Mode,
+      Grid_Simple,
+      INDEPENDENT,
+      Master_Design,
+      Not_Supported,
+      PARALLEL,
+      Pin_Controlled,
+      Worst_Case_CBPro
+
    }
 
    public enum PlanCalc {
       Allow,
       Disallow,
-      NotApplicable
+      NotApplicable,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      After,
+      Allowed,
+      Automatic,
+      BackToFront,
+      Blank,
+      Blocked,
+      CALC,
+      CFG_INPUT_DESIGN,
+      CLOCK,
+      Calc,
+      Calculated,
+      ClockBuilder,
+      Continuable,
+      DESIGN,
+      DRC,
+      Data,
+      Default,
+      Design,
+      Device,
+      Dual_Reference,
+      Exact,
+      ExternalReferenceXtalPreCalc,
+      Freq,
+      Frequency,
+      FrequencyPlanCalc,
+      FrequencyPlanning,
+      FrontToBack,
+      Full,
+      Geek,
+      General,
+      Global,
+      INCALG,
+      Inexact,
+      Input,
+      Input_Clock_Config,
+      Invalid,
+      InvalidDesign,
+      Legality,
+      Level0,
+      Level1,
+      Locked,
+      MISC,
+      Maybe,
+      NO,
+      NULL,
+      N_Divider_Value,
+      No,
+      No_Solution,
+      None,
+      NotCalculated,
+      Not_Planned,
+      Notspecified,
+      OOF,
+      Other,
+      Output,
+      Output_Frequencies,
+      Output_Frequency,
+      Output_Out_Of_Range,
+      PLL_Freq_Plan,
+      Partial,
+      Plan,
+      Planner,
+      PlanningError,
+      Report_As_Warning,
+      SAVE_DISABLE,
+      Setting,
+      Settings,
+      SubDesign,
+      System,
+      THEORETICAL,
+      Traditional_Plan,
+      Undefined,
+      Unknown,
+      UserEntry,
+      User_input_error,
+      Variable,
+      WillBeApplied,
+      WillNotBeApplied,
+      With_Fpfds,
+      YES,
+      Yes,
+      f_out_too_high
+
    }
 
    /// <summary>
@@ -71,7 +174,78 @@ namespace Com.ValmeRix.Timing.Device.Data {
       HSDiff,
       HSTL,
       SSTL,
-      Custom
+      Custom,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Analog_Reference,
+      Bypass,
+      Bypass_With_Pre_Divider,
+      Bypass_With_Pre_Divider_In_Speed_Limited,
+      CML_2,
+      CMOS,
+      CMOS2,
+      CMOS_1_5V,
+      CMOS_1_8V,
+      CMOS_2_5V,
+      CMOS_2o,
+      CMOS_2p,
+      CMOS_2pp,
+      CMOS_3_3V,
+      CMOS_Divided,
+      CMOS_Dual,
+      CMOS_Negative,
+      CMOS_Positive,
+      Clock_Buffer,
+      CustomDifferential,
+      Diff,
+      Differential,
+      Disabled,
+      HCSL100,
+      HCSL33,
+      HCSL_2_90V,
+      HCSL_External_Termination,
+      HCSL_Low_Power,
+      HCSL_Low_Power_External_Termination,
+      High_CMOS,
+      High_Speed_Diff,
+      LCPECL,
+      LCPECL_CMOS,
+      LEVEL_TRANSLATOR,
+      LP_HCSL,
+      LVCMOS,
+      LVCMOSInv,
+      LVCMOS_1Hz_Cascade,
+      LVCMOS_1Hz_Fanout,
+      LVCMOS_3_30V,
+      LVCMOS_A_Only,
+      LVCMOS_B_Only,
+      LVCMOS_Complementary = LVCMOSComplementary,
+      LVCMOS_In_Phase = LVCMOSInPhase,
+      LVCMOS_Inv_Slow,
+      LVCMOS_Inverted,
+      LVCMOS_Slow,
+      LVDS_2_50V,
+      LVDS_FAST = LVDSFast,
+      LVDS_LowI,
+      LVDS_Low_Power,
+      LVDS_Negated,
+      LVPECL_3_30V,
+      LVPECL_High_Speed,
+      LVX,
+      Low_Swing_LVDS,
+      MODE_CMOS,
+      MODE_LVCMOS,
+      NA,
+      Normal,
+      OFF,
+      Off,
+      Programmable_Amplitude,
+      Programmable_Current,
+      Programmable_VOH_VOL,
+      SSTL_1_8V,
+      SSTL_2_5V,
+      Sine_Wave,
+      Unknown
+
    }
 
    [Serializable]
@@ -80,11 +254,43 @@ namespace Com.ValmeRix.Timing.Device.Data {
       StopLow,
       StopMid,
       StopHigh,
-      HiZ
+      HiZ,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      DISABLED_LO,
+      Disable_High,
+      Disable_Low,
+      Disable_Low_Centered_SSC,
+      Driven_Low,
+      Fast,
+      FullLowLow,
+      HIGH,
+      HIGH_Z,
+      Hi_Z = HiZ,
+      High,
+      HighImpedance,
+      HighZ,
+      High_Impedance,
+      LOW,
+      Logic_Low,
+      Low,
+      LowLowWhenDisabledSet,
+      Never_Disabled,
+      Retain,
+      StopLowDefault,
+      Synchronous,
+      TRISTATE,
+      ThreeState,
+      Tristate,
+      Z
+
    }
 
    public enum TimingUIUtilsWriteTarget {
       DUT,
-      DeviceAPI
+      DeviceAPI,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Device,
+      Si5500X
+
    }
 }

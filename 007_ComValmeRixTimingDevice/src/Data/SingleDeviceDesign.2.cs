@@ -1681,7 +1681,17 @@ namespace Com.ValmeRix.Timing.Device.Data
         protected enum BaselineScheme
         {
             SingleVersionPerPart,
-            SinglePartMultiVersion
+            SinglePartMultiVersion,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            AclassArchive,
+            B_During_Config_C_After_Config_And_Calibration,
+            Completely_Embed_Driver,
+            PER_PART_REV,
+            Part_And_Version,
+            Per_Revision,
+            Standard,
+            XML_Stream
+
         }
         protected abstract BaselineScheme Baseline_Method { get; }
 

@@ -16,7 +16,15 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    public enum FreqPlanState {
       NoPlan,
       PlanError,
-      PlanComplete
+      PlanComplete,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Invalid,
+      Unknown,
+      Valid,
+      eHasPlan,
+      eInPlanCalculation,
+      eNotSolvablePlan
+
    }
    /// <summary>
    /// Result of one plan calculation, with its versions, timing and error. Design has to be

@@ -11,7 +11,16 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
       NeverCalculate,
       AlwaysCalculate,
       CalculateIfNotInDesign,
-      CalculateIfOutOfDateOrNotInDesign
+      CalculateIfOutOfDateOrNotInDesign,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      ACTIVE_FIELDS,
+      As_Fallback_If_Present,
+      If_Valid,
+      NO_CHANGE_BOTH,
+      OUTPUT_FIELDS,
+      Update_Driver_Parameters_From_Plan,
+      Update_Registers_Only_Use_This_For_Factory_Program_Files
+
    }
 
 }

@@ -21,7 +21,18 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
       NonZeroCount,
 
       Si538xMinNDivider,
-      Si538xMinFracNDivider
+      Si538xMinFracNDivider,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Boolean,
+      ClockFrequency,
+      Clock_Frequency,
+      Double,
+      FreqDouble,
+      Int64,
+      Integer,
+      String,
+      UnsignedInteger
+
    }
 
    /// <summary>

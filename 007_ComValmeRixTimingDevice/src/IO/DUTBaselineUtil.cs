@@ -60,6 +60,16 @@ namespace Com.ValmeRix.Timing.Device.IO
         {
             XLS,
             CSV,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            DUT_Baseline_3,
+            HEX8,
+            PSNV,
+            Project_File,
+            WorkingFolder,
+            XLS_A,
+            XLS_B,
+            XML
+
         }
 
         public void Create()

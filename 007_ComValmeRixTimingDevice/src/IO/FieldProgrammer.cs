@@ -584,17 +584,33 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			/// </summary>
 			NotSafe = 0,
 			Safe    = 1,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			Empty,
+			Not_In_Socket,
+			SOCKETED,
+			Unrecognized,
+			WIRED
+
 		} // FieldProgrammer.DUTOrientation
 
 		public enum LED {
 			ReadyBusy = 0,
 			PassFail  = 1,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			OTHER,
+			PASS_FAIL = PassFail
+
 		} // FieldProgrammer.LED
 
 		public enum LEDState {
 			Green = 0,
 			Red   = 1,
 			Off   = 2,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			FLASH,
+			OFF = Off,
+			ON
+
 		} // FieldProgrammer.LEDState
 
 		[Serializable]
@@ -618,6 +634,9 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		public enum RegulatorControlMode {
 			EnabledHigh = 0,
 			EnabledLow  = 1,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			HI
+
 		} // FieldProgrammer.RegulatorControlMode
 
 		[Serializable]
@@ -640,6 +659,11 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			QFN48        = 5,
 			QFN40        = 6,
 			QFN32        = 7,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			I2C_QFN,
+			SPI_QFN20,
+			SPI_RJ10
+
 		} // FieldProgrammer.SocketID
 	} // FieldProgrammer
 } // Com.ValmeRix.Timing.Device.IO

@@ -97,7 +97,10 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		public enum ToStringExtra {
 			None   = 0x0,
 			Family = 0x1,
-			All    = Family
+			All    = Family,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			Comms_Plus_Part_Number_Note
+
 		} // ToStringExtra
 
         public string ToString(ToStringExtra extra, string sep = "; ") {

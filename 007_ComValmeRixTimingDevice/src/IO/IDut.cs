@@ -16,7 +16,17 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum DUTWriteValidationMode {
       None,
       PartialReadback,
-      FullReadback
+      FullReadback,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Bench,
+      FailWithInvalidWrite,
+      Full,
+      Full_Readback = FullReadback,
+      Independent,
+      Optional_Warn,
+      Quick,
+      Spot_Check
+
    }
 
    /// <summary>
@@ -34,7 +44,34 @@ namespace Com.ValmeRix.Timing.Device.IO {
       C2OverI2C,
       MCU_SPI,
       MCU_I2C,
-      None
+      None,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Burst_Read_Write,
+      C1M2,
+      C2I2C,
+      Comm_Only,
+      I2CWithOneBytePage,
+      I2C_4LINE,
+      I2C_Bridge,
+      I2C_CLIP,
+      I2C_MCU,
+      IO,
+      NONE = None,
+      NVMUnit8BitI2C,
+      ODC,
+      RAW,
+      SPI,
+      SPI3_Write_X3_Read,
+      SPI4_Write_X2_Read,
+      SPI_3WIRE = SPI3Wire,
+      SPI_4WIRE = SPI4Wire,
+      SPI_Bridge,
+      SPI_MCU,
+      SPI_MCU_ThreeWire,
+      UART,
+      Unconfigured,
+      VALMERIX_USB_DEVICE
+
    }
    public enum C1Target {
       Data,
@@ -156,18 +193,59 @@ namespace Com.ValmeRix.Timing.Device.IO {
       None    = 0,
       Program = 1,
       Config  = 2,
-      Both    = Program | Config
+      Both    = Program | Config,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      All,
+      FIRMWARE_ONLY,
+      FROM_DESIGN,
+      FROM_DEVICE,
+      Firmware,
+      Flash_Config,
+      Regs_Only,
+      Regs_Then_Input_Clocks,
+      Settings
+
    }
 
    [System.Serializable]
    public enum GPOMode {
       OpenDrain,
-      PushPull
+      PushPull,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      CMOS,
+      Open_Drain_Pull_Low,
+      Push_Pull = PushPull,
+      Pushpull = PushPull,
+      QuasiBidirectional,
+      Totem_Pole
+
    }
 
    public enum I2CBus {
       Peripheral,
-      DUT
+      DUT,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Bit_Bang,
+      Bridge,
+      Bus1,
+      Bus_0,
+      C0,
+      DUT_I2C,
+      Daughter,
+      EEPROM,
+      Extended,
+      External,
+      FX2_EVB,
+      Fixed,
+      I2C,
+      I2C_0,
+      I2C_1,
+      MAIN,
+      MCU_I2C,
+      Main,
+      Primary,
+      SMBus
+
    }
 
    /// <summary>
@@ -186,7 +264,18 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum FieldProgrammerTarget {
       Socket,
       Wire,
-      Auto_Detect
+      Auto_Detect,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      NVM,
+      OP_V2,
+      Readonly,
+      SOCKET = Socket,
+      Si538x,
+      Si538xEclipseCapBank,
+      UI,
+      Undetermined,
+      WIRED
+
    }
 
    [System.Serializable]
@@ -195,7 +284,21 @@ namespace Com.ValmeRix.Timing.Device.IO {
       CBPro_Dashboard,
       NVM_Burn_Tool,
       DUT_Tester,
-      CLI_Read_Write
+      CLI_Read_Write,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Command_Line,
+      Device_Selection,
+      Engineering,
+      Firmware_NVM_Burn,
+      General,
+      NVM_Burn,
+      NVM_Burner,
+      NVM_Programming,
+      Non_EVB,
+      Programmer,
+      READ_AND_WRITE,
+      Standard_Usage
+
    }
 
    [System.Serializable]
@@ -203,7 +306,23 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Unknown,
       SPI3Wire,
       SPI4Wire,
-      I2C
+      I2C,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Direct,
+      FROM_EEPROM,
+      Full_Indirect_Decorator_I2C,
+      Hardware,
+      I2C_En_GPIO1__0_UART_Rctl__RFEE_Tctl__RFEF,
+      Manual,
+      Normal,
+      REG_SPI,
+      RawPages,
+      Redirected_By_ValmeRix_EVB_SPI,
+      SPI,
+      SPI_BRIDGE,
+      UART_En_GPIO1__0_UART_Rctl__RFEE_Tctl__RFEF,
+      Undefined
+
    }
 
    /// <summary>
@@ -217,7 +336,68 @@ namespace Com.ValmeRix.Timing.Device.IO {
       ClockStick        = 1 << 2,
       Programming       = 1 << 3,
       Legacy_Programming= 1 << 4,
-      Instrument        = 1 << 5
+      Instrument        = 1 << 5,
+      // Members the callers name that the first commit lacks; none of them is combined with another, so they
+      // number on from the first free bit.
+      AOX = 1 << 6,
+      Architect,
+      AutoDetect,
+      BGA6_ONLINE_PROGRAMMING,
+      C,
+      C8051F5xx_USBXpress_EVB,
+      CEVB,
+      CEVB1,
+      CEVB2,
+      Clock_Control_Module,
+      Clockbuilder_EVB,
+      Compact_1v2,
+      Device_On_Target_Board,
+      E,
+      EEPROM_Primary,
+      EEVB,
+      EFM32FieldProgrammer,
+      EVB,
+      EVB1_OR_2_OR_4,
+      EVB_No_Control,
+      EVB_Si5380_C__EVB_Si5383_C,
+      Evaluation,
+      FP,
+      FieldProgrammer,
+      IMPLICIT_BOARD_EVB,
+      IMPLICIT_BOARD_EVB_20,
+      IMPLICIT_BOARD_PROG,
+      IMPLICIT_BOARD_PROG_EXT,
+      IMPLICIT_BOARD_SPECIAL,
+      ISA,
+      NetworkAdapter,
+      OTPSAMPLE,
+      Oscar_ext,
+      Oscar_int,
+      PlanB,
+      Reference_Board,
+      S5348B_BOARD,
+      SLAB_EVB,
+      SLAB_TEST_BOARD,
+      Si5318_PE,
+      Si5332,
+      Si5332_EEVB,
+      Si5332_EVB,
+      Si5338gen,
+      Si533x_AUTO_EVB,
+      Si535x_EVB,
+      Si538xEVB,
+      Si538xRevD_RD324K,
+      Si538x_Clock_Stick,
+      Solo,
+      Target_Driver,
+      Target_Primary,
+      Target_Secondary,
+      Target_Unknown,
+      TimingCardOrEVB,
+      Timing_EEVB,
+      USBFP,
+      USBiO_1a
+
    }
 
    /// <summary>
@@ -232,6 +412,16 @@ namespace Com.ValmeRix.Timing.Device.IO {
 
       I2C_Bus_Speed,
       SPI_Bus_Speed,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Comms_Mode,
+      Family_Edit,
+      I2C,
+      I2CSideAddress,
+      I2C_Stretch_Time,
+      SPI,
+      SPI_Speed,
+      VDD_Selection
+
    }
 
    [System.Serializable]
@@ -239,7 +429,18 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Unknown,
       V1P80,
       V2P50,
-      V3P30
+      V3P30,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      NONE,
+      UP1,
+      UP2,
+      UP3,
+      Undefined,
+      V2P5,
+      V3P3,
+      V3_30,
+      V_33
+
    }
 
    [System.Serializable]
@@ -259,7 +460,26 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Si5332,
       Si533x,
       Si535x,
-      Si55xx
+      Si55xx,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Auto,
+      Fixed_BSPI_Only,
+      GENERIC_WITH_I2C_SCAN,
+      I2C,
+      NVM_Programming,
+      P238X,
+      P239X,
+      P3431,
+      SI50x,
+      SI510,
+      SI538x,
+      Si534x39x,
+      Si5380_Series,
+      Si538x,
+      Si53xx,
+      Undefined,
+      Unknown
+
    }
 
    /// <summary>
@@ -302,7 +522,18 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum ExportRegistersMode {
       CSV,
       CCode,
-      NVM_Export
+      NVM_Export,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      C_Header,
+      Defaults_OFF,
+      Field_Programming_File,
+      RAM_Header_File,
+      RegPack,
+      Script,
+      Settings_And_Reg_Writes_Structs,
+      SkyeUI,
+      SkyeUI_Scripting
+
    }
 
    /// <summary>
@@ -312,38 +543,99 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum DesignWriteMode {
       AllRegisters,
       [System.Obsolete]
-      SettingBySetting
+      SettingBySetting,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      NVM_ONLY,
+      Partial,
+      Safe
+
    }
 
    [System.Serializable]
    public enum F32xGPIOMode {
       InputOrOpenDrainOutput,
-      PushPullOutput
+      PushPullOutput,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      DigitalInput,
+      GPIOInput,
+      HighImpedance,
+      Input,
+      OpenDrain,
+      OpenDrainOutput,
+      PushPull,
+      PushPullDigital,
+      Push_Pull
+
    }
 
    [System.Serializable]
    public enum FirmwareExportType {
       StandAloneFirmware,
-      BootRecord
+      BootRecord,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      FLASH,
+      Firmware,
+      Firmware_And_Boot_Record,
+      Intel,
+      RAM,
+      SREC_Paging,
+      SREC_Updates,
+      StandAlone,
+      StandaloneFirmware = StandAloneFirmware,
+      VALMERIX_DEVICE_SETTING_ARRAY,
+      VALMERIX_DEVICE_SETTING_HEADER,
+      Valmerix_Boot_Record,
+      Valmerix_Hex
+
    }
 
    public enum DUTCommandMode {
       RegisterCommands,
-      LowLevelCommands
+      LowLevelCommands,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      API,
+      Basic,
+      Hardware_Command,
+      High_Level,
+      Low_Level,
+      MCU,
+      NeedsHighBytePriorToLowByte,
+      Register,
+      SPEC,
+      Using_I2C_API,
+      ViaRegisterPageCommand
+
    }
 
    [System.Serializable]
    public enum DUTSettingOrder {
       ByOrderDefined,
       ByAddress,
-      BySettingName
+      BySettingName,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Address,
+      Adhere_To_Usage,
+      ByDutOrder,
+      INTERNAL_ORDER,
+      Ordered,
+      Register,
+      SORTED
+
    }
 
    [System.Serializable]
    public enum DUTSettingOverrideTarget {
       Customer,
       EVB,
-      Both
+      Both,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Device_Part_Select,
+      MCH,
+      Output_Overrides,
+      Require_CBPro_Starting_Design,
+      VALUE,
+      WRITE_ALL_PAGES
+
    }
 
    public interface IEmbeddedDUTDriver {
@@ -362,7 +654,71 @@ namespace Com.ValmeRix.Timing.Device.IO {
       EVB,
       CustomerVolatile,
       CustomerNonVolatile,
-      CustomerFlash
+      CustomerFlash,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      A10_Or_B,
+      ALL,
+      Autoprogrammer,
+      BOOT,
+      BURN,
+      Burn_NVM_And_Registers,
+      C0_Single,
+      CBPro,
+      CROSSOVER,
+      ClockEstimation,
+      Configuration,
+      Current,
+      Default,
+      DefaultNVM,
+      Device,
+      Device_RAM_Only,
+      EEPROMBurn,
+      EVB_or_LITE,
+      EasyBuildHardware,
+      FACTORY_VIRTUAL_MODE,
+      Factory,
+      File,
+      Final,
+      Firestarter,
+      GUI,
+      HARDWARE,
+      Hardware,
+      MCH,
+      MCU,
+      MEM,
+      MII,
+      Make,
+      Master,
+      Merged,
+      NVM,
+      NonVolatile,
+      None,
+      OFFLINE,
+      OPN,
+      OPN_Literal,
+      Online,
+      Order,
+      PN,
+      PTE4,
+      Physical,
+      PostConfiguration,
+      Production,
+      ProductionRelease,
+      Prog_Sender,
+      RAM,
+      Registers_Full_Write,
+      Registers_Ram_Only,
+      Si5332,
+      Si5332_Clock_Conditioner,
+      Simulation,
+      StandAlone,
+      TBD,
+      TargetDeviceInEVB,
+      User_Space,
+      VALMERIX_INTERNAL,
+      Version_A10,
+      Volatile
+
    }
 
    public interface IExportDeviceTargetPrefs {
@@ -373,7 +729,25 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum ExportRegistersModeID {
       AllUserRegisters,
       AllNonSpecialUserRegisters,
-      DesignManagedOnly
+      DesignManagedOnly,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      All,
+      AllRegistersRequiredAndNeeded,
+      CEVB_Ctrl,
+      Compare,
+      Compile,
+      Design_Only,
+      Detailed_Paging_Safe_Ordered,
+      Device_Dump_Byte_Pairs,
+      Export_Registers_All_User_Settings,
+      Export_Registers_Only_Existing_Register_Default_Values,
+      Full,
+      Full_Export,
+      GUI_To_round_trip,
+      Registers,
+      Settings_Only,
+      SkyeConfig
+
    }
 
    /// <summary>

@@ -22,6 +22,14 @@ namespace Com.ValmeRix.Timing.Device.IO
         {
             ByOrderDefined,
             ByAddress,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            Address,
+            ByRegisterAddress,
+            NotWorseThan,
+            Outputs_First,
+            Register_Map,
+            SORTED
+
         }
 
         public enum WriteMode

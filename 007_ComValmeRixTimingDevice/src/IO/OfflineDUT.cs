@@ -1190,7 +1190,13 @@ namespace Com.ValmeRix.Timing.Device.IO
         protected enum Language
         {
             VB,
-            CSharp
+            CSharp,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            App_Oscillator,
+            App_Sample,
+            App_Title,
+            App_Wizard
+
         };
 
         /// Provides syntax mistake-reducing friendly names with the DUT's setting iamge for the

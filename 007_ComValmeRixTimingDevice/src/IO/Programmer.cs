@@ -440,7 +440,57 @@ namespace Com.ValmeRix.Timing.Device.IO {
         /// These NVM settings are a value that is either writeable (when profiles are loading) to USER or BANKLESS
         /// locations, or burnable (when profiles are not loading).
         /// </summary>
-        Special
+        Special,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        ACCESS,
+        ALL,
+        Complete_NVM,
+        Config,
+        CustomerReadOnly,
+        FACTORY,
+        FLASH,
+        Flash,
+        ICS,
+        LastCustFuse,
+        MCU_FIRMWARE,
+        MultiProfileNVM,
+        NONE = None,
+        NVM,
+        No_Bank_NVM,
+        NoneVolatile,
+        NotSpecified,
+        NvmB,
+        NvmY,
+        O1,
+        O2,
+        OTP,
+        PTE,
+        Permanent,
+        RAM,
+        RAM_One_Time_Write,
+        REI,
+        RER,
+        Read_Only,
+        Read_Write,
+        Runtime,
+        Temporary,
+        Traditional,
+        ULOCKWR,
+        USER = User,
+        Undefined,
+        UserFuse,
+        UserVolatileNonVolatile,
+        User_NVM,
+        VOLATILE,
+        ValmeRix_NVM,
+        Valmerix,
+        Volatile,
+        VolatileOnly,
+        Volatile_HID,
+        Volatile_Only,
+        Volatile_User,
+        ZALVOLIX
+
     }
 
     /// <summary>
@@ -764,6 +814,18 @@ namespace Com.ValmeRix.Timing.Device.IO {
         CustomerAndEngineering, // 	"Customer (Engineering)"
         EngineeringAndCustomer, //   "Engineering (Customer)" - used in Multiprofile Utility
         Engineering, //  the only setting name options are "Engineering"
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        CustomerLabel,
+        CustomerLabelAndName,
+        EngineeringName,
+        English,
+        FirmwareName,
+        Hex,
+        Name_Only,
+        RadCOS,
+        RegisterName,
+        Verbose
+
     }
 
     [Serializable]
@@ -781,17 +843,44 @@ namespace Com.ValmeRix.Timing.Device.IO {
         None, // don't scan the device before commands are run on it (the default behavior)
         ScanAndThrowExIfError, // throws exception if the app_readyForProgramming byte is not zero
         ScanAndIgnoreError, // pop a message, but process continues normally
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Dual_DUT_EEPROM_Dual_I2C,
+        Fail,
+        Full_Search,
+        NONE = None,
+        Non_Scan,
+        Offline,
+        Post,
+        Quick,
+        RequireKnownPartNo,
+        Scan,
+        Skip,
+        Skip_Until_Elapsed_Time_Up,
+        Use_Prefs,
+        Yes
+
     }
 
     public enum RegulatorEditType {
         Voltage,
-        Enable
+        Enable,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Level_Only,
+        Voltage_Level
+
     }
 
     public enum NVMWriteOfVolatileOnlyRegisterAction {
         Ignore,
         ReadOrWriteVolatile,
-        Exception
+        Exception,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        CausesExceptions,
+        Error,
+        NoCopy,
+        Skip,
+        Write
+
     }
 
     /// <summary>
@@ -800,22 +889,73 @@ namespace Com.ValmeRix.Timing.Device.IO {
     [Serializable]
     public enum SPIMode {
         SPI3Wire,
-        SPI4Wire
+        SPI4Wire,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        AceFast,
+        DIRECT,
+        FourWire,
+        Four_Wire,
+        MASTER,
+        Master,
+        Mode1,
+        SPI3_Write_X3_Read,
+        SPI4_Write_X2_Read,
+        SPI_3WIRE = SPI3Wire,
+        SPI_4WIRE = SPI4Wire,
+        Slave,
+        Supports_HIRZ,
+        ThreeWire,
+        Three_Wire,
+        _3Wire_SPI,
+        _4Wire_SPI
+
     }
 
     [Serializable]
     public enum SPIPhase {
         First_Edge,
-        Second_Edge
+        Second_Edge,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Leading,
+        LeadingEdge,
+        Rising_Trailing
+
     }
 
     [Serializable]
     public enum SPIPolarity {
         Low_When_Idle,
-        High_When_Idle
+        High_When_Idle,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        ActiveHigh,
+        IdleLow,
+        Normal
+
     }
 
-    public enum StandardExportID { Settings, Registers, Regmap, MultiProject, Firmware, Bootfiles, Burnfiles }
+    public enum StandardExportID { Settings, Registers, Regmap, MultiProject, Firmware, Bootfiles, Burnfiles,
+    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+    BIN,
+    Bootfile,
+    Burnfile,
+    CBP,
+    CSV,
+    C_Header,
+    Configuration_Description,
+    HEADER,
+    Intro_Register,
+    Intro_ValmeRix_Settings,
+    Legacy_ClockBuilder_PRO,
+    MCUProgrammer_RegisterExport,
+    Multi_Project = MultiProject,
+    RAW,
+    RegBurstSi55xx,
+    Register_Dump,
+    Register_List,
+    Register_Map,
+    Setting_File_For_Production
+
+ }
 }
 
 namespace Com.ValmeRix.Timing.Device.Misc {
@@ -868,7 +1008,31 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         SwitchMatrix,
         PTPModule,
         SiMock1,
-        SiMock2
+        SiMock2,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        FP,
+        Generic,
+        Jade,
+        MOCK2,
+        Not_Specified,
+        PTP_MODULE = PTPModule,
+        SI533X = Si533x,
+        SI535X = Si535x,
+        SI538x,
+        SI55xx = Si55xx,
+        Sage,
+        Si5121,
+        Si5332_Networking_Class,
+        Si5350,
+        Si535x_536x_537x_Fixed_Freq_OPN,
+        Si538x,
+        Si538x_GEN_9,
+        Si549,
+        Si55x,
+        W,
+        _538x,
+        _8X
+
     };
 
     public interface IClockEdit : IDesignEdit {
@@ -901,7 +1065,20 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// <summary>
         /// No grade letter for this part.
         /// </summary>
-        NoGrade
+        NoGrade,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Automotive_Commercial,
+        BasedOnPlanResult,
+        Custom,
+        END_CHARACTER,
+        ID_And_Machine,
+        NVMBasedGrade,
+        None,
+        OPN_Grade_Required,
+        OPN_Only_Default_Grade,
+        Speed_Grade_0_To_5,
+        Supports_Fixed_Frequency_Grades_Only
+
     }
 
     /// <summary>
@@ -962,19 +1139,57 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         NotApplicable,
         None,
         OneMeterPerSecond,
-        TwoMetersPerSecond
+        TwoMetersPerSecond,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Airflow_1_m_s,
+        Airflow_1mps,
+        Airflow_2_m_s,
+        Airflow_2mps,
+        JEDEC__EIA_7000___Still_Air,
+        NONE = None,
+        Option_1,
+        Option_2,
+        Option_3,
+        STILL_AIR,
+        Still_Air,
+        low_250_LFPM
+
     }
 
     public enum EstimatedPowerConfigurability {
         Never,
         Always,
-        WithPassword
+        WithPassword,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        CONFIGURABLE,
+        Conditional,
+        IsNotConfigurable,
+        NOT_CONFIGURABLE,
+        None,
+        ReadOnly,
+        Yes
+
     }
 
     public enum ClockEditMode {
         Constant,
         FixedList,
         Expression,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        AlwaysFixed,
+        EditValue,
+        Editable,
+        FixedListOfValues,
+        Freq_Advisory,
+        FrequencyMaskOnly,
+        Normal,
+        Read_Only_Editable,
+        Register,
+        Single_Value,
+        Standalone,
+        Virtual,
+        XO
+
     }
 
     public interface IClockEditMode { ClockEditMode Edit_Mode { get; } }
@@ -985,7 +1200,12 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// </summary>
         Separate,
 
-        Combo
+        Combo,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Partial_HTML,
+        VddoVddVddxoOutputCurrentPower,
+        Worst_Case_Core_And_Stages
+
     }
 
     /// <summary>
@@ -1010,7 +1230,13 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// At least one temperature based estimate is at or above the maximum supported temperature.
         /// Windows should indicate FAIL.
         /// </summary>
-        OverMaxTemp
+        OverMaxTemp,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Error,
+        Failure,
+        Ok = OK,
+        Warning
+
     }
 
     public interface IEstimatedPowerSet {
@@ -1052,7 +1278,18 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         double Ideal_Input_PN_Mag { get; }
     }
 
-    public enum InternetDocumentType { FamilyReferenceManual, Datasheet, Datashort, EVBUserGuide, AppNote, Other }
+    public enum InternetDocumentType { FamilyReferenceManual, Datasheet, Datashort, EVBUserGuide, AppNote, Other,
+    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+    Application_Note,
+    DCO,
+    Errata,
+    Features,
+    Programmer,
+    Reference_Manual,
+    Schematic,
+    User_Guide
+
+ }
 
     public enum InternetDocumentAccess { Public, Login }
 }
@@ -1063,7 +1300,42 @@ namespace Com.ValmeRix.Timing.Device.Logging {
     /// 0x2E, which leaves out USB and FreqPlan.
     /// </summary>
     [Serializable][Flags]
-    public enum LogSource:int{ None=0x00, USB=0x01, MCU=0x02, EVB=0x04, DUT = 0x08, FreqPlan = 0x10, Other = 0x20, All = 0x3F, Standard = MCU|EVB|DUT|Other }
+    public enum LogSource:int{ None=0x00, USB=0x01, MCU=0x02, EVB=0x04, DUT = 0x08, FreqPlan = 0x10, Other = 0x20, All = 0x3F, Standard = MCU|EVB|DUT|Other,
+    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+    API,
+    APP,
+    Algorithm,
+    Auxilliary,
+    BatchMODE,
+    Bootloader,
+    ClockBuilderProFramework,
+    DAI,
+    DUTMisc,
+    DUT_Specific,
+    Device,
+    Dump,
+    Error,
+    Event,
+    FrequencyPlan,
+    Frequency_Plan,
+    GUI,
+    Hardware,
+    Lab,
+    MCU_API,
+    Message,
+    Misc,
+    PROGRAMMING,
+    Plan,
+    Planner,
+    ProgrammingDevice,
+    SFR,
+    Si5332EasyDUT_Plan,
+    Si55xx,
+    StatusControlHelper,
+    USBXpressPolling,
+    WPF
+
+ }
     public enum MessageType { RequestStart, RequestEnd, Misc, Pausing, Paused }
 
     /// <summary>

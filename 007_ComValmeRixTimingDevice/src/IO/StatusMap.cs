@@ -14,6 +14,10 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		public enum StatusLevel {
 			Primary,
 			Secondary,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			PRIMARY = Primary,
+			SECONDARY = Secondary
+
 		}
 
 		public enum WhenCondition {
@@ -24,17 +28,28 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		public enum ValueBreakoutScheme {
 			IdentiferOutsideStatusWidget,
 			IdentiferInsideStatusWidget,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			Single_Widget
+
 		}
 
 		public enum ValueMode {
 			Discrete,
 			Bits,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			Encoded,
+			Multi_Value,
+			Simple
+
 		}
 
 		public enum MultiMode {
 			None,
 			Bits,
 			Settings,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			Everything_At_Once
+
 		}
 
         public enum SettingType {
@@ -55,6 +70,14 @@ namespace Com.ValmeRix.Timing.Device.IO {
             Valid,
             Warn,
             Error,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            Bad,
+            Good,
+            NA,
+            Neutral,
+            Prog_Needed,
+            State1
+
         }
 
 		public class ValueInfoBase {

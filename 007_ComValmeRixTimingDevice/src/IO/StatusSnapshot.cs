@@ -25,6 +25,9 @@ namespace Com.ValmeRix.Timing.Device.IO
             /// Flag shows a latched event.
             /// </summary>
             Flag,      // e.g. LOL, LOS
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            Sticky
+
         }
 
         public enum StatusValue

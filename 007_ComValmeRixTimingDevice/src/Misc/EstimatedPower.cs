@@ -599,7 +599,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
     public enum FootnoteFormat
     {
       TextBullets,
-      HTMLBullets
+      HTMLBullets,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Full,
+      Html,
+      Multi_Line
+
     }
 
     public enum ReportFormat

@@ -32,7 +32,17 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             /// May satisfy frequency plans of just 1 or more supplied clocks (but need not act on all clocks, 
             /// and may have no impact whatsoever on the frequency plans of most of the supplied clocks)
             /// </summary>
-            MaySatisfyOnlyOneClock
+            MaySatisfyOnlyOneClock,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            Fvco,
+            GCD,
+            HalfPlusDecimal,
+            LCM,
+            Multiple,
+            None,
+            Quotient,
+            TARGET_FIDS_MODE
+
         }
 
         /// <summary>

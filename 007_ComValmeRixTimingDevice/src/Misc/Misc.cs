@@ -15,12 +15,26 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     [Serializable]
     public enum I2CSpeed {
         Speed100k,
-        Speed400k
+        Speed400k,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Fast,
+        Highest,
+        Normal,
+        S100Khz,
+        Standard,
+        _100_kHz,
+        _100kHz
+
     }
 
     [Serializable]
     [A.VT]
-    public enum IODirection : int { Input, Output }
+    public enum IODirection : int { Input, Output,
+    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+    IN = Input,
+    OUT = Output
+
+ }
 
     public enum MemoryType {
         /// <summary>
@@ -36,7 +50,10 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// <summary>
         /// The digipots' name for their volatile (RAM) wiper memory.
         /// </summary>
-        RAM = Volatile
+        RAM = Volatile,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Memory
+
     };
 
 

@@ -21,7 +21,18 @@ namespace Com.ValmeRix.Timing.Device.Misc
 		{
 			File,
 			Ideal,
-			HighJitter
+			HighJitter,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			CSV,
+			CSV_File,
+			Flat_Noise_0_Hz,
+			Flat_Noise_10_MHz,
+			From_CSV,
+			HighSpeedIODefaults,
+			None,
+			Use_CSV,
+			Use_Output_Config
+
 		}
 
 		[Flags]
@@ -29,7 +40,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
 		{
 			GUI = 0x01,
 			Report = 0x02,
-			Both = GUI | Report
+			Both = GUI | Report,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			ClockEstimationForm
+
 		}
 
 		public class Note
@@ -160,7 +174,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
 		public enum ReportSummaryTablePosition
 		{
 			BeforeInput,
-			AfterOutput
+			AfterOutput,
+			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			Bottom,
+			Top,
+			after_clock_output
+
 		}
 
 		public PhaseNoiseSimulator()

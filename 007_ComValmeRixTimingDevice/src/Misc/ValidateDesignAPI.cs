@@ -56,7 +56,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
         internal readonly string Test_Data_Dir;
         public static readonly List<OutputID> Output_IDs;
 
-        public enum OutputID { None, Report, CustomerSettingsExport, CustomerRegistersExport, PTE_NVM, ProjectXML, CustomerRegisterExportDuplicate }
+        public enum OutputID { None, Report, CustomerSettingsExport, CustomerRegistersExport, PTE_NVM, ProjectXML, CustomerRegisterExportDuplicate,
+    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+    JSONFile,
+    SourceCode
+
+ }
 
 
         public ProjectInfoList Projects { get; private set; }

@@ -13,7 +13,11 @@ namespace Com.ValmeRix.Timing.Device.OPN
     public enum OrderType
     {
         Production,
-        Sample
+        Sample,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Device,
+        EngineeringDevelopment
+
     }
 
     [Serializable]
@@ -27,6 +31,12 @@ namespace Com.ValmeRix.Timing.Device.OPN
         /// </summary>
         BrowserLoginRequiredDueToTermsOfServiceUpdate,
         BrowserLoginRequired,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Password_Change_Required,
+        Password_Reset_Required,
+        Successful,
+        UnknownEmail
+
     }
 
     [Serializable]
@@ -35,7 +45,13 @@ namespace Com.ValmeRix.Timing.Device.OPN
         NVM,
         Project,
         PrivateAddendum,
-        PublicAddendum,        
+        PublicAddendum,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        PTE,
+        Report,
+        SingleDeviceDesign,
+        Summary
+
     }
 
     [Serializable]
@@ -43,6 +59,13 @@ namespace Com.ValmeRix.Timing.Device.OPN
     {
         Development,
         Production,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        PROD,
+        SPR,
+        SWD,
+        Stage,
+        TEST
+
     }
 
     [Serializable]
@@ -51,7 +74,16 @@ namespace Com.ValmeRix.Timing.Device.OPN
         Anybody,
         Nobody,
         AuthorizedCustomersOnly,
-        AuthorizedEmployeesOnly
+        AuthorizedEmployeesOnly,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        No,
+        Obsoleted,
+        OutOfProductionToplineRange,
+        PreProduction,
+        Unqualified,
+        Yes_In_Original_And_Revision,
+        Yes_In_Original_Only,
+        Yes_In_Revision_Only
 
     }
 

@@ -17,6 +17,14 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         SourceOriginalCopy,
         Custom,
         CustomCBProCopy,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Crystal,
+        Development,
+        EmberZnet,
+        Local,
+        Released,
+        USB
+
     }
 
     public partial interface IPyCBProEngine

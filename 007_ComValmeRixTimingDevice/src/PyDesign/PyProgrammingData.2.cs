@@ -20,6 +20,12 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// that format.
         /// </summary>
         All = Binary | HexOneBytePerLine | HexDump,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        JSON,
+        Python,
+        RawIdx,
+        TextLines
+
     }
 
     /// <summary>

@@ -42,6 +42,9 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         [IFL(@"Creates an image that can be used on a real part and is intended for use by PTE: mcu_pram.data. Does not include the valmerix NVM settings. The base firmware is a custom image.")]
         [DFL("pte")]
         PTE,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Simulation
+
     }
 
     /// <summary>
@@ -56,7 +59,15 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// Burn is zero and therefore the default category.
         /// </summary>
         Burn,
-        Boot
+        Boot,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        BOOT = Boot,
+        BURN = Burn,
+        Bootfiles,
+        Burnfiles,
+        NVM,
+        OTP
+
     }
 
     /// <summary>
@@ -80,6 +91,13 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         String,
         Float,
         Fraction,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        BOOLEAN,
+        FRACT,
+        INTEGER,
+        NUMERIC,
+        STRING = String
+
     }
 
     /// <summary>
@@ -91,6 +109,9 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
     {
         DUTSetting,
         PyVariable,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        CBPro
+
     }
 
     /// <summary>
@@ -101,5 +122,15 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
     {
         User,
         ZalvoLix,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        A,
+        B,
+        Factory,
+        LIVE,
+        NONE,
+        NVM,
+        Ram,
+        ZALVOLIX = ZalvoLix
+
     }
 }

@@ -27,7 +27,11 @@ public static class EVBTestUtils
   {
     public enum Buttons
     {
-      OK, YesNo
+      OK, YesNo,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      NONE,
+      Yes_No = YesNo
+
     }
 
     public Buttons Prompt_Buttons {get; set;}
