@@ -1,4 +1,6 @@
+using FrequencyRangeList = A.NAL;
 using System;
+using Com.ValmeRix.Timing.Device.Data;
 
 namespace Com.ValmeRix.Timing.Device
 {
