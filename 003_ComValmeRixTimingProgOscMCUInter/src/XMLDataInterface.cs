@@ -3,6 +3,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Xml;
 using System.Xml.Serialization;
+using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface;
 
 namespace Com.ValmeRix.Timing.ProgOsc.MCUInterface
 {
