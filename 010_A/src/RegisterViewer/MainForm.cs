@@ -84,7 +84,7 @@ namespace RegisterViewer
             // Must run before any window is created, or the process would be scaled as
             // DPI-unaware.
             AppNative.NativeMethods.SetProcessDPIAware();
-            Application.Run(My.MyProject.Forms.MainForm);
+            Application.Run(new MainForm());
         }
 
         protected override void Dispose(bool disposing)
