@@ -1,0 +1,59 @@
+// Stand-in for DevExpress.Xpf.Core, DevExpress.Xpf.Editors.Settings, DevExpress.Xpf.LayoutControl,
+// DevExpress.Mvvm and DevExpress.Data (DevExpress WPF): the members the code uses.
+using System;
+using System.Collections;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DevExpress.Xpf.Core
+{
+	public class DXTabControl : TabControl { }
+	public class DXTabItem : TabItem { }
+
+	/// <summary>Themes are not loaded by the stand-in: the name is kept, WPF's own look is used.</summary>
+	public static class ThemeManager
+	{
+		public static string ApplicationThemeName { get; set; }
+	}
+}
+
+namespace DevExpress.Xpf.Editors.Settings
+{
+	public abstract class BaseEditSettings : DependencyObject
+	{
+		public string DisplayFormat { get; set; }
+	}
+
+	public class TextEditSettings : BaseEditSettings { }
+
+	public class ComboBoxEditSettings : TextEditSettings
+	{
+		public IEnumerable ItemsSource { get; set; }
+		public string DisplayMember { get; set; }
+		public string ValueMember { get; set; }
+		public bool IsTextEditable { get; set; } = true;
+	}
+
+	public class CheckEditSettings : BaseEditSettings { }
+}
+
+namespace DevExpress.Xpf.LayoutControl
+{
+	/// <summary>Resource keys of the docking colours that markup looks up.</summary>
+	public static class DockingColors
+	{
+		public static readonly ComponentResourceKey BarLighterBorderColor = new ComponentResourceKey(typeof(DockingColors), "BarLighterBorderColor");
+	}
+}
+
+namespace DevExpress.Mvvm
+{
+}
+
+namespace DevExpress.Data
+{
+}
+
+namespace DevExpress.Data.Filtering
+{
+}

@@ -1,0 +1,132 @@
+// Stand-in for DevExpress.Xpf.Docking and DevExpress.Xpf.Bars (DevExpress WPF docking and menus):
+// panels are content controls, the layout manager keeps them and saves or restores which are shown,
+// bar items are menu items.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Xml.Linq;
+
+namespace DevExpress.Xpf.Docking
+{
+	public abstract class BaseLayoutItem : HeaderedContentControl
+	{
+		public bool AllowMove { get; set; } = true;
+		public bool AllowRename { get; set; } = true;
+		public bool AllowFloat { get; set; } = true;
+		public bool AllowDrag { get; set; } = true;
+		public bool AllowDock { get; set; } = true;
+		public bool AllowClose { get; set; } = true;
+		public bool AllowHide { get; set; } = true;
+		public bool ShowCloseButton { get; set; } = true;
+		public object Caption { get => Header; set => Header = value; }
+		public bool IsClosed { get; internal set; }
+		public bool IsHidden { get; internal set; }
+		public GridLength ItemWidth { get => new GridLength(double.IsNaN(Width) ? 1 : Width, double.IsNaN(Width) ? GridUnitType.Star : GridUnitType.Pixel); set => Width = value.IsAbsolute ? value.Value : double.NaN; }
+		public GridLength ItemHeight { get => new GridLength(double.IsNaN(Height) ? 1 : Height, double.IsNaN(Height) ? GridUnitType.Star : GridUnitType.Pixel); set => Height = value.IsAbsolute ? value.Value : double.NaN; }
+	}
+
+	public class LayoutPanel : BaseLayoutItem { }
+	public class DocumentPanel : LayoutPanel { }
+
+	public class DockController
+	{
+		public void Close(BaseLayoutItem item) { item.IsClosed = true; item.Visibility = Visibility.Collapsed; }
+		public void Hide(BaseLayoutItem item) { item.IsHidden = true; item.Visibility = Visibility.Collapsed; }
+		public void Restore(BaseLayoutItem item) { item.IsClosed = item.IsHidden = false; item.Visibility = Visibility.Visible; }
+		public void Activate(BaseLayoutItem item) { Restore(item); item.Focus(); }
+	}
+
+	public class DockLayoutManager : ContentControl
+	{
+		public DockController DockController { get; } = new DockController();
+
+		IEnumerable<BaseLayoutItem> Items() => Descendants(this).OfType<BaseLayoutItem>().Where(i => !string.IsNullOrEmpty(i.Name));
+
+		static IEnumerable<DependencyObject> Descendants(DependencyObject d)
+		{
+			foreach (var c in LogicalTreeHelper.GetChildren(d).OfType<DependencyObject>())
+			{
+				yield return c;
+				foreach (var x in Descendants(c))
+					yield return x;
+			}
+		}
+
+		/// <summary>Writes each named panel's shown state and size.</summary>
+		public void SaveLayoutToXml(string path)
+		{
+			new XElement("Layout", Items().Select(i => new XElement("Item", new XAttribute("Name", i.Name),
+				new XAttribute("Visible", i.Visibility == Visibility.Visible), new XAttribute("Width", i.Width), new XAttribute("Height", i.Height)))).Save(path);
+		}
+
+		public void RestoreLayoutFromXml(string path)
+		{
+			var saved = XElement.Load(path).Elements("Item").ToDictionary(e => (string)e.Attribute("Name"));
+			foreach (var i in Items())
+				if (saved.TryGetValue(i.Name, out var e))
+				{
+					i.Visibility = (bool)e.Attribute("Visible") ? Visibility.Visible : Visibility.Collapsed;
+					i.Width = (double)e.Attribute("Width");
+					i.Height = (double)e.Attribute("Height");
+				}
+		}
+	}
+
+	public static class LayoutItemsHelper
+	{
+		public static DockLayoutManager GetDockLayoutManager(DependencyObject item)
+		{
+			for (var d = item; d != null; d = LogicalTreeHelper.GetParent(d))
+				if (d is DockLayoutManager m)
+					return m;
+			return null;
+		}
+	}
+}
+
+namespace DevExpress.Xpf.Bars
+{
+	public class ItemClickEventArgs : RoutedEventArgs
+	{
+		public ItemClickEventArgs(BarItem item) { Item = item; }
+		public BarItem Item { get; }
+	}
+	public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
+
+	public class BarItem : MenuItem
+	{
+		public object Content { get => Header; set => Header = value; }
+		public event ItemClickEventHandler ItemClick;
+		protected override void OnClick()
+		{
+			base.OnClick();
+			ItemClick?.Invoke(this, new ItemClickEventArgs(this));
+		}
+	}
+
+	public class BarButtonItem : BarItem { }
+	public class BarCheckItem : BarItem { }
+	public class BarEditItem : BarItem
+	{
+		public DevExpress.Xpf.Editors.Settings.BaseEditSettings EditSettings { get; set; }
+		public object EditValue { get; set; }
+	}
+
+	public class BarItemLinkSeparator : Separator { }
+
+	public class BarSubItem : BarItem
+	{
+		/// <summary>Separators go into ItemLinks and show among the items.</summary>
+		public ItemCollection ItemLinks => Items;
+	}
+
+	public class BarManager : ContentControl
+	{
+		public void SaveLayoutToXml(string path) => new XElement("Bars").Save(path);
+		public void RestoreLayoutFromXml(string path) => XElement.Load(path);
+	}
+}

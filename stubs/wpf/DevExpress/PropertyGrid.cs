@@ -1,0 +1,75 @@
+// Stand-in for DevExpress.Xpf.PropertyGrid (DevExpress WPF property grid): a list of the selected
+// object's properties, with the definition, view and row types that the code extends.
+using System.ComponentModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DevExpress.Xpf.PropertyGrid
+{
+	public enum DescriptionLocation { None, ToolTip, Panel, ToolTipAndPanel }
+
+	public class PropertyDefinitionBase : FrameworkContentElement { }
+
+	public class PropertyDefinition : PropertyDefinitionBase
+	{
+		public string Path { get; set; }
+		public System.Type Type { get; set; }
+		public DevExpress.Xpf.Editors.Settings.BaseEditSettings EditSettings { get; set; }
+		public bool IsReadOnly { get; set; }
+		public string Header { get; set; }
+		public string Description { get; set; }
+	}
+
+	public class RowDataBase
+	{
+		public int Level { get; set; }
+	}
+
+	public class RowControl : ContentControl
+	{
+		public RowDataBase RowData { get; set; }
+		public double ActualIndent { get; set; }
+		public double ExpandButtonWidth { get; set; } = 16;
+		public bool IsCategory { get; set; }
+		protected virtual void UpdateActualIndent() { ActualIndent = (RowData?.Level ?? 0) * ExpandButtonWidth; }
+	}
+
+	public class PropertyGridView : ItemsControl
+	{
+		protected override DependencyObject GetContainerForItemOverride() => new RowControl();
+	}
+
+	public class PropertyGridControl : ContentControl
+	{
+		readonly DockPanel panel = new DockPanel();
+		readonly PropertyGridView view;
+
+		public PropertyGridControl()
+		{
+			view = CreatePropertyGridView();
+			DockPanel.SetDock(SearchControl, Dock.Top);
+			panel.Children.Add(SearchControl);
+			panel.Children.Add(view);
+			Content = panel;
+		}
+
+		public TextBox SearchControl { get; } = new TextBox();
+		public DescriptionLocation ShowDescriptionIn { get; set; } = DescriptionLocation.Panel;
+
+		object _selected;
+		/// <summary>The object shown: one row per browsable property, "name: value".</summary>
+		public object SelectedObject
+		{
+			get => _selected;
+			set
+			{
+				_selected = value;
+				view.ItemsSource = value == null ? null : TypeDescriptor.GetProperties(value).Cast<PropertyDescriptor>()
+					.Where(p => p.IsBrowsable).Select(p => p.DisplayName + ": " + p.GetValue(value)).ToList();
+			}
+		}
+
+		protected virtual PropertyGridView CreatePropertyGridView() => new PropertyGridView();
+	}
+}
