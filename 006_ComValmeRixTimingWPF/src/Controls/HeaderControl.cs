@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 {
     /// <summary>
     /// Hosts one themed user control as its only managed child and swaps it when Theme changes; the
-    /// child must implement IT so Text can be forwarded.
+    /// child must implement ITextControl so Text can be forwarded.
     /// </summary>
     public class HeaderControl : Grid
     {
@@ -22,7 +22,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         }
 
 
-        internal interface IT
+        internal interface ITextControl
         {
             string Text { get; set; }
         }
@@ -129,7 +129,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
                 user_control.Height = double.NaN;
                 user_control.Width = double.NaN;
 
-                (user_control as IT).Text = Text;
+                (user_control as ITextControl).Text = Text;
 
                 // Recorded before Add so the state matches the child that is about to be shown.
                 current_theme = Theme;
@@ -147,7 +147,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             HeaderControl IC = (d as HeaderControl);
             if( IC.user_control != null )
             {
-                (IC.user_control as IT).Text = IC.Text;
+                (IC.user_control as ITextControl).Text = IC.Text;
             }
         }
 

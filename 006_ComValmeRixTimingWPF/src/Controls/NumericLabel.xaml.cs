@@ -174,6 +174,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         bool INumericControl.IsEnabled
         {
+            get { return IsEnabled; }
             set { IsEnabled = value; }
         }
 

@@ -356,6 +356,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         bool INumericControl.IsEnabled
         {
+            get { return IsEnabled; }
             set { this.IsEnabled = value; }
         }
 

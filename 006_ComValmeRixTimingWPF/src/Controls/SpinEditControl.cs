@@ -182,7 +182,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         double? INumericControl.Value_Double { get => Value; set => Value = value; }
 
-        bool INumericControl.IsEnabled { set => this.IsEnabled = value; }
+        bool INumericControl.IsEnabled { get => this.IsEnabled; set => this.IsEnabled = value; }
 
         /// <summary>Use increment. If resolution is specified, use that instead.</summary>
         public double? Compute_Spin(bool is_spin_up)

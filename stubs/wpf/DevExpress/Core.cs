@@ -46,14 +46,22 @@ namespace DevExpress.Xpf.LayoutControl
 	}
 }
 
+// The files name these namespaces in using directives only; one type each keeps the namespace.
 namespace DevExpress.Mvvm
 {
+	public abstract class BindableBase : System.ComponentModel.INotifyPropertyChanged
+	{
+		public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+		protected void RaisePropertyChanged(string name) => PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(name));
+	}
 }
 
 namespace DevExpress.Data
 {
+	public enum ColumnSortOrder { None, Ascending, Descending }
 }
 
 namespace DevExpress.Data.Filtering
 {
+	public abstract class CriteriaOperator { }
 }

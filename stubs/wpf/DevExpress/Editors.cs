@@ -338,8 +338,13 @@ namespace DevExpress.Xpf.Editors
 		}
 	}
 
+	public class OpenPopupEventArgs : System.ComponentModel.CancelEventArgs { }
+	public delegate void OpenPopupEventHandler(object sender, OpenPopupEventArgs e);
+
+	public abstract class LookUpEditBase : ComboBox { }
+
 	/// <summary>A combo box with EditValue (the picked item, or the typed text).</summary>
-	public class ComboBoxEdit : ComboBox
+	public class ComboBoxEdit : LookUpEditBase
 	{
 		public static readonly DependencyProperty EditValueProperty = BaseEdit.EditValueProperty.AddOwner(typeof(ComboBoxEdit),
 			new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((ComboBoxEdit)d).On_Edit_Value_Changed(e)));
@@ -420,6 +425,18 @@ namespace DevExpress.Xpf.Editors
 					_syncing = false;
 				}
 			}
+		}
+
+		public event OpenPopupEventHandler PopupOpening;
+
+		protected override void OnDropDownOpened(EventArgs e)
+		{
+			var args = new OpenPopupEventArgs();
+			PopupOpening?.Invoke(this, args);
+			if (args.Cancel)
+				IsDropDownOpen = false;
+			else
+				base.OnDropDownOpened(e);
 		}
 
 		protected override void OnDropDownClosed(EventArgs e)

@@ -160,8 +160,14 @@ namespace DevExpress.Xpf.Grid
 		public int VisibleCount => grid.Data_Grid.Items.Count;
 	}
 
+	public abstract class DataControlBase : ContentControl
+	{
+		/// <summary>Lets a grid take the size of its rows inside an unbounded panel.</summary>
+		public static bool AllowInfiniteGridSize { get; set; }
+	}
+
 	[ContentProperty("Columns")]
-	public class GridControl : ContentControl
+	public class GridControl : DataControlBase
 	{
 		internal readonly DataGrid Data_Grid = new DataGrid { AutoGenerateColumns = false, IsReadOnly = false, CanUserAddRows = false };
 
@@ -268,4 +274,6 @@ namespace DevExpress.Xpf.Grid
 
 namespace DevExpress.Xpf.Grid.Hierarchy
 {
+	// Named in a using directive only; the type keeps the namespace.
+	public enum HierarchyNodeKind { Row, Group }
 }

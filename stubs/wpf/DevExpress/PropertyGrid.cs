@@ -11,8 +11,13 @@ namespace DevExpress.Xpf.PropertyGrid
 
 	public class PropertyDefinitionBase : FrameworkContentElement { }
 
+	public enum TypeMatchMode { Direct, Extended }
+
 	public class PropertyDefinition : PropertyDefinitionBase
 	{
+		public TypeMatchMode TypeMatchMode { get; set; }
+		/// <summary>Lets a definition adjust the row of a property it matches.</summary>
+		protected virtual void MergeDefaultProperties(RowData data) { }
 		public string Path { get; set; }
 		public System.Type Type { get; set; }
 		public DevExpress.Xpf.Editors.Settings.BaseEditSettings EditSettings { get; set; }
@@ -21,14 +26,15 @@ namespace DevExpress.Xpf.PropertyGrid
 		public string Description { get; set; }
 	}
 
-	public class RowDataBase
+	public class RowData
 	{
 		public int Level { get; set; }
+		public System.Type ValueType { get; set; }
 	}
 
 	public class RowControl : ContentControl
 	{
-		public RowDataBase RowData { get; set; }
+		public RowData RowData { get; set; }
 		public double ActualIndent { get; set; }
 		public double ExpandButtonWidth { get; set; } = 16;
 		public bool IsCategory { get; set; }

@@ -1,0 +1,19 @@
+namespace Com.ValmeRix.Timing.WPF.Wizard
+{
+    /// <summary>
+    /// One page's place in the wizard's flow: whether it applies to the design and whether the user may go to it.
+    /// </summary>
+    public class WizardPageFlowInfo<TPageID>
+    {
+        public WizardPageFlowInfo(TPageID page_id, bool applicable, bool navigable)
+        {
+            PageID = page_id;
+            PageApplicable = applicable;
+            PageNavigable = navigable;
+        }
+
+        public TPageID PageID { get; }
+        public bool PageApplicable { get; }
+        public bool PageNavigable { get; }
+    }
+}
