@@ -1,4 +1,3 @@
-using Com.ValmeRix.Timing.WPF.WPFExtensions_Old;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using Com.ValmeRix.Timing.WPF.Controls;
-using Com.ValmeRix.Timing.WPF.SimpleControls;
 using Com.ValmeRix.Timing.Misc;
 using System.Windows;
 using System.Windows.Controls;

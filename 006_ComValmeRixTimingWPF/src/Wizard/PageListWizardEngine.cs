@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using Com.ValmeRix.Timing.WPF.Repeaters;
 
 using System.Windows;
 using System.Windows.Controls;

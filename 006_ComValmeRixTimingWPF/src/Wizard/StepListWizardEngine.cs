@@ -8,8 +8,6 @@ using Com.ValmeRix.IO;
 using Com.ValmeRix.Timing.Core;
 using Com.ValmeRix.Timing.Core.Hardware;
 using Com.ValmeRix.Timing.WPF;
-using Com.ValmeRix.Timing.WPF.Repeaters;
-using Com.ValmeRix.Timing.WPF.Stepper;
 
 using System.Windows;
 using System.Windows.Controls;
