@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.PTPModule.Misc;
-using Com.ValmeRix.Timing.WPF.Misc;
 
 namespace Com.ValmeRix.Timing.Device.PTPModule.Data
 {

@@ -4,6 +4,9 @@ using System.Xml.Serialization;
 
 namespace Com.ValmeRix.Timing.Device.PTPModule.Data
 {
+    // Misc here is the base library's, not Com.ValmeRix.Timing.Device.PTPModule.Misc.
+    using Misc = Com.ValmeRix.Timing.Misc;
+
     public class M68BoardInfo : IMxxBoardInfo, IAccuTimeBindableProperty
     {
         private PTPModuleConfig Config;

@@ -57,17 +57,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
 
     #endregion
 
-    #region Class MxxInputListPropertyDescriptor
-
-    public class MxxInputListPropertyDescriptor : AccuTimePropertyDescriptor
-    {
-        public int Pin_ID
-        {
-            get { return Index + 1; }
-        }
-        public MxxInputListPropertyDescriptor(PropertyGridCollection col, int idx) : base(col, idx) { }
-    }
-    #endregion
+    // MxxInputListPropertyDescriptor is built from MxxInputListPropertyDescriptor.cs.
 
     #region Class MxxInputConfigList
 

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Com.ValmeRix.Timing.Device.PTPModule.Collection;
-using Com.ValmeRix.Timing.USBXp.Utilities;
 using System.CodeDom.Compiler;
 namespace Com.ValmeRix.Timing.Device.PTPModule.Data
 {

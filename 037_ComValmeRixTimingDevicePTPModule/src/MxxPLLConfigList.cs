@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using Com.ValmeRix.Timing.USBXp.Bus;
-using Com.ValmeRix.Timing.USBXp.Utilities;
 using System.Xml.Serialization;
 using System.CodeDom.Compiler;
 

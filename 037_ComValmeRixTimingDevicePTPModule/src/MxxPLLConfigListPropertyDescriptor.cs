@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Com.ValmeRix.Timing.USBXp.Utilities;
 using System.CodeDom.Compiler;
 namespace Com.ValmeRix.Timing.Device.PTPModule.Data
 {

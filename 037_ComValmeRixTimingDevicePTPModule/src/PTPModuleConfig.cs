@@ -9,7 +9,6 @@ using Com.ValmeRix.Timing.Core;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.WPF.Misc;
 using System.Collections;
 using Com.ValmeRix.Timing.Device.LimitedDesign;
 using Com.ValmeRix.Timing.Device.PTPModule.Misc;
@@ -95,15 +94,15 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data {
             // Only these three part IDs select a board. For any other ID, Module stays unset and
             // is dereferenced on the next line.
             switch (design.Part.ID) {
-                case PartID.Si5342_B: {
+                case PartID.M88: {
                         this.Module = new M88BoardInfo();
                         break;
                     }
-                case PartID.Si5340_B: {
+                case PartID.M64: {
                         this.Module = new M64BoardInfo();
                         break;
                     }
-                case PartID.Si5341_B: {
+                case PartID.M68: {
                         this.Module = new M68BoardInfo();
                         break;
                     }

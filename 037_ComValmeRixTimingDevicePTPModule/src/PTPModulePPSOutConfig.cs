@@ -1,6 +1,5 @@
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.WPF.Attributes;
 using System;
 using System.Linq;
 using System.ComponentModel;

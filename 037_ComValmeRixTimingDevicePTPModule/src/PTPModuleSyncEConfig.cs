@@ -1,6 +1,5 @@
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.PTPModule.Data.OC;
-using Com.ValmeRix.Timing.WPF.Attributes;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;

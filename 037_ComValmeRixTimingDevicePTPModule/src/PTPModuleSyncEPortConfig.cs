@@ -1,5 +1,4 @@
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.WPF.Attributes;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;

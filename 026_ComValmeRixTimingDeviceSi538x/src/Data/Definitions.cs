@@ -4,7 +4,6 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.ComponentModel;
-using A = Com.ValmeRix.Timing.ComponentModel;
 
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
@@ -12,6 +11,9 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
+    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
+    using A = Com.ValmeRix.Timing.ComponentModel;
+
     /// <summary>
     /// Kinds of inner-loop calibration.
     /// </summary>

@@ -2,10 +2,12 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Misc;
-using A = Com.ValmeRix.Timing.ComponentModel;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
+    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
+    using A = Com.ValmeRix.Timing.ComponentModel;
+
     /// <summary>
     /// Maps an input clock to the PLLs it feeds.
     /// </summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using System.Xml.Serialization;
-using A = Com.ValmeRix.Timing.Misc;
 using Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Misc.Validation;
@@ -26,6 +25,9 @@ using Com.ValmeRix.Timing.Device.Si538x.NVM;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
+    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
+    using A = Com.ValmeRix.Timing.Misc;
+
     public partial class Si538xDesignMeta : DesignMeta<Si538xDesign, Si538xConfig, ISi538xRefOrInputConfig, Si538xClockOutputConfig, Si538xPLLID, DummyDesignProfiles>
     {
         public double Max_Fout_No_Overrides

@@ -244,38 +244,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             return new HertzRangeDouble(info.PTE_Fvco_Min, info.PTE_Fvco_Max);
         }
 
-        /// <summary>
-        /// Returns the list of available PLLs
-        /// </summary>
-        /// <returns>List of available PLL indexes</returns>
-        public IEnumerable<int> Hardware_PLLs_Available_Indexes()
-        {
-            for (int i = 0; i < Num_PLLs_Avail; i++)
-            {
-                yield return i;
-            }
-        }
-
-        /// <summary>
-        /// Returns the list of available PLL names
-        /// </summary>
-        /// <returns>List of available PLL names</returns>
-        public IEnumerable<string> Hardware_PLLs_Available_Names()
-        {
-            // A single-PLL design yields only PLL 0's name; the multi-PLL path yields the same
-            // names for indexes 0 to Num_PLLs_Avail - 1.
-            if (Num_PLLs_Avail == 1)
-            {
-                yield return Config.PLLs[0].Name;
-            }
-            else
-            {
-                foreach (int i in Hardware_PLLs_Available_Indexes())
-                {
-                    yield return Config.PLLs[i].Name;
-                }
-            }
-        }
+        // Hardware_PLLs_Available_Indexes and Hardware_PLLs_Available_Names are built from Si538xDesignMeta.9.cs.
 
         /// <summary>
         /// True if FOTF Tool is supported

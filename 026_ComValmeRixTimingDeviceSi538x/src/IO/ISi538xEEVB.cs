@@ -4,13 +4,15 @@ using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
-using A = Com.ValmeRix.Timing.ComponentModel;
 
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.IO
 {
+    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
+    using A = Com.ValmeRix.Timing.ComponentModel;
+
 
     /// <summary>
     /// Contract for the evaluation board: supplies, EEPROM, ADC and muxes, DUT pins, I2C/SPI/C1

@@ -1,7 +1,9 @@
-using A = Com.ValmeRix.Timing.EJA.U7;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.IO
 {
+    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
+    using A = Com.ValmeRix.Timing.EJA.U7;
+
 	public class Si538xPTPDevice
 	{
 		public readonly A.SWL Port;

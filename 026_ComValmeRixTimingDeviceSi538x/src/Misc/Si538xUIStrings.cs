@@ -1,8 +1,10 @@
 using System;
-using A = Com.ValmeRix.Timing.ComponentModel;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {
+    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
+    using A = Com.ValmeRix.Timing.ComponentModel;
+
     /// <summary>
     /// Label texts are public static fields, not constants, so they can be changed while the
     /// program runs.

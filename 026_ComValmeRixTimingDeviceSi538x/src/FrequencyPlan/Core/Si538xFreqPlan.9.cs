@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using A = Com.ValmeRix.Timing.Core;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
@@ -12,6 +11,9 @@ using Com.ValmeRix.Timing.Device.Si538x;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
+    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
+    using A = Com.ValmeRix.Timing.Core;
+
   public abstract partial class Si538xFreqPlan :
     FreqPlan<Si538xDesign, Si538xEstimatedPowerSet, Si538xEasyDUT> {
     #region Tweaks & Fixes to get Bandwidth Computed -----------

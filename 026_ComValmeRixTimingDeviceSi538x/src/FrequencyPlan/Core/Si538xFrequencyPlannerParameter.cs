@@ -1,8 +1,10 @@
 using System;
-using A = Com.ValmeRix.Timing.ComponentModel;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 {
+    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
+    using A = Com.ValmeRix.Timing.ComponentModel;
+
     #region Divider Settings
 
     /// <summary>

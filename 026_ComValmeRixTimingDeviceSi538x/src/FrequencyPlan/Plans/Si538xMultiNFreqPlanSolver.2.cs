@@ -12,12 +12,9 @@ using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 {
-    [Serializable]
-    public abstract class Si538xMultiNFreqPlanSolver : Si538xFreqPlanSolver
+    // Do_Create_Plan and Solution are built from Si538xMultiNFreqPlanSolver.cs.
+    public abstract partial class Si538xMultiNFreqPlanSolver : Si538xFreqPlanSolver
     {
-        protected abstract Si538xMultiNFreqPlan Do_Create_Plan();
-
-        protected Si538xMultiNFreqPlan Solution { get; set; }
 
         [Obsolete]
         private void Try_Increase_FID()

@@ -12,8 +12,7 @@ using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 {
-    [Serializable]
-    public abstract class Si538xMultiNFreqPlanSolver : Si538xFreqPlanSolver
+    public abstract partial class Si538xMultiNFreqPlanSolver : Si538xFreqPlanSolver
     {
         /// <summary>
         /// One candidate plan with its scoring figures. Fill Plan, queue dividers with Add_N, then
