@@ -1,5 +1,4 @@
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.PTPModule.Data.OC;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;

@@ -1,7 +1,6 @@
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan;
-using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Clock;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Data;
 using Com.ValmeRix.Timing.Device.Si538x.IO;

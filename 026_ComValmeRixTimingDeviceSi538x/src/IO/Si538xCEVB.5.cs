@@ -43,14 +43,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 {
                     switch (variant)
                     {
-                        case BoardVariantID.FiveOutput:
-                            FiveOutputInfo();
+                        case BoardVariantID.TenOutput:
+                            ZZ();
                             break;
                         case BoardVariantID.FourOutput:
                             FourOutputInfo();
                             break;
                         default:
-                            // Any variant other than FiveOutput or FourOutput fails construction,
+                            // Any variant other than TenOutput or FourOutput fails construction,
                             // so no regulator table is built for an unrecognized board.
                             throw new Exception("Unidentified board");
                     }
@@ -63,6 +63,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             /// </summary>
             public override RegulatorID? ID_VDD { get { return RegulatorID.VDD_DUT_CORE; } }
             public override RegulatorID? ID_VDDA { get { return RegulatorID.VDD_DUT_3P3V; } }
+
+            // The part-specific tables, under the names this constructor uses: ZZ is the ten-output
+            // table, KZ, AZ and AddRegulators the seven-, seven-plus-VDD_S and eight-plus-VDD_S ones.
+            private void FourOutputPartInfo() { KZ(); }
+            private void FiveOutputPartInfo() { AZ(); }
+            private void Six_Or_EightOutputInfo() { AddRegulators(); }
 
             /// <summary>
             /// All five supplies sit on expander 1; only VDD_DUT_3P3V is added with no level

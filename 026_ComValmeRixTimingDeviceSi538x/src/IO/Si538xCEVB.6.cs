@@ -7,7 +7,7 @@ using FlexCel.Core;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.IO
 {
-  public partial class Si538xCEVB : CommonCEVB1WithTablesAndFourStateRegulators<Si538xCEVB, Si538xDesign, Si538xCEVB.InfoTables, Si538xCEVB.BoardInfo, Si538xCEVB.I2CDevice, RegulatorID, RegulatorVoltageID, RegulatorInfo, Si538xCEVB.RegulatorInfoDictionary, VoltageMuxChannel, VoltageMuxInfo, MCUSignalID, Si538xPinID, Si538xDUTSignal, Si538xDUTSignalDictionary>, ISi538xEVB
+  public partial class Si538xCEVB // base list in Si538xCEVB.cs
   {
     public partial class RegulatorInfoDictionary : Expander2PinBasedRegulatorInfoDictionaryBase
     {

@@ -18,9 +18,7 @@ using Com.ValmeRix.Timing.Common.AdvancedPropertyGrid;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.IO {
     // the currently conencted DUT device is described by the the generic argument TDesign
-    public partial class Si538xCEVB : CommonCEVB1WithTablesAndFourStateRegulators<Si538xCEVB, Si538xDesign, InfoTables, BoardInfo, I2CDevice
-        , RegulatorID, RegulatorVoltageID, RegulatorInfo, RegulatorInfoDictionary, VoltageMuxChannel, VoltageMuxInfo, MCUSignalID
-        , Si538xPinID, Si538xDUTSignal, Si538xDUTSignalDictionary>, ISi538xEVB {
+    public partial class Si538xCEVB { // base list in Si538xCEVB.cs
 
         public partial class RegulatorInfoDictionary : Expander2PinBasedRegulatorInfoDictionaryBase {
             /// <summary>

@@ -5,8 +5,6 @@ using Com.ValmeRix.Timing.Device.Logging;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Data.Generated;
-using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core.Exceptions;
-using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Exceptions;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
