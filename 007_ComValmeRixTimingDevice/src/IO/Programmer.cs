@@ -868,7 +868,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         SwitchMatrix,
         PTPModule,
         SiMock1,
-        SiMock2
+        SiMock2,
+        // The name that the Si538x code uses for Si538x_4x.
+        Si538x = Si538x_4x
     };
 
     public interface IClockEdit : IDesignEdit {

@@ -498,9 +498,6 @@ namespace Com.ValmeRix.Timing.Device.Misc
         _5380,
         _NA,
         _NotInDatabase,
-        // Upper-case names that callers use for None and Unknown.
-        NONE = None,
-        UNKNOWN = Unknown,
     }
 
     public enum SignalDirection

@@ -400,7 +400,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                 // The part ID is checked after power-up and before the socket scan. An
                 // unprogrammed device aborts the scan, powers the programmer down and shows the
                 // scan error dialog.
-                if (_api.DUT.Part_ID == PartID.UNKNOWN) 
+                if (_api.DUT.Part_ID == PartID.Unknown) 
                 {
                     throw new Exception("Device is not programmed");
                 }
@@ -514,7 +514,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             // it needs a selected API, a successful ID read with a part other than UNKNOWN or
             // NONE, and _ready_to_read_write cleared. Any prefs change that sets that flag
             // disables Start until a scan finishes.
-            Start_Button.IsEnabled = _prefs.Source_Mode != Si538xDUTAnalyzer.DUTSourceMode.FIELD_PROGRAMMER ? !String.IsNullOrEmpty(_prefs.DUT_Dump_File) : (_api?.API != null && _id_settings != null && _id_settings.Part_ID != PartID.UNKNOWN && _id_settings.Part_ID != PartID.NONE && !_ready_to_read_write);
+            Start_Button.IsEnabled = _prefs.Source_Mode != Si538xDUTAnalyzer.DUTSourceMode.FIELD_PROGRAMMER ? !String.IsNullOrEmpty(_prefs.DUT_Dump_File) : (_api?.API != null && _id_settings != null && _id_settings.Part_ID != PartID.Unknown && _id_settings.Part_ID != PartID.None && !_ready_to_read_write);
             Select_NVM_File_Button.IsEnabled = NVM_File.IsEnabled = _prefs.Compare_To_NVM_File;
             // The copy link is hidden while the part number shows either placeholder, so only a
             // real part number can be copied.

@@ -27,7 +27,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.Misc
 
         public override PartFamilyID Part_Family_ID
         {
-            get { return PartFamilyID.PTP_MODULE; }
+            get { return PartFamilyID.PTPModule; }
         }
 
         public override IPartWizardEngine Create_Wizard(IWizardControl host, ISingleDeviceDesignWithPlan design, PartWizardBridgeCore bridge, PartWizardEngineOptions opts)

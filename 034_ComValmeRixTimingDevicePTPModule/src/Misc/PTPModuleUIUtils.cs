@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.Misc
             get
             {
                 // Throws if the service registered for PTP_MODULE is of another type.
-                return (PTPModulePartFamilyUIService)PartFamilyUIServices.Service(PartFamilyID.PTP_MODULE);
+                return (PTPModulePartFamilyUIService)PartFamilyUIServices.Service(PartFamilyID.PTPModule);
             }
         }
 
