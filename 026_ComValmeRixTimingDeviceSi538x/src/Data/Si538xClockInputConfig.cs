@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using A;
+using ERF = A.ClockInputHelper;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {

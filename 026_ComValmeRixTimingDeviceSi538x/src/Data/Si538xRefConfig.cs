@@ -8,6 +8,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     using System.Collections.Generic;
     using System.ComponentModel.DataAnnotations;
     using System.Xml.Serialization;
+    using ClockHelpers = global::A.ClockInputHelper;
 
     /// <summary>
     /// The configuration of REF
