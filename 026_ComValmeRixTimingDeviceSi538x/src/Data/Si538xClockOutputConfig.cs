@@ -1,4 +1,5 @@
 using A;
+using HzRangesDouble = A.NAL;
 using Com.ValmeRix.Timing.Core.MathEx;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Data.Crosstalk;
@@ -324,7 +325,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // values.
             if (this.Fixed_Frequencies.Any())
             {
-                return new HzRangesDouble(this.Fixed_Frequencies);
+                return HzRangesDouble.GZ(this.Fixed_Frequencies);
             }
             if (this.Format.Is_LVCMOS)
             {

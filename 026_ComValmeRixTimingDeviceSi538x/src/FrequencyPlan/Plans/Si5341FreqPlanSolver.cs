@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
+using ErrorList = A.YYL;
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 	[Serializable]
 	public class Si5341FreqPlanSolver : Si538xMultiNFreqPlanSolver {

@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Device.Si538x;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
+using ValidationErrors = A.YYL;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 {
