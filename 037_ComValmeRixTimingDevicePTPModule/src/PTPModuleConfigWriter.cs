@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
 
             // The design is checked before anything is written. An invalid design throws and
             // leaves the buffer empty, not holding half a script.
-            var check = c.Check(skipPLLOutputChecks: false);    // Check design
+            var check = c.Check(ignore_incomplete_data_entry: false);    // Check design
             if (check.Has_Error)
             {
                 string s = check.To_Errors_Only_Bullet_String();
