@@ -868,9 +868,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         SwitchMatrix,
         PTPModule,
         SiMock1,
-        SiMock2,
-        // The name that the Si538x code uses for Si538x_4x.
-        Si538x = Si538x_4x
+        SiMock2
     };
 
     public interface IClockEdit : IDesignEdit {
