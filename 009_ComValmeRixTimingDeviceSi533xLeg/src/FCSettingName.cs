@@ -1,4 +1,4 @@
-using System;using System.Collections.Generic;using System.Linq;using System.Text;using System.Threading.Tasks;namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB{public class FCSettingName
+using System;using System.Collections.Generic;using System.Linq;using System.Text;using System.Threading.Tasks;namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB{public class FCSettingName
 {
 /// <summary>
 /// These public static slots are shared by the whole application domain, so a value written by one

@@ -1,10 +1,11 @@
+using RationalFraction = Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.LegacyRationalFraction;
 using System;
 using System.Collections;
 using System.Globalization;
 using System.Threading;
-using Com.ValmeRix.Timing.Device.Si533x.Legacy.MCUInterfaceExpanded;
+using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface;
 
-namespace Com.ValmeRix.Timing.Device.Si533x.Legacy
+namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy
 {
 	namespace FlexClockEVB
 	{
@@ -1419,7 +1420,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy
 
 			#region set output multplier channel
 
-			public void SetOutputChannel(byte channel, Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB.OutputClockComponents outClk)
+			public void SetOutputChannel(byte channel, Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.OutputClockComponents outClk)
 			{
 				// ID0 mode needs channel 0's multisynth running, so it is enabled before this
 				// channel's mux is switched.
@@ -1459,7 +1460,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy
 			#endregion
 
 			#region set output driver conifg
-			public void SetOutputDrivers(Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB.OutputDriverComponents[] drv)
+			public void SetOutputDrivers(Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.OutputDriverComponents[] drv)
 			{
 				// Outputs stay off while the drivers are edited.
 				FC.WriteSetting(FCSettingType.OEB_ALL, 1);
@@ -1698,7 +1699,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy
 			/// The NVM versus live choice comes from profile[0] only and applies to every channel.
 			/// Outputs are held off for the whole update.
 			/// </summary>
-			public SSC_CenterSpreadRevB SetSSProfile(Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB.SSComponents[] profile, bool useRevACalc)
+			public SSC_CenterSpreadRevB SetSSProfile(Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.SSComponents[] profile, bool useRevACalc)
 			{
 				SSComponents tmpSSProfile = null;
 
@@ -1845,7 +1846,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy
 					FC.WriteSetting("ID_OFFLOAD_" + ch.ToString(), 0); //clearing the OFFLOAD bit enables offloading
 				}		
 			}
-			public SSComponents[] GetSSProfile(Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB.OutputClockComponents[] outClks)
+			public SSComponents[] GetSSProfile(Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.OutputClockComponents[] outClks)
 			{
 				var prof = new SSComponents[outClks.Length];
 

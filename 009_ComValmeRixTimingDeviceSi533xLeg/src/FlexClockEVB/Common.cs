@@ -1,8 +1,9 @@
+using RationalFraction = Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.LegacyRationalFraction;
 using System;
 using System.Collections.Generic;
 using System.Collections;
 
-namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
+namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {
 	/// <summary>
 	/// Shared limits; fields without initializers start at zero until they are assigned elsewhere.

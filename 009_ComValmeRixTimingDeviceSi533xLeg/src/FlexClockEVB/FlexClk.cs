@@ -1,11 +1,12 @@
+using RationalFraction = Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.LegacyRationalFraction;
 using System;
 using System.Reflection;
 using System.Threading;
 using Com.ValmeRix.Timing.Device.Common1.IO;
-using Com.ValmeRix.Timing.Device.Si533x.Legacy.MCUInterfaceExpanded;
+using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface;
 
 
-namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
+namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {
     public class FlexClk : DUTBase
     {

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
 using System.IO;
-using Com.ValmeRix.Timing.Device.Si533x.Legacy.MCUInterfaceExpanded;
+using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface;
 
-namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
+namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {
 	/// <summary>
 	/// Drives the evaluation board over USB; each call sends one header byte, one payload and a

@@ -1,10 +1,11 @@
+using RationalFraction = Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.LegacyRationalFraction;
 using System;
 using System.Collections;
 using System.Data;
 using System.Xml;
 using System.IO;
 using System.Reflection;
-namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
+namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {
 
     /// <summary>

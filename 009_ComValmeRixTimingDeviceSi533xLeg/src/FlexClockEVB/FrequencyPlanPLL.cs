@@ -1,6 +1,7 @@
+using RationalFraction = Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.LegacyRationalFraction;
 using System;
 
-namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
+namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {
     /// <summary>
     /// This is a frequency planner/generator class that is used by the Si5338, Si5332, Si5330 and Si5334

@@ -1,5 +1,5 @@
 using System;
-namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
+namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {
 	/// <summary>
 	/// Maps clock output types to the three register codes (trim, driver, supply) and back, and

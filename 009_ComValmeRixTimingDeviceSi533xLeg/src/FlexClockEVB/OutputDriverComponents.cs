@@ -1,5 +1,5 @@
 using System.Globalization;
-namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
+namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {
 	/// <summary>
 	/// Holds one output's settings and renders them for display and for register-map files.

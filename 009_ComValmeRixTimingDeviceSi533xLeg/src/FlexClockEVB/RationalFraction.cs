@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 
-namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
+namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {
    // Class that provides mathematical operations on fractional numbers.
    // Input can be any decimal number.  Internally, every number is converted to a w + n/d form where
    // w is the whole portion and n/d is the fractional part.  All math operations are performed on this format.
    // Once a result is computed, it is simplified by reducing the fractional portion by dividing both n and d by their
    // greatest common divisor.  The whole part is updated accordingly.
-   public class RationalFraction
+   public partial class LegacyRationalFraction
    {
       // whole portion x.0.  Negative values are not supported.
       public UInt64 w;
@@ -19,7 +19,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
       public UInt64 d;
 
       // Default to 0/1 (0)
-      public RationalFraction()
+      public LegacyRationalFraction()
       {
          w = 0;
          n = 0;
@@ -27,51 +27,57 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
       }
 
       // Copy constructor
-      public RationalFraction(RationalFraction f)
+      public LegacyRationalFraction(LegacyRationalFraction f)
       {
          w = f.w;
          n = f.n;
          d = f.d;
       }
 
-      // Convert a number to RationalFraction form.  Negative numbers ar enot allowed
-      public RationalFraction(decimal number)
+      // Convert a number to LegacyRationalFraction form.  Negative numbers ar enot allowed
+      public LegacyRationalFraction(decimal number)
       {
          if (number < 0)
             throw new ArgumentOutOfRangeException("number", "Rational Fractions only support positive numbers");
 
          // Builds through Rationalize and copies the parts so that every decimal input is stored
          // already reduced.
-         RationalFraction result = Rationalize(number);
+         LegacyRationalFraction result = Rationalize(number);
          w = result.w;
          n = result.n;
          d = result.d;
       }
 
-      public RationalFraction(Double number)
+      public LegacyRationalFraction(Double number)
          : this((Decimal)number)
       {
       }
 
-      public RationalFraction(Int64 number)
+      public LegacyRationalFraction(Int64 number)
          : this((Decimal)number)
       {
       }
 
-      public RationalFraction(UInt64 number)
+      public LegacyRationalFraction(UInt64 number)
          : this((Decimal)number)
       { }
 
+      // A whole number converts without loss.
+      public static implicit operator LegacyRationalFraction(Int64 number)
+      {
+         return new LegacyRationalFraction(number);
+      }
+
       public object Clone()
       {
-         RationalFraction f2 = new RationalFraction();
+         LegacyRationalFraction f2 = new LegacyRationalFraction();
          f2.d = d;
          f2.n = n;
          f2.w = w;
          return (object)f2;
       }
 
-      // convert a RationalFraction back to a double.  May have rounding error
+      // convert a LegacyRationalFraction back to a double.  May have rounding error
       public double ConvertToDouble()
       {
          // The improper numerator w*d + n is computed in UInt64 before conversion, so it can
@@ -80,7 +86,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
          return doubleVal;
       }
 
-      // convert a RationalFraction back to a decimal.  May have rounding error
+      // convert a LegacyRationalFraction back to a decimal.  May have rounding error
       public decimal ConvertToDecimal()
       {
          decimal decimalVal = ((w * d) + n) / (decimal)d;
@@ -116,18 +122,18 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
          }
       }
 
-      // Determines whether this RationalFraction is equal another.  Used when searching Hashmaps.
+      // Determines whether this LegacyRationalFraction is equal another.  Used when searching Hashmaps.
       public override bool Equals(object obj)
       {
          // Unlike ==, this compares stored fields without simplifying, so unreduced forms of the
-         // same value are not equal; a non-RationalFraction argument throws InvalidCastException.
-         RationalFraction rhs = (RationalFraction)obj;
+         // same value are not equal; a non-LegacyRationalFraction argument throws InvalidCastException.
+         LegacyRationalFraction rhs = (LegacyRationalFraction)obj;
          if ((rhs.d == d) && (rhs.w == w) && (rhs.n == n))
             return true;
          return false;
       }
 
-      // Computes the hashcode for this RationalFraction Number.  Used when working with Maps and sets.
+      // Computes the hashcode for this LegacyRationalFraction Number.  Used when working with Maps and sets.
       public override int GetHashCode()
       {
          // The value is scaled by 2^30 before conversion; Convert.ToInt32 throws OverflowException
@@ -135,10 +141,10 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
          return (Convert.ToInt32(Math.Pow(2, 30) * ((w * d) + n) / (double)d));
       }
 
-      // Convert a decimal number to a RationalFraction.
-      public static RationalFraction Rationalize(decimal number)
+      // Convert a decimal number to a LegacyRationalFraction.
+      public static LegacyRationalFraction Rationalize(decimal number)
       {
-         RationalFraction temp = new RationalFraction();
+         LegacyRationalFraction temp = new LegacyRationalFraction();
 
          // get the whole part
          temp.w = (ulong)Math.Floor((double)number);
@@ -187,18 +193,18 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
       }
 
       // Reduce a rational fraction by reducing n and d by their gcd
-      public static RationalFraction Simplify(RationalFraction f)
+      public static LegacyRationalFraction Simplify(LegacyRationalFraction f)
       {
-         RationalFraction temp = new RationalFraction(f);
+         LegacyRationalFraction temp = new LegacyRationalFraction(f);
          temp.SimplifyMyself();
          return temp;
       }
 
       // Convert a simplified rationalFraction back to non-simplified form by multiplying
       // n by w. w = 0.
-      public static RationalFraction Unsimplify(RationalFraction f)
+      public static LegacyRationalFraction Unsimplify(LegacyRationalFraction f)
       {
-         RationalFraction u = new RationalFraction();
+         LegacyRationalFraction u = new LegacyRationalFraction();
          // Folds the whole part into the numerator so the value reads as a single improper
          // fraction over the same denominator. Example: 2 1/3 becomes 7/3.
          u.n = (f.w * f.d) + f.n;
@@ -259,10 +265,10 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
       // performs the operation, converting the result back to simplified form.
 
       // RF / RF
-      public static RationalFraction operator /(RationalFraction f1, RationalFraction f2)
+      public static LegacyRationalFraction operator /(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          // Dividing by a zero value leaves d = 0 before SimplifyMyself runs.
-         RationalFraction t = new RationalFraction();
+         LegacyRationalFraction t = new LegacyRationalFraction();
          t.w = 0;
          // Both operands are flattened to improper numerators: (w1*d1 + n1)/d1 divided by (w2*d2 +
          // n2)/d2 gives d2*(w1*d1 + n1) over d1*(w2*d2 + n2). Example: 1 1/2 / 3/4 gives 4*3 over
@@ -274,27 +280,27 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
       }
 
       // RF / dec
-      public static RationalFraction operator /(RationalFraction f, decimal d)
+      public static LegacyRationalFraction operator /(LegacyRationalFraction f, decimal d)
       {
-         return (f / RationalFraction.Rationalize(d));
+         return (f / LegacyRationalFraction.Rationalize(d));
       }
  
       // dec / RF
-      public static RationalFraction operator /(decimal d, RationalFraction f)
+      public static LegacyRationalFraction operator /(decimal d, LegacyRationalFraction f)
       {
-         return (RationalFraction.Rationalize(d) / f);
+         return (LegacyRationalFraction.Rationalize(d) / f);
       }
 
       // Alternative names
-      public static RationalFraction divide(RationalFraction f1, RationalFraction f2)
+      public static LegacyRationalFraction divide(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          return (f1 / f2);
       }
 
       // RF * RF
-      public static RationalFraction operator *(RationalFraction f1, RationalFraction f2)
+      public static LegacyRationalFraction operator *(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
-         RationalFraction t = new RationalFraction();
+         LegacyRationalFraction t = new LegacyRationalFraction();
          // Products of the full improper numerators and of the denominators are kept in UInt64
          // arithmetic with no overflow check, so large denominators can wrap.
          t.n = ((f1.w * f1.d) + f1.n) * ((f2.w * f2.d) + f2.n);
@@ -302,44 +308,44 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
          t.SimplifyMyself();
          return t;
       }
-      public static RationalFraction operator *(RationalFraction f, int d)
+      public static LegacyRationalFraction operator *(LegacyRationalFraction f, int d)
       {
-         return (f * new RationalFraction(d));
+         return (f * new LegacyRationalFraction(d));
       }
-      public static RationalFraction operator *(int d, RationalFraction f)
+      public static LegacyRationalFraction operator *(int d, LegacyRationalFraction f)
       {
          return (f * d);
       }
       /// <summary>
       /// Multiplying by a double yields a double, not an exact fraction.
       /// </summary>
-      public static double operator *(RationalFraction f, double d)
+      public static double operator *(LegacyRationalFraction f, double d)
       {
          return (f.ConvertToDouble() * d);
       }
-      public static double operator *(double d, RationalFraction f)
+      public static double operator *(double d, LegacyRationalFraction f)
       {
          return (f * d);
       }
 
       //Alternative names
-      public static RationalFraction multiply(RationalFraction f1, RationalFraction f2)
+      public static LegacyRationalFraction multiply(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          return (f1 * f2);
       }
-      public static RationalFraction add(RationalFraction f1, RationalFraction f2)
+      public static LegacyRationalFraction add(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          return (f1 + f2);
       }
-      public static RationalFraction subtract(RationalFraction f1, RationalFraction f2)
+      public static LegacyRationalFraction subtract(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          return (f1 - f2);
       }
 
       // RF + RF
-      public static RationalFraction operator +(RationalFraction f1, RationalFraction f2)
+      public static LegacyRationalFraction operator +(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
-         RationalFraction t = new RationalFraction();
+         LegacyRationalFraction t = new LegacyRationalFraction();
          // Whole parts add directly and fractions use the cross-multiplied numerator;
          // SimplifyMyself then carries any excess fraction into w.
          t.w = f1.w + f2.w;
@@ -350,27 +356,27 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
       }
 
       // RF + long
-      public static RationalFraction operator +(RationalFraction f, Int64 l)
+      public static LegacyRationalFraction operator +(LegacyRationalFraction f, Int64 l)
       {
-         return (new RationalFraction(f + new RationalFraction(l)));
+         return (new LegacyRationalFraction(f + new LegacyRationalFraction(l)));
       }
 
       // long + RF
-      public static RationalFraction operator +(Int64 l, RationalFraction f)
+      public static LegacyRationalFraction operator +(Int64 l, LegacyRationalFraction f)
       {
-         return (new RationalFraction(f + new RationalFraction(l)));
+         return (new LegacyRationalFraction(f + new LegacyRationalFraction(l)));
       }
 
       // RF + 1
-      public static RationalFraction operator ++(RationalFraction f)
+      public static LegacyRationalFraction operator ++(LegacyRationalFraction f)
       {
-         return (new RationalFraction(f + 1));
+         return (new LegacyRationalFraction(f + 1));
       }
       
       // RF - RF
-      public static RationalFraction operator -(RationalFraction f1, RationalFraction f2)
+      public static LegacyRationalFraction operator -(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
-         RationalFraction t = new RationalFraction();
+         LegacyRationalFraction t = new LegacyRationalFraction();
          t.d = f1.d * f2.d;
          // Both values are brought to the common denominator d1*d2 so their numerators can be
          // compared and subtracted as unsigned integers.
@@ -385,20 +391,20 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
          return t;
       }
 
-      public static bool IsWhole(RationalFraction f)
+      public static bool IsWhole(LegacyRationalFraction f)
       {
-         RationalFraction t = new RationalFraction(f);
+         LegacyRationalFraction t = new LegacyRationalFraction(f);
          t.SimplifyMyself();
          // Works on a copy, so the argument is not changed by simplification.
          return (t.n == 0);
       }
 
-      public static bool operator <(RationalFraction f1, RationalFraction f2)
+      public static bool operator <(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
-         RationalFraction f3 = new RationalFraction(f1);
+         LegacyRationalFraction f3 = new LegacyRationalFraction(f1);
          f3.SimplifyMyself();
 
-         RationalFraction f4 = new RationalFraction(f2);
+         LegacyRationalFraction f4 = new LegacyRationalFraction(f2);
          f4.SimplifyMyself();
 
          // Simplified values with equal whole parts are ordered by cross-multiplied fractional
@@ -409,7 +415,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
             return (f3.w < f4.w);
       }
 
-      public static bool operator <=(RationalFraction f1, RationalFraction f2)
+      public static bool operator <=(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          // Equality is decided on simplified copies, so 2/4 and 1/2 count as equal here.
          if (f1 == f2)
@@ -418,109 +424,109 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
             return (f1 < f2);
       }
 
-      public static bool operator >=(RationalFraction f1, RationalFraction f2)
+      public static bool operator >=(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          return !(f1 < f2);
       }
 
-      public static bool operator >(RationalFraction f1, RationalFraction f2)
+      public static bool operator >(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          return !(f1 <= f2);
       }
 
       // RF <= double
-      public static bool operator <=(RationalFraction f1, double d1)
+      public static bool operator <=(LegacyRationalFraction f1, double d1)
       {
          // Comparisons with a double go through floating point, so very close values may compare
-         // differently than exact RationalFraction comparisons.
+         // differently than exact LegacyRationalFraction comparisons.
          double dd = (f1.w * f1.d + f1.n) / (double)f1.d;
          return (dd <= d1);
       }
 
       // RF < double
-      public static bool operator <(RationalFraction f1, double d1)
+      public static bool operator <(LegacyRationalFraction f1, double d1)
       {
          double dd = (f1.w * f1.d + f1.n) / (double)f1.d;
          return (dd < d1);
       }
 
       // RF >= double
-      public static bool operator >=(RationalFraction f1, double d1)
+      public static bool operator >=(LegacyRationalFraction f1, double d1)
       {
          double dd = (f1.w * f1.d + f1.n) / (double)f1.d;
          return (dd >= d1);
       }
 
       // RF > double
-      public static bool operator >(RationalFraction f1, double d1)
+      public static bool operator >(LegacyRationalFraction f1, double d1)
       {
          double dd = (f1.w * f1.d + f1.n) / (double)f1.d;
          return (dd > d1);
       }
 
       // double <= RF
-      public static bool operator <=(double d1, RationalFraction f1)
+      public static bool operator <=(double d1, LegacyRationalFraction f1)
       {
          double dd = (f1.w * f1.d + f1.n) / (double)f1.d;
          return (d1 <= dd);
       }
 
       // double < RF
-      public static bool operator <(double d1, RationalFraction f1)
+      public static bool operator <(double d1, LegacyRationalFraction f1)
       {
          double dd = (f1.w * f1.d + f1.n) / (double)f1.d;
          return (d1 < dd);
       }
 
       // double >= RF
-      public static bool operator >=(double d1, RationalFraction f1)
+      public static bool operator >=(double d1, LegacyRationalFraction f1)
       {
          double dd = (f1.w * f1.d + f1.n) / (double)f1.d;
          return (d1 >= dd);
       }
 
       // double > RF
-      public static bool operator >(double d1, RationalFraction f1)
+      public static bool operator >(double d1, LegacyRationalFraction f1)
       {
          double dd = (f1.w * f1.d + f1.n) / (double)f1.d;
          return (d1 > dd);
       }
 
       // RF == RF
-      public static bool operator ==(RationalFraction f1, RationalFraction f2)
+      public static bool operator ==(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          // Copies are simplified so the operands themselves are never modified.
-         RationalFraction f3 = new RationalFraction(f1);
+         LegacyRationalFraction f3 = new LegacyRationalFraction(f1);
          f3.SimplifyMyself();
-         RationalFraction f4 = new RationalFraction(f2);
+         LegacyRationalFraction f4 = new LegacyRationalFraction(f2);
          f4.SimplifyMyself();
          return ((f3.w == f4.w) && (f3.n == f4.n) && (f3.d == f4.d));
       }
       
       // RF != RF
-      public static bool operator !=(RationalFraction f1, RationalFraction f2)
+      public static bool operator !=(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          return !(f1 == f2);
       }
       
       // Alternative Names
-      public static bool greaterThan(RationalFraction f1, RationalFraction f2)
+      public static bool greaterThan(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          return (f1 > f2);
       }
       
       // Alternative Names
-      public static bool lessThan(RationalFraction f1, RationalFraction f2)
+      public static bool lessThan(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          return (f1 < f2);
       }
 
       // Greatest common divisor of two RationalFractions by repeated subtraction
-      public static RationalFraction GCD(RationalFraction f1, RationalFraction f2)
+      public static LegacyRationalFraction GCD(LegacyRationalFraction f1, LegacyRationalFraction f2)
       {
          // Subtractive Euclid on fractions: each step subtracts the smaller from the larger until
          // one is zero. If f1 is zero, f2 is returned unchanged.
-         RationalFraction zero = new RationalFraction(0);
+         LegacyRationalFraction zero = new LegacyRationalFraction(0);
          if (f1 == zero)
             return f2;
 
@@ -574,9 +580,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
             }
             else
             {
-               if ((RationalFraction)first < (RationalFraction)second)
+               if ((LegacyRationalFraction)first < (LegacyRationalFraction)second)
                   return -1;
-               else if ((RationalFraction)first == (RationalFraction)second)
+               else if ((LegacyRationalFraction)first == (LegacyRationalFraction)second)
                   return 0;
                else
                   return 1;
@@ -613,9 +619,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
             }
             else
             {
-               if ((RationalFraction)first < (RationalFraction)second)
+               if ((LegacyRationalFraction)first < (LegacyRationalFraction)second)
                   return 1;
-               else if ((RationalFraction)first == (RationalFraction)second)
+               else if ((LegacyRationalFraction)first == (LegacyRationalFraction)second)
                   return 0;
                else
                   return -1;

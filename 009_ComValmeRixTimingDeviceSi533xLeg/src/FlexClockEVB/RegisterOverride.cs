@@ -1,8 +1,8 @@
 using Com.ValmeRix.Timing.Device.Common;
-using Com.ValmeRix.Timing.Device.Si533x.Legacy.MCUInterfaceExpanded;
-using Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB;
+using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface;
+using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB;
 
-namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
+namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {
     /// <summary>
     /// Records one register change: its address, the new value, the value it replaces, and a

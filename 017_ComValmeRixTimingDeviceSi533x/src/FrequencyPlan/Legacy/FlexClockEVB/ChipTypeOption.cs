@@ -17,6 +17,13 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         Si5334,
         Si5356,
         Si5356B,
-        Si5335
+        Si5335,
+        SI5332,
+        SI5333,
+        /// <summary>
+        /// The older names of the two group entries, as the legacy helper code names them.
+        /// </summary>
+        Si5338all = Si533xall,
+        Si5338 = Si533x
     }
 }

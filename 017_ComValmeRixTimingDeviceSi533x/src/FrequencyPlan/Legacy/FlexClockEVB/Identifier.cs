@@ -1,5 +1,6 @@
 using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface;
 using System;
+using static Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.EVBControl;
 using MCU= Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface.F32xMCUCommunication;
 #region Header
 

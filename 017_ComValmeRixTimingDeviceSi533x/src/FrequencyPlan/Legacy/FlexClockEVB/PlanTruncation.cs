@@ -1,5 +1,3 @@
-using Com.ValmeRix.Timing.Device.ClockChip.Legacy;
-using Com.ValmeRix.Timing.Misc.Legacy;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {

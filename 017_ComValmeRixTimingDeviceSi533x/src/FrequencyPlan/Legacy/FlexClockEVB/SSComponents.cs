@@ -1,8 +1,5 @@
 using System.Globalization;
 
-using Com.ValmeRix.Timing.Device.ClockChip.FlexClock;
-using Com.ValmeRix.Timing.Device.ClockChip.Legacy;
-using Com.ValmeRix.Timing.Misc.Legacy;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface;
-using Com.ValmeRix.Timing.Device.Si533x.UI.Jitter;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {

@@ -3,9 +3,8 @@ using System.IO;
 using System.Collections;
 using System.Text;
 
-using Com.ValmeRix.Timing.Device.ClockChip.Legacy;
 using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface;
-using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClkHelper;
+using static Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.FlexClkHelper;
 using Com.ValmeRix.Timing.Device.Si533x.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB

@@ -12,6 +12,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface
 		public enum CommunicationModeType { SingleWire, SPI, I2C };
 		public enum ConnectedControllerStringOption { SerialNumber, Description, VendorID, ProductID };
 		public enum PortNumberType { Port0, Port1, Port2, Port3, Port4 };
+		/// <summary>The two clock outputs whose enable bits go into a digipot address byte.</summary>
+		public enum Output { CLK0a, CLK0b };
 		
 		// Internal Variables
 		private uint handle;

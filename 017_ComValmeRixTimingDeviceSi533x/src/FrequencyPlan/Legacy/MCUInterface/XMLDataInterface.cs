@@ -5,6 +5,9 @@ using System.Xml.Serialization;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface
 {
+    using Symmetric = Com.ValmeRix.Timing.Device.Si533x.Legacy.EncryptionClassLibrary.Symmetric;
+    using Data = Com.ValmeRix.Timing.Device.Si533x.Legacy.EncryptionClassLibrary.Data;
+
     /// <summary>
     /// Holds one deserialized chipConfig and serves register maps from it. GetRegisterMap needs one
     /// of the Load methods to have succeeded first.
@@ -81,6 +84,50 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface
             catch (Exception ex)
             {
                 throw new Exception(ex.Message + ". " + ex.InnerException);
+            }
+        }
+
+        public void LoadXMLDataFromStream(Stream fileStream)
+        {
+            Symmetric sym = new Symmetric(Com.ValmeRix.Timing.Device.Si533x.Legacy.EncryptionClassLibrary.Symmetric.Provider.TripleDES, true);
+            Data key = new Data("ENCRYPTION_KEY_PLACEHOLDER");
+
+            Bytes bytes = new Bytes();
+            bytes.open(fileStream);
+
+            Data edata = new Data(bytes.bytes);
+            XmlReader xReader = XmlReader.Create(new StringReader(sym.Decrypt(edata, key).ToString()));
+            XmlSerializer ser = new XmlSerializer(typeof(chipConfig));
+            try
+            {
+                config = (chipConfig)ser.Deserialize(xReader);
+                xReader.Close();
+            }
+            catch (System.Exception ex)
+            {
+                throw new System.Exception(ex.Message + "\n" + ex.InnerException);
+            }
+
+        }
+        public void LoadXMLDataFromFile(string fileName)
+        {
+            Symmetric sym = new Symmetric(Com.ValmeRix.Timing.Device.Si533x.Legacy.EncryptionClassLibrary.Symmetric.Provider.TripleDES, true);
+            Data key = new Data("ENCRYPTION_KEY_PLACEHOLDER");
+
+            Bytes b = new Bytes();
+            b.open(fileName);
+
+            Data edata = new Data(b.bytes);
+            XmlReader xReader = XmlReader.Create(new StringReader(sym.Decrypt(edata, key).ToString()));
+            XmlSerializer ser = new XmlSerializer(typeof(chipConfig));
+            try
+            {
+                config = (chipConfig)ser.Deserialize(xReader);
+                xReader.Close();
+            }
+            catch (System.Exception ex)
+            {
+                throw new System.Exception(ex.Message + "\n" + ex.InnerException);
             }
         }
 
