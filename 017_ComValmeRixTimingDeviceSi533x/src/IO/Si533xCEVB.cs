@@ -30,6 +30,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
 
         public PowerSupplyProfiles Power_Supply_Profiles = new PowerSupplyProfiles(); //Handle power supply configurations
 
+        public Si533xCEVB(Si533xCEVBMCU mcu)
+            : base(mcu)
+        {
+        }
+
         /// <summary>
         /// The value -1 matches no real page, so the first register access always writes the page
         /// register.

@@ -14,7 +14,7 @@ using System.Xml.Serialization;
 using static Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1;
 
 namespace Com.ValmeRix.Timing.Device.Si52200.IO {
-	public interface ISi52200EEVB {
+	public partial interface ISi52200EEVB {
 		// From IDUTBoard
 		Com.ValmeRix.Timing.Device.Misc.PartID Board_ID { get; }
 		/// <summary>

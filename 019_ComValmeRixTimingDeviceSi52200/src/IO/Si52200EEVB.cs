@@ -13,13 +13,9 @@ using Com.ValmeRix.Timing.Device.Si52200.Data;
 
 namespace Com.ValmeRix.Timing.Device.Si52200.IO
 {
-   public interface ISi52200EEVB : ICommonEEVB1<Si52200DUTSignal, Si52200DUTSignalDictionary>
+   // The members stand in Si52200EEVB.2.cs; this part adds the base interface.
+   public partial interface ISi52200EEVB : ICommonEEVB1<Si52200DUTSignal, Si52200DUTSignalDictionary>
    {   
-      CommonEEVB1.DUTBoardActualInfo DUT_Board { get; }
-      int Fast_Mode { get; set; }
-      void Set_DUT_Signal(Si52200PinID pin_id, bool signal_state);
-      void Set_DUT_Signal(Si52200PinID pin_id, SignalState signal_state);
-      SignalState Read_DUT_Signal(Si52200PinID pin_id);
    }
 
    

@@ -1,0 +1,14 @@
+using System;
+
+namespace A
+{
+	/// <summary>
+	/// The exception the Si533x register image throws for a setting value it has no code for.
+	/// </summary>
+	internal class FUL : ArgumentException
+	{
+		internal FUL(string message) : base(message)
+		{
+		}
+	}
+}
