@@ -1,8 +1,10 @@
+namespace Com.ValmeRix.Timing.Device.Si5332
+{
 /// <summary>
 /// A stateless holder for one static lookup, so no instance is ever needed. The switch names 1546
 /// members, from C2_DEV_ID through CLIENT_PROGRAMMED, each exactly once.
 /// </summary>
-public class Si5332FieldName {
+public partial class Si5332FieldName {
 
 	/// <summary>
 	/// Returns the identifier text of the given member. Every case returns a literal spelled
@@ -1655,3 +1657,4 @@ case Si5332Field.CLIENT_PROGRAMMED: return "CLIENT_PROGRAMMED";
 // default is the only fallback path.
 default: return "";
 	}}}
+}

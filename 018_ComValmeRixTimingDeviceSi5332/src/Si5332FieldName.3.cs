@@ -1,3 +1,5 @@
+namespace Com.ValmeRix.Timing.Device.Si5332
+{
 /// <summary>
 /// Defines a class that provides convenient access to the RegisterField names.
 /// </summary>
@@ -1745,4 +1747,5 @@ public partial class Si5332FieldName
     public static string FIELD_PROGRAMMED = "FIELD_PROGRAMMED";
     public static string MULTIPROFILE_PROGRAMMED = "MULTIPROFILE_PROGRAMMED";
     public static string CLIENT_PROGRAMMED = "CLIENT_PROGRAMMED";
+}
 }
