@@ -15,7 +15,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.IO
         INVMReloadDetectDUT
     {
         public SiMock2DUT(ICommonEVB1 evb)
-            : base(PartFamilyID.MOCK2, evb)
+            : base(PartFamilyID.SiMock2, evb)
         {
             // The part ID comes from the board's fallback-aware value rather than being fixed, so
             // one class serves several part IDs.

@@ -11,7 +11,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.IO
         /// <summary>
         /// Null is passed as the second argument of the base constructor.
         /// </summary>
-        public SiMock2DUTBaselineUtil() : base(PartFamilyID.Si5332_Networking_Class, null)
+        public SiMock2DUTBaselineUtil() : base(PartFamilyID.SiMock2, null)
 		{
 		}
 

@@ -8,6 +8,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si5332.Data;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
 using Com.ValmeRix.Timing.Misc;
+using Si5332PartID = Com.ValmeRix.Timing.Device.Misc.PartID;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.IO
 {
@@ -1081,5 +1082,19 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
         public Si5332CEVB(PartID part_id)
             : this(new Si5332CEVBMCU(true), part_id)
         { }
+
+        /// <summary>
+        /// An offline board: the board ID code is the first one listed for the part.
+        /// </summary>
+        public Si5332CEVB(Si5332CEVBMCU mcu, PartID part_id)
+            : base(mcu)
+        {
+            _prev_dut_address = 0x6A;
+            Tables = new InfoTables();
+            byte? board_id = null;
+            foreach (BoardInfo board in new BoardInfoList())
+                if (board.Part_ID == part_id) { board_id = board.ID_Code; break; }
+            Determine_Board_Info_And_Configure_Properties(board_id);
+        }
     }
 }

@@ -22,14 +22,14 @@ namespace Com.ValmeRix.Timing.Device.Si535x.IO
 		}
 
 		public Si535xDUT(ICommonEVB1 evb)
-			: base(PartFamilyID.Si5350, (IRegisterProgrammer)evb)
+			: base(PartFamilyID.Si535x, (IRegisterProgrammer)evb)
 		{
 			// Takes the board's detected part ID or its fallback.
 			base.Part_ID = ((IBoard)evb).Part_ID_Or_Fallback;
 		}
 
 		public Si535xDUT(IRegisterProgrammer programmer)
-			: base(PartFamilyID.Si5350, programmer)
+			: base(PartFamilyID.Si535x, programmer)
 		{
 			// Without a board to query, the part is assumed to be Si5350A.
 			base.Part_ID = PartID.Si5350A;

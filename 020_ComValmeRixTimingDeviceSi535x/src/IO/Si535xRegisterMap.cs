@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.IO
 		{
 			get
 			{
-				return PartFamilyID.Si5350;
+				return PartFamilyID.Si535x;
 			}
 		}
 

@@ -111,7 +111,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 
       public override PartFamilyID Part_Family_ID
       {
-         get { return PartFamilyID.SI535X; }
+         get { return PartFamilyID.Si535x; }
       }
 
 

@@ -32,7 +32,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 
       public override PartFamilyID Family_ID
       {
-         get { return PartFamilyID.SI535X; }
+         get { return PartFamilyID.Si535x; }
       }
 
       protected override Si535xAPI Create(USBXpressDevice usb)

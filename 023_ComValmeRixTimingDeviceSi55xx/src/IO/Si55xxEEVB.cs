@@ -168,7 +168,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
         //------------------------------------------------------
         {
             // The board list comes from the shared V4 family table for Si55x.
-            Tables.DUT_Boards.Add_V4_Family(PartFamilyID.Si55x);
+            Tables.DUT_Boards.Add_V4_Family(PartFamilyID.Si55xx);
         }
 
         //------------------------------------------------------

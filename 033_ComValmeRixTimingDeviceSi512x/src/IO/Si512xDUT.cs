@@ -11,7 +11,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
     #region " -- Constructors -- "
 
     public Si512xDUT (ICommonEVB1 evb)
-      : base (PartFamilyID.Si5121, evb)
+      : base (PartFamilyID.Si512xx, evb)
     {
       // Part ID comes from the board, falling back when none is reported; it selects which
       // register map is returned.

@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 	/// </summary>
 	public class Si512xDUTBaselineUtil : DUTBaselineUtil
 	{
-		public Si512xDUTBaselineUtil() : base(PartFamilyID.Si5121, null) { }
+		public Si512xDUTBaselineUtil() : base(PartFamilyID.Si512xx, null) { }
 
 		public override string Baseline_Source_Folder
 		{

@@ -36,7 +36,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
     {
       get
       {
-        return PartFamilyID.Si5121; 
+        return PartFamilyID.Si512xx; 
       }
     }
     #endregion

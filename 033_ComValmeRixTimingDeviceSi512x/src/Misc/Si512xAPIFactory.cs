@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 
 		public override PartFamilyID Family_ID
 		{
-			get { return PartFamilyID.Si5121; }
+			get { return PartFamilyID.Si512xx; }
 		}
 
 		protected override Si512xAPI Create(USBXpressDevice usb)

@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 	{
 		public Si512xPart()
 		{
-			Family_ID = PartFamilyID.Si5121;
+			Family_ID = PartFamilyID.Si512xx;
 		}
 
 		/// <summary>Whether the part can spread its output spectrum.</summary>

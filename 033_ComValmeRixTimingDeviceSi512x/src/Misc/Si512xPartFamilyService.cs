@@ -22,7 +22,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 
 		public override PartFamilyID Part_Family_ID
 		{
-			get { return PartFamilyID.Si5121; }
+			get { return PartFamilyID.Si512xx; }
 		}
 
 		public override int Frequency_Plan_Solver_Version
