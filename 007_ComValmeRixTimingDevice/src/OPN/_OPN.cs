@@ -27,6 +27,7 @@ namespace Com.ValmeRix.Timing.Device.OPN
         /// </summary>
         BrowserLoginRequiredDueToTermsOfServiceUpdate,
         BrowserLoginRequired,
+        UnknownEmail,
     }
 
     [Serializable]
@@ -36,6 +37,10 @@ namespace Com.ValmeRix.Timing.Device.OPN
         Project,
         PrivateAddendum,
         PublicAddendum,        
+        PTE,
+        SingleDeviceDesign,
+        Report,
+        Summary,
     }
 
     [Serializable]
