@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Com.ValmeRix.Timing.Misc;
+
+namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
+{
+    /// <summary>
+    /// Base of the console tools: FA holds the parsed options, WL writes a line, Die ends the tool
+    /// with a message by throwing Die_Exception, and Execute does the tool's work.
+    /// </summary>
+    public abstract class CBProConsoleProgram<TOpt> : A.CommandLineProgram<TOpt>
+        where TOpt : CommandLineProgramOptions, new()
+    {
+        protected CBProConsoleProgram()
+        {
+            this.ProgramName = this.GetType().Name;
+        }
+
+        /// <summary>
+        /// The code the process ends with: 0 unless a refusal or an error happened.
+        /// </summary>
+        public int Exit_Code;
+
+        public TextWriter Out = Console.Out;
+        public TextWriter Err = Console.Error;
+
+        public TOpt FA
+        {
+            get { return this.Options; }
+        }
+
+        public void WL(string fmt, params object[] args)
+        {
+            this.Out.WriteLine(args == null || args.Length == 0 ? fmt : string.Format(fmt, args));
+        }
+
+        public void Die(string fmt, params object[] args)
+        {
+            throw new Die_Exception(args == null || args.Length == 0 ? fmt : string.Format(fmt, args));
+        }
+
+        public virtual void Execute()
+        {
+        }
+
+        /// <summary>
+        /// Parses the arguments and runs the tool; a Die_Exception or any other error is printed
+        /// and gives a non-zero exit code.
+        /// </summary>
+        public static int Main<TProgram>(string[] args) where TProgram : CBProConsoleProgram<TOpt>, new()
+        {
+            TProgram program = new TProgram();
+            try
+            {
+                program.Execute(args);
+            }
+            catch (Exception xc)
+            {
+                program.Report(xc);
+            }
+            return program.Exit_Code;
+        }
+
+        void Report(Exception xc)
+        {
+            while (xc is TargetInvocationException && xc.InnerException != null)
+                xc = xc.InnerException;
+            if (xc is Die_Exception)
+                this.Err.WriteLine(xc.Message);
+            else
+                this.Err.WriteLine("Error: " + xc.Message);
+            this.Exit_Code = 1;
+        }
+
+        public override void Run()
+        {
+            try
+            {
+                this.Execute();
+            }
+            catch (Exception xc)
+            {
+                this.Report(xc);
+            }
+        }
+
+        public override void OnParseError(Exception exception)
+        {
+            this.Err.WriteLine(exception.Message);
+            this.Exit_Code = 1;
+        }
+
+        public override void ShowErrors()
+        {
+            foreach (string error in this.Errors)
+                this.Err.WriteLine(error);
+            this.Err.WriteLine("Use --help for usage.");
+            this.Exit_Code = 1;
+        }
+
+        public override void ShowHelp()
+        {
+            this.Out.WriteLine(this.BuildHelp().ToString());
+        }
+
+        public override void ShowVersion()
+        {
+            this.WL("{0} {1}", this.ProgramName, this.GetType().Assembly.GetName().Version);
+        }
+
+        public override void Terminate()
+        {
+            Environment.Exit(this.Exit_Code);
+        }
+
+        public override void WriteLine(string format, params object[] args)
+        {
+            this.WL(format, args);
+        }
+
+        public override void WriteLine()
+        {
+            this.Out.WriteLine();
+        }
+    }
+}

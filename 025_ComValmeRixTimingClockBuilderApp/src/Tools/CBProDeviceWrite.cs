@@ -1,0 +1,70 @@
+using System;
+using Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core;
+using Com.ValmeRix.Timing.Device.API;
+using Com.ValmeRix.Timing.Device.Data;
+using Com.ValmeRix.Timing.Device.IO;
+using Com.ValmeRix.Timing.Device.Misc;
+
+namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools
+{
+    [Serializable]
+    public class DeviceWriteOpts : DeviceTargetOpts, IDeviceFamilyOpts
+    {
+        [ArgumentSatisfaction(ArgumentSatisfactionRequirement.Required)]
+        [ArgumentDocumentation("The project file to write to the device. You must specify this.")]
+        [ArgumentPlaceHolder("pathname")]
+        public string project = "";
+
+        [ArgumentSatisfaction(ArgumentSatisfactionRequirement.Optional)]
+        [ArgumentDocumentation("The part family of the device in a field programmer's socket.")]
+        [ArgumentPlaceHolder("ID")]
+        public string family;
+
+        string IDeviceFamilyOpts.family
+        {
+            get { return family; }
+        }
+    }
+
+    /// <summary>
+    /// Writes a project's design to the device on a board or in a field programmer:
+    /// CBProDeviceWrite --project=design.xml [--device=ID] [--list-devices] [--family=ID --mode=ID
+    /// --speed=Hz --io-voltage=V --i2c-address=N --noscan-in-fp-registers-mode]
+    /// </summary>
+    public class CBProDeviceWrite : DeviceTargetProgram<DeviceWriteOpts>
+    {
+        public override void Execute()
+        {
+            ISingleDeviceDesign design = null;
+            if (!this.FA.list_devices)
+            {
+                if (String.IsNullOrEmpty(this.FA.project))
+                    this.Die("You must specify a --project.");
+                design = TimingUtils.Restore_Design(this.FA.project);
+            }
+            IDeviceAPI api = this.Find_Device();
+            this.Configure_Board_And_FP(design, api, UseID.Write);
+            IDUTEVBDeviceAPI evb = api as IDUTEVBDeviceAPI;
+            if (evb == null)
+                this.Die("{0} cannot take a design.", this.Format_EVB(api));
+            design.Write(evb, DUTWriteValidationMode.FailWithInvalidWrite);
+            this.WL("Wrote {0} to {1}", this.FA.project, this.Format_EVB(api));
+        }
+
+        protected override string Create_Family_Opt_Description()
+        {
+            return "The part family, by its CLI_Arg in the table below.";
+        }
+
+        public override void ShowHelp()
+        {
+            base.ShowHelp();
+            this.Add_Field_Programmer_Section(new Usage(this.Out));
+        }
+
+        public static int Main(string[] args)
+        {
+            return Main<CBProDeviceWrite>(args);
+        }
+    }
+}
