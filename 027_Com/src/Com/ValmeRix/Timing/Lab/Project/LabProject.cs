@@ -9,6 +9,7 @@ using Com.ValmeRix.Timing.Misc;
 using System;
 using System.Linq;
 using System.Xml.Serialization;
+using BCK = Com.ValmeRix.Timing.Lab.Project.LabEVB;
 
 [Serializable]
 [VT]

@@ -129,6 +129,7 @@ namespace Com.ValmeRix.Timing.Lab.Project
         /// service can be found.
         /// </summary>
         public PartFamilyService API_Class { get { return PartFamilyServices.Services[Family.ID]; } }
+        public PartFamilyService KZ { get { return API_Class; } }
 
         public override string ToString()
         {

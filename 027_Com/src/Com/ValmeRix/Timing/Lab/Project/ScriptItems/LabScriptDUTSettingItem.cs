@@ -39,6 +39,11 @@ namespace Com.ValmeRix.Timing.Lab.Project.ScriptItems
         {
             return GetPartFamilyService(writer.AZ).Setting_Enum_Type + ".@" + Eng_Name;
         }
+
+        protected string Get_Variable_Name(LabProjectScriptWriter writer)
+        {
+            return GetSettingName((QHK)writer);
+        }
     }
 
 }

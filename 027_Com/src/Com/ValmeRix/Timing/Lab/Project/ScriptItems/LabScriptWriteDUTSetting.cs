@@ -6,7 +6,7 @@ namespace Com.ValmeRix.Timing.Lab.Project.ScriptItems
     ///  Script method that writes a DUT setting
     /// </summary>
     [Serializable, VT]
-    public class LabScriptWriteDUTSetting : LabScriptMethod
+    public class LabScriptWriteDUTSetting : LabScriptDUTSettingItem
     {
         /// <summary>
         ///  This is the name of the method that will be entered in the script.
