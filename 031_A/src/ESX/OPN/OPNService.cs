@@ -49,40 +49,43 @@ namespace ESX.OPN
         }
 
         /// <summary>
-        /// One client per call; it is closed on success and aborted on failure, and the failure
-        /// reaches the caller.
+        /// One client per call, made on a worker thread with the contract's plain operation; it is
+        /// closed on success and aborted on failure, and the failure reaches the caller.
         /// </summary>
-        async Task<T> Call<T>(IProtectedRequestBase request, Func<HI5ServiceContractClient, Task<T>> call)
+        Task<T> Call<T>(IProtectedRequestBase request, Func<HI5ServiceContractClient, T> call)
         {
             if (request != null)
                 request.Service_Password = Service_Password;
-            HI5ServiceContractClient client = Create_Client();
-            try
+            return Task.Run(() =>
             {
-                T result = await call(client);
-                client.Close();
-                return result;
-            }
-            catch
-            {
-                client.Abort();
-                throw;
-            }
+                HI5ServiceContractClient client = Create_Client();
+                try
+                {
+                    T result = call(client);
+                    client.Close();
+                    return result;
+                }
+                catch
+                {
+                    client.Abort();
+                    throw;
+                }
+            });
         }
 
-        Task Call(IProtectedRequestBase request, Func<HI5ServiceContractClient, Task> call)
+        Task Call(IProtectedRequestBase request, Action<HI5ServiceContractClient> call)
         {
-            return Call<bool>(request, async client => { await call(client); return true; });
+            return Call<bool>(request, client => { call(client); return true; });
         }
 
         public Task<AccountInfoResponse> GetAccountInfoAsync(AccountInfoRequest request)
         {
-            return Call(request, client => client.Account_InfoAsync(request));
+            return Call(request, client => client.Account_Info(request));
         }
 
         public Task<DeviceRevisionInfo[]> GetDeviceRevisionListAsync2(DeviceRevisionListRequest2 request)
         {
-            return Call(request, client => client.Device_Revisions2Async(request));
+            return Call(request, client => client.Device_Revisions2(request));
         }
 
         /// <summary>
@@ -90,27 +93,27 @@ namespace ESX.OPN
         /// </summary>
         public Task<string> GetPlanFileAsync()
         {
-            return Call<string>(null, client => client.Request_OPN_IDAsync(Service_Password));
+            return Call<string>(null, client => client.Request_OPN_ID(Service_Password));
         }
 
         public Task<string> ReserveOPNIDAsync(ReserveOPNIDRequest request)
         {
-            return Call(request, client => client.Reserve_OPN_IDAsync(request));
+            return Call(request, client => client.Reserve_OPN_ID(request));
         }
 
         public Task UploadFileAsync(UploadFileRequest request)
         {
-            return Call(request, client => client.Upload_FileAsync(request));
+            return Call(request, client => client.Upload_File(request));
         }
 
         public Task SubmitOPNOrderAsync(SubmitOPNRequest request)
         {
-            return Call(request, client => client.Submit_OPNAsync(request));
+            return Call(request, client => client.Submit_OPN(request));
         }
 
         public Task SubmitPhaseNoiseOrderAsync(SubmitPhaseNoiseRequest request)
         {
-            return Call(request, client => client.Submit_Phase_Noise_RequestAsync(request));
+            return Call(request, client => client.Submit_Phase_Noise_Request(request));
         }
     }
 }
