@@ -15,12 +15,26 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     [Serializable]
     public enum I2CSpeed {
         Speed100k,
-        Speed400k
+        Speed400k,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Fast,
+        Highest,
+        Normal,
+        S100Khz,
+        Standard,
+        _100_kHz,
+        _100kHz
+
     }
 
     [Serializable]
     [A.VT]
-    public enum IODirection : int { Input, Output }
+    public enum IODirection : int { Input, Output,
+    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+    IN = Input,
+    OUT = Output
+
+ }
 
     public enum MemoryType {
         /// <summary>
@@ -31,7 +45,15 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// <summary>
         /// The always-resident 33 registers, resides address space 0x00-0x20, 0x11D-0x21D.  size = 34 bytes
         /// </summary>
-        Volatile
+        Volatile,
+
+        /// <summary>
+        /// The digipots' name for their volatile (RAM) wiper memory.
+        /// </summary>
+        RAM = Volatile,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Memory
+
     };
 
 

@@ -16,20 +16,21 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         SourceObfuscated,
         SourceOriginalCopy,
         Custom,
+        CustomCBProCopy,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Crystal,
+        Development,
+        EmberZnet,
+        Local,
+        Released,
+        USB
+
     }
 
-    public interface IPyCBProEngine
+    public partial interface IPyCBProEngine
         : A.TNK
     {
         PyFreqPlannerCodeSource Source_Type { get; }
-        /// <summary>
-        /// The bank selects which variable set, User or ZalvoLix, the plan is computed for.
-        /// </summary>
-        PyCalcPlanResult Calc_Plan(PyVariableMap varmap, IO.IDUTRegisterMap regmap, PyBank bank);
-        /// <summary>
-        /// Clears only the plan of the given bank.
-        /// </summary>
-        void Clear_Plan(PyBank bank);
         PyVariableMap Get_Input_Vars();
     }
 }

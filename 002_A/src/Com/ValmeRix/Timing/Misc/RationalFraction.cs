@@ -1070,7 +1070,7 @@ namespace Com.ValmeRix.Timing.Misc
                 v.FractionWhole = "";
                 // BigInteger.ToByteArray is little-endian two's complement, so reversing it gives
                 // most-significant-first hex; a sign byte may appear as a leading 00.
-                v.FractionRemainder = ByteUtils.ToHexString( remainder.Numerator.ToByteArray().Reverse().ToArray() ) + "/" + ByteUtils.ToHexString( remainder.Denominator.ToByteArray().Reverse().ToArray() );
+                v.FractionRemainder = ByteUtils.ToHexString( Enumerable.Reverse( remainder.Numerator.ToByteArray() ).ToArray() ) + "/" + ByteUtils.ToHexString( Enumerable.Reverse( remainder.Denominator.ToByteArray() ).ToArray() );
                 v.Presentation = v.FractionRemainder;
             }
             else if (r == FractionView.Mixed)
