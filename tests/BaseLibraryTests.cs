@@ -155,6 +155,72 @@ namespace Tests
 			Assert.Equal(new[] { "Name", "Count" }, raised);
 		}
 
+		// D4 command-line parsing
+
+		public class Sample_Opts : CommandLineProgramOptions
+		{
+			public string project = "";
+			public bool no_header;
+			public int count;
+			public string format_name;
+			public LineOutputFormat Format = LineOutputFormat.Text;
+		}
+
+		public class Sample_Program : A.CommandLineProgram<Sample_Opts>
+		{
+			public bool Ran;
+			public readonly List<string> Shown = new List<string>();
+			public override void ConfigureParser(QW parser)
+			{
+				base.ConfigureParser(parser);
+				AddLineOutputFormatOption("format_name", "Format", "format", "Output format");
+			}
+			public override void OnParseError(Exception exception) { Shown.Add(exception.Message); }
+			public override void Run() { Ran = true; }
+			public override void ShowErrors() { Shown.AddRange(Errors); }
+			public override void ShowHelp() { Shown.Add(BuildHelp().ToString()); }
+			public override void ShowVersion() { Shown.Add("version"); }
+			public override void Terminate() { }
+			public override void WriteLine(string format, params object[] args) { }
+			public override void WriteLine() { }
+		}
+
+		[Fact]
+		public void Command_line_sets_options_and_runs()
+		{
+			var program = new Sample_Program();
+			program.Execute(new[] { "--project", "a.proj", "--no-header", "--count=3", "--format-name=HTML", "extra" });
+			Assert.True(program.Ran);
+			Assert.Equal("a.proj", program.Options.project);
+			Assert.True(program.Options.no_header);
+			Assert.Equal(3, program.Options.count);
+			Assert.Equal(LineOutputFormat.HTML, program.Options.Format);
+			Assert.Equal(new[] { "extra" }, program.Options.Args);
+		}
+
+		[Theory]
+		[InlineData("--count")]
+		[InlineData("--count=many")]
+		[InlineData("--bogus")]
+		[InlineData("--format-name=Paper")]
+		public void Command_line_errors_are_shown_and_stop_the_run(string arg)
+		{
+			var program = new Sample_Program();
+			program.Execute(new[] { arg });
+			Assert.False(program.Ran);
+			Assert.NotEmpty(program.Shown);
+		}
+
+		[Fact]
+		public void Command_line_help_lists_the_options_instead_of_running()
+		{
+			var program = new Sample_Program();
+			program.Execute(new[] { "--help" });
+			Assert.False(program.Ran);
+			Assert.Contains("--project=value", program.Shown[0]);
+			Assert.Contains("--no-header", program.Shown[0]);
+		}
+
 		[Fact]
 		public void Factor_gives_prime_factors_in_order_with_repeats()
 		{
