@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Misc
     }
 
     [Serializable]
-    public class XmlSerializableClass<T> : XmlSerializableClass, IFile_Saveable where T : XmlSerializableClass
+    public partial class XmlSerializableClass<T> : XmlSerializableClass, IFile_Saveable where T : XmlSerializableClass
     {
         public XmlSerializableClass() { }
         /// <summary>
