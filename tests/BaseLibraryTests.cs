@@ -63,6 +63,28 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Line_output_lays_out_text_and_csv_tables()
+		{
+			var text = LineOutput.Create(LineOutputFormat.Text);
+			text.Add_Header("Address", "Value");
+			text.Add("0x10", 1);
+			text.Add("0x1234", 255);
+			text.Finish();
+			string[] lines = text.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+			Assert.Equal(4, lines.Length);
+			Assert.Equal(lines[0].IndexOf('|'), lines[2].IndexOf('|'));
+			Assert.StartsWith("0x1234", lines[3]);
+			Assert.Equal(2, text.Count);
+
+			var csv = new LineOutput(LineOutput.LineOutputType.GeneralReport, LineOutputFormat.CSV);
+			csv.Post_Headers(new List<string> { "Address", "Value" });
+			csv.Add_Line(new List<string> { "0x10", "1" });
+			csv.Finish_Output_Construction();
+			Assert.Contains("0x10,1", csv.String_Builder.ToString());
+			Assert.Equal("csv", LineOutput.File_Extension(LineOutputFormat.CSV));
+		}
+
+		[Fact]
 		public void Table_rows_pack_and_parse_back()
 		{
 			string line = CsvWriter.PackLine(';', new object[] { "Address", 16, null, "Value" });

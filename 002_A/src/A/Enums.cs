@@ -121,6 +121,7 @@ namespace Com.ValmeRix.Timing.Misc
     CSV = 1,
     Text = 2,
     HTML = 3,
+    TXT = Text,
     }
 
   [Serializable]

@@ -5,20 +5,11 @@ namespace Com.ValmeRix.Timing.Misc
 {
     /// <summary>
     /// The program's diagnostic log: each call formats its message and writes it, with its level,
-    /// to the trace listeners and to Message_Logged. The short names are the same calls.
+    /// to the trace listeners and to Logger.EntryLogged. The short names are the same calls.
     /// </summary>
     public class Log
     {
         public const string NULL_STRING = "";
-
-        public static event EventHandler<Log_Message_Args> Message_Logged;
-
-        public class Log_Message_Args : EventArgs
-        {
-            public DateTime Timestamp;
-            public LogLevel Level;
-            public string Message;
-        }
 
         protected Log() { }
 
@@ -38,7 +29,7 @@ namespace Com.ValmeRix.Timing.Misc
         public static void Write(LogLevel level, string message)
         {
             System.Diagnostics.Trace.WriteLine(message, level.ToString());
-            Message_Logged?.Invoke(null, new Log_Message_Args { Timestamp = DateTime.Now, Level = level, Message = message });
+            Logger.On_Entry(new LogEntry { Timestamp = DateTime.Now, Level = level, Message = message });
         }
 
         public static void Flush() { System.Diagnostics.Trace.Flush(); }
@@ -72,5 +63,46 @@ namespace Com.ValmeRix.Timing.Misc
         public static void Err(Exception ex, string format, params object[] args) { Error(ex, format, args); }
         public static void ERR(Exception ex, string format, params object[] args) { Error(ex, format, args); }
         public static void Exception(Exception ex, string format, params object[] args) { Error(ex, format, args); }
+    }
+}
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>One message of the log.</summary>
+    public class LogEntry : EventArgs
+    {
+        public DateTime Timestamp;
+        public LogLevel Level;
+        public string Message;
+    }
+
+    /// <summary>The colours a list of log lines shows each level in.</summary>
+    public class LevelColor
+    {
+        public System.Drawing.Color ForeColor;
+        public System.Drawing.Color BackColor;
+    }
+
+    /// <summary>
+    /// Where the log's entries go: EntryLogged gets each entry that Log writes.
+    /// </summary>
+    public static class Logger
+    {
+        public static event EventHandler<LogEntry> EntryLogged;
+
+        public static readonly System.Collections.Generic.Dictionary<LogLevel, LevelColor> LevelColors = new System.Collections.Generic.Dictionary<LogLevel, LevelColor>
+        {
+            { LogLevel.Debug, new LevelColor { ForeColor = System.Drawing.Color.Gray, BackColor = System.Drawing.Color.White } },
+            { LogLevel.Info, new LevelColor { ForeColor = System.Drawing.Color.Black, BackColor = System.Drawing.Color.White } },
+            { LogLevel.Success, new LevelColor { ForeColor = System.Drawing.Color.DarkGreen, BackColor = System.Drawing.Color.White } },
+            { LogLevel.Warning, new LevelColor { ForeColor = System.Drawing.Color.DarkOrange, BackColor = System.Drawing.Color.White } },
+            { LogLevel.Error, new LevelColor { ForeColor = System.Drawing.Color.White, BackColor = System.Drawing.Color.Red } },
+            { LogLevel.Off, new LevelColor { ForeColor = System.Drawing.Color.Black, BackColor = System.Drawing.Color.White } },
+        };
+
+        /// <summary>A message of the logging framework itself.</summary>
+        public static void LogFramework(string format, params object[] args) { Log.Info(format, args); }
+
+        internal static void On_Entry(LogEntry entry) { EntryLogged?.Invoke(null, entry); }
     }
 }

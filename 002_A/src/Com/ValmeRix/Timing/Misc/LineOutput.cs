@@ -1,0 +1,62 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>
+    /// A table of text lines in one of the LineOutputFormats, written to a string: the
+    /// ExtendedListLogger under the names its callers use. Text tables are laid out when the table
+    /// is finished (Close, Finish, Finish_Output_Construction).
+    /// </summary>
+    public class LineOutput : ExtendedListLogger
+    {
+        public enum LineOutputType
+        {
+            GeneralReport,
+        }
+
+        public enum TLineOutputStyle
+        {
+            EmbedValueInFormatString,
+        }
+
+        public LineOutput() : this(LineOutputFormat.Text) { }
+        public LineOutput(LineOutputFormat format) : base(OutputTarget.StringResult, format) { }
+        public LineOutput(LineOutputType type, LineOutputFormat format) : this(format) { }
+        public LineOutput(TLineOutputStyle style, LineOutputFormat format) : this(format) { }
+
+        public static LineOutput Create(LineOutputFormat format) { return new LineOutput(format); }
+
+        /// <summary>The file extension of format, without the dot.</summary>
+        public static string File_Extension(LineOutputFormat format) { return GetExtension(format).TrimStart('.'); }
+
+        /// <summary>The number of rows added.</summary>
+        public int Count { get; private set; }
+
+        public void Add_Header(params object[] items) { WriteHeader(items); }
+        public void Add_Header(LineOutputRow row) { WriteHeader((IList)row); }
+        public void Append_Header(params object[] items) { WriteHeader(items); }
+        public void Post_Headers(IList items) { WriteHeader(items); }
+
+        public void Add(params object[] items) { Count++; WriteRow(items); }
+        public void Append(params object[] items) { Count++; WriteRow(items); }
+        public void Add_Row(LineOutputRow row) { Count++; WriteRow((IList)row); }
+        public void Add_Line(IList items) { Count++; WriteRow(items); }
+        public void Add_Line(Color foreColor, Color backColor, IList items) { Count++; WriteRow(foreColor, backColor, items); }
+
+        public void Finish() { Close(); }
+        public void Finish_Output_Construction() { Close(); }
+    }
+
+    /// <summary>The cells of one LineOutput row.</summary>
+    public class LineOutputRow : List<string>
+    {
+        public LineOutputRow() { }
+        public LineOutputRow(IEnumerable<string> cells) : base(cells) { }
+
+        public void Add_Range(IEnumerable<string> cells) { AddRange(cells); }
+        public void Add_Format(string format, params object[] args) { Add(args == null || args.Length == 0 ? format : string.Format(format, args)); }
+    }
+}
