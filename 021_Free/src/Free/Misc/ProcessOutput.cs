@@ -10,3 +10,16 @@ namespace Free.Misc
 	/// <summary>Receives each line a process writes (ProcessRunner).</summary>
 	public delegate void GML(OML stream, string data);
 }
+
+namespace Free.Misc
+{
+	/// <summary>What an option of the argument definitions takes.</summary>
+	public enum OptionValueEnum
+	{
+		Unknown,
+		Mandatory,
+		RequiredValue,
+		OptionalValue,
+		CategorisedValue,
+	}
+}

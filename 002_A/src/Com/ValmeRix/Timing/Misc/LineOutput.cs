@@ -26,6 +26,7 @@ namespace Com.ValmeRix.Timing.Misc
         public LineOutput(LineOutputFormat format) : base(OutputTarget.StringResult, format) { }
         public LineOutput(LineOutputType type, LineOutputFormat format) : this(format) { }
         public LineOutput(TLineOutputStyle style, LineOutputFormat format) : this(format) { }
+        public LineOutput(string path, LineOutputFormat format) : base(path, format) { }
 
         public static LineOutput Create(LineOutputFormat format) { return new LineOutput(format); }
 
@@ -58,5 +59,27 @@ namespace Com.ValmeRix.Timing.Misc
 
         public void Add_Range(IEnumerable<string> cells) { AddRange(cells); }
         public void Add_Format(string format, params object[] args) { Add(args == null || args.Length == 0 ? format : string.Format(format, args)); }
+    }
+}
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>
+    /// Text put together line by line (a LineOutput of plain text); with a path and a format it
+    /// writes a table to that file.
+    /// </summary>
+    public class LineBuilder : LineOutput
+    {
+        public LineBuilder() : base(LineOutputFormat.Text) { }
+        public LineBuilder(string path, LineOutputFormat format) : base(path, format) { }
+
+        /// <summary>Adds a whole line.</summary>
+        public void Append_Line(string format, params object[] args) { WriteFormat(format, args); }
+        public void AppendLine(string line) { WriteFormat(line); }
+        public void AppendLine() { WriteFormat(""); }
+
+        /// <summary>Adds text to the line being built; AppendLine ends it.</summary>
+        public void Append(string format, params object[] args) { String_Builder.Append(format, args); }
+        public void Append_Text(string text) { String_Builder.Append(text); }
     }
 }

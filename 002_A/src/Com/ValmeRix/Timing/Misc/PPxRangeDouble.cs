@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Misc
 				return A.LN.H(12337);
 		}
 
-		protected override string E(double d)
+		protected override string __Format_Value_According_To_Values(double d)
 		{
 			return A.OJ.OX(d,Format_Max_Decimal_Places);
 		}

@@ -120,5 +120,13 @@ namespace Com.ValmeRix.Timing.Misc
 
             return value;
         }
+
+        /// <summary>
+        /// A copy with the same bounds and formatting; subclasses copy as their own type.
+        /// </summary>
+        public new virtual RangeDouble H()
+        {
+            return new RangeDouble(Format_Units, Format_Max_Decimal_Places, Min, Max);
+        }
     }
 }
