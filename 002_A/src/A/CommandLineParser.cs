@@ -211,7 +211,7 @@ namespace A
 		/// </summary>
 		public static QW E(object options)
 		{
-			QW parser = new QW();
+			QW parser = new Com.ValmeRix.Timing.Misc.CommandLineOptionParser();
 			foreach (MemberInfo member in options.GetType().GetMembers(BindingFlags.Instance | BindingFlags.Public))
 			{
 				bool field = member is FieldInfo && !((FieldInfo)member).IsInitOnly;
