@@ -390,3 +390,22 @@ namespace A
 		public System.Xml.Serialization.XmlSerializer SZ { get { return XmlSerializer; } }
 	}
 }
+
+namespace A
+{
+	/// <summary>An item of a collection and the property of it that changed.</summary>
+	public class CAL : CL
+	{
+		public CAL(object item, string propertyName) : base(item, propertyName) { }
+	}
+
+	/// <summary>A collection that reports changes of its items' properties.</summary>
+	public interface DNK
+	{
+	}
+
+	/// <summary>A file's version and date (AssemblyFileInfo).</summary>
+	public interface VKL : IVersion_Info
+	{
+	}
+}

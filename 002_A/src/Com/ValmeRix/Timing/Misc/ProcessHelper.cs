@@ -2,6 +2,7 @@ namespace Com.ValmeRix.Timing.Misc
 {
     using System;
     using System.Diagnostics;
+    using Free.Misc;
 
     public class ProcessHelper
     {

@@ -112,3 +112,33 @@ namespace Com.ValmeRix.Timing.Misc
         public static string ToHtml(this System.Drawing.Color color) { return System.Drawing.ColorTranslator.ToHtml(color); }
     }
 }
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>A change of a property of an item held in a collection: the item and the property.</summary>
+    public class PropertyChangedEventArgs2 : System.ComponentModel.PropertyChangedEventArgs
+    {
+        public readonly object Item;
+        public PropertyChangedEventArgs2(object item, string propertyName) : base(propertyName) { Item = item; }
+    }
+
+    /// <summary>What a started process reports: Text a note of the caller, Output and Error its lines.</summary>
+    public enum ProcessNotifyEvent
+    {
+        Text,
+        Output,
+        Error,
+    }
+
+    public delegate void ProcessNotifyHandler(ProcessNotifyEvent kind, string text);
+
+    /// <summary>Starts a process and waits for it (Free.Misc.ProcessRunner).</summary>
+    public static class ProcessLauncher
+    {
+        public static Free.Misc.ProcessResult StartProcess(System.Diagnostics.ProcessStartInfo startInfo, ProcessNotifyHandler notify)
+        {
+            return Free.Misc.ProcessRunner.Run(startInfo, notify == null ? (Free.Misc.GML)null :
+                (stream, data) => notify(stream == Free.Misc.OML.WZ ? ProcessNotifyEvent.Output : ProcessNotifyEvent.Error, data));
+        }
+    }
+}
