@@ -241,6 +241,15 @@ namespace A
 				a.Length > 0 && a.IndexOfAny(new[] { ' ', '\t', '"' }) < 0 ? a : "\"" + a.Replace("\"", "\\\"") + "\""));
 		}
 
+		/// <summary>A version as text.</summary>
+		public static string UM(Version version) { return version == null ? "" : version.ToString(); }
+
+		/// <summary>A version with the date of its build.</summary>
+		public static string TM(Version version, DateTime date) { return UM(version) + " (" + date.ToString("yyyy-MM-dd") + ")"; }
+
+		/// <summary>The name of a value, as its description of last resort.</summary>
+		public static string HH(object value) { return value == null ? "" : value.ToString(); }
+
 		/// <summary>Queues the work on the thread pool.</summary>
 		public static void EE(Action work) { System.Threading.ThreadPool.QueueUserWorkItem(_ => work()); }
 	}
@@ -345,6 +354,7 @@ namespace A
 		public static object LX(object obj, string name) { return GetMemberValue(obj, name); }
 		public static bool KX(Type type, Type attribute) { return IsDefinedAttribute(type, attribute); }
 		public static MemberInfo XX(object obj, string name) { return GetMember(obj, name); }
+		public static T QX<T>(object obj) where T : Attribute { return GetTypeAttribute<T>(obj); }
 	}
 
 	public static partial class QB
@@ -406,6 +416,50 @@ namespace A
 
 	/// <summary>A file's version and date (AssemblyFileInfo).</summary>
 	public interface VKL : IVersion_Info
+	{
+	}
+}
+
+namespace A
+{
+	/// <summary>ExtendedListLogger under a short name: MZ writes the header, XZ a row, NZ closes.</summary>
+	public class ELL : ExtendedListLogger
+	{
+		public ELL(LineOutputFormat format) : base(format) { }
+		public ELL(string path, LineOutputFormat format) : base(path, format) { }
+
+		public void MZ(params object[] items) { WriteHeader(items); }
+		public void XZ(params object[] items) { Row(items); }
+		public void NZ() { Close(); }
+	}
+
+	/// <summary>ExtendedListLogger under another short name: AX writes the header, QX a row.</summary>
+	public class JC : ExtendedListLogger
+	{
+		public JC(LineOutputFormat format) : base(format) { }
+		public JC(string path, LineOutputFormat format) : base(path, format) { }
+
+		public void AX(params object[] items) { WriteHeader(items); }
+		public void QX(params object[] items) { Row(items); }
+		public void LX() { Close(); }
+	}
+
+	/// <summary>An exception whose message is built from a format and its arguments.</summary>
+	public class AGL : FormattedException
+	{
+		public AGL(string format, params object[] args) : base(format, args) { }
+	}
+
+	/// <summary>An access override of FeatureLocker: E grants, K refuses, H leaves it to the unlocked features.</summary>
+	public enum BH
+	{
+		E,
+		K,
+		H,
+	}
+
+	/// <summary>Event arguments that carry a message.</summary>
+	public interface MC : IMessage
 	{
 	}
 }
