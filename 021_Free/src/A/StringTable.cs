@@ -62,10 +62,16 @@ namespace A {
             return Get(offset);
         }
     }
+
+    /// <summary>
+    /// The string table under the name 021's files use; StringTable reads it.
+    /// </summary>
+    internal class UPL : StringTable {
+    }
 }
 
 /// <summary>
-/// The string table under the name 021's files use (in namespace A and in Free.Misc alike);
+/// The same name for 021's files outside namespace A (Free.Misc);
 /// StringTable reads it.
 /// </summary>
 internal class UPL : A.StringTable {

@@ -67,3 +67,78 @@ namespace Free.Misc
 	{
 	}
 }
+
+namespace Free.Misc
+{
+	/// <summary>
+	/// The console screen buffer's state as GetConsoleScreenBufferInfo fills it (Win32 layout):
+	/// the buffer size, the cursor position ZZ, the text attributes, the window and its largest size.
+	/// </summary>
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
+	public struct MUL
+	{
+		public Coord Size;
+		public Coord ZZ;
+		public short Attributes;
+		public short Window_Left;
+		public short Window_Top;
+		public short Window_Right;
+		public short Window_Bottom;
+		public Coord Maximum_Window_Size;
+	}
+}
+
+namespace A
+{
+	/// <summary>
+	/// Listens to an event of a source without keeping the handler's object alive: LZ attaches BZ
+	/// to the source, OZ detaches it. Once the handler's object is collected, or on Dispose, the
+	/// listener detaches itself.
+	/// </summary>
+	public abstract class HCL<TSource, TArgs> : System.IDisposable where TSource : class where TArgs : System.EventArgs
+	{
+		TSource source;
+		readonly System.WeakReference handler_target;
+		readonly System.Reflection.MethodInfo handler_method;
+		readonly System.EventHandler<TArgs> static_handler;
+
+		protected HCL(TSource target, System.EventHandler<TArgs> handler)
+		{
+			source = target;
+			if (handler.Target == null)
+				static_handler = handler;
+			else
+			{
+				handler_target = new System.WeakReference(handler.Target);
+				handler_method = handler.Method;
+			}
+			LZ(target);
+		}
+
+		protected abstract void LZ(TSource target);
+		protected abstract void OZ(TSource target);
+
+		protected void BZ(object sender, TArgs e)
+		{
+			if (static_handler != null)
+			{
+				static_handler(sender, e);
+				return;
+			}
+			object target = handler_target.Target;
+			if (target == null)
+				Dispose();
+			else
+				handler_method.Invoke(target, new object[] { sender, e });
+		}
+
+		public void Dispose()
+		{
+			if (source != null)
+			{
+				OZ(source);
+				source = null;
+			}
+		}
+	}
+}
