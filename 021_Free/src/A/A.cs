@@ -650,7 +650,7 @@ namespace A {
                 Type invokerType = CreateInvokerType(method, signature, delegateType);
                 invokers[signature] = (WCL)Activator.CreateInstance(invokerType);
             }
-            return invokers[signature].WZ(target, args, method);
+            return invokers[signature].Invoke(target, args, method);
         }
 
         private static Type CreateInvokerType(MethodInfo method, string signature, Type delegateType) {
