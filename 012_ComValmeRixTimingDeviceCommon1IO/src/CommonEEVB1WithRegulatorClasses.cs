@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using static Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1;
 
 namespace Com.ValmeRix.Timing.Device.Common1.IO
 {

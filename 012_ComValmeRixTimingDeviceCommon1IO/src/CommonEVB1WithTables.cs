@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         TDUTSignalID, TDUTSignal, TDUTSignalDictionary>
 			: CommonEVB1<TDesign, TRegulatorID, TRegulatorVoltageID>, ICommonEVB1WithTables
         where TDesign : ISingleDeviceDesign
-        where TTables : EVBInfoTables
+        where TTables : CommonEVB1WithTables<TDesign, TTables, TI2CDeviceID, TRegulatorID, TRegulatorVoltageID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary>.EVBInfoTables
         
         where TI2CDeviceID : struct
         

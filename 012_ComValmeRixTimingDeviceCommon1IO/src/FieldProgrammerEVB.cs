@@ -9,6 +9,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
   using Com.ValmeRix.Timing.Device.Data;
   using Com.ValmeRix.Timing.Device.IO;
   using Com.ValmeRix.Timing.USBXp;
+  using static Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
 
   public class FieldProgrammerEVB :
     CommonEVB1<ISingleDeviceDesign, RegulatorID, FieldProgrammerRegulatorVoltageID>,

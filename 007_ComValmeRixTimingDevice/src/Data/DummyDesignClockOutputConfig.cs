@@ -50,7 +50,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 		bool IClockFrequency.Frequency_User_Is_Expression { get { throw new System.NotImplementedException(); } }
 		public bool Is_Supported { get { throw new System.NotImplementedException(); } }
 		IEnumerable<RationalFraction> IClockFrequency.Fixed_Frequencies { get { throw new System.NotImplementedException(); } }
-		bool LLL.Is_Valid { get { throw new System.NotImplementedException(); } }
+		bool IValidatable.Is_Valid { get { throw new System.NotImplementedException(); } }
 		/// <summary>
 		/// Adding or removing a handler throws, so binding UI to this instance fails when it
 		/// subscribes.
@@ -59,7 +59,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 			add { throw new System.NotImplementedException(); }
 			remove { throw new System.NotImplementedException(); }
 		}
-		void UAL.Add_PropertyChanged_Weak_Handler (System.EventHandler<System.ComponentModel.PropertyChangedEventArgs> handler) { throw new System.NotImplementedException(); }
+		void IWeakPropertyChanged.Add_PropertyChanged_Weak_Handler (System.EventHandler<System.ComponentModel.PropertyChangedEventArgs> handler) { throw new System.NotImplementedException(); }
 		string IClockFrequency.Calc_Error (string userExprFreq) { throw new System.NotImplementedException(); }
 		/// <summary>
 		/// Design checks throw rather than return a result, so lists holding this type must not be
@@ -76,7 +76,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 		/// </summary>
 		void IPostDeserializeIndexedClock.Post_Deserialize (ISingleDeviceDesign design, int index) { throw new System.NotImplementedException(); }
 		void IClockConfig.Reidentify (string suffix, int index) { throw new System.NotImplementedException(); }
-		bool YLL.Resend_NotifyPropertyChanged_To_Collection (string collectionPropertyName) { throw new System.NotImplementedException(); }
+		bool ICollectionNotifier.Resend_NotifyPropertyChanged_To_Collection (string collectionPropertyName) { throw new System.NotImplementedException(); }
 		/// <summary>
 		/// The interface ToString overloads throw; only object.ToString, reached through a class
 		/// reference, still works.
@@ -118,7 +118,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 		bool IClockFrequency.Is_Ready_For_Frequency_Entry { get { throw new System.NotImplementedException(); } }
 		bool IClockFrequency.Frequency_User_Is_Expression { get { throw new System.NotImplementedException(); } }
 		IEnumerable<RationalFraction> IClockFrequency.Fixed_Frequencies { get { throw new System.NotImplementedException(); } }
-		bool LLL.Is_Valid { get { throw new System.NotImplementedException(); } }
+		bool IValidatable.Is_Valid { get { throw new System.NotImplementedException(); } }
 		/// <summary>
 		/// Subscribing throws, so this instance cannot be bound to UI.
 		/// </summary>
@@ -126,7 +126,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 			add { throw new System.NotImplementedException(); }
 			remove { throw new System.NotImplementedException(); }
 		}
-		void UAL.Add_PropertyChanged_Weak_Handler (System.EventHandler<System.ComponentModel.PropertyChangedEventArgs> handler) { throw new System.NotImplementedException(); }
+		void IWeakPropertyChanged.Add_PropertyChanged_Weak_Handler (System.EventHandler<System.ComponentModel.PropertyChangedEventArgs> handler) { throw new System.NotImplementedException(); }
 		string IClockFrequency.Calc_Error (string userExprFreq) { throw new System.NotImplementedException(); }
 		DesignCheckResult IDesignCheck.Check (bool includeVDDInChecks) { throw new System.NotImplementedException(); }
 		DesignCheckResult IClockConfig.Check_Frequency (bool includeParentChildChecks) { throw new System.NotImplementedException(); }
@@ -138,7 +138,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 		/// </summary>
 		void IPostDeserializeIndexedClock.Post_Deserialize (ISingleDeviceDesign design, int index) { throw new System.NotImplementedException(); }
 		void IClockConfig.Reidentify (string suffix, int index) { throw new System.NotImplementedException(); }
-		bool YLL.Resend_NotifyPropertyChanged_To_Collection (string collectionPropertyName) { throw new System.NotImplementedException(); }
+		bool ICollectionNotifier.Resend_NotifyPropertyChanged_To_Collection (string collectionPropertyName) { throw new System.NotImplementedException(); }
 		string IClockFrequency.ToString () { throw new System.NotImplementedException(); }
 		string IClockFrequency.ToString (RationalFraction.FormatMode mode, RationalFraction.HOL monikerOverload, int significantDigits) { throw new System.NotImplementedException(); }
 		string IClockFrequency.ToString (RationalFraction.FormatMode mode, RationalFraction.HOL monikerOverload) { throw new System.NotImplementedException(); }

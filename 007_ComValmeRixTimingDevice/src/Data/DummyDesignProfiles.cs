@@ -27,7 +27,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 		/// Public, yet it throws like the rest.
 		/// </summary>
 		public void OnPropertyChanged (string property) { throw new NotImplementedException(); }
-		void UAL.Add_PropertyChanged_Weak_Handler (EventHandler<PropertyChangedEventArgs> handler) { throw new NotImplementedException(); }
+		void IWeakPropertyChanged.Add_PropertyChanged_Weak_Handler (EventHandler<PropertyChangedEventArgs> handler) { throw new NotImplementedException(); }
 		IEnumerable<IDesignProfile> IDesignProfiles.Bounded () { throw new NotImplementedException(); }
 		void IDesignProfiles.Copy_Profile_Design (int srcIndex, int tgtIndex) { throw new NotImplementedException(); }
 		IEnumerable<IDesignProfile> IDesignProfiles.Created () { throw new NotImplementedException(); }
@@ -35,7 +35,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 		MultiprofileFunctionScope IDesignProfiles.Get_Function_Scope (int index) { throw new NotImplementedException(); }
 		void IDesignProfiles.Import_Profile_Design (ISingleDeviceDesignWithPlan src, int tgtIndex) { throw new NotImplementedException(); }
 		IDesignProfile IDesignProfiles.Profile (int index) { throw new NotImplementedException(); }
-		bool YLL.Resend_NotifyPropertyChanged_To_Collection (string collectionPropertyName) { throw new NotImplementedException(); }
+		bool ICollectionNotifier.Resend_NotifyPropertyChanged_To_Collection (string collectionPropertyName) { throw new NotImplementedException(); }
 		void IDesignProfiles.Set_Function_Scope (int index, MultiprofileFunctionScope scope) { throw new NotImplementedException(); }
 		void IDesignProfiles.Sync_OPN_Info () { throw new NotImplementedException(); }
 	}

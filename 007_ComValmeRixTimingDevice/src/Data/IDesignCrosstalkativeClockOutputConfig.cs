@@ -1,5 +1,6 @@
 using Com.ValmeRix.Timing.Misc;
 using System.Collections.Generic;
+using static Com.ValmeRix.Timing.Device.Data.Crosstalk;
 
 namespace Com.ValmeRix.Timing.Device.Data {
    /// <summary>

@@ -1,3 +1,4 @@
+using MiniStringBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 #region Using directives
 
 using Com.ValmeRix.Timing.Device.API;

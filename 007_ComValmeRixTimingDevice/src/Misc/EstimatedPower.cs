@@ -1,3 +1,4 @@
+using MacroStrSB = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 using System;
 using System.Collections.Generic;
 using System.Linq;

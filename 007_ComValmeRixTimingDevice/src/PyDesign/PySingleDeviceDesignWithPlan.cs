@@ -1,3 +1,4 @@
+using MemoG = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
@@ -12,6 +13,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
+using static Com.ValmeRix.Timing.Device.Misc.PhaseNoiseSimulator;
 
 namespace Com.ValmeRix.Timing.Device.PyDesign
 {

@@ -1,0 +1,37 @@
+using System;
+using Com.ValmeRix.Timing.USBXp;
+
+namespace Com.ValmeRix.Timing.Device.Logging
+{
+	/// <summary>
+	/// A logged event: where it came from, the board it concerns, and whether polling raised it.
+	/// </summary>
+	public interface ILogEventArgs
+	{
+		LogSource Source { get; }
+		USBXpressDevice USB { get; }
+		bool Is_Polling_Related { get; }
+	}
+
+	/// <summary>
+	/// An event stamped with the time it was made.
+	/// </summary>
+	public interface ITimestampedEventArgs
+	{
+		DateTime Timestamp { get; }
+	}
+
+	/// <summary>
+	/// The end of a request to a board: it succeeded unless it carries an exception.
+	/// </summary>
+	public interface IRequestEndEventArgs
+	{
+		bool Is_Success { get; }
+		bool Has_Result_Details { get; }
+	}
+
+	public interface IExceptionEventArgs
+	{
+		Exception Exception { get; }
+	}
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+
+namespace Com.ValmeRix.Timing.Device.Misc
+{
+	/// <summary>
+	/// Text of a design report or export, built line by line. A format with no arguments is taken
+	/// as plain text, so braces in it stay as they are. L and GZ are the report code's short names
+	/// for AppendLine, NL for an empty line, OZ for Append.
+	/// </summary>
+	public class ManagedStringBuilder
+	{
+		private readonly StringBuilder sb = new StringBuilder();
+
+		public int Length { get { return sb.Length; } }
+
+		static string Format(string format, object[] args)
+		{
+			return args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args);
+		}
+
+		public ManagedStringBuilder Append(string format, params object[] args) { sb.Append(Format(format, args)); return this; }
+		public ManagedStringBuilder Append(object value) { sb.Append(value); return this; }
+		public ManagedStringBuilder AppendLine() { sb.AppendLine(); return this; }
+		public ManagedStringBuilder AppendLine(string format, params object[] args) { sb.AppendLine(Format(format, args)); return this; }
+		public ManagedStringBuilder AppendLine(object value) { sb.AppendLine(value == null ? "" : value.ToString()); return this; }
+
+		public ManagedStringBuilder L(string format, params object[] args) { return AppendLine(format, args); }
+		public ManagedStringBuilder NL() { return AppendLine(); }
+		public ManagedStringBuilder GZ(string format, params object[] args) { return AppendLine(format, args); }
+		public ManagedStringBuilder GZ() { return AppendLine(); }
+		public ManagedStringBuilder OZ(string text) { return Append(text); }
+
+		public override string ToString() { return sb.ToString(); }
+	}
+
+	/// <summary>
+	/// Text where every Append or Add is one line (MStringBuilder in the baseline reports).
+	/// </summary>
+	public class LineStringBuilder
+	{
+		private readonly StringBuilder sb = new StringBuilder();
+
+		public void Append(string format, params object[] args)
+		{
+			sb.AppendLine(args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args));
+		}
+
+		public void Add(string format, params object[] args) { Append(format, args); }
+		public void Add() { sb.AppendLine(); }
+
+		public override string ToString() { return sb.ToString(); }
+	}
+
+	/// <summary>
+	/// Parts of a one-line summary: WA adds a formatted part, LA joins them with a separator.
+	/// </summary>
+	public class StringsVB : List<string>
+	{
+		public void WA(string format, params object[] args)
+		{
+			Add(args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args));
+		}
+
+		public string LA(string separator) { return string.Join(separator, this); }
+	}
+}
