@@ -1,3 +1,5 @@
+using HexFileScript = A.KFL;
+using HexFileScriptCommand = A.FFL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

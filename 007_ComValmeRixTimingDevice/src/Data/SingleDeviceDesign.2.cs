@@ -1,3 +1,6 @@
+using DUTRegisterScriptComponent = A.FFL;
+using DUTRegisterScriptRegister = A.WFL;
+using DUTRegisterScript = A.KFL;
 using MiniStringBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 #region Using directives
 

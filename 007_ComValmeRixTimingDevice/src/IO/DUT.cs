@@ -1,3 +1,6 @@
+using RegisterScriptItem = A.FFL;
+using Register = A.WFL;
+using RegisterList = A.KFL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using Com.ValmeRix.Timing.Device.IO;
+using Com.ValmeRix.Timing.Misc;
+
+namespace A
+{
+	/// <summary>
+	/// One step of a register script (RegisterScriptItem, DUTRegisterScriptComponent,
+	/// HexFileScriptCommand): a register write, a comment, a setting label or a wait. The kind is
+	/// AZ; Type and Script_Command_Type are its other names, and the nested RScriptType,
+	/// RegisterScriptItemType and ScriptCommandType name its values as each caller does.
+	/// </summary>
+	[Serializable]
+	public class FFL
+	{
+		public enum ZFL { Execute, Annotation, Plan_Setting, Wait }
+
+		public static class RScriptType
+		{
+			public const ZFL Register = ZFL.Execute, Annotation = ZFL.Annotation, Plan_Setting = ZFL.Plan_Setting, Wait = ZFL.Wait;
+		}
+
+		public static class RegisterScriptItemType
+		{
+			public const ZFL WRITE_REG = ZFL.Execute, COMMENT = ZFL.Annotation, SETTING = ZFL.Plan_Setting, WAIT = ZFL.Wait;
+		}
+
+		public static class ScriptCommandType
+		{
+			public const ZFL Write = ZFL.Execute, Comment = ZFL.Annotation, Setting = ZFL.Plan_Setting, Wait = ZFL.Wait;
+		}
+
+		/// <summary>
+		/// A masked write keeps the register's bits outside Mask.
+		/// </summary>
+		public enum RegWriteOperation { DIRECT_WRITE, MASKED_WRITE, NO_OPERATION }
+
+		public ZFL AZ;
+		public ZFL Type { get { return AZ; } set { AZ = value; } }
+		public ZFL Script_Command_Type { get { return AZ; } }
+
+		/// <summary>
+		/// Register address (32 bits, as the design hash stores it) and value of a write.
+		/// </summary>
+		public uint WZ;
+		public byte ZZ;
+		public uint Address { get { return WZ; } set { WZ = value; } }
+		public byte Value { get { return ZZ; } set { ZZ = value; } }
+		public byte Data_Value { get { return ZZ; } }
+		public byte Mask = 0xFF;
+		public RegWriteOperation Op = RegWriteOperation.DIRECT_WRITE;
+
+		public string Comment;
+		public string Annotation_Text { get { return Comment; } set { Comment = value; } }
+		public string Setting_Name;
+		/// <summary>
+		/// Milliseconds.
+		/// </summary>
+		public int WaitTime;
+
+		public static FFL Annotation(string text) { return new FFL { AZ = ZFL.Annotation, Comment = text }; }
+		public static FFL Setting(string name) { return new FFL { AZ = ZFL.Plan_Setting, Setting_Name = name }; }
+		public static FFL Wait(int milliseconds) { return new FFL { AZ = ZFL.Wait, WaitTime = milliseconds }; }
+
+		public override string ToString()
+		{
+			switch (AZ)
+			{
+				case ZFL.Execute: return string.Format(CultureInfo.InvariantCulture, "0x{0:X4} = 0x{1:X2}", WZ, ZZ);
+				case ZFL.Wait: return "Wait " + WaitTime + " ms";
+				case ZFL.Plan_Setting: return Setting_Name;
+				default: return Comment;
+			}
+		}
+	}
+
+	/// <summary>
+	/// A register write step (DUTRegisterScriptRegister, Register).
+	/// </summary>
+	[Serializable]
+	public class WFL : FFL
+	{
+		public WFL() { AZ = ZFL.Execute; }
+
+		public WFL(uint address, byte value) : this()
+		{
+			WZ = address;
+			ZZ = value;
+		}
+	}
+
+	/// <summary>
+	/// A register script (DUTRegisterScript, HexFileScript, RegisterList): the steps that load a
+	/// design into a device, in order.
+	/// </summary>
+	[Serializable]
+	public class KFL : List<FFL>
+	{
+		public KFL() { }
+
+		public KFL(IEnumerable<FFL> steps) : base(steps) { }
+
+		public KFL(IEnumerable<WFL> registers)
+		{
+			foreach (var r in registers) Add(r);
+		}
+
+		/// <summary>
+		/// Adds the write of a register read back from an image.
+		/// </summary>
+		public void Grow(RegisterAddrValuePair register)
+		{
+			Add(new WFL(register.Address, register.Value));
+		}
+
+		/// <summary>
+		/// The script as text: one "address,value" line per write, with the address as wide as the
+		/// part's addresses; comments, setting labels and waits follow the comment characters when
+		/// include_comments is set.
+		/// </summary>
+		public string Format(bool include_comments, string comment_chars, HexFormat hex_format, int num_address_bytes, AddressFormat address_format)
+		{
+			var sb = new StringBuilder();
+			string address_fmt = address_format == AddressFormat.Decimal ? "{0}" : "0x{0:X" + (2 * Math.Max(1, num_address_bytes)) + "}";
+			foreach (var step in this)
+			{
+				switch (step.AZ)
+				{
+					case FFL.ZFL.Execute:
+						sb.Append(string.Format(CultureInfo.InvariantCulture, address_fmt, step.WZ));
+						sb.Append(string.Format(CultureInfo.InvariantCulture, ",0x{0:X2}", step.ZZ));
+						sb.AppendLine();
+						break;
+					case FFL.ZFL.Wait:
+						if (include_comments) sb.AppendLine(comment_chars + "Wait " + step.WaitTime + " ms");
+						break;
+					case FFL.ZFL.Plan_Setting:
+						if (include_comments) sb.AppendLine(comment_chars + step.Setting_Name);
+						break;
+					default:
+						if (include_comments) sb.AppendLine(comment_chars + step.Comment);
+						break;
+				}
+			}
+			return sb.ToString();
+		}
+	}
+}
