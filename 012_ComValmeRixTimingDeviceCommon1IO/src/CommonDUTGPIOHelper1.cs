@@ -1,3 +1,5 @@
+using ITable = A.IWL;
+using CaseInsensitiveTable = A.CaseInsensitiveTable;
 namespace Com.ValmeRix.Timing.Device.Common1.IO
 {
     using System;

@@ -1,20 +1,29 @@
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 {
     /// <summary>
-    /// Which common multiple the planner tries first when groups tie on clock count: the highest
-    /// (Max) or the lowest (Min).
-    /// </summary>
-    public enum FidSolveOrder
-    {
-        Min,
-        Max
-    }
-
-    /// <summary>
     /// Planner property IDs of a family without a planner: there are none.
     /// </summary>
     public enum DummyPyFreqPlannerPropertyID
     {
         None
+    }
+}
+
+namespace A
+{
+    /// <summary>
+    /// Order in which the planner takes candidate multiples and quotients (FidSolveOrder): when
+    /// groups tie on clock count, Descending (Max) tries the highest multiple first, any other
+    /// order the lowest. IGNORE leaves quotients in the order they were found.
+    /// </summary>
+    public enum QFL
+    {
+        Increasing,
+        Descending,
+        IGNORE,
+        AZ,
+        Min = Increasing,
+        Max = Descending,
+        Back_to_Front = Descending
     }
 }

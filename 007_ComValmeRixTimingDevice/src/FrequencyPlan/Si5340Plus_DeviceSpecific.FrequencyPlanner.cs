@@ -1,3 +1,4 @@
+using FidSolveOrder = A.QFL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using ITable = A.IWL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

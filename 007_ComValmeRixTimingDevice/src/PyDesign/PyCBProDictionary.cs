@@ -1,3 +1,4 @@
+using ConsoleTablePrinter = A.IWL;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,3 +1,4 @@
+using ConsoleTablePrinter = A.IWL;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;

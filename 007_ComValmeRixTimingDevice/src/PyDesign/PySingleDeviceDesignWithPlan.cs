@@ -1,3 +1,4 @@
+using SiTable = A.IWL;
 using MemoG = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;
