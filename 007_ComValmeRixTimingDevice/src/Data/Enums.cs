@@ -2,7 +2,6 @@ using Com.ValmeRix.Timing.Misc;
 using Free.Misc;
 using System;
 using System.Xml.Serialization;
-using static A.XMA;
 using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Device.Misc;
 using A;

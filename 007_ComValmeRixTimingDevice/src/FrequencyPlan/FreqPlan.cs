@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Device.Misc;
 using A;
 using Com.ValmeRix.Timing.Device.IO;
-using static A.XMA;
 
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    /// <summary>

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using A;
-using static A.XMA;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan {

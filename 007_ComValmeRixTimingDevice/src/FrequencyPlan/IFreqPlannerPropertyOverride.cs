@@ -4,7 +4,6 @@ using System.Linq;
 using A;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Data;
-using static A.XMA;
 using System.Linq.Expressions;
 
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan {

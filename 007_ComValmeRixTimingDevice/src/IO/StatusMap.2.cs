@@ -13,7 +13,6 @@ using FlexCel.Core;
 using FlexCel.XlsAdapter;
 
 using A;
-using A.JSON;
 
 
 namespace Com.ValmeRix.Timing.Device.IO

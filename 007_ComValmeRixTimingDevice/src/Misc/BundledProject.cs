@@ -1,3 +1,4 @@
+using YieldLine = A.YYL;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using NoteList = A.YYL;
 using SiTable = A.IWL;
 using MemoG = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 using Com.ValmeRix.Timing.Device.API;
@@ -14,7 +15,6 @@ using System.IO.Compression;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml.Serialization;
-using static Com.ValmeRix.Timing.Device.Misc.PhaseNoiseSimulator;
 
 namespace Com.ValmeRix.Timing.Device.PyDesign
 {
