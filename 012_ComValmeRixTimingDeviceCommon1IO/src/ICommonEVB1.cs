@@ -25,7 +25,7 @@ public interface ICommonEVB1WithTables : ICommonEVB1 {
 /// Base board contract for choosing the DUT link mode, I2C and SPI transfers, C1 access and DUT pin
 /// control.
 /// </summary>
-public interface ICommonEVB1 : IEVBWithOutputRegulators {
+public interface ICommonEVB1 : IEVBWithOutputRegulators, IBoard, IRegisterProgrammerMultiByte {
     /// <summary>
     /// Raised when the DUT communication mode or command mode changes.
     /// </summary>

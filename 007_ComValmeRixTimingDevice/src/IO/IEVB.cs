@@ -1,14 +1,9 @@
-using Com.ValmeRix.Timing.Device.Misc;
-
 namespace Com.ValmeRix.Timing.Device.IO {
    /// <summary>
-   /// An evaluation board: which board it is, which part sits on it, and that part's family
-   /// (the "IEVB Members" of CommonEVB1). IBoard adds the MCU's identity.
+   /// An evaluation board, as the board GUIs take it; what it is and what part it carries comes
+   /// from IBoard.
    /// </summary>
    public interface IEVB : IRequestAPIBase {
-      PartID Board_ID { get; }
-      PartID Part_ID { get; }
-      PartFamilyID Part_Family_ID { get; }
    }
 
    /// <summary>
