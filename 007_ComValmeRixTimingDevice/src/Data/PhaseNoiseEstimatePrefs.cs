@@ -1,3 +1,4 @@
+using Rule_Ranges = A.NAL;
 using System;
 
 using A;

@@ -1,3 +1,4 @@
+using ByteArray = Com.ValmeRix.Timing.Device.Misc.ZeroGCDictionary<uint, byte>;
 using Com.ValmeRix.Timing.Device.Logging;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;

@@ -1,3 +1,4 @@
+using FloatRange = Com.ValmeRix.Timing.Device.Misc.MinMaxDoubleRange;
 using System;
 using System.Collections.Generic;
 using System.Linq;

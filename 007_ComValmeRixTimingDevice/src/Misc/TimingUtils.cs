@@ -1,3 +1,4 @@
+using RangeListDouble = A.NAL;
 using Com.ValmeRix.Timing.Core;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;

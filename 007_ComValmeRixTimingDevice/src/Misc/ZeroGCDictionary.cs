@@ -64,3 +64,90 @@ namespace Com.ValmeRix.Timing.Device.Misc
         public byte Value;
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.Misc
+{
+    /// <summary>
+    /// A dictionary keyed by an ID enum (the part family table).
+    /// </summary>
+    public class ZDictionary<TKey, TValue> : Dictionary<TKey, TValue>
+    {
+    }
+
+    /// <summary>
+    /// A dictionary stored in design files (the profiles of a multiprofile design).
+    /// </summary>
+    [Serializable]
+    public class SiDictionary<TKey, TValue> : A.SerializableDictionary<TKey, TValue>
+    {
+    }
+
+    /// <summary>
+    /// Per function of a multiprofile design: whether it is set once for all profiles (Global)
+    /// or per profile.
+    /// </summary>
+    [Serializable]
+    public class MultiprofileScopeDictionary<TFunction> : A.SerializableDictionary<TFunction, Data.MultiprofileFunctionScope>
+    {
+    }
+
+    /// <summary>
+    /// A list stored in design files.
+    /// </summary>
+    [Serializable]
+    public class CollectionOf<T> : System.Collections.ObjectModel.Collection<T>
+    {
+    }
+
+    /// <summary>
+    /// A list stored in design files that copies itself item by item.
+    /// </summary>
+    [Serializable]
+    public class SerializableCollection<T> : List<T>
+    {
+        public SerializableCollection() { }
+        public SerializableCollection(IEnumerable<T> items) : base(items) { }
+    }
+
+    /// <summary>
+    /// A list of text lines (file names, problems found) of the power batch comparison.
+    /// </summary>
+    public class XStringList : Com.ValmeRix.Timing.Misc.StringList
+    {
+    }
+
+    /// <summary>
+    /// A closed range of doubles, from Min to Max.
+    /// </summary>
+    public class MinMaxDoubleRange
+    {
+        public readonly double Min;
+        public readonly double Max;
+
+        public MinMaxDoubleRange(double min, double max) { Min = min; Max = max; }
+
+        public bool Contains(double value) { return value >= Min && value <= Max; }
+
+        public override string ToString() { return Min + " - " + Max; }
+    }
+}
+
+namespace Com.ValmeRix.Timing.Device.Misc
+{
+    /// <summary>
+    /// A dictionary read with a default for missing keys (the DUT's offline register image).
+    /// </summary>
+    [Serializable]
+    public class DefaultDictionary<TKey, TValue> : ZeroGCDictionary<TKey, TValue>
+    {
+        public DefaultDictionary() { }
+
+        protected DefaultDictionary(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+
+        public TValue Get_Value_Or_Default(TKey key, TValue default_value)
+        {
+            TValue value;
+            return TryGetValue(key, out value) ? value : default_value;
+        }
+    }
+}

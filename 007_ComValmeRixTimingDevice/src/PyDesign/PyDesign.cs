@@ -1,3 +1,4 @@
+using ErrorList = A.YYL;
 using System;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Newtonsoft.Json;
