@@ -32,30 +32,6 @@ namespace Com.ValmeRix.Timing.Device.Misc
     }
 
     /// <summary>
-    /// A dictionary that saves as XML (SerializableDictionary) and clones itself; derived
-    /// dictionaries return their own type from Clone.
-    /// </summary>
-    [Serializable]
-    public class CloneableDictionary<TKey, TValue> : A.SerializableDictionary<TKey, TValue>
-    {
-        public CloneableDictionary() { }
-
-        public virtual IDictionary<TKey, TValue> Clone(IKeyClone key_clone_mode, IKeyClone value_clone_mode)
-        {
-            var clone = (CloneableDictionary<TKey, TValue>)Activator.CreateInstance(GetType());
-            foreach (var kv in this)
-                clone[Copy(kv.Key, key_clone_mode)] = Copy(kv.Value, value_clone_mode);
-            return clone;
-        }
-
-        static T Copy<T>(T item, IKeyClone mode)
-        {
-            var c = item as ICloneable;
-            return mode == IKeyClone.KeyDeepCopy && c != null ? (T)c.Clone() : item;
-        }
-    }
-
-    /// <summary>
     /// One register write of a legacy NVM file.
     /// </summary>
     public class WriteRegisterAddressAndValue
@@ -71,23 +47,6 @@ namespace Com.ValmeRix.Timing.Device.Misc
     /// A dictionary keyed by an ID enum (the part family table).
     /// </summary>
     public class ZDictionary<TKey, TValue> : Dictionary<TKey, TValue>
-    {
-    }
-
-    /// <summary>
-    /// A dictionary stored in design files (the profiles of a multiprofile design).
-    /// </summary>
-    [Serializable]
-    public class SiDictionary<TKey, TValue> : A.SerializableDictionary<TKey, TValue>
-    {
-    }
-
-    /// <summary>
-    /// Per function of a multiprofile design: whether it is set once for all profiles (Global)
-    /// or per profile.
-    /// </summary>
-    [Serializable]
-    public class MultiprofileScopeDictionary<TFunction> : A.SerializableDictionary<TFunction, Data.MultiprofileFunctionScope>
     {
     }
 
