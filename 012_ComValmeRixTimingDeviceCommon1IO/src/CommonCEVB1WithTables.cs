@@ -1,3 +1,4 @@
+using PowerBase = A.IWL;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -1116,8 +1117,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO {
         /// <param name="pow"></param>
         private static void Measure_Power_Add(string name, string freqs, string modes, string vddo, RegulatorMeasurement m, PowerBase pow) {
             // Power here is the regulator voltage times the current. It is recomputed from the
-            // measurement instead of using m.Power.
-            pow.Add_Row(name, freqs, modes, vddo, m.Voltage_Reg, m.Current, m.Voltage_Reg * m.Current);
+            // measurement instead of using m.Power. The cells follow the header's column order.
+            pow.Add_Row(name, m.Voltage_Reg, m.Current, m.Voltage_Reg * m.Current, freqs, modes, vddo);
         }
 
         #endregion

@@ -37,6 +37,7 @@ namespace A
 		public void Add_Header(params object[] cells) { Header.Clear(); Header.AddRange(cells.Select(Cell)); }
 		public void Header_Entries(params object[] cells) { Add_Header(cells); }
 		public void Header_Add(params object[] cells) { Header.AddRange(cells.Select(Cell)); }
+		public void Add_Headers(params object[] cells) { Add_Header(cells); }
 		public void BZ(params object[] cells) { Add_Header(cells); }
 
 		public void Add_Row(params object[] cells) { Rows.Add(cells.Select(Cell).ToList()); }
