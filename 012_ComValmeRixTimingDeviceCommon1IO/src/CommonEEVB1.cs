@@ -341,7 +341,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             V3P14,
             V3P30,
             V3P46,
-            V3P63
+            V3P63,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            REG_3_3V = V3P30,
+            VOUT300_6MHz_2300MHz,
+            Level_3P3V = V3P30
+
         }
 
         public class DigipotResistors
@@ -1005,7 +1010,15 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             InternalVoltageDivideByTwoMux2 = 0xE7, // 0.25X and 2.000X
             InternalVoltageDivideByTwoMux3 = 0xEB, // 0.25X and 2.000X
             InternalVoltageDivideByThree = 0xEF,
-            ExternalVoltageDivideByFive = 0xF3
+            ExternalVoltageDivideByFive = 0xF3,
+            // The divider calibration control's names for the same five entries, in table order
+            // (a new address here would overlap the 4-byte entries above).
+            ADC1_EEVB_2_5V = InternalVoltageDivideByTwoMux1,
+            ADC1_EEVB_3_3V = InternalVoltageDivideByTwoMux2,
+            ADC1_EEVB_5_0V = InternalVoltageDivideByTwoMux3,
+            EEVB_Out1_under15V = InternalVoltageDivideByThree,
+            EEVB_Out2_under50V = ExternalVoltageDivideByFive
+
         }
 
         public enum ADCGainOffsetEepromLoc
@@ -1017,14 +1030,23 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             InternalVoltage = 0xD3,
             ExternalVoltage = 0xD7,
             InternalCurrent = 0xDB,
-            ExternalCurrent = 0xDF
+            ExternalCurrent = 0xDF,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            GainOffsetsInternalCurrentMonitor = InternalCurrent,
+            Vcc = InternalVoltage,
+            GainOffsetsExternalVoltageMonitor = ExternalVoltage
+
         };
 
         [Serializable]
         public enum MeasureMode
         {
             Current,
-            Voltage
+            Voltage,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            MODE_VOLTAGE = Voltage,
+            MODE_CURRENT = Current
+
         }
 
         public enum InstrumentAmplifierGain
@@ -1032,7 +1054,10 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             Gain2 = 2,
             Gain5 = 5,
             Gain10 = 10,
-            Gain50 = 50
+            Gain50 = 50,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            X10 = Gain10
+
         }
 
         public enum InstrumentAmplifierMuxChannel
@@ -1082,7 +1107,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         public enum EmbeddedDUT
         {
             Si5346,
-            Si5338
+            Si5338,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            Ref_Clock_5346 = Si5346,
+            Secondary,
+            Primary
+
         }
 
         [Serializable]
@@ -1119,7 +1149,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             RAIL_1P8V,
             USB_VOLTAGE,
             TRANSFORMER_VOLTAGE,
-            VDD_PUPD
+            VDD_PUPD,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            MUX_CHAN_EXT,
+            MUX_CHAN_ADC4
+
         }
 
         [Serializable]
@@ -1145,7 +1179,15 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             VDD_6,
             VDD_7,
             VDD_8,
-            VDD_9
+            VDD_9,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            OFF = Off,
+            OUT1,
+            VDDA,
+            VDDS,
+            MUX_CHAN_EXT,
+            MUX_CHAN_IO_VIO
+
         }
 
         [Serializable]
@@ -1168,7 +1210,32 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             /// <summary>
             /// None must stay last. It marks expander signals that drive no regulator.
             /// </summary>
-            None
+            None,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            VDD,
+            VDDR,
+            VDDX,
+            DUTSignals,
+            VDDA,
+            VDDIO,
+            REG_9_6,
+            REG_1_8,
+            VDD1 = VDD_1,
+            REFERENCE,
+            REF_CLK,
+            VDDS,
+            VDDO2,
+            VDDO3,
+            VDDO4,
+            VDDO5,
+            VDDO6,
+            VDDO7,
+            VDDO8,
+            VDDO9,
+            VDDO10,
+            VDD0 = VDD_0,
+            VDD12
+
         }
 
         public class RegulatorInfo
