@@ -90,6 +90,14 @@ namespace A
 			WZ = address;
 			ZZ = value;
 		}
+
+		/// <summary>
+		/// A write read back as a register of an image (Fill_From_Register_Script).
+		/// </summary>
+		public static explicit operator RegisterAddrValuePair(WFL write)
+		{
+			return new RegisterAddrValuePair { Address = write.WZ, Value = write.ZZ };
+		}
 	}
 
 	/// <summary>

@@ -55,6 +55,25 @@ namespace Com.ValmeRix.Timing.Device.EC
         }
 
         /// <summary>
+        /// Progress of a firmware update through the bootloader: its start and stop page, the
+        /// page reached, and its end.
+        /// </summary>
+        public class FirmwareStartProgressEventArgs : EventArgs
+        {
+            public int Start;
+            public int Stop;
+        }
+
+        public class FirmwareProgressEventArgs : EventArgs
+        {
+            public int CurrentProgress;
+        }
+
+        public class FirmwareEndProgressEventArgs : EventArgs
+        {
+        }
+
+        /// <summary>
         /// keeps a list of all transactions from oldest to most recent
         /// </summary>
         public TransactionList Transaction_Log = new TransactionList();

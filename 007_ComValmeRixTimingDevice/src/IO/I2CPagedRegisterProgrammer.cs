@@ -1,3 +1,4 @@
+using USBXpressReleaser = A.JUK;
 using System;
 
 using Com.ValmeRix.Timing.USBXp;

@@ -1,3 +1,4 @@
+using IWorkSheet = A.IWL;
 using Com.ValmeRix.Timing.Device.Misc;
 using Free.Misc;
 using System;

@@ -1,0 +1,9 @@
+namespace A
+{
+	/// <summary>
+	/// A record of the MCU's transaction log (MCU.Transaction).
+	/// </summary>
+	public class FLL
+	{
+	}
+}
