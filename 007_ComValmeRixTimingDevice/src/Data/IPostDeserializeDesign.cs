@@ -1,3 +1,4 @@
+using VNK = Com.ValmeRix.Timing.Device.Data.TimingProject;
 using A;
 
 namespace Com.ValmeRix.Timing.Device.Data {

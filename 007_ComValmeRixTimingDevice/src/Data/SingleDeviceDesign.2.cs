@@ -1,3 +1,4 @@
+using Container = Com.ValmeRix.Timing.Device.Data.TimingProject;
 using DUTRegisterScriptComponent = A.FFL;
 using DUTRegisterScriptRegister = A.WFL;
 using DUTRegisterScript = A.KFL;

@@ -1,3 +1,4 @@
+using MessageHandler = Com.ValmeRix.Timing.Device.Data.TimingProject;
 namespace Com.ValmeRix.Timing.Device.Data
 {
 	using Com.ValmeRix.Timing.Device.API;

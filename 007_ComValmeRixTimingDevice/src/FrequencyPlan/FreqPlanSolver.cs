@@ -1,3 +1,4 @@
+using QuotientFilter = A.QFL;
 using System;
 using System.Diagnostics;
 using System.Drawing;
