@@ -13,7 +13,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 	/// <summary>
 	/// Base class that models an EVB using a Common Platform 1 MCU
 	/// </summary>
-	public abstract class ClockStickEVB<TDesign> : EVB<TDesign>, IRegisterProgrammerMultiByte
+	public abstract class ClockStickEVB<TDesign> : EVB<TDesign>, IRegisterProgrammerMultiByte, IBoard
         where TDesign : ISingleDeviceDesign
 	{
         #region Constructor
