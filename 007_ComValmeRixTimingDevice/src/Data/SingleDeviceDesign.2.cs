@@ -1,3 +1,8 @@
+using Container = Com.ValmeRix.Timing.Device.Data.TimingProject;
+using DUTRegisterScriptComponent = A.FFL;
+using DUTRegisterScriptRegister = A.WFL;
+using DUTRegisterScript = A.KFL;
+using MiniStringBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 #region Using directives
 
 using Com.ValmeRix.Timing.Device.API;
