@@ -13,7 +13,7 @@ namespace App.Crystal
 	/// BuildLongReport and ToString only read them without checking. Both methods print the same
 	/// six-register blocks from ActiveBytes and StoredBytes.
 	/// </summary>
-	public class TuningRecord
+	public partial class TuningRecord
 	{
 		public long DelayMs;
 		
@@ -409,7 +409,7 @@ namespace App.Crystal
 	/// Holds the values for one solution. BuildSummary prints its dividers, ratio, limits and all
 	/// eight DataBytes in a single text.
 	/// </summary>
-	public class FrequencySolution
+	public partial class FrequencySolution
 	{
 		/// <summary>
 		/// Must keep at least eight elements. BuildSummary reads indices 0 to 7 without checking

@@ -98,6 +98,20 @@ namespace Com.ValmeRix.Timing.ProgOsc
 			}
 		}
 
+		/// <summary>
+		/// Ends a large frequency change of the Si57x: clears Freeze DCO (register 137 bit 4), then
+		/// sets NewFreq (register 135 bit 6) so the DCO recalibrates to the new dividers.
+		/// </summary>
+		public void UnfreezeAndIcal()
+		{
+			SetAddress(137);
+			byte freeze = Read();
+			SetAddress(137);
+			Write((byte)(freeze & ~0x10));
+			SetAddress(135);
+			Write(0x40);
+		}
+
 		/// <summary>The MCU's firmware version (major.minor, debug digit last).</summary>
 		public double QueryFirmwareVersion()
 		{
