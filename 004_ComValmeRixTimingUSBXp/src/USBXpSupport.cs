@@ -16,15 +16,6 @@ namespace Com.ValmeRix.Timing.USBXp
 		Exception Exception { get; }
 	}
 
-	/// <summary>Information (I) and problem (P) lines of the USB layer, written to the trace listeners.</summary>
-	public static class Log
-	{
-		public static void I(string fmt, params object[] args) => Trace.WriteLine(args.Length == 0 ? fmt : string.Format(fmt, args), "USBXp");
-
-		public static void P(Exception ex, string fmt, params object[] args) =>
-			Trace.WriteLine((args.Length == 0 ? fmt : string.Format(fmt, args)) + ": " + ex, "USBXp problem");
-	}
-
 	/// <summary>Reports exceptions the USB layer catches and does not rethrow.</summary>
 	public static class Programmer
 	{
