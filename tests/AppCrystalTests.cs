@@ -32,16 +32,42 @@ namespace Tests
 		}
 
 		[Fact]
-		public void A1_device_picker_without_a_board_offers_offline_use()
+		public void A1_start_opens_the_picker_over_MainForm2_and_then_the_chosen_panel()
 		{
-			using (var dialog = new I2cAddressDialog())
+			var form = new MainForm2();
+			bool offline = false;
+			string panel = null;
+			int ticks = 0;
+			var driver = new Timer() { Interval = 200 };
+			driver.Tick += (s, e) =>
 			{
-				Click(dialog, "Main_DeviceConnect_Load");
-				Assert.True(((RadioButton)Get(dialog, "rb_Disconnect")).Checked);
-				Assert.False(((RadioButton)Get(dialog, "rb_Connect")).Checked);
-				((RadioButton)Get(dialog, "Si514Radio")).Checked = true;
-				Assert.Equal(I2cAddressDialog.DeviceSeries.Si514, dialog.SelectedSeries);
-			}
+				ticks++;
+				foreach (Form open in Application.OpenForms)
+				{
+					var picker = open as I2cAddressDialog;
+					if (picker != null)
+					{
+						// no board attached: the picker offers offline use only
+						offline = ((RadioButton)Get(picker, "rb_Disconnect")).Checked;
+						((RadioButton)Get(picker, "Si514Radio")).Checked = true;
+						Click(picker, "btnOK_Click");
+						return;
+					}
+				}
+				foreach (Control c in form.Controls)
+					if (c is UserControl)
+						panel = c.GetType().Name;
+				if (panel != null || ticks > 50)
+				{
+					driver.Stop();
+					form.Close();
+				}
+			};
+			driver.Start();
+			Application.Run(form);
+			driver.Dispose();
+			Assert.True(offline);
+			Assert.Equal("FrequencyPlannerControl2", panel);
 		}
 
 		[Fact]

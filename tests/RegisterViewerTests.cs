@@ -16,17 +16,41 @@ namespace Tests
 		}
 
 		[Fact]
-		public void B1_find_board_dialog_offers_serial_and_address()
+		public void B1_start_opens_the_find_board_dialog_and_takes_its_serial_and_address()
 		{
-			using (var dialog = new frmOpenDevice())
+			var form = new MainForm();
+			bool listed = true;
+			string title = null;
+			int ticks = 0;
+			var driver = new Timer() { Interval = 200 };
+			driver.Tick += (s, e) =>
 			{
-				AppCrystalTests.Click(dialog, "frmOpenDevice_Load");
-				Assert.Empty(AppCrystalTests.F<ComboBox>(dialog, "cmBx_SerialNum").Items);
-				AppCrystalTests.F<ComboBox>(dialog, "cmBx_SerialNum").Text = "EC300-7";
-				AppCrystalTests.F<NumericUpDown>(dialog, "nudI2CAddr").Value = 0x60;
-				Assert.Equal("EC300-7", dialog.SerialNumber);
-				Assert.Equal(0x60, dialog.I2CAddress);
-			}
+				ticks++;
+				foreach (Form open in Application.OpenForms)
+				{
+					var find = open as frmOpenDevice;
+					if (find != null && find.Visible)
+					{
+						// no board attached: nothing to list, the serial number is typed
+						listed = AppCrystalTests.F<ComboBox>(find, "cmBx_SerialNum").Items.Count > 0;
+						AppCrystalTests.F<ComboBox>(find, "cmBx_SerialNum").Text = "EC300-7";
+						AppCrystalTests.F<NumericUpDown>(find, "nudI2CAddr").Value = 0x60;
+						find.DialogResult = DialogResult.OK;
+						return;
+					}
+				}
+				if (form.Text.Contains("Device:") || ticks > 50)
+				{
+					title = form.Text;
+					driver.Stop();
+					form.Close();
+				}
+			};
+			driver.Start();
+			Application.Run(form);
+			driver.Dispose();
+			Assert.False(listed);
+			Assert.Equal("RegisterViewer V2.0   Device: EC300-7   I2C Address (hex): 60", title);
 		}
 
 		[Fact]
