@@ -60,7 +60,11 @@ namespace Tests
 				if (panel != null || ticks > 50)
 				{
 					driver.Stop();
-					form.Close();
+					// a dialog left open would hold the loop: the guard ends them all
+					if (panel == null)
+						Application.Exit();
+					else
+						form.Close();
 				}
 			};
 			driver.Start();

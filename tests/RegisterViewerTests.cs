@@ -43,7 +43,11 @@ namespace Tests
 				{
 					title = form.Text;
 					driver.Stop();
-					form.Close();
+					// a dialog left open would hold the loop: the guard ends them all
+					if (ticks > 50)
+						Application.Exit();
+					else
+						form.Close();
 				}
 			};
 			driver.Start();
