@@ -10,6 +10,8 @@ using Xunit;
 
 namespace Tests
 {
+	// one collection: the forms of both programs share Mono's single Windows Forms driver, so they run one at a time
+	[Collection("WinForms")]
 	public class AppCrystalTests
 	{
 		internal static object Get(object o, string name)

@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests
 {
+	[Collection("WinForms")]
 	public class RegisterViewerTests
 	{
 		static void Set(object o, string name, object value)
