@@ -36,6 +36,8 @@ namespace Tests
 		[Fact]
 		public void A1_start_opens_the_picker_over_MainForm2_and_then_the_chosen_panel()
 		{
+			// the picker's update check reads a version file on this machine, not the web
+			App.Crystal.VerChk.SoftwareVersionChecker.VersionFileUrlSetting = "file:///dev/null";
 			var form = new MainForm2();
 			bool offline = false;
 			string panel = null;
@@ -72,6 +74,7 @@ namespace Tests
 			driver.Start();
 			Application.Run(form);
 			driver.Dispose();
+			App.Crystal.VerChk.SoftwareVersionChecker.VersionFileUrlSetting = null;
 			Assert.True(offline);
 			Assert.Equal("FrequencyPlannerControl2", panel);
 		}
@@ -202,16 +205,20 @@ namespace Tests
 			string file = Path.GetTempFileName();
 			try
 			{
+				// the setting points the check at a version file on this machine
+				App.Crystal.VerChk.SoftwareVersionChecker.VersionFileUrlSetting = new Uri(file).AbsoluteUri;
+				var newer = new App.Crystal.VerChk.SoftwareVersionChecker("Clock Toolkit", true, "http://www.valmerix.com/version.txt");
 				File.WriteAllText(file, "Other Tool=9.9.9\nClock Toolkit=6.3.1\n");
-				var newer = new App.Crystal.VerChk.SoftwareVersionChecker("Clock Toolkit", true, new Uri(file).AbsoluteUri);
 				Assert.True(newer.CheckIfUpdateNeeded());
 				Assert.Equal("6.3.1", newer.NewVersionNumber);
 				File.WriteAllText(file, "Clock Toolkit=6.2.0\n");
-				Assert.False(new App.Crystal.VerChk.SoftwareVersionChecker("Clock Toolkit", true, new Uri(file).AbsoluteUri).CheckIfUpdateNeeded());
-				Assert.False(new App.Crystal.VerChk.SoftwareVersionChecker("Clock Toolkit", true, new Uri(file + ".missing").AbsoluteUri).CheckIfUpdateNeeded());
+				Assert.False(newer.CheckIfUpdateNeeded());
+				App.Crystal.VerChk.SoftwareVersionChecker.VersionFileUrlSetting = new Uri(file + ".missing").AbsoluteUri;
+				Assert.False(newer.CheckIfUpdateNeeded());
 			}
 			finally
 			{
+				App.Crystal.VerChk.SoftwareVersionChecker.VersionFileUrlSetting = null;
 				File.Delete(file);
 			}
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Net;
 using System.Text.RegularExpressions;
 
@@ -15,6 +16,12 @@ namespace App.Crystal.VerChk
 		private readonly string versionFileUrl;
 
 		public string NewVersionNumber { get; private set; } = "";
+
+		/// <summary>
+		/// The setting "VersionFileUrl" (appSettings), when given, points every check at that version
+		/// file instead of the one named by the caller, for one a file on this machine.
+		/// </summary>
+		public static string VersionFileUrlSetting = ConfigurationManager.AppSettings["VersionFileUrl"];
 
 		public SoftwareVersionChecker(string applicationName, bool quiet, string versionFileUrl)
 		{
@@ -58,7 +65,7 @@ namespace App.Crystal.VerChk
 			try
 			{
 				using (var client = new ShortWebClient())
-					text = client.DownloadString(versionFileUrl);
+					text = client.DownloadString(VersionFileUrlSetting ?? versionFileUrl);
 			}
 			catch (Exception)
 			{
