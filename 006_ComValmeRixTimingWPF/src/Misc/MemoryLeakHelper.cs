@@ -52,14 +52,14 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 
         #region Client Overridable
 
-        public MemLeakSnapshot Take_Snapshot()
+        public A.ONK.VVK Take_Snapshot()
         {
             // Each snapshot walks the roots again, so the result reflects object state at call
             // time.
-            return new MemLeakSnapshot(s => Include(s), Get_Deep_Objects_To_Work_With());
+            return new A.ONK.VVK(s => Include(s), Get_Deep_Objects_To_Work_With());
         }
 
-        public virtual bool Unwanted_Delegates_Filter(MemLeakSnapshotDelta delta)
+        public virtual bool Unwanted_Delegates_Filter(A.ONK.KNK delta)
         {
             return false;
         }

@@ -12,11 +12,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     public interface IAutoMemLeakHelper
     {
         /// <summary>
-        /// The snapshot and delta types come from AutoMemLeakHelper; the filter decides which
+        /// The snapshot and delta types come from ONK; the filter decides which
         /// delegate changes in a delta to count.
         /// </summary>
-        AutoMemLeakHelper.Snapshot Take_Snapshot();
-        bool Unwanted_Delegates_Filter(AutoMemLeakHelper.SnapshotDelta delta);
+        A.ONK.VVK Take_Snapshot();
+        bool Unwanted_Delegates_Filter(A.ONK.KNK delta);
     }
 
     /// <summary>
