@@ -6,7 +6,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
     /// <summary>
     /// The device controls' name for the framework's bound-property helper.
     /// </summary>
-    public class GetPropertySet : Binding_Evaluator_Generic
+    public class GetPropertySet : GenericBinding
     {
         public GetPropertySet(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }
     }

@@ -9,13 +9,14 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     /// One property (or dotted property path) of one object, read and written by name, that reports the
     /// object's PropertyChanged for that property to the given handler until disposed. The controls'
     /// Bind(obj, property) methods keep one of these; they know it under several names (below).
+    /// Set_With_Catch is the extension in WPFExtensionMethods, which reports a refused value.
     /// </summary>
-    public class Binding_Evaluator_Generic : IDisposable
+    public class GenericBinding : IDisposable
     {
         readonly PropertyChangedEventHandler Handler;
         readonly string[] Path;
 
-        public Binding_Evaluator_Generic(object obj, string property, PropertyChangedEventHandler handler)
+        public GenericBinding(object obj, string property, PropertyChangedEventHandler handler)
         {
             Object = obj ?? throw new ArgumentNullException(nameof(obj));
             Property = property ?? throw new ArgumentNullException(nameof(property));
@@ -70,8 +71,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             return v == null ? double.NaN : Convert.ToDouble(v, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Writes the value, converted to the property's type.</summary>
-        public void Set(object value)
+        /// <summary>Writes the value, converted to the property's type; a setter that refuses it throws.</summary>
+        public void Set_With_Exceptions(object value)
         {
             object target = Target();
             string name = Path[Path.Length - 1];
@@ -80,21 +81,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             else ((FieldInfo)Member(target.GetType(), name)).SetValue(target, v);
         }
 
-        /// <summary>Writes the value; a setter that refuses it (throws) is reported and the old value stays.</summary>
-        public bool Set_With_Catch(object value)
-        {
-            try
-            {
-                Set(value);
-                return true;
-            }
-            catch (Exception ex)
-            {
-                Exception inner = ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException : ex;
-                System.Diagnostics.Trace.WriteLine("Setting " + Property + " failed: " + inner.Message);
-                return false;
-            }
-        }
+        public void Set(object value) => Set_With_Exceptions(value);
 
         public void Dispose()
         {
@@ -142,14 +129,15 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     // The names the controls use for the same helper.
-    public class ObjProp : Binding_Evaluator_Generic { public ObjProp(object obj, string property) : base(obj, property, null) { } }
-    public class PropWatcher : Binding_Evaluator_Generic { public PropWatcher(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
-    public class BindableMember : Binding_Evaluator_Generic { public BindableMember(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
-    public class GenericMemberWrapper : Binding_Evaluator_Generic { public GenericMemberWrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
-    public class PropertyChangedWrapper : Binding_Evaluator_Generic { public PropertyChangedWrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
-    public class Emily_Bind_Wrapper : Binding_Evaluator_Generic { public Emily_Bind_Wrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
-    public class PropertyEntry : Binding_Evaluator_Generic { public PropertyEntry(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
-    public class BoundMemberInfo : Binding_Evaluator_Generic
+    public class Binding_Evaluator_Generic : GenericBinding { public Binding_Evaluator_Generic(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
+    public class ObjProp : GenericBinding { public ObjProp(object obj, string property) : base(obj, property, null) { } }
+    public class PropWatcher : GenericBinding { public PropWatcher(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
+    public class BindableMember : GenericBinding { public BindableMember(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
+    public class GenericMemberWrapper : GenericBinding { public GenericMemberWrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
+    public class PropertyChangedWrapper : GenericBinding { public PropertyChangedWrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
+    public class Emily_Bind_Wrapper : GenericBinding { public Emily_Bind_Wrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
+    public class PropertyEntry : GenericBinding { public PropertyEntry(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
+    public class BoundMemberInfo : GenericBinding
     {
         public BoundMemberInfo(object obj, string property, EventHandler<PropertyChangedEventArgs> handler)
             : base(obj, property, handler == null ? null : new PropertyChangedEventHandler(handler)) { }
