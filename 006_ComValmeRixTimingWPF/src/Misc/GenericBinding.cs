@@ -137,6 +137,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     public class PropertyChangedWrapper : GenericBinding { public PropertyChangedWrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
     public class Emily_Bind_Wrapper : GenericBinding { public Emily_Bind_Wrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
     public class PropertyEntry : GenericBinding { public PropertyEntry(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
+    public class EGenericListener : GenericBinding
+    {
+        public EGenericListener(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }
+        public object GetValue() => Get();
+    }
     public class BoundMemberInfo : GenericBinding
     {
         public BoundMemberInfo(object obj, string property, EventHandler<PropertyChangedEventArgs> handler)
