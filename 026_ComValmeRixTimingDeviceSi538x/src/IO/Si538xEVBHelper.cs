@@ -9,9 +9,6 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.IO
 {
-    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
-    using A = Com.ValmeRix.Timing.EJA.U7;
-
 	public class Si538xEVBHelper
 	{
 		public readonly ICommonEVB1 EVB;

@@ -1,0 +1,15 @@
+namespace Com.ValmeRix.Timing.EJA.U7
+{
+    /// <summary>
+    /// The port of a PTP device, by its number.
+    /// </summary>
+    public class SWL
+    {
+        public readonly int Port_Number;
+
+        public SWL(int port_number)
+        {
+            Port_Number = port_number;
+        }
+    }
+}
