@@ -22,6 +22,8 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.Misc
 
         public PTPModulePartFamilyUIService()
         {
+            // The configuration's yes/no questions are asked with this UI's dialog.
+            Com.ValmeRix.Timing.Device.PTPModule.Misc.UIUtils.Prompt_Yes_No_Handler = Com.ValmeRix.Timing.WPF.Misc.UIUtils.Prompt_Yes_No;
         }
 
 

@@ -1,6 +1,6 @@
 using System;
 
-namespace Com.ValmeRix.Timing.Device.PTPModule
+namespace Com.ValmeRix.Timing.Device.PTPModule.Misc
 {
     /// <summary>
     /// The yes/no question that the configuration asks before it overwrites a value. The library has
