@@ -12,7 +12,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
   using Com.ValmeRix.Timing.Device.IO;
   using Com.ValmeRix.Timing.Device.Si538x.IO;
   using Com.ValmeRix.Timing.Device.Si538x.Misc;
-  using Microsoft.CSharp.RuntimeBinder;
 
   [Serializable()]
   public class Si538xEnhancedPhaseDelayConfig : Si538xNotifyPropertyChanged, IDesignCheck {
