@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.Services;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Services;
+using Fmt_XDF = A.XDF;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Com.ValmeRix.Timing.Misc;
+using Fmt_XDF = A.XDF;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {

@@ -2,6 +2,7 @@ using System;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
+using Fmt_XDF = A.XDF;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {

@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Misc;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Xdf = A.XDF;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 {
