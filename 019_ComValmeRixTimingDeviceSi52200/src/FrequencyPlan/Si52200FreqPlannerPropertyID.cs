@@ -1,7 +1,6 @@
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si52200.Misc;
-using Com.ValmeRix.Timing.Device.Si52200.RegisterMaps;
 using System;
 using System.Numerics;
 

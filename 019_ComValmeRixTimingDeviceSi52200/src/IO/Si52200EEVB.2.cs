@@ -3,8 +3,6 @@ using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si52200.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si52200.Misc;
-using Com.ValmeRix.Timing.Device.Si52200.Registers.CMU;
-using Com.ValmeRix.Timing.Device.Si52200.RegisterMaps;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
 using System;

@@ -1,4 +1,3 @@
-using Com.ValmeRix.Timing.Device.RegisterMaps;
 using System;
 
 namespace Com.ValmeRix.Timing.Device.Si52200.Misc {
