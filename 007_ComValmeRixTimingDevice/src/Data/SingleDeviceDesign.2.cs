@@ -4,8 +4,6 @@ using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Logging;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.PTE;
-using Com.ValmeRix.Timing.Device.PTE.WebAPI.msgPartsByEV;
 using Com.ValmeRix.Timing.Device.PyDesign;
 using Com.ValmeRix.Timing.Misc;
 using Newtonsoft.Json;
@@ -22,8 +20,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Serialization;
-using USBXP;
-using Utils;
 
 #endregion
 
@@ -1685,7 +1681,17 @@ namespace Com.ValmeRix.Timing.Device.Data
         protected enum BaselineScheme
         {
             SingleVersionPerPart,
-            SinglePartMultiVersion
+            SinglePartMultiVersion,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            AclassArchive,
+            B_During_Config_C_After_Config_And_Calibration,
+            Completely_Embed_Driver,
+            PER_PART_REV,
+            Part_And_Version,
+            Per_Revision,
+            Standard,
+            XML_Stream
+
         }
         protected abstract BaselineScheme Baseline_Method { get; }
 

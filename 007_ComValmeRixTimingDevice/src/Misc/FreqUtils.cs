@@ -5,7 +5,6 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     using System.Numerics;
     using System.Threading.Tasks;
     using Com.ValmeRix.Timing.Device.Data;
-    using Com.ValmeRix.Timing.Device.Profiles;
     using Com.ValmeRix.Timing.Misc;
 
     /// <summary>
@@ -33,7 +32,17 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             /// May satisfy frequency plans of just 1 or more supplied clocks (but need not act on all clocks, 
             /// and may have no impact whatsoever on the frequency plans of most of the supplied clocks)
             /// </summary>
-            MaySatisfyOnlyOneClock
+            MaySatisfyOnlyOneClock,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            Fvco,
+            GCD,
+            HalfPlusDecimal,
+            LCM,
+            Multiple,
+            None,
+            Quotient,
+            TARGET_FIDS_MODE
+
         }
 
         /// <summary>
