@@ -85,5 +85,44 @@ namespace Tests
 			Assert.Throws<ArgumentOutOfRangeException>(() => new FrequencyPlanPLL().FindDividers(25000000L, new[] { F(100000000) }, 1));
 			Assert.Throws<ArgumentOutOfRangeException>(() => new FrequencyPlanPLL().FindDividers(25000000L, new[] { F(1), F(2), F(3), F(4), F(5) }, 0));
 		}
+
+		[Fact]
+		public void Pll_scan_lists_every_even_multiplier_and_prefers_whole_dividers_then_a_vco_near_2G5()
+		{
+			var scan = new FrequencyPlanPLLScan();
+
+			var all = scan.FindAllSolutions(F(25000000), new[] { F(100000000), F(50000000) }, 0);
+			// 22, 24, 26 and 28 x 100 MHz lie in the VCO range; all dividers are whole, so the
+			// VCO closest to 2.5 GHz comes first (2.6 GHz before 2.4 GHz: it was found first).
+			Assert.Equal(4, all.Count);
+			Assert.Equal(F(2600000000), ((FreqPlanComponents)all[0]).fvcoFrac);
+			Assert.Equal(F(2400000000), ((FreqPlanComponents)all[1]).fvcoFrac);
+			Assert.Equal(F(52), ((FreqPlanComponents)all[0]).outClks[1].dividerID);
+
+			// With a 30 MHz output only the 2.4 GHz VCO gives it a whole divider (80).
+			var frac = scan.FindAllSolutions(F(25000000), new[] { F(100000000), F(30000000) }, 0);
+			Assert.Equal(F(2400000000), ((FreqPlanComponents)frac[0]).fvcoFrac);
+
+			// Another output's divider below 8 is kept only when it is 4 or 6.
+			var small = scan.FindAllSolutions(F(25000000), new[] { F(100000000), F(400000000) }, 0);
+			Assert.Single(small);
+			Assert.Equal(F(6), ((FreqPlanComponents)small[0]).outClks[1].dividerID);
+
+			Assert.Throws<ArgumentOutOfRangeException>(() => scan.FindAllSolutions(F(0), new[] { F(100000000) }, 0));
+		}
+
+		[Fact]
+		public void Configuration_takes_the_smallest_multiplier_of_the_highest_output_in_the_vco_window()
+		{
+			// Frequencies in MHz: 22 x 100 = 2200 is the first multiplier inside 2200 to 2800.
+			var cfg = new Si533xConfiguration(F(25), F(100), F(50), F(25), F(10), F(1));
+			Assert.Equal(F(2200), cfg.Fvco);
+			Assert.Equal(F(88), cfg.FeedbackDivider);
+			Assert.Equal(F(220), cfg.OutputDivider.Ratios(3));
+			Assert.Equal(0m, cfg.PPMErrors(3));
+
+			// 500: 4 x gives 2000 and 6 x 3000 (5 and 7 are skipped), so no multiplier fits.
+			Assert.Throws<ArgumentOutOfRangeException>(() => new Si533xConfiguration(F(25), F(500), F(50), F(25), F(10), F(1)));
+		}
 	}
 }
