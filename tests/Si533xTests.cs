@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Text;
+using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface;
 using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB;
 using Xunit;
 using Mode = Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB.OutputClockComponents.ODInputModeType;
@@ -123,6 +126,22 @@ namespace Tests
 
 			// 500: 4 x gives 2000 and 6 x 3000 (5 and 7 are skipped), so no multiplier fits.
 			Assert.Throws<ArgumentOutOfRangeException>(() => new Si533xConfiguration(F(25), F(500), F(50), F(25), F(10), F(1)));
+		}
+
+		[Fact]
+		public void Register_map_text_reads_decimal_addresses_and_hex_values_and_refuses_a_line_without_0x()
+		{
+			var text = "// Si533x register map\n6-1D0x // page 0\n\n300-A50x\n";
+			var map = DUTBase.GenericReadRegisterMapTextFile(new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes(text))));
+
+			Assert.Equal(2, map.Count);
+			Assert.Equal(6, map.Address(0));
+			Assert.Equal(0x1D, map.Register(0));
+			Assert.Equal(300, map.Address(1));
+			Assert.Equal(0xA5, map.Register(1));
+
+			var bad = "6-1D\n";
+			Assert.Throws<CommunicationException>(() => DUTBase.GenericReadRegisterMapTextFile(new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes(bad)))));
 		}
 	}
 }
