@@ -27,6 +27,14 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         public static string I2C_Bus_Voltage_Key;
         public static string SS_NVM_Spread_Percentage_Key;
 
+        /// <summary>
+        /// The profile names of the Si5335 frequency-plan configs: the profile strings of indexes
+        /// 0 to 2.
+        /// </summary>
+        public static readonly string NVM = Si533xUtils.Get_Profile_String_From_Index(0);
+        public static readonly string Profile_1 = Si533xUtils.Get_Profile_String_From_Index(1);
+        public static readonly string Profile_2 = Si533xUtils.Get_Profile_String_From_Index(2);
+
         public Si533xProfile()
         {
         }

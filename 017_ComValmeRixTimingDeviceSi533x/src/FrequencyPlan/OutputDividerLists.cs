@@ -3,7 +3,6 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
     using Com.ValmeRix.Timing.Device.FrequencyPlan;
     using Com.ValmeRix.Timing.Device.Misc;
     using Com.ValmeRix.Timing.Device.Si533x.Data;
-    using Com.ValmeRix.Timing.Device.Si533x.Manager;
     using System;
     using System.Xml.Serialization;
 
