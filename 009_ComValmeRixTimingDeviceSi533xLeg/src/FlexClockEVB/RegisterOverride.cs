@@ -1,4 +1,3 @@
-using Com.ValmeRix.Timing.Device.Common;
 using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface;
 using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB;
 

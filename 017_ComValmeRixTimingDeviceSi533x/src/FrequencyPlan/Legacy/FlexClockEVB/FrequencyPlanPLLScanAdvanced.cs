@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface;
-using Com.ValmeRix.Timing.Device.Common;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {

@@ -1,5 +1,4 @@
 using System;
-using Com.ValmeRix.Timing.Device.Common;
 //For use on nonintunit u10012c_145 port PLL synthesizer setting 02/08/2010
 
 
