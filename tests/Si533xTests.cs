@@ -143,5 +143,19 @@ namespace Tests
 			var bad = "6-1D\n";
 			Assert.Throws<CommunicationException>(() => DUTBase.GenericReadRegisterMapTextFile(new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes(bad)))));
 		}
+
+		[Fact]
+		public void Multisynth_register_form_is_128_times_the_ratio_less_512_and_decodes_back()
+		{
+			var ratio = new LegacyRationalFraction(100) / new LegacyRationalFraction(3);
+			var regs = Multisynth.GetRegisterValues(ratio);
+
+			// 128 x 100/3 = 4266 2/3: integer part 4266 - 512, remainder 2 over 3.
+			Assert.Equal(3754UL, regs.intreg);
+			Assert.Equal(2UL, regs.resreg);
+			Assert.Equal(3UL, regs.nreg);
+			Assert.True(Multisynth.GetFractionalValue(regs) == ratio);
+			Assert.Equal(F(0), Multisynth.GetFractionalValue(new Multisynth.IDRegisters()));
+		}
 	}
 }
