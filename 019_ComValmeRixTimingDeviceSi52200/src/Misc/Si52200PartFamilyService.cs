@@ -44,7 +44,7 @@ namespace Com.ValmeRix.Timing.Device.Si52200.Misc
 
 		public override ISingleDeviceDesign Create_Sample_Design()
 		{
-			return new Si52200Design(PartID.SI5302C);
+			return new Si52200Design(PartID.Si52200);
 		}
 
 		public override object[] Regmap_Versions => new object[] { Si52200RegmapRevision.A };
