@@ -157,5 +157,23 @@ namespace Tests
 			Assert.True(Multisynth.GetFractionalValue(regs) == ratio);
 			Assert.Equal(F(0), Multisynth.GetFractionalValue(new Multisynth.IDRegisters()));
 		}
+
+		[Fact]
+		public void Chip_config_lists_a_chips_settings_by_lower_case_name_from_its_first_group_that_has_any()
+		{
+			var xml = "<chipConfig>"
+				+ "<group chip=\"Si5338\"><regMap /></group>"
+				+ "<group chip=\"Si5338\"><regMap><setting name=\"PLL_KPHI\" numberOfBits=\"6\" /><setting name=\"pll_kphi\" numberOfBits=\"1\" /></regMap></group>"
+				+ "<group chip=\"Si5338\"><regMap><setting name=\"MS0_P1\" numberOfBits=\"18\" /></regMap></group>"
+				+ "</chipConfig>";
+			var data = new XMLDataInterface();
+			data.LoadUnencryptedXMLDataFromStream(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+
+			var map = data.GetRegisterMap("SI5338");
+			Assert.Equal(1, map.Count);
+			Assert.Equal(6u, ((chipConfigGroupSetting)map.GetValueByKey("pll_kphi")).numberOfBits);
+			Assert.False(map.ContainsKey("ms0_p1"));
+			Assert.Equal(0, data.GetRegisterMap("Si5351").Count);
+		}
 	}
 }
