@@ -26,7 +26,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
         {
             var inputs = input_info.ContainsKey(id) ? input_info[id].Select(i => i.Name).ToArray() : new string[0];
             var outputs = output_info.ContainsKey(id) ? output_info[id].SelectMany(o => new object[] { o.Name, o.Index }).ToArray() : new object[0];
-            Add(new Si533xPart()
+            Add(id, new Si533xPart()
             {
                 ID = id,
                 Name = name,
