@@ -47,11 +47,6 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.EncryptionClassLibrary
 			_bytes = bytes;
 		}
 
-		public byte[] Bytes
-		{
-			get { return _bytes; }
-		}
-
 		public override string ToString()
 		{
 			return Encoding.UTF8.GetString(_bytes);
