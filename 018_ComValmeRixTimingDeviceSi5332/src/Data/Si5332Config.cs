@@ -71,7 +71,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
                 if (errors == 0 && pns > 1) // It's OK to overlap the number of GPIOS pins for profile select or change the multiprofile map value if there are not multiple plans enabled
                 {
                     
-                    var mp_result = Si5332ImportExportUtils.Evaluate_Multiprofile(Design, show_popup: false, suppress_optional_warnings: false);
+                    var mp_result = Si5332ImportExportUtils.Evaluate_Multiprofile(Design, generate_settings_compare_table: false, ignore_max_nvm: false);
                     var works = mp_result.Fits_In_NVM;
                     if (!works)
                     {
