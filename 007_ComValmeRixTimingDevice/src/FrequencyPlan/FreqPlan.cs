@@ -3,13 +3,10 @@ using Com.ValmeRix.Timing.Misc;
 using System;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
-using Com.ValmeRix.Timing.FileFormats.ClockBuilder;
 using Com.ValmeRix.Timing.Device.Misc;
 using A;
 using Com.ValmeRix.Timing.Device.IO;
 using static A.XMA;
-using Com.ValmeRix.Timing.Device.AliasManager.JSON;
-using Com.ValmeRix.Timing.Core.Json;
 
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    /// <summary>
@@ -19,7 +16,15 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    public enum FreqPlanState {
       NoPlan,
       PlanError,
-      PlanComplete
+      PlanComplete,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Invalid,
+      Unknown,
+      Valid,
+      eHasPlan,
+      eInPlanCalculation,
+      eNotSolvablePlan
+
    }
    /// <summary>
    /// Result of one plan calculation, with its versions, timing and error. Design has to be

@@ -7,11 +7,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using A;
-using Com.ValmeRix.Timing.FileFormats.Json;
 using static A.XMA;
-using Com.ValmeRix.Timing.Device.AliasManager.JSON;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
-using Com.ValmeRix.Timing.Core.Json;
 
 namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    /// <summary>
@@ -24,7 +21,18 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
       NonZeroCount,
 
       Si538xMinNDivider,
-      Si538xMinFracNDivider
+      Si538xMinFracNDivider,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      Boolean,
+      ClockFrequency,
+      Clock_Frequency,
+      Double,
+      FreqDouble,
+      Int64,
+      Integer,
+      String,
+      UnsignedInteger
+
    }
 
    /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
-using Com.ValmeRix.Timing.Optimization;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Data;
@@ -1191,7 +1190,13 @@ namespace Com.ValmeRix.Timing.Device.IO
         protected enum Language
         {
             VB,
-            CSharp
+            CSharp,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            App_Oscillator,
+            App_Sample,
+            App_Title,
+            App_Wizard
+
         };
 
         /// Provides syntax mistake-reducing friendly names with the DUT's setting iamge for the
