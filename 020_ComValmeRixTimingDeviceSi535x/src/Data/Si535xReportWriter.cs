@@ -1,68 +1,54 @@
-using System;
-using System.Text;
-
 namespace Com.ValmeRix.Timing.Device.Si535x.Data
 {
     /// <summary>
-    /// Builds the text of the Si535x reports and register files line by line; a depth indents a line by two spaces a level.
+    /// The name the Si535x reports and register files give the project's indented text builder,
+    /// with the method names they call; a depth indents a line by the builder's indent size a level.
     /// </summary>
-    public class IReportWriter
+    public class IReportWriter : A.TextBuilder
     {
-        private readonly StringBuilder sb = new StringBuilder();
-
-        private static string Format(string format, object[] args)
-        {
-            return (args == null || args.Length == 0) ? (format ?? "") : String.Format(format, args);
-        }
-
         public void Add()
         {
-            sb.AppendLine();
+            AppendLine();
         }
 
         public void Add(string format, params object[] args)
         {
-            sb.AppendLine(Format(format, args));
+            AppendLine(format, args);
         }
 
         public void GZ(string format, params object[] args)
         {
-            sb.AppendLine(Format(format, args));
+            AppendLine(format, args);
         }
 
         public void GZ(int depth, string format, params object[] args)
         {
-            sb.Append(' ', 2 * Math.Max(depth, 0)).AppendLine(Format(format, args));
+            AppendLine(depth, format, args);
         }
 
         public void Node_Label(int depth, string format, params object[] args)
         {
-            GZ(depth, format, args);
+            AppendLine(depth, format, args);
         }
 
         public void AppendFormat(string format, params object[] args)
         {
-            sb.Append(Format(format, args));
+            Append(format, args);
         }
 
         public void AppendFormatLine(string format, params object[] args)
         {
-            sb.AppendLine(Format(format, args));
+            AppendLine(format, args);
         }
 
         public void AppendNewLine()
         {
-            sb.AppendLine();
+            AppendLine();
         }
 
         public void AppendNewLine(string text)
         {
-            sb.AppendLine(text);
-        }
-
-        public override string ToString()
-        {
-            return sb.ToString();
+            AppendLine(text);
         }
     }
 }
