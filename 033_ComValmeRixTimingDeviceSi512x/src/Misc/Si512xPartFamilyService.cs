@@ -53,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 
 		public override ISingleDeviceDesign Create_Sample_Design()
 		{
-			return new Si512xDesign(PartID.Si5121);
+			return new Si512xDesign(PartID.Si51210);
 		}
 
 		public override object[] Regmap_Versions
@@ -73,7 +73,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 
 		public override string Lead_Part_Name
 		{
-			get { return "Si5121"; }
+			get { return "Si51210"; }
 		}
 
 		public override Type Setting_Enum_Type
@@ -113,7 +113,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 
 		public override IDUTRegisterMap Reg_Map(object regmap_version)
 		{
-			return Si512xGlobals.Reg_Map(PartID.Si5121);
+			return Si512xGlobals.Reg_Map(PartID.Si51210);
 		}
 
 		public override IEnumerable<Part> Get_Parts()
