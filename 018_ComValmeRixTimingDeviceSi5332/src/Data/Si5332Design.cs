@@ -18,6 +18,7 @@ using Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si5332.IO;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
 using Com.ValmeRix.Timing.Misc;
+using TextReportBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 
 
 namespace Com.ValmeRix.Timing.Device.Si5332.Data

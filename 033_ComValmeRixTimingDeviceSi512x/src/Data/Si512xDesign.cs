@@ -19,6 +19,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 	using System.Linq;
 	using System.Reflection;
 	using System.Xml.Serialization;
+	using ReportBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 
 	[Serializable, Design] public class Si512xDesign : SingleDeviceDesignWithPlanAndNoPlannerOverrides<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, SimpleEstimatedPowerHelper, Si512xEstimatedPowerSet, Si512xFreqPlan, Si512xEasyDUT, Si512xPart, StandardRegmapSetting, StandardRegmapRegister>, ICloneable
 	{

@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.Si512x.Misc;
 using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
+using ReportBuilder = System.Text.StringBuilder;
 
 
 namespace Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan

@@ -16,6 +16,7 @@ using Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si512x.IO;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si514.IO;
+using ReportBuilder = System.Text.StringBuilder;
 
 namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 {
