@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.Si5332.Misc;
 using Com.ValmeRix.Timing.Device.Data.Crosstalk;
 using Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;
+using RangesDouble = A.NAL;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.Data {
     [Serializable, VT]

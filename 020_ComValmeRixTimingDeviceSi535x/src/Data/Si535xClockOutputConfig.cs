@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
+using RangeList = A.NAL;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.Data
 {

@@ -12,6 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
 using System.Text;
+using RangeList = A.NAL;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 {
