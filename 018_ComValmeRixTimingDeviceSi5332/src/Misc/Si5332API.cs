@@ -98,8 +98,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
         }
 
         /// <summary>
-        /// Online the board type follows the attached board: a board that reports its part through
-        /// the EVB serial is an EVB, any other an EEVB. Offline the type must be given.
+        /// Online the board type follows the attached board: a board with the EVB serial pattern is an
+        /// EVB, any other (an EEVB with a Si5332 DUT board) an EEVB. Offline the type must be given.
         /// </summary>
         private void Init_Board(BoardTypeID? board_type)
         {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Common1.API;
+using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.USBXp;
 
@@ -26,9 +27,12 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             return new Si5332API(usb);
         }
 
+        /// <summary>
+        /// A Si5332 EVB, or an EEVB carrying a Si5332 DUT board.
+        /// </summary>
         public override bool Supported(USBXpressDevice usb)
         {
-            return Si5332Utils.Is_EVB(usb);
+            return Si5332Utils.Is_EVB(usb) || CommonEEVB1.Has_DUT_Board(usb, PartFamilyID.Si5332);
         }
 
         /// <summary>
