@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using Com.ValmeRix.Timing.Device.Si5332;
+using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using Xunit;
 
 namespace Tests
@@ -21,6 +22,17 @@ namespace Tests
 			Assert.Equal(Enum.GetNames(typeof(Si5332Field)).OrderBy(n => n), constants.Select(fi => fi.Name).OrderBy(n => n));
 			foreach (var fi in constants)
 				Assert.Equal(fi.Name, (string)fi.GetValue(null));
+		}
+
+		// Si535x: the unit scales of its frequencies are the powers of ten their values name.
+		[Fact]
+		public void Si535x_scales_are_powers_of_ten_up_and_down()
+		{
+			Assert.Equal(1e12, Scale.Tera.ToDouble());
+			Assert.Equal(1e3, Scale.Kilo.ToDouble());
+			Assert.Equal(1.0, Scale.None.ToDouble());
+			Assert.Equal(1e-6, Scale.Micro.ToDouble(), 15);
+			Assert.Equal(1.0, Scale.Femto.ToDouble() * 1e15, 12);
 		}
 	}
 }
