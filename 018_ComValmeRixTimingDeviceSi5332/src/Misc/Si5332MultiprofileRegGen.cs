@@ -160,22 +160,30 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
         /// </summary>
         private A.IWL Compare_Settings()
         {
-            var duts = profiles.Select(p =>
-            {
-                var dut = new Si5332EasyDUT(p.Design.Part_ID);
-                p.Design.Write(dut, DeviceTarget.Configuration);
-                return dut;
-            }).ToList();
-
             var table = new A.IWL();
             table.BZ(new object[] { "Setting" }.Concat(profiles.Select(p => (object)("Profile " + p.Pin_Value))).ToArray());
             foreach (var setting in Si5332Globals.Reg_Map.Settings)
             {
-                var values = duts.Select(d => d.Get(setting.Name)).ToList();
+                var values = profiles.Select(p => Setting_Value(p.Registers, setting)).ToList();
                 if (values.Distinct().Count() > 1)
                     table.YZ(new object[] { setting.Name }.Concat(values.Select(v => (object)string.Format("0x{0:X}", v))).ToArray());
             }
             return table;
+        }
+
+        /// <summary>
+        /// A setting's value from register bytes: each of its registers gives the bits under its
+        /// mask, put at the setting's bit the register starts.
+        /// </summary>
+        private static ulong Setting_Value(Dictionary<uint, byte> registers, Si5332RegmapSetting setting)
+        {
+            ulong value = 0;
+            foreach (var r in setting.Registers)
+            {
+                registers.TryGetValue(r.Addr, out byte b);
+                value |= (ulong)((b & r.Mask) >> r.Start_Bit) << r.LSB;
+            }
+            return value;
         }
 
         /// <summary>
