@@ -12,6 +12,7 @@ using Com.ValmeRix.Timing.Misc;
 using NativeInterop;
 
 using C_=Com.ValmeRix.Timing.Device.Si535x.Data.ClockOutputFeature;
+using ErrorCollector = A.YYL;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan {
 	/**

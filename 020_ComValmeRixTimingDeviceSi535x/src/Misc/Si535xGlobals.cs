@@ -13,6 +13,7 @@ using System.Linq;
 using System.Numerics;
 using System.Text;
 using RangeList = A.NAL;
+using ErrorCollector = A.YYL;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 {
