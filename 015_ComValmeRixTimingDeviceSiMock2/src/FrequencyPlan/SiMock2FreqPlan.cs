@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.SiMock2.IO;
 using Com.ValmeRix.Timing.Device.SiMock2.Misc;
 using Com.ValmeRix.Timing.Device.SiMock2.Parser;
 using Com.ValmeRix.Timing.USBXp;
+using VersionedTypeAttribute = Com.ValmeRix.Timing.Device.VersionTolerantAttribute;
 
 namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
 {

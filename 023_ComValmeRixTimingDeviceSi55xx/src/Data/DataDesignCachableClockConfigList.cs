@@ -9,6 +9,7 @@ using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Device.PyDesign;
 using Com.ValmeRix.Timing.Device.Si55xx.PyDesign;
 using Com.ValmeRix.Timing.Misc;
+using HowVersionedAttribute = Com.ValmeRix.Timing.Device.VersionTolerantAttribute;
 
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.Data {

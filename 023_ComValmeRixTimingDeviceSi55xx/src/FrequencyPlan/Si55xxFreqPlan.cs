@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Device.Si55xx.Data;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Misc;
 using FlexCel.Core;
+using VersionTagAttribute = Com.ValmeRix.Timing.Device.VersionTolerantAttribute;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.FrequencyPlan
 {
