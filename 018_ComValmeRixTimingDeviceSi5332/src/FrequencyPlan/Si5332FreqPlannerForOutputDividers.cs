@@ -7,6 +7,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si5332.Data;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
 using Com.ValmeRix.Timing.Misc;
+using FidSolveOrder = A.QFL;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
 {
@@ -268,16 +269,16 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
 
         #region Debuggable
 
-        protected override MultipleGroup Top_Fid_Group(NumberUtils.NumberFlavor prefered_fid, IEnumerable<MultipleGroup> cm_groups)
+        protected override MultipleGroup Top_Fid_Group(FidSolveOrder prefered_fid, IEnumerable<MultipleGroup> cm_groups)
         {
             // With no groups there is nothing to pick, so null is returned.
             if (cm_groups.Count() == 0)
                 return null;
             int max = cm_groups.Max(it => it.Clocks.Count);
             IEnumerable<MultipleGroup> groups = cm_groups.Where(it => it.Clocks.Count == max);
-            // Among the groups tied for the most clocks, a Small preference takes the largest
+            // Among the groups tied for the most clocks, a Max preference takes the largest
             // Multiple first and any other preference takes the smallest.
-            groups = prefered_fid == NumberUtils.NumberFlavor.Small ? groups.OrderByDescending(it => it.Multiple) : groups.OrderBy(it => it.Multiple);
+            groups = prefered_fid == FidSolveOrder.Max ? groups.OrderByDescending(it => it.Multiple) : groups.OrderBy(it => it.Multiple);
             return groups.First();
         } // Top_Fid_Group
 
@@ -301,9 +302,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
                 throw new ArgumentException("Unknown divider");
         } // Limits_For_Divider
 
-        protected override NumberUtils.NumberFlavor Fid_Solve_Order()
+        protected override FidSolveOrder Fid_Solve_Order()
         {
-            return NumberUtils.NumberFlavor.Large;
+            return FidSolveOrder.Min;
         } // Fid_Solve_Order
 
         protected override DividerName? Fixed_Divider_For_Output(Si5332ClockOutputConfig output)
