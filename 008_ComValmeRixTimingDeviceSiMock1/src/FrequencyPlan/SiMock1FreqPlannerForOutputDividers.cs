@@ -5,6 +5,7 @@ using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.SiMock1.Data;
 using Com.ValmeRix.Timing.Core.Extensions;
 using Com.ValmeRix.Timing.Misc;
+using FidSolveOrder = A.QFL;
 
 namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
 {
@@ -35,10 +36,10 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
             return Solver.N_Limits;
         }
 
-        protected override FreqPlanSolveOrder Fid_Solve_Order()
+        protected override FidSolveOrder Fid_Solve_Order()
         {
-            // Dividers are solved one at a time across all outputs, instead of output by output.
-            return FreqPlanSolveOrder.DividerByDividerAllOutputs;
+            // Candidate multiples are taken lowest first.
+            return FidSolveOrder.Min;
         }
 
         /// <summary>
