@@ -1,3 +1,4 @@
+using System;
 namespace Com.ValmeRix.Timing.Device.Misc.EVBTesting;
 
 public static class EVBTestUtils
@@ -26,7 +27,11 @@ public static class EVBTestUtils
   {
     public enum Buttons
     {
-      OK, YesNo
+      OK, YesNo,
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      NONE,
+      Yes_No = YesNo
+
     }
 
     public Buttons Prompt_Buttons {get; set;}
