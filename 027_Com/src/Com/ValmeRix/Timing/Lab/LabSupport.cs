@@ -18,6 +18,16 @@ namespace Com.ValmeRix.Timing.Lab
     }
 
     /// <summary>
+    /// Where the register writing utility takes its boot configuration from: the remote store kept
+    /// for the family, or a folder of the user's own.
+    /// </summary>
+    public enum CBProSourceMode
+    {
+        Remote,
+        Custom
+    }
+
+    /// <summary>
     /// Marks a method whose text arguments are cleaned of characters the log cannot hold.
     /// </summary>
     [AttributeUsage(AttributeTargets.Method)]
