@@ -71,9 +71,7 @@ namespace Com.ValmeRix.Timing.Lab.Scripting {
                     builder.GZ("Imports {0}\n", name);
                 }
             }
-            // The same placeholder is replaced twice, so the first Replace consumes every
-            // occurrence and the second finds nothing to substitute.
-            string source = GHK.VB_Template.Replace(Wordy.QDK, typeName).Replace(Wordy.QDK, code).Replace(Wordy.GS, builder.ToString());
+            string source = GHK.VB_Template.Replace(Wordy.QDK, typeName).Replace(Wordy.BDK, code).Replace(Wordy.GS, builder.ToString());
             return source;
         }
 
