@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using Com.ValmeRix.Timing.Device.Misc;
+using LogSource = Com.ValmeRix.Timing.Device.Logging.LogSource;
 
 namespace Com.ValmeRix.Timing.Lab
 {
