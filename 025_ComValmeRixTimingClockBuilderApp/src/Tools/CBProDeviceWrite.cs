@@ -35,14 +35,10 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools
     {
         public override void Execute()
         {
-            ISingleDeviceDesign design = null;
-            if (!this.FA.list_devices)
-            {
-                if (String.IsNullOrEmpty(this.FA.project))
-                    this.Die("You must specify a --project.");
-                design = TimingUtils.Restore_Design(this.FA.project);
-            }
             IDeviceAPI api = this.Find_Device();
+            if (String.IsNullOrEmpty(this.FA.project))
+                this.Die("You must specify a --project.");
+            ISingleDeviceDesign design = TimingUtils.Restore_Design(this.FA.project);
             this.Configure_Board_And_FP(design, api, UseID.Write);
             IDUTEVBDeviceAPI evb = api as IDUTEVBDeviceAPI;
             if (evb == null)
@@ -62,8 +58,14 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools
             this.Add_Field_Programmer_Section(new Usage(this.Out));
         }
 
+        /// <summary>
+        /// With TIMING_SIMULATE_BOARDS=1 in the environment the tool finds the library's simulated
+        /// boards instead of USB ones.
+        /// </summary>
         public static int Main(string[] args)
         {
+            if (Environment.GetEnvironmentVariable("TIMING_SIMULATE_BOARDS") == "1")
+                MasterDeviceAPIFactory.Simulate = true;
             return Main<CBProDeviceWrite>(args);
         }
     }
