@@ -1,0 +1,39 @@
+namespace A
+{
+	/// <summary>
+	/// The design objects' name for a change source that forwards its changes to the collection
+	/// holding it (ICollectionNotifier, which NotifyPropertyChanged implements).
+	/// </summary>
+	public interface YLL : ICollectionNotifier
+	{
+	}
+
+	/// <summary>
+	/// The design objects' name for a change source that takes weak handlers
+	/// (IWeakPropertyChanged).
+	/// </summary>
+	public interface UAL : IWeakPropertyChanged
+	{
+	}
+
+	/// <summary>
+	/// The design objects' name for an object that reports whether it is valid (IValidatable).
+	/// </summary>
+	public interface LLL : IValidatable
+	{
+	}
+}
+
+namespace A
+{
+	/// <summary>
+	/// A list of text lines: a bundled project's typical applications and sample frequencies
+	/// (YieldLine), the notes of a debug export (NoteList), validation errors.
+	/// </summary>
+	public class YYL : Com.ValmeRix.Timing.Misc.StringList
+	{
+		public YYL() { }
+		public YYL(params string[] items) : base(items) { }
+		public YYL(System.Collections.Generic.IEnumerable<string> items) : base(items) { }
+	}
+}
