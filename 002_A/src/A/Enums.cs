@@ -111,6 +111,7 @@ namespace Com.ValmeRix.Timing.Misc
     MultiLine = 5,
     CoderCommaSeparatedList = 6,
     None = 7,
+    Uppercase_0x = 8,
     }
 
   [Serializable]
