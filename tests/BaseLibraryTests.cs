@@ -131,10 +131,7 @@ namespace Tests
 			string path = System.IO.Path.GetTempFileName();
 			try
 			{
-				// (Save(path) goes through a temporary name whose suffix is a string-table entry,
-				// blank here, so the helper's direct encrypted write is used.)
-				var helper = Sample_Settings.Get_Helper();
-				helper.Save_Encrypted_Text(helper.Save_To_String(new Sample_Settings { Name = "Clock A", Count = 3 }), path);
+				new Sample_Settings { Name = "Clock A", Count = 3 }.Save(path);
 				string raw = System.IO.File.ReadAllText(path);
 				Assert.DoesNotContain("Clock A", raw);
 				Assert.DoesNotContain("<?xml", raw);

@@ -215,6 +215,9 @@ namespace A
 
       // Store the initial data into a temp file
       string new_filename = Filename + LN.H(48929);
+      // A blank table entry gives no suffix; the temporary file then goes to the temp folder.
+      if(new_filename == Filename)
+        new_filename = Path.GetTempFileName();
 
       // Timed so the finally block can log how long the save took, whether or not it failed.
       AZ watch = new AZ(true);
