@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 		where TPlannerOverride : Com.ValmeRix.Timing.Device.FrequencyPlan.FreqPlannerPropertyOverride<TPlannerPropertyID>, new()
 		where TPlannerConfig : Com.ValmeRix.Timing.Device.FrequencyPlan.FreqPlannerConfig<TDesign, TPlannerPropertyID, TPlannerOverride, TPlannerConfig>
 		where TRegmapSetting : Com.ValmeRix.Timing.Device.IO.RegmapSetting<TRegmapRegister>, new()
-		where TRegmapRegister : Com.ValmeRix.Timing.Device.IO.RegmapRegister, new()
+		where TRegmapRegister : Com.ValmeRix.Timing.Device.RegmapRegister, new()
 	{
 		[XmlIgnore]
 		public int Ignore_OnFreqPlanNeedsCalc = 0;

@@ -1,15 +1,13 @@
 using System;
-using Com.ValmeRix.Timing.USBXp;
 
 namespace Com.ValmeRix.Timing.Device.Logging
 {
 	/// <summary>
-	/// A logged event: where it came from, the board it concerns, and whether polling raised it.
+	/// A logged event: where it came from, and whether polling raised it.
 	/// </summary>
 	public interface ILogEventArgs
 	{
 		LogSource Source { get; }
-		USBXpressDevice USB { get; }
 		bool Is_Polling_Related { get; }
 	}
 
