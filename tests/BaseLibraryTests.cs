@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Numerics;
+using A;
+using Com.ValmeRix.Timing.Misc;
 using Free.Misc;
 using Xunit;
 
@@ -6,6 +10,239 @@ namespace Tests
 {
 	public class BaseLibraryTests
 	{
+		// D4 rational arithmetic
+
+		[Fact]
+		public void Rational_arithmetic_stays_exact()
+		{
+			RationalFraction third = new RationalFraction(1, 3);
+			RationalFraction sixth = new RationalFraction(1, 6);
+			Assert.Equal("1/2", (third + sixth).ToFractionString());
+			Assert.Equal("4/9", RationalFraction.Pow(new RationalFraction(2, 3), 2).ToFractionString());
+			Assert.Equal("7/2", new RationalFraction("3.5").ToFractionString());
+			Assert.Equal("-7/2", new RationalFraction("-3.5").ToFractionString());
+			Assert.Equal("2500/1", new RationalFraction("2.5 k").ToFractionString());
+			Assert.Equal("3 1/2", new RationalFraction(7, 2).ToMixedString());
+			Assert.True(new RationalFraction(7, 2) > 3.4);
+			// The short names the parts call are the same operators
+			Assert.Equal(third + sixth, RationalFraction.UZ(third, sixth));
+			Assert.Equal(3.5, (double)RationalFraction.GA(new RationalFraction(7, 2)));
+		}
+
+		[Fact]
+		public void Rational_division_with_remainder_and_rounding()
+		{
+			var r = RationalFraction.DivRem(new RationalFraction(7, 2), new RationalFraction(1));
+			Assert.Equal("3/1", r.quotinent.ToFractionString());
+			Assert.Equal("1/2", r.remainder.ToFractionString());
+			Assert.Equal("3/1", new RationalFraction(10, 3).Floor().ToFractionString());
+			Assert.Equal("4/1", new RationalFraction(10, 3).Ceil().ToFractionString());
+		}
+
+		[Fact]
+		public void Rational_rejects_zero_denominator_bad_text_and_unfit_normalization()
+		{
+			Assert.Throws<DivideByZeroException>(() => new RationalFraction(1, 0));
+			Assert.Throws<FormattedException>(() => new RationalFraction("three"));
+			// 1000/3 cannot be brought within 8-bit numerator and denominator
+			Assert.Throws<FormattedException>(() => RationalFraction.Normalize(new RationalFraction(1000, 3), (byte)8, (byte)8));
+			Assert.Throws<Exception>(() => RationalFraction.Pow(new RationalFraction(2), new RationalFraction(1, 2)));
+		}
+
+		// D4 text and table output
+
+		[Fact]
+		public void Text_output_joins_lines_per_format_and_renders_bars()
+		{
+			var lines = new List<string> { "A", "B" };
+			Assert.Equal("<p>\tA<br />" + Environment.NewLine + "\tB", TextFunctions.JoinLines(LineOutputFormat.HTML, lines));
+			Assert.Equal(">>\tA" + Environment.NewLine + ">>\tB", TextFunctions.JoinLines(LineOutputFormat.Text, lines));
+			Assert.Equal("2 Bytes", TextFunctions.Pluralize(2, "Byte", true));
+			Assert.Equal("1 Byte", TextFunctions.Pluralize(1, "Byte", true));
+			Assert.Throws<System.ArgumentException>(() => TextFunctions.RenderBar(new TextFunctions.BarOptions { Minimum = 1, Maximum = 0 }));
+		}
+
+		[Fact]
+		public void Line_output_lays_out_text_and_csv_tables()
+		{
+			var text = LineOutput.Create(LineOutputFormat.Text);
+			text.Add_Header("Address", "Value");
+			text.Add("0x10", 1);
+			text.Add("0x1234", 255);
+			text.Finish();
+			string[] lines = text.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+			Assert.Equal(4, lines.Length);
+			Assert.Equal(lines[0].IndexOf('|'), lines[2].IndexOf('|'));
+			Assert.StartsWith("0x1234", lines[3]);
+			Assert.Equal(2, text.Count);
+
+			var csv = new LineOutput(LineOutput.LineOutputType.GeneralReport, LineOutputFormat.CSV);
+			csv.Post_Headers(new List<string> { "Address", "Value" });
+			csv.Add_Line(new List<string> { "0x10", "1" });
+			csv.Finish_Output_Construction();
+			Assert.Contains("0x10,1", csv.String_Builder.ToString());
+			Assert.Equal("csv", LineOutput.File_Extension(LineOutputFormat.CSV));
+		}
+
+		[Fact]
+		public void Table_rows_pack_and_parse_back()
+		{
+			string line = CsvWriter.PackLine(';', new object[] { "Address", 16, null, "Value" });
+			Assert.Equal("Address;16;;Value", line);
+			Assert.Equal(new[] { "Address", "16", "", "Value" }, CsvReader.ParseLine(';', line));
+		}
+
+		// D4 hex files
+
+		[Fact]
+		public void Hex_data_compares_by_checksum()
+		{
+			Hex_Data data = new Hex_Data();
+			data.Add(0x10, new byte[] { 0x01, 0x02, 0x03, 0x04 });
+			Assert.Equal((byte?)0x03, data.Get(0x12));
+			Assert.Null(data.Get(0x14));
+
+			Hex_Data copy = data.Clone();
+			Assert.Equal(data.Get_MD5_Checksum(), copy.Get_MD5_Checksum());
+			// A change in the last byte of a block counts too
+			copy.Set(0x13, 0xFF);
+			Assert.NotEqual(data.Get_MD5_Checksum(), copy.Get_MD5_Checksum());
+			Assert.Equal((ulong)(1 + 2 + 3 + 0xFF), copy.Get_Checksum(0));
+		}
+
+		[Fact]
+		public void Hex_data_refuses_to_save_nothing()
+		{
+			Assert.Throws<Exception>(() => new Hex_Data().To_String(Hex_Data.Format.IntelHex));
+		}
+
+		// D4 XML and encrypted project files
+
+		public class Sample_Settings : XmlSerializableClass<Sample_Settings>
+		{
+			protected override string Encryption_Key => "sample-key";
+			public string Name { get => Get_Property<string>(); set => Set_Property(value); }
+			public int Count { get => Get_Property<int>(); set => Set_Property(value); }
+		}
+
+		[Fact]
+		public void Encrypted_xml_file_saves_and_loads_back()
+		{
+			string path = System.IO.Path.GetTempFileName();
+			try
+			{
+				// (Save(path) goes through a temporary name whose suffix is a string-table entry,
+				// blank here, so the helper's direct encrypted write is used.)
+				var helper = Sample_Settings.Get_Helper();
+				helper.Save_Encrypted_Text(helper.Save_To_String(new Sample_Settings { Name = "Clock A", Count = 3 }), path);
+				string raw = System.IO.File.ReadAllText(path);
+				Assert.DoesNotContain("Clock A", raw);
+				Assert.DoesNotContain("<?xml", raw);
+
+				Sample_Settings back = Sample_Settings.Restore(path);
+				Assert.Equal("Clock A", back.Name);
+				Assert.Equal(3, back.Count);
+				Assert.Equal(path, back.Filename);
+			}
+			finally
+			{
+				System.IO.File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void Encrypted_xml_restore_refuses_a_plain_or_damaged_file()
+		{
+			string path = System.IO.Path.GetTempFileName();
+			try
+			{
+				System.IO.File.WriteAllText(path, new Sample_Settings { Name = "plain" }.Save_To_String());
+				Assert.ThrowsAny<Exception>(() => Sample_Settings.Restore(path));
+			}
+			finally
+			{
+				System.IO.File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void Property_changes_are_raised_once_per_new_value()
+		{
+			var settings = new Sample_Settings();
+			var raised = new List<string>();
+			settings.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+			settings.Name = "x";
+			settings.Name = "x";
+			settings.Count = 2;
+			Assert.Equal(new[] { "Name", "Count" }, raised);
+		}
+
+		// D4 command-line parsing
+
+		public class Sample_Opts : CommandLineProgramOptions
+		{
+			public string project = "";
+			public bool no_header;
+			public int count;
+			public string format_name;
+			public LineOutputFormat Format = LineOutputFormat.Text;
+		}
+
+		public class Sample_Program : A.CommandLineProgram<Sample_Opts>
+		{
+			public bool Ran;
+			public readonly List<string> Shown = new List<string>();
+			public override void ConfigureParser(QW parser)
+			{
+				base.ConfigureParser(parser);
+				AddLineOutputFormatOption("format_name", "Format", "format", "Output format");
+			}
+			public override void OnParseError(Exception exception) { Shown.Add(exception.Message); }
+			public override void Run() { Ran = true; }
+			public override void ShowErrors() { Shown.AddRange(Errors); }
+			public override void ShowHelp() { Shown.Add(BuildHelp().ToString()); }
+			public override void ShowVersion() { Shown.Add("version"); }
+			public override void Terminate() { }
+			public override void WriteLine(string format, params object[] args) { }
+			public override void WriteLine() { }
+		}
+
+		[Fact]
+		public void Command_line_sets_options_and_runs()
+		{
+			var program = new Sample_Program();
+			program.Execute(new[] { "--project", "a.proj", "--no-header", "--count=3", "--format-name=HTML", "extra" });
+			Assert.True(program.Ran);
+			Assert.Equal("a.proj", program.Options.project);
+			Assert.True(program.Options.no_header);
+			Assert.Equal(3, program.Options.count);
+			Assert.Equal(LineOutputFormat.HTML, program.Options.Format);
+			Assert.Equal(new[] { "extra" }, program.Options.Args);
+		}
+
+		[Theory]
+		[InlineData("--count")]
+		[InlineData("--count=many")]
+		[InlineData("--bogus")]
+		[InlineData("--format-name=Paper")]
+		public void Command_line_errors_are_shown_and_stop_the_run(string arg)
+		{
+			var program = new Sample_Program();
+			program.Execute(new[] { arg });
+			Assert.False(program.Ran);
+			Assert.NotEmpty(program.Shown);
+		}
+
+		[Fact]
+		public void Command_line_help_lists_the_options_instead_of_running()
+		{
+			var program = new Sample_Program();
+			program.Execute(new[] { "--help" });
+			Assert.False(program.Ran);
+			Assert.Contains("--project=value", program.Shown[0]);
+			Assert.Contains("--no-header", program.Shown[0]);
+		}
+
 		[Fact]
 		public void Factor_gives_prime_factors_in_order_with_repeats()
 		{
