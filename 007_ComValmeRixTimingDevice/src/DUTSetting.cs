@@ -1,7 +1,6 @@
 using System;
 
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Localization;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;

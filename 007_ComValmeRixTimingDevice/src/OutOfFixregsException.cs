@@ -1,6 +1,5 @@
 using System;
 
-using Com.ValmeRix.Timing.Localization;
 
 
 namespace Com.ValmeRix.Timing.Device

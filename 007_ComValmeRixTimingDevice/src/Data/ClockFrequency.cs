@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Text.RegularExpressions;
-using Com.ValmeRix.Timing.DiffPlex;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Misc;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Com.ValmeRix.Timing.DiffPlex;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
 

@@ -1,5 +1,4 @@
 using System;
-using Com.ValmeRix.Timing.DiffPlex;
 using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Data
