@@ -54,6 +54,11 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
             return PyDesignUtils.Settings_Table(Py.Settings, Design.Reg_Map);
         }
 
+        A.IWL IPyFreqPlan.Settings_As_Table()
+        {
+            return Settings_As_Table();
+        }
+
         /// <summary>
         /// A py-backed plan is never written through an offline DUT; both overrides throw.
         /// </summary>

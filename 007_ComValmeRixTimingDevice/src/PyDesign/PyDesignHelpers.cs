@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Keep = Completar.InUseKeeper;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Color = System.Drawing.Color;
