@@ -8,6 +8,8 @@ using System.Windows.Controls;
 namespace DevExpress.Xpf.Core
 {
 	public class DXTabControl : TabControl { }
+	public class ThemedBorder : Border { }
+	public class ThemedTextBlockForAppBackground : TextBlock { }
 	public class DXTabItem : TabItem { }
 
 	/// <summary>Themes are not loaded by the stand-in: the name is kept, WPF's own look is used.</summary>
@@ -39,6 +41,8 @@ namespace DevExpress.Xpf.Editors.Settings
 
 namespace DevExpress.Xpf.LayoutControl
 {
+	public class GroupBox : System.Windows.Controls.GroupBox { }
+
 	/// <summary>Resource keys of the docking colours that markup looks up.</summary>
 	public static class DockingColors
 	{
@@ -59,6 +63,7 @@ namespace DevExpress.Mvvm
 namespace DevExpress.Data
 {
 	public enum ColumnSortOrder { None, Ascending, Descending }
+	public enum UnboundColumnType { Bound, Integer, Decimal, DateTime, String, Boolean, Object }
 }
 
 namespace DevExpress.Data.Filtering

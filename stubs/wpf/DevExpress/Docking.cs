@@ -32,6 +32,27 @@ namespace DevExpress.Xpf.Docking
 	public class LayoutPanel : BaseLayoutItem { }
 	public class DocumentPanel : LayoutPanel { }
 
+	/// <summary>Lays its items out in a row or a column.</summary>
+	[System.Windows.Markup.ContentProperty("Items")]
+	public class LayoutGroup : BaseLayoutItem
+	{
+		readonly StackPanel panel = new StackPanel();
+		public LayoutGroup() { Content = panel; }
+		public Orientation Orientation { get => panel.Orientation; set => panel.Orientation = value; }
+		public UIElementCollection Items => panel.Children;
+	}
+
+	/// <summary>Shows its panels as tabs.</summary>
+	[System.Windows.Markup.ContentProperty("Items")]
+	public class DocumentGroup : BaseLayoutItem
+	{
+		readonly TabControl tabs = new TabControl();
+		public DocumentGroup() { Content = tabs; }
+		public ItemCollection Items => tabs.Items;
+	}
+
+	public class TabbedGroup : DocumentGroup { }
+
 	public class DockController
 	{
 		public void Close(BaseLayoutItem item) { item.IsClosed = true; item.Visibility = Visibility.Collapsed; }
@@ -116,6 +137,15 @@ namespace DevExpress.Xpf.Bars
 		public object EditValue { get; set; }
 	}
 
+	public enum BarItemAutoSizeMode { None, Content, Fill }
+
+	/// <summary>A text shown in a status bar.</summary>
+	public class BarStaticItem : BarItem
+	{
+		public bool ShowBorder { get; set; } = true;
+		public BarItemAutoSizeMode AutoSizeMode { get; set; }
+	}
+
 	public class BarItemLinkSeparator : Separator { }
 
 	public class BarSubItem : BarItem
@@ -124,8 +154,87 @@ namespace DevExpress.Xpf.Bars
 		public ItemCollection ItemLinks => Items;
 	}
 
+	/// <summary>A place in a bar for the manager's item of that name.</summary>
+	public class BarItemLink : FrameworkContentElement
+	{
+		public string BarItemName { get; set; }
+	}
+	public class BarSubItemLink : BarItemLink { }
+	public class BarStaticItemLink : BarItemLink { }
+
+	public enum BarContainerType { None, Top, Left, Right, Bottom, Floating }
+
+	public class BarDockInfo : FrameworkContentElement
+	{
+		public BarContainerType ContainerType { get; set; } = BarContainerType.Top;
+	}
+
+	[System.Windows.Markup.ContentProperty("ItemLinks")]
+	public class Bar : FrameworkContentElement
+	{
+		public bool IsMainMenu { get; set; }
+		public bool IsStatusBar { get; set; }
+		public BarDockInfo DockInfo { get; set; } = new BarDockInfo();
+		public List<BarItemLink> ItemLinks { get; } = new List<BarItemLink>();
+	}
+
+	/// <summary>
+	/// Holds the menu and status items and the bars that show them around its content: a main-menu bar
+	/// becomes a Menu, a status bar a StatusBar, each placed at its dock side.
+	/// </summary>
+	[System.Windows.Markup.ContentProperty("Child")]
 	public class BarManager : ContentControl
 	{
+		readonly DockPanel panel = new DockPanel();
+		UIElement _child;
+
+		public BarManager()
+		{
+			base.Content = panel;
+			Loaded += (s, e) => Build();
+		}
+
+		public ObservableCollection<BarItem> Items { get; } = new ObservableCollection<BarItem>();
+		public ObservableCollection<Bar> Bars { get; } = new ObservableCollection<Bar>();
+
+		public UIElement Child
+		{
+			get => _child;
+			set { _child = value; Build(); }
+		}
+
+		void Build()
+		{
+			panel.Children.Clear();
+			foreach (var bar in Bars)
+			{
+				ItemsControl host = bar.IsStatusBar ? (ItemsControl)new System.Windows.Controls.Primitives.StatusBar() : new Menu();
+				foreach (var link in bar.ItemLinks)
+				{
+					var item = Items.FirstOrDefault(i => i.Name == link.BarItemName);
+					if (item == null)
+						continue;
+					if (item.Parent is ItemsControl old)
+						old.Items.Remove(item);
+					host.Items.Add(item);
+				}
+				switch (bar.DockInfo.ContainerType)
+				{
+					case BarContainerType.Bottom: DockPanel.SetDock(host, Dock.Bottom); break;
+					case BarContainerType.Left: DockPanel.SetDock(host, Dock.Left); break;
+					case BarContainerType.Right: DockPanel.SetDock(host, Dock.Right); break;
+					default: DockPanel.SetDock(host, Dock.Top); break;
+				}
+				panel.Children.Add(host);
+			}
+			if (_child != null)
+			{
+				if (LogicalTreeHelper.GetParent(_child) is Panel p)
+					p.Children.Remove(_child);
+				panel.Children.Add(_child);
+			}
+		}
+
 		public void SaveLayoutToXml(string path) => new XElement("Bars").Save(path);
 		public void RestoreLayoutFromXml(string path) => XElement.Load(path);
 	}

@@ -370,6 +370,9 @@ namespace DevExpress.Xpf.Editors
 		public InvalidValueBehavior InvalidValueBehavior { get; set; }
 		public bool IsPopupOpen { get => IsDropDownOpen; set => IsDropDownOpen = value; }
 		public bool AutoComplete { get; set; }
+		public bool ShowCustomItems { get; set; } = true;
+		public MaskType MaskType { get; set; }
+		public string Mask { get; set; }
 		public bool ImmediatePopup { get; set; }
 
 		public event EditValueChangedEventHandler EditValueChanged { add => AddHandler(EditValueChangedEvent, value); remove => RemoveHandler(EditValueChangedEvent, value); }

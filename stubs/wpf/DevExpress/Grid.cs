@@ -42,6 +42,18 @@ namespace DevExpress.Xpf.Grid
 	public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
 
 	public enum MultiSelectMode { None, Row, Cell, MultipleRow }
+	public enum AutoGenerateColumnsMode { None, AddNew, KeepOld, RemoveOld }
+
+	public class GridColumnDataEventArgs : EventArgs
+	{
+		public GridColumnDataEventArgs(GridColumn column, int listSourceRowIndex, bool isGetData, object value) { Column = column; ListSourceRowIndex = listSourceRowIndex; IsGetData = isGetData; Value = value; }
+		public GridColumn Column { get; }
+		public int ListSourceRowIndex { get; }
+		public bool IsGetData { get; }
+		public bool IsSetData => !IsGetData;
+		public object Value { get; set; }
+	}
+	public delegate void GridColumnDataEventHandler(object sender, GridColumnDataEventArgs e);
 
 	/// <summary>A column: the field it shows, its header and whether it is shown.</summary>
 	public class GridColumn : FrameworkContentElement
@@ -57,6 +69,27 @@ namespace DevExpress.Xpf.Grid
 			set { _fieldName = value; Column.Binding = new Binding(value) { Mode = BindingMode.OneWay }; if (Column.Header == null) Column.Header = value; }
 		}
 		public object Header { get => Column.Header; set => Column.Header = value; }
+
+		DevExpress.Data.UnboundColumnType _unboundType;
+		/// <summary>An unbound column takes each row's value from the grid's CustomUnboundColumnData.</summary>
+		public DevExpress.Data.UnboundColumnType UnboundType
+		{
+			get => _unboundType;
+			set
+			{
+				_unboundType = value;
+				if (value != DevExpress.Data.UnboundColumnType.Bound)
+					Column.Binding = new Binding { Mode = BindingMode.OneWay, Converter = new UnboundValue(this) };
+			}
+		}
+
+		class UnboundValue : IValueConverter
+		{
+			readonly GridColumn col;
+			public UnboundValue(GridColumn c) { col = c; }
+			public object Convert(object row, Type t, object p, CultureInfo c) => col.OwnerControl?.Unbound_Value(col, row);
+			public object ConvertBack(object v, Type t, object p, CultureInfo c) => Binding.DoNothing;
+		}
 		public object HeaderCaption => Column.Header ?? FieldName;
 		public bool Visible { get => Column.Visibility == Visibility.Visible; set => Column.Visibility = value ? Visibility.Visible : Visibility.Collapsed; }
 		public double Width { get => Column.Width.DisplayValue; set => Column.Width = new DataGridLength(value); }
@@ -212,6 +245,22 @@ namespace DevExpress.Xpf.Grid
 		}
 
 		public object SelectedItem { get => Data_Grid.SelectedItem; set => Data_Grid.SelectedItem = value; }
+
+		/// <summary>AddNew and the other modes make a column for each public property of the rows.</summary>
+		public AutoGenerateColumnsMode AutoGenerateColumns
+		{
+			get => Data_Grid.AutoGenerateColumns ? AutoGenerateColumnsMode.AddNew : AutoGenerateColumnsMode.None;
+			set => Data_Grid.AutoGenerateColumns = value != AutoGenerateColumnsMode.None;
+		}
+
+		public event GridColumnDataEventHandler CustomUnboundColumnData;
+
+		internal object Unbound_Value(GridColumn col, object row)
+		{
+			var e = new GridColumnDataEventArgs(col, Source_List.IndexOf(row), true, null);
+			CustomUnboundColumnData?.Invoke(this, e);
+			return e.Value;
+		}
 		public object CurrentItem { get => Data_Grid.CurrentItem; set => Data_Grid.CurrentItem = value; }
 
 		event RowFilterEventHandler _customRowFilter;

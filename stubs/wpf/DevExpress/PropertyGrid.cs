@@ -62,6 +62,8 @@ namespace DevExpress.Xpf.PropertyGrid
 
 		public TextBox SearchControl { get; } = new TextBox();
 		public DescriptionLocation ShowDescriptionIn { get; set; } = DescriptionLocation.Panel;
+		public bool ShowCategories { get; set; } = true;
+		public bool ExpandCategoriesWhenSelectedObjectChanged { get; set; }
 
 		object _selected;
 		/// <summary>The object shown: one row per browsable property, "name: value".</summary>
