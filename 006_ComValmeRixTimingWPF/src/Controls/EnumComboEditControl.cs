@@ -1,0 +1,71 @@
+namespace Com.ValmeRix.Timing.WPF.Controls
+{
+    using System.Collections.Generic;
+    using System.Linq;
+
+    /// <summary>
+    /// A combo edit filled item by item: Clear_Items, then Add (with an optional caption) and Add_None,
+    /// then Finished_Adding shows the list and selects the bound value (or keeps the current choice).
+    /// </summary>
+    public class EnumComboEditControl<TItem> : ComboEditControl<TItem>
+    {
+        readonly List<TItem> mItems = new List<TItem>();
+        readonly List<KeyValuePair<TItem, string>> mCaptions = new List<KeyValuePair<TItem, string>>();
+        bool mHas_None;
+        TItem mNone_Value;
+        string mNone_Caption;
+
+        public void Clear_Items()
+        {
+            mItems.Clear();
+            mCaptions.Clear();
+            mHas_None = false;
+            mNone_Caption = null;
+        }
+
+        public void Add(TItem item)
+        {
+            mItems.Add(item);
+        }
+
+        public void Add(TItem item, string caption)
+        {
+            mItems.Add(item);
+            mCaptions.Add(new KeyValuePair<TItem, string>(item, caption));
+        }
+
+        /// <summary>Offers "none" (shown with the caption) as the first entry; choosing it writes value.</summary>
+        public void Add_None(TItem value, string caption)
+        {
+            mHas_None = true;
+            mNone_Value = value;
+            mNone_Caption = caption;
+        }
+
+        public void Finished_Adding()
+        {
+            object selection = Bound_Member != null ? Bound_Member.Value : (Selection.Has_Selection ? (object)Selection.Item : null);
+            Init(mItems.ToList(), mHas_None, false, selection);
+        }
+
+        public virtual void Bind(object obj, string property)
+        {
+            Bind(obj, property, mItems.ToList(), mHas_None);
+        }
+
+        public override TItem No_Selection_Value => mHas_None ? mNone_Value : base.No_Selection_Value;
+
+        protected override string Caption_For_None(ComboEditCaptionMode mode)
+        {
+            return mNone_Caption ?? base.Caption_For_None(mode);
+        }
+
+        protected override string Caption_Fixed(ComboEditCaptionMode mode, TItem item)
+        {
+            foreach (var c in mCaptions)
+                if (EqualityComparer<TItem>.Default.Equals(c.Key, item) && c.Value != null)
+                    return c.Value;
+            return base.Caption_Fixed(mode, item);
+        }
+    }
+}
