@@ -1,0 +1,43 @@
+namespace Com.ValmeRix.Timing.WPF.Controls
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.Linq;
+    using Com.ValmeRix.Timing.WPF.Misc;
+
+    /// <summary>
+    /// A combo edit of numbers shown with a number format (Format, "G" by default).
+    /// </summary>
+    public class FormattedDoubleComboEditControl : ComboEditControl<double>
+    {
+        public string Format { get; set; } = "G";
+
+        /// <param name="wrap_in_set">Whether a bound value that is not among the items joins the list (in order), so it shows as chosen.</param>
+        public void Bind(object obj, string property, IEnumerable<double> fixed_items, bool wrap_in_set = true)
+        {
+            List<double> items = fixed_items.ToList();
+            if (wrap_in_set)
+            {
+                object current;
+                using (var member = new GenericBinding(obj, property, null))
+                    current = member.Get_With_Catch();
+                if (current != null)
+                {
+                    double value = Convert.ToDouble(current, CultureInfo.InvariantCulture);
+                    if (!items.Contains(value))
+                    {
+                        items.Add(value);
+                        items.Sort();
+                    }
+                }
+            }
+            Bind(obj, property, items, false, false);
+        }
+
+        protected override string Caption_Fixed(ComboEditCaptionMode mode, double item)
+        {
+            return item.ToString(Format, CultureInfo.CurrentCulture);
+        }
+    }
+}
