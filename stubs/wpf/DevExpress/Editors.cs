@@ -142,6 +142,13 @@ namespace DevExpress.Xpf.Editors
 		public event EditValueChangingEventHandler EditValueChanging;
 		public event ValidationEventHandler Validate { add => AddHandler(ValidateEvent, value); remove => RemoveHandler(ValidateEvent, value); }
 		public event CustomDisplayTextEventHandler CustomDisplayText;
+		public event RoutedEventHandler EditorActivated;
+
+		protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
+		{
+			base.OnGotKeyboardFocus(e);
+			EditorActivated?.Invoke(this, new RoutedEventArgs());
+		}
 
 		bool _showing;
 
