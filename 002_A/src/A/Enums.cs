@@ -110,6 +110,7 @@ namespace Com.ValmeRix.Timing.Misc
     ASCIIDump = 4,
     MultiLine = 5,
     CoderCommaSeparatedList = 6,
+    None = 7,
     }
 
   [Serializable]
@@ -120,6 +121,7 @@ namespace Com.ValmeRix.Timing.Misc
     CSV = 1,
     Text = 2,
     HTML = 3,
+    TXT = Text,
     }
 
   [Serializable]

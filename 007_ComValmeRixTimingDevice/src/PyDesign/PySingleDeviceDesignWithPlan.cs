@@ -1,3 +1,6 @@
+using NoteList = A.YYL;
+using SiTable = A.IWL;
+using MemoG = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;

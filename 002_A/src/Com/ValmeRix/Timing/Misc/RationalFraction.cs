@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Misc
     /// <summary>
     /// RationalFraction wraps BigRational - the main difference is XML serialization
     /// </summary>
-    public class RationalFraction : ICloneable, IDotNetCloneable< RationalFraction >, IComparable< RationalFraction >, IComparable, IXmlSerializable
+    public partial class RationalFraction : ICloneable, IDotNetCloneable< RationalFraction >, IComparable< RationalFraction >, IComparable, IXmlSerializable
     {
         /// <summary>
         /// Default number of fraction digits used by the presentation when no length is specified
@@ -1070,7 +1070,7 @@ namespace Com.ValmeRix.Timing.Misc
                 v.FractionWhole = "";
                 // BigInteger.ToByteArray is little-endian two's complement, so reversing it gives
                 // most-significant-first hex; a sign byte may appear as a leading 00.
-                v.FractionRemainder = ByteUtils.ToHexString( remainder.Numerator.ToByteArray().Reverse().ToArray() ) + "/" + ByteUtils.ToHexString( remainder.Denominator.ToByteArray().Reverse().ToArray() );
+                v.FractionRemainder = ByteUtils.ToHexString( Enumerable.Reverse( remainder.Numerator.ToByteArray() ).ToArray() ) + "/" + ByteUtils.ToHexString( Enumerable.Reverse( remainder.Denominator.ToByteArray() ).ToArray() );
                 v.Presentation = v.FractionRemainder;
             }
             else if (r == FractionView.Mixed)
@@ -1267,12 +1267,11 @@ namespace Com.ValmeRix.Timing.Misc
             if (match.Success)
             {
                 // parse and prepare the values
-                string decimalPointString = match.Result( "${1}" );
-                t1 = match.Result( "${2}" );
-                // The first pattern's group 1 holds only the integer, so this re-match on it
-                // normally fails and the integer branch below handles it; group 2 captured into t1
-                // is then what gets checked as a prefix name.
-                match = Regex.Match( decimalPointString, @"^((?<1>-?\d+)\.(?<2>\d+))$" );
+                // The number is the integer (group 1) with the digits after the point (group 2);
+                // group 4 is the optional metric prefix name.
+                string decimalPointString = match.Groups[ 2 ].Length > 0 ? match.Result( "${1}.${2}" ) : match.Result( "${1}" );
+                t1 = match.Result( "${4}" );
+                match = Regex.Match( decimalPointString, @"^((?<1>-?\d+)\.(?<2>\d+))$", RegexOptions.ExplicitCapture );
                 if (match.Success)
                 {
                     BigInteger whole = ( match.Result( "${1}" ) == "" ) ? ( new BigInteger( 0 ) ) : BigInteger.Parse( match.Result( "${1}" ) );
