@@ -175,5 +175,16 @@ namespace Tests
 			Assert.False(map.ContainsKey("ms0_p1"));
 			Assert.Equal(0, data.GetRegisterMap("Si5351").Count);
 		}
+
+		[Fact]
+		public void Device_library_fractions_convert_exactly_to_the_legacy_planners_form()
+		{
+			var third = (LegacyRationalFraction)new Com.ValmeRix.Timing.Misc.RationalFraction(new System.Numerics.BigInteger(100), new System.Numerics.BigInteger(3));
+			Assert.Equal(33UL, third.w);
+			Assert.Equal(1UL, third.n);
+			Assert.Equal(3UL, third.d);
+			Assert.Equal(F(156250000), (LegacyRationalFraction)new Com.ValmeRix.Timing.Misc.RationalFraction(156.25e6));
+			Assert.Null((LegacyRationalFraction)(Com.ValmeRix.Timing.Misc.RationalFraction)null);
+		}
 	}
 }
