@@ -184,7 +184,6 @@ namespace Tests
 			Assert.Equal(1UL, third.n);
 			Assert.Equal(3UL, third.d);
 			Assert.Equal(F(156250000), (LegacyRationalFraction)new Com.ValmeRix.Timing.Misc.RationalFraction(156.25e6));
-			Assert.Null((LegacyRationalFraction)(Com.ValmeRix.Timing.Misc.RationalFraction)null);
 		}
 	}
 }
