@@ -1,0 +1,392 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Com.ValmeRix.Timing.Misc;
+using System.Reflection;
+
+namespace A
+{
+	/// <summary>
+	/// TextFunctions under the short name and member names that the base library's files call.
+	/// </summary>
+	public static class GZ
+	{
+		public static string J(string format, params object[] args) { return TextFunctions.Format(format, args); }
+		public static string MX(double amount, string unit, bool showAmount) { return TextFunctions.Pluralize(amount, unit, showAmount); }
+		public static string MX(double amount, string unit) { return TextFunctions.Pluralize(amount, unit); }
+		public static void HX(ref string text, string pattern, string replacement) { TextFunctions.RegexReplace(ref text, pattern, replacement); }
+		public static string I(string text, int count) { return TextFunctions.Repeat(text, count); }
+		public static string GM(long bytes, int decimals) { return TextFunctions.FormatBytes(bytes, decimals); }
+		public static char AX(string hex) { return TextFunctions.HexToChar(hex); }
+	}
+
+	/// <summary>
+	/// Equality helper: the same object is equal, a null or an object of another type is not,
+	/// else same decides.
+	/// </summary>
+	public static class KM
+	{
+		public static bool Q<T>(T self, object other, Func<T, T, bool> same) where T : class
+		{
+			if (ReferenceEquals(self, other))
+				return true;
+			if (other == null || other.GetType() != self.GetType())
+				return false;
+			return same(self, (T)other);
+		}
+	}
+}
+
+namespace A
+{
+	/// <summary>RandomEx under the name TextFunctions uses for its generator.</summary>
+	public class IH : RandomEx
+	{
+	}
+}
+
+namespace A
+{
+	/// <summary>BasicTypeEx under the short names its callers use.</summary>
+	public static partial class OA
+	{
+		public static string U(params byte[] bytes) { return BasicTypeEx.ToHexString(bytes); }
+		public static string U(HexFormat format, params byte[] bytes) { return BasicTypeEx.ToHexString(format, bytes); }
+		public static ulong PM(byte[] data, int end, int start) { return BasicTypeEx.ReadBits(data, end, start); }
+		public static void IM(byte[] data, int end, int start, ulong value) { BasicTypeEx.WriteField(data, end, start, value); }
+		public static byte[] TM(string hex, bool returnEmptyOnEmptyValue, bool tagReturnOnAnyError) { return BasicTypeEx.HexStringToBytes(hex, returnEmptyOnEmptyValue, tagReturnOnAnyError); }
+		public static ulong MX(params byte[] bytes) { return BasicTypeEx.ToUInt64(bytes); }
+		public static ulong W(int bits) { return BasicTypeEx.MaxUnsigned(bits); }
+		public static string U(params byte?[] bytes) { return BasicTypeEx.ToHexString(bytes); }
+		public static long XX(string number) { return (long)BasicTypeEx.ParseUInt64(number); }
+	}
+
+	/// <summary>CsvWriter.PackLine under the name TextFunctions calls.</summary>
+	public static class AI
+	{
+		public static string Q(char separator, IList values) { return CsvWriter.PackLine(separator, values); }
+	}
+
+	/// <summary>CsvReader.ParseLine under the name its callers use.</summary>
+	public static class EI
+	{
+		public static string[] L(char separator, string line) { return CsvReader.ParseLine(separator, line); }
+	}
+
+	/// <summary>
+	/// A StringList under the short names of the base library: K joins, JX adds a formatted line.
+	/// </summary>
+	public class UZ : Com.ValmeRix.Timing.Misc.StringList
+	{
+		public UZ() { }
+		public UZ(IEnumerable<string> items) : base(items) { }
+		public UZ(IEnumerable<object> items) : base(System.Linq.Enumerable.Select(items, o => o == null ? "" : o.ToString())) { }
+
+		public string K(string separator) { return Join(separator); }
+
+		/// <summary>Joins with separator, but with finalSeparator before the last item.</summary>
+		public string K(string separator, string finalSeparator)
+		{
+			if (Count < 2)
+				return Join(separator);
+			return string.Join(separator, GetRange(0, Count - 1)) + finalSeparator + this[Count - 1];
+		}
+
+		public void JX(string format, params object[] args) { AddFormat(format, args); }
+		public void Add(params string[] items) { AddRange(items); }
+		public void J(string format, params object[] args) { AddFormat(format, args); }
+		public int Length { get { return Count; } }
+	}
+
+	/// <summary>Enumerable helpers under their short names.</summary>
+	public static class YV
+	{
+		public static string J(IEnumerable items, string separator)
+		{
+			return string.Join(separator, System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<object>(items), o => o == null ? "" : o.ToString()));
+		}
+
+		public static IList O(IEnumerable items) { return items as IList ?? new ArrayList(System.Linq.Enumerable.ToList(System.Linq.Enumerable.Cast<object>(items))); }
+
+		public static IEnumerable<T> XX<T, TKey>(IEnumerable<T> items, Func<T, TKey> key) { return System.Linq.Enumerable.OrderBy(items, key); }
+
+		/// <summary>Index of the first item that matches, or -1.</summary>
+		public static int E<T>(IEnumerable<T> items, Func<T, bool> match)
+		{
+			int i = 0;
+			foreach (T item in items)
+			{
+				if (match(item))
+					return i;
+				i++;
+			}
+			return -1;
+		}
+
+		public static int U<T>(T[] items, T item) { return Array.IndexOf(items, item); }
+
+		/// <summary>True for the primitive number, bool and char types and decimal.</summary>
+		public static bool K(Type type) { return type.IsPrimitive || type == typeof(decimal); }
+	}
+
+	/// <summary>Items as strings.</summary>
+	public static class EE
+	{
+		public static string[] E(IEnumerable items)
+		{
+			return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<object>(items), o => o == null ? null : o.ToString()));
+		}
+
+		public static string[] E(params object[] items) { return E((IEnumerable)items); }
+	}
+
+	public static partial class QB
+	{
+		/// <summary>Rounds to the given number of decimal places.</summary>
+		public static double CH(double value, int digits) { return Math.Round(value, digits); }
+		public static double CH(double value) { return Math.Round(value); }
+	}
+}
+
+namespace A
+{
+	/// <summary>QueryUri.ParseQuery under the name TextFunctions' QueryString calls.</summary>
+	public static class LA
+	{
+		public static Hashtable F(string query, bool lowerCaseKeys, bool extractFromUrl) { return QueryUri.ParseQuery(query, lowerCaseKeys, extractFromUrl); }
+	}
+}
+
+namespace A
+{
+	/// <summary>
+	/// Finds a bit of a little-endian buffer: E is the byte index and H the bit within that byte.
+	/// </summary>
+	public class TA
+	{
+		public readonly int E;
+		public readonly int H;
+
+		public TA(int length, int bitoffset)
+		{
+			if (bitoffset < 0 || bitoffset / 8 >= length)
+				throw new ArgumentOutOfRangeException("bitoffset", bitoffset, "bit offset outside the buffer");
+			E = bitoffset / 8;
+			H = bitoffset % 8;
+		}
+	}
+
+	public static partial class QB
+	{
+		public static void TA(string text, string path) { System.IO.File.WriteAllText(path, text); }
+		public static T XH<T>(bool ignoreCase, string text) where T : struct { return Util.Parse<T>(ignoreCase, text); }
+		public static string YX(Exception ex) { return Com.ValmeRix.Timing.Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
+	}
+
+	public static partial class OA
+	{
+		public static byte[] LX(ushort value) { return BasicTypeEx.UInt16ToBytes(value); }
+	}
+
+	/// <summary>File helpers of Binary_File.</summary>
+	public static class FileX
+	{
+		public static void Delete_File(string path, bool quiet) { DT.J(path, quiet); }
+	}
+
+	/// <summary>Parsing helpers of Binary_File.</summary>
+	public static class Util
+	{
+		/// <summary>The enum member named text; ignoreCase false matches the letter case too.</summary>
+		public static T Parse<T>(bool ignoreCase, string text) where T : struct
+		{
+			return (T)Enum.Parse(typeof(T), text, ignoreCase);
+		}
+	}
+}
+
+namespace A
+{
+	/// <summary>A register address and its byte under the name Binary_File uses.</summary>
+	public class Addr_Data : RegisterData
+	{
+		public Addr_Data() { }
+		public Addr_Data(uint address, byte value) : base(address, value) { }
+	}
+}
+
+namespace A
+{
+	/// <summary>ProcessResult under the short names: Q the process, U its output lines, L its error lines.</summary>
+	public class AP : Free.Misc.ProcessResult
+	{
+		public AP(Free.Misc.ProcessResult result) : base(result.Process, result.StandardOutput, result.StandardError) { }
+		public System.Diagnostics.Process Q { get { return Process; } }
+		public List<string> U { get { return StandardOutput; } }
+		public List<string> L { get { return StandardError; } }
+	}
+
+	/// <summary>ProcessRunner under its short name.</summary>
+	public static class MP
+	{
+		public static AP H(System.Diagnostics.ProcessStartInfo startInfo, Free.Misc.GML outputCallback) { return new AP(Free.Misc.ProcessRunner.Run(startInfo, outputCallback)); }
+	}
+
+	public static partial class QB
+	{
+		/// <summary>The arguments as one command line, each quoted where it holds a space or a quote.</summary>
+		public static string MX(string[] arguments)
+		{
+			return string.Join(" ", System.Linq.Enumerable.Select(arguments, a =>
+				a.Length > 0 && a.IndexOfAny(new[] { ' ', '\t', '"' }) < 0 ? a : "\"" + a.Replace("\"", "\\\"") + "\""));
+		}
+
+		/// <summary>Queues the work on the thread pool.</summary>
+		public static void EE(Action work) { System.Threading.ThreadPool.QueueUserWorkItem(_ => work()); }
+	}
+}
+
+namespace A
+{
+	/// <summary>EncryptedStream under the short names Serialization_Helper uses: T opens for writing, J for reading, U is the data stream, O closes.</summary>
+	public class JL : EncryptedStream
+	{
+		public JL(Stream_Mode mode, string password, string path, bool compress) : base(mode, password, path, compress) { }
+		public JL(Stream_Mode mode, string password, System.IO.Stream stream, bool compress) : base(mode, password, stream, compress) { }
+
+		public static JL T(string password, string path, bool compress) { return new JL(Stream_Mode.Write, password, path, compress); }
+		public static JL T(string password, System.IO.Stream stream, bool compress) { return new JL(Stream_Mode.Write, password, stream, compress); }
+		public static JL J(string password, string path, bool compress) { return new JL(Stream_Mode.Read, password, path, compress); }
+		public static JL J(string password, System.IO.Stream stream, bool compress) { return new JL(Stream_Mode.Read, password, stream, compress); }
+
+		public System.IO.Stream U { get { return Data_Stream; } }
+		public void O() { Close(); }
+	}
+
+	/// <summary>A stopwatch, started on creation when asked.</summary>
+	public class AZ : System.Diagnostics.Stopwatch
+	{
+		public AZ(bool start)
+		{
+			if (start)
+				Start();
+		}
+	}
+
+	/// <summary>A string writer that reports the given encoding, so that XML written to it declares that encoding.</summary>
+	public class TT : System.IO.StringWriter
+	{
+		readonly System.Text.Encoding encoding;
+		public TT(System.Text.Encoding encoding) { this.encoding = encoding; }
+		public override System.Text.Encoding Encoding { get { return encoding; } }
+	}
+
+	/// <summary>Text to UTF-8 bytes (E) and back (K).</summary>
+	public static class YK
+	{
+		public static byte[] E(string text) { return System.Text.Encoding.UTF8.GetBytes(text); }
+		public static string K(byte[] bytes) { return System.Text.Encoding.UTF8.GetString(bytes); }
+	}
+}
+
+namespace A
+{
+	/// <summary>TextFunctions under the second set of short names the parts call.</summary>
+	public static class HYL
+	{
+		public static string GZ(string format, params object[] args) { return TextFunctions.Format(format, args); }
+		public static string BZ(string format, params object[] args) { return TextFunctions.Format(format, args); }
+		public static void EZ(ref string text, string pattern, string replacement) { TextFunctions.RegexReplace(ref text, pattern, replacement); }
+		public static string JZ(double amount, string unit, bool showAmount) { return TextFunctions.Pluralize(amount, unit, showAmount); }
+		public static string BF(long bytes, int decimals) { return TextFunctions.FormatBytes(bytes, decimals); }
+		public static string IZ(string text, int count) { return TextFunctions.Repeat(text, count); }
+		public static string PA(string text, int width) { return TextFunctions.WrapText(text, width); }
+		public static char QA(string hex) { return TextFunctions.HexToChar(hex); }
+		public static string QZ(object value, string indent) { return TextFunctions.Indent(value, indent); }
+	}
+
+	/// <summary>A message with its log level.</summary>
+	public class AH : EventArgs
+	{
+		public string Message;
+		public Com.ValmeRix.Timing.Logging.LogLevel Level;
+		public override string ToString() { return Message; }
+	}
+
+	/// <summary>Names the item and the property of it that changed.</summary>
+	public class CL : EventArgs
+	{
+		public readonly object Item;
+		public readonly string Property_Name;
+		public CL(object item, string propertyName)
+		{
+			Item = item;
+			Property_Name = propertyName;
+		}
+	}
+
+	/// <summary>Arguments of a Custom_Event_Handler.</summary>
+	public class TE : EventArgs
+	{
+	}
+
+	/// <summary>SerializableDictionary under its short name.</summary>
+	[Serializable]
+	public class FO<TKey, TValue> : SerializableDictionary<TKey, TValue>
+	{
+	}
+}
+
+namespace A
+{
+	/// <summary>ZG's reflection helpers under the short names their callers use.</summary>
+	public static partial class ZG
+	{
+		public static object LX(object obj, string name) { return GetMemberValue(obj, name); }
+		public static bool KX(Type type, Type attribute) { return IsDefinedAttribute(type, attribute); }
+		public static MemberInfo XX(object obj, string name) { return GetMember(obj, name); }
+	}
+
+	public static partial class QB
+	{
+		/// <summary>True when a value of type can be used as a target.</summary>
+		public static bool KA(Type type, Type target) { return type != null && target.IsAssignableFrom(type); }
+
+		/// <summary>True for the number types.</summary>
+		public static bool EA(Type type)
+		{
+			type = Nullable.GetUnderlyingType(type) ?? type;
+			switch (Type.GetTypeCode(type))
+			{
+				case TypeCode.Byte: case TypeCode.SByte: case TypeCode.Int16: case TypeCode.UInt16:
+				case TypeCode.Int32: case TypeCode.UInt32: case TypeCode.Int64: case TypeCode.UInt64:
+				case TypeCode.Single: case TypeCode.Double: case TypeCode.Decimal:
+					return true;
+				default:
+					return false;
+			}
+		}
+	}
+
+	/// <summary>Value conversion.</summary>
+	public static class BU
+	{
+		/// <summary>value converted to type (enums from their name or number, nullables to their underlying type).</summary>
+		public static object Q(object value, Type type)
+		{
+			if (value == null || type.IsInstanceOfType(value))
+				return value;
+			Type target = Nullable.GetUnderlyingType(type) ?? type;
+			if (target.IsEnum)
+				return value is string ? Enum.Parse(target, (string)value) : Enum.ToObject(target, value);
+			return Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
+		}
+	}
+
+	/// <summary>Serialization_Helper under its short name; SZ is its XmlSerializer.</summary>
+	public class UYL<T> : Serialization_Helper<T>
+	{
+		public UYL(bool Auto_Serialize_Exported_Types) : base(Auto_Serialize_Exported_Types) { }
+		public System.Xml.Serialization.XmlSerializer SZ { get { return XmlSerializer; } }
+	}
+}
