@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
     /// Base of the console tools: FA holds the parsed options, WL writes a line, Die ends the tool
     /// with a message by throwing Die_Exception, and Execute does the tool's work.
     /// </summary>
-    public abstract class CBProConsoleProgram<TOpt> : A.CommandLineProgram<TOpt>
+    public abstract class CBProConsoleProgram<TOpt> : CommandLineProgram<TOpt>
         where TOpt : CommandLineProgramOptions, new()
     {
         protected CBProConsoleProgram()
@@ -35,12 +35,17 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
             this.Out.WriteLine(args == null || args.Length == 0 ? fmt : string.Format(fmt, args));
         }
 
-        public void Die(string fmt, params object[] args)
+        public override void Die(string fmt, params object[] args)
         {
             throw new Die_Exception(args == null || args.Length == 0 ? fmt : string.Format(fmt, args));
         }
 
-        public virtual void Execute()
+        public override void Die()
+        {
+            Environment.Exit(this.Exit_Code);
+        }
+
+        public override void Execute()
         {
         }
 
@@ -53,7 +58,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
             TProgram program = new TProgram();
             try
             {
-                program.Execute(args);
+                program.Run(args);
             }
             catch (Exception xc)
             {
@@ -73,45 +78,28 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
             this.Exit_Code = 1;
         }
 
-        public override void Run()
+        public override void Opt_Parser_Error(Exception ex)
         {
-            try
-            {
-                this.Execute();
-            }
-            catch (Exception xc)
-            {
-                this.Report(xc);
-            }
-        }
-
-        public override void OnParseError(Exception exception)
-        {
-            this.Err.WriteLine(exception.Message);
+            this.Err.WriteLine(ex.Message);
             this.Exit_Code = 1;
         }
 
-        public override void ShowErrors()
+        public override void Usage_Error()
         {
-            foreach (string error in this.Errors)
+            foreach (string error in this.Required)
                 this.Err.WriteLine(error);
             this.Err.WriteLine("Use --help for usage.");
             this.Exit_Code = 1;
         }
 
-        public override void ShowHelp()
+        public override void Usage()
         {
-            this.Out.WriteLine(this.BuildHelp().ToString());
+            this.Out.WriteLine(this.Get_Option_Formatter().Gen_Usage_String(UsageFormat.Plain_Text, null, true, ""));
         }
 
-        public override void ShowVersion()
+        public override void Version()
         {
-            this.WL("{0} {1}", this.ProgramName, this.GetType().Assembly.GetName().Version);
-        }
-
-        public override void Terminate()
-        {
-            Environment.Exit(this.Exit_Code);
+            this.WL("{0} {1}", this.Program_Name, this.GetType().Assembly.GetName().Version);
         }
 
         public override void WriteLine(string format, params object[] args)

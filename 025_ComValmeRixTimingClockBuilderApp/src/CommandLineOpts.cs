@@ -12,13 +12,11 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
     }
 
     /// <summary>
-    /// The help text of an option.
+    /// The help text of an option: the parser's option description.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Field)]
-    public class ArgumentDocumentationAttribute : Attribute
+    public class ArgumentDocumentationAttribute : A.CP
     {
-        public readonly string Text;
-        public ArgumentDocumentationAttribute(string text) { Text = text; }
+        public ArgumentDocumentationAttribute(string text) : base(text) { }
     }
 
     /// <summary>

@@ -52,9 +52,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools
             return "The part family, by its CLI_Arg in the table below.";
         }
 
-        public override void ShowHelp()
+        public override void Usage()
         {
-            base.ShowHelp();
+            base.Usage();
             this.Add_Field_Programmer_Section(new Usage(this.Out));
         }
 
