@@ -1,0 +1,75 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using Com.ValmeRix.Timing.Device.OPN;
+using Com.ValmeRix.Timing.Device.OPNServiceAndReport.StandIn;
+using ESX.OPN;
+using Xunit;
+
+namespace Tests
+{
+    // The Timing Lab API (027) and the OPN and report client (031).
+    public class LabTests
+    {
+        static int Free_Port()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        // OPN: the client reaches the service named by the endpoint setting; a login is answered,
+        // an OPN is reserved, its file uploaded and the order taken.
+        [Fact]
+        public void Opn_order_goes_through_the_service_the_endpoint_setting_names()
+        {
+            string url = "http://localhost:" + Free_Port() + "/HI5";
+            HI5StandInService service;
+            ServiceHost host = HI5StandInService.Start(new Uri(url), out service);
+            string saved = OPNService.Endpoint_Override;
+            try
+            {
+                OPNService.Endpoint_Override = url;
+                OPNService opn = new OPNService(ServerType.Production);
+
+                AccountInfoResponse account = opn.GetAccountInfoAsync(new AccountInfoRequest { User_Login = "ann@example.com", User_Password = "pw" }).Result;
+                Assert.Equal(LoginResultCode.Valid, account.Login_Result);
+                Assert.Equal(LoginResultCode.UnknownEmail, opn.GetAccountInfoAsync(new AccountInfoRequest { User_Login = "ann", User_Password = "pw" }).Result.Login_Result);
+
+                string id = opn.ReserveOPNIDAsync(new ReserveOPNIDRequest { User_Login = "ann@example.com", User_Password = "pw", Device_Grade = "A" }).Result;
+                opn.UploadFileAsync(new UploadFileRequest { User_Login = "ann@example.com", User_Password = "pw", OPN = id, OPN_Revision = 1, File_Type = FileID.PTE, File_Contents = new byte[] { 1, 2, 3 } }).Wait();
+                opn.SubmitOPNOrderAsync(new SubmitOPNRequest { User_Login = "ann@example.com", User_Password = "pw", OPN = id, OPN_Revision = 1 }).Wait();
+                Assert.Equal(id, Assert.Single(service.Orders).OPN);
+
+                // An order whose files never came is refused, and the refusal reaches the caller.
+                Assert.ThrowsAny<Exception>(() => opn.SubmitOPNOrderAsync(new SubmitOPNRequest { User_Login = "ann@example.com", User_Password = "pw", OPN = id, OPN_Revision = 2 }).Wait());
+                Assert.Single(service.Orders);
+            }
+            finally
+            {
+                OPNService.Endpoint_Override = saved;
+                host.Close();
+            }
+        }
+
+        // OPN: a call to a service that does not answer fails to the caller.
+        [Fact]
+        public void Opn_call_to_a_service_that_is_not_there_fails()
+        {
+            string saved = OPNService.Endpoint_Override;
+            try
+            {
+                OPNService.Endpoint_Override = "http://localhost:" + Free_Port() + "/HI5";
+                AggregateException failure = Assert.Throws<AggregateException>(() => new OPNService(ServerType.Production).GetAccountInfoAsync(new AccountInfoRequest { User_Login = "ann@example.com", User_Password = "pw" }).Wait());
+                Assert.IsAssignableFrom<CommunicationException>(failure.GetBaseException());
+            }
+            finally
+            {
+                OPNService.Endpoint_Override = saved;
+            }
+        }
+    }
+}
