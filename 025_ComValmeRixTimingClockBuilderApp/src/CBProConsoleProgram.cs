@@ -78,6 +78,20 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
             this.Exit_Code = 1;
         }
 
+        /// <summary>
+        /// An option with an ArgumentPlaceHolder shows that name for its value in the help.
+        /// </summary>
+        public override void ConfigureParser(A.QW parser)
+        {
+            base.ConfigureParser(parser);
+            foreach (A.EW option in parser.MX())
+            {
+                ArgumentPlaceHolderAttribute place_holder = (ArgumentPlaceHolderAttribute)Attribute.GetCustomAttribute(option.Member, typeof(ArgumentPlaceHolderAttribute), true);
+                if (place_holder != null)
+                    option.AX = place_holder.Name;
+            }
+        }
+
         public override void Opt_Parser_Error(Exception ex)
         {
             this.Err.WriteLine(ex.Message);
