@@ -15,6 +15,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Critical,
         Help,
         Info,
-        Warning
+        Warning,
+        WARNING = Warning
     }
 }

@@ -57,12 +57,14 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 
 		public enum MessageButtons
 		{
-			OK, Custom1Cancel, Custom1And2Cancel, OKCancel, OKCustom1, OKCustom1And2, AbortRetryIgnore, YesNoCancel, YesNo, RetryCancel, SaveDontSaveCancel
+			OK, Custom1Cancel, Custom1And2Cancel, OKCancel, OKCustom1, OKCustom1And2, AbortRetryIgnore, YesNoCancel, YesNo, RetryCancel, SaveDontSaveCancel,
+			YES_NO = YesNo
 		}
 
 		public enum ResultID
 		{
-			Cancel, OK, Abort, Retry, Ignore, Yes, No, Save, DontSave, Custom1, Custom2
+			Cancel, OK, Abort, Retry, Ignore, Yes, No, Save, DontSave, Custom1, Custom2,
+			NONE = -1, YES = Yes, NO = No
 		}
 
 		//-------------

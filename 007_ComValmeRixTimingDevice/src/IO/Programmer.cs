@@ -1031,7 +1031,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Si55x,
         W,
         _538x,
-        _8X
+        _8X,
+        NONE = None,
+        SI538X = Si538x
 
     };
 
