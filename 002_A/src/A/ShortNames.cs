@@ -355,6 +355,8 @@ namespace A
 		public static bool KX(Type type, Type attribute) { return IsDefinedAttribute(type, attribute); }
 		public static MemberInfo XX(object obj, string name) { return GetMember(obj, name); }
 		public static T QX<T>(object obj) where T : Attribute { return GetTypeAttribute<T>(obj); }
+		public static IEnumerable<MemberInfo> Q(object obj, Type assignableTypeFilter) { return GetMembersInfo(obj, assignableTypeFilter); }
+		public static object RX(Delegate source) { return GetMemberClosureCurrentObj(source); }
 	}
 
 	public static partial class QB
