@@ -107,3 +107,14 @@ namespace A
 		}
 	}
 }
+
+namespace A
+{
+	/// <summary>
+	/// [VT] marks a type as exported, as [VM] does (the short name VT is also the array helpers'
+	/// class, so the attribute goes by its full name).
+	/// </summary>
+	public class VTAttribute : VM
+	{
+	}
+}
