@@ -135,7 +135,10 @@ public enum ClockConfigMode
   UserFrequency,
   VCO,
   ZDB,
-  ZeroDelay
+  ZeroDelay,
+  // The names the clock-mode checks use (ClockMode).
+  PRI_ALT,
+  Source
 
 }
 

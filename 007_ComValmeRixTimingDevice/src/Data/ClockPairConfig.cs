@@ -1,3 +1,4 @@
+using ClockMode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode;
 using System;
 using System.Collections.Generic;
 using System.Linq;
