@@ -142,6 +142,13 @@ namespace DevExpress.Xpf.Editors
 		public event EditValueChangingEventHandler EditValueChanging;
 		public event ValidationEventHandler Validate { add => AddHandler(ValidateEvent, value); remove => RemoveHandler(ValidateEvent, value); }
 		public event CustomDisplayTextEventHandler CustomDisplayText;
+		public event RoutedEventHandler EditorActivated;
+
+		protected override void OnGotKeyboardFocus(KeyboardFocusChangedEventArgs e)
+		{
+			base.OnGotKeyboardFocus(e);
+			EditorActivated?.Invoke(this, new RoutedEventArgs());
+		}
 
 		bool _showing;
 
@@ -370,6 +377,9 @@ namespace DevExpress.Xpf.Editors
 		public InvalidValueBehavior InvalidValueBehavior { get; set; }
 		public bool IsPopupOpen { get => IsDropDownOpen; set => IsDropDownOpen = value; }
 		public bool AutoComplete { get; set; }
+		public bool ShowCustomItems { get; set; } = true;
+		public MaskType MaskType { get; set; }
+		public string Mask { get; set; }
 		public bool ImmediatePopup { get; set; }
 
 		public event EditValueChangedEventHandler EditValueChanged { add => AddHandler(EditValueChangedEvent, value); remove => RemoveHandler(EditValueChangedEvent, value); }

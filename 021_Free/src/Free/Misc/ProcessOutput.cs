@@ -23,3 +23,154 @@ namespace Free.Misc
 		CategorisedValue,
 	}
 }
+
+namespace Free.Misc
+{
+	/// <summary>Whether a selection may take an item more than once: WZ without repetition, ZZ with.</summary>
+	public enum VUL
+	{
+		WZ,
+		ZZ,
+	}
+
+	/// <summary>
+	/// A collection of selections (combinations, permutations): GZ how many there are, BZ the kind,
+	/// RZ the number of items chosen from, YZ the number chosen.
+	/// </summary>
+	public interface WPL<T> : System.Collections.Generic.IEnumerable<System.Collections.Generic.IList<T>>
+	{
+		long GZ { get; }
+		VUL BZ { get; }
+		int RZ { get; }
+		int YZ { get; }
+	}
+}
+
+namespace Free.Misc
+{
+	/// <summary>The arguments known to a command line and their values.</summary>
+	public interface IArgument
+	{
+		ArgumentDefinition[] GetArguments();
+		ArgumentValue this[ArgumentDefinition arg] { get; set; }
+	}
+
+	/// <summary>Finds an argument's definition by its short or long name.</summary>
+	public interface LUL
+	{
+		ArgumentDefinition getArgumentDefinition(char arg, bool match_case);
+		ArgumentDefinition getArgumentDefinition(string arg, bool match_case);
+	}
+
+	/// <summary>The base of a program's usage text (Usage builds its items itself).</summary>
+	public class UsageBuilder
+	{
+	}
+}
+
+namespace Free.Misc
+{
+	/// <summary>
+	/// The console screen buffer's state as GetConsoleScreenBufferInfo fills it (Win32 layout):
+	/// the buffer size, the cursor position ZZ, the text attributes, the window and its largest size.
+	/// </summary>
+	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
+	public struct MUL
+	{
+		public Coord Size;
+		public Coord ZZ;
+		public short Attributes;
+		public short Window_Left;
+		public short Window_Top;
+		public short Window_Right;
+		public short Window_Bottom;
+		public Coord Maximum_Window_Size;
+	}
+}
+
+namespace A
+{
+	/// <summary>
+	/// Listens to an event of a source without keeping the handler's object alive: LZ attaches BZ
+	/// to the source, OZ detaches it. Once the handler's object is collected, or on Dispose, the
+	/// listener detaches itself.
+	/// </summary>
+	public abstract class HCL<TSource, TArgs> : System.IDisposable where TSource : class where TArgs : System.EventArgs
+	{
+		TSource source;
+		readonly System.WeakReference handler_target;
+		readonly System.Reflection.MethodInfo handler_method;
+		readonly System.EventHandler<TArgs> static_handler;
+
+		protected HCL(TSource target, System.EventHandler<TArgs> handler)
+		{
+			source = target;
+			if (handler.Target == null)
+				static_handler = handler;
+			else
+			{
+				handler_target = new System.WeakReference(handler.Target);
+				handler_method = handler.Method;
+			}
+			LZ(target);
+		}
+
+		protected abstract void LZ(TSource target);
+		protected abstract void OZ(TSource target);
+
+		protected void BZ(object sender, TArgs e)
+		{
+			if (static_handler != null)
+			{
+				static_handler(sender, e);
+				return;
+			}
+			object target = handler_target.Target;
+			if (target == null)
+				Dispose();
+			else
+				handler_method.Invoke(target, new object[] { sender, e });
+		}
+
+		public void Dispose()
+		{
+			if (source != null)
+			{
+				OZ(source);
+				source = null;
+			}
+		}
+	}
+}
+
+namespace A
+{
+	/// <summary>A generated invoker of one method signature (DynamicInvoker emits its classes).</summary>
+	public interface WCL
+	{
+		object Invoke(object target, object[] args, System.Reflection.MethodInfo method);
+	}
+}
+
+namespace A
+{
+	/// <summary>TridiagonalMatrix under its short names: WZ lower, ZZ main and AZ upper diagonal; OZ solves, LZ formats.</summary>
+	public class QCL : TridiagonalMatrix
+	{
+		public QCL(int size) : base(size) { }
+		public double[] WZ { get { return Lower; } }
+		public double[] ZZ { get { return Diagonal; } }
+		public double[] AZ { get { return Upper; } }
+		public double[] OZ(System.Collections.Generic.IList<double> rightSide) { return Solve(rightSide); }
+		public string LZ() { return Format(); }
+	}
+
+	/// <summary>
+	/// The stylesheet resources of the XML converters; the resource is missing, so it stands as a
+	/// blank placeholder.
+	/// </summary>
+	public static class RML
+	{
+		public static readonly string Markdown = "";
+	}
+}
