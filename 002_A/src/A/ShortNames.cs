@@ -465,3 +465,14 @@ namespace A
 	{
 	}
 }
+
+namespace Com.ValmeRix.Timing.Misc
+{
+	/// <summary>The extension forms of the hex text and list message helpers that the USB layer calls.</summary>
+	public static class ShortNameExtensions
+	{
+		public static string U(this byte[] bytes) { return A.BasicTypeEx.ToHexString(bytes); }
+		public static string U(this byte[] bytes, HexFormat format, int count) { return A.BasicTypeEx.ToHexString(format, count, bytes); }
+		public static void AddObj(this PelsaRel<string> list, string format, object arg) { list.Add(string.Format(format, arg)); }
+	}
+}

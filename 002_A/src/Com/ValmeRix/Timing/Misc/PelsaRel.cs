@@ -48,6 +48,11 @@ namespace Com.ValmeRix.Timing.Misc {
             }
         }
 
+        /// <summary>The items as text, comma separated.</summary>
+        public string F() {
+            return string.Join(", ", this);
+        }
+
         object ICloneable.Clone() {
             return P();
         }
