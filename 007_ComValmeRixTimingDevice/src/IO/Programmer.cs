@@ -1018,14 +1018,14 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         PTP_MODULE = PTPModule,
         SI533X = Si533x,
         SI535X = Si535x,
-        SI538x,
+        SI538x = Si538x_4x,
         SI55xx = Si55xx,
         Sage,
         Si5121,
         Si5332_Networking_Class,
         Si5350,
         Si535x_536x_537x_Fixed_Freq_OPN,
-        Si538x,
+        Si538x = Si538x_4x,
         Si538x_GEN_9,
         Si549,
         Si55x,
@@ -1033,7 +1033,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         _538x,
         _8X,
         NONE = None,
-        SI538X = Si538x
+        SI538X = Si538x_4x
 
     };
 
