@@ -261,7 +261,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
         public static Window Last_Active_Window;
         static public void Init_Updater()
         {
-            const string url = "http://builder.valmerix.com/dist/updater/cbpro/data.xml";
+            string url = Properties.Settings.Default.Updater_Data_File_Url;
 
             var sui_op = new SoftwareUpdater.Options()
             {
@@ -370,6 +370,10 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
 
         private static ClockBuilderAppLauncher _launcher;
         internal static readonly EZLock<WindowAction> _wa_lock = new EZLock<WindowAction>();
+        /// <summary>
+        /// The open wizards register here, so that an app-wide action asks them first.
+        /// </summary>
+        internal static EZLock<WindowAction> AZ { get { return _wa_lock; } }
 
         /// <summary>
         /// Runs before any member of MyApp is first used, so the library bootstraps and the
@@ -446,8 +450,10 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
     /// Engine for one app process. Several instances may run at once, and it registers itself as
     /// the global SiApp engine.
     /// </summary>
-    public class MyAppEngine : SiAppEngineWithPrefsAndOpts<MainPrefs, MyOpts>
+    public class MyAppEngine : SiAppEngineWithPrefsAndOpts<MainPrefs, MyOpts>, VersionedAppEngine
     {
+        Version VersionedAppEngine.Version { get { return typeof(MyAppEngine).Assembly.GetName().Version; } }
+
         public MyAppEngine()
             : base()
         {
