@@ -4,7 +4,7 @@ namespace A
 	/// The design objects' name for a change source that forwards its changes to the collection
 	/// holding it (ICollectionNotifier, which NotifyPropertyChanged implements).
 	/// </summary>
-	public interface YLL : ICollectionNotifier
+	public interface YLL : ICollectionNotifier, UAL
 	{
 	}
 

@@ -204,6 +204,11 @@ namespace Com.ValmeRix.Timing.Device.Data
             }
         }
 
+        IClockPairConfig    IDesignClockOutputConfig.Pair
+        {
+            get {return Get_Pair_Config();}
+        }
+
         IClockPairConfig    IDesignClockOutputConfig.JESD204
         {
             get {return Get_JESD204_Config();}

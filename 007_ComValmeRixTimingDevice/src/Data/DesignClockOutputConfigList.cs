@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 		}
 
 		#region Validate Members
-		public ValidationResult Validate()
+		public MessageList Validate()
 		{
 			return this.Validate(((ISingleDeviceDesign)this.Design).Part.Freq_Out_Ranges.Min, ((ISingleDeviceDesign)this.Design).Part.Freq_Out_Ranges.Max);
 		}

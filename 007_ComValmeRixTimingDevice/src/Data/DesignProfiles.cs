@@ -1,3 +1,4 @@
+using Com.ValmeRix.Timing.Device.Misc;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,3 +1,4 @@
+using A;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Logging;
 using Com.ValmeRix.Timing.USBXp;

@@ -25,6 +25,14 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 
         public abstract string ToString(ProtectedContent include_protected);
 
+        /// <summary>
+        /// A brief description of the grade of solution found; plans without grades give none.
+        /// </summary>
+        public virtual string ToGradeString(bool for_base_part = false)
+        {
+            return string.Empty;
+        }
+
         public FreqPlan()
         {
         }

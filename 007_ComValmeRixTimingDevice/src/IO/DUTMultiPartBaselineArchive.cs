@@ -1,3 +1,4 @@
+using A;
 using MStringBuilder = Com.ValmeRix.Timing.Device.Misc.LineStringBuilder;
 using System;
 using System.Collections;

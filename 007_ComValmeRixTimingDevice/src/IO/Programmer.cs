@@ -605,7 +605,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         /// <summary>
         /// Register contents keyed by UInt32 address with one byte per address.
         /// </summary>
-        A.ZGL<UInt32, Byte> Bytes { get; }
+        Com.ValmeRix.Timing.Device.Misc.ZeroGCDictionary<UInt32, Byte> Bytes { get; }
         void Clear();
         PartFamily Family { get; }
         /// <summary>
@@ -649,8 +649,8 @@ namespace Com.ValmeRix.Timing.Device.IO {
         /// </summary>
         void Write(IDUT dut);
 
-        A.WFL Register(uint address);
-        List<A.WFL> Registers(OfflineDUT.DUTRegisterOrder order = OfflineDUT.DUTRegisterOrder.ByAddress);
+        RegisterAddrValuePair Register(uint address);
+        List<RegisterAddrValuePair> Registers(OfflineDUT.DUTRegisterOrder order = OfflineDUT.DUTRegisterOrder.ByAddress);
         IEnumerable<uint> Addresses(OfflineDUT.DUTRegisterOrder order = OfflineDUT.DUTRegisterOrder.ByAddress);
         void Clear_Register_Defaults();
 

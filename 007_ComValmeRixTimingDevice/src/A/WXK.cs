@@ -1,0 +1,77 @@
+// The frequency plans' and reports' name for the protected-content level (IFreqPlan.ToString).
+global using ProtectedContent = A.WXK;
+
+using System;
+
+namespace A
+{
+	/// <summary>
+	/// Protected content and locked features: a report or plan text asks for a level (Can_Read in
+	/// engineering mode, Can_Write in customer mode), a feature check names the feature. Each is
+	/// granted only while FeatureLocker has the factory features unlocked.
+	/// </summary>
+	public enum WXK
+	{
+		Can_Read,
+		Can_Write,
+		Unlocked,
+		Debug,
+		Triple_Loop,
+		Custom_Regulator_Voltage,
+		EngGUI_Editing,
+		On,
+		Silent,
+		AZ,
+	}
+
+	/// <summary>
+	/// The design library's view of the feature locks (FeatureLocker): every check stays in force.
+	/// </summary>
+	public static class ZRL
+	{
+		/// <summary>The unlocked features, as FeatureLocker's flags.</summary>
+		[Flags]
+		public enum UBL
+		{
+			None = 0,
+		}
+
+		/// <summary>True when the protected content or feature is unlocked.</summary>
+		public static bool CZ(WXK feature)
+		{
+			return FeatureLocker.IsFeatureUnlocked(FeatureLocker.LocalFeatures.FEATURE_FACTORY_ONLY, BH.H);
+		}
+
+		/// <summary>The features unlocked now.</summary>
+		public static UBL IZ { get { return (UBL)FeatureLocker.UnlockedFeatures; } }
+
+		/// <summary>The customer's feature cache, set while a report is built (FeatureLocker.CustomerUnlockedFeatureCache).</summary>
+		public static UBL? FZ
+		{
+			get { return (UBL?)FeatureLocker.CustomerUnlockedFeatureCache; }
+			set { FeatureLocker.CustomerUnlockedFeatureCache = (FeatureLocker.LocalFeatures?)value; }
+		}
+
+		/// <summary>The name of the build whose features are unlocked, empty when none is.</summary>
+		public static string KZ
+		{
+			get
+			{
+				FeatureLocker.NamedFeatureCollection build = FeatureLocker.GetCurrentBuild();
+				return build == null ? string.Empty : build.Name;
+			}
+		}
+	}
+}
+
+namespace Com.ValmeRix.Timing.Device.FrequencyPlan
+{
+	/// <summary>Whether a plan's text includes its protected content.</summary>
+	public static class ProtectedContentHelper
+	{
+		public static bool Is_Included(A.WXK include_protected)
+		{
+			return A.ZRL.CZ(include_protected);
+		}
+	}
+}
