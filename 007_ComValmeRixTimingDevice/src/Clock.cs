@@ -54,9 +54,9 @@ namespace Com.ValmeRix.Timing.Device
 		/// <summary>
 		/// Names is copied by reference, so a clone shares the same array.
 		/// </summary>
-		protected override void		After_Clone(ExtensibleObject.CloneMode mode, IList<TClock> clone)
+		protected override void		F(A.IXK mode, IList<TClock> clone)
 		{
-			base.After_Clone (mode, clone);
+			base.F (mode, clone);
 			(clone as ClockList<TClock>).Names = Names;
 		}
 		#endregion

@@ -13,11 +13,7 @@ using Com.ValmeRix.Timing.Device.IO;
 namespace Com.ValmeRix.Timing.Device
 {
   using My = Com.ValmeRix.Timing.Device;
-  using FB = FastBits;
-  using EngineeringNameSource = Com.ValmeRix.Timing.Device.RegisterManager.EngineeringNameSource;
-
-  using CT = Ctrl_Text_1;
-  using LN = LN_1;
+  using LN = Com.ValmeRix.Timing.Device.IO.LN;
 
   using Com.ValmeRix.Timing.Device.Data;
 

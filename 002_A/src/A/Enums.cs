@@ -123,6 +123,12 @@ namespace Com.ValmeRix.Timing.Misc
     Text = 2,
     HTML = 3,
     TXT = Text,
+    // Members the device library names (added by the framework).
+    TabDelim = Tab,
+    Screen = Text,
+    Setting = 4,
+    Windows = 5,
+    Columnar = 6,
     }
 
   [Serializable]

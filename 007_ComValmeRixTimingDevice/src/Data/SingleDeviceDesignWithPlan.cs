@@ -1,6 +1,7 @@
 using MessageHandler = Com.ValmeRix.Timing.Device.Data.TimingProject;
 namespace Com.ValmeRix.Timing.Device.Data
 {
+	using A;
 	using Com.ValmeRix.Timing.Device.API;
 	using Com.ValmeRix.Timing.Device.FrequencyPlan;
 	using Com.ValmeRix.Timing.Device.IO;

@@ -24,6 +24,10 @@ namespace A
         AZ,
         Min = Increasing,
         Max = Descending,
-        Back_to_Front = Descending
+        Back_to_Front = Descending,
+        // The multiple searches' and quotient enumerations' names for the same orders.
+        FindLeastCommonMultiple = Increasing,
+        Ascending = Increasing,
+        Default = IGNORE
     }
 }

@@ -33,3 +33,14 @@ namespace Com.ValmeRix.Timing.Device.Logging
 		Exception Exception { get; }
 	}
 }
+
+namespace Com.ValmeRix.Timing.Device.Logging
+{
+	/// <summary>The result of a board request as the log records it.</summary>
+	public interface ICS_TimingBase_Results
+	{
+		bool Is_Success { get; }
+		bool Has_Result_Details { get; }
+		string Message { get; }
+	}
+}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Com.ValmeRix.Timing.Misc;
-using FS = Com.ValmeRix.Timing.FreqServices;
 using Com.ValmeRix.Timing.Device.Misc;
 using System.Text.RegularExpressions;
 using System.Numerics;

@@ -6,6 +6,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     using System.Threading.Tasks;
     using Com.ValmeRix.Timing.Device.Data;
     using Com.ValmeRix.Timing.Misc;
+    using A;
 
     /// <summary>
     /// Some useful functions relating to frequencies
@@ -104,7 +105,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             ulong clock_multiplier = 1,
             ulong multiple_modulo = 1,
             int max_num_multiples = -1,
-            Enums.MultipleSearchMode filter_and_sort_mode = Enums.MultipleSearchMode.FindLeastCommonMultiple,
+            QFL filter_and_sort_mode = QFL.FindLeastCommonMultiple,
             DevDsg_MultipleOKTestDelegate multiple_ok_test = null)
         {
             if (clocks == null) throw new ArgumentNullException("clocks");
@@ -241,7 +242,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                     : r.Values;
             // Least-common-multiple searches sort ascending, all others descending; this reorders
             // whatever order the merge produced.
-            satisified_multiples = filter_and_sort_mode == Enums.MultipleSearchMode.FindLeastCommonMultiple
+            satisified_multiples = filter_and_sort_mode == QFL.FindLeastCommonMultiple
                 ? satisified_multiples.OrderBy(items => items.Multiple)
                 : satisified_multiples.OrderByDescending(items => items.Multiple);
             return new MultipleGroupList(satisified_multiples);
@@ -250,7 +251,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// <summary>
         /// A convenience wrapper to <see cref="FreqUtils.Find_Common_Multiple_Groups(
         /// FreqUtils.CommonMode, IEnumerable{IClockConfig}, RationalFraction, RationalFraction, ulong, ulong, int, 
-        /// Enums.MultipleSearchMode, DevDsg_MultipleOKTestDelegate)" /> that takes a single clock instead of a clock list.
+        /// QFL, DevDsg_MultipleOKTestDelegate)" /> that takes a single clock instead of a clock list.
         /// </summary>
         /// <param name="clock">Above.</param>
         /// <param name="min_common_multiple">Above.</param>
@@ -267,7 +268,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             ulong clock_multiplier = 1, 
             ulong multiple_modulo = 1, 
             int max_num_multiples = -1,
-            Enums.MultipleSearchMode filter_and_sort_mode = Enums.MultipleSearchMode.FindLeastCommonMultiple)
+            QFL filter_and_sort_mode = QFL.FindLeastCommonMultiple)
         {
             var r = new MultipleGroupList();
             var results = MultipleFinder.Find_Multiples(
@@ -278,7 +279,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             // Zero, negative or Int32.MaxValue mean no limit on the number of groups returned.
             bool have_max_count = max_num_multiples > 0 && max_num_multiples != Int32.MaxValue;
             foreach (BigInteger not_yet_modulo_normalized_multiple in (
-                    filter_and_sort_mode == Enums.MultipleSearchMode.FindLeastCommonMultiple
+                    filter_and_sort_mode == QFL.FindLeastCommonMultiple
                         ? results.Ascending(multiple_modulo)
                         : results.Descending(multiple_modulo))
             ) {

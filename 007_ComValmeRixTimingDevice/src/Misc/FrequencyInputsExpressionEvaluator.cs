@@ -321,7 +321,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 
                     var lp_rf = UnitPrefix.ExactParse(pct);
 
-                    return "(" + me.Result("$1") + " * 10^" + lp_rf.Exponent.ToString();
+                    return "(" + me.Result("$1") + " * 10^" + lp_rf.Exponent.ToString() + ")";
                 });
                 // The range markers are removed, so they play no part in the computed value.
                 tmp = Regex.Replace(tmp, "TIMING_DEVICE_EXPR_RANGE", "", RegexOptions.IgnoreCase);

@@ -1,6 +1,5 @@
 using A;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.WPF;
 using Com.ValmeRix.Timing.Misc;
 using System;
 using System.ComponentModel;

@@ -1,4 +1,5 @@
 using FloatRange = Com.ValmeRix.Timing.Device.Misc.MinMaxDoubleRange;
+using RGB = A.NNK;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -170,6 +171,15 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
 			public double IBW_Start_Freq = 12000;
 			public double IBW_End_Freq = 20E6;
+		}
+
+		/// <summary>
+		/// An extra row of the report's summary table: its title and lines of description.
+		/// </summary>
+		public class ReportRow
+		{
+			public string Title { get; set; }
+			public IList<string> Description { get; set; } = new List<string>();
 		}
 
 		public enum ReportSummaryTablePosition

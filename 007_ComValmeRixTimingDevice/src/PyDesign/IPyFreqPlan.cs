@@ -3,12 +3,10 @@ using System;
 using System.Numerics;
 using A;
 using Com.ValmeRix.Timing.Device.Misc;
-using R = Com.ValmeRix.Timing.Device.Misc.Resources;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Device.RegEditor;
 using Free.Misc;
 using static System.FormattableString;
 
