@@ -13,7 +13,7 @@ using Com.ValmeRix.Timing.Device.IO;
 namespace Com.ValmeRix.Timing.Device
 {
   using My = Com.ValmeRix.Timing.Device;
-  using LN = Com.ValmeRix.Timing.Device.IO.LN;
+  using LN = LN_1;
 
   using Com.ValmeRix.Timing.Device.Data;
 

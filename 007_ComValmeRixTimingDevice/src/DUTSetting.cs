@@ -6,6 +6,8 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 
 
+using LN = Com.ValmeRix.Timing.Device.LN_1;
+
 namespace Com.ValmeRix.Timing.Device
 {
   /// <summary>

@@ -4,6 +4,7 @@ using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Device.Misc;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Com.ValmeRix.Timing.Device.API;
 

@@ -184,6 +184,32 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 				}
 			}
 		}
+		/// <summary>
+		/// Lists the common quotients in the given order, the first five and the last five unless
+		/// Debug_All_Common_MQs is set, and with append_stats the clocks they serve.
+		/// </summary>
+		protected void Debug_Quotients (ClockCommonQuotients quotients, QuotientFilter order, bool append_stats, string prefix, params object[] parameters)
+		{
+			var explain = parameters == null || parameters.Length == 0 ? prefix : string.Format (System.Globalization.CultureInfo.InvariantCulture, prefix, parameters);
+			OnDebugMessage ("***** created {0} quotients because {1}", quotients.Count, explain);
+			var count = quotients.Count;
+			long i = 0;
+			var printed_skipped_message = false;
+			foreach (var quotient in quotients.Enumerate (order))
+			{
+				if (i <= 4 || i >= count - 5 || Debug_All_Common_MQs)
+					OnDebugMessage ("  [{0}]: quotient={1}", i, quotient.ToFreqString ());
+				else if (!printed_skipped_message)
+				{
+					OnDebugMessage ("  ...");
+					printed_skipped_message = true;
+				}
+				++i;
+			}
+			if (append_stats)
+				foreach (var clock in quotients.Clocks)
+					OnDebugMessage ("    {0}", clock.ToStringWithLabel ());
+		}
 		protected void Debug_Multiple_Group (MultipleGroup group)
 		{
 			foreach (var clock in group.Clocks)

@@ -95,6 +95,22 @@ namespace Com.ValmeRix.Timing.Device.IO
             protected set { m_cached_grade = value; }
         }
 
+		#region -- Construction --
+
+        /// <summary>
+        /// A DUT reached through the programmer (an EVB or field programmer). Without a programmer,
+        /// or on a simulated board, it is offline: reads and writes go to the register image.
+        /// </summary>
+        protected DUT(PartFamilyID part_family_id, IRegisterProgrammer programmer)
+            : base(programmer == null ? new USBXpressSimulatedDevice() : programmer.USB)
+        {
+            Programmer = programmer;
+            Part_Family = TimingDeviceGlobals.Families[part_family_id];
+            m_offline_reg_map = new DefaultDictionary<uint, byte>();
+        }
+
+		#endregion
+
 		#region -- Public API --
 
         /// <summary>
@@ -160,7 +176,7 @@ namespace Com.ValmeRix.Timing.Device.IO
 
         public void Write_Registers_File(string filename, bool soft_reset_on_success, bool validate = false)
         {
-            var registers = TimingUtils.Parse_Registers_File(Part_Family.ID, filename, validate_256_banks: true);
+            var registers = TimingUtils.Parse_Registers_File(Part_Family.ID, filename, strict: true);
             Write_Registers(registers, soft_reset_on_success, validate);
         }
 

@@ -147,7 +147,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 				Add(new SocketInfo {
 				    ID = SocketID.QFN44,
 				    Family_ID = FieldProgrammerDeviceFamilyID.Si538xStandard,
-					Label = LN.ZZ(96889),
+					Label = A.LN.ZZ(96889),
 					Code = 2,
 					I2C_SEL = new MCUPortPin(2, 3),
 					DUT_Startup_Time = 100,
@@ -156,7 +156,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 				Add(new SocketInfo {
 				    ID = SocketID.QFN64,
 				    Family_ID = FieldProgrammerDeviceFamilyID.Si538xStandard,
-					Label = LN.ZZ(96926),
+					Label = A.LN.ZZ(96926),
 					Code = 1,
 					I2C_SEL = new MCUPortPin(2, 2),
 					DUT_Startup_Time = 100,
@@ -165,7 +165,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 				Add(new SocketInfo {
 				    ID = SocketID.LGA56,
 				    Family_ID = FieldProgrammerDeviceFamilyID.Si5383Firmware,
-					Label = LN.ZZ(96963),
+					Label = A.LN.ZZ(96963),
 					Code = 3,
 					I2C_SEL = null,
 					DUT_Startup_Time = 300,
@@ -174,7 +174,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 				Add(new SocketInfo {
 				    ID = SocketID.QFN48,
 				    Family_ID = FieldProgrammerDeviceFamilyID.Si5332,
-					Label = LN.ZZ(96992),
+					Label = A.LN.ZZ(96992),
 					Code = 4,
 					I2C_SEL = null,
 					DUT_Startup_Time = 300,
@@ -183,7 +183,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 				Add(new SocketInfo {
 				    ID = SocketID.QFN40,
 				    Family_ID = FieldProgrammerDeviceFamilyID.Si5332,
-					Label = LN.ZZ(97017),
+					Label = A.LN.ZZ(97017),
 					Code = 5,
 					I2C_SEL = null,
 					DUT_Startup_Time = 300,
@@ -192,7 +192,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 				Add(new SocketInfo {
 				    ID = SocketID.QFN32,
 				    Family_ID = FieldProgrammerDeviceFamilyID.Si5332,
-					Label = LN.ZZ(97042),
+					Label = A.LN.ZZ(97042),
 					Code = 6,
 					I2C_SEL = null,
 					DUT_Startup_Time = 300,
@@ -201,7 +201,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 				Add(new SocketInfo {
 				    ID = SocketID.LGA64_Si5389,
 				    Family_ID = FieldProgrammerDeviceFamilyID.Si5388Firmware,
-					Label = LN.ZZ(97067),
+					Label = A.LN.ZZ(97067),
 					Code = 7,
 					I2C_SEL = null,
 					DUT_Startup_Time = 300,
@@ -275,7 +275,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			public bool Is_Ready => (Has_Socket && (Orientation == DUTOrientation.Safe));
 
 			public override string ToString() {
-				return Has_Socket ? LN.ZZ(97096) + Socket.ID + LN.ZZ(97113) + Orientation.ToString() : LN.ZZ(97144);
+				return Has_Socket ? A.LN.ZZ(97096) + Socket.ID + A.LN.ZZ(97113) + Orientation.ToString() : A.LN.ZZ(97144);
 			} // ToString()
 		} // FieldProgrammer.SocketAndDUTState
 
@@ -309,9 +309,9 @@ namespace Com.ValmeRix.Timing.Device.IO {
 
 		public class RegulatorVoltageDictionary : Dictionary<FieldProgrammerRegulatorVoltageID, RegulatorVoltageInfo> {
 			public RegulatorVoltageDictionary() {
-				Dictionary_Add(FieldProgrammerRegulatorVoltageID.V1P80, 1.8, LN.ZZ(97163));
-				Dictionary_Add(FieldProgrammerRegulatorVoltageID.V2P50, 2.5, LN.ZZ(97174));
-				Dictionary_Add(FieldProgrammerRegulatorVoltageID.V3P30, 3.3, LN.ZZ(97185));
+				Dictionary_Add(FieldProgrammerRegulatorVoltageID.V1P80, 1.8, A.LN.ZZ(97163));
+				Dictionary_Add(FieldProgrammerRegulatorVoltageID.V2P50, 2.5, A.LN.ZZ(97174));
+				Dictionary_Add(FieldProgrammerRegulatorVoltageID.V3P30, 3.3, A.LN.ZZ(97185));
 			} // RegulatorVoltageDictionary()
 
 			private void Dictionary_Add(FieldProgrammerRegulatorVoltageID fpripd,
@@ -569,7 +569,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			/// power.
 			/// </summary>
 			public override string ToString() {
-				return A.HYL.GZ(LN.ZZ(18733),
+				return A.HYL.GZ(A.LN.ZZ(18733),
 				    new object[] { Voltage_Reg, Voltage_Pin, Current, Power });
 			} // ToString()
 		} // FieldProgrammer.RegulatorMeasurement

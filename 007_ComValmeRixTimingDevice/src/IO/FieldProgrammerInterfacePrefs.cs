@@ -32,11 +32,11 @@ namespace Com.ValmeRix.Timing.Device.IO {
         // ------------------------------------------------------
 
         public static string Family_ID_Key;
-        public static readonly string Comms_Mode_Key = LN.ZZ(14340),
-            I2C_Address_Key    = LN.ZZ(14361),
-            IO_Voltage_Key     = LN.ZZ(14384),
-            I2C_Speed_Key      = LN.ZZ(14405),
-            SPI_Speed_Key      = LN.ZZ(14424);
+        public static readonly string Comms_Mode_Key = A.LN.ZZ(14340),
+            I2C_Address_Key    = A.LN.ZZ(14361),
+            IO_Voltage_Key     = A.LN.ZZ(14384),
+            I2C_Speed_Key      = A.LN.ZZ(14405),
+            SPI_Speed_Key      = A.LN.ZZ(14424);
 
         // ------------------------------------------------------
 
@@ -47,8 +47,8 @@ namespace Com.ValmeRix.Timing.Device.IO {
         public FieldProgrammerDeviceFamilyID Family_ID {
             // Family_ID is stored under this key, separate from the public key fields above, and
             // has no default. Clone does not copy it.
-            get => SLZ<FieldProgrammerDeviceFamilyID>(LN.ZZ(14045));
-            set => TLZ(LN.ZZ(14045), value);
+            get => SLZ<FieldProgrammerDeviceFamilyID>(A.LN.ZZ(14045));
+            set => TLZ(A.LN.ZZ(14045), value);
         } // Family_ID
 
         public FieldProgrammerDeviceFamily Family {
@@ -89,7 +89,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         // ------------------------------------------------------
 
         public override string ToString() {
-            return ToString(ToStringExtra.Family, LN.ZZ(14064));
+            return ToString(ToStringExtra.Family, A.LN.ZZ(14064));
         } // ToString()
         
 	    [Flags]
@@ -115,30 +115,30 @@ namespace Com.ValmeRix.Timing.Device.IO {
             switch (Comms_Mode) {
             case FieldProgrammerCommMode.I2C: {
                 // I2C_Address is passed twice so the format string can show it in two forms.
-                list.WA(LN.ZZ(14069), new object[] { I2C_Address, I2C_Address });
-                ((PelsaRel<string>)list).Add((I2C_Speed == I2CSpeed.Speed100k) ? LN.ZZ(14135) : LN.ZZ(14120));
+                list.WA(A.LN.ZZ(14069), new object[] { I2C_Address, I2C_Address });
+                ((PelsaRel<string>)list).Add((I2C_Speed == I2CSpeed.Speed100k) ? A.LN.ZZ(14135) : A.LN.ZZ(14120));
                 break;
             } // case
 
             case FieldProgrammerCommMode.SPI3Wire: {
-                list.WA(LN.ZZ(14150), new object[] { A.HKL.CZ(SPI_Speed) });
+                list.WA(A.LN.ZZ(14150), new object[] { A.HKL.CZ(SPI_Speed) });
                 break;
             } // case
 
             case FieldProgrammerCommMode.SPI4Wire: {
-                list.WA(LN.ZZ(14179), new object[] { A.HKL.CZ(SPI_Speed) });
+                list.WA(A.LN.ZZ(14179), new object[] { A.HKL.CZ(SPI_Speed) });
                 break;
             } // case
 
             default:
                 // Throws for any comms mode other than I2C and the two SPI modes, so a new mode
                 // must be added to this switch before ToString is called.
-                throw new Exception(LN.ZZ(14208));
+                throw new Exception(A.LN.ZZ(14208));
             } // switch
 
-            list.WA(LN.ZZ(14271), new object[] {
-                IO_Voltage == FieldProgrammerRegulatorVoltageID.V1P80 ? LN.ZZ(14292) :
-                IO_Voltage == FieldProgrammerRegulatorVoltageID.V2P50 ? LN.ZZ(14285) : LN.ZZ(14278) });
+            list.WA(A.LN.ZZ(14271), new object[] {
+                IO_Voltage == FieldProgrammerRegulatorVoltageID.V1P80 ? A.LN.ZZ(14292) :
+                IO_Voltage == FieldProgrammerRegulatorVoltageID.V2P50 ? A.LN.ZZ(14285) : A.LN.ZZ(14278) });
 
             var list_out = A.QGL.LZ(list, sep);
             return list_out;
@@ -184,7 +184,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
             if (Family == null) {
                 // Throws when Family_ID does not resolve to a known family, for example when it
                 // was never set or is not in the global table.
-                throw new Exception(LN.ZZ(14299));
+                throw new Exception(A.LN.ZZ(14299));
             } // if
 
             Family.Fix_Prefs(use, this);

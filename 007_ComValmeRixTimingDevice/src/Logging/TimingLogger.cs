@@ -483,6 +483,15 @@ namespace Com.ValmeRix.Timing.Device.Logging
             // preceding Pausing entry goes to all targets.
             _Log_All_Messages(source, usb, MessageType.Paused, true, false, e.Message);
         }
+
+        /// <summary>
+        /// Notes a wait of a register script: logged as a pause of that many milliseconds; the
+        /// caller does the waiting.
+        /// </summary>
+        public static void OnWait(LogSource source, USBXpressDevice usb, int msec, string msg_fmt, params object[] msg_fmt_args)
+        {
+            OnPausing(source, usb, msec, msg_fmt, msg_fmt_args);
+        }
         #endregion Pausing methods
 
         #region Batching methods
@@ -576,7 +585,7 @@ namespace Com.ValmeRix.Timing.Device.Logging
         #endregion
 
         #region Progress Bar Methods
-        public static void OnProgressBarStart(LogSource log_source, USBXpressDevice usb, int min_value, int max_value, string title)
+        public static void OnProgressBarStart(LogSource log_source, USBXpressDevice usb, int min_value, int max_value, string title = "")
         {
             if (!string.IsNullOrWhiteSpace(title))
                 OnMiscMessage(log_source, usb, title);
@@ -652,7 +661,7 @@ namespace Com.ValmeRix.Timing.Device.Logging
             OnProgressBarUpdate(usb, PB_Value, caption);
         }
 
-        public static void OnProgressBarEnd(USBXpressDevice usb, string caption)
+        public static void OnProgressBarEnd(USBXpressDevice usb, string caption = "")
         {
             {
                 var H = ProgressBarEnd;

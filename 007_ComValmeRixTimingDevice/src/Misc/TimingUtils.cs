@@ -20,6 +20,34 @@ using System.Threading;
 
 namespace Com.ValmeRix.Timing.Device.Misc {
   public static class TimingUtils {
+    /// <summary>The largest value a field of num_bits bits holds.</summary>
+    public static ulong Max_Value_For_Bits(int num_bits) {
+      return num_bits >= 64 ? ulong.MaxValue : (1UL << num_bits) - 1;
+    }
+
+    /// <summary>A signed value as a field of num_bits bits holds it: -1 in 4 bits is 0xF.</summary>
+    public static ulong Twos_Complement(long value, int num_bits) {
+      return (ulong)value & Max_Value_For_Bits(num_bits);
+    }
+
+    /// <summary>The signed value of a field of num_bits bits: 0xF in 4 bits is -1.</summary>
+    public static long From_Twos_Complement(ulong value, int num_bits) {
+      value &= Max_Value_For_Bits(num_bits);
+      if (num_bits > 0 && num_bits < 64 && (value & (1UL << (num_bits - 1))) != 0) {
+        return (long)(value | ~Max_Value_For_Bits(num_bits));
+      }
+      return (long)value;
+    }
+
+    /// <summary>A value written in binary digits, with an optional 0b prefix and _ or space separators.</summary>
+    public static ulong From_Binary_String(string binary_value) {
+      string digits = Regex.Replace(binary_value ?? "", @"[\s_]", "");
+      if (digits.StartsWith("0b", StringComparison.OrdinalIgnoreCase)) {
+        digits = digits.Substring(2);
+      }
+      return Convert.ToUInt64(digits, 2);
+    }
+
     public static void Init() {
       _ = Hapser.PartNumber.Instance;
     }
