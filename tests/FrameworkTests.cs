@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using A;
+using Com.ValmeRix.Timing.Device.FrequencyPlan;
+using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Misc;
+using Xunit;
+
+namespace Tests
+{
+	// The device framework (007): the frequency rules the families' planners and designs rest on.
+	public class FrameworkTests
+	{
+		static RationalFraction MHz(long n, long d = 1) { return new RationalFraction(n * 1000000L, d); }
+
+		[Fact]
+		public void D1_input_frequency_expressions_evaluate_exactly_with_references()
+		{
+			var apr = new APR(false);
+			apr.Set_Reference_Value("FIN", MHz(25));
+			apr.Expression = "<FIN> * 3 / 2 + 10^6";
+			Assert.Equal(MHz(77, 2), apr.Calculate());
+			apr.Expression = "1/3*3";
+			Assert.Equal(new RationalFraction(1L, 1L), apr.Calculate());
+			apr.Expression = "2 * (1.5 - 0.25)";
+			Assert.Equal(new RationalFraction(5L, 2L), apr.Calculate());
+			apr.Expression = "10^-3";
+			Assert.Equal(new RationalFraction(1L, 1000L), apr.Calculate());
+
+			// a clock that names an unknown clock, an unclosed bracket, division by zero
+			apr.Expression = "<FOUT> * 2";
+			Assert.Throws<KeyNotFoundException>(() => apr.Calculate());
+			apr.Expression = "(1 + 2";
+			Assert.Throws<FormatException>(() => apr.Calculate());
+			apr.Expression = "5 / (2 - 2)";
+			Assert.Throws<DivideByZeroException>(() => apr.Calculate());
+		}
+
+		[Fact]
+		public void D1_common_phase_detector_frequencies_of_the_inputs()
+		{
+			// 25 MHz and 10 MHz share 5 MHz, and every 5 MHz / k inside 1..6 MHz
+			var q = MultipleFinder.Find_Common_Quotients(new List<RationalFraction> { MHz(25), MHz(10) }, MHz(1), MHz(6));
+			Assert.Equal(5, q.Count);
+			Assert.Equal(new[] { MHz(1), MHz(5, 4), MHz(5, 3), MHz(5, 2), MHz(5) }, q.Enumerate(QFL.Increasing).ToArray());
+			Assert.Equal(MHz(5), q.OZ(QFL.Descending).First());
+
+			// no common quotient inside the range: the planners refuse the inputs on WZ == 0
+			var none = MultipleFinder.Find_Common_Quotients(new List<RationalFraction> { MHz(25), MHz(10) }, MHz(6), MHz(7));
+			Assert.Equal(0, none.WZ);
+			Assert.Empty(none.At(QFL.Increasing));
+		}
+
+		[Fact]
+		public void D1_common_multiples_of_two_outputs_follow_the_solve_order_and_test()
+		{
+			// 100 MHz and 125 MHz meet every 500 MHz; between 1 and 2 GHz at 1, 1.5 and 2 GHz
+			var lowest_first = MultipleFinder.Find_Range_Multiples(MHz(100), MHz(125), MHz(1000), MHz(2000), 1, -1, QFL.FindLeastCommonMultiple, null).Select(m => m.Multiple).ToArray();
+			Assert.Equal(new[] { MHz(1000), MHz(1500), MHz(2000) }, lowest_first);
+			var highest_first = MultipleFinder.Find_Range_Multiples(MHz(100), MHz(125), MHz(1000), MHz(2000), 1, 1, QFL.Max, null).Single();
+			Assert.Equal(MHz(2000), highest_first.Multiple);
+			var tested = MultipleFinder.Find_Range_Multiples(MHz(100), MHz(125), MHz(1000), MHz(2000), 1, -1, QFL.Min, m => m != MHz(1500)).Select(m => m.Multiple).ToArray();
+			Assert.Equal(new[] { MHz(1000), MHz(2000) }, tested);
+		}
+
+		[Fact]
+		public void Protected_plan_content_stays_locked_without_an_unlocked_build()
+		{
+			FeatureLocker.ClearBuild();
+			Assert.False(ProtectedContentHelper.Is_Included(WXK.Can_Read));
+			Assert.False(ZRL.CZ(WXK.Can_Write));
+			Assert.False(FeatureLocker.SelectBuild("no such build"));
+			Assert.False(ZRL.CZ(WXK.Debug));
+			Assert.Equal("", ZRL.KZ);
+		}
+	}
+}
