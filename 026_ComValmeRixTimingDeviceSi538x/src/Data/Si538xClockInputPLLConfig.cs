@@ -1,7 +1,6 @@
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
 	using System;
-	using MathNet.Numerics.LinearAlgebra.Generic;
 	using Si538x;
 	using Si538x.IO;
 	using Si538x.Misc;

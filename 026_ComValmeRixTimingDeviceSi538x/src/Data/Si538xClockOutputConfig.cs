@@ -2,7 +2,7 @@ using A;
 using HzRangesDouble = A.NAL;
 using Com.ValmeRix.Timing.Core.MathEx;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.Crosstalk;
+using static Com.ValmeRix.Timing.Device.Data.Crosstalk;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;

@@ -11,12 +11,8 @@ using Com.ValmeRix.Timing.Device.Si538x.IO.Validation;
 using System.ComponentModel.DataAnnotations;
 using Com.ValmeRix.Timing.Device.Si538x.Misc.AddrGroups;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Device.Misc.Mapping;
 using Com.ValmeRix.Timing.Device.Si538x.Util;
-using Com.ValmeRix.Timing.Device.Data.Field;
-using Com.ValmeRix.Timing.Device.Data.Validation;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
-using Com.ValmeRix.Timing.USB.XP.Device.IC;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {

@@ -1,8 +1,5 @@
 using Com.ValmeRix.Timing.Device.API;
-using Com.ValmeRix.Timing.Device.Common1.Misc.FreqPlanner;
-using Com.ValmeRix.Timing.Device.Common1.Misc.Part;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.Property;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.IO;

@@ -10,20 +10,16 @@ using System.Linq.Expressions;
 using MathNet.Numerics;
 
 using Free;
-using Free.Expression;
 using Free.Misc;
-using Free.Reporting.Charting;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;
 
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Core;
-using Com.ValmeRix.Timing.Misc.PartFamilyNames;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.ExcelMemoryMap;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;

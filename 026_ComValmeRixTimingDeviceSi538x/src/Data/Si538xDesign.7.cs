@@ -7,7 +7,6 @@ using System.Reflection;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.Misc.Legacy;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;

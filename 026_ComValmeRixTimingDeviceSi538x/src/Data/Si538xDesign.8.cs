@@ -6,8 +6,6 @@ using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Exceptions;
-using Com.ValmeRix.Timing.Device.FreqPlanner;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;

@@ -1,5 +1,4 @@
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.Services;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;

@@ -1,6 +1,4 @@
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Exceptions;
-using Com.ValmeRix.Timing.Device.Messaging.Service;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.DCOCalc;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;

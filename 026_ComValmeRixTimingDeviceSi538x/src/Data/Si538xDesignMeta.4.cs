@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
 using System.Xml.Serialization;
-using Misc;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Misc.Validation;
 using Com.ValmeRix.Timing.Core;
 using Com.ValmeRix.Timing.Core.IO;
 using Com.ValmeRix.Timing.Core.ComplexData;
 using Com.ValmeRix.Timing.Core.SimpleData;
 using Com.ValmeRix.Timing.Core.ClockFabricator;
-using Com.ValmeRix.Timing.Misc.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
@@ -20,7 +17,6 @@ using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.PartSpecific;
 using Com.ValmeRix.Timing.Device.Si538x.PartSpecific.Presets;
-using Com.ValmeRix.Timing.Misc.SerializableDictionary;
 using Com.ValmeRix.Timing.Device.Si538x.NVM;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data

@@ -1,6 +1,5 @@
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
-using Com.ValmeRix.Timing.Device.FrequencyPlan.Types;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;

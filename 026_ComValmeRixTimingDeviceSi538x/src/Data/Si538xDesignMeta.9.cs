@@ -10,7 +10,6 @@ using Com.ValmeRix.Timing.Core.Runtime;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
-using Com.ValmeRix.Timing.Device.History;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Frequencies;
 using Com.ValmeRix.Timing.Device.Si538x.IO;

@@ -7,7 +7,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
-using Com.ValmeRix.Timing.Device.Common1.Data;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;

@@ -1,7 +1,6 @@
 using Com.ValmeRix.Timing.Core.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.Measurement;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Measurement;

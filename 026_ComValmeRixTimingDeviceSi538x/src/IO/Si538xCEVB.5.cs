@@ -2,16 +2,11 @@ using System;
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.Tester;
-using Com.ValmeRix.Timing.Device.Transport;
-using Com.ValmeRix.Timing.Device.Transport.UsbLx;
 
 using TF = Com.ValmeRix.Timing.Device.Transport.UsbLx.TransportFunctions;
 using I2CTF = Com.ValmeRix.Timing.Device.Transport.UsbLx.I2CTransportFunctions;
 using Com.ValmeRix.Timing.Device.Common1.IO;
-using Com.ValmeRix.Timing.Device.Common1.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
-using Com.ValmeRix.Timing.Device.RegMapData;
 using Com.ValmeRix.Timing.Device.Si538x.Si5380B;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.IO

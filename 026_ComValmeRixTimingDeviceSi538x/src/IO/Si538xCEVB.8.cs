@@ -1,19 +1,14 @@
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 
 using Com.ValmeRix.Timing.Device.Common1.IO;
-using Com.ValmeRix.Timing.Device.Common1.IO.MC3U;
-using Com.ValmeRix.Timing.Device.Common1.IO.ProgrammingInterface;
 
 using Com.ValmeRix.Timing.Device.IO;
 
-using Com.ValmeRix.Timing.Device.Si53xx.IO;
 
 using Com.ValmeRix.Timing.Device.Si538x;
-using Com.ValmeRix.TimingTools.Misc;
 
 using ComTimingDataMisc = Com.ValmeRix.Timing.Device.Misc;
 
-using Com.ValmeRix.Timing.Common.AdvancedPropertyGrid;
 
 
 namespace Com.ValmeRix.Timing.Device.Si538x.IO {

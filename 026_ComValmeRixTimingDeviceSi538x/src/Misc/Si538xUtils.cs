@@ -1,6 +1,4 @@
 using Com.ValmeRix.Timing.Core.Misc;
-using Com.ValmeRix.Timing.Device.Common1.CodeGen;
-using Com.ValmeRix.Timing.Device.Common1.Define;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;

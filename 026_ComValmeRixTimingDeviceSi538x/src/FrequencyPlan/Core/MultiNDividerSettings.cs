@@ -1,5 +1,3 @@
-using Com.ValmeRix.Free.Misc;
-using Com.ValmeRix.Timing.Device.Config;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Misc;

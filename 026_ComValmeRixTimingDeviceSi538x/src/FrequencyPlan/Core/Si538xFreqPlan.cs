@@ -12,9 +12,7 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
 
-using BradeFen.Ontology;
 
-using Toolbox.Utility;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 {

@@ -6,7 +6,6 @@ using Com.ValmeRix.Timing.Core;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
-using Com.ValmeRix.Timing.Device.Exceptions;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Misc.Collections;
-using Com.ValmeRix.Timing.Device.Charting;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si538x.Data;

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Numerics;
-using Com.ValmeRix.Free.Misc;
-using Com.ValmeRix.Timing.Device.Config;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;

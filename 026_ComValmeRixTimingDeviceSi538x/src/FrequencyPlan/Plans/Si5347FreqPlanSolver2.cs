@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using FlexCel.Core;
 using System.Linq;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Misc.Fourth;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x;

@@ -1,8 +1,5 @@
 using A;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
-using Com.ValmeRix.Timing.Device.FrequencyPlan.Enums;
-using Com.ValmeRix.Timing.Device.FrequencyPlan.ExtensionMethods;
-using Com.ValmeRix.Timing.Device.Helpers;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;

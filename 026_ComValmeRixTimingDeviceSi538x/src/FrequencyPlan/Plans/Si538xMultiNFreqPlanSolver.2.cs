@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.Misc.FreqUtils;
+using static Com.ValmeRix.Timing.Device.Misc.FreqUtils;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.MultiNPlans.BaseLookup;
-using Com.ValmeRix.Timing.Device.VcoData;
 using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans

@@ -14,8 +14,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
 using System.IO;
 using System.Threading;
-using Com.ValmeRix.Timing.Device.Services;
-using Com.ValmeRix.Timing.Device.Misc.EVBTesting.EVBTestUtils;
+using static Com.ValmeRix.Timing.Device.Misc.EVBTesting.EVBTestUtils;
 using Com.ValmeRix.Timing.Logging;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {

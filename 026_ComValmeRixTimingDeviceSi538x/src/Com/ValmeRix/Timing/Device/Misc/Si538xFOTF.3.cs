@@ -12,8 +12,6 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;
-using Com.ValmeRix.Timing.Device.Data.Exceptions;
-using Com.ValmeRix.Timing.Device.Data.Reports;
 
 namespace Com.ValmeRix.Timing.Device.Misc
 {

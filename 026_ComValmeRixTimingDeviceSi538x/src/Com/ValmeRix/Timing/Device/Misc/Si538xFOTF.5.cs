@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
