@@ -109,7 +109,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
             Meta = new PTPModuleDesignMeta(this);
         }
 
-        protected override void Add_Before_Design_In_Detailed_String(StringBuilder sb, DesignTextReportOpts opts)
+        protected override void Add_Before_Design_In_Detailed_String(ManagedStringBuilder sb, DesignTextReportOpts opts)
         {
             sb.AppendLine("******************");
             sb.AppendLine("*** CONFIG SUMMARY ***");

@@ -5,16 +5,13 @@ using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
-    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
-    using A = Com.ValmeRix.Timing.ComponentModel;
-
     /// <summary>
     /// Maps an input clock to the PLLs it feeds.
     /// </summary>
     public interface ISi538xClockInputHelper
     {
         Si538xClockInputPLLConfig PLL_Config(int pll_index);
-        A.NameList PLLs_Assigned_To_Names();
+        A.YYL PLLs_Assigned_To_Names();
         List<Si538xPLLConfig> PLLs_Assigned_To();
         /// <summary>
         /// The int overload checks one PLL; the parameterless form checks any PLL.
@@ -34,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     /// <summary>
     /// Holdover settings; the Values arrays list the allowed choices for the setters.
     /// </summary>
-    public interface ISi538xHoldoverConfig : A.IDesignObject
+    public interface ISi538xHoldoverConfig : A.UAL
     {
         double Holdover_Delay { get; set; }
         double[] Holdover_Delay_Values { get; }
@@ -54,7 +51,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     /// <summary>
     /// Port-level data for an input clock, including its detector indices and port type.
     /// </summary>
-    public interface ISi538xInputPortClock : IClock, IClockFrequency, A.INamedObject, INotifyPropertyChanged, A.IPropertyNotifier, A.IDesignObject
+    public interface ISi538xInputPortClock : IClock, IClockFrequency, A.MAL, INotifyPropertyChanged, A.YLL, A.UAL
     {
         Si538xDesign Design2 { get; }
         Si538xInputPortID Port_ID { get; }
@@ -77,7 +74,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     /// Full input or reference configuration for a design, combining port, detector and
     /// PLL-assignment data.
     /// </summary>
-    public interface ISi538xRefOrInputConfig : IDesignClockInputConfig, IClockIndexedConfig, IDesignClockConfig, IClockConfig, IClock, IClockFrequency, A.INamedObject, INotifyPropertyChanged, A.IPropertyNotifier, A.IDesignObject, IDesignCheck, A.IValidatable, IPostDeserializeIndexedClock, ISi538xInputPortClock, ISi538xClockInputHelper
+    public interface ISi538xRefOrInputConfig : IDesignClockInputConfig, IClockIndexedConfig, IDesignClockConfig, IClockConfig, IClock, IClockFrequency, A.MAL, INotifyPropertyChanged, A.YLL, A.UAL, IDesignCheck, A.LLL, IPostDeserializeIndexedClock, ISi538xInputPortClock, ISi538xClockInputHelper
     {
         bool Is_Assigned_To_ZDB { get; }
         /// <summary>

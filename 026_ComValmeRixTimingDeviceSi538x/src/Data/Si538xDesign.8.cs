@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
+using ReportBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {

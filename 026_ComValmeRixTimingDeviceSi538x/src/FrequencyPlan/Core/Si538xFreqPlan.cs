@@ -11,6 +11,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
+using TextLog = global::A.MGL;
 
 
 

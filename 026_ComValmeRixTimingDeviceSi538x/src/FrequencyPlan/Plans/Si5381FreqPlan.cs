@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans.Si5381;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
+using TextBlockBuilder = global::A.MGL;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 {

@@ -12,6 +12,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;
+using MultiAppendTextLine = global::A.MGL;
 
 namespace Com.ValmeRix.Timing.Device.Misc
 {

@@ -1,3 +1,4 @@
+using ReportWriter = global::A.MGL;
 namespace Com.ValmeRix.Timing.Device.Misc
 {
     using System;
