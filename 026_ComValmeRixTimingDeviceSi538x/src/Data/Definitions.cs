@@ -8,6 +8,7 @@ using Com.ValmeRix.Timing.ComponentModel;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
+using VerboseTranslationAttribute = global::A.VTAttribute;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {

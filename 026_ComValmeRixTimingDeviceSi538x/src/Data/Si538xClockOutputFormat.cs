@@ -6,6 +6,8 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
+using DesignObjectAttribute = global::A.VTAttribute;
+using IDesignObject = global::A.UAL;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {

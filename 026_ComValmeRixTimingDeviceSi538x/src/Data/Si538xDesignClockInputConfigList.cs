@@ -1,3 +1,4 @@
+using FlxSerializeObjectAttribute = global::A.VTAttribute;
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
 	using System;

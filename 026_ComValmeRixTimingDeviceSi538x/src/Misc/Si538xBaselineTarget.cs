@@ -3,6 +3,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Fmt_XDF = A.XDF;
+using VTAttribute = global::A.VTAttribute;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {

@@ -20,8 +20,6 @@ using Data = Com.ValmeRix.Timing.Device.Data;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 {
-	[Serializable]
-	[ValidationTarget]
 	public abstract partial class Si538xFreqPlan : FreqPlan<Si538xDesign, Si538xEstimatedPowerSet, Si538xEasyDUT>
 	{
     /// <summary>
