@@ -577,7 +577,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		/// subscription must be rebuilt here as in the constructor, or PLL queries and
 		/// revision-change handling stop working.
 		/// </summary>
-		protected override void Post_Deserialize(Si538xDesign design, int index)
+		protected internal override void Post_Deserialize(Si538xDesign design, int index)
 		{
 			base.Post_Deserialize(design, index);
 			Name = design.Part.Inputs[index].Name;

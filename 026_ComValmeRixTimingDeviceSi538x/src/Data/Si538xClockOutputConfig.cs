@@ -1004,7 +1004,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             return "";
         }
 
-        protected override void Post_Deserialize(Si538xDesign design, int index)
+        protected internal override void Post_Deserialize(Si538xDesign design, int index)
         {
             base.Post_Deserialize(design, index);
             // A design moved onto a single-PLL part is forced onto PLL A.

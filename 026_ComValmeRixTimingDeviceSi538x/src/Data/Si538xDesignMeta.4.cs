@@ -21,8 +21,6 @@ using Com.ValmeRix.Timing.Device.Si538x.NVM;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
-    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
-    using A = Com.ValmeRix.Timing.Misc;
 
     public partial class Si538xDesignMeta : DesignMeta<Si538xDesign, Si538xConfig, ISi538xRefOrInputConfig, Si538xClockOutputConfig, Si538xPLLID, DummyDesignProfiles>
     {

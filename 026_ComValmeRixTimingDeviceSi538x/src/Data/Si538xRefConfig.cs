@@ -9,6 +9,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     using System.ComponentModel.DataAnnotations;
     using System.Xml.Serialization;
     using ClockHelpers = global::A.ClockInputHelper;
+    using NAL = global::A.NAL;
+    using YYL = global::A.YYL;
 
     /// <summary>
     /// The configuration of REF

@@ -10,8 +10,6 @@ using Com.ValmeRix.Timing.Device.Si538x.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.IO
 {
-    // Inside the namespace, so that this alias doesn't clash with the global namespace A.
-    using A = Com.ValmeRix.Timing.ComponentModel;
 
 
     /// <summary>
@@ -112,7 +110,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         /// <summary>
         /// Mutex to ensure mutually exclusively acccess to dll and eevb objects.
         /// </summary>
-        A.Mutex Mutex { get; }
+        A.XRL Mutex { get; }
         /// <summary>
         /// 0 - No Fast Mode
         /// 1 - Minimal API Calls.
@@ -508,7 +506,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         /// <summary>
         /// Mutex to ensure mutually exclusive access between different commands to the board.
         /// </summary>
-        A.MutexLock Lock();
+        A.JUK Lock();
         /// <summary>
         /// Each Lock must be matched by a Release, or the MutexLock must be disposed, so other
         /// commands are not blocked.

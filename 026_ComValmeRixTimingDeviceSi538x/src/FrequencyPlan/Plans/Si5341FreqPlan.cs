@@ -22,7 +22,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
         }
         #endregion
 
-        public override string ToString(bool include_protected)
+        public override string ToString(ProtectedContent include_protected)
         {
             StringBuilder desc = new StringBuilder();
 

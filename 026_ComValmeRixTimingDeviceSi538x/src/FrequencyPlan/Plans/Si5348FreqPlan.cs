@@ -45,11 +45,11 @@ public class Si5348FreqPlan : Si538xFreqPlan
   #endregion
 
   #region ToString()
-  public override string ToString(bool include_protected)
+  public override string ToString(ProtectedContent include_protected)
   {
     StringBuilder sb = new StringBuilder();
 
-    if (include_protected)
+    if (ProtectedContentHelper.Is_Included(include_protected))
     {
       sb.AppendFormat(XDF.ZZ(203168), this.Fpfdi.ToFreqString(RationalFraction.FormatMode.Real, RationalFraction.HOL.Int, 16));
     }

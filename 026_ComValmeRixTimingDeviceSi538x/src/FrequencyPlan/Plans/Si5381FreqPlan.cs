@@ -50,12 +50,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 
         #region String Representation
 
-        public override string ToString(ExtraDetail include_protected)
+        public override string ToString(ProtectedContent include_protected)
         {
             TextBlockBuilder builder = new TextBlockBuilder();
 
             // The PFD frequency is shown only when internal detail is requested.
-            if (ExtraDetailUtil.Is_Internal(include_protected))
+            if (ProtectedContentHelper.Is_Included(include_protected))
             {
                 builder.Lines(Strings.Frequency_Plan_Pretty_String_Line + "{0}", Com.ValmeRix.Timing.Device.Misc.DeviceExtensionMethods.ToFreqString(Fpfdi, RationalFraction.FormatMode.Normal, RationalFraction.HorzUnit.Auto, 16));
             }

@@ -8,6 +8,7 @@ using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
+using YYL = global::A.YYL;
 using Si5347_Solver_47 = Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans.Si5347FreqPlanSolver;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
