@@ -387,7 +387,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 Si538xPLLConfig pll = Config.PLLs[i];
                 // The edit for this PLL is matched by index, so at most one edit per PLL is
                 // examined and any later edits with the same index are ignored.
-                Si538xPLLEdit e = (Si538xPLLEdit)edits.Edits.FirstOrDefault(q => (q as Si538xPLLEdit)?.Index == i);
+                Si538xPLLEdit e = (Si538xPLLEdit)edits.PLL_Edits.FirstOrDefault(q => (q as Si538xPLLEdit)?.Index == i);
 
                 if (e != null)
                 {
