@@ -4,6 +4,7 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Si538xFlashBuilder = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xEvalBoardService;
 
 

@@ -459,9 +459,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             }
         }
 
-        internal override void On_Design_Set(Si538xDesign design)
+        internal override void Hook_Init(Si538xDesign design)
         {
-            base.On_Design_Set(design);
+            base.Hook_Init(design);
 
             design.Config.Misc.SPI_Mode = SPIMode.Mode1;
 

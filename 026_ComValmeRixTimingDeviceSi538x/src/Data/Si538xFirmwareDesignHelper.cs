@@ -345,6 +345,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             return new Si538xFirmwareSpecification(Design.Part.Processor, Design.FW.Firmware());
         }
 
+        /// <summary>
+        /// Gets the firmware specification of the bootloader image (Si5388DesignHelper gives its own).
+        /// </summary>
+        public virtual Si538xFirmwareSpecification Bootloader_Spec()
+        {
+            return new Si538xFirmwareSpecification(Design.Part.Processor, Bootloader);
+        }
+
         #region private methods
 
         /// <summary>

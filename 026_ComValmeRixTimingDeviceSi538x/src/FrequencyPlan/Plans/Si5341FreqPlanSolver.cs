@@ -8,6 +8,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using ErrorList = A.YYL;
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 	[Serializable]
