@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using VFF = Com.ValmeRix.Timing.Device.Misc.Si538xFOTF.Verify_FOTF_Fvco;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Managers;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Misc;
