@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.PTP
             }
         }
 
-        public class DeviceChangeEventArgs : Com.ValmeRix.Timing.Misc.DiscoveredDevicesChangedEventArgs
+        public class DeviceChangeEventArgs : Com.ValmeRix.Timing.Device.API.BOList
         {
             public PelsaRel<PTPDeviceAPI> Same = new PelsaRel<PTPDeviceAPI>();
             public PelsaRel<PTPDeviceAPI> Added = new PelsaRel<PTPDeviceAPI>();
