@@ -1,6 +1,5 @@
 using A;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.Config;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
@@ -11,6 +10,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Xdf = A.XDF;
+using TextLog = global::A.MGL;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 {
