@@ -1,3 +1,4 @@
+using VTTAttribute = A.VTAttribute;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si533x.IO;

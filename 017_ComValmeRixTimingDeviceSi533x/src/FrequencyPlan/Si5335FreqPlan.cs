@@ -99,7 +99,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
             }
         }
 
-        public override string ToString(Type[] include_protected)
+        public override string ToString(IncludeProtected include_protected)
         {
             StringBuilder sb = new StringBuilder();
             int nprofiles = Design.Config.Misc.Number_Of_Profiles;

@@ -1,3 +1,4 @@
+using ErrorBuilder = A.YYL;
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Data;

@@ -1,3 +1,4 @@
+using DesignSerializableAttribute = Com.ValmeRix.Timing.Device.VersionTolerantAttribute;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,5 @@
+using FrequencyRangeList = A.NAL;
+using Error_List = A.YYL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using SimpleErrorBuilder = A.YYL;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
     DUT2_SEL_PIN2,
     DUT2_PIN_DISABLE,
     OE_DUT0, OE_VC_CTRL0, C1_DUT0, C1_I2C_CTRL0, PIN4_DUT0,
-    OE_DUT1, C1_DUT1
+    OE_DUT1, C1_DUT1, OE_VC_CTRL2, C1_I2C_CTRL2
 	}
 	/// <summary>
 	/// Calls that touch the board go through one USB device shared under Mutex; take Lock before a
