@@ -1,3 +1,4 @@
+using IncludeProtected = A.WXK;
 using System;
 using System.Collections.Generic;
 using System.Linq;

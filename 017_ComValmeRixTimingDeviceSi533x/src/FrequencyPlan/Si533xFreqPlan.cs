@@ -1,3 +1,4 @@
+using IncludeProtected = A.WXK;
 using DesignSerializableAttribute = Com.ValmeRix.Timing.Device.VersionTolerantAttribute;
 using System;
 using System.Collections;

@@ -1,3 +1,4 @@
+using ProtectedFacilities = A.WXK;
 using System;
 using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Misc;
