@@ -1,3 +1,4 @@
+using RangeDoubleList = A.NAL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using FrequencyRangeList = A.NAL;
 using System;
 using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Device.Si533x.Data;
@@ -295,13 +296,13 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc {
             throw new InvalidOperationException();
         }
 
-        public static Range[] Get_Input_Frequency_Ranges(Si533xClockInputConfig input) {
+        public static FrequencyRangeList Get_Input_Frequency_Ranges(Si533xClockInputConfig input) {
             // Both indexers throw KeyNotFoundException when the part or the input mode has no
             // frequency entry.
             return Si533xGlobals.Input_Frequency_Info[input.Design.Part_ID][input.Input_Type].Frequency_Ranges;
         }
 
-        public static Range[] Get_Output_Frequency_Ranges(Si533xClockOutputConfig output) {
+        public static FrequencyRangeList Get_Output_Frequency_Ranges(Si533xClockOutputConfig output) {
             return Si533xGlobals.Output_Frequency_Info[output.Design.Part_ID][output.Format.Mode].Frequency_Ranges;
         }
 
@@ -335,7 +336,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc {
             return info.Modes;
         }
 
-        public static Range[] Calc_Output_Freq_Ranges(Si533xDesign design) {
+        public static FrequencyRangeList Calc_Output_Freq_Ranges(Si533xDesign design) {
 
             Si533xFreqPlanSolver solver = Si533xFreqPlanSolver.Create_Solver(design);
 
