@@ -20,7 +20,6 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.API;
-using Com.ValmeRix.Timing.Misc.Util;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.Data
 { 
