@@ -21,6 +21,7 @@ using Com.ValmeRix.Timing.Misc;
 using TextReportBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 
 
+using Si5332PartGrade = Com.ValmeRix.Timing.Device.IO.DeviceGradeLetter;
 namespace Com.ValmeRix.Timing.Device.Si5332.Data
 {
 

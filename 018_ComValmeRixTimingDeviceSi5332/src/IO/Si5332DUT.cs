@@ -10,7 +10,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 namespace Com.ValmeRix.Timing.Device.Si5332.IO
 {
 	public class Si5332DUT : DUT<Si5332RegisterMap, Si5332RegmapRevision, Si5332DeviceRevision,
- Com.ValmeRix.Timing.Device.Si5332.IO.Si5332Field, Si5332RegmapSetting, Si5332RegmapRegister>, INVMReloadDetectDUT
+ Com.ValmeRix.Timing.Device.Si5332.Si5332Field, Si5332RegmapSetting, Si5332RegmapRegister>, INVMReloadDetectDUT
     {
         private Si5332DeviceRevision m_device_rev;
 

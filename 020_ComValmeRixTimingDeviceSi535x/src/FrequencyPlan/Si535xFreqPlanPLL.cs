@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
-using Free.BigRational;
+using static Free.BigRational;
 using NativeInterop;
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;

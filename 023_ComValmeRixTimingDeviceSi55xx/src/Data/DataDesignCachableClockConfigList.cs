@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
+using static Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
 using Com.ValmeRix.Timing.Device.PyDesign.Solver;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Device.PyDesign;
-using Com.ValmeRix.Timing.Device.Si55xx.PyDesign;
 using Com.ValmeRix.Timing.Misc;
 using HowVersionedAttribute = Com.ValmeRix.Timing.Device.VersionTolerantAttribute;
 
@@ -51,7 +50,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 		}
 
 		public IEnumerable<Si55xxInputConfig> Find_By_PLL(Si55xxPLLID pll_id)
-			{ return Items.Where(a => a.Is_Assigned_To_PLL(pll_id) && a.Mode != Si55xxInputMode.NotUsed); }
+			{ return Items.Where(a => a.Is_Assigned_To_PLL(pll_id) && a.Mode != ClockConfigMode.NotUsed); }
 
 		public void Write(PyCBProDictionary vars) {
 			foreach (var config in Items)
@@ -111,7 +110,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 		}
 
 		public IEnumerable<Si55xxOutputConfig> Find_By_PLL(Si55xxPLLID pll_id, bool include_zdb) {
-			var ary = Items.Where(a => a.PLL == pll_id && a.Mode != Si55xxOutputMode.NotUsed);
+			var ary = Items.Where(a => a.PLL == pll_id && a.Mode != ClockConfigMode.NotUsed);
 			if (!include_zdb)
 				ary = ary.Where(a => !a.Is_ZDB);
 

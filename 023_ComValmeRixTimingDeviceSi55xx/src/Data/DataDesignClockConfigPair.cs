@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.PyDesign;
-using Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
+using static Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 

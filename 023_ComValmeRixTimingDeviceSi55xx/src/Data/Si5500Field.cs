@@ -1,6 +1,6 @@
 using System;
 
-namespace Com.ValmeRix.Timing.Device.Si55xx.Data
+namespace Com.ValmeRix.Timing.Device.Si55xx
 {
     /// <summary>
     /// The register settings that the Si55xx code names; each member's name is its setting name in

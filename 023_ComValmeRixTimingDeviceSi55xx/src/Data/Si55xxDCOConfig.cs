@@ -2,7 +2,7 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.PyDesign;
-using Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
+using static Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
 using Com.ValmeRix.Timing.Device.Si55xx.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si55xx.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;

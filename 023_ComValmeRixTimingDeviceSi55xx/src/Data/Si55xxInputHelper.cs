@@ -28,9 +28,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             return Design.Config.PLLs.PKZ(pll_id)?.Inputs[Clock.Name];
         }
 
-        public PelsaRel<string> PLLs_Assigned_To_Names()
+        public A.YYL PLLs_Assigned_To_Names()
         {
-            PelsaRel<string> names = new PelsaRel<string>();
+            A.YYL names = new A.YYL();
 
             foreach (Si55xxPLLConfig pll in (PLLs_Assigned_To()))
             {

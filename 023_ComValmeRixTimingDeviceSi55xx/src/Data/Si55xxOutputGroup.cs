@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.PyDesign;
-using Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
+using static Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Misc;
 

@@ -2,7 +2,7 @@ using System;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.PyDesign;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Misc.NotifyPropertyChanged;
+using static Com.ValmeRix.Timing.Misc.NotifyPropertyChanged;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;

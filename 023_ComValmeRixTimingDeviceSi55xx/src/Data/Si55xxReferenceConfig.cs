@@ -1,7 +1,7 @@
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.PyDesign;
-using Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
+using static Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Misc;
 using System;
