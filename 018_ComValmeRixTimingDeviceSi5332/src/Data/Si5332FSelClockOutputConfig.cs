@@ -108,7 +108,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
 				DividerName valueOrDefault = divider.GetValueOrDefault();
 				text = valueOrDefault.Name;
 			}
-			if (string.IsNullOrEmpty(text) || Master_Clock.Frequency_Select_Control_Method == FrequencySelectControlMethodID.None)
+			if (string.IsNullOrEmpty(text) || Master_Clock.Frequency_Select_Control_Method == Si5332FunctionControlMethod.Disabled)
 			{
 				base.Mode = ClockConfigMode.Fixed;
 			}

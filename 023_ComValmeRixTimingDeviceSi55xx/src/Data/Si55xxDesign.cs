@@ -562,7 +562,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             foreach (var og in Config.Output_Groups.Values)
             {
                 sb.OZ(og.Name + " | ");
-                if (og.Mode == Si55xxOutputGroupRegulatorMode.DISABLED)
+                if (og.Mode == Si55xxOutputGroupModeID.Off)
                     sb.OZ("Disabled");
                 else
                     sb.OZ(og.Voltage.QZ());
@@ -1158,7 +1158,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 // Enable regulators after setting levels
                 foreach (Si55xxOutputGroup og in Config.Output_Groups.Values)
                 {
-                    if (og.Mode == Si55xxOutputGroupRegulatorMode.DISABLED)
+                    if (og.Mode == Si55xxOutputGroupModeID.Off)
                         xapi.Set_Output_Regulator_Enable(og.Number, false);
                     else
                     {

@@ -743,7 +743,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 // Pins with Is_OD true are assumed to have a non-null Output. A CORE-supplied
                 // driver cannot serve a GPIO function, so saving is blocked.
-                if (assig.Pin.Output.Supply_Group.Mode == Si55xxOutputVDDModeID.Core)
+                if (assig.Pin.Output.Supply_Group.Mode == Si55xxOutputGroupModeID.Off)
                 {
                     res.Add_Error(PlanCalc.SAVE_DISABLE, "Function " + assig.Function.Label + " has been assigned to " +
                                 assig.Pin.Name + ". Output driver " + assig.Pin.Output.Supply_Name + " is defined as a CORE VDD => either a diffferent pin "

@@ -966,7 +966,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                                         // A supply group still at None gets V3P30 so the new
                                         // output has a supply mode; a group already set keeps its
                                         // mode.
-                                        if (h1f.Supply_Group.Mode == Si55xxOutputGroupModeID.None)
+                                        if (h1f.Supply_Group.Mode == Si55xxOutputGroupModeID.Off)
                                         {
                                             h1f.Supply_Group.Mode = Si55xxOutputGroupModeID.V3P30;
                                         }

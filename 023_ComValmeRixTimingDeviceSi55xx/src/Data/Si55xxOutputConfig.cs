@@ -343,7 +343,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 			{
 				// A supply group in Safe mode forces the output off. This is skipped while loading
 				// because Supply_Group may not be assigned yet.
-				if (base.Design?.Is_Constructing_Or_Deserializing == false && Supply_Group.Mode == PowerGroupMode.Safe)
+				if (base.Design?.Is_Constructing_Or_Deserializing == false && Supply_Group.Mode == Si55xxOutputGroupModeID.Off)
 				{
 					return ClockConfigMode.None;
 				}
