@@ -1,3 +1,4 @@
+using IReportContext = A.WXK;
 namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
 {
     using Com.ValmeRix.Timing.Device;

@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.Si535x.IO;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using Com.ValmeRix.Timing.Misc;
 
+using IReportContext = A.WXK;
 namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
 {
     [Serializable]

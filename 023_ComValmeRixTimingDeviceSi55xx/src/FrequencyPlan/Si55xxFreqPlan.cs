@@ -12,6 +12,7 @@ using Com.ValmeRix.Timing.Misc;
 using FlexCel.Core;
 using VersionTagAttribute = Com.ValmeRix.Timing.Device.VersionTolerantAttribute;
 
+using IncludeProtected = A.WXK;
 namespace Com.ValmeRix.Timing.Device.Si55xx.FrequencyPlan
 {
     [Serializable]
