@@ -1,0 +1,54 @@
+namespace Com.ValmeRix.Timing.Device.Si55xx
+{
+    /// <summary>
+    /// Blank placeholder for the part's texts (a string resource the first commit lacks): every entry reads
+    /// as empty.
+    /// </summary>
+    public static class Si55xxStrings
+    {
+        public static string Anti_PTP_PLLA_Name { get { return string.Empty; } }
+        public static string ClockRevision_Key { get { return string.Empty; } }
+        public static string Short_PHMON_Desc { get { return string.Empty; } }
+    }
+
+    /// <summary>
+    /// Blank placeholder for the power estimate report's texts (a string resource the first commit lacks): every entry reads
+    /// as empty.
+    /// </summary>
+    public static class EstimatedPower_Strings
+    {
+        public static string Airflow { get { return string.Empty; } }
+        public static string Airflow_value { get { return string.Empty; } }
+        public static string Assumptions { get { return string.Empty; } }
+        public static string Design { get { return string.Empty; } }
+        public static string Device_Revision { get { return string.Empty; } }
+        public static string End_assum_tab { get { return string.Empty; } }
+        public static string Est_Ta_value { get { return string.Empty; } }
+        public static string Est_VDD_value { get { return string.Empty; } }
+        public static string Estimated_Tj { get { return string.Empty; } }
+        public static string Method_1b { get { return string.Empty; } }
+        public static string Ta { get { return string.Empty; } }
+        public static string ThetaJA { get { return string.Empty; } }
+        public static string ThetaJA_Common { get { return string.Empty; } }
+        public static string ThetaJA_Common_Text { get { return string.Empty; } }
+        public static string VDD { get { return string.Empty; } }
+    }
+
+    /// <summary>
+    /// Blank placeholder for the programming-file texts (a string resource the first commit lacks): every entry reads
+    /// as empty.
+    /// </summary>
+    public static class In_Loc
+    {
+        public static string Si55xxProgrammingFileInfo_002 { get { return string.Empty; } }
+    }
+
+    /// <summary>
+    /// Blank placeholder for the firmware-type messages (a string resource the first commit lacks): every entry reads
+    /// as empty.
+    /// </summary>
+    public static class Si55xxFirmwareType_Strings
+    {
+        public static string Also_Unknown_code { get { return string.Empty; } }
+    }
+}
