@@ -1,0 +1,48 @@
+namespace Com.ValmeRix.Timing.Device.Si55xx
+{
+    /// <summary>
+    /// A forced setting value (A.GNK) under the name the PLL settings use.
+    /// </summary>
+    public class FixedValue<T> : A.GNK<T>
+    {
+        public FixedValue(T value, string reason) : base(value, reason) { }
+    }
+
+    /// <summary>
+    /// A forced on/off value (A.GNK of bool) under the name the input monitors use.
+    /// </summary>
+    public class Bool3 : A.GNK<bool>
+    {
+        public Bool3(bool value, string reason) : base(value, reason) { }
+    }
+
+    public static class FixedValues
+    {
+        /// <summary>
+        /// The value of the first condition that holds, with its reason; null when neither holds.
+        /// </summary>
+        public static FixedValue<T> First<T>(bool condition1, T value1, string reason1, bool condition2, T value2, string reason2)
+        {
+            if (condition1)
+                return new FixedValue<T>(value1, reason1);
+            if (condition2)
+                return new FixedValue<T>(value2, reason2);
+            return null;
+        }
+    }
+
+    public static class Bool3Helper
+    {
+        /// <summary>
+        /// The value of the first condition that holds, with its reason; null when neither holds.
+        /// </summary>
+        public static Bool3 To_Bool3(bool condition1, bool value1, string reason1, bool condition2, bool value2, string reason2)
+        {
+            if (condition1)
+                return new Bool3(value1, reason1);
+            if (condition2)
+                return new Bool3(value2, reason2);
+            return null;
+        }
+    }
+}
