@@ -929,7 +929,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
                             // When a forced profile is active, the report shows the FSEL clock's
                             // frequency instead of the primary frequency.
                             IClock fsel_freq =
-                                Si5332Utils.Get_Forced_Profile(this, c) != Si5332ForcedProfile.None
+                                Si5332Utils.Get_Forced_Profile(this, c) != Si5332EasyDUT.Profile.A
                                 ? (IClock)c.FSel_Clock : c;
 
                             sb.AppendLine(Strings.Get(80697),
