@@ -84,7 +84,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         #endregion
 
         #region public override string Family_Label { get; }
-        public override string Family_Label { get { return A._2017_09_12_1231; } }
+        public override string Family_Label { get { return A.FNF._2017_09_12_1231; } }
         #endregion
 
         #region public override string Board_Label_Short { get; }
@@ -97,9 +97,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
                 {
                     // The CEVB label takes the part from the DUT, while the EEVB label uses this
                     // API's Part_ID.
-                    case BoardTypeID.CEVB: return DUT.Part_ID + A._2017_09_12_1247;
-                    case BoardTypeID.EEVB: return A._2017_09_12_1246 + Part_ID;
-                    default: throw new Exception(A._2017_09_12_1245);
+                    case BoardTypeID.CEVB: return DUT.Part_ID + A.FNF._2017_09_12_1247;
+                    case BoardTypeID.EEVB: return A.FNF._2017_09_12_1246 + Part_ID;
+                    default: throw new Exception(A.FNF._2017_09_12_1245);
                 }
             }
         }
@@ -175,12 +175,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
                 var transcribed_USB_strings = USB.Strings.ToString().ToLowerInvariant();
                 // The CEVB marker is tested first, so a device whose strings match both markers is
                 // treated as a CEVB.
-                if (transcribed_USB_strings.Contains(A._2017_08_21_1222))
+                if (transcribed_USB_strings.Contains(A.FNF._2017_08_21_1222))
                     board_type_to_reinterpret_usb_as = BoardTypeID.CEVB;
-                else if (transcribed_USB_strings.Contains(A._2017_08_21_1227) || CommonEEVB1.Is_Universal_EEVB(USB))
+                else if (transcribed_USB_strings.Contains(A.FNF._2017_08_21_1227) || CommonEEVB1.Is_Universal_EEVB(USB))
                     board_type_to_reinterpret_usb_as = BoardTypeID.EEVB;
                 else
-                    throw new A.AssertException(A._2017_08_28_1621, USB.Strings);
+                    throw new A.AssertException(A.FNF._2017_08_28_1621, USB.Strings);
             }
 
             // Board_Type is set before MCU and EVB exist, so anything reading Board_Type during
@@ -205,7 +205,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
                         break;
                     }
                 default:
-                    throw new Exception(A._2016_08_29);
+                    throw new Exception(A.FNF._2016_08_29);
             }
             // The DUT is built on the EVB chosen above, so it must come after the switch.
             DUT = new Si55xxDUT(EVB);

@@ -35,17 +35,17 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         /// Only regmap revision A is offered, while Reg_Map below throws for any version.
         /// </summary>
         public override object[] Regmap_Versions { get { return new object[] { Si55xxRegmapRevision.A }; } }
-        public override string Label { get { return A._2017_09_12_1343; } }
+        public override string Label { get { return A.FNF._2017_09_12_1343; } }
 
         public override bool Has_EVB_GUI { get { return true; } }
         public override Type Device_API_Class_Type { get { return typeof(Si55xxAPI); } }
-        public override string Lead_Part_Name { get { return A._2017_09_12_1343; } }
+        public override string Lead_Part_Name { get { return A.FNF._2017_09_12_1343; } }
         public override Type Setting_Enum_Type { get { return typeof(Si5500Field); } }
 
-        public override string Regmap_Report_Internal_Use_Repo_Directory { get { return A.Env.Repo_Top_Dir + A._2017_09_12_1400; } }
-        public override string Regmap_Report_Internal_Use_Dir_Server_Directory { get { return A._2017_09_12_1404; } }
-        public override string Regmap_Report_For_Customer_Use_Server_Directory { get { return A._2017_09_12_1404b; } }
-        public override string API_Test_Datafile_Top_Dir { get { return A._2017_09_12_1408; } }
+        public override string Regmap_Report_Internal_Use_Repo_Directory { get { return A.Env.Repo_Top_Dir + A.FNF._2017_09_12_1400; } }
+        public override string Regmap_Report_Internal_Use_Dir_Server_Directory { get { return A.FNF._2017_09_12_1404; } }
+        public override string Regmap_Report_For_Customer_Use_Server_Directory { get { return A.FNF._2017_09_12_1404b; } }
+        public override string API_Test_Datafile_Top_Dir { get { return A.FNF._2017_09_12_1408; } }
 
         public override IDUTRegisterMap Reg_Map(object regmap_version)
         {
@@ -85,14 +85,14 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         {
             switch (type)
             {
-                case PyFreqPlannerCodeSource.Development: return A.Env.Repo_Top_Dir + A._2018_07_23_1338;
-                case PyFreqPlannerCodeSource.Released: return A.Env.Repo_Top_Dir + A._2019_04_10_1010;
+                case PyFreqPlannerCodeSource.Development: return A.Env.Repo_Top_Dir + A.FNF._2018_07_23_1338;
+                case PyFreqPlannerCodeSource.Released: return A.Env.Repo_Top_Dir + A.FNF._2019_04_10_1010;
 
                 case PyFreqPlannerCodeSource.Installation:
                     if (A.Env.Is_Release_Installation)
-                        return Path.Combine(A.InstallPaths.Installation_Root_Directory, A._2019_04_17_1331, A._2019_04_17_1333);
+                        return Path.Combine(A.InstallPaths.Installation_Root_Directory, A.FNF._2019_04_17_1331, A.FNF._2019_04_17_1333);
                     else
-                        return Path.Combine(installation_top_dir, A._2019_04_17_1335);
+                        return Path.Combine(installation_top_dir, A.FNF._2019_04_17_1335);
                 default: throw new NotSupportedException();
             }
         }

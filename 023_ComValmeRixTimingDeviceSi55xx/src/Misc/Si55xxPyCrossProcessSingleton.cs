@@ -10,7 +10,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         /// </summary>
         protected override void Bootstrapped()
         {
-            dynamic py_server = A.Python.Import(A.FNF._2018_09_06_1342 + A._2018_10_17_1614);
+            dynamic py_server = A.Python.Import(A.FNF._2018_09_06_1342 + A.FNF._2018_10_17_1614);
             PyAPI = py_server.api;
         }
     }
