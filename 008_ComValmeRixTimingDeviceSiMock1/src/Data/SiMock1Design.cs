@@ -206,6 +206,12 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Data
             return new SiMock1EasyDUT(Part_ID, (SiMock1DUT)dut);
         }
 
+        public override void Export_For_PTE(string outfile)
+        {
+            // As SiMock2: only checks that the design is ready for a factory write.
+            Validate_Ready_For_DUT_Write(DeviceTarget.Factory);
+        }
+
         /// <summary>
         /// Generates a string that contains all of the design's plan-related properties in 'code'.
         /// This allows confirming that an electronic design file (which opens within the tool)

@@ -83,5 +83,14 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
 
             return message;
         }
+
+        /// <summary>
+        /// The error text when no divider is left for a value, quoting the value and the part name.
+        /// </summary>
+        protected override String No_More_Dividers_Explain(RationalFraction divider_value)
+        {
+            return String.Format("There are no more output dividers available for a divider of {0} on the {1}.",
+                divider_value, Design.Part_Name);
+        }
     }
 }

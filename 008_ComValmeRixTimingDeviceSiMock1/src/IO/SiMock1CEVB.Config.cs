@@ -10,6 +10,10 @@ using Com.ValmeRix.Timing.Device.SiMock1.Data;
 
 namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 {
+	// The nested tables name their bases through this alias (a simple name would be looked up in the
+	// CEVB's own base while that base is being bound).
+	using CEVBTables = CommonCEVB1WithTables<SiMock1CEVB, SiMock1Design, SiMock1CEVB.InfoTables, SiMock1CEVB.BoardInfo, SiMock1CEVB.I2CDevice, SiMock1CEVB.RegulatorID, CEVBRegulatorVoltageID, SiMock1CEVB.RegulatorInfo, SiMock1CEVB.RegulatorInfoDictionary, SiMock1CEVB.DummyVoltageMuxChannel, SiMock1CEVB.DummyVoltageMuxInfo, SiMock1CEVB.MCUSignalID, SiMock1PinID, SiMock1DUTSignal, SiMock1DUTSignalDictionary>;
+
 	public partial class SiMock1CEVB : CommonCEVB1WithTablesAndFourStateRegulators<SiMock1CEVB, SiMock1Design, SiMock1CEVB.InfoTables, SiMock1CEVB.BoardInfo, SiMock1CEVB.I2CDevice, SiMock1CEVB.RegulatorID, CEVBRegulatorVoltageID, SiMock1CEVB.RegulatorInfo, SiMock1CEVB.RegulatorInfoDictionary, SiMock1CEVB.DummyVoltageMuxChannel, SiMock1CEVB.DummyVoltageMuxInfo, SiMock1CEVB.MCUSignalID, SiMock1PinID, SiMock1DUTSignal, SiMock1DUTSignalDictionary>
 	{
 		#region Types
@@ -38,7 +42,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 			VDDO
 		}
 
-		public class RegulatorInfo : MCUGPIOBasedRegulatorInfo
+		public class RegulatorInfo : CEVBTables.MCUGPIOBasedRegulatorInfo
 		{
 			public RegulatorInfo() : base()
 			{
@@ -55,7 +59,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 			}
 		}
 
-		public class RegulatorInfoDictionary : MCUGPIOBasedRegulatorInfoDictionaryBase
+		public class RegulatorInfoDictionary : CEVBTables.MCUGPIOBasedRegulatorInfoDictionaryBase
 		{
 			public RegulatorInfoDictionary(SiMock1CEVB cevb) : base(cevb)
 			{
@@ -86,7 +90,10 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 			}
 		}
 
-		public class DummyVoltageMuxInfo : VoltageMuxInfoBase
+		/// <summary>The board has no voltage mux.</summary>
+		public enum DummyVoltageMuxChannel { }
+
+		public class DummyVoltageMuxInfo : CEVBTables.VoltageMuxInfoBase
 		{
 			public DummyVoltageMuxInfo() : base()
 			{
@@ -147,7 +154,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 			}
 		}
 
-		public class InfoTables : CEVBInfoTables
+		public class InfoTables : CEVBTables.CEVBInfoTables
 		{
 			public InfoTables() : base()
 			{

@@ -2,6 +2,7 @@ using System;
 using Com.ValmeRix.Timing.Device.Common1.Data;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.SiMock1.Data;
+using Com.ValmeRix.Timing.Device.Misc;
 
 namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 {
@@ -23,6 +24,19 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
         /// Indicates whether the DUT boards have an I2C_SEL control pin.
         /// </summary>
         public override bool DUT_Board_Has_I2C_SEL { get { return false; } }
+
+        /// <summary>
+        /// As SiMock2's: the simulated board has no board communication; these throw.
+        /// </summary>
+        protected override int Num_Address_Bytes { get { throw new NotSupportedException(); } }
+
+        public override PartID Board_ID { get { throw new NotSupportedException(); } }
+
+        protected override void Define_DUT_Boards() { throw new NotSupportedException(); }
+
+        protected override void Detect_DUT_And_Configure_Comms() { throw new NotSupportedException(); }
+
+        protected override void Do_Define_DUT_Signals(SiMock1DUTSignalDictionary table) { throw new NotSupportedException(); }
 
         /// <summary>
         /// Available Exar regulators.

@@ -12,6 +12,7 @@ using Com.ValmeRix.Timing.Device.SiMock2.Data;
 using Com.ValmeRix.Timing.Device.SiMock2.IO;
 using Com.ValmeRix.Timing.Device.SiMock2.Misc;
 using Com.ValmeRix.Timing.Device.SiMock2.Parser;
+using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
 using VersionedTypeAttribute = Com.ValmeRix.Timing.Device.VersionTolerantAttribute;
 

@@ -15,6 +15,10 @@ using Com.ValmeRix.Timing.Device.IO.Frequency;
 
 namespace Com.ValmeRix.Timing.Device.Si512x.IO
 {
+	// The nested tables name their bases through this alias (a simple name would be looked up in the
+	// CEVB's own base while that base is being bound).
+	using CEVBTables = CommonCEVB1WithTables<Si512xCEVB, Si512xDesign, Si512xCEVB.InfoTables, Si512xCEVB.BoardInfo, Si512xCEVB.I2CDevice, Si512xCEVB.RegulatorID, CEVBRegulatorVoltageID, Si512xCEVB.RegulatorInfo, Si512xCEVB.RegulatorInfoDictionary, Si512xCEVB.DummyVoltageMuxChannel, Si512xCEVB.DummyVoltageMuxInfo, Si512xCEVB.MCUSignalID, Si512xPinID, Si512xDUTSignal, Si512xDUTSignalDictionary>;
+
 	public partial class Si512xCEVB : CommonCEVB1WithTablesAndFourStateRegulators<Si512xCEVB, Si512xDesign, Si512xCEVB.InfoTables, Si512xCEVB.BoardInfo, Si512xCEVB.I2CDevice, Si512xCEVB.RegulatorID, CEVBRegulatorVoltageID, Si512xCEVB.RegulatorInfo, Si512xCEVB.RegulatorInfoDictionary, Si512xCEVB.DummyVoltageMuxChannel, Si512xCEVB.DummyVoltageMuxInfo, Si512xCEVB.MCUSignalID, Si512xPinID, Si512xDUTSignal, Si512xDUTSignalDictionary>
 	{
 		public Si512xCEVB(Si512xMCU mcu) :
@@ -512,7 +516,10 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 			}
 		}
 
-		public class DummyVoltageMuxInfo : VoltageMuxInfoBase { }
+		/// <summary>The board has no voltage mux.</summary>
+		public enum DummyVoltageMuxChannel { }
+
+		public class DummyVoltageMuxInfo : CEVBTables.VoltageMuxInfoBase { }
 
 		[Serializable]
 		public enum RegulatorID
@@ -521,7 +528,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 			VDDO,
 		}
 
-		public class RegulatorInfo : MCUGPIOBasedRegulatorInfo
+		public class RegulatorInfo : CEVBTables.MCUGPIOBasedRegulatorInfo
 		{
 			public RegulatorInfo() :
 				base()
@@ -536,7 +543,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 		}
 
 
-		public class RegulatorInfoDictionary : MCUGPIOBasedRegulatorInfoDictionaryBase
+		public class RegulatorInfoDictionary : CEVBTables.MCUGPIOBasedRegulatorInfoDictionaryBase
 		{
 			public RegulatorInfoDictionary(Si512xCEVB cevb) :
 				base(cevb)
@@ -572,7 +579,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 			}
 		}
 
-		public class InfoTables : CEVBInfoTables
+		public class InfoTables : CEVBTables.CEVBInfoTables
 		{
 			public InfoTables() :
 				base()

@@ -8,6 +8,14 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 	public class Si512xDUTSignal : DUTSignal<Si512xPinID>
 	{
 		public Si512xDUTSignal() : base() { }
+
+		/// <summary>
+		/// None of the pins that the CEVB reaches carries I2C or SPI.
+		/// </summary>
+		public override bool Is_Comm_Pin
+		{
+			get { return false; }
+		}
 	}
 
 	public class Si512xDUTSignalDictionary : DUTSignalDictionary<Si512xPinID, Si512xDUTSignal>

@@ -66,6 +66,11 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 			get { return PartFamilyID.Si512xx; }
 		}
 
+		public override bool Supports_Write_CLI
+		{
+			get { return true; }
+		}
+
 		/// <summary>
 		/// The MCU comes first, the CEVB is built on it, EVB aliases the CEVB, and the DUT needs EVB.
 		/// </summary>

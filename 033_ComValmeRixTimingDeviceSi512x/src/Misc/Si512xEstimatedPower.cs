@@ -41,9 +41,9 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
         /// </summary>
         public override EstimatedTemperatureStatus Temp_Status { get { return EstimatedTemperatureStatus.OK; } }
 
-        public override List<string> Footnotes(FootnoteFormat format)
+        public override StringsVB Footnotes(FootnoteFormat format)
             {
-            var footnotes = new List<string>();
+            var footnotes = new StringsVB();
 
             footnotes.Add("Power estimate based data from preliminary characterization and is subject to change.");
             // The drive current figure here is fixed text and is not derived from the design.

@@ -1,0 +1,7 @@
+// The namespaces below are imported by the SiMock1 part's files; no file declares a type in them.
+// Declared here so that the imports resolve.
+namespace Com.ValmeRix.Timing.Device.Exceptions { }
+namespace Com.ValmeRix.Timing.Device.Fields { }
+namespace Com.ValmeRix.Timing.Device.Common1.Data { }
+namespace Com.ValmeRix.Timing.Device.Common1.Misc { }
+namespace Com.ValmeRix.Timing.Device.Common1.IO.I2C { }
