@@ -15,6 +15,7 @@ using Com.ValmeRix.Timing.Device.SiMock2.Parser;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
 using VersionedTypeAttribute = Com.ValmeRix.Timing.Device.VersionTolerantAttribute;
+using HideableInclusionCategory = A.WXK;
 
 namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
 {

@@ -242,7 +242,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan {
             }
         }
         
-        public override string ToString(bool include_protected) {
+        public override string ToString(A.WXK include_protected) {
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
             if ((this.Selected_Plan == null)) {
                 return ErrorString.CannotSerializeANullFreqPlan;
