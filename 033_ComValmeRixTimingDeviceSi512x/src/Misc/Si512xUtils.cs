@@ -60,7 +60,8 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 		/// </summary>
 		public static bool Is_512x_EVB(USBXpressDevice usb_device)
 		{
-			usb_device.USB_Strings.TryGetValue(USBXpressDevice.USBStringID.Product_String, out string product_string);
+			// The product string is the bridge's description string; a simulated device has none.
+			string product_string = usb_device.Strings?.Description;
 			return product_string != null && (product_string.Contains("Si512") || product_string.Contains("512x"));
 		}
 	}
