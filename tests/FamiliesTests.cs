@@ -36,3 +36,30 @@ namespace Tests
 		}
 	}
 }
+
+namespace Tests
+{
+	using Com.ValmeRix.Timing.Device.Si512x.Misc;
+
+	// The device families 033 (Si512x), 008 (SiMock1) and 015 (SiMock2).
+	public class FamiliesBTests
+	{
+		// Si512x REFOUT: the design check and the Si51218 planner take the three-stage divider
+		// chain nearest the wanted divider.
+		[Fact]
+		public void Si512x_refout_divider_is_the_nearest_chain_product_and_the_smaller_on_a_tie()
+		{
+			var exact = Si512xUtils.Get_Closest_Ideal_Divider(4098);
+			Assert.Equal(4098, exact.Total_Divider);
+			Assert.Equal(4098, exact.Divider_1 * exact.Divider_2 * exact.Divider_3);
+
+			// 2053 is prime and beyond the middle stage: 2052 and 2054 are as near, the smaller wins.
+			Assert.Equal(2052, Si512xUtils.Get_Closest_Ideal_Divider(2053).Total_Divider);
+			// Below the first stage's minimum of 2 and above the largest chain 32 x 2047 x 8.
+			Assert.Equal(2, Si512xUtils.Get_Closest_Ideal_Divider(1).Total_Divider);
+			var top = Si512xUtils.Get_Closest_Ideal_Divider(600000);
+			Assert.Equal(32 * 2047 * 8, top.Total_Divider);
+			Assert.Equal(new[] { 32, 2047, 8 }, new[] { top.Divider_1, top.Divider_2, top.Divider_3 });
+		}
+	}
+}

@@ -8,7 +8,8 @@ using Com.ValmeRix.Timing.USBXp;
 namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
 {
     /// <summary>
-    /// Singleton factory of SiMock2 APIs; no USB board is a SiMock2 board, so it offers simulated ones.
+    /// Singleton factory of SiMock2 APIs. It offers no simulated board: SiMock2's EEVB is a stub whose
+    /// board definition throws (SiMock2EEVB).
     /// </summary>
     public class SiMock2APIFactory : CommonDeviceAPIFactory1<SiMock2API>
     {
@@ -31,11 +32,6 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
         public override bool Supported(USBXpressDevice usb)
         {
             return SiMock2Utils.Is_EVB(usb);
-        }
-
-        protected override IEnumerable<SiMock2API> Create_Simulate_Devices()
-        {
-            return new SiMock2API[] { new SiMock2API(PartID.Si5332A_SiMock, BoardTypeID.EEVB) };
         }
     }
 }
