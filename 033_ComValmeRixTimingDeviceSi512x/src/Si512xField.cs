@@ -112,5 +112,12 @@ public enum Si512xField
     DIV_32_BP,
     // Page 1, Addr 12
     RESERVED_5,
-    RESERVED_6
+    RESERVED_6,
+    // Named by the offline DUT (charge-pump current and PLL capacitance of each profile) and by the
+    // plan (Si5124's read-busy pad); their page and address are not listed.
+    CP_CTR_CFG_1,
+    CP_CTR_CFG_2,
+    FB_CAP_CFG_1,
+    FB_CAP_CFG_2,
+    RDBUSY_PAD_2
 }

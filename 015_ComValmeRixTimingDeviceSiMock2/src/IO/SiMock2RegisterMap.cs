@@ -1,6 +1,7 @@
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.SiMock2.Misc;
+using Com.ValmeRix.Timing.Device.SiMock1.IO;
 
 namespace Com.ValmeRix.Timing.Device.SiMock2.IO
 {

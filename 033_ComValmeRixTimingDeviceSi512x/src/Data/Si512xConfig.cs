@@ -117,12 +117,12 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
                     cr.Add_Warning(PlanCalc.NotCalculated, StringDecoder.GetString(15874));
 			}
 
-            // Each pin mode other than Low, Out_Clk and Ref_Clk may appear only once; a repeat
+            // Each pin mode other than Unused, Out_Clk and Ref_Clk may appear only once; a repeat
             // raises an error and the pin is not counted again.
             var pin_modes = new Dictionary<Si512xIOPinMode, bool>();
             foreach (Si512xIOPin pin in IO_Pins)
             {
-                if (pin.Pin_Mode == Si512xIOPinMode.Low)
+                if (pin.Pin_Mode == Si512xIOPinMode.Unused)
                     continue;
 
                 if (pin.Pin_Mode == Si512xIOPinMode.Out_Clk ||
