@@ -67,7 +67,7 @@ namespace Com.ValmeRix.Timing.Lab
             {
                 // Any failure here escapes the static constructor, which leaves Globals unusable
                 // for the rest of the process.
-                SiApp.Engine = new SiAppEngine(SoftwareColorScheme, Environment.CurrentDirectory, b);
+                SiApp.Engine = new LabEngine(SoftwareColorScheme, Environment.CurrentDirectory, b);
 
             }
             catch (Exception ex)
