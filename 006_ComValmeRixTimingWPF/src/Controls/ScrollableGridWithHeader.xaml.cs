@@ -16,5 +16,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls {
         public ScrollableGridWithHeader() {
             InitializeComponent();
         }
+
+        /// <summary>The names DynamicScrollableGridHelper uses for the two grids.</summary>
+        public Grid Header { get { return Header_Grid; } }
+        public Grid List { get { return Content_Grid; } }
     }
 }

@@ -46,6 +46,9 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 
         public virtual Version App_Version { get { return Program_Assembly.GetName().Version; } }
         public String Version { get { return App_Version.ToString(); } }
+        public String Long_Version { get { return Product_Name + " " + Version; } }
+        /// <summary>The program's name as the software-update window shows it.</summary>
+        public String ZZ { get { return Product_Name; } }
 
         /// <summary>Version and build time of the scripting server the program carries: its own assembly's.</summary>
         public virtual String XVersion { get { return App_Version.ToString(); } }

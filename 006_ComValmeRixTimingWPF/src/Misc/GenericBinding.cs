@@ -63,6 +63,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         }
 
         public T OZ<T>() => (T)Convert_To(Get(), typeof(T));
+        public object OZ() => Get();
+        public T Get<T>() => OZ<T>();
 
         /// <summary>The value as a double: NaN for null; throws when it is not a number.</summary>
         public double Current_Value_To_double_Or_NaN_Or_Throw_Exc()
@@ -141,10 +143,42 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     {
         public EGenericListener(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }
         public object GetValue() => Get();
+        public T GetValue<T>() => OZ<T>();
     }
+    public class PropertyPathTracker : GenericBinding
+    {
+        public PropertyPathTracker(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }
+        /// <summary>The value, or null when the path can't be read.</summary>
+        public object PropertyOrNull => Get_With_Catch();
+    }
+    public static partial class Extensions
+    {
+        public static class Bound_Property_Helpers
+        {
+            public class Helper : GenericBinding { public Helper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
+        }
+    }
+}
+
+namespace Com.ValmeRix.Timing.WPF
+{
+    using System;
+    using System.ComponentModel;
+    using Com.ValmeRix.Timing.WPF.Misc;
+
+    // Seen from the controls without importing Misc.
     public class BoundMemberInfo : GenericBinding
     {
         public BoundMemberInfo(object obj, string property, EventHandler<PropertyChangedEventArgs> handler)
             : base(obj, property, handler == null ? null : new PropertyChangedEventHandler(handler)) { }
+    }
+
+    public static class BoundMemberExtensions
+    {
+        /// <summary>The declared type of the member at the end of the property path.</summary>
+        public static Type Get_Bound_Member_Accepted_Type(this object obj, string property)
+        {
+            return new GenericBinding(obj, property, null).Property_Type;
+        }
     }
 }

@@ -37,12 +37,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     private static Dictionary<Uri, bool> Loaded_Shared_Resources = new Dictionary<Uri, bool>();
     public static bool Log_Run_On_Load_Change = false;
 
-    public static bool Is_Run_Time(DependencyObject dep_obj)
+    public static bool Is_Run_Time(this DependencyObject dep_obj)
     {
       return !UIUtils.Is_Design_Time(dep_obj);
     }
 
-    public static bool Is_Design_Time(DependencyObject dep_obj)
+    public static bool Is_Design_Time(this DependencyObject dep_obj)
     {
       return DesignerProperties.GetIsInDesignMode(dep_obj);
     }
@@ -879,7 +879,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       window.Top = top;
     }
 
-    public static void Force_Window_On_Screen(Window window)
+    public static void Force_Window_On_Screen(this Window window)
     {
       double screenLeft = SystemParameters.VirtualScreenLeft;
       double screenTop = SystemParameters.VirtualScreenTop;

@@ -118,6 +118,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Close,
         CopyToClipboard,
 
+        /// <summary>The bit every custom button's ID carries.</summary>
+        Custom = 0x10000,
+
         // custom buttons, left toolbar
 
         CustomLeft1 = 0x10000 | 0x1,
@@ -152,7 +155,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         /// HideAll hides every button, and RestoreState puts back the states saved before that.
         /// </summary>
         HideAll,
-        RestoreState 
+        RestoreState,
+        /// <summary>A revisit through this button sets the default button states again.</summary>
+        Normal
     };
 
     /// <summary>

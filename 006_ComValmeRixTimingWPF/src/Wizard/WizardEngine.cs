@@ -141,7 +141,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
                 WizardPageControl control = Wizard.Create_Page_Control(ID);
                 // The control is tied to its engine before it is handed out, so code in the
                 // control can reach the wizard on first use.
-                control.Attach_Host_Engine(Wizard);
+                control.Bind(Wizard);
                 return control;
             }
             #endregion
@@ -375,8 +375,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
             // Defaults are applied on a first visit, and on a revisit when the page's mode for
             // that direction is Normal; any other mode keeps the saved states.
             if ((mLast_Show_Mode == WizardShowPageMode.FirstTime) ||
-                (mLast_Show_Mode == WizardShowPageMode.SecondTimeViaNext && control.Next_Button_Mode == WizardButtonGotoBehavior.Normal) ||
-                (mLast_Show_Mode == WizardShowPageMode.SecondTimeViaPrev && control.Prev_Button_Mode == WizardButtonGotoBehavior.Normal))
+                (mLast_Show_Mode == WizardShowPageMode.SecondTimeViaNext && control.Next_Button_Mode == WizardButtonMode.Normal) ||
+                (mLast_Show_Mode == WizardShowPageMode.SecondTimeViaPrev && control.Prev_Button_Mode == WizardButtonMode.Normal))
             {
                 Set_Default_Button_States();
             }

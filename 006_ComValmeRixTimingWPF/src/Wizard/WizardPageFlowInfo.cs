@@ -13,7 +13,10 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         }
 
         public TPageID PageID { get; }
+        public TPageID Page_ID { get { return PageID; } }
         public bool PageApplicable { get; }
         public bool PageNavigable { get; }
+        /// <summary>The page-list engine's name: a page that applies is in the flow.</summary>
+        public bool Visible { get { return PageApplicable; } }
     }
 }

@@ -25,6 +25,7 @@ namespace DevExpress.Xpf.Docking
 		public object Caption { get => Header; set => Header = value; }
 		public bool IsClosed { get; internal set; }
 		public bool IsHidden { get; internal set; }
+		public bool IsAutoHidden { get; set; }
 		public GridLength ItemWidth { get => new GridLength(double.IsNaN(Width) ? 1 : Width, double.IsNaN(Width) ? GridUnitType.Star : GridUnitType.Pixel); set => Width = value.IsAbsolute ? value.Value : double.NaN; }
 		public GridLength ItemHeight { get => new GridLength(double.IsNaN(Height) ? 1 : Height, double.IsNaN(Height) ? GridUnitType.Star : GridUnitType.Pixel); set => Height = value.IsAbsolute ? value.Value : double.NaN; }
 	}

@@ -14,6 +14,7 @@ using DevExpress.Xpf.Editors.Validation;
 namespace DevExpress.Xpf.Editors
 {
 	public enum PostMode { Immediate, Delayed }
+	public enum AutoCompleteType { Default, None, Strong, Optimistic }
 	public enum MaskType { None, Simple, Regular, RegEx, Numeric, DateTime, DateTimeAdvancingCaret, TimeSpan }
 	public enum EditMode { Standalone, InplaceActive, InplaceInactive }
 	public enum PopupCloseMode { Normal, Cancel, Close }
@@ -46,7 +47,6 @@ namespace DevExpress.Xpf.Editors
 		public void SetError(object errorContent, ErrorType errorType = ErrorType.Default) { IsValid = false; ErrorContent = errorContent; ErrorType = errorType; }
 	}
 	public enum UpdateEditorSource { DoValidate, EnterKey, LostFocus, TextInput, ValueChanging }
-	public delegate void ValidationEventHandler(object sender, ValidationEventArgs e);
 
 	public class CustomDisplayTextEventArgs : RoutedEventArgs
 	{
@@ -83,7 +83,7 @@ namespace DevExpress.Xpf.Editors
 		public static readonly DependencyProperty HasValidationErrorProperty = DependencyProperty.Register("HasValidationError", typeof(bool), typeof(BaseEdit), new FrameworkPropertyMetadata(false));
 		public static readonly DependencyProperty ValidationErrorProperty = DependencyProperty.Register("ValidationError", typeof(BaseValidationError), typeof(BaseEdit), new FrameworkPropertyMetadata(null));
 		public static readonly RoutedEvent EditValueChangedEvent = EventManager.RegisterRoutedEvent("EditValueChanged", RoutingStrategy.Direct, typeof(EditValueChangedEventHandler), typeof(BaseEdit));
-		public static readonly RoutedEvent ValidateEvent = EventManager.RegisterRoutedEvent("Validate", RoutingStrategy.Direct, typeof(ValidationEventHandler), typeof(BaseEdit));
+		public static readonly RoutedEvent ValidateEvent = EventManager.RegisterRoutedEvent("Validate", RoutingStrategy.Direct, typeof(ValidateEventHandler), typeof(BaseEdit));
 
 		/// <summary>Runs Validate handlers on a value; sets or clears the editor's error.</summary>
 		internal static bool Run_Validate(FrameworkElement edit, object value, UpdateEditorSource source)
@@ -133,6 +133,8 @@ namespace DevExpress.Xpf.Editors
 		public MaskType MaskType { get; set; }
 		public string Mask { get; set; }
 		public bool MaskUseAsDisplayFormat { get; set; }
+		public bool MaskShowPlaceHolders { get; set; } = true;
+		public AutoCompleteType MaskAutoComplete { get; set; }
 		public EditMode EditMode { get; set; }
 		public string DisplayText => Text;
 		public bool AllowNullInput { get; set; } = true;
@@ -140,7 +142,7 @@ namespace DevExpress.Xpf.Editors
 
 		public event EditValueChangedEventHandler EditValueChanged { add => AddHandler(EditValueChangedEvent, value); remove => RemoveHandler(EditValueChangedEvent, value); }
 		public event EditValueChangingEventHandler EditValueChanging;
-		public event ValidationEventHandler Validate { add => AddHandler(ValidateEvent, value); remove => RemoveHandler(ValidateEvent, value); }
+		public event ValidateEventHandler Validate { add => AddHandler(ValidateEvent, value); remove => RemoveHandler(ValidateEvent, value); }
 		public event CustomDisplayTextEventHandler CustomDisplayText;
 		public event RoutedEventHandler EditorActivated;
 
@@ -246,6 +248,7 @@ namespace DevExpress.Xpf.Editors
 		public decimal Increment { get; set; } = 1;
 		public bool AllowRoundOutOfRangeValue { get; set; }
 		public bool IsFloatValue { get; set; } = true;
+		public Type EditValueType { get; set; }
 
 		public static readonly RoutedEvent SpinEvent = EventManager.RegisterRoutedEvent("Spin", RoutingStrategy.Bubble, typeof(SpinEventHandler), typeof(SpinEdit));
 		public event SpinEventHandler Spin { add => AddHandler(SpinEvent, value); remove => RemoveHandler(SpinEvent, value); }
@@ -381,9 +384,13 @@ namespace DevExpress.Xpf.Editors
 		public MaskType MaskType { get; set; }
 		public string Mask { get; set; }
 		public bool ImmediatePopup { get; set; }
+		public double PopupMaxHeight { get => MaxDropDownHeight; set => MaxDropDownHeight = value; }
+		/// <summary>Template of the closed, non-editable box; the WPF ComboBox shows its selection box instead.</summary>
+		public ControlTemplate EditNonEditableTemplate { get; set; }
+		public bool ApplyItemTemplateToSelectedItem { get; set; }
 
 		public event EditValueChangedEventHandler EditValueChanged { add => AddHandler(EditValueChangedEvent, value); remove => RemoveHandler(EditValueChangedEvent, value); }
-		public event ValidationEventHandler Validate { add => AddHandler(ValidateEvent, value); remove => RemoveHandler(ValidateEvent, value); }
+		public event ValidateEventHandler Validate { add => AddHandler(ValidateEvent, value); remove => RemoveHandler(ValidateEvent, value); }
 		public event RoutedEventHandler SelectedIndexChanged { add => AddHandler(SelectedIndexChangedEvent, value); remove => RemoveHandler(SelectedIndexChangedEvent, value); }
 		public event ClosePopupEventHandler PopupClosed { add => AddHandler(PopupClosedEvent, value); remove => RemoveHandler(PopupClosedEvent, value); }
 
@@ -438,6 +445,7 @@ namespace DevExpress.Xpf.Editors
 		}
 
 		public event OpenPopupEventHandler PopupOpening;
+		public event RoutedEventHandler PopupOpened;
 
 		protected override void OnDropDownOpened(EventArgs e)
 		{
@@ -446,7 +454,10 @@ namespace DevExpress.Xpf.Editors
 			if (args.Cancel)
 				IsDropDownOpen = false;
 			else
+			{
 				base.OnDropDownOpened(e);
+				PopupOpened?.Invoke(this, new RoutedEventArgs());
+			}
 		}
 
 		protected override void OnDropDownClosed(EventArgs e)
@@ -518,6 +529,7 @@ namespace DevExpress.Xpf.Editors.Validation
 {
 	public enum ErrorType { None, Default, Critical, Information, Warning, User1, User2, User3, User4, User5, User6, User7, User8, User9 }
 	public enum InvalidValueBehavior { AllowLeaveEditor, WaitForValidValue }
+	public delegate void ValidateEventHandler(object sender, ValidationEventArgs e);
 
 	public class BaseValidationError
 	{

@@ -19,7 +19,9 @@ namespace Com.ValmeRix.WinForms {
       None,
       Monitor_Work_Area_Only,
       Full_Monitor,
-      Full_Desktop
+      Full_Desktop,
+      Screen_With_Mouse_Cursor,
+      Automatic
     }
 
     /// <summary>
@@ -336,6 +338,10 @@ namespace Com.ValmeRix.WinForms {
     public static Rectangle Screen_Rect_From_Mode(ScreenMode Mode, Rectangle Rect) {
       if (Mode == ScreenMode.Full_Desktop)
         return SystemInformation.VirtualScreen;
+      if (Mode == ScreenMode.Screen_With_Mouse_Cursor)
+        return Screen.FromPoint(Cursor.Position).WorkingArea;
+      if (Mode == ScreenMode.Automatic)
+        Mode = ScreenMode.Monitor_Work_Area_Only;
       Screen Scr = Screen.FromRectangle(Rect);
       if (Mode == ScreenMode.Full_Monitor)
         return new Rectangle(Scr.Bounds.X, Scr.Bounds.Y, Scr.Bounds.Width, Scr.Bounds.Height);
