@@ -5,6 +5,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
     using Com.ValmeRix.Timing.Device.Si533x.Data;
     using System;
     using System.Xml.Serialization;
+    using A;
 
     /// <summary>
     /// Describes the characteristics of an output clock divider
