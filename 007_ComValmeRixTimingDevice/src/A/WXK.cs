@@ -22,6 +22,8 @@ namespace A
 		On,
 		Silent,
 		AZ,
+		// A plan's text without its protected content (Si533xFreqPlan.ToString()).
+		No,
 	}
 
 	/// <summary>
