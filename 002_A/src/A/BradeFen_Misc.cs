@@ -16,6 +16,8 @@ using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using Newtonsoft.Json;
 
+using FPK = A.StatusEventHandler;
+
 namespace A
 {
     class OPK

@@ -15,7 +15,7 @@ namespace A
 		ZZ,
 	}
 
-	public static class IBL
+	public static partial class IBL
 	{
 		/// <summary>
 		/// The value for a copy under mode: a clone for ZZ and a reference type, else the value

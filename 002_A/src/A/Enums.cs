@@ -112,6 +112,16 @@ namespace Com.ValmeRix.Timing.Misc
     CoderCommaSeparatedList = 6,
     None = 7,
     Uppercase_0x = 8,
+    // The names other parts' callers use: the plain digits (a board's serial number, a hex
+    // editor's text), the coder form, and the spaced, 24-per-line and alternative CSV layouts.
+    Hex = Compact,
+    Hex_String = Compact,
+    Standard = Compact,
+    C = Coder,
+    HexSpace = 9,
+    At_2_Spaces = 10,
+    Format24 = 11,
+    CSVAlt = 12,
     }
 
   [Serializable]

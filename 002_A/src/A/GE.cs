@@ -3,6 +3,7 @@ using System.Collections;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Com.ValmeRix.Timing.Misc;
+using ZE = A.StatusEventHandler;
 
 namespace A {
     // Evaluates a string expression

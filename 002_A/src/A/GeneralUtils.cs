@@ -17,8 +17,8 @@ namespace A
     using System.Runtime.Serialization.Formatters.Binary;
     using System.Text.RegularExpressions;
     using Com.ValmeRix.Timing.Misc;
+    using ArgumentException = System.ArgumentException;
 
-    using IO = System.IO;
 
     public static class GeneralUtils
     {
@@ -131,7 +131,7 @@ namespace A
                 throw new ArgumentNullException(IIL.ZZ(37001));
             }
             // The path is made absolute before it is handed to the shell.
-            path = IO.Path.GetFullPath(path);
+            path = System.IO.Path.GetFullPath(path);
             IntPtr itemList = NativeMethods.ILCreateFromPath(path);
             if (itemList != IntPtr.Zero) {
                 try {
@@ -200,7 +200,7 @@ namespace A
                         text.OZ(IIL.ZZ(16642));
                     }
                     text.OZ(IIL.ZZ(37350), new object[] { loaderException.Message });
-                    IO.FileNotFoundException notFound = loaderException as IO.FileNotFoundException;
+                    System.IO.FileNotFoundException notFound = loaderException as System.IO.FileNotFoundException;
                     if (notFound != null && !String.IsNullOrEmpty(notFound.FusionLog)) {
                         // Fusion logs are written to the log only and never become part of the
                         // returned text.
@@ -280,8 +280,8 @@ namespace A
             return Assembly.GetAssembly(GetCallerType(3));
         }
 
-        public static IO.FileInfo GetCallerAssemblyFile() {
-            return new IO.FileInfo(GetCallerAssembly().Location);
+        public static System.IO.FileInfo GetCallerAssemblyFile() {
+            return new System.IO.FileInfo(GetCallerAssembly().Location);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -559,7 +559,7 @@ namespace A
         }
 
         public static String FormatVersionInfo(Assembly assembly) {
-            return FormatVersionInfo(assembly.GetName().Version, IO.File.GetLastWriteTime(assembly.Location));
+            return FormatVersionInfo(assembly.GetName().Version, System.IO.File.GetLastWriteTime(assembly.Location));
         }
 
         #endregion
@@ -591,7 +591,7 @@ namespace A
 
         public static T DeepClone<T>(T value) {
             BinaryFormatter formatter = new BinaryFormatter();
-            using (IO.MemoryStream stream = new IO.MemoryStream()) {
+            using (System.IO.MemoryStream stream = new System.IO.MemoryStream()) {
                 formatter.Serialize(stream, value);
                 stream.Position = 0;
                 return (T)formatter.Deserialize(stream);
@@ -701,39 +701,39 @@ namespace A
 
         #region FILES
 
-        public static IEnumerable<IO.FileInfo> FindFiles(String directory, String pattern) {
+        public static IEnumerable<System.IO.FileInfo> FindFiles(String directory, String pattern) {
             return FindFiles(directory, pattern, RegexOptions.None);
         }
 
-        public static IEnumerable<IO.FileInfo> FindFiles(String directory, String pattern, RegexOptions options) {
+        public static IEnumerable<System.IO.FileInfo> FindFiles(String directory, String pattern, RegexOptions options) {
             Regex regex = new Regex(pattern, options);
             return FindFiles(directory, new FileFilter(candidate => regex.IsMatch(candidate.Name)));
         }
 
-        public static IEnumerable<IO.FileInfo> FindFiles(String directory, FileFilter filter) {
+        public static IEnumerable<System.IO.FileInfo> FindFiles(String directory, FileFilter filter) {
             if (String.IsNullOrEmpty(directory)) {
                 throw new ArgumentException(IIL.ZZ(40116));
             }
-            if (!IO.Directory.Exists(directory)) {
+            if (!System.IO.Directory.Exists(directory)) {
                 throw new FGL(IIL.ZZ(40139), new object[] { directory });
             }
             // This is an iterator, so the directory checks above run at the first MoveNext, not
             // when FindFiles is called. Files of a directory come before those of its
             // subdirectories, recursing depth first.
-            foreach (IO.FileInfo file in GetFilesIn(directory).Where(candidate => filter(candidate))) {
+            foreach (System.IO.FileInfo file in GetFilesIn(directory).Where(candidate => filter(candidate))) {
                 yield return file;
             }
-            foreach (String subDirectory in IO.Directory.GetDirectories(directory)) {
-                foreach (IO.FileInfo file in FindFiles(subDirectory, filter)) {
+            foreach (String subDirectory in System.IO.Directory.GetDirectories(directory)) {
+                foreach (System.IO.FileInfo file in FindFiles(subDirectory, filter)) {
                     yield return file;
                 }
             }
         }
 
-        public static PelsaRel<IO.FileInfo> GetFilesIn(String directory) {
-            PelsaRel<IO.FileInfo> files = new PelsaRel<IO.FileInfo>();
-            foreach (String path in IO.Directory.GetFiles(directory)) {
-                files.Add(new IO.FileInfo[] { new IO.FileInfo(path) });
+        public static PelsaRel<System.IO.FileInfo> GetFilesIn(String directory) {
+            PelsaRel<System.IO.FileInfo> files = new PelsaRel<System.IO.FileInfo>();
+            foreach (String path in System.IO.Directory.GetFiles(directory)) {
+                files.Add(new System.IO.FileInfo[] { new System.IO.FileInfo(path) });
             }
             return files;
         }
@@ -961,13 +961,13 @@ namespace A
                 // goes beside the calling assembly instead.
                 entry = Assembly.GetCallingAssembly();
             }
-            String path = IO.Path.Combine(IO.Path.GetDirectoryName(entry.Location), fileName);
+            String path = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(entry.Location), fileName);
             Boolean stale = false;
             // The file is extracted when it is missing, or when it is older than the assembly that
             // carries the resource.
-            Boolean extract = !IO.File.Exists(path);
+            Boolean extract = !System.IO.File.Exists(path);
             if (!extract) {
-                extract = stale = IO.File.GetLastWriteTime(path) < IO.File.GetLastWriteTime(assembly.Location);
+                extract = stale = System.IO.File.GetLastWriteTime(path) < System.IO.File.GetLastWriteTime(assembly.Location);
             }
             if (extract) {
                 try {
@@ -1017,7 +1017,7 @@ namespace A
             try {
                 // A temporary file is used only when a non-binary format must be produced by a
                 // second conversion step. GetTempFileName creates that file at once.
-                binaryPath = format == NWL.Format.Binary ? outputPath : IO.Path.GetTempFileName();
+                binaryPath = format == NWL.Format.Binary ? outputPath : System.IO.Path.GetTempFileName();
                 ConvertImage(processor, inputPath, binaryPath);
                 if (format != NWL.Format.Binary) {
                     GFL.ZZ(NWL.Format.Binary, binaryPath, format, outputPath);
@@ -1032,7 +1032,7 @@ namespace A
         }
 
         public static void ConvertImage(ProcessorID processor, NWL image, NWL.Format format, String outputPath) {
-            String hexPath = IO.Path.GetTempFileName();
+            String hexPath = System.IO.Path.GetTempFileName();
             try {
                 // The image is first written as Intel hex, because the tool path above takes a
                 // file as input. The hex file is always deleted afterwards.
@@ -1551,11 +1551,11 @@ namespace A
             return WKL.VZ(GetResourceStream(Assembly.GetCallingAssembly(), name), false);
         }
 
-        public static IO.Stream GetResourceStream(String name) {
+        public static System.IO.Stream GetResourceStream(String name) {
             return GetResourceStream(Assembly.GetCallingAssembly(), name);
         }
 
-        public static IO.Stream GetResourceStream(Assembly assembly, String name) {
+        public static System.IO.Stream GetResourceStream(Assembly assembly, String name) {
             String prefix = assembly.GetName().Name;
             // The lookup first tries the full assembly name as the prefix. It then strips trailing
             // segments, stopping once the prefix no longer contains the separator. Exceptions from
@@ -1563,7 +1563,7 @@ namespace A
             do {
                 String resourceName = prefix + IIL.ZZ(39852) + name;
                 try {
-                    IO.Stream stream = assembly.GetManifestResourceStream(resourceName);
+                    System.IO.Stream stream = assembly.GetManifestResourceStream(resourceName);
                     if (stream != null) {
                         return stream;
                     }
@@ -1579,7 +1579,7 @@ namespace A
         }
 
         public static void ExtractResource(Assembly assembly, String name, String path) {
-            using (IO.Stream stream = GetResourceStream(assembly, name)) {
+            using (System.IO.Stream stream = GetResourceStream(assembly, name)) {
                 WKL.MZ(stream, path, false);
             }
         }
@@ -1620,7 +1620,7 @@ namespace A
             public int Number;
         }
 
-        public delegate Boolean FileFilter(IO.FileInfo file_info);
+        public delegate Boolean FileFilter(System.IO.FileInfo file_info);
 
         private static class NativeMethods {
             [DllImport("shell32.dll", EntryPoint = "ILFree", ExactSpelling = true)]

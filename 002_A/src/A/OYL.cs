@@ -8,7 +8,7 @@ namespace A
 	public class OYL : Stopwatch
     {
 
-        public OYL(bool start) { if (start) this.Start();}
+        public OYL(bool observe_threshold_start) { if (observe_threshold_start) this.Start();}
 
 		public OYL()
         {

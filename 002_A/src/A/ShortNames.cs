@@ -83,6 +83,7 @@ namespace A
 		public UZ(IEnumerable<object> items) : base(System.Linq.Enumerable.Select(items, o => o == null ? "" : o.ToString())) { }
 
 		public string K(string separator) { return Join(separator); }
+		public void OX(System.Collections.IEnumerable items) { foreach (object item in items) Add(item == null ? "" : item.ToString()); }
 
 		/// <summary>Joins with separator, but with finalSeparator before the last item.</summary>
 		public string K(string separator, string finalSeparator)
@@ -180,6 +181,7 @@ namespace A
 	{
 		public static void TA(string text, string path) { System.IO.File.WriteAllText(path, text); }
 		public static T XH<T>(bool ignoreCase, string text) where T : struct { return Util.Parse<T>(ignoreCase, text); }
+		public static T XH<T>(string text) where T : struct { return Util.Parse<T>(false, text); }
 		public static string YX(Exception ex) { return Com.ValmeRix.Timing.Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
 	}
 
@@ -197,6 +199,7 @@ namespace A
 	/// <summary>Parsing helpers of Binary_File.</summary>
 	public static class Util
 	{
+		public static string Get_Exception_Message(Exception exception) { return GeneralUtils.GetExceptionMessages(exception); }
 		/// <summary>The enum member named text; ignoreCase false matches the letter case too.</summary>
 		public static T Parse<T>(bool ignoreCase, string text) where T : struct
 		{
@@ -275,6 +278,7 @@ namespace A
 	/// <summary>A stopwatch, started on creation when asked.</summary>
 	public class AZ : System.Diagnostics.Stopwatch
 	{
+		public AZ() { }
 		public AZ(bool start)
 		{
 			if (start)
@@ -295,6 +299,25 @@ namespace A
 	{
 		public static byte[] E(string text) { return System.Text.Encoding.UTF8.GetBytes(text); }
 		public static string K(byte[] bytes) { return System.Text.Encoding.UTF8.GetString(bytes); }
+
+		/// <summary>Packs bytes for a text transfer (GZip); Q unpacks them.</summary>
+		public static byte[] H(byte[] data)
+		{
+			var memory = new System.IO.MemoryStream();
+			using (var zip = new System.IO.Compression.GZipStream(memory, System.IO.Compression.CompressionMode.Compress, true))
+				zip.Write(data, 0, data.Length);
+			return memory.ToArray();
+		}
+
+		public static byte[] Q(byte[] data)
+		{
+			using (var zip = new System.IO.Compression.GZipStream(new System.IO.MemoryStream(data), System.IO.Compression.CompressionMode.Decompress))
+			{
+				var memory = new System.IO.MemoryStream();
+				zip.CopyTo(memory);
+				return memory.ToArray();
+			}
+		}
 	}
 }
 
@@ -310,7 +333,7 @@ namespace A
 		public static string BF(long bytes, int decimals) { return TextFunctions.FormatBytes(bytes, decimals); }
 		public static string IZ(string text, int count) { return TextFunctions.Repeat(text, count); }
 		public static string PA(string text, int width) { return TextFunctions.WrapText(text, width); }
-		public static char QA(string hex) { return TextFunctions.HexToChar(hex); }
+		public static string QA(string hex) { return TextFunctions.HexToChar(hex).ToString(); }
 		public static string QZ(object value, string indent) { return TextFunctions.Indent(value, indent); }
 	}
 
@@ -393,6 +416,8 @@ namespace A
 				return value is string ? Enum.Parse(target, (string)value) : Enum.ToObject(target, value);
 			return Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
 		}
+
+		public static T Q<T>(object value) { return (T)Q(value, typeof(T)); }
 	}
 
 	/// <summary>Serialization_Helper under its short name; SZ is its XmlSerializer.</summary>
@@ -400,6 +425,11 @@ namespace A
 	{
 		public UYL(bool Auto_Serialize_Exported_Types) : base(Auto_Serialize_Exported_Types) { }
 		public System.Xml.Serialization.XmlSerializer SZ { get { return XmlSerializer; } }
+		public T DZ(System.IO.Stream stream) { return Restore(stream); }
+		public T DZ(string filename) { return Restore(filename); }
+		public string EZ(T item) { return Save_To_String(item); }
+		public void IZ(T item, string filename) { Save(item, filename); }
+		public T CZ(string xml) { return Restore_From_String(xml); }
 	}
 }
 
@@ -425,7 +455,7 @@ namespace A
 namespace A
 {
 	/// <summary>ExtendedListLogger under a short name: MZ writes the header, XZ a row, NZ closes.</summary>
-	public class ELL : ExtendedListLogger
+	public partial class ELL : ExtendedListLogger
 	{
 		public ELL(LineOutputFormat format) : base(format) { }
 		public ELL(string path, LineOutputFormat format) : base(path, format) { }
@@ -450,6 +480,7 @@ namespace A
 	public class AGL : FormattedException
 	{
 		public AGL(string format, params object[] args) : base(format, args) { }
+		public AGL(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
 	}
 
 	/// <summary>An access override of FeatureLocker: E grants, K refuses, H leaves it to the unlocked features.</summary>

@@ -7,7 +7,7 @@ namespace A
 	/// List of strings that joins into a single text, by default one entry per line with a line
 	/// break after the last.
 	/// </summary>
-	public class YYL : Com.ValmeRix.Timing.Misc.PelsaRel<string>, ICloneable
+	public partial class YYL : Com.ValmeRix.Timing.Misc.PelsaRel<string>, ICloneable
     {
 
         public YYL()

@@ -23,17 +23,3 @@ namespace A
 	{
 	}
 }
-
-namespace A
-{
-	/// <summary>
-	/// A list of text lines: a bundled project's typical applications and sample frequencies
-	/// (YieldLine), the notes of a debug export (NoteList), validation errors.
-	/// </summary>
-	public class YYL : Com.ValmeRix.Timing.Misc.StringList
-	{
-		public YYL() { }
-		public YYL(params string[] items) : base(items) { }
-		public YYL(System.Collections.Generic.IEnumerable<string> items) : base(items) { }
-	}
-}

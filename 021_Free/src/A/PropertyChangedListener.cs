@@ -5,7 +5,7 @@ namespace A {
     /// <summary>
     /// Attaches a handler to an INotifyPropertyChanged source through the LZ and OZ hooks of HCL.
     /// </summary>
-    public sealed class PropertyChangedListener : HCL<INotifyPropertyChanged, PropertyChangedEventArgs>, IDisposable {
+    public class PropertyChangedListener : HCL<INotifyPropertyChanged, PropertyChangedEventArgs>, IDisposable {
         static public PropertyChangedListener Create(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) {
             return new PropertyChangedListener(target, handler);
         }
@@ -20,7 +20,7 @@ namespace A {
             target.PropertyChanged -= new PropertyChangedEventHandler(BZ);
         }
 
-        private PropertyChangedListener(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) :
+        protected PropertyChangedListener(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) :
           base(target, handler){
         }
     }

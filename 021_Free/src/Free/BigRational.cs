@@ -164,6 +164,7 @@ namespace Free
 		public static double KM(BigRational x) { return (double)x; }
 		public static bool ZX(BigRational x, BigRational y) { return Compare(x, y) > 0; }
 		public static BigRational YM(BigInteger x) { return new BigRational(x); }
+		public static BigRational YM(double x) { return new BigRational(x); }
 
 		public int CompareTo(BigRational other) { return Compare(this, other); }
 		public int CompareTo(object obj)

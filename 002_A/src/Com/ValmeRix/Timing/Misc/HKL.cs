@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 
 namespace Com.ValmeRix.Timing.Misc
 {
-    public class HKL
+    public partial class HKL
     {
         public enum PrefixID
         {
@@ -146,7 +146,7 @@ namespace Com.ValmeRix.Timing.Misc
             }
         }
 
-        public class SKL
+        public partial class SKL
         {
             public PrefixID ID;
             public double Factor;
@@ -156,7 +156,7 @@ namespace Com.ValmeRix.Timing.Misc
         }
 
 
-        public class JKL : Dictionary<PrefixID, SKL> 
+        public partial class JKL : Dictionary<PrefixID, SKL> 
         {
             /// <summary>
             /// This is the prefix GetPrefix returns for a zero value.

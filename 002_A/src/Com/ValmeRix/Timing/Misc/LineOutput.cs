@@ -83,3 +83,17 @@ namespace Com.ValmeRix.Timing.Misc
         public void Append_Text(string text) { String_Builder.Append(text); }
     }
 }
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>LineOutput under the name and constructor of its older callers: OutputType.None writes to a string.</summary>
+    public class LineOutputFormatter : LineOutput
+    {
+        public enum OutputType
+        {
+            None,
+        }
+
+        public LineOutputFormatter(OutputType type, LineOutputFormat format) : base(format) { }
+    }
+}

@@ -60,6 +60,7 @@ namespace Com.ValmeRix.Timing.Misc
         public static void F(string format, params object[] args) { Error(format, args); }
         public static void F(Exception ex) { Error(ex, null); }
         public static void P(Exception ex, string format, params object[] args) { Error(ex, format, args); }
+        public static void P(Exception ex) { Error(ex, "{0}", ex.Message); }
         public static void Err(Exception ex, string format, params object[] args) { Error(ex, format, args); }
         public static void ERR(Exception ex, string format, params object[] args) { Error(ex, format, args); }
         public static void Exception(Exception ex, string format, params object[] args) { Error(ex, format, args); }

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+
+namespace A
+{
+	/// <summary>
+	/// A firmware image (Binary_File) under the name the firmware code uses: ZZ its blocks, DZ
+	/// exports it. Its formats name Intel HEX also as Hex and, for the Nuvoton MCU's tools, as
+	/// Nuvoton_Intel_HEX.
+	/// </summary>
+	public class NWL : Binary_File
+	{
+		public new enum Format
+		{
+			IntelHex = Binary_File.Format.IntelHex,
+			SRecord = Binary_File.Format.SRecord,
+			Binary = Binary_File.Format.Binary,
+			HexDump = Binary_File.Format.HexDump,
+			Cosmac = Binary_File.Format.Cosmac,
+			Hex = IntelHex,
+			Nuvoton_Intel_HEX,
+		}
+
+		public NWL() { }
+
+		public NWL(IEnumerable<Block> blocks) : base(blocks) { }
+
+		public NWL(string filename) : base(filename) { }
+
+		public List<Block> ZZ
+		{
+			get { return Block_List; }
+		}
+
+		public void DZ(Format format, string filename)
+		{
+			Export(To_Binary_File_Format(format), filename);
+		}
+
+		internal static Binary_File.Format To_Binary_File_Format(Format format)
+		{
+			return format == Format.Nuvoton_Intel_HEX ? Binary_File.Format.IntelHex : (Binary_File.Format)format;
+		}
+	}
+
+	/// <summary>HexFileConverter.ConvertFile under the short name its callers use.</summary>
+	public static class GFL
+	{
+		public static void ZZ(NWL.Format inputFormat, string inputFile, NWL.Format outputFormat, string outputFile)
+		{
+			HexFileConverter.ConvertFile(inputFormat, inputFile, outputFormat, outputFile);
+		}
+	}
+}

@@ -1,0 +1,435 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
+using Com.ValmeRix.Timing.Misc;
+
+namespace A
+{
+	/// <summary>GeneralUtils under the short names the base library's files call.</summary>
+	public static partial class IBL
+	{
+		public static bool PL(Type type, Type target) { return GeneralUtils.IsAssignableTo(type, target); }
+		public static bool CL(Type type) { return type.IsEnum; }
+		/// <summary>True when the two values differ.</summary>
+		public static bool DA(object first, object second) { return !GeneralUtils.AreEqual(first, second); }
+		public static AppDomain XF(string friendlyName) { return GeneralUtils.FindAppDomain(friendlyName); }
+		public static Assembly FA() { return GeneralUtils.GetCallerAssembly(); }
+		public static string XZ(Exception exception) { return GeneralUtils.GetExceptionMessages(exception); }
+		public static string WA(Exception exception) { return GeneralUtils.GetExceptionDetails(exception); }
+		public static string ZF(Version version) { return GeneralUtils.TrimVersion(version); }
+		public static string FF(Version version, DateTime? date) { return GeneralUtils.FormatVersionInfo(version, date); }
+		public static string KK(Assembly assembly, string resourceName, string fileName) { return GeneralUtils.ExtractResourceIfNewer(assembly, resourceName, fileName); }
+		public static string HZ(params string[] arguments) { return GeneralUtils.QuoteArguments(arguments); }
+	}
+
+	/// <summary>ReflectionHelper under the short names its callers use.</summary>
+	public static class HRL
+	{
+		public static MemberInfo SZ(object instance, string name) { return ReflectionHelper.FindMember(instance, name); }
+		public static Type HZ(object instance, string name) { return ReflectionHelper.MemberValueType(instance, name); }
+		public static void XZ(object instance, string name, object value) { ReflectionHelper.SetMemberValue(instance, name, value); }
+		public static object VZ(object instance, string name) { return ReflectionHelper.GetValue(instance, name); }
+		public static T VZ<T>(object instance, string name) { return ReflectionHelper.GetValue<T>(instance, name); }
+		/// <summary>The HResult of an exception (the member named, or HResult when no name is given).</summary>
+		public static int VZ(Exception exception, string name)
+		{
+			if (string.IsNullOrEmpty(name))
+				return exception.HResult;
+			return ReflectionHelper.GetValue<int>(exception, name);
+		}
+		public static IEnumerable<MemberInfo> AZ(object instance, Type type) { return ReflectionHelper.DelegateMembers(instance, type); }
+		public static object IA(Delegate handler) { return ReflectionHelper.ClosureTarget(handler); }
+		public static bool MZ(Type type, Type attributeType) { return ReflectionHelper.HasAttribute(type, attributeType); }
+		/// <summary>Where the caller of the caller stands (type, method).</summary>
+		public static string WZ() { return GeneralUtils.GetCallerLocation(); }
+	}
+
+	public static partial class ZG
+	{
+		public static Type HX(object instance, string name) { return ReflectionHelper.MemberValueType(instance, name); }
+		public static void UX(object instance, string name, object value) { ReflectionHelper.SetMemberValue(instance, name, value); }
+		public static T LX<T>(object instance, string name) { return ReflectionHelper.GetValue<T>(instance, name); }
+	}
+
+	public static partial class QB
+	{
+		public static string Repo_Top_Dir { get { return GeneralUtils.Repo_Top_Dir; } }
+		/// <summary>True when the two values differ.</summary>
+		public static bool WX(object first, object second) { return !GeneralUtils.AreEqual(first, second); }
+		public static bool KH(string text) { return GeneralUtils.IsTrueText(text); }
+		public static AppDomain AE(string friendlyName) { return GeneralUtils.FindAppDomain(friendlyName); }
+		public static Assembly CX() { return GeneralUtils.GetCallerAssembly(); }
+	}
+
+	/// <summary>BasicTypeEx under the short names of the base library's files.</summary>
+	public static class VXK
+	{
+		public static byte[] FF(string hex, bool returnEmptyOnEmptyValue, bool tagReturnOnAnyError) { return BasicTypeEx.HexStringToBytes(hex, returnEmptyOnEmptyValue, tagReturnOnAnyError); }
+		public static ulong JZ(params byte[] bytes) { return BasicTypeEx.ToUInt64(bytes); }
+		public static string KZ(params byte[] bytes) { return BasicTypeEx.ToHexString(bytes); }
+		public static string KZ(HexFormat format, params byte[] bytes) { return BasicTypeEx.ToHexString(format, bytes); }
+		public static byte[] XZ(int length, ulong value) { return BasicTypeEx.ToSizedBytes(length, value); }
+		public static byte[] AA(ulong value) { return BasicTypeEx.UInt64ToBytes(value); }
+		public static bool WZ(object value, object bits) { return BasicTypeEx.HasBits(value, bits); }
+	}
+
+	/// <summary>
+	/// File and stream helpers: GZ deletes a file, RZ makes a folder, XZ and VZ read a stream as
+	/// text or bytes, MZ writes a stream to a file, PZ copies a file's text to a writer. Where a
+	/// flag is given, true closes the stream read (XZ, VZ), ignores a failure to delete (GZ),
+	/// appends (MZ) or flushes the writer (PZ).
+	/// </summary>
+	public static class WKL
+	{
+		public static void GZ(string path) { GZ(path, false); }
+
+		public static void GZ(string path, bool ignoreErrors)
+		{
+			try
+			{
+				if (File.Exists(path))
+					File.Delete(path);
+			}
+			catch (IOException)
+			{
+				if (!ignoreErrors) throw;
+			}
+			catch (UnauthorizedAccessException)
+			{
+				if (!ignoreErrors) throw;
+			}
+		}
+
+		public static void RZ(string folder)
+		{
+			if (!Directory.Exists(folder))
+				Directory.CreateDirectory(folder);
+		}
+
+		public static string XZ(Stream stream, bool close) { return XZ(stream, Encoding.UTF8, close); }
+
+		public static string XZ(Stream stream, Encoding encoding, bool close)
+		{
+			var reader = new StreamReader(stream, encoding);
+			string text = reader.ReadToEnd();
+			if (close)
+				reader.Dispose();
+			return text;
+		}
+
+		public static byte[] VZ(Stream stream, bool close)
+		{
+			var memory = new MemoryStream();
+			stream.CopyTo(memory);
+			if (close)
+				stream.Dispose();
+			return memory.ToArray();
+		}
+
+		public static void MZ(Stream stream, string path, bool append)
+		{
+			using (var file = new FileStream(path, append ? FileMode.Append : FileMode.Create, FileAccess.Write))
+				stream.CopyTo(file);
+		}
+
+		public static void PZ(string path, TextWriter writer, bool flush)
+		{
+			writer.Write(File.ReadAllText(path));
+			if (flush)
+				writer.Flush();
+		}
+	}
+
+	/// <summary>Sequence helpers: LZ joins items as text, QZ orders by a key, WZ counts the items that match, RZ merges ranges.</summary>
+	public static class QGL
+	{
+		public static string LZ(IEnumerable items, string separator)
+		{
+			return string.Join(separator, items.Cast<object>().Select(x => x == null ? "" : x.ToString()));
+		}
+
+		public static IEnumerable<T> QZ<T, TKey>(IEnumerable<T> items, Func<T, TKey> key) { return items.OrderBy(key); }
+
+		/// <summary>The number of leading items that match (the index of the first that does not).</summary>
+		public static int WZ<T>(IEnumerable<T> items, Func<T, bool> predicate) { return items.TakeWhile(predicate).Count(); }
+
+		/// <summary>Merges overlapping or touching ranges into the fewest ranges that cover them.</summary>
+		public static List<Range<T>> RZ<T>(IEnumerable<Range<T>> ranges) where T : struct, IComparable<T>
+		{
+			var result = new List<Range<T>>();
+			foreach (var range in ranges.OrderBy(r => r.Min))
+			{
+				if (result.Count > 0 && range.Min.CompareTo(result[result.Count - 1].Max) <= 0)
+				{
+					var last = result[result.Count - 1];
+					if (range.Max.CompareTo(last.Max) > 0)
+						result[result.Count - 1] = new Range<T>(last.Min, range.Max);
+				}
+				else
+				{
+					result.Add(new Range<T>(range.Min, range.Max));
+				}
+			}
+			return result;
+		}
+	}
+
+	/// <summary>TextBuilder under the short names its callers use: OZ appends, GZ appends a line.</summary>
+	public class MGL : TextBuilder
+	{
+		public MGL() { }
+
+		public void OZ(string text) { Append(text); }
+		public void OZ(string format, params object[] args) { Append(format, args); }
+		public void GZ() { AppendLine(); }
+		public void GZ(string text) { AppendLine(text); }
+		public void GZ(string format, params object[] args) { AppendLine(format, args); }
+	}
+
+	/// <summary>ProcessRunner under the short name: WZ runs a tool with arguments and gives its result.</summary>
+	public static class LML
+	{
+		public static Task<BML> WZ(string fileName, string arguments, Free.Misc.GML outputCallback)
+		{
+			return Free.Misc.ProcessRunner.RunAsync(fileName, arguments, outputCallback).ContinueWith(t => new BML(t.Result));
+		}
+	}
+
+	/// <summary>ProcessResult under the short names: FZ the process, LZ its output lines, KZ its error lines.</summary>
+	public class BML : Free.Misc.ProcessResult
+	{
+		public BML(Free.Misc.ProcessResult result) : base(result.Process, result.StandardOutput, result.StandardError) { }
+		public System.Diagnostics.Process FZ { get { return Process; } }
+		public List<string> LZ { get { return StandardOutput; } }
+		public List<string> KZ { get { return StandardError; } }
+	}
+
+	/// <summary>BU.Q under the name its other callers use.</summary>
+	public static class PZL
+	{
+		public static object FZ(object value, Type type) { return BU.Q(value, type); }
+		public static T FZ<T>(object value) { return (T)BU.Q(value, typeof(T)); }
+	}
+
+	/// <summary>Crc32.Compute under the name GeneralUtils calls.</summary>
+	public static class YML
+	{
+		public static uint OZ(byte[] data) { return Free.Misc.Crc32.Compute(data); }
+	}
+
+	/// <summary>Reads (WZ) and writes (ZZ) a named member of an object.</summary>
+	public static class QUK
+	{
+		public static object WZ(object instance, string name) { return ReflectionHelper.GetValue(instance, name); }
+		public static void ZZ(object instance, string name, object value) { ReflectionHelper.SetMemberValue(instance, name, value); }
+	}
+
+	/// <summary>OZ clamps a value to a range.</summary>
+	public static class KOL
+	{
+		public static T OZ<T>(T minimum, T value, T maximum) where T : IComparable<T>
+		{
+			if (value.CompareTo(minimum) < 0) return minimum;
+			if (value.CompareTo(maximum) > 0) return maximum;
+			return value;
+		}
+	}
+
+	/// <summary>OrEmpty's filter: KZ leaves out the items equal to the one given.</summary>
+	public static class UFL
+	{
+		public static IEnumerable<T> KZ<T>(IEnumerable<T> items, T value)
+		{
+			return items.Where(x => !EqualityComparer<T>.Default.Equals(x, value));
+		}
+	}
+
+	/// <summary>A dictionary's value for a key, or the default given (SX, SZ).</summary>
+	public static class GA
+	{
+		public static TValue SX<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue)
+		{
+			TValue value;
+			return dictionary.TryGetValue(key, out value) ? value : defaultValue;
+		}
+	}
+
+	public static class ZVK
+	{
+		public static TValue SZ<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) { return GA.SX(dictionary, key, defaultValue); }
+	}
+
+	/// <summary>YK under the short names of its other callers.</summary>
+	public static class JVK
+	{
+		public static byte[] WZ(string text) { return YK.E(text); }
+		public static string AZ(byte[] bytes) { return YK.K(bytes); }
+		public static byte[] ZZ(byte[] data) { return YK.H(data); }
+		public static byte[] FZ(byte[] data) { return YK.Q(data); }
+	}
+
+	/// <summary>WZ: the items as an array of their texts.</summary>
+	public static class SUK
+	{
+		public static string[] WZ(IEnumerable items)
+		{
+			return items.Cast<object>().Select(x => x == null ? null : x.ToString()).ToArray();
+		}
+	}
+
+	/// <summary>Timestamps in file names and log lines: BZ now, RZ a given time.</summary>
+	public static class BAL
+	{
+		public static string BZ() { return RZ(DateTime.Now); }
+		public static string RZ(DateTime time) { return time.ToString("yyyyMMdd_HHmmss_fff", System.Globalization.CultureInfo.InvariantCulture); }
+	}
+
+	/// <summary>KZ: the base folder of the application's data (the user's local application data).</summary>
+	public static class HZL
+	{
+		public static string KZ
+		{
+			get { return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + Path.DirectorySeparatorChar; }
+		}
+	}
+
+	/// <summary>EncryptedStream under the short names XmlFileSerializer uses: OZ opens a file for writing, GZ a stream for reading, KZ is the data stream, BZ closes.</summary>
+	public class HAL : EncryptedStream
+	{
+		public HAL(Stream_Mode mode, string password, string path, bool compress) : base(mode, password, path, compress) { }
+		public HAL(Stream_Mode mode, string password, Stream stream, bool compress) : base(mode, password, stream, compress) { }
+
+		public static HAL OZ(string password, string path, bool compress) { return new HAL(Stream_Mode.Write, password, path, compress); }
+		public static HAL GZ(string password, Stream stream, bool compress) { return new HAL(Stream_Mode.Read, password, stream, compress); }
+
+		public Stream KZ { get { return Data_Stream; } }
+		public void BZ() { Close(); }
+	}
+
+	/// <summary>TT (a string writer that reports its encoding) under the name XmlFileSerializer uses.</summary>
+	public class EFL : TT
+	{
+		public EFL(Encoding encoding) : base(encoding) { }
+	}
+
+	/// <summary>An exception whose message is built from a format and its arguments.</summary>
+	public class FGL : AGL
+	{
+		public FGL(string format, params object[] args) : base(format, args) { }
+	}
+}
+
+namespace A
+{
+	/// <summary>Queue forms of PelsaRel: MZ takes the first item off, UZ the last.</summary>
+	public static class PelsaRelQueue
+	{
+		public static T MZ<T>(this PelsaRel<T> list) { return list.KX(); }
+		public static T UZ<T>(this PelsaRel<T> list) { return list.YX(); }
+	}
+
+	/// <summary>The copy of a range under the name RangeDoubleList calls.</summary>
+	public static class RangeDoubleCopy
+	{
+		public static RangeDouble WZ(this RangeDouble range) { return range.Clone(); }
+	}
+
+	public partial class ELL
+	{
+		/// <summary>The file extension of format, with its dot.</summary>
+		public static string TA(LineOutputFormat format) { return GetExtension(format); }
+	}
+}
+
+namespace A
+{
+	/// <summary>E: the name of an argument as the exceptions about it show it.</summary>
+	public static class TM
+	{
+		public static string E(string name) { return name; }
+	}
+
+	/// <summary>
+	/// The embedded Python engine as the engine hosts reach it: H its extra search paths, K starts
+	/// it, E its home folder.
+	/// </summary>
+	public static class RY
+	{
+		public static List<string> H { get { return Com.ValmeRix.Timing.Misc.Python.AdditionalSitePackages; } }
+		public static void K() { Com.ValmeRix.Timing.Misc.Python.Init(); }
+		public static string E { get { return Com.ValmeRix.Timing.Misc.Python.PythonHome; } }
+	}
+
+	/// <summary>EX: set when the engine must not be loaded into this process.</summary>
+	public static class FG
+	{
+		public static bool EX;
+	}
+
+	/// <summary>QueryUri.ParseQuery under the name UrlBuilder calls.</summary>
+	public static class MXK
+	{
+		public static Hashtable YZ(string query, bool lowerCaseKeys, bool extractFromUrl) { return QueryUri.ParseQuery(query, lowerCaseKeys, extractFromUrl); }
+	}
+
+	/// <summary>CsvReader.ParseLine under the name LineFileReader calls.</summary>
+	public static class LCL
+	{
+		public static string[] LZ(char separator, string line) { return CsvReader.ParseLine(separator, line); }
+	}
+
+	public static partial class OA
+	{
+		public static bool J(byte value) { return BasicTypeEx.IsPrintable(value); }
+	}
+
+	/// <summary>Marks the assembly of the main timing application (TimingToolVersion.FromAssembly).</summary>
+	[AttributeUsage(AttributeTargets.Assembly)]
+	public class BA : AssemblyMarkerAttribute
+	{
+	}
+}
+
+namespace A
+{
+	/// <summary>The text forms Binary_File uses for its hex data, numbers and addresses.</summary>
+	public static class HexTextExtensions
+	{
+		public static string F(this string format, params object[] args) { return string.Format(format, args); }
+		public static string To_Hex(this byte?[] bytes) { return BasicTypeEx.ToHexString(bytes); }
+		public static string To_Hex(this byte[] bytes) { return BasicTypeEx.ToHexString(bytes); }
+		public static string To_Hex(this HexFormat format, params byte[] bytes) { return BasicTypeEx.ToHexString(format, bytes); }
+		public static byte[] Get_BPHex_Bytes(this string hex, bool returnEmptyOnEmptyValue, bool tagReturnOnAnyError) { return BasicTypeEx.HexStringToBytes(hex, returnEmptyOnEmptyValue, tagReturnOnAnyError); }
+
+		/// <summary>A hex number, with or without its 0x: "1A0" and "0x1A0" give 416.</summary>
+		public static long To_Integer_Parse(this string text)
+		{
+			text = text.Trim();
+			if (text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+				text = text.Substring(2);
+			return long.Parse(text, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		public static string Format_Number(this double value, string format) { return value.ToString(format, System.Globalization.CultureInfo.CurrentCulture); }
+	}
+
+	/// <summary>The characters Binary_File builds its text from.</summary>
+	public static class FCode
+	{
+		public const string Period = ".";
+		public const string Blank = " ";
+		public const string OB = "(";
+		public const string CB = ")";
+	}
+
+	/// <summary>Lines of text, one per AddF, joined with line breaks (YYL).</summary>
+	public class MString : YYL
+	{
+		public void AddF(string format, params object[] args) { WA(format, args); }
+	}
+}

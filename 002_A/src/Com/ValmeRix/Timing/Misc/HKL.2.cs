@@ -1,0 +1,25 @@
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>The short names GeneralUtils calls: ZZ the prefix table, BZ a trimmed number text, DZ a rounded value.</summary>
+    public partial class HKL
+    {
+        public static JKL ZZ { get { return Prefix; } }
+
+        public static string BZ(double value, int precision) { return FormatTrimmedValue(value, precision); }
+
+        public static double DZ(double value, int precision, UnitID unit) { return GetValue(value, precision, unit); }
+        public static double DZ(double value, int precision, PrefixID prefix) { return GetValue(value, precision, prefix); }
+        public static double DZ(double value, int precision) { return GetValue(value, precision); }
+        public static double DZ(double value, UnitID unit) { return GetValue(value, unit); }
+
+        public partial class JKL
+        {
+            public SKL BZ(string prefix) { return FindPrefix(prefix); }
+        }
+
+        public partial class SKL
+        {
+            public double ZZ { get { return Factor; } }
+        }
+    }
+}
