@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+
+namespace Free.Misc
+{
+	/// <summary>How SettingsXmlBuilder renders the settings: ZZ for the disassembler's own page (with its indicator), WZ plain.</summary>
+	public enum VML
+	{
+		WZ,
+		ZZ,
+	}
+
+	/// <summary>A display style that a settings group offers as a choice (BeginOption).</summary>
+	public enum SUL
+	{
+		Tree,
+		List,
+		Flat,
+	}
+
+	/// <summary>What a switch takes: WZ nothing (a flag), ZZ free text, FZ on or off (shown as Un...able when off).</summary>
+	public enum WUL
+	{
+		WZ,
+		ZZ,
+		FZ,
+	}
+
+	/// <summary>The settingswitch value that names a switch kind (WZ).</summary>
+	public static class ZUL
+	{
+		public static string WZ(WUL kind)
+		{
+			switch (kind)
+			{
+				case WUL.WZ: return "flag";
+				case WUL.ZZ: return "text";
+				default: return "toggle";
+			}
+		}
+	}
+
+	/// <summary>
+	/// One switch of the settings: IZ its group path, QZ what it takes, SZ its one-letter names,
+	/// HZ its long names, DZ the type of its value, YZ its default, MZ the description of its
+	/// value, EZ its label.
+	/// </summary>
+	public class GUL
+	{
+		public string IZ;
+		public WUL QZ;
+		public char[] SZ = new char[0];
+		public string[] HZ = new string[0];
+		public Type DZ;
+		public object YZ;
+		public string MZ;
+		public string EZ;
+	}
+
+	/// <summary>The switches of a settings group (EZ lists them).</summary>
+	public class KUL
+	{
+		private readonly List<GUL> switches = new List<GUL>();
+
+		public void Add(GUL option) { switches.Add(option); }
+
+		public GUL[] EZ() { return switches.ToArray(); }
+	}
+}
