@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
 
-using A = Com.ValmeRix.Timing.Misc.Abbreviations;
 
 namespace Com.ValmeRix.Timing.Device.IO {
 	public class FieldProgrammer {

@@ -4,7 +4,6 @@ using System.Windows.Threading;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 
-using A = Com.ValmeRix.Timing.Misc.Abbreviations;
 
 namespace Com.ValmeRix.Timing.Device.IO {
     [Serializable]
