@@ -121,3 +121,39 @@ namespace Com.ValmeRix.Timing.Misc
         }
     }
 }
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    public partial class XmlSerializableClass<T>
+    {
+        /// <summary>Restore under the name the log manager calls: from a file or a stream.</summary>
+        public static T From_String(string Filename) { return Restore(Filename); }
+        public static T From_String(System.IO.Stream Stream) { return Restore(Stream); }
+    }
+
+    public partial class RationalFraction
+    {
+        public static RationalFraction ABS(RationalFraction value) { return Abs(value); }
+    }
+}
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>One observable value: setting Value to a new value raises PropertyChanged for "Value".</summary>
+    [Serializable]
+    public class NotifyPropertyChanged<T> : NotifyPropertyChanged
+    {
+        public NotifyPropertyChanged() { }
+
+        public NotifyPropertyChanged(T value)
+        {
+            Value = value;
+        }
+
+        public T Value
+        {
+            get { return Get_Property<T>(); }
+            set { Set_Property(value); }
+        }
+    }
+}
