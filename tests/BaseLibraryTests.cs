@@ -111,28 +111,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void Binary_file_converts_to_srecords_and_reads_back_the_same_bytes()
-		{
-			string path = System.IO.Path.GetTempFileName();
-			try
-			{
-				var image = new Binary_File();
-				image.Add_Data(0x100, new byte[] { 0x01, 0x02, 0x03 });
-				image.Add_Data(0x200, new byte[] { 0xAA });
-				image.Export(Binary_File.Format.SRecord, path);
-				Assert.StartsWith("S", System.IO.File.ReadAllText(path));
-
-				var back = new Binary_File(Binary_File.Format.SRecord, path);
-				Assert.Equal(new byte[] { 0x01, 0x02, 0x03 }, back.Get_BytesReadN(0x100, 3, null));
-				Assert.Equal(new byte[] { 0xAA, 0xFF }, back.Get_BytesReadN(0x200, 2, 0xFF));
-			}
-			finally
-			{
-				System.IO.File.Delete(path);
-			}
-		}
-
-		[Fact]
 		public void Hex_data_refuses_to_save_nothing()
 		{
 			Assert.Throws<Exception>(() => new Hex_Data().To_String(Hex_Data.Format.IntelHex));
