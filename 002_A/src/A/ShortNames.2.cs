@@ -1,6 +1,10 @@
 // The design objects name INotifyingObject MAL, the binding classes OL.
 global using MAL = A.INotifyingObject;
 global using OL = A.INotifyingObject;
+// The parts' files name these without importing A.
+global using MGL = A.MGL;
+global using NWL = A.NWL;
+global using XRL = A.XRL;
 
 using System;
 using System.Collections.Generic;
