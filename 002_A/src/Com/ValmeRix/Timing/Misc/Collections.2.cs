@@ -14,3 +14,20 @@ namespace Com.ValmeRix.Timing.Misc
     {
     }
 }
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>Lines of an export file (StringList): AddLine adds a line, WRITE a piece of text that holds its own lines.</summary>
+    public class MultiLineString : StringList
+    {
+        public void AddLine() { Add(""); }
+        public void AddLine(string line) { Add(line); }
+        public void WRITE(string text) { Add(text); }
+    }
+
+    /// <summary>Lines of generated C# code (StringList): Add_Format adds a formatted line.</summary>
+    public class CS_StringList : StringList
+    {
+        public void Add_Format(string format, params object[] args) { AddFormat(format, args); }
+    }
+}
