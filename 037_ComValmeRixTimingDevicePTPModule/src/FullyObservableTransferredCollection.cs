@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace Com.ValmeRix.Timing.Device.PTPModule.Data
@@ -12,6 +13,19 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
     {
         public FullyObservableTransferredCollection()
         {
+        }
+
+        /// <summary>The items, for the lists that query them (MxxPLLConfigList.Get_PLL).</summary>
+        public new IList<T> Items { get { return base.Items; } }
+
+        /// <summary>The first item that matches, or the default when none does (MxxPortConfigList.Get_Port).</summary>
+        public T Find(Predicate<T> match)
+        {
+            foreach (T item in this)
+            {
+                if (match(item)) return item;
+            }
+            return default(T);
         }
     }
 }

@@ -230,7 +230,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
             string cmd = O_Cmd("PTPCLK");
 
             // One-step maps to 0, and every other step mode maps to 1.
-            string s = c.Clock_Config.Step_Mode == PTPStepMode.OneStep ? "0" : "1";           
+            string s = c.Clock_Config.Step_Mode == PTPClockStepMode.OneStep ? "0" : "1";           
             SB_Commands.AppendLine(cmd + s);
 
             cmd = O_Cmd("PTPACCY");
@@ -506,7 +506,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
             }
             string format = c.PPSInput_Config.TOD_Input_Format.ToString().ToLowerInvariant();
             O_Set_Value_If_Not_Disabled(x1, nameof(x1.TOD_Input_Format), cmd + ",4," + format);
-            O_Set_Value_If_Not_Disabled(x1, nameof(x1.NMEA_Flag_Handling), cmd + ",5");
+            O_Set_Value_If_Not_Disabled(x1, "NMEA_Flag_Handling", cmd + ",5");
             O_Set_Value_If_Not_Disabled(x1, nameof(x1.GNSS_NMEA_Flag_Handling), cmd + ",6," + c.PPSInput_Config.GNSS_NMEA_Flag_Handling.ToString().ToLowerInvariant());
             O_EmptyLine();
 
@@ -845,7 +845,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
             {
                 // Disabled PLLs are reset to their defaults inside the config itself, so the
                 // config passed in is changed before any PLL lines are written.
-                c.Reset_To_Default(PLLs: c.PLLs, includeAdvancedResets: false); // Hard reset configs to default
+                c.Reset_To_Default(root: c.PLLs); // Hard reset configs to default
             }
             var plls = c.PLLs;
             foreach (var p in plls)

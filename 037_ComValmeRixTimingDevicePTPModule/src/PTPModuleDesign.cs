@@ -132,13 +132,13 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
 
         /// <summary>
         /// A deserialized config does not carry its design back-reference, so it is set here before
-        /// meta is rebuilt and the config's VY step runs.
+        /// meta is rebuilt and the config's Post_XML_Setup runs.
         /// </summary>
         protected override void Perform_Post_Deserialize_Tasks()
         {
             ((DesignNotifyPropertyChanged<PTPModuleDesign>)Config).Design = this;
             Construct_New_Meta();
-            Config.VY();
+            Config.Post_XML_Setup();
         }
     }
 }
