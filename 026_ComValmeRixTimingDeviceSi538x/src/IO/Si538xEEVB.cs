@@ -11,6 +11,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.USBXp;
+using CRB = global::A.CRB;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.IO
 {

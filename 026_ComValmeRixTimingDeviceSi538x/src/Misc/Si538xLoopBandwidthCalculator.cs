@@ -5,6 +5,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Logging;
 using Com.ValmeRix.Timing.Device.Data;
+using XDF = global::A.XDF;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {
