@@ -8,3 +8,4 @@ namespace Com.ValmeRix.Timing.Core.Class_Extensions { }
 namespace Com.ValmeRix.IO { }
 namespace Com.ValmeRix.CommUtils.DependencyProperties { }
 namespace Free.WPF { }
+namespace BSL.Tools { }

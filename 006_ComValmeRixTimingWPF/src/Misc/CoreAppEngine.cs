@@ -66,9 +66,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         /// <summary>What a fatal-error report says about the program.</summary>
         public virtual String About_Exception_Text()
         {
-            return "Program: " + Product_Name + Environment.NewLine
-                + "Version: " + Version + Environment.NewLine
-                + "OS: " + Environment.OSVersion + Environment.NewLine;
+            return Product_Name + Environment.NewLine + "Version " + Version + Environment.NewLine;
         }
     }
 }

@@ -61,5 +61,13 @@ namespace Com.ValmeRix.Timing.WPF.Misc {
     }
 
     #endregion Windows RTL Window Alignment Bug Workaround
+
+    /// <summary>Opens Explorer on a folder, or on a file's folder with the file selected.</summary>
+    public static void Browse_Folder_Or_File_In_Explorer(string path) {
+      if (System.IO.Directory.Exists(path))
+        System.Diagnostics.Process.Start("explorer.exe", "\"" + path + "\"");
+      else
+        System.Diagnostics.Process.Start("explorer.exe", "/select,\"" + path + "\"");
+    }
   }
 }

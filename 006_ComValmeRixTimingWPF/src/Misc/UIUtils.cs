@@ -369,7 +369,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     public static IEnumerable<T> Find_Logical_Children<T>(
-      DependencyObject root)
+      this DependencyObject root)
     {
       return UIUtils.Find_Logical_Children(root).OfType<T>();
     }
@@ -691,7 +691,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       }
     }
 
-    public static FlowDocument Xaml2FlowDocument(string xaml)
+    public static FlowDocument Xaml2FlowDocument(this string xaml)
     {
       FlowDocument flowDocument = new FlowDocument();
       // ASCII encoding turns non-ASCII characters into '?' before the XAML is loaded.
@@ -704,12 +704,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       return flowDocument;
     }
 
-    public static FlowDocument Html2FlowDocument(string html)
+    public static FlowDocument Html2FlowDocument(this string html)
     {
       return UIUtils.Xaml2FlowDocument(HtmlToXamlConverter.ConvertHtmlToXaml(html, false));
     }
 
-    public static FlowDocument Text2FlowDocument(string text)
+    public static FlowDocument Text2FlowDocument(this string text)
     {
       FlowDocument flowDocument = new FlowDocument();
       Paragraph block = new Paragraph();
@@ -1199,7 +1199,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       element.SetBinding(dp, (BindingBase) binding);
     }
 
-    public static bool Launch_URL(string url, string error_title = "Error")
+    public static bool Launch_URL(this string url, string error_title = "Error")
     {
       try
       {

@@ -4,6 +4,7 @@ using System.Windows.Threading;
 using System.Runtime.ExceptionServices;
 using Com.ValmeRix.Timing.WPF.Windows;
 using Com.ValmeRix.Timing.WPF.Misc;
+using Log = Com.ValmeRix.Timing.Misc.Log;
 
 namespace Com.ValmeRix.Timing.WPF.Misc
 {

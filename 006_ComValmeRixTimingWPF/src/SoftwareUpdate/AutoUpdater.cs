@@ -12,7 +12,8 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
     {
         Cancel,
         Shutdown,
-        NoShutdown
+        NoShutdown,
+        Dont_Run = Cancel
     }
 
     /// <summary>
@@ -21,7 +22,10 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
     public enum UpdateCheckMode
     {
         Foreground,
-        Background
+        Background,
+        /// <summary>The updater's names: a check the user asked for, and one made on its own.</summary>
+        Interactive = Foreground,
+        Silent = Background
     }
 
     /// <summary>

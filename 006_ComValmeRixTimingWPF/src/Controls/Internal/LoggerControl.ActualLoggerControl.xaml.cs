@@ -18,5 +18,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls.Internal
     {
       InitializeComponent();
     }
+
+    /// <summary>The logger's name for the table view.</summary>
+    public TableView View { get { return Table_View; } }
   }
 }

@@ -1,0 +1,21 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
+
+namespace Com.ValmeRix.Timing.WPF.Misc
+{
+    public static class DebugTextExtensions
+    {
+        /// <summary>
+        /// Writes the text to the debug output, each @name in it replaced by the value of the
+        /// property of that name on values (an anonymous object).
+        /// </summary>
+        public static void ST_DBG(this string text, object values = null)
+        {
+            if (values != null)
+                foreach (PropertyInfo p in values.GetType().GetProperties())
+                    text = text.Replace("@" + p.Name, Convert.ToString(p.GetValue(values, null)));
+            Debug.WriteLine(text);
+        }
+    }
+}
