@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using Com.ValmeRix.Timing.WPF.Misc;
+using Com.ValmeRix.Timing.WPF.Wizard;
+using Xunit;
+
+namespace Tests
+{
+	// The non-visual rules of the WPF framework (006) that the wizard and the preferences rest on.
+	public class WpfTests
+	{
+		public class FirstPage { }
+		public class SecondPage { }
+
+		public enum PageID
+		{
+			[PageControl(typeof(FirstPage))] First,
+			[PageControl(typeof(SecondPage))] Second,
+			Unnamed,
+		}
+
+		// A wizard page's control comes from the attribute on its page-ID member, under both names
+		// the engines call; a page that names none is refused.
+		[Fact]
+		public void Page_control_is_the_class_its_page_id_names()
+		{
+			Assert.IsType<FirstPage>(PageControlFactory.Create<PageID, object>(PageID.First));
+			Assert.IsType<SecondPage>(Form_Factory.New_Form_By_ID_Type<PageID, object>(PageID.Second));
+			Assert.Throws<NotSupportedException>(() => PageControlFactory.Create<PageID, object>(PageID.Unnamed));
+		}
+
+		public class Prefs
+		{
+			public string Name = "default";
+			public int Count;
+		}
+
+		// Preferences: a first start finds no file and gets the defaults; what is written is read
+		// back; without new_if_missing a missing file is an error the engine catches.
+		[Fact]
+		public void Preferences_file_round_trip_and_first_start()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "WpfTests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			try
+			{
+				string path = Path.Combine(dir, "Preferences.xml");
+				var db = new SimpleObjectXMLDatabase<Prefs>(path, true);
+				Assert.Equal("default", db.Read().Name);
+
+				db.Write(new Prefs { Name = "mine", Count = 3 });
+				var back = new SimpleObjectXMLDatabase<Prefs>(path, false).Read();
+				Assert.Equal("mine", back.Name);
+				Assert.Equal(3, back.Count);
+
+				Assert.Throws<FileNotFoundException>(() => new SimpleObjectXMLDatabase<Prefs>(Path.Combine(dir, "none.xml"), false).Read());
+			}
+			finally { Directory.Delete(dir, true); }
+		}
+	}
+}
