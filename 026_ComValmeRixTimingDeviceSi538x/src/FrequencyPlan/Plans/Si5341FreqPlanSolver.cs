@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Misc.Collections;
-using Com.ValmeRix.Timing.Device.Charting;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using ErrorList = A.YYL;
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 	[Serializable]
