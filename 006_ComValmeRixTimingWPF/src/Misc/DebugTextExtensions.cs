@@ -18,4 +18,13 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             Debug.WriteLine(text);
         }
     }
+
+    /// <summary>Debug output of several values on one line.</summary>
+    public static class D
+    {
+        public static void WriteLine(params object[] values)
+        {
+            Debug.WriteLine(string.Join(" ", values));
+        }
+    }
 }
