@@ -88,6 +88,8 @@ namespace Com.ValmeRix.Timing.Misc
     {
     Hex = 0,
     Decimal = 1,
+    // The device library's export options name this (added by the framework).
+    NONE = 2,
     }
 
   [Serializable]
@@ -112,6 +114,13 @@ namespace Com.ValmeRix.Timing.Misc
     CoderCommaSeparatedList = 6,
     None = 7,
     Uppercase_0x = 8,
+    // Members the device library and board layer name (added by the framework); spelling
+    // variants take the existing value.
+    At_2_Spaces = 9,
+    CSVAlt = CoderCommaSeparatedList,
+    Hex = Compact,
+    Hex_String = Compact,
+    Standard = Coder,
     }
 
   [Serializable]

@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.IO;
 using System;
 
 namespace Com.ValmeRix.Timing.Device.API;

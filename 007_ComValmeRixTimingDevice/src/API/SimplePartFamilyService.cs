@@ -1,5 +1,6 @@
 using Com.ValmeRix.Timing.Device.Misc;
 using System.Collections.Generic;
+using System.Linq;
 namespace Com.ValmeRix.Timing.Device.API;
 
 /// <summary>

@@ -218,6 +218,23 @@ namespace Com.ValmeRix.Timing.Device.Data
         }
 
         /// <summary>
+        /// The expression evaluator's result (null when the expression fails): it sets Frequency
+        /// and leaves the user's expression text as typed.
+        /// </summary>
+        internal void Set_Calculated_Frequency(RationalFraction value)
+        {
+            try
+            {
+                Setting_Frequency_From_Evaluator = Setting_Frequency_From_Evaluator + 1;
+                Frequency = value;
+            }
+            finally
+            {
+                Setting_Frequency_From_Evaluator = Setting_Frequency_From_Evaluator - 1;
+            }
+        }
+
+        /// <summary>
         /// Nesting counters rather than flags, so overlapping set calls only clear the guard after
         /// the outermost one finishes.
         /// </summary>

@@ -105,7 +105,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 		{
 			// Any change inside a profile's design is reported as a change of the parent's active
 			// profile.
-			Parent.OnPropertyChanged(nameof(Parent.Active_Profile));
+			Parent.OnPropertyChanged("Active_Profile");
 		}
 
 		void IDesignProfileHelper.Set_Parent(IDesignProfiles owner)

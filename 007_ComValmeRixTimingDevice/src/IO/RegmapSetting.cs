@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.IO
 {

@@ -29,10 +29,14 @@ namespace Com.ValmeRix.Timing.Device.Misc
         }
 
         private readonly List<OutputColumns> rows = new List<OutputColumns>();
+        private readonly List<OutputColumns> header = new List<OutputColumns>();
 
         public TextMode Mode { get; private set; }
         public LineOutputFormat Format { get; private set; }
         public StringBuilder String_Builder { get; private set; }
+
+        /// <summary>Whether the header rows are written with the rows.</summary>
+        public bool Is_For_Header { get; set; }
 
         public ColumnaryText(TextMode mode, LineOutputFormat format)
         {
@@ -41,11 +45,13 @@ namespace Com.ValmeRix.Timing.Device.Misc
             String_Builder = new StringBuilder();
         }
 
-        public void Add_Header_Row(OutputColumns cols) { rows.Add(new OutputColumns(cols)); }
+        public void Add_Header_Row(OutputColumns cols) { header.Add(new OutputColumns(cols)); }
         public void Add_Row(OutputColumns cols) { rows.Add(new OutputColumns(cols)); }
 
         public void Pad_Export_Rows()
         {
+            if (Is_For_Header) { rows.InsertRange(0, header); }
+            header.Clear();
             bool padded = Format == LineOutputFormat.Columnar || Format == LineOutputFormat.Text;
             string separator = Format == LineOutputFormat.CSV ? "," : padded ? "  " : "\t";
             int num_cols = rows.Count == 0 ? 0 : rows.Max(r => r.Count);

@@ -358,7 +358,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// </param>
         /// <returns>groups of outputs which post-design share common supplies.</returns>
         public static IEnumerable<DesignClockOutputCommonSupplyGroup<TOutput>> Common_Supply_Groups<TOutput>(
-            IEnumerable<TOutput> outputs
+            this IEnumerable<TOutput> outputs
         ) where TOutput : IDesignClockOutputConfig {
             // Yields one group per distinct supply index in order of first appearance; outputs is
             // enumerated again for each group.

@@ -170,7 +170,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                             var Pre_Processed_Expression = this.Pre_Process_Expression(fe.Raw_Expression, fe.Clock);
                             // Upper-cases each <name> so that it matches the keys set through
                             // Set_Reference_Value.
-                            apr.Expression = Expression_Reference_Regex.Replace(Pre_Processed_Expression, me => "<" + me.Value.ToUpper() + ">");
+                            apr.Expression = Expression_Reference_Regex.Replace(Pre_Processed_Expression, me => "<" + me.Groups[1].Value.ToUpper() + ">");
                             try {
                                 (fe.Clock as ClockFrequency).Set_Calculated_Frequency(new RationalFraction((object)apr.Calculate()));
                                 fe.Resolved = true;
@@ -348,7 +348,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 
                 Calculate_Normalize_Expression(map_milli_to_mega);
                 
-                this.References = FrequencyInputsExpressionEvaluator.Expression_Reference_Regex.Matches(this.Raw_Expression).Cast<Match>().Select(m => m.Value.ToUpper()).ToArray();
+                this.References = FrequencyInputsExpressionEvaluator.Expression_Reference_Regex.Matches(this.Raw_Expression).Cast<Match>().Select(m => m.Groups[1].Value.ToUpper()).ToArray();
             }
         }
     }

@@ -52,6 +52,13 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// </summary>
         public static readonly Dictionary<string, double> Percentages = new Dictionary<string, double>();
 
+        /// <summary>
+        /// Expression references with these prefixes name the planner's scores, which are not
+        /// clocks, so the expression evaluator does not look them up among the clocks.
+        /// </summary>
+        public const string Expression_Reference_LP_Score_Prefix = "LP_SCORE";
+        public const string Expression_Reference_CS_Score_Prefix = "CS_SCORE";
+
         //==================================================================
         #region Fields
 
