@@ -2,7 +2,6 @@ using A;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
-using P = Com.ValmeRix.Timing.Misc.Properties.Resources;
 
 namespace Com.ValmeRix.Timing.Device.Common1.IO
 {

@@ -5,7 +5,6 @@ using System.Linq;
 
 using A;
 using Com.ValmeRix.Timing.Device.Logging;
-using P = Com.ValmeRix.Timing.Misc.Properties.Resources;
 using Com.ValmeRix.Timing.Device.IO;
 
 namespace Com.ValmeRix.Timing.Device.Common1.IO

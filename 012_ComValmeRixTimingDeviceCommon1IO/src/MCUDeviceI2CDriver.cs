@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using A;
 using Com.ValmeRix.Timing.Device.IO;
-using P = Com.ValmeRix.Timing.Misc.Properties.Resources;
 
 namespace Com.ValmeRix.Timing.Device.Common1.IO
 {
