@@ -21,6 +21,7 @@ using Com.ValmeRix.Timing.Misc;
 using TextReportBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 
 
+using Si5332PartGrade = Com.ValmeRix.Timing.Device.IO.DeviceGradeLetter;
 namespace Com.ValmeRix.Timing.Device.Si5332.Data
 {
 
@@ -928,7 +929,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
                             // When a forced profile is active, the report shows the FSEL clock's
                             // frequency instead of the primary frequency.
                             IClock fsel_freq =
-                                Si5332Utils.Get_Forced_Profile(this, c) != Si5332ForcedProfile.None
+                                Si5332Utils.Get_Forced_Profile(this, c) != Si5332EasyDUT.Profile.A
                                 ? (IClock)c.FSel_Clock : c;
 
                             sb.AppendLine(Strings.Get(80697),

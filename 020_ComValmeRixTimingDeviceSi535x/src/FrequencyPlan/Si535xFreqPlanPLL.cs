@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
-using Free.BigRational;
+using static Free.BigRational;
 using NativeInterop;
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.Si535x.IO;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using Com.ValmeRix.Timing.Misc;
 
+using IReportContext = A.WXK;
 namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
 {
     [Serializable]

@@ -25,19 +25,19 @@ using Uu = Com.ValmeRix.Timing.Device.Data.ClockConfigMode;
 using Uv = Com.ValmeRix.Timing.Misc.RationalFraction.HOL;
 using Uw = Com.ValmeRix.Timing.Misc.RationalFraction;
 using Ux = Com.ValmeRix.Timing.Misc.RationalFraction.FormatMode;
-using Vd = Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxPLLID;
+using Vd = Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxPLLID;
 using Vn = Com.ValmeRix.Timing.Device.Data.PlanCalc;
 using Vj = Com.ValmeRix.Timing.Device.Data.ClockConfig;
 using Vv = Com.ValmeRix.Timing.Device.Data.DesignCheckResult;
 using Vp = Com.ValmeRix.Timing.Device.Data.DesignCheckIssue;
-using Wt = Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxPartFamilyService, Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesign, Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxConfig, Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesignMeta, Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxRegisterMap, Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxRegmapRevision, Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxDeviceRevision, Com.ValmeRix.Timing.Device.Si55xx.Data.Si5500Field, Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxPart, Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxRegmapSetting, Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxRegmapRegister>;
+using Wt = Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxPartFamilyService, Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesign, Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxConfig, Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesignMeta, Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxRegisterMap, Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxRegmapRevision, Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxDeviceRevision, Com.ValmeRix.Timing.Device.Si55xx.Si5500Field, Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxPart, Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxRegmapSetting, Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxRegmapRegister>;
 using Ws = Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesign;
 using Wy = Com.ValmeRix.Timing.Device.Data.DesignClockInputConfig<Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesign>;
 using Xz = Com.ValmeRix.Timing.Misc.PelsaRel<string>;
-using A0x = Com.ValmeRix.Timing.Device.Si55xx.Data.Si5500Field;
+using A0x = Com.ValmeRix.Timing.Device.Si55xx.Si5500Field;
 using A1v = Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxInputInfo;
 using A0v = Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxPartFamilyService;
-using A3l = Com.ValmeRix.Timing.Device.Si55xx.Data.Si5500Field;
+using A3l = Com.ValmeRix.Timing.Device.Si55xx.Si5500Field;
 using A5n = Com.ValmeRix.Timing.Device.Data.DesignClockOutputCommonSupplyGroup<Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxOutputConfig>;
 using A5z = Com.ValmeRix.Timing.Device.PyDesign.PyFreqPlannerPropertyID;
 using A5x = Com.ValmeRix.Timing.Device.PyDesign.PyFreqPlanSolver<Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesign, Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxEstimatedPowerSet, Com.ValmeRix.Timing.Device.Si55xx.FrequencyPlan.Si55xxFreqPlan>.PyFreqPlannerConfig;
@@ -966,7 +966,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                                         // A supply group still at None gets V3P30 so the new
                                         // output has a supply mode; a group already set keeps its
                                         // mode.
-                                        if (h1f.Supply_Group.Mode == Si55xxOutputGroupModeID.None)
+                                        if (h1f.Supply_Group.Mode == Si55xxOutputGroupModeID.Off)
                                         {
                                             h1f.Supply_Group.Mode = Si55xxOutputGroupModeID.V3P30;
                                         }

@@ -2,7 +2,7 @@ using A;
 using HzRangesDouble = A.NAL;
 using Com.ValmeRix.Timing.Core.MathEx;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.Crosstalk;
+using static Com.ValmeRix.Timing.Device.Data.Crosstalk;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
@@ -1004,7 +1004,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             return "";
         }
 
-        protected override void Post_Deserialize(Si538xDesign design, int index)
+        protected internal override void Post_Deserialize(Si538xDesign design, int index)
         {
             base.Post_Deserialize(design, index);
             // A design moved onto a single-PLL part is forced onto PLL A.

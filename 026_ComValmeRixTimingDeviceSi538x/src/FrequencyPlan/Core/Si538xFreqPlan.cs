@@ -11,10 +11,10 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
+using TextLog = global::A.MGL;
+using OntologyClassAttribute = global::A.VTAttribute;
 
-using BradeFen.Ontology;
 
-using Toolbox.Utility;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 {
