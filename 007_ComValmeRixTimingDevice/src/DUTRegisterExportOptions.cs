@@ -176,6 +176,27 @@ namespace Com.ValmeRix.Timing.Device
       }
     }
     #endregion:    Properties:
+    #region:    Private methods:
+
+    /// <summary>
+    /// Every option back to its type's default: offline (no DUT), no optional writes included.
+    /// </summary>
+    private void Reset_Data_Members()
+    {
+      this._Target = default(DeviceTarget);
+      this._Mode = default(ExportRegistersModeID);
+      this._Include_Internal = false;
+      this._Settings_Order = default(DUTSettingOrder);
+      this._Exclude_Settings_Not_Written_And_Marked_Hide_From_Customer = false;
+      this._Include_Config_Load_Writes = false;
+      this._Always_Include_Internal_Baseline_Patch_Writes = false;
+      this._Always_Include_Setting_If_Register_In_Export = false;
+      this._DUT = null;
+      this._For_Design_Report = false;
+      this._Freq_Plan_Update_Mode = default(FrequencyPlanUpdateMode);
+    }
+
+    #endregion:    Private methods:
     #region:    IRequestAPIBase members:
 
     /// <summary>

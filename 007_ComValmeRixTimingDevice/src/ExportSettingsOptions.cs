@@ -103,6 +103,28 @@ namespace Com.ValmeRix.Timing.Device
     }
 
     #endregion:    Properties:
+    #region:    Private methods:
+
+    /// <summary>
+    /// Every option back to its type's default: offline (no DUT), no optional writes included.
+    /// </summary>
+    private void Reset_Data_Members()
+    {
+      this.Target = default(DeviceTarget);
+      this.Mode = default(ExportRegistersModeID);
+      this.Settings_Order = default(DUTSettingOrder);
+      this.Include_Internal = false;
+      this.Always_Include_Internal_Baseline_Patch_Writes = false;
+      this.Exclude_Settings_Not_Written_And_Marked_Hide_From_Customer = false;
+      this.Include_Config_Load_Writes = false;
+      this.Always_Include_Setting_If_Register_In_Export = false;
+      this.Freq_Plan_Update_Mode = default(FrequencyPlanUpdateMode);
+      this.DUT = null;
+      this.For_Design_Report = false;
+      this._Setting_Name = default(SettingNameMode);
+    }
+
+    #endregion:    Private methods:
     #region:    IRequestAPIBase members:
 
     public bool Is_Offline { get { return this.DUT == null; } }

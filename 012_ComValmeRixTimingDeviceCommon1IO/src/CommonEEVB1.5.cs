@@ -726,6 +726,48 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             return Run_And_Log_And_Return<double>(info, () => Device.Talk(new CommonEEVB1.MeasurePullDownInternal(channel, (ushort)(pulldown_voltage * 1000), (byte)sense_resistor)).VoltageUint / 1000.0);
         }
 
+        /// <summary>
+        /// The pull-up counterpart of Measure_PullDown_Internal, on the same channels (1...16).
+        /// </summary>
+        public double Measure_PullUp_Internal(int channel, SenseResistor sense_resistor, double pulldown_voltage)
+        {
+            Init_Device_And_Check_Build_And_Revision();
+
+            if (channel < 1 || channel > 16)
+                throw new ArgumentOutOfRangeException("channel must range 1, 16");
+
+            string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString() + " resistor=" + sense_resistor + " voltage=" + pulldown_voltage;
+            return Run_And_Log_And_Return<double>(info, () => Device.Talk(new CommonEEVB1.MeasurePullUpInternal(channel, (ushort)(pulldown_voltage * 1000), (byte)sense_resistor)).VoltageUint / 1000.0);
+        }
+
+        /// <summary>
+        /// The pull-up measured through the external sense path, which has no sense resistor choice.
+        /// </summary>
+        public double Measure_PullUp_External(int channel, double pulldown_voltage)
+        {
+            Init_Device_And_Check_Build_And_Revision();
+
+            if (channel < 1 || channel > 16)
+                throw new ArgumentOutOfRangeException("channel must range 1, 16");
+
+            string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString() + " voltage=" + pulldown_voltage;
+            return Run_And_Log_And_Return<double>(info, () => Device.Talk(new CommonEEVB1.MeasurePullUpExternal(channel, (ushort)(pulldown_voltage * 1000))).VoltageUint / 1000.0);
+        }
+
+        /// <summary>
+        /// The pull-down measured through the external sense path, which has no sense resistor choice.
+        /// </summary>
+        public double Measure_PullDown_External(int channel, double pulldown_voltage)
+        {
+            Init_Device_And_Check_Build_And_Revision();
+
+            if (channel < 1 || channel > 16)
+                throw new ArgumentOutOfRangeException("channel must range 1, 16");
+
+            string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString() + " voltage=" + pulldown_voltage;
+            return Run_And_Log_And_Return<double>(info, () => Device.Talk(new CommonEEVB1.MeasurePullDownExternal(channel, (ushort)(pulldown_voltage * 1000))).VoltageUint / 1000.0);
+        }
+
         #endregion
 
         public void Program_Ref_Clock_5338(string nvmfile_path)

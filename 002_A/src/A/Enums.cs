@@ -171,6 +171,20 @@ namespace Com.ValmeRix.Timing.Misc
     {
     Logic0 = 0,
     Logic1 = 1,
+    // Members the board layer and families name (added by the framework); spelling variants take
+    // the existing value.
+    Low = Logic0,
+    LO = Logic0,
+    LOW = Logic0,
+    L = Logic0,
+    Zero = Logic0,
+    High = Logic1,
+    HI = Logic1,
+    HIGH = Logic1,
+    H = Logic1,
+    One = Logic1,
+    Disconnected = 2,
+    NC = Disconnected,
     }
 
   [Serializable]

@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.Data
         public StringList Validate()
         {
             var inp = Design.Part.Freq_In_Ranges;
-            return Validate(inp.Out_Of_Range, inp.In_Range);
+            return Validate(inp.Min, inp.Max);
         }
 
         public void Do_Validate()

@@ -643,6 +643,8 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			VDDIO     = 0,
 			VDD       = 1,
 			VDDA_VDDS = 2,
+			// The board's 5 V supply, which the field programmer board names (added by the framework).
+			REG_5V0   = 3,
 		} // FieldProgrammer.RegulatorID
 
 		[Serializable]
