@@ -628,6 +628,10 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			VDDA_VDDS_33VB  = 11,
 			VDDA_VDDS_25VB  = 12,
 			ADC_IN          = 13,
+			// Members the field programmer board names (added by the framework); spelling variants
+			// take the existing value.
+			VDD_S           = VDD_SENSE,
+			RESISTORS       = 14,
 		} // FieldProgrammer.MCUSignalID
 
 		public enum RegulatorControlMode {
@@ -643,8 +647,11 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			VDDIO     = 0,
 			VDD       = 1,
 			VDDA_VDDS = 2,
-			// The board's 5 V supply, which the field programmer board names (added by the framework).
+			// Members the field programmer board names (added by the framework); spelling variants
+			// take the existing value.
 			REG_5V0   = 3,
+			DUT_VDD   = VDD,
+			DUT_VIO   = VDDIO,
 		} // FieldProgrammer.RegulatorID
 
 		[Serializable]

@@ -922,6 +922,8 @@ namespace Com.ValmeRix.Timing.Device.IO
 
         public class SettingsCache : ZeroGCDictionary<TSetting, SettingsCacheEntry>
         {
+            public bool Has(TSetting id) { return ContainsKey(id); }
+
             public SettingsCacheEntry this[String id]
             {
                 get

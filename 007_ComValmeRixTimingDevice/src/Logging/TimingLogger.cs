@@ -484,6 +484,17 @@ namespace Com.ValmeRix.Timing.Device.Logging
             _Log_All_Messages(source, usb, MessageType.Paused, true, false, e.Message);
         }
 
+        /// <summary>The pause notices under the names TimingUtils.Pause calls them by.</summary>
+        internal static void OnPauseRequested(LogSource source, USBXpressDevice usb, int msec, string msg_fmt, params object[] msg_fmt_args)
+        {
+            OnPausing(source, usb, msec, msg_fmt, msg_fmt_args);
+        }
+
+        internal static void OnTargetDeviceRunningAfterPause(LogSource source, USBXpressDevice usb, int msec, string msg_fmt, params object[] msg_fmt_args)
+        {
+            OnPaused(source, usb, msec, msg_fmt, msg_fmt_args);
+        }
+
         /// <summary>
         /// Notes a wait of a register script: logged as a pause of that many milliseconds; the
         /// caller does the waiting.

@@ -20,6 +20,9 @@ using System.Threading;
 
 namespace Com.ValmeRix.Timing.Device.Misc {
   public static class TimingUtils {
+    /// <summary>The unit letter that follows the degree sign of a temperature.</summary>
+    public const string Degree_Celcius = "C";
+
     /// <summary>The largest value a field of num_bits bits holds.</summary>
     public static ulong Max_Value_For_Bits(int num_bits) {
       return num_bits >= 64 ? ulong.MaxValue : (1UL << num_bits) - 1;
