@@ -202,6 +202,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         #endregion
         #region Constructors
 
+        /// <summary>
+        /// An offline controller with no bus behind it, as a board holds before it finds its FGTM;
+        /// FGTM_Present stays false.
+        /// </summary>
+        public FGTMController() : base(true) {}
+
         /// <inheritdoc/>
         /// <param name="driver">The driver communicating with the bus (and driver) the FGTM is connected to.</param>
         /// <param name="i2c_bus">The I2C bus that the device hangs off on the last bus controller in the chain.</param>

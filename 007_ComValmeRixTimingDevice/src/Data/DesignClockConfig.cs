@@ -326,7 +326,7 @@ namespace Com.ValmeRix.Timing.Device.Data
                 // Running fresh checks always uses CustomerNonVolatile, whatever target was passed
                 // in.
                 var issues  =   mode == CollectProfileDRCMode.Run_Profile_DRCs
-                                    ?   profile_design.Check(DeviceTarget.CustomerNonVolatile).Issues
+                                    ?   (IEnumerable<DesignCheckIssue>)profile_design.Check(DeviceTarget.CustomerNonVolatile).Issues
                                     :   profile_design.Check_Result.Saved_Issues;
 
                 foreach(var issue in issues)
