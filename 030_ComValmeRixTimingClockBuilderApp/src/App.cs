@@ -2,6 +2,20 @@ using System;
 using System.Windows;
 using Com.ValmeRix.Timing.ClockBuilderApp.Common;
 using Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI;
+using Com.ValmeRix.Timing.Device.PTPModule.Misc;
+using Com.ValmeRix.Timing.Device.PTPModule.WPF.Misc;
+using Com.ValmeRix.Timing.Device.Si512x.Misc;
+using Com.ValmeRix.Timing.Device.Si52200.Misc;
+using Com.ValmeRix.Timing.Device.Si5302.Misc;
+using Com.ValmeRix.Timing.Device.Si5332.Misc;
+using Com.ValmeRix.Timing.Device.Si5332.WPF.Misc;
+using Com.ValmeRix.Timing.Device.Si533x.Misc;
+using Com.ValmeRix.Timing.Device.Si535x.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
+using Com.ValmeRix.Timing.Device.Si55xx.Misc;
+using Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc;
+using Com.ValmeRix.Timing.Device.WPF.Misc;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp
 {
@@ -24,11 +38,35 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
                 return;
             }
 
+            Register_Part_Families();
+
             var splash = new StartupSplashWindow();
             splash.Show();
 
             MyApp.Run(launcher, splash);
             app.Run();
+        }
+
+        /// <summary>
+        /// The part families and their UIs, registered before the engine loads the preferences
+        /// (which read each family's UI prefs) and before the wizard lists the families.
+        /// </summary>
+        static void Register_Part_Families()
+        {
+            Si538xPartFamilyService.Register();
+            Si5332PartFamilyService.Register();
+            Si535xPartFamilyService.Register();
+            Si55xxPartFamilyService.Register();
+            Si512xPartFamilyService.Register();
+            Si533xPartFamilyService.Register();
+            Si52200PartFamilyService.Register();
+            Si5302PartFamilyService.Register();
+            PTPModulePartFamilyService.Register();
+
+            PartFamilyUIServices.Register<Si538xPartFamilyUIService>();
+            PartFamilyUIServices.Register<Si5332UIService>();
+            PartFamilyUIServices.Register<Si55xxPartFamilyUIService>();
+            PartFamilyUIServices.Register<PTPModulePartFamilyUIService>();
         }
     }
 }

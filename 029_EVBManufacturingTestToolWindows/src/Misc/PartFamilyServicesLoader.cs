@@ -1,0 +1,40 @@
+using Com.ValmeRix.Timing.Device.PTPModule.Misc;
+using Com.ValmeRix.Timing.Device.Si512x.Misc;
+using Com.ValmeRix.Timing.Device.Si52200.Misc;
+using Com.ValmeRix.Timing.Device.Si5302.Misc;
+using Com.ValmeRix.Timing.Device.Si5332.Misc;
+using Com.ValmeRix.Timing.Device.Si533x.Misc;
+using Com.ValmeRix.Timing.Device.Si535x.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.Misc;
+using Com.ValmeRix.Timing.Device.Si55xx.Misc;
+
+namespace EVBManufacturingTestTool
+{
+	/// <summary>
+	/// Registers the part families with PartFamilyServices at the tool's start, so that the family
+	/// picker lists each family whose service offers EVB tests.
+	/// </summary>
+	public static class PartFamilyServicesLoader
+	{
+		public enum AddOption
+		{
+			/// <summary>
+			/// The maker's own part families.
+			/// </summary>
+			Valmerix,
+		}
+
+		public static void Add_Standard_Services(AddOption option)
+		{
+			Si538xPartFamilyService.Register();
+			Si5332PartFamilyService.Register();
+			Si535xPartFamilyService.Register();
+			Si55xxPartFamilyService.Register();
+			Si512xPartFamilyService.Register();
+			Si533xPartFamilyService.Register();
+			Si52200PartFamilyService.Register();
+			Si5302PartFamilyService.Register();
+			PTPModulePartFamilyService.Register();
+		}
+	}
+}
