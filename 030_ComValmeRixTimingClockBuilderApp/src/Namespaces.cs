@@ -18,3 +18,4 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.PreferencesReset { }
 namespace Com.ValmeRix.Timing.Device.Codecs.RegMaps { }
 namespace Com.ValmeRix.Timing.Device.RegAddr { }
 namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EVB { }
+namespace Si533xLegacyFieldProgrammer { }
