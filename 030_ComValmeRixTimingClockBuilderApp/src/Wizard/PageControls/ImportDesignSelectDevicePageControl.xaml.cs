@@ -1,4 +1,4 @@
-using Com.ValmeRix.Timing.ClockBuilderApp.CBProWizardEngine;
+using static Com.ValmeRix.Timing.ClockBuilderApp.Wizard.CBProWizardEngine;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Wizard;

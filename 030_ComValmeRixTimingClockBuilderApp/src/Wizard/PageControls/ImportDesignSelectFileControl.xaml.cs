@@ -1,4 +1,4 @@
-using Com.ValmeRix.Timing.ClockBuilderApp.CBProWizardEngine;
+using static Com.ValmeRix.Timing.ClockBuilderApp.Wizard.CBProWizardEngine;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
