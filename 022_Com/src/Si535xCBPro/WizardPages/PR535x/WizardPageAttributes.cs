@@ -1,0 +1,31 @@
+using System;
+using Com.ValmeRix.Timing.WPF.Wizard;
+
+namespace Si535xCBPro.WizardPages.PR535x
+{
+    /// <summary>
+    /// Names the control of a wizard page on its page-ID member; read by PageControlFactory.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
+    public class PageTypeAttribute : PageControlAttribute
+    {
+        public PageTypeAttribute(Type control_type) : base(control_type)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The title of a wizard page on its page-ID member.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
+    public class PageNameAttribute : Attribute
+    {
+        public readonly string Text;
+
+        public PageNameAttribute(string text)
+        {
+            Text = text;
+        }
+    }
+
+}
