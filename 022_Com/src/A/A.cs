@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.WPF.CBPro;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.Data;
 using Com.ValmeRix.Timing.WPF.Controls;
+using XAF = Si535xCBPro.WizardPages.PR535x.PR535xWizardPage;
 
 namespace A
 {
@@ -91,7 +92,7 @@ namespace A
         {
             get
             {
-                yield return XAF.WZ;
+                yield return XAF.Intro;
                 yield break;
             }
         }
@@ -100,7 +101,7 @@ namespace A
         {
             get
             {
-                yield return XAF.WZ;
+                yield return XAF.Intro;
                 yield break;
             }
         }
@@ -113,19 +114,19 @@ namespace A
 
             // The intro page joins the flow only in Flexible design mode.
             if (Wizard.Wizard_Data.Design_Mode == WizardDesignMode.Flexible)
-                pages.Add(XAF.WZ);
-            pages.Add(XAF.ZZ);
-            pages.Add(XAF.AZ);
-            // The 5350 uses KZ instead of FZ, drops GZ and adds RZ. Define_Dashboard_Shortcuts
+                pages.Add(XAF.Intro);
+            pages.Add(XAF.Notes);
+            pages.Add(XAF.PackageType);
+            // The 5350 uses InputPins instead of HostInterface, drops OutputSkews and adds OEConfig. Define_Dashboard_Shortcuts
             // follows the same split, so the two must change together.
-            pages.Add(Design.Is_5350 ? XAF.KZ : XAF.FZ);
-            pages.Add(XAF.LZ);
-            pages.Add(XAF.OZ);
+            pages.Add(Design.Is_5350 ? XAF.InputPins : XAF.HostInterface);
+            pages.Add(XAF.Inputs);
+            pages.Add(XAF.OutputFrequencies);
             if (!Design.Is_5350)
-                pages.Add(XAF.GZ);
-            pages.Add(XAF.BZ);
+                pages.Add(XAF.OutputSkews);
+            pages.Add(XAF.OutputDrivers);
             if (Design.Is_5350)
-                pages.Add(XAF.RZ);
+                pages.Add(XAF.OEConfig);
 
             return Create_Peek_Page_Order_Via_Show_Page_Hashset(pages);
         }
@@ -164,31 +165,31 @@ namespace A
         /// </summary>
         public override IEnumerable<WizardPageShortcut> Define_Dashboard_Shortcuts()
         {
-            yield return new WizardPageShortcut(XAF.ZZ, PFF.ZZ(31645), true);
-            yield return new WizardPageShortcut(XAF.AZ, PFF.ZZ(31670), true);
+            yield return new WizardPageShortcut(XAF.Notes, PFF.ZZ(31645), true);
+            yield return new WizardPageShortcut(XAF.PackageType, PFF.ZZ(31670), true);
 
             if (!Design.Is_5350)
             {
-                yield return new WizardPageShortcut(XAF.FZ, PFF.ZZ(31695), true);
+                yield return new WizardPageShortcut(XAF.HostInterface, PFF.ZZ(31695), true);
             }
             else
             {
-                yield return new WizardPageShortcut(XAF.KZ, PFF.ZZ(31724), true);
+                yield return new WizardPageShortcut(XAF.InputPins, PFF.ZZ(31724), true);
             }
 
-            yield return new WizardPageShortcut(XAF.LZ, PFF.ZZ(31763), true);
-            yield return new WizardPageShortcut(XAF.OZ, PFF.ZZ(31788), true);
+            yield return new WizardPageShortcut(XAF.Inputs, PFF.ZZ(31763), true);
+            yield return new WizardPageShortcut(XAF.OutputFrequencies, PFF.ZZ(31788), true);
 
             if (!Design.Is_5350)
             {
-                yield return new WizardPageShortcut(XAF.GZ, PFF.ZZ(31815), true);
+                yield return new WizardPageShortcut(XAF.OutputSkews, PFF.ZZ(31815), true);
             }
 
-            yield return new WizardPageShortcut(XAF.BZ, PFF.ZZ(31838), true);
+            yield return new WizardPageShortcut(XAF.OutputDrivers, PFF.ZZ(31838), true);
 
             if (Design.Is_5350)
             {
-                yield return new WizardPageShortcut(XAF.RZ, PFF.ZZ(31865), true);
+                yield return new WizardPageShortcut(XAF.OEConfig, PFF.ZZ(31865), true);
             }
 
             yield break;

@@ -31,6 +31,7 @@ using Com.ValmeRix.Timing.WPF.Wizard;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
+using Si538xWizardHelper = A.PMF;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
 {

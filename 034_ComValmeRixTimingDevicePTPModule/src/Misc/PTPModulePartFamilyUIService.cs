@@ -8,6 +8,7 @@ using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Wizard;
 using Com.ValmeRix.Timing.Device.PTPModule.Data;
 using Com.ValmeRix.Timing.Device.Common1.API;
+using PTPModulePartFamilyWizardHelper = Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.PartFamilyWizardHelper;
 
 
 namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.Misc

@@ -18,6 +18,7 @@ using Com.ValmeRix.Timing.WPF.Wizard;
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using Si55xxPartFamilyWizardHelper = Com.ValmeRix.Timing.Device.Si55xx.WPF.CBPro.Si55xxPartWizardHelper;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc
 {
