@@ -14,6 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media;
+using MN = Com.ValmeRix.Timing.Device.Firmware.BradeFen_USBX_FirmwareUpgrade_View;
 
 namespace A
 {
@@ -241,7 +242,7 @@ namespace A
             MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Caution, IBL.WA(ex), JWZ.ZZ(3202), "");
         }
 
-        private void On_Status_Update(object sender, MN.TN args)
+        private void On_Status_Update(object sender, MN.MessageArgs args)
         {
             // Status events may come from the worker thread inside Run_Action_Async, so the text
             // is set through the UI thread.

@@ -1,6 +1,7 @@
 using Com.ValmeRix.Timing.Misc;
 using System;
 using System.Collections.ObjectModel;
+using MN = Com.ValmeRix.Timing.Device.Firmware.BradeFen_USBX_FirmwareUpgrade_View;
 namespace A
 {
     public class LWZ : NotifyPropertyChanged
@@ -77,7 +78,7 @@ namespace A
         /// A plain auto-property with no change notification; the window reads it only after an
         /// awaited compare, not through a binding.
         /// </summary>
-        public MN.SN File_Compare_Results { get; set; }
+        public MN.Compare_Results File_Compare_Results { get; set; }
 
         /// <summary>File path of firmware image file(s)</summary>
         public ObservableCollection<String> Compare_File_Names
@@ -93,7 +94,7 @@ namespace A
         public LWZ()
         {
             Build_File_Type = KWZ.AZ;
-            File_Compare_Results = new MN.SN();
+            File_Compare_Results = new MN.Compare_Results();
             // Set after construction wiring in FWZ? No: set here, before FWZ subscribes to its
             // CollectionChanged, so replacing this collection later would silently drop that
             // subscription.
