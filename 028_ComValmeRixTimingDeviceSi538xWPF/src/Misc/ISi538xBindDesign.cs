@@ -10,3 +10,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
         void Bind(Si538xDesign design);
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
+{
+    /// <summary>
+    /// A Si538x control that shows and edits one clock of a design, named by the clock's name.
+    /// </summary>
+    public interface ISi538xBindClock
+    {
+        void Bind(Si538xDesign design, string clock_name);
+    }
+}
