@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using NativeInterop;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.Misc
