@@ -1,17 +1,34 @@
 namespace Com.ValmeRix.Timing.Device.Si55xx
 {
     /// <summary>
-    /// A forced setting value (A.GNK) under the name the PLL settings use.
+    /// A setting's value forced by the rest of the design, with the reason shown to the user; a
+    /// setting with no forced value has none (null).
     /// </summary>
-    public class FixedValue<T> : A.GNK<T>
+    public class GNK<T>
+    {
+        public GNK(T value, string reason)
+        {
+            Value = value;
+            Reason = reason;
+        }
+
+        public T Value { get; private set; }
+
+        public string Reason { get; private set; }
+    }
+
+    /// <summary>
+    /// A forced setting value (GNK) under the name the PLL settings use.
+    /// </summary>
+    public class FixedValue<T> : GNK<T>
     {
         public FixedValue(T value, string reason) : base(value, reason) { }
     }
 
     /// <summary>
-    /// A forced on/off value (A.GNK of bool) under the name the input monitors use.
+    /// A forced on/off value (GNK of bool) under the name the input monitors use.
     /// </summary>
-    public class Bool3 : A.GNK<bool>
+    public class Bool3 : GNK<bool>
     {
         public Bool3(bool value, string reason) : base(value, reason) { }
     }

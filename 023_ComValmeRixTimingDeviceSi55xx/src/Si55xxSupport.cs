@@ -98,3 +98,79 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
 namespace CoreSupport { }
 namespace CoreSupport.Data { }
 namespace DeviceSupportCommon.Data { }
+
+namespace Com.ValmeRix.Timing.Device.Si55xx
+{
+    /// <summary>
+    /// A dictionary that saves as XML (A.SerializableDictionary) and reads a missing key as the
+    /// value type's default (null for the plan's fractions).
+    /// </summary>
+    [System.Serializable]
+    public class DictionaryWithDefaultValue<TKey, TValue> : A.SerializableDictionary<TKey, TValue>
+    {
+        public DictionaryWithDefaultValue() { }
+
+        public new TValue this[TKey key]
+        {
+            get
+            {
+                TValue value;
+                return TryGetValue(key, out value) ? value : default(TValue);
+            }
+            set { base[key] = value; }
+        }
+    }
+
+    /// <summary>
+    /// The list the DCO settings keep their dividers in.
+    /// </summary>
+    [System.Serializable]
+    public class ObservableCollectionEx<T> : System.Collections.ObjectModel.ObservableCollection<T>
+    {
+    }
+
+    /// <summary>
+    /// A forced value with no reason given; a setting with no forced value has none (null).
+    /// </summary>
+    public class GenericNullable<T>
+    {
+        public GenericNullable(T value)
+        {
+            Value = value;
+        }
+
+        public T Value { get; private set; }
+    }
+
+    /// <summary>
+    /// Marks design components that are copied whole when the design is cloned.
+    /// </summary>
+    public interface ICloneable_T
+    {
+    }
+
+    /// <summary>
+    /// Marks a PLL's settings.
+    /// </summary>
+    public interface IPLLConfig
+    {
+    }
+
+    /// <summary>
+    /// Marks settings that are read back from the device.
+    /// </summary>
+    public interface IRead
+    {
+    }
+
+    /// <summary>
+    /// Marks a class whose subclasses are saved with their type name, so they load as themselves.
+    /// </summary>
+    [System.AttributeUsage(System.AttributeTargets.Class, Inherited = false)]
+    public class JsonDerivedClassAttribute : System.Attribute
+    {
+    }
+}
+
+// Namespace that 023's files import and no part holds.
+namespace SiUtility { }

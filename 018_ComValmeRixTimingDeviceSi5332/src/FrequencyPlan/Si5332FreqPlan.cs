@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 
+using IncludeState = A.WXK;
 namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
 {
 	[Serializable]

@@ -8,6 +8,7 @@ using Free.Misc;
 using NativeInterop;
 using static Com.ValmeRix.Timing.Device.Si535x.Misc.Si535xGlobals;
 
+using RegisterAddressed = A.WFL;
 namespace Com.ValmeRix.Timing.Device.Si535x.IO
 {
 

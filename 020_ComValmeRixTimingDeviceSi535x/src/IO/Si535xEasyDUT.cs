@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Misc;
 using NativeInterop;
 using Common = Com.ValmeRix.Timing.Device.Si535x.Misc.Si535xGlobals;
 
+using RegisterAddressed = A.WFL;
 namespace Com.ValmeRix.Timing.Device.Si535x.IO {
     public class Si535xEasyDUT : CommonOfflineDUT1<Si535xRegmapRevision, Si535xField, Si535xDieRevision, Si535xRegmapSetting, Si535xRegmapRegister> {
         public enum MultisynthType {

@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si55xx.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 
+using SimpleStringBuilder = A.MGL;
 namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 {
     /// <summary>
