@@ -115,14 +115,14 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 if (j.Is_SYSREF)
                 {
                     // The pulser settings are written only for SYSREF outputs whose pulser mode is
-                    // not None; other outputs get only the delay goal and the fine delay flag.
-                    if (j.SYSREF_Pulser_Mode != OutputSysrefTimeFormat.None)
+                    // not Continuous; other outputs get only the delay goal and the fine delay flag.
+                    if (j.SYSREF_Pulser_Mode != Si55xxJESD204SysrefPulserMode.Continuous)
                     {
                         vars.Set(string.Format(FNF.ZZ(43418), output.Index), 1);
                         vars.Set(string.Format(FNF.ZZ(43447), output.Index), 0);
                         vars.Set(string.Format(FNF.ZZ(43480), output.Index), 1);
                         // The engine receives the pulser mode as its enum integer value, so the
-                        // order of OutputSysrefTimeFormat members must match what the engine
+                        // order of Si55xxJESD204SysrefPulserMode members must match what the engine
                         // expects.
                         vars.Set(string.Format(FNF.ZZ(43503), output.Index), ((int)j.SYSREF_Pulser_Mode));
                     }
