@@ -93,11 +93,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 		public Si55xxInputConfig Input_Manually_Selected(Si55xxPLLID pll_id) {
 			Si55xxInputClockSelect select = Config.PLLs[pll_id].Input_Clock_Select;
 
-			// An input is returned only when the mode is Manual with Free_Run. Any other selection
+			// An input is returned only when the mode is Manual with Register. Any other selection
 			// returns null.
-			if (select.Select_Mode != InputSelectMode.Manual) return null;
+			if (select.Select_Mode != Si55xxInputClockSelect.SelectMode.Manual) return null;
 
-			if (select.Manual_Mode != InputClockManualMode.Free_Run)
+			if (select.Manual_Mode != Si55xxInputClockSelect.ManualMode.Register)
 				return null;
 
 			// Grab the forced input if in freerun mode; otherwise, the forced input is unused:
