@@ -52,3 +52,15 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static string Also_Unknown_code { get { return string.Empty; } }
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.Si55xx
+{
+    /// <summary>
+    /// Blank placeholder for the part's hidden clock names: the name under which the input list
+    /// hands out the reference clock reads as empty, as the reference clock's own (hidden) name does.
+    /// </summary>
+    public static class Const
+    {
+        public static readonly string CLOCK_NAME_PON_PLLB = string.Empty;
+    }
+}
