@@ -131,3 +131,22 @@ namespace Com.ValmeRix.Timing.Device.Si5332
         }
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.Si5332
+{
+    /// <summary>
+    /// Features held back from customers. None is released, so none is enabled.
+    /// </summary>
+    public enum FeatureSwitch
+    {
+        Not_Released
+    }
+
+    public static class Feature_Switches
+    {
+        public static bool Is_Enabled(FeatureSwitch feature)
+        {
+            return false;
+        }
+    }
+}
