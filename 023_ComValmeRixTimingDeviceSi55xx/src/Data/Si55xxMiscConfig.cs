@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Xml.Serialization;
 
-using Com.Common.Math;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Device.PyDesign;

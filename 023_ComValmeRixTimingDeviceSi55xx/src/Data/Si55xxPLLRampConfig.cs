@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
-using Com.ValmeRix.Timing.Common.Helpers;
 using Com.ValmeRix.Timing.Device.PyDesign;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.Data
