@@ -2,3 +2,4 @@
 namespace Com.ValmeRix.Timing.Device.Si55xx.Solver { }
 namespace Com.ValmeRix.Timing.Device.Si55xx.FrequencyPlan.Algorithms.LegacyDCO.FLExports { }
 namespace Com.ValmeRix.Timing.Device.Si55xx.FrequencyPlan.Algorithms.LegacyDCO.PLLExports { }
+namespace Com.ValmeRix.Timing.Translator { }
