@@ -254,6 +254,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             return "";
         }
 
+        // The name the design report calls it by.
+        internal static string Get_FSel_Input_Pin_Name(Si5332Design design, Si5332ClockOutputConfig output) => Get_Frequency_Select_Pin_Name(design, output);
+
         /// <summary>
         /// Gets the register name of the divider of the given output
         /// </summary>
@@ -266,6 +269,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             // Only a "hsdiv" prefix uses the hsdiv format; every other prefix uses the N format.
             return string.Format(output.Divider.Value.Prefix == "hsdiv" ? "<hsdiv register {0}>" : "<N register {0}>", output.Divider.Value.Index);
         }
+
+        // The name the design report calls it by: a register-selected frequency is chosen by the divider's register.
+        internal static string Get_FSel_Register_Name(Si5332Design design, Si5332ClockOutputConfig output) => Get_Divider_Register_Name(design, output);
 
         internal static bool Inputs_Not_Using_PLL(params Si5332ClockInputConfig[] inputs)
         {
@@ -353,5 +359,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             else
                 return OutputModeID.Normal;
         }
+
+        // The name the project-file import calls it by.
+        internal static OutputModeID Parse_Output_Format(string s) => Output_Mode_From_String(s);
     }
 }
