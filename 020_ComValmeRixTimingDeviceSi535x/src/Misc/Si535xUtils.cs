@@ -192,6 +192,10 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
             }
             return result;
         }
+        /// <summary>
+        /// Width in bits of the N and M dividers' fraction fields (P2 and P3, as IsFractionInRange checks).
+        /// </summary>
+        internal const int NM_BITS = 20;
         internal static Boolean IsFractionInRange(BigInteger numerator, BigInteger denominator)
         {
             // P1 may use at most 18 bits (0x3FFFF = 262143), while P2 and P3 may each use 20 bits

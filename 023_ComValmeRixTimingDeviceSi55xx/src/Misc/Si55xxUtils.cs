@@ -507,6 +507,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         /// assigned input to two, and resets bandwidths only where the PLL's default bandwidth
         /// changed.
         /// </summary>
+        // The name the settings' setters call it by.
+        internal static void WZ(Si55xxDesign self, Action action) => Run_Without_Resetting_Unadjustables(self, action);
+
         internal static void Run_Without_Resetting_Unadjustables(Si55xxDesign self, Action action)
         {
             // A null design, or one still being constructed or deserialized, runs the action with
