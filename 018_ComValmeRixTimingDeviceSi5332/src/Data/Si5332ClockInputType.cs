@@ -11,6 +11,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Enabled_Embedded_Xtal = 2,
         Enabled_Osc = 3,
         Enabled_Differential = 4,
-        Enabled_LVCMOS = 5
+        Enabled_LVCMOS = 5,
+        // The name the input checks use: the same value as Unused.
+        Disabled = Unused
     }
 }

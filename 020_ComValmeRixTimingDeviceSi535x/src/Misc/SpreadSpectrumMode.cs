@@ -10,6 +10,8 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 	{
 		None,
 		Center,
-		Down
+		Down,
+		// The name the register writes test for: the same value as None.
+		Disabled = None
 	}
 }

@@ -17,5 +17,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
         [A.IFL("VCXO"),A.DFL("VCXO")]
         VCXO,   
+
+        // No divider: the PLLs and dividers with none assigned, which the plan and design skip.
+        [A.DFL("None"), A.IFL("None")]
+        None,
+        NONE = None,
     }
 }
