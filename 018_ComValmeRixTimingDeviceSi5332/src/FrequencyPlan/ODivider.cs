@@ -19,13 +19,13 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
     {
         public ODivider()
         {
-            this._Base_Name = "ODIV";
+            this._Base_Name = "O";
         }
 
         public ODivider(Si5332Design design,
                int i) : base(design, i)
         {
-            this._Base_Name = "ODIV";
+            this._Base_Name = "O";
         }
 
         /// <summary>

@@ -118,6 +118,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
             this._Base_Name = baseName;
         }
 
+        // The name the output-divider planner calls it by.
+        internal void Assign_Divider_Name(string name) => Set_Base_Name(name);
+
 
         #endregion
     }

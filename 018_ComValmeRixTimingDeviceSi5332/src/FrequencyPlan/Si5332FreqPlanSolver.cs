@@ -26,6 +26,13 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
 
         public static int Version = 12;
 
+        // The names the dividers are kept under: N and O as planned, NF and OF for the ones the
+        // user assigned (the solver files each by these names).
+        public const string N_Divider_Name = "N";
+        public const string Read_N_Divider_Name = "NF";
+        public const string O_Divider_Name = "O";
+        public const string Read_O_Divider_Name = "OF";
+
         public bool                                     Cloned_Solver;
         private ClockCommonQuotients                    Fpfd_Quotients;
 

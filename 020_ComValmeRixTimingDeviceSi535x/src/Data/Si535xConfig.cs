@@ -44,6 +44,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
         //VCXO
         public static string Vcxo_Pull_Range_Key;
         public static string Vcxo_Source_Key;
+        public static string Pdn_Source_Key;
         public static string Vcxo_Feature_Enabled_Key;
 
         //None Feature

@@ -27,6 +27,13 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan {
 		 */
 		public static int Version = 3;
 
+		/// <summary>
+		/// The planner plans every part of the family: the parts its part dictionary lists.
+		/// </summary>
+		public static bool Is_Device_Supported(PartID part_id) {
+			return Si535xGlobals.Parts.ContainsKey(part_id);
+		}
+
 		public static Si535xFreqPlanSolver Create_Solver(Si535xDesign design) {
 			return new Si535xFreqPlanSolver(design);
 		}
