@@ -360,5 +360,8 @@ public enum Si535xField
 	INT_ID1,
 	INT_ID2,
 	INT_ID3,
-	ECC_ERR_LOCATION
+	ECC_ERR_LOCATION,
+	// The frequency-select force values the pin-controlled profiles write.
+	FS_FORCE1_VAL,
+	FS_FORCE2_VAL
 }

@@ -618,7 +618,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
                 if (pll.Outputs.Any())
                 {
                     // Any PLL whose identifier does not match the first name maps to PLLB.
-                    Si535xField pllPowerDownField = pll.Identifier == StringTable.GetString(263) ? Si535xField.PLLA_PDN : Si535xField.PLLB_PDN;
+                    Si535xField pllPowerDownField = pll.Identifier == StringTable.GetString(263) ? Si535xField.PLLA_SHUTDOWN : Si535xField.PLLB_SHUTDOWN;
                     edut.Set(pllPowerDownField, 0);
                 }
             }
