@@ -70,7 +70,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data {
 
         // Properties
         //////////////////////////////
-        [XmlIgnore] public bool Is_FSel_Enabled => this.Divider?.Name.Is_Not_NullOrEmpty()==true && this.Frequency_Select_Control_Method!=Si5332FunctionControlMethod.OTP_Memory_Settings;
+        [XmlIgnore] public bool Is_FSel_Enabled => this.Divider?.Name.Is_Not_NullOrEmpty()==true && this.Frequency_Select_Control_Method!=Si5332FunctionControlMethod.Disabled;
         [XmlIgnore] public bool Is_Buffered => this.Input_Source==Si5332InputSource.IN1 || this.Input_Source==Si5332InputSource.IN2 || this.Input_Source==Si5332InputSource.PLL_Input;
         /// <summary>
         /// The ID of the Fixed Divider that this output will be attached to, if it is one.
