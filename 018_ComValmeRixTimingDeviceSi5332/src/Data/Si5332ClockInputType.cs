@@ -13,6 +13,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Enabled_Differential = 4,
         Enabled_LVCMOS = 5,
         // The name the input checks use: the same value as Unused.
-        Disabled = Unused
+        Disabled = Unused,
+        // Older designs' input type, read from their files and migrated to Enabled_Differential.
+        Native = 6
     }
 }

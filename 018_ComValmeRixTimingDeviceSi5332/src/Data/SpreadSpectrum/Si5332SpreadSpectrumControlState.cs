@@ -11,6 +11,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum
     {
         Disabled,
         Pin_Controlled,
-        Reg_Controlled
+        Reg_Controlled,
+        // Older designs' state, read from their files and migrated to Reg_Controlled.
+        Native
     }
 }
