@@ -74,6 +74,8 @@ namespace Com.ValmeRix.Timing.Logging
     Warning = 3,
     Error = 4,
     Off = 5,
+    // A minimum display level that lets every entry through.
+    Always = -1,
     }
   }
 

@@ -148,6 +148,9 @@ namespace A
 	/// <summary>Sequence helpers: LZ joins items as text, QZ orders by a key, WZ counts the items that match, RZ merges ranges.</summary>
 	public static class QGL
 	{
+		/// <summary>The first item that matches, or the default.</summary>
+		public static T ZZ<T>(IEnumerable<T> items, Func<T, bool> predicate) { return items.FirstOrDefault(predicate); }
+
 		public static string LZ(IEnumerable items, string separator)
 		{
 			return string.Join(separator, items.Cast<object>().Select(x => x == null ? "" : x.ToString()));
@@ -243,6 +246,12 @@ namespace A
 	/// <summary>OrEmpty's filter: KZ leaves out the items equal to the one given.</summary>
 	public static class UFL
 	{
+		/// <summary>Runs the action on each item.</summary>
+		public static void WZ<T>(IEnumerable<T> items, Action<T> action)
+		{
+			foreach (T item in items) action(item);
+		}
+
 		public static IEnumerable<T> KZ<T>(IEnumerable<T> items, T value)
 		{
 			return items.Where(x => !EqualityComparer<T>.Default.Equals(x, value));

@@ -212,6 +212,16 @@ namespace A
             }
         }
 
+        public static void Log_Info(string format, params object[] args)
+        {
+            Write(args.Length == 0 ? format : string.Format(format, args), LogLevel.Info);
+        }
+
+        public static void Log_Exception(Exception exception)
+        {
+            Write(GeneralUtils.GetExceptionDetails(exception), LogLevel.Error);
+        }
+
         public static void Write(string message)
         {
             Write(message, LogLevel.Info);

@@ -104,6 +104,8 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>A message of the logging framework itself.</summary>
         public static void LogFramework(string format, params object[] args) { Log.Info(format, args); }
 
+        public static void Log_Exception(Exception ex, string message) { Log.Error(ex, "{0}", message); }
+
         internal static void On_Entry(LogEntry entry) { EntryLogged?.Invoke(null, entry); }
     }
 }

@@ -1,0 +1,54 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+
+namespace Com.ValmeRix.Timing
+{
+    /// <summary>Number helpers.</summary>
+    public static class Num
+    {
+        /// <summary>The value held to the range min..max.</summary>
+        public static T Clamp<T>(T min, T value, T max) where T : IComparable<T>
+        {
+            if (value.CompareTo(min) < 0) return min;
+            if (value.CompareTo(max) > 0) return max;
+            return value;
+        }
+    }
+
+    public static class CommonUtil
+    {
+        /// <summary>Opens the address in the user's web browser.</summary>
+        public static void Browse(string url)
+        {
+            Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+        }
+    }
+
+    public static class MISC
+    {
+        /// <summary>The name with every character that a file name can't hold replaced.</summary>
+        public static string SanitizeFilename(string name, char replacement)
+        {
+            char[] invalid = Path.GetInvalidFileNameChars();
+            return new string((name ?? "").Select(c => invalid.Contains(c) ? replacement : c).ToArray());
+        }
+    }
+
+    /// <summary>A table that the table window shows and saves as HTML, text or CSV.</summary>
+    public interface ISimpleTable : TableUtils.TableWriter2
+    {
+    }
+
+    public static class TableUtils
+    {
+        /// <summary>A table written out whole in one of the output formats.</summary>
+        public interface TableWriter2
+        {
+            public enum OutputFormat { Text, CSV, HTML }
+
+            string GenerateOutput(OutputFormat format);
+        }
+    }
+}
