@@ -77,3 +77,20 @@ namespace Com.ValmeRix.Timing.Misc
         }
     }
 }
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>A setting's value forced by the rest of the design, with the reason shown to the user.</summary>
+    public interface IFixedValue
+    {
+        string Reason { get; }
+    }
+}
+
+namespace A
+{
+    /// <summary>A forced setting value of any type (what A.GNK of T is to the lock display).</summary>
+    public interface INK : Com.ValmeRix.Timing.Misc.IFixedValue
+    {
+    }
+}
