@@ -17,6 +17,20 @@ namespace Com.ValmeRix.Timing
         }
     }
 
+    /// <summary>Byte arrays as the hex editors show and compare them.</summary>
+    public static class ExtensionMethods
+    {
+        public static string ToHex_String(Misc.HexFormat format, byte[] bytes) { return global::A.BasicTypeEx.ToHexString(format, bytes); }
+
+        /// <summary>True when both are null or both hold the same bytes.</summary>
+        public static bool Match(this byte[] first, byte[] second)
+        {
+            if (first == null || second == null)
+                return first == second;
+            return first.SequenceEqual(second);
+        }
+    }
+
     public static class CommonUtil
     {
         /// <summary>Opens the address in the user's web browser.</summary>

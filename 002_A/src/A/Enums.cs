@@ -138,6 +138,10 @@ namespace Com.ValmeRix.Timing.Misc
     // Members the device library names (added by the framework).
     TabDelim = Tab,
     Screen = Text,
+    // Names the WPF framework's grid and log export use.
+    Simple = Text,
+    Html = HTML,
+    Tab_Separated = Tab,
     Setting = 4,
     Windows = 5,
     Columnar = 6,

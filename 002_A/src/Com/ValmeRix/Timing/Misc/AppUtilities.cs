@@ -80,6 +80,20 @@ namespace Com.ValmeRix.Timing.Misc
 
 namespace Com.ValmeRix.Timing.Misc
 {
+    /// <summary>A type's nullability and an enum value's display label, as the enum editors ask for them.</summary>
+    public static class TypeLabelExtensions
+    {
+        public static bool Is_Nullable_Type(this Type type)
+        {
+            return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>);
+        }
+
+        public static string Get_Enum_Description(this DisplayLabelAttributeSource source, object value)
+        {
+            return A.ReflectionHelper.DisplayText(source, value);
+        }
+    }
+
     /// <summary>A setting's value forced by the rest of the design, with the reason shown to the user.</summary>
     public interface IFixedValue
     {

@@ -96,4 +96,17 @@ namespace Com.ValmeRix.Timing.Misc
 
         public LineOutputFormatter(OutputType type, LineOutputFormat format) : base(format) { }
     }
+
+    /// <summary>LineOutput under the name and calls the grid export uses: a string result or a file.</summary>
+    public class LineOutputFile : ExtendedListLogger
+    {
+        public enum Output_Type { String }
+
+        public LineOutputFile(Output_Type type, LineOutputFormat format) : base(OutputTarget.StringResult, format) { }
+        public LineOutputFile(string path, LineOutputFormat format, System.Text.Encoding encoding) : base(path, format, encoding) { }
+
+        public void Write_Header(IList items) { WriteHeader(items); }
+        public void Write(IList items) { WriteRow(items); }
+        public void Write(Color foreColor, Color backColor, IList items) { WriteRow(foreColor, backColor, items); }
+    }
 }
