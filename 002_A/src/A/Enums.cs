@@ -147,6 +147,8 @@ namespace Com.ValmeRix.Timing.Misc
     Setting = 4,
     Windows = 5,
     Columnar = 6,
+    // Fixed-width columns (the text table layout).
+    Fixed = Text,
     }
 
   [Serializable]

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using Free.Misc;
 using NativeInterop;
+using EnumHelper = NativeInterop.EnumHelper;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan;

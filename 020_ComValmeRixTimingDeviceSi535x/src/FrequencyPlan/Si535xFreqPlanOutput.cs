@@ -11,6 +11,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
     using Com.ValmeRix.Timing.Device.Si535x.Misc;
     using Com.ValmeRix.Timing.Misc;
     using NativeInterop;
+    using EnumHelper = NativeInterop.EnumHelper;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Misc;
 using NativeInterop;
+using EnumHelper = NativeInterop.EnumHelper;
 
 using C_=Com.ValmeRix.Timing.Device.Si535x.Data.ClockOutputFeature;
 using ErrorCollector = A.YYL;

@@ -9,6 +9,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
     using Com.ValmeRix.Timing.Misc;
     using Com.ValmeRix.Timing.USBXp;
     using NativeInterop;
+    using EnumHelper = NativeInterop.EnumHelper;
     using System;
     using System.Collections.Generic;
     using System.Linq;

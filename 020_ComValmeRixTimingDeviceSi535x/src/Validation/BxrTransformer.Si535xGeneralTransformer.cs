@@ -10,6 +10,7 @@ using System.Xml;
 using Com.ValmeRix.Timing.Misc;
 
 using NativeInterop;
+using EnumHelper = NativeInterop.EnumHelper;
 #endregion
 
 namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
