@@ -26,6 +26,7 @@ namespace Com.ValmeRix.Timing.Misc
         public enum UnitID
         {
             None,
+            NONE = None,
             bps,
             Amp,
             Celcius,

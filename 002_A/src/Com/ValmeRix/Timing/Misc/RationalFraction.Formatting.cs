@@ -1,0 +1,307 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Numerics;
+using System.Text;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>
+    /// The formatting modes and helpers that the device parts call on RationalFraction
+    /// (ToFreqString, ToSecondsString, ToDividerString and their kin hand on to ToFormattedString).
+    /// </summary>
+    public partial class RationalFraction
+    {
+        /// <summary>How a value is written.</summary>
+        public enum FormatMode
+        {
+            /// <summary>Decimal digits only (repeating digits per HOL).</summary>
+            Normal,
+            /// <summary>Decimal digits, followed by the exact fraction when the digits are not exact.</summary>
+            Verbose,
+            /// <summary>Decimal digits only.</summary>
+            Decimal,
+            /// <summary>Exact decimal when it has one within the places, else "n / d".</summary>
+            Exact,
+            /// <summary>Exact decimal when it has one within the places, else "n/d" (as a user types it).</summary>
+            ExactTimingGuru,
+            /// <summary>Rounded to exactly max_decimal_places digits.</summary>
+            Fixed,
+            /// <summary>Decimal digits and, for a value that is not whole, the fraction "(n / d)".</summary>
+            FullDenomSeparator,
+            /// <summary>Decimal digits padded with zeros to max_decimal_places.</summary>
+            FullDigits,
+            /// <summary>Scaled by a metric prefix so the whole part is not zero, with the unit's symbol.</summary>
+            NonZeroUnit,
+            /// <summary>Mantissa and power of ten ("1.5e6").</summary>
+            Scientific,
+            /// <summary>As Verbose (the fraction is kept reduced).</summary>
+            Unreduced,
+            /// <summary>As double.ToString("g6") with max_decimal_places significant digits.</summary>
+            g6,
+            /// <summary>The exact fraction "n / d" for a value that is not whole.</summary>
+            Fractional,
+            Auto = Verbose,
+        }
+
+        /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
+        public enum HOL
+        {
+            Limit_To_Max_Decimal_Places,
+            /// <summary>Every digit of a terminating decimal; others are limited.</summary>
+            All,
+            /// <summary>Cut-off digits are marked with "...".</summary>
+            Ellipsis,
+            /// <summary>A repeating cycle found within the places is written in parentheses: 0.1(6).</summary>
+            RepeatingDecimals,
+            UKNAH,
+            Auto = Limit_To_Max_Decimal_Places,
+        }
+
+        /// <summary>Whether the exact fraction is added to a decimal that is not exact.</summary>
+        public enum JOL
+        {
+            Suppress,
+            Wrap_In_Parens,
+        }
+
+        public enum FreqUnit { Hz, kHz, MHz, GHz }
+        public enum Prefix { None, Kilo, Mega, Giga }
+        public enum Unit { Hertz }
+        public enum Notation { Scientific }
+
+        public static RationalFraction ZERO { get { return new RationalFraction( 0 ); } }
+        /// <summary>The limit values that stand for an overflow or a division by zero.</summary>
+        public static RationalFraction MAX_VAL { get { return new RationalFraction( long.MaxValue ); } }
+        public static RationalFraction MIN_VAL { get { return new RationalFraction( long.MinValue ); } }
+
+        public static RationalFraction From( double value ) { return new RationalFraction( value ); }
+        public static RationalFraction Parse( double value ) { return new RationalFraction( value ); }
+        public static bool Is_Null( RationalFraction value ) { return ReferenceEquals( value, null ); }
+        public static bool Eq( RationalFraction a, RationalFraction b ) { return a == b; }
+        public static RationalFraction Inv( RationalFraction value ) { return Invert( value ); }
+        public static RationalFraction Exp10( double exponent ) { return Exp( 10, exponent ); }
+
+        /// <summary>baseValue to a whole power (the exponent is rounded).</summary>
+        public static RationalFraction Exp( RationalFraction baseValue, double exponent )
+        {
+            int e = (int)Math.Round( exponent );
+            RationalFraction p = Pow( baseValue, BigInteger.Abs( e ) );
+            return e < 0 ? Invert( p ) : p;
+        }
+
+        public decimal GetDecimalValue( int places )
+        {
+            return Math.Round( (decimal)this, Math.Min( places, 28 ) );
+        }
+
+        public RationalFraction Best_Fit( int numeratorBits, int denominatorBits )
+        {
+            return Normalize( this, (byte)numeratorBits, (byte)denominatorBits );
+        }
+
+        /// <summary>
+        /// The value itself if its numerator and denominator pass the check, else the closest
+        /// continued-fraction convergent (or semiconvergent) that passes; null when none does.
+        /// </summary>
+        public static RationalFraction Force_Within_Limit( RationalFraction value, Func<BigInteger, BigInteger, bool> fits )
+        {
+            if (ReferenceEquals( value, null ) || fits( value.N, value.D ))
+            {
+                return value;
+            }
+            RationalFraction best = null;
+            BigInteger n = value.N, d = value.D;
+            BigInteger p0 = 0, q0 = 1, p1 = 1, q1 = 0;
+            while (d != 0)
+            {
+                BigInteger a = BigInteger.Divide( n, d );
+                if (n < 0 && a * d != n) { a -= 1; }
+                // semiconvergents between the previous convergent and the next one
+                for (BigInteger k = (a + 1) / 2; k <= a; k++)
+                {
+                    BigInteger pk = k * p1 + p0, qk = k * q1 + q0;
+                    if (qk > 0 && fits( pk, qk ))
+                    {
+                        RationalFraction c = new RationalFraction( pk, qk );
+                        if (best == null || Abs( c - value ) < Abs( best - value )) { best = c; }
+                    }
+                }
+                BigInteger p2 = a * p1 + p0, q2 = a * q1 + q0;
+                p0 = p1; q0 = q1; p1 = p2; q1 = q2;
+                BigInteger r = n - a * d;
+                n = d; d = r;
+            }
+            return best;
+        }
+
+        public string ToFreqString( FormatMode mode, int width )
+        {
+            return ToFormattedString( mode, HKL.UnitID.Hertz, JOL.Wrap_In_Parens, HOL.Limit_To_Max_Decimal_Places, width );
+        }
+
+        public string ToFreqString( FormatMode mode, FreqUnit unit, int max_decimal_places )
+        {
+            return ( this / BigInteger.Pow( 1000, (int)unit ) ).ToFormattedString( mode, HKL.UnitID.Hertz, JOL.Wrap_In_Parens, HOL.Limit_To_Max_Decimal_Places, max_decimal_places );
+        }
+
+        public string ToFreqString( FormatMode mode, Prefix prefix, int max_decimal_places )
+        {
+            return ToFreqString( mode, (FreqUnit)(int)prefix, max_decimal_places );
+        }
+
+        public string ToFreqString( FormatMode mode, Unit unit, int max_decimal_places )
+        {
+            return ToFreqString( mode, FreqUnit.Hz, max_decimal_places );
+        }
+
+        public string ToScientificString( FormatMode mode, Notation notation, int max_decimal_places )
+        {
+            return ToFormattedString( FormatMode.Scientific, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places );
+        }
+
+        /// <summary>
+        /// Writes the value in the given mode; there is always a digit before the decimal point.
+        /// A negative max_decimal_places means 16. The unit is written only by NonZeroUnit (other
+        /// modes write the value in the unit itself). The suffix goes at the end.
+        /// </summary>
+        public string ToFormattedString( FormatMode mode, HKL.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix = "" )
+        {
+            int places = max_decimal_places < 0 ? 16 : max_decimal_places;
+            bool exact;
+            string s;
+            switch (mode)
+            {
+                case FormatMode.g6:
+                    s = ( (double)this ).ToString( "g" + ( places > 0 ? places : 6 ), CultureInfo.InvariantCulture );
+                    break;
+                case FormatMode.Fixed:
+                    {
+                        BigInteger scale = BigInteger.Pow( 10, places );
+                        RationalFraction rounded = ( this * scale ).Round();
+                        BigInteger whole = BigInteger.Abs( rounded.GetWholePart() );
+                        string digits = BigInteger.Remainder( whole, scale ).ToString().PadLeft( places, '0' );
+                        s = ( rounded.Sign < 0 ? "-" : "" ) + BigInteger.Divide( whole, scale ).ToString() + ( places > 0 ? "." + digits : "" );
+                    }
+                    break;
+                case FormatMode.Scientific:
+                    {
+                        if (Sign == 0)
+                        {
+                            s = "0";
+                            break;
+                        }
+                        int e = (int)Math.Floor( BigInteger.Log10( BigInteger.Abs( N ) ) - BigInteger.Log10( D ) );
+                        RationalFraction m = this / Exp10( e );
+                        if (Abs( m ) >= 10) { e++; m = m / 10; }
+                        else if (Abs( m ) < 1) { e--; m = m * 10; }
+                        s = m.Decimal_Text( places, repeating_decimal_mode, out exact ) + "e" + e;
+                    }
+                    break;
+                case FormatMode.NonZeroUnit:
+                    {
+                        HKL.DKL p = HKL.GetPrefix( (double)this );
+                        RationalFraction scaled = p.Prefix == null || p.Prefix.Factor == 0 ? this : this / new RationalFraction( (decimal)p.Prefix.Factor );
+                        string sym = HKL.Unit.ContainsKey( unit ) ? HKL.Unit[ unit ].Abbreviation : "";
+                        s = scaled.Decimal_Text( places, repeating_decimal_mode, out exact ) + " " + ( p.Prefix == null ? "" : p.Prefix.Abbreviation ) + sym;
+                    }
+                    break;
+                case FormatMode.Exact:
+                case FormatMode.ExactTimingGuru:
+                    s = Decimal_Text( places, HOL.Limit_To_Max_Decimal_Places, out exact );
+                    if (!exact)
+                    {
+                        s = mode == FormatMode.Exact ? N + " / " + D : N + "/" + D;
+                    }
+                    break;
+                case FormatMode.Fractional:
+                    s = IsWholeNumber() ? GetWholePart().ToString() : N + " / " + D;
+                    break;
+                case FormatMode.FullDigits:
+                    s = Decimal_Text( places, repeating_decimal_mode, out exact );
+                    if (places > 0 && exact)
+                    {
+                        int dot = s.IndexOf( '.' );
+                        s = dot < 0 ? s + "." + new string( '0', places ) : s.PadRight( dot + 1 + places, '0' );
+                    }
+                    break;
+                case FormatMode.Decimal:
+                case FormatMode.Normal:
+                    s = Decimal_Text( places, repeating_decimal_mode, out exact );
+                    break;
+                default: // Verbose, Unreduced, FullDenomSeparator
+                    s = Decimal_Text( places, repeating_decimal_mode, out exact );
+                    if (( !exact || ( mode == FormatMode.FullDenomSeparator && !IsWholeNumber() ) ) && frac_mode == JOL.Wrap_In_Parens)
+                    {
+                        s = s + " (" + N + " / " + D + ")";
+                    }
+                    break;
+            }
+            return s + suffix;
+        }
+
+        /// <summary>
+        /// The decimal digits of the value, cut at the given number of places; exact is false when
+        /// digits were cut off. HOL decides how a cut is shown.
+        /// </summary>
+        string Decimal_Text( int places, HOL repeating_decimal_mode, out bool exact )
+        {
+            BigInteger n = BigInteger.Abs( N ), d = D;
+            BigInteger whole = BigInteger.DivRem( n, d, out BigInteger r );
+            StringBuilder digits = new StringBuilder();
+            Dictionary<BigInteger, int> seen = new Dictionary<BigInteger, int>();
+            int limit = places;
+            if (repeating_decimal_mode == HOL.All && Terminates( d ))
+            {
+                limit = int.MaxValue;
+            }
+            int cycle = -1;
+            while (r != 0 && digits.Length < limit)
+            {
+                if (repeating_decimal_mode == HOL.RepeatingDecimals)
+                {
+                    if (seen.TryGetValue( r, out cycle )) { break; }
+                    seen[ r ] = digits.Length;
+                    cycle = -1;
+                }
+                r *= 10;
+                digits.Append( (char)( '0' + (int)BigInteger.DivRem( r, d, out r ) ) );
+            }
+            exact = r == 0;
+            string frac = digits.ToString();
+            if (cycle >= 0)
+            {
+                frac = frac.Substring( 0, cycle ) + "(" + frac.Substring( cycle ) + ")";
+                exact = true;
+            }
+            else
+            {
+                frac = frac.TrimEnd( '0' );
+            }
+            string s = ( Sign < 0 ? "-" : "" ) + whole + ( frac.Length > 0 ? "." + frac : "" );
+            if (!exact && repeating_decimal_mode == HOL.Ellipsis)
+            {
+                s += "...";
+            }
+            return s;
+        }
+
+        static bool Terminates( BigInteger d )
+        {
+            while (d % 2 == 0) { d /= 2; }
+            while (d % 5 == 0) { d /= 5; }
+            return d == 1;
+        }
+    }
+
+    public static class RationalFractionExtensions
+    {
+        /// <summary>Null reads as nil: a frequency not yet entered.</summary>
+        public static bool Is_Nil( this RationalFraction value ) { return ReferenceEquals( value, null ); }
+        public static bool Is_Not_Nil( this RationalFraction value ) { return !ReferenceEquals( value, null ); }
+        public static RationalFraction toRatFrac( this int value ) { return new RationalFraction( value ); }
+        public static RationalFraction toRatFrac( this uint value ) { return new RationalFraction( (long)value ); }
+        public static RationalFraction toRatFrac( this long value ) { return new RationalFraction( value ); }
+        public static RationalFraction toRatFrac( this ulong value ) { return new RationalFraction( value ); }
+    }
+}
