@@ -60,6 +60,8 @@ namespace A
         }
 #endregion
 
+        public void Append_Format(string format, params object[] args) { Append(format, args); }
+
         public void AppendLine(string str) {
             Builder.AppendLine(str);
         }

@@ -3,6 +3,8 @@ namespace A
 	public partial class YYL
 	{
 		/// <summary>The entries joined with separator, or the empty text (BZ) when there are none.</summary>
+		public string ToXstrings(string separator) { return AZ(separator); }
+
 		public string AZ(string separator)
 		{
 			return Q(separator, BZ());

@@ -81,6 +81,8 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>Adds text to the line being built; AppendLine ends it.</summary>
         public void Append(string format, params object[] args) { String_Builder.Append(format, args); }
         public void Append_Text(string text) { String_Builder.Append(text); }
+        public void Grow(string text) { AppendLine(text); }
+        public void GrowLive(string format, params object[] args) { WriteFormat(format, args); }
     }
 }
 

@@ -221,6 +221,9 @@ namespace Com.ValmeRix.Timing.Misc
         public T GetProperty<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool SetProperty<T>(string key, T value) { return Set_Property(key, value); }
         public bool SetProp<T>(string key, T value) { return Set_Property(key, value); }
+        public T GetProp<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
+        public bool Put<T>(string key, T value) { return Set_Property(key, value); }
+        public bool Set_Notify<T>(string key, T value) { return Set_Property(key, value); }
         public T GetPropertyValue<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool SetPropertyValue<T>(string key, T value) { return Set_Property(key, value); }
         public T Get_Field<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }

@@ -22,6 +22,8 @@ namespace Com.ValmeRix.Timing.Misc
         
         public TValue Max {get;set;}
 
+        public bool In_Range(TValue testValue) { return T(testValue); }
+
         public bool T(TValue testValue) {
             if (testValue.CompareTo(Min) < 0) {
                 return false;
