@@ -45,8 +45,43 @@ namespace Com.ValmeRix.Timing
         /// <summary>The exception with its inner exceptions and stack traces.</summary>
         public static string XTrace(this Exception ex) { return ex.ToString(); }
 
+        public static bool Is_Null_Or_Empty(this string text) { return string.IsNullOrEmpty(text); }
+        public static bool Is_Not_Null_And_Not_Empty(this string text) { return !string.IsNullOrEmpty(text); }
+
+        /// <summary>The messages of the exception and its inner exceptions, one a line.</summary>
+        public static string Full_Message(this Exception ex) { return Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
+
+        /// <summary>The value's low num_bits bits: a negative value in two's complement.</summary>
+        public static ulong TwosComplimentUnsigned(this long value, int num_bits)
+        {
+            return num_bits >= 64 ? (ulong)value : (ulong)value & ((1UL << num_bits) - 1);
+        }
+
+        /// <summary>The value with bits hi..lo replaced by the low bits of bits.</summary>
+        public static ulong SetBits(this ulong value, int hi_bit_index, int lo_bit_index, ulong bits)
+        {
+            int width = hi_bit_index - lo_bit_index + 1;
+            ulong mask = (width >= 64 ? ulong.MaxValue : (1UL << width) - 1) << lo_bit_index;
+            return (value & ~mask) | ((bits << lo_bit_index) & mask);
+        }
+
         public static bool Is(this RationalFraction value, RationalFraction other) { return value == other; }
         public static bool IsNot(this RationalFraction value, RationalFraction other) { return value != other; }
+    }
+
+    /// <summary>System.ApplicationException with the formatted message the parts pass it.</summary>
+    public class ApplicationException : System.ApplicationException
+    {
+        public ApplicationException(string message) : base(message) { }
+        public ApplicationException(string message, Exception innerException) : base(message, innerException) { }
+        public ApplicationException(string format, params object[] args) : base(string.Format(format, args)) { }
+    }
+
+    /// <summary>Display settings of the register-setting texts.</summary>
+    public static class ScgText
+    {
+        /// <summary>Show settings by their engineering names instead of their display names.</summary>
+        public static bool Force_Engineering_Setting_Names_Visible;
     }
 
     public static class StringFormat

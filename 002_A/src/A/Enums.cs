@@ -201,6 +201,10 @@ namespace Com.ValmeRix.Timing.Misc
     {
     Null = 0,
     Space = 1,
+    // the names the parts use: Left pads with NUL characters, Right with spaces
+    Left = Null,
+    LEFT = Null,
+    Right = Space,
     }
 
   [Serializable]

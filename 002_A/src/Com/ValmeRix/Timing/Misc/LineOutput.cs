@@ -58,6 +58,7 @@ namespace Com.ValmeRix.Timing.Misc
         public LineOutputRow(IEnumerable<string> cells) : base(cells) { }
 
         public void Add_Range(IEnumerable<string> cells) { AddRange(cells); }
+        public void Add_Range(params string[] cells) { AddRange(cells); }
         public void Add_Format(string format, params object[] args) { Add(args == null || args.Length == 0 ? format : string.Format(format, args)); }
     }
 }
