@@ -25,6 +25,8 @@ namespace Com.ValmeRix.Timing
         }
 
         public static string Join<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
+        public static string CommaPlusSpace<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
+        public static string Live_Join<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
         public static string CommaJoin<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
         public static string To_Delimited_String<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
 
@@ -56,6 +58,10 @@ namespace Com.ValmeRix.Timing
         {
             return num_bits >= 64 ? (ulong)value : (ulong)value & ((1UL << num_bits) - 1);
         }
+
+        /// <summary>The number of one bits.</summary>
+        public static int Count_Num_Bits(this ulong value) { int n = 0; for (; value != 0; value &= value - 1) n++; return n; }
+        public static int NumOneBits(this ulong value) { return Count_Num_Bits(value); }
 
         /// <summary>The value with bits hi..lo replaced by the low bits of bits.</summary>
         public static ulong SetBits(this ulong value, int hi_bit_index, int lo_bit_index, ulong bits)

@@ -70,7 +70,6 @@ namespace Com.ValmeRix.Timing.Misc
         public enum Unit { Hertz }
         public enum Notation { Scientific }
 
-        public static RationalFraction ZERO { get { return new RationalFraction( 0 ); } }
         /// <summary>The limit values that stand for an overflow or a division by zero.</summary>
         public static RationalFraction MAX_VAL { get { return new RationalFraction( long.MaxValue ); } }
         public static RationalFraction MIN_VAL { get { return new RationalFraction( long.MinValue ); } }
@@ -89,6 +88,8 @@ namespace Com.ValmeRix.Timing.Misc
             RationalFraction p = Pow( baseValue, BigInteger.Abs( e ) );
             return e < 0 ? Invert( p ) : p;
         }
+
+        public bool IsInteger { get { return IsWholeNumber(); } }
 
         public decimal GetDecimalValue( int places )
         {
@@ -299,6 +300,8 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>Null reads as nil: a frequency not yet entered.</summary>
         public static bool Is_Nil( this RationalFraction value ) { return ReferenceEquals( value, null ); }
         public static bool Is_Not_Nil( this RationalFraction value ) { return !ReferenceEquals( value, null ); }
+        /// <summary>Zero or not set: an unused frequency.</summary>
+        public static bool ZERO( this RationalFraction value ) { return ReferenceEquals( value, null ) || value.Sign == 0; }
         public static RationalFraction toRatFrac( this int value ) { return new RationalFraction( value ); }
         public static RationalFraction toRatFrac( this uint value ) { return new RationalFraction( (long)value ); }
         public static RationalFraction toRatFrac( this long value ) { return new RationalFraction( value ); }

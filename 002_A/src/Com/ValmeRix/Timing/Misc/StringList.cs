@@ -13,6 +13,8 @@ namespace Com.ValmeRix.Timing.Misc
         public StringList(params string[] items) : base(items ?? new string[0]) { }
         public StringList(IEnumerable<string> items) : base(items) { }
 
+        public int Length { get { return Count; } }
+
         public void Add(params string[] items) { AddRange(items); }
 
         public void AddFormat(string format, params object[] args)
