@@ -58,6 +58,7 @@ namespace Com.ValmeRix.Timing.Misc
         public LineOutputRow(IEnumerable<string> cells) : base(cells) { }
 
         public void Add_Range(IEnumerable<string> cells) { AddRange(cells); }
+        public void Add_Range(params string[] cells) { AddRange(cells); }
         public void Add_Format(string format, params object[] args) { Add(args == null || args.Length == 0 ? format : string.Format(format, args)); }
     }
 }
@@ -81,6 +82,8 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>Adds text to the line being built; AppendLine ends it.</summary>
         public void Append(string format, params object[] args) { String_Builder.Append(format, args); }
         public void Append_Text(string text) { String_Builder.Append(text); }
+        public void Grow(string text) { AppendLine(text); }
+        public void GrowLive(string format, params object[] args) { WriteFormat(format, args); }
     }
 }
 
