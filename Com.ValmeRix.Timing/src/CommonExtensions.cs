@@ -39,7 +39,12 @@ namespace Com.ValmeRix.Timing
 
         public static T ToEnum<T>(this string text) { return (T)Enum.Parse(typeof(T), text, true); }
 
-        public static T Convert_To<T>(this object value) { return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture); }
+        public static T Convert_To<T>(this object value)
+        {
+            // A nullable target takes null, or the value converted to its underlying type.
+            if (value == null) return default(T);
+            return (T)Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), CultureInfo.InvariantCulture);
+        }
 
         /// <summary>The exception's type and message.</summary>
         public static string ToStringWithType(this Exception ex) { return ex.GetType().Name + ": " + ex.Message; }

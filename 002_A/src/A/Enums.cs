@@ -76,6 +76,9 @@ namespace Com.ValmeRix.Timing.Logging
     Off = 5,
     // A minimum display level that lets every entry through.
     Always = -1,
+    // The names the log window uses.
+    INFO = Info,
+    ERROR = Error,
     }
   }
 

@@ -20,6 +20,11 @@ namespace Com.ValmeRix.Timing.Misc
         public partial class SKL
         {
             public double ZZ { get { return Factor; } }
+
+            // The names the time entry fields read: the symbol as written ("μ"), its plain form ("u"), the factor.
+            public string Case_Sensitive_Symbol { get { return Name; } }
+            public string English_Symbol { get { return Abbreviation; } }
+            public double Unit_Factor { get { return Factor; } }
         }
     }
 }
