@@ -48,6 +48,12 @@ namespace Com.ValmeRix.Timing
             char[] invalid = Path.GetInvalidFileNameChars();
             return new string((name ?? "").Select(c => invalid.Contains(c) ? replacement : c).ToArray());
         }
+
+        /// <summary>The value as text, or an empty text when there is none (null or NaN).</summary>
+        public static string ToStringExOrNullOpt(double? value)
+        {
+            return value == null || double.IsNaN(value.Value) ? "" : value.Value.ToString();
+        }
     }
 
     /// <summary>A table that the table window shows and saves as HTML, text or CSV.</summary>
