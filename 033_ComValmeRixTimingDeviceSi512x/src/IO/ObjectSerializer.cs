@@ -1,22 +1,39 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 
 namespace Com.ValmeRix.Timing.Device.Si512x.IO
 {
 	/// <summary>
-	/// Reads a data file built into this assembly (the register map Si512xRegisterMap loads), by its
-	/// file name.
+	/// The Si512x design's serialization helpers: a copy through the XML serializer (OF) and the
+	/// data files built into an assembly (NL, GetResourceStream), as the base library's GeneralUtils
+	/// gives them.
 	/// </summary>
 	internal static class ObjectSerializer
 	{
-		public static Stream GetResourceStream(string filename)
+		/// <summary>A copy of the object, written out and read back by its XML serializer.</summary>
+		public static T OF<T>(T value)
 		{
-			var assembly = typeof(ObjectSerializer).Assembly;
-			var name = assembly.GetManifestResourceNames().FirstOrDefault(n => n == filename || n.EndsWith("." + filename));
+			var helper = new A.UYL<T>(true);
+			using (var reader = new StringReader(helper.Save_To_String(value)))
+				return helper.Restore(reader);
+		}
+
+		/// <summary>A data file built into the assembly; a folder in the name is a dot in the resource name.</summary>
+		public static Stream NL(Assembly assembly, string filename)
+		{
+			var wanted = filename.Replace('/', '.').Replace('\\', '.');
+			var name = assembly.GetManifestResourceNames().FirstOrDefault(n => n == wanted || n.EndsWith("." + wanted));
 			if (name == null)
 				throw new FileNotFoundException("Missing resource " + filename + " in " + assembly.GetName().Name, filename);
 			return assembly.GetManifestResourceStream(name);
+		}
+
+		/// <summary>A data file built into this library (the register map Si512xRegisterMap loads).</summary>
+		public static Stream GetResourceStream(string filename)
+		{
+			return NL(typeof(ObjectSerializer).Assembly, filename);
 		}
 	}
 }
