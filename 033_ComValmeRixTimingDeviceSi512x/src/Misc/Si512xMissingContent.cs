@@ -1,0 +1,21 @@
+namespace Com.ValmeRix.Timing.Device.Si512x.Misc
+{
+	/// <summary>
+	/// The design checks' messages for missing or conflicting entries. The resources aren't
+	/// shipped: this is their blank placeholder, every entry empty.
+	/// </summary>
+	public static class Si512xMissingContent
+	{
+		public static string This_Configuration_Contains_No_Input_Config_Records { get { return string.Empty; } }
+		public static string VDDO_is_Greater_Than_VDD { get { return string.Empty; } }
+	}
+
+	/// <summary>
+	/// The Si512x design's error messages. The resources aren't shipped: this is their blank
+	/// placeholder, every entry empty.
+	/// </summary>
+	public static class R
+	{
+		public static string Si512x_Invalid_Part_ID { get { return string.Empty; } }
+	}
+}
