@@ -38,7 +38,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
             {
                 // Source baselines sit in a fixed subfolder under the repository top directory;
                 // the relative path uses forward slashes, which Path.Combine keeps as given.
-                return Path.Combine(IO.DUTBaseline.Repo_Top_Dir, "Script_Generated_DUT_Baselines-New/Sources/cex/cex");
+                return Path.Combine(A.GeneralUtils.Repo_Top_Dir, "Script_Generated_DUT_Baselines-New/Sources/cex/cex");
             }
         }
 
@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
                 // Converted baselines go to a family-named folder separate from the source folder,
                 // so conversion output never lands among its inputs.
                 return
-                    Path.Combine(IO.DUTBaseline.Repo_Top_Dir, "Script_Generated_DUT_Baselines-New/Sources/rom_baseline/SiMock1");
+                    Path.Combine(A.GeneralUtils.Repo_Top_Dir, "Script_Generated_DUT_Baselines-New/Sources/rom_baseline/SiMock1");
             }
         }
 

@@ -135,7 +135,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
         /// <returns></returns>
         public override string ToString()
         {
-            return ToString(VersionedType.INCL_NONPUB);
+            return ToString(HideableInclusionCategory.Can_Read);
         }
 
         /// <summary>

@@ -19,3 +19,26 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 		public static string Si512x_Invalid_Part_ID { get { return string.Empty; } }
 	}
 }
+
+namespace Com.ValmeRix.Timing.Device.Si512x.Misc
+{
+	/// <summary>
+	/// The Si512x plan's error messages. The resources aren't shipped: this is their blank
+	/// placeholder, every entry empty.
+	/// </summary>
+	public static class ErrorString
+	{
+		public static string CannotWriteANullFreqPlan { get { return string.Empty; } }
+		public static string CannotSerializeANullFreqPlan { get { return string.Empty; } }
+		public static string CannotSerializeMissingInput { get { return string.Empty; } }
+	}
+
+	/// <summary>
+	/// Names the Si512x design shares.
+	/// </summary>
+	public static class StringsCommon
+	{
+		/// <summary>The crystal input: the one the plan's crystal recommendation writes ("Q-MAIN").</summary>
+		public static string Crystal_Input_Name { get { return "Q-MAIN"; } }
+	}
+}
