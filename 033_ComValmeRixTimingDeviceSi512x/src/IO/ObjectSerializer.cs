@@ -6,18 +6,16 @@ using System.Reflection;
 namespace Com.ValmeRix.Timing.Device.Si512x.IO
 {
 	/// <summary>
-	/// The Si512x design's serialization helpers: a copy through the XML serializer (OF) and the
-	/// data files built into an assembly (NL, GetResourceStream), as the base library's GeneralUtils
-	/// gives them.
+	/// The Si512x design's serialization helpers: a copy through the XML serializer (OF, the base
+	/// library's GeneralUtils.CloneBySerializer) and the data files built into an assembly (NL,
+	/// GetResourceStream), found by the end of their resource name.
 	/// </summary>
 	internal static class ObjectSerializer
 	{
 		/// <summary>A copy of the object, written out and read back by its XML serializer.</summary>
 		public static T OF<T>(T value)
 		{
-			var helper = new A.UYL<T>(true);
-			using (var reader = new StringReader(helper.Save_To_String(value)))
-				return helper.Restore(reader);
+			return A.GeneralUtils.CloneBySerializer(value);
 		}
 
 		/// <summary>A data file built into the assembly; a folder in the name is a dot in the resource name.</summary>
