@@ -2,6 +2,4 @@
 // Declared here so that the imports resolve.
 namespace Com.ValmeRix.Timing.Device.Exceptions { }
 namespace Com.ValmeRix.Timing.Device.Fields { }
-namespace Com.ValmeRix.Timing.Device.Common1.Data { }
-namespace Com.ValmeRix.Timing.Device.Common1.Misc { }
 namespace Com.ValmeRix.Timing.Device.Common1.IO.I2C { }

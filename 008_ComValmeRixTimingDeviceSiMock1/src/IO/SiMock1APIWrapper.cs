@@ -2,8 +2,6 @@ using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Device.Common1.Data;
-using Com.ValmeRix.Timing.Device.Common1.Misc;
 using Com.ValmeRix.Timing.Device.SiMock1.Misc;
 using Com.ValmeRix.Timing.Device.SiMock1.Data;
 using Com.ValmeRix.Timing.Device.Fields;

@@ -1,5 +1,4 @@
 using System;
-using Com.ValmeRix.Timing.Device.Common1.Data;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.SiMock1.Data;
 using Com.ValmeRix.Timing.Device.Misc;

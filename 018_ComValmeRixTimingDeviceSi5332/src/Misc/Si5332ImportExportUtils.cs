@@ -1,4 +1,3 @@
-using Com.ValmeRix.Timing.Device.Common1.Data;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si5332.Data;

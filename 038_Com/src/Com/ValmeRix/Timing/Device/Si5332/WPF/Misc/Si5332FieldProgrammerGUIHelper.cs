@@ -8,7 +8,6 @@ using Window = System.Windows.Window;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.WPF.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.Common1.Misc;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.WPF.Windows.Plot;
