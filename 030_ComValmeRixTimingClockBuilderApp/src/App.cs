@@ -15,6 +15,12 @@ using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc;
+using Com.ValmeRix.Timing.Device.Si512x.WPF;
+using Com.ValmeRix.Timing.Device.Si533x.WPF;
+using Com.ValmeRix.Timing.Device.Si535x.WPF;
+using Com.ValmeRix.Timing.Device.SiMock1.Misc;
+using Com.ValmeRix.Timing.Device.SiMock2.Misc;
+using Com.ValmeRix.Timing.Device.SiMock2.WPF.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp
@@ -62,11 +68,17 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
             Si52200PartFamilyService.Register();
             Si5302PartFamilyService.Register();
             PTPModulePartFamilyService.Register();
+            SiMock1PartFamilyService.Register();
+            SiMock2PartFamilyService.Register();
 
             PartFamilyUIServices.Register<Si538xPartFamilyUIService>();
             PartFamilyUIServices.Register<Si5332UIService>();
             PartFamilyUIServices.Register<Si55xxPartFamilyUIService>();
             PartFamilyUIServices.Register<PTPModulePartFamilyUIService>();
+            PartFamilyUIServices.Register<Si512xUIService>();
+            PartFamilyUIServices.Register<Si533xUIService>();
+            PartFamilyUIServices.Register<Si535xUIService>();
+            PartFamilyUIServices.Register<SiMock2UIService>();
         }
     }
 }
