@@ -74,6 +74,8 @@ namespace Com.ValmeRix.Timing.Logging
     Warning = 3,
     Error = 4,
     Off = 5,
+    // A minimum display level that lets every entry through.
+    Always = -1,
     }
   }
 
@@ -138,6 +140,10 @@ namespace Com.ValmeRix.Timing.Misc
     // Members the device library names (added by the framework).
     TabDelim = Tab,
     Screen = Text,
+    // Names the WPF framework's grid and log export use.
+    Simple = Text,
+    Html = HTML,
+    Tab_Separated = Tab,
     Setting = 4,
     Windows = 5,
     Columnar = 6,
