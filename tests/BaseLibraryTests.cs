@@ -85,6 +85,21 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Text_table_keeps_its_rows_for_any_format_and_pads_short_rows()
+		{
+			var table = new TextTable(TextTable.TableStyle.Underlined, LineOutputFormat.Fixed);
+			table.Heading("Pin", "Mode", "Code");
+			table.Row("IN0", "Low", "A");
+			table.Row("IN1", "High");
+			table.EndTable();
+			string[] lines = table.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+			Assert.Equal(4, lines.Length);
+			Assert.Equal(lines[0].IndexOf('|'), lines[3].IndexOf('|'));
+			Assert.StartsWith("IN1", lines[3]);
+			Assert.Contains("IN0,Low,A", table.Format(TextTable.OutputFormat.CSV));
+		}
+
+		[Fact]
 		public void Table_rows_pack_and_parse_back()
 		{
 			string line = CsvWriter.PackLine(';', new object[] { "Address", 16, null, "Value" });
