@@ -63,6 +63,46 @@ namespace A
 				return build == null ? string.Empty : build.Name;
 			}
 		}
+
+		/// <summary>Data of the locked-features change (FeatureLocker.FeaturesChanged).</summary>
+		public class VBL : EventArgs
+		{
+		}
+
+		/// <summary>Data of the engineering setting names' enable change.</summary>
+		public class XBL : EventArgs
+		{
+		}
+
+		/// <summary>The unlock state that a password gives: FZ the master (factory) access, ZZ the features.</summary>
+		public class QBL
+		{
+			public bool FZ;
+			public UBL ZZ;
+		}
+
+		/// <summary>Raised when the unlocked features change.</summary>
+		public static event EventHandler<VBL> WZ;
+
+		/// <summary>Raised when the engineering setting names are enabled or disabled; they stay locked, so nothing raises it.</summary>
+		public static event EventHandler<XBL> ZZ;
+
+		static ZRL()
+		{
+			FeatureLocker.FeaturesChanged += (sender, e) => WZ?.Invoke(sender, new VBL());
+		}
+
+		/// <summary>The unlock state now, as FeatureLocker holds it.</summary>
+		public static QBL UZ()
+		{
+			return new QBL { FZ = FeatureLocker.IsFactoryAccessGranted(), ZZ = IZ };
+		}
+
+		/// <summary>The unlock state a password gives: no password is known to this build, so none gives one.</summary>
+		public static QBL UZ(string password)
+		{
+			return null;
+		}
 	}
 }
 
