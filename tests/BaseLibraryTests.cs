@@ -246,5 +246,31 @@ namespace Tests
 			Assert.Equal(new List<int> { 2, 2, 3 }, SmallPrimeUtility.Factor(12));
 			Assert.Empty(SmallPrimeUtility.Factor(1));
 		}
+
+		[Fact]
+		public void Frequencies_are_written_in_each_format_mode()
+		{
+			var third = new RationalFraction(1, 3);
+			var hz = HKL.UnitID.Hertz;
+			Assert.Equal("0.3333 (1 / 3)", third.ToFormattedString(RationalFraction.FormatMode.Verbose, hz, RationalFraction.JOL.Wrap_In_Parens, RationalFraction.HOL.Limit_To_Max_Decimal_Places, 4));
+			Assert.Equal("0.3333", third.ToFormattedString(RationalFraction.FormatMode.Verbose, hz, RationalFraction.JOL.Suppress, RationalFraction.HOL.Limit_To_Max_Decimal_Places, 4));
+			Assert.Equal("0.333...", third.ToFormattedString(RationalFraction.FormatMode.Decimal, hz, RationalFraction.JOL.Suppress, RationalFraction.HOL.Ellipsis, 3));
+			Assert.Equal("0.1(6)", new RationalFraction(1, 6).ToFormattedString(RationalFraction.FormatMode.Normal, hz, RationalFraction.JOL.Suppress, RationalFraction.HOL.RepeatingDecimals, 16));
+			// the user's entry form: a plain fraction only when the decimal doesn't end
+			Assert.Equal("1/3", third.ToFreqString(RationalFraction.FormatMode.ExactTimingGuru, 16));
+			Assert.Equal("156.25", new RationalFraction(625, 4).ToFreqString(RationalFraction.FormatMode.ExactTimingGuru, 16));
+			Assert.Equal("-0.67", new RationalFraction(-2, 3).ToFormattedString(RationalFraction.FormatMode.Fixed, hz, RationalFraction.JOL.Suppress, RationalFraction.HOL.All, 2));
+			Assert.Equal("1.234e4", new RationalFraction(12345).ToFormattedString(RationalFraction.FormatMode.Scientific, hz, RationalFraction.JOL.Suppress, RationalFraction.HOL.Limit_To_Max_Decimal_Places, 3));
+			Assert.Equal("156.25", new RationalFraction(156250000).ToFreqString(RationalFraction.FormatMode.Decimal, RationalFraction.FreqUnit.MHz, 6));
+		}
+
+		[Fact]
+		public void Force_within_limit_finds_the_closest_fraction_that_fits()
+		{
+			var pi = new RationalFraction(355, 113);
+			Assert.Equal(new RationalFraction(22, 7), RationalFraction.Force_Within_Limit(pi, (n, d) => d <= 10));
+			Assert.Same(pi, RationalFraction.Force_Within_Limit(pi, (n, d) => true));
+			Assert.Null(RationalFraction.Force_Within_Limit(pi, (n, d) => false));
+		}
 	}
 }
