@@ -27,6 +27,7 @@ namespace Com.ValmeRix.Timing
         public static string Join<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
         public static string CommaPlusSpace<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
         public static string Live_Join<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
+        public static string JoinListToString<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
         public static string CommaJoin<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
         public static string To_Delimited_String<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
 

@@ -101,6 +101,10 @@ namespace Com.ValmeRix.Timing.Misc {
             }
         }
 
+        public string JoinToString(string separator) { return K(separator); }
+        /// <summary>The items one a line.</summary>
+        public string Bind() { return K(Environment.NewLine); }
+
         public virtual string K(string separator) {
             return K(separator, separator);
         }
