@@ -189,6 +189,8 @@ namespace A
 
 		public void OZ(string text) { Append(text); }
 		public void OZ(string format, params object[] args) { Append(format, args); }
+		public void AF(string text) { Append(text); }
+		public void AF(string format, params object[] args) { Append(format, args); }
 		public void GZ() { AppendLine(); }
 		public void GZ(string text) { AppendLine(text); }
 		public void GZ(string format, params object[] args) { AppendLine(format, args); }
