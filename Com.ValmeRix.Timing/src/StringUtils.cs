@@ -64,4 +64,9 @@ namespace Com.ValmeRix.Timing
             return sb.ToString();
         }
     }
+
+    public static class StringHelper
+    {
+        public static string Format_Safe(string format, params object[] args) { return StringUtils.Safe_Format(format, args); }
+    }
 }

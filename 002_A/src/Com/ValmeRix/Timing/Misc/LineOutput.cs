@@ -84,6 +84,7 @@ namespace Com.ValmeRix.Timing.Misc
         public void Append_Text(string text) { String_Builder.Append(text); }
         public void Grow(string text) { AppendLine(text); }
         public void GrowLive(string format, params object[] args) { WriteFormat(format, args); }
+        public void GrowLive() { AppendLine(); }
     }
 }
 

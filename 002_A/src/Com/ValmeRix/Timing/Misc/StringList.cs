@@ -14,6 +14,7 @@ namespace Com.ValmeRix.Timing.Misc
         public StringList(IEnumerable<string> items) : base(items) { }
 
         public int Length { get { return Count; } }
+        public string ToCommaList() { return string.Join(", ", this); }
 
         public void Add(params string[] items) { AddRange(items); }
 
