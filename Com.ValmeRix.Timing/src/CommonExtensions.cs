@@ -24,6 +24,10 @@ namespace Com.ValmeRix.Timing
             return (include_count ? count + " " : "") + word + (count == 1 ? "" : "s");
         }
 
+        public static string Pluralize(this int count, string word) { return Plural(count, word); }
+
+        public static string AZ(this PelsaRel<string> items, string separator) { return items.K(separator); }
+
         public static string Join<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
         public static string CommaPlusSpace<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
         public static string Live_Join<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
@@ -39,6 +43,8 @@ namespace Com.ValmeRix.Timing
         public static string ToStr(this double value) { return value.ToString(CultureInfo.InvariantCulture); }
 
         public static T ToEnum<T>(this string text) { return (T)Enum.Parse(typeof(T), text, true); }
+        public static T ParseEnum<T>(this string text) { return ToEnum<T>(text); }
+        public static T Parse_Enum<T>(this string text) { return ToEnum<T>(text); }
 
         public static T Convert_To<T>(this object value) { return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture); }
 
@@ -47,6 +53,7 @@ namespace Com.ValmeRix.Timing
 
         /// <summary>The exception with its inner exceptions and stack traces.</summary>
         public static string XTrace(this Exception ex) { return ex.ToString(); }
+        public static string ToMessageAndStackString(this Exception ex) { return ex.Message + Environment.NewLine + ex.StackTrace; }
 
         public static bool Is_Null_Or_Empty(this string text) { return string.IsNullOrEmpty(text); }
         public static bool Is_Not_Null_And_Not_Empty(this string text) { return !string.IsNullOrEmpty(text); }

@@ -15,6 +15,14 @@ namespace Com.ValmeRix.Timing.Misc
 
         public int Length { get { return Count; } }
         public string ToCommaList() { return string.Join(", ", this); }
+        public string To_Delimited(string separator) { return string.Join(separator, this); }
+        public void Add_Items(IEnumerable<string> items) { AddRange(items); }
+        /// <summary>Adds each item's text (A.YYL's name for the same job).</summary>
+        public void AA(System.Collections.IEnumerable items)
+        {
+            if (items is string text) { Add(text); return; }
+            foreach (object item in items) Add(item == null ? "" : item.ToString());
+        }
 
         public void Add(params string[] items) { AddRange(items); }
 
