@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 {
    public abstract class ClockStickViaRegisterCommandsEVB<TDesign> : ClockStickEVB<TDesign>
 
-        where TDesign : Data.ISingleDeviceDesign
+        where TDesign : Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesign
     {
        #region abstract methods
 
@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         /// <summary>
         /// Part ID is passed to the base unchanged.
         /// </summary>
-        public ClockStickViaRegisterCommandsEVB(CommonMCU1 mcu,Misc.PartID part_id) : base (mcu, part_id) { }
+        public ClockStickViaRegisterCommandsEVB(CommonMCU1 mcu,Com.ValmeRix.Timing.Device.Misc.PartID part_id) : base (mcu, part_id) { }
         #endregion
 
 

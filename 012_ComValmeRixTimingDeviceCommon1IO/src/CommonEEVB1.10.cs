@@ -217,9 +217,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         /// </summary>
         void Program_Ref_Clock_5338(string nvmfile_path);
         void Program_Ref_Clock_5338_Project(string project_path);
-        void Program_Ref_Clock_5338_Design(Data.ISingleDeviceDesign design);
+        void Program_Ref_Clock_5338_Design(Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesign design);
         void Program_Ref_Clock_5346(string project_path);
-        void Program_Ref_Clock_5346(Data.ISingleDeviceDesign design);
+        void Program_Ref_Clock_5346(Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesign design);
 
         // SRAM Functions
         void SRAM_Write_Address_Look_Up_Table(byte table_address_msb, byte table_address_lsb, byte sram_page, byte sram_register);

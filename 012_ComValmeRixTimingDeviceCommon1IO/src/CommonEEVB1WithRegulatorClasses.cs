@@ -8,7 +8,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
     // little bit strange... view this as an API including the common super-class plus derived super-class
     //  CommonEEVB1, + CommonEEVB1RegulatorClasses. PLUS also a "Voltage Regulator Digipot (non-volatile)"
     public abstract class CommonEEVB1WithRegulatorClasses<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo , TRegulator> : CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo>, ICommonEEVB1WithRegulatorClasses
-        where TDesign : Data.ISingleDeviceDesign
+        where TDesign : Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesign
         where TRegulatorID : struct
         where TDUTSignalID : struct
         where TDUTSignal : DUTSignal<TDUTSignalID>, new()
@@ -223,7 +223,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                     var reg = Regulators.FirstOrDefault( _ => _.VDDO_Number == supply_number );
 
                     if ( reg == null ) {
-                        throw new Misc.AGException( "No voltage regulator set as VDDO supply number {0}", supply_number );
+                        throw new AGException( "No voltage regulator set as VDDO supply number {0}", supply_number );
                     }
 
                     return reg.ID;

@@ -32,6 +32,9 @@ namespace Com.ValmeRix.Timing.Device.Data
             }
         }
 
+        /// <summary>The clock a new list holds at an index, before the design sets it.</summary>
+        protected abstract TClock Default(int index, string clock_name);
+
         public virtual TClock this[string clock_name] { get { return this.Find_By_Name(clock_name); } }
 
         /// <summary>

@@ -1526,7 +1526,7 @@ namespace Com.ValmeRix.Timing.Device.Data
         {
             IOfflineDUT odut = Create_Offline_DUT(null);
             odut.Set(setting_name, value);
-            return odut.Registers(OfflineDUT.DUTRegisterOrder.ByAddress);
+            return odut.Registers(OfflineDUT.DUTRegisterOrder.ByAddress).Select(r => new DUTRegisterScriptRegister(r.Address, r.Value)).ToList();
         }
 
         public SettingNameMode Real_Settings_Name_Mode(SettingNameMode name_mode)

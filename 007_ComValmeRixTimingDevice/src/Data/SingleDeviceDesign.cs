@@ -27,6 +27,12 @@ namespace Com.ValmeRix.Timing.Device.Data
         public static readonly string User_Scratch_Key = "User_Scratch";
         public static readonly string User_Scratch_Padding_Key = "User_Scratch_Padding";
 
+        /// <summary>Stores a value under its key without raising a change.</summary>
+        protected void Set_Value_Silent<T>(string key, T value)
+        {
+            Property_Values[key] = value;
+        }
+
         public static string Phase_Noise_Estimate_Key = "Phase_Noise_Estimate";
 
         /// <summary>

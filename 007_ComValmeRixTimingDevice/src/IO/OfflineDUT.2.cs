@@ -278,6 +278,12 @@ namespace Com.ValmeRix.Timing.Device.IO
 
         public abstract void Clear();
 
+        /// <summary>
+        /// Every write lands in the register cache at once; a family whose registers follow from
+        /// others overrides this to bring them up to date.
+        /// </summary>
+        public virtual void Apply_Updates() { }
+
         public abstract bool Has_Setting(string setting_id);
 
         public abstract void Set(string setting_id, ulong value);

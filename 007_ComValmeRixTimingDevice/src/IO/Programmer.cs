@@ -650,6 +650,11 @@ namespace Com.ValmeRix.Timing.Device.IO {
         void Write(IDUT dut);
 
         RegisterAddrValuePair Register(uint address);
+        /// <summary>
+        /// Brings the registers that follow from others (CRC and the like) up to date before the
+        /// registers are read out.
+        /// </summary>
+        void Apply_Updates();
         List<RegisterAddrValuePair> Registers(OfflineDUT.DUTRegisterOrder order = OfflineDUT.DUTRegisterOrder.ByAddress);
         IEnumerable<uint> Addresses(OfflineDUT.DUTRegisterOrder order = OfflineDUT.DUTRegisterOrder.ByAddress);
         void Clear_Register_Defaults();

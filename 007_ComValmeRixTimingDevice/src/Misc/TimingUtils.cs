@@ -57,7 +57,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 
     public static ISingleDeviceDesign? Restore_Design(string proj_file) {
       TimingProject proj = Com.ValmeRix.Timing.Misc.XmlSerializableClass<TimingProject>.Deserialize(proj_file);
-      return proj.Devices[0];
+      return (ISingleDeviceDesign)proj.Devices[0];
     }
 
     #region ToString() Functions
@@ -496,7 +496,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     /// removed, e.g. "C:\p\board.cbpro" with suffix "regs" and extension "txt" gives
     /// "C:\p\board.regs.txt".
     /// </summary>
-    public static string Other_Filename(string project_filename, string suffix, string extension = "") {
+    public static string Other_Filename(string project_filename, string suffix = "", string extension = "") {
       string? path = Path.GetDirectoryName(project_filename);
 
       string filename = Path.GetFileName(project_filename);

@@ -38,6 +38,11 @@ namespace Com.ValmeRix.Timing.Device.Misc
     {
         public uint Address;
         public byte Value;
+
+        public static implicit operator WriteRegisterAddressAndValue(Com.ValmeRix.Timing.Device.IO.RegisterAddrValuePair register)
+        {
+            return register == null ? null : new WriteRegisterAddressAndValue { Address = register.Address, Value = register.Value };
+        }
     }
 }
 
@@ -56,6 +61,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
     [Serializable]
     public class CollectionOf<T> : System.Collections.ObjectModel.Collection<T>
     {
+        public new IList<T> Items { get { return base.Items; } }
+
+        public void ForEach(Action<T> action)
+        {
+            foreach (T item in this) action(item);
+        }
     }
 
     /// <summary>
