@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 
 using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Misc;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -71,6 +71,14 @@ namespace Com.ValmeRix.Timing.Device.Data
             yield break;
         }
 
+        /// <summary>
+        /// An LVCMOS output and a neighbour it couples with: the pair raises the LVCMOS multiplier.
+        /// </summary>
+        public static bool Is_LVCMOS_Pair<T>(T a, T b) where T : class, IDesignCrosstalkativeClockOutputConfig
+        {
+            return (a.Is_LVCMOS || b.Is_LVCMOS) && (Any_Crosstalk(a, b) || Any_Crosstalk(b, a));
+        }
+
         public static bool Any_Crosstalk<T>(T a, T b) where T : class, IDesignCrosstalkativeClockOutputConfig
         {
             Crosstalk.CrosstalkDescriptor descr = Compute_Crosstalk_Internal<T>(a, b);
@@ -417,6 +425,17 @@ namespace Com.ValmeRix.Timing.Device.Data
             }
 
             return new CrosstalkDescriptor(victim, aggressor, CrosstalkState.None, 0);
+        }
+    }
+
+    /// <summary>
+    /// Keys of crosstalk pairs: one number per (focus, other, state).
+    /// </summary>
+    public static class CrosstalkMisc
+    {
+        public static int To_Int(IDesignClockOutputConfig focus, IDesignClockOutputConfig other, CrosstalkState state)
+        {
+            return ((focus.Index * 1024) + other.Index) * 64 + (int)state;
         }
     }
 }

@@ -265,7 +265,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 
 		private static bool Are_All_Outputs_Anchored(ISingleDeviceDesign design)
 		{
-			return design != null && design.Config.Outputs != null && design.Config.Outputs.Cast<IDesignClockOutputConfig>().All((o) => o.Anchored);
+			return design != null && design.Config.Outputs != null && design.Config.Outputs.Cast<IDesignCrosstalkativeClockOutputConfig>().All((o) => o.Anchored_To_Pin);
 		}
 	}
 }

@@ -20,4 +20,14 @@ namespace Com.ValmeRix.Timing.Device.Data {
       /// </summary>
       bool Reorder(IEnumerable<IDesignClockOutputConfig> new_order);
    }
+
+   public static class IDesignClockOutputConfigListExtensions {
+      /// <summary>
+      /// The list's outputs other than clock: those whose crosstalk follows from a change of it.
+      /// </summary>
+      public static IEnumerable<IDesignClockOutputConfig> As_Clock_N(this IDesignClockOutputConfigList outputs, IDesignClockOutputConfig clock) {
+         foreach (IDesignClockOutputConfig output in outputs)
+            if (!ReferenceEquals(output, clock)) yield return output;
+      }
+   }
 }

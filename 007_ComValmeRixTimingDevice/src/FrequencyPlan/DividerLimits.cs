@@ -35,7 +35,19 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 		/// </summary>
 		public override bool	Integer_Only  => D_Bits == 1;
 
-		public FractionalDividerLimits(int num_numerator_bits, int num_denominator_bits) : this(num_numerator_bits, num_denominator_bits, null, null) { }
+		public FractionalDividerLimits(int num_numerator_bits, int num_denominator_bits) : this(num_numerator_bits, num_denominator_bits, (RationalFraction)null, (RationalFraction)null) { }
+
+		/// <summary>
+		/// The numerator and denominator fields are num_numerator_bits and num_denominator_bits
+		/// wide, so each holds up to 2^bits - 1.
+		/// </summary>
+		public FractionalDividerLimits(int num_numerator_bits, int num_denominator_bits, RationalFraction min, RationalFraction max) : base(min, max)
+		{
+			N_Bits = num_numerator_bits;
+			D_Bits = num_denominator_bits;
+			Max_N = num_numerator_bits >= 64 ? ulong.MaxValue : (1UL << num_numerator_bits) - 1;
+			Max_D = num_denominator_bits >= 64 ? ulong.MaxValue : (1UL << num_denominator_bits) - 1;
+		}
 
 		public FractionalDividerLimits(int num_numerator_bits, int num_denominator_bits, ulong min, ulong max) : this(num_numerator_bits, num_denominator_bits, new RationalFraction(min), new RationalFraction(max)) { }
 

@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 		/// Relative error in percent, e.g. desired 100, actual 101 gives 1. Throws or is undefined
 		/// when Desired is null or zero.
 		/// </summary>
-		public double Error => (RationalFraction.ABS((Actual - Desired) / Desired)) * 100;
+		public double Error => (double)((RationalFraction.ABS((Actual - Desired) / Desired)) * 100);
 		/// <summary>
 		/// True for any difference, however small, even when Error rounds to zero.
 		/// </summary>

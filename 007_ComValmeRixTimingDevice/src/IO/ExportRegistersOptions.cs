@@ -107,5 +107,23 @@ namespace Com.ValmeRix.Timing.Device.IO
         public bool Is_Online { get { return DUT != null; } }
 
         public AddressFormat Address_Format { get; set; }
+
+        /// <summary>
+        /// Every option back to its type's default: offline (no DUT), no optional writes included.
+        /// </summary>
+        public void Set_Default_Values()
+        {
+            Target = default(DeviceTarget);
+            Mode = default(ExportRegistersModeID);
+            Include_Internal = false;
+            Always_Include_Internal_Baseline_Patch_Writes = false;
+            Exclude_Settings_Not_Written_And_Marked_Hide_From_Customer = false;
+            Settings_Order = default(DUTSettingOrder);
+            Include_Config_Load_Writes = false;
+            Always_Include_Setting_If_Register_In_Export = false;
+            Freq_Plan_Update_Mode = default(FrequencyPlanUpdateMode);
+            DUT = null;
+            For_Design_Report = false;
+        }
     } // ExportRegistersOptions
 }

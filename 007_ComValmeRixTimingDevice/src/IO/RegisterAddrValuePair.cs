@@ -11,3 +11,15 @@ namespace Com.ValmeRix.Timing.Device.IO
         public override string ToString() { return string.Format("0x{0:X4} = 0x{1:X2}", Address, Value); }
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.IO
+{
+    /// <summary>
+    /// How registers and settings are shown: with the engineering register map's names as well
+    /// (SHOW_NON_CUST_REGMAP) or with the customer's names only.
+    /// </summary>
+    public static class DutDesign
+    {
+        public static bool SHOW_NON_CUST_REGMAP;
+    }
+}

@@ -97,6 +97,24 @@ namespace Com.ValmeRix.Timing.Device.Misc
             return s;
         }
 
+        /// <summary>
+        /// A number in scientific form with the given decimals; empty for no value.
+        /// </summary>
+        public static string ToScientificString(this double? value, int decimals)
+        {
+            return value.HasValue ? value.Value.ToString("E" + decimals, System.Globalization.CultureInfo.InvariantCulture) : "";
+        }
+
+        /// <summary>
+        /// A number with at least min_decimals and at most max_decimals decimals; empty for no value.
+        /// </summary>
+        public static string ToDecimalString(this double? value, int min_decimals, int max_decimals)
+        {
+            if (!value.HasValue) return "";
+            string format = "0." + new string('0', min_decimals) + new string('#', System.Math.Max(0, max_decimals - min_decimals));
+            return value.Value.ToString(format, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         public static string ToDividerString(this RationalFraction f, RationalFraction.HOL repeating_decimal_mode = RationalFraction.HOL.Limit_To_Max_Decimal_Places, int max_decimal_places = 16)
         {
             if (f == null)

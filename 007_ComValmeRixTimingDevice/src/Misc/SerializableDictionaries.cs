@@ -40,7 +40,29 @@ namespace Com.ValmeRix.Timing.Device.Misc
     /// or per profile.
     /// </summary>
     [Serializable]
-    public class MultiprofileScopeDictionary<TFunction> : A.SerializableDictionary<TFunction, Data.MultiprofileFunctionScope>
+    public class MultiprofileScopeDictionary<TFunction> : A.SerializableDictionary<TFunction, Data.MultiprofileFunctionScope>, System.Collections.Specialized.INotifyCollectionChanged
     {
+        [field: NonSerialized]
+        public event System.Collections.Specialized.NotifyCollectionChangedEventHandler CollectionChanged;
+
+        /// <summary>
+        /// Setting a function's scope tells the profiles, which resync their designs.
+        /// </summary>
+        public new Data.MultiprofileFunctionScope this[TFunction function]
+        {
+            get { return base[function]; }
+            set
+            {
+                Data.MultiprofileFunctionScope old;
+                bool had = TryGetValue(function, out old);
+                base[function] = value;
+                var handler = CollectionChanged;
+                if (handler == null) return;
+                var item = new KeyValuePair<TFunction, Data.MultiprofileFunctionScope>(function, value);
+                handler(this, had
+                    ? new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Replace, item, new KeyValuePair<TFunction, Data.MultiprofileFunctionScope>(function, old))
+                    : new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Add, item));
+            }
+        }
     }
 }

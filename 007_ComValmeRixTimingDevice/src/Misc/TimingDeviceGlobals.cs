@@ -81,7 +81,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
         public static FieldProgrammerDeviceFamilyDictionary Field_Programmer_Device_Families = new FieldProgrammerDeviceFamilyDictionary();
 
-        public static string Project_Extension;
+        /// <summary>
+        /// The extension a design's project file is saved with (SingleDeviceDesign's default
+        /// project file name, TimingUtils.Is_CBPro_Project_File).
+        /// </summary>
+        public static string Project_Extension = ".cbpro";
+        public static string Project_Filename_Extension { get { return Project_Extension; } }
         public static string Explain_Why_No_Write_To_Multiprofile_Master;
         public static string Si538x_Family_Label;
 
