@@ -15,6 +15,13 @@ namespace Com.ValmeRix.Timing.Device.Data
         public ClockConfigList() { }
         public ClockConfigList(IEnumerable<TClockConfig> items) : base(items) { }
         /// <summary>
+        /// Each clock through item_format, joined with separator.
+        /// </summary>
+        public string Format(string item_format, string separator)
+        {
+            return string.Join(separator, this.Select(c => string.Format(item_format, c)));
+        }
+        /// <summary>
         /// With skip_unused false every item is kept, so this behaves like the plain copying
         /// constructor.
         /// </summary>

@@ -1,4 +1,5 @@
 using Container = Com.ValmeRix.Timing.Device.Data.TimingProject;
+using ProjectContainer = Com.ValmeRix.Timing.Device.Data.TimingProject;
 using DUTRegisterScriptComponent = A.FFL;
 using DUTRegisterScriptRegister = A.WFL;
 using DUTRegisterScript = A.KFL;

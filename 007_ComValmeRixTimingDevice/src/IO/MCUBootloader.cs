@@ -358,7 +358,7 @@ namespace Com.ValmeRix.Timing.Device.IO
 			try
 			{
 				byte[] array = new byte[1] { 0 };
-				byte[] array2 = Do_Transaction(array, 9, "Getting Device Info", 1000, log_returned_data_if_fail: false);
+				byte[] array2 = Do_Transaction(array, 9, "Getting Device Info", 1000);
 				DeviceInfo deviceInfo = new DeviceInfo();
 				deviceInfo.BL_FW_Ver_High = array2[0];
 				deviceInfo.BL_FW_Ver_Low = array2[1];

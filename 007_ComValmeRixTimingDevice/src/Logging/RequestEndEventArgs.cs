@@ -2,7 +2,7 @@ using System;
 
 namespace Com.ValmeRix.Timing.Device.Logging
 {
-	public class RequestEndEventArgs : RequestEventArgs, IRequestEndEventArgs, ILogEventArgs, IExceptionEventArgs
+	public class RequestEndEventArgs : RequestEventArgs, IRequestEndEventArgs, ILogEventArgs, IExceptionEventArgs, ICS_TimingBase_Results
 	{
 		public Exception Exception
 		{

@@ -293,6 +293,44 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 
         protected virtual string Create_Combo_Text_SummaryTable_Placeholder_Unused() => null;
 
+        /// <summary>
+        /// Voltage, current and power of each supply (VDD, VDDA, VDDO) and the totals, one column
+        /// group per estimate.
+        /// </summary>
+        protected virtual IEnumerable<string[]> VDD_Breakout_Rows(bool html) {
+            yield return new[] { "VDD" }.Concat(this.Estimates.SelectMany(e => new[] { EstimatedPower.Volt(e.VDD), EstimatedPower.Amp(e.IDD_VDD), EstimatedPower.Watt(e.Power_VDD, 3) })).ToArray();
+            yield return new[] { "VDDA" }.Concat(this.Estimates.SelectMany(e => new[] { EstimatedPower.Volt(e.VDDA), EstimatedPower.Amp(e.IDD_VDDA), EstimatedPower.Watt(e.Power_VDDA, 3) })).ToArray();
+            yield return new[] { "VDDO" }.Concat(this.Estimates.SelectMany(e => new[] { EstimatedPower.Volt(e.VDDO), EstimatedPower.Amp(e.IDDO), EstimatedPower.Watt(e.IDDO * e.VDDO, 3) })).ToArray();
+            yield return new[] { "Total" }.Concat(this.Estimates.SelectMany(e => new[] { "", EstimatedPower.Amp(e.Total_Current), EstimatedPower.Watt(e.Total_Power, 3) })).ToArray();
+        }
+
+        protected virtual string Create_Combo_Html_VDD_Breakout_Table() {
+            LineBuilder report = new LineBuilder();
+            report.GrowLive("<table class=\"power_table\"><tr><th>Supply</th>");
+            foreach (var estimate in this.Estimates)
+                report.GrowLive("<th>{0} Voltage (V)</th><th>{0} Current (A)</th><th>{0} Power (W)</th>", estimate.Label_Short);
+            report.GrowLive("</tr>");
+            foreach (var row in VDD_Breakout_Rows(true)) {
+                report.GrowLive("<tr><th nowrap>{0}</th>", row[0]);
+                for (int i = 1; i < row.Length; i++)
+                    report.GrowLive("<td>{0}</td>", row[i]);
+                report.GrowLive("</tr>");
+            }
+            report.GrowLive("</table>");
+            return report.ToString();
+        }
+
+        protected virtual string Create_Combo_Text_VDD_Breakout_Table() {
+            IRpt rpt = new IRpt();
+            StringList header = new StringList("Supply");
+            foreach (var estimate in this.Estimates)
+                header.Add((estimate.Label_Short + " Voltage (V)").Trim(), (estimate.Label_Short + " Current (A)").Trim(), (estimate.Label_Short + " Power (W)").Trim());
+            rpt.Add_Header(header);
+            foreach (var row in VDD_Breakout_Rows(false))
+                rpt.Add(row);
+            return rpt.Output(IRpt.OutputFormat.TEXT);
+        }
+
         protected virtual string Create_Combo_Text_Summary_Table() {
             IRpt rpt = new IRpt();
             StringList line_1 = new StringList("Comparison Parameters");
