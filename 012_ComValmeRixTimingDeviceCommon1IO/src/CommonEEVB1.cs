@@ -343,8 +343,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             V3P46,
             V3P63,
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            VOUT300_6MHz_2300MHz = 25,
             REG_3_3V = V3P30,
-            VOUT300_6MHz_2300MHz,
             Level_3P3V = V3P30
 
         }
@@ -1109,9 +1109,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             Si5346,
             Si5338,
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            Ref_Clock_5346 = Si5346,
-            Secondary,
-            Primary
+            Secondary = 2,
+            Primary,
+            Ref_Clock_5346 = Si5346
 
         }
 
@@ -1181,12 +1181,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             VDD_8,
             VDD_9,
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            OFF = Off,
-            OUT1,
+            OUT1 = 14,
             VDDA,
             VDDS,
             MUX_CHAN_EXT,
-            MUX_CHAN_IO_VIO
+            MUX_CHAN_IO_VIO,
+            OFF = Off
 
         }
 
@@ -1212,7 +1212,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             /// </summary>
             None,
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            VDD,
+            VDD = 15,
             VDDR,
             VDDX,
             DUTSignals,
@@ -1220,7 +1220,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             VDDIO,
             REG_9_6,
             REG_1_8,
-            VDD1 = VDD_1,
             REFERENCE,
             REF_CLK,
             VDDS,
@@ -1233,8 +1232,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             VDDO8,
             VDDO9,
             VDDO10,
-            VDD0 = VDD_0,
-            VDD12
+            VDD12,
+            VDD1 = VDD_1,
+            VDD0 = VDD_0
 
         }
 

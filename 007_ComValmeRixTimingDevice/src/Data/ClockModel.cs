@@ -31,7 +31,7 @@ public enum ClockConfigMode
   /// </summary>
   [XmlEnum ("ZDB")] ZDM,
   // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  Accept,
+  Accept = 4,
   Active,
   Auto,
   Auto_Select,
@@ -47,7 +47,6 @@ public enum ClockConfigMode
   Custom_Frequency,
   DCO,
   DIFFERENTIAL,
-  DISABLED = Disabled,
   Differential,
   Disable,
   Disabled_And_Stopped_Low,
@@ -138,7 +137,8 @@ public enum ClockConfigMode
   ZeroDelay,
   // The names the clock-mode checks use (ClockMode).
   PRI_ALT,
-  Source
+  Source,
+  DISABLED = Disabled
 
 }
 
@@ -147,7 +147,7 @@ public enum ClockType
 {
   Input, Output, Other,
   // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  CKOUT,
+  CKOUT = 3,
   CRAM,
   ClockInput,
   Clock_Out,
@@ -156,14 +156,14 @@ public enum ClockType
   Config,
   External_Feedback_Input,
   Free_Run,
-  INPUT = Input,
   Internal,
   NVM,
-  OUTPUT = Output,
   Reference,
   Specified_Phase,
   SyncE,
-  Unknown
+  Unknown,
+  INPUT = Input,
+  OUTPUT = Output
 
 }
 
@@ -178,18 +178,18 @@ public enum ClockPairMode
   SYSREF, SYSCLK
   , OnePPS,
   // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  DEDICATED_1PPS,
+  DEDICATED_1PPS = 5,
   DEDICATED_J,
   DIFFERENTIAL,
   Disabled,
-  NONE = None,
-  One_PPS = OnePPS,
   Pair,
   SHARE_J,
   SHARE_SYSCLK,
   Split,
   Subclass1,
-  Sysref_to_DCLK
+  Sysref_to_DCLK,
+  NONE = None,
+  One_PPS = OnePPS
 
 }
 
@@ -232,10 +232,10 @@ public enum CrosstalkState
   /// </summary>
   Harmonic_Any = Harmonic_Second | Harmonic_Third | Harmonic_Fourth,
   // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  NONE = None,
-  No_Crosstalk,
+  No_Crosstalk = 15,
   PROBABLE,
   Present,
-  Undefined
+  Undefined,
+  NONE = None
 
 }

@@ -175,7 +175,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
       SSTL,
       Custom,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      Analog_Reference,
+      Analog_Reference = 14,
       Bypass,
       Bypass_With_Pre_Divider,
       Bypass_With_Pre_Divider_In_Speed_Limited,
@@ -217,13 +217,10 @@ namespace Com.ValmeRix.Timing.Device.Data {
       LVCMOS_3_30V,
       LVCMOS_A_Only,
       LVCMOS_B_Only,
-      LVCMOS_Complementary = LVCMOSComplementary,
-      LVCMOS_In_Phase = LVCMOSInPhase,
       LVCMOS_Inv_Slow,
       LVCMOS_Inverted,
       LVCMOS_Slow,
       LVDS_2_50V,
-      LVDS_FAST = LVDSFast,
       LVDS_LowI,
       LVDS_Low_Power,
       LVDS_Negated,
@@ -243,7 +240,10 @@ namespace Com.ValmeRix.Timing.Device.Data {
       SSTL_1_8V,
       SSTL_2_5V,
       Sine_Wave,
-      Unknown
+      Unknown,
+      LVCMOS_Complementary = LVCMOSComplementary,
+      LVCMOS_In_Phase = LVCMOSInPhase,
+      LVDS_FAST = LVDSFast
 
    }
 
@@ -255,7 +255,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
       StopHigh,
       HiZ,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      DISABLED_LO,
+      DISABLED_LO = 4,
       Disable_High,
       Disable_Low,
       Disable_Low_Centered_SSC,
@@ -264,7 +264,6 @@ namespace Com.ValmeRix.Timing.Device.Data {
       FullLowLow,
       HIGH,
       HIGH_Z,
-      Hi_Z = HiZ,
       High,
       HighImpedance,
       HighZ,
@@ -280,7 +279,8 @@ namespace Com.ValmeRix.Timing.Device.Data {
       TRISTATE,
       ThreeState,
       Tristate,
-      Z
+      Z,
+      Hi_Z = HiZ
 
    }
 

@@ -606,9 +606,9 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			Red   = 1,
 			Off   = 2,
 			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			FLASH,
-			OFF = Off,
-			ON
+			FLASH = 3,
+			ON,
+			OFF = Off
 
 		} // FieldProgrammer.LEDState
 

@@ -18,14 +18,14 @@ namespace Com.ValmeRix.Timing.Device.IO {
       PartialReadback,
       FullReadback,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      Bench,
+      Bench = 3,
       FailWithInvalidWrite,
       Full,
-      Full_Readback = FullReadback,
       Independent,
       Optional_Warn,
       Quick,
-      Spot_Check
+      Spot_Check,
+      Full_Readback = FullReadback
 
    }
 
@@ -46,7 +46,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       MCU_I2C,
       None,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      Burst_Read_Write,
+      Burst_Read_Write = 10,
       C1M2,
       C2I2C,
       Comm_Only,
@@ -56,21 +56,21 @@ namespace Com.ValmeRix.Timing.Device.IO {
       I2C_CLIP,
       I2C_MCU,
       IO,
-      NONE = None,
       NVMUnit8BitI2C,
       ODC,
       RAW,
       SPI,
       SPI3_Write_X3_Read,
       SPI4_Write_X2_Read,
-      SPI_3WIRE = SPI3Wire,
-      SPI_4WIRE = SPI4Wire,
       SPI_Bridge,
       SPI_MCU,
       SPI_MCU_ThreeWire,
       UART,
       Unconfigured,
-      VALMERIX_USB_DEVICE
+      VALMERIX_USB_DEVICE,
+      NONE = None,
+      SPI_3WIRE = SPI3Wire,
+      SPI_4WIRE = SPI4Wire
 
    }
    public enum C1Target {
@@ -212,12 +212,12 @@ namespace Com.ValmeRix.Timing.Device.IO {
       OpenDrain,
       PushPull,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      CMOS,
+      CMOS = 2,
       Open_Drain_Pull_Low,
-      Push_Pull = PushPull,
-      Pushpull = PushPull,
       QuasiBidirectional,
-      Totem_Pole
+      Totem_Pole,
+      Push_Pull = PushPull,
+      Pushpull = PushPull
 
    }
 
@@ -266,15 +266,15 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Wire,
       Auto_Detect,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      NVM,
+      NVM = 3,
       OP_V2,
       Readonly,
-      SOCKET = Socket,
       Si538x,
       Si538xEclipseCapBank,
       UI,
       Undetermined,
-      WIRED
+      WIRED,
+      SOCKET = Socket
 
    }
 
@@ -573,7 +573,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       StandAloneFirmware,
       BootRecord,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      FLASH,
+      FLASH = 2,
       Firmware,
       Firmware_And_Boot_Record,
       Intel,
@@ -581,11 +581,11 @@ namespace Com.ValmeRix.Timing.Device.IO {
       SREC_Paging,
       SREC_Updates,
       StandAlone,
-      StandaloneFirmware = StandAloneFirmware,
       VALMERIX_DEVICE_SETTING_ARRAY,
       VALMERIX_DEVICE_SETTING_HEADER,
       Valmerix_Boot_Record,
-      Valmerix_Hex
+      Valmerix_Hex,
+      StandaloneFirmware = StandAloneFirmware
 
    }
 

@@ -442,7 +442,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         /// </summary>
         Special,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        ACCESS,
+        ACCESS = 5,
         ALL,
         Complete_NVM,
         Config,
@@ -454,7 +454,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
         LastCustFuse,
         MCU_FIRMWARE,
         MultiProfileNVM,
-        NONE = None,
         NVM,
         No_Bank_NVM,
         NoneVolatile,
@@ -476,7 +475,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
         Temporary,
         Traditional,
         ULOCKWR,
-        USER = User,
         Undefined,
         UserFuse,
         UserVolatileNonVolatile,
@@ -489,7 +487,9 @@ namespace Com.ValmeRix.Timing.Device.IO {
         Volatile_HID,
         Volatile_Only,
         Volatile_User,
-        ZALVOLIX
+        ZALVOLIX,
+        NONE = None,
+        USER = User
 
     }
 
@@ -849,10 +849,9 @@ namespace Com.ValmeRix.Timing.Device.IO {
         ScanAndThrowExIfError, // throws exception if the app_readyForProgramming byte is not zero
         ScanAndIgnoreError, // pop a message, but process continues normally
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Dual_DUT_EEPROM_Dual_I2C,
+        Dual_DUT_EEPROM_Dual_I2C = 3,
         Fail,
         Full_Search,
-        NONE = None,
         Non_Scan,
         Offline,
         Post,
@@ -862,7 +861,8 @@ namespace Com.ValmeRix.Timing.Device.IO {
         Skip,
         Skip_Until_Elapsed_Time_Up,
         Use_Prefs,
-        Yes
+        Yes,
+        NONE = None
 
     }
 
@@ -896,7 +896,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         SPI3Wire,
         SPI4Wire,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        AceFast,
+        AceFast = 2,
         DIRECT,
         FourWire,
         Four_Wire,
@@ -905,14 +905,14 @@ namespace Com.ValmeRix.Timing.Device.IO {
         Mode1,
         SPI3_Write_X3_Read,
         SPI4_Write_X2_Read,
-        SPI_3WIRE = SPI3Wire,
-        SPI_4WIRE = SPI4Wire,
         Slave,
         Supports_HIRZ,
         ThreeWire,
         Three_Wire,
         _3Wire_SPI,
-        _4Wire_SPI
+        _4Wire_SPI,
+        SPI_3WIRE = SPI3Wire,
+        SPI_4WIRE = SPI4Wire
 
     }
 
@@ -940,7 +940,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 
     public enum StandardExportID { Settings, Registers, Regmap, MultiProject, Firmware, Bootfiles, Burnfiles,
     // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-    BIN,
+    BIN = 7,
     Bootfile,
     Burnfile,
     CBP,
@@ -952,13 +952,13 @@ namespace Com.ValmeRix.Timing.Device.IO {
     Intro_ValmeRix_Settings,
     Legacy_ClockBuilder_PRO,
     MCUProgrammer_RegisterExport,
-    Multi_Project = MultiProject,
     RAW,
     RegBurstSi55xx,
     Register_Dump,
     Register_List,
     Register_Map,
-    Setting_File_For_Production
+    Setting_File_For_Production,
+    Multi_Project = MultiProject
 
  }
 }
@@ -1015,28 +1015,28 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         SiMock1,
         SiMock2,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        FP,
+        FP = 14,
         Generic,
         Jade,
         MOCK2,
         Not_Specified,
-        PTP_MODULE = PTPModule,
-        SI533X = Si533x,
-        SI535X = Si535x,
-        SI538x = Si538x_4x,
-        SI55xx = Si55xx,
         Sage,
         Si5121,
         Si5332_Networking_Class,
         Si5350,
         Si535x_536x_537x_Fixed_Freq_OPN,
-        Si538x = Si538x_4x,
         Si538x_GEN_9,
         Si549,
         Si55x,
         W,
         _538x,
         _8X,
+        PTP_MODULE = PTPModule,
+        SI533X = Si533x,
+        SI535X = Si535x,
+        SI538x = Si538x_4x,
+        SI55xx = Si55xx,
+        Si538x = Si538x_4x,
         NONE = None,
         SI538X = Si538x_4x
 
@@ -1148,18 +1148,18 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         OneMeterPerSecond,
         TwoMetersPerSecond,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Airflow_1_m_s,
+        Airflow_1_m_s = 4,
         Airflow_1mps,
         Airflow_2_m_s,
         Airflow_2mps,
         JEDEC__EIA_7000___Still_Air,
-        NONE = None,
         Option_1,
         Option_2,
         Option_3,
         STILL_AIR,
         Still_Air,
-        low_250_LFPM
+        low_250_LFPM,
+        NONE = None
 
     }
 
@@ -1239,10 +1239,10 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// </summary>
         OverMaxTemp,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Error,
+        Error = 3,
         Failure,
-        Ok = OK,
-        Warning
+        Warning,
+        Ok = OK
 
     }
 
@@ -1309,7 +1309,7 @@ namespace Com.ValmeRix.Timing.Device.Logging {
     [Serializable][Flags]
     public enum LogSource:int{ None=0x00, USB=0x01, MCU=0x02, EVB=0x04, DUT = 0x08, FreqPlan = 0x10, Other = 0x20, All = 0x3F, Standard = MCU|EVB|DUT|Other,
     // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-    API,
+    API = 64,
     APP,
     Algorithm,
     Auxilliary,

@@ -61,12 +61,12 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         Burn,
         Boot,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        BOOT = Boot,
-        BURN = Burn,
-        Bootfiles,
+        Bootfiles = 2,
         Burnfiles,
         NVM,
-        OTP
+        OTP,
+        BOOT = Boot,
+        BURN = Burn
 
     }
 
