@@ -3,7 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 
-using A = Com.ValmeRix.Timing.Misc.Misc2;
+using Misc2 = Com.ValmeRix.Timing.Misc.Misc2;
 
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Data;
@@ -398,8 +398,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			Byte[] bytes = Read_Eeprom_Raw(eeprom_addr, 1);
 			DigipotOffsets r1r2_offsets = new DigipotOffsets()
 			{
-				R1 = (SByte)A.Get_Bit_Field(bytes, 3, 0),
-				R2 = (SByte)A.Get_Bit_Field(bytes, 7, 4) //Sign extension happens automatically!
+				R1 = (SByte)Misc2.Get_Bit_Field(bytes, 3, 0),
+				R2 = (SByte)Misc2.Get_Bit_Field(bytes, 7, 4) //Sign extension happens automatically!
 			};
 
 			return r1r2_offsets;
@@ -636,7 +636,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
 			//Notice. This must not call LogWatch because it slows down the monitor code and causes it to miss
 			//short pulses.
-			if (A.Get_Bit((uint)LatchedState(signal.Device, signal.Port), (int)signal.Pin))
+			if (Misc2.Get_Bit((uint)LatchedState(signal.Device, signal.Port), (int)signal.Pin))
 			{
 				return SignalState.HIGH;
 			}

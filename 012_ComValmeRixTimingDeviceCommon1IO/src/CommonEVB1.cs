@@ -1177,7 +1177,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
 		protected virtual void OnDUTModeUpdated()
 		{
-			Log.Debug("OnDUTModeUpdated {0}", DUT_Modes_Summary());
+			Com.ValmeRix.Timing.Misc.Log.Debug("OnDUTModeUpdated {0}", DUT_Modes_Summary());
 
 			EventHandler handler = DUTModeUpdated;
 			if (handler != null)

@@ -983,7 +983,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                         {
                             if (!Daughterboards_EEPROM_Board_ID_EEPROM_Unavailable.ContainsKey(Device_HashCode) || Daughterboards_EEPROM_Board_ID_EEPROM_Unavailable[Device_HashCode] != DB_ID)
                             {
-                                Log.Write_Line(string.Format("Daughterboard EEPROM data could not be read. Returned {0}", DB_ID));
+                                Com.ValmeRix.Timing.Misc.Log.Write_Line(string.Format("Daughterboard EEPROM data could not be read. Returned {0}", DB_ID));
                                 Daughterboards_EEPROM_Board_ID_EEPROM_Unavailable[Device_HashCode] = DB_ID;
                             }
                         }

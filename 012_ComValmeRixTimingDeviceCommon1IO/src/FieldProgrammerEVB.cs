@@ -487,7 +487,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
       this.Run_And_Log_Void(tag, () =>
       {
         this.Forced_DUT_I2C_Address = address;
-        this.MCU.Enable_DUT_I2C_Mode(A0: SignalState.LO, A1: SignalState.LO, address: address);
+        this.MCU.Enable_DUT_I2C_Mode(SignalState.LO, SignalState.LO, address);
         this._DUT_Communication_Mode = DUTCommunicationMode.I2C_4LINE;
         this.DUT_I2C = new DUTI2CConfig() { Address = address, A0 = SignalState.LO, A1 = SignalState.LO };
         this.DUT_I2C_Address_Changed(address);

@@ -132,8 +132,9 @@ namespace Com.ValmeRix.Timing.Device.EC
         /// <param name="request_overiew_msg">description for log</param>
         /// <param name="timeout_ms">if timeout <= 0, use default.  Otherwise, use given units are msec</param>
         /// <param name="has_status_code_in_return_packet">whether the very first byte im the in return packet should be considered a status code</param>
+        /// <param name="excluding_presence_timeout">keeps the given or default timeout even while Override_Timeout is set, so an early query is not cut short</param>
         /// <returns>If offline, returns a byte buffer with byte[0] = 0x01.  If online, returns the resulting bytes of the return packet</returns>
-        public byte[] Do_Transaction(byte[] packet, int num_bytes_to_read, string request_overiew_msg, int timeout_ms = -1, bool has_status_code_in_return_packet = true)
+        public byte[] Do_Transaction(byte[] packet, int num_bytes_to_read, string request_overiew_msg, int timeout_ms = -1, bool has_status_code_in_return_packet = true, bool excluding_presence_timeout = false)
         {
             // packet must be non-null; a null packet throws here.
             if (packet.Length > Max_Num_Bytes_In_USB_Packet)
@@ -163,7 +164,7 @@ namespace Com.ValmeRix.Timing.Device.EC
 
             // to support 13611 EPROM writes that use huge timeouts but should be finished
             // much sooner, need to override the timeout if this member is set
-            if (Override_Timeout.HasValue)
+            if (Override_Timeout.HasValue && !excluding_presence_timeout)
             {
                 timeout_ms = Override_Timeout.Value;
             }

@@ -313,7 +313,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         /// timeout_ms defaults to -1. has_status_code_in_return_packet tells the reply parser
         /// whether the first returned byte is a status code rather than data.
         /// </summary>
-        byte[] Do_Transaction(byte[] packet, int num_bytes_to_read, string request_overiew_msg, int timeout_ms = -1, bool has_status_code_in_return_packet = true);
+        byte[] Do_Transaction(byte[] packet, int num_bytes_to_read, string request_overiew_msg, int timeout_ms = -1, bool has_status_code_in_return_packet = true, bool excluding_presence_timeout = false);
 
         void Dispose();
 
