@@ -4,10 +4,8 @@ using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.Common1.IO.I2C;
-using Com.ValmeRix.Timing.Device.Common1.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.Device.Common1.Data;
 using Com.ValmeRix.Timing.Device.SiMock1.Misc;
 using Com.ValmeRix.Timing.Device.SiMock1.Data;
 using Com.ValmeRix.Timing.Device.Exceptions;
@@ -38,7 +36,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
             {
                 // Source baselines sit in a fixed subfolder under the repository top directory;
                 // the relative path uses forward slashes, which Path.Combine keeps as given.
-                return Path.Combine(IO.DUTBaseline.Repo_Top_Dir, "Script_Generated_DUT_Baselines-New/Sources/cex/cex");
+                return Path.Combine(A.GeneralUtils.Repo_Top_Dir, "Script_Generated_DUT_Baselines-New/Sources/cex/cex");
             }
         }
 
@@ -52,7 +50,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
                 // Converted baselines go to a family-named folder separate from the source folder,
                 // so conversion output never lands among its inputs.
                 return
-                    Path.Combine(IO.DUTBaseline.Repo_Top_Dir, "Script_Generated_DUT_Baselines-New/Sources/rom_baseline/SiMock1");
+                    Path.Combine(A.GeneralUtils.Repo_Top_Dir, "Script_Generated_DUT_Baselines-New/Sources/rom_baseline/SiMock1");
             }
         }
 
