@@ -253,6 +253,13 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         }
         public class ClockErrorList : List<ClockError> {
             public ClockErrorList() { }
+
+            /// <summary>
+            /// Each error as "name:error", joined with separator.
+            /// </summary>
+            public string ListStrings(string separator) {
+                return string.Join(separator, this);
+            }
             
             /// <summary>
             /// Also writes the message to the clock's Frequency_User_Error, so building the list

@@ -303,6 +303,13 @@ namespace Com.ValmeRix.Timing.Device.PyDesign {
             }
         }
 
+        /// <summary>The planner code folder this engine runs from.</summary>
+        public string Source_Dir {
+            get {
+                return m_source_dir;
+            }
+        }
+
     }
 
     public static class PyCBProEngineExtensionMethods {

@@ -644,7 +644,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
             try
             {
                 // Reading the map goes through Py, so it creates the engine if there is none yet.
-                return Py.Get_Input_Vars();
+                return ((IPyCBProEngine)Py).Get_Input_Vars();
             }
             catch (Exception ex)
             {
