@@ -5,6 +5,7 @@ using System.Reflection;
 
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
+using Com.ValmeRix.Timing.Device.QA;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
 

@@ -9,6 +9,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.IO;
+using Com.ValmeRix.Timing.Device.QA;
 using static Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1;
 
 

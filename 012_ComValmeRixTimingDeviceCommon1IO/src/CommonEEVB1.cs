@@ -1238,6 +1238,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         }
 
+        /// <summary>
+        /// The output supplies' programmable regulators run from VDD_0 to VDD_9 in RegulatorID's
+        /// order (VDDO_Regulators).
+        /// </summary>
+        public const RegulatorID DDO_VDD_PROGRAMMABLE_REGULATOR_MIN = RegulatorID.VDD_0;
+        public const RegulatorID DDO_VDD_PROGRAMMABLE_REGULATOR_MAX = RegulatorID.VDD_9;
+
         public class RegulatorInfo
         {
             public RegulatorID ID { get; internal set; }
