@@ -358,7 +358,7 @@ namespace Com.ValmeRix.Timing.Device.IO
 
             if (problem_log.Length > 0)
             {
-                throw new DUTRegisterMapCustomerNameMapException(Part_Family_ID, problem_log);
+                throw new DUTRegisterMapCustomerNameMapException(Part_Family_ID, new StringList(problem_log));
             }
         }
     }
