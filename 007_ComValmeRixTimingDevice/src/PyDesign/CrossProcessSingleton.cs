@@ -78,6 +78,19 @@ namespace Com.ValmeRix.Timing.Device.PyDesign {
         }
 
         /// <summary>
+        /// Runs one planner call on the server: py_code names it in the log and in any failure.
+        /// </summary>
+        protected void Invoke_Py_Func(string py_code, Action func) {
+            Log.Debug("{0}", py_code);
+            DRun(py_code, func);
+        }
+
+        protected T Invoke_Py_Func<T>(string py_code, Func<T> func) {
+            Log.Debug("{0}", py_code);
+            return (T)DRun(py_code, () => (dynamic)func());
+        }
+
+        /// <summary>
         /// The server lives as long as the process.
         /// </summary>
         public override object InitializeLifetimeService() {

@@ -303,6 +303,22 @@ namespace Com.ValmeRix.Timing.Device.PyDesign {
             }
         }
 
+        /// <summary>
+        /// A server without the planner loaded can't plan, check or program: designs say so in
+        /// their check.
+        /// </summary>
+        public bool Is_Configuration_Unavailable {
+            get {
+                return Unavailable_Reason != null;
+            }
+        }
+
+        public string Unavailable_Reason {
+            get {
+                return CrossProcessSingletonInstance.PyAPI == null ? "the Python frequency planner is not loaded from " + m_source_dir : null;
+            }
+        }
+
         /// <summary>The planner code folder this engine runs from.</summary>
         public string Source_Dir {
             get {
