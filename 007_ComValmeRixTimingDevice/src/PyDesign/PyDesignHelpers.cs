@@ -293,6 +293,16 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
             }
         }
 
+        /// <summary>
+        /// The file type as the planner names it: its DFL value ("sim_prod_fw_latest", "pte").
+        /// </summary>
+        public static string To_Arg(this PyRAMFileType file_type)
+        {
+            var member = typeof(PyRAMFileType).GetField(file_type.ToString());
+            var dfl = member == null ? null : (A.DFL)Attribute.GetCustomAttribute(member, typeof(A.DFL));
+            return dfl != null ? dfl.Text : file_type.ToString();
+        }
+
         public static string To_Planner_Arg(this PyBank bank)
         {
             switch (bank)
