@@ -7,6 +7,7 @@ public abstract class DesignImporter {
   public enum SchemeID {
     CBProProjectFile,
     CBDesktopNVMFile,
+    BulkOpDevice,
   }
   public abstract SchemeID Scheme { get; }
   public abstract string Intro_Text ();
@@ -21,6 +22,7 @@ public abstract class DesignImporter {
     get => Scheme switch {
       SchemeID.CBProProjectFile => "Clock Builder Pro",
       SchemeID.CBDesktopNVMFile => "Clock Builder Desktop",
+      SchemeID.BulkOpDevice => "Bulk Operation Device",
       _ => throw new NotSupportedException(),
     };
   }
