@@ -59,11 +59,37 @@ namespace Com.ValmeRix.Timing.Device.Misc
 	/// </summary>
 	public class StringsVB : List<string>
 	{
+		public StringsVB() { }
+
+		public StringsVB(params string[] items) : base(items) { }
+
+		/// <summary>Adds every part of another list.</summary>
+		public void AA(IEnumerable<string> items) { AddRange(items); }
+
 		public void WA(string format, params object[] args)
 		{
 			Add(args == null || args.Length == 0 ? format : string.Format(CultureInfo.InvariantCulture, format, args));
 		}
 
 		public string LA(string separator) { return string.Join(separator, this); }
+	}
+
+	/// <summary>
+	/// Joins of text parts (the power estimates' footnotes): LA joins with a separator, and with a
+	/// prefix and suffix around each part.
+	/// </summary>
+	public static class StringsVBExtensions
+	{
+		public static string LA(this IEnumerable<string> items, string separator)
+		{
+			return string.Join(separator, items);
+		}
+
+		public static string LA(this string prefix, string separator, string suffix, IEnumerable<string> items)
+		{
+			var parts = new List<string>();
+			foreach (string item in items) parts.Add(prefix + item + suffix);
+			return string.Join(separator, parts);
+		}
 	}
 }
