@@ -11,6 +11,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Enabled_Embedded_Xtal = 2,
         Enabled_Osc = 3,
         Enabled_Differential = 4,
-        Enabled_LVCMOS = 5
+        Enabled_LVCMOS = 5,
+        // The name the input checks use: the same value as Unused.
+        Disabled = Unused,
+        // Older designs' input type, read from their files and migrated to Enabled_Differential.
+        Native = 6
     }
 }
