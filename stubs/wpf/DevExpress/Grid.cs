@@ -41,6 +41,13 @@ namespace DevExpress.Xpf.Grid
 	}
 	public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
 
+	/// <summary>A double click on one of the grid's rows.</summary>
+	public class RowDoubleClickEventArgs : RoutedEventArgs
+	{
+	}
+
+	public delegate void RowDoubleClickEventHandler(object sender, RowDoubleClickEventArgs e);
+
 	public enum MultiSelectMode { None, Row, Cell, MultipleRow }
 	public enum AutoGenerateColumnsMode { None, AddNew, KeepOld, RemoveOld }
 
@@ -132,6 +139,7 @@ namespace DevExpress.Xpf.Grid
 		public event CellValueChangedEventHandler CellValueChanging;
 		public event CellValueChangedEventHandler CellValueChanged;
 		public event FocusedRowChangedEventHandler FocusedRowChanged;
+		public event RowDoubleClickEventHandler RowDoubleClick;
 
 		internal void Attach(GridControl grid)
 		{
@@ -139,6 +147,11 @@ namespace DevExpress.Xpf.Grid
 			ShowColumnHeaders = _show_headers;
 			grid.Data_Grid.SelectionChanged += (s, e) =>
 				FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs(e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null, grid.Data_Grid.SelectedItem));
+			grid.Data_Grid.MouseDoubleClick += (s, e) =>
+			{
+				if (ItemsControl.ContainerFromElement(grid.Data_Grid, e.OriginalSource as DependencyObject) is DataGridRow)
+					RowDoubleClick?.Invoke(this, new RowDoubleClickEventArgs());
+			};
 			grid.Data_Grid.CellEditEnding += (s, e) =>
 			{
 				var col = grid.Columns.FirstOrDefault(c => c.Column == e.Column);
@@ -159,7 +172,7 @@ namespace DevExpress.Xpf.Grid
 		public int FocusedRowHandle
 		{
 			get => Grid == null ? -1 : Grid.Data_Grid.SelectedIndex;
-			set { if (Grid != null) Grid.Data_Grid.SelectedIndex = value; }
+			set { if (Grid != null) Grid.Data_Grid.SelectedIndex = value < 0 ? -1 : value; }		// a negative handle (InvalidRowHandle) focuses no row
 		}
 
 		public void MoveLastRow()
@@ -202,6 +215,9 @@ namespace DevExpress.Xpf.Grid
 	[ContentProperty("Columns")]
 	public class GridControl : DataControlBase
 	{
+		/// <summary>The row handle of no row.</summary>
+		public const int InvalidRowHandle = int.MinValue;
+
 		internal readonly DataGrid Data_Grid = new DataGrid { AutoGenerateColumns = false, IsReadOnly = false, CanUserAddRows = false };
 
 		public GridControl()
