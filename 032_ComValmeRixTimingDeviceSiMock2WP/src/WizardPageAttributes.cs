@@ -18,13 +18,10 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.WPF.CBPro
     /// The title of a wizard page on its page-ID member.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
-    public class Short_DescriptionAttribute : Attribute
+    public class Short_DescriptionAttribute : Com.ValmeRix.Timing.Device.WPF.CBPro.CaptionTemplateAttribute
     {
-        public readonly string Text;
-
-        public Short_DescriptionAttribute(string text)
+        public Short_DescriptionAttribute(string text) : base(text)
         {
-            Text = text;
         }
     }
 

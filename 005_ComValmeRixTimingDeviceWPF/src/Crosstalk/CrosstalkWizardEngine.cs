@@ -10,6 +10,7 @@ using System.Windows;
 using Com.ValmeRix.Timing.WPF.Wizard;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.WPF.Misc;
+using A;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
   {

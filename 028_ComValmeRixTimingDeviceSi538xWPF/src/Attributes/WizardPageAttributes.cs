@@ -18,13 +18,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Attributes
 	/// The title of a wizard page on its page-ID member.
 	/// </summary>
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
-	public class DisplayAttribute : Attribute
+	public class DisplayAttribute : Com.ValmeRix.Timing.Device.WPF.CBPro.CaptionTemplateAttribute
 	{
-		public readonly string Text;
-
-		public DisplayAttribute(string text)
+		public DisplayAttribute(string text) : base(text)
 		{
-			Text = text;
 		}
 	}
 

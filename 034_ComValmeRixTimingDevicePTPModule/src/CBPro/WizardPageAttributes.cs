@@ -18,13 +18,10 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro
     /// The title of a wizard page on its page-ID member.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
-    public class WizardOverviewTitleAttribute : Attribute
+    public class WizardOverviewTitleAttribute : Com.ValmeRix.Timing.Device.WPF.CBPro.CaptionTemplateAttribute
     {
-        public readonly string Text;
-
-        public WizardOverviewTitleAttribute(string text)
+        public WizardOverviewTitleAttribute(string text) : base(text)
         {
-            Text = text;
         }
     }
 

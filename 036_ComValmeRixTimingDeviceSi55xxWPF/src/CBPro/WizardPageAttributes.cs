@@ -18,13 +18,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.CBPro
     /// The title of a wizard page on its page-ID member.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
-    public class LabelTextAttribute : Attribute
+    public class LabelTextAttribute : Com.ValmeRix.Timing.Device.WPF.CBPro.CaptionTemplateAttribute
     {
-        public readonly string Text;
-
-        public LabelTextAttribute(string text)
+        public LabelTextAttribute(string text) : base(text)
         {
-            Text = text;
         }
     }
 

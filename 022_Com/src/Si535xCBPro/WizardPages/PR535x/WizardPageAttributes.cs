@@ -18,13 +18,10 @@ namespace Si535xCBPro.WizardPages.PR535x
     /// The title of a wizard page on its page-ID member.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
-    public class PageNameAttribute : Attribute
+    public class PageNameAttribute : Com.ValmeRix.Timing.Device.WPF.CBPro.CaptionTemplateAttribute
     {
-        public readonly string Text;
-
-        public PageNameAttribute(string text)
+        public PageNameAttribute(string text) : base(text)
         {
-            Text = text;
         }
     }
 

@@ -18,13 +18,10 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Wizard
     /// The title of a wizard page on its page-ID member.
     /// </summary>
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
-    public class PageTitleAttribute : Attribute
+    public class PageTitleAttribute : Com.ValmeRix.Timing.Device.WPF.CBPro.CaptionTemplateAttribute
     {
-        public readonly string Text;
-
-        public PageTitleAttribute(string text)
+        public PageTitleAttribute(string text) : base(text)
         {
-            Text = text;
         }
     }
 
