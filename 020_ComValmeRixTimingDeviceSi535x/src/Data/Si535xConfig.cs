@@ -44,6 +44,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
         //VCXO
         public static string Vcxo_Pull_Range_Key;
         public static string Vcxo_Source_Key;
+        public static string Pdn_Source_Key;
         public static string Vcxo_Feature_Enabled_Key;
 
         //None Feature
@@ -617,7 +618,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
                 if (pll.Outputs.Any())
                 {
                     // Any PLL whose identifier does not match the first name maps to PLLB.
-                    Si535xField pllPowerDownField = pll.Identifier == StringTable.GetString(263) ? Si535xField.PLLA_PDN : Si535xField.PLLB_PDN;
+                    Si535xField pllPowerDownField = pll.Identifier == StringTable.GetString(263) ? Si535xField.PLLA_SHUTDOWN : Si535xField.PLLB_SHUTDOWN;
                     edut.Set(pllPowerDownField, 0);
                 }
             }
