@@ -1,0 +1,165 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using Com.ValmeRix.Timing.Misc;
+
+namespace Com.ValmeRix.Timing
+{
+    /// <summary>The general helpers the device parts call as extension methods.</summary>
+    public static class CommonExtensions
+    {
+        public static void Do<T>(this IEnumerable<T> items, Action<T> action)
+        {
+            foreach (T item in items)
+                action(item);
+        }
+
+        public static string Repeat(this string text, int count) { return A.TextFunctions.Repeat(text, count); }
+
+        /// <summary>"1 warning", "2 warnings"; without the count, only the word.</summary>
+        public static string Plural(this int count, string word, bool include_count = true)
+        {
+            return (include_count ? count + " " : "") + word + (count == 1 ? "" : "s");
+        }
+
+        public static string Pluralize(this int count, string word) { return Plural(count, word); }
+
+        public static string AZ(this PelsaRel<string> items, string separator) { return items.K(separator); }
+
+        public static string Join<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
+        public static string CommaPlusSpace<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
+        public static string Live_Join<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
+        public static string JoinListToString<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
+        public static string CommaJoin<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
+        public static string To_Delimited_String<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
+
+        public static string ToDelimitedString<T>(this IEnumerable<T> items, string format, string separator) where T : IFormattable
+        {
+            return string.Join(separator, items.Select(i => i.ToString(format, CultureInfo.InvariantCulture)));
+        }
+
+        public static string ToStr(this double value) { return value.ToString(CultureInfo.InvariantCulture); }
+
+        public static T ToEnum<T>(this string text) { return (T)Enum.Parse(typeof(T), text, true); }
+        public static T ParseEnum<T>(this string text) { return ToEnum<T>(text); }
+        public static T Parse_Enum<T>(this string text) { return ToEnum<T>(text); }
+
+        public static T Convert_To<T>(this object value)
+        {
+            // A nullable target takes null, or the value converted to its underlying type.
+            if (value == null) return default(T);
+            return (T)Convert.ChangeType(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The exception's type and message.</summary>
+        public static string ToStringWithType(this Exception ex) { return ex.GetType().Name + ": " + ex.Message; }
+
+        /// <summary>The exception with its inner exceptions and stack traces.</summary>
+        public static string XTrace(this Exception ex) { return ex.ToString(); }
+        public static string ToMessageAndStackString(this Exception ex) { return ex.Message + Environment.NewLine + ex.StackTrace; }
+
+        public static bool Is_Null_Or_Empty(this string text) { return string.IsNullOrEmpty(text); }
+        public static bool Is_Not_Null_And_Not_Empty(this string text) { return !string.IsNullOrEmpty(text); }
+
+        /// <summary>The messages of the exception and its inner exceptions, one a line.</summary>
+        public static string Full_Message(this Exception ex) { return Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
+
+        /// <summary>The value's low num_bits bits: a negative value in two's complement.</summary>
+        public static ulong TwosComplimentUnsigned(this long value, int num_bits)
+        {
+            return num_bits >= 64 ? (ulong)value : (ulong)value & ((1UL << num_bits) - 1);
+        }
+
+        /// <summary>The number of one bits.</summary>
+        public static int Count_Num_Bits(this ulong value) { int n = 0; for (; value != 0; value &= value - 1) n++; return n; }
+        public static int NumOneBits(this ulong value) { return Count_Num_Bits(value); }
+
+        /// <summary>The value with bits hi..lo replaced by the low bits of bits.</summary>
+        public static ulong SetBits(this ulong value, int hi_bit_index, int lo_bit_index, ulong bits)
+        {
+            int width = hi_bit_index - lo_bit_index + 1;
+            ulong mask = (width >= 64 ? ulong.MaxValue : (1UL << width) - 1) << lo_bit_index;
+            return (value & ~mask) | ((bits << lo_bit_index) & mask);
+        }
+
+        public static bool Is(this RationalFraction value, RationalFraction other) { return value == other; }
+        public static bool IsNot(this RationalFraction value, RationalFraction other) { return value != other; }
+    }
+
+    /// <summary>System.ApplicationException with the formatted message the parts pass it.</summary>
+    public class ApplicationException : System.ApplicationException
+    {
+        public ApplicationException(string message) : base(message) { }
+        public ApplicationException(string message, Exception innerException) : base(message, innerException) { }
+        public ApplicationException(string format, params object[] args) : base(string.Format(format, args)) { }
+    }
+
+    /// <summary>Display settings of the register-setting texts.</summary>
+    public static class ScgText
+    {
+        /// <summary>Show settings by their engineering names instead of their display names.</summary>
+        public static bool Force_Engineering_Setting_Names_Visible;
+    }
+
+    public static class StringFormat
+    {
+        public static string Invariant(string format, params object[] args) { return string.Format(CultureInfo.InvariantCulture, format, args); }
+    }
+
+    /// <summary>The exceptions the device parts throw: a formatted message, with or without an inner exception.</summary>
+    public class TimingException : FormattedException
+    {
+        public TimingException(string message) : base(message) { }
+        public TimingException(string format, params object[] args) : base(format, args) { }
+        public TimingException(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
+    }
+
+    public class CriticalProgramException : TimingException
+    {
+        public CriticalProgramException(string message) : base(message) { }
+        public CriticalProgramException(string format, params object[] args) : base(format, args) { }
+        public CriticalProgramException(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
+    }
+
+    public class AppException : TimingException
+    {
+        public AppException(string message) : base(message) { }
+        public AppException(string format, params object[] args) : base(format, args) { }
+        public AppException(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
+    }
+
+    public class DesignException : TimingException
+    {
+        public DesignException(string message) : base(message) { }
+        public DesignException(string format, params object[] args) : base(format, args) { }
+        public DesignException(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
+    }
+
+    public class AGException : TimingException
+    {
+        public AGException(string message) : base(message) { }
+        public AGException(string format, params object[] args) : base(format, args) { }
+        public AGException(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
+    }
+
+    public class AGLException : TimingException
+    {
+        public AGLException(string message) : base(message) { }
+        public AGLException(string format, params object[] args) : base(format, args) { }
+        public AGLException(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
+    }
+
+    public class BradeVanException : TimingException
+    {
+        public BradeVanException(string message) : base(message) { }
+        public BradeVanException(string format, params object[] args) : base(format, args) { }
+        public BradeVanException(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
+    }
+
+    /// <summary>The text builder under the name the device parts use.</summary>
+    public class MyStringBuilder : A.TextBuilder
+    {
+    }
+}
