@@ -1,0 +1,18 @@
+namespace Com.ValmeRix.Timing.Misc
+{
+    public static class BitUtils
+    {
+        /// <summary>The value with bit bit_index set or cleared.</summary>
+        public static ulong Set_Bit(byte bit_index, ulong value, bool bit_value)
+        {
+            return bit_value ? value | (1UL << bit_index) : value & ~(1UL << bit_index);
+        }
+    }
+
+    /// <summary>Regular expression pieces for numbers written in hex (0x..) or decimal.</summary>
+    public static class HexDecimal
+    {
+        /// <summary>Follows a decimal pattern ("\d+" + this): the alternative of a 0x hex number, no sign.</summary>
+        public const string Regexp_String_Hex_Or_Decimal_Nums_Only_No_Sign = "|0[xX][0-9a-fA-F]+";
+    }
+}

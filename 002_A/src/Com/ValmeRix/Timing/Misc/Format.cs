@@ -1,0 +1,24 @@
+using System.Globalization;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>Texts formatted in the invariant culture (StringFormat under its other name).</summary>
+    public static class Format
+    {
+        public static string Invariant(string format, params object[] args) { return StringFormat.Invariant(format, args); }
+    }
+
+    /// <summary>The string helpers under their short name.</summary>
+    public static class StrEx
+    {
+        public static string Format(string format, params object[] args) { return StringHelper.Format(format, args); }
+
+        /// <summary>The items as one cell: comma separated, but with spaces in a text table.</summary>
+        public static string A_To_S(LineOutputFormat format, System.Collections.IEnumerable items)
+        {
+            var texts = new System.Collections.Generic.List<string>();
+            foreach (var item in items) texts.Add(System.Convert.ToString(item, CultureInfo.InvariantCulture));
+            return string.Join(format == LineOutputFormat.CSV ? " " : ", ", texts);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>A stopwatch that runs from its creation.</summary>
+    public class Sw : Stopwatch
+    {
+        public Sw() : base(true) { }
+    }
+}
