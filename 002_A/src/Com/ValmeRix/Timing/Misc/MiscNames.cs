@@ -11,6 +11,9 @@ namespace Com.ValmeRix.Timing.Misc
     public static class Package
     {
         public static string Repo_Top_Dir { get { return A.GeneralUtils.Repo_Top_Dir; } }
+
+        /// <summary>The program's name and version ("Name v1.2.3"), as the plans it makes record their creator.</summary>
+        public static string Version { get { return AppGlobals.Version_String; } }
     }
 
     /// <summary>A stopwatch that starts on creation when asked.</summary>
