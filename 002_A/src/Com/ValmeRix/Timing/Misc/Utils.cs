@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>Small helpers of the device library.</summary>
+    public static class Utils
+    {
+        public static List<T> Enum_Values<T>() where T : struct { return EnumHelper.Values<T>().ToList(); }
+
+        public static void Swap<T>(ref T first, ref T second)
+        {
+            T held = first;
+            first = second;
+            second = held;
+        }
+
+        /// <summary>Throws for the members a board does not have.</summary>
+        public static class Thrower
+        {
+            public static void ThrowNotImplementedException() { throw new NotImplementedException(); }
+        }
+
+        /// <summary>Bytes as two-digit hex numbers, space separated.</summary>
+        public static class ByteArray
+        {
+            public static string ToHex2(byte value) { return value.ToString("X2"); }
+            public static string ToHex2(byte[] values) { return string.Join(" ", values.Select(value => value.ToString("X2"))); }
+        }
+    }
+}
