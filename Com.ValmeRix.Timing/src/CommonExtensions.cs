@@ -16,6 +16,41 @@ namespace Com.ValmeRix.Timing
                 action(item);
         }
 
+        public static void Each<T>(this IEnumerable<T> items, Action<T> action) { Do(items, action); }
+        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action) { Do(items, action); }
+        public static void Enumerate<T>(this IEnumerable<T> items, Action<T> action) { Do(items, action); }
+        public static string Unroll<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
+        /// <summary>The items joined with separator, followed by eol when that is given.</summary>
+        public static string ListStrings<T>(this IEnumerable<T> items, string separator = ", ", string eol = "") { return string.Join(separator, items) + eol; }
+        /// <summary>The position of item in items by Equals, or -1.</summary>
+        public static int Index_of<T>(this IEnumerable<T> items, T item)
+        {
+            int i = 0;
+            foreach (T x in items) { if (Equals(x, item)) return i; i++; }
+            return -1;
+        }
+        public static T Deep_Clone<T>(this T value) { return A.GeneralUtils.DeepClone(value); }
+        public static System.Text.StringBuilder AppendLine(this System.Text.StringBuilder sb, string format, params object[] args) { return sb.AppendLine(string.Format(format, args)); }
+
+        /// <summary>The attribute of type T on the enum member value, or null.</summary>
+        public static T Attribute<T>(this Enum value) where T : System.Attribute
+        {
+            var field = value.GetType().GetField(value.ToString());
+            return field == null ? null : (T)System.Attribute.GetCustomAttribute(field, typeof(T));
+        }
+
+        /// <summary>
+        /// The single-bit flags from start on within mask, in bit order (from high to low when
+        /// descending).
+        /// </summary>
+        public static IEnumerable<T> Flag_States<T>(this T start, T mask, bool descending) where T : struct, Enum
+        {
+            ulong bits = Convert.ToUInt64(mask);
+            ulong flag = Convert.ToUInt64(start);
+            for (; flag != 0 && (flag & bits) != 0; flag = descending ? flag >> 1 : flag << 1)
+                yield return (T)Enum.ToObject(typeof(T), flag);
+        }
+
         public static string Repeat(this string text, int count) { return A.TextFunctions.Repeat(text, count); }
 
         /// <summary>"1 warning", "2 warnings"; without the count, only the word.</summary>

@@ -345,6 +345,7 @@ namespace A
             return result;
         }
         public RangeDoubleList Merge() { return RangeDoubleList.Merge(this); }
+        public RangeDoubleList Merge_Overlapping() { return Merge(); }
 
         public override string ToString()
         {

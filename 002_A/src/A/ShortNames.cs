@@ -79,6 +79,7 @@ namespace A
 	public class UZ : Com.ValmeRix.Timing.Misc.StringList
 	{
 		public UZ() { }
+		public static IEnumerable<T> List_Enum_Items<T>() { return System.Linq.Enumerable.Cast<T>(Enum.GetValues(typeof(T))); }
 		public UZ(IEnumerable<string> items) : base(items) { }
 		public UZ(IEnumerable<object> items) : base(System.Linq.Enumerable.Select(items, o => o == null ? "" : o.ToString())) { }
 
@@ -335,6 +336,7 @@ namespace A
 		public static string PA(string text, int width) { return TextFunctions.WrapText(text, width); }
 		public static string QA(string hex) { return TextFunctions.HexToChar(hex).ToString(); }
 		public static string QZ(object value, string indent) { return TextFunctions.Indent(value, indent); }
+		public static bool WA(string text) { return string.IsNullOrWhiteSpace(text); }
 	}
 
 	/// <summary>A message with its log level.</summary>

@@ -210,6 +210,9 @@ namespace Com.ValmeRix.Timing.Misc
 
         public T Get<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool Set<T>(string key, T value) { return Set_Property(key, value); }
+        public bool Set<T>(T value, [CallerMemberName] string key = null, int _ = 0) { return Set_Property(key, value); }
+        public T GetData<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
+        public bool SetData<T>(string key, T value) { return Set_Property(key, value); }
         public T GetT<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool SetT<T>(string key, T value) { return Set_Property(key, value); }
         public T GetValue<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }

@@ -23,6 +23,8 @@ namespace Com.ValmeRix.Timing.Misc
         public TValue Max {get;set;}
 
         public bool In_Range(TValue testValue) { return T(testValue); }
+        public bool Contains(TValue testValue) { return T(testValue); }
+        public bool Shrink(TValue val, bool changeMax) { return J(val, changeMax); }
 
         public bool T(TValue testValue) {
             if (testValue.CompareTo(Min) < 0) {

@@ -92,6 +92,11 @@ namespace Com.ValmeRix.Timing.Misc
         public RationalFraction W() { return Floor(); }
         public RationalFraction SX() { return Ceil(); }
         public bool F() { return IsWholeNumber(); }
+        public bool Is_Whole() { return IsWholeNumber(); }
+        public BigInteger Integer_Part() { return GetWholePart(); }
+        public RationalFraction Make_Fit(int numeratorBits, int denominatorBits) { return Best_Fit(numeratorBits, denominatorBits); }
+        /// <summary>The value in Hz, exact: decimal digits where they end, else "n / d".</summary>
+        public string Format_Frequency() { return ToFreqString(FormatMode.Exact, FreqUnit.Hz, 12); }
         public string DM(int remainderLength, bool localize) { return GetRemainderAfterDot(remainderLength, localize); }
         public string ToNString(int remainderLength, bool localize) { return GetRemainderAfterDot(remainderLength, localize); }
     }
