@@ -25,6 +25,11 @@ namespace A
 		public static string FF(Version version, DateTime? date) { return GeneralUtils.FormatVersionInfo(version, date); }
 		public static string KK(Assembly assembly, string resourceName, string fileName) { return GeneralUtils.ExtractResourceIfNewer(assembly, resourceName, fileName); }
 		public static string HZ(params string[] arguments) { return GeneralUtils.QuoteArguments(arguments); }
+		public static bool? CA(string text) { return GeneralUtils.ParseBoolean(text); }
+		public static double? PA(string text) { return GeneralUtils.ParseDouble(text); }
+		public static string VK(bool value) { return GeneralUtils.FormatYesNo(value); }
+		public static IEnumerable<T> WF<T>() where T : struct { return GeneralUtils.GetEnumValues<T>(); }
+		public static IEnumerable<VPK> YK(int start, int end, int chunkSize) { return GeneralUtils.SplitIntoChunks(start, end, chunkSize); }
 	}
 
 	/// <summary>ReflectionHelper under the short names its callers use.</summary>
@@ -76,6 +81,12 @@ namespace A
 		public static byte[] XZ(int length, ulong value) { return BasicTypeEx.ToSizedBytes(length, value); }
 		public static byte[] AA(ulong value) { return BasicTypeEx.UInt64ToBytes(value); }
 		public static bool WZ(object value, object bits) { return BasicTypeEx.HasBits(value, bits); }
+		public static ulong ZF(string number) { return BasicTypeEx.ParseUInt64(number); }
+		public static bool TA(uint value, int offset) { return BasicTypeEx.IsBitSet(value, offset); }
+		public static byte[] VZ(ushort value) { return BasicTypeEx.UInt16ToBytes(value); }
+		public static byte IA(int index) { return BasicTypeEx.BitMask8(index); }
+		public static byte[] PZ(short value) { return BasicTypeEx.Int16ToBytes(value); }
+		public static short CZ(byte[] bytes) { return BasicTypeEx.ToInt16(bytes); }
 	}
 
 	/// <summary>
