@@ -566,6 +566,8 @@ namespace A
             return default;
         }
 
+        public static void Set_Member(object instance, string name, object value) { SetMemberValue(instance, name, value); }
+
         public static void SetMemberValue(object instance, string name, object value)
         {
             ///<summary>
