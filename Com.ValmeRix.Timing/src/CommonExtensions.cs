@@ -129,6 +129,8 @@ namespace Com.ValmeRix.Timing
         public ApplicationException(string message) : base(message) { }
         public ApplicationException(string message, Exception innerException) : base(message, innerException) { }
         public ApplicationException(string format, params object[] args) : base(string.Format(format, args)) { }
+        public ApplicationException(Exception innerException, string message) : base(message, innerException) { }
+        public ApplicationException(Exception innerException, string format, params object[] args) : base(string.Format(format, args), innerException) { }
     }
 
     /// <summary>Display settings of the register-setting texts.</summary>

@@ -129,6 +129,7 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>Restore under the name the log manager calls: from a file or a stream.</summary>
         public static T From_String(string Filename) { return Restore(Filename); }
         public static T From_String(System.IO.Stream Stream) { return Restore(Stream); }
+        public static T Deserialize(string Filename) { return Restore(Filename); }
     }
 
     public partial class RationalFraction
