@@ -62,6 +62,8 @@ namespace Com.ValmeRix.Timing
         public static string Pluralize(this int count, string word) { return Plural(count, word); }
 
         public static string AZ(this PelsaRel<string> items, string separator) { return items.K(separator); }
+        /// <summary>Adds the formatted line (where the arguments are not all strings).</summary>
+        public static void Add(this PelsaRel<string> items, string format, params object[] args) { items.Add(A.TextFunctions.Format(format, args)); }
 
         public static string Join<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
         public static string CommaPlusSpace<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
