@@ -11,6 +11,9 @@ namespace Com.ValmeRix.Timing.Misc
     public static class Package
     {
         public static string Repo_Top_Dir { get { return A.GeneralUtils.Repo_Top_Dir; } }
+
+        /// <summary>The program's name and version ("Name v1.2.3"), as the plans it makes record their creator.</summary>
+        public static string Version { get { return AppGlobals.Version_String; } }
     }
 
     /// <summary>A stopwatch that starts on creation when asked.</summary>
@@ -129,6 +132,7 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>Restore under the name the log manager calls: from a file or a stream.</summary>
         public static T From_String(string Filename) { return Restore(Filename); }
         public static T From_String(System.IO.Stream Stream) { return Restore(Stream); }
+        public static T Deserialize(string Filename) { return Restore(Filename); }
     }
 
     public partial class RationalFraction
