@@ -51,6 +51,9 @@ namespace Com.ValmeRix.Timing
                 yield return (T)Enum.ToObject(typeof(T), flag);
         }
 
+        public static string F(this string format, params object[] args) { return string.Format(format, args); }
+        /// <summary>The largest unsigned value num_bits bits hold.</summary>
+        public static ulong DZ(this int num_bits) { return A.BasicTypeEx.MaxUnsigned(num_bits); }
         public static string Repeat(this string text, int count) { return A.TextFunctions.Repeat(text, count); }
 
         /// <summary>"1 warning", "2 warnings"; without the count, only the word.</summary>
@@ -193,6 +196,7 @@ namespace Com.ValmeRix.Timing
     public class BradeVanException : TimingException
     {
         public BradeVanException(string message) : base(message) { }
+        public static string Extended_Message(Exception ex) { return ex.Full_Message(); }
         public BradeVanException(string format, params object[] args) : base(format, args) { }
         public BradeVanException(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
     }

@@ -32,6 +32,10 @@ namespace Free
 			denominator_minus_one = BigInteger.Zero;
 		}
 
+		public BigRational(long numerator) : this((BigInteger)numerator)
+		{
+		}
+
 		public BigRational(BigInteger numerator, BigInteger denominator)
 		{
 			if (denominator.IsZero)
