@@ -54,6 +54,12 @@ namespace Com.ValmeRix.Timing
         public static string F(this string format, params object[] args) { return string.Format(format, args); }
         /// <summary>The largest unsigned value num_bits bits hold.</summary>
         public static ulong DZ(this int num_bits) { return A.BasicTypeEx.MaxUnsigned(num_bits); }
+        public static bool Test_Bit(this byte value, int offset) { return A.BasicTypeEx.TestBit(value, offset); }
+        public static bool Test_Bit(this ulong value, int offset) { return A.BasicTypeEx.IsBitSet(value, offset); }
+        /// <summary>Sets or clears one bit of the byte in place.</summary>
+        public static void Set_Bit(ref this byte value, int index, bool set) { A.BasicTypeEx.WriteBit((byte)index, ref value, set); }
+        /// <summary>Adds each item's text (an empty text for null).</summary>
+        public static void Add_All(this PelsaRel<string> items, IEnumerable values) { foreach (object v in values) items.Add(v == null ? "" : v.ToString()); }
         public static string Repeat(this string text, int count) { return A.TextFunctions.Repeat(text, count); }
 
         /// <summary>"1 warning", "2 warnings"; without the count, only the word.</summary>
@@ -72,7 +78,7 @@ namespace Com.ValmeRix.Timing
         public static string CommaPlusSpace<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
         public static string Live_Join<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
         public static string JoinListToString<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
-        public static string CommaJoin<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
+        public static string CommaJoin<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
         public static string To_Delimited_String<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
 
         public static string ToDelimitedString<T>(this IEnumerable<T> items, string format, string separator) where T : IFormattable

@@ -95,6 +95,7 @@ namespace Com.ValmeRix.Timing.Misc
         public bool Is_Whole() { return IsWholeNumber(); }
         public BigInteger Integer_Part() { return GetWholePart(); }
         public RationalFraction Fraction_Part() { return GetRemainder(); }
+        public bool Equals_RationalNumber(RationalFraction other) { return this == other; }
         public RationalFraction Make_Fit(int numeratorBits, int denominatorBits) { return Best_Fit(numeratorBits, denominatorBits); }
         /// <summary>The value in Hz, exact: decimal digits where they end, else "n / d".</summary>
         public string Format_Frequency() { return ToFreqString(FormatMode.Exact, FreqUnit.Hz, 12); }
