@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Misc
         public StringList(IEnumerable<string> items) : base(items) { }
 
         public int Length { get { return Count; } }
-        public string ToCommaList() { return string.Join(", ", this); }
+        public string ToCommaList(string separator = ", ") { return string.Join(separator, this); }
         public string To_Delimited(string separator) { return string.Join(separator, this); }
         public void Add_Items(IEnumerable<string> items) { AddRange(items); }
         /// <summary>Adds each item's text (A.YYL's name for the same job).</summary>
