@@ -60,6 +60,14 @@ namespace Com.ValmeRix.Timing
         public static void Set_Bit(ref this byte value, int index, bool set) { A.BasicTypeEx.WriteBit((byte)index, ref value, set); }
         /// <summary>Adds each item's text (an empty text for null).</summary>
         public static void Add_All(this PelsaRel<string> items, IEnumerable values) { foreach (object v in values) items.Add(v == null ? "" : v.ToString()); }
+        /// <summary>The value's bytes, least significant first.</summary>
+        public static byte[] To_Bytes(this ushort value) { return BitConverter.GetBytes(value); }
+        public static byte[] To_Bytes(this uint value) { return BitConverter.GetBytes(value); }
+        /// <summary>The chunks of at most chunk_size items from start up to end (exclusive).</summary>
+        public static IEnumerable<(int start, int count)> Chunks(this int start, int end, int chunk_size)
+        {
+            return A.GeneralUtils.SplitIntoChunks(start, end, chunk_size).Select(c => (c.WZ, c.AZ));
+        }
         public static string Repeat(this string text, int count) { return A.TextFunctions.Repeat(text, count); }
 
         /// <summary>"1 warning", "2 warnings"; without the count, only the word.</summary>
