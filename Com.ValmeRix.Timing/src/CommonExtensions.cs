@@ -119,6 +119,8 @@ namespace Com.ValmeRix.Timing
 
         /// <summary>The messages of the exception and its inner exceptions, one a line.</summary>
         public static string Full_Message(this Exception ex) { return Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
+        public static string GetMessageEx(this Exception ex) { return Full_Message(ex); }
+        public static string XX(this Exception ex) { return Full_Message(ex); }
 
         /// <summary>The value's low num_bits bits: a negative value in two's complement.</summary>
         public static ulong TwosComplimentUnsigned(this long value, int num_bits)
