@@ -51,6 +51,23 @@ namespace Com.ValmeRix.Timing
                 yield return (T)Enum.ToObject(typeof(T), flag);
         }
 
+        public static string F(this string format, params object[] args) { return string.Format(format, args); }
+        /// <summary>The largest unsigned value num_bits bits hold.</summary>
+        public static ulong DZ(this int num_bits) { return A.BasicTypeEx.MaxUnsigned(num_bits); }
+        public static bool Test_Bit(this byte value, int offset) { return A.BasicTypeEx.TestBit(value, offset); }
+        public static bool Test_Bit(this ulong value, int offset) { return A.BasicTypeEx.IsBitSet(value, offset); }
+        /// <summary>Sets or clears one bit of the byte in place.</summary>
+        public static void Set_Bit(ref this byte value, int index, bool set) { A.BasicTypeEx.WriteBit((byte)index, ref value, set); }
+        /// <summary>Adds each item's text (an empty text for null).</summary>
+        public static void Add_All(this PelsaRel<string> items, IEnumerable values) { foreach (object v in values) items.Add(v == null ? "" : v.ToString()); }
+        /// <summary>The value's bytes, least significant first.</summary>
+        public static byte[] To_Bytes(this ushort value) { return BitConverter.GetBytes(value); }
+        public static byte[] To_Bytes(this uint value) { return BitConverter.GetBytes(value); }
+        /// <summary>The chunks of at most chunk_size items from start up to end (exclusive).</summary>
+        public static IEnumerable<(int start, int count)> Chunks(this int start, int end, int chunk_size)
+        {
+            return A.GeneralUtils.SplitIntoChunks(start, end, chunk_size).Select(c => (c.WZ, c.AZ));
+        }
         public static string Repeat(this string text, int count) { return A.TextFunctions.Repeat(text, count); }
 
         /// <summary>"1 warning", "2 warnings"; without the count, only the word.</summary>
@@ -69,7 +86,7 @@ namespace Com.ValmeRix.Timing
         public static string CommaPlusSpace<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
         public static string Live_Join<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
         public static string JoinListToString<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
-        public static string CommaJoin<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
+        public static string CommaJoin<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
         public static string To_Delimited_String<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
 
         public static string ToDelimitedString<T>(this IEnumerable<T> items, string format, string separator) where T : IFormattable
@@ -102,6 +119,8 @@ namespace Com.ValmeRix.Timing
 
         /// <summary>The messages of the exception and its inner exceptions, one a line.</summary>
         public static string Full_Message(this Exception ex) { return Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
+        public static string GetMessageEx(this Exception ex) { return Full_Message(ex); }
+        public static string XX(this Exception ex) { return Full_Message(ex); }
 
         /// <summary>The value's low num_bits bits: a negative value in two's complement.</summary>
         public static ulong TwosComplimentUnsigned(this long value, int num_bits)
@@ -193,6 +212,7 @@ namespace Com.ValmeRix.Timing
     public class BradeVanException : TimingException
     {
         public BradeVanException(string message) : base(message) { }
+        public static string Extended_Message(Exception ex) { return ex.Full_Message(); }
         public BradeVanException(string format, params object[] args) : base(format, args) { }
         public BradeVanException(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
     }
