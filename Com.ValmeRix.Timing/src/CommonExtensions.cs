@@ -32,6 +32,9 @@ namespace Com.ValmeRix.Timing
         public static T Deep_Clone<T>(this T value) { return A.GeneralUtils.DeepClone(value); }
         public static System.Text.StringBuilder AppendLine(this System.Text.StringBuilder sb, string format, params object[] args) { return sb.AppendLine(string.Format(format, args)); }
 
+        /// <summary>True when every bit of flag is set in value (flag combinations such as Standard hold their parts).</summary>
+        public static bool In(this Enum value, Enum flag) { return value.HasFlag(flag); }
+
         /// <summary>The attribute of type T on the enum member value, or null.</summary>
         public static T Attribute<T>(this Enum value) where T : System.Attribute
         {

@@ -1,10 +1,23 @@
 using System;
+using System.Diagnostics;
 using System.Text;
 
 namespace Com.ValmeRix.Timing.Core.Misc
 {
     public static class Utils
     {
+        /// <summary>
+        /// True inside the Visual Studio designer (its own process or the XAML designer's), false in a normal run.
+        /// </summary>
+        public static bool Is_In_Visual_Stuido_IDE
+        {
+            get
+            {
+                string name = Process.GetCurrentProcess().ProcessName;
+                return name.Equals("devenv", StringComparison.OrdinalIgnoreCase) || name.Equals("XDesProc", StringComparison.OrdinalIgnoreCase);
+            }
+        }
+
         /// <summary>
         /// The messages of an exception and of each inner exception, one a line.
         /// </summary>
