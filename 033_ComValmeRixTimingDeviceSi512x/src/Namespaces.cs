@@ -4,3 +4,4 @@ namespace Com.ValmeRix.Timing.Device.Xml { }
 namespace Com.ValmeRix.Timing.Device.Helper { }
 namespace Com.ValmeRix.Timing.Device.IO.Frequency { }
 namespace Com.Valmerix.Utility { }
+namespace Com.ValmeRix.Timing.Device.Si514 { }

@@ -3,6 +3,9 @@ using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si514.Misc;
 
+// The Si514 settings under the oscillator code's names (LP1/LP2, M, HS_DIV, LS_DIV, FCAL).
+using Si514Field = Com.ValmeRix.Timing.ProgOsc.Si514Settings.Si514SettingType;
+
 namespace Com.ValmeRix.Timing.Device.Si514.IO
 {
 	/// <summary>
