@@ -8,6 +8,10 @@ using Com.ValmeRix.Timing.ProgOsc;
 using Com.ValmeRix.Timing.ProgOsc.MCUInterface;
 using Xunit;
 
+// The test host runs under Mono, whose Windows Forms driver, WCF client and thread pool crashed the host once when
+// the forms ran beside the other tests: every test runs one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
 	// one collection: the forms of both programs share Mono's single Windows Forms driver, so they run one at a time
