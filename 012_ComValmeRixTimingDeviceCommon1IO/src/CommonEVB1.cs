@@ -1244,6 +1244,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			return "0x" + address.ToString("X" + digits.ToString()) + " (" + address.ToString() + ")";
 		}
 
+		/// <summary>The bytes as one hex number, first byte first: { 0x12, 0x34 } gives "0x1234".</summary>
+		protected static String BytesToString(Byte[] data)
+		{
+			return "0x" + String.Concat(data.Select(b => b.ToString("X2")));
+		}
+
 		protected virtual Byte Do_Read_DUT_Byte(UInt32 address)
 		{
 			if (this.DUT_Command_Mode == DUTCommandMode.API)

@@ -1,4 +1,5 @@
 using QuotientFilter = A.QFL;
+using static Com.ValmeRix.Timing.StringFormat;
 using System;
 using System.Diagnostics;
 using System.Drawing;

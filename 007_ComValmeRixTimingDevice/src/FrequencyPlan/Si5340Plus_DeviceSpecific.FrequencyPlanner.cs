@@ -1,4 +1,5 @@
 using FidSolveOrder = A.QFL;
+using CloneMode = Com.ValmeRix.Timing.Device.Misc.CloneDepth;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,5 +1,6 @@
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
+using EnumHelper = Com.ValmeRix.Timing.Misc.EnumHelper;
 using System;
 using System.Linq;
 

@@ -1,3 +1,4 @@
+using HtmlUtils = A.HtmlText;
 using System;
 using System.Collections.Generic;
 using System.IO;

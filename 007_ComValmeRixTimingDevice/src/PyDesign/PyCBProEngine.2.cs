@@ -1,3 +1,4 @@
+using ApplicationConstants = A.Constants;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

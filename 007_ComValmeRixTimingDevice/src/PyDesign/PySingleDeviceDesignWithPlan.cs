@@ -1,4 +1,5 @@
 using NoteList = A.YYL;
+using GlobalUtils = A.GeneralUtils;
 using SiTable = A.IWL;
 using MemoG = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 using Com.ValmeRix.Timing.Device.API;

@@ -12,6 +12,8 @@ namespace Com.ValmeRix.Timing.Misc
             return Enum.GetValues(typeof(T)).Cast<T>();
         }
 
+        public static IEnumerable<T> Get_Values<T>() where T : struct { return Values<T>(); }
+
         /// <summary>The values of an enum type, as a list for a combo box.</summary>
         public static Array GetEnumSource(Type enum_type)
         {
