@@ -13,6 +13,7 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>The next line's fields; null at the end.</summary>
         public string[] ReadLine() { return NextLine(); }
         public string[] Read__Next_Line() { return NextLine(); }
+        public string[] Read_Line_Of_CSV() { return NextLine(); }
     }
 
     /// <summary>A CSV stream read line by line (A.CsvReader).</summary>

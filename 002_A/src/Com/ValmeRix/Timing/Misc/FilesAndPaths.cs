@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 
@@ -19,6 +21,30 @@ namespace Com.ValmeRix.Timing.Misc
                 Directory.CreateDirectory(directory);
         }
 
+        /// <summary>
+        /// Deletes the file if it is there. A file that cannot be deleted yet (still open, as an
+        /// image just loaded from it) is quarantined when asked: it is deleted when the program ends.
+        /// </summary>
+        public static void Delete_File(string path, bool should_quarantine)
+        {
+            try
+            {
+                if (File.Exists(path))
+                    File.Delete(path);
+            }
+            catch (Exception ex) when (should_quarantine && (ex is IOException || ex is UnauthorizedAccessException))
+            {
+                lock (quarantined)
+                {
+                    if (quarantined.Count == 0)
+                        AppDomain.CurrentDomain.ProcessExit += (sender, e) => { foreach (string file in quarantined) GlobalData.SafeDelete(file, true); };
+                    quarantined.Add(path);
+                }
+            }
+        }
+
+        static readonly List<string> quarantined = new List<string>();
+
         /// <summary>Writes the bytes as text, one two-digit hex byte per line.</summary>
         public static void Write_Hex_Bytes(string filename, byte[] data)
         {
@@ -36,6 +62,23 @@ namespace Com.ValmeRix.Timing.Misc
         {
             Directory.CreateDirectory(path);
         }
+
+        /// <summary>Creates the folder files are about to be written to (the callers pass the folder).</summary>
+        public static void Create_Directory_To_For_File(string directory)
+        {
+            Directory.CreateDirectory(directory);
+        }
+
+        public static bool Is_Folder_Empty(string directory)
+        {
+            return !Directory.EnumerateFileSystemEntries(directory).Any();
+        }
+
+        /// <summary>The messages of the exception and its inner ones.</summary>
+        public static string Exception_To_String(Exception ex) { return A.GeneralUtils.GetExceptionMessages(ex); }
+
+        /// <summary>The exception's details with its stack trace.</summary>
+        public static string Exception_To_Stacktrace(Exception ex) { return A.GeneralUtils.GetExceptionDetails(ex); }
 
         /// <summary>Copies a file, creating the target's folder and replacing a file already there.</summary>
         public static void Safe_Copy_File(string source, string target)
@@ -108,10 +151,12 @@ namespace Com.ValmeRix.Timing.Misc
         public static string Version() { return AppGlobals.Version_String; }
     }
 
-    /// <summary>The folder the program is installed in: that of its entry assembly.</summary>
+    /// <summary>The folder the program is installed in (that of its entry assembly), and the current one.</summary>
     public static class AppPaths
     {
         public static string Install_Dir { get { return Assembly_Extensions.Entry_Assembly_Dir; } }
+
+        public static string GetCurrentDir() { return Directory.GetCurrentDirectory(); }
     }
 
     /// <summary>Where the entry assembly runs from.</summary>
