@@ -10,6 +10,7 @@ using System.Text;
 
 using A = Free.Misc;
 using LN = Free.Misc.LocalizableStrings;
+using StringList = Com.ValmeRix.Timing.Misc.StringList;
 
 namespace Com.ValmeRix.Timing.Device.IO
 {

@@ -1,6 +1,7 @@
 namespace Com.ValmeRix.Timing.Device.Logging
 {
 	using Com.ValmeRix.Timing.Core;
+	using StringTable = global::A.StringTable;
 
 	public abstract class PauseEventArgsBase : EventArgsBase
 	{

@@ -3,6 +3,7 @@ namespace Com.ValmeRix.Timing.Device.Logging
 {
     using System;
     using System.IO;
+    using System.Text;
     using System.Linq;
     using System.Diagnostics;
     using System.Collections.Generic;

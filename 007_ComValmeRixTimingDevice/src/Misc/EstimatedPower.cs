@@ -1,4 +1,5 @@
 using MacroStrSB = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
+using OutputMode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
 using ITable = A.IWL;
+using LineBuilder = Com.ValmeRix.Timing.Misc.LineBuilder;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -24,5 +24,6 @@ namespace Com.ValmeRix.Timing.Device.Misc
         public static string Report_Col_Setting_Name { get { return string.Empty; } }
         public static string Report_Col_Start_Bit { get { return string.Empty; } }
         public static string ValidateCLIResultsTemplate { get { return string.Empty; } }
+        public static string ValidateAPIResultsTemplate { get { return string.Empty; } }
     }
 }

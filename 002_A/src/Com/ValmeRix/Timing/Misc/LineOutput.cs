@@ -77,6 +77,7 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>Adds a whole line.</summary>
         public void Append_Line(string format, params object[] args) { WriteFormat(format, args); }
         public void AppendLine(string line) { WriteFormat(line); }
+        public void AddLine(string format, params object[] args) { WriteFormat(format, args); }
         public void AppendLine() { WriteFormat(""); }
 
         /// <summary>Adds text to the line being built; AppendLine ends it.</summary>
