@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Reflection;
 using System.Text;
 using A;
 
@@ -24,6 +26,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
         public static bool Is_Running_From_Repo { get { return GeneralUtils.Is_Running_From_Repo; } }
         public static string Repo_Top_Dir { get { return GeneralUtils.Repo_Top_Dir; } }
+
+        /// <summary>The file embedded in assembly at path ("Baselines/X.xml", named with dots in the assembly); throws when there is none.</summary>
+        public static Stream Assembly_Stream(Assembly assembly, string path) { return GeneralUtils.GetResourceStream(assembly, path.Replace('/', '.').Replace('\\', '.')); }
     }
 
     /// <summary>The top folder of the source tree the program runs from (GeneralUtils.Repo_Top_Dir).</summary>
