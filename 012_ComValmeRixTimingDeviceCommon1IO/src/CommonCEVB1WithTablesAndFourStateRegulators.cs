@@ -121,7 +121,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                     Set_Voltage_Regulator_Enable(regulator_id, true, false);
 
                 if (pause_for_settle_time == true)
-                    Pause(this.Regulator_Settle_Time());
+                    Pause(this.Regulator_Settle_Time(true));
             });
         }
 

@@ -477,4 +477,25 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         #endregion
 
     }
+
+    public static class GPOModeExtensions
+    {
+        /// <summary>
+        /// The MCU pin mode that drives a DUT output the given way: the F32x MCU has only open-drain
+        /// and push-pull pins, so the open-drain kinds (pull-low, quasi-bidirectional) take the
+        /// first and the driven kinds (CMOS, totem pole) the second.
+        /// </summary>
+        public static F32xGPIOMode To_F32xGPIOMode(this GPOMode mode)
+        {
+            switch (mode)
+            {
+                case GPOMode.OpenDrain:
+                case GPOMode.Open_Drain_Pull_Low:
+                case GPOMode.QuasiBidirectional:
+                    return F32xGPIOMode.InputOrOpenDrainOutput;
+                default:
+                    return F32xGPIOMode.PushPullOutput;
+            }
+        }
+    }
 }

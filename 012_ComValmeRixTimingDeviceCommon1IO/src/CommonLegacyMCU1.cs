@@ -10,7 +10,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
     /// <summary>
     /// Utilities for communicating with the common MCU
     /// </summary>
-    public class CommonLegacyMCU1 : CommonMCU1
+    public partial class CommonLegacyMCU1 : CommonMCU1
     {
         /// <summary>
         /// Holds the last slave address handed to this object; nothing shown here writes it, so it
@@ -262,7 +262,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         /// <param name="command">Command to be sent to communicate with hardware layer</param>
         /// <param name="data">Data to be sent to communicate with hardware layer</param>
         /// <param name="timeout_ms">Time in ms to wait for other side to initiate transaction</param>
-        public byte[] Communicate_With_DUT(byte command, byte data, int timeout_ms)
+        public byte[] Communicate_With_DUT(byte command, byte data, int timeout_ms = -1)
         {
             // Passing null sends only the 4-byte header, with no extra payload.
             return Communicate_With_DUT(command, data, null, timeout_ms);

@@ -1,5 +1,7 @@
 using System;
 using System.Threading.Tasks;
+using StringHelpers = Com.ValmeRix.Timing.StringHelper;
+using TaskHelpers = A.TaskHelper;
 
 namespace Com.ValmeRix.Timing.Device.Common1.IO
 {

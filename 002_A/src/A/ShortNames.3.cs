@@ -78,6 +78,7 @@ namespace A
 		public static ulong JZ(params byte[] bytes) { return BasicTypeEx.ToUInt64(bytes); }
 		public static string KZ(params byte[] bytes) { return BasicTypeEx.ToHexString(bytes); }
 		public static string KZ(HexFormat format, params byte[] bytes) { return BasicTypeEx.ToHexString(format, bytes); }
+		public static string KZ(IList<byte> bytes) { return KZ(bytes.ToArray()); }
 		public static byte[] XZ(int length, ulong value) { return BasicTypeEx.ToSizedBytes(length, value); }
 		public static byte[] AA(ulong value) { return BasicTypeEx.UInt64ToBytes(value); }
 		public static bool WZ(object value, object bits) { return BasicTypeEx.HasBits(value, bits); }
@@ -168,6 +169,9 @@ namespace A
 		}
 
 		public static IEnumerable<T> QZ<T, TKey>(IEnumerable<T> items, Func<T, TKey> key) { return items.OrderBy(key); }
+
+		/// <summary>The count items from start on, as a new array.</summary>
+		public static T[] KZ<T>(T[] items, int start, int count) { return items.SubArray(start, count); }
 
 		/// <summary>The number of leading items that match (the index of the first that does not).</summary>
 		public static int WZ<T>(IEnumerable<T> items, Func<T, bool> predicate) { return items.TakeWhile(predicate).Count(); }
@@ -269,6 +273,9 @@ namespace A
 		{
 			return items.Where(x => !EqualityComparer<T>.Default.Equals(x, value));
 		}
+
+		/// <summary>The count items from start on, as a new array.</summary>
+		public static T[] RZ<T>(T[] items, int start, int count) { return items.SubArray(start, count); }
 	}
 
 	/// <summary>A dictionary's value for a key, or the default given (SX, SZ).</summary>

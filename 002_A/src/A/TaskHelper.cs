@@ -23,6 +23,14 @@ namespace A
             return Task.Factory.StartNew(function);
         }
 
+        /// <summary>
+        /// Runs synchronous work on a pool thread, so it can be awaited (the name the burners call Run by).
+        /// </summary>
+        public static Task Task_Factory__Start_New__For_Synchronous_Execution(Action action)
+        {
+            return Run(action);
+        }
+
         public static Task RunEmpty()
         {
             return Task.Run(delegate { });

@@ -555,16 +555,17 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum F32xGPIOMode {
       InputOrOpenDrainOutput,
       PushPullOutput,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      DigitalInput,
-      GPIOInput,
-      HighImpedance,
-      Input,
-      OpenDrain,
-      OpenDrainOutput,
-      PushPull,
-      PushPullDigital,
-      Push_Pull
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs:
+      // CommonMCU1.Configure_GPIO sends every mode but the first as push-pull).
+      DigitalInput = InputOrOpenDrainOutput,
+      GPIOInput = InputOrOpenDrainOutput,
+      HighImpedance = InputOrOpenDrainOutput,
+      Input = InputOrOpenDrainOutput,
+      OpenDrain = InputOrOpenDrainOutput,
+      OpenDrainOutput = InputOrOpenDrainOutput,
+      PushPull = PushPullOutput,
+      PushPullDigital = PushPullOutput,
+      Push_Pull = PushPullOutput
 
    }
 
