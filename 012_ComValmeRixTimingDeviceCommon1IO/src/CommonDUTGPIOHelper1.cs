@@ -374,7 +374,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             /// A null Logic_Mode shows as "(-)", just like Negative; If_Any_Then decides what an
             /// empty label yields.
             /// </summary>
-            public string Report_Label { get { return GUI_Label.If_Any_Then(T => T + (Logic_Mode == LogicMode.Positive ? @" (+)" : @" (-)")); } }
+            public string Report_Label { get { return GUI_Label.If_Any_Then(T => T + (Logic_Mode == LogicMode.Active_High ? @" (+)" : @" (-)")); } }
             public LogicMode? Logic_Mode { get { return _logic_mode; } set { _logic_mode = value; } }
             public MCUPortPin MCU_Input { get { return _mcu_input; } internal set { _mcu_input = value; } }
             public MCUPortPin MCU_Output { get { return _mcu_output; } internal set { _mcu_output = value; } }
@@ -476,26 +476,5 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         #endregion
 
-    }
-
-    public static class GPOModeExtensions
-    {
-        /// <summary>
-        /// The MCU pin mode that drives a DUT output the given way: the F32x MCU has only open-drain
-        /// and push-pull pins, so the open-drain kinds (pull-low, quasi-bidirectional) take the
-        /// first and the driven kinds (CMOS, totem pole) the second.
-        /// </summary>
-        public static F32xGPIOMode To_F32xGPIOMode(this GPOMode mode)
-        {
-            switch (mode)
-            {
-                case GPOMode.OpenDrain:
-                case GPOMode.Open_Drain_Pull_Low:
-                case GPOMode.QuasiBidirectional:
-                    return F32xGPIOMode.InputOrOpenDrainOutput;
-                default:
-                    return F32xGPIOMode.PushPullOutput;
-            }
-        }
     }
 }

@@ -72,7 +72,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 var r = GUI_Label;
                 // Inverted signals get a "Bar" suffix so active-low and active-high reports get
                 // distinct names.
-                if (Logic_Mode == LogicMode.Inverted) { r += "Bar"; }
+                if (Logic_Mode == LogicMode.Active_Low) { r += "Bar"; }
                 return r;
             }
         }

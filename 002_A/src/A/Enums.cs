@@ -159,9 +159,6 @@ namespace Com.ValmeRix.Timing.Misc
     {
     Active_High = 0,
     Active_Low = 1,
-    // The names the board signal tables (012) read the two modes by.
-    Positive = Active_High,
-    Inverted = Active_Low,
     }
 
   [Serializable]

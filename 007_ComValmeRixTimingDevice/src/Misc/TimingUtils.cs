@@ -1068,7 +1068,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 
     #region F32x Programmer Functions
 
-    public static Com.ValmeRix.Timing.Device.IO.F32xGPIOMode To_F32xGPIOMode(GPOMode gpo_mode) {
+    public static Com.ValmeRix.Timing.Device.IO.F32xGPIOMode To_F32xGPIOMode(this GPOMode gpo_mode) {
       switch (gpo_mode) {
       case GPOMode.OpenDrain:
         return F32xGPIOMode.InputOrOpenDrainOutput;
