@@ -466,7 +466,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
       var tag = (this.Fast_Mode > 0 ? "" : $"( {num_samples} )");
       return this.Run_And_Log_And_Return<double>(tag, () =>
       {
-        var config = this.Tables.MCU_Signals[MCUSignalID.ADC];
+        var config = this.Tables.MCU_Signals[MCUSignalID.ADC_IN];
         var sum_count = this.MCU.Read_ADC(config.Port, config.Pin, num_samples);
         // This returns the mean of the summed sample counts. A num_samples value of 0 would divide
         // by zero here.

@@ -632,7 +632,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			// take the existing value.
 			VDD_S           = VDD_SENSE,
 			RESISTORS       = 14,
-			ADC             = ADC_IN,
 		} // FieldProgrammer.MCUSignalID
 
 		public enum RegulatorControlMode {
