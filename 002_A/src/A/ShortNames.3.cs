@@ -50,6 +50,7 @@ namespace A
 		public static IEnumerable<MemberInfo> AZ(object instance, Type type) { return ReflectionHelper.DelegateMembers(instance, type); }
 		public static object IA(Delegate handler) { return ReflectionHelper.ClosureTarget(handler); }
 		public static bool MZ(Type type, Type attributeType) { return ReflectionHelper.HasAttribute(type, attributeType); }
+		public static bool CZ(Type type) { return ReflectionHelper.HasFlags(type); }
 		/// <summary>Where the caller of the caller stands (type, method).</summary>
 		public static string WZ() { return GeneralUtils.GetCallerLocation(); }
 	}

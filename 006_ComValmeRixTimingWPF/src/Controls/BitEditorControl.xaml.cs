@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Shapes;
 using Com.ValmeRix.Timing.WPF.Misc;
+using Tools = BSL.Tools;
 
 namespace Com.ValmeRix.Timing.WPF.Controls
   {

@@ -7,6 +7,8 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Free.Misc;
 using Free.WPF;
+using CategoryAttribute = System.ComponentModel.CategoryAttribute;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 namespace Com.ValmeRix.Timing.WPF.Controls
 {

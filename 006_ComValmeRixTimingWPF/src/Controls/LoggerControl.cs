@@ -32,6 +32,7 @@ using System.Windows.Controls.Primitives;
 using DevExpress.Mvvm;
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
+using AGL_Exception = A.AGL;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Controls.Internal;
 using Com.ValmeRix.Timing.Logging;

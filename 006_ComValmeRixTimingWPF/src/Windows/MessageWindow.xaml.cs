@@ -401,6 +401,12 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			Do_Show_Ex_Messages_Html_Dialog(Encode_Html(pre_text_msg), ex, Encode_Html(post_text_msg), header, title);
 		}
 
+		/// <summary>The error dialog has the OK button only, which is what callers ask for.</summary>
+		public static void Do_Show_Ex_Messages_Dialog(string pre_text_msg, Exception ex, string post_text_msg, MessageButtons buttons)
+		{
+			Do_Show_Ex_Messages_Dialog(pre_text_msg, ex, post_text_msg);
+		}
+
 		public static void Do_Show_Ex_Stack_Traces_Dialog(string pre_text_msg, Exception ex, string post_text_msg = "", string header = "", string title = "")
 		{
 			Do_Show_Ex_Stack_Traces_Html_Dialog(Encode_Html(pre_text_msg), ex, Encode_Html(post_text_msg), header, title);

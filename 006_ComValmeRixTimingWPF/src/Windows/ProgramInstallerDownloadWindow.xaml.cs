@@ -11,6 +11,8 @@ using Com.ValmeRix.Timing.Core;
 using System.IO;
 using Ookii.Dialogs.Wpf;
 using System.Net;
+using X = A.FileX;
+using MessageButtonConfiguration = Com.ValmeRix.Timing.WPF.Windows.MessageWindow.MessageButtons;
 
 namespace Com.ValmeRix.Timing.WPF.Windows {
 	public partial class ProgramInstallerDownloadWindow : Window {

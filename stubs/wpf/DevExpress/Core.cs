@@ -17,6 +17,12 @@ namespace DevExpress.Xpf.Core
 	{
 		public static string ApplicationThemeName { get; set; }
 	}
+
+	/// <summary>The members of an enum type as a combo box's items (the stand-in lists the values).</summary>
+	public static class EnumHelper
+	{
+		public static IEnumerable GetEnumSource(Type enumType) { return Enum.GetValues(enumType); }
+	}
 }
 
 namespace DevExpress.Xpf.Editors.Settings

@@ -1,0 +1,25 @@
+using System;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    public static class DoubleCompareExtensions
+    {
+        /// <summary>The value rounded to the given number of significant digits.</summary>
+        public static double KeepRounded(this double value, int significant_digits)
+        {
+            return MoreMath.Round_Significant(value, significant_digits);
+        }
+
+        /// <summary>Whether the two values are equal but for rounding noise.</summary>
+        public static bool Compare(this double value, double other)
+        {
+            return A.GeneralUtils.NearlyEqual(value, other);
+        }
+
+        /// <summary>The messages of the exception and its inner exceptions.</summary>
+        public static string Summarize(this Exception ex)
+        {
+            return ex.Full_Message();
+        }
+    }
+}
