@@ -57,5 +57,20 @@ namespace Tests
 			}
 			finally { Directory.Delete(dir, true); }
 		}
+
+		// The register editors' sync: a number and its bytes (little endian, as the register
+		// editor hands them over) follow each other, and a change is announced.
+		[Fact]
+		public void Hex_bin_dec_sync_keeps_number_and_bytes_alike()
+		{
+			var sync = new SyncHexBinDecEditors { Num_Bytes = 2 };
+			int updates = 0;
+			sync.ValueUpdated += (s, e) => updates++;
+			sync.Value_Double = 0x1234;
+			Assert.Equal(new byte[] { 0x34, 0x12 }, sync.Value_Bytes);
+			sync.Value_Bytes = new byte[] { 0xFF, 0x01 };
+			Assert.Equal(0x01FF, sync.Value_Double);
+			Assert.Equal(2, updates);
+		}
 	}
 }
