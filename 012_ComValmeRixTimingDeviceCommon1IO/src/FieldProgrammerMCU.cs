@@ -86,9 +86,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			this.Reset_USB_Communication();
 		}
 
-		byte[] IFieldProgrammerMCU.Do_Transaction(byte[] interface_command, int reply_data_length, string description, int retry, bool is_labtool)
+		byte[] IFieldProgrammerMCU.Do_Transaction(byte[] interface_command, int reply_data_length, string description, int retry, bool is_labtool, bool excluding_presence_timeout)
 		{
-			return this.Do_Transaction(interface_command, reply_data_length, description, retry, is_labtool);
+			return this.Do_Transaction(interface_command, reply_data_length, description, retry, is_labtool, excluding_presence_timeout);
 		}
 	}
 }

@@ -165,6 +165,8 @@ namespace A
 	/// <summary>SerializableDictionary under the short name its callers use.</summary>
 	public class ZGL<TKey, TValue> : SerializableDictionary<TKey, TValue>
 	{
+		/// <summary>The key's value, or the given default where the key is missing.</summary>
+		public TValue YZ(TKey key, TValue @default) { return GetValueOrDefault(key, @default); }
 	}
 
 	/// <summary>

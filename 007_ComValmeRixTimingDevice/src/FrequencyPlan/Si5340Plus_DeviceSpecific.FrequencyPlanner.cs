@@ -389,7 +389,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
                 if (dividers_grid[0].Where(x => dd_c.Any(c => x.Clocks.Contains(c))).Count() > 1)
                 {
                     divider_exceptions.Add(dd_c.Where(x => x.Include_In_Freq_Plan)
-                        .Select(x => x.Full_Name).CommaJoin(" and "));
+                        .Select(x => x.User_Name).CommaJoin(" and "));
                 }
             }
             if (divider_exceptions.Any())

@@ -24,6 +24,9 @@ namespace Com.ValmeRix.Timing.Device.IO
     [Serializable]
     public class DUTMultiPartBaselineArchive : ExportData<DUTMultiPartBaselineArchive>
     {
+        /// <summary>The archive's file name in the baseline source folder (the version files there are named "v&lt;n&gt;.*").</summary>
+        public const string SOURCE_FILE_NAME_DEFAULT = "DUTMultiPartBaselineArchive.xml";
+
         public DUTMultiPartBaselineArchive()
         {
         }
@@ -32,6 +35,13 @@ namespace Com.ValmeRix.Timing.Device.IO
         public class PartDictionary : ZGL<BaselineTarget, DUTSettingsDictionary>
         {
             public PartDictionary() : base() { }
+
+            /// <summary>The target's settings, or null where this version has none for it.</summary>
+            public DUTSettingsDictionary Get_From_Target(BaselineTarget target)
+            {
+                DUTSettingsDictionary settings;
+                return TryGetValue(target, out settings) ? settings : null;
+            }
         }
 
         [Serializable]
@@ -179,5 +189,15 @@ namespace Com.ValmeRix.Timing.Device.IO
        
     }
 
-   
+    public static class DUTBaselineArchiveExtensions
+    {
+        /// <summary>
+        /// Writes a baseline archive where DUTBaselineUtil puts it, as the plain (unencrypted) XML that the
+        /// designs' baseline readers (XmlFileSerializer) load.
+        /// </summary>
+        public static void XLS_Save<T>(this ExportData<T> archive, string file_path) where T : XmlSerializableClass
+        {
+            archive.Save(file_path, false);
+        }
+    }
 }

@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
 using Newtonsoft.Json;
+using GE = Com.ValmeRix.Timing.CommonExtensions;
 
 namespace Com.ValmeRix.Timing.Device.IO {
 	/// <summary>

@@ -204,6 +204,15 @@ namespace Com.ValmeRix.Timing.Device.Misc
             return Math.Abs(clock1.Index - clock2.Index);
         }
 
+        /// <summary>
+        /// The base library's HasSameElements under the name the design lists call: with in_same_order
+        /// false the items may come in any order.
+        /// </summary>
+        public static bool Has_Same_Items<T>(this IEnumerable<T> items, IEnumerable<T> other, bool in_same_order)
+        {
+            return ClassExtensions.HasSameElements(items, other, in_same_order);
+        }
+
 
 
         #endregion

@@ -6,6 +6,7 @@ using System.Linq;
 using Newtonsoft.Json;
 using Com.ValmeRix.Timing.Misc;
 using static System.FormattableString;
+using static Com.ValmeRix.Timing.InvariantText;
 
 namespace Com.ValmeRix.Timing.Device.PyDesign
 {

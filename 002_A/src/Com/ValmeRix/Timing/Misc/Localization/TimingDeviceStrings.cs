@@ -48,6 +48,7 @@ namespace Com.ValmeRix.Timing.Misc.Localization
         public static string Common_VDD => Get(nameof(Common_VDD));
         public static string Common_VDDA => Get(nameof(Common_VDDA));
         public static string Common_VDDO => Get(nameof(Common_VDDO));
-        public static string Log_Element_Key => Get(nameof(Log_Element_Key));
+        /// <summary>Logs one element's step: text is the localized line (a format), args fill it.</summary>
+        public static void Log_Element_Key(string text, params object[] args) { Log.Info(text, args); }
     }
 }
