@@ -631,6 +631,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			// Members the field programmer board names (added by the framework); spelling variants
 			// take the existing value.
 			VDD_S           = VDD_SENSE,
+			ADC             = ADC_IN,
 			RESISTORS       = 14,
 		} // FieldProgrammer.MCUSignalID
 

@@ -221,6 +221,23 @@ namespace Com.ValmeRix.Timing.Device.IO {
 
    }
 
+   public static class GPOModeExtensions {
+      /// <summary>
+      /// The MCU pin mode that drives an output of this kind: push-pull for the driven kinds,
+      /// open-drain (which also reads as an input) for the others.
+      /// </summary>
+      public static F32xGPIOMode To_F32xGPIOMode(this GPOMode mode) {
+         switch (mode) {
+            case GPOMode.PushPull:
+            case GPOMode.CMOS:
+            case GPOMode.Totem_Pole:
+               return F32xGPIOMode.PushPullOutput;
+            default:
+               return F32xGPIOMode.InputOrOpenDrainOutput;
+         }
+      }
+   }
+
    public enum I2CBus {
       Peripheral,
       DUT,
@@ -555,16 +572,17 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum F32xGPIOMode {
       InputOrOpenDrainOutput,
       PushPullOutput,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      DigitalInput,
-      GPIOInput,
-      HighImpedance,
-      Input,
-      OpenDrain,
-      OpenDrainOutput,
-      PushPull,
-      PushPullDigital,
-      Push_Pull
+      // Members the callers name that the first commit lacks (the same value where only the spelling differs:
+      // the MCU knows these two modes only, and sends any other value as push-pull).
+      DigitalInput = InputOrOpenDrainOutput,
+      GPIOInput = InputOrOpenDrainOutput,
+      HighImpedance = InputOrOpenDrainOutput,
+      Input = InputOrOpenDrainOutput,
+      OpenDrain = InputOrOpenDrainOutput,
+      OpenDrainOutput = InputOrOpenDrainOutput,
+      PushPull = PushPullOutput,
+      PushPullDigital = PushPullOutput,
+      Push_Pull = PushPullOutput
 
    }
 

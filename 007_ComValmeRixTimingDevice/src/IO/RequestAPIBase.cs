@@ -97,6 +97,11 @@ namespace Com.ValmeRix.Timing.Device.IO
             TimingUtils.Pause(Log_Source, USB, pause_msec, pause_reason, pause_reason_args);
         }
 
+        protected void Pause(int pause_msec)
+        {
+            TimingUtils.Pause(Log_Source, USB, pause_msec);
+        }
+
         /// <summary>
         /// write parametrized string to selected device log textbox
         /// </summary>

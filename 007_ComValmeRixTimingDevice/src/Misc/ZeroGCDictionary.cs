@@ -38,6 +38,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
     {
         public uint Address;
         public byte Value;
+        /// <summary>The NVM field number of a legacy store line, which is its address.</summary>
+        public uint Field { get { return Address; } }
 
         public static implicit operator WriteRegisterAddressAndValue(Com.ValmeRix.Timing.Device.IO.RegisterAddrValuePair register)
         {
