@@ -101,11 +101,6 @@ namespace Com.ValmeRix.Timing.Device.IO
             TimingUtils.Pause(Log_Source, USB, pause_msec);
         }
 
-        protected void Pause(int pause_msec)
-        {
-            TimingUtils.Pause(Log_Source, USB, pause_msec);
-        }
-
         /// <summary>
         /// write parametrized string to selected device log textbox
         /// </summary>
