@@ -14,6 +14,8 @@ namespace Com.ValmeRix.Timing.Device
 	/// </summary>
 	public class Clock
 	{
+		public static string Now_String() { return DateStamp.Now_String(); }
+
 		private string name;
 		private int index;
 		private bool excluded;

@@ -145,6 +145,154 @@ namespace Com.ValmeRix.Timing
 
         public static bool Is(this RationalFraction value, RationalFraction other) { return value == other; }
         public static bool IsNot(this RationalFraction value, RationalFraction other) { return value != other; }
+
+        // Text formatting under the other names the device parts call.
+        public static string Format(this string format, params object[] args) { return A.TextFunctions.Format(format, args); }
+        public static string AFormat(this string format, params object[] args) { return A.TextFunctions.Format(format, args); }
+        public static string FormatWith(this string format, params object[] args) { return A.TextFunctions.Format(format, args); }
+        public static string GZ(this string format, params object[] args) { return A.TextFunctions.Format(format, args); }
+        public static string S(this string format, params object[] args) { return A.TextFunctions.Format(format, args); }
+        public static string f(this string format, params object[] args) { return A.TextFunctions.Format(format, args); }
+        public static string _(this string format, params object[] args) { return A.TextFunctions.Format(format, args); }
+        /// <summary>Each item put into item_format as {0} (with arg as {1}), the results joined with separator.</summary>
+        public static string Fmt_Join<T>(this string item_format, object arg, string separator, IEnumerable<T> items)
+        {
+            return string.Join(separator, items.Select(item => string.Format(item_format, item, arg)));
+        }
+        /// <summary>The text repeated count times.</summary>
+        public static string Dup(this string text, int count) { return A.TextFunctions.Repeat(text, count); }
+        public static string Wordwrap(this string text, int width) { return StringUtils.Word_Wrap(text, width); }
+        /// <summary>The text with its line breaks replaced by spaces.</summary>
+        public static string RemoveNewlines(this string text) { return System.Text.RegularExpressions.Regex.Replace(text ?? "", "\r\n|\n|\r", " "); }
+        /// <summary>then(text) for a text with characters in it; an empty or null text stays empty.</summary>
+        public static string If_Any_Then(this string text, Func<string, string> then) { return string.IsNullOrEmpty(text) ? "" : then(text); }
+        /// <summary>Writes the formatted message to the log as an error.</summary>
+        public static void Log_Error(this string format, params object[] args) { Log.Error(format, args); }
+
+        // Enum texts.
+        public static T EK<T>(this string text, bool ignore_case = false) { return (T)Enum.Parse(typeof(T), text.Trim(), ignore_case); }
+        public static T To<T>(this string text) { return ToEnum<T>(text); }
+        public static T To_Enum<T>(this string text) { return ToEnum<T>(text); }
+        public static T Parse<T>(this string text) { return ToEnum<T>(text); }
+        public static T Parse_Value<T>(this string text) { return ToEnum<T>(text); }
+        /// <summary>The enum values of a separated list ("A,B"); a null or empty text gives none.</summary>
+        public static IEnumerable<T> SplitEnum<T>(this string text, char separator) where T : struct
+        {
+            return (text ?? "").Split(new[] { separator }, StringSplitOptions.RemoveEmptyEntries).Select(s => ToEnum<T>(s.Trim())).ToList();
+        }
+        /// <summary>A number as the register maps write it: 0x hex, 0b binary, hex when it holds A-F, else decimal.</summary>
+        public static ulong PARSE(this string text) { return NumberUtils.Parse_Number(text); }
+
+        // Lists of texts.
+        public static string Separated_List(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
+        public static string To_Comma_Delim_String(this IEnumerable<string> items) { return string.Join(", ", items); }
+        public static string ToStringForSettingFile(this IEnumerable<int> items) { return string.Join(", ", items); }
+        /// <summary>The items joined with separator (IEnumerable has no ToString taking a separator).</summary>
+        public static string ToString<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
+        /// <summary>Each item in double quotes, comma separated.</summary>
+        public static string QQuoted(this IEnumerable<string> items) { return string.Join(", ", items.Select(s => "\"" + s + "\"")); }
+        /// <summary>Each item in single quotes, comma separated.</summary>
+        public static string Qs(this IEnumerable<string> items) { return string.Join(", ", items.Select(s => "'" + s + "'")); }
+        public static IEnumerable<List<T>> Combinations_Of_N_Items<T>(this IEnumerable<T> items, int count) { return A.EnumerableExtension.Combinations(items, count); }
+        /// <summary>The position of the first item that matches, or -1.</summary>
+        public static int FindIndex<T>(this IEnumerable<T> items, Func<T, bool> match) { return items.IndexWhere(match); }
+        public static string ToMultiLineString(this MessageList messages) { return string.Join(Environment.NewLine, messages); }
+        /// <summary>A check-sum of the text (its UTF-8 bytes), in hex.</summary>
+        public static string Checksum(this System.Text.StringBuilder sb) { return A.GeneralUtils.ComputeChecksum(System.Text.Encoding.UTF8.GetBytes(sb.ToString())).ToString("X8"); }
+
+        // Numbers.
+        /// <summary>The value rounded to decimals places (the measured values' printed form).</summary>
+        public static double FormatLine(this double value, int decimals) { return Math.Round(value, decimals); }
+        public static double ToRounded(this double value, int decimals) { return Math.Round(value, decimals); }
+        public static double FL(this double value) { return Math.Floor(value); }
+        /// <summary>The value without trailing zeros in its decimals.</summary>
+        public static string ToStringTrimNull(this double value) { return value.ToString("0.##########", CultureInfo.InvariantCulture); }
+        public static string To_String(this double value) { return value.ToString(CultureInfo.InvariantCulture); }
+        /// <summary>The value with decimals places; null or NaN gives the empty text.</summary>
+        public static string Dbl_Str(this double? value, int decimals) { return HKL.GetntValue(value, decimals); }
+        /// <summary>The value in volts (or mV) with decimals places.</summary>
+        public static string Volt_Str(this double? value, int decimals) { return HKL.GetVolt(value, decimals); }
+        /// <summary>The value in amperes (or mA) with decimals places.</summary>
+        public static string Amp_Str(this double? value, int decimals) { return HKL.GetAmp(value, decimals); }
+        /// <summary>The remainder of value / modulus, from 0 to modulus - 1 also for a negative value.</summary>
+        public static uint Mod(this int value, int modulus) { return (uint)(((value % modulus) + modulus) % modulus); }
+        public static RationalFraction ToRationalFraction(this int value) { return new RationalFraction(value); }
+        public static byte To_Byte(this int value) { return Convert.ToByte(value); }
+        public static ulong Convert_To_UInt64(this object value) { return Convert.ToUInt64(value, CultureInfo.InvariantCulture); }
+        /// <summary>Whether bit index of value is set.</summary>
+        public static bool Get(this ulong value, int index) { return A.BasicTypeEx.IsBitSet(value, index); }
+        public static bool Get(this ulong value, ulong index) { return Get(value, (int)index); }
+        /// <summary>The per-unit value (f x 10^6) and its unit label.</summary>
+        public static Tuple<RationalFraction, string> ToPpmStringTuple(this RationalFraction value, int max_decimal_places) { return Tuple.Create(value * 1000000, "ppm"); }
+
+        // Bits of a byte (the port expanders' pins).
+        public static bool Test(this byte value, int index) { return A.BasicTypeEx.TestBit(value, index); }
+        public static bool TB(this byte value, int index) { return A.BasicTypeEx.TestBit(value, index); }
+        /// <summary>The value with bit index set or cleared.</summary>
+        public static byte SB(this byte value, int index, bool set) { Set_Bit(ref value, index, set); return value; }
+        public static byte Set_Bit(this byte value, int index) { return SB(value, index, true); }
+        public static byte Clear_Bit(this byte value, int index) { return SB(value, index, false); }
+
+        // Bytes as the MCU sends and takes them: the most significant byte first.
+        public static ulong ToUint64(this byte[] bytes) { ulong v = 0; foreach (byte b in bytes) v = (v << 8) | b; return v; }
+        public static uint ToUint(this byte[] bytes) { return (uint)ToUint64(bytes); }
+        public static uint ToUint32(this byte[] bytes) { return (uint)ToUint64(bytes); }
+        public static ushort ToUint16(this byte[] bytes) { return (ushort)ToUint64(bytes); }
+        public static byte[] ToBytes(this uint value) { return new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value }; }
+        public static string ToHex(this byte[] bytes, HexFormat format) { return A.BasicTypeEx.ToHexString(format, bytes); }
+        public static string To_String(this byte[] bytes) { return A.BasicTypeEx.ToHexString(bytes); }
+        public static string To_List_String(this byte[] bytes) { return A.BasicTypeEx.ToHexString(HexFormat.CoderCommaSeparatedList, bytes); }
+        public static byte[] Sub_Array(this byte[] bytes, int start, int count) { return bytes.SubArray(start, count); }
+        /// <summary>The bytes from first to last (both included).</summary>
+        public static IEnumerable<byte> Sub_Range(this byte[] bytes, int first, int last) { return bytes.Skip(first).Take(last - first + 1); }
+        public static ushort[] To_Ushort(this byte[] bytes) { return bytes.Select(b => (ushort)b).ToArray(); }
+        public static ulong Sum(this IEnumerable<ushort> values) { ulong sum = 0; foreach (ushort v in values) sum += v; return sum; }
+
+        // Other values as text.
+        public static string ToYN(this bool value) { return value ? "Y" : "N"; }
+        public static string To_C_sharp_Logical(this bool value) { return value ? "true" : "false"; }
+        public static SignalState ToSignalState(this bool value) { return value ? SignalState.High : SignalState.Low; }
+        public static SignalState ToSignalState(this bool? value) { return ToSignalState(value == true); }
+        public static string To_HMS_String(this DateTime time) { return time.ToString("HH:mm:ss", CultureInfo.InvariantCulture); }
+        public static string To_File_Extension(this LineOutputFormat format) { return LineOutput.File_Extension(format); }
+
+        // Exceptions.
+        public static string Describe(this Exception ex) { return ToStringWithType(ex); }
+        public static string XGetFullMessage(this Exception ex) { return Full_Message(ex); }
+        public static string To_String(this Exception ex) { return Full_Message(ex); }
+        /// <summary>The exception with its inner exceptions and stack traces.</summary>
+        public static string To_Full_String(this Exception ex) { return ex.ToString(); }
+        /// <summary>Writes the message and the exception to the log as a debug entry.</summary>
+        public static void DebugLog(this Exception ex, string message) { Log.Debug("{0}: {1}", message, ToStringWithType(ex)); }
+        /// <summary>Writes the message and the exception to the log as a warning.</summary>
+        public static void Warn(this Exception ex, string message) { Log.Warning("{0}: {1}", message, ToStringWithType(ex)); }
+
+        // Resources.
+        /// <summary>The manifest resource of that name; a missing one throws.</summary>
+        public static System.IO.Stream Open_Resource_Stream(this System.Reflection.Assembly assembly, string name)
+        {
+            var stream = assembly.GetManifestResourceStream(name);
+            if (stream == null)
+                throw new System.IO.FileNotFoundException("Resource not found in " + assembly.GetName().Name, name);
+            return stream;
+        }
+
+        /// <summary>The manifest resource at path ("/Resources/x.y" is the resource whose name ends in ".Resources.x.y").</summary>
+        public static System.IO.Stream Embedded_Resource_Stream(this System.Reflection.Assembly assembly, string path)
+        {
+            string suffix = path.Replace('/', '.').Replace('\\', '.');
+            if (!suffix.StartsWith(".")) suffix = "." + suffix;
+            string name = assembly.GetManifestResourceNames().FirstOrDefault(n => ("." + n).EndsWith(suffix, StringComparison.OrdinalIgnoreCase));
+            return Open_Resource_Stream(assembly, name ?? path);
+        }
+    }
+
+    /// <summary>Formatted lines added to a list of texts (kept apart: a member named A would hide namespace A).</summary>
+    public static class PelsaRelTextExtensions
+    {
+        /// <summary>Adds the formatted line (the CSV rows' cells).</summary>
+        public static void A(this PelsaRel<string> items, string format, params object[] args) { items.Add(global::A.TextFunctions.Format(format, args)); }
+        public static void Append(this PelsaRel<string> items, string format, params object[] args) { items.Add(global::A.TextFunctions.Format(format, args)); }
     }
 
     /// <summary>System.ApplicationException with the formatted message the parts pass it.</summary>

@@ -43,7 +43,7 @@ namespace Com.ValmeRix.Timing
         /// The text broken between words into lines of at most width characters (a longer word
         /// stands on a line of its own); every line after the first starts with indent.
         /// </summary>
-        public static string Word_Wrap(string text, string indent, int width)
+        public static string Word_Wrap(this string text, string indent, int width)
         {
             StringBuilder sb = new StringBuilder();
             StringBuilder line = new StringBuilder();

@@ -76,6 +76,8 @@ namespace Com.ValmeRix.Timing.Logging
     Off = 5,
     // A minimum display level that lets every entry through.
     Always = -1,
+    // Software-internal detail (firmware names in reports), below every other level.
+    Swinfo = -2,
     // The names the log window uses.
     INFO = Info,
     ERROR = Error,

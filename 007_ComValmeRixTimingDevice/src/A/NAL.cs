@@ -34,6 +34,8 @@ namespace A
 
 		public bool Is_In_Ranges(double value) { return Contains(value); }
 
+		public new NAL Merge_Overlapping() { return new NAL(base.Merge_Overlapping()); }
+
 		public double Min { get { return Lowest; } }
 		public double Max { get { return Highest; } }
 	}

@@ -4,6 +4,7 @@ using DUTRegisterScriptComponent = A.FFL;
 using DUTRegisterScriptRegister = A.WFL;
 using DUTRegisterScript = A.KFL;
 using MiniStringBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
+using LogLevel = Com.ValmeRix.Timing.Logging.LogLevel;
 #region Using directives
 
 using Com.ValmeRix.Timing.Device.API;

@@ -50,6 +50,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
 		public void Add(string format, params object[] args) { Append(format, args); }
 		public void Add() { sb.AppendLine(); }
+		public void Append() { sb.AppendLine(); }
 
 		public override string ToString() { return sb.ToString(); }
 	}

@@ -55,7 +55,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
       _ = Hapser.PartNumber.Instance;
     }
 
-    public static ISingleDeviceDesign? Restore_Design(string proj_file) {
+    public static ISingleDeviceDesign? Restore_Design(this string proj_file) {
       TimingProject proj = Com.ValmeRix.Timing.Misc.XmlSerializableClass<TimingProject>.Deserialize(proj_file);
       return (ISingleDeviceDesign)proj.Devices[0];
     }

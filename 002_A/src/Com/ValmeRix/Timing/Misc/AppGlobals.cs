@@ -7,6 +7,12 @@ namespace Com.ValmeRix.Timing.Misc
     /// <summary>The program's name and version as designs and reports record it ("Name v1.2.3").</summary>
     public static class AppGlobals
     {
+        /// <summary>The lowest level the program logs at; Swinfo shows the internal (firmware) names.</summary>
+        public static Com.ValmeRix.Timing.Logging.LogLevel Log_Level = Com.ValmeRix.Timing.Logging.LogLevel.Info;
+
+        /// <summary>Whether entries of level are logged.</summary>
+        public static bool Is_Log_Level(Com.ValmeRix.Timing.Logging.LogLevel level) { return Log_Level <= level; }
+
         public static string Version_String
         {
             get

@@ -40,5 +40,7 @@ namespace Com.ValmeRix.Timing.Misc
         {
             System.Diagnostics.Trace.WriteLine(args == null || args.Length == 0 ? format : string.Format(format, args));
         }
+
+        public static void WriteLine(string format, params object[] args) { Log(format, args); }
     }
 }

@@ -161,6 +161,12 @@ namespace Com.ValmeRix.Timing.Misc
 			return ranges.MergeRanges((T min, T max) => new Range<T>(min, max));
 		}
 
+		/// <summary>The items without item (Enumerable.Except for a single item).</summary>
+		public static IEnumerable<T> Except<T>(this IEnumerable<T> source, T item)
+		{
+			return source.Where(x => !EqualityComparer<T>.Default.Equals(x, item));
+		}
+
 		public static IEnumerable<T> AppendItem<T>(this IEnumerable<T> source, T item)
 		{
 			if (source == null) {

@@ -6,6 +6,8 @@ namespace Com.ValmeRix.Timing.Misc
     public static class Format
     {
         public static string Invariant(string format, params object[] args) { return StringFormat.Invariant(format, args); }
+        public static string Word_Wrap(string text, int width) { return StringUtils.Word_Wrap(text, width); }
+        public static string Repeat(string text, int count) { return StringUtils.Repeat(text, count); }
     }
 
     /// <summary>The string helpers under their short name.</summary>

@@ -11,6 +11,7 @@ namespace Com.ValmeRix.Timing.Misc
         public void Write_Header(IList items) { WriteHeader(items); }
         public void Write_Line(params object[] items) { WriteRow((IList)items); }
         public void Write_Line(IList items) { WriteRow(items); }
+        public void Write_Values(IList items) { WriteRow(items); }
     }
 
     /// <summary>

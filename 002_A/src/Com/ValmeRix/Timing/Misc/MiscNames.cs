@@ -133,6 +133,9 @@ namespace Com.ValmeRix.Timing.Misc
         public static T From_String(string Filename) { return Restore(Filename); }
         public static T From_String(System.IO.Stream Stream) { return Restore(Stream); }
         public static T Deserialize(string Filename) { return Restore(Filename); }
+        public static T ELZ(string Filename) { return Restore(Filename); }
+        /// <summary>The file's XML text.</summary>
+        public static string Convert_To_Raw_XML(string Filename) { return Restore_XML(Filename); }
     }
 
     public partial class RationalFraction

@@ -32,6 +32,15 @@ namespace Com.ValmeRix.Timing.Misc
 
     public static class ByteUtils
     {
+        /// <summary>The bytes in hex, one numbered line each.</summary>
+        public static string Hex_Dump(byte[] bytes) { return A.BasicTypeEx.ToHexString(HexFormat.MultiLine, bytes); }
+
+        /// <summary>The value of two bytes, the least significant first.</summary>
+        public static ushort To_UInt16(byte low, byte high) { return (ushort)(low | (high << 8)); }
+
+        /// <summary>The value of four bytes, the least significant first.</summary>
+        public static uint To_UInt32(byte[] bytes) { return BitConverter.ToUInt32(bytes, 0); }
+
         public static string ToHexString(byte[] bytes)
         {
             StringBuilder sb = new StringBuilder(bytes.Length * 2);

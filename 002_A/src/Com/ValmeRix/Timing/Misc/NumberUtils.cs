@@ -12,6 +12,19 @@ namespace Com.ValmeRix.Timing.Misc
     /// </summary>
     public static class NumberUtils
     {
+        /// <summary>A number as the register maps and baselines write it: 0x hex, 0b binary, hex when it holds A-F, else decimal.</summary>
+        public static ulong Parse_Number(string text)
+        {
+            text = text.Trim();
+            if (text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+                return Convert.ToUInt64(text.Substring(2), 16);
+            if (text.StartsWith("0b", StringComparison.OrdinalIgnoreCase))
+                return Convert.ToUInt64(text.Substring(2), 2);
+            if (text.IndexOfAny("ABCDEFabcdef".ToCharArray()) >= 0)
+                return Convert.ToUInt64(text, 16);
+            return ulong.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         /// <summary>Which end of a range of numbers a search prefers.</summary>
         public enum NumberFlavor
         {

@@ -91,6 +91,15 @@ namespace Com.ValmeRix.Timing.Misc
         public RationalFraction QZ() { return Floor(); }
         public RationalFraction W() { return Floor(); }
         public RationalFraction SX() { return Ceil(); }
+        public RationalFraction Ceiling() { return Ceil(); }
+        /// <summary>Whether the value is an integer ("iVal").</summary>
+        public bool Is_iVal() { return IsWholeNumber(); }
+        /// <summary>The integer part (toward zero).</summary>
+        public RationalFraction To_iVal() { return new RationalFraction(GetWholePart()); }
+        /// <summary>The value for output: a whole number as long, else a double.</summary>
+        public object Out { get { return IsWholeNumber() ? (object)(long)this : (double)this; } }
+        /// <summary>The same value as a plain fraction (a RationalFraction holds no expression to keep).</summary>
+        public RationalFraction Normal_Supplemented_With_Expression_Preserved() { return Clone(); }
         public bool F() { return IsWholeNumber(); }
         public bool Is_Whole() { return IsWholeNumber(); }
         public BigInteger Integer_Part() { return GetWholePart(); }

@@ -98,5 +98,8 @@ namespace Com.ValmeRix.Timing.Misc
         {
             return FromAssembly(Assembly.GetEntryAssembly());
         }
+
+        /// <summary>This program's tool version in its three-byte form.</summary>
+        public static byte[] Data { get { return GetThisAssemblysToolVersion().ToBytes(); } }
     }
 }
