@@ -186,6 +186,7 @@ namespace Com.ValmeRix.Timing
         // Lists of texts.
         public static string Separated_List(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
         public static string To_Comma_Delim_String(this IEnumerable<string> items) { return string.Join(", ", items); }
+        public static string ToSingleLineListString(this IEnumerable<string> items) { return string.Join(", ", items); }
         public static string ToStringForSettingFile(this IEnumerable<int> items) { return string.Join(", ", items); }
         /// <summary>The items joined with separator (IEnumerable has no ToString taking a separator).</summary>
         public static string ToString<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
