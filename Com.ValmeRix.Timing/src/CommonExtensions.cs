@@ -222,7 +222,6 @@ namespace Com.ValmeRix.Timing
         public static ulong Convert_To_UInt64(this object value) { return Convert.ToUInt64(value, CultureInfo.InvariantCulture); }
         /// <summary>Whether bit index of value is set.</summary>
         public static bool Get(this ulong value, int index) { return A.BasicTypeEx.IsBitSet(value, index); }
-        public static bool Get(this ulong value, ulong index) { return Get(value, (int)index); }
         /// <summary>The per-unit value (f x 10^6) and its unit label.</summary>
         public static Tuple<RationalFraction, string> ToPpmStringTuple(this RationalFraction value, int max_decimal_places) { return Tuple.Create(value * 1000000, "ppm"); }
 
