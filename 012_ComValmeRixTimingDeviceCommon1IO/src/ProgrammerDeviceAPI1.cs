@@ -5,6 +5,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Common1.API;
 using Com.ValmeRix.Timing.USBXp;
+using AnnotatedException = Com.ValmeRix.Timing.Misc.AnnotatedException;
 
 namespace Com.ValmeRix.Timing.Device.Common1.IO
 {

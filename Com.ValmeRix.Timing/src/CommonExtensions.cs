@@ -183,6 +183,9 @@ namespace Com.ValmeRix.Timing
         /// <summary>A number as the register maps write it: 0x hex, 0b binary, hex when it holds A-F, else decimal.</summary>
         public static ulong PARSE(this string text) { return NumberUtils.Parse_Number(text); }
 
+        /// <summary>The value under key, or the default value where the key has none.</summary>
+        public static TValue QZ<TKey, TValue>(this IDictionary<TKey, TValue> dict, TKey key) { return global::A.ClassExtensions.GetValueOrDefault(dict, key); }
+
         // Lists of texts.
         public static string Separated_List(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
         public static string To_Comma_Delim_String(this IEnumerable<string> items) { return string.Join(", ", items); }

@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 var pt = XmlSerializableClass<TimingProject>.ELZ(ff);
                 // Only the first device of each project is used; a project with no devices fails
                 // here.
-                var der = pt.Devices[0];
+                var der = (ISingleDeviceDesign)pt.Devices[0];
                 // Only outputs included in the frequency plan count. Equal frequencies appear
                 // once, in ascending order.
                 var esf = der.Config.Outputs.Where(uu => uu.Include_In_Freq_Plan).Select(uu => uu.Frequency).Distinct().OrderBy(uu => uu).Select(uu => uu.ToFreqString());

@@ -303,6 +303,14 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
             return dfl != null ? dfl.Text : file_type.ToString();
         }
 
+        /// <summary>
+        /// The file type's description: its IFL text.
+        /// </summary>
+        public static string Description(this PyRAMFileType file_type)
+        {
+            return A.ReflectionHelper.ValueLabel2(file_type);
+        }
+
         public static string To_Planner_Arg(this PyBank bank)
         {
             switch (bank)
