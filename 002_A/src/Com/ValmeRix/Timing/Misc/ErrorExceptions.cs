@@ -7,6 +7,7 @@ namespace Com.ValmeRix.Timing.Misc
     public class AnnotatedException : FormattedException
     {
         public AnnotatedException(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
+        public AnnotatedException(string format, params object[] args) : base(format, args) { }
     }
 
     /// <summary>A fault in the program itself (a case the code is missing), not in its input.</summary>
