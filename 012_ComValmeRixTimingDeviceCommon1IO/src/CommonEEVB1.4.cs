@@ -229,7 +229,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		{
 			return Run_And_Log_And_Return<TDUTBoardActualInfo>(
 				LS.T("Determine Type of Daughterboard Connected to EVB"),
-				() => { return Read_DUT_Board_Type__MethodBody(); });
+				() => { return Get_Designed_For_Board_Actual_Information(); });
 		}
 
 		/// <summary>
@@ -244,7 +244,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			}
 			catch (Exception ex)
 			{
-				ts.Log_Warning_Exception(ex, LS.T("Exception reading Daughterboard from Firmware"));
+				A.EPK.YZ(LS.T("Exception reading Daughterboard from Firmware") + ": {0}", A.IBL.XZ(ex));
 
 				// When detection fails, the session still gets a board object. Its null board info
 				// marks the configuration as unknown. The type of the second argument, double for
@@ -273,7 +273,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			const string LOG_MSG_CHARDACTER_SEP = LS.SP0;
 			// The separator is appended to the message before it is passed to the logging wrapper.
 			string log_msg = LS.T("Read Temperature") + LOG_MSG_CHARDACTER_SEP;
-			return this.Run_And_Log_And_Return(log_msg, () => Read_Temperature__PrivatePart());
+			return this.Run_And_Log_And_Return(log_msg, () => Read_Temperature_Sensor());
 		}//Read_Temperature
 
 		public void Write_Eeprom(UInt16 address, Byte[] data)
@@ -431,8 +431,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
 			// Both offsets are range-checked before the log message is built or anything is
 			// written. An out-of-range value therefore leaves the EEPROM untouched.
-			Check_Digipot_Offset_Range("r1_offset", vars.FZ);
-			Check_Digipot_Offset_Range("r2_offset", vars.KZ);
+			Assert_Si532x_Source_Single_Ended("r1_offset", vars.FZ);
+			Assert_Si532x_Source_Single_Ended("r2_offset", vars.KZ);
 
 			string log_msg = Fast_Mode > 0 ? LS.EmptyString : string.Format(
 				LS.T("Set {0} R1R2 Digipot offset for voltage {1} with R1 offset {2}, R2 offset {3}"),
@@ -503,7 +503,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		public void Write_Eeprom_ADC_Gain_Offset(
 					ADCGainOffsetEepromLoc loc, Int16GainOffsetCalibration cal)
 		{
-			Write_Eeprom_Gain_Offset((UInt16)loc, cal);
+			Write_Eeprom((UInt16)loc, cal);
 		}
 
 		/// <summary>
@@ -515,7 +515,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		public void Write_Eeprom_ADC_Gain_Offset(ADCGainOffsetEepromLoc loc,
 			short gain, short offset)
 		{
-			Write_Eeprom_Gain_Offset((UInt16)loc, gain, offset);
+			Write_Eeprom((UInt16)loc, gain, offset);
 		}
 
 		/// <summary>
@@ -637,7 +637,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
 			//Notice. This must not call LogWatch because it slows down the monitor code and causes it to miss
 			//short pulses.
-			if (Misc2.Get_Bit((uint)LatchedState(signal.Device, signal.Port), (int)signal.Pin))
+			if (Misc2.Get_Bit((uint)Expander_Pull_Bit_Changer_With_Rev3_Support(signal.Device, signal.Port), (int)signal.Pin))
 			{
 				return SignalState.HIGH;
 			}
@@ -806,7 +806,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			string log_msg = LS.T("Stored regulator levels and enables in non-volatile memory");
 			// The method body is handed to the logging wrapper, so one log entry covers the store
 			// for every regulator.
-			this.Run_And_Log_Void(log_msg, Store_Regulator_Levels_And_Enables__MethodBody);
+			this.Run_And_Log_Void(log_msg, Write_All_Regulator_Levels_To_Non_Volatile_Memory);
 		}
 
 		/// <summary>

@@ -86,7 +86,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             // When Fast_Mode is above zero, the log text is left empty so that no string is built
             // on the fast path. The same pattern is used throughout this class.
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString();
-            return Run_And_Log_And_Return<short>(info, () => Device.Talk(new CommonEEVB1.M_ADC_Read(channel)).ADC);
+            return Run_And_Log_And_Return<short>(info, () => unchecked((short)Raw_Read_ADC(channel)));
         }
         #endregion
 
@@ -115,13 +115,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             // A pin that appears in the DUT signal table must be read through its signal and not
             // by raw port and pin. Finding any mapping here is treated as a table conflict.
-            TDUTSignal signal_mapping = Tables.DUT_Signals.Values.FirstOrDefault(x => x.Port_Index == port_index && x.Pin_Index == pin_index);
+            TDUTSignal signal_mapping = Tables.DUT_Signals.Values.FirstOrDefault(x => x.MCU_Port_Index == port_index && x.MCU_Bit_Index == pin_index);
             if (signal_mapping != null)
-                throw new GL.GeneralException("port={0}, pin={1}, is declared to be {2}, so you cannot read it with this method. Table error. Conflict.", port_index, pin_index, signal_mapping.ID);
+                throw new A.GeneralException("port={0}, pin={1}, is declared to be {2}, so you cannot read it with this method. Table error. Conflict.", port_index, pin_index, signal_mapping.ID);
 
             return Run_And_Log_And_Return<uint>(info, () =>  
             {
-                     return Device.Talk(new CommonEEVB1.M_ADC_Read(port_index, pin_index, num_samples)).Sample;
+                     return MCU.Read_ADC(port_index, pin_index, num_samples);
             });
         }
 
@@ -145,14 +145,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString();
             return Run_And_Log_And_Return<double>(info, () =>
                 {
-                    // The mux must be switched before the ADC read. Otherwise the sample comes
-                    // from whichever channel was selected last.
-                    Set_Voltage_Mux(channel);
-                    // The ADC returns millivolts, so a reading of 1800 becomes 1.8 V.
-                    return Read_ADC(CommonEEVB1.ADC_Channel_Voltage) * 0.001;
+                    return Measure_Internal_Voltage_With_Mux(channel);
                 });
         }
 
+#if false // repeated: built from CommonEEVB1.8.cs (its sense channel; this one went round through Measure_Regulator_Voltage back to itself)
         /// <summary>
         /// Measures internal voltage of EVB
         /// </summary>
@@ -164,6 +161,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             // identically.
             return Measure_Regulator_Voltage(regulator_id);
         }
+#endif
 
         /// <summary>
         /// Measures voltage of specified regulator
@@ -193,10 +191,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         {
             return Run_And_Log_And_Return<double>("voltage_mux=External", () =>
             {
-                // The external mux channel is selected first so that the following read samples
-                // the external input.
-                Set_Voltage_Mux(CommonEEVB1.VoltageMuxChannel.MUX_CHAN_EXT);
-                return Read_ADC(CommonEEVB1.ADC_Channel_Voltage) * 0.001;
+                return Read_External_Voltage();
             });
         }
 
@@ -216,17 +211,16 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             return Run_And_Log_And_Return<double>(info, () =>
             {
-                // Selecting the current mux must come before the read on the current ADC channel.
-                Set_Current_Mux(channel);
-                // The current reading is scaled by 0.0001, so a raw value of 2500 becomes 0.25.
-                return Read_ADC(CommonEEVB1.ADC_Channel_Current) * 0.0001;
+                return Measure_Internal_Current_With_Mux(channel);
             });
         }
 
+#if false // repeated: built from CommonEEVB1.8.cs (its sense channel; this one went round through Measure_Regulator_Current back to itself)
         public double Measure_Internal_Current(CommonEEVB1.RegulatorID regulator_id)
         {
             return Measure_Regulator_Current(regulator_id);
         }
+#endif
 
         /// <summary>
         /// Measures current of specified regulator
@@ -259,10 +253,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             return Run_And_Log_And_Return<double>("voltage_mux=External", () =>
             {
-                // This uses the external current mux channel and the same 0.0001 scaling as the
-                // internal current reads.
-                Set_Current_Mux(CommonEEVB1.CurrentMuxChannel.MUX_CHAN_EXT);
-                return Read_ADC(CommonEEVB1.ADC_Channel_Current) * 0.0001;
+                // External current is read with the current mux left Off.
+                return Measure_With_Current_Mux(new CurrentMuxMeasurement { Channel = CommonEEVB1.CurrentMuxChannel.Off, ADC_Channel = CommonEEVB1.ADCChannel.ExternalCurrent, Gain_Offset_Loc = CommonEEVB1.ADCGainOffsetEepromLoc.ExternalCurrent });
             });
         }
 
@@ -270,22 +262,28 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         #region setup
 
+#if false // repeated: built from CommonEEVB1.8.cs (over the board's I2C muxes; the MCU command this one sends is not in the code)
         public void Set_Voltage_Mux(CommonEEVB1.VoltageMuxChannel channel)
         {
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString();
             Run_And_Log_Void(info, () => Device.Talk(new CommonEEVB1.M_Set_Voltage_Mux(channel)));
 
         }
+#endif
+#if false // repeated: built from CommonEEVB1.8.cs (over the board's I2C muxes; the MCU command this one sends is not in the code)
         public void Set_Current_Mux(CommonEEVB1.CurrentMuxChannel channel)
         {
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString();
             Run_And_Log_Void(info, () => Device.Talk(new CommonEEVB1.M_Set_Current_Mux(channel)));
         }
+#endif
+#if false // repeated: built from CommonEEVB1.8.cs (over the board's I2C muxes; the MCU command this one sends is not in the code)
         public void Set_Instrument_Amplifier_Mux(CommonEEVB1.InstrumentAmplifierMuxChannel channel)
         {
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString();
             Run_And_Log_Void(info, () => Device.Talk(new CommonEEVB1.M_Set_Instrument_Amplifier_Mux(channel)));
         }
+#endif
 
         public CommonEEVB1.RegulatorVoltageID? Read_Voltage_Level(CommonEEVB1.RegulatorID regulator_id)
         {
@@ -316,11 +314,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             string info = "";
             Run_And_Log_Void(info, () =>
             {
-                // Both muxes are set to fixed channels once, before the per-regulator loop. Each
-                // regulator is then calibrated with these selections in place.
-                Set_Voltage_Mux(CommonEEVB1.VoltageMuxChannel.MUX_CHAN_ADC4);
-                Set_Current_Mux(CommonEEVB1.CurrentMuxChannel.MUX_CHAN_IO_VIO);
-
                 // Every regulator listed in the table is calibrated, whether or not
                 // Map_Regulator_ID maps it.
                 foreach (CommonEEVB1.RegulatorID id in Tables.Regulators.Keys)
@@ -339,15 +332,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             string info = Fast_Mode > 0 ? "" : "regulator_id=" + regulator_id.ToString();
             Run_And_Log_Void(info, () =>
             {
-                CommonEEVB1.RegulatorInfo r = Tables.Regulators[regulator_id];
-                // The regulator's DefaultVoltage must be a key in Regulator_Voltages. If it is
-                // not, the dictionary indexer throws KeyNotFoundException.
-                CommonEEVB1.RegulatorVoltageInfo v = Tables.Regulator_Voltages[r.DefaultVoltage];
-                // Calibration here writes the EEPROM data for the default voltage only.
-                Write_Voltage_EEPROM_Data(regulator_id, v.ID);
+                // Each tabled level is calibrated and its digipot offsets written to the EEPROM.
+                Calibrate_Regulators(regulator_id);
             });
         }
 
+#if false // repeated: built from CommonEEVB1.8.cs (its body; this one is empty)
         public void Calibrate_Regulator(CommonEEVB1.RegulatorID regulator_id, CommonEEVB1.RegulatorVoltageID voltage_id)
         {
             CommonEEVB1.RegulatorInfo r = Tables.Regulators[regulator_id];
@@ -357,6 +347,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             {
             });
         }
+#endif
 
         #endregion
 
@@ -400,7 +391,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         {
             // Mapping works by enum name. A custom ID maps only if a RegulatorID member has the
             // same name; otherwise the result is null.
-            return GL.ParseOptional<CommonEEVB1.RegulatorID>(custom_id.ToString());
+            return A.GeneralUtils.TryParseEnum<CommonEEVB1.RegulatorID>(custom_id.ToString());
         }
 
 
@@ -409,7 +400,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             // This is the reverse name-based mapping. It returns null when the board enum has no
             // member named like the common ID.
-            return GL.ParseOptional<TRegulatorID>(common_id.ToString());
+            return A.GeneralUtils.TryParseEnum<TRegulatorID>(common_id.ToString());
         }
 
         /// <summary>
@@ -649,8 +640,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             return Run_And_Log_And_Return<double>(info, () =>
             {
-                // The result is converted from averaged millivolts to volts, so 3300 becomes 3.3.
-                return Device.Talk(new CommonEEVB1.ADCReadDCTestbus()).AvgMilliVolts / 1000.0;
+                // The VI select line picks voltage or current on the DC bus sense channel.
+                return Set_Measure_Mode(mode);
             });
         }
 
@@ -673,8 +664,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 throw new ArgumentOutOfRangeException("channel must range 1, 8");
 
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString() + " state=" + state.ToString(); ;
-            // The state enum is sent as its byte value.
-            Run_And_Log_Void(info, () => Device.Talk(new CommonEEVB1.SetSpareGPIO(channel, (byte)state)));
+            // Spare channels 1 to 8 are the expander's SPARE_IO_0 to SPARE_IO_7.
+            Run_And_Log_Void(info, () => Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.SPARE_IO_0 + (channel - 1), state));
         }
 
         public void Configure_Spare_GPIO(int channel, SignalDirection direction)
@@ -685,9 +676,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 throw new ArgumentOutOfRangeException("channel must range 1, 8");
 
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString() + " state=" + direction.ToString(); ;
-            // The direction enum is sent as its byte value, with the same 1 to 8 channel range as
-            // the setter.
-            Run_And_Log_Void(info, () => Device.Talk(new CommonEEVB1.ConfigSpareGPIO(channel, (byte)direction)));
+            Run_And_Log_Void(info, () => Configure_Expander_Signal(CommonEEVB1.ExpanderSignalID.SPARE_IO_0 + (channel - 1), direction));
         }
 
         public SignalState Read_Spare_GPIO(int channel)
@@ -698,7 +687,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 throw new ArgumentOutOfRangeException("channel must range 1, 8");
 
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString(); ;
-            return Run_And_Log_And_Return<SignalState>(info, () => Device.Talk(new CommonEEVB1.GetSpareGPIO(channel)).State);
+            return Run_And_Log_And_Return<SignalState>(info, () => Read_Expander_Input(CommonEEVB1.ExpanderSignalID.SPARE_IO_0 + (channel - 1)));
         }
 
         #endregion
@@ -721,9 +710,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 throw new ArgumentOutOfRangeException("channel must range 1, 16");
 
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString() + " resistor=" + sense_resistor + " voltage=" + pulldown_voltage;
-            // The voltage is sent as whole millivolts, so 1.2 V becomes 1200, and the reply in
-            // millivolts is converted back to volts. The sense resistor is sent as its byte value.
-            return Run_And_Log_And_Return<double>(info, () => Device.Talk(new CommonEEVB1.MeasurePullDownInternal(channel, (ushort)(pulldown_voltage * 1000), (byte)sense_resistor)).VoltageUint / 1000.0);
+            // The MCU command this measurement was sent as is not in the code, and the board's own
+            // I2C path for it (pull-down/up and sense path selection) is not stated.
+            return Run_And_Log_And_Return<double>(info, () => { throw new NotSupportedException("Measure_PullDown_Internal"); });
         }
 
         /// <summary>
@@ -737,7 +726,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 throw new ArgumentOutOfRangeException("channel must range 1, 16");
 
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString() + " resistor=" + sense_resistor + " voltage=" + pulldown_voltage;
-            return Run_And_Log_And_Return<double>(info, () => Device.Talk(new CommonEEVB1.MeasurePullUpInternal(channel, (ushort)(pulldown_voltage * 1000), (byte)sense_resistor)).VoltageUint / 1000.0);
+            return Run_And_Log_And_Return<double>(info, () => { throw new NotSupportedException("Measure_PullUp_Internal"); }); // as Measure_PullDown_Internal
         }
 
         /// <summary>
@@ -751,7 +740,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 throw new ArgumentOutOfRangeException("channel must range 1, 16");
 
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString() + " voltage=" + pulldown_voltage;
-            return Run_And_Log_And_Return<double>(info, () => Device.Talk(new CommonEEVB1.MeasurePullUpExternal(channel, (ushort)(pulldown_voltage * 1000))).VoltageUint / 1000.0);
+            return Run_And_Log_And_Return<double>(info, () => { throw new NotSupportedException("Measure_PullUp_External"); }); // as Measure_PullDown_Internal
         }
 
         /// <summary>
@@ -765,7 +754,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 throw new ArgumentOutOfRangeException("channel must range 1, 16");
 
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString() + " voltage=" + pulldown_voltage;
-            return Run_And_Log_And_Return<double>(info, () => Device.Talk(new CommonEEVB1.MeasurePullDownExternal(channel, (ushort)(pulldown_voltage * 1000))).VoltageUint / 1000.0);
+            return Run_And_Log_And_Return<double>(info, () => { throw new NotSupportedException("Measure_PullDown_External"); }); // as Measure_PullDown_Internal
         }
 
         #endregion
@@ -777,6 +766,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             string info = Fast_Mode > 0 ? "" : "nvmfile=" + nvmfile_path;
             Run_And_Log_Void(info, () =>
              {
+                 Load_From_Store_String(nvmfile_path);
              });
         }
 
@@ -787,10 +777,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             string info = Fast_Mode > 0 ? "" : "project=" + project_path;
             Run_And_Log_Void(info, () =>
             {
-                // The project is first converted into an NVM file, and that file is then
-                // programmed through the path-based overload.
-                string tempNVM_file = Program_Ref_Clock_5338_Project__Create_NVM_File(project_path);
-                Program_Ref_Clock_5338(tempNVM_file);
+                Write_Si5338_Project(project_path);
             });
         }
 
@@ -801,10 +788,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             string info = ""; 
             Run_And_Log_Void(info, () =>
             {
-                // The design is converted into an NVM file, and that file is then programmed
-                // through the path-based overload.
-                string tempNVM_file = Program_Ref_Clock_5338_Design__Create_NVM_File(design);
-                Program_Ref_Clock_5338(tempNVM_file);
+                Write_Si5338_Design(design);
             });
         }
 

@@ -36,8 +36,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			var temp__AEZ = Fast_Mode > 0 ? "" : A.HYL.GZ(A.GRZ.ZZ(60815), project_path);
 			Run_And_Log_Void(temp__AEZ, () => 
 				{
-					var design = new SingleDeviceDesign_Hex_OPN_Support(project_path);
-					DispatchPlacesController.EntryTransaction(new DispatchPalcesController.ProgramClockViaEZModeTransaction(this, design));
+					Embedded_DUT_Driver(CommonEEVB1.EmbeddedDUT.Si5346).Write_Project(project_path);
 				});
     		}
 		// -Program_Ref_Clock_5346
@@ -47,8 +46,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			var temp__AEZ = A.GRZ.ZZ(60898);
 			Run_And_Log_Void(temp__AEZ, () => 
 				{
-					var transaction = new DispatchPalcesController.ProgramClockViaEZModeTransaction(this, design);
-					DispatchPlacesController.EntryTransaction(transaction);
+					Embedded_DUT_Driver(CommonEEVB1.EmbeddedDUT.Si5346).Write_Design(design);
 				});
     		}
 
@@ -313,7 +311,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			}
 		}
 
-		protected virtual void  Construct2(double? dut_id_voltage)
+		protected virtual void  Construct2(double? dut_id_voltage = null)
 		{
                   Assert_Safe_For_Direct_Construction();
               
@@ -419,7 +417,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		protected TDUTBoardActualInfo Decode_DUT_Board_ID_Code( int board_id)
         	{
             	TDUTBoardInfo dut_board;
-            	dut_board = Enumerable.FirstOrDefault(Tables.DUT_Boards, board => board.ID_Code == board_id);
+            	dut_board = Enumerable.FirstOrDefault(Tables.DUT_Boards, board => board.ID == board_id);
             	if (dut_board != null)
             	{
                   	return Create_Actual_DUT_Board_Info(dut_board, board_id);
@@ -596,12 +594,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			var temp__AEZ = Fast_Mode > 0 ? "" : A.HYL.GZ(A.GRZ.ZZ(62615), EE_addr, gain, offset);
 			Run_And_Log_Void(temp__AEZ, () => 
 				{
-					Write_Eeprom(EE_addr, A.VXK.PZ(gain));
+					Write_Eeprom(EE_addr, A.VXK.PZ(offset));
 					// An EEPROM read after each two-byte write lets the write finish before the
-					// next address is written. Offset is stored 2 bytes after gain.
-					CommonEVB1WithTables<TDesign, InfoTables, CommonEEVB1.I2CDevice, CommonEEVB1.RegulatorID, CommonEEVB1.RegulatorVoltageID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary>.CommonEEVB1_Implicit_Blip_Eeprom_Read();
-					Write_Eeprom((ushort)(EE_addr + 2), A.VXK.PZ(offset));
-					CommonEVB1WithTables<TDesign, InfoTables, CommonEEVB1.I2CDevice, CommonEEVB1.RegulatorID, CommonEEVB1.RegulatorVoltageID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary>.CommonEEVB1_Implicit_Blip_Eeprom_Read();
+					// next address is written. Gain is stored 2 bytes after offset (the EEPROM map).
+					Read_Eeprom_Raw(EE_addr, 2);
+					Write_Eeprom((ushort)(EE_addr + 2), A.VXK.PZ(gain));
+					Read_Eeprom_Raw((ushort)(EE_addr + 2), 2);
 				});
 		}
 		private short Read_Eeprom_Short(CommonEEVB1.EepromLoc location)

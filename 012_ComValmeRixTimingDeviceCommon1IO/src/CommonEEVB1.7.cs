@@ -68,7 +68,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 				case CommonEEVBBoardIdentificationType.Voltage:
 					{
 						var val = Measure_Internal_Voltage(CommonEEVB1.VoltageMuxChannel.DUT_ID_SENSE);
-						return Decode_DUT_Board_ID_Code(val);
+						return Decode_DUT_Board_ID_Value(val);
 					}
 				case CommonEEVBBoardIdentificationType.EEPROM:
 					{
@@ -132,7 +132,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		{
 			// The voltage mux is set to Off because the external voltage has its own ADC channel;
 			// the reading uses the external gain/offset entry and the divide-by-five ratio.
-			return Measure_Voltage(CommonEEVB1.VoltageMuxChannel.Off, CommonEEVB1.ADCChannel.ExternalVoltage, CommonEEVB1.ADCGainOffsetEepromLoc.ExternalVoltage, CommonEEVB1.ADCVoltageDividerEepromLoc.ExternalVoltageDivideByFive);
+			return Read_Internal_Voltage(CommonEEVB1.VoltageMuxChannel.Off, CommonEEVB1.ADCChannel.ExternalVoltage, CommonEEVB1.ADCGainOffsetEepromLoc.ExternalVoltage, CommonEEVB1.ADCVoltageDividerEepromLoc.ExternalVoltageDivideByFive);
 		}
 
 		private void Calibrate_All_Regulators()

@@ -180,7 +180,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             if (InternalMuxChannel == CommonEEVB1.VoltageMuxChannel.Off)
                 throw new ArgumentException("");
 
-            return Measure_Int_With_Mux
+            return Read_Internal_Voltage
             (
                 InternalMuxChannel,
                 CommonEEVB1.ADCChannel.InternalVoltage,
@@ -189,17 +189,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             );
         }
 
-#if false // repeated: built from CommonEEVB1.5.cs
         public double Measure_Internal_Voltage(CommonEEVB1.RegulatorID Regulator_ID)
         {
             var vdChannel = Tables.Regulators[Regulator_ID].Voltage_Sense_Channel_ID;
 
             return Measure_Internal_Voltage(vdChannel);
         }
-#endif
 
-#if false // repeated: built from CommonEEVB1.5.cs
-        void Set_Voltage_Mux(CommonEEVB1.VoltageMuxChannel Channel)
+        public void Set_Voltage_Mux(CommonEEVB1.VoltageMuxChannel Channel)
         {
             // All three 8-to-1 muxes are cleared first, so two sense channels are never connected
             // to the ADC at the same time. Off leaves all three open.
@@ -221,7 +218,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 I2C_Write(info.Device, channelNumber);
             }
         }
-#endif
 
         #endregion
 
@@ -241,7 +237,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             return Measure_With_Current_Mux(parameters);
         }
 
-#if false // repeated: built from CommonEEVB1.5.cs
         public double Measure_Internal_Current(CommonEEVB1.RegulatorID Regulator_ID)
         {
             CommonEEVB1.CurrentMuxChannel? currentChannel = Tables.Regulators[Regulator_ID].Current_Sense_Channel_ID;
@@ -253,7 +248,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             return Measure_Internal_Current(currentChannel.Value);
         }
-#endif
 
 #if false // repeated: built from CommonEEVB1.5.cs (the families' interfaces name its default argument)
         public double Measure_External_Current(bool High_Gain)
@@ -272,8 +266,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         }
 #endif
 
-#if false // repeated: built from CommonEEVB1.5.cs
-        void Set_Current_Mux(CommonEEVB1.CurrentMuxChannel Channel)
+        public void Set_Current_Mux(CommonEEVB1.CurrentMuxChannel Channel)
         {
             Reset_Current_Mux();
 
@@ -282,14 +275,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             Select_Current_Mux_Channel(Channel);
         }
-#endif
 
-#if false // repeated: built from CommonEEVB1.5.cs
-        void Set_Instrument_Amplifier_Mux(CommonEEVB1.InstrumentAmplifierMuxChannel Channel)
+        public void Set_Instrument_Amplifier_Mux(CommonEEVB1.InstrumentAmplifierMuxChannel Channel)
         {
             I2C_Write(CommonEEVB1.I2CDevice.AnalogMux2x4To1_4, (byte)Channel);
         }
-#endif
 
         #endregion
 
@@ -307,8 +297,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             Set_Voltage_Regulator_Level(Regulator_ID, CommonEEVB1.RegulatorVoltageID.V3P30, true, false);
         }
 
-#if false // repeated: built from CommonEEVB1.5.cs
-        void Calibrate_Regulator(CommonEEVB1.RegulatorID regulatorID, CommonEEVB1.RegulatorVoltageID voltageLevel)
+        public void Calibrate_Regulator(CommonEEVB1.RegulatorID regulatorID, CommonEEVB1.RegulatorVoltageID voltageLevel)
         {
             var level = Tables.Regulator_Voltages[voltageLevel];
             var regulator = Tables.Regulators[regulatorID];
@@ -339,12 +328,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             // Every reference offset is paired with every sense offset. The search stops at the
             // first pair within the window and stores that pair as signed EEPROM offsets.
-            foreach (int refOffset in this.nDigipotPercentVariations)
+            foreach (int refOffset in this._LastEepromData)
             {
                 bool voltageBelowZero = false;
                 bool voltageAboveZero = false;
 
-                foreach (int senseOffset in this.nDigipotPercentVariations)
+                foreach (int senseOffset in this._LastEepromData)
                 {
                     // Once one reading has come out above the target, further negative sense
                     // offsets are skipped, and once one has come out below, further positive ones
@@ -372,7 +361,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                     int adcInt = Read_ADC(CommonEEVB1.ADCChannel.InternalVoltage);
 
                     double voltage =
-                        ADC_To_Voltage(adcInt, gainOffset.Offset, gainOffset.Gain, 1.0) *
+                        Adc_Convert(adcInt, gainOffset.Offset, gainOffset.Gain, 1.0) *
                         muxDivider;
 
                     double error = Math.Abs(voltage - level.Voltage);
@@ -425,7 +414,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             throw new ArgumentException("VReg did not match with 0.1V @ 0 offsets. Pin:{0}, Target: {1}, Minimum Allowable: {2}, Actual:{3}"._(
                 regulatorID, level.Voltage, bestMesurement, minError));
         }
-#endif
 
         /// <summary>
         /// sets the measurement mode
@@ -510,7 +498,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         #region Calibrate
         public double Calibrate_External_Current_Digipot(int Pin_Number, double Target_Voltage, SenseResistor Sense_Resistor)
         {
-            Connect_External_Current_Pin(Pin_Number, true);
+            Set_MAX14661_Channel(Pin_Number, true);
 
             bool enabled = Read_Voltage_Regulator_Enable(CommonEEVB1.RegulatorID.VDD_AUX);
 
@@ -562,11 +550,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         public void Load_From_Store_String(string Store_String)
         {
             foreach(var setting in TimingUtils.Parse_Legacy_NVM_File(Store_String))
-                Set_Device_NVM_Setting(setting.Field, setting.Value);
+                Si5338_Write_Register(setting.Address, setting.Value);
 
             // Field 246 is always set to 2 after the parsed settings, so it wins over any value
             // the store string gives for it.
-            Set_Device_NVM_Setting(246u, 2);
+            Si5338_Write_Register(246u, 2);
         }
 
 

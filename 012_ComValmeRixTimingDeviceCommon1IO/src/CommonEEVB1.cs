@@ -421,6 +421,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 // This is the spread between the two wiper codes, and it is always non-negative.
                 R_Offset = Math.Abs(R1 - R2);
             }
+
+            /// <summary>
+            /// The spread between the two wiper codes as a fraction of the code range.
+            /// </summary>
+            public double Normalized_Dif { get { return R_Offset / 255d; } }
         }
 
         #endregion

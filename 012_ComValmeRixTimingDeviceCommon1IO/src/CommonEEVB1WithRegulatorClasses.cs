@@ -279,7 +279,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         #endregion
 
         #region protected overrides
-        protected override void Construct2( double? dut_id_voltage )
+        protected override void Construct2( double? dut_id_voltage = null )
         {
 
             // The base must run first; Create_Regulators may rely on board state the base sets up.

@@ -178,6 +178,10 @@ namespace Com.ValmeRix.Timing.Misc
     /// </summary>
     Ohm_10k = 10000,
     Ohm_1 = 1,
+    // The EEVB's calibration names its two sense ranges so: ten ohms by its name; the 10 mA range
+    // is taken as the 1 ohm resistor, the board's only other low value (10 mA gives 10 mV).
+    TenOhm = 10,
+    TenMilliAmp = Ohm_1,
     }
 
   [Serializable]

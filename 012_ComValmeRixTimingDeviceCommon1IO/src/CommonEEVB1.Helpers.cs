@@ -1,0 +1,435 @@
+using System;
+using System.Collections.Generic;
+using Com.ValmeRix.Timing.Misc;
+using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.QA;
+
+namespace Com.ValmeRix.Timing.Device.Common1.IO
+{
+	/// <summary>
+	/// The EEVB's backing fields, the argument holders its logged calls run through (NZZ ... YAZ:
+	/// each copies the arguments and its method does the work over the board's own I2C devices),
+	/// and the short-named helpers the other pieces call.
+	/// Devices, from the I2C device table: the EEPROM is a 24LC128 (two address bytes, 64-byte
+	/// pages), the expanders TCA9539 (output latch at register 2 + port, configuration at 6 + port),
+	/// the ADC an ADS1015 and the temperature sensor a TMP102 (both send the high byte first).
+	/// </summary>
+	public abstract partial class CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo>
+	{
+		private int WF;
+		private TDUTBoardActualInfo ZF;
+		private FGTMController AF;
+		private MeasurementState KF = new MeasurementState();
+		private Misc2.EasyPrintLine LF;
+
+		/// <summary>
+		/// The measurement path's cache under its short names: WZ the voltage mux last closed, ZZ
+		/// the ADC channel last selected, AZ the EEPROM bytes read or written so far.
+		/// </summary>
+		private class MeasurementState : InternalVoltageMeasurementInfo
+		{
+			public CommonEEVB1.VoltageMuxChannel? WZ { get { return Mux_Channel; } set { Mux_Channel = value; } }
+			public CommonEEVB1.ADCChannel? ZZ { get { return ADC_Channel; } set { ADC_Channel = value; } }
+			public Dictionary<ushort, byte> AZ { get { return EEPROM_Lookup_List; } }
+		}
+
+		/// <summary>
+		/// The internal current measurement under the names the I2C pieces give it.
+		/// </summary>
+		private class CurrentMuxMeasurement : VZZ
+		{
+			public CommonEEVB1.CurrentMuxChannel Channel { get { return Mux_Channel; } set { Mux_Channel = value; } }
+			public CommonEEVB1.ADCGainOffsetEepromLoc Gain_Offset_Loc { get { return Gain_Offset_Eeprom_Location; } set { Gain_Offset_Eeprom_Location = value; } }
+		}
+
+		/// <summary>Write_Eeprom: WZ the address, ZZ the bytes, AZ the board.</summary>
+		private class NZZ
+		{
+			public ushort WZ;
+			public byte[] ZZ;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> AZ;
+
+			public void FZ()
+			{
+				// A write may not cross a 64-byte page of the 24LC128, nor exceed what one MCU
+				// I2C packet carries after the two address bytes.
+				int done = 0;
+				while (done < ZZ.Length)
+				{
+					ushort address = (ushort)(WZ + done);
+					int count = Math.Min(Math.Min(ZZ.Length - done, 64 - (address % 64)), AZ.MCU.Max_Num_Bytes_I2C_Write - 2);
+					byte[] packet = new byte[count + 2];
+					packet[0] = (byte)(address >> 8);
+					packet[1] = (byte)address;
+					Array.Copy(ZZ, done, packet, 2, count);
+					AZ.I2C_Write(CommonEEVB1.I2CDevice.MCUBoardEEPROM, packet);
+					AZ.Pause(EEPROM_WRITE_HOLD_TIME);
+					for (int i = 0; i < count; i++)
+					{
+						AZ.KF.AZ[(ushort)(address + i)] = ZZ[done + i];
+					}
+					done += count;
+				}
+			}
+		}
+
+		/// <summary>Read_Eeprom_Raw: WZ the address, ZZ the byte count, AZ the board.</summary>
+		private class WAZ
+		{
+			public ushort WZ;
+			public int ZZ;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> AZ;
+
+			public byte[] FZ()
+			{
+				byte[] result = new byte[ZZ];
+				int done = 0;
+				while (done < ZZ)
+				{
+					ushort address = (ushort)(WZ + done);
+					int count = Math.Min(Math.Min(ZZ - done, AZ.MCU.Max_Num_Bytes_I2C_Read), 255);
+					AZ.I2C_Write(CommonEEVB1.I2CDevice.MCUBoardEEPROM, (byte)(address >> 8), (byte)address);
+					byte[] bytes = AZ.I2C_Read(CommonEEVB1.I2CDevice.MCUBoardEEPROM, (byte)count);
+					for (int i = 0; i < count; i++)
+					{
+						result[done + i] = bytes[i];
+						AZ.KF.AZ[(ushort)(address + i)] = bytes[i];
+					}
+					done += count;
+				}
+				return result;
+			}
+		}
+
+		/// <summary>Read_Eeprom_Raw's cached answer: WZ the bytes.</summary>
+		private class ZAZ
+		{
+			public byte[] WZ;
+
+			public byte[] ZZ()
+			{
+				return WZ;
+			}
+		}
+
+		/// <summary>Read_Eeprom_Gain_Offset: WZ the board, ZZ the address.</summary>
+		private class AAZ
+		{
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
+			public ushort ZZ;
+
+			public Int16GainOffsetCalibration AZ()
+			{
+				// The EEPROM map's layout: the offset pair first, the gain pair 2 bytes on.
+				return new Int16GainOffsetCalibration { Offset = WZ.Read_Eeprom_Short(ZZ), Gain = WZ.Read_Eeprom_Short((ushort)(ZZ + 2)) };
+			}
+		}
+
+		/// <summary>Write_Eeprom_Digipot_Offsets: WZ the board, ZZ the regulator, AZ the voltage, FZ and KZ the R1 and R2 offsets.</summary>
+		private class FAZ
+		{
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
+			public CommonEEVB1.RegulatorID ZZ;
+			public CommonEEVB1.RegulatorVoltageID AZ;
+			public sbyte FZ;
+			public sbyte KZ;
+
+			public void LZ()
+			{
+				// One byte per regulator and voltage, R1 in bits 3..0 and R2 in bits 7..4, as
+				// Read_Eeprom_Digipot_Offset reads it.
+				ushort address = WZ.Tables.Regulators[ZZ].R1R2_Offset_Eeprom_Address(WZ, AZ);
+				WZ.Write_Eeprom(address, new byte[] { (byte)((FZ & 0x0F) | ((KZ & 0x0F) << 4)) });
+			}
+		}
+
+		/// <summary>Read_Eeprom_ADC_Divide: WZ the board, ZZ the location.</summary>
+		private class KAZ
+		{
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
+			public CommonEEVB1.ADCVoltageDividerEepromLoc ZZ;
+
+			public float AZ()
+			{
+				// A 4-byte entry, in the byte order the EEVB stores its other numbers.
+				return A.BasicTypeEx.ToSingle(WZ.Read_Eeprom_Raw((ushort)ZZ, 4));
+			}
+		}
+
+		/// <summary>Write_Eeprom_ADC_Divide: WZ the value, ZZ the board, AZ the location.</summary>
+		private class LAZ
+		{
+			public float WZ;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> ZZ;
+			public CommonEEVB1.ADCVoltageDividerEepromLoc AZ;
+
+			public void FZ()
+			{
+				ZZ.Write_Eeprom((ushort)AZ, A.BasicTypeEx.SingleToBytes(WZ));
+			}
+		}
+
+		/// <summary>Set_Expander_Signal: WZ the board, ZZ the signal, AZ the state.</summary>
+		private class OAZ
+		{
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
+			public CommonEEVB1.ExpanderSignalID ZZ;
+			public SignalState AZ;
+
+			public void FZ()
+			{
+				CommonEEVB1.ExpanderSignalConnection signal = WZ.Tables.Expanders[ZZ];
+				byte latch = WZ.Expander_Pull_Bit_Changer_With_Rev3_Support(signal.Device, signal.Port);
+				latch = AZ == SignalState.High ? (byte)(latch | signal.Mask) : (byte)(latch & ~signal.Mask);
+				WZ.I2C_Write(signal.Device, (byte)(signal.Port + 2), latch);
+			}
+		}
+
+		/// <summary>Set_Voltage_Regulator_Enable: WZ the board, ZZ the regulator, AZ enabled, FZ whether to wait.</summary>
+		private class GAZ
+		{
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
+			public CommonEEVB1.RegulatorID ZZ;
+			public bool AZ;
+			public bool FZ;
+
+			public void KZ()
+			{
+				// Each regulator's enable is its expander pin (VDD_x_EN), driven high to enable.
+				WZ.Set_Expander_Signal(WZ.Tables.Regulators[ZZ].Expander_ID, AZ ? SignalState.High : SignalState.Low);
+				WZ.OnRegulatorEnableChanged(new RegulatorEnableChangedEventArgs<CommonEEVB1.RegulatorID>() { Regulator_ID = ZZ, Is_Enabled = AZ });
+				if (FZ)
+				{
+					WZ.Pause(WZ.Regulator_Settle_Time(AZ));
+				}
+			}
+		}
+
+		/// <summary>Read_Voltage_Regulator_Enable: WZ the board, ZZ the regulator.</summary>
+		private class BAZ
+		{
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
+			public CommonEEVB1.RegulatorID ZZ;
+
+			public bool AZ()
+			{
+				return WZ.Read_Expander_Signal(WZ.Tables.Regulators[ZZ].Expander_ID) == SignalState.High;
+			}
+		}
+
+		/// <summary>Set_Voltage_Regulator_Digipot: WZ the board, ZZ the regulator, AZ and FZ the R1 and R2 codes.</summary>
+		private class YAZ
+		{
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
+			public CommonEEVB1.RegulatorID ZZ;
+			public byte AZ;
+			public byte FZ;
+
+			public void KZ()
+			{
+				WZ.Set_Voltage_Regulator_Digipot(ZZ, AZ, FZ, (byte)0);
+			}
+		}
+
+		/// <summary>Write_Regulator_Level_And_Enable_To_Non_Volatile_Memory: WZ the board, ZZ the regulator.</summary>
+		private class DAZ
+		{
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
+			public CommonEEVB1.RegulatorID ZZ;
+
+			public void AZ()
+			{
+				// The codes the digipot holds now are written again with its memory in
+				// non-volatile mode, then the digipot goes back to RAM mode (as Construct2 leaves it).
+				CommonEEVB1.RegulatorInfo regulator = WZ.Tables.Regulators[ZZ];
+				CommonEEVB1.DigipotResistors r = WZ.Read_Voltage_Regulator_Digipot(ZZ);
+				WZ.Set_Digipot_Memory_Mode(regulator.Digipot_Num, MemoryType.NonVolatile);
+				try
+				{
+					WZ.Set_Voltage_Regulator_Digipot(ZZ, r.R1, r.R2, (byte)0);
+				}
+				finally
+				{
+					WZ.Set_Digipot_Memory_Mode(regulator.Digipot_Num, MemoryType.RAM);
+				}
+			}
+		}
+
+		/// <summary>
+		/// Digipot numbers 1 to 7, as Digipot1 ... Digipot7 in the I2C device table.
+		/// </summary>
+		private static class Variables
+		{
+			public enum Digipot { Digipot1 = 1, Digipot2, Digipot3, Digipot4, Digipot5, Digipot6, Digipot7 }
+		}
+
+		/// <summary>
+		/// MCP4161/MCP4261 memory map (datasheet): the 4-bit address of each register.
+		/// </summary>
+		private enum MCP4161_Registers : byte
+		{
+			Volatile_Wiper_0 = 0x00,
+			Volatile_Wiper_1 = 0x01,
+			NV_Wiper_0 = 0x02,
+			NV_Wiper_1 = 0x03,
+			TCON = 0x04,
+			Status = 0x05
+		}
+
+		/// <summary>
+		/// MCP4161/MCP4261 command bits C1:C0 (datasheet).
+		/// </summary>
+		private enum MCP4261_4162_Read_Write : byte
+		{
+			Write = 0x00,
+			Increment = 0x01,
+			Decrement = 0x02,
+			Read = 0x03
+		}
+
+		/// <summary>
+		/// The non-volatile wiper 0 address (0x02) in the upper nibble of the command byte, where
+		/// the MCP4161 takes the register address.
+		/// </summary>
+		private enum MCP4161_Options : byte
+		{
+			Non_Volatile_W0_Address_MSB = (byte)MCP4161_Registers.NV_Wiper_0 << 4
+		}
+
+		/// <summary>
+		/// The hidden message table the EEVB names (blank placeholder).
+		/// </summary>
+		private static class Messages
+		{
+			public static readonly string _18f0e20bf20e4f4eb0353250400347e9 = string.Empty;
+		}
+
+		private static class Pointer
+		{
+			public static short To_Signed(ushort raw)
+			{
+				return unchecked((short)raw);
+			}
+		}
+
+		/// <summary>
+		/// Reads one register of an MCP4161 digipot: the command byte (address in bits 7..4, read
+		/// command in bits 3..2), then the two data bytes, of which the second holds D7..D0.
+		/// </summary>
+		private byte Digipot_Read_One_Register(Variables.Digipot digipot, MCP4161_Registers register)
+		{
+			var device = (CommonEEVB1.I2CDevice)((int)CommonEEVB1.I2CDevice.Digipot1 + (int)digipot - 1);
+			I2C_Write(device, (byte)(((int)register << 4) | ((int)MCP4261_4162_Read_Write.Read << 2)));
+			return I2C_Read(device, 2)[1];
+		}
+
+		private ushort Read_Temperature_Sensor_Raw()
+		{
+			byte[] raw = DUT_Board_Temperature_Sensor();
+			return (ushort)((raw[0] << 8) | raw[1]);
+		}
+
+		private uint Raw_Read_ADC(CommonEEVB1.ADCChannel channel)
+		{
+			byte[] raw = Read_ADC_Raw(channel);
+			return (uint)((raw[0] << 8) | raw[1]);
+		}
+
+		private byte BQ(int digipot_id)
+		{
+			return Si532x_Si522x_I2C_7bit_Addressing(digipot_id);
+		}
+
+		private void Digipot_Delay()
+		{
+			Pause(DIGIPOT_NVM_WRITE_HOLD_TIME);
+		}
+
+		private double Measure_With_Current_Mux(CurrentMuxMeasurement measurement)
+		{
+			return Read_ADC_Measurement(measurement);
+		}
+
+		private void Reset_Current_Mux()
+		{
+			Turn_All_Output_Muxes_Off();
+		}
+
+		private void Select_Current_Mux_Channel(CommonEEVB1.CurrentMuxChannel channel)
+		{
+			Set_Internal_Measurement_To_Switch_Mux(channel);
+		}
+
+		private void Trace_ADC_Gain_Offset(string log_name, CommonEEVB1.ADCGainOffsetEepromLoc location)
+		{
+			Write_Eeprom_Cal(log_name, location);
+		}
+
+		private void Trace_ADC_Divide(string log_name, CommonEEVB1.ADCVoltageDividerEepromLoc location)
+		{
+			Write_Eeprom_ADC_Divide(log_name, location);
+		}
+
+		/// <summary>
+		/// Sets one expander pin's direction in the TCA9539 configuration register (6 + port),
+		/// where a 0 bit drives the pin (Construct2 writes 0 to make every pin an output) and a 1
+		/// bit makes it an input.
+		/// </summary>
+		private void Configure_Expander_Signal(CommonEEVB1.ExpanderSignalID id, SignalDirection direction)
+		{
+			CommonEEVB1.ExpanderSignalConnection signal = Tables.Expanders[id];
+			byte config = I2C_Read_Register(signal.Device, (byte)(signal.Port + 6), 1)[0];
+			config = direction == SignalDirection.Input ? (byte)(config | signal.Mask) : (byte)(config & ~signal.Mask);
+			I2C_Write(signal.Device, (byte)(signal.Port + 6), config);
+		}
+
+		/// <summary>
+		/// The level at one expander pin, from the TCA9539 input port register (0 + port).
+		/// </summary>
+		private SignalState Read_Expander_Input(CommonEEVB1.ExpanderSignalID id)
+		{
+			CommonEEVB1.ExpanderSignalConnection signal = Tables.Expanders[id];
+			byte input = I2C_Read_Register(signal.Device, signal.Port, 1)[0];
+			return (input & signal.Mask) != 0 ? SignalState.High : SignalState.Low;
+		}
+
+		private void Init_objFGTM_Controller()
+		{
+			// The FGTM getter builds the controller right after this; nothing precedes it.
+		}
+
+		/// <summary>
+		/// Construct2 reads the board's EEPROM by location, so the EEPROM map must be in place:
+		/// it is filled by the My_Deposit_EEPROM_Default_Values of each class of the board, which
+		/// are called by reflection (base class first), as that method's comment says.
+		/// </summary>
+		private void Assert_Safe_For_Direct_Construction()
+		{
+			if (Tables.Eeprom.Blocks.Count > 0)
+				return;
+			var types = new List<Type>();
+			for (Type t = GetType(); t != null; t = t.BaseType)
+				types.Insert(0, t);
+			foreach (Type t in types)
+			{
+				var deposit = t.GetMethod("My_Deposit_EEPROM_Default_Values", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly);
+				if (deposit != null)
+					deposit.Invoke(this, null);
+			}
+		}
+
+		private void Write_Extended_Eeprom_Defaults_Supporting_MANY_DEFINITIONS()
+		{
+			// Which locations beyond Write_Eeprom_Defaults' get defaults, and their values, is
+			// not stated anywhere in the code.
+			throw new NotSupportedException("Write_Extended_Eeprom_Defaults_Supporting_MANY_DEFINITIONS");
+		}
+
+		private void Init_Device_And_Check_Build_And_Revision()
+		{
+			// The spare I/O, the DC test bus select and the pull-up/down gain lines sit on
+			// Expander2, which boards before revision 3 lack.
+			Assert_Rev3();
+		}
+	}
+}
