@@ -526,6 +526,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 						offset = 0;
 					}
 					I2C_Write(device, (byte)(((int)MCP4261_4162_Read_Write.Write << 4) | offset));
+					Digipot_Memory_Mode[digipot_num] = mode;
 					string commit_or_not = mode == MemoryType.NonVolatile ? A.GRZ.ZZ(61360) : A.GRZ.ZZ(19576);
 					TimingLogger.OnMiscMessage(USB, A.GRZ.ZZ(61368), digipot_num, commit_or_not);
 				});
