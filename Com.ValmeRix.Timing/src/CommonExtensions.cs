@@ -243,6 +243,7 @@ namespace Com.ValmeRix.Timing
         public static ushort ToUint16(this byte[] bytes) { return (ushort)ToUint64(bytes); }
         public static byte[] ToBytes(this uint value) { return new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value }; }
         public static string ToHex(this byte[] bytes, HexFormat format) { return A.BasicTypeEx.ToHexString(format, bytes); }
+        public static string ToHexString(this byte[] bytes) { return A.BasicTypeEx.ToHexString(bytes); }
         public static string To_String(this byte[] bytes) { return A.BasicTypeEx.ToHexString(bytes); }
         public static string To_List_String(this byte[] bytes) { return A.BasicTypeEx.ToHexString(HexFormat.CoderCommaSeparatedList, bytes); }
         public static byte[] Sub_Array(this byte[] bytes, int start, int count) { return bytes.SubArray(start, count); }
