@@ -50,14 +50,15 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
         }
 
         /// <summary>
-        /// Parses the arguments and runs the tool; a Die_Exception or any other error is printed
-        /// and gives a non-zero exit code.
+        /// Registers the part families, parses the arguments and runs the tool; a Die_Exception
+        /// or any other error is printed and gives a non-zero exit code.
         /// </summary>
         public static int Main<TProgram>(string[] args) where TProgram : CBProConsoleProgram<TOpt>, new()
         {
             TProgram program = new TProgram();
             try
             {
+                PartFamilies.Register_Part_Families();
                 program.Run(args);
             }
             catch (Exception xc)

@@ -58,14 +58,8 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools
             this.Add_Field_Programmer_Section(new Usage(this.Out));
         }
 
-        /// <summary>
-        /// With TIMING_SIMULATE_BOARDS=1 in the environment the tool finds the library's simulated
-        /// boards instead of USB ones.
-        /// </summary>
         public static int Main(string[] args)
         {
-            if (Environment.GetEnvironmentVariable("TIMING_SIMULATE_BOARDS") == "1")
-                MasterDeviceAPIFactory.Simulate = true;
             return Main<CBProDeviceWrite>(args);
         }
     }

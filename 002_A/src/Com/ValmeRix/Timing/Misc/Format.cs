@@ -8,6 +8,19 @@ namespace Com.ValmeRix.Timing.Misc
         public static string Invariant(string format, params object[] args) { return StringFormat.Invariant(format, args); }
         public static string Word_Wrap(string text, int width) { return StringUtils.Word_Wrap(text, width); }
         public static string Repeat(string text, int count) { return StringUtils.Repeat(text, count); }
+
+        /// <summary>A frequency in Hz, kHz, MHz or GHz, the largest unit that keeps it at 1 or more.</summary>
+        public static string Frequency(double hz)
+        {
+            string[] units = { "Hz", "kHz", "MHz", "GHz" };
+            int u = 0;
+            while (u < units.Length - 1 && System.Math.Abs(hz) >= 1000)
+            {
+                hz /= 1000;
+                u++;
+            }
+            return hz.ToString("0.######", CultureInfo.InvariantCulture) + " " + units[u];
+        }
     }
 
     /// <summary>The string helpers under their short name.</summary>

@@ -39,6 +39,7 @@ namespace Com.ValmeRix.Timing.Misc
         public static RationalFraction Of(RationalFraction value) { return value; }
         public static Converted GA(RationalFraction value) { return new Converted(value); }
         public static Converted ZX(RationalFraction value) { return new Converted(value); }
+        public static Converted To_Scalar(RationalFraction value) { return new Converted(value); }
 
         // Arithmetic
         public static RationalFraction UZ(RationalFraction a, RationalFraction b) { return a + b; }

@@ -111,4 +111,31 @@ namespace Com.ValmeRix.Timing.Misc
             value = pair.Value;
         }
     }
+
+    /// <summary>The text helpers that lay out the command-line tools' help.</summary>
+    public static partial class TextUtils
+    {
+        /// <summary>The text padded with spaces on the right to width characters.</summary>
+        public static string Pad(string text, int width) { return (text ?? "").PadRight(width); }
+
+        /// <summary>The text broken between words into lines of at most width characters.</summary>
+        public static string IndentPrefix(string text, int width) { return Com.ValmeRix.Timing.StringUtils.Word_Wrap(text, width); }
+
+        /// <summary>The lines of text, the first after prefix and each other one after as many spaces.</summary>
+        public static string Combine(string text, string prefix)
+        {
+            string[] lines = Com.ValmeRix.Timing.StringUtils.Split_Lines(text);
+            string indent = new string(' ', prefix.Length);
+            for (int i = 0; i < lines.Length; i++)
+                lines[i] = (i == 0 ? prefix : indent) + lines[i];
+            return string.Join(Environment.NewLine, lines);
+        }
+    }
+
+    /// <summary>A value given as text, read as a number.</summary>
+    public static class Value
+    {
+        /// <summary>Decimal, 0x hex or 0b binary (NumberUtils.Parse_Number).</summary>
+        public static ulong To_UInt64(string text) { return NumberUtils.Parse_Number(text); }
+    }
 }
