@@ -37,6 +37,9 @@ namespace A
 			Export(To_Binary_File_Format(format), filename);
 		}
 
+		/// <summary>DZ under the name the Si55xx firmware helper calls (as HexImage).</summary>
+		public void Save(Format format, string filename) { DZ(format, filename); }
+
 		internal static Binary_File.Format To_Binary_File_Format(Format format)
 		{
 			return format == Format.Nuvoton_Intel_HEX ? Binary_File.Format.IntelHex : (Binary_File.Format)format;

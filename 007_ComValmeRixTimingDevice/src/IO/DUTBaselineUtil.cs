@@ -30,7 +30,7 @@ namespace Com.ValmeRix.Timing.Device.IO
 
         private readonly PartFamilyService Dut;
 
-        public DUTBaselineUtil( PartFamilyID family_id, object regmap_version )
+        public DUTBaselineUtil( PartFamilyID family_id, object regmap_version = null )
         {
             Regmap_Version  = regmap_version;
             Dut             = PartFamilyServices.Service( family_id );

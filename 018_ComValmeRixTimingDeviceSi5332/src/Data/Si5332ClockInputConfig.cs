@@ -285,7 +285,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
             Load_Capacitance = input.Load_Capacitance;
         }
 
-        protected override void Post_Deserialize(Si5332Design design, int index)
+        protected internal override void Post_Deserialize(Si5332Design design, int index)
         {
             base.Post_Deserialize(design, index);
 

@@ -10,10 +10,11 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si5332.IO;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
-using Com.ValmeRix.Timing.Device.Data.Crosstalk;
+using static Com.ValmeRix.Timing.Device.Data.Crosstalk;
 using Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;
 using RangesDouble = A.NAL;
+using VTAttribute = global::A.VTAttribute;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.Data {
     [Serializable, VT]
@@ -330,7 +331,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data {
         } // Event Handler
 
         // This is called after the Design is set.
-        protected override void Post_Deserialize(Si5332Design design,int index) {
+        protected internal override void Post_Deserialize(Si5332Design design,int index) {
             base.Post_Deserialize(design,index);
             this.Post_Deserialize(design);
         }

@@ -1,10 +1,7 @@
 using System;
-using Com.ValmeRix.Timing.Device.Common1.Device;
-using Com.ValmeRix.Timing.Device.Common1.Device.Tools;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si5332.IO;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
-using Com.ValmeRix.Timing.USBXp.SiUSBXp;
 using System.Collections.Generic;
 using System.Linq;
 using Com.ValmeRix.Timing.Misc;

@@ -21,7 +21,8 @@ using Com.ValmeRix.Timing.Misc;
 using TextReportBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 
 
-using Si5332PartGrade = Com.ValmeRix.Timing.Device.IO.DeviceGradeLetter;
+using Si5332PartGrade = Com.ValmeRix.Timing.Device.Misc.DeviceGradeLetter;
+using RegisterScript = A.KFL;
 namespace Com.ValmeRix.Timing.Device.Si5332.Data
 {
 

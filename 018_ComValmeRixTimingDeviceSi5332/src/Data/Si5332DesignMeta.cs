@@ -1,6 +1,4 @@
-using Com.ValmeRix.Timing.Device.CBP;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.ValidationRules;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
@@ -9,10 +7,7 @@ using Com.ValmeRix.Timing.Device.Si5332.Data.Multiprofile;
 using Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum;
 using Com.ValmeRix.Timing.Device.Si5332.IO;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
-using Com.ValmeRix.Timing.Device.Strings;
-using Com.ValmeRix.Timing.Device.Validation;
 using Com.ValmeRix.Timing.Misc;
-using Com.ValmeRix.Timing.USBXp.Si5332;
 using System;
 using System.Collections.Generic;
 using System.Linq;

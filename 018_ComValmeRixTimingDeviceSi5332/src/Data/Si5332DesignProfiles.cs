@@ -1,6 +1,5 @@
 using A;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.Multiprofile;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si5332.Data.Multiprofile;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;

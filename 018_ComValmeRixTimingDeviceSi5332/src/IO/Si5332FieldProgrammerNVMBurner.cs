@@ -9,7 +9,7 @@ using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
+using static Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si5332.Data;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;

@@ -137,6 +137,12 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
         INPUT4 = 35,
         INPUT5 = 36,
         INPUT6 = 37,
-        INPUT7 = 38
+        INPUT7 = 38,
+
+        // Members the callers name that the first commit lacks (values of their own).
+        C0C1_IN_SEL = 39,
+        A2A3_IN_SEL = 40,
+        A4A5_IN_SEL = 41,
+        C4C5_IN_SEL = 42
     }
 }

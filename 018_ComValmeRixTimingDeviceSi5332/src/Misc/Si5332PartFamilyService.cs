@@ -5,7 +5,7 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Misc.EVBTesting;
-using Com.ValmeRix.Timing.Device.Misc.ValidateDesignAPI;
+using static Com.ValmeRix.Timing.Device.Misc.ValidateDesignAPI;
 using Com.ValmeRix.Timing.Device.Si5332.Data;
 using Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si5332.IO;

@@ -15,7 +15,7 @@ using Com.ValmeRix.Timing.Device.Si5332.IO;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
 using Free.Misc;
-using Com.ValmeRix.Timing.Misc.Extensions;
+using static Com.ValmeRix.Timing.Misc.Extensions;
 using RangeDoubleCollection = A.NAL;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.Misc

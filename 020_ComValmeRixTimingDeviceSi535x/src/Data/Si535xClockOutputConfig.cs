@@ -1,5 +1,5 @@
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.Crosstalk;
+using static Com.ValmeRix.Timing.Device.Data.Crosstalk;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si535x.IO;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
@@ -399,7 +399,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
             }
         }
 
-        protected override void Post_Deserialize(Si535xDesign design, int index)
+        protected internal override void Post_Deserialize(Si535xDesign design, int index)
         {
             base.Post_Deserialize(design, index);
             Clock_Config_FS.Post_Deserialize(this, design);

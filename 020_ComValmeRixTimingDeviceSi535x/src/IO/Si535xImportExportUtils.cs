@@ -12,7 +12,6 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Misc.IO;
 using NativeInterop;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.IO

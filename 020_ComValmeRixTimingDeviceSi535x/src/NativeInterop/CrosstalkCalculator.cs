@@ -1,6 +1,6 @@
 using System;
 using Com.ValmeRix.Timing.Device.Si535x.Data;
-using Com.ValmeRix.Timing.Device.Data.Crosstalk;
+using static Com.ValmeRix.Timing.Device.Data.Crosstalk;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si535x.IO;
 using Com.ValmeRix.Timing.Misc;

@@ -4,7 +4,6 @@ using System.Linq;
 
 using Com.ValmeRix.Timing.Device.Data;
 using static Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
-using Com.ValmeRix.Timing.Device.PyDesign.Solver;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Device.PyDesign;
 using Com.ValmeRix.Timing.Misc;

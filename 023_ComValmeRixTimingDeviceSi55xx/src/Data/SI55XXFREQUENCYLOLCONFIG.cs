@@ -1,6 +1,4 @@
-using Com.ValmeRix.Timing.Device.BinaryBProFile;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Features;
 using Com.ValmeRix.Timing.Device.Si55xx.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.Register;

@@ -8,7 +8,6 @@ using Com.ValmeRix.Timing.Device.PyDesign;
 using Com.ValmeRix.Timing.Device.Si55xx.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si55xx.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
-using Com.ValmeRix.Timing.Device.Optional;
 using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.Data {

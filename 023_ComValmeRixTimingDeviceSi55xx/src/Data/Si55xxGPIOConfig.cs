@@ -14,6 +14,7 @@ using Com.ValmeRix.Timing.Device.Si55xx.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 
 using SimpleStringBuilder = A.MGL;
+using A;
 namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 {
     /// <summary>

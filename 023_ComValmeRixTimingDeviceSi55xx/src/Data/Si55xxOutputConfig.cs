@@ -1,7 +1,7 @@
 using A;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.PyDesign;
-using Com.ValmeRix.Timing.Device.Data.Crosstalk;
+using static Com.ValmeRix.Timing.Device.Data.Crosstalk;
 using Com.ValmeRix.Timing.Device.Si55xx.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
@@ -590,7 +590,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 			return false;
 		}
 
-		protected override void Post_Deserialize(Si55xxDesign design, int index)
+		protected internal override void Post_Deserialize(Si55xxDesign design, int index)
 		{
 			// The supply group is assigned first because the base post-deserialize step may read
 			// Mode, which needs Supply_Group.

@@ -1,4 +1,5 @@
 using Com.ValmeRix.Timing.Misc;
+using A;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 {

@@ -2,8 +2,6 @@ using System;
 
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device;
-using Com.ValmeRix.Timing.Device.CxTalk;
-using Com.ValmeRix.Timing.Device.ClockConfigParsing;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 

@@ -9,7 +9,6 @@ using Com.ValmeRix.Timing.Core.Application;
 using Com.ValmeRix.Timing.Core.Data;
 using Com.ValmeRix.Timing.Core.IO;
 using Com.ValmeRix.Timing.Core.IO.RF;
-using Com.ValmeRix.Timing.Core.IO.RF.Si5518;
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.Data;

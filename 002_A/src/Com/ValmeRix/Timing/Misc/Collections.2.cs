@@ -7,6 +7,10 @@ namespace Com.ValmeRix.Timing.Misc
     {
         public ObservableItemList() { }
         public ObservableItemList(int count) : base(count) { }
+
+        /// <summary>JV.H (an item's property changed) under the name the device lists override.</summary>
+        protected override void H(object item, string propertyName) { OnItemPropertyChanged(item, propertyName); }
+        protected virtual void OnItemPropertyChanged(object item, string property_name) { base.H(item, property_name); }
     }
 
     /// <summary>A table of values looked up by key.</summary>

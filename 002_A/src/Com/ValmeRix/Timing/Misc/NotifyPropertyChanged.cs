@@ -31,6 +31,10 @@ namespace Com.ValmeRix.Timing.Misc
         [NonSerialized]
         private Dictionary<string, Delegate> child_handlers;
 
+        /// <summary>Marks a property that holds a result set from outside (an actual value), not an input; nothing reads it.</summary>
+        [AttributeUsage(AttributeTargets.Property)]
+        public class QBLAttribute : Attribute { }
+
         [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 

@@ -42,6 +42,8 @@ namespace Com.ValmeRix.Timing.Misc
             /// <summary>The exact fraction "n / d" for a value that is not whole.</summary>
             Fractional,
             Auto = Verbose,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            Automatic = Auto,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -55,6 +57,10 @@ namespace Com.ValmeRix.Timing.Misc
             /// <summary>A repeating cycle found within the places is written in parentheses: 0.1(6).</summary>
             RepeatingDecimals,
             UKNAH,
+            // Members the callers name that the first commit lacks (values of their own; written as Limit_To_Max_Decimal_Places).
+            High,
+            PAF,
+            ImproperUnlessInteger,
             Auto = Limit_To_Max_Decimal_Places,
         }
 
