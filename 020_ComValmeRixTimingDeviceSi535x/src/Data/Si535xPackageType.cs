@@ -10,6 +10,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 	{
 		QFN_20,
 		QFN_16,
-		MSOP_10
+		MSOP_10,
+		// Members the callers name that the first commit lacks (values of their own).
+		QFN_24,
+		DNE
 	}
 }

@@ -29,6 +29,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 		[Description("LOL")]
 		LOL = 0x030000,
 		[Description("Power Down")]
-		PDN = 0x020000
+		PDN = 0x020000,
+		// Members the callers name that the first commit lacks (values of their own).
+		PIN_CONTROL_0 = 0x040000,
+		PIN_CONTROL_1 = 0x080000
 	}
 }

@@ -10,11 +10,12 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
    {
       #region Construction
 
-      internal Si535xPinRegisterMapItem(int pin_label_index, int pin_index, int register_index)
+      // Callers name the label index iindex, the pin index input_bit and the mux register index output_bit.
+      internal Si535xPinRegisterMapItem(int iindex, int input_bit, int output_bit)
       {
-         Pin_Index          = pin_index;
-         Pin_Label_Index    = pin_label_index;
-         Register_Index     = register_index;
+         Pin_Index          = input_bit;
+         Pin_Label_Index    = iindex;
+         Register_Index     = output_bit;
       }
       #endregion
 

@@ -28,6 +28,13 @@ namespace NativeInterop
          return (T)Enum.ToObject(typeof(T), value);
       }
 
+      // The flag tests and edits above under the names the Si535x design code calls them by.
+      internal static bool Has<T>(this T flags, T flag) where T : struct, Enum { return HasFlag(flags, flag); }
+      internal static bool Contains<T>(this T flags, T flag) where T : struct, Enum { return HasFlag(flags, flag); }
+      internal static T UNSET<T>(this T flags, T flag) where T : struct, Enum { return FZ(flags, flag); }
+      internal static T SET<T>(this T flags, T flag) where T : struct, Enum { return (T)Enum.ToObject(typeof(T), Convert.ToInt64(flags) | Convert.ToInt64(flag)); }
+      internal static T Turn<T>(this T flags, T flag, bool on) where T : struct, Enum { return on ? SET(flags, flag) : UNSET(flags, flag); }
+
       /// <summary>
       /// The byte written in hexadecimal (with or without a leading 0x).
       /// </summary>
