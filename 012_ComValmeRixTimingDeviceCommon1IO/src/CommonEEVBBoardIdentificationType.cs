@@ -10,6 +10,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		Voltage,
 		MCUSignal,
 		EEPROM,
+		// Members the callers name that the first commit lacks: the resistor-coded Board_ID signals, read as MCU signals.
+		Resistor = MCUSignal,
 	}
 	#endregion CommonEEVBBoardIdentificationType
 }

@@ -38,7 +38,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 	public enum EEPROMTarget
 	{
 		Motherboard,
-		Daughterboard
+		Daughterboard,
+		// Members the callers name that the first commit lacks (values of their own).
+		NonVolatile
 	}
 	#endregion EEPROMTarget
 }

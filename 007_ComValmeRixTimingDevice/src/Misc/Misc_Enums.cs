@@ -763,6 +763,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
         si535x_QFN_16_Prototyping_Special_Request,
         si535x_QFN_20_Prototyping,
         si535x_QFN_20_Prototyping_Special_Request,
+        // The Si5332 board table's parts (values of their own).
+        SI5331A,
+        SI5332B,
+        SI5332C,
         NONE = None,
         SI5335 = Si5335,
         SI5338 = Si5338,

@@ -894,6 +894,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         public enum InputClockState {
             Enabled = 0,
             Unused = 1,
+            // The names the input configuration writes them by.
+            CK_0C_XTAL_Crystal = Enabled,
+            CK_UNUSED_Disable = Unused,
         }
         
         [Serializable]

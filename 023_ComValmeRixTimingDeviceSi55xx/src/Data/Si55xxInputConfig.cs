@@ -806,7 +806,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         #endregion
         #region Events
 
-        protected override void Post_Deserialize(Si55xxDesign design, Int32 index)
+        protected internal override void Post_Deserialize(Si55xxDesign design, Int32 index)
         {
             this.Attach_To_Design(design, index);
         }

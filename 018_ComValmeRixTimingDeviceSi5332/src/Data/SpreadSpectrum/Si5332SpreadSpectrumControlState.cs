@@ -13,6 +13,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum
         Pin_Controlled,
         Reg_Controlled,
         // Older designs' state, read from their files and migrated to Reg_Controlled.
-        Native
+        Native,
+        // Members the callers name that the first commit lacks (values of their own).
+        Static
     }
 }
