@@ -5,6 +5,7 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si5332.Data;
 using Com.ValmeRix.Timing.Device.Si5332.Properties;
+using Resources = Com.ValmeRix.Timing.Device.Si5332.Properties.Resources;
 
 
 namespace Com.ValmeRix.Timing.Device.Si5332.IO {

@@ -14,6 +14,7 @@ using System.Numerics;
 using System.Runtime.CompilerServices;
 using System.Xml.Serialization;
 using A;
+using ArgumentException = System.ArgumentException;
 namespace Com.ValmeRix.Timing.Device.Si5332.Misc
 {
     /// <summary>

@@ -15,6 +15,7 @@ using Com.ValmeRix.Timing.Device.Si5332.IO;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.USBXp;
 using Free.Misc;
+using ArgumentException = System.ArgumentException;
 using static Com.ValmeRix.Timing.Misc.Extensions;
 using RangeDoubleCollection = A.NAL;
 

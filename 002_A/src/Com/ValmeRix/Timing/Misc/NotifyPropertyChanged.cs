@@ -259,10 +259,13 @@ namespace Com.ValmeRix.Timing.Misc
         public bool SetChildVal<T>(string key, T value) { return Set_Child(key, value); }
         public bool SetCollection<T>(string key, T value) { return Set_Child(key, value); }
         public bool OLZ<T>(string key, T value, bool relay_changes = true) { return Set_Child(key, value, relay_changes); }
-        // The Si535x design classes' names for the same store.
+        // The Si535x and Si5332 design classes' names for the same store.
         public T SGT<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool STT<T>(string key, T value) { return Set_Property(key, value); }
+        public T GetV<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
+        public bool SetV<T>(string key, T value) { return Set_Property(key, value); }
         public bool Set_Child_Prop<T>(string key, T value) { return Set_Child(key, value); }
         public bool SetChildPropertyValue<T>(string key, T value) { return Set_Child(key, value); }
+        public bool CheckClassProperty<T>(string key, T value) { return Set_Child(key, value); }
     }
 }
