@@ -40,3 +40,14 @@ namespace Com.ValmeRix.Timing.Misc
 		public static void Log_Debug(string format, params object[] args) { Misc.Log.Debug(format, args); }
 	}
 }
+
+namespace Com.ValmeRix.Timing.Misc
+{
+	/// <summary>An error the user can mend (a design or board setting that is not allowed), its message formatted from its arguments.</summary>
+	[Serializable]
+	public class UserException : FormattedException
+	{
+		public UserException(string message) : base(message) { }
+		public UserException(string format, params object[] args) : base(format, args) { }
+	}
+}
