@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Misc
 	}
 
 	/// <summary>Every line of the text set in by the indent.</summary>
-	public static class TextUtils
+	public static partial class TextUtils
 	{
 		public static string Wrap(string text, string indent)
 		{
@@ -38,16 +38,5 @@ namespace Com.ValmeRix.Timing.Misc
 	{
 		public static void Log(string format, params object[] args) { Misc.Log.Info(format, args); }
 		public static void Log_Debug(string format, params object[] args) { Misc.Log.Debug(format, args); }
-	}
-}
-
-namespace Com.ValmeRix.Timing.Misc
-{
-	/// <summary>An error the user can mend (a design or board setting that is not allowed), its message formatted from its arguments.</summary>
-	[Serializable]
-	public class UserException : FormattedException
-	{
-		public UserException(string message) : base(message) { }
-		public UserException(string format, params object[] args) : base(format, args) { }
 	}
 }
