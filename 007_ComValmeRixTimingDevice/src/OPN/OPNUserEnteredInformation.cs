@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
+using System.Reflection;
 using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.OPN
@@ -29,6 +30,28 @@ namespace Com.ValmeRix.Timing.Device.OPN
 
         /// <summary>Null when no ramp year was given, which differs from a year of zero.</summary>
         public int? Production_Ramp_Year { get { return Get<int?>(); } set { Set(nameof(Production_Ramp_Year), value); } }
+
+        /// <summary>The phase-noise forms' surname box: the customer name the request sends.</summary>
+        public string Customer_LastName { get { return Customer_Name; } set { Customer_Name = value; OnPropertyChanged(nameof(Customer_LastName)); } }
+
+        public string Customer_PhoneNo { get { return Get<string>(); } set { Set(nameof(Customer_PhoneNo), value); } }
+
+        public string Country_Code { get { return Get<string>(); } set { Set(nameof(Country_Code), value); } }
+
+        public string Likely_Marking { get { return Get<string>(); } set { Set(nameof(Likely_Marking), value); } }
+
+        public string PO_Number { get { return Get<string>(); } set { Set(nameof(PO_Number), value); } }
+
+        public string Required_Date { get { return Get<string>(); } set { Set(nameof(Required_Date), value); } }
+
+        // The sample-order forms bind their boxes by these properties' names.
+        public static readonly PropertyInfo Prop_Name = typeof(OPNUserEnteredInformation).GetProperty(nameof(Customer_Name));
+        public static readonly PropertyInfo Prop_Email = typeof(OPNUserEnteredInformation).GetProperty(nameof(Customer_Email));
+        public static readonly PropertyInfo Prop_Company_Name = typeof(OPNUserEnteredInformation).GetProperty(nameof(Customer_Company));
+        public static readonly PropertyInfo Prop_Quantity = typeof(OPNUserEnteredInformation).GetProperty(nameof(Estimated_Quantity));
+        public static readonly PropertyInfo Prop_Likely_Marking = typeof(OPNUserEnteredInformation).GetProperty(nameof(Likely_Marking));
+        public static readonly PropertyInfo Prop_PO_Number = typeof(OPNUserEnteredInformation).GetProperty(nameof(PO_Number));
+        public static readonly PropertyInfo Prop_Required_Date = typeof(OPNUserEnteredInformation).GetProperty(nameof(Required_Date));
 
         /// <summary>
         /// The messages of the property's data annotations that its value fails, joined; empty
