@@ -54,7 +54,12 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
         /// <summary>
         /// Some kind of error while checking for version
         /// </summary>
-        Error
+        Error,
+        // Members the Lab's update check names (the same value where only the spelling differs).
+        BadYaml,
+        UpdateNeeded = NewVersionAvailable,
+        NoUpdateNeeded = HaveLatest,
+        RemoteUpDownErr = HaveNewer
     }
 
     /// <summary>
@@ -65,6 +70,9 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
     {
         Production,
         Beta,
-        Alpha
+        Alpha,
+        // The Lab API's release kinds that its release notes name.
+        ManagedLibrary,
+        UnmanagedLibrary
     }
 }

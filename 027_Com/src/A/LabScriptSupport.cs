@@ -42,37 +42,37 @@ namespace A
 		[NCK]
 		public static void comment(string text)
 		{
-			Logger.Info((object)text);
+			Com.ValmeRix.Timing.Lab.Logger.Info((object)text);
 		}
 
 		public static void IZ(string text)
 		{
-			Logger.Info((object)text);
+			Com.ValmeRix.Timing.Lab.Logger.Info((object)text);
 		}
 
 		public static void DZ(string format, params object[] args)
 		{
-			Logger.Info(format, args);
+			Com.ValmeRix.Timing.Lab.Logger.Info(format, args);
 		}
 
 		public static void QZ(string text)
 		{
-			Logger.Warn((object)text);
+			Com.ValmeRix.Timing.Lab.Logger.Warn((object)text);
 		}
 
 		/// <summary>Logs a message of a severity; the log channel and a dialog both log it.</summary>
 		public static void SZ(MessageChannel channel, MessageSeverity severity, string format, params object[] args)
 		{
 			if (severity == MessageSeverity.Information)
-				Logger.Info(format, args);
+				Com.ValmeRix.Timing.Lab.Logger.Info(format, args);
 			else
-				Logger.Warn(format, args);
+				Com.ValmeRix.Timing.Lab.Logger.Warn(format, args);
 		}
 
 		/// <summary>Starts a log file that keeps the messages of the severity and above.</summary>
 		public static void RZ(string path, MessageSeverity severity)
 		{
-			Logger.StartDiskLogging(path, severity == MessageSeverity.Information ? LogLevel.Info : LogLevel.Warn);
+			Com.ValmeRix.Timing.Lab.Logger.StartDiskLogging(path, severity == MessageSeverity.Information ? Com.ValmeRix.Timing.Lab.LogLevel.Info : Com.ValmeRix.Timing.Lab.LogLevel.Warn);
 		}
 	}
 
