@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.OPN
@@ -32,7 +33,14 @@ namespace Com.ValmeRix.Timing.Device.OPN
         public int? Production_Ramp_Year { get { return Get<int?>(); } set { Set(nameof(Production_Ramp_Year), value); } }
 
         /// <summary>The phase-noise forms' surname box: the customer name the request sends.</summary>
-        public string Customer_LastName { get { return Customer_Name; } set { Customer_Name = value; OnPropertyChanged(nameof(Customer_LastName)); } }
+        public string Customer_LastName { get { return Customer_Name; } set { Customer_Name = value; } }
+
+        /// <summary>A change of the customer name is also one of the surname box's property.</summary>
+        public override void OnPropertyChanged([CallerMemberName] string property = null)
+        {
+            base.OnPropertyChanged(property);
+            if (property == nameof(Customer_Name)) { base.OnPropertyChanged(nameof(Customer_LastName)); }
+        }
 
         public string Customer_PhoneNo { get { return Get<string>(); } set { Set(nameof(Customer_PhoneNo), value); } }
 
