@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.OPN
@@ -29,6 +31,35 @@ namespace Com.ValmeRix.Timing.Device.OPN
 
         /// <summary>Null when no ramp year was given, which differs from a year of zero.</summary>
         public int? Production_Ramp_Year { get { return Get<int?>(); } set { Set(nameof(Production_Ramp_Year), value); } }
+
+        /// <summary>The phase-noise forms' surname box: the customer name the request sends.</summary>
+        public string Customer_LastName { get { return Customer_Name; } set { Customer_Name = value; } }
+
+        /// <summary>A change of the customer name is also one of the surname box's property.</summary>
+        public override void OnPropertyChanged([CallerMemberName] string property = null)
+        {
+            base.OnPropertyChanged(property);
+            if (property == nameof(Customer_Name)) { base.OnPropertyChanged(nameof(Customer_LastName)); }
+        }
+
+        public string Customer_PhoneNo { get { return Get<string>(); } set { Set(nameof(Customer_PhoneNo), value); } }
+
+        public string Country_Code { get { return Get<string>(); } set { Set(nameof(Country_Code), value); } }
+
+        public string Likely_Marking { get { return Get<string>(); } set { Set(nameof(Likely_Marking), value); } }
+
+        public string PO_Number { get { return Get<string>(); } set { Set(nameof(PO_Number), value); } }
+
+        public string Required_Date { get { return Get<string>(); } set { Set(nameof(Required_Date), value); } }
+
+        // The sample-order forms bind their boxes by these properties' names.
+        public static readonly PropertyInfo Prop_Name = typeof(OPNUserEnteredInformation).GetProperty(nameof(Customer_Name));
+        public static readonly PropertyInfo Prop_Email = typeof(OPNUserEnteredInformation).GetProperty(nameof(Customer_Email));
+        public static readonly PropertyInfo Prop_Company_Name = typeof(OPNUserEnteredInformation).GetProperty(nameof(Customer_Company));
+        public static readonly PropertyInfo Prop_Quantity = typeof(OPNUserEnteredInformation).GetProperty(nameof(Estimated_Quantity));
+        public static readonly PropertyInfo Prop_Likely_Marking = typeof(OPNUserEnteredInformation).GetProperty(nameof(Likely_Marking));
+        public static readonly PropertyInfo Prop_PO_Number = typeof(OPNUserEnteredInformation).GetProperty(nameof(PO_Number));
+        public static readonly PropertyInfo Prop_Required_Date = typeof(OPNUserEnteredInformation).GetProperty(nameof(Required_Date));
 
         /// <summary>
         /// The messages of the property's data annotations that its value fails, joined; empty
