@@ -22,7 +22,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy
 			}
 			public enum Si5335LoopBandwidthOption
 			{
-				Bw1M6, Bw475k
+				Bw1M6, Bw475k,
+				// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+				Bw65k, PllBypass
 			}
 
 			private FlexClk FC;
@@ -33,6 +35,10 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy
 			}
 
 			public static bool USE_SI5356A_NVM = false;
+
+			// The chip-type names (keys of the chip configuration) of the two FlexClock parts.
+			public static readonly string FLEXCLK_5335 = ChipTypeOption.Si5335.ToString();
+			public static readonly string FLEXCLK_5356 = ChipTypeOption.Si5356.ToString();
 
 			public void SetCustomerRegisters(ChipTypeOption chipType, RegisterMap newMap, bool setI2CAddr)
 			{

@@ -1234,7 +1234,21 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             VDDO10,
             VDD12,
             VDD1 = VDD_1,
-            VDD0 = VDD_0
+            VDD0 = VDD_0,
+            // The common regulators of the Si5302 board's regulator map.
+            VDD_DVDD = 36,
+            VDD_SVDD,
+            VDD_SVDD2,
+            VDD_SVDD3,
+            VDD_P3DVDD,
+            VDD_P3SVDD,
+            VDD_VCOPWR,
+            VDD_P3VCOPWR,
+            VDD_VCOPWR2,
+            NC,
+            VDD_P1V8,
+            VDD_AUX1,
+            VDD_AUX2
 
         }
 

@@ -159,6 +159,11 @@ namespace Com.ValmeRix.Timing.Misc
     {
     Active_High = 0,
     Active_Low = 1,
+    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+    PositiveLogic = Active_High,
+    positive = Active_High,
+    NegativeLogic = Active_Low,
+    negative = Active_Low,
     }
 
   [Serializable]

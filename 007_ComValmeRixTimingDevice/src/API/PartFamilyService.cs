@@ -45,6 +45,10 @@ namespace Com.ValmeRix.Timing.Device.API
         public virtual bool Has_Design                                  { get { return true; } }
         public virtual bool Has_API_Tests                               { get { return false; } }
         public virtual bool Has_CLI_Tests                               { get { return false; } }
+        /// <summary>Where the program's source tree lies (the families' register-map report folders are in it).</summary>
+        protected static string Repo_Top_Dir                           { get { return A.GeneralUtils.Repo_Top_Dir; } }
+        /// <summary>The parent of the families' API test data folders; the code does not state it, so the folders are taken as they are.</summary>
+        protected static string API_Test_Datafile_Top_Dir_Server        { get { return string.Empty; } }
         
         // field programmer:
         public virtual IDUT Create_Field_Programmer_DUT(IFieldProgrammerDeviceAPI api, ReadyForProgrammingScan scan)

@@ -158,7 +158,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 namespace Com.ValmeRix.Timing.Device.Misc
 {
     /// <summary>The frequency utilities' messages.</summary>
-    internal static class Strings
+    internal static partial class Strings
     {
         internal static class Exceptions
         {

@@ -2,7 +2,7 @@ using System;
 using Com.ValmeRix.Timing.Device.IO;
 
 
-namespace Com.ValmeRix.Timing.Device.QA
+namespace Com.ValmeRix.Timing.Device.IO
 {
   /// <summary>
   /// Base class for regulator events. It holds only the ID of the regulator the event is about.

@@ -346,6 +346,17 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
             WriteSetting(FCSettingName.GetSetting(setting), settingValue);
         }
 
+        // The callers' forms with unsigned values (setting overrides and plan components hold ulong).
+        public void WriteSetting(string settingName, ulong settingValue)
+        {
+            WriteSetting(settingName, (long)settingValue);
+        }
+
+        public void SetID(byte IDchannel, ulong whole, ulong numerator, ulong denominator)
+        {
+            SetID(IDchannel, (long)whole, (long)numerator, (long)denominator);
+        }
+
         public long ReadSetting(FCSettingType setting)
         {
             // Make reg setting and read

@@ -24,6 +24,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         /// <summary>
         /// None comes last, so adding a pin before it shifts its numeric value.
         /// </summary>
-        None
+        None,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Unknown
     }
 }

@@ -15,6 +15,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         Enable_AB,
         Enable_A,
         Enable_B,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Normal,
+        Dis_w_PDN_KPDN,
+        Dis_w_PDN_HZ,
+        Dis_w_PDN_LZ,
     }
 
     [Serializable]

@@ -1,6 +1,6 @@
 using A;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.Crosstalk;
+using static Com.ValmeRix.Timing.Device.Data.Crosstalk;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan;

@@ -763,7 +763,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
             return (base.ToDetailedString (opts));
         }
 
-        protected override void Add_Before_Plan_In_Detailed_String (MGL sb, DesignTextReportOpts opts)
+        protected override void Add_Before_Plan_In_Detailed_String (ManagedStringBuilder sb, DesignTextReportOpts opts)
         {
             // Pin descriptions appear only in production-target reports, and come before the
             // content added by the base class.
@@ -936,6 +936,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
             output.Frequency = input.Frequency.Copy ();
         }
 
+
+        // Indent level of a profile's lines under its heading.
+        const int Indent_2 = 2;
 
         string ToString_For_Paired_Output_Profiles (MGL sb)
         {

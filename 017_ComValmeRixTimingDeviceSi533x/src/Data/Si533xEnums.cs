@@ -28,6 +28,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
     {
         Voltage_2p5,
         Voltage_1p8,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        _2_5_3_3V = Voltage_2p5,
+        _1_8V = Voltage_1p8,
     }
 
     [Serializable]
@@ -38,5 +41,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         /// </summary>
         MHz_1_6,
         kHz_475,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Hz_18_5,
     }
 }

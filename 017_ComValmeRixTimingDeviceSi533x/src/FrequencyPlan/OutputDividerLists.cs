@@ -1,3 +1,5 @@
+using SmartWriter = System.IO.StringWriter;
+
 namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
 {
     using Com.ValmeRix.Timing.Device.FrequencyPlan;

@@ -152,7 +152,7 @@ FlexClk dut=new FlexClk();
 dut.Open(false,ChipTypeOption.Si533x,"",0);
 Legacy_Plan.DUT=dut;
 FlexClkHelper helper=new FlexClkHelper(dut);
-helper.USE_SI5356A_NVM=Design.Part_ID == PartID.Si5356A && Design.Target == DeviceTarget.NVM;
+FlexClkHelper.USE_SI5356A_NVM=Design.Part_ID == PartID.Si5356A && Design.Target == DeviceTarget.NVM;
 // The order matters here. The frequency plan and drivers are applied first, and then pin and I2C
 // settings, spread spectrum, phase and frequency stepping, and the final NVM step. Every step
 // writes into the same in-memory register image that the loop below copies into the device.

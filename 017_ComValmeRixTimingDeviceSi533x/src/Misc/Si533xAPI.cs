@@ -53,6 +53,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
             get { return "Si533x-EVB " + Board_Form_Factor; }
         }
 
+        public override bool Supports_Write_CLI
+        {
+            get { return true; }
+        }
+
         public override string Board_Label_Long
         {
             get { return Board_Label_Short + " " + EVB.MCU_Board_Serial_Number; }

@@ -1,4 +1,5 @@
 using System.IO;
+using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si533x.Data;
 using Com.ValmeRix.Timing.Device.Si533x.IO;

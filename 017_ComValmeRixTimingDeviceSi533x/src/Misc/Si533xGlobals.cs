@@ -52,6 +52,19 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
         /// This list holds a single mode, CMOS_2_5V. Si53334 and Si53336 outputs use it, so those
         /// outputs offer only that mode.
         /// </summary>
+        // The modes the output frequency table (OutputFrequencyMap) gives Si53332 and Si53334, and,
+        // with CMOS 1.5 V, Si53335 and Si53330.
+        private static OutputModeID[] Si533x_Standard_Output_Modes()
+        {
+            return new OutputModeID[] { OutputModeID.LVPECL, OutputModeID.LVDS, OutputModeID.HCSL, OutputModeID.SSTL_2_5V, OutputModeID.SSTL_1_8V,
+                OutputModeID.LVCMOS, OutputModeID.CMOS_1_8V, OutputModeID.CMOS_3_3V, OutputModeID.CMOS_2_5V };
+        }
+
+        private static OutputModeID[] Si533x_Extended_Output_Modes()
+        {
+            return Si533x_Standard_Output_Modes().Concat(new OutputModeID[] { OutputModeID.CMOS_1_5V }).ToArray();
+        }
+
         private static OutputModeID[] Si533x_Supported_Output_Modes()
         {
             return new OutputModeID[] { OutputModeID.CMOS_2_5V };

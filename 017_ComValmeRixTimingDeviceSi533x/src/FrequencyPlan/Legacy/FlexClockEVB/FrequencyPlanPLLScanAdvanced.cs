@@ -130,7 +130,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 			FrequencyPlanPLLScan pllScan = new FrequencyPlanPLLScan();
 			// Every output index is tried in turn as the best channel, so automatic switching is
 			// turned off here.
-			pllScan.SWITCH_BEST_CHANNEL_IF_NECESSARY = false;
+			FrequencyPlanPLLScan.SWITCH_BEST_CHANNEL_IF_NECESSARY = false;
 			// The sweep appends one batch per output index, from the last index down to 0. The
 			// combined list is then sorted by divider count and by the VCO's distance from 2.5
 			// GHz.

@@ -231,6 +231,9 @@ namespace Com.ValmeRix.Timing.Misc
         public bool SetPropertyValue<T>(string key, T value) { return Set_Property(key, value); }
         public T Get_Field<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool Set_Field<T>(string key, T value) { return Set_Property(key, value); }
+        public T Get_Setting<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
+        public bool Setting_Changed<T>(string key, T value) { return Set_Property(key, value); }
+        public bool Child_Setting_Changed<T>(string key, T value) { return Set_Child(key, value); }
         public T Get_NPC<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool Set_NPC<T>(string key, T value) { return Set_Property(key, value); }
         public T Get_Property_Key<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }

@@ -208,7 +208,7 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
 		/// <summary>
 		/// Keep the returned key until Release is called.
 		/// </summary>
-		XRL.Key Lock();
+		A.JUK Lock();
 		void Release();
 		#endregion
 	}

@@ -13,6 +13,11 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
 			Part_ID = evb.Part_ID_Or_Fallback;
 		}
 
+		// No soft-reset field is stated for this family.
+		public override void Soft_Reset()
+		{
+		}
+
 		public override string Chip_Type
 		{
 			get { return ""; }
