@@ -648,7 +648,9 @@ public class USBXpressDevice {
 			new Dictionary<USBStringID, string>();
 	public enum USBStringID {
 		BusReportedDeviceDesc, 
-		FriendlyName
+		FriendlyName,
+		// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+		StringGetProductString = BusReportedDeviceDesc
 	};
 	void Update_Device_Strings_From_USB() {
 		// Group 1 is the optional REV part. m.Result("$1") is therefore empty when the link name

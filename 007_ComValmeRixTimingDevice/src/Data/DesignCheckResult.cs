@@ -94,6 +94,9 @@ namespace Com.ValmeRix.Timing.Device.Data
         #endregion
 
         #region query methods
+        // The form some callers use, with a type argument that plays no part.
+        public DesignCheckIssue Add_Error<T>(PlanCalc plan_calc, string fmt, params object[] args) { return Add_Error(plan_calc, fmt, args); }
+
         public DesignCheckIssue Add_Error(PlanCalc plan_calc, string fmt, params object[] args)
         {
             return Add(DesignCheckCategory.Error, plan_calc, fmt, args);

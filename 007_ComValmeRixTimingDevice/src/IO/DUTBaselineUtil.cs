@@ -25,6 +25,9 @@ namespace Com.ValmeRix.Timing.Device.IO
         public abstract  string Baseline_Source_Folder { get; }
         public abstract  string Baseline_Dest_Folder   { get; }
 
+        /// <summary>Where the program's source tree lies (the baseline folders are in it).</summary>
+        protected static string Repo_Top_Dir { get { return A.GeneralUtils.Repo_Top_Dir; } }
+
         // Determines how the source files are parsed.
         public abstract FormatID Source_Format { get; }
 

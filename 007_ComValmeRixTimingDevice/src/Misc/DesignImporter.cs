@@ -8,6 +8,8 @@ public abstract class DesignImporter {
     CBProProjectFile,
     CBDesktopNVMFile,
     BulkOpDevice,
+    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+    Si5338_Si534x_Si535x,
   }
   public abstract SchemeID Scheme { get; }
   public abstract string Intro_Text ();
@@ -23,6 +25,7 @@ public abstract class DesignImporter {
       SchemeID.CBProProjectFile => "Clock Builder Pro",
       SchemeID.CBDesktopNVMFile => "Clock Builder Desktop",
       SchemeID.BulkOpDevice => "Bulk Operation Device",
+      SchemeID.Si5338_Si534x_Si535x => "Si5338-Si534x-Si535x Export to CSV",
       _ => throw new NotSupportedException(),
     };
   }

@@ -11,7 +11,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         Xtal,
         DifferentialClock,
         SingleEndedClock_CMOS,
-        SingleEndedClock_SSTL_HSTL
+        SingleEndedClock_SSTL_HSTL,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Crystal = Xtal,
     }
 
     [Serializable]

@@ -937,6 +937,12 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         }
 
 
+        // The output configs' name for invalidating the plan after a change.
+        internal void Clear_Plan(string reason)
+        {
+            OnFreqPlanNeedsCalc(reason);
+        }
+
         // Indent level of a profile's lines under its heading.
         const int Indent_2 = 2;
 

@@ -220,6 +220,12 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         /// Design must be set before the children run their post-deserialize steps, because they
         /// take the design from here.
         /// </summary>
+        // The design's name for restoring the back-reference after deserialization.
+        internal void Set_Design(Si533xDesign design)
+        {
+            Post_Deserialize_Handler(design);
+        }
+
         internal void Post_Deserialize_Handler(Si533xDesign design)
         {
             Design = design;

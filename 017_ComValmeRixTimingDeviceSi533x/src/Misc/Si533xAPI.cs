@@ -50,7 +50,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
 
         public override string Board_Label_Short
         {
-            get { return "Si533x-EVB " + Board_Form_Factor; }
+            get { return "Si533x-EVB"; }
         }
 
         public override bool Supports_Write_CLI

@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
 
         public override string Repo_Pathname
         {
-            get { return Path.Combine(Utils.Repo_Top_Dir, "Bundled_Projects", Filename); }
+            get { return Path.Combine(A.GeneralUtils.Repo_Top_Dir, "Bundled_Projects", Filename); }
         }
     }
 }

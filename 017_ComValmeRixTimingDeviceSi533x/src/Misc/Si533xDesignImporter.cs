@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Free.Misc;
+using ArgumentException = System.ArgumentException;
 namespace Com.ValmeRix.Timing.Device.Si533x.Misc
 {
     /// <summary>

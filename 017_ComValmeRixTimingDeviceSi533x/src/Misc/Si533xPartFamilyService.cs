@@ -7,6 +7,7 @@ using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si533x.IO;
 using System;
 using System.Collections.Generic;
+using GenericEmbeddedDUTDriver = Com.ValmeRix.Timing.Device.IO.EmbeddedDUTDriver;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.Misc
 {

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using SignalType = Com.ValmeRix.Timing.Device.Si533x.Data.Si533xClockInputModeID;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.Misc
 {

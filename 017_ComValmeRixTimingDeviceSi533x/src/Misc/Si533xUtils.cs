@@ -132,7 +132,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc {
         /// Only SI5332 and SI5330 are handled here; every other part ID, including variants such as
         /// SI5332A, throws NotSupportedException.
         /// </summary>
-        public static IEnumerable<string> Grade_Letters(Si533xDesign design, bool ignore_freq_speed = false) {
+        public static IEnumerable<string> Grade_Letters(this Si533xDesign design, bool ignore_freq_speed = false) {
 
             if (design.Part_ID == PartID.SI5332) {
                 return Grade_Letters_Si5332(design, ignore_freq_speed);

@@ -82,8 +82,8 @@ namespace Com.ValmeRix.Timing.Device.Si52200.Data
       public override string ToPlanRelatedString()
       {
          var sb = new StringBuilder();
-         sb.AppendFormatLine("{0}", Config.Inputs);
-         sb.AppendFormatLine("{0}", Config.Outputs);
+         sb.AppendFormat("{0}", Config.Inputs).AppendLine();
+         sb.AppendFormat("{0}", Config.Outputs).AppendLine();
          return sb.ToString();
       }
 

@@ -110,6 +110,12 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 			}
 		}
 
+		// The planner's form, with exact frequencies (taken in whole hertz).
+		public void SetFvcoRange(Com.ValmeRix.Timing.Misc.RationalFraction min_fvco, Com.ValmeRix.Timing.Misc.RationalFraction max_fvco)
+		{
+			SetFvcoRange((long)(System.Numerics.BigInteger)min_fvco, (long)(System.Numerics.BigInteger)max_fvco);
+		}
+
 		public void SetFvcoRange(long min_fvco, long max_fvco)
 		{
 			Common.MINIMUM_FVCO_HZ	= min_fvco;

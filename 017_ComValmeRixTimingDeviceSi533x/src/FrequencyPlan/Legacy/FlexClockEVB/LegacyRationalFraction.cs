@@ -2,7 +2,7 @@ using System;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 {
-   // The device library's exact fractions convert to the legacy planner's form by a cast.
+   // The device library's exact fractions convert to the legacy planner's form, and back, by a cast.
    public partial class LegacyRationalFraction
    {
       // Converts the device library's fraction; it must be non-negative.
@@ -19,6 +19,16 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
          r.d = (UInt64)f.D;
          r.SimplifyMyself();
          return r;
+      }
+
+      // And back: the whole part plus n / d (a zero denominator carries no fraction).
+      public static explicit operator Com.ValmeRix.Timing.Misc.RationalFraction(LegacyRationalFraction r)
+      {
+         if (ReferenceEquals(r, null))
+            return null;
+         if (r.d == 0)
+            return new Com.ValmeRix.Timing.Misc.RationalFraction(new System.Numerics.BigInteger(r.w));
+         return new Com.ValmeRix.Timing.Misc.RationalFraction(r.w, r.n, r.d);
       }
    }
 }
