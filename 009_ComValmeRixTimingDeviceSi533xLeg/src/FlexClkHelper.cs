@@ -1825,6 +1825,12 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy
 					}
 				}		
 			}
+			// The planner's form, with the spread in a double.
+			public void EnableSSCinNVMPerChannel(RationalFraction fvco, OutputClockComponents[] outClk, int channel, double spreadrate, ref double sscFreq)
+			{
+				EnableSSCinNVMPerChannel(fvco, outClk, channel, (decimal)spreadrate, ref sscFreq);
+			}
+
 			public void EnableSSCinNVMPerChannel(RationalFraction fvco, OutputClockComponents[] outClk, int channel, decimal spreadrate, ref double sscFreq)
 			{
 				var ch = channel;

@@ -30,3 +30,42 @@ namespace Com.ValmeRix.Timing.Misc
 		}
 	}
 }
+
+namespace Com.ValmeRix.Timing.Misc
+{
+	/// <summary>Text formatting of the register file headers.</summary>
+	public static class TextFormatting
+	{
+		public static string Format(string format, params object[] args) { return A.TextFunctions.Format(format, args); }
+
+		/// <summary>Each line of the text with the prefix before it.</summary>
+		public static string Prefix_Lines(string text, string prefix)
+		{
+			var sb = new System.Text.StringBuilder();
+			foreach (string line in (text ?? "").Replace("\r\n", "\n").Split('\n'))
+				sb.Append(prefix).AppendLine(line);
+			return sb.ToString();
+		}
+
+		/// <summary>The text as file comment lines ("// "), each wrapped to the given width.</summary>
+		public static string FormatFileComment(this string text, int width)
+		{
+			var sb = new System.Text.StringBuilder();
+			foreach (string paragraph in (text ?? "").Replace("\r\n", "\n").Split('\n'))
+			{
+				string line = "";
+				foreach (string word in paragraph.Split(' '))
+				{
+					if (line.Length > 0 && 3 + line.Length + 1 + word.Length > width)
+					{
+						sb.Append("// ").AppendLine(line);
+						line = "";
+					}
+					line = line.Length == 0 ? word : line + " " + word;
+				}
+				sb.Append("// ").AppendLine(line);
+			}
+			return sb.ToString().TrimEnd('\r', '\n');
+		}
+	}
+}

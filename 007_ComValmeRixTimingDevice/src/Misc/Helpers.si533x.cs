@@ -23,4 +23,18 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
 		public static void aPL(this ManagedStringBuilder sb, string format, params object[] args) { sb.AppendLine(format, args); }
 	}
+
+	/// <summary>A divider's text in the forms the plans call; a divider has no unit, so the unit given plays no part.</summary>
+	public static class DividerStringExtensions
+	{
+		public static string ToDividerString(this Com.ValmeRix.Timing.Misc.RationalFraction f, Com.ValmeRix.Timing.Misc.RationalFraction.FreqUnit unit, int max_decimal_places)
+		{
+			return f.ToDividerString(Com.ValmeRix.Timing.Misc.RationalFraction.HOL.Limit_To_Max_Decimal_Places, max_decimal_places);
+		}
+
+		public static string ToDividerString(this Com.ValmeRix.Timing.Misc.RationalFraction f, Com.ValmeRix.Timing.Misc.RationalFraction.UnitStyle style, int max_decimal_places)
+		{
+			return f.ToDividerString(Com.ValmeRix.Timing.Misc.RationalFraction.HOL.Limit_To_Max_Decimal_Places, max_decimal_places);
+		}
+	}
 }

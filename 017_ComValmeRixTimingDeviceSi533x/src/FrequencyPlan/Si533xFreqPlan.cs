@@ -1,4 +1,5 @@
 using IncludeProtected = A.WXK;
+using TextBuilder = A.TextBuilder;
 using DesignSerializableAttribute = Com.ValmeRix.Timing.Device.VersionTolerantAttribute;
 using System;
 using System.Collections;

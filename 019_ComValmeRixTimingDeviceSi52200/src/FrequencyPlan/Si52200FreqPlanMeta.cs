@@ -1,6 +1,7 @@
 using System.Linq;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si52200.Data;
 
 namespace Com.ValmeRix.Timing.Device.Si52200.FrequencyPlan

@@ -42,6 +42,15 @@ namespace Com.ValmeRix.Timing.Misc
             /// <summary>The exact fraction "n / d" for a value that is not whole.</summary>
             Fractional,
             Auto = Verbose,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            NORMAL = Normal,
+            Default,
+            Simple,
+            ENGINEERING,
+            FOR_HUMANS,
+            PLAIN_STRING,
+            Si_Hz,
+            FREQ_UNITS_WITH_PERIOD,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -56,6 +65,9 @@ namespace Com.ValmeRix.Timing.Misc
             RepeatingDecimals,
             UKNAH,
             Auto = Limit_To_Max_Decimal_Places,
+            // Members the callers name that the first commit lacks.
+            WITH,
+            Hz,
         }
 
         /// <summary>Whether the exact fraction is added to a decimal that is not exact.</summary>

@@ -891,6 +891,13 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
          });
       }
 
+      // An analog DP level by its name: V1P62 is 1.62 V.
+      void Set_Voltage_Regulator_Level (RegulatorID regulator, AnalogVoltage voltage, bool enable_after_set, bool pause_for_settle_time)
+      {
+         double volts = double.Parse (voltage.ToString ().Substring (1).Replace ('P', '.'), System.Globalization.CultureInfo.InvariantCulture);
+         Set_Voltage_Regulator_Level (regulator, volts, enable_after_set, pause_for_settle_time);
+      }
+
       public void Set_DP_Analog (AnalogVoltage voltage)
       {
          String caption = Fast_Mode > 0 ? "" : StringFormatter.GZ ("Set_DP_Analog ( {0} )", voltage);
