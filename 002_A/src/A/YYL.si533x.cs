@@ -7,5 +7,11 @@ namespace A
 		{
 			return list == null ? null : new YYL(list.ToArray());
 		}
+
+		/// <summary>Adds a formatted line (an error of a check list).</summary>
+		public void E(string format, params object[] args) { WA(format, args); }
+
+		/// <summary>The lines joined by new lines, each line after the first led by the prefix.</summary>
+		public string ToStringNL(string prefix = "") { return string.Join(System.Environment.NewLine + prefix, this); }
 	}
 }

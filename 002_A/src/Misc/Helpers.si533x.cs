@@ -69,3 +69,31 @@ namespace Com.ValmeRix.Timing.Misc
 		}
 	}
 }
+
+namespace Com.ValmeRix.Timing.Misc
+{
+	public static class StringNameExtensions
+	{
+		/// <summary>The enum member of that name.</summary>
+		public static T EnumFromString<T>(this string name) where T : struct
+		{
+			return (T)System.Enum.Parse(typeof(T), name);
+		}
+
+		/// <summary>The text with the prefix before it.</summary>
+		public static string Prepend(this string text, string prefix)
+		{
+			return prefix + text;
+		}
+	}
+}
+
+namespace Com.ValmeRix.Timing.Misc
+{
+	/// <summary>RangeDouble under the short names its callers use: OZ tests a value, RZ writes the range with a separator.</summary>
+	public static class RangeDoubleShortNames
+	{
+		public static bool OZ(this RangeDouble range, double value) { return range.Contains(value); }
+		public static string RZ(this RangeDouble range, string separator) { return range.ToString(separator); }
+	}
+}

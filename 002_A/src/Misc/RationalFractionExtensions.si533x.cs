@@ -10,6 +10,10 @@ namespace Com.ValmeRix.Timing.Misc
 	{
 		public static RationalFraction Copy(this RationalFraction value) { return value.Clone(); }
 
+		/// <summary>A value not set (null) or with no denominator.</summary>
+		public static bool Is_Undefined(this RationalFraction value) { return ReferenceEquals(value, null) || value.D == 0; }
+		public static bool Is_Defined(this RationalFraction value) { return !value.Is_Undefined(); }
+
 		/// <summary>True when the value is not a whole number (a fractional divider).</summary>
 		public static bool IZ(this RationalFraction value) { return !value.IsWholeNumber(); }
 
@@ -26,6 +30,8 @@ namespace Com.ValmeRix.Timing.Misc
 			RationalFraction floor = value.Floor();
 			return floor == value ? floor : floor + 1;
 		}
+
+		public static bool Is_Not_Equal(this RationalFraction value, RationalFraction other) { return value != other; }
 
 		public static bool GreaterThan(this RationalFraction value, RationalFraction other) { return value > other; }
 		public static bool GreaterThan(this RationalFraction value, double other) { return value > other; }

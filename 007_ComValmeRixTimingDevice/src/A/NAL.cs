@@ -33,6 +33,7 @@ namespace A
 		public NAL BZ() { return Clone(); }
 
 		public bool Is_In_Ranges(double value) { return Contains(value); }
+		public bool FZ(double value) { return Contains(value); }
 
 		public double Min { get { return Lowest; } }
 		public double Max { get { return Highest; } }

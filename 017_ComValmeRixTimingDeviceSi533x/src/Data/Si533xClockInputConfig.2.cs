@@ -14,6 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         SingleEndedClock_SSTL_HSTL,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
         Crystal = Xtal,
+        HzGenerator,
     }
 
     [Serializable]

@@ -937,6 +937,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         }
 
 
+        // The Si5335 plan looks its clocks up by these names (the external input, and the output
+        // prefix before the index); the names are not stated in this program, so those look-ups refuse.
+        public string TAG_INPUT_EXTERNAL { get { throw new NotSupportedException ("The Si5335 clock names are not stated in this program."); } }
+        public string TAG_OUTPUT_PREFIX { get { throw new NotSupportedException ("The Si5335 clock names are not stated in this program."); } }
+
         // The output configs' name for invalidating the plan after a change.
         internal void Clear_Plan(string reason)
         {

@@ -125,7 +125,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
                         sb.AppendFormat($"Fpdf: {fp.Fpfd.ToFreqString()} " + Environment.NewLine);
                         sb.AppendFormat($"Fvco: {fp.Fvco.ToFreqString()} " + Environment.NewLine);
                         // The loop bandwidth line is left out for HzGenerator inputs.
-                        if (ic.Input_Type != Data.IF.ClockInputType.HzGenerator)
+                        if (ic.Input_Type != Si533xClockInputModeID.HzGenerator)
                         {
                             sb.AppendFormat($"Loop Bandwidth: {Si533xUtils.Loop_Bandwidth_ToString(fp.Loop_Bandwidth)} " + Environment.NewLine);
                         }

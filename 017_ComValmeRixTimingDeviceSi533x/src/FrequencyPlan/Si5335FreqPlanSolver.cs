@@ -18,6 +18,15 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
 	public class Si5335FreqPlanSolver : Si533xFreqPlanSolver
 	{
 		/// <summary>
+		/// The register 0xE6 value that the Si5335 rev B design writes, formed from the two values
+		/// given; the code does not state how, so it refuses.
+		/// </summary>
+		public static byte Alias_Hack(byte first, byte second)
+		{
+			throw new NotSupportedException("The Si5335 rev B register 0xE6 value is not stated in this program.");
+		}
+
+		/// <summary>
 		/// Bump this whenever the way plans are calculated changes.
 		/// </summary>
 		public static int Version_Si5335 = 2;  // Be sure to update this every time we make changes to how frequency plans are calculated.

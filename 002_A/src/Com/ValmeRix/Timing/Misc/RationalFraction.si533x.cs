@@ -16,5 +16,8 @@ namespace Com.ValmeRix.Timing.Misc
         }
 
         public static RationalFraction Minus( RationalFraction r1, RationalFraction r2 ) { return r1 - r2; }
+
+        /// <summary>The ratio of the two (Fvco and Fpfd give the feedback divider).</summary>
+        public static RationalFraction Create( RationalFraction numerator, RationalFraction denominator ) { return numerator / denominator; }
     }
 }

@@ -1,0 +1,9 @@
+namespace Com.ValmeRix.Timing.Misc
+{
+    public partial class HKL
+    {
+        /// <summary>The value in engineering form (GetntValue), with the given precision.</summary>
+        public static string CZ(double value) { return GetntValue(value); }
+        public static string CZ(double value, int precision) { return GetntValue(value, precision); }
+    }
+}
