@@ -82,7 +82,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         /// <param name="slave_data_packet">Slave data packet, values specified by slave</param>
         /// <param name="number_of_bytes_to_receive">Number of bytes to receive from slave</param>
         /// <param name="timeout_ms">Time in milliseconds to wait for slave to ACK address</param>
-        public byte[] Communicate_With_Slave_Device(byte slave_address, byte[] slave_data_packet, uint number_of_bytes_to_receive, int timeout_ms)
+        public byte[] Communicate_With_Slave_Device(byte slave_address, byte[] slave_data_packet, uint number_of_bytes_to_receive, int timeout_ms = -1)
         {
             // Fast_Mode above zero skips building the log text, which saves the hex formatting on
             // every transfer.
@@ -262,7 +262,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         /// <param name="command">Command to be sent to communicate with hardware layer</param>
         /// <param name="data">Data to be sent to communicate with hardware layer</param>
         /// <param name="timeout_ms">Time in ms to wait for other side to initiate transaction</param>
-        public byte[] Communicate_With_DUT(byte command, byte data, int timeout_ms)
+        public byte[] Communicate_With_DUT(byte command, byte data, int timeout_ms = -1)
         {
             // Passing null sends only the 4-byte header, with no extra payload.
             return Communicate_With_DUT(command, data, null, timeout_ms);

@@ -76,6 +76,7 @@ namespace Com.ValmeRix.Timing.Misc
 
         /// <summary>Adds a whole line.</summary>
         public void Append_Line(string format, params object[] args) { WriteFormat(format, args); }
+        public void Append_Line() { WriteFormat(""); }
         public void AppendLine(string line) { WriteFormat(line); }
         public void AppendLine() { WriteFormat(""); }
 

@@ -1,4 +1,5 @@
 using ProtectedFacilities = A.WXK;
+using Return = Com.ValmeRix.Timing.Misc.LineBuilder;
 using System;
 using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Misc;
