@@ -763,7 +763,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
             return (base.ToDetailedString (opts));
         }
 
-        protected override void Add_Before_Plan_In_Detailed_String (MGL sb, DesignTextReportOpts opts)
+        protected override void Add_Before_Plan_In_Detailed_String (ManagedStringBuilder sb, DesignTextReportOpts opts)
         {
             // Pin descriptions appear only in production-target reports, and come before the
             // content added by the base class.
@@ -936,6 +936,20 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
             output.Frequency = input.Frequency.Copy ();
         }
 
+
+        // The Si5335 plan looks its clocks up by these names (the external input, and the output
+        // prefix before the index); the names are not stated in this program, so those look-ups refuse.
+        public string TAG_INPUT_EXTERNAL { get { throw new NotSupportedException ("The Si5335 clock names are not stated in this program."); } }
+        public string TAG_OUTPUT_PREFIX { get { throw new NotSupportedException ("The Si5335 clock names are not stated in this program."); } }
+
+        // The output configs' name for invalidating the plan after a change.
+        internal void Clear_Plan(string reason)
+        {
+            OnFreqPlanNeedsCalc(reason);
+        }
+
+        // Indent level of a profile's lines under its heading.
+        const int Indent_2 = 2;
 
         string ToString_For_Paired_Output_Profiles (MGL sb)
         {

@@ -44,6 +44,14 @@ namespace Com.ValmeRix.Timing.Misc
             Auto = Verbose,
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
             Automatic = Auto,
+            NORMAL = Normal,
+            Default,
+            Simple,
+            ENGINEERING,
+            FOR_HUMANS,
+            PLAIN_STRING,
+            Si_Hz,
+            FREQ_UNITS_WITH_PERIOD,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -62,6 +70,9 @@ namespace Com.ValmeRix.Timing.Misc
             PAF,
             ImproperUnlessInteger,
             Auto = Limit_To_Max_Decimal_Places,
+            // Members the callers name that the first commit lacks.
+            WITH,
+            Hz,
         }
 
         /// <summary>Whether the exact fraction is added to a decimal that is not exact.</summary>
