@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.QA;
+using Com.ValmeRix.Timing.Device.IO;
 
 namespace Com.ValmeRix.Timing.Device.Common1.IO
 {
