@@ -205,6 +205,7 @@ namespace A
 		public void GZ() { AppendLine(); }
 		public void GZ(string text) { AppendLine(text); }
 		public void GZ(string format, params object[] args) { AppendLine(format, args); }
+		public void Log(string format, params object[] args) { AppendLine(format, args); }
 	}
 
 	/// <summary>ProcessRunner under the short name: WZ runs a tool with arguments and gives its result.</summary>

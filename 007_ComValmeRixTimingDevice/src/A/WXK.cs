@@ -36,6 +36,12 @@ namespace A
 		public enum UBL
 		{
 			None = 0,
+			// The Si538x revision unlocks (Si538xDesign.Is_Device_Revision_Selectable_By_User), as the
+			// FeatureLocker bits that IZ carries: early dies are factory only, later Si534x/538x dies
+			// go with the Rev E unlock.
+			Early_Revisions = (int)FeatureLocker.LocalFeatures.FEATURE_FACTORY_ONLY,
+			Si534x = (int)FeatureLocker.LocalFeatures.FEATURE_FACTORY_ONLY,
+			Si5345 = (int)FeatureLocker.LocalFeatures.FEATURE_SI5345_REVE,
 		}
 
 		/// <summary>True when the protected content or feature is unlocked.</summary>

@@ -27,6 +27,7 @@ namespace A
         Back_to_Front = Descending,
         // The multiple searches' and quotient enumerations' names for the same orders.
         FindLeastCommonMultiple = Increasing,
+        FilterAndSort = FindLeastCommonMultiple,
         Ascending = Increasing,
         Default = IGNORE
     }

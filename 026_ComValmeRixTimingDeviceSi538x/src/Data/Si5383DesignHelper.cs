@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
-using Si538xFlashBuilder = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xEvalBoardService;
+using Si538xFlashBuilder = A.Hex_Data;
+using WriteCommand = A.WFL;
 
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
@@ -35,7 +36,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// Value_Start. All SIZE_BLOCK_CODES slots are always written, and unused slots get
         /// 0xFFFF/0xFF. An oversized script throws before any byte is changed.
         /// </summary>
-        protected override void Add_Config_Script_To_Flash(Si538xFlashBuilder fw, IList<Si538xFlashBuilder.WriteCommand> script)
+        protected override void Add_Config_Script_To_Flash(Si538xFlashBuilder fw, IList<WriteCommand> script)
         {
             if (script.Count > SIZE_BLOCK_CODES) { throw new Exception("Too many writes in script to fit in flash."); }
             // The zero fill spans both tables, 56320..62463, but only if nothing is there yet.

@@ -5,7 +5,8 @@ using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
-using Si538xFlashBuilder = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xEvalBoardService;
+using Si538xFlashBuilder = A.Hex_Data;
+using WriteCommand = A.WFL;
 
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
@@ -108,7 +109,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// all-zero record ends the list if there is room. An empty region is first zero-filled for
         /// the script plus that terminator. For example, 10 writes fill 44 bytes.
         /// </summary>
-        protected override void Add_Config_Script_To_Flash(Si538xFlashBuilder fw, IList<Si538xFlashBuilder.WriteCommand> script)
+        protected override void Add_Config_Script_To_Flash(Si538xFlashBuilder fw, IList<WriteCommand> script)
         {
             uint addr = FlashRegion.Start;
             if (!fw.Has_Data_At_Address(addr))
@@ -120,7 +121,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 }
                 fw.Fill_Data(addr, (uint)(((UInt64)addr) + (UInt64)c4s4_size - 1), 0x00);
             }
-            foreach (Si538xFlashBuilder.WriteCommand w in script)
+            foreach (WriteCommand w in script)
             {
                 // Checked before each record, so the script stops with an exception at the first
                 // record whose start is past End. Records already set stay in the builder.

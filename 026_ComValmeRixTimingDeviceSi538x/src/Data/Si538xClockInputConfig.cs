@@ -364,7 +364,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			return Helper.Is_Assigned_To_PLL();
 		}
 
-		public override string ToString(RationalFraction.FormatMode frac_mode, RationalFraction.HOL repeating_decimal_mode = RationalFraction.HOL.Omit, int max_decimal_places = 16)
+		public override string ToString(RationalFraction.FormatMode frac_mode, RationalFraction.HOL repeating_decimal_mode = RationalFraction.HOL.Limit_To_Max_Decimal_Places, int max_decimal_places = 16)
 		{
 			string text = base.ToString(frac_mode, repeating_decimal_mode, max_decimal_places);
 			// Multi-PLL parts in HS_Buffer or HS_LSW mode add the names of the PLLs this input

@@ -1,3 +1,5 @@
+using RegisterValue = A.WFL;
+using TaskList = A.KFL;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;

@@ -23,6 +23,9 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
+using FeatureUnlock = A.ZRL;
+using OfflineTask = A.KFL;
+using PLLAssignmentChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
@@ -97,7 +100,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			if (Planner_Config != null) Planner_Config.Trim_Unused();
 		}
 
-		public bool Is_Device_Revision_Selectable_By_User(Si538xDeviceRevision revision, FeatureUnlock.UnlockedFeatures unlocked_features)
+		public bool Is_Device_Revision_Selectable_By_User(Si538xDeviceRevision revision, FeatureUnlock.UBL unlocked_features)
 		{
 			switch (Part_ID)
 			{
@@ -106,11 +109,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 					// For Si5341 and Si5345, revisions before C need the Early_Revisions unlock,
 					// and C or later are always selectable; the checks after this switch do not
 					// apply to these parts.
-					if ((int)revision < (int)Si538xDeviceRevision.C) { return (unlocked_features & FeatureUnlock.UnlockedFeatures.Early_Revisions) != 0; }
+					if ((int)revision < (int)Si538xDeviceRevision.C) { return (unlocked_features & FeatureUnlock.UBL.Early_Revisions) != 0; }
 					return true;
 				case PartID.Si5342:
 					// For Si5342, revisions before C need the Si534x unlock.
-					if ((int)revision < (int)Si538xDeviceRevision.C) { return (unlocked_features & FeatureUnlock.UnlockedFeatures.Si534x) != 0; }
+					if ((int)revision < (int)Si538xDeviceRevision.C) { return (unlocked_features & FeatureUnlock.UBL.Si534x) != 0; }
 					return true;
 			}
 			// For every other part, revisions before C are always allowed.
@@ -122,7 +125,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				return true;
 			}
 
-			if (Variant_ID == Si538xVariantID.Si5341 && (unlocked_features & FeatureUnlock.UnlockedFeatures.Si534x) == 0)
+			if (Variant_ID == Si538xVariantID.Si5341 && (unlocked_features & FeatureUnlock.UBL.Si534x) == 0)
 				return false;
 
 			// The Si5332 parts accept revisions up to C only, whatever is unlocked.
@@ -130,14 +133,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				return (int)revision <= (int)Si538xDeviceRevision.C;
 
 			// The remaining C or later revisions require the Si5345 unlock.
-			return (unlocked_features & FeatureUnlock.UnlockedFeatures.Si5345) != 0;
+			return (unlocked_features & FeatureUnlock.UBL.Si5345) != 0;
 		}
 
 		/// <summary>
 		/// "Publicly supported" means selectable with no unlocked features.
 		/// </summary>
-		public bool Is_Device_Revision_Publicly_Supported => Is_Device_Revision_Selectable_By_User(Device_Revision_For_Write, FeatureUnlock.UnlockedFeatures.None);
-		public bool Is_Device_Revision_Selectable_By_User(Si538xDeviceRevision revision) => Is_Device_Revision_Selectable_By_User(revision, FeatureUnlock.Current);
+		public bool Is_Device_Revision_Publicly_Supported => Is_Device_Revision_Selectable_By_User(Device_Revision_For_Write, FeatureUnlock.UBL.None);
+		public bool Is_Device_Revision_Selectable_By_User(Si538xDeviceRevision revision) => Is_Device_Revision_Selectable_By_User(revision, FeatureUnlock.IZ);
 
 		#region PropertyChanged Handlers
 

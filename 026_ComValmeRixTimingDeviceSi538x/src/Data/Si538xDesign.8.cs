@@ -1,3 +1,4 @@
+using RegisterWriteList = System.Collections.Generic.List<A.RegisterWrite>;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

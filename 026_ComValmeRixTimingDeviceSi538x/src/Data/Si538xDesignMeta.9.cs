@@ -84,7 +84,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// Runs once per distinct loop index among the edits, skipping loops without the bandwidth
         /// feature. Nothing is checked when there are no edits.
         /// </summary>
-        protected override IEnumerable<string> Validate_DSPLLB_Related_Edits(CheckEditsForErrorsInput input) {
+        protected virtual IEnumerable<string> Validate_DSPLLB_Related_Edits(CheckEditsForErrorsInput input) {
             var pll_edits = input.PLL_Edits.OfType<Si538xPLLEdit>();
             var pll_indexes = pll_edits.Select(temp => temp.Index).Distinct();
             foreach (int i in pll_indexes) {

@@ -1,3 +1,6 @@
+using HexFile = A.Hex_Data;
+using WriteCommand = A.WFL;
+using ScriptCommand = A.FFL;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
@@ -29,8 +32,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// </summary>
         public readonly ushort Settings_Base_Address_I2C = 0x5300;
 
-        private ArrayEx.NonWritableLists<ArrayEx.FileLine> bootLoaderFWCache;
-        private ArrayEx.NonWritableLists<ArrayEx.FileLine> dsrFWCache;
+        private HexFile bootLoaderFWCache;
+        private HexFile dsrFWCache;
         #endregion
 
         #region Constructors
@@ -62,7 +65,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             }
         }
 
-        private ArrayEx.NonWritableLists<ArrayEx.FileLine> FileToNWL(string fileRes)
+        private HexFile FileToNWL(string fileRes)
         {
             // Each call extracts the resource to a new temporary file and loads it, so uncached
             // callers such as Firmware_Embedded pay this cost every time.
@@ -70,13 +73,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             try
             {
                 RegisterMaps.SaveResourceToFile(fileRes, tmpFile);
-                return new ArrayEx.NonWritableLists<ArrayEx.FileLine>(tmpFile);
+                return new HexFile(tmpFile);
             }
             finally
             {
                 // The temporary file is deleted even when extraction or parsing throws, so the
                 // loaded image must not depend on the file after construction.
-                ArrayEx.GlobalMethods.DeleteFile(tmpFile, true);
+                A.FileX.Delete_File(tmpFile, true);
             }
         }
 
@@ -106,7 +109,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// </summary>
         /// <param name="fw">FW to modify</param>
         /// <param name="script">Config script.</param>
-        protected abstract void Add_Config_Script_To_Flash(ArrayEx.NonWritableLists<ArrayEx.FileLine> fw, IList<ArrayEx.WriteCommand> script);
+        protected abstract void Add_Config_Script_To_Flash(HexFile fw, IList<WriteCommand> script);
 
         /// <summary>
         /// List of settings that need to be skipped in the automated NVM Config generation
@@ -146,13 +149,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// firmware settings.
         /// </summary>
         /// <returns>Firmware.</returns>
-        public ArrayEx.NonWritableLists<ArrayEx.FileLine> Firmware()
+        public HexFile Firmware()
         {
             Si538xFirmwareMCUConfig fwConfig = Design.Config.FW;
             // Any mode other than Custom falls through to the embedded release, so a new mode
             // would load embedded firmware.
             if (fwConfig.Firmware_Select_Mode == Si538xFirmwareMCUConfig.FirmwareSelectMode.Custom)
-                return new ArrayEx.NonWritableLists<ArrayEx.FileLine>(fwConfig.Firmware_Custom);
+                return new HexFile(fwConfig.Firmware_Custom);
             else
                 return Firmware_Embedded(fwConfig.Firmware_Embedded_Release);
         }
@@ -162,7 +165,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// </summary>
         /// <param name="fw_spec">Firmware specification.</param>
         /// <returns>NWL.</returns>
-        public ArrayEx.NonWritableLists<ArrayEx.FileLine> Firmware_Embedded(Si538xFirmwareSpecification fw_spec)
+        public HexFile Firmware_Embedded(Si538xFirmwareSpecification fw_spec)
         {
             return FileToNWL(Firmware_Resource_Filename(fw_spec));
         }
@@ -172,7 +175,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// flash memory on production parts, and controls the launch of the MCU when MCU_BOOT = 0.
         /// </summary>
         /// <value>The bootloader firmware image.</value>
-        public ArrayEx.NonWritableLists<ArrayEx.FileLine> Bootloader
+        public HexFile Bootloader
         {
             get
             {
@@ -189,7 +192,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// page 0x04, addr 0x20 = 0x0E.
         /// </summary>
         /// <value>The DSR firmware image.</value>
-        public ArrayEx.NonWritableLists<ArrayEx.FileLine> DSR
+        public HexFile DSR
         {
             get
             {
@@ -228,18 +231,18 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// Generates a custom firmware file according to the selected mode.
         /// </summary>
         /// <returns>The custom firmware software.</returns>
-        public ArrayEx.NonWritableLists<ArrayEx.FileLine> Gen_Custom_Firmware(FlashContents contents)
+        public HexFile Gen_Custom_Firmware(FlashContents contents)
         {
-            ArrayEx.NonWritableLists<ArrayEx.FileLine> fw;
+            HexFile fw;
             // Without the Firmware flag the config script is added to an empty image, giving a
             // config-only flash file.
             if (contents.HasFlag(FlashContents.Firmware))
                 fw = Firmware();
             else
-                fw = new ArrayEx.NonWritableLists<ArrayEx.FileLine>();
+                fw = new HexFile();
             if (contents.HasFlag(FlashContents.Flash_Config))
             {
-                IList<ArrayEx.WriteCommand> script = Gen_Flash_Config_Script();
+                IList<WriteCommand> script = Gen_Flash_Config_Script();
                 // The subtype decides where the script lands in the image; this call modifies fw
                 // in place.
                 Add_Config_Script_To_Flash(fw, script);
@@ -254,9 +257,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// <param name="contents">Firmware flash image to export.</param>
         /// <param name="format">File format.</param>
         /// <param name="filename">Output file.</param>
-        public void Save_Custom_Firmware_Boot_Record(FlashContents contents, ArrayEx.NonWritableLists<ArrayEx.FileLine>.Format format, string filename)
+        public void Save_Custom_Firmware_Boot_Record(FlashContents contents, HexFile.Format format, string filename)
         {
-            ArrayEx.NonWritableLists<ArrayEx.FileLine> fw = Gen_Custom_Firmware(contents);
+            HexFile fw = Gen_Custom_Firmware(contents);
             // The boot record is built for the processor in the design metadata.
             RegisterMaps.WriteBootRecord(Design.Meta.Firmware_Processor, fw, format, filename);
         }
@@ -266,9 +269,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// <param name="contents">Firmware flash image to export.</param>
         /// <param name="format">File format.</param>
         /// <param name="outfile">Output file.</param>
-        public void Save_Custom_Firmware_Stand_Alone(FlashContents contents, ArrayEx.NonWritableLists<ArrayEx.FileLine>.Format format, string outfile)
+        public void Save_Custom_Firmware_Stand_Alone(FlashContents contents, HexFile.Format format, string outfile)
         {
-            ArrayEx.NonWritableLists<ArrayEx.FileLine> fw = Gen_Custom_Firmware(contents);
+            HexFile fw = Gen_Custom_Firmware(contents);
             fw.Save(format, outfile);
 
         }
@@ -280,7 +283,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// <param name="type">Firmware Export Type.</param>
         /// <param name="format">File format option.</param>
         /// <param name="outfile">Path of file to export to.</param>
-        public void Save_Custom_Firmware(FlashContents contents, FirmwareExportType type, ArrayEx.NonWritableLists<ArrayEx.FileLine>.Format format, string outfile)
+        public void Save_Custom_Firmware(FlashContents contents, FirmwareExportType type, HexFile.Format format, string outfile)
         {
             switch (type)
             {
@@ -296,7 +299,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     }
                 // Any export type other than BootRecord or StandAlone throws before a file is
                 // written.
-                default: throw new ArrayEx.FormattedException("Unknown firmware export Type {0}", type);
+                default: throw new Com.ValmeRix.Timing.Misc.FormattedException("Unknown firmware export Type {0}", type);
             }
         }
 
@@ -359,7 +362,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// Gen flash config write script
         /// </summary>
         /// <returns>The flash config script.</returns>
-        protected IList<ArrayEx.WriteCommand> Gen_Flash_Config_Script()
+        protected IList<WriteCommand> Gen_Flash_Config_Script()
         {
             // Compare mode against the post-configuration target; internal settings are included
             // and hide-from-customer settings are not excluded, so the flash image can carry
@@ -381,21 +384,21 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // Baseline.
             Design.Baseline();
 
-            ArrayEx.Log.Debug("Setting breakpoint in generated firmware config script:\n");
-            List<ArrayEx.WriteCommand> script = new List<ArrayEx.WriteCommand>();
-            foreach (ArrayEx.ScriptCommand command in red.Register_Script)
+            Com.ValmeRix.Timing.Misc.Log.Debug("Setting breakpoint in generated firmware config script:\n");
+            List<WriteCommand> script = new List<WriteCommand>();
+            foreach (ScriptCommand command in red.Register_Script)
             {
                 // Only write commands are kept; any other command type in the exported script is
                 // dropped from the flash config script.
-                if (command.Type == ArrayEx.ScriptCommand.CommandType.Write)
+                if (command.Type == ScriptCommand.ScriptCommandType.Write)
                 {
                     // Drops every write whose address is shared by any setting in
                     // Settings_To_Skip, so identity fields and software scratch values are not
                     // baked into the image; other settings sharing that address are dropped with
                     // it.
-                    if (Design.Reg_Map.Settings_For_Address(((ArrayEx.WriteCommand)command).Address).Any(setting => names_to_skip.Contains(setting.Name)))
+                    if (Design.Reg_Map.Settings_For_Address(((WriteCommand)command).Address).Any(setting => names_to_skip.Contains(setting.Name)))
                         continue;
-                    script.Add((ArrayEx.WriteCommand)command);
+                    script.Add((WriteCommand)command);
                 }
             }
             // These writes are appended after the filtered export, so in the final script they

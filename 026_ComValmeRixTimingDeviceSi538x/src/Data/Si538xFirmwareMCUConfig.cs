@@ -1,3 +1,4 @@
+using HexFile = A.Hex_Data;
 using System;
 using System.Collections.Generic;
 using Com.ValmeRix.Timing.Misc;
@@ -140,7 +141,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 Design.Part.Processor,
                 hexFile);
 
-            Firmware_Custom = hexFile.Blocks;
+            Firmware_Custom = hexFile.Data;
         }
 
 

@@ -6,6 +6,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
   using Misc;
   using IO;
   using Com.ValmeRix.Timing.Misc;
+  using global::A;
 
 
   [Serializable]

@@ -7,6 +7,7 @@ using Com.ValmeRix.Timing.USBXp;
 
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
+using Com.ValmeRix.Timing.Device.QA;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.IO
 {

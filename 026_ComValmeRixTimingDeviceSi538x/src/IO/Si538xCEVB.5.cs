@@ -3,8 +3,6 @@ using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 
-using TF = Com.ValmeRix.Timing.Device.Transport.UsbLx.TransportFunctions;
-using I2CTF = Com.ValmeRix.Timing.Device.Transport.UsbLx.I2CTransportFunctions;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Si5380B;

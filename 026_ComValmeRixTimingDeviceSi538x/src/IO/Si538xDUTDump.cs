@@ -1,3 +1,7 @@
+using RegisterScript = A.KFL;
+using RegisterScriptCommand = A.FFL;
+using RegisterScriptCommandWrite = A.WFL;
+using RegisterScriptCommandType = A.FFL.RegisterScriptItemType;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Logging;
@@ -373,7 +377,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
             foreach (RegisterScriptCommand cmd in script)
             {
-                if (cmd.Type == RegisterScriptCommandType.WRITE)
+                if (cmd.Type == RegisterScriptCommandType.WRITE_REG)
                 {
                     // Only the first map register at an address is used for its NVM type and NVMC
                     // address. An address with no map entry throws here.

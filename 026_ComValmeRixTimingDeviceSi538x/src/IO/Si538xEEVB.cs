@@ -686,6 +686,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         {
             // Setting this only replaces Part_ID. The signal table and board entry are not rebuilt
             // by this setter.
+            get { return Part_ID; }
             set { Part_ID = value; }
         }
 

@@ -106,6 +106,68 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             APIW.Ready_For_Programming(ReadyForProgrammingScan.NONE);
         }
 
+        /// <summary>
+        /// Ready once a scan has found the DUT with a user NVM bank left, and a design to burn
+        /// unless the data source is left out of the question.
+        /// </summary>
+        public override bool Is_Ready_For_Burn(bool ignore_data_source_state = false)
+        {
+            if (!DUT_Present || !(Num_User_NVM_Banks_Avail > 0))
+                return false;
+            return ignore_data_source_state || Design != null;
+        }
+
+        /// <summary>
+        /// Rescans, writes the design to the DUT and burns it into the next user NVM bank; the
+        /// debug options may skip the burn or force the validation's result.
+        /// </summary>
+        protected override void Do_Burn()
+        {
+            OnMessage("Attempting to burn.");
+            Do_Scan();
+            if (!Is_Ready_For_Burn())
+                throw new Exception("Unable to burn. Please rescan the DUT.");
+            if (Design.Part_ID != DUT_ID.Part_ID)
+                throw new Exception("The current DUT and part ID do not match");
+
+            int banks_used = Num_User_NVM_Banks_Used.Value;
+            try
+            {
+                APIW.API.Skip_Polling++;
+                Power_Up_And_Configure();
+
+                var hook = new BeforeBurnEventArgs();
+                OnBeforeBurn(hook);
+                if (hook.Cancel)
+                    return;
+
+                OnMessage("Writing design to DUT.");
+                Design.Write(APIW.DUT, DesignWriteMode.AllRegisters);
+                if (Debug.Skip_Burn)
+                {
+                    OnMessage("NVM burn skipped.");
+                    return;
+                }
+
+                OnMessage("Burning NVM.");
+                APIW.DUT.Burn_User_NVM_Bank();
+
+                // A good burn takes one more user bank.
+                bool valid = APIW.DUT.Read_Num_NVM_User_Banks_Used() == banks_used + 1;
+                if (Debug.Validate == Si538xFieldProgrammerDebugOptions.NVMValidateMode.ForceValid)
+                    valid = true;
+                else if (Debug.Validate == Si538xFieldProgrammerDebugOptions.NVMValidateMode.ForceInvalid)
+                    valid = false;
+                if (!valid)
+                    throw new Exception("NVM burn validation failed.");
+            }
+            finally
+            {
+                Power_Down();
+                APIW.API.Skip_Polling--;
+            }
+        }
+
         protected override void Do_Scan()
         {
             try

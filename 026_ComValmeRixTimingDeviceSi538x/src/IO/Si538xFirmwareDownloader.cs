@@ -1,3 +1,4 @@
+using Bin = A.Hex_Data;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,3 +1,4 @@
+using LFL = A.EventSender;
 using A;
 using FlexCel.Core;
 using FlexCel.XlsAdapter;

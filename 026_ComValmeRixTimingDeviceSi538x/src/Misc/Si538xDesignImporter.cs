@@ -26,6 +26,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc {
 
         private PartInfo Part_Info;
 
+        public Si538xDesignImporter(PartID to_part_id) : base(to_part_id) {
+            Part_Info = ((Si538xPart)To_Part).Import_Info;
+        }
+
         /// <summary>
         /// One source part may appear more than once with different targets, as Si5380J does here.
         /// </summary>
@@ -45,6 +49,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc {
         };
 
         public override SchemeID Scheme { get { return SchemeID.BulkOpDevice; } }
+
+        public override string Intro_Text() {
+            return "Importing " + To_Part.ID.ToString() + " from a " + Part_Info.From_Part_ID.ToString() + " " + Scheme_Source_Label + " project file.";
+        }
 
         public override ISingleDeviceDesignWithPlan Import_Project(string filename) {
             var design = Si538xDesign.Restore(filename);

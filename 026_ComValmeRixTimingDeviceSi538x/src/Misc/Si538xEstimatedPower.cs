@@ -1,3 +1,4 @@
+using MultiLineStringBuilder = A.TextBuilder;
 using System;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Misc;
@@ -90,19 +91,19 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 			return prefix + "VDD=" + Watt(Total_Power, precision: 2) + ", Tj=" + Celcius(Tjunction);
 		}
 		
-		protected override MultiLineStringBuilder Extra_Footnotes(EstimatedPower.FootnoteFormat format)
+		protected override StringsVB Extra_Footnotes(EstimatedPower.FootnoteFormat format)
 		{
 			if (Design.Meta.Run_Worst_Case_Power_Estimate)
 			{
 				// The 85 C ambient here is fixed text, not the Ta of this estimate; the HTML flag
 				// only changes how the degree figure is written.
-				return new MultiLineStringBuilder("All general assumptions are same as worst-case as above and ambient temperature is " + Celcius(85.0, format == EstimatedPower.FootnoteFormat.Html) + ".");
+				return new StringsVB("All general assumptions are same as worst-case as above and ambient temperature is " + Celcius(85.0, format == EstimatedPower.FootnoteFormat.Html) + ".");
 			}
 			else
 			{
 				// Normal estimates add no extra footnotes, but still return an empty builder,
 				// never null.
-				return new MultiLineStringBuilder();
+				return new StringsVB();
 			}
 		}
 

@@ -1,3 +1,5 @@
+using EpromImage = A.Hex_Data;
+using EpromRecord = Com.ValmeRix.Timing.Misc.RegisterData;
 using MathNet.Numerics;
 using System;
 using System.Collections.Generic;

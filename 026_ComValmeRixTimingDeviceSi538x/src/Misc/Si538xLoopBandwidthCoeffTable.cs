@@ -285,12 +285,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         /// Returns null when no entry fits. Otherwise it returns the lowest BW_Min and highest
         /// BW_Max of the matching bands, even if the allowed bands are not contiguous.
         /// </summary>
-        public Common_Utils.Range Bandwidth_Range(double fpfd, bool frac_p_or_gapped_clock, double min_fin, bool zdb)
+        public RangeDouble Bandwidth_Range(double fpfd, bool frac_p_or_gapped_clock, double min_fin, bool zdb)
         {
             var x = Filter_For_Bandwidth_Range(fpfd, frac_p_or_gapped_clock, min_fin, zdb);
             if (!x.Any())
                 return null;
-            return new Common_Utils.Range(x.Min(a => a.BW_Min), x.Max(a => a.BW_Max));
+            return new RangeDouble(x.Min(a => a.BW_Min), x.Max(a => a.BW_Max));
         }
 
         private IEnumerable<Si538xLoopBandwidthCoeffTableEntry> Filter_For_Bandwidth_Range(double fpfd, bool frac_p_or_gapped_clock, double min_fin, bool zdb)

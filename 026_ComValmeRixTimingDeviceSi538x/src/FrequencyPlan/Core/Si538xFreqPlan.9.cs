@@ -107,7 +107,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
       public MultipleToneScoringScheme Multiple_Tone_Scheme;
       public ToneSource Source;
       public ToneScoreVersion Version;
-      public A.MessageLogger Logger;
+      public global::A.MGL Logger;
     }  // EstimateToneOpts
 
     public class ToneResultForOutput {
@@ -186,7 +186,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
         // Failures while formatting are shown and replaced by a fixed string, so ToString never
         // throws.
         try {
-          var ret = new A.MessageLogger ();
+          var ret = new global::A.MGL ();
           ret.Log ("Max. Output Score = {0}", Max_Output_Tone_Score);
           ret.Log ("Min. Output Score = {0}", Min_Output_Tone_Score);
           ret.Log ("M Overall = {0}", Plan.M_Inner.ToDividerString ());

@@ -1,3 +1,4 @@
+using SortOrder = A.QFL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using SolveOrder = A.QFL;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,3 +1,4 @@
+using QueryMode = A.QFL;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using MultipleGroupFilterMode = A.QFL;
 using A;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
