@@ -54,6 +54,15 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data {
         [XmlIgnore]
         public PTPModuleConfigDynamicPropertyValidator Validator;
 
+        // The settings' accessors name their property by a lambda; the store keys it by its name.
+        private T Get<T>(System.Linq.Expressions.Expression<Func<T>> property) {
+            return GetVal<T>(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name);
+        }
+
+        private bool Set<T>(System.Linq.Expressions.Expression<Func<T>> property, T value) {
+            return SetVal<T>(((System.Linq.Expressions.MemberExpression)property.Body).Member.Name, value);
+        }
+
         public static string Category_Inputs = Utils.Input + " " + Utils.Frequencies;
         public static string Category_Outputs = Utils.Output + " " + Utils.Frequencies;
         public static string Category_GNSS = "GNSS";

@@ -10,6 +10,8 @@ using System.Text;
 
 using Com.ValmeRix.Timing.Device.Data;
 
+using TimeUtil = Com.ValmeRix.Timing.Misc.AppGlobals;
+
 namespace Com.ValmeRix.Timing.Device.PTPModule.Data
 {
     /// <summary>

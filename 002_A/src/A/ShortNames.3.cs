@@ -206,6 +206,14 @@ namespace A
 		public void GZ(string text) { AppendLine(text); }
 		public void GZ(string format, params object[] args) { AppendLine(format, args); }
 		public void Log(string format, params object[] args) { AppendLine(format, args); }
+		// The frequency plans' names for a line (I, Line, Lines, WriteLine, Add) and for text (Text, AppendText).
+		public MGL I(string format, params object[] args) { AppendLine(format, args); return this; }
+		public MGL Line(string format, params object[] args) { AppendLine(format, args); return this; }
+		public MGL Lines(string format, params object[] args) { AppendLine(format, args); return this; }
+		public MGL WriteLine(string format, params object[] args) { AppendLine(format, args); return this; }
+		public MGL Add(string text) { AppendLine(text); return this; }
+		public MGL Text(string text) { Append(text); return this; }
+		public MGL AppendText(string text) { Append(text); return this; }
 	}
 
 	/// <summary>ProcessRunner under the short name: WZ runs a tool with arguments and gives its result.</summary>

@@ -1298,7 +1298,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 
  }
 
-    public enum InternetDocumentAccess { Public, Login }
+    public enum InternetDocumentAccess { Public, Login,
+        // The names the Si538x document lists use for the same two kinds.
+        Web = Public, Restricted = Login }
 }
 
 namespace Com.ValmeRix.Timing.Device.Logging {

@@ -1,3 +1,4 @@
+using StringList = A.YYL;
 using System; 
 using System.Collections.Generic;
 using System.Linq;

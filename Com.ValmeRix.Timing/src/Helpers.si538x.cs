@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Reflection;
+
+namespace Com.ValmeRix.Timing
+{
+    /// <summary>
+    /// Text and property helpers of the PTP module's configuration writer.
+    /// </summary>
+    public static class TextAndPropertyExtensions
+    {
+        /// <summary>
+        /// The text's lines, whatever line breaks it uses.
+        /// </summary>
+        public static List<string> To_Lines(this string text)
+        {
+            return new List<string>(text.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None));
+        }
+
+        /// <summary>
+        /// The property's default argument: the value of its DefaultValue attribute (null without one).
+        /// </summary>
+        public static object To_Arg(this PropertyInfo property)
+        {
+            var attribute = property.GetCustomAttribute<DefaultValueAttribute>();
+            return attribute == null ? null : attribute.Value;
+        }
+    }
+}
