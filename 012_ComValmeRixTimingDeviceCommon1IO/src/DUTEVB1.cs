@@ -141,7 +141,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         /// <summary>
         /// Uses an empty GUI label so the label falls back to the ID name.
         /// </summary>
-        public void Add(TPinID id, string trace_name, byte mcu_port, byte mcu_bit, byte mcu_pin, byte ribbon_pin, SignalDirection direction, LogicMode? logic_mode, GPOMode? gpo_mode = null)
+        public void Add(TPinID id, string trace_name, byte mcu_port, byte mcu_bit, byte mcu_pin, byte ribbon_pin, SignalDirection direction, LogicMode? logic_mode = null, GPOMode? gpo_mode = null)
         {
             Add(id, "", trace_name, mcu_port, mcu_bit, mcu_pin, ribbon_pin, direction, logic_mode, gpo_mode); 
         }

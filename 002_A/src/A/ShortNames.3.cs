@@ -208,6 +208,7 @@ namespace A
 		public void Log(string format, params object[] args) { AppendLine(format, args); }
 		// The frequency plans' names for a line (I, Line, Lines, WriteLine, Add) and for text (Text, AppendText).
 		public MGL I(string format, params object[] args) { AppendLine(format, args); return this; }
+		public MGL Line() { AppendLine(); return this; }
 		public MGL Line(string format, params object[] args) { AppendLine(format, args); return this; }
 		public MGL Lines(string format, params object[] args) { AppendLine(format, args); return this; }
 		public MGL WriteLine(string format, params object[] args) { AppendLine(format, args); return this; }

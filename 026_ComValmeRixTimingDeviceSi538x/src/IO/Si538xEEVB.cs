@@ -24,6 +24,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         ISi538xEVB,
         ISi538xEEVB
     {
+        // The names this board's signal table gives the two logic modes.
+        private static class LogicMode
+        {
+            public const Com.ValmeRix.Timing.Misc.LogicMode PositiveLogic = Com.ValmeRix.Timing.Misc.LogicMode.Active_High;
+            public const Com.ValmeRix.Timing.Misc.LogicMode NegativeLogic = Com.ValmeRix.Timing.Misc.LogicMode.Active_Low;
+        }
+
         /// <summary>
         /// Constructor to hook up with an instance of MCU
         /// </summary>
@@ -340,7 +347,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 0x05, SignalDirection.Bidirection);
                     // Only this group gives A0_CS an explicit push-pull output mode. The null
                     // logic mode passes no logic sense, as the other groups do by omission.
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput, default(LogicMode?), GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput, default(Com.ValmeRix.Timing.Misc.LogicMode?), GPOMode.Push_Pull);
 
                     // FDEC and FINC take bits 0 and 2 of byte 2. Bit 1 is left unassigned in this
                     // group.
