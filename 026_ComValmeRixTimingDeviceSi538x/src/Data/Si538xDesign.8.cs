@@ -1,3 +1,4 @@
+using Utils = A.Si538xStringTable;
 using RegisterWriteList = System.Collections.Generic.List<A.RegisterWrite>;
 using System;
 using System.Collections.Generic;

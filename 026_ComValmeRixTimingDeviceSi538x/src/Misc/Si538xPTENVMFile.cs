@@ -1,3 +1,4 @@
+using StringTable = A.Si538xStringTable;
 using System;
 using System.Collections.Generic;
 using System.Linq;

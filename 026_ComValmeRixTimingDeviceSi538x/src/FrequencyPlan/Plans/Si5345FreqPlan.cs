@@ -12,6 +12,7 @@ using DeployableAttribute = global::A.VTAttribute;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 {
+    using Strings = global::A.Si538xStringTable;
 
     /// <summary>
     /// Plan for the single-PLL part, with several N dividers fed from one VCO.

@@ -14,6 +14,7 @@ using DeployableAttribute = global::A.VTAttribute;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 {
+    using Strings = global::A.Si538xStringTable;
     /// <summary>
     /// Plan for the multi-PLL part, which keeps one DCO frequency per PLL, indexed by PLL index.
     /// </summary>
