@@ -1,4 +1,4 @@
-using HexFile = A.Hex_Data;
+using HexFile = A.NWL;
 using WriteCommand = A.WFL;
 using ScriptCommand = A.FFL;
 using Com.ValmeRix.Timing.Device.Data;

@@ -1,4 +1,4 @@
-using HexFile = A.Hex_Data;
+using HexFile = A.NWL;
 using System;
 using System.Collections.Generic;
 using Com.ValmeRix.Timing.Misc;
@@ -141,7 +141,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 Design.Part.Processor,
                 hexFile);
 
-            Firmware_Custom = hexFile.Data;
+            Firmware_Custom = hexFile.Blocks;
         }
 
 

@@ -1,4 +1,4 @@
-using Bin = A.Hex_Data;
+using Bin = A.NWL;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,4 +1,4 @@
-using EpromImage = A.Hex_Data;
+using EpromImage = A.NWL;
 using EpromRecord = Com.ValmeRix.Timing.Misc.RegisterData;
 using MathNet.Numerics;
 using System;
