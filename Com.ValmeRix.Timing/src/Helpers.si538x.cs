@@ -6,7 +6,7 @@ using System.Reflection;
 namespace Com.ValmeRix.Timing
 {
     /// <summary>
-    /// Text and property helpers of the PTP module's configuration writer.
+    /// Text and property helpers of the PTP module's configuration writer and the Si538x code.
     /// </summary>
     public static class TextAndPropertyExtensions
     {
@@ -16,6 +16,14 @@ namespace Com.ValmeRix.Timing
         public static List<string> To_Lines(this string text)
         {
             return new List<string>(text.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None));
+        }
+
+        /// <summary>
+        /// The format with its arguments filled in (string.Format), as the Si538x DUT dump builds its messages.
+        /// </summary>
+        public static string Build(this string format, params object[] args)
+        {
+            return string.Format(format, args);
         }
 
         /// <summary>

@@ -1,8 +1,8 @@
 namespace A
 {
     /// <summary>
-    /// The Si538x part's own hidden string table (its StringTable, Strings and Utils.Certe, which
-    /// the PTE NVM file reader, the plans' descriptions and the design call). The table isn't shipped: this is its blank
+    /// The Si538x part's own hidden string table (its StringTable, Strings, Utils.Certe and R, which
+    /// the PTE NVM file reader, the plans' descriptions, the design and the solver call). The table isn't shipped: this is its blank
     /// placeholder, every entry empty. The StringTable that Core builds reads another part's
     /// resource, whose offsets don't match.
     /// </summary>
@@ -13,8 +13,13 @@ namespace A
             return string.Empty;
         }
 
-        // The design's name for the same lookup (Si538xDesign.8.cs, as Utils.Certe).
+        // The design's and the multi-N solver's names for the same lookup (Utils.Certe, R.String).
         internal static string Certe(int offset)
+        {
+            return Get(offset);
+        }
+
+        internal static string String(int offset)
         {
             return Get(offset);
         }

@@ -72,23 +72,23 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             }
 
             // Stays null for any other variant, which makes the method write nothing.
-            Device.IO.DUTSetting[] settings = null;
+            Device.DUTSetting[] settings = null;
             if (this.Variant_ID == Si538xVariantID.Si5341)
             {
-                settings = new Device.IO.DUTSetting[]
+                settings = new Device.DUTSetting[]
                 {
-                    new Device.IO.DUTSetting("IR_PATCH1[7:0]", 0x1),
-                    new Device.IO.DUTSetting("IR_PATCH1.5[7:0]", 0x1),
-                    new Device.IO.DUTSetting("IR_PATCH2[7:0]", 0x1),
-                    new Device.IO.DUTSetting("0xB7A0", 0x01),
-                    new Device.IO.DUTSetting("0x856F", 0x01),
+                    new Device.DUTSetting("IR_PATCH1[7:0]", 0x1),
+                    new Device.DUTSetting("IR_PATCH1.5[7:0]", 0x1),
+                    new Device.DUTSetting("IR_PATCH2[7:0]", 0x1),
+                    new Device.DUTSetting("0xB7A0", 0x01),
+                    new Device.DUTSetting("0x856F", 0x01),
                 };
             }
             else if (this.Variant_ID == Si538xVariantID.Si5347)
             {
-                settings = new Device.IO.DUTSetting[]
+                settings = new Device.DUTSetting[]
                 {
-                    new Device.IO.DUTSetting("0xB7A0", 0x01),
+                    new Device.DUTSetting("0xB7A0", 0x01),
                 };
             }
 

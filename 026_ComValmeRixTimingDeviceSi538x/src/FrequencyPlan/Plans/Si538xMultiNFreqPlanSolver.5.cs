@@ -15,6 +15,7 @@ using ErrorList = A.YYL;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 {
+    using R = global::A.Si538xStringTable;
     public abstract partial class Si538xMultiNFreqPlanSolver : Si538xFreqPlanSolver
     {
         public class NAndR
