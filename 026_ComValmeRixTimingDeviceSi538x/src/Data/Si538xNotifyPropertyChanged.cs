@@ -11,5 +11,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         protected Si538xNotifyPropertyChanged() : this(null) { }
         public Si538xNotifyPropertyChanged(Si538xDesign design) : base(design) { }
+
+        // The store under the names the 1PPS firmware settings read and write it by.
+        protected T Get_Setting<T>(string key) { return GetVal<T>(key); }
+        protected bool Set_Setting<T>(string key, T value) { return SetVal(key, value); }
     }
 }
