@@ -10,7 +10,7 @@ using System.Text;
 
 using Com.ValmeRix.Timing.Device.Data;
 
-using TimeUtil = Com.ValmeRix.Timing.Misc.AppGlobals;
+using TimeUtil = Com.ValmeRix.Timing.Misc.GeneratedFileInfo;
 
 namespace Com.ValmeRix.Timing.Device.PTPModule.Data
 {

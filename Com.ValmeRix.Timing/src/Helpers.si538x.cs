@@ -27,12 +27,22 @@ namespace Com.ValmeRix.Timing
         }
 
         /// <summary>
+        /// Whether any of the items is missing (null), as the PTP module's object cache tests before use.
+        /// </summary>
+        public static bool Are_Any_Empty(this IEnumerable<object> items)
+        {
+            foreach (var item in items)
+                if (item == null)
+                    return true;
+            return false;
+        }
+
+        /// <summary>
         /// The property's default argument: the value of its DefaultValue attribute (null without one).
         /// </summary>
         public static object To_Arg(this PropertyInfo property)
         {
-            var attribute = property.GetCustomAttribute<DefaultValueAttribute>();
-            return attribute == null ? null : attribute.Value;
+            return global::A.ReflectionHelper.DefaultValue(property);
         }
     }
 }

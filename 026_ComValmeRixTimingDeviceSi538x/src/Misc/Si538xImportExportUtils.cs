@@ -1,3 +1,4 @@
+using TimeUtils = Com.ValmeRix.Timing.Misc.GeneratedFileInfo;
 using EpromImage = A.NWL;
 using EpromRecord = Com.ValmeRix.Timing.Misc.RegisterData;
 using MathNet.Numerics;
