@@ -20,14 +20,14 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
         public const string Clock_Description = "Clock Description";
         public const string Telecom_Settings = "Telecom Settings";
 
-        public const string Network_Config = nameof(PTPModuleConfig.Network_Config);
-        public const string Clock_Role = nameof(PTPClockRoleConfig.Clock_Role);
-        public const string Clock_Profile = nameof(PTPClockRoleConfig.Clock_Profile);
-        public const string Transfer_Mode = nameof(MxxPortConfig.Transfer_Mode);
-        public const string Connection_Rate = nameof(MxxPortConfig.PTP_Network_Protocol);
-        public const string Delay_Measurement_Method = nameof(MxxPortConfig.Delay_Method);
-        public const string Log_Sync_Interval = nameof(MxxPortConfig.Sync_Message_Interval);
-        public const string Log_Min_Delay_Req_Interval = nameof(MxxPortConfig.Delay_Request_Message_Interval);
+        public const string Network_Config = "Network_Config";
+        public const string Clock_Role = "Clock_Role";
+        public const string Clock_Profile = "Clock_Profile";
+        public const string Transfer_Mode = "Transfer_Mode";
+        public const string Connection_Rate = "PTP_Network_Protocol";
+        public const string Delay_Measurement_Method = "Delay_Method";
+        public const string Log_Sync_Interval = "Sync_Message_Interval";
+        public const string Log_Min_Delay_Req_Interval = "Delay_Request_Message_Interval";
         public const string Timestamping_Mode = "Timestamping_Mode";
         public const string Prop_Cond_Dict = "Prop_Condition_Dict";
     }

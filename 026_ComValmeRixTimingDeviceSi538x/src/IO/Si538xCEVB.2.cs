@@ -16,6 +16,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 		,
 		ISi538xEVB
 		{
+		// The names this default signal table gives the two logic modes.
+		private static class LogicMode
+		{
+			public const Com.ValmeRix.Timing.Misc.LogicMode Normal = Com.ValmeRix.Timing.Misc.LogicMode.Active_High;
+			public const Com.ValmeRix.Timing.Misc.LogicMode Inverted = Com.ValmeRix.Timing.Misc.LogicMode.Active_Low;
+		}
+
 		/// <summary>
 		/// Registers the default DUT signal map for the current part. Each Add call passes the pin
 		/// ID, an empty name, then port, bit, a numeric value, 0, direction, logic mode and drive
