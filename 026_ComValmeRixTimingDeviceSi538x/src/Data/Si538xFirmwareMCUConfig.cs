@@ -1,3 +1,4 @@
+using HexFile = A.NWL;
 using System;
 using System.Collections.Generic;
 using Com.ValmeRix.Timing.Misc;

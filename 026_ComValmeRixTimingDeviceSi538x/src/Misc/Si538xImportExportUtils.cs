@@ -1,3 +1,6 @@
+using TimeUtils = Com.ValmeRix.Timing.Misc.GeneratedFileInfo;
+using EpromImage = A.NWL;
+using EpromRecord = Com.ValmeRix.Timing.Misc.RegisterData;
 using MathNet.Numerics;
 using System;
 using System.Collections.Generic;

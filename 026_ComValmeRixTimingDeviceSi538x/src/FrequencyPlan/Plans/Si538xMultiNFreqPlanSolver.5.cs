@@ -1,3 +1,4 @@
+using MultipleGroupFilterMode = A.QFL;
 using A;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
@@ -14,6 +15,7 @@ using ErrorList = A.YYL;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 {
+    using R = global::A.Si538xStringTable;
     public abstract partial class Si538xMultiNFreqPlanSolver : Si538xFreqPlanSolver
     {
         public class NAndR
