@@ -81,6 +81,8 @@ namespace Com.ValmeRix.Timing.Logging
     // The names the log window uses.
     INFO = Info,
     ERROR = Error,
+    // A failed test, shown as an error.
+    Fail = Error,
     }
   }
 
