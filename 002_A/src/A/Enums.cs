@@ -81,8 +81,6 @@ namespace Com.ValmeRix.Timing.Logging
     // The names the log window uses.
     INFO = Info,
     ERROR = Error,
-    // A failed test, shown as an error.
-    Fail = Error,
     }
   }
 
