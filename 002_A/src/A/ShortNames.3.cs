@@ -30,6 +30,7 @@ namespace A
 		public static string VK(bool value) { return GeneralUtils.FormatYesNo(value); }
 		public static IEnumerable<T> WF<T>() where T : struct { return GeneralUtils.GetEnumValues<T>(); }
 		public static IEnumerable<VPK> YK(int start, int end, int chunkSize) { return GeneralUtils.SplitIntoChunks(start, end, chunkSize); }
+		public static bool PZ() { return GeneralUtils.IsDebuggerAttached(); }
 	}
 
 	/// <summary>ReflectionHelper under the short names its callers use.</summary>
@@ -316,6 +317,7 @@ namespace A
 	public static class BAL
 	{
 		public static string BZ() { return RZ(DateTime.Now); }
+		public static string BZ(DateTime time) { return RZ(time); }
 		public static string RZ(DateTime time) { return time.ToString("yyyyMMdd_HHmmss_fff", System.Globalization.CultureInfo.InvariantCulture); }
 	}
 
@@ -373,6 +375,15 @@ namespace A
 	{
 		/// <summary>The file extension of format, with its dot.</summary>
 		public static string TA(LineOutputFormat format) { return GetExtension(format); }
+
+		/// <summary>A log at path in the format its extension names (tab-separated for another extension).</summary>
+		public static ELL AA(string path) { return new ELL(path, FormatFromExtensionOrTab(System.IO.Path.GetExtension(path))); }
+
+		/// <summary>Whether each line goes to the file at once (AutoFlush).</summary>
+		public bool KZ { get { return AutoFlush; } set { AutoFlush = value; } }
+
+		/// <summary>A line of text built from format and its arguments.</summary>
+		public void BA(string format, params object[] args) { WriteFormat(format, args); }
 	}
 }
 

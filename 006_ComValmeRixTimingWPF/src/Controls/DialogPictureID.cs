@@ -16,6 +16,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Help,
         Info,
         Warning,
-        WARNING = Warning
+        WARNING = Warning,
+        ERROR = Critical
     }
 }

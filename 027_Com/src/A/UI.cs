@@ -169,7 +169,7 @@ namespace A
 		public static void WriteDesignFile(Com.ValmeRix.Timing.Device.API.IDUTEVBDeviceAPI device, [VCK(FileDirection.Input)] string designPath)
 		{
 			UMK.DZ(DUK.ZZ(9318), designPath, device);
-			Com.ValmeRix.Timing.Device.Misc.DesignXMLTiming design = Com.ValmeRix.Timing.Device.Misc.TimingUtils.Restore_Design(designPath);
+			Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesign design = Com.ValmeRix.Timing.Device.Misc.TimingUtils.Restore_Design(designPath);
 			design.Write(device, Com.ValmeRix.Timing.Device.IO.DUTWriteValidationMode.FailWithInvalidWrite, Com.ValmeRix.Timing.Device.IO.DeviceTarget.TargetDeviceInEVB);
 			UMK.DZ(DUK.ZZ(9375));
 		}

@@ -64,7 +64,7 @@ public class LabProject : VersionedExportData<LabProject> {
     public BCK FindEVB(string name) {
         // Lookup is by exact, case-sensitive name, and the first match wins when names repeat; a
         // missing name throws instead of returning null.
-        return EVBs.FirstOrDefault(X => X.Name == name) ?? throw new AGL("Could not find EVB named {}", name);
+        return EVBs.FirstOrDefault(X => X.Name == name) ?? throw new AGL("Could not find EVB named {0}", name);
     }
     /// <summary>
     /// The order of sections matters: variables, then instruments, then boards are emitted ahead of
