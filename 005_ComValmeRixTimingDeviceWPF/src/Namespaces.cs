@@ -41,3 +41,5 @@ namespace Com.ValmeRix.Timing.WPF.Misc.ColorPops { }
 namespace Com.ValmeRix.Timing.WPF.Misc.Licensing { }
 namespace Com.ValmeRix.Timing.WPF.Misc.Tag { }
 namespace Com.ValmeRix.Timing.WPF.Themes { }
+namespace FreeMisc.Core.Base { }
+namespace FreeMisc.MicroJson { }

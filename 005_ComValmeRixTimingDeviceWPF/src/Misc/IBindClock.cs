@@ -11,4 +11,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
         void Bind(TDesign design, string clock_name);
         object Tag { get; set; }
     }
+
+    /// <summary>
+    /// The non-generic face of the clock-bound controls, which implement both.
+    /// </summary>
+    public interface IBindClock
+    {
+    }
 }
