@@ -9,7 +9,6 @@ namespace Com.ValmeRix.Timing.Device.API.Control { }
 namespace Com.ValmeRix.Timing.Device.API.Status { }
 namespace Com.ValmeRix.Timing.Device.Common { }
 namespace Com.ValmeRix.Timing.Device.Common.IO { }
-namespace Com.ValmeRix.Timing.Device.Data.Crosstalk { }
 namespace Com.ValmeRix.Timing.Device.Data.DUT { }
 namespace Com.ValmeRix.Timing.Device.Data.Interop { }
 namespace Com.ValmeRix.Timing.Device.Deployment { }

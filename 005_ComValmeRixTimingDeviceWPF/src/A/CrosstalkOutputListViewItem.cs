@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media.TextFormatting;
 using Com.ValmeRix.Timing.WPF.Inline;
 using Com.ValmeRix.Timing.Device.Data;
-using Com.ValmeRix.Timing.Device.Data.Crosstalk;
+using static Com.ValmeRix.Timing.Device.Data.Crosstalk;
 
 namespace A {
     /// <summary>

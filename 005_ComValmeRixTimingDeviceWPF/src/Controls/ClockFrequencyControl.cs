@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Misc;
 using DevExpress.Xpf.Editors;
 using Com.ValmeRix.Timing.WPF.Controls;
+using YYL = A.YYL;
 
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls

@@ -14,6 +14,7 @@ using Com.ValmeRix.Timing.WPF.Wizard;
 using Com.ValmeRix.Timing.WPF.Inline;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.WPF.Crosstalk;
+using UIK = A.CrosstalkOutputListViewItem;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
   {

@@ -11,6 +11,7 @@ using Com.ValmeRix.Timing.WPF.Wizard;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.WPF.Misc;
 using A;
+using CIK = A.CrosstalkSetupModePage;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
   {

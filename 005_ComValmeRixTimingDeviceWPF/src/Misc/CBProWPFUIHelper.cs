@@ -19,6 +19,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using System.Windows.Controls;
 using System.Windows;
 using Free.Misc;
+using RegisterScript = A.KFL;
 #endregion
 
 namespace Com.ValmeRix.Timing.Device.WPF.Misc {

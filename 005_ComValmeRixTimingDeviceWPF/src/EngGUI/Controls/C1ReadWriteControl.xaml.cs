@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
     /// <summary>
     /// Interaction logic for C1ReadWriteControl.xaml
     /// </summary>
-    public partial class C1ReadWriteControl : Device.WPF.EVBUserControl
+    public partial class C1ReadWriteControl : EVBUserControl
     {
         [XmlType("C1ReadWriteControlUserPrefs")]
         public class UserPrefs : NotifyPropertyChanged
