@@ -23,7 +23,6 @@ namespace Com.ValmeRix.Timing.Device.Misc.SettingsIO { }
 namespace Com.ValmeRix.Timing.Device.Misc.Tag { }
 namespace Com.ValmeRix.Timing.Device.Security { }
 namespace Com.ValmeRix.Timing.Device.Services { }
-namespace Com.ValmeRix.Timing.Device.Strings { }
 namespace Com.ValmeRix.Timing.Device.Structures { }
 namespace Com.ValmeRix.Timing.Device.WPF.Badge { }
 namespace Com.ValmeRix.Timing.Device.WPF.Service { }

@@ -115,6 +115,7 @@ namespace Com.ValmeRix.Timing
 
         /// <summary>The exception with its inner exceptions and stack traces.</summary>
         public static string XTrace(this Exception ex) { return ex.ToString(); }
+        public static string XToLogString(this Exception ex) { return XTrace(ex); }
         public static string ToMessageAndStackString(this Exception ex) { return ex.Message + Environment.NewLine + ex.StackTrace; }
 
         public static bool Is_Null_Or_Empty(this string text) { return string.IsNullOrEmpty(text); }

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.WPF.Misc;
+using ProfileCollection = Com.ValmeRix.Timing.Device.Data.IDesignProfiles;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Multiprofile
 {
