@@ -31,6 +31,15 @@ namespace Com.ValmeRix.Timing.Device.WPF
     }
 }
 
+namespace Com.ValmeRix.Timing.Device.WPF
+{
+    /// <summary>The captions that the combo editors read from the resource table (Resource_Strings.X).</summary>
+    internal static class Resource_Strings
+    {
+        internal static readonly string Device_Grade = string.Empty;
+    }
+}
+
 namespace Com.ValmeRix.Timing.Device.Strings
 {
     /// <summary>The same table as the obfuscated pages import it (using Com.ValmeRix.Timing.Device.Strings).</summary>

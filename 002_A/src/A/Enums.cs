@@ -81,6 +81,7 @@ namespace Com.ValmeRix.Timing.Logging
     // The names the log window uses.
     INFO = Info,
     ERROR = Error,
+    Normal = Info,
     }
   }
 

@@ -132,6 +132,14 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 				}
 
 			/// <summary>
+			/// Holds the log view while the logger runs a batch; the end of the batch resumes it.
+			/// </summary>
+			private void TimingLogger_StartBatchProcess (object sender, StartBatchProcessEventArgs e)
+				{
+					Pause ();
+				}
+
+			/// <summary>
 			/// Resumes the log view once the logger ends a batch.
 			/// </summary>
 			private void TimingLogger_EndBatchProcess (object sender, EndBatchProcessEventArgs e)

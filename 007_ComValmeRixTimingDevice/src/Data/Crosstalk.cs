@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.Device.Data
             return (descr.Crosstalk_State != CrosstalkState.None);
         }
 
-        public static double Compute_Overall_Crosstalk_Score<T>(IEnumerable<T> context) where T : class, IDesignCrosstalkativeClockOutputConfig
+        public static double Compute_Overall_Crosstalk_Score<T>(this IEnumerable<T> context) where T : class, IDesignCrosstalkativeClockOutputConfig
         {
             double overall_score = 0;
 
