@@ -2,6 +2,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 {
 	using Com.ValmeRix.Timing.Device.API;
 	using Com.ValmeRix.Timing.Device.Misc;
+	using Com.ValmeRix.Timing.Misc;
 	using Com.ValmeRix.Timing.WPF.Controls;
 	using System;
 	using System.Linq;

@@ -3,7 +3,7 @@ using System.Windows;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.WPF.Misc;
-using Com.ValmeRix.Timing.WPF.Misc.SiApp;
+using static Com.ValmeRix.Timing.WPF.Misc.SiApp;
 using Com.ValmeRix.WinForms;
 
 
