@@ -9,7 +9,6 @@ namespace Com.ValmeRix.Timing.Device.API.Control { }
 namespace Com.ValmeRix.Timing.Device.API.Status { }
 namespace Com.ValmeRix.Timing.Device.Common { }
 namespace Com.ValmeRix.Timing.Device.Common.IO { }
-namespace Com.ValmeRix.Timing.Device.Data.Crosstalk { }
 namespace Com.ValmeRix.Timing.Device.Data.DUT { }
 namespace Com.ValmeRix.Timing.Device.Data.Interop { }
 namespace Com.ValmeRix.Timing.Device.Deployment { }
@@ -24,7 +23,6 @@ namespace Com.ValmeRix.Timing.Device.Misc.SettingsIO { }
 namespace Com.ValmeRix.Timing.Device.Misc.Tag { }
 namespace Com.ValmeRix.Timing.Device.Security { }
 namespace Com.ValmeRix.Timing.Device.Services { }
-namespace Com.ValmeRix.Timing.Device.Strings { }
 namespace Com.ValmeRix.Timing.Device.Structures { }
 namespace Com.ValmeRix.Timing.Device.WPF.Badge { }
 namespace Com.ValmeRix.Timing.Device.WPF.Service { }
@@ -41,3 +39,5 @@ namespace Com.ValmeRix.Timing.WPF.Misc.ColorPops { }
 namespace Com.ValmeRix.Timing.WPF.Misc.Licensing { }
 namespace Com.ValmeRix.Timing.WPF.Misc.Tag { }
 namespace Com.ValmeRix.Timing.WPF.Themes { }
+namespace FreeMisc.Core.Base { }
+namespace FreeMisc.MicroJson { }
