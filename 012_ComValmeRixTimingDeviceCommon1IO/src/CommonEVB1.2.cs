@@ -10,6 +10,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		V1P80,
 		V2P50,
 		V3P30,
+		// The names the Si512x and SiMock1 boards give the same levels (SiMock1's three levels are
+		// the three voltages in order), and the Si512x's rail switched off.
+		VDD_2p5V = V2P50,
+		VDD_3p3V = V3P30,
+		Level1 = V1P80,
+		Level2 = V2P50,
+		Level3 = V3P30,
+		OFF,
 	}
 
 	#endregion CEVBRegulatorVoltageID

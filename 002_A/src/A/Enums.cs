@@ -159,6 +159,7 @@ namespace Com.ValmeRix.Timing.Misc
     {
     Active_High = 0,
     Active_Low = 1,
+    High = Active_High,
     }
 
   [Serializable]
@@ -210,6 +211,7 @@ namespace Com.ValmeRix.Timing.Misc
     Left = Null,
     LEFT = Null,
     Right = Space,
+    None = Null,
     }
 
   [Serializable]

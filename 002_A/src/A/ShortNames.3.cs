@@ -30,6 +30,7 @@ namespace A
 		public static string VK(bool value) { return GeneralUtils.FormatYesNo(value); }
 		public static IEnumerable<T> WF<T>() where T : struct { return GeneralUtils.GetEnumValues<T>(); }
 		public static IEnumerable<VPK> YK(int start, int end, int chunkSize) { return GeneralUtils.SplitIntoChunks(start, end, chunkSize); }
+		public static T XK<T>(object value) where T : struct { return GeneralUtils.ConvertToEnum<T>(value); }
 	}
 
 	/// <summary>ReflectionHelper under the short names its callers use.</summary>
@@ -87,6 +88,7 @@ namespace A
 		public static byte IA(int index) { return BasicTypeEx.BitMask8(index); }
 		public static byte[] PZ(short value) { return BasicTypeEx.Int16ToBytes(value); }
 		public static short CZ(byte[] bytes) { return BasicTypeEx.ToInt16(bytes); }
+		public static ulong DZ(int num_bits) { return BasicTypeEx.MaxUnsigned(num_bits); }
 	}
 
 	/// <summary>

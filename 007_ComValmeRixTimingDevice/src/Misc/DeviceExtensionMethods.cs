@@ -137,6 +137,19 @@ namespace Com.ValmeRix.Timing.Device.Misc
             return f.ToFormattedString(mode, UnitID.NONE, frac_mode, repeating_decimal_mode, max_decimals_places);
         }
 
+        /// <summary>
+        /// The form a frequency plan's text (SiMock2FreqPlan) asks for: the default form above.
+        /// </summary>
+        public static string ToFreqString(this RationalFraction f, bool freq_plan)
+        {
+            return f.ToFreqString();
+        }
+
+        public static string ToDividerString(this RationalFraction f, bool freq_plan)
+        {
+            return f.ToDividerString();
+        }
+
         public static string ToPctString(this RationalFraction f, RationalFraction.FormatMode mode = RationalFraction.FormatMode.Verbose, RationalFraction.HOL repeating_decimal_mode = RationalFraction.HOL.Limit_To_Max_Decimal_Places, int max_decimal_places = 16)
         {
             if (f == null)

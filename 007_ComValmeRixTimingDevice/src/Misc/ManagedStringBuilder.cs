@@ -34,6 +34,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
 		public ManagedStringBuilder OZ(string text) { return Append(text); }
 
 		public override string ToString() { return sb.ToString(); }
+		/// <summary>The text written so far, as the StringBuilder it is kept in (writes to it add to this report).</summary>
+		public static implicit operator StringBuilder(ManagedStringBuilder builder) { return builder.sb; }
 	}
 
 	/// <summary>

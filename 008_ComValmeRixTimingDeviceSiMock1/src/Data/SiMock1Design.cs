@@ -426,6 +426,12 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Data
             get { return true; }
         }
 
+        /// <summary>The label of an N divider, as the solver's debug output names it (same as D).</summary>
+        internal string CZ(int index)
+        {
+            return D(index);
+        }
+
         internal string D(int index)
         {
             // Takes the first output using this divider index, or null when none use it.

@@ -10,6 +10,16 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Data
     {
         public StringWriterWithCommentOption() : base(CultureInfo.InvariantCulture) { }
 
+        public void Write_Line()
+        {
+            WriteLine();
+        }
+
+        public void Write_Line(string text)
+        {
+            WriteLine(text);
+        }
+
         public void Write_Line_With(string format, params object[] args)
         {
             WriteLine(string.Format(CultureInfo.InvariantCulture, format, args));

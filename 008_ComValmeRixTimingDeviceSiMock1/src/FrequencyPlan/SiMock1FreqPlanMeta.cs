@@ -40,6 +40,14 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
 			}
 		}
 
+		/// <summary>
+		/// The part has the one device grade (SiMock1DeviceGrade.A).
+		/// </summary>
+		public PlanGrade[] Supported_Grades()
+		{
+			return new[] { PlanGrade.A };
+		}
+
 		public SiMock1FreqPlanMeta(SiMock1FreqPlan plan)
 		{
 			this.plan = plan;

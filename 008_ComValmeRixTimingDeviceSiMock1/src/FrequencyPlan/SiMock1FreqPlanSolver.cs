@@ -30,10 +30,10 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
         /// value against them.
         /// </summary>
         public FractionalDividerLimits P_Limits = new FractionalDividerLimits(
-            power: 48,
-            denom_num_frac_bits: 32,
-            denom_min: 1,
-            denom_max: _A.VXK.DZ(16)
+            num_numerator_bits: 48,
+            num_denominator_bits: 32,
+            min: 1,
+            max: _A.VXK.DZ(16)
         );
 
         /// <summary>
@@ -41,10 +41,10 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
         /// N_Limits.Min, and Possible_R_Dividers derives its R range from both N ends.
         /// </summary>
         public FractionalDividerLimits N_Limits = new FractionalDividerLimits(
-            power: 44,
-            denom_num_frac_bits: 32,
-            denom_min: 10,
-            denom_max: 4095
+            num_numerator_bits: 44,
+            num_denominator_bits: 32,
+            min: 10,
+            max: 4095
         );
 
         /// <summary>
@@ -52,18 +52,19 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
         /// looks at the matching N.
         /// </summary>
         public IntegerRDividerLimits R_Limits = new IntegerRDividerLimits(
-            bits: 25,
-            min: 2
+            min: 2,
+            max: _A.VXK.DZ(25),
+            modulo: 1
         );
 
         /// <summary>
         /// Feedback (M) divider limits, checked in Solve_Fpfd_Px_M and again in Do_Validate.
         /// </summary>
         public FractionalDividerLimits M_Limits = new FractionalDividerLimits(
-            power: 44,
-            denom_num_frac_bits: 32,
-            denom_min: 10,
-            denom_max: _A.VXK.DZ(12)
+            num_numerator_bits: 44,
+            num_denominator_bits: 32,
+            min: 10,
+            max: _A.VXK.DZ(12)
         );
 
         /* Fractional offsets tried on top of the smallest integer N

@@ -2,6 +2,7 @@ using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.SiMock1.Data;
 using Com.ValmeRix.Timing.Device.SiMock1.Misc;
 using Com.ValmeRix.Timing.Misc;
 using System;
@@ -105,7 +106,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 
 		internal void Set_R_Divider(RationalFraction value)
 		{
-			base.Set_Divider("R", value);
+			Set_Divider("R", value);
 		}
 
 		/// <summary>
@@ -141,6 +142,62 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 		internal void Set_User_Scratch_Design_ID(IUserScratchBasedDesignID design_id)
 		{
 			Set_Design_ID("USERID_SCR", design_id);
+		}
+
+		// The short names under which the SiMock1 plan and configs write this DUT.
+		/// <summary>Input divider P of an input (P#_NUM/P#_DEN; FRACNP#_EN when it is fractional); the input is enabled.</summary>
+		internal void DA(int input_index, RationalFraction p)
+		{
+			Validate_Input_Index(input_index);
+			Set_Divider("P" + input_index, p);
+			Set("FRACNP" + input_index + "_EN", !p.Is_Integer());
+			QA(input_index, true);
+		}
+
+		/// <summary>An input's enable bit in REFCLK_EN.</summary>
+		internal void QA(int input_index, bool enable)
+		{
+			Set_Input_Clock_Enable(input_index, enable ? InputClockState.ENABLED : InputClockState.DISABLED);
+		}
+
+		/// <summary>The feedback divider M (M_NUM/M_DEN).</summary>
+		internal void SF(RationalFraction m)
+		{
+			Set_Divider("M", m);
+		}
+
+		/// <summary>The N divider an output's driver is fed from (DRV#_SRC).</summary>
+		internal void IA(int output_index, int n_index)
+		{
+			Set("DRV" + Driver_Index(output_index) + "_SRC", (ulong)n_index);
+		}
+
+		/// <summary>An N divider's value (N#_NUM/N#_DEN, bypassed when integer).</summary>
+		internal void JA(int n_index, RationalFraction value)
+		{
+			Set_N_Divider(n_index, value);
+		}
+
+		/// <summary>An output's R divider (R#).</summary>
+		internal void TA(int output_index, uint r)
+		{
+			Set("R" + Driver_Index(output_index), r);
+		}
+
+		internal void Write_Simock_Clock_Mode(int output_index, ClockConfigMode mode)
+		{
+			Set_Output_Mode(output_index, mode);
+		}
+
+		/// <summary>A banner in the log between groups of writes; the register image holds no text.</summary>
+		internal void Write_Comment(string comment)
+		{
+			A.EPK.BZ(comment);
+		}
+
+		internal void Write_Misc(SiMock1MiscConfig misc)
+		{
+			Set_User_Scratch_Design_ID(misc);
 		}
 
 		internal void Throw_Error(string format, params object[] args)

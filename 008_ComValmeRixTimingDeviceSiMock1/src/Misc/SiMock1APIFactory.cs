@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Common1.API;
+using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.USBXp;
 

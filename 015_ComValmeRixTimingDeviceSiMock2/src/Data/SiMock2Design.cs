@@ -162,6 +162,14 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Data
         }
 
         /// <summary>
+        /// The plan no longer fits the configuration: it needs a new calculation.
+        /// </summary>
+        public void Spoil_Frequency_Plan(string reason)
+        {
+            OnFreqPlanNeedsCalc(reason);
+        }
+
+        /// <summary>
         /// Covers only inputs and outputs, so only these are treated as relevant to the plan.
         /// </summary>
         public override string ToPlanRelatedString()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
+using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.SiMock2.Misc;
 using Com.ValmeRix.Timing.Misc;
 

@@ -22,6 +22,14 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
         }
 
         /// <summary>
+        /// The part has the one device grade (SiMock2DeviceGrade.A).
+        /// </summary>
+        public PlanGrade[] Supported_Grades()
+        {
+            return new[] { PlanGrade.A };
+        }
+
+        /// <summary>
         /// Takes the last supported grade; Supported_Grades must return at least one, or Last
         /// throws.
         /// </summary>

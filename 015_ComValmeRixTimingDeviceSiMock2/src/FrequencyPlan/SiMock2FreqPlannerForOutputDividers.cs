@@ -50,10 +50,10 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
         /// </summary>
         protected override IDividerLimits Limits_For_Divider(string divider_base_name)
         {
-            if (divider_base_name == NDivider.Base_Name)
+            if (divider_base_name == new NDivider().Base_Name)
                 return Solver.N_Limits;
             else
-                if (divider_base_name == ODivider.Base_Name)
+                if (divider_base_name == new ODivider().Base_Name)
                 return Solver.O_Limits;
             else
                 throw new ArgumentException("Unknown divider base name");

@@ -140,7 +140,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.IO
         /// </summary>
         internal void Set_M_Divider(Int32 index, RationalFraction frac)
         {
-            if (frac.IZ())
+            if (frac.IsZero())
             {
                 throw new ArgumentException(A.NLK.ZZ(4976));
             }
@@ -149,6 +149,54 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.IO
         internal void Write_Design_ID(IUserScratchBasedDesignID design_id)
         {
             Set_Design_ID(A.NLK.ZZ(5031), design_id);
+        }
+
+        // The names under which the SiMock2 plan and configs write this DUT: each hands on to the
+        // setter above that writes the same fields.
+        internal void Set_Clock_Input_Divider(Int32 input_index, RationalFraction frac)
+        {
+            Set_Indexed_Int_Divider(input_index, frac);
+        }
+
+        internal void Set_M(RationalFraction frac)
+        {
+            Set_Feedback_Divider(frac);
+        }
+
+        internal void Set_Clock_Output_Division(Int32 output_index, DividerName divider)
+        {
+            Set_Driver_Divider(output_index, divider);
+        }
+
+        internal void Set_N(Int32 index, RationalFraction frac)
+        {
+            Set_N_Divider(index, frac);
+        }
+
+        internal void Set_O(Int32 index, RationalFraction frac)
+        {
+            Set_M_Divider(index, frac);
+        }
+
+        internal void Set_Clock_Output_R(Int32 output_index, uint r)
+        {
+            Set_Output_Divider(output_index, new RationalFraction((long)r));
+        }
+
+        internal void Write_ClockOutputConfigGroup(Int32 output_index, ClockConfigMode mode)
+        {
+            Set_Clock_Config(output_index, mode);
+        }
+
+        internal void Write_MiscConfigGroup(SiMock2MiscConfig misc)
+        {
+            Write_Design_ID(misc);
+        }
+
+        /// <summary>A note in the log between groups of writes.</summary>
+        internal void Sleep(String message)
+        {
+            Print(message);
         }
 
         internal void Print(String format, params Object[] args)
@@ -181,7 +229,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.IO
             {
                 throw new ArgumentNullException(A.NLK.ZZ(5056));
             }
-            if(frac.IZ())
+            if(frac.IsZero())
             {
                 throw new ArgumentException(A.NLK.ZZ(5094));
             }

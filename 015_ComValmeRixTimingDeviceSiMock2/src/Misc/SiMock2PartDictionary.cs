@@ -61,7 +61,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
             p.Automatic_Input_Switching = true;
             p.Show_In_Wizard = SiMockSetup.Show_In_Wizard;
             p.Supported_By_Wizard = SiMockSetup.Show_In_Wizard;
-            p.Restrict = SiMockSetup.Restrict;
+            p.Restrict = SiMockSetup.Restrict == ST_Board_Restrictions.None ? UserAccounts.UserGroupFlags.NONE : UserAccounts.UserGroupFlags.Valmerix;
             p.Supports_OPN = SupportsOPN.NO;
 
 			p.Supports_Phase_Noise_Measurement_Service = false; // SiMock2 has no phase noise measurement

@@ -66,6 +66,11 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
             return this.FirstOrDefault(n => n.Pad_Number == pad_number);
         }
 
+        public Si512xIOPin Find_By_Pin_Number(uint pin_number)
+        {
+            return Find_By_Pin_Number((int)pin_number);
+        }
+
         public Si512xIOPin Find_By_Pin_Number(int pin_number)
         {
             return this.FirstOrDefault(n => n.Pin_Number == pin_number);

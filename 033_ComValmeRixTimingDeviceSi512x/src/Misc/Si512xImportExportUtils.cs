@@ -71,7 +71,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
             foreach (string index in baseline.Keys)
             {
                 ulong num = baseline[index];
-                Si512xField si512xField = dut.Reg_Map[index];
+                Si512xField si512xField = dut.Reg_Map.Setting_ID(index);
                 dut.Set(index, num);
             }
             // NO_CHANGE_BOTH asks Write to keep the frequency plans as they are, so the dividers

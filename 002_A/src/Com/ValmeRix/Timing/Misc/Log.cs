@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.Misc
     /// <summary>
     /// Where the log's entries go: EntryLogged gets each entry that Log writes.
     /// </summary>
-    public static class Logger
+    public static partial class Logger
     {
         public static event EventHandler<LogEntry> EntryLogged;
 

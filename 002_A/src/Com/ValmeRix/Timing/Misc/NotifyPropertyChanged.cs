@@ -255,5 +255,6 @@ namespace Com.ValmeRix.Timing.Misc
         public bool SetChildVal<T>(string key, T value) { return Set_Child(key, value); }
         public bool SetCollection<T>(string key, T value) { return Set_Child(key, value); }
         public bool OLZ<T>(string key, T value, bool relay_changes = true) { return Set_Child(key, value, relay_changes); }
+        public bool OLZ_Prop<T>(string key, T value, bool relay_changes = true) { return Set_Child(key, value, relay_changes); }
     }
 }
