@@ -18,6 +18,25 @@ namespace Com.ValmeRix.Timing.Misc
             return sb.AppendFormat(format, args).AppendLine();
         }
 
+        /// <summary>The number with so many decimals (the Si512x plan's error texts).</summary>
+        public static string Format(this double value, int decimals)
+        {
+            return value.ToString("F" + decimals, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The number with at least min_decimals and at most max_decimals decimals.</summary>
+        public static string Format(this double value, int min_decimals, int max_decimals)
+        {
+            string format = "0." + new string('0', min_decimals) + new string('#', Math.Max(0, max_decimals - min_decimals));
+            return value.ToString(format, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>A copy made by writing the object out with the XML serializer and reading it back.</summary>
+        public static T Clone_With_Serialization<T>(this T value)
+        {
+            return A.GeneralUtils.CloneBySerializer(value);
+        }
+
         /// <summary>
         /// An embedded file by its resource name. A name ending in ".zip" is a zip archive (or, if
         /// not embedded so, the plain file under the name without ".zip"): its first entry is read.
@@ -42,6 +61,24 @@ namespace Com.ValmeRix.Timing.Misc
                 copy.Position = 0;
                 return copy;
             }
+        }
+    }
+
+    /// <summary>
+    /// Numbers as the Si512x solver's error texts write them (helper famB).
+    /// </summary>
+    public static partial class NumberFormatter
+    {
+        /// <summary>Mantissa and power of ten, with so many decimals ("1E-004" for 0.0001 and 0).</summary>
+        public static string Format_Scientific(double value, int decimals)
+        {
+            return value.ToString("E" + decimals, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>Thousands grouped, with so many decimals ("1,234.50").</summary>
+        public static string Format_Number(double value, int decimals)
+        {
+            return value.ToString("N" + decimals, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

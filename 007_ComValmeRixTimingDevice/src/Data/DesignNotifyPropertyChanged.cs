@@ -15,5 +15,9 @@ namespace Com.ValmeRix.Timing.Device.Data {
 		public DesignNotifyPropertyChanged (T design) {
 			Design=design;
 		}
+		/// <summary>After reading from a file: the design it belongs to, set again.</summary>
+		internal void VY (T design) {
+			Design=design;
+		}
 	}
 }

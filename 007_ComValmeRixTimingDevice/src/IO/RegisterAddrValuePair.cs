@@ -7,6 +7,8 @@ namespace Com.ValmeRix.Timing.Device.IO
     {
         public uint Address;
         public byte Value;
+        /// <summary>The value under the name the Si514 register reads and writes use.</summary>
+        public byte New_Value { get { return Value; } set { Value = value; } }
 
         public override string ToString() { return string.Format("0x{0:X4} = 0x{1:X2}", Address, Value); }
     }

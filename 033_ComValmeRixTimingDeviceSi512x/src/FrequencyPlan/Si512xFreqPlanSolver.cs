@@ -25,6 +25,9 @@ namespace Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan
 
         private const int NUM_ITERATIONS = 30;
 
+        // The lead text of the solver's error messages: the code does not hold it (README).
+        private const string DEFAULT_ERROR_MESSAGE_FROM_SOLVER = "";
+
         private RationalFraction _Fpfd_Min;
         public RationalFraction Fpfd_Min
         {

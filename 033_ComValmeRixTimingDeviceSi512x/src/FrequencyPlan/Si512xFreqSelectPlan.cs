@@ -158,7 +158,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan
 			}
 			else
 			{
-				return string.Format("{0} {1} Divided        {2}" + Environment.NewLine, name, io.Pin_Number, Output_Freq.ToString(use_tab: false));
+				return string.Format("{0} {1} Divided        {2}" + Environment.NewLine, name, io.Pin_Number, Output_Freq.ToString(false));
 			}
 		}
 

@@ -116,7 +116,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 
 		public void Pre_DUT_Write(Si512xDesign design, bool power_cycle = true)
 		{
-			Log.Debug("CEVB about to be put into Programming mode.");
+			global::Com.ValmeRix.Timing.Misc.Log.Debug("CEVB about to be put into Programming mode.");
 
 			// Comms are disabled while supplies and IN pins change, and re-enabled at the end of
 			// this method.
@@ -296,7 +296,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 		/// </summary>
 		private void _Construct(byte? minutia_device_address)
 		{
-			Log.Debug("Using CEVB(MCU:" + MCU_Board_Serial_Number + ")");
+			global::Com.ValmeRix.Timing.Misc.Log.Debug("Using CEVB(MCU:" + MCU_Board_Serial_Number + ")");
 
 			_DUT_Communication_Mode = DUTCommunicationMode.I2C;
 			_DUT_Command_Mode = DUTCommandMode.Using_I2C_API;
@@ -375,7 +375,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 
 		internal void ApplyDesignPower(Si512xDesign design)
 		{
-			Log.Debug("CEVB about to be put into Programming mode.");
+			global::Com.ValmeRix.Timing.Misc.Log.Debug("CEVB about to be put into Programming mode.");
 			Disable_I2C_Mode();
 
 			Set_Voltage_Regulator_Enable(RegulatorID.VDD, false, false);
@@ -421,7 +421,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 
 		internal void ConfigureDutPins(Si512xDesign design)
 		{
-			Log.Debug("CEVB about to be put in Idle for post-programming.");
+			global::Com.ValmeRix.Timing.Misc.Log.Debug("CEVB about to be put in Idle for post-programming.");
 
 			Disable_I2C_Mode();
 

@@ -48,12 +48,12 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 
 		public override string Board_Label_Short
 		{
-			get { return "Si512x-EVB " + Board_Form_Factor; }
+			get { return "Si512x-EVB"; }
 		}
 
 		public override string Board_Label_Long
 		{
-			get { return string.Format("{0} (MCU {1}, {2})", Board_Label_Short, EVB.MCU_Board_Serial_Number, Board_Form_Factor); }
+			get { return string.Format("{0} (MCU {1})", Board_Label_Short, EVB.MCU_Board_Serial_Number); }
 		}
 
 		public override string Family_Label

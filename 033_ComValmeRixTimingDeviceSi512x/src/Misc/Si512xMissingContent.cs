@@ -17,6 +17,15 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 	public static class R
 	{
 		public static string Si512x_Invalid_Part_ID { get { return string.Empty; } }
+
+		/// <summary>The spread-spectrum modulation types' names.</summary>
+		public static class Strings
+		{
+			public static string Down_Spread { get { return string.Empty; } }
+			public static string Center_Spread { get { return string.Empty; } }
+			public static string Power_spectrum_Modulation { get { return string.Empty; } }
+			public static string Triangular_Type { get { return string.Empty; } }
+		}
 	}
 }
 

@@ -42,6 +42,9 @@ namespace Com.ValmeRix.Timing.Misc
             /// <summary>The exact fraction "n / d" for a value that is not whole.</summary>
             Fractional,
             Auto = Verbose,
+            // The Si512x plan's names: Scientific_Notation is Scientific; Commas is written as Decimal.
+            Scientific_Notation = Scientific,
+            Commas = Decimal,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>

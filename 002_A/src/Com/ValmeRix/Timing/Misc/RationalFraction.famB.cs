@@ -39,6 +39,14 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>The value with so many decimals (cut, not rounded); with none, the whole number alone.</summary>
         public string ToString(int decimals, bool localize) { return decimals == 0 ? GetWholePart().ToString() : GetRemainderAfterDot(decimals, localize); }
 
+        /// <summary>The units the Si512x plan names: a frequency unit (as FreqUnit), the unit a value is shown in (as Unit).</summary>
+        public enum UnitMode { Hz, kHz, MHz, GHz }
+        public enum UnitDisplay { Hertz }
+
+        /// <summary>The frequency in the unit with so many decimals (rounded to exactly that many).</summary>
+        public string ToFreqString(UnitMode unit, int precision, FormatMode mode = FormatMode.Fixed) { return ToFreqString(mode, (FreqUnit)(int)unit, precision); }
+        public string ToFreqString(FormatMode mode, UnitDisplay unit, int max_decimal_places) { return ToFreqString(mode, FreqUnit.Hz, max_decimal_places); }
+
         /// <summary>The least common multiple of the values: each of them divides it a whole number of times.</summary>
         public static RationalFraction Lcm(IEnumerable<RationalFraction> values)
         {
