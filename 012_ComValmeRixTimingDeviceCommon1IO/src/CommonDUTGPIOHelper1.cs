@@ -374,7 +374,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             /// A null Logic_Mode shows as "(-)", just like Negative; If_Any_Then decides what an
             /// empty label yields.
             /// </summary>
-            public string Report_Label { get { return GUI_Label.If_Any_Then(T => T + (Logic_Mode == LogicMode.Positive ? @" (+)" : @" (-)")); } }
+            public string Report_Label { get { return GUI_Label.If_Any_Then(T => T + (Logic_Mode == LogicMode.Active_High ? @" (+)" : @" (-)")); } }
             public LogicMode? Logic_Mode { get { return _logic_mode; } set { _logic_mode = value; } }
             public MCUPortPin MCU_Input { get { return _mcu_input; } internal set { _mcu_input = value; } }
             public MCUPortPin MCU_Output { get { return _mcu_output; } internal set { _mcu_output = value; } }

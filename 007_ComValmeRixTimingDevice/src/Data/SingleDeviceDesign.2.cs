@@ -5,6 +5,7 @@ using DUTRegisterScriptRegister = A.WFL;
 using DUTRegisterScript = A.KFL;
 using MiniStringBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 using ReflectionHelper = A.ReflectionHelper;
+using LogLevel = Com.ValmeRix.Timing.Logging.LogLevel;
 #region Using directives
 
 using Com.ValmeRix.Timing.Device.API;

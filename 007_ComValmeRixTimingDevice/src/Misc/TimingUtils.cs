@@ -55,7 +55,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
       _ = Hapser.PartNumber.Instance;
     }
 
-    public static ISingleDeviceDesign? Restore_Design(string proj_file) {
+    public static ISingleDeviceDesign? Restore_Design(this string proj_file) {
       TimingProject proj = Com.ValmeRix.Timing.Misc.XmlSerializableClass<TimingProject>.Deserialize(proj_file);
       return (ISingleDeviceDesign)proj.Devices[0];
     }
@@ -1068,7 +1068,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 
     #region F32x Programmer Functions
 
-    public static Com.ValmeRix.Timing.Device.IO.F32xGPIOMode To_F32xGPIOMode(GPOMode gpo_mode) {
+    public static Com.ValmeRix.Timing.Device.IO.F32xGPIOMode To_F32xGPIOMode(this GPOMode gpo_mode) {
       switch (gpo_mode) {
       case GPOMode.OpenDrain:
         return F32xGPIOMode.InputOrOpenDrainOutput;
