@@ -131,7 +131,8 @@ namespace Com.ValmeRix.Timing.Misc
             key = key ?? "";
             object old;
             bool had = Property_Values.TryGetValue(key, out old);
-            if (had && Equals(old, value))
+            // An absent key reads as null, so storing null there is no change.
+            if (had ? Equals(old, value) : value == null)
                 return false;
             Property_Values[key] = value;
             OnPropertyChanged(key);
