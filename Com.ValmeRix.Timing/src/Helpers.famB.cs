@@ -18,6 +18,12 @@ namespace Com.ValmeRix.Timing.Misc
             return sb.AppendFormat(format, args).AppendLine();
         }
 
+        /// <summary>The bytes as hex text, as BasicTypeEx.ToHexString writes them (the EEVB's EEPROM log).</summary>
+        public static string ToHexString(this byte[] bytes)
+        {
+            return A.BasicTypeEx.ToHexString(bytes);
+        }
+
         /// <summary>The number with so many decimals (the Si512x plan's error texts).</summary>
         public static string Format(this double value, int decimals)
         {
