@@ -61,5 +61,29 @@ namespace Tests
 			Assert.Equal(32 * 2047 * 8, top.Total_Divider);
 			Assert.Equal(new[] { 32, 2047, 8 }, new[] { top.Divider_1, top.Divider_2, top.Divider_3 });
 		}
+
+		// D1 new design: the simulated families make a design with their part's clocks.
+		[Fact]
+		public void SiMock_new_designs_carry_their_parts_clocks()
+		{
+			var d1 = (Com.ValmeRix.Timing.Device.SiMock1.Data.SiMock1Design)new Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1PartFamilyService().Create_New_Design(Com.ValmeRix.Timing.Device.Misc.PartID.Si5386);
+			Assert.Equal(new[] { "IN0", "IN1", "IN2", "XA/XB" }, System.Linq.Enumerable.Select(d1.Config.Inputs.Items, c => c.Name));
+			Assert.Equal(4, d1.Config.Outputs.Items.Count);
+			Assert.Equal(3, d1.Meta.Max_Num_N_Dividers);
+			var d2 = (Com.ValmeRix.Timing.Device.SiMock2.Data.SiMock2Design)new Com.ValmeRix.Timing.Device.SiMock2.Misc.SiMock2PartFamilyService().Create_New_Design(Com.ValmeRix.Timing.Device.Misc.PartID.Si5332B_SiMock);
+			Assert.Equal(6, d2.Config.Outputs.Items.Count);
+			Assert.Equal(4, d2.Meta.Divider_Names.Count);
+		}
+
+		// D2 simulated board: the SiMock1 register image takes the fields its offline DUT writes by name.
+		[Fact]
+		public void SiMock1_register_image_holds_the_named_fields()
+		{
+			var edut = new Com.ValmeRix.Timing.Device.SiMock1.IO.SiMock1EasyDUT(Com.ValmeRix.Timing.Device.Misc.PartID.Si5386);
+			edut.Set("BYP1_EN", 1UL);
+			edut.Set("M_NUM", 100UL);
+			Assert.Equal(1UL, edut.Get("BYP1_EN"));
+			Assert.Equal(100UL, edut.Get("M_NUM"));
+		}
 	}
 }

@@ -108,10 +108,12 @@ namespace A
 			readLock = new object();
 			subtypeCache = new Dictionary<Type, Type[]>();
 			// Clears these three environment variables once per closed T, before any serializer is
-			// built.
+			// built. Their names come from the string table; a blank placeholder entry names no
+			// variable and is passed over.
 			foreach (string variable in SUK.WZ(new object[] { IIL.ZZ(49713), IIL.ZZ(49734), IIL.ZZ(49753) }))
 			{
-				Environment.SetEnvironmentVariable(variable, null);
+				if (variable.Length > 0)
+					Environment.SetEnvironmentVariable(variable, null);
 			}
 		}
 

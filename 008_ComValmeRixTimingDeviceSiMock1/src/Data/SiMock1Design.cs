@@ -411,8 +411,10 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Data
                 // part ID throws.
                 switch (Design.Part_ID)
                 {
-                    case PartID.SIMock1_DualOutput: return 2;
-                    case PartID.SIMock1_QuadOutput: return 3;
+                    // The part list names the two-output part SI5387K and the four-output part
+                    // Si5386 (three N dividers, as the field list has for the quad part).
+                    case PartID.SIMock1_DualOutput: case PartID.SI5387K: return 2;
+                    case PartID.SIMock1_QuadOutput: case PartID.Si5386: return 3;
                 }
                 throw new Exception("Bad part ID in Max_Num_N_Dividers.");
             }

@@ -24,8 +24,10 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Data
             {
                 switch (Design.Part_ID)
                 {
-                    case PartID.Si5656: return 2;
-                    case PartID.Si5657: return 1;
+                    // The part list names the twelve-output part Si5332A_SiMock and the six-output
+                    // part Si5332B_SiMock.
+                    case PartID.Si5656: case PartID.Si5332A_SiMock: return 2;
+                    case PartID.Si5657: case PartID.Si5332B_SiMock: return 1;
                     default:
                         throw new Exception("Invalid Part ID.  This needs to be fixed.");
                 }
@@ -42,8 +44,8 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Data
             {
                 switch (Design.Part_ID)
                 {
-                    case PartID.Si5656: return 5;
-                    case PartID.Si5657: return 3;
+                    case PartID.Si5656: case PartID.Si5332A_SiMock: return 5;
+                    case PartID.Si5657: case PartID.Si5332B_SiMock: return 3;
                     default:
                         throw new Exception("Invalid Part ID.  This needs to be fixed.");
                 }
