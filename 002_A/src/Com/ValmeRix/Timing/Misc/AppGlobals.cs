@@ -18,7 +18,8 @@ namespace Com.ValmeRix.Timing.Misc
             get
             {
                 var info = new A.LV();
-                return info.E + " v" + info.P.ToString(3);
+                // Without an entry assembly (a test host) the version is 0.0, which has no third part.
+                return info.E + " v" + info.P.ToString(info.P.Build < 0 ? 2 : 3);
             }
         }
     }
