@@ -19,7 +19,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
         protected override string No_More_Dividers_Explain(RationalFraction divider_value)
         {
             // A 0 Hz request gets its own message, because no divider ratio can produce zero.
-            if (divider_value.IsZero())
+            if (divider_value.IsZero)
                 return "There are no output dividers capable of configuring a frequency of 0 Hz. "
                 + Design.Part_Name + " requires that an output divider be used to configure each output frequency, "
                 + "therefore this frequency can not be configured.";

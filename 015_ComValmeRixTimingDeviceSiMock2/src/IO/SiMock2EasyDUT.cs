@@ -140,7 +140,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.IO
         /// </summary>
         internal void Set_M_Divider(Int32 index, RationalFraction frac)
         {
-            if (frac.IsZero())
+            if (frac.IsZero)
             {
                 throw new ArgumentException(A.NLK.ZZ(4976));
             }
@@ -229,7 +229,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.IO
             {
                 throw new ArgumentNullException(A.NLK.ZZ(5056));
             }
-            if(frac.IsZero())
+            if(frac.IsZero)
             {
                 throw new ArgumentException(A.NLK.ZZ(5094));
             }

@@ -11,7 +11,10 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         Xtal,
         DifferentialClock,
         SingleEndedClock_CMOS,
-        SingleEndedClock_SSTL_HSTL
+        SingleEndedClock_SSTL_HSTL,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Crystal = Xtal,
+        HzGenerator,
     }
 
     [Serializable]
@@ -24,6 +27,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         /// <summary>
         /// None comes last, so adding a pin before it shifts its numeric value.
         /// </summary>
-        None
+        None,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        Unknown
     }
 }

@@ -32,7 +32,7 @@ using Vv = Com.ValmeRix.Timing.Device.Data.DesignCheckResult;
 using Vp = Com.ValmeRix.Timing.Device.Data.DesignCheckIssue;
 using Wt = Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxPartFamilyService, Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesign, Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxConfig, Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesignMeta, Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxRegisterMap, Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxRegmapRevision, Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxDeviceRevision, Com.ValmeRix.Timing.Device.Si55xx.Si5500Field, Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxPart, Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxRegmapSetting, Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxRegmapRegister>;
 using Ws = Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesign;
-using Wy = Com.ValmeRix.Timing.Device.Data.DesignClockInputConfig<Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesign>;
+using Wy = Com.ValmeRix.Timing.Device.DesignClockInputConfig<Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxDesign>;
 using Xz = Com.ValmeRix.Timing.Misc.PelsaRel<string>;
 using A0x = Com.ValmeRix.Timing.Device.Si55xx.Si5500Field;
 using A1v = Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxInputInfo;
@@ -806,7 +806,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         #endregion
         #region Events
 
-        protected override void Post_Deserialize(Si55xxDesign design, Int32 index)
+        protected internal override void Post_Deserialize(Si55xxDesign design, Int32 index)
         {
             this.Attach_To_Design(design, index);
         }

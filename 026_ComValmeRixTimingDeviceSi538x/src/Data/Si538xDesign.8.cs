@@ -1,3 +1,5 @@
+using Utils = A.Si538xStringTable;
+using RegisterWriteList = System.Collections.Generic.List<A.RegisterWrite>;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,3 +1,4 @@
+using Bin = A.NWL;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

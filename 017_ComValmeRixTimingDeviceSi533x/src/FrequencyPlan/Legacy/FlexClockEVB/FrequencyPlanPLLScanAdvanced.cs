@@ -110,6 +110,12 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 			}
 		}
 
+		// The planner's form, with exact frequencies (taken in whole hertz).
+		public void SetFvcoRange(Com.ValmeRix.Timing.Misc.RationalFraction min_fvco, Com.ValmeRix.Timing.Misc.RationalFraction max_fvco)
+		{
+			SetFvcoRange((long)(System.Numerics.BigInteger)min_fvco, (long)(System.Numerics.BigInteger)max_fvco);
+		}
+
 		public void SetFvcoRange(long min_fvco, long max_fvco)
 		{
 			Common.MINIMUM_FVCO_HZ	= min_fvco;
@@ -130,7 +136,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 			FrequencyPlanPLLScan pllScan = new FrequencyPlanPLLScan();
 			// Every output index is tried in turn as the best channel, so automatic switching is
 			// turned off here.
-			pllScan.SWITCH_BEST_CHANNEL_IF_NECESSARY = false;
+			FrequencyPlanPLLScan.SWITCH_BEST_CHANNEL_IF_NECESSARY = false;
 			// The sweep appends one batch per output index, from the last index down to 0. The
 			// combined list is then sorted by divider count and by the VCO's distance from 2.5
 			// GHz.

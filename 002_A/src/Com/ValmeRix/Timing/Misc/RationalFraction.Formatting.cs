@@ -42,6 +42,16 @@ namespace Com.ValmeRix.Timing.Misc
             /// <summary>The exact fraction "n / d" for a value that is not whole.</summary>
             Fractional,
             Auto = Verbose,
+            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            Automatic = Auto,
+            NORMAL = Normal,
+            Default,
+            Simple,
+            ENGINEERING,
+            FOR_HUMANS,
+            PLAIN_STRING,
+            Si_Hz,
+            FREQ_UNITS_WITH_PERIOD,
             // The Si512x plan's names: Scientific_Notation is Scientific; Commas is written as Decimal.
             Scientific_Notation = Scientific,
             Commas = Decimal,
@@ -58,7 +68,14 @@ namespace Com.ValmeRix.Timing.Misc
             /// <summary>A repeating cycle found within the places is written in parentheses: 0.1(6).</summary>
             RepeatingDecimals,
             UKNAH,
+            // Members the callers name that the first commit lacks (values of their own; written as Limit_To_Max_Decimal_Places).
+            High,
+            PAF,
+            ImproperUnlessInteger,
             Auto = Limit_To_Max_Decimal_Places,
+            // Members the callers name that the first commit lacks.
+            WITH,
+            Hz,
         }
 
         /// <summary>Whether the exact fraction is added to a decimal that is not exact.</summary>

@@ -14,8 +14,6 @@ namespace Com.ValmeRix.Timing.Misc
         // Whole-number test
         public bool YZ() { return IsWholeNumber(); }
         public bool IZ() { return IsWholeNumber(); }
-        public bool Is_Integer() { return IsWholeNumber(); }
-        public bool IsZero() { return Sign == 0; }
 
         // Rounding and parts
         public RationalFraction SZ() { return Ceil(); }
