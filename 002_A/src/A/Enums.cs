@@ -167,6 +167,7 @@ namespace Com.ValmeRix.Timing.Misc
     positive = Active_High,
     NegativeLogic = Active_Low,
     negative = Active_Low,
+    High = Active_High,
     }
 
   [Serializable]
@@ -222,6 +223,7 @@ namespace Com.ValmeRix.Timing.Misc
     Left = Null,
     LEFT = Null,
     Right = Space,
+    None = Null,
     }
 
   [Serializable]

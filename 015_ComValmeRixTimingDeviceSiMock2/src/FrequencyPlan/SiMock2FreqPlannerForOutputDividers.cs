@@ -19,7 +19,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
         protected override string No_More_Dividers_Explain(RationalFraction divider_value)
         {
             // A 0 Hz request gets its own message, because no divider ratio can produce zero.
-            if (divider_value.IsZero())
+            if (divider_value.IsZero)
                 return "There are no output dividers capable of configuring a frequency of 0 Hz. "
                 + Design.Part_Name + " requires that an output divider be used to configure each output frequency, "
                 + "therefore this frequency can not be configured.";
@@ -50,10 +50,10 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
         /// </summary>
         protected override IDividerLimits Limits_For_Divider(string divider_base_name)
         {
-            if (divider_base_name == NDivider.Base_Name)
+            if (divider_base_name == new NDivider().Base_Name)
                 return Solver.N_Limits;
             else
-                if (divider_base_name == ODivider.Base_Name)
+                if (divider_base_name == new ODivider().Base_Name)
                 return Solver.O_Limits;
             else
                 throw new ArgumentException("Unknown divider base name");

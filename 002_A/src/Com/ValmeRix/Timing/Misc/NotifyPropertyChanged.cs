@@ -135,7 +135,8 @@ namespace Com.ValmeRix.Timing.Misc
             key = key ?? "";
             object old;
             bool had = Property_Values.TryGetValue(key, out old);
-            if (had && Equals(old, value))
+            // An absent key reads as null, so storing null there is no change.
+            if (had ? Equals(old, value) : value == null)
                 return false;
             Property_Values[key] = value;
             OnPropertyChanged(key);
@@ -270,5 +271,6 @@ namespace Com.ValmeRix.Timing.Misc
         public bool Set_Child_Prop<T>(string key, T value) { return Set_Child(key, value); }
         public bool SetChildPropertyValue<T>(string key, T value) { return Set_Child(key, value); }
         public bool CheckClassProperty<T>(string key, T value) { return Set_Child(key, value); }
+        public bool OLZ_Prop<T>(string key, T value, bool relay_changes = true) { return Set_Child(key, value, relay_changes); }
     }
 }

@@ -52,6 +52,9 @@ namespace Com.ValmeRix.Timing.Misc
             PLAIN_STRING,
             Si_Hz,
             FREQ_UNITS_WITH_PERIOD,
+            // The Si512x plan's names: Scientific_Notation is Scientific; Commas is written as Decimal.
+            Scientific_Notation = Scientific,
+            Commas = Decimal,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
