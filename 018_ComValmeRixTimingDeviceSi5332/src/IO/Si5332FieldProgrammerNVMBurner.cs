@@ -70,6 +70,23 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
         public bool DUT_Present => this.DUT_ID != null;
 
         /// <summary>
+        /// Ready when a device was found and, unless ignored, the selected data source is there.
+        /// </summary>
+        public override bool Is_Ready_For_Burn(bool ignore_data_source_state = false)
+        {
+            if (!this.DUT_Present)
+                return false;
+            if (ignore_data_source_state)
+                return true;
+            switch (this.Data_Source)
+            {
+                case DataSource.ProjectFile: return File.Exists(this.Project_File);
+                case DataSource.NVMFile: return File.Exists(this.NVM_File);
+                default: return this.Design != null;
+            }
+        }
+
+        /// <summary>
         /// Gets or sets human readable identifier of the DUT. String that is displayed
         /// on the form to the user informing them of the state of the DUT.
         /// </summary>

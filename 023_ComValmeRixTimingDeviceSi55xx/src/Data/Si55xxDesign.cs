@@ -1492,7 +1492,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// The speed-grade note is added only for parts using the 0-to-5 grading scheme without a
         /// fixed grade.
         /// </summary>
-        protected override void Add_Before_Design_In_Detailed_String(A.MGL sb, DesignTextReportOpts opts)
+        protected override void Add_Before_Design_In_Detailed_String(ManagedStringBuilder sb, DesignTextReportOpts opts)
         {
             if ((Part_Grading_Scheme != DeviceGradeScheme.Speed_Grade_0_To_5) || Has_Fixed_Grade)
                 return;
@@ -1510,7 +1510,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             sb.GZ();
         }
 
-        protected override void Add_Plan_Summary_To_Design_Report(A.MGL sb, DesignTextReportOpts opts)
+        protected override void Add_Plan_Summary_To_Design_Report(ManagedStringBuilder sb, DesignTextReportOpts opts)
         {
             if (opts.Is_Engineering_Mode)
                 return;
@@ -1524,7 +1524,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         }
 
 
-        protected override void Add_After_Plan_In_Detailed_String(A.MGL sb, DesignTextReportOpts opts)
+        protected override void Add_After_Plan_In_Detailed_String(ManagedStringBuilder sb, DesignTextReportOpts opts)
         {
         }
 

@@ -12,6 +12,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
 	using Com.ValmeRix.Timing.Device.Si55xx.IO;
 	using Com.ValmeRix.Timing.Misc;
 	using A;
+	using YYL = Com.ValmeRix.Timing.Device.Misc.StringsVB;
 
 	/// <summary>
 	/// Power and junction temperature estimate for one design, with theta JA chosen by the mode in
