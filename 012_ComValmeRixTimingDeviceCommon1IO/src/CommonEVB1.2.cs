@@ -10,6 +10,10 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		V1P80,
 		V2P50,
 		V3P30,
+		// The Si55xx CEVB's names for the same rails.
+		v1v8 = V1P80,
+		v2v5 = V2P50,
+		v3v3 = V3P30,
 	}
 
 	#endregion CEVBRegulatorVoltageID

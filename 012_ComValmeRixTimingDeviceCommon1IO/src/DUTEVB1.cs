@@ -146,6 +146,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             Add(id, "", trace_name, mcu_port, mcu_bit, mcu_pin, ribbon_pin, direction, logic_mode, gpo_mode); 
         }
 
+        /// <summary>
+        /// A pin with no logic mode (the Si5332 EVB's): outputs are driven push-pull, as its other pins are.
+        /// </summary>
+        public void Add(TPinID id, string trace_name, byte mcu_port, byte mcu_bit, byte mcu_pin, byte ribbon_pin, SignalDirection direction)
+        {
+            Add(id, "", trace_name, mcu_port, mcu_bit, mcu_pin, ribbon_pin, direction, null, direction == SignalDirection.In ? (GPOMode?)null : GPOMode.Push_Pull);
+        }
+
         public void Add(TPinID id, string gui_label, string trace_name, byte mcu_port, byte mcu_bit, byte mcu_pin, byte ribbon_pin, SignalDirection direction, LogicMode? logic_mode, GPOMode? gpo_mode = null)
         {
             var s = new TDUTSignal

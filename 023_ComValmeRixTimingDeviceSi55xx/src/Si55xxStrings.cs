@@ -64,3 +64,39 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static readonly string CLOCK_NAME_PON_PLLB = string.Empty;
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.Si55xx.IO.Resources
+{
+    /// <summary>
+    /// Blank placeholder for the part's report headings (a string resource the first commit lacks).
+    /// </summary>
+    public static class JSON
+    {
+        public static string Report_Heading_Miscellaneous { get { return string.Empty; } }
+    }
+}
+
+namespace Com.ValmeRix.Timing.Device.Si55xx
+{
+    /// <summary>
+    /// Blank placeholder for the power estimate's other texts (a string resource the first commit lacks):
+    /// every entry reads as empty.
+    /// </summary>
+    public static class OtherText
+    {
+        public static string OtherText_1 { get { return string.Empty; } }
+        public static string OtherText_2 { get { return string.Empty; } }
+        public static string OtherText_3 { get { return string.Empty; } }
+        public static string OtherText_4 { get { return string.Empty; } }
+        public static string OtherText_6 { get { return string.Empty; } }
+        public static string OtherText_8 { get { return string.Empty; } }
+        public static string OtherText_10 { get { return string.Empty; } }
+        public static string OtherText_11 { get { return string.Empty; } }
+        public static string OtherText_12 { get { return string.Empty; } }
+        public static string OtherText_13 { get { return string.Empty; } }
+        public static string OtherText_14 { get { return string.Empty; } }
+        public static string OtherText_15 { get { return string.Empty; } }
+        public static string OtherText_17 { get { return string.Empty; } }
+        public static string OtherText_18 { get { return string.Empty; } }
+    }
+}

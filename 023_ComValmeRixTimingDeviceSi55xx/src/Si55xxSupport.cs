@@ -174,3 +174,40 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
 
 // Namespace that 023's files import and no part holds.
 namespace SiUtility { }
+
+namespace Com.ValmeRix.Timing.Device.Si55xx
+{
+    using System.Collections.Generic;
+    using System.Globalization;
+    using Com.ValmeRix.Timing.Misc;
+
+    /// <summary>
+    /// The design report's short names for its values: a flag as Yes or No, a number with the
+    /// given decimals (all of them when none are given), a frequency with its unit, a list joined.
+    /// </summary>
+    public static class Si55xxReportFormat
+    {
+        public static string AL(this bool value) { return value ? "Yes" : "No"; }
+        public static string VK(this bool value) { return AL(value); }
+        public static string WL(this bool value) { return AL(value); }
+        public static string YesOrNo(this bool value) { return AL(value); }
+        public static string OA(this double value) { return value.ToString(CultureInfo.InvariantCulture); }
+        public static string OA(this double value, int decimals) { return HKL.BZ(value, decimals); }
+        public static string OA(this System.Enum value) { return value == null ? string.Empty : value.ToString(); }
+        public static string CZ(this double value) { return HKL.CZ(value); }
+        public static string CZ(this double value, int decimals) { return HKL.CZ(value, decimals); }
+        public static string FA(this RationalFraction value, int decimals) { return decimals < 0 ? value.ToString() : HKL.BZ(value.GetDouble(), decimals); }
+        public static string LZ(this IEnumerable<string> items) { return string.Join(", ", items); }
+        public static string LZ(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
+        public static double Round_To_Sig_Digit(this double value, int digits) { return value.KeepRounded(digits); }
+        public static string Format(this double value) { return value.ToString("G6", CultureInfo.InvariantCulture); }
+        public static string Format(this double? value) { return value.HasValue ? Format(value.Value) : string.Empty; }
+        public static double ToDouble(this RationalFraction value, int decimals) { return decimals < 0 ? value.GetDouble() : System.Math.Round(value.GetDouble(), decimals); }
+    }
+
+    /// <summary>A number written with the given significant digits (the PLL checks' messages).</summary>
+    public static class Sig_Digits
+    {
+        public static string Format(double value, int digits) { return value.KeepRounded(digits).ToString(CultureInfo.InvariantCulture); }
+    }
+}

@@ -98,6 +98,9 @@ namespace Com.ValmeRix.Timing
         }
 
         public static string ToStr(this double value) { return value.ToString(CultureInfo.InvariantCulture); }
+        public static long RoundToLong(this double value) { return (long)Math.Round(value); }
+        /// <summary>A time in seconds with its SI prefix (2 ms), or "Not a Value".</summary>
+        public static string SecondsString(this double? value) { return value.HasValue ? HKL.GetntValue(value, -1, HKL.UnitID.Seconds) : HKL.GetntValue(value); }
 
         public static T ToEnum<T>(this string text) { return (T)Enum.Parse(typeof(T), text, true); }
         public static T ParseEnum<T>(this string text) { return ToEnum<T>(text); }
@@ -115,6 +118,7 @@ namespace Com.ValmeRix.Timing
 
         /// <summary>The exception with its inner exceptions and stack traces.</summary>
         public static string XTrace(this Exception ex) { return ex.ToString(); }
+        public static string XToString(this Exception ex) { return ex.ToString(); }
         public static string ToMessageAndStackString(this Exception ex) { return ex.Message + Environment.NewLine + ex.StackTrace; }
 
         public static bool Is_Null_Or_Empty(this string text) { return string.IsNullOrEmpty(text); }

@@ -161,6 +161,11 @@ namespace Com.ValmeRix.Timing.Misc
     {
     Active_High = 0,
     Active_Low = 1,
+    // The Si5332 and Si55xx pin tables name their pins' kinds: a PECL clock input and a
+    // bidirectional pad are read active high, an inverted pin (RSTB) active low.
+    PECL = Active_High,
+    BIDIRECTIONAL = Active_High,
+    INVERTED = Active_Low,
     }
 
   [Serializable]

@@ -210,6 +210,8 @@ namespace A
 		public void GZ() { AppendLine(); }
 		public void GZ(string text) { AppendLine(text); }
 		public void GZ(string format, params object[] args) { AppendLine(format, args); }
+		/// <summary>A section heading, underlined.</summary>
+		public void DZ(string heading) { AppendUnderlined(heading); }
 	}
 
 	/// <summary>ProcessRunner under the short name: WZ runs a tool with arguments and gives its result.</summary>

@@ -61,6 +61,9 @@ namespace A
 #endregion
 
         public void Append_Format(string format, params object[] args) { Append(format, args); }
+        public void AppendFormat(string format, params object[] args) { Append(format, args); }
+        /// <summary>Appends at one indent level.</summary>
+        public void AppendFormatIndented(string format, params object[] args) { Append(Indent(1)); Append(format, args); }
 
         public void AppendLine(string str) {
             Builder.AppendLine(str);

@@ -811,6 +811,9 @@ namespace Com.ValmeRix.Timing.Device.Data
 		#endregion
 
 
+		/// <summary>The plan is stale, for no reason worth naming.</summary>
+		public void OnFreqPlanNeedsCalc() { OnFreqPlanNeedsCalc(string.Empty); }
+
 		public virtual void OnFreqPlanNeedsCalc(string reason, params object[] args)
 		{
 			// bug1254

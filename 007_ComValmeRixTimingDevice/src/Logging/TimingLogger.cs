@@ -429,6 +429,9 @@ namespace Com.ValmeRix.Timing.Device.Logging
             OnMiscMessage(LogSource.Other, usb, msg_fmt, msg_fmt_args);
         }
 
+        /// <summary>A misc message from no particular board.</summary>
+        public static void Log_Message(string msg_fmt, params object[] msg_fmt_args) { OnMiscMessage(LogSource.Other, null, msg_fmt, msg_fmt_args); }
+
         /// <summary>
         /// Indicates a misc message to add to log generated at any time
         /// </summary>

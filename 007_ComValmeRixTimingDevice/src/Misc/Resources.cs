@@ -25,5 +25,13 @@ namespace Com.ValmeRix.Timing.Device.Misc
         public static string Report_Col_Start_Bit { get { return string.Empty; } }
         public static string ValidateCLIResultsTemplate { get { return string.Empty; } }
         public static string ValidateAPIResultsTemplate { get { return string.Empty; } }
+
+        /// <summary>The design reports' headings (Si55xxDesign), blank.</summary>
+        public static class JSON
+        {
+            public static string Text_Report { get { return string.Empty; } }
+            public static string Text_Report_Heading_Mixed_Fraction_With_Input { get { return string.Empty; } }
+            public static string Text_Report_Heading_Mixed_Fraction_With_Output { get { return string.Empty; } }
+        }
     }
 }

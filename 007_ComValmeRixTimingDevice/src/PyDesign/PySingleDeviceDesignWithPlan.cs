@@ -86,6 +86,13 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         private PyVariableMap _Py_Var_Map;
         private string Py_Var_Map_Bootstrap_Error;
 
+        /// <summary>What the design report shows for a value of a disabled item.</summary>
+        protected const string N_A = "N/A";
+
+        /// <summary>A setting the planner reads changed (HH and DirtyTag are the configs' names): the plan is stale.</summary>
+        public void HH(string reason) { OnFreqPlanNeedsCalc(reason); }
+        public void DirtyTag(string reason) { OnFreqPlanNeedsCalc(reason); }
+
         #endregion
 
         #region Constructors

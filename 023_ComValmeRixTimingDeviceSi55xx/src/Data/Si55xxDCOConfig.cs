@@ -8,6 +8,7 @@ using Com.ValmeRix.Timing.Device.Si55xx.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Misc;
 using System;
+using TextBuilder = A.TextBuilder;
 using System.Linq;
 using System.Numerics;
 using System.Text.RegularExpressions;

@@ -1,4 +1,5 @@
 using System;
+using TextBuilder = A.TextBuilder;
 using System.Linq;
 using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Device.Data;

@@ -42,5 +42,6 @@ namespace Com.ValmeRix.Timing.Misc
         }
 
         public static void WriteLine(string format, params object[] args) { Log(format, args); }
+        public static void Used_For_Debug(string format, params object[] args) { Log(format, args); }
     }
 }

@@ -106,6 +106,8 @@ namespace Com.ValmeRix.Timing.Misc
 
         public static void Log_Exception(Exception ex, string message) { Log.Error(ex, "{0}", message); }
         public static void Debug(string format, params object[] args) { Log.Debug(format, args); }
+        public static void Write(string format, params object[] args) { Log.Info(format, args); }
+        public static void Error(string format, params object[] args) { Log.Error(format, args); }
         public static void Inform(string format, params object[] args) { Log.Info(format, args); }
         /// <summary>An exception the program carries on after: logged as an error with the message.</summary>
         public static void HandleNonFatalException(Exception ex, string format, params object[] args) { Log.Error(ex, format, args); }

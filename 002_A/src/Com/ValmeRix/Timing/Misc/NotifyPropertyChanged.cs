@@ -223,6 +223,7 @@ namespace Com.ValmeRix.Timing.Misc
         public bool SetValue<T>(string key, T value) { return Set_Property(key, value); }
         public T Get_Value<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool Set_Value<T>(string key, T value) { return Set_Property(key, value); }
+        public bool Set_Value<T>(T value, [CallerMemberName] string key = null, int _ = 0) { return Set_Property(key, value); }
         public T GetVal<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool SetVal<T>(string key, T value) { return Set_Property(key, value); }
         public T GetProperty<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
@@ -231,8 +232,18 @@ namespace Com.ValmeRix.Timing.Misc
         public T GetProp<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool Put<T>(string key, T value) { return Set_Property(key, value); }
         public bool Set_Notify<T>(string key, T value) { return Set_Property(key, value); }
+        public bool SetNotify<T>(string key, T value) { return Set_Property(key, value); }
+        public bool SetAndVerify<T>(string key, T value) { return Set_Property(key, value); }
+        public bool TestAndSetProperty<T>(string key, T value) { return Set_Property(key, value); }
+        public bool SS<T>(string key, T value) { return Set_Property(key, value); }
+        public T GS<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
+        public T As<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public T GetPropertyValue<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool SetPropertyValue<T>(string key, T value) { return Set_Property(key, value); }
+        public bool SetPropertyValue<T>(T value, [CallerMemberName] string key = null, int _ = 0) { return Set_Property(key, value); }
+        /// <summary>The property named by its accessor (MethodBase.GetCurrentMethod() in a get_ or set_).</summary>
+        public T GetPropertyValue<T>(System.Reflection.MethodBase accessor) { return Get_Property<T>(accessor.Name.Substring(accessor.Name.IndexOf('_') + 1)); }
+        public bool SetPropertyValue<T>(System.Reflection.MethodBase accessor, T value) { return Set_Property(accessor.Name.Substring(accessor.Name.IndexOf('_') + 1), value); }
         public T Get_Field<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool Set_Field<T>(string key, T value) { return Set_Property(key, value); }
         public T Get_NPC<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
