@@ -7,6 +7,8 @@ namespace Com.ValmeRix.Timing.Device.IO
     {
         public uint Address;
         public byte Value;
+        public uint WZ { get { return Address; } }
+        public byte ZZ { get { return Value; } }
 
         public override string ToString() { return string.Format("0x{0:X4} = 0x{1:X2}", Address, Value); }
     }

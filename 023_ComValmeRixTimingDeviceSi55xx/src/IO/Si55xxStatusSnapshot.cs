@@ -6,6 +6,8 @@ using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using System.Text.RegularExpressions;
 using Com.ValmeRix.Timing.Device.API;
+using Com.ValmeRix.Timing.Device.Misc;
+using static Com.ValmeRix.Timing.Device.IO.StatusSnapshot;
 using SiUtility;
 
 

@@ -19,5 +19,6 @@ namespace Com.ValmeRix.Timing.Misc
     {
         public static T To_Enum<T>(bool ignore_case, string text) where T : struct { return EnumHelper.To_Enum<T>(ignore_case, text); }
         public static T To_Value<T>(string text) where T : struct { return EnumHelper.Parse<T>(text); }
+        public static IEnumerable<T> Values<T>() where T : struct { return EnumHelper.Values<T>(); }
     }
 }

@@ -45,6 +45,7 @@ namespace Com.ValmeRix.Timing.Misc
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
             Automatic = Auto,
             SIgnificant_Digits = g6,
+            AUTO = Auto,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>

@@ -19,10 +19,17 @@ namespace Com.ValmeRix.Timing.Misc
         public static bool Is_Less_Than(RationalFraction a, double b) { return Order(a, new RationalFraction(b)) < 0; }
         public static bool Is_Greater_Than(RationalFraction a, RationalFraction b) { return Order(a, b) > 0; }
         public static bool IsLessThan(RationalFraction a, RationalFraction b) { return Order(a, b) < 0; }
+        public static bool IsLessThan(RationalFraction a, double b) { return Order(a, new RationalFraction(b)) < 0; }
         public static bool IsGreaterThan(RationalFraction a, RationalFraction b) { return Order(a, b) > 0; }
         public static bool Is_Not_Equal(RationalFraction a, RationalFraction b) { return a != b; }
         public bool Is_Greater_Than(RationalFraction other) { return Order(this, other) > 0; }
         public bool Is_Zero() { return Fraction == 0; }
+        /// <summary>The value as plain text (the Si535x messages and project XML).</summary>
+        public string LF() { return ToString(); }
+        public string ToXmlString() { return ToString(); }
+        public static RationalFraction FromHz(double hertz) { return new RationalFraction(hertz); }
+        /// <summary>Whether the value is a whole multiple of the divisor.</summary>
+        public static bool Divisible(RationalFraction value, int divisor) { return (object)value != null && (value / divisor).IsWholeNumber(); }
 
         public static bool Is_Approx_Equal(RationalFraction a, double b)
         {

@@ -8,6 +8,7 @@ namespace Com.ValmeRix.Timing.Misc
     public static class Utils
     {
         public static List<T> Enum_Values<T>() where T : struct { return EnumHelper.Values<T>().ToList(); }
+        public static string Repo_Top_Dir { get { return A.GeneralUtils.Repo_Top_Dir; } }
 
         public static void Swap<T>(ref T first, ref T second)
         {
