@@ -2,7 +2,10 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO {
     public enum MCUGPIOConfiguredMode {
         Unknown,
         MCUInput,
-        MCUOutput
+        MCUOutput,
+        // The Si55xx design's names for the same modes.
+        Input = MCUInput,
+        Output = MCUOutput
     }
 
     /// <summary>

@@ -205,6 +205,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static double ToDouble(this RationalFraction value, int decimals) { return decimals < 0 ? value.GetDouble() : System.Math.Round(value.GetDouble(), decimals); }
     }
 
+    /// <summary>A dictionary entry taken apart into key and value (foreach (var (k, v) in dict)).</summary>
+    public static class KeyValuePairDeconstruct
+    {
+        public static void Deconstruct<TKey, TValue>(this KeyValuePair<TKey, TValue> pair, out TKey key, out TValue value) { key = pair.Key; value = pair.Value; }
+    }
+
     /// <summary>A number written with the given significant digits (the PLL checks' messages).</summary>
     public static class Sig_Digits
     {

@@ -17,6 +17,12 @@ public abstract class Si55xxNotifyPropertyChanged : DesignNotifyPropertyChanged<
     /// </summary>
     protected Si55xxNotifyPropertyChanged() : this(null) { }
     public Si55xxNotifyPropertyChanged(Si55xxDesign design) : base(design) { }
+
+    /// <summary>
+    /// After the design is loaded, the part is bound to it again (VY is the design's name for it).
+    /// </summary>
+    internal virtual void _design_post_initialize(Si55xxDesign design) { Design = design; }
+    internal void VY(Si55xxDesign design) { _design_post_initialize(design); }
 }
 
 }

@@ -70,6 +70,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// The _design_post_initialize
         /// </summary>
         /// <param name="design">The design <see cref="Si55xxDesign"/></param>
+        internal void VY(Si55xxDesign design) { _design_post_initialize(design); }
+
         internal void _design_post_initialize(Si55xxDesign design)
         {
             Design = design;

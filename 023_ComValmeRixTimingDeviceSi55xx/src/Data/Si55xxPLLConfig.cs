@@ -1283,6 +1283,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
         #region "Internal methods"
 
+        internal void _design_post_initialize(Si55xxDesign design, Si55xxPLLID id) { ChangeDesign(design, id); }
+
         internal virtual void ChangeDesign(Si55xxDesign the_new_design, Si55xxPLLID id)
         {
             Design = the_new_design;

@@ -42,6 +42,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             return Values.Where(cfg => cfg.Enabled && cfg.Is_Feature_Available(Si55xxPLLFeature.InputClockAssignment));
         }
 
+        internal void VY(Si55xxDesign design) { _design_post_initialize(design); }
+
         internal void _design_post_initialize(Si55xxDesign design)
         {
             Design = design;
