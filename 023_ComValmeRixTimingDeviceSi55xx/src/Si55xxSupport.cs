@@ -199,6 +199,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static string FA(this RationalFraction value, int decimals) { return decimals < 0 ? value.ToString() : HKL.BZ(value.GetDouble(), decimals); }
         public static string LZ(this IEnumerable<string> items) { return string.Join(", ", items); }
         public static string LZ(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
+        public static string JoinString(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
+        public static string String(this System.Enum value) { return value.ToString(); }
         public static double Round_To_Sig_Digit(this double value, int digits) { return value.KeepRounded(digits); }
         public static string Format(this double value) { return value.ToString("G6", CultureInfo.InvariantCulture); }
         public static string Format(this double? value) { return value.HasValue ? Format(value.Value) : string.Empty; }
@@ -209,6 +211,13 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     public static class KeyValuePairDeconstruct
     {
         public static void Deconstruct<TKey, TValue>(this KeyValuePair<TKey, TValue> pair, out TKey key, out TValue value) { key = pair.Key; value = pair.Value; }
+    }
+
+    /// <summary>Numbers as the input clock configs write and round them.</summary>
+    public static class Doubles
+    {
+        public static string To_String(double value) { return value.ToString(CultureInfo.InvariantCulture); }
+        public static double Round(double value) { return System.Math.Round(value); }
     }
 
     /// <summary>A number written with the given significant digits (the PLL checks' messages).</summary>

@@ -27,6 +27,8 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>The value as plain text (the Si535x messages and project XML).</summary>
         public string LF() { return ToString(); }
         public string ToXmlString() { return ToString(); }
+        public static RationalFraction To_RationalFraction(double value) { return new RationalFraction(value); }
+        public double To_Double() { return GetDouble(); }
         public static RationalFraction FromHz(double hertz) { return new RationalFraction(hertz); }
         /// <summary>Whether the value is a whole multiple of the divisor.</summary>
         public static bool Divisible(RationalFraction value, int divisor) { return (object)value != null && (value / divisor).IsWholeNumber(); }
