@@ -18,6 +18,10 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		Level2 = V2P50,
 		Level3 = V3P30,
 		OFF,
+		// The Si55xx CEVB's names for the same rails.
+		v1v8 = V1P80,
+		v2v5 = V2P50,
+		v3v3 = V3P30,
 	}
 
 	#endregion CEVBRegulatorVoltageID

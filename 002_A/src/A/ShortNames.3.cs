@@ -222,6 +222,8 @@ namespace A
 		public MGL Add(string text) { AppendLine(text); return this; }
 		public MGL Text(string text) { Append(text); return this; }
 		public MGL AppendText(string text) { Append(text); return this; }
+		/// <summary>A section heading, underlined.</summary>
+		public void DZ(string heading) { AppendUnderlined(heading); }
 	}
 
 	/// <summary>ProcessRunner under the short name: WZ runs a tool with arguments and gives its result.</summary>

@@ -55,6 +55,8 @@ namespace Com.ValmeRix.Timing.Misc
             // The Si512x plan's names: Scientific_Notation is Scientific; Commas is written as Decimal.
             Scientific_Notation = Scientific,
             Commas = Decimal,
+            SIgnificant_Digits = g6,
+            AUTO = Auto,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
