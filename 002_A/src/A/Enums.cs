@@ -184,6 +184,8 @@ namespace Com.ValmeRix.Timing.Misc
     // is taken as the 1 ohm resistor, the board's only other low value (10 mA gives 10 mV).
     TenOhm = 10,
     TenMilliAmp = Ohm_1,
+    NONE = 0,
+    _10K = Ohm_10k,
     }
 
   [Serializable]

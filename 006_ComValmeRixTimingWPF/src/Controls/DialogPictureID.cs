@@ -16,6 +16,11 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Help,
         Info,
         Warning,
-        WARNING = Warning
+        WARNING = Warning,
+        CAUTION = Warning,
+        Caution = Warning,
+        FAILURE = Critical,
+        SUCCESS = Complete,
+        Checkmark = Complete
     }
 }

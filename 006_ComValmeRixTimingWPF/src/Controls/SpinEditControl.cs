@@ -142,6 +142,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         /// </summary>
         public bool Has_Bounds => Minimum != 0 || Maximum != 0;
         public bool In_Bounds => Has_Bounds == false || (validation_input >= Minimum && validation_input <= Maximum);
+        /// <summary>The value as a whole number, as markup sets it.</summary>
+        public int Number { get => (int)(Value ?? 0); set => Value = value; }
         public virtual double? Value
         {
             get

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows;
 using A;
-using Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1;
+using static Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Misc;

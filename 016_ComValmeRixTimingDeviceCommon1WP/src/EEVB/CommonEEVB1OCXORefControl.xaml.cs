@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.Common1.API;
-using Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1;
+using static Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls;
 
 namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB

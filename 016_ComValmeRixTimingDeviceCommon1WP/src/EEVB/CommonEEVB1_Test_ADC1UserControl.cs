@@ -1,4 +1,4 @@
-using Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1;
+using static Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1;
 using Com.ValmeRix.Timing.Device.WPF;
 using Com.ValmeRix.Timing.WPF.Controls;
 using System;

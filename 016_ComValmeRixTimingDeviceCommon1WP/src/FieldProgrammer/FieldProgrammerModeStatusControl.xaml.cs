@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.Common1.IO;
-using Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
+using static Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
 using Com.ValmeRix.Timing.WPF.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer {

@@ -96,7 +96,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
                     }
 
                     try {
-                        FP.Set_DUT_Power(on: true);
+                        FP.Set_DUT_Power(power_on: true);
                     }
                     catch (Exception exx) {
                         Set_Checked(false);
@@ -108,7 +108,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
                 else {
 
                     try {
-                        FP.Set_DUT_Power(on: false);
+                        FP.Set_DUT_Power(power_on: false);
                     }
                     catch (Exception exx) {
                         Set_Checked(true);

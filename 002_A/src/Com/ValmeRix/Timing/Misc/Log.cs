@@ -105,6 +105,7 @@ namespace Com.ValmeRix.Timing.Misc
         public static void LogFramework(string format, params object[] args) { Log.Info(format, args); }
 
         public static void Log_Exception(Exception ex, string message) { Log.Error(ex, "{0}", message); }
+        public static void Error(Exception ex, string format, params object[] args) { Log.Error(ex, format, args); }
         public static void Debug(string format, params object[] args) { Log.Debug(format, args); }
         public static void Inform(string format, params object[] args) { Log.Info(format, args); }
         /// <summary>An exception the program carries on after: logged as an error with the message.</summary>

@@ -1,0 +1,13 @@
+namespace A
+{
+	/// <summary>
+	/// Blank placeholder for this part's hidden string table: every entry reads as empty.
+	/// </summary>
+	internal static class YUF
+	{
+		internal static string ZZ(int offset)
+		{
+			return string.Empty;
+		}
+	}
+}
