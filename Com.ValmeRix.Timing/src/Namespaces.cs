@@ -5,3 +5,8 @@ namespace Com.ValmeRix.Timing.DiffPlex { }
 namespace Com.ValmeRix.Timing.Localization { }
 namespace Com.ValmeRix.Timing.ComponentModel { }
 namespace Com.ValmeRix.ExtensionMethods { }
+namespace Com.ValmeRix.Timing.Device.Si533x.Publication { }
+namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.Windows { }
+namespace Com.ValmeRix.Timing.Device.WPF.MVC { }
+namespace Com.ValmeRix.Timing.Misc.UnitConversion { }
+namespace Com.ValmeRix.Timing.Device.Common1.EEVB.MCUCmds.Msgs { }

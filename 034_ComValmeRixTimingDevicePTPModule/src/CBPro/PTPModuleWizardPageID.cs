@@ -2,8 +2,6 @@ using Com.ValmeRix.Timing.WPF.Wizard;
 
 namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro
 {
-    using Pages = Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.Pages;
-
     /// <summary>
     /// Member order sets the step order. CheckEdit_Advanced_Mode_Unchecked moves to the following
     /// member when a page becomes inactive, so the final member must stay a page that is always
