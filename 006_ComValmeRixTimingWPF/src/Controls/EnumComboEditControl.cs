@@ -42,6 +42,19 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             mNone_Caption = caption;
         }
 
+        /// <summary>The one-argument form that callers name: "none" with the default caption.</summary>
+        public void Add_None(TItem EquationValue)
+        {
+            Add_None(EquationValue, mNone_Caption);
+        }
+
+        /// <summary>The caption of the "none" entry.</summary>
+        public string Caption_None
+        {
+            get { return mNone_Caption; }
+            set { mNone_Caption = value; }
+        }
+
         public void Finished_Adding()
         {
             object selection = Bound_Member != null ? Bound_Member.Value : (Selection.Has_Selection ? (object)Selection.Item : null);

@@ -19,12 +19,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB {
         #region ---------- properties ----------
         public CommonEEVB1.RegulatorInfo Selection_Info {
             get {
-                if(!this.Selection.HasValue) {
+                if(!this.Selection.Item.HasValue) {
                     return null;
                 }
                 // If Bind was never called, __COMMON_EEVB1 is null and this throws once a
                 // selection exists.
-                return  __COMMON_EEVB1.Tables.Regulators[this.Selection.Value];
+                return  __COMMON_EEVB1.Tables.Regulators[this.Selection.Item.Value];
             }
         }
         #endregion ---------- properties ----------
