@@ -38,7 +38,10 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 	public enum EEPROMTarget
 	{
 		Motherboard,
-		Daughterboard
+		Daughterboard,
+		// The board with the MCU is the motherboard; the DUT sits on the daughterboard.
+		MCU = Motherboard,
+		DUT = Daughterboard
 	}
 	#endregion EEPROMTarget
 }

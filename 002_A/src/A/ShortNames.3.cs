@@ -161,10 +161,13 @@ namespace A
 	/// <summary>Sequence helpers: LZ joins items as text, QZ orders by a key, WZ counts the items that match, RZ merges ranges.</summary>
 	public static class QGL
 	{
+		/// <summary>The length of a text, 0 for none.</summary>
+		public static int OZ(this string text) { return text == null ? 0 : text.Length; }
+
 		/// <summary>The first item that matches, or the default.</summary>
 		public static T ZZ<T>(IEnumerable<T> items, Func<T, bool> predicate) { return items.FirstOrDefault(predicate); }
 
-		public static string LZ(IEnumerable items, string separator)
+		public static string LZ(this IEnumerable items, string separator)
 		{
 			return string.Join(separator, items.Cast<object>().Select(x => x == null ? "" : x.ToString()));
 		}

@@ -209,6 +209,7 @@ namespace Com.ValmeRix.Timing.Misc
         // The same store under the names the derived classes use
 
         public T Get<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
+        public object Get([CallerMemberName] string key = null) { return Get_Property<object>(key); }
         public bool Set<T>(string key, T value) { return Set_Property(key, value); }
         public bool Set<T>(T value, [CallerMemberName] string key = null, int _ = 0) { return Set_Property(key, value); }
         public T GetData<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
