@@ -51,6 +51,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 	{
 		Motherboard,
 		Daughterboard,
+		// The board with the MCU is the motherboard; the DUT sits on the daughterboard.
+		MCU = Motherboard,
+		DUT = Daughterboard,
 		// Members the callers name that the first commit lacks (values of their own).
 		NonVolatile
 	}

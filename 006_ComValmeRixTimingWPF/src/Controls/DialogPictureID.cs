@@ -17,6 +17,11 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Info,
         Warning,
         WARNING = Warning,
-        ERROR = Critical
+        ERROR = Critical,
+        CAUTION = Warning,
+        Caution = Warning,
+        FAILURE = Critical,
+        SUCCESS = Complete,
+        Checkmark = Complete
     }
 }
