@@ -74,5 +74,35 @@ namespace Tests
 			Assert.False(ZRL.CZ(WXK.Debug));
 			Assert.Equal("", ZRL.KZ);
 		}
+
+		// D2 discover: with Simulate on, the master factory lists the registered families' simulated boards.
+		[Fact]
+		public void D2_simulate_discovers_the_families_simulated_boards()
+		{
+			Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1PartFamilyService.Register();
+			Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixPartFamilyService.Register();
+			Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = true;
+			try
+			{
+				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Discover();
+				var apis = Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.APIs;
+				Assert.Contains(apis, a => a is Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1API && a.Is_Offline);
+				Assert.Contains(apis, a => a is Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixAPI);
+			}
+			finally
+			{
+				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = false;
+			}
+		}
+
+		// D2 EVB I/O: a register and a named setting written to a simulated SiMock1 EVB read back.
+		[Fact]
+		public void D2_simulated_evb_register_writes_read_back()
+		{
+			var api = new Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1API(PartID.Si5386);
+			Assert.True(api.Is_Offline);
+			api.DUT.Write_Setting("M_NUM", 100UL);
+			Assert.Equal(100UL, api.DUT.Read_Setting("M_NUM"));
+		}
 	}
 }

@@ -18,6 +18,10 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		Level2 = V2P50,
 		Level3 = V3P30,
 		OFF,
+		// The names the four-state regulator boards' voltage table looks the levels up by.
+		FIXED_1p8_V = V1P80,
+		FIXED_2p5_V = V2P50,
+		FIXED_3p3_V = V3P30,
 	}
 
 	#endregion CEVBRegulatorVoltageID

@@ -1,4 +1,8 @@
 using Com.ValmeRix.Timing.Device.Common1.IO;
+using Com.ValmeRix.Timing.Device.Si512x.Misc;
+using Com.ValmeRix.Timing.Device.PTPModule.Misc;
+using Com.ValmeRix.Timing.Device.SiMock1.Misc;
+using Com.ValmeRix.Timing.Device.SiMock2.Misc;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 {
@@ -6,13 +10,17 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
     /// The part families and board factories the tools know, registered before a project is read
     /// or a board is looked up, as the application registers them at its start (030's
     /// App.Register_Part_Families). Listed are those that build in Core: the field programmer
-    /// boards (012). The families' services (Si538x, Si5332, Si535x, Si55xx, Si512x, Si533x,
-    /// Si52200, Si5302, PTPModule, SiMock1, SiMock2) join this list as they build.
+    /// boards (012) and the Si512x, PTPModule, SiMock1 and SiMock2 services. The other families'
+    /// services (Si538x, Si5332, Si535x, Si55xx, Si533x, Si52200, Si5302) join this list as they build.
     /// </summary>
     public static class PartFamilies
     {
         public static void Register_Part_Families()
         {
+            Si512xPartFamilyService.Register();
+            PTPModulePartFamilyService.Register();
+            SiMock1PartFamilyService.Register();
+            SiMock2PartFamilyService.Register();
             FieldProgrammerDeviceAPIFactory.Register();
         }
     }
