@@ -79,15 +79,13 @@ namespace Tests
 		[Fact]
 		public void D2_simulate_discovers_the_families_simulated_boards()
 		{
-			Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1PartFamilyService.Register();
 			Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixPartFamilyService.Register();
 			Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = true;
 			try
 			{
 				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Discover();
 				var apis = Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.APIs;
-				Assert.Contains(apis, a => a is Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1API && a.Is_Offline);
-				Assert.Contains(apis, a => a is Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixAPI);
+				Assert.Contains(apis, a => a is Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixAPI && a.Is_Offline);
 			}
 			finally
 			{
@@ -99,7 +97,7 @@ namespace Tests
 		[Fact]
 		public void D2_simulated_evb_register_writes_read_back()
 		{
-			var api = new Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1API(PartID.Si5386);
+			var api = new Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1API(PartID.Si5386, Com.ValmeRix.Timing.Device.IO.BoardTypeID.EEVB);
 			Assert.True(api.Is_Offline);
 			api.DUT.Write_Setting("M_NUM", 100UL);
 			Assert.Equal(100UL, api.DUT.Read_Setting("M_NUM"));
