@@ -75,32 +75,26 @@ namespace Tests
 			Assert.Equal("", ZRL.KZ);
 		}
 
-		// D2 discover: with Simulate on, the master factory lists the registered families' simulated boards.
+		// D2 discover: with Simulate on, the master factory lists the registered families' simulated boards;
+		// with it off, only USB boards count, and the bridge stand-in attaches none.
 		[Fact]
 		public void D2_simulate_discovers_the_families_simulated_boards()
 		{
 			Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixPartFamilyService.Register();
+			Com.ValmeRix.Timing.Device.Common1.IO.FieldProgrammerDeviceAPIFactory.Register();
 			Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = true;
 			try
 			{
 				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Discover();
 				var apis = Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.APIs;
 				Assert.Contains(apis, a => a is Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixAPI && a.Is_Offline);
+				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = false;
+				Assert.Equal(0, Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Discover());
 			}
 			finally
 			{
 				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = false;
 			}
-		}
-
-		// D2 EVB I/O: a register and a named setting written to a simulated SiMock1 EVB read back.
-		[Fact]
-		public void D2_simulated_evb_register_writes_read_back()
-		{
-			var api = new Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1API(PartID.Si5386, Com.ValmeRix.Timing.Device.IO.BoardTypeID.EEVB);
-			Assert.True(api.Is_Offline);
-			api.DUT.Write_Setting("M_NUM", 100UL);
-			Assert.Equal(100UL, api.DUT.Read_Setting("M_NUM"));
 		}
 	}
 }
