@@ -74,5 +74,27 @@ namespace Tests
 			Assert.False(ZRL.CZ(WXK.Debug));
 			Assert.Equal("", ZRL.KZ);
 		}
+
+		// D2 discover: with Simulate on, the master factory lists the registered families' simulated boards;
+		// with it off, only USB boards count, and the bridge stand-in attaches none.
+		[Fact]
+		public void D2_simulate_discovers_the_families_simulated_boards()
+		{
+			Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixPartFamilyService.Register();
+			Com.ValmeRix.Timing.Device.Common1.IO.FieldProgrammerDeviceAPIFactory.Register();
+			Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = true;
+			try
+			{
+				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Discover();
+				var apis = Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.APIs;
+				Assert.Contains(apis, a => a is Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixAPI && a.Is_Offline);
+				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = false;
+				Assert.Equal(0, Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Discover());
+			}
+			finally
+			{
+				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = false;
+			}
+		}
 	}
 }
