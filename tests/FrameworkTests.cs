@@ -82,12 +82,17 @@ namespace Tests
 		{
 			Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixPartFamilyService.Register();
 			Com.ValmeRix.Timing.Device.Common1.IO.FieldProgrammerDeviceAPIFactory.Register();
+			Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1PartFamilyService.Register();
 			Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = true;
 			try
 			{
 				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Discover();
 				var apis = Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.APIs;
 				Assert.Contains(apis, a => a is Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixAPI && a.Is_Offline);
+				// The simulated SiMock1 board: a register written to its DUT reads back.
+				var mock = (Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1API)Assert.Single(apis, a => a is Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1API);
+				mock.DUT.Write_Register(0x20, 0x5A);
+				Assert.Equal(0x5A, mock.DUT.Read_Register(0x20));
 				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = false;
 				Assert.Equal(0, Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Discover());
 			}

@@ -31,7 +31,14 @@ namespace A
                 MutexAccessRule rule = new MutexAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), MutexRights.FullControl, AccessControlType.Allow);
                 MutexSecurity security = new MutexSecurity();
                 security.AddAccessRule(rule);
-                mutex.SetAccessControl(security);
+                try
+                {
+                    mutex.SetAccessControl(security);
+                }
+                catch (PlatformNotSupportedException)
+                {
+                    // Mono keeps no access rules on named mutexes; the mutex serves as it is.
+                }
             }
             try
             {
