@@ -201,7 +201,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
                 // A disabled holdover period is still written for the internal oscillator, using
                 // the property's default argument. For any other oscillator no OSCHOT line is
                 // written.
-                if (c.Oscillator_Config.Oscillator == MxxOscillator.Internal)
+                if (c.Oscillator_Config.Oscillator == MxxOscillator.OnboardTCXO)
                 {
                     var pi = typeof(PTPModuleOscillatorConfig).GetProperty(nameof(c.Oscillator_Config.Holdover_Period));
                     var v = pi.To_Arg();
@@ -459,7 +459,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
             {
                 cmd += ",2";
             }
-            else if (c.Oscillator_Config.Oscillator == MxxOscillator.Internal)
+            else if (c.Oscillator_Config.Oscillator == MxxOscillator.OnboardTCXO)
             {
                 cmd += ",0";
             }
@@ -853,7 +853,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
             foreach (var p in plls)
             {
                 // PLL1 handling depends upon Network Config (SyncE)
-                if (p.PLL == MxxPLL.PLL1 && c.Network_Config.SyncE)
+                if (p.PLL == MxxPLL.DSPLLA && c.Network_Config.SyncE)
                 {
                     string cmd;
                     cmd = "PLLCFG1,";
