@@ -1,4 +1,6 @@
+using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.PTPModule.Data;
+using Com.ValmeRix.Timing.Device.PTPModule.Misc;
 using Xunit;
 
 namespace Tests
@@ -22,5 +24,28 @@ namespace Tests
 			Assert.True(conditions.Eval_If_Present("PPS_Input"));
 			Assert.Null(conditions.Eval_If_Present("Holdover_Period"));
 		}
-	}
+
+		// D3: a new M88 design made by its family service, given the three required choices, and
+		// written by the config writer; with SyncE on, DSPLL A takes the SyncE commands (PLLCFG1).
+		[Fact]
+		public void PTP_module_config_writer_writes_the_commands_of_a_grandmaster_design()
+		{
+			var design = (PTPModuleDesign)new PTPModulePartFamilyService().Create_New_Design(PartID.M88);
+			Assert.Throws<System.Exception>(() => PTPModuleConfigWriter.Configuration_API_Test(design));
+
+			design.Config.Role_Config.Clock_Role = PTPClockRole.GM;
+			design.Config.Role_Config.Clock_Profile = PTPClockProfile.Default;
+			design.Config.Network_Config.Master_Port = MxxPort.Port1;
+			design.Config.Network_Config.SyncE = true;
+			string[] lines = PTPModuleConfigWriter.Configuration_API_Test(design).Split(new[] { "\r\n", "\n" }, System.StringSplitOptions.None);
+
+			Assert.Equal("PTPORT0,0", lines[0]);
+			Assert.Contains("PLLCFG1,1,1", lines);
+			Assert.DoesNotContain(lines, l => l.StartsWith("PLLCFGA"));
+			Assert.Contains("PLLCFGC,1,1g,opt1", lines);
+			// The onboard TCXO (the default oscillator) gives the PTP configuration its 0 field.
+			Assert.Contains("PTPCFG,2,0", lines);
+			Assert.Contains("OSCHOT,1000", lines);
+		}
+}
 }

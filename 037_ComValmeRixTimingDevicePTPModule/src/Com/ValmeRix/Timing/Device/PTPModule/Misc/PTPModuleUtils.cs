@@ -41,7 +41,8 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Misc
 
                 foreach (PropertyDescriptor prop in TypeDescriptor.GetProperties(item))
                 {
-                    if (!prop.IsBrowsable || item.Prop_Disabled(prop.Name) || prop.ComponentType.GetProperty(prop.Name) == null)
+                    // Only properties with validation attributes are read (reading Is_Valid would check again).
+                    if (!prop.IsBrowsable || !prop.Attributes.OfType<ValidationAttribute>().Any() || item.Prop_Disabled(prop.Name) || prop.ComponentType.GetProperty(prop.Name) == null)
                         continue;
 
                     object value = prop.GetValue(item);
