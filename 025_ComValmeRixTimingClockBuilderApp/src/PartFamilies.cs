@@ -1,4 +1,5 @@
 using Com.ValmeRix.Timing.Device.Common1.IO;
+using Com.ValmeRix.Timing.Device.PTPModule.Misc;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 {
@@ -13,6 +14,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
     {
         public static void Register_Part_Families()
         {
+            PTPModulePartFamilyService.Register();
             FieldProgrammerDeviceAPIFactory.Register();
         }
     }
