@@ -86,6 +86,7 @@ namespace Com.ValmeRix.Timing
         public static void Add(this PelsaRel<string> items, string format, params object[] args) { items.Add(A.TextFunctions.Format(format, args)); }
 
         public static string Join<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
+        public static string LZ<T>(this IEnumerable<T> items, string separator) { return A.QGL.LZ(items, separator); }
         public static string CommaPlusSpace<T>(this IEnumerable<T> items) { return string.Join(", ", items); }
         public static string Live_Join<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
         public static string JoinListToString<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }

@@ -20,7 +20,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             string r = base.ToString();
             // Processor is appended only when it is set, so undefined targets print as the base
             // class does.
-            if (Processor != ProcessorID.Undefined) { r += Fmt_XDF.ZZ(128439) + Processor.ToString(); }
+            if (Processor != ProcessorID.None) { r += Fmt_XDF.ZZ(128439) + Processor.ToString(); }
             return r;
         }
     }

@@ -1,6 +1,7 @@
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {
     using Com.ValmeRix.Timing.Misc;
+    using EnumUtil = Com.ValmeRix.Timing.Misc.EnumFramework;
 
     //! Represents an operating part number string.
     public class Si538xOPNString

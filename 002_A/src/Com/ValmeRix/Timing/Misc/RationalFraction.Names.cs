@@ -92,6 +92,7 @@ namespace Com.ValmeRix.Timing.Misc
         public RationalFraction QZ() { return Floor(); }
         public RationalFraction W() { return Floor(); }
         public RationalFraction SX() { return Ceil(); }
+        public RationalFraction SZ() { return Ceil(); }
         public RationalFraction Ceiling() { return Ceil(); }
         /// <summary>Whether the value is an integer ("iVal").</summary>
         public bool Is_iVal() { return IsWholeNumber(); }
