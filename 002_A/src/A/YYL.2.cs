@@ -5,6 +5,9 @@ namespace A
 		/// <summary>The entries joined with separator, or the empty text (BZ) when there are none.</summary>
 		public string ToXstrings(string separator) { return AZ(separator); }
 
+		/// <summary>Adds the formatted text (WA).</summary>
+		public void AddFormat(string format, params object[] args) { WA(format, args); }
+
 		public string AZ(string separator)
 		{
 			return Q(separator, BZ());

@@ -811,6 +811,9 @@ namespace Com.ValmeRix.Timing.Device.Data
 		#endregion
 
 
+		/// <summary>The name the Si538x and Si55xx settings call OnFreqPlanNeedsCalc by.</summary>
+		public void HH(string reason) { OnFreqPlanNeedsCalc(reason); }
+
 		public virtual void OnFreqPlanNeedsCalc(string reason, params object[] args)
 		{
 			// bug1254

@@ -779,7 +779,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 
         //-------------------------------------------------------------------------------------------------------------------
         //-------------------------------------------------------------------------------------------------------------------
-        protected void Validate_Exact_MAXAB(StringList errors)
+        protected void Validate_Exact_MAXAB(A.YYL errors)
         {
             RationalFraction fm = RationalFraction.HZ(Solution.Fvco, Solution.Fpfdi);
             // An error is only added when a fixed grade M_Inner is present. Without fixed grade
