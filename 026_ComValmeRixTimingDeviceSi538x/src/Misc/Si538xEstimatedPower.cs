@@ -88,7 +88,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 			// strings.
 			string prefix = (Index == 0) ? "*" : " ";
 			// The label reads VDD, but the figure is the total power to two decimals.
-			return prefix + "VDD=" + Watt(Total_Power, precision: 2) + ", Tj=" + Celcius(Tjunction);
+			return prefix + "VDD=" + Watt(Total_Power, 2) + ", Tj=" + Celcius(Tjunction);
 		}
 		
 		protected override StringsVB Extra_Footnotes(EstimatedPower.FootnoteFormat format)
