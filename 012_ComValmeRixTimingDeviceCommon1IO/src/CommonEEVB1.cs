@@ -188,6 +188,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 );
             }
 
+            // A board told by the code read from its EEPROM.
+            public void Add_Code(PartID part_id, int board_code, string board, int board_id)
+            {
+                Add(new DUTBoardInfo { Part_ID = part_id, Package = "", Board = board, ID = board_code });
+            }
+
             public void Add_V4_Family(PartFamilyID family_id)
             {
                 // Only V4 boards whose Family_ID matches are copied. The entries are shared

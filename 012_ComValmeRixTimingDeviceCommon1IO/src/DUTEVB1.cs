@@ -146,6 +146,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             Add(id, "", trace_name, mcu_port, mcu_bit, mcu_pin, ribbon_pin, direction, logic_mode, gpo_mode); 
         }
 
+        // The signal table's form with the pin and GPIO bit named: event_logic_mode or idle_mode is the logic mode.
+        public void Add(TPinID id, string trace_name, byte mcu_port, byte mcu_bit, byte pin, byte gpio_bit, SignalDirection direction, LogicMode? event_logic_mode = null, LogicMode? idle_mode = null, GPOMode? gpio_mode = null)
+        {
+            Add(id, "", trace_name, mcu_port, mcu_bit, pin, gpio_bit, direction, event_logic_mode ?? idle_mode, gpio_mode);
+        }
+
         public void Add(TPinID id, string gui_label, string trace_name, byte mcu_port, byte mcu_bit, byte mcu_pin, byte ribbon_pin, SignalDirection direction, LogicMode? logic_mode, GPOMode? gpo_mode = null)
         {
             var s = new TDUTSignal

@@ -198,5 +198,16 @@ namespace Com.ValmeRix.Timing.Device.Misc {
       Clocks = clocks;
     } //ctor
 
+    public long Number_of_Quotients => Count;
+
+    // The index-th quotient in the given order.
+    public RationalFraction Get_Quotient(A.QFL order, long index) => Enumerate(order).ElementAt((int)index);
+
+  } //ClockCommonQuotients
+
+  public static class FreqFormatExtensions {
+    // A frequency in Hz shown in MHz with the given number of decimals ("" when unset).
+    public static string To_MHz(this double? hz, int decimals) => hz.HasValue ? (hz.Value / 1e6).ToString("F" + decimals) : "";
+
   } //ClockCommonQuotients
 } //Com.ValmeRix.Timing.Device.Misc

@@ -318,7 +318,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// <exception cref="System.ArgumentException">
         /// <paramref name="clocks"/> was empty.
         /// </exception>
-        public static ClockCommonQuotients Common_Quotients(IEnumerable<IClockConfig> clocks, RationalFraction min_common_quotient, RationalFraction max_common_quotient) {
+        public static ClockCommonQuotients Common_Quotients(this IEnumerable<IClockConfig> clocks, RationalFraction min_common_quotient, RationalFraction max_common_quotient) {
             if (clocks == null) throw new ArgumentNullException("clocks");
             // Unlike the multiples search, duplicate frequencies are kept here and passed on as
             // they are.

@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Msg = Com.ValmeRix.Timing.Misc.Log;
 
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.Common1.IO;

@@ -9,6 +9,12 @@ namespace Com.ValmeRix.Timing.Misc
         }
     }
 
+    /// <summary>Bit operations on a register byte.</summary>
+    public static class ByteFuncs
+    {
+        public static byte Set_Bit(byte bit_index, byte value, bool bit_value) { return (byte)BitUtils.Set_Bit(bit_index, value, bit_value); }
+    }
+
     /// <summary>Regular expression pieces for numbers written in hex (0x..) or decimal.</summary>
     public static class HexDecimal
     {
