@@ -36,6 +36,12 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy
 
 			public static bool USE_SI5356A_NVM = false;
 
+			// The board assembly's DAC value that the Si5355 register file records.
+			public static class Assembly
+			{
+				public static int DAC_Value;
+			}
+
 			// The chip-type names (keys of the chip configuration) of the two FlexClock parts.
 			public static readonly string FLEXCLK_5335 = ChipTypeOption.Si5335.ToString();
 			public static readonly string FLEXCLK_5356 = ChipTypeOption.Si5356.ToString();

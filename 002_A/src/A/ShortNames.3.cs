@@ -90,6 +90,7 @@ namespace A
 		public static byte IA(int index) { return BasicTypeEx.BitMask8(index); }
 		public static byte[] PZ(short value) { return BasicTypeEx.Int16ToBytes(value); }
 		public static short CZ(byte[] bytes) { return BasicTypeEx.ToInt16(bytes); }
+		public static int JA(long mask) { return BasicTypeEx.CountSetBits((ulong)mask); }
 	}
 
 	/// <summary>
