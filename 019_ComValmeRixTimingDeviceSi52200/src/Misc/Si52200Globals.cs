@@ -26,8 +26,8 @@ namespace Com.ValmeRix.Timing.Device.Si52200.Misc
          {
             ID = PartID.Si52200,
             Name = "Si52200",
-            Inputs = new ClockInputList(),
-            Outputs = new ClockOutputList(),
+            Inputs = new ClockInputList(new string[0]),
+            Outputs = new ClockOutputList(new object[0]),
          });
       }
    }

@@ -31,8 +31,8 @@ namespace Com.ValmeRix.Timing.Device.Si5302.Misc
 			{
 				ID = id,
 				Name = name,
-				Inputs = new ClockInputList(),
-				Outputs = new ClockOutputList(),
+				Inputs = new ClockInputList(new string[0]),
+				Outputs = new ClockOutputList(new object[0]),
 			});
 		}
 	}
