@@ -214,20 +214,22 @@ namespace Tests
 		}
 
 		[Fact]
-		public void D1_Si5302_new_design_saves_and_opens_and_without_clocks_is_not_ready_to_plan()
+		public void D1_Si5302_new_design_saves_and_opens_and_plans_no_clocks()
 		{
-			dynamic design = New_Saved_And_Opened(PartFamilyID.Si5302, Com.ValmeRix.Timing.Device.Si5302.Misc.Si5302PartFamilyService.Register);
-			Assert.Equal(PartID.SI5302C, (PartID)design.Part.ID);
-			// The part's clock pins are not in the code, so the design has none to plan.
-			Assert.False(design.Is_Ready_To_Calculate_Plan());
+			var design = (Com.ValmeRix.Timing.Device.Si5302.Data.Si5302Design)New_Saved_And_Opened(PartFamilyID.Si5302, Com.ValmeRix.Timing.Device.Si5302.Misc.Si5302PartFamilyService.Register);
+			Assert.Equal(PartID.SI5302C, design.Part.ID);
+			// The part's clock pins are not in the code, so the planner finds no clocks to plan.
+			Exception e = Record.Exception(() => design.Compute_Freq_Plan());
+			Assert.Contains("No input(s) or output(s) clock has been enabled", e.Message);
 		}
 
 		[Fact]
-		public void D1_Si52200_new_design_saves_and_opens_and_without_clocks_is_not_ready_to_plan()
+		public void D1_Si52200_new_design_saves_and_opens_but_has_no_planner_limits()
 		{
-			dynamic design = New_Saved_And_Opened(PartFamilyID.Si52200, Com.ValmeRix.Timing.Device.Si52200.Misc.Si52200PartFamilyService.Register);
-			Assert.Equal(PartID.Si52200, (PartID)design.Part.ID);
-			Assert.False(design.Is_Ready_To_Calculate_Plan());
+			var design = (Com.ValmeRix.Timing.Device.Si52200.Data.Si52200Design)New_Saved_And_Opened(PartFamilyID.Si52200, Com.ValmeRix.Timing.Device.Si52200.Misc.Si52200PartFamilyService.Register);
+			Assert.Equal(PartID.Si52200, design.Part.ID);
+			// Planning stops where the code holds no planner limits (Fpfd, Fvco) for the part.
+			Assert.IsType<NotSupportedException>(Record.Exception(() => design.Compute_Freq_Plan()));
 		}
 	}
 }

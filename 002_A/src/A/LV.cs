@@ -55,7 +55,7 @@ namespace A {
                     return SX.GetName().Version;
                 }
 
-                return new Version();
+                return new Version(0, 0, 0, 0);
             }
         }
 

@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
     /// chiefly Si5335_RevA, Si5335_RevB, Si5335_RevD and Si5333_RevD, across grading, DUT write
     /// hooks, text summaries and board compatibility.
     /// </summary>
-    [Serializable]
+    [Serializable, A.VM]
     public class Si533xDesign :
                         SingleDeviceDesignWithPlan <
                                                     Si533xPartFamilyService,

@@ -12,7 +12,7 @@ using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si52200.Data
 {
-   [Serializable]
+   [Serializable, A.VM]
    public class Si52200Design : SingleDeviceDesignWithPlan<Si52200PartFamilyService, Si52200Design, Si52200Config, Si52200DesignMeta,
       Si52200RegisterMap, Si52200RegmapRevision, Si52200DeviceRevision, Si52200Field,
       SimpleEstimatedPowerHelper, EstimatedPowerSet,

@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Si5302.Data
     /// Design for one Si5302 part, planned by Si5302FreqPlanSolver. The family has no planner
     /// settings, so the planner-config types are the framework's dummy ones.
     /// </summary>
-    [Serializable]
+    [Serializable, A.VM]
     public class Si5302Design : SingleDeviceDesignWithPlan<Si5302PartFamilyService, Si5302Design, Si5302Config, Si5302DesignMeta,
         Si5302RegisterMap, Si5302RegmapRevision, Si5302DeviceRevision, Si5302Field,
         SimpleEstimatedPowerHelper, EstimatedPowerSet,
