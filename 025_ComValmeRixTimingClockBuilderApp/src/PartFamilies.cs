@@ -1,4 +1,7 @@
 using Com.ValmeRix.Timing.Device.Common1.IO;
+using Com.ValmeRix.Timing.Device.Si52200.Misc;
+using Com.ValmeRix.Timing.Device.Si5302.Misc;
+using Com.ValmeRix.Timing.Device.Si533x.Misc;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 {
@@ -6,14 +9,17 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
     /// The part families and board factories the tools know, registered before a project is read
     /// or a board is looked up, as the application registers them at its start (030's
     /// App.Register_Part_Families). Listed are those that build in Core: the field programmer
-    /// boards (012). The families' services (Si538x, Si5332, Si535x, Si55xx, Si512x, Si533x,
-    /// Si52200, Si5302, PTPModule, SiMock1, SiMock2) join this list as they build.
+    /// boards (012), Si533x, Si52200 and Si5302. The other families' services (Si538x, Si5332,
+    /// Si535x, Si55xx, Si512x, PTPModule, SiMock1, SiMock2) join this list as they build.
     /// </summary>
     public static class PartFamilies
     {
         public static void Register_Part_Families()
         {
             FieldProgrammerDeviceAPIFactory.Register();
+            Si533xPartFamilyService.Register();
+            Si52200PartFamilyService.Register();
+            Si5302PartFamilyService.Register();
         }
     }
 }
