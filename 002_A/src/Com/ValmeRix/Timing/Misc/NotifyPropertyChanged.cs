@@ -135,7 +135,8 @@ namespace Com.ValmeRix.Timing.Misc
             key = key ?? "";
             object old;
             bool had = Property_Values.TryGetValue(key, out old);
-            if (had && Equals(old, value))
+            // A key not set yet holds default(T), as Get_Property reads it.
+            if (Equals(had ? old : default(T), value))
                 return false;
             Property_Values[key] = value;
             OnPropertyChanged(key);
