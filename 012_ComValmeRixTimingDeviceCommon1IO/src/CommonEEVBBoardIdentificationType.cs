@@ -14,6 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		Resistor = MCUSignal,
 		// The Si55xx EEVB reads its board's ID from the EEPROM on the I2C bus.
 		I2C = EEPROM,
+		Read_EEPROM = EEPROM,
 	}
 	#endregion CommonEEVBBoardIdentificationType
 }

@@ -3,6 +3,9 @@ using Com.ValmeRix.Timing.Device.Si512x.Misc;
 using Com.ValmeRix.Timing.Device.PTPModule.Misc;
 using Com.ValmeRix.Timing.Device.SiMock1.Misc;
 using Com.ValmeRix.Timing.Device.SiMock2.Misc;
+using Com.ValmeRix.Timing.Device.Si52200.Misc;
+using Com.ValmeRix.Timing.Device.Si5302.Misc;
+using Com.ValmeRix.Timing.Device.Si533x.Misc;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 {
@@ -10,8 +13,8 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
     /// The part families and board factories the tools know, registered before a project is read
     /// or a board is looked up, as the application registers them at its start (030's
     /// App.Register_Part_Families). Listed are those that build in Core: the field programmer
-    /// boards (012) and the Si512x, PTPModule, SiMock1 and SiMock2 services. The other families'
-    /// services (Si538x, Si5332, Si535x, Si55xx, Si533x, Si52200, Si5302) join this list as they build.
+    /// boards (012) and the Si512x, PTPModule, SiMock1, SiMock2, Si533x, Si52200 and Si5302 services. The other
+    /// families' services (Si538x, Si5332, Si535x, Si55xx) join this list as they build.
     /// </summary>
     public static class PartFamilies
     {
@@ -22,6 +25,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
             SiMock1PartFamilyService.Register();
             SiMock2PartFamilyService.Register();
             FieldProgrammerDeviceAPIFactory.Register();
+            Si533xPartFamilyService.Register();
+            Si52200PartFamilyService.Register();
+            Si5302PartFamilyService.Register();
         }
     }
 }

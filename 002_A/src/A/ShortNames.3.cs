@@ -91,6 +91,7 @@ namespace A
 		public static byte[] PZ(short value) { return BasicTypeEx.Int16ToBytes(value); }
 		public static short CZ(byte[] bytes) { return BasicTypeEx.ToInt16(bytes); }
 		public static ulong DZ(int num_bits) { return BasicTypeEx.MaxUnsigned(num_bits); }
+		public static int JA(long mask) { return BasicTypeEx.CountSetBits((ulong)mask); }
 	}
 
 	/// <summary>

@@ -135,8 +135,8 @@ namespace Com.ValmeRix.Timing.Misc
             key = key ?? "";
             object old;
             bool had = Property_Values.TryGetValue(key, out old);
-            // An absent key reads as null, so storing null there is no change.
-            if (had ? Equals(old, value) : value == null)
+            // A key not set yet holds default(T), as Get_Property reads it.
+            if (Equals(had ? old : default(T), value))
                 return false;
             Property_Values[key] = value;
             OnPropertyChanged(key);
