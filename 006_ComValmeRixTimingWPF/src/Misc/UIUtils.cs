@@ -1463,9 +1463,9 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 
     public static void Run_On_TimingAPI_EngineeringSettingNamesEnableChanged(
       FrameworkElement element,
-      Action<A.ZRL.XBL> action)
+      Action<A.ZRL.EngineeringSettingNamesEnableChangedArgs> action)
     {
-      EventHandler<A.ZRL.XBL> handler = (sender, e) => action(e);
+      EventHandler<A.ZRL.EngineeringSettingNamesEnableChangedArgs> handler = (sender, e) => action(e);
       UIUtils.Run_Load_Unload(element, () => { A.ZRL.ZZ += handler; }, true, () => { A.ZRL.ZZ -= handler; });
     }
 

@@ -167,7 +167,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
     {
         Enabled,
         Disabled,
-        Hidden
+        Hidden,
+        Normal = Enabled
     }
 
     /// <summary>

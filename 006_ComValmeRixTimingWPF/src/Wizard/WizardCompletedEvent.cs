@@ -21,6 +21,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         /// </summary>
         Forward,    //==> Apply() & Next()
         Back,       //==> Prev()
+        Next = Forward,
     };
 
     public enum WizardPageSizeMode

@@ -28,8 +28,9 @@ namespace A
 
 	/// <summary>
 	/// The design library's view of the feature locks (FeatureLocker): every check stays in force.
+	/// Abstract, not static, so that the WPF layer's readable name (Com.ValmeRix.Timing.WPF.TimingAPI) derives from it.
 	/// </summary>
-	public static class ZRL
+	public abstract class ZRL
 	{
 		/// <summary>The unlocked features, as FeatureLocker's flags.</summary>
 		[Flags]
@@ -76,7 +77,7 @@ namespace A
 		}
 
 		/// <summary>Data of the engineering setting names' enable change.</summary>
-		public class XBL : EventArgs
+		public class EngineeringSettingNamesEnableChangedArgs : EventArgs
 		{
 		}
 
@@ -91,7 +92,7 @@ namespace A
 		public static event EventHandler<VBL> WZ;
 
 		/// <summary>Raised when the engineering setting names are enabled or disabled; they stay locked, so nothing raises it.</summary>
-		public static event EventHandler<XBL> ZZ;
+		public static event EventHandler<EngineeringSettingNamesEnableChangedArgs> ZZ;
 
 		static ZRL()
 		{

@@ -1,0 +1,45 @@
+using System;
+
+namespace Com.ValmeRix.Timing.WPF
+{
+	/// <summary>What a user may do: Engineering is the factory (engineering) access.</summary>
+	public enum Privilege
+	{
+		Engineering,
+	}
+
+	/// <summary>
+	/// The WPF layer's readable name of the feature locks (A.ZRL): the same checks, the same events and event
+	/// data. Every check stays in force (FeatureLocker): nothing here unlocks.
+	/// </summary>
+	public abstract class TimingAPI : A.ZRL
+	{
+		/// <summary>Raised when the unlocked features change (ZRL.WZ).</summary>
+		public static event EventHandler<VBL> UnlockedFeaturesChanged
+		{
+			add { WZ += value; }
+			remove { WZ -= value; }
+		}
+
+		/// <summary>True when the factory features grant the privilege.</summary>
+		public static bool Has_Privilege(Privilege privilege)
+		{
+			return CZ(A.WXK.Unlocked);
+		}
+
+		/// <summary>The engineering setting names stay locked (nothing raises ZRL.ZZ): the customer names are shown.</summary>
+		public static bool Engineering_Setting_Names_Enable
+		{
+			get { return false; }
+		}
+
+		/// <summary>The locked features that the views ask about.</summary>
+		public static class Feature
+		{
+			public static bool LOCKED_PRODUCTION_SUPPORTED
+			{
+				get { return CZ(A.WXK.Unlocked); }
+			}
+		}
+	}
+}
