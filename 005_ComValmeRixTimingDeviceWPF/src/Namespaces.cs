@@ -1,6 +1,8 @@
 // The feature locks' readable name, which 005's files use with or without importing Com.ValmeRix.Timing.WPF.
 global using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 global using Privilege = Com.ValmeRix.Timing.WPF.Privilege;
+// The phase-noise wizard's name for the OPN client.
+global using CTZ = Com.ValmeRix.Timing.Device.OPN.OPNClient;
 
 // Namespaces that 005's files import and that hold no type of this assembly, of 006 or of Core (an empty
 // namespace of another assembly can't be imported). Declared here so that the imports resolve.

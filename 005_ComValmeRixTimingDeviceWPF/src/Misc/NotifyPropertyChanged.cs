@@ -1,0 +1,11 @@
+namespace Com.ValmeRix.Timing.Device.WPF.Misc
+{
+    /// <summary>
+    /// The services' preferences name the base library's property bag as Misc.NotifyPropertyChanged, which
+    /// from the device controls' namespaces means this namespace: the same class.
+    /// </summary>
+    [System.Serializable]
+    public class NotifyPropertyChanged : Com.ValmeRix.Timing.Misc.NotifyPropertyChanged
+    {
+    }
+}
