@@ -168,7 +168,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Enabled,
         Disabled,
         Hidden,
-        Normal = Enabled
+        Normal = Enabled,
+        // Enabled, and the button that Enter presses.
+        Is_Default
     }
 
     /// <summary>

@@ -64,7 +64,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         {
             Button b = mButtons[id];
             b.Visibility = state == WizardButtonState.Hidden ? Visibility.Collapsed : Visibility.Visible;
-            b.IsEnabled = state == WizardButtonState.Enabled;
+            b.IsEnabled = state == WizardButtonState.Enabled || state == WizardButtonState.Is_Default;
+            b.IsDefault = state == WizardButtonState.Is_Default;
         }
 
         public void Rename_And_Resize(WizardButtonID id, string caption, double width)

@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.Controls
     /// <summary>
     /// Interaction logic for OPNForMyselfProductionControl.xaml
     /// </summary>
-    public partial class OPNForMyselfProductionControl : UserControl
+    public partial class OPNForMyselfProductionControl : UserControl, IOPNRequest_Control
     {
         /// <summary>
         /// Only meaningful after Bind has created the controller; before that it throws.

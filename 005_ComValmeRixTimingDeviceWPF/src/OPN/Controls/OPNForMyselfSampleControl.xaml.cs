@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.Controls
     /// <summary>
     /// Interaction logic for OPNForMyselfSampleControl.xaml
     /// </summary>
-    public partial class OPNForMyselfSampleControl : UserControl
+    public partial class OPNForMyselfSampleControl : UserControl, IOPNRequest_Control
     {
         public bool Is_Valid
         {

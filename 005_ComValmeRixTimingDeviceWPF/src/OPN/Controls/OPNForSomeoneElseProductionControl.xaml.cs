@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.Controls
     /// <summary>
     /// Interaction logic for OPNForSomeoneElseProductionControl.xaml
     /// </summary>
-    public partial class OPNForSomeoneElseProductionControl : UserControl
+    public partial class OPNForSomeoneElseProductionControl : UserControl, IOPNRequest_Control
     {
         public bool Is_Valid
         {

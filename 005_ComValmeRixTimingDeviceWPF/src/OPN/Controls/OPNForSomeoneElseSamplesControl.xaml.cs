@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.Controls
     /// <summary>
     /// Interaction logic for OPNForSomeoneElseSamplesControl.xaml
     /// </summary>
-    public partial class OPNForSomeoneElseSamplesControl : UserControl
+    public partial class OPNForSomeoneElseSamplesControl : UserControl, IOPNRequest_Control
     {
         public bool Is_Valid
         {

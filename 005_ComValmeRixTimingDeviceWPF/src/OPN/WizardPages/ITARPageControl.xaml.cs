@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.WPF.CBPro;
-using Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument;
+using static Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument;
 using Com.ValmeRix.Timing.WPF.Wizard;
 using Com.ValmeRix.Timing.WPF.Windows;
 

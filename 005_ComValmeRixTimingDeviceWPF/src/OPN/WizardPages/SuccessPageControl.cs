@@ -1,6 +1,6 @@
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.OPN;
-using Com.ValmeRix.Timing.Device.WPF.Services.Common.ServicePrefs;
+using static Com.ValmeRix.Timing.Device.WPF.Services.Common.ServicePrefs;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Wizard;
