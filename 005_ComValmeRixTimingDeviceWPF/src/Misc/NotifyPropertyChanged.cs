@@ -7,5 +7,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
     [System.Serializable]
     public class NotifyPropertyChanged : Com.ValmeRix.Timing.Misc.NotifyPropertyChanged
     {
+        // The preferences' names for the store's getter and setter.
+        public T xGet<T>(string key) { return Get_Property<T>(key); }
+        public bool xSet<T>(string key, T value) { return Set_Property(key, value); }
     }
 }

@@ -35,6 +35,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         public virtual String Product_Name { get { return Display_Name ?? Prog_Name ?? App_Name; } }
         public virtual String Title_Text { get { return Product_Name; } }
         public String Program_Name { get { return Product_Name; } }
+        public String Name { get { return Product_Name; } }
         public virtual String Engine_Name { get { return App_Name; } }
         public virtual String Company_Name
         {

@@ -58,6 +58,9 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
         // Members the Lab's update check names (the same value where only the spelling differs).
         BadYaml,
         UpdateNeeded = NewVersionAvailable,
+        // The service wizards' names.
+        Update_Available = NewVersionAvailable,
+        CloudError = Error,
         NoUpdateNeeded = HaveLatest,
         RemoteUpDownErr = HaveNewer
     }

@@ -142,8 +142,17 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         CustomRightB1 = 0x10000 | 0x100,
         CustomRightB2 = 0x10000 | 0x200,
         CustomRightB3 = 0x10000 | 0x400,
-        CustomRightB4 = 0x10000 | 0x800
-       
+        CustomRightB4 = 0x10000 | 0x800,
+
+        // the pages' other names for the same buttons
+        Back = Previous,
+        Prev = Previous,
+        Goto_Previous = Previous,
+        Goto_Next = Next,
+        Copy_To_Clipboard = CopyToClipboard,
+        Custom0 = CustomLeft1,
+        Custom_0 = CustomLeft1,
+        Custom_1 = CustomLeft2,
     }
 
     /// <summary>

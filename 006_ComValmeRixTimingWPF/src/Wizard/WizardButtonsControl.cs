@@ -25,7 +25,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
             Children.Add(left);
             Children.Add(right);
 
-            foreach (WizardButtonID id in Enum.GetValues(typeof(WizardButtonID)))
+            // Distinct: the other names (Back, Prev, Custom_0, ...) are the same buttons.
+            foreach (WizardButtonID id in Enum.GetValues(typeof(WizardButtonID)).Cast<WizardButtonID>().Distinct())
             {
                 bool custom = ((int)id & 0x10000) != 0;
                 var button = new Button { Content = Caption_Of(id), MinWidth = 75, Margin = new Thickness(3) };

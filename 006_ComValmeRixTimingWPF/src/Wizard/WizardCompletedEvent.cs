@@ -28,6 +28,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
     {
         SizeToContents,     //keep the page's own render size
         SizeToParent,       //containing window sets the page's size
+        Content = SizeToContents,
     }
 
     /// <summary>
@@ -39,6 +40,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         FirstTime,
         SecondTimeViaNext,
         SecondTimeViaPrev,
+        First = FirstTime,
     }
 
     // CONTROLLER ================================================================

@@ -132,10 +132,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common {
 			if (e.Total == e.Current) {
 				this[WizardButtonID.Cancel] = WizardButtonState.Disabled;
 			}
-			// Example: Current 2, Total 3, Message "Uploading" gives "2 (3 of Uploading)"; the
-			// arguments land in a different order than the labels suggest. With a Total of 0 or 1
-			// only the message is shown.
-			string msg = (e.Total > 1)? string.Format("{0} ({1} of {2})",e.Current,e.Total,e.Message): e.Message;
+			// Example: Current 2, Total 3, Message "Uploading" gives "Uploading (2 of 3)". With a
+			// Total of 0 or 1 only the message is shown.
+			string msg = (e.Total > 1)? string.Format("{0} ({1} of {2})",e.Message,e.Current,e.Total): e.Message;
 			Set_Busy_Message(msg);
 		}
 

@@ -29,6 +29,9 @@ namespace ESX.OPN
             public string Message;
             public int Step_Num;
             public int Num_Steps;
+            // The wizards' names: the step reported and the number of steps.
+            public int Current { get { return Step_Num; } }
+            public int Total { get { return Num_Steps; } }
         }
 
         public class ManagerOptions
