@@ -21,12 +21,14 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         /// </summary>
         Forward,    //==> Apply() & Next()
         Back,       //==> Prev()
+        Next = Forward,
     };
 
     public enum WizardPageSizeMode
     {
         SizeToContents,     //keep the page's own render size
         SizeToParent,       //containing window sets the page's size
+        Content = SizeToContents,
     }
 
     /// <summary>
@@ -38,6 +40,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         FirstTime,
         SecondTimeViaNext,
         SecondTimeViaPrev,
+        First = FirstTime,
     }
 
     // CONTROLLER ================================================================
