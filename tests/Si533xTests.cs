@@ -207,12 +207,6 @@ namespace Tests
 			finally { File.Delete(file); }
 		}
 
-		[Fact(Skip = "blocked by data the code does not hold: ClockConfig keeps its Name and Mode under keys read from the hidden string table (LN.ZZ(2054), LN.ZZ(17741)), blank here, so a new design's clocks share one key; making one crashes the test host")]
-		public void D1_Si533x_new_design_saves_and_opens()
-		{
-			Assert.Equal(PartFamilyID.Si533x, New_Saved_And_Opened(PartFamilyID.Si533x, Com.ValmeRix.Timing.Device.Si533x.Misc.Si533xPartFamilyService.Register).Part.Family_ID);
-		}
-
 		[Fact]
 		public void D1_Si5302_new_design_saves_and_opens_and_plans_no_clocks()
 		{
