@@ -23,7 +23,7 @@ public interface IDeviceAPI: IDisposable
 
   bool Is_Programming_Board {get;}
 
-  void Ready_For_Programming (ReadyForProgrammingScan scan);
+  void Ready_For_Programming (ReadyForProgrammingScan scan = ReadyForProgrammingScan.None);
 
   string Family_Label {get;}
   string Board_Label_Long {get;}

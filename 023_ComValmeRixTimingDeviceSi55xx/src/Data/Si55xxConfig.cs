@@ -130,14 +130,14 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
          //PLLs with inputs & identification:
          List<Si55xxPLLID> plls_checked = new List<Si55xxPLLID>(); //Hold checked PLLs to avoid double-checking below
          if (!ignore_incomplete_data_entry) {
-            if (!Design.Meta.Assigned_Inputs(Si55xxPLLID.R).Any()) {
+            if (!Design.Meta.Assigned_Inputs(Si55xxPLLID.R, true).Any()) {
                DesignCheckIssue issue = result.Add_Error(PlanCalc.Exact, "Design includes no assigned inputs for PLL R");
                plls_checked.Add(Si55xxPLLID.R);
             }
          }
          // PLL A only needs its own inputs in the triple-loop topology.
          if (!ignore_incomplete_data_entry && Topology.Triple_Loop) {
-            if (!Design.Meta.Assigned_Inputs(Si55xxPLLID.A).Any()) {
+            if (!Design.Meta.Assigned_Inputs(Si55xxPLLID.A, true).Any()) {
                result.Add_Error(PlanCalc.Exact, "Design includes no assigned inputs for PLL A " + Topology.Triple_Loop_Label.ToLower());
                plls_checked.Add(Si55xxPLLID.A);
             }

@@ -543,7 +543,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             foreach (var pll in Config.PLLs.Values)
             {
                 var label = new List<string>();
-                if (pll.ID == Si55xxPLLID.Q)
+                if (pll.ID == Si55xxPLLID.R)
                     label.Add(Config.Topology.Dual_Reference == true ? "Output Synchronization Mode" : Meta.Q_Description);
                 else if (pll.ID == Si55xxPLLID.A && Config.Topology.Triple_Loop)
                     label.Add(Meta.Q_Description);
@@ -1025,7 +1025,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 // Everything between unlock and the finally block runs with the DUT unlocked;
                 // Relock_DUT in finally runs even when a load, boot or wait throws.
-                mcu_api.DUT.Unlock_DUT();
+                mcu_api.DUT.Unlock_DUT(3);
 
                 // Clear 16-32K data RAM
                 Si55xxUtils.Clear_RAM(mcu_api.EVB.MSPI, 1024 * 16, 1024 * 32);
@@ -1122,7 +1122,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             }
             finally
             {
-                mcu_api.DUT.Relock_DUT();
+                mcu_api.DUT.Relock_DUT(3);
             }
         }
 
@@ -1417,8 +1417,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
             foreach (var input in Config.Inputs)
             {
-                input.LOS.VY(input);
-                input.STHO.VY(input);
+                input.LOS.Associate_With_Clock(input);
+                input.STHO.Associate_With_Clock(input);
             }
 
             if (Config.PHRD == null)

@@ -583,7 +583,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         {
                             if (RationalFraction.WA(this.Frequency, f_min) == true)
                             {
-                                Vp pp6 = result.Add_Error(Vn.Plan, this.Name + A.FNF.ZZ(22592) + A.HKL.CZ(f_min) + A.FNF.ZZ(7276));
+                                Vp pp6 = result.Add_Error(Vn.Plan, this.Name + A.FNF.ZZ(22592) + HKL.CZ(f_min) + A.FNF.ZZ(7276));
                             }
                         }
                     }
@@ -627,7 +627,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         // example, 20 MHz fails and 10 MHz passes.
                         if (this.Is_Holdover_Reference == true && RationalFraction.WA(this.Frequency, frdb_max_1) == true)
                         {
-                            Vp pp3 = result.Add_Error(Vn.Plan, this.Name + A.FNF.ZZ(22874) + A.HKL.CZ(frdb_max_1) + A.FNF.ZZ(22937));
+                            Vp pp3 = result.Add_Error(Vn.Plan, this.Name + A.FNF.ZZ(22874) + HKL.CZ(frdb_max_1) + A.FNF.ZZ(22937));
                         }
                     }
                 }    
@@ -828,7 +828,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             }
             else
             {
-                this.LOS.VY(this);
+                this.LOS.Associate_With_Clock(this);
             }
 
             if (this.STHO == null)
@@ -837,7 +837,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             }
             else
             {
-                this.STHO.VY(this);
+                this.STHO.Associate_With_Clock(this);
             }
 
             if (this.OOF == null)
@@ -846,7 +846,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             }
             else
             {
-                this.OOF.VY(this);
+                this.OOF.Attach(this);
             }
 
             if (this.PHMON == null)
@@ -855,7 +855,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             }
             else
             {
-                this.PHMON.VY(this);
+                this.PHMON.Attach(this);
             }
         }
 

@@ -596,7 +596,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 			// Mode, which needs Supply_Group.
 			Assign_Supply_Group(design);
 			base.Post_Deserialize(design, index);
-			Format.VY(this);
+			Format.Set_Parent(this);
 			JESD204.Post_Deserialize(base.Design, this);
 			// Older files without enable maps get the default where every group is enabled.
 			if (OEs == null)

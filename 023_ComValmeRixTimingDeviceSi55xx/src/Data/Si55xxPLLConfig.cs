@@ -1288,7 +1288,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         internal virtual void ChangeDesign(Si55xxDesign the_new_design, Si55xxPLLID id)
         {
             Design = the_new_design;
-            // ID is set before Inputs.ChangeDesign, which receives it, and before any Is_*
+            // ID is set before Inputs.Init, which receives it, and before any Is_*
             // property is read.
             ID = id;
 
@@ -1298,7 +1298,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
             Input_Clock_Select.Design = the_new_design;
             Input_Clock_Select.PLL = this;
-            Inputs.ChangeDesign(the_new_design, ID);
+            Inputs.Init(the_new_design, ID);
 
             // Sanitizing fields
             // 20140723, When open older version .adjgui files, sanitizing below fields:
@@ -1320,7 +1320,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             }
             else
             {
-                Frequency_LOL.ChangeDesign(this);
+                Frequency_LOL.Attach_PLL(this);
             }
             if (Phase_LOL == null)
             {
@@ -1328,7 +1328,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             }
             else
             {
-                Phase_LOL.ChangeDesign(this);
+                Phase_LOL.Reset_Design_PLL(this);
             }
 
             // Seems Ramps are not always initialized, come into being, so don't use if (Is_Constructing_Or_Deserializing == false) all the time, rather, all cases below.
@@ -1338,9 +1338,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             }
             else
             {
-                Ramp_Initial_Lock.ChangeDesign(this);
-                Ramp_Switching.ChangeDesign(this);
-                Ramp_Holdover_Exit.ChangeDesign(this);
+                Ramp_Initial_Lock.Initialize(this);
+                Ramp_Switching.Initialize(this);
+                Ramp_Holdover_Exit.Initialize(this);
             }
         }
         #endregion

@@ -175,7 +175,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
 		{
 			String ret;
 
-			if (this.Type == Si55xxFirmwareType.Release)
+			if (this.Type == Si55xxFirmwareType.Production)
 			{
 				ret												= this.Version_String + OtherText.OtherText_1;
 			}
@@ -194,7 +194,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
 		/// </summary>
 		public String ToCompactString()
 		{
-			if (this.Type == Si55xxFirmwareType.Release)
+			if (this.Type == Si55xxFirmwareType.Production)
 			{
 				return this.Version_String + OtherText.OtherText_3;
 			}

@@ -638,6 +638,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
 
         internal Func<string> m_fixed;
 
+        // The pin list sets the fixed function under this name.
+        public Func<string> Label_Suffix_Callback { get { return m_fixed; } set { m_fixed = value; } }
+
         public Si55xxOutputConfig Output;
 
         public Si55xxPinID? CEVB_Pin_ID;
