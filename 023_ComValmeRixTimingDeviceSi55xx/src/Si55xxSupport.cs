@@ -225,4 +225,16 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     {
         public static string Format(double value, int digits) { return value.KeepRounded(digits).ToString(CultureInfo.InvariantCulture); }
     }
+
+    /// <summary>The DUT's helpers: the messages of an exception and its inner ones.</summary>
+    public static class Helper
+    {
+        public static string Dig_Inner_Exception_Message(Exception e) { return Com.ValmeRix.Timing.Core.Misc.Utils.Get_Inner_Exceptions_Messages(e); }
+    }
+
+    public static class ByteBits
+    {
+        /// <summary>Bits high down to low of the byte, shifted down to bit 0.</summary>
+        public static byte Extract_Bits(this byte value, int high, int low) { return A.BasicTypeEx.ExtractBits(value, high, low); }
+    }
 }

@@ -1256,7 +1256,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             vars.Set("DUT.IDIE", dut_die);
             vars.Set("DEVICE_REVISION", device_revision);
 
-            Config.BX(vars);
+            Config.Write(vars);
             Write_Overrides(vars, PyBank.LIVE);
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Threading;
+using Stopwatch = System.Diagnostics.Stopwatch;
 
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Common1.IO;
