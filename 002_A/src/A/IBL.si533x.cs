@@ -27,5 +27,17 @@ namespace A
 			}
 			throw new FileNotFoundException("No resource or file of this name: " + name, name);
 		}
+
+		/// <summary>The enum value's text (its description, or else its name).</summary>
+		public static string MK(Enum value) { return global::Free.Misc.EnumTools.GetDescription(value); }
+
+		/// <summary>The stream of the assembly's resource of that name (its full name or the name after the namespace prefix).</summary>
+		public static Stream NL(this Assembly assembly, string name)
+		{
+			string resource = assembly.GetManifestResourceNames().FirstOrDefault(n => n == name || n.EndsWith("." + name, StringComparison.Ordinal));
+			if (resource == null)
+				throw new FileNotFoundException("No resource of this name: " + name, name);
+			return assembly.GetManifestResourceStream(resource);
+		}
 	}
 }
