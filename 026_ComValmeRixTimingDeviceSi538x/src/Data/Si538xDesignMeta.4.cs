@@ -173,7 +173,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // hardware.
             if (Num_PLLs_Avail == 1)
             {
-                return real_pll_i == (int)Si538xPLLID.PLLB;
+                return real_pll_i == (int)Si538xPLLID.B;
             }
             return Is_PLL_Available(real_pll_i);
         }
@@ -205,7 +205,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     else
                     {
                         //PLL_B could only use input clock in DCO MB option is set for firmware based; It couldn't be used to tune (bias) PLLA
-                        if(Is_DSPLLB_DCO_MB_Mode_Enabled && pll_i!= (int)Si538xPLLID.PLLB)
+                        if(Is_DSPLLB_DCO_MB_Mode_Enabled && pll_i!= (int)Si538xPLLID.B)
                         {
                             return false;
                         }
@@ -242,7 +242,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 case Si538xPLLFeature.PinBasedInputSelect:
                     // Every single-PLL part supports pin-based select. On other parts it is PLLB
                     // only, and only when the part has input select pins.
-                    return (Design.Part.Has_Input_Select_Pins && pll_i == (int)Si538xPLLID.PLLB)
+                    return (Design.Part.Has_Input_Select_Pins && pll_i == (int)Si538xPLLID.B)
                         || Num_PLLs_Avail == 1;
                 default:
                     throw new Exception("Unknown pll feature " + feature + "to check");
@@ -261,8 +261,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             {
                 // On Si5348, PLLB can never take an input. For every PLL except PLLD, clock
                 // indices 3 and 4 are rejected too.
-                if (pll_i == (int)Si538xPLLID.PLLB) return false; //if pll_i == 1, regardless of shutter function
-                if (pll_i != (int)Si538xPLLID.PLLD)//if pll_i != 3, then it could be existing PLL, thus check more stuffs
+                if (pll_i == (int)Si538xPLLID.B) return false; //if pll_i == 1, regardless of shutter function
+                if (pll_i != (int)Si538xPLLID.D)//if pll_i != 3, then it could be existing PLL, thus check more stuffs
                 {
                     if((clock_i == 3 || clock_i == 4))//CLK2 and CLK3 not avail in this device
                         return false;
@@ -302,7 +302,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // Single-PLL parts decide from the whole design rather than from the PLLB slot.
             if (Num_PLLs_Avail == 1)
                 return Has_Free_Run_Only_PLL();
-            return Is_Free_Run_PLL((int)Si538xPLLID.PLLB);
+            return Is_Free_Run_PLL((int)Si538xPLLID.B);
         }
 
         /// <summary>

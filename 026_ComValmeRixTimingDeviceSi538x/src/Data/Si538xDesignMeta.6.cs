@@ -233,13 +233,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
                 }
             }
             if (Design.Part_ID == PartID.Si5378) {
-                if (pll_or_n_index == (int)Si538xPLLID.DSPLLC) {
+                if (pll_or_n_index == (int)Si538xPLLID.C) {
                     // Si5378 DCO does not work in DSPLLC
                     return false;
                 }
             }
             if (Design.Part_ID == PartID.Si5376) {
-                if (pll_or_n_index == (int)Si538xPLLID.DSPLLA || pll_or_n_index == (int)Si538xPLLID.DSPLLC) {
+                if (pll_or_n_index == (int)Si538xPLLID.A || pll_or_n_index == (int)Si538xPLLID.C) {
                     return false;
                 }
             }

@@ -98,22 +98,22 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 // Warns only when every edit for this loop is below 1 kHz; one edit within range
                 // suppresses it. Each check below yields a message and keeps going, so one loop
                 // can produce several warnings.
-                if (edits_of_pll.Any(temp => temp.BW_F3dB < 1000.0) && edits_of_pll.All(temp => temp.BW_F3dB < 1000.0)) {
+                if (edits_of_pll.Any(temp => temp.Bandwidth < 1000.0) && edits_of_pll.All(temp => temp.Bandwidth < 1000.0)) {
                     yield return "Can't set a " + pll_name + " bandwidth value less than 1 kHz.";
                 }
 
-                if (edits_of_pll.Any(temp => temp.BW_F3dB > 20000.0) && edits_of_pll.All(temp => temp.BW_F3dB > 20000.0)) {
+                if (edits_of_pll.Any(temp => temp.Bandwidth > 20000.0) && edits_of_pll.All(temp => temp.Bandwidth > 20000.0)) {
                     yield return "Can't set a " + pll_name + " bandwidth value greater than 20 kHz.";
                 }
 
                 // The lower and upper firmware limits overlap the hard limits: a 50 Hz value
                 // yields both this and the 1 kHz message, and any value above 20 kHz also yields
                 // the 150 Hz message.
-                if (edits_of_pll.Any(temp => temp.BW_F3dB < 100.0) && edits_of_pll.All(temp => temp.BW_F3dB < 100.0)) {
+                if (edits_of_pll.Any(temp => temp.Bandwidth < 100.0) && edits_of_pll.All(temp => temp.Bandwidth < 100.0)) {
                     yield return "To set a bandwidth lower than 100 Hz for " + pll_name + ", the chip's firmware has to be updated (which is included in the newer ClockBuilder Pro).";
                 }
 
-                if (edits_of_pll.Any(temp => temp.BW_F3dB > 150.0) && edits_of_pll.All(temp => temp.BW_F3dB > 150.0)) {
+                if (edits_of_pll.Any(temp => temp.Bandwidth > 150.0) && edits_of_pll.All(temp => temp.Bandwidth > 150.0)) {
                     yield return "To set a bandwidth greater than 150 Hz for " + pll_name + ", the chip's firmware has to be updated (which is included in the newer ClockBuilder Pro).";
                 }
             }

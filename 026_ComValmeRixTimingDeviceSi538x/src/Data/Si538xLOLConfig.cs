@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         public bool Supports_Auto_Set_Clear_Timer_Enable
         {
-            get { return null != Design && Design.Die_Revision_For_Write >= Si538xRegmapRevision.B0; }
+            get { return null != Design && Design.Die_Revision_For_Write >= Si538xDieRevision.B0; }
         }
 
         public bool Auto_Set_Clear_Timer_Value
@@ -250,7 +250,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 return;
             }
 
-            if (Design.Die_Revision_For_Write >= Si538xRegmapRevision.B0)
+            if (Design.Die_Revision_For_Write >= Si538xDieRevision.B0)
             {
                 Write_B0B1(edut);
             }
@@ -314,7 +314,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 Set_Threshold = 30;
                 Clear_Threshold = 3;
             }
-            else if (Design.Die_Revision_For_Write >= Si538xRegmapRevision.B0)
+            else if (Design.Die_Revision_For_Write >= Si538xDieRevision.B0)
             {
                 // Index 2/4 gives clear 1 and set 10. Relaxed uses index 3/5, which gives clear 3
                 // and set 30. Set stays two steps above clear.
@@ -432,7 +432,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // turns the timer off once, then sets the flag so this happens only once.
             if (!New_Clear_Timer_Enable)
             {
-                if (design.Die_Revision_For_Write >= Si538xRegmapRevision.B0)
+                if (design.Die_Revision_For_Write >= Si538xDieRevision.B0)
                 {
                     Clear_Timer_Enable = false;
                     New_Clear_Timer_Enable = true;
