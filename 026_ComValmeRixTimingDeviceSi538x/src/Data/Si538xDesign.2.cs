@@ -55,7 +55,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
                 // Gen_2 and later decide the grade from the application's grade list alone. The
                 // crystal-based rule below applies only to earlier generations.
-                if( Gen >= Si538xGenerationID.Gen_2 )
+                if( Gen >= Si538xGenerationID.Second )
                 {
                     var grades_no_plan = Part_Grades_No_Plan;
 
@@ -111,7 +111,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         {
             get
             {
-                if( Gen >= Si538xGenerationID.Gen_2 )
+                if( Gen >= Si538xGenerationID.Second )
                 {
                     // Any application ID not listed here throws. Adding an application needs a
                     // case here and in Part_Grades_Supported.
@@ -160,7 +160,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     }
                 }
 
-                if( Gen >= Si538xGenerationID.Gen_2 )
+                if( Gen >= Si538xGenerationID.Second )
                 {
                     switch( Config.Application_ID )
                     {

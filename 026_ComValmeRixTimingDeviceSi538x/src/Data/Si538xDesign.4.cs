@@ -68,9 +68,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 				if (!temp.Meta.Is_W_Part) {
 					temp.Config.XA_XB.Mode =
 						temp.Arch_ID == Si538xArchID.Si5341 ?
-							Si538xXAXBConfig.ModeID.CrystalBalanced
+							Si538xXAXBConfig.ModeID.XTAL
 						:
-							Si538xXAXBConfig.ModeID.ExternalReference;
+							Si538xXAXBConfig.ModeID.ExtClock;
 				}
 			}
 
@@ -98,7 +98,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 
 					temp.Config.XA_XB.Reference_ID = gradeinfo.Ref_ID;
 					// A grade with no reference mode falls back to an external reference.
-					temp.Config.XA_XB.Mode = gradeinfo.Ref_Mode.HasValue ? (Si538xXAXBConfig.ModeID)gradeinfo.Ref_Mode.Value : Si538xXAXBConfig.ModeID.ExternalReference;
+					temp.Config.XA_XB.Mode = gradeinfo.Ref_Mode.HasValue ? (Si538xXAXBConfig.ModeID)gradeinfo.Ref_Mode.Value : Si538xXAXBConfig.ModeID.ExtClock;
 				}
 			}
 

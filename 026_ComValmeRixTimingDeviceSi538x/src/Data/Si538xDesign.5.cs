@@ -93,7 +93,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             }
             if (this.Meta.Is_P_Like_Grade)
             {
-                if (this.Config.Si539xP_Unlock_Mode != Si539xPUnlockMode.Never)
+                if (this.Config.Si539xP_Unlock_Mode != Si539xPUnlockMode.None)
                 {
                     if (this.Meta.Allow_Si539x_Unlock())
                     {
@@ -126,7 +126,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             switch (this.Arch_ID)
             {
                 case Si538xArchID.Si5341:
-                    if (this.Config.XA_XB.Mode != Si538xXAXBConfig.ModeID.NotUsed)
+                    if (this.Config.XA_XB.Mode != Si538xXAXBConfig.ModeID.None)
                     {
                         Add_Input_To_Detailed_String(s, this.Config.XA_XB);
                         s.Line("{0}Mode: {1}", "",

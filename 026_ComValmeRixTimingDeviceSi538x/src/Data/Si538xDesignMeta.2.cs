@@ -117,7 +117,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 
 		public bool Has_Non_Zero_Static_Phase_Delay_Configured {
 			get {
-				if (Static_Phase_Delay_Support == Si538xStaticPhaseDelaySupport.None) {
+				if (Static_Phase_Delay_Support == Si538xStaticPhaseDelaySupport.Never) {
 					return false;
 				}
 				if (Supports_Enhanced_Phase_Delay) {
@@ -155,7 +155,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 				if (Static_Phase_Delay_Support == Si538xStaticPhaseDelaySupport.Always) {
 					return true;
 				}
-				if (Static_Phase_Delay_Support == Si538xStaticPhaseDelaySupport.None) {
+				if (Static_Phase_Delay_Support == Si538xStaticPhaseDelaySupport.Never) {
 					return false;
 				}
 				// For partial support the delay stays hidden unless the Show_Hex flag is on or a
@@ -176,7 +176,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 					static_Enabled = enhanced_Phase_Delay.Static_Enable == true;
 				}
 				if (static_Enabled || Static_Phase_Delay_Support == Si538xStaticPhaseDelaySupport.Always) {
-					if (Static_Phase_Delay_Support != Si538xStaticPhaseDelaySupport.None) {
+					if (Static_Phase_Delay_Support != Si538xStaticPhaseDelaySupport.Never) {
 						// Enhanced static delay is shown only on die revisions whose numeric value
 						// is 6 or higher. Lower revisions fall back to the plain "Delay" labels.
 						return (int)Design.Die_Revision_For_Write >= 6;
@@ -298,7 +298,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 				if ((uint)(arch_ID - 4) <= 2u) {
 					return false;
 				}
-				if (Design.Gen >= Si538xGeneration.Gen_2 && Inner_Loop_Cal == InnerLoopCalibration.PiCal) {
+				if (Design.Gen >= Si538xGenerationID.Second && Inner_Loop_Cal == InnerLoopCalibration.PiCal) {
 					return false;
 				}
 				return true;

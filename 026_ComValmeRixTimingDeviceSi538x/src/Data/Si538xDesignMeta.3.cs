@@ -253,7 +253,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
                 //Si5345 rev A parts were programmed such that for out0 and out1 (P1/P2) a PICAL needed to be configured
                 //Si5345 rev B parts were programmed such that for outs 0-3 (P1-P4) a PICAL needed to be configured
                 //Si5341 parts were the same as Si5345A
-                if (Design.Gen >= Si538xGeneration.Gen2) {
+                if (Design.Gen >= Si538xGenerationID.Second) {
                     if (Design.Variant_ID == Si538xVariantID.Si5345 || 
                         Design.Variant_ID == Si538xVariantID.Si5341) {
                         return !Is_H_Part;

@@ -187,7 +187,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         {
             get
             {
-                return this.Config.XA_XB.Mode != Si538xXAXBConfig.ModeID.Disabled;
+                return this.Config.XA_XB.Mode != Si538xXAXBConfig.ModeID.None;
             }
         }
 
@@ -197,7 +197,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             {
                 // Gen2 and later choose calibration from the application. Any application not
                 // listed throws, so this getter must not be read for such designs.
-                if (this.Design.Gen >= PartFamilyGeneration.Gen2)
+                if (this.Design.Gen >= Si538xGenerationID.Second)
                 {
                     //  Gen2 devies are supported
                     switch (this.Design.Config.Application_ID)

@@ -180,7 +180,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
         get {
             // Gen 2 and later parts take their allowed set from the distinct fixed-reference
             // frequencies of their grades; earlier parts use two fixed values.
-            if(Design.Part.Gen_ID >= Si538xGeneration.Gen_2) {
+            if(Design.Part.Gen_ID >= Si538xGenerationID.Second) {
                 foreach(var freq in Fixed_References().Select(fr => fr.Frequency).Distinct()) {
                     yield return RationalFraction.OA (freq);
                 }
@@ -455,7 +455,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
             Frequency = RationalFraction.OA(54.0e+6);
             return;
         }
-        else if(Design.Variant_ID==Si538xVariantID.Si5347 && Design.Gen >= Si538xGeneration.Gen_2) {
+        else if(Design.Variant_ID==Si538xVariantID.Si5347 && Design.Gen >= Si538xGenerationID.Second) {
             Location_ID = LocationID.External;
             Reference_ID = ReferenceID.Custom;
             Frequency = Default_Frequency;

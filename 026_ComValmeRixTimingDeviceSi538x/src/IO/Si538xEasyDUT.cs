@@ -1330,7 +1330,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         {
             // The PiCal baseline values are written only for Gen 2+ parts that use PiCal
             // inner-loop calibration.
-            if (Design.Part.Gen_ID >= 2)
+            if (Design.Part.Gen_ID >= Si538xGenerationID.Second)
             {
                 if (Design.Meta.Inner_Loop_Cal == InnerLoopCalibration.PiCal)
                 {

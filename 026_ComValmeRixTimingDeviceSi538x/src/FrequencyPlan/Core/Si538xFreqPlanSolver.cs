@@ -235,7 +235,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
         //-------------------------------------------------------------------------------------------------------------------
         public static Si538xFreqPlanSolver Create_Solver(Si538xDesign design)
         {
-            if (design.Gen >= Si538xGenerationID.Generation2)
+            if (design.Gen >= Si538xGenerationID.Second)
             {
                 switch (design.Arch_ID)
                 {
