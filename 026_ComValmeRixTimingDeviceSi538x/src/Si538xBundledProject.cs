@@ -2,6 +2,7 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
+using Com.ValmeRix.Timing.Device.Si538x.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si538x
 {

@@ -332,7 +332,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                         // Die revision 5 and above, or H parts, use a separate 2.5 V setting (10),
                         // and anything other than 1.8 or 2.5 gives 5. Older parts use 13 at 1.8 V
                         // and 11 otherwise.
-                        if ((Output.Design.Die_Revision_For_Write >= 5) || (Output.Design.Meta.Is_H_Part))
+                        if (((int)Output.Design.Die_Revision_For_Write >= 5) || (Output.Design.Meta.Is_H_Part))
                         {
                             if (IO_Voltage == 1.8)
                                 return 13;
@@ -578,7 +578,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
             // VDD_SEL is written on revision 4 and above only when FW1pps is set, and on revision
             // 5 and above always. Any voltage other than 1.8, 2.5 or 3.3 throws here.
-            if ((Output.Design.Die_Revision_For_Write >= 4) && (Output.Design.FW1pps != null) || ((Output.Design.Die_Revision_For_Write >= 5)))
+            if (((int)Output.Design.Die_Revision_For_Write >= 4) && (Output.Design.FW1pps != null) || (((int)Output.Design.Die_Revision_For_Write >= 5)))
             {
                 // these are ignored by some dies because the pins have been repurposed, but to be safe, we always write these
                 driver_config.VDD_SEL_EN = true;
@@ -630,7 +630,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
                 // Die revision 5 and above, or H parts, use the Themis table. All other parts use
                 // the table in Load.
-                if (((design.Die_Revision_For_Write >= 5) || design.Meta.Is_H_Part))
+                if ((((int)design.Die_Revision_For_Write >= 5) || design.Meta.Is_H_Part))
                 {
                     Load_5385_Themis();
                 }

@@ -411,7 +411,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         this.Si5388.Write(edut);
       // On die revision B1, PADPIO_PWR_SEL is always forced to 0 after all blocks are written.
       // This overrides any value a block set.
-      if (edut.Die_Revision == Si538xDeviceRevision.B1)
+      if (edut.Die_Revision == Si538xDieRevision.B1)
         edut.Set(Si5380Field.PADPIO_PWR_SEL, 0UL);
       // ID registers are only written for EasyBuild hardware and autoprogrammer targets.
       if (this.Design.Target == DeviceTarget.EasyBuildHardware || this.Design.Target == DeviceTarget.Autoprogrammer)

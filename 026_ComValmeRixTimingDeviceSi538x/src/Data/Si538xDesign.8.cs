@@ -119,7 +119,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     //On the EVB always include grade covering the case when Target was originally EVB and was override to EVB_AND_COMPLETE_NVM
                     return true; 
                 }
-                else if (Die_Revision_For_Write <= Si538xDieRevision.B)
+                else if (Die_Revision_For_Write <= Si538xDieRevision.B1)
                 {
                     // Die revisions up to B keep these fields out of every non-EVB export.
                     return false; //For earlier die revisions grade is hard coded to *A always

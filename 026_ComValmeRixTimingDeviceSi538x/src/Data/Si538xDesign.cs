@@ -305,7 +305,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 // Returns null when no die variant matches the current die revision, including
                 // when that revision is null.
                 return (from info in Part.Die_Variants_Info
-                        where info.Die_Rev == Die_Revision
+                        where info.Revision == Die_Revision
                         select info).FirstOrDefault();
             }
         }

@@ -67,7 +67,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 {
                     // Any die revision later than A gets the 8C processor. Revision A and earlier
                     // get 8B.
-                    if (Design.Die_Revision_For_Write > Si538xDieRevision.A) return ProcessorID.ValmeRix513_8C;
+                    if (Design.Die_Revision_For_Write > Si538xDieRevision.A2) return ProcessorID.ValmeRix513_8C;
                     else return ProcessorID.ValmeRix513_8B;
                 }
             }
@@ -226,7 +226,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     // This holds only when both the Bandwidth and Holdover checks pass for this
                     // PLL and the die is at revision A or later.
                     return Is_PLL_Feature_Available(Si538xPLLFeature.Bandwidth, pll_i) && Is_PLL_Feature_Available(Si538xPLLFeature.Holdover, pll_i)
-                        && Design.Die_Revision_For_Write >= Si538xDieRevision.A;
+                        && Design.Die_Revision_For_Write >= Si538xDieRevision.A0;
                 case Si538xPLLFeature.DCO:
                     return Is_DCO_Configurable(pll_i);
                 case Si538xPLLFeature.FOTF:

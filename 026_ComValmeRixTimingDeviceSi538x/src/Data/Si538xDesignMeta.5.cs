@@ -40,15 +40,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
             // Free-run-only needs at least one free-run PLL; with none the design is never
             // free-run-only, whatever the test.
-            int num_freerun_plls = this.Design.Config.PLLs.Count(i => i.Is_Free_Run);
+            int num_freerun_plls = this.Design.Config.PLLs.Count(i => i.Free_Run_Enable);
             if (num_freerun_plls == 0)
             {
                 return false;
             }
 
             //PLL_ForCounting.PLL_A or PLL_B
-            int num_plls_dedicated = this.Design.Config.PLLs.Count(i => (i.PLL_ID_For_Counting == Si538xPLLID.PLL_A) || (i.PLL_ID_For_Counting == Si538xPLLID.PLL_B));
-            int num_plls_multiple = this.Design.Config.PLLs.Count(i => i.PLL_ID_For_Counting == Si538xPLLID.PLL_C);
+            int num_plls_dedicated = this.Design.Config.PLLs.Count(i => (i.PLL_ID_For_Counting == Si538xPLLID.A) || (i.PLL_ID_For_Counting == Si538xPLLID.B));
+            int num_plls_multiple = this.Design.Config.PLLs.Count(i => i.PLL_ID_For_Counting == Si538xPLLID.C);
 
             switch (test)
             {
@@ -75,8 +75,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // Counts only PLL_A and PLL_B that are not free-run, have signal type OTHER, and
             // select either RCLK or the input whose Clkin_Sel value equals clock_i.
             return this.Design.Config.PLLs.Count(i => 
-                ((i.PLL_ID == Si538xPLLID.PLL_A) || (i.PLL_ID == Si538xPLLID.PLL_B)) &&
-                (!i.Is_Free_Run) && (i.Signal_Format == Si538xSignalFormatPLL.Signal_Type.OTHER) &&
+                ((i.ID == Si538xPLLID.A) || (i.ID == Si538xPLLID.B)) &&
+                (!i.Free_Run_Enable) && (i.Signal_Format == Si538xSignalFormatPLL.Signal_Type.OTHER) &&
                 ((i.Clkin_Sel == Si538xClkInSelPLL.RCLK) || ((int)i.Clkin_Sel == clock_i)));
         }
 
@@ -86,7 +86,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // free-run PLL with a test input, an XO union, IN2 or IN3 enabled is still counted.
             // The clock_i argument is not used.
             return this.Design.Config.PLLs.Count(i =>
-                ((!i.Is_Free_Run) &&
+                ((!i.Free_Run_Enable) &&
                 (i.Inputs.Reference != null) ||
                 (i.Inputs.For_Test != null) ||
                 (i.Inputs.Union_With_A_XO) ||

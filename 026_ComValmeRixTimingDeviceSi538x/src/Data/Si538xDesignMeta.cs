@@ -65,7 +65,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     case Si538xArchID.Si5348:
                         // Die revisions before B can monitor LOS on three inputs and later ones on
                         // five; other architectures use the part's full input count.
-                        if (this.Design.Die_Revision_For_Write < Si538xDieRevision.B) { return 3; } else { return 5; }
+                        if (this.Design.Die_Revision_For_Write < Si538xDieRevision.B0) { return 3; } else { return 5; }
                     default:
                         return this.Design.Part.Num_Inputs;
                 }

@@ -233,7 +233,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				// later.
 				if (Is_IO_Delay_Used)
 				{
-					return Design.Die_Revision_For_Write >= Misc.Si538xRegmapRevision.C;
+					return Design.Regmap_Revision_For_Write >= Misc.Si538xRegmapRevision.C;
 				}
 
 				return true;
@@ -628,7 +628,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				? Design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.HoldoverBandwidth, Index)
 				: false;
 		}
-		public bool Is_Ramp_Rate_Used => Ramp_Mode == Si538xRampMode.Disabled ? false : Design.Die_Revision_For_Write >= Si538xRegmapRevision.C;
+		public bool Is_Ramp_Rate_Used => Ramp_Mode == Si538xRampMode.Disabled ? false : Design.Regmap_Revision_For_Write >= Si538xRegmapRevision.C;
 		public bool Is_Wireless_PLLB => Design.Arch_ID switch
 		{
 			Si538xArchID.Si5380 or
@@ -859,7 +859,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				dcr.Add_Error(PlanCalc.None, "The Fastlock Bandwidth is not listed as a valid value!  The Fastlock Bandwidth was set to {1} for {0} but this isn't possible given the Nominal Bandwidth for this PLL.  This will also prevent calculations.",
 								User_Name, Fastlock_Bandwidth.To_Display_String());
 
-			if (Design.Die_Revision_For_Write >= Si538xRegmapRevision.C)
+			if (Design.Regmap_Revision_For_Write >= Si538xRegmapRevision.C)
 				if (!Holdover_Bandwidth_Values.Contains(Holdover_Bandwidth))
 					dcr.Add_Error(PlanCalc.None, "The given value for Holdover Bandwidth is not valid for {0}.  Holdover Bandwidth was set to {1} but this isn't possible given the Nominal Bandwidth for this PLL.  This will also prevent calculations.",
 									User_Name, Holdover_Bandwidth.To_Display_String());
@@ -1570,7 +1570,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 					p.Write(Index, auto_order, edut);
 
 				//------ OOF & LOS MSK ------
-				if (Design.Die_Revision_For_Write >= Si538xRegmapRevision.C)
+				if (Design.Regmap_Revision_For_Write >= Si538xRegmapRevision.C)
 				{
 					if (Design.Die_Revision_For_Write <= Si538xRegmapRevision.E)
 					{
@@ -1596,7 +1596,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				}
 
 				//------ RAMP TO ------
-				if (Design.Die_Revision_For_Write >= Si538xRegmapRevision.C)
+				if (Design.Regmap_Revision_For_Write >= Si538xRegmapRevision.C)
 				{
 					if (!Has_1Hz_Input)
 					{

@@ -588,7 +588,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 				// From revision C0 on, a PLL whose outputs share a single frequency gets no Fdco
 				// groups. Fdco_Multiples then has no entry for it, and any lookup by that PLL in
 				// Fdco_Multiples would throw.
-				if (this.Design.Die_Revision_For_Write >= Si538xRevisions.C0) {
+				if (this.Design.Die_Revision_For_Write >= Si538xDieRevision.C0) {
 					if (outputs.Num_Unique_Frequencies() == 1) {
 						continue;
 					}

@@ -243,9 +243,9 @@ public class Si5348FreqPlan : Si538xFreqPlan
 
         edut.Set_1Hz_Output_Related(plli.Index, plli.Has_1Hz_Output);
 
-        // Phase readout settings are written only for die revision C or later and for PLLs that
+        // Phase readout settings are written only for device revision C or later and for PLLs that
         // are not free running. Both frequencies go through decimal before double.
-        if (this.Design.Die_Revision_For_Write >= Si538xDeviceRevision.C && !plli.Free_Run_Enable)
+        if (this.Design.Device_Revision_For_Write >= Si538xDeviceRevision.C && !plli.Free_Run_Enable)
         {
           edut.Phase_Readout_Related(plli.Index, (double)(decimal)this.Fvco, (double)(decimal)this.Fpfd[plli.Index]);
         }

@@ -113,7 +113,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
                     if (min_fvco > Planner_47.Fvco_Min) Planner_47.Fvco_Min = min_fvco;
                 }
 
-                if (Design.Die_Revision_For_Write >= Si538xDieRevision.C)
+                if (Design.Die_Revision_For_Write >= Si538xDieRevision.C0)
                 {
                     // On revision C and later, PLL groups fed by input 3, input 4 or a 1 Hz input
                     // run their phase detector at exactly that input frequency. Only the first
