@@ -126,7 +126,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                         case Si538xApplicationID.SerDes_56G:
                             return
                                 from grade_info in this.Part.Grades
-                                where grade_info.SerDes_56G_Only
+                                where grade_info.App_ID == Si538xApplicationID.SerDes_56G
                                 select grade_info.Grade;
 
                         default:

@@ -82,7 +82,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 			if (part.Gen_ID >= Si538xGenerationID.Gen3) {
 				if (temp.Gen >= Si538xGenerationID.Gen3) {
 					var gradeinfo = temp.Part.Grades.FirstOrDefault(
-						(t) => t.Name == grade.WZ
+						(t) => t.Grade == grade.WZ
 					);
 
 					// An unmatched grade letter, including null, throws here instead of leaving a

@@ -400,7 +400,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 // entry.
                 if (string.IsNullOrEmpty(grade))
                     return null;
-                return Part.Grades.FirstOrDefault(grade_info => grade_info.Grade_OPN == grade);
+                return Part.Grades.FirstOrDefault(grade_info => grade_info.Grade == grade);
             }
         }
 
