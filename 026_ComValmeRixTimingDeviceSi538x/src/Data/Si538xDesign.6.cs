@@ -276,7 +276,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
 			Config.Inputs.Post_Deserialize(this);
 			Config.Outputs.Post_Deserialize(this);
-			Config.PLLs.Post_Deserialize(this);
+			Config.PLLs.Set_Design(this);
 
 			// Si5347 keeps no phase-delay configuration; every other architecture gets both
 			// phase-delay objects, created if absent.

@@ -265,6 +265,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             }
         }
 
+        // After reading from a file: the design set again on the monitors, each LOL with its index.
+        public override void Post_Deserialize(Si538xDesign design)
+        {
+            base.Post_Deserialize(design);
+            LOS?.Post_Deserialize(design);
+            INTR?.Set_Design(design);
+            OOF?.Post_Deserialize(design);
+            if (LOL != null)
+                for (int i = 0; i < LOL.Count; i++) LOL[i].Post_Deserialize(design, i);
+        }
+
         public void Write(Si538xEasyDUT edut)
         {
             LOS.Write(edut);

@@ -15,5 +15,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         // The store under the names the 1PPS firmware settings read and write it by.
         protected T Get_Setting<T>(string key) { return GetVal<T>(key); }
         protected bool Set_Setting<T>(string key, T value) { return SetVal(key, value); }
+
+        // After reading from a file: the design it belongs to, set again (the base's VY).
+        public virtual void Post_Deserialize(Si538xDesign design) { VY(design); }
     }
 }

@@ -73,7 +73,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // Each entry is rebound along with its index, which keeps entry positions matched to
             // loop numbers.
             for (int index = 0; index < this.Count; ++index)
-                this[index].Set_Design(design, index);
+                this[index].Assign_Design_To_Config(design, index);
         }
 
         public void Write(Si538xEasyDUT edut)
