@@ -1,0 +1,23 @@
+using System.Windows.Controls;
+using Com.ValmeRix.Timing.Device.SiMock2.Data;
+using Com.ValmeRix.Timing.Device.SiMock2.WPF.Misc;
+
+namespace Com.ValmeRix.Timing.Device.SiMock2.WPF.Controls
+{
+    /// <summary>
+    /// Editor of the design's clock outputs: one row per configured clock output.
+    /// </summary>
+    public partial class SiMock2ClockOutputsControl : UserControl, ISiMock2DesignBind
+    {
+        public SiMock2ClockOutputsControl()
+        {
+            InitializeComponent();
+        }
+
+        public void Bind(SiMock2Design design)
+        {
+            this.DataContext = design.Config;
+            this.ItemsBox.ItemsSource = design.Config.Outputs;
+        }
+    }
+}
