@@ -24,11 +24,11 @@ namespace A
         /// </summary>
         public enum PageID
         {
-            [PT(typeof(A.Start_Page))]              Start = 0,
-            [PT(typeof(A.Update_Firmware_Page))]    Update_Firmware = 1,
-            [PT(typeof(A.Write_Page))]              Write = 2,
-            [PT(typeof(A.Written_Page))]            Written = 3,
-            [PT(typeof(A.Failed_Page))]             Failed = 4
+            [PageControl(typeof(A.Start_Page))]              Start = 0,
+            [PageControl(typeof(A.Update_Firmware_Page))]    Update_Firmware = 1,
+            [PageControl(typeof(A.Write_Page))]              Write = 2,
+            [PageControl(typeof(A.Written_Page))]            Written = 3,
+            [PageControl(typeof(A.Failed_Page))]             Failed = 4
         }
 
         public Board_New_Wizard(IWizardControl wizard_control, Si512xDesign design, Si512xAPI api) :
