@@ -3,14 +3,12 @@ using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Misc.Pref;
 using Com.ValmeRix.Timing.WPF.Wizard;
-using static Com.ValmeRix.Timing.Device.EventLogging.ExceptionEventHandler;
 using Com.ValmeRix.Timing.WPF.DepProp;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Windows;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Page = Com.ValmeRix.Timing.WPF.Wizard.PageListWizardPageControl;
-using PageList = Com.ValmeRix.Timing.WPF.Wizard.WizardPagePropertyList;
 using Hyperlink = System.Windows.Documents.Hyperlink;
 using Com.ValmeRix.Timing.Device.Common1.API;
 

@@ -23,6 +23,7 @@ using System.IO;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
+using HtmlUtils = A.HtmlText;
 
 namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 {
@@ -130,7 +131,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 			this.opts = opts;
 
 			wzData = new PartWizardData(this, design, this.opts.Project_Filename_To_Open, this.opts.Wizard_Design_Mode, true);
-            CBProUIUtils.Add_Wizard_Data(wzData);
+            CBProUIUtils.Wizard_Added(wzData);
             Wizard_Helper = (PartFamilyWizardHelper<TDesign, TAPI, TPageID>) PartFamilyUIServices.Service(Family_ID).Create_Wizard_Helper(this);
             Set_Custom_Button(Write_To_EVB_Button_ID, "Write Design to EVB", 100d, WizardButtonState.Hidden, "");
 
@@ -359,6 +360,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 		{
 			Release_Resources();
 		}
+
+		/// <summary>The design goes to the attached device when that device takes it and the plan holds (may throw: the caller disables the button then).</summary>
+		public bool Enable_Write_To_EVB_Button => Device.API != null && Design != null && bridge.Plan_Exception == null
+			&& Design.Is_Device_Compatible_For_DUT_Write((IDUTEVBDeviceAPI) Device.API);
 
 		void Refresh_Write_Button_State()
 		{
@@ -867,6 +872,12 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
             UIUtils.Run_On_UI_Thread_Async(Notify_Device_State_Change);
         }
 
+		/// <summary>Checks the attached devices against the design again, keeping the current device when it stays.</summary>
+		void Refresh_Device_State()
+		{
+			Set_Device_Compatibility(Device.API as TAPI);
+		}
+
 		void Notify_Device_State_Change()
 		{
 			UpdateStatus_Async();
@@ -998,7 +1009,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 			bridge.Dismiss_Popup_Windows();
 			bridge.Set_Status_Visibility(Visibility.Hidden);
 			bridge.Application_Preferences.PropertyChanged -= Prefs_Changed;
-			CBProUIUtils.Remove_Wizard_Data(wzData);
+			CBProUIUtils.Wizard_Closing(wzData);
 			if(wzData != null && wzData.Design != null)
 			{
 				TDesign design = wzData.Design;

@@ -14,6 +14,8 @@ using Com.ValmeRix.Timing.WPF;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
 using Microsoft.Win32;
+using Com.ValmeRix.Timing.Device.Misc;
+using Api = Com.ValmeRix.Timing.WPF.TimingAPI;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls
 {

@@ -2,6 +2,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc {
   using Com.ValmeRix.Timing.Device.API;
   using Com.ValmeRix.Timing.Device.Data;
   using Com.ValmeRix.Timing.Device.Misc;
+  using Com.ValmeRix.Timing.Misc;
   using Com.ValmeRix.Timing.Device.WPF.CBPro;
   using Com.ValmeRix.Timing.WPF.Wizard;
   using Latino;

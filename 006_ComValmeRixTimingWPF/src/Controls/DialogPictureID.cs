@@ -22,6 +22,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Caution = Warning,
         FAILURE = Critical,
         SUCCESS = Complete,
-        Checkmark = Complete
+        Checkmark = Complete,
+        Accept = Complete
     }
 }

@@ -37,7 +37,17 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             /// <summary>
             /// Standard options : Blur Parent and Disable Parent
             /// </summary>
-            Standard
+            Standard,
+
+            /// <summary>
+            /// The overlay hides itself when the panel is disabled
+            /// </summary>
+            Hide_On_IsEnabled = 4,
+
+            /// <summary>
+            /// The overlay hides itself when the panel is hidden
+            /// </summary>
+            Hide_On_IsVisible = 8
         }
 
 
@@ -240,6 +250,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
                 Parent_Element.Effect = eff ;
             }
 
+            if ( Options.In ( Option.Hide_On_IsEnabled ) )
+                Parent_Element.IsEnabledChanged += Hide_When_False ;
+            if ( Options.In ( Option.Hide_On_IsVisible ) )
+                Parent_Element.IsVisibleChanged += Hide_When_False ;
+
             // Disable
             if ( Options.In ( Option.DisableParent ) )
             {
@@ -269,8 +284,16 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         /// <summary>
         /// Hide the blurred and disable window
         /// </summary>
+        void Hide_When_False ( object sender , DependencyPropertyChangedEventArgs e )
+        {
+            if ( ! ( bool ) e.NewValue )
+                Hide () ;
+        }
+
         public void Hide ()
         {
+            Parent_Element.IsEnabledChanged -= Hide_When_False ;
+            Parent_Element.IsVisibleChanged -= Hide_When_False ;
             // If not showing ignore
             if ( Is_Showing == false )
                 return ;

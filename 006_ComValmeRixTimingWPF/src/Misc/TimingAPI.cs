@@ -14,11 +14,26 @@ namespace Com.ValmeRix.Timing.WPF
 	/// </summary>
 	public abstract class TimingAPI : A.ZRL
 	{
-		/// <summary>Raised when the unlocked features change (ZRL.WZ).</summary>
-		public static event EventHandler<VBL> UnlockedFeaturesChanged
+		/// <summary>Data of the unlocked features' change, as the views' handlers take it.</summary>
+		public class UnlockedFeaturesChangedArgs : EventArgs
 		{
-			add { WZ += value; }
-			remove { WZ -= value; }
+		}
+
+		/// <summary>Raised when the unlocked features change (ZRL.WZ).</summary>
+		public static event EventHandler<UnlockedFeaturesChangedArgs> UnlockedFeaturesChanged;
+
+		static TimingAPI()
+		{
+			WZ += (sender, e) => UnlockedFeaturesChanged?.Invoke(sender, new UnlockedFeaturesChangedArgs());
+		}
+
+		/// <summary>The register map's engineering names: a factory feature.</summary>
+		public const A.WXK FEATURE_SHOW_REG_MAP_ENG_NAMES = A.WXK.Unlocked;
+
+		/// <summary>True when the feature is unlocked (ZRL.CZ).</summary>
+		public static bool Is_Unlocked(A.WXK feature)
+		{
+			return CZ(feature);
 		}
 
 		/// <summary>True when the factory features grant the privilege.</summary>

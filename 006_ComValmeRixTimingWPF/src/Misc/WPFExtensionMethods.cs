@@ -61,6 +61,10 @@ namespace Com.ValmeRix.Timing.WPF.Misc {
       c.Content = caption.Replace("_", "__");
     }
 
+    public static void AddRange(this ItemCollection items, params object[] values) {
+      foreach (var v in values) items.Add(v);
+    }
+
     public static bool GetVisible(this UIElement c) => c.Visibility == Visibility.Visible;
     public static void SetVisible(this UIElement c, bool visible) => SetVisible(c, visible, /* prefer_collapse: */ true);
     public static void SetHidden(this UIElement c, bool hidden) => SetVisible(c, !hidden, /* prefer_collapse: */ false);

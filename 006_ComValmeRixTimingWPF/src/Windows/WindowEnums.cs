@@ -33,6 +33,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
         Previous,
         Next,
         Close,
-        Finish
+        Finish,
+        Back = Previous
     }
 }

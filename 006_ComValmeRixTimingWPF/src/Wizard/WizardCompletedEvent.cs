@@ -11,6 +11,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Cancel,     //the user rejected a step, let's stop
         Abandon,    //says what happens to ALL applied changes in the process when hitting cancel
         Finish,     //== apply the whole wizard's changes / close the dialog / do the real thing
+        None,       //no hint: the wizard closes without a verdict
+        ForwardOn,  //the wizard is done and the host moves on to the next step
     }
 
     public enum WizardDirection
@@ -22,6 +24,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Forward,    //==> Apply() & Next()
         Back,       //==> Prev()
         Next = Forward,
+        Backward = Back,
     };
 
     public enum WizardPageSizeMode
@@ -29,6 +32,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         SizeToContents,     //keep the page's own render size
         SizeToParent,       //containing window sets the page's size
         Content = SizeToContents,
+        Auto_Grow_To_Fill_Host = SizeToParent,
     }
 
     /// <summary>
@@ -41,6 +45,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         SecondTimeViaNext,
         SecondTimeViaPrev,
         First = FirstTime,
+        Append = FirstTime,
     }
 
     // CONTROLLER ================================================================

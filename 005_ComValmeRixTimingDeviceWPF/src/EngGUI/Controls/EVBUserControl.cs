@@ -24,6 +24,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls {
         public EVBUserControl() {
         }
 
+        /// <summary>The error dialogs' text after the exception's messages (no string table here: blank).</summary>
+        protected const string Ex_Dlg_Default_Title = "";
+
         public delegate double ReturnDoubleDelegate();
 
         public virtual void Bind(IEVB board) {
@@ -84,7 +87,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls {
         /// </summary>
         protected async Task Set_Numeric(INumericControl control, ReturnDoubleDelegate func) {
             double? result = null;
-            var ex = await Misc.WindowAsyncUtils.Run_With_Catch("", () => {
+            var ex = await WindowAsyncUtils.Run_With_Catch("", () => {
                     result = func();
                 }
             );

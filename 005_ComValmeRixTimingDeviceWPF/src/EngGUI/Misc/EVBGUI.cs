@@ -71,7 +71,6 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 		Task Compare_Estimated_To_Actual_Power(EVBUserControl evb_parent_control);
 	}
 
-	public enum EVBControlRefreshReason { InitialLoad, UserInitiated, FieldProgrammerScanFinished, MajorDUTWriteFinished, FirmwareUpdated, NVMReload }
 
 	public enum DUTCommModeEditorPlacement { StandAloneTab, InsideRegisterEditorTab, None }
 

@@ -9,4 +9,6 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
     {
         Task Refresh(EVBControlRefreshReason reason);
     }
+
+	public enum EVBControlRefreshReason { InitialLoad, UserInitiated, FieldProgrammerScanFinished, MajorDUTWriteFinished, FirmwareUpdated, NVMReload, First_Access, HelperRequest }
 }
