@@ -120,6 +120,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         /// </summary>
         Opened,
         Cancelled,
-        Error
+        Error,
+        SUCCESS = Opened,
+        File_Selected = Opened
     }
 }

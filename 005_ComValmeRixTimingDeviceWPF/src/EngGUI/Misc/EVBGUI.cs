@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 	/// Rescan_Needed is kept apart from Scan_Needed so a stale identification can be told from a
 	/// first scan.
 	/// </summary>
-	public enum DUTIdentificationState { Scan_Needed, Rescan_Needed, Known, Unknown }
+	public enum DUTIdentificationState { Scan_Needed, Rescan_Needed, Known, Unknown, Unverified, Verified }
 
 	public interface ICEVBGUIHelper : IEVBGUIHelperWithPrefs, IEVBGUIHelper
 	{
