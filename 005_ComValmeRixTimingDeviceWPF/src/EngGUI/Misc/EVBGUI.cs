@@ -71,7 +71,6 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 		Task Compare_Estimated_To_Actual_Power(EVBUserControl evb_parent_control);
 	}
 
-	public enum EVBControlRefreshReason { InitialLoad, UserInitiated, FieldProgrammerScanFinished, MajorDUTWriteFinished, FirmwareUpdated, NVMReload }
 
 	public enum DUTCommModeEditorPlacement { StandAloneTab, InsideRegisterEditorTab, None }
 
@@ -84,7 +83,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 	/// Rescan_Needed is kept apart from Scan_Needed so a stale identification can be told from a
 	/// first scan.
 	/// </summary>
-	public enum DUTIdentificationState { Scan_Needed, Rescan_Needed, Known, Unknown }
+	public enum DUTIdentificationState { Scan_Needed, Rescan_Needed, Known, Unknown, Unverified, Verified }
 
 	public interface ICEVBGUIHelper : IEVBGUIHelperWithPrefs, IEVBGUIHelper
 	{
