@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Data
     /// <summary>
     /// Archive to handle xml design serialization.
     /// </summary>
-    [Serializable]
+    [Serializable, A.VM]
     [SizeAwareClass]
     public class SiMock1Design : SingleDeviceDesignWithPlan<
             SiMock1PartFamilyService, SiMock1Design, SiMock1Config,
