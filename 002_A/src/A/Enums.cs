@@ -107,6 +107,8 @@ namespace Com.ValmeRix.Timing.Misc
     EngineeringOnly = 1,
     AdvancedCustomer = 2,
     Nobody = 3,
+    // The name the status views' options give the open-to-all value.
+    ENABLED = Everyone,
     }
 
   [Serializable]

@@ -42,6 +42,12 @@ namespace Com.ValmeRix.Timing.WPF
 			return CZ(A.WXK.Unlocked);
 		}
 
+		/// <summary>True when the availability is open to the present user (FeatureLocker.IsFeatureUnlocked).</summary>
+		public static bool whenFA(Com.ValmeRix.Timing.Misc.FeatureAvailablility availability)
+		{
+			return A.FeatureLocker.IsFeatureUnlocked(availability);
+		}
+
 		/// <summary>The engineering setting names stay locked (nothing raises ZRL.ZZ): the customer names are shown.</summary>
 		public static bool Engineering_Setting_Names_Enable
 		{

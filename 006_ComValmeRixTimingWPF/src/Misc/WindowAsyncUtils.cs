@@ -13,6 +13,10 @@ namespace Com.ValmeRix.Timing.WPF.Misc {
   /// </summary>
   public static class WindowAsyncUtils {
 
+    /// <summary>Runs the work on a pool thread so it can be awaited (A.TaskHelper.Run).</summary>
+    public static Task Run_Async(this Action action) { return A.TaskHelper.Run(action); }
+    public static Task<T> Run_Async<T>(this Func<T> function) { return A.TaskHelper.Run(function); }
+
     /// <summary>Run an Action, catching any exceptions and displaying an appropriate user message safely on the UI thread.</summary>
     public static async Task<Exception> Run_With_Catch(string error_explain_preamble, string error_explain_postscript,
                                                        string error_window_title, Action action_for_thread) {

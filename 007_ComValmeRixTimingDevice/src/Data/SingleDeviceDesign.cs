@@ -26,6 +26,8 @@ namespace Com.ValmeRix.Timing.Device.Data
         public static readonly string Device_Revision_Key = "Device_Revision";
         public static readonly string User_Scratch_Key = "User_Scratch";
         public static readonly string User_Scratch_Padding_Key = "User_Scratch_Padding";
+        public static readonly string Applications_Key = "Applications";
+        public static readonly string Functions_Key = "Functions";
 
         /// <summary>Stores a value under its key without raising a change.</summary>
         protected void Set_Value_Silent<T>(string key, T value)

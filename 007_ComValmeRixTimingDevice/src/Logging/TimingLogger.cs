@@ -518,6 +518,13 @@ namespace Com.ValmeRix.Timing.Device.Logging
             OnStartBatchProcess(source, usb, ignore_log_messages_during, false, descr_fmt, descr_args);
         }
 
+        // The status views' form: a busy-only batch is quiet, a batch that suppresses events ignores the log.
+        public static void OnStartBatchProcess(LogSource source, USBXpressDevice usb,
+            bool busy_only = false, bool suppress_events = false, string editor_description = "")
+        {
+            OnStartBatchProcess(source, usb, suppress_events, busy_only, editor_description, new object[0]);
+        }
+
         public static void OnStartBatchProcess(LogSource source,
             USBXpressDevice usb, bool ignore_log_messages_during, bool quiet,
             string descr_fmt, params object[] descr_args)

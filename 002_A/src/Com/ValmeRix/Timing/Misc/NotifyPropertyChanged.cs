@@ -217,6 +217,8 @@ namespace Com.ValmeRix.Timing.Misc
         public object Get([CallerMemberName] string key = null) { return Get_Property<object>(key); }
         public bool Set<T>(string key, T value) { return Set_Property(key, value); }
         public bool Set<T>(T value, [CallerMemberName] string key = null, int _ = 0) { return Set_Property(key, value); }
+        public T get<T>(string key) { return Get_Property<T>(key); }
+        public bool set<T>(string key, T value) { return Set_Property(key, value); }
         public T GetData<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool SetData<T>(string key, T value) { return Set_Property(key, value); }
         public T GetT<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
