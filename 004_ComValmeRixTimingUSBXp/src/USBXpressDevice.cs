@@ -652,7 +652,8 @@ public class USBXpressDevice {
 		BusReportedDeviceDesc, 
 		FriendlyName,
 		// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-		StringGetProductString = BusReportedDeviceDesc
+		StringGetProductString = BusReportedDeviceDesc,
+		Product_String = BusReportedDeviceDesc
 	};
 	void Update_Device_Strings_From_USB() {
 		// Group 1 is the optional REV part. m.Result("$1") is therefore empty when the link name

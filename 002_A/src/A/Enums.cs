@@ -233,6 +233,8 @@ namespace Com.ValmeRix.Timing.Misc
     LEFT = Null,
     Right = Space,
     None = Null,
+    // the Si535x scratch text's name: padded on the right with NUL (zero) characters
+    RightZero = Null,
     }
 
   [Serializable]

@@ -41,6 +41,7 @@ namespace A
 		public ZFL AZ;
 		public ZFL Type { get { return AZ; } set { AZ = value; } }
 		public ZFL Script_Command_Type { get { return AZ; } }
+		public ZFL Kind { get { return AZ; } }
 
 		/// <summary>
 		/// Register address (32 bits, as the design hash stores it) and value of a write.

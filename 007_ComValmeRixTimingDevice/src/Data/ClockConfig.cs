@@ -270,5 +270,22 @@ namespace Com.ValmeRix.Timing.Device.Data
 		}
 
 		private static readonly Regex Suffix_Regex;
+
+		// Keys of the output settings whose change the Si535x design listens for (its outputs store
+		// them under these names).
+		public static readonly string Phase_Delay_Key = "Phase_Delay";
+		public static readonly string Drive_Strength_Key = "Drive_Strength";
+		public static readonly string Spread_Setting_Key = "Spread_Setting";
+		public static readonly string Frequency_Select_Key = "Frequency_Select";
+		public static readonly string Pin_Controlled_Functions_Key = "Pin_Controlled_Functions";
+
+		/// <summary>
+		/// Reads a legacy project's value: the attribute of that name, else the child element's text,
+		/// parsed; default(T) when neither is there (the parser is not called then).
+		/// </summary>
+		protected static T Common_Get<T>(System.Xml.XmlElement xml, string name, Func<string, T> parse)
+		{
+			return xml.GetItem("@" + name + " | " + name + "/text()", parse);
+		}
 	}
 }

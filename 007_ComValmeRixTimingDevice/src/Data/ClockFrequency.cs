@@ -22,6 +22,11 @@ namespace Com.ValmeRix.Timing.Device.Data
         public static readonly string Frequency_Double_Key = "Frequency_Double";
         public static readonly string Frequency_Key = "Frequency";
         public static string Frequency_Ranges_Key = "Frequency_Ranges";
+        // Keys of the PLL and input settings whose change the Si535x design listens for.
+        public static readonly string Frequency_Pfd_Target_Loop_Bw_Key = "Frequency_Pfd_Target_Loop_Bw";
+        public static readonly string Frequency_Pfd_Target_Key = "Frequency_Pfd_Target";
+        public static readonly string Frequency_Xtal_Fractional_Pull_Key = "Frequency_Xtal_Fractional_Pull";
+        public static readonly string Frequency_N_Key = "Frequency_N";
 
         public ClockFrequency()
         {

@@ -20,7 +20,10 @@ public enum DesignCheckCategory
   Errata,
   Rules,
   Train,
-  Warnings
+  Warnings,
+  // The Si535x checks' names of warnings by use (the same value as Warning).
+  Warning_OEM_Or_Final_Act = Warning,
+  Warning_Prototyping_Or_Eval = Warning
 
 }
 

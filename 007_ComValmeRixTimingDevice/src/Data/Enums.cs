@@ -148,7 +148,10 @@ namespace Com.ValmeRix.Timing.Device.Data {
       With_Fpfds,
       YES,
       Yes,
-      f_out_too_high
+      f_out_too_high,
+      // The Si535x checks' names.
+      Frequency_Plan,
+      Design_Data
 
    }
 

@@ -13,6 +13,10 @@ namespace Com.ValmeRix.Timing.Device.IO
         public byte ZZ { get { return Value; } }
 
         public override string ToString() { return string.Format("0x{0:X4} = 0x{1:X2}", Address, Value); }
+
+        // A register made with its address and value (the Si535x EasyDUT's register of a missing address).
+        public RegisterAddrValuePair() { }
+        public RegisterAddrValuePair(uint address, byte value) { Address = address; Value = value; }
     }
 }
 

@@ -149,6 +149,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
         }
 
         #endregion
+
+        // The user scratch checks of the Si535x design (its text may be empty, up to 8 characters).
+        public static string Design_Misc_User_Scratch_Unspecified_Error = "The user scratch text is not specified.";
+        public static string Design_Misc_User_Scratch_Size_Error = "The user scratch text is longer than 8 characters.";
     }
 
 }

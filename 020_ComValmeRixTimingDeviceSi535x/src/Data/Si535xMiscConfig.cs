@@ -6,6 +6,7 @@ using Com.ValmeRix.Timing.Device.Si535x.IO;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using static Com.ValmeRix.Timing.Device.Data.DesignCheckCategory;
 using static Com.ValmeRix.Timing.Device.Data.PlanCalc;
+using static Com.ValmeRix.Timing.Device.Misc.TimingDeviceGlobals;
 using Com.ValmeRix.Timing.Misc;
 using System.Xml.Serialization;
 using NativeInterop;

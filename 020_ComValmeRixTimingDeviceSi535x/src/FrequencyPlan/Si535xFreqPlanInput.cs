@@ -103,6 +103,10 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
         internal int PDivider =>
             ((int) 1) << this.Exponent_P;
 
+        // The prescaler and the phase-detector frequency under the names the C code export uses.
+        internal int P => PDivider;
+        internal Com.ValmeRix.Timing.Misc.RationalFraction Fpfd => PhaseDetectorFrequency;
+
         internal Com.ValmeRix.Timing.Misc.RationalFraction PhaseDetectorFrequency
         {
             get

@@ -11,10 +11,10 @@ using Com.ValmeRix.Timing.Device.Si535x.Data;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using Com.ValmeRix.Timing.Misc;
 using NativeInterop;
-using Common = Com.ValmeRix.Timing.Device.Si535x.Misc.Si535xGlobals;
 
-using RegisterAddressed = A.WFL;
+using RegisterAddressed = Com.ValmeRix.Timing.Device.IO.RegisterAddrValuePair;
 namespace Com.ValmeRix.Timing.Device.Si535x.IO {
+    using Common = Com.ValmeRix.Timing.Device.Si535x.Misc.Si535xGlobals;
     public class Si535xEasyDUT : CommonOfflineDUT1<Si535xRegmapRevision, Si535xField, Si535xDieRevision, Si535xRegmapSetting, Si535xRegmapRegister> {
         public enum MultisynthType {
             Main,

@@ -116,6 +116,15 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 
 
       public override bool Supports_Write_CLI { get { return true; } }
+
+      /// <summary>
+      /// The board's form factor, which the board labels and status bar show: the board type,
+      /// always the CEVB here.
+      /// </summary>
+      public string Board_Form_Factor
+      {
+         get { return Board_Type.ToString(); }
+      }
       #endregion
 
 

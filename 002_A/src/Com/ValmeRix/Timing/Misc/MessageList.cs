@@ -18,5 +18,11 @@ namespace Com.ValmeRix.Timing.Misc
         }
 
         public int Length { get { return Count; } }
+
+        /// <summary>
+        /// The Si535x solver's list, made with two flags; nothing in the code says what they change,
+        /// so it is the plain list.
+        /// </summary>
+        public MessageList(bool flag1, bool flag2) { }
     }
 }

@@ -57,6 +57,8 @@ namespace Com.ValmeRix.Timing.Misc
             Commas = Decimal,
             SIgnificant_Digits = g6,
             AUTO = Auto,
+            // The Si535x divider report's name.
+            Design_Specification_Verbose = Verbose,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -78,6 +80,9 @@ namespace Com.ValmeRix.Timing.Misc
             // Members the callers name that the first commit lacks.
             WITH,
             Hz,
+            // The Si535x reports' names (written as Limit_To_Max_Decimal_Places).
+            Integer_Output_Divider,
+            Decimal,
         }
 
         /// <summary>Whether the exact fraction is added to a decimal that is not exact.</summary>
