@@ -66,9 +66,8 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
         public TPowerSet Power
         {
             get { return _Power; }
-            // The field is assigned before the null check, so after the throw the plan holds a
-            // null Power.
-            internal set { _Power = value; if (value == null) { ErrorUtil.Throw("Power cannot be set to null."); } }
+            // Null clears the estimate (Compute_Power: a plan with errors or no power support).
+            internal set { _Power = value; }
         }
 
         IEstimatedPowerSet IFreqPlan.Power { get { return Power; } }

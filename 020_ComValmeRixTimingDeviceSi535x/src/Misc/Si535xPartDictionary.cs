@@ -34,6 +34,12 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
                 Outputs = new ClockOutputList("CLK0", 0, "CLK1", 1, "CLK2", 2, "CLK3", 3, "CLK4", 4, "CLK5", 5, "CLK6", 6, "CLK7", 7),
                 Supported_By_Wizard = true,
                 Show_In_Wizard = true,
+                // The limits the plan checks (Si535xFreqPlan.ValidateInput/ValidateOutput): a phase
+                // detector of 10 to 40 MHz behind a prescaler of up to 8 (Frequency10MHz to
+                // DefaultScaledReference), outputs from LowFrequencyLimit to Frequency200MHz. Written
+                // as numbers: the part list is built before those globals are set.
+                Freq_In_Ranges = A.NAL.OZ(10.0E6, 320.0E6),
+                Freq_Out_Ranges = A.NAL.OZ(2500.0, 200.0E6),
             };
         }
     }
