@@ -6,6 +6,7 @@ using Com.ValmeRix.Timing.Device.SiMock2.Misc;
 using Com.ValmeRix.Timing.Device.Si52200.Misc;
 using Com.ValmeRix.Timing.Device.Si5302.Misc;
 using Com.ValmeRix.Timing.Device.Si533x.Misc;
+using Com.ValmeRix.Timing.Device.Si535x.Misc;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 {
@@ -13,8 +14,8 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
     /// The part families and board factories the tools know, registered before a project is read
     /// or a board is looked up, as the application registers them at its start (030's
     /// App.Register_Part_Families). Listed are those that build in Core: the field programmer
-    /// boards (012) and the Si512x, PTPModule, SiMock1, SiMock2, Si533x, Si52200 and Si5302 services. The other
-    /// families' services (Si538x, Si5332, Si535x, Si55xx) join this list as they build.
+    /// boards (012) and the Si512x, PTPModule, SiMock1, SiMock2, Si533x, Si52200, Si5302 and Si535x services. The other
+    /// families' services (Si538x, Si5332, Si55xx) join this list as they build.
     /// </summary>
     public static class PartFamilies
     {
@@ -28,6 +29,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
             Si533xPartFamilyService.Register();
             Si52200PartFamilyService.Register();
             Si5302PartFamilyService.Register();
+            Si535xPartFamilyService.Register();
         }
     }
 }
