@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 		/// <summary>
 		/// True if asserted
 		/// </summary>
-		public static string FSEL0_Asserted_Key;
+		public static string FSEL0_Asserted_Key = "FSEL0_Asserted";
 
 		/// <summary>
 		/// User_Scratch key
@@ -54,12 +54,12 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 		/// <summary>
 		/// True if asserted
 		/// </summary>
-		public static string FSEL1_Asserted_Key;
+		public static string FSEL1_Asserted_Key = "FSEL1_Asserted";
 
 		/// <summary>
 		/// True if asserted
 		/// </summary>
-		public static string SSEN_Asserted_Key;
+		public static string SSEN_Asserted_Key = "SSEN_Asserted";
 
 		/// <summary>
 		/// True if asserted
