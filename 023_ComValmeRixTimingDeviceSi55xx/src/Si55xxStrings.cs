@@ -100,3 +100,26 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static string OtherText_18 { get { return string.Empty; } }
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.Si55xx
+{
+    /// <summary>
+    /// Blank placeholder for the DCO texts (a string resource the first commit lacks): every entry
+    /// reads as empty.
+    /// </summary>
+    public static class We
+    {
+        public static string p26_Accumulating_Frac_Divider_Must_Be_Used { get { return string.Empty; } }
+        public static string p26_Divider_Must_Be_Enabled_Per_UG_DCO { get { return string.Empty; } }
+        public static string p26_Message_Divider_Not_Enabled { get { return string.Empty; } }
+    }
+
+    /// <summary>
+    /// Blank placeholder for the power estimate's thermal note (a string resource the first commit
+    /// lacks): every entry reads as empty.
+    /// </summary>
+    public static class Theta_JA_Text
+    {
+        public static string Theta_JA_Text_1 { get { return string.Empty; } }
+    }
+}

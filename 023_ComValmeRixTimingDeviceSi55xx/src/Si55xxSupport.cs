@@ -224,12 +224,22 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     public static class Sig_Digits
     {
         public static string Format(double value, int digits) { return value.KeepRounded(digits).ToString(CultureInfo.InvariantCulture); }
+        public static string Format(double value) { return value.ToString(CultureInfo.InvariantCulture); }
+        public static string Format_Without_Braces(double value) { return Format(value); }
+
+        /// <summary>The units a range is written in (the base library's A.OJ.AJ, Seconds as it registers them).</summary>
+        public static class UnitID
+        {
+            public const A.OJ.AJ Seconds = A.OJ.AJ.MX;
+        }
     }
 
     /// <summary>The DUT's helpers: the messages of an exception and its inner ones.</summary>
     public static class Helper
     {
         public static string Dig_Inner_Exception_Message(Exception e) { return Com.ValmeRix.Timing.Core.Misc.Utils.Get_Inner_Exceptions_Messages(e); }
+        /// <summary>The resource of that name in this library (the register maps).</summary>
+        public static System.IO.Stream Get_Resource_Stream(string name) { return A.IBL.NL(typeof(Helper).Assembly, name); }
     }
 
     public static class ByteBits

@@ -54,6 +54,9 @@ namespace A
 		public static bool CZ(Type type) { return ReflectionHelper.HasFlags(type); }
 		/// <summary>Where the caller of the caller stands (type, method).</summary>
 		public static string WZ() { return GeneralUtils.GetCallerLocation(); }
+		/// <summary>The label of an enum value (its first value label), as the Si55xx part writes it.</summary>
+		public static string OA(object value) { return ReflectionHelper.ValueLabel1(value); }
+		public static string GA(object value) { return ReflectionHelper.ValueLabel1(value); }
 	}
 
 	public static partial class ZG

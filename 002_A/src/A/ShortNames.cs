@@ -432,6 +432,8 @@ namespace A
 		public string EZ(T item) { return Save_To_String(item); }
 		public void IZ(T item, string filename) { Save(item, filename); }
 		public T CZ(string xml) { return Restore_From_String(xml); }
+		/// <summary>Whether plain (unencrypted) XML is read too.</summary>
+		public bool KZ { get { return Allow_Unencrypted_On_Restore; } set { Allow_Unencrypted_On_Restore = value; } }
 	}
 }
 

@@ -21,7 +21,8 @@ namespace A
 			FPB,
 			ZZ,
 			FormattedText = Fixed_Width,
-			DelimitedText = Tab
+			DelimitedText = Tab,
+			Text = Fixed_Width
 		}
 
 		public readonly List<string> Header = new List<string>();
@@ -82,6 +83,11 @@ namespace A
 		public string HZ(OutputFormat format) { return To_String(format); }
 
 		public override string ToString() { return To_String(OutputFormat.Fixed_Width); }
+
+		// The Si55xx part's names: its report tables and its PTE file's variable table as text.
+		public void Set_Header(params object[] cells) { Add_Header(cells); }
+		public string Format(OutputFormat format) { return To_String(format); }
+		public static implicit operator string(IWL table) { return table == null ? null : table.ToString(); }
 	}
 
 	/// <summary>

@@ -415,5 +415,8 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
             }
             return number.Convert_To<UInt64>();
         }
+
+        /// <summary>The dictionary as its JSON text (the Si55xx PTE file's hash sections).</summary>
+        public static implicit operator string(PyCBProDictionary dict) { return dict == null ? null : dict.JSON; }
     }
 }

@@ -739,6 +739,10 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
                 calc_plan_result.Settings);
         }
 
+        // The Si55xx PTE file's names: the line end of its comments, and the value of a metadata
+        // field that has none (no OPN).
+        protected static readonly string EOL = System.Environment.NewLine;
+        protected const string nr = "N/A";
     }
 
     //

@@ -10,6 +10,7 @@ using System.Xml.Serialization;
  
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
+	using Python = Com.ValmeRix.Timing.Device.Si55xx.Register.Python;
 	/// <summary>
 	/// Frequency loss-of-lock settings for one PLL. Values live in the shared property store under
 	/// the Python keys, so the key strings must match the design tool's names.

@@ -324,7 +324,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
             py_design.Set("DCLKS", String.Join(", ", dclk_clocks));
          }
          //Firmware version
-         if (Design.Die_Revision_For_Write < Si55xxDeviceRevision.Revision_E3) {
+         if (Design.Die_Revision_For_Write < Si55xxDieRevision.Revision_E3) {
             py_design.Set(Si55xxStrings.ClockRevision_Key, new RationalFraction(14));
          }
       }

@@ -24,7 +24,7 @@ using A;
 namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 {
     [Serializable, A.VT]
-    public class Si55xxDesign : PySingleDeviceDesignWithPlan<Si55xxPartFamilyService, Si55xxDesign, Si55xxConfig, Si55xxDesignMeta, Si55xxRegisterMap, Si55xxRegmapRevision, Si55xxDeviceRevision, Si5500Field, Si55xxEstimatedPowerHelper, Si55xxEstimatedPowerSet, Si55xxFreqPlan, Si55xxPart, Si55xxRegmapSetting, Si55xxRegmapRegister, Si55xxPyCBProEngine, Si55xxPyCrossProcessSingleton, Si55xxBootfiles, Si55xxBurnfiles>
+    public partial class Si55xxDesign : PySingleDeviceDesignWithPlan<Si55xxPartFamilyService, Si55xxDesign, Si55xxConfig, Si55xxDesignMeta, Si55xxRegisterMap, Si55xxRegmapRevision, Si55xxDeviceRevision, Si5500Field, Si55xxEstimatedPowerHelper, Si55xxEstimatedPowerSet, Si55xxFreqPlan, Si55xxPart, Si55xxRegmapSetting, Si55xxRegmapRegister, Si55xxPyCBProEngine, Si55xxPyCrossProcessSingleton, Si55xxBootfiles, Si55xxBurnfiles>
     {
         #region Event Arguments
 

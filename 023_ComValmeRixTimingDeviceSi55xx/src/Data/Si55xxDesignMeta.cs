@@ -88,7 +88,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 		/// <summary>
 		/// IN0 is restricted only on the QFN72 package and only for write revisions earlier than E.
 		/// </summary>
-		public bool Restrict_IN0 { get { return Design.Die_Revision_For_Write < Si55xxDeviceRevision.E && (Config.Package == Si55xxPackageID.QFN72); } }
+		public bool Restrict_IN0 { get { return Design.Die_Revision_For_Write < Si55xxDieRevision.E && (Config.Package == Si55xxPackageID.QFN72); } }
 
 		public Si55xxInputConfig Input_Manually_Selected(Si55xxPLLID pll_id) {
 			Si55xxInputClockSelect select = Config.PLLs[pll_id].Input_Clock_Select;
@@ -580,16 +580,15 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 		/// <param name="dco_divider_id"></param>
 		/// <returns>True if PLL is the VCO, false if PLL is the VCXO, error if not recognizable</returns>
 		public bool Is_PLL_DCO_Divider(Si55xxDCODividerID dco_divider_id) {
-			// MA, MB and MRV are PLL-side dividers. Q_VCXO and ID_A_VCXO are VCXO-side. Any other
-			// ID throws instead of guessing.
+			// MA, MB and MRV are PLL-side dividers; IDA and IDB, the Nx dividers, are not.
 			switch (dco_divider_id) {
 				case Si55xxDCODividerID.MA:
 				case Si55xxDCODividerID.MB:
 				case Si55xxDCODividerID.MRV:
 					return true;
 
-				case Si55xxDCODividerID.Q_VCXO:
-				case Si55xxDCODividerID.ID_A_VCXO:
+				case Si55xxDCODividerID.IDA:
+				case Si55xxDCODividerID.IDB:
 					return false;
 
 				default:

@@ -239,7 +239,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         private IEnumerable<Si55xxGPIOFunction> _all_functions_internal()
         {
             // INTR is offered only when the die revision to be written is N or later.
-            if (this.Design.Die_Revision_For_Write >= Si55xxDeviceRevision.N)
+            if (this.Design.Die_Revision_For_Write >= Si55xxDieRevision.N)
             {
                 yield return new Si55xxGPIOFunction()
                 {

@@ -956,9 +956,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                                     {
                                         h1f.Mode = ClockConfigMode.ZeroDelay;
                                         // The new output copies the input's buffer type: CMOS
-                                        // input gives a CMOS output, and any other value,
-                                        // including null, gives Differential.
-                                        h1f.Format.Mode = this.Buffer_Mode == Si55xxInputBufferMode.CMOS ? Si55xxOutputFormatModeID.CMOS : Si55xxOutputFormatModeID.Differential;
+                                        // input gives an LVCMOS output, and any other value,
+                                        // including null, gives differential LVDS.
+                                        h1f.Format.Mode = this.Buffer_Mode == Si55xxInputBufferMode.CMOS ? Si55xxOutputFormatModeID.LVCMOS : Si55xxOutputFormatModeID.LVDS;
                                         // pll comes from FirstOrDefault and is not checked here;
                                         // Check(false) has already passed, which for an input in
                                         // the plan requires a PLL assignment.

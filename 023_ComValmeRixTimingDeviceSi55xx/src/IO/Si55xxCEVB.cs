@@ -35,7 +35,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
         /// </summary>
         private void Initialize(byte? board_id_code)
         {
-            Log.Write("Board serial number: {0}", MCU_Board_Serial_Number);
+            Log("Board serial number: {0}", MCU_Board_Serial_Number);
 
             Supports_DUT_Mode_Config = false;
             Set_DUT_To_MCU_SPI_Mode(default(SPIMode));

@@ -29,8 +29,5 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         [A.YT("Die revA1 (Engineering Sample)")]
         [XmlEnum(Name = "A")]
         Z = 25,
-        // Later revisions the code compares against, numbered by their letter as A, Y and Z are.
-        E = 4,
-        N = 13,
     }
 }

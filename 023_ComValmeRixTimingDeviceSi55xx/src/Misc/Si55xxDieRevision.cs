@@ -23,6 +23,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         /// <summary>
         /// B0
         /// </summary>
-        B0 = 2
+        B0 = 2,
+
+        // Later dies that the code compares against, named by the revision they ship as; none is
+        // in the revision table yet, so each counts after B0.
+        E = 3,
+        Revision_E3 = 4,
+        N = 5,
     }
 }

@@ -386,6 +386,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         // If not null, decides whether this function may be assigned to a pin
         internal Func<Si55xxGPIOPinInfo, bool> m_special;
 
+        // The function list sets the pin test under this name.
+        public Func<Si55xxGPIOPinInfo, bool> IsEnabled_Check_Callback { get { return m_special; } set { m_special = value; } }
+
         // Indexed functions indicate which element of group...
         // (Index < 0: Not indexed.)
         public int Index = -1;

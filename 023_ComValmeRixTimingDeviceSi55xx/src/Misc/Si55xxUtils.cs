@@ -311,7 +311,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
             // "Firmware.Firmware.Rev<rev>.".
             if(py_engine.Source_Type == PyFreqPlannerCodeSource.EmberZnet || py_engine.Source_Type == PyFreqPlannerCodeSource.Local)
             {
-                dir = ((PyCBProEngine) py_engine).Source_Dir;
+                dir = py_engine.Source_Dir;
                 suffix = "/";
             }
             else

@@ -501,5 +501,24 @@ namespace Com.ValmeRix.Timing.Misc
 				private readonly IEnumerable<T> source;
 			}
 		}
+
+		// Names the Si55xx part calls.
+		/// <summary>The bytes of the resource of that name in this library.</summary>
+		public static byte[] Read_Resource_Bytes(string name)
+		{
+			using (Stream stream = typeof(Extensions).Assembly.NL(name))
+			using (var memory = new MemoryStream())
+			{
+				stream.CopyTo(memory);
+				return memory.ToArray();
+			}
+		}
+		/// <summary>The enum member of that name, or the default when there is none.</summary>
+		public static T ToEnumOrDefault<T>(bool ignore_case, string name) where T : struct
+		{
+			T value;
+			return Enum.TryParse(name, ignore_case, out value) ? value : default(T);
+		}
+		public static List<T> EnumToList<T>() where T : struct { return Enum.GetValues(typeof(T)).Cast<T>().ToList(); }
 	}
 }

@@ -127,5 +127,11 @@ namespace Com.ValmeRix.Timing.Misc
         private static bool SameBounds(Range<TValue> range1, Range<TValue> range2) {
             return range1.GetHashCode() == range2.GetHashCode();
         }
+
+        // The Si55xx part's names: whether a value is in the range, and a value forced into it.
+        public bool Check(TValue testValue) { return T(testValue); }
+        public bool Is_Double_Valid(TValue testValue) { return T(testValue); }
+        public TValue Constrain(TValue val) { return K(val); }
+        public TValue Clamp(TValue val) { return K(val); }
     }
 }

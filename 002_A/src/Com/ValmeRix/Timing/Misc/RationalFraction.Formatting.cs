@@ -57,6 +57,11 @@ namespace Com.ValmeRix.Timing.Misc
             Commas = Decimal,
             SIgnificant_Digits = g6,
             AUTO = Auto,
+            // The Si55xx part's names (values of their own; written as Normal).
+            Short,
+            PA,
+            Spaced,
+            Fixed_Width,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>

@@ -29,5 +29,13 @@ namespace Com.ValmeRix.Timing.Misc
             public static string ToHex2(byte value) { return value.ToString("X2"); }
             public static string ToHex2(byte[] values) { return string.Join(" ", values.Select(value => value.ToString("X2"))); }
         }
+
+        /// <summary>Copies the resource of that name in this library to the file (the Si55xx firmware helper).</summary>
+        public static void WriteResourceToFile(string resource_name, string filename)
+        {
+            using (var stream = A.IBL.NL(typeof(Utils).Assembly, resource_name))
+            using (var file = System.IO.File.Create(filename))
+                stream.CopyTo(file);
+        }
     }
 }

@@ -1,0 +1,27 @@
+using System;
+
+namespace A
+{
+	/// <summary>
+	/// The capture of the planner's input for the EVB's debug files (on while enabled): FZ gives
+	/// what was captured. Nothing in this code writes into it, so the capture is empty.
+	/// </summary>
+	public sealed class BFL : IDisposable
+	{
+		public BFL(bool start, bool enabled)
+		{
+			Enabled = enabled;
+		}
+
+		public bool Enabled { get; private set; }
+
+		public string FZ()
+		{
+			return string.Empty;
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+}
