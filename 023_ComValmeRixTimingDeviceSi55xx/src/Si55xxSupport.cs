@@ -82,15 +82,13 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     }
 
     /// <summary>
-    /// The dictionary the part's keyed design collections (PLLs, output groups) derive from.
+    /// The dictionary the part's keyed design collections (PLLs, output groups) derive from; it
+    /// saves with the design as XML (A.SerializableDictionary).
     /// </summary>
     [Serializable]
-    public class SubclassDictionary<TKey, TValue> : Dictionary<TKey, TValue>
+    public class SubclassDictionary<TKey, TValue> : A.SerializableDictionary<TKey, TValue>
     {
         public SubclassDictionary() { }
-
-        protected SubclassDictionary(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
-            : base(info, context) { }
     }
 }
 

@@ -5,18 +5,16 @@ using System.ComponentModel;
 namespace MiscSupport
 {
     /// <summary>
-    /// A dictionary that tells its listeners when an entry is set through the indexer.
+    /// A dictionary that tells its listeners when an entry is set through the indexer; it saves
+    /// with the design as XML (A.SerializableDictionary).
     /// </summary>
     [Serializable]
-    public class NotifyDictionary<TKey, TValue> : Dictionary<TKey, TValue>, INotifyPropertyChanged
+    public class NotifyDictionary<TKey, TValue> : A.SerializableDictionary<TKey, TValue>, INotifyPropertyChanged
     {
         [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 
         public NotifyDictionary() { }
-
-        protected NotifyDictionary(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
-            : base(info, context) { }
 
         public new TValue this[TKey key]
         {
