@@ -36,9 +36,18 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         /// <summary>The fraction itself: a RationalFraction is always kept reduced.</summary>
         public static RationalFraction Reduce(this RationalFraction value) { return value; }
         public static string ToStringWithLabel(this Com.ValmeRix.Timing.Device.Data.ClockConfig clock, RationalFraction.FormatMode mode, int max_decimal_places) { return clock.ToStringWithLabel(mode, RationalFraction.HOL.Ellipsis, max_decimal_places); }
-        /// <summary>The value with a metric prefix, with min to max decimals.</summary>
-        public static string ToFormattedString(this double? value, int min_decimals, int max_decimals) { return HKL.GetUnitValue(value, max_decimals, min_decimals, HKL.UnitID.None); }
-        public static string ToFormattedString(this double? value) { return HKL.GetUnitValue(value, HKL.UnitID.None); }
+        /// <summary>The value scaled to a metric prefix ("1.5 k"), with min to max decimals; the caller adds the unit.</summary>
+        public static string ToFormattedString(this double? value, int min_decimals, int max_decimals)
+        {
+            if (!value.HasValue)
+                return string.Empty;
+            if (double.IsNaN(value.Value) || double.IsInfinity(value.Value))
+                return value.Value.ToString(CultureInfo.InvariantCulture);
+            HKL.DKL scaled = HKL.GetPrefix(value.Value);
+            string format = "0." + new string('0', min_decimals) + new string('#', Math.Max(0, max_decimals - min_decimals));
+            return scaled.Value.ToString(format, CultureInfo.InvariantCulture) + " " + scaled.Prefix.Name;
+        }
+        public static string ToFormattedString(this double? value) { return ToFormattedString(value, 0, 6); }
         public static string ToMetric_Prefix(this double? value, int min_decimals, int max_decimals) { return ToFormattedString(value, min_decimals, max_decimals); }
         public static string To_String(this double value, int min_decimals, int max_decimals) { return ToFormattedString(value, min_decimals, max_decimals); }
         public static string RoundEng(this double value) { return ToFormattedString(value); }
