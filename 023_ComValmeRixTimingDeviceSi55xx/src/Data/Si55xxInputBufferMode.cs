@@ -16,8 +16,6 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// <summary>
         /// Pad input type is CMOS
         /// </summary>
-        CMOS,
-        // The reference config's name for the differential (AC- or DC-coupled) buffer.
-        DiffAc2AcDc = Differential,
+        CMOS
     }
 }

@@ -292,7 +292,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 			{
 				string text;
 				string pyvalue;
-				// Only CMOS and DiffAc2AcDc can be written; any other buffer mode, including none,
+				// Only CMOS and Differential can be written; any other buffer mode, including none,
 				// throws.
 				switch (this.Clock.Buffer_Mode)
 				{
@@ -300,7 +300,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 					text = A.FNF.ZZ(42092);
 					pyvalue = A.FNF.ZZ(51306);
 					break;
-				case Si55xxInputBufferMode.DiffAc2AcDc:
+				case Si55xxInputBufferMode.Differential:
 					text = A.FNF.ZZ(51311);
 					pyvalue = A.FNF.ZZ(51320);
 					break;
