@@ -59,6 +59,11 @@ namespace Com.ValmeRix.Timing.Misc
             AUTO = Auto,
             // The Si535x divider report's name.
             Design_Specification_Verbose = Verbose,
+            // The Si55xx part's names (values of their own; written as Normal).
+            Short,
+            PA,
+            Spaced,
+            Fixed_Width,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
