@@ -9,6 +9,8 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
+using A;
+using Com.ValmeRix.Timing;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Misc.EVBTesting;

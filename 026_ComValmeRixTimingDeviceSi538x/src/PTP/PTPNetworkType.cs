@@ -12,6 +12,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.PTP
         /// Generic is 0, the default for an unset field.
         /// </summary>
         Generic = 0,
-        Engineered
+        Engineered,
+        // The transports the PTP stack GUI offers (its network type combo box): values of their own.
+        UDP,
+        L2
     };
 }

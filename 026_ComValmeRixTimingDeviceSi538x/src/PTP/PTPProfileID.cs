@@ -17,6 +17,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.PTP
         /// </summary>
         Video,
         Power,
-        Industrial
+        Industrial,
+        // The profiles the PTP stack GUI offers (its profile combo box): values of their own.
+        Stack,
+        General,
+        BroadcastAndSync,
+        AES67
     }
 }

@@ -99,6 +99,7 @@ namespace Com.ValmeRix.Timing.Misc
             { LogLevel.Warning, new LevelColor { ForeColor = System.Drawing.Color.DarkOrange, BackColor = System.Drawing.Color.White } },
             { LogLevel.Error, new LevelColor { ForeColor = System.Drawing.Color.White, BackColor = System.Drawing.Color.Red } },
             { LogLevel.Off, new LevelColor { ForeColor = System.Drawing.Color.Black, BackColor = System.Drawing.Color.White } },
+            { LogLevel.Fail, new LevelColor { ForeColor = System.Drawing.Color.White, BackColor = System.Drawing.Color.Red } },
         };
 
         /// <summary>A message of the logging framework itself.</summary>
