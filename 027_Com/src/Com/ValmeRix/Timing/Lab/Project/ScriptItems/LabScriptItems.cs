@@ -72,6 +72,7 @@ public class LabScriptValue {
 /// result is kept in a variable named after the method.
 /// </summary>
 [Serializable]
+[VT]
 public class LabScriptMethod : LabScriptItem {
     [Serializable]
     public class MethodParameter {
@@ -134,6 +135,7 @@ public abstract class LabScriptVariableLoop : LabScriptBlockItem {
 }
 
 [Serializable]
+[VT]
 public class LabScriptForLoop : LabScriptVariableLoop {
     public LabScriptValue Start {
         get { return SLZ<LabScriptValue>("Start"); }
@@ -161,6 +163,7 @@ public class LabScriptForLoop : LabScriptVariableLoop {
 /// Runs its block when X compares to Y as Test says.
 /// </summary>
 [Serializable]
+[VT]
 public class LabScriptConditional : LabScriptBlockItem {
     public enum TestID { Equal, NotEqual, Less, LessOrEqual, Greater, GreaterOrEqual }
 
@@ -192,6 +195,7 @@ public class LabScriptConditional : LabScriptBlockItem {
 /// Reads a DUT setting of a board into a project variable.
 /// </summary>
 [Serializable]
+[VT]
 public class LabScriptReadDUTSetting : LabScriptDUTSettingItem {
     public string Variable {
         get { return SLZ<string>("Variable"); }
@@ -207,6 +211,7 @@ public class LabScriptReadDUTSetting : LabScriptDUTSettingItem {
 /// Gives a project variable a new value.
 /// </summary>
 [Serializable]
+[VT]
 public class LabScriptSetVariable : LabScriptItem {
     public string Name {
         get { return SLZ<string>("Name"); }
