@@ -17,8 +17,8 @@ namespace A
 			Binary = Binary_File.Format.Binary,
 			HexDump = Binary_File.Format.HexDump,
 			Cosmac = Binary_File.Format.Cosmac,
-			Hex = IntelHex,
 			Nuvoton_Intel_HEX,
+			Hex = IntelHex,
 		}
 
 		public NWL() { }

@@ -177,9 +177,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Enabled,
         Disabled,
         Hidden,
-        Normal = Enabled,
         // Enabled, and the button that Enter presses.
-        Is_Default
+        Is_Default,
+        Normal = Enabled
     }
 
     /// <summary>

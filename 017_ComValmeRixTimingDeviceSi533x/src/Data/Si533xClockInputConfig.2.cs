@@ -12,9 +12,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         DifferentialClock,
         SingleEndedClock_CMOS,
         SingleEndedClock_SSTL_HSTL,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Crystal = Xtal,
+        // Members the callers name that the first commit lacks (Crystal: the same value where only the spelling differs).
         HzGenerator,
+        Crystal = Xtal,
     }
 
     [Serializable]

@@ -41,10 +41,7 @@ namespace Com.ValmeRix.Timing.Misc
             g6,
             /// <summary>The exact fraction "n / d" for a value that is not whole.</summary>
             Fractional,
-            Auto = Verbose,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            Automatic = Auto,
-            NORMAL = Normal,
+            // Members the callers name that the first commit lacks, with values of their own (written as Normal).
             Default,
             Simple,
             ENGINEERING,
@@ -52,6 +49,14 @@ namespace Com.ValmeRix.Timing.Misc
             PLAIN_STRING,
             Si_Hz,
             FREQ_UNITS_WITH_PERIOD,
+            Short,
+            PA,
+            Spaced,
+            Fixed_Width,
+            Auto = Verbose,
+            // Members the callers name that the first commit lacks (aliases: the same value where only the spelling differs).
+            Automatic = Auto,
+            NORMAL = Normal,
             // The Si512x plan's names: Scientific_Notation is Scientific; Commas is written as Decimal.
             Scientific_Notation = Scientific,
             Commas = Decimal,
@@ -59,11 +64,6 @@ namespace Com.ValmeRix.Timing.Misc
             AUTO = Auto,
             // The Si535x divider report's name.
             Design_Specification_Verbose = Verbose,
-            // The Si55xx part's names (values of their own; written as Normal).
-            Short,
-            PA,
-            Spaced,
-            Fixed_Width,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -81,13 +81,12 @@ namespace Com.ValmeRix.Timing.Misc
             High,
             PAF,
             ImproperUnlessInteger,
-            Auto = Limit_To_Max_Decimal_Places,
-            // Members the callers name that the first commit lacks.
             WITH,
             Hz,
             // The Si535x reports' names (written as Limit_To_Max_Decimal_Places).
             Integer_Output_Divider,
             Decimal,
+            Auto = Limit_To_Max_Decimal_Places,
         }
 
         /// <summary>Whether the exact fraction is added to a decimal that is not exact.</summary>
