@@ -295,6 +295,14 @@ namespace Com.ValmeRix.Timing
             string name = assembly.GetManifestResourceNames().FirstOrDefault(n => ("." + n).EndsWith(suffix, StringComparison.OrdinalIgnoreCase));
             return Open_Resource_Stream(assembly, name ?? path);
         }
+
+        // The Si5332 family's names (018).
+        public static ulong Set_Bits(this ulong value, int hi_bit_index, int lo_bit_index, ulong bits) { return SetBits(value, hi_bit_index, lo_bit_index, bits); }
+        public static RationalFraction MHz(this int value) { return new RationalFraction(value) * 1000000; }
+        public static T As<T>(this int value) where T : struct { return (T)Enum.ToObject(typeof(T), value); }
+        public static bool Is_Not_NullOrEmpty(this string text) { return !string.IsNullOrEmpty(text); }
+        public static string FoldToString(this IEnumerable<string> items) { return string.Join(", ", items); }
+        public static string XMessage(this Exception ex) { return Full_Message(ex); }
     }
 
     /// <summary>Formatted lines added to a list of texts (kept apart: a member named A would hide namespace A).</summary>

@@ -41,8 +41,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
 		{
 			public string Name;
 			public List<uint> frame_data;
-			public byte PROT0_CTRL;
-			public byte PROT1_CTRL;
+			public uint PROT0_CTRL;
+			public uint PROT1_CTRL;
 		}
 
 		public event EventHandler<Si5332DUTHelperMessageEventArgs> Message;

@@ -277,6 +277,10 @@ namespace A
 			if (value.CompareTo(maximum) > 0) return maximum;
 			return value;
 		}
+
+		// The Si5332 solver's names for the least common multiple (018).
+		public static Com.ValmeRix.Timing.Misc.RationalFraction LCM(Com.ValmeRix.Timing.Misc.RationalFraction a, Com.ValmeRix.Timing.Misc.RationalFraction b) { return Com.ValmeRix.Timing.Misc.RationalFraction.LCM(a, b); }
+		public static Com.ValmeRix.Timing.Misc.RationalFraction LCM(System.Collections.Generic.IList<Com.ValmeRix.Timing.Misc.RationalFraction> values) { return Com.ValmeRix.Timing.Misc.RationalFraction.LCM(values); }
 	}
 
 	/// <summary>OrEmpty's filter: KZ leaves out the items equal to the one given.</summary>

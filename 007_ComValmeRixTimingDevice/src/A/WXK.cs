@@ -24,6 +24,8 @@ namespace A
 		AZ,
 		// A plan's text without its protected content (Si533xFreqPlan.ToString()).
 		No,
+		// The Si5332 plan's name for it.
+		None = No,
 	}
 
 	/// <summary>

@@ -71,6 +71,10 @@ namespace Com.ValmeRix.Timing.Device.IO
 
 
 
+
+        /// <summary>The overrides themselves (the Si5332 utilities' name for the list).</summary>
+        [XmlIgnore]
+        public System.Collections.Generic.IEnumerable<DUTSettingOverride> Items { get { return this; } }
     }
 
 

@@ -12,5 +12,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
     {
         Internal,
         External,
+        // An output without termination (the LVDS off-chip power).
+        Off,
     }
 }

@@ -23,6 +23,8 @@ using TextReportBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 
 using Si5332PartGrade = Com.ValmeRix.Timing.Device.Misc.DeviceGradeLetter;
 using RegisterScript = A.KFL;
+using RegisterExportStep = A.FFL;
+using RegisterWriteStep = A.WFL;
 namespace Com.ValmeRix.Timing.Device.Si5332.Data
 {
 

@@ -995,5 +995,136 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
             Center = 1,
             Down = 3,
         }
+
+        // The names under which the Si5332 configs and plan write this DUT. Each hands on to the
+        // setter above that writes the same thing; the few whose fields the code does not state
+        // refuse.
+        
+        internal void CA(int input_clock_index, InputClockState state) {
+            this.Set_Input_Clock_State(input_clock_index, state);
+        }
+        
+        internal void UA(int input_clock_index, InputClockType type) {
+            this.Set_Input_Clock_Type(input_clock_index, type);
+        }
+        
+        internal void HA(IUserScratchBasedDesignID design_id) {
+            this.Set_Design_Id(design_id);
+        }
+        
+        internal void IF(uint pin_number, Si5332PinControlledFunction pin_ctrl_func) {
+            this.Set_Pin_Function(pin_number, pin_ctrl_func);
+        }
+        
+        internal void DF() {
+            this.Set_Gpio_Options();
+        }
+        
+        internal void Configure_Output(string output_name, ClockConfigMode mode) {
+            this.Enable_Clock_Config_Mode(output_name, mode);
+        }
+        
+        internal void Configure_Output_Format(string output_name, OutputModeID mode, double voltage, 
+                double impedance, Si5332ClockOutputFormatSlewRate slew, Si5332ClockTerminationType term_type) {
+            this.Enable_Output_Driver(output_name, mode, voltage, impedance, slew, term_type);
+        }
+        
+        internal void Set_Part_Grade(string grade) {
+            this.Set_Device_Grade(grade);
+        }
+        
+        internal void Set_P_Divider(RationalFraction frac) {
+            this.Set_Pll_Int_Divider(frac);
+        }
+        
+        internal void Set_Fpfd(RationalFraction frac) {
+            this.Set_Pll_Loop_Bw(frac);
+        }
+        
+        internal void Set_M_Divider(RationalFraction frac) {
+            this.Set_Pll_Fractional_Divider(frac);
+        }
+        
+        internal void Set_O_Divider(int o_index, RationalFraction frac, ProfileConfiguration configuration) {
+            this.Set_X_Divider(o_index, frac, configuration);
+        }
+        
+        /// <summary>The divider's field is its disable flag, so power-down is written as is.</summary>
+        internal void Set_O_Power_Down(int o_index, bool power_down) {
+            this.Set_X_Enable(o_index, power_down);
+        }
+        
+        internal void Set_N_Power_Down(int n_index, bool power_down) {
+            this.Set_N_Enable(n_index, power_down);
+        }
+        
+        internal void Select_Bank_Source(int bank, OutputMuxSel0Options sel) {
+            this.Set_Output_Mux_Sel0(bank, sel);
+        }
+        
+        internal void Select_Bank_PLL_Source(int bank, OutputMuxSel1Options sel) {
+            this.Set_Output_Mux_Sel1(bank, sel);
+        }
+        
+        // The spread-spectrum settings hold their parts as fractions; each is written as its
+        // integer value.
+        public void Set_N_Divider(int n_index, RationalFraction div_int, RationalFraction div_res, RationalFraction div_den, 
+                ProfileConfiguration configuration = ProfileConfiguration.A) {
+            this.Set_N_Divider(n_index, (uint)div_int, (uint)div_res, (uint)div_den, configuration);
+        }
+        
+        public void Set_SS_Divider(int n_index, uint div_int, RationalFraction div_res, RationalFraction div_den, 
+                ProfileConfiguration configuration = ProfileConfiguration.A) {
+            this.Set_SS_Divider(n_index, div_int, (uint)div_res, (uint)div_den, configuration);
+        }
+        
+        public void Set_SS_Step_Num(int n_index, RationalFraction step_num, 
+                ProfileConfiguration configuration = ProfileConfiguration.A) {
+            this.Set_SS_Step_Num(n_index, (uint)step_num, configuration);
+        }
+        
+        internal void Set_PLL_Shutdown(bool shutdown) {
+            this.Set_Pll_Disable(shutdown);
+        }
+        
+        /// <summary>A bank (output mux) with no output in use is disabled.</summary>
+        internal void Set_Output_Register_Manager(int bank, bool disable) {
+            this.Set_Output_Disable(bank, disable);
+        }
+        
+        /// <summary>
+        /// Writes to this offline register image take effect at once, so the context has nothing
+        /// to hold back or commit when it ends.
+        /// </summary>
+        internal IDisposable Si5332_TransactionContext {
+            get {
+                return new WriteContext();
+            }
+        }
+        
+        private sealed class WriteContext : IDisposable {
+            public void Dispose() {
+            }
+        }
+        
+        static Exception Not_Stated(string what) {
+            return new NotSupportedException("The Si5332 field that " + what + " writes is not stated in this source.");
+        }
+        
+        internal void Select_Source(string output_name, ClockConfigMode mode) {
+            throw Not_Stated("Select_Source");
+        }
+        
+        internal void Set_Output_Skew(string output_name, int skew_steps) {
+            throw Not_Stated("Set_Output_Skew");
+        }
+        
+        internal void Set_Auto_PBypass_Enabled(bool value) {
+            throw Not_Stated("Set_Auto_PBypass_Enabled");
+        }
+        
+        internal void Set_Auto_VCO_Shutdown_Enabled(bool value) {
+            throw Not_Stated("Set_Auto_VCO_Shutdown_Enabled");
+        }
     }
 }

@@ -6,6 +6,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si5332.Data;
 using Com.ValmeRix.Timing.Device.Si5332.Properties;
 using Resources = Com.ValmeRix.Timing.Device.Si5332.Properties.Resources;
+using TextWriter = System.IO.StringWriter;
 
 
 namespace Com.ValmeRix.Timing.Device.Si5332.IO {

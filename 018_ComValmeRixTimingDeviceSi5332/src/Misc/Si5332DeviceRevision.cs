@@ -15,5 +15,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
         B = 0x63,                       // 99           
         C = 0x00,
         D = 0x01,
+        // The burner's name for silicon before the listed revisions; its code is not stated.
+        Early_Silicon = 101,
     }
 }

@@ -18,6 +18,7 @@ using Free.Misc;
 using ArgumentException = System.ArgumentException;
 using static Com.ValmeRix.Timing.Misc.Extensions;
 using RangeDoubleCollection = A.NAL;
+using OutputTerminationMode = Com.ValmeRix.Timing.Device.Si5332.Data.Si5332ClockTerminationType;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.Misc
 {
@@ -963,6 +964,89 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                 case Si5332PackageType.QFN_32_Automotive: package_string = "32-pin Automotive Grade QFN"; break;
             }
             return package_string;
+        }
+
+        // The names under which the Si5332 design, configs and DUT readers call these
+        // utilities: each hands on to the helper that does the same, or reads the part tables
+        // of Si5332Globals.
+        public static int Get_Package_Code(Si5332PackageType package)
+        {
+            return Si5332Globals.Package_Type_Table[package];
+        }
+
+        /// <summary>
+        /// The part that the device's part-number and package codes name. Part_Number_Table gives
+        /// each part its code, but codes repeat; the package tells the parts of one code apart by
+        /// their number of outputs (Outputs_Information lists each package's outputs). A code pair
+        /// that names no part, or more than one, is an unsupported part.
+        /// </summary>
+        public static PartID PN_To_PartID(int pn_base, int package_code)
+        {
+            Si5332PackageType[] package = Si5332Globals.Package_Type_Table.Where(p => p.Value == package_code).Select(p => p.Key).ToArray();
+            if (package.Length != 1)
+                return PartID.UnsupportedPart;
+            int size = Package_Size_Index(package[0]);
+            Si5332PackageType listed = Si5332Globals.Outputs_Information.Select(o => o.Package_Type).FirstOrDefault(t => Package_Size_Index(t) == size);
+            int outputs = Si5332Globals.Outputs_Information.Count(o => o.Package_Type == listed && Package_Size_Index(listed) == size);
+            List<PartID> parts = Si5332Globals.Part_Number_Table
+                .Where(p => p.Value == pn_base && Si5332Globals.Parts.ContainsKey(p.Key) && Si5332Globals.Parts[p.Key].Outputs.Count == outputs)
+                .Select(p => p.Key).ToList();
+            return parts.Count == 1 ? parts[0] : PartID.UnsupportedPart;
+        }
+
+        public static PartID Get_Part_ID_From_Part_Summary_Code(byte pn_base, byte package_code)
+        {
+            return PN_To_PartID(pn_base, package_code);
+        }
+
+        internal static PartID OZ(int pn_base, byte package_code)
+        {
+            return PN_To_PartID(pn_base, package_code);
+        }
+
+        /// <summary>The device base (family) that the part-number code names.</summary>
+        public static string Device_PN_To_Part_Num(int pn_base)
+        {
+            return ((Si5332DeviceBase)pn_base).ToString();
+        }
+
+        /// <summary>The part's ordering number; the automotive names are not stated in the code.</summary>
+        public static string Get_Part_Display_Name(PartID part, bool is_automotive)
+        {
+            return Get_Ordering_Part_Number(part, Si5332Globals.Parts.ContainsKey(part) && Si5332Globals.Parts[part].Supports_I2C);
+        }
+
+        public static bool Include_Baseline_Setting(PartID part, string setting_id, bool customer_only)
+        {
+            return Is_Setting_Reported(part, setting_id, customer_only);
+        }
+
+        public static bool Are_Inputs_Unmuxed(params Si5332ClockInputConfig[] inputs)
+        {
+            return Inputs_Not_Using_PLL(inputs);
+        }
+
+        /// <summary>
+        /// The grades of a plan. Which grades an embedded crystal allows is not stated in the code,
+        /// so the grades follow the part's I2C support as Plan_Grade_List and Device_Grade_List take it.
+        /// </summary>
+        public static IEnumerable<string> Get_Supported_Grades(PartID part, PlanGrade[] plan_grades, bool use_embedded_crystal)
+        {
+            return Plan_Grade_List(part, plan_grades, Si5332Globals.Parts[part].Supports_I2C);
+        }
+
+        public static IEnumerable<string> Get_All_Grades(PartID part, bool use_embedded_crystal)
+        {
+            return Device_Grade_List(part, Si5332Globals.Parts[part].Supports_I2C);
+        }
+
+        /// <summary>
+        /// The I/O type the design report shows for an output. The code does not state it; an
+        /// empty text leaves the report's line out, as the report allows.
+        /// </summary>
+        public static string Get_Output_IO_Type(Si5332Design design, Si5332ClockOutputConfig output)
+        {
+            return string.Empty;
         }
 
     }

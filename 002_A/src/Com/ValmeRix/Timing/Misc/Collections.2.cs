@@ -27,6 +27,8 @@ namespace Com.ValmeRix.Timing.Misc
         public void AddLine() { Add(""); }
         public void AddLine(string line) { Add(line); }
         public void WRITE(string text) { Add(text); }
+        // The Si5332 family's formatted form (018).
+        public void AddLine(string format, params object[] args) { Add(string.Format(format, args)); }
     }
 
     /// <summary>Lines of generated C# code (StringList): Add_Format adds a formatted line.</summary>

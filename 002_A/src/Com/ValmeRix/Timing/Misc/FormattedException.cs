@@ -15,6 +15,12 @@ namespace Com.ValmeRix.Timing.Misc
         public FormattedException(Exception innerException, string format, params object[] args) : base(string.Format(format, args), innerException) { }
     }
 
+    /// <summary>The Si5332 offline DUT's error for a request it cannot carry out (018).</summary>
+    public class TimingUtilsException : FormattedException
+    {
+        public TimingUtilsException(string format, params object[] args) : base(format, args) { }
+    }
+
     [Serializable]
     public class FormattedWarningException : FormattedException
     {

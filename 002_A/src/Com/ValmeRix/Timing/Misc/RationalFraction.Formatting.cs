@@ -57,6 +57,9 @@ namespace Com.ValmeRix.Timing.Misc
             Commas = Decimal,
             SIgnificant_Digits = g6,
             AUTO = Auto,
+            // The Si5332 family's names (018).
+            Show_Fractional = Fractional,
+            LFM_OTHER_PF,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -78,6 +81,9 @@ namespace Com.ValmeRix.Timing.Misc
             // Members the callers name that the first commit lacks.
             WITH,
             Hz,
+            // The Si5332 family's names (018).
+            Specify_Output_Type,
+            Compact,
         }
 
         /// <summary>Whether the exact fraction is added to a decimal that is not exact.</summary>
@@ -88,6 +94,7 @@ namespace Com.ValmeRix.Timing.Misc
         }
 
         public enum FreqUnit { Hz, kHz, MHz, GHz }
+        public enum FrequencyUnit { Hz, kHz, MHz, GHz }
         public enum Prefix { None, Kilo, Mega, Giga }
         public enum Unit { Hertz }
         public enum Notation { Scientific }

@@ -91,6 +91,8 @@ namespace Com.ValmeRix.Timing.Misc
         // Instance names
         public RationalFraction QZ() { return Floor(); }
         public RationalFraction W() { return Floor(); }
+        // The Si5332 planner's name for a copy (018).
+        public RationalFraction GZ() { return Clone(); }
         public RationalFraction SX() { return Ceil(); }
         public RationalFraction Ceiling() { return Ceil(); }
         /// <summary>Whether the value is an integer ("iVal").</summary>
