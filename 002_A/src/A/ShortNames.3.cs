@@ -13,6 +13,8 @@ namespace A
 	/// <summary>GeneralUtils under the short names the base library's files call.</summary>
 	public static partial class IBL
 	{
+		/// <summary>The Si5332 family's name for GeneralUtils.Repo_Top_Dir (018).</summary>
+		public static string Repo_Top_Dir { get { return GeneralUtils.Repo_Top_Dir; } }
 		public static bool PL(Type type, Type target) { return GeneralUtils.IsAssignableTo(type, target); }
 		public static bool CL(Type type) { return type.IsEnum; }
 		/// <summary>True when the two values differ.</summary>

@@ -14,6 +14,9 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si5332.Data;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
 using Com.ValmeRix.Timing.USBXp;
+using Resources = Com.ValmeRix.Timing.Device.Si5332.Properties.Resources;
+using DesignSource = Com.ValmeRix.Timing.Misc.EncryptionMode;
+using Utils = Com.ValmeRix.Timing.Misc.NumberUtils;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.IO
 {

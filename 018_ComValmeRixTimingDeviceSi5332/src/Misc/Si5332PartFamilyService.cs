@@ -11,6 +11,7 @@ using Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si5332.IO;
 using Com.ValmeRix.Timing.Device.Si5332.Misc.EVBTesting;
 using Com.ValmeRix.Timing.Device.API;
+using FRL = Com.ValmeRix.Timing.Misc.EncryptionMode;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.Misc
 {

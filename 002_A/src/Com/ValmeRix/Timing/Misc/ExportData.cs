@@ -14,6 +14,8 @@ namespace Com.ValmeRix.Timing.Misc
     {
         AutoDecrypt,
         Plain,
+        // The Si5332 family's name for a project of unknown source: read as AutoDecrypt does.
+        Unknown = AutoDecrypt,
     }
 
     public partial class XmlSerializableClass<T>

@@ -25,6 +25,11 @@ namespace Com.ValmeRix.Timing.Misc
             return ulong.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The Si5332 field programmer's name for Parse_Number.</summary>
+        public static ulong ConvertToNumber(string text) { return Parse_Number(text); }
+        /// <summary>The low byte of the number the text writes (the Si5332 field programmer's frames).</summary>
+        public static byte GetLowByte(string text) { return (byte)Parse_Number(text); }
+
         /// <summary>Which end of a range of numbers a search prefers.</summary>
         public enum NumberFlavor
         {

@@ -94,7 +94,8 @@ namespace Com.ValmeRix.Timing.Misc
         }
 
         public enum FreqUnit { Hz, kHz, MHz, GHz }
-        public enum FrequencyUnit { Hz, kHz, MHz, GHz }
+        /// <summary>The Si5332 report's name for the Hz unit choice of HOL.</summary>
+        public static class FrequencyUnit { public const HOL Hz = HOL.Hz; }
         public enum Prefix { None, Kilo, Mega, Giga }
         public enum Unit { Hertz }
         public enum Notation { Scientific }
