@@ -1553,44 +1553,6 @@ namespace Com.ValmeRix.Timing.Device.Si5332
         PMUX_SEL13,
         FIELD_PROGRAMMED,
         MULTIPROFILE_PROGRAMMED,
-        CLIENT_PROGRAMMED,
-
-        // The names Si5332EasyDUT joins into setting names (a prefix, an index, a suffix) and
-        // the settings it names directly. The code names them as members of this enum and reads
-        // each as its ToString(), so each is its own name; the pieces' texts are not in the code.
-        CKIN0_BUF_TYPE,
-        CKIN0_BUF_TYPE_Name,
-        CKIN0_UNUSED,
-        CKIN0_UNUSED_Name,
-        CKIN1_UNUSED,
-        N4_N0_INT_NAME,
-        N4_Profile_A_Name,
-        N4_Profile_B_Name,
-        N5_N0,
-        N5_N_ACTIVE_Name,
-        N5_SS_N_INT_NAME,
-        N5_SS_N_RES_NAME,
-        N5_SS_N_STEP_NUM_NAME,
-        OUT0_AMP_Name,
-        OUT0_DIS,
-        OUT0_DIS_Name,
-        OUT0_DRV_CMOS_IMP_Name,
-        OUT0_DRV_DTYPE_MN_Name,
-        OUT0_DRV_DTYPE_Name,
-        OUT0_DRV_DTYPE_PN_Name,
-        OUT0_DRV_FMT_Name,
-        OUT0_DRV_SLEW_Name,
-        OUT0_OE_ENx_Name,
-        OUT0_SEL_Name,
-        PROF_ID_SSCG_DIR_NAME,
-        PROF_ID_SYNC_EN_NAME,
-        R8_R0_DEN_Name,
-        R8_R0_INT_Name,
-        R8_R0_PRIMARY1,
-        R8_R0_RES_Name,
-        R9_R0,
-        USER_CFG0_U_NVM,
-        X5_X0,
-        XO_UNUSED_Name
+        CLIENT_PROGRAMMED
     }
 }
