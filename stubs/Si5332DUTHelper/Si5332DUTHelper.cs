@@ -4,6 +4,11 @@
 // live in the device), so every call that would talk to the chip refuses; the events, the address and the
 // manual-burn section exist so that the EVB, the DUT and the field programmer's burner are joined as the code
 // has them. No board is attached on this machine, so none of these calls is reached by a job.
+// The burner hands the same progress handlers to the helper's events and to the MCU bootloader's,
+// so the helper's progress arguments are the bootloader's.
+global using Si5332DUTHelperBeginProgressBarEventArgs = Com.ValmeRix.Timing.Device.EC.MCU.FirmwareStartProgressEventArgs;
+global using Si5332DUTHelperProgressBarUpdateArgs = Com.ValmeRix.Timing.Device.EC.MCU.FirmwareProgressEventArgs;
+global using Si5332DUTHelperProgressBarTypeEventArgs = Com.ValmeRix.Timing.Device.EC.MCU.FirmwareEndProgressEventArgs;
 using System;
 using System.Collections.Generic;
 using Com.ValmeRix.Timing.Device.IO;
@@ -15,23 +20,6 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
 	{
 		public string Message { get; private set; }
 		public Si5332DUTHelperMessageEventArgs(string message) { Message = message; }
-	}
-
-	public class Si5332DUTHelperBeginProgressBarEventArgs : EventArgs
-	{
-		public double Minimum { get; private set; }
-		public double Maximum { get; private set; }
-		public Si5332DUTHelperBeginProgressBarEventArgs(double minimum, double maximum) { Minimum = minimum; Maximum = maximum; }
-	}
-
-	public class Si5332DUTHelperProgressBarUpdateArgs : EventArgs
-	{
-		public double Percentage { get; private set; }
-		public Si5332DUTHelperProgressBarUpdateArgs(double percentage) { Percentage = percentage; }
-	}
-
-	public class Si5332DUTHelperProgressBarTypeEventArgs : EventArgs
-	{
 	}
 
 	public class Si5332DUTHelper
@@ -78,6 +66,11 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
 		public void Change_DUT_State(Si5332DUTState state) { throw Refuse(); }
 		public byte[] I2EAR_Read_DUT_Bytes(int address, int count) { throw Refuse(); }
 		public void Burn_NVM(Si5332PTENVMFile file, bool verify) { throw Refuse(); }
+		// The manufacturing export records a burn sequence in a log instead of burning: the
+		// sequence is the protocol above, so it refuses too.
+		public void Start_Export_Log() { throw Refuse(); }
+		public void Do_Burn_Export(List<ManualBurnSection> sections) { throw Refuse(); }
+		public string Export_Log_To_String() { throw Refuse(); }
 		public void Do_Burn_NVM_Manual(List<ManualBurnSection> sections, bool verify) { throw Refuse(); }
 		public void Run_Debugging(string directory) { throw Refuse(); }
 	}

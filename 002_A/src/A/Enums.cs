@@ -157,6 +157,8 @@ namespace Com.ValmeRix.Timing.Misc
     Columnar = 6,
     // Fixed-width columns (the text table layout).
     Fixed = Text,
+    // The Si5332 setup report's C-code form (018); its layout is not in the code, so it is written as the default.
+    C_CODE = 7,
     }
 
   [Serializable]

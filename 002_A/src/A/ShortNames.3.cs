@@ -15,6 +15,8 @@ namespace A
 	{
 		/// <summary>The Si5332 family's name for GeneralUtils.Repo_Top_Dir (018).</summary>
 		public static string Repo_Top_Dir { get { return GeneralUtils.Repo_Top_Dir; } }
+		/// <summary>The text of an embedded resource, by name (the Si5332 LOL patch frames, 018).</summary>
+		public static string XL(string name) { return GeneralUtils.ReadResourceText(name); }
 		public static bool PL(Type type, Type target) { return GeneralUtils.IsAssignableTo(type, target); }
 		public static bool CL(Type type) { return type.IsEnum; }
 		/// <summary>True when the two values differ.</summary>
@@ -94,6 +96,14 @@ namespace A
 		public static short CZ(byte[] bytes) { return BasicTypeEx.ToInt16(bytes); }
 		public static ulong DZ(int num_bits) { return BasicTypeEx.MaxUnsigned(num_bits); }
 		public static int JA(long mask) { return BasicTypeEx.CountSetBits((ulong)mask); }
+		// The Si5332 NVM file's names (018).
+		public static byte[] ZA(uint value) { return BasicTypeEx.UInt32ToBytes(value); }
+		public static byte[] NZ(int value) { return BasicTypeEx.Int32ToBytes(value); }
+		public static byte[] KA(float value) { return BasicTypeEx.SingleToBytes(value); }
+		public static int LA(byte[] bytes) { return BasicTypeEx.ToUInt16(bytes); }
+		public static byte WF(string hex) { return Convert.ToByte(hex, 16); }
+		/// <summary>The byte with the bits given set in its upper three bits (the PROG2 page marker).</summary>
+		public static byte HA(int bits, byte value) { return (byte)(value | (bits << 5)); }
 	}
 
 	/// <summary>
@@ -218,6 +228,10 @@ namespace A
 		public void GZ() { AppendLine(); }
 		public void GZ(string text) { AppendLine(text); }
 		public void GZ(string format, params object[] args) { AppendLine(format, args); }
+		// The Si5332 NVM file's forms (018): a number on its own, and a fresh text.
+		public void GZ(int value) { AppendLine(value); }
+		public void OZ(int value) { Append(value); }
+		public void BZ() { Clear(); }
 		public void Log(string format, params object[] args) { AppendLine(format, args); }
 		// The frequency plans' names for a line (I, Line, Lines, WriteLine, Add) and for text (Text, AppendText).
 		public MGL I(string format, params object[] args) { AppendLine(format, args); return this; }

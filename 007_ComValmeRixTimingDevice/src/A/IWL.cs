@@ -49,6 +49,13 @@ namespace A
 		/// Fixed_Width (and FPB, ZZ) pads every column to its widest cell and underlines the
 		/// header; Tab and CSV separate the cells, CSV quoting cells that hold a comma or quote.
 		/// </summary>
+		/// <summary>The text table's plain form (the Si5332 settings compare, 018) is the fixed-width form.</summary>
+		public string To_String(Com.ValmeRix.Timing.Misc.TextTable.OutputFormat format)
+		{
+			return To_String(format == Com.ValmeRix.Timing.Misc.TextTable.OutputFormat.Tab ? OutputFormat.Tab
+				: format == Com.ValmeRix.Timing.Misc.TextTable.OutputFormat.CSV ? OutputFormat.CSV : OutputFormat.Fixed_Width);
+		}
+
 		public string To_String(OutputFormat format)
 		{
 			var all = new List<List<string>>();

@@ -91,6 +91,10 @@ namespace A
 			ZZ = value;
 		}
 
+		// The Si5332 NVM export's names for the address and data (018).
+		public uint Register_Address { get { return WZ; } }
+		public byte Data { get { return ZZ; } }
+
 		/// <summary>
 		/// A write read back as a register of an image (Fill_From_Register_Script).
 		/// </summary>
@@ -155,5 +159,31 @@ namespace A
 			}
 			return sb.ToString();
 		}
+
+		// The Si5332 design's pre- and post-write tasks (018) build their scripts with these.
+		// A comment and a blank line are annotations; a page step writes its value to the page
+		// register with the mask given. The section markers (Begin, End, Exit, Finish) and the
+		// wait have no form stated in the code (no text, no wait length), so they add no step.
+		public FFL Comment(string text)
+		{
+			FFL step = FFL.Annotation(text);
+			Add(step);
+			return step;
+		}
+
+		public FFL Blank() { return Comment(string.Empty); }
+
+		public FFL Page(uint address, byte value, byte mask)
+		{
+			WFL step = new WFL(address, value) { Mask = mask };
+			Add(step);
+			return step;
+		}
+
+		public void Begin() { }
+		public void End() { }
+		public void Exit() { }
+		public void Finish() { }
+		public void Wait() { }
 	}
 }

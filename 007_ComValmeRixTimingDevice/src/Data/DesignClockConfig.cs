@@ -313,6 +313,14 @@ namespace Com.ValmeRix.Timing.Device.Data
         /// category, message and footnote) are reported once, listing the profile numbers that
         /// raised them.
         /// </summary>
+        /// <summary>The Si5332 config's form: the mode by its number.</summary>
+        protected
+        DesignCheckResult
+        Collect_Profile_DRC_Results(int mode,DeviceTarget target)
+        {
+            return Collect_Profile_DRC_Results((CollectProfileDRCMode)mode, target);
+        }
+
         protected
         DesignCheckResult
         Collect_Profile_DRC_Results(CollectProfileDRCMode mode,DeviceTarget target)

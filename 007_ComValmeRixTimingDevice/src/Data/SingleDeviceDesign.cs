@@ -43,5 +43,8 @@ namespace Com.ValmeRix.Timing.Device.Data
         /// </summary>
         public static string No_Freq_Plan_String = "(Failed to run design check.  No attempt to calculate phase noise estimate.)";
         public static string Error_Calculating_Freq_Plan_String = "(Failed to run design check.  No attempt to calculate phase noise estimate.)";
+
+        /// <summary>A change of how the design's clocks are connected (the Si5332 configs' name), told as a property change.</summary>
+        public void On_Timing_Interconnect_Changed(string property) { OnPropertyChanged(property); }
     }
 }

@@ -961,7 +961,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 		{
 		}
 
-		protected virtual void Conditionally_Calculate_Freq_Plan(FrequencyPlanUpdateMode freq_plan_update_mode)
+		protected internal virtual void Conditionally_Calculate_Freq_Plan(FrequencyPlanUpdateMode freq_plan_update_mode)
 		{
 			if (this.Has_Planner)
 			{

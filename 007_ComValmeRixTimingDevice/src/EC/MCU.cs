@@ -63,11 +63,16 @@ namespace Com.ValmeRix.Timing.Device.EC
         {
             public int Start;
             public int Stop;
+            // The Si5332 burner's names for the range (018).
+            public int Minimum { get { return Start; } }
+            public int Maximum { get { return Stop; } }
         }
 
         public class FirmwareProgressEventArgs : EventArgs
         {
             public int CurrentProgress;
+            // The Si5332 burner's name (018).
+            public int Percentage { get { return CurrentProgress; } }
         }
 
         public class FirmwareEndProgressEventArgs : EventArgs

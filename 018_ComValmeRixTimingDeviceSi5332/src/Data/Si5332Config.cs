@@ -120,6 +120,16 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
             return result;
         }
 
+        // The message the multiprofile check gives when the profiles do not fit in NVM: a
+        // hidden text not in the code, so a blank placeholder.
+        private static readonly string Expected_Multiprofile_Failure_If_Auto_Write_Block_Protection_Enabled_Message = string.Empty;
+
+        /// <summary>The plan's name for Raise_Misc_Changed after a successful plan.</summary>
+        internal void Refresh_After_Plan()
+        {
+            Raise_Misc_Changed();
+        }
+
         internal void Raise_Misc_Changed()
         {
             // Raises a change under the Misc key, so the profile notification in OnPropertyChanged

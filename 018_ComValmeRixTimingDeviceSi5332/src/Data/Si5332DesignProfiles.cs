@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
 			// Starts with no profiles. Output_Frequencies is the only Individual scope, so each
 			// profile keeps its own frequencies.
 			base.Num_Profiles = 0;
-			base.Scope = new Dictionary<Si5332MultiprofileFunction, Com.ValmeRix.Timing.Device.Data.MultiprofileFunctionScope>();
+			base.Scope = new Com.ValmeRix.Timing.Device.Misc.MultiprofileScopeDictionary<Si5332MultiprofileFunction>();
 			base.Scope[Si5332MultiprofileFunction.Inputs] = Com.ValmeRix.Timing.Device.Data.MultiprofileFunctionScope.Global;
 			base.Scope[Si5332MultiprofileFunction.Output_Frequencies] = Com.ValmeRix.Timing.Device.Data.MultiprofileFunctionScope.Individual;
 			base.Scope[Si5332MultiprofileFunction.Output_Drivers] = Com.ValmeRix.Timing.Device.Data.MultiprofileFunctionScope.Global;

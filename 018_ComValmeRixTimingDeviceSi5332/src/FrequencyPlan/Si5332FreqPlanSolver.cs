@@ -533,7 +533,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
 
         protected override void Do_Validate(YYL errors)
         {
-            var outs = Config.Outputs.Where(rcc => rcc.Mode != 0);
+            var outs = Config.Outputs.Where((Si5332ClockOutputConfig rcc) => rcc.Mode != 0);
             if (outs.All(rcc => rcc.Input_Source != Si5332InputSource.PLL)) { return; }
 
             var fvco_ratio          = RationalFraction.HZ(Solution.Fvco, Solution.Fpfd);

@@ -43,20 +43,20 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
             // Field names are built by adding the zero-based input number to a prefix. Index 1
             // maps to input 0, so index 0 would give "-1" if the XO case below did not replace the
             // id.
-            string id = ((Si5332Field.CKIN0_BUF_TYPE.ToString() + (input_clock_index - 1)) 
-                        + Si5332Field.CKIN0_UNUSED_Name);
+            string id = ((Si5332FieldPiece.CKIN0_BUF_TYPE.ToString() + (input_clock_index - 1)) 
+                        + Si5332FieldPiece.CKIN0_UNUSED_Name);
             // Index 0 is the crystal oscillator, which has its own unused flag and no buffer-type
             // field.
             if ((input_clock_index == 0)) {
-                id = Si5332Field.XO_UNUSED_Name.ToString();
+                id = Si5332FieldPiece.XO_UNUSED_Name.ToString();
             }
             this.Set(id, ((ulong)((state == InputClockState.Unused) 
                             ? 1 : 0)));
             // Might be unnecessary, but unset buf_type if unused set to true
             if (((input_clock_index > 0) 
                         && (state == InputClockState.Unused))) {
-                string buf_type_id = ((Si5332Field.CKIN0_BUF_TYPE.ToString() + (input_clock_index - 1)) 
-                            + Si5332Field.CKIN0_BUF_TYPE_Name);
+                string buf_type_id = ((Si5332FieldPiece.CKIN0_BUF_TYPE.ToString() + (input_clock_index - 1)) 
+                            + Si5332FieldPiece.CKIN0_BUF_TYPE_Name);
                 this.Set(buf_type_id, ((ulong)(0)));
             }
         }
@@ -65,8 +65,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         /// The index is offset by one as in Set_Input_Clock_State, so index 0 is not valid here.
         /// </summary>
         internal void Set_Input_Clock_Type(int input_clock_index, InputClockType type) {
-            string id = ((Si5332Field.CKIN0_BUF_TYPE.ToString() + (input_clock_index - 1)) 
-                        + Si5332Field.CKIN0_BUF_TYPE_Name);
+            string id = ((Si5332FieldPiece.CKIN0_BUF_TYPE.ToString() + (input_clock_index - 1)) 
+                        + Si5332FieldPiece.CKIN0_BUF_TYPE_Name);
             // Differential writes code 1 and LVCMOS writes code 3. These do not match the enum
             // values 0 and 1, so the enum must not be cast directly. Any other type leaves the
             // field unchanged.
@@ -136,20 +136,20 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         }
         
         internal void Set_Output_Mux_Sel0(int output_number, OutputMuxSel0Options sel) {
-            string id = ((Si5332Field.OUT0_DIS.ToString() + output_number) 
-                        + Si5332Field.OUT0_DIS_Name);
+            string id = ((Si5332FieldPiece.OUT0_DIS.ToString() + output_number) 
+                        + Si5332FieldPiece.OUT0_DIS_Name);
             this.Set(id, ((ulong)(((int)(sel)))));
         }
         
         internal void Set_Output_Disable(int output_number, bool disable) {
-            string id = ((Si5332Field.OUT0_DIS.ToString() + output_number) 
-                        + Si5332Field.CKIN0_UNUSED_Name);
+            string id = ((Si5332FieldPiece.OUT0_DIS.ToString() + output_number) 
+                        + Si5332FieldPiece.CKIN0_UNUSED_Name);
             this.Set(id, disable);
         }
         
         internal void Set_Output_Mux_Sel1(int output_number, OutputMuxSel1Options sel) {
-            string id = ((Si5332Field.OUT0_DIS.ToString() + output_number) 
-                        + Si5332Field.OUT0_SEL_Name);
+            string id = ((Si5332FieldPiece.OUT0_DIS.ToString() + output_number) 
+                        + Si5332FieldPiece.OUT0_SEL_Name);
             this.Set(id, ((ulong)(((int)(sel)))));
         }
         
@@ -258,9 +258,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         }
         
         private void Set_Output_Disabled_State_LVDS_LVPECL_HCSL(string output_name_driver, OutputDisabledStateID state) {
-            string p_n_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_PN_Name);
-            string m_n_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_MN_Name);
-            string dtype_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_Name);
+            string p_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_PN_Name);
+            string m_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_MN_Name);
+            string dtype_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_Name);
             // In LVDS, LVPECL and HCSL modes, stop-high is selected through the DTYPE field, while
             // the other formats use MN.
             if ((state == OutputDisabledStateID.StopLowDefault)) {
@@ -288,9 +288,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         }
         
         private void Set_Output_Disabled_State_CMOS(string output_name_driver, OutputDisabledStateID state) {
-            string p_n_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_PN_Name);
-            string m_n_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_MN_Name);
-            string dtype_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_Name);
+            string p_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_PN_Name);
+            string m_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_MN_Name);
+            string dtype_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_Name);
             if ((state == OutputDisabledStateID.StopLowDefault)) {
                 this.Set(p_n_setting, ((ulong)(0)));
                 this.Set(m_n_setting, ((ulong)(0)));
@@ -317,9 +317,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         }
         
         private void Set_Output_Disabled_State_CMOS_Dual(string output_name_driver, OutputDisabledStateID state) {
-            string p_n_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_PN_Name);
-            string m_n_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_MN_Name);
-            string dtype_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_Name);
+            string p_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_PN_Name);
+            string m_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_MN_Name);
+            string dtype_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_Name);
             // In dual CMOS the outputs are complementary, so stop-low uses MN = 2 and stop-high
             // uses MN = 1.
             if ((state == OutputDisabledStateID.StopLowDefault)) {
@@ -349,9 +349,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         }
         
         private void Set_Output_Disabled_State_CMOS_Pos(string output_name_driver, OutputDisabledStateID state) {
-            string p_n_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_PN_Name);
-            string m_n_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_MN_Name);
-            string dtype_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_Name);
+            string p_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_PN_Name);
+            string m_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_MN_Name);
+            string dtype_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_Name);
             if ((state == OutputDisabledStateID.StopLowDefault)) {
                 this.Set(p_n_setting, ((ulong)(0)));
                 this.Set(m_n_setting, ((ulong)(0)));
@@ -378,9 +378,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         }
         
         private void Set_Output_Disabled_State_CMOS_Neg(string output_name_driver, OutputDisabledStateID state) {
-            string p_n_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_PN_Name);
-            string m_n_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_MN_Name);
-            string dtype_setting = (output_name_driver + Si5332Field.OUT0_DRV_DTYPE_Name);
+            string p_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_PN_Name);
+            string m_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_MN_Name);
+            string dtype_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_Name);
             if ((state == OutputDisabledStateID.StopLowDefault)) {
                 this.Set(p_n_setting, ((ulong)(0)));
                 this.Set(m_n_setting, ((ulong)(0)));
@@ -409,23 +409,23 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         /// <summary>Set the disabled output state.</summary>
         public void Set_Output_Disabled_State(string driver_name, OutputDriverDisabledState state) {
             // The enum value is written as is, so HiZ = 3 sets both bits of the field.
-            string id = (driver_name + Si5332Field.OUT0_DRV_DTYPE_PN_Name);
+            string id = (driver_name + Si5332FieldPiece.OUT0_DRV_DTYPE_PN_Name);
             this.Set(id, ((ulong)(((int)(state)))));
         }
         
         public void Set_Output_Driver_CMOS_Slew(string driver_name, OutputDriverCMOSSlew slew) {
-            string id = (driver_name + Si5332Field.OUT0_DRV_SLEW_Name);
+            string id = (driver_name + Si5332FieldPiece.OUT0_DRV_SLEW_Name);
             this.Set(id, ((ulong)(((int)(slew)))));
         }
         
         public void Set_Output_Driver_CMOS_Impedance(string driver_name, OutputDriverCMOSImpedance impedance) {
-            string id = (driver_name + Si5332Field.OUT0_DRV_CMOS_IMP_Name);
+            string id = (driver_name + Si5332FieldPiece.OUT0_DRV_CMOS_IMP_Name);
             this.Set(id, ((ulong)(((int)(impedance)))));
         }
         
         public void Set_Output_Driver_CMOS_Polarity(string driver_name, bool p_polarity, bool m_polarity) {
             // Bit 0 of the MN field is the P pin and bit 1 is the M pin.
-            string id = (driver_name + Si5332Field.OUT0_DRV_DTYPE_MN_Name);
+            string id = (driver_name + Si5332FieldPiece.OUT0_DRV_DTYPE_MN_Name);
             this.Set_Bit(id, 0, p_polarity);
             this.Set_Bit(id, 1, m_polarity);
         }
@@ -441,14 +441,14 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
                     throw new System.Exception("Si5332D only supports CMOS output on outputs 0 and 1!");
                 }
             }
-            string id = (driver_name + Si5332Field.OUT0_DRV_FMT_Name);
+            string id = (driver_name + Si5332FieldPiece.OUT0_DRV_FMT_Name);
             this.Set(id, ((ulong)(((int)(mode)))));
         }
         
         internal void Enable_Clock_Config_Mode(string output_name, ClockConfigMode mode) {
             string op_setting = this.Output_Setting_Base_From_Output_Name(output_name);
-            string channel_setting = (op_setting + Si5332Field.CKIN0_UNUSED_Name);
-            string clock_setting = (op_setting + Si5332Field.OUT0_OE_ENx_Name);
+            string channel_setting = (op_setting + Si5332FieldPiece.CKIN0_UNUSED_Name);
+            string clock_setting = (op_setting + Si5332FieldPiece.OUT0_OE_ENx_Name);
             // Disabled marks the channel unused with its output enable off. Stopped keeps the
             // channel in use with output enable off. Enabled keeps it in use with output enable
             // on.
@@ -477,15 +477,15 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
                 throw new System.ArgumentOutOfRangeException("Driver impedence must be an value from 0 to 7 inclusive.");
             }
             string output_name = this.Output_Setting_Base_From_Output_Name(driver_name);
-            string id = (output_name + Si5332Field.OUT0_AMP_Name);
+            string id = (output_name + Si5332FieldPiece.OUT0_AMP_Name);
             this.Set(id, ((ulong)(((uint)(driver_impedance_setting)))));
         }
         
         public void Set_Spread_Spectrum_State(int id_index, Profile profile, SpreadSpectrumDirection state) {
-            string sync_en = (((Si5332Field.N5_N0.ToString() + id_index) 
-                            + profile) + Si5332Field.PROF_ID_SYNC_EN_NAME);
-            string direction = (((Si5332Field.N5_N0.ToString() + id_index) 
-                            + profile) + Si5332Field.PROF_ID_SSCG_DIR_NAME);
+            string sync_en = (((Si5332FieldPiece.N5_N0.ToString() + id_index) 
+                            + profile) + Si5332FieldPiece.PROF_ID_SYNC_EN_NAME);
+            string direction = (((Si5332FieldPiece.N5_N0.ToString() + id_index) 
+                            + profile) + Si5332FieldPiece.PROF_ID_SSCG_DIR_NAME);
             // Sync is enabled for every direction except Disabled.
             this.Set(sync_en, ((ulong)(((state != SpreadSpectrumDirection.Disabled) 
                             ? 1 : 0))));
@@ -582,7 +582,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         }
         
         internal void Set_Pll_Int_Divider(RationalFraction frac) {
-            this.Set_Int_Divider(((Si5332Field.R9_R0.ToString() + (Si5332Field.R8_R0_PRIMARY1.ToString() + Si5332Field.R8_R0_INT_Name))), frac);
+            this.Set_Int_Divider(((Si5332FieldPiece.R9_R0.ToString() + (Si5332FieldPiece.R8_R0_PRIMARY1.ToString() + Si5332FieldPiece.R8_R0_INT_Name))), frac);
         }
         
         internal void Set_Pll_Loop_Bw(RationalFraction frac) {
@@ -613,20 +613,20 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         }
         
         internal void Set_Pll_Fractional_Divider(RationalFraction frac) {
-            this.Set_Fractional_Divider(((Si5332Field.N5_N0.ToString() + Si5332Field.N4_Profile_A_Name) 
-                            + Si5332Field.N4_N0_INT_NAME), frac);
+            this.Set_Fractional_Divider(((Si5332FieldPiece.N5_N0.ToString() + Si5332FieldPiece.N4_Profile_A_Name) 
+                            + Si5332FieldPiece.N4_N0_INT_NAME), frac);
         }
         
         public void Set_R_Divider(string output_name, RationalFraction divider) {
             string prefix = this.Output_Setting_Base_From_Output_Name(output_name);
-            this.Set_Int_Divider((prefix + Si5332Field.R9_R0.ToString()), divider);
+            this.Set_Int_Divider((prefix + Si5332FieldPiece.R9_R0.ToString()), divider);
         }
         
         public void Set_N_Divider(int n_index, RationalFraction frac, 
                 ProfileConfiguration configuration = ProfileConfiguration.A) {
             string param_set = ((configuration == ProfileConfiguration.A) 
-                        ? Si5332Field.N4_Profile_A_Name.ToString() : Si5332Field.N4_Profile_B_Name.ToString());
-            this.Set_Fractional_Divider(((Si5332Field.N5_N0.ToString() + n_index) + param_set), frac);
+                        ? Si5332FieldPiece.N4_Profile_A_Name.ToString() : Si5332FieldPiece.N4_Profile_B_Name.ToString());
+            this.Set_Fractional_Divider(((Si5332FieldPiece.N5_N0.ToString() + n_index) + param_set), frac);
         }
         
         /// <summary>Sets the SSCG divider.</summary>
@@ -635,11 +635,11 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         public void Set_SS_Divider(int n_index, uint div_int, uint div_res, uint div_den, 
                 ProfileConfiguration configuration = ProfileConfiguration.A) {
             string param_set = ((configuration == ProfileConfiguration.A) 
-                        ? Si5332Field.N4_Profile_A_Name.ToString() : Si5332Field.N4_Profile_B_Name.ToString());
-            string prefix = ((Si5332Field.N5_N0.ToString() + n_index) + param_set);
+                        ? Si5332FieldPiece.N4_Profile_A_Name.ToString() : Si5332FieldPiece.N4_Profile_B_Name.ToString());
+            string prefix = ((Si5332FieldPiece.N5_N0.ToString() + n_index) + param_set);
             // div_den is accepted but never written. Only the integer and residue fields are set.
-            this.Set((prefix + Si5332Field.N5_SS_N_INT_NAME), ((ulong)(div_int)));
-            this.Set((prefix + Si5332Field.N5_SS_N_RES_NAME), ((ulong)(div_res)));
+            this.Set((prefix + Si5332FieldPiece.N5_SS_N_INT_NAME), ((ulong)(div_int)));
+            this.Set((prefix + Si5332FieldPiece.N5_SS_N_RES_NAME), ((ulong)(div_res)));
         }
         
         /// <summary>Sets the spread-spectrum step_num.
@@ -648,18 +648,18 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         public void Set_SS_Step_Num(int n_index, uint step_num, 
                 ProfileConfiguration configuration = ProfileConfiguration.A) {
             string param_set = ((configuration == ProfileConfiguration.A) 
-                        ? Si5332Field.N4_Profile_A_Name.ToString() : Si5332Field.N4_Profile_B_Name.ToString());
-            string prefix = ((Si5332Field.N5_N0.ToString() + n_index) + param_set);
-            this.Set((prefix + Si5332Field.N5_SS_N_STEP_NUM_NAME), ((ulong)(step_num)));
+                        ? Si5332FieldPiece.N4_Profile_A_Name.ToString() : Si5332FieldPiece.N4_Profile_B_Name.ToString());
+            string prefix = ((Si5332FieldPiece.N5_N0.ToString() + n_index) + param_set);
+            this.Set((prefix + Si5332FieldPiece.N5_SS_N_STEP_NUM_NAME), ((ulong)(step_num)));
         }
         
         /// <summary>Enable or disable a spread-spectrum divider.</summary>
         public void Set_SS_Enable(int n_index, bool enabled, 
                 ProfileConfiguration configuration = ProfileConfiguration.A) {
             string param_set = ((configuration == ProfileConfiguration.A) 
-                        ? Si5332Field.N4_Profile_A_Name.ToString() : Si5332Field.N4_Profile_B_Name.ToString());
-            string prefix = ((Si5332Field.N5_N0.ToString() + n_index) + param_set);
-            this.Set((prefix + Si5332Field.PROF_ID_SYNC_EN_NAME), ((ulong)(((enabled == true) 
+                        ? Si5332FieldPiece.N4_Profile_A_Name.ToString() : Si5332FieldPiece.N4_Profile_B_Name.ToString());
+            string prefix = ((Si5332FieldPiece.N5_N0.ToString() + n_index) + param_set);
+            this.Set((prefix + Si5332FieldPiece.PROF_ID_SYNC_EN_NAME), ((ulong)(((enabled == true) 
                                 ? 1 : 0))));
         }
         
@@ -667,13 +667,13 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         public void Set_N_Divider(int n_index, uint div_int, uint div_res, uint div_den, 
                 ProfileConfiguration configuration = ProfileConfiguration.A) {
             string param_set = ((configuration == ProfileConfiguration.A) 
-                        ? Si5332Field.N4_Profile_A_Name.ToString() : Si5332Field.N4_Profile_B_Name.ToString());
-            this.Set_Fractional_Divider(((Si5332Field.N5_N0.ToString() + n_index) + param_set), div_int, div_res, div_den);
+                        ? Si5332FieldPiece.N4_Profile_A_Name.ToString() : Si5332FieldPiece.N4_Profile_B_Name.ToString());
+            this.Set_Fractional_Divider(((Si5332FieldPiece.N5_N0.ToString() + n_index) + param_set), div_int, div_res, div_den);
         }
         
         /// <summary>If active, output N-divider Ni is referenced to its value in configuration A. Otherwise, referenced to its value in configuration B.</summary>
         public ProfileConfiguration Read_N_Active_Configuration(IDUT dut, int n_index) {
-            string setting = ((Si5332Field.N5_N0.ToString() + n_index) + Si5332Field.N5_N_ACTIVE_Name);
+            string setting = ((Si5332FieldPiece.N5_N0.ToString() + n_index) + Si5332FieldPiece.N5_N_ACTIVE_Name);
             // Any nonzero value is read as configuration B.
             if ((dut.Read_Setting(setting) == 0)) {
                 return ProfileConfiguration.A;
@@ -683,7 +683,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         
         public void Set_N_Active_Configuration(IDUT dut, int n_index, 
                 ProfileConfiguration configuration) {
-            string setting = ((Si5332Field.N5_N0.ToString() + n_index) + Si5332Field.N5_N_ACTIVE_Name);
+            string setting = ((Si5332FieldPiece.N5_N0.ToString() + n_index) + Si5332FieldPiece.N5_N_ACTIVE_Name);
             dut.Write_Setting(setting, ((ulong)(((int)(configuration)))));
         }
         
@@ -695,24 +695,24 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
                 throw new System.ArgumentException("Value given for frac is out of range.");
             }
             string param_set = ((configuration == ProfileConfiguration.A) 
-                        ? Si5332Field.N4_Profile_A_Name.ToString() : Si5332Field.N4_Profile_B_Name.ToString());
-            this.Set((((Si5332Field.X5_X0.ToString() + x_index) + param_set) + Si5332Field.R9_R0.ToString()), 
+                        ? Si5332FieldPiece.N4_Profile_A_Name.ToString() : Si5332FieldPiece.N4_Profile_B_Name.ToString());
+            this.Set((((Si5332FieldPiece.X5_X0.ToString() + x_index) + param_set) + Si5332FieldPiece.R9_R0.ToString()), 
                     ((ulong)(frac.N)));
         }
         
         internal void Set_X_Enable(int x_index, bool enabled) {
-            string id = ((Si5332Field.X5_X0.ToString() + x_index) + Si5332Field.CKIN0_UNUSED_Name);
+            string id = ((Si5332FieldPiece.X5_X0.ToString() + x_index) + Si5332FieldPiece.CKIN0_UNUSED_Name);
             this.Set(id, enabled);
         }
         
         internal void Set_N_Enable(int n_index, bool enabled) {
-            string id = ((Si5332Field.N5_N0.ToString() + n_index) + Si5332Field.CKIN0_UNUSED_Name);
+            string id = ((Si5332FieldPiece.N5_N0.ToString() + n_index) + Si5332FieldPiece.CKIN0_UNUSED_Name);
             this.Set(id, enabled);
         }
         
         internal void Set_Output_Enable(string output_name, bool enabled) {
             string control_setting = this.Output_Setting_Base_From_Output_Name(output_name);
-            string id = (control_setting + Si5332Field.CKIN0_UNUSED_Name);
+            string id = (control_setting + Si5332FieldPiece.CKIN0_UNUSED_Name);
             this.Set(id, enabled);
         }
         
@@ -732,7 +732,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         
         /// <summary>Sets a user design ID in NVM.</summary>
         internal void Set_Design_Id(IUserScratchBasedDesignID id) {
-            base.Set_Design_ID(Si5332Field.USER_CFG0_U_NVM.ToString(), id);
+            base.Set_Design_ID(Si5332FieldPiece.USER_CFG0_U_NVM.ToString(), id);
         }
         
         internal void RA(string cmd, params object[] args) {
@@ -776,31 +776,31 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
             // XTAL has no buffer field, so when XTAL is enabled the enable setting stays empty and
             // only the disables are written.
             if ((enable == Inputs.IN1)) {
-                enable_setting = Si5332Field.CKIN0_UNUSED.ToString();
+                enable_setting = Si5332FieldPiece.CKIN0_UNUSED.ToString();
             }
             else {
                 if ((enable == Inputs.IN2)) {
-                    enable_setting = Si5332Field.CKIN1_UNUSED.ToString();
+                    enable_setting = Si5332FieldPiece.CKIN1_UNUSED.ToString();
                 }
             }
             for (int i = 0; (i < disable.Length); i++) {
                 if ((disable[i] == Inputs.IN1)) {
-                    disable_setting[i] = Si5332Field.CKIN0_UNUSED.ToString();
+                    disable_setting[i] = Si5332FieldPiece.CKIN0_UNUSED.ToString();
                 }
                 else {
                     if ((disable[i] == Inputs.IN2)) {
-                        disable_setting[i] = Si5332Field.CKIN1_UNUSED.ToString();
+                        disable_setting[i] = Si5332FieldPiece.CKIN1_UNUSED.ToString();
                     }
                 }
             }
             if ((enable_setting != String.Empty)) {
-                this.Set((enable_setting + Si5332Field.CKIN0_BUF_TYPE_Name), ((ulong)(1)));
+                this.Set((enable_setting + Si5332FieldPiece.CKIN0_BUF_TYPE_Name), ((ulong)(1)));
             }
             foreach (string s in disable_setting) {
                 // Entries for inputs without a buffer field stay null. A null is not equal to
                 // String.Empty, so the check still passes for them.
                 if ((s != String.Empty)) {
-                    this.Set((s + Si5332Field.CKIN0_BUF_TYPE_Name), ((ulong)(0)));
+                    this.Set((s + Si5332FieldPiece.CKIN0_BUF_TYPE_Name), ((ulong)(0)));
                 }
             }
         }
@@ -851,9 +851,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         
         internal void Set_Fractional_Divider(string divider_name, uint divider_numerator, 
                 uint divider_fraction, uint divider_denominator) {
-            this.Set((divider_name + Si5332Field.R8_R0_INT_Name), ((ulong)(((ushort)(divider_numerator)))));
-            this.Set((divider_name + Si5332Field.R8_R0_RES_Name), ((ulong)(((ushort)(divider_fraction)))));
-            this.Set((divider_name + Si5332Field.R8_R0_DEN_Name), ((ulong)(((ushort)(divider_denominator)))));
+            this.Set((divider_name + Si5332FieldPiece.R8_R0_INT_Name), ((ulong)(((ushort)(divider_numerator)))));
+            this.Set((divider_name + Si5332FieldPiece.R8_R0_RES_Name), ((ulong)(((ushort)(divider_fraction)))));
+            this.Set((divider_name + Si5332FieldPiece.R8_R0_DEN_Name), ((ulong)(((ushort)(divider_denominator)))));
         }
         
         protected void Set_Int_Divider(string divider_name, RationalFraction frac) {

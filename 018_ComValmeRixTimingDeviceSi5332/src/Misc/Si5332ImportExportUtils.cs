@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using RegisterWrite = A.WFL;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.Misc
 {

@@ -1010,6 +1010,11 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             return ((Si5332DeviceBase)pn_base).ToString();
         }
 
+        internal static string LZ(int pn_base)
+        {
+            return Device_PN_To_Part_Num(pn_base);
+        }
+
         /// <summary>The part's ordering number; the automotive names are not stated in the code.</summary>
         public static string Get_Part_Display_Name(PartID part, bool is_automotive)
         {

@@ -17,6 +17,13 @@ namespace Com.ValmeRix.Timing.Misc
     }
 
     /// <summary>A CSV stream read line by line (A.CsvReader).</summary>
+    /// <summary>The Si5332 design's name for the CSV reader (018).</summary>
+    public class CsvFileReader : CSVReader
+    {
+        public CsvFileReader(string file) : base(file) { }
+        public string[] ReadCSVLine() { return NextLine(); }
+    }
+
     public class CSVTextStream : A.CsvReader
     {
         public CSVTextStream(Stream stream) : base(stream) { }

@@ -238,6 +238,9 @@ namespace Com.ValmeRix.Timing.Misc
         public bool Set_Notify<T>(string key, T value) { return Set_Property(key, value); }
         public bool SetNotify<T>(string key, T value) { return Set_Property(key, value); }
         public bool SetAndVerify<T>(string key, T value) { return Set_Property(key, value); }
+        // The Si5332 family's names (018).
+        public bool Set_Object<T>(string key, T value) { return Set_Property(key, value); }
+        public void Notify_Changed(string property) { OnPropertyChanged(property); }
         public bool TestAndSetProperty<T>(string key, T value) { return Set_Property(key, value); }
         public bool SS<T>(string key, T value) { return Set_Property(key, value); }
         public T GS<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }

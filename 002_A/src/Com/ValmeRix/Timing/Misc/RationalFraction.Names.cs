@@ -93,6 +93,10 @@ namespace Com.ValmeRix.Timing.Misc
         public RationalFraction W() { return Floor(); }
         // The Si5332 planner's name for a copy (018).
         public RationalFraction GZ() { return Clone(); }
+        /// <summary>The higher of two frequencies, as the Si5332 power calculator takes for an output with frequency select.</summary>
+        public RationalFraction LCD(RationalFraction other) { return this >= other ? this : other; }
+        /// <summary>A divider value past what an integer divider holds: one with a fractional part.</summary>
+        public bool Exceeds_Valid_Integer_Limit() { return !IsWholeNumber(); }
         public RationalFraction SX() { return Ceil(); }
         public RationalFraction Ceiling() { return Ceil(); }
         /// <summary>Whether the value is an integer ("iVal").</summary>

@@ -5,4 +5,10 @@ namespace Com.ValmeRix.Timing.Misc
     {
         public Sw() : base(true) { }
     }
+
+    /// <summary>The Si5332 multiprofile timing's name: a stopwatch started on creation when asked.</summary>
+    public class AutoStopwatch : Stopwatch
+    {
+        public AutoStopwatch(bool start) : base(start) { }
+    }
 }
