@@ -53,6 +53,7 @@ namespace Com.ValmeRix.Timing.Misc
             PA,
             Spaced,
             Fixed_Width,
+            LFM_OTHER_PF,
             Auto = Verbose,
             // Members the callers name that the first commit lacks (aliases: the same value where only the spelling differs).
             Automatic = Auto,
@@ -64,6 +65,8 @@ namespace Com.ValmeRix.Timing.Misc
             AUTO = Auto,
             // The Si535x divider report's name.
             Design_Specification_Verbose = Verbose,
+            // The Si5332 family's names (018).
+            Show_Fractional = Fractional,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -86,6 +89,9 @@ namespace Com.ValmeRix.Timing.Misc
             // The Si535x reports' names (written as Limit_To_Max_Decimal_Places).
             Integer_Output_Divider,
             Decimal,
+            // The Si5332 family's names (018).
+            Specify_Output_Type,
+            Compact,
             Auto = Limit_To_Max_Decimal_Places,
         }
 
@@ -97,6 +103,8 @@ namespace Com.ValmeRix.Timing.Misc
         }
 
         public enum FreqUnit { Hz, kHz, MHz, GHz }
+        /// <summary>The Si5332 report's name for the Hz unit choice of HOL.</summary>
+        public static class FrequencyUnit { public const HOL Hz = HOL.Hz; }
         public enum Prefix { None, Kilo, Mega, Giga }
         public enum Unit { Hertz }
         public enum Notation { Scientific }
