@@ -3,6 +3,8 @@ global using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 global using Privilege = Com.ValmeRix.Timing.WPF.Privilege;
 // The phase-noise wizard's name for the OPN client.
 global using CTZ = Com.ValmeRix.Timing.Device.OPN.OPNClient;
+// The export window's name for the text builder of its description page.
+global using SB = System.Text.StringBuilder;
 
 // Namespaces that 005's files import and that hold no type of this assembly, of 006 or of Core (an empty
 // namespace of another assembly can't be imported). Declared here so that the imports resolve.

@@ -174,7 +174,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 					ret.Project = XmlSerializableClass<TimingProject>.Deserialize(pathname);
 					// Only the first device of the project is used as the design; a project with
 					// no devices fails here and is reported by the catch wrapper.
-					ret.Design = ret.Project.Devices[0];
+					ret.Design = (ISingleDeviceDesign)ret.Project.Devices[0];
 				});
 			}
 		

@@ -23,7 +23,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.FieldProgrammer {
         /// The interface setter goes straight to UIElement.IsEnabled, which also disables any child
         /// elements.
         /// </summary>
-        bool IFieldProgrammerNVMBurnControl.IsEnabled { set => this.IsEnabled = value; }
+        bool IFieldProgrammerNVMBurnControl.IsEnabled { get => this.IsEnabled; set => this.IsEnabled = value; }
 
         /// <summary>
         /// Loading and unloading do nothing here; Loaded completes as soon as it is called.

@@ -1490,5 +1490,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       // Editors are enabled only when fixed_value is null, and disabled whenever a value is set.
       A.UFL.WZ<UIElement>((IEnumerable<UIElement>) editors, editor => editor.IsEnabled = (object) fixed_value == null);
     }
+
+    // The export controls' name for launching a link.
+    public static void Open_URL(string url) => Launch_URL(url);
   }
 }

@@ -58,13 +58,13 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 		public enum MessageButtons
 		{
 			OK, Custom1Cancel, Custom1And2Cancel, OKCancel, OKCustom1, OKCustom1And2, AbortRetryIgnore, YesNoCancel, YesNo, RetryCancel, SaveDontSaveCancel,
-			YES_NO = YesNo, Continue_Or_Cancel = OKCancel
+			YES_NO = YesNo, Continue_Or_Cancel = OKCancel, OK_Custom1 = OKCustom1, Ok_Cancel = OKCancel
 		}
 
 		public enum ResultID
 		{
 			Cancel, OK, Abort, Retry, Ignore, Yes, No, Save, DontSave, Custom1, Custom2,
-			NONE = -1, YES = Yes, NO = No
+			NONE = -1, YES = Yes, NO = No, Custom1_Button = Custom1, Ok = OK
 		}
 
 		//-------------

@@ -6,5 +6,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.ImportExport
     /// </summary>
     internal class ExportRegisterMapControl : DUTRegisterMapCustomerExportControl
     {
+        // The export window's name for Init.
+        public void Bind(Com.ValmeRix.Timing.Device.WPF.Windows.ExportWindow window, Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesignWithPlan design, Com.ValmeRix.Timing.Device.IO.DUTRegisterMapCustomerExportPrefs prefs)
+        {
+            Init(window, design, prefs);
+        }
     }
 }

@@ -5,6 +5,7 @@ using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Windows;
+using Com.ValmeRix.Timing.Misc;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -17,5 +17,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.ImportExport.Internal
         {
             InitializeComponent();
         }
+
+        // The export controls' name for the flavor checkbox.
+        public Com.ValmeRix.Timing.WPF.Controls.SiCheckEdit cbox_include_baseline_patch => CBE_Checkbox;
     }
 }

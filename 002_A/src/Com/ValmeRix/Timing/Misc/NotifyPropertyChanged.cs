@@ -286,5 +286,10 @@ namespace Com.ValmeRix.Timing.Misc
         public bool SetChildPropertyValue<T>(string key, T value) { return Set_Child(key, value); }
         public bool CheckClassProperty<T>(string key, T value) { return Set_Child(key, value); }
         public bool OLZ_Prop<T>(string key, T value, bool relay_changes = true) { return Set_Child(key, value, relay_changes); }
+        // The CBPro preferences' names for the same store.
+        public T Get_Config<T>(string key) { return Get_Property<T>(key); }
+        public bool Set_Config<T>(string key, T value) { return Set_Property(key, value); }
+        public bool SetValue<T>(T value, [CallerMemberName] string key = null, int _ = 0) { return Set_Property(key, value); }
+        public void Bind_To_Modified(PropertyChangedEventHandler handler) { PropertyChanged += handler; }
     }
 }
