@@ -5,6 +5,9 @@ global using Privilege = Com.ValmeRix.Timing.WPF.Privilege;
 global using CTZ = Com.ValmeRix.Timing.Device.OPN.OPNClient;
 // The export window's name for the text builder of its description page.
 global using SB = System.Text.StringBuilder;
+// The status helpers' names for the HTML text builder and the base library's HTML encoder.
+global using HtmlStringBuilder = System.Text.StringBuilder;
+global using HtmlText = A.HtmlText;
 
 // Namespaces that 005's files import and that hold no type of this assembly, of 006 or of Core (an empty
 // namespace of another assembly can't be imported). Declared here so that the imports resolve.

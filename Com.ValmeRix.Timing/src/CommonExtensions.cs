@@ -295,6 +295,21 @@ namespace Com.ValmeRix.Timing
             string name = assembly.GetManifestResourceNames().FirstOrDefault(n => ("." + n).EndsWith(suffix, StringComparison.OrdinalIgnoreCase));
             return Open_Resource_Stream(assembly, name ?? path);
         }
+
+        // The EVB GUI's names for an exception's texts and its report to the log.
+        public static string ToString_With_Cleaned_Stacktrace(this Exception ex) { return XTrace(ex); }
+        public static string Cascade_Message(this Exception ex) { return Full_Message(ex); }
+        public static void Report(this Exception ex, string format, params object[] args) { Com.ValmeRix.Timing.Misc.Log.Error(ex, format, args); }
+        /// <summary>The text and a line end (the settings editor's file writer).</summary>
+        public static void Write2N(this System.IO.TextWriter writer, string text) { writer.WriteLine(text); }
+        /// <summary>The largest value of num_bits bits.</summary>
+        public static ulong Max_Value(this int num_bits) { return Misc.BitUtils.Get_Max_Unsigned_Value(num_bits); }
+        /// <summary>The number written in hex (0x...) or decimal.</summary>
+        public static ulong AsUInt64(this string text)
+        {
+            text = text.Trim();
+            return text.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToUInt64(text.Substring(2), 16) : ulong.Parse(text, CultureInfo.InvariantCulture);
+        }
     }
 
     /// <summary>Formatted lines added to a list of texts (kept apart: a member named A would hide namespace A).</summary>

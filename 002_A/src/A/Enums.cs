@@ -157,6 +157,8 @@ namespace Com.ValmeRix.Timing.Misc
     Columnar = 6,
     // Fixed-width columns (the text table layout).
     Fixed = Text,
+    // The settings editor's name.
+    TAB_SEP = Tab,
     }
 
   [Serializable]

@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
+using Com.ValmeRix.Timing.WPF.SoftwareUpdate;
 using Microsoft.Win32;
 using Com.ValmeRix.Timing.Device.Misc;
 using Api = Com.ValmeRix.Timing.WPF.TimingAPI;
@@ -248,6 +249,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 
         internal StringList Reg_Map_Cust_Names;
         internal StringList Setting_Names;
+        // The row editors' names for the two lists.
+        internal StringList CustValues => Reg_Map_Cust_Names;
+        internal StringList EngValues => Setting_Names;
 
         // All the editor rows are bound to this this list.
         private SettingRowList Setting_Rows;

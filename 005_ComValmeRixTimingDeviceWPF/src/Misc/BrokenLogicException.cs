@@ -9,3 +9,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
         public BrokenLogicException(string format, params object[] args) : base(format, args) { }
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.WPF
+{
+    /// <summary>The register value editor's name for the same error (a case its own logic should never reach).</summary>
+    [System.Serializable]
+    public class BrokenScienceException : Com.ValmeRix.Timing.Device.WPF.Misc.BrokenLogicException
+    {
+        public BrokenScienceException(string format, params object[] args) : base(format, args) { }
+    }
+}

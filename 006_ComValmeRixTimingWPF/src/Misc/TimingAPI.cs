@@ -62,5 +62,20 @@ namespace Com.ValmeRix.Timing.WPF
 				get { return CZ(A.WXK.Unlocked); }
 			}
 		}
+
+		/// <summary>The factory licence's access levels.</summary>
+		public static class FBL
+		{
+			public enum Level
+			{
+				ADVANCED
+			}
+		}
+
+		/// <summary>True when the factory licence grants the level: the factory features' check (nothing unlocks it).</summary>
+		public static bool FactoryLicensing_AccessLevelEnabled(FBL.Level level)
+		{
+			return CZ(A.WXK.Unlocked);
+		}
 	}
 }

@@ -1389,7 +1389,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     public static void Run_On_TimingAPI_LockedFeatureEnableChanged(
-      FrameworkElement element,
+      this FrameworkElement element,
       Action<A.ZRL.VBL> action)
     {
       // One delegate instance is kept so the same object is added on load and removed on unload. A
@@ -1445,7 +1445,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     public static void Run_Load_Unload(
-      FrameworkElement element,
+      this FrameworkElement element,
       Action startup_code,
       Action shutdown_code)
     {

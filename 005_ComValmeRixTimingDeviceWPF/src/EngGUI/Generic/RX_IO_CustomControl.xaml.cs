@@ -8,6 +8,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Generic
     {
         public readonly VM_Byte VM = new VM_Byte();
 
+        // The key of the byte view model's Value (VM_Byte.Value_Key is never assigned).
+        private const string VM_Byte_Key = "Value";
+
         public RX_IO_CustomControl(int i)
         {
             this.InitializeComponent();

@@ -7,6 +7,21 @@ namespace Com.ValmeRix.Timing.Misc
         {
             return bit_value ? value | (1UL << bit_index) : value & ~(1UL << bit_index);
         }
+
+        /// <summary>The largest value of num_bits bits.</summary>
+        public static ulong Get_Max_Unsigned_Value(int num_bits)
+        {
+            return num_bits >= 64 ? ulong.MaxValue : (1UL << num_bits) - 1;
+        }
+
+        /// <summary>The bytes of a register value as one number, the first byte the least significant (the lowest address).</summary>
+        public static ulong Bytes_To_Unsigned(byte[] bytes)
+        {
+            ulong v = 0;
+            for (int i = bytes.Length - 1; i >= 0; i--)
+                v = (v << 8) | bytes[i];
+            return v;
+        }
     }
 
     /// <summary>Bit operations on a register byte.</summary>
