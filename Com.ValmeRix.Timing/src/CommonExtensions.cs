@@ -302,6 +302,7 @@ namespace Com.ValmeRix.Timing
         public static void Report(this Exception ex, string format, params object[] args) { Com.ValmeRix.Timing.Misc.Log.Error(ex, format, args); }
         /// <summary>The text and a line end (the settings editor's file writer).</summary>
         public static void Write2N(this System.IO.TextWriter writer, string text) { writer.WriteLine(text); }
+        public static bool Test_Bit(this uint value, int offset) { return Test_Bit((ulong)value, offset); }
         /// <summary>The largest value of num_bits bits.</summary>
         public static ulong Max_Value(this int num_bits) { return Misc.BitUtils.Get_Max_Unsigned_Value(num_bits); }
         /// <summary>The number written in hex (0x...) or decimal.</summary>

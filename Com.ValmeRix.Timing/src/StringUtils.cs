@@ -63,6 +63,9 @@ namespace Com.ValmeRix.Timing
             sb.Append(line);
             return sb.ToString();
         }
+
+        /// <summary>The status indicator's tooltip form: lines of at most 80 characters.</summary>
+        public static string Word_Wrap(this string text) { return Word_Wrap(text, "", 80); }
     }
 
     public static class StringHelper

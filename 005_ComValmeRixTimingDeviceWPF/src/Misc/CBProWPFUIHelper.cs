@@ -19,7 +19,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using System.Windows.Controls;
 using System.Windows;
 using Free.Misc;
-using RegisterScript = A.KFL;
+using RegisterScript = Com.ValmeRix.Timing.Device.Misc.RegisterFileContents;
 #endregion
 
 namespace Com.ValmeRix.Timing.Device.WPF.Misc {

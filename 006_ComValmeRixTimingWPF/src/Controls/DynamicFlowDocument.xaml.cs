@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
     {
         public event EventHandler<HyperlinkClickedEventArgs> HyperlinkClicked;
 
-        public enum ContentMode { XAML, HTML, Text }
+        public enum ContentMode { XAML, HTML, Text, Custom_Mode_1 = HTML }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

@@ -359,7 +359,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     public static IEnumerable<T> Find_Logical_Children<T>(
-      DependencyObject root,
+      this DependencyObject root,
       bool include_root)
     {
       if (include_root && root is T)
@@ -1493,5 +1493,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 
     // The export controls' name for launching a link.
     public static void Open_URL(string url) => Launch_URL(url);
+    // The device UI's name for opening a file with its program.
+    public static void Start_Process(string path) => Com.ValmeRix.Timing.Misc.ProcessUtilities.Start_Process(path);
   }
 }

@@ -21,6 +21,9 @@ namespace Com.ValmeRix.Timing.Device.Logging
 		{
 			public int Position { get; set; }
 			public string Caption { get; set; }
+			// The progress window's names.
+			public int Value => Position;
+			public string Message => Caption;
 		}
 
 		public class ProgressBarValueUpdateEventArgs : EventArgs
@@ -31,12 +34,15 @@ namespace Com.ValmeRix.Timing.Device.Logging
 		public class ProgressBarMessageUpdateEventArgs : EventArgs
 		{
 			public string Caption { get; set; }
+			public string Message => Caption;
 		}
 
 		public class ProgressBarEndEventArgs : EventArgs
 		{
 			public int Maximum { get; set; }
 			public string Caption { get; set; }
+			public int Value => Maximum;
+			public string Message => Caption;
 		}
 	}
 

@@ -7,6 +7,7 @@ using System.Windows.Media;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.WPF.Misc;
+using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 {

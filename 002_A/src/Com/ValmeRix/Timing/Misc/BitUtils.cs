@@ -15,6 +15,12 @@ namespace Com.ValmeRix.Timing.Misc
         }
 
         /// <summary>The bytes of a register value as one number, the first byte the least significant (the lowest address).</summary>
+        /// <summary>The byte with bit start_bit set (the register write of a one-bit action).</summary>
+        public static byte Set_Bytes(int start_bit, byte value)
+        {
+            return (byte)(value | (1 << start_bit));
+        }
+
         public static ulong Bytes_To_Unsigned(byte[] bytes)
         {
             ulong v = 0;

@@ -62,4 +62,10 @@ namespace Com.ValmeRix.Timing.Misc
         public User_Message_Exception(string message) : base(message) { }
         public User_Message_Exception(string message, string detail) : base(string.IsNullOrEmpty(detail) ? message : message + ": " + detail) { }
     }
+
+    /// <summary>The status indicator's name for the same error.</summary>
+    public class UserMessageException : User_Message_Exception
+    {
+        public UserMessageException(string message) : base(message) { }
+    }
 }

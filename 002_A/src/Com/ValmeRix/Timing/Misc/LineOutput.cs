@@ -87,6 +87,9 @@ namespace Com.ValmeRix.Timing.Misc
         public void Grow(string text) { AppendLine(text); }
         public void GrowLive(string format, params object[] args) { WriteFormat(format, args); }
         public void GrowLive() { AppendLine(); }
+        // The status indicator's names.
+        public void Add_Line(string line) { AppendLine(line); }
+        public void Add_Line() { AppendLine(); }
     }
 }
 

@@ -136,6 +136,8 @@ namespace Com.ValmeRix.Timing.Misc
         public static T ELZ(string Filename) { return Restore(Filename); }
         /// <summary>The file's XML text.</summary>
         public static string Convert_To_Raw_XML(string Filename) { return Restore_XML(Filename); }
+        // The project open dialog's name.
+        public static T Load(string Filename) { return Restore(Filename); }
     }
 
     public partial class RationalFraction
