@@ -13,6 +13,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
     {
         public string Format { get; set; } = "G";
 
+        /// <summary>The unit of the numbers: with one, an item shows scaled with its prefix and unit (4 MHz).</summary>
+        public UnitUtils.UnitID Units { get; set; } = UnitUtils.UnitID.None;
+
         /// <param name="wrap_in_set">Whether a bound value that is not among the items joins the list (in order), so it shows as chosen.</param>
         public void Bind(object obj, string property, IEnumerable<double> fixed_items, bool wrap_in_set = true)
         {
@@ -37,6 +40,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         protected override string Caption_Fixed(ComboEditCaptionMode mode, double item)
         {
+            if (Units != UnitUtils.UnitID.None)
+                return UnitUtils.Auto_Scale(item, -1, Units);
             return item.ToString(Format, CultureInfo.CurrentCulture);
         }
     }

@@ -47,7 +47,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             /// <summary>
             /// The overlay hides itself when the panel is hidden
             /// </summary>
-            Hide_On_IsVisible = 8
+            Hide_On_IsVisible = 8,
+            /// <summary>
+            /// The regulators panel's name: the parent window is covered (blurred and disabled), as Standard
+            /// </summary>
+            Parent_Window = Standard
         }
 
 
