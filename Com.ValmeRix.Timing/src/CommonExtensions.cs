@@ -299,6 +299,7 @@ namespace Com.ValmeRix.Timing
         // The EVB GUI's names for an exception's texts and its report to the log.
         public static string ToString_With_Cleaned_Stacktrace(this Exception ex) { return XTrace(ex); }
         public static string Cascade_Message(this Exception ex) { return Full_Message(ex); }
+        public static string Detailed_Exception_Message(this Exception ex) { return XTrace(ex); }
         public static void Report(this Exception ex, string format, params object[] args) { Com.ValmeRix.Timing.Misc.Log.Error(ex, format, args); }
         /// <summary>The text and a line end (the settings editor's file writer).</summary>
         public static void Write2N(this System.IO.TextWriter writer, string text) { writer.WriteLine(text); }

@@ -77,5 +77,26 @@ namespace Com.ValmeRix.Timing.WPF
 		{
 			return CZ(A.WXK.Unlocked);
 		}
+
+		/// <summary>The locked features the EVB register editor asks about.</summary>
+		public enum LockedFeature
+		{
+			Factory_Register_Access
+		}
+
+		/// <summary>True when the locked feature is unlocked: the factory features' check (nothing unlocks it).</summary>
+		public static bool Is_Locked_Feature_Enabled(LockedFeature feature, Com.ValmeRix.Timing.WPF.Misc.LockedFeatureCheckMode mode)
+		{
+			return CZ(A.WXK.Unlocked);
+		}
+	}
+}
+
+namespace Com.ValmeRix.Timing.WPF.Misc
+{
+	/// <summary>How a locked-feature check behaves: Silent asks without telling the user.</summary>
+	public enum LockedFeatureCheckMode
+	{
+		Silent
 	}
 }
