@@ -10,6 +10,8 @@ global using HtmlStringBuilder = System.Text.StringBuilder;
 global using HtmlText = A.HtmlText;
 // The regulators panel's name for the UI's awaitable catch-and-report runner.
 global using AsyncTaskUtils = Com.ValmeRix.Timing.WPF.Misc.WindowAsyncUtils;
+// The crosstalk list's name for the base library's unit formatter.
+global using HKL = Com.ValmeRix.Timing.Misc.HKL;
 
 // Namespaces that 005's files import and that hold no type of this assembly, of 006 or of Core (an empty
 // namespace of another assembly can't be imported). Declared here so that the imports resolve.

@@ -102,7 +102,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 
             return overall_score;
         }
-        public static CrosstalkRollup Compute_Crosstalk<T>(T victim, IEnumerable<T> context, List<CrosstalkDescriptor> caller_collector) where T : class, IDesignCrosstalkativeClockOutputConfig
+        public static CrosstalkRollup Compute_Crosstalk<T>(this T victim, IEnumerable<T> context, List<CrosstalkDescriptor> caller_collector) where T : class, IDesignCrosstalkativeClockOutputConfig
         {
             List<CrosstalkDescriptor> all_crosstalks = new List<CrosstalkDescriptor>();
             CrosstalkState summary_state = CrosstalkState.None;

@@ -49,6 +49,8 @@ namespace Com.ValmeRix.Timing.Misc
             VoltsPerNanosecond,
             PPMPerMicroSecond,
 	        PPxPerSecond,
+            // The crosstalk list's name.
+            Hz = Hertz,
         }
 
         public static TKL Unit = new TKL();

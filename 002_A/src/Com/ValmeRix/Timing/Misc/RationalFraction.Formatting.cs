@@ -78,6 +78,7 @@ namespace Com.ValmeRix.Timing.Misc
             // Members the callers name that the first commit lacks.
             WITH,
             Hz,
+            NoSpace,
         }
 
         /// <summary>Whether the exact fraction is added to a decimal that is not exact.</summary>
@@ -85,6 +86,8 @@ namespace Com.ValmeRix.Timing.Misc
         {
             Suppress,
             Wrap_In_Parens,
+            // The crosstalk list's name.
+            Normal = Suppress,
         }
 
         public enum FreqUnit { Hz, kHz, MHz, GHz }

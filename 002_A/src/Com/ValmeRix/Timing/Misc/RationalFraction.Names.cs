@@ -111,5 +111,7 @@ namespace Com.ValmeRix.Timing.Misc
         public string Format_Frequency() { return ToFreqString(FormatMode.Exact, FreqUnit.Hz, 12); }
         public string DM(int remainderLength, bool localize) { return GetRemainderAfterDot(remainderLength, localize); }
         public string ToNString(int remainderLength, bool localize) { return GetRemainderAfterDot(remainderLength, localize); }
+        // The crosstalk list's name.
+        public string KF(FormatMode mode, HKL.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix = "") { return ToFormattedString(mode, unit, frac_mode, repeating_decimal_mode, max_decimal_places, suffix); }
     }
 }
