@@ -294,9 +294,11 @@ namespace DevExpress.Xpf.Editors
 		public PasswordBoxEdit()
 		{
 			Content = box;
-			box.PasswordChanged += (s, e) => { var old = EditValue; SetValue(BaseEdit.EditValueProperty, box.Password); };
+			box.PasswordChanged += (s, e) => { var old = EditValue; SetValue(BaseEdit.EditValueProperty, box.Password); RaiseEvent(new EditValueChangedEventArgs(EditValueChangedEvent, old, box.Password)); };
 		}
 		public static readonly DependencyProperty EditValueProperty = BaseEdit.EditValueProperty.AddOwner(typeof(PasswordBoxEdit));
+		public static readonly RoutedEvent EditValueChangedEvent = BaseEdit.EditValueChangedEvent.AddOwner(typeof(PasswordBoxEdit));
+		public event EditValueChangedEventHandler EditValueChanged { add => AddHandler(EditValueChangedEvent, value); remove => RemoveHandler(EditValueChangedEvent, value); }
 		public object EditValue { get => GetValue(EditValueProperty); set { SetValue(EditValueProperty, value); box.Password = value as string ?? ""; } }
 		public string Password { get => box.Password; set => box.Password = value; }
 		public string Text { get => box.Password; set => box.Password = value; }
