@@ -13,6 +13,7 @@ namespace Com.ValmeRix.Timing.Device.WPF
     public static class TaskUtils
     {
         public static Task Run_Task_On_ThreadPool(Action action) => Task.Run(action);
+        public static Task<T> Run<T>(Func<T> function) => Task.Run(function);
     }
 
     public static class Async_Task
