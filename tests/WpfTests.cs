@@ -72,5 +72,13 @@ namespace Tests
 			Assert.Equal(0x01FF, sync.Value_Double);
 			Assert.Equal(2, updates);
 		}
+
+		// E1: the app reaches a family's wizard and EVB window through its registered UI service; a
+		// family that nothing registered is refused by name, never handed on as null.
+		[Fact]
+		public void Unregistered_family_ui_service_is_refused()
+		{
+			Assert.Throws<Latino.Exception>(() => Com.ValmeRix.Timing.Device.WPF.Misc.PartFamilyUIServices.Service(Com.ValmeRix.Timing.Device.Misc.PartFamilyID.Si5302));
+		}
 	}
 }
