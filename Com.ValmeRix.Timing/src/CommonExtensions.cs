@@ -303,6 +303,22 @@ namespace Com.ValmeRix.Timing
         public static bool Is_Not_NullOrEmpty(this string text) { return !string.IsNullOrEmpty(text); }
         public static string FoldToString(this IEnumerable<string> items) { return string.Join(", ", items); }
         public static string XMessage(this Exception ex) { return Full_Message(ex); }
+        // The EVB GUI's names for an exception's texts and its report to the log.
+        public static string ToString_With_Cleaned_Stacktrace(this Exception ex) { return XTrace(ex); }
+        public static string Cascade_Message(this Exception ex) { return Full_Message(ex); }
+        public static string Detailed_Exception_Message(this Exception ex) { return XTrace(ex); }
+        public static void Report(this Exception ex, string format, params object[] args) { Com.ValmeRix.Timing.Misc.Log.Error(ex, format, args); }
+        /// <summary>The text and a line end (the settings editor's file writer).</summary>
+        public static void Write2N(this System.IO.TextWriter writer, string text) { writer.WriteLine(text); }
+        public static bool Test_Bit(this uint value, int offset) { return Test_Bit((ulong)value, offset); }
+        /// <summary>The largest value of num_bits bits.</summary>
+        public static ulong Max_Value(this int num_bits) { return Misc.BitUtils.Get_Max_Unsigned_Value(num_bits); }
+        /// <summary>The number written in hex (0x...) or decimal.</summary>
+        public static ulong AsUInt64(this string text)
+        {
+            text = text.Trim();
+            return text.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToUInt64(text.Substring(2), 16) : ulong.Parse(text, CultureInfo.InvariantCulture);
+        }
     }
 
     /// <summary>Formatted lines added to a list of texts (kept apart: a member named A would hide namespace A).</summary>

@@ -162,6 +162,8 @@ namespace Com.ValmeRix.Timing.Misc
     Fixed = Text,
     // The Si5332 setup report's C-code form (018); its layout is not in the code, so it is written as the default.
     C_CODE = 7,
+    // The settings editor's name.
+    TAB_SEP = Tab,
     }
 
   [Serializable]

@@ -62,5 +62,41 @@ namespace Com.ValmeRix.Timing.WPF
 				get { return CZ(A.WXK.Unlocked); }
 			}
 		}
+
+		/// <summary>The factory licence's access levels.</summary>
+		public static class FBL
+		{
+			public enum Level
+			{
+				ADVANCED
+			}
+		}
+
+		/// <summary>True when the factory licence grants the level: the factory features' check (nothing unlocks it).</summary>
+		public static bool FactoryLicensing_AccessLevelEnabled(FBL.Level level)
+		{
+			return CZ(A.WXK.Unlocked);
+		}
+
+		/// <summary>The locked features the EVB register editor asks about.</summary>
+		public enum LockedFeature
+		{
+			Factory_Register_Access
+		}
+
+		/// <summary>True when the locked feature is unlocked: the factory features' check (nothing unlocks it).</summary>
+		public static bool Is_Locked_Feature_Enabled(LockedFeature feature, Com.ValmeRix.Timing.WPF.Misc.LockedFeatureCheckMode mode)
+		{
+			return CZ(A.WXK.Unlocked);
+		}
+	}
+}
+
+namespace Com.ValmeRix.Timing.WPF.Misc
+{
+	/// <summary>How a locked-feature check behaves: Silent asks without telling the user.</summary>
+	public enum LockedFeatureCheckMode
+	{
+		Silent
 	}
 }

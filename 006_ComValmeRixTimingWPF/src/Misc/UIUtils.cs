@@ -359,7 +359,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     public static IEnumerable<T> Find_Logical_Children<T>(
-      DependencyObject root,
+      this DependencyObject root,
       bool include_root)
     {
       if (include_root && root is T)
@@ -1389,7 +1389,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     public static void Run_On_TimingAPI_LockedFeatureEnableChanged(
-      FrameworkElement element,
+      this FrameworkElement element,
       Action<A.ZRL.VBL> action)
     {
       // One delegate instance is kept so the same object is added on load and removed on unload. A
@@ -1445,7 +1445,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     public static void Run_Load_Unload(
-      FrameworkElement element,
+      this FrameworkElement element,
       Action startup_code,
       Action shutdown_code)
     {
@@ -1490,5 +1490,10 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       // Editors are enabled only when fixed_value is null, and disabled whenever a value is set.
       A.UFL.WZ<UIElement>((IEnumerable<UIElement>) editors, editor => editor.IsEnabled = (object) fixed_value == null);
     }
+
+    // The export controls' name for launching a link.
+    public static void Open_URL(string url) => Launch_URL(url);
+    // The device UI's name for opening a file with its program.
+    public static void Start_Process(string path) => Com.ValmeRix.Timing.Misc.ProcessUtilities.Start_Process(path);
   }
 }

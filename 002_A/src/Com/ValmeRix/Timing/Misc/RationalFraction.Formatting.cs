@@ -92,6 +92,7 @@ namespace Com.ValmeRix.Timing.Misc
             // The Si5332 family's names (018).
             Specify_Output_Type,
             Compact,
+            NoSpace,
             Auto = Limit_To_Max_Decimal_Places,
         }
 
@@ -100,6 +101,8 @@ namespace Com.ValmeRix.Timing.Misc
         {
             Suppress,
             Wrap_In_Parens,
+            // The crosstalk list's name.
+            Normal = Suppress,
         }
 
         public enum FreqUnit { Hz, kHz, MHz, GHz }
