@@ -132,6 +132,20 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
     }
 
     /// <summary>
+    /// The signal table's form with the pin and GPIO bit named: event_logic_mode or idle_mode is the logic mode.
+    /// An extension, so that the positional (logic mode, drive) calls take the dictionary's own Add.
+    /// </summary>
+    public static class DUTSignalDictionaryNamedForm
+    {
+        public static void Add<TPinID, TDUTSignal>(this DUTSignalDictionary<TPinID, TDUTSignal> signals, TPinID id, string trace_name, byte mcu_port, byte mcu_bit, byte pin, byte gpio_bit, SignalDirection direction, LogicMode? event_logic_mode = null, LogicMode? idle_mode = null, GPOMode? gpio_mode = null)
+            where TPinID : struct
+            where TDUTSignal : DUTSignal<TPinID>, new()
+        {
+            signals.Add(id, "", trace_name, mcu_port, mcu_bit, pin, gpio_bit, direction, event_logic_mode ?? idle_mode, gpio_mode);
+        }
+    }
+
+    /// <summary>
     /// Designed to be subclassed
     /// </summary>
     public abstract class DUTSignalDictionary<TPinID, TDUTSignal> : Dictionary<TPinID, TDUTSignal>
@@ -152,12 +166,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         public void Add(TPinID id, string trace_name, byte mcu_port, byte mcu_bit, byte mcu_pin, byte ribbon_pin, SignalDirection direction)
         {
             Add(id, "", trace_name, mcu_port, mcu_bit, mcu_pin, ribbon_pin, direction, null, direction == SignalDirection.In ? (GPOMode?)null : GPOMode.Push_Pull);
-        }
-
-        // The signal table's form with the pin and GPIO bit named: event_logic_mode or idle_mode is the logic mode.
-        public void Add(TPinID id, string trace_name, byte mcu_port, byte mcu_bit, byte pin, byte gpio_bit, SignalDirection direction, LogicMode? event_logic_mode = null, LogicMode? idle_mode = null, GPOMode? gpio_mode = null)
-        {
-            Add(id, "", trace_name, mcu_port, mcu_bit, pin, gpio_bit, direction, event_logic_mode ?? idle_mode, gpio_mode);
         }
 
         public void Add(TPinID id, string gui_label, string trace_name, byte mcu_port, byte mcu_bit, byte mcu_pin, byte ribbon_pin, SignalDirection direction, LogicMode? logic_mode, GPOMode? gpo_mode = null)

@@ -175,6 +175,9 @@ namespace Com.ValmeRix.Timing.Misc
     PECL = Active_High,
     BIDIRECTIONAL = Active_High,
     INVERTED = Active_Low,
+    // The Si538x CEVB's pin table names its pins' levels: CMOS and TTL pins are plain (not inverted) logic, read active high.
+    CMOS = Active_High,
+    TTL = Active_High,
     }
 
   [Serializable]

@@ -1,4 +1,5 @@
 using StringList = A.YYL;
+using EZNumerics = Com.ValmeRix.Timing.Misc.NumberUtils;
 using System; 
 using System.Collections.Generic;
 using System.Linq;

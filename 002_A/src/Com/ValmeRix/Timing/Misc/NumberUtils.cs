@@ -83,5 +83,8 @@ namespace Com.ValmeRix.Timing.Misc
         {
             return bits >= 64 ? ulong.MaxValue : (1UL << bits) - 1;
         }
+
+        // Si538xGlobals' name (as EZNumerics).
+        public static ulong UInt64_Max_Value_For_Bit_Width(int bits) { return Max_Unsigned_Value(bits); }
     }
 }

@@ -57,6 +57,16 @@ namespace Com.ValmeRix.Timing.Misc
             Commas = Decimal,
             SIgnificant_Digits = g6,
             AUTO = Auto,
+            // The Si538x (026) plans' names: same-word spellings share the value, the others have their own (written as Verbose).
+            Engineering = ENGINEERING,
+            Plain = PLAIN_STRING,
+            Fraction = Fractional,
+            General = Auto,
+            Long = Verbose,
+            DecimalApproximation = Decimal,
+            Round = Fixed,
+            FORCE_FIXED_POINT = Fixed,
+            B, BRIEF, Compact, FREQUENCY, Finest, Number, POINT_OH_HERTZ, Real, ValueWithUnit, WMC_Style,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -78,6 +88,8 @@ namespace Com.ValmeRix.Timing.Misc
             // Members the callers name that the first commit lacks.
             WITH,
             Hz,
+            // The Si538x (026) plans' names (written as Limit_To_Max_Decimal_Places).
+            B, HOL_Hertz, Hertz, Int, One, Percent, Round, SPECIFIC, kHz,
         }
 
         /// <summary>Whether the exact fraction is added to a decimal that is not exact.</summary>
@@ -85,6 +97,7 @@ namespace Com.ValmeRix.Timing.Misc
         {
             Suppress,
             Wrap_In_Parens,
+            Normal = Wrap_In_Parens,
         }
 
         public enum FreqUnit { Hz, kHz, MHz, GHz }

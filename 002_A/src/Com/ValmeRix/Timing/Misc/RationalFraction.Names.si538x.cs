@@ -1,4 +1,5 @@
 using System;
+using System.Numerics;
 
 namespace Com.ValmeRix.Timing.Misc
 {
@@ -39,5 +40,43 @@ namespace Com.ValmeRix.Timing.Misc
         public bool Is_Zero() { return this == 0; }
         public bool IsZero { get { return this == 0; } }
         public bool Is_One() { return this == 1; }
+    }
+
+    // More of the Si538x (026) names: tests, parts, conversions and the formatting choices its plans pass.
+    public partial class RationalFraction
+    {
+        /// <summary>Where the plans pass a rounding or unit choice in place of HOL.</summary>
+        public static class Rounding { public const HOL Nearest = HOL.Limit_To_Max_Decimal_Places; }
+        public static class HorzUnit { public const HOL Auto = HOL.Auto; }
+        public static HOL PhaseFrequencyDetectorMargin { get { return HOL.Limit_To_Max_Decimal_Places; } }
+
+        public double GetDoubleFraction() { return (double)this; }
+        public RationalFraction Frequency { get { return this; } }
+        public RationalFraction Freq() { return this; }
+        public double GHz { get { return (double)this / 1e9; } }
+        public RationalFraction JZ() { return Round(); }
+        public uint ToUint32() { return (uint)(ulong)this; }
+        public BigInteger Nr { get { return N; } }
+        public BigInteger To_BigInteger() { return ToBigInteger(); }
+        public BigInteger ToInteger() { return ToBigInteger(); }
+        public bool Is_Not_Two() { return this != 2; }
+        public bool Is_Frac { get { return !IsWholeNumber(); } }
+        public bool Fractional { get { return !IsWholeNumber(); } }
+        public bool IsOdd { get { return IsWholeNumber() && !ToBigInteger().IsEven; } }
+        public bool LE(RationalFraction other) { return this <= other; }
+        public bool Is_Ge(RationalFraction other) { return this >= other; }
+        public bool IsBet(string low, string high) { return this >= new RationalFraction(low) && this <= new RationalFraction(high); }
+        public RationalFraction FractionalPart() { return Frac(); }
+        public RationalFraction Fit(int numeratorBits, int denominatorBits) { return Best_Fit(numeratorBits, denominatorBits); }
+        public string FormatE(int digits = -1) { return ((double)this).ToString(digits < 0 ? "E" : "E" + digits); }
+        public string Format_Pct() { return ((double)this * 100).ToString("G6") + "%"; }
+        public string ToExactString() { return ToFormattedString(FormatMode.Exact, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, 16); }
+        public string ToShortString(int max_decimal_places, bool show_fraction) { return ToFormattedString(show_fraction ? FormatMode.Verbose : FormatMode.Decimal, HKL.UnitID.None, show_fraction ? JOL.Wrap_In_Parens : JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places); }
+        public string To_Decimal_String(int max_decimal_places, bool show_fraction) { return ToShortString(max_decimal_places, show_fraction); }
+        public string KF(JOL frac_mode) { return ToFormattedString(FormatMode.Verbose, HKL.UnitID.None, frac_mode, HOL.Limit_To_Max_Decimal_Places, 16); }
+
+        public static bool IsNull(RationalFraction value) { return ReferenceEquals(value, null); }
+        public static RationalFraction Convert(double value) { return new RationalFraction(value); }
+        public static RationalFraction Clamp(RationalFraction value, RationalFraction min, RationalFraction max) { return value < min ? min : value > max ? max : value; }
     }
 }
