@@ -157,6 +157,20 @@ namespace Com.ValmeRix.Timing.Misc
     Columnar = 6,
     // Fixed-width columns (the text table layout).
     Fixed = Text,
+    // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+    ExcelCompatible = 100,
+    Exceli97,
+    Xls,
+    Xlsx,
+    BIN,
+    HEX,
+    Compact,
+    Ini,
+    Radiant_3_Extra_Space_Delimited,
+    Csv = CSV,
+    Tabbed = Tab,
+    Html_Fragment = HTML,
+    Padded = Fixed,
     }
 
   [Serializable]
@@ -187,6 +201,16 @@ namespace Com.ValmeRix.Timing.Misc
     BB3 = 1,
     F380 = 2,
     Gecko = 3,
+    // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+    C8051F52xRX_UART = 100,
+    C8051F70x_USB,
+    Main,
+    Sig,
+    Sub,
+    ValmeRix5388,
+    ValmeRix513_8B,
+    ValmeRix513_8C,
+    C8051F38x_USB = F380,
     }
 
   [Serializable]

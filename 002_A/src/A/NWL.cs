@@ -19,6 +19,11 @@ namespace A
 			Cosmac = Binary_File.Format.Cosmac,
 			Hex = IntelHex,
 			Nuvoton_Intel_HEX,
+			// Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+			COMMA_HEX = 100,
+			Individual,
+			Valmerix_Boot_Record,
+			INTEL_HEX = IntelHex,
 		}
 
 		public NWL() { }

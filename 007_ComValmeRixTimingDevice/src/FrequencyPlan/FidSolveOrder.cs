@@ -29,6 +29,8 @@ namespace A
         FindLeastCommonMultiple = Increasing,
         FilterAndSort = FindLeastCommonMultiple,
         Ascending = Increasing,
-        Default = IGNORE
+        Default = IGNORE,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        ONLY_POLL = AZ + 1,
     }
 }

@@ -1038,8 +1038,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         SI55xx = Si55xx,
         Si538x = Si538x_4x,
         NONE = None,
-        SI538X = Si538x_4x
-
+        SI538X = Si538x_4x,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        _5388 = Si538x_4x,
     };
 
     public interface IClockEdit : IDesignEdit {

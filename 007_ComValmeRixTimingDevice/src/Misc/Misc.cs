@@ -52,8 +52,10 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// </summary>
         RAM = Volatile,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Memory
-
+        Memory,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        @volatile = Volatile,
+        nvm = NonVolatile,
     };
 
 

@@ -21,7 +21,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     public enum InnerLoopCalibration
     {
         GainCal = default(int),
-        PiCal
+        PiCal,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        Disabled,
     }
 
     #region Part
@@ -63,6 +65,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         None = default(int),
         General_Purpose,
         SerDes_56G,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        SerDes_30G,
+        WAN_10GbE,
+        SDH_OC192,
     }
     #endregion
 
@@ -102,7 +108,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         XA_XB = 0,
         REF,
-        IN
+        IN,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        None = -1,
     }
 
     /// <summary>
@@ -176,7 +184,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Non_Standard_CMOS,
         Fixed_CMOS,
 
-        Differential
+        Differential,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        CMOS = Pulsed_CMOS,
     }
 
     #endregion
@@ -192,7 +202,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         InputSwitchAndHOExit = default(int),
         HOExitOnly,
-        Disabled
+        Disabled,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        Off = Disabled,
+        Abrupt,
+        Smooth,
     }
 
     /// <summary>

@@ -227,7 +227,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             /// <summary>
             /// Prioritize minimizing the spur level of the specified priority output
             /// </summary>
-            LowestSpurOutput = 3
+            LowestSpurOutput = 3,
+            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+            Default = MaxIntegerNOutputs,
         }
     }
 }

@@ -507,12 +507,16 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
     }
 
     [Serializable]
-    public enum ModeID { None=0, XTAL, ExtClock }
+    public enum ModeID { None=0, XTAL, ExtClock, /* Names the Si538x code uses: the same value where only the spelling differs, else a value of its own */ Crystal = XTAL, XO = ExtClock }
 
     [Serializable]
     public enum ReferenceID { NoSelection, Custom,
         [XmlEnum("E")] Fixed_48P0231MHz,
         Fixed_48MHz,
-        Fixed_54MHz }
+        Fixed_54MHz,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        XAXB,
+        Buffered,
+        Disabled, }
 }
 }

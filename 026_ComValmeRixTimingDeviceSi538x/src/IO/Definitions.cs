@@ -70,6 +70,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         LOS_2,
         LOS_3,
         LOS_XAXB,
-        BOOTLOADER
+        BOOTLOADER,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        CCLK,
     }
 }

@@ -27,7 +27,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             /// Variant_ID, so they must not be reordered.
             /// </summary>
             TenOutput = 0,
-            FourOutput = 1
+            FourOutput = 1,
+            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+            OneOutput = 2,
         }
         [Serializable]
         public enum I2CDevice : int
@@ -51,15 +53,19 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             VDD_DUT_CORE_REG,VDD_DUT_3P3V_REG,VDD_S_REG,VDD_0_REG,VDD_1_REG,VDD_2_REG,VDD_3_REG,VDD_4_REG,VDD_5_REG,VDD_6_REG,VDD_7_REG,VDD_8_REG,VDD_9_REG,
             RAIL_5V,
             RAIL_5V_AUX,
-            RAIL_3P3V
+            RAIL_3P3V,
+            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+            MSEL,
         }
         [Serializable]
         public enum RegulatorID
         {
-            VDD_DUT_CORE, VDD_DUT_3P3V, VDD_S, VDD_0, VDD_1, VDD_2, VDD_3, VDD_4, VDD_5, VDD_6, VDD_7, VDD_8, VDD_9
+            VDD_DUT_CORE, VDD_DUT_3P3V, VDD_S, VDD_0, VDD_1, VDD_2, VDD_3, VDD_4, VDD_5, VDD_6, VDD_7, VDD_8, VDD_9,
+            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+            None,
         }
         [Serializable]
-        public enum RegulatorVoltageID { V1P80, V2P50, V3P30 }
+        public enum RegulatorVoltageID { V1P80, V2P50, V3P30, /* Names the Si538x code uses: the same value where only the spelling differs, else a value of its own */ Min = V1P80, Max = V3P30 }
         [Serializable]
         public enum MCUSignalID : int
         {

@@ -28,14 +28,20 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         public enum InputClockState
         {
             Enabled,
-            Unused
+            Unused,
+            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+            Normal = Enabled,
+            Powerdown = Unused,
         };
 
         public enum InputClockSwitchMode
         {
             Manual = 0,
             AutomaticNonRevertive,
-            AutomaticRevertive
+            AutomaticRevertive,
+            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+            Automatic_NonRevertive = AutomaticNonRevertive,
+            Automatic_Revertive = AutomaticRevertive,
         }
 
         public enum FastLockMode
@@ -76,7 +82,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         public enum ManualInputSelectMode
         {
             Pin,
-            Register
+            Register,
+            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+            PinBased = Pin,
+            RegisterBased = Register,
         }
 
         #endregion

@@ -14,7 +14,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si5341,
         Si5380,
         Si5381,
-        Custom
+        Custom,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        Si5340,
     }
 
     /// <summary>
@@ -37,7 +39,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         B = 1,
         C = 2,
         D = 3,
-        E = 4
+        E = 4,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        R_D = D,
+        Si5380_Rev_B = B,
+        Rev_D1 = 5,
+        R_D_Prime,
+        Si5380_E2,
+        Si538x_B1,
+        Si538x_B2,
+        f5A,
     }
 
     public enum Si538xDieProcessTarget
@@ -58,7 +69,19 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         A2 = 2,
         B0 = 4,
         B1 = 5,
-        C0 = 6
+        C0 = 6,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        A4 = 7,
+        B2,
+        B3,
+        C2,
+        D,
+        D1,
+        F,
+        A_Through_F,
+        RevD = D,
+        D_0 = D,
+        Si5341D = D,
     }
 
     /// <summary>
@@ -115,6 +138,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Unknown = default(int),
         First = 1,
         Second = 2,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        Gen3 = 3,
     }
 
     /// <summary>
@@ -126,7 +151,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Anyone = default(int),
         Engineering,
         AdvancedCustomer,
-        None
+        None,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        Public = Anyone,
     }
 
     /// <summary>
@@ -154,7 +181,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
     {
         Nominal = default(int),
         Fast,
-        Holdover
+        Holdover,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        Jitter_Peaking_0_04dB,
     }
 
     /// <summary>
@@ -176,7 +205,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
     {
         A = default(int),
         B,
-        C
+        C,
+        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        D,
+        E,
+        B3,
+        Rev1b,
+        Device_Configuration,
+        Initial = A,
     }
 
     /// <summary>

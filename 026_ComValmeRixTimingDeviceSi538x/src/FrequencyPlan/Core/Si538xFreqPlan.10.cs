@@ -23,7 +23,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
             /// doesn't change it.
             /// </summary>
             UseBiggestTone = 0,
-            RSSAllTones = 1
+            RSSAllTones = 1,
+            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+            MAX = UseBiggestTone,
+            RSS = RSSAllTones,
         }
 
         [Serializable]
@@ -39,7 +42,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
             OneHertzHasCascadeOut,
 
             [XmlEnum("OneHertzNoOut5")]
-            OneHertzNoCascadeOut
+            OneHertzNoCascadeOut,
+            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+            None = Standard,
         };
 
         #region Tone Search

@@ -58,6 +58,7 @@ namespace Com.ValmeRix.Timing.Misc
             SIgnificant_Digits = g6,
             AUTO = Auto,
             // The Si538x (026) plans' names: same-word spellings share the value, the others have their own (written as Verbose).
+            B = 100, BRIEF, Compact, FREQUENCY, Finest, Number, POINT_OH_HERTZ, Real, ValueWithUnit, WMC_Style,
             Engineering = ENGINEERING,
             Plain = PLAIN_STRING,
             Fraction = Fractional,
@@ -66,7 +67,6 @@ namespace Com.ValmeRix.Timing.Misc
             DecimalApproximation = Decimal,
             Round = Fixed,
             FORCE_FIXED_POINT = Fixed,
-            B, BRIEF, Compact, FREQUENCY, Finest, Number, POINT_OH_HERTZ, Real, ValueWithUnit, WMC_Style,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
