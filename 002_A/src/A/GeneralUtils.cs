@@ -1632,5 +1632,19 @@ namespace A
             [DllImport("shell32.dll", EntryPoint = "SHOpenFolderAndSelectItems", ExactSpelling = true)]
             public static extern int SHOpenFolderAndSelectItems(IntPtr folder, uint count, IntPtr items, uint flags);
         }
+
+        // The Si538x register map's names (026, as GC_Utils).
+        public static List<T> Enum_Values<T>() where T : struct { return GetEnumValues<T>().ToList(); }
+        public static String Bool_To_Str(Boolean value) { return FormatYesNo(value); }
+        public static void Log(String format, params Object[] args) { Com.ValmeRix.Timing.Misc.Log.Info(format, args); }
+
+        /// <summary>A file, or else a resource of this library, by its name.</summary>
+        public static System.IO.Stream FL_Read_Stream(String name) {
+            return System.IO.File.Exists(name) ? System.IO.File.OpenRead(name) : GetResourceStream(typeof(GeneralUtils).Assembly, name);
+        }
+
+        public static String FL_Read_Resource_Text(String name) {
+            return WKL.XZ(GetResourceStream(typeof(GeneralUtils).Assembly, name), false);
+        }
     }
 }

@@ -124,6 +124,30 @@ namespace A
 			Add(new WFL(register.Address, register.Value));
 		}
 
+		// The Si538x write tasks' names (026).
+		public string Desc;
+
+		/// <summary>The writes of the task: the script itself.</summary>
+		public KFL Registers_Set_To_Write_Level { get { return this; } }
+
+		public void Add(RegisterAddrValuePair register) { Grow(register); }
+
+		public void AddRange(RegisterAddrValuePair register) { Grow(register); }
+
+		/// <summary>Adds a text line (a comment step) and returns it.</summary>
+		public FFL Add_Text(string text)
+		{
+			var step = FFL.Annotation(text);
+			Add(step);
+			return step;
+		}
+
+		/// <summary>The steps stay in the order they are added, so a block's start and end and the
+		/// script's finish mark nothing more.</summary>
+		public void Begin_Block() { }
+		public void End_Block() { }
+		public void Finish() { }
+
 		/// <summary>
 		/// The script as text: one "address,value" line per write, with the address as wide as the
 		/// part's addresses; comments, setting labels and waits follow the comment characters when

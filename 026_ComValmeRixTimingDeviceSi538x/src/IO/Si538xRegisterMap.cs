@@ -5,6 +5,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
+using GC_Utils = A.GeneralUtils;
 using Com.ValmeRix.Timing.USBXp;
 using FlexCel.XlsAdapter;
 using System;

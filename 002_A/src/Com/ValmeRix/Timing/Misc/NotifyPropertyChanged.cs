@@ -248,6 +248,10 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>The property named by its accessor (MethodBase.GetCurrentMethod() in a get_ or set_).</summary>
         public T GetPropertyValue<T>(System.Reflection.MethodBase accessor) { return Get_Property<T>(accessor.Name.Substring(accessor.Name.IndexOf('_') + 1)); }
         public bool SetPropertyValue<T>(System.Reflection.MethodBase accessor, T value) { return Set_Property(accessor.Name.Substring(accessor.Name.IndexOf('_') + 1), value); }
+        // The Si538x DCO settings' names (026): the key is the property's name, given as NameOf(() => Property).
+        public T Property<T>(string key) { return Get_Property<T>(key); }
+        public bool TSP<T>(string key, T value) { return Set_Property(key, value); }
+        protected static string NameOf<T>(System.Linq.Expressions.Expression<Func<T>> property) { return ((System.Linq.Expressions.MemberExpression)property.Body).Member.Name; }
         public T Get_Field<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool Set_Field<T>(string key, T value) { return Set_Property(key, value); }
         public T Get_Setting<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
