@@ -148,8 +148,9 @@ namespace Com.ValmeRix.Timing.Device.Data {
       With_Fpfds,
       YES,
       Yes,
-      f_out_too_high
-
+      f_out_too_high,
+      // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+      FINAL_WORD,
    }
 
    /// <summary>

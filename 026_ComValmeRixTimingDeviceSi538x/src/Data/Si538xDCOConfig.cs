@@ -1,3 +1,4 @@
+using MultiLineString = Com.ValmeRix.Timing.Misc.MultiLineString;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,3 +1,4 @@
+using AbsPlanCalcNum = Com.ValmeRix.Timing.Device.Data.PlanCalc;
 using System;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si538x.IO;

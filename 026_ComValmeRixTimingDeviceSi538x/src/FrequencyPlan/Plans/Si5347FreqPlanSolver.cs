@@ -1,5 +1,6 @@
 #region
 
+using StrList = A.YYL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

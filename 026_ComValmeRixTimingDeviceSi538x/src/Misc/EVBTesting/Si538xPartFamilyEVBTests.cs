@@ -1,3 +1,4 @@
+using RegisterValue = A.WFL;
 using System;
 using System.Linq;
 using System.Collections.Generic;
