@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace Com.ValmeRix.Timing
+{
+    /// <summary>The general helpers the Si538x part (026) calls as extension methods.</summary>
+    public static class Si538xCommonExtensions
+    {
+        /// <summary>Whether bit index of the byte is set.</summary>
+        public static bool Bit(this byte value, int index) { return value.Test_Bit(index); }
+
+        /// <summary>The bits msb down to lsb of the byte, shifted down.</summary>
+        public static byte GetBits(this byte value, int msb, int lsb) { return (byte)((value >> lsb) & ((1 << (msb - lsb + 1)) - 1)); }
+
+        public static double RoundOff(this double value) { return Math.Round(value); }
+        public static uint To_Uint(this double value) { return (uint)value; }
+
+        /// <summary>In exponent form; digits below zero leave the digits to the format.</summary>
+        public static string FormatE(this double value, int digits = -1) { return value.ToString(digits < 0 ? "E" : "E" + digits, CultureInfo.InvariantCulture); }
+
+        /// <summary>The value as text, or empty text for none.</summary>
+        public static string NullableDoubleToString(this double? value) { return value.HasValue ? value.Value.ToString(CultureInfo.InvariantCulture) : ""; }
+
+        public static string To_String(this bool value) { return value.ToString(); }
+
+        public static string Listify(this IEnumerable<string> items, string delimiter = ", ") { return string.Join(delimiter, items); }
+        public static string join(this IEnumerable<string> items, string delimiter) { return string.Join(delimiter, items); }
+
+        public static string YMD_HMS(this DateTime time) { return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
+        public static string ToYMD(this DateTime time) { return time.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
+
+        /// <summary>The text broken between words into lines of at most width characters, joined by newline.</summary>
+        public static string Wrap(this string text, string newline, int width) { return StringUtils.Word_Wrap(text, width).Replace(Environment.NewLine, newline); }
+
+        public static double MHz(this double value) { return value * 1e6; }
+        public static double MHz(this int value) { return value * 1e6; }
+        public static double kHz(this double value) { return value * 1e3; }
+        public static double kHz(this int value) { return value * 1e3; }
+    }
+}
