@@ -33,6 +33,15 @@ namespace Com.ValmeRix.Timing
         /// <summary>The text broken between words into lines of at most width characters, joined by newline.</summary>
         public static string Wrap(this string text, string newline, int width) { return StringUtils.Word_Wrap(text, width).Replace(Environment.NewLine, newline); }
 
+        public static void Log(this Exception ex, string format, params object[] args) { Misc.Log.Error(ex, format, args); }
+        public static string Formatted(this string format, params object[] args) { return string.Format(format, args); }
+        public static T GetEnum<T>(this string name) where T : struct { return (T)Enum.Parse(typeof(T), name.Trim(), true); }
+        public static T EnumParseEx<T>(this string name) where T : struct { return (T)Enum.Parse(typeof(T), name.Trim(), true); }
+        public static TValue Get_Value<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key) { TValue value; return dictionary.TryGetValue(key, out value) ? value : default(TValue); }
+        public static Misc.RationalFraction Maximum(this IEnumerable<Misc.RationalFraction> values) { return System.Linq.Enumerable.Max(values); }
+        public static string ToFreqString(this double value) { return Device.Misc.DeviceExtensionMethods.ToFreqString(new Misc.RationalFraction(value)); }
+        public static string ToFreqString(this double? value) { return value.HasValue ? value.Value.ToFreqString() : Device.Misc.DeviceExtensionMethods.ToFreqString(null); }
+
         public static double MHz(this double value) { return value * 1e6; }
         public static double MHz(this int value) { return value * 1e6; }
         public static double kHz(this double value) { return value * 1e3; }

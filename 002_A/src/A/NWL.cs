@@ -45,6 +45,11 @@ namespace A
 		/// <summary>DZ under the name the Si55xx firmware helper calls (as HexImage).</summary>
 		public void Save(Format format, string filename) { DZ(format, filename); }
 
+		// The Si538x firmware builders' names (026).
+		public void SetByte(uint address, byte value) { Set_Byte(address, value); }
+		public bool Has_Data_At_Address(uint address) { return Is_Address_Defined(address); }
+		public void Fill_Data(uint starting_address, uint ending_address, byte fill_value) { Add_Data(starting_address, ending_address, fill_value); }
+
 		internal static Binary_File.Format To_Binary_File_Format(Format format)
 		{
 			return format == Format.Nuvoton_Intel_HEX ? Binary_File.Format.IntelHex : (Binary_File.Format)format;

@@ -11,7 +11,7 @@ namespace Com.ValmeRix.Timing.Device.Misc.EVBTesting
         public static IClockGenAPI Clock_Gen_API;
 
         public string Label;
-        public IEnumerable<EVBOperation> Operations;
+        public List<EVBOperation> Operations;
         /// <summary>
         /// Enumerates Operations each call; it throws if Operations is null.
         /// </summary>

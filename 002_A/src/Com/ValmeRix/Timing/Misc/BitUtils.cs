@@ -7,6 +7,14 @@ namespace Com.ValmeRix.Timing.Misc
         {
             return bit_value ? value | (1UL << bit_index) : value & ~(1UL << bit_index);
         }
+
+        // The Si538x PTE NVM file reader's names (026): hex text with or without 0x.
+        public static uint Parse_Hex_UInt(string hex) { return System.Convert.ToUInt32(Strip_0x(hex), 16); }
+        public static byte Parse_Hex_Byte(string hex) { return System.Convert.ToByte(Strip_0x(hex), 16); }
+        private static string Strip_0x(string hex) { hex = hex.Trim(); return hex.StartsWith("0x", System.StringComparison.OrdinalIgnoreCase) ? hex.Substring(2) : hex; }
+
+        /// <summary>The number of set bits.</summary>
+        public static int Count_Bits(ulong value) { int n = 0; for (; value != 0; value &= value - 1) n++; return n; }
     }
 
     /// <summary>Bit operations on a register byte.</summary>
