@@ -1643,6 +1643,10 @@ namespace A
             return System.IO.File.Exists(name) ? System.IO.File.OpenRead(name) : GetResourceStream(typeof(GeneralUtils).Assembly, name);
         }
 
+        public static System.IO.Stream Get_Embedded_Resource_Stream(String name) {
+            return GetResourceStream(typeof(GeneralUtils).Assembly, name);
+        }
+
         public static String FL_Read_Resource_Text(String name) {
             return WKL.XZ(GetResourceStream(typeof(GeneralUtils).Assembly, name), false);
         }

@@ -1,3 +1,4 @@
+using PartDatabaseException = Com.ValmeRix.Timing.Misc.FormattedException;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using User1Exception = Com.ValmeRix.Timing.Misc.FormattedException;
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
     using System.Collections.Generic;

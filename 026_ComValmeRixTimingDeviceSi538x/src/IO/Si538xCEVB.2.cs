@@ -1,3 +1,4 @@
+using ApplicationLogicException = Com.ValmeRix.Timing.Misc.InternalErrorException;
 using Com.ValmeRix.Timing.Core.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;

@@ -1,3 +1,4 @@
+using FatalException = Com.ValmeRix.Timing.Misc.FormattedException;
 using Com.ValmeRix.Timing.Core.Scripting;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;

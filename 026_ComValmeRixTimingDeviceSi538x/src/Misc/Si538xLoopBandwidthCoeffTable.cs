@@ -1,3 +1,5 @@
+using Code_Bug = Com.ValmeRix.Timing.Misc.BugException;
+using Common_Utils = A.GeneralUtils;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Misc;
 using System;

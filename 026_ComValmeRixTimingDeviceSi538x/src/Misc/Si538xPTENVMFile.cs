@@ -1,3 +1,4 @@
+using XException = Com.ValmeRix.Timing.Misc.FormattedException;
 using StringTable = A.Si538xStringTable;
 using System;
 using System.Collections.Generic;

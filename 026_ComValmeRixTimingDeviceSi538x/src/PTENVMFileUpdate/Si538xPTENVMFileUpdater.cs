@@ -1,3 +1,4 @@
+using VeltaRixException = Com.ValmeRix.Timing.Misc.FormattedException;
 using System;
 using System.Collections.Generic;
 using System.Collections;

@@ -1,3 +1,4 @@
+using EpicException = Com.ValmeRix.Timing.Misc.FormattedException;
 using System;
 using System.Collections.Generic;
 using System.Linq;

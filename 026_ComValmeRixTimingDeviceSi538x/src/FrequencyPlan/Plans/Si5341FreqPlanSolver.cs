@@ -1,3 +1,5 @@
+using InternalException = Com.ValmeRix.Timing.Misc.InternalErrorException;
+using QuotientOrder = A.QFL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using QuotientOrder = A.QFL;
 using System;
 using System.Linq;
 using System.Numerics;
