@@ -46,6 +46,7 @@ namespace A
 		public void Save(Format format, string filename) { DZ(format, filename); }
 
 		// The Si538x firmware builders' names (026).
+		public List<Block> Blocks { get { return Block_List; } }
 		public void SetByte(uint address, byte value) { Set_Byte(address, value); }
 		public bool Has_Data_At_Address(uint address) { return Is_Address_Defined(address); }
 		public void Fill_Data(uint starting_address, uint ending_address, byte fill_value) { Add_Data(starting_address, ending_address, fill_value); }

@@ -11,6 +11,7 @@ namespace Com.ValmeRix.Timing.Device.IO
         public byte New_Value { get { return Value; } set { Value = value; } }
         public uint WZ { get { return Address; } }
         public byte ZZ { get { return Value; } }
+        public byte Data { get { return Value; } }
 
         public override string ToString() { return string.Format("0x{0:X4} = 0x{1:X2}", Address, Value); }
     }

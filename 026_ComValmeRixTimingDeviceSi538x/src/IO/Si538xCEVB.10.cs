@@ -1,3 +1,4 @@
+using NumberHelper = System.Math;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using System;

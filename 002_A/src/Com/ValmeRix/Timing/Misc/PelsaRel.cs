@@ -57,6 +57,13 @@ namespace Com.ValmeRix.Timing.Misc {
             return P();
         }
 
+        /// <summary>A copy of the list as its own runtime type (a subclass's Clone casts it back).</summary>
+        protected PelsaRel<T0> Clone() {
+            PelsaRel<T0> copy = (PelsaRel<T0>)Activator.CreateInstance(GetType());
+            copy.AddRange(this);
+            return copy;
+        }
+
         public PelsaRel<T0> P() {
             PelsaRel<T0> copy = new PelsaRel<T0>();
             foreach (T0 item in this) {
