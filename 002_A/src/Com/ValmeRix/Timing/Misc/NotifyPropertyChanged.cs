@@ -251,6 +251,8 @@ namespace Com.ValmeRix.Timing.Misc
         // The Si538x DCO settings' names (026): the key is the property's name, given as NameOf(() => Property).
         public T Property<T>(string key) { return Get_Property<T>(key); }
         public bool TSP<T>(string key, T value) { return Set_Property(key, value); }
+        public T Get_Pref<T>(string key) { return Get_Property<T>(key); }
+        public bool Set_Pref<T>(string key, T value) { return Set_Property(key, value); }
         protected static string NameOf<T>(System.Linq.Expressions.Expression<Func<T>> property) { return ((System.Linq.Expressions.MemberExpression)property.Body).Member.Name; }
         public T Get_Field<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool Set_Field<T>(string key, T value) { return Set_Property(key, value); }
