@@ -27,6 +27,8 @@ namespace Com.ValmeRix.Timing
         public static string Listify(this IEnumerable<string> items, string delimiter = ", ") { return string.Join(delimiter, items); }
         public static string join(this IEnumerable<string> items, string delimiter) { return string.Join(delimiter, items); }
         public static string ToDelimitedString<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
+        public static string ToLine<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
+        public static string ToYesNo(this bool value) { return A.GeneralUtils.FormatYesNo(value); }
 
         public static string YMD_HMS(this DateTime time) { return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
         public static string ToYMD(this DateTime time) { return time.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
