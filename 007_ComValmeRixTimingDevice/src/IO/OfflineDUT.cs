@@ -147,6 +147,10 @@ namespace Com.ValmeRix.Timing.Device.IO
             return this.Get(this.Setting_ID(setting_id));
         }
 
+        // The Si538x plans' reads (026): a setting's value (0 when it has none), and one bit of it.
+        public UInt64 Reg(String setting_id) { return Get(setting_id) ?? 0; }
+        public Boolean Field(TSetting setting_id, Int32 bit_index) { return (((Get(setting_id) ?? 0) >> bit_index) & 1) == 1; }
+
         /// Sets a setting.  Doesn't depend on the DUT and doesn't require an
         /// electrical connection.  The registers holding the setting are updated.
         ///
