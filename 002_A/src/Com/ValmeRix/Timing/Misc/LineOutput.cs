@@ -79,6 +79,7 @@ namespace Com.ValmeRix.Timing.Misc
         public void Append_Line() { WriteFormat(""); }
         public void AppendLine(string line) { WriteFormat(line); }
         public void AddLine(string format, params object[] args) { WriteFormat(format, args); }
+        public void Add_Line(string format, params object[] args) { WriteFormat(format, args); }
         public void AppendLine() { WriteFormat(""); }
 
         /// <summary>Adds text to the line being built; AppendLine ends it.</summary>

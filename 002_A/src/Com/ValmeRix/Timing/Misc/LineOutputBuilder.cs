@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Text;
 
 namespace Com.ValmeRix.Timing.Misc
 {
@@ -20,8 +19,5 @@ namespace Com.ValmeRix.Timing.Misc
         }
 
         public void Add(ItemList row) { Add_Row(row); }
-
-        /// <summary>The text written so far.</summary>
-        public StringBuilder String_Builder { get { return new StringBuilder(ToString()); } }
     }
 }
