@@ -925,6 +925,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
             Solution.N[to_pll_i].Copy(Design, planner.Solution.N[from_pll_i]);
         }
 
+        // Names the solvers use: one megahertz, and the debug messages' prefix (the solver's name).
+        protected const double MHz = 1e6;
+        protected string MessagePrefix => GetType().Name + ": ";
+
         //-------------------------------------------------------------------------------------------------------------------
     } // end Class Si538xFreqPlanSolver
 } // end Namespace
