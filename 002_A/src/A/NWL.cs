@@ -19,6 +19,11 @@ namespace A
 			Cosmac = Binary_File.Format.Cosmac,
 			Nuvoton_Intel_HEX,
 			Hex = IntelHex,
+			// Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+			COMMA_HEX = 100,
+			Individual,
+			Valmerix_Boot_Record,
+			INTEL_HEX = IntelHex,
 		}
 
 		public NWL() { }
@@ -39,6 +44,12 @@ namespace A
 
 		/// <summary>DZ under the name the Si55xx firmware helper calls (as HexImage).</summary>
 		public void Save(Format format, string filename) { DZ(format, filename); }
+
+		// The Si538x firmware builders' names (026).
+		public List<Block> Blocks { get { return Block_List; } }
+		public void SetByte(uint address, byte value) { Set_Byte(address, value); }
+		public bool Has_Data_At_Address(uint address) { return Is_Address_Defined(address); }
+		public void Fill_Data(uint starting_address, uint ending_address, byte fill_value) { Add_Data(starting_address, ending_address, fill_value); }
 
 		internal static Binary_File.Format To_Binary_File_Format(Format format)
 		{

@@ -151,8 +151,10 @@ namespace Com.ValmeRix.Timing.Device.Data {
       f_out_too_high,
       // The Si535x checks' names.
       Frequency_Plan,
-      Design_Data
+      Design_Data,
 
+      // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+      FINAL_WORD,
    }
 
    /// <summary>

@@ -1,3 +1,4 @@
+using FatalException = Com.ValmeRix.Timing.Misc.FormattedException;
 using Com.ValmeRix.Timing.Core.Scripting;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
@@ -5,6 +6,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
+using GC_Utils = A.GeneralUtils;
 using Com.ValmeRix.Timing.USBXp;
 using FlexCel.XlsAdapter;
 using System;

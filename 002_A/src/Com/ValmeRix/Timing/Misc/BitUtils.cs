@@ -14,13 +14,13 @@ namespace Com.ValmeRix.Timing.Misc
             return num_bits >= 64 ? ulong.MaxValue : (1UL << num_bits) - 1;
         }
 
-        /// <summary>The bytes of a register value as one number, the first byte the least significant (the lowest address).</summary>
         /// <summary>The byte with bit start_bit set (the register write of a one-bit action).</summary>
         public static byte Set_Bytes(int start_bit, byte value)
         {
             return (byte)(value | (1 << start_bit));
         }
 
+        /// <summary>The bytes of a register value as one number, the first byte the least significant (the lowest address).</summary>
         public static ulong Bytes_To_Unsigned(byte[] bytes)
         {
             ulong v = 0;
@@ -28,6 +28,14 @@ namespace Com.ValmeRix.Timing.Misc
                 v = (v << 8) | bytes[i];
             return v;
         }
+
+        // The Si538x PTE NVM file reader's names (026): hex text with or without 0x.
+        public static uint Parse_Hex_UInt(string hex) { return System.Convert.ToUInt32(Strip_0x(hex), 16); }
+        public static byte Parse_Hex_Byte(string hex) { return System.Convert.ToByte(Strip_0x(hex), 16); }
+        private static string Strip_0x(string hex) { hex = hex.Trim(); return hex.StartsWith("0x", System.StringComparison.OrdinalIgnoreCase) ? hex.Substring(2) : hex; }
+
+        /// <summary>The number of set bits.</summary>
+        public static int Count_Bits(ulong value) { int n = 0; for (; value != 0; value &= value - 1) n++; return n; }
     }
 
     /// <summary>Bit operations on a register byte.</summary>

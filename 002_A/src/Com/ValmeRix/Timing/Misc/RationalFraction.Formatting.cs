@@ -67,6 +67,16 @@ namespace Com.ValmeRix.Timing.Misc
             Design_Specification_Verbose = Verbose,
             // The Si5332 family's names (018).
             Show_Fractional = Fractional,
+            // The Si538x (026) plans' names: same-word spellings share the value, the others have their own (written as Verbose).
+            B = 100, BRIEF, Compact, FREQUENCY, Finest, Number, POINT_OH_HERTZ, Real, ValueWithUnit, WMC_Style,
+            Engineering = ENGINEERING,
+            Plain = PLAIN_STRING,
+            Fraction = Fractional,
+            General = Auto,
+            Long = Verbose,
+            DecimalApproximation = Decimal,
+            Round = Fixed,
+            FORCE_FIXED_POINT = Fixed,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -93,6 +103,8 @@ namespace Com.ValmeRix.Timing.Misc
             Specify_Output_Type,
             Compact,
             NoSpace,
+            // The Si538x (026) plans' names (written as Limit_To_Max_Decimal_Places).
+            B, HOL_Hertz, Hertz, Int, One, Percent, Round, SPECIFIC, kHz,
             Auto = Limit_To_Max_Decimal_Places,
         }
 

@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace Com.ValmeRix.Timing
+{
+    /// <summary>The general helpers the Si538x part (026) calls as extension methods.</summary>
+    public static class Si538xCommonExtensions
+    {
+        /// <summary>Whether bit index of the byte is set.</summary>
+        public static bool Bit(this byte value, int index) { return value.Test_Bit(index); }
+
+        /// <summary>The bits msb down to lsb of the byte, shifted down.</summary>
+        public static byte GetBits(this byte value, int msb, int lsb) { return (byte)((value >> lsb) & ((1 << (msb - lsb + 1)) - 1)); }
+
+        public static double RoundOff(this double value) { return Math.Round(value); }
+        public static uint To_Uint(this double value) { return (uint)value; }
+
+        /// <summary>In exponent form; digits below zero leave the digits to the format.</summary>
+        public static string FormatE(this double value, int digits = -1) { return value.ToString(digits < 0 ? "E" : "E" + digits, CultureInfo.InvariantCulture); }
+
+        /// <summary>The value as text, or empty text for none.</summary>
+        public static string NullableDoubleToString(this double? value) { return value.HasValue ? value.Value.ToString(CultureInfo.InvariantCulture) : ""; }
+
+        public static string To_String(this bool value) { return value.ToString(); }
+
+        public static string Listify(this IEnumerable<string> items, string delimiter = ", ") { return string.Join(delimiter, items); }
+        public static string join(this IEnumerable<string> items, string delimiter) { return string.Join(delimiter, items); }
+        public static string ToDelimitedString<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
+        public static string ToLine<T>(this IEnumerable<T> items, string separator = ", ") { return string.Join(separator, items); }
+        public static string ToYesNo(this bool value) { return A.GeneralUtils.FormatYesNo(value); }
+
+        public static string YMD_HMS(this DateTime time) { return time.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture); }
+        public static string ToYMD(this DateTime time) { return time.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
+
+        /// <summary>The text broken between words into lines of at most width characters, joined by newline.</summary>
+        public static string Wrap(this string text, string newline, int width) { return StringUtils.Word_Wrap(text, width).Replace(Environment.NewLine, newline); }
+
+        public static void Log(this Exception ex, string format, params object[] args) { Misc.Log.Error(ex, format, args); }
+        public static string Formatted(this string format, params object[] args) { return string.Format(format, args); }
+        public static T GetEnum<T>(this string name) where T : struct { return (T)Enum.Parse(typeof(T), name.Trim(), true); }
+        public static T EnumParseEx<T>(this string name) where T : struct { return (T)Enum.Parse(typeof(T), name.Trim(), true); }
+        public static TValue Get_Value<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key) { TValue value; return dictionary.TryGetValue(key, out value) ? value : default(TValue); }
+        public static Misc.RationalFraction Maximum(this IEnumerable<Misc.RationalFraction> values) { return System.Linq.Enumerable.Max(values); }
+        /// <summary>A frequency (a bandwidth, a phase detector rate) in hertz as the plans show it, to max_decimal_places.</summary>
+        public static string To_Display_String(this double value, int max_decimal_places = 16) { return Device.Misc.DeviceExtensionMethods.ToFreqString(new Misc.RationalFraction(value), Misc.RationalFraction.FormatMode.Decimal, Misc.RationalFraction.HOL.Limit_To_Max_Decimal_Places, max_decimal_places); }
+        public static string ToFreqString(this double value) { return Device.Misc.DeviceExtensionMethods.ToFreqString(new Misc.RationalFraction(value)); }
+        public static string ToFreqString(this double? value) { return value.HasValue ? value.Value.ToFreqString() : Device.Misc.DeviceExtensionMethods.ToFreqString(null); }
+
+        public static double MHz(this double value) { return value * 1e6; }
+        public static double MHz(this int value) { return value * 1e6; }
+        public static double kHz(this double value) { return value * 1e3; }
+        public static double kHz(this int value) { return value * 1e3; }
+    }
+}
