@@ -48,7 +48,6 @@ namespace Com.ValmeRix.Timing
         public static string ToFreqString(this double? value) { return value.HasValue ? value.Value.ToFreqString() : Device.Misc.DeviceExtensionMethods.ToFreqString(null); }
 
         public static double MHz(this double value) { return value * 1e6; }
-        public static double MHz(this int value) { return value * 1e6; }
         public static double kHz(this double value) { return value * 1e3; }
         public static double kHz(this int value) { return value * 1e3; }
     }

@@ -7,9 +7,6 @@ namespace A
 {
 	public static partial class IBL
 	{
-		// The Si538x baseline folders' name (026).
-		public static string Repo_Top_Dir { get { return GeneralUtils.Repo_Top_Dir; } }
-
 		/// <summary>The enum member of the value; an undefined value throws (GeneralUtils.ConvertToEnum).</summary>
 		public static T XK<T>(object value) where T : struct { return GeneralUtils.ConvertToEnum<T>(value); }
 

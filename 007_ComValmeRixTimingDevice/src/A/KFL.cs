@@ -187,7 +187,7 @@ namespace A
 
 		// The Si5332 design's pre- and post-write tasks (018) build their scripts with these.
 		// A comment and a blank line are annotations; a page step writes its value to the page
-		// register with the mask given. The section markers (Begin, End, Exit, Finish) and the
+		// register with the mask given. The section markers (Begin, End, Exit; Finish above) and the
 		// wait have no form stated in the code (no text, no wait length), so they add no step.
 		public FFL Comment(string text)
 		{
@@ -208,7 +208,6 @@ namespace A
 		public void Begin() { }
 		public void End() { }
 		public void Exit() { }
-		public void Finish() { }
 		public void Wait() { }
 	}
 }

@@ -61,7 +61,6 @@ namespace Com.ValmeRix.Timing.Misc
         public BigInteger ToInteger() { return ToBigInteger(); }
         public bool Is_Not_Two() { return this != 2; }
         public bool Is_Frac { get { return !IsWholeNumber(); } }
-        public bool Fractional { get { return !IsWholeNumber(); } }
         public bool IsOdd { get { return IsWholeNumber() && !ToBigInteger().IsEven; } }
         public bool LE(RationalFraction other) { return this <= other; }
         public bool Is_Ge(RationalFraction other) { return this >= other; }
