@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls;
 using Com.ValmeRix.Timing.Device.IO;
+using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Misc;
 
 namespace Com.ValmeRix.Timing.Device.WPF

@@ -295,6 +295,9 @@ namespace Com.ValmeRix.Timing
             string name = assembly.GetManifestResourceNames().FirstOrDefault(n => ("." + n).EndsWith(suffix, StringComparison.OrdinalIgnoreCase));
             return Open_Resource_Stream(assembly, name ?? path);
         }
+
+        /// <summary>The items' texts joined by the separator (a list of any items).</summary>
+        public static string ToDelimitedString(this IEnumerable items, string separator) { return string.Join(separator, items.Cast<object>()); }
     }
 
     /// <summary>Formatted lines added to a list of texts (kept apart: a member named A would hide namespace A).</summary>

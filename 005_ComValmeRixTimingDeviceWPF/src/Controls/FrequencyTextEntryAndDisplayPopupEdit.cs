@@ -11,6 +11,8 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Free.Misc;
 using DevExpress.Xpf.Editors;
+using CategoryAttribute = System.ComponentModel.CategoryAttribute;
+using DescriptionAttribute = System.ComponentModel.DescriptionAttribute;
 
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls
@@ -341,11 +343,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 				base.OnPropertyChanged(property);
 			}
 
-			public override Vector<double> Frequency_Ranges()
+			public override A.NAL Frequency_Ranges()
 			{
 				// The allowed range comes straight from SimpleBindingInfo. Its default of 0 to 0
 				// applies when the caller sets no range.
-				return new Vector<double>(Data_Info.Min, Data_Info.Max);
+				return A.NAL.Create(Data_Info.Min, Data_Info.Max);
 			}
 
 			private void Member_Changed(object sender, PropertyChangedEventArgs e)

@@ -65,5 +65,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 			// Flags the editor as needing input whenever the clock reports an invalid frequency.
 			Frequency_Edit.Input_Needed = !Clock.Is_Freq_Valid;
 		}
+
+		/// <summary>The text editor, as the controls holding this one name it.</summary>
+		public Com.ValmeRix.Timing.WPF.Controls.SiTextEdit Text_Entry { get { return Frequency_Edit; } }
 	}
 }

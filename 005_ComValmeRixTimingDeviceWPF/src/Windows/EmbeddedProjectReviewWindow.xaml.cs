@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.WPF.DepProp;
+using APP = Com.ValmeRix.Timing.WPF.Misc.SiApp;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Windows
 {

@@ -107,7 +107,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
 				_csvRequirement = CsvRequirement.Some;
 			}
 			Bind_Outputs();
-			Input_PN_Control.Bind(_simulator, Prefs);
+			Input_PN_Control.Init(_simulator, Prefs);
 			// The band fields edit these clones, not Prefs, so typing a frequency does not start a
 			// recalculation. Only the Set button copies the values into Prefs.
 			_ibwPrefs = new PhaseNoiseEstimatePrefs

@@ -14,7 +14,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
     {
         public event EventHandler<HyperlinkClickedEventArgs> HyperlinkClicked;
 
-        public enum ContentMode { XAML, HTML, Text }
+        public enum ContentMode { XAML, HTML, Text,
+            // The names the request pages give them.
+            PlainText = Text, MARKUP = HTML, Arbitrary = Text, ByModifyCode = Text }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

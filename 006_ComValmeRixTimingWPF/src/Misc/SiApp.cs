@@ -69,5 +69,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc {
       else
         System.Diagnostics.Process.Start("explorer.exe", "/select,\"" + path + "\"");
     }
+
+    /// <summary>The application's name (the engine's), for window titles.</summary>
+    public static string APPLICATION_NAME { get { return Engine.Name; } }
   }
 }

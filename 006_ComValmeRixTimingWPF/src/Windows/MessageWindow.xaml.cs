@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 		public enum MessageButtons
 		{
 			OK, Custom1Cancel, Custom1And2Cancel, OKCancel, OKCustom1, OKCustom1And2, AbortRetryIgnore, YesNoCancel, YesNo, RetryCancel, SaveDontSaveCancel,
-			YES_NO = YesNo, Continue_Or_Cancel = OKCancel
+			YES_NO = YesNo, Continue_Or_Cancel = OKCancel, Ok = OK
 		}
 
 		public enum ResultID

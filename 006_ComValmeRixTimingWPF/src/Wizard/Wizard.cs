@@ -179,7 +179,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Hidden,
         Normal = Enabled,
         // Enabled, and the button that Enter presses.
-        Is_Default
+        Is_Default,
+        Invisible = Hidden
     }
 
     /// <summary>

@@ -46,6 +46,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         SecondTimeViaPrev,
         First = FirstTime,
         Append = FirstTime,
+        // The request pages' names for the first arrival (via Next).
+        Next = FirstTime,
+        Show = FirstTime,
     }
 
     // CONTROLLER ================================================================

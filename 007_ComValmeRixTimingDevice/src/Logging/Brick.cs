@@ -21,6 +21,9 @@ namespace Com.ValmeRix.Timing.Device.Logging
 		{
 			public int Position { get; set; }
 			public string Caption { get; set; }
+			// The progress window's names for them.
+			public int Value { get { return Position; } }
+			public string Message { get { return Caption; } }
 		}
 
 		public class ProgressBarValueUpdateEventArgs : EventArgs
@@ -31,12 +34,16 @@ namespace Com.ValmeRix.Timing.Device.Logging
 		public class ProgressBarMessageUpdateEventArgs : EventArgs
 		{
 			public string Caption { get; set; }
+			public string Message { get { return Caption; } }
 		}
 
 		public class ProgressBarEndEventArgs : EventArgs
 		{
 			public int Maximum { get; set; }
 			public string Caption { get; set; }
+			// At the end the bar stands at its maximum.
+			public int Value { get { return Maximum; } }
+			public string Message { get { return Caption; } }
 		}
 	}
 

@@ -21,6 +21,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             : this(Filter_Projects(PartFamilyServices.Bundled_Projects)) { }
         public EmbeddedProjectReview(PartFamilyID part_family_id)
             : this(Filter_Projects(PartFamilyServices.Service(part_family_id).Bundled_Projects)) { }
+        /// <summary>The projects of the families given, filtered as for one family.</summary>
+        public EmbeddedProjectReview(IEnumerable<PartFamily> families)
+            : this(Filter_Projects(families.SelectMany(f => PartFamilyServices.Service(f.ID).Bundled_Projects))) { }
         /// <summary>
         /// Takes the sequence unfiltered and copies it into a list, so later changes to the source
         /// do not affect Check().

@@ -1,3 +1,4 @@
+using IRequestInfoControl = Com.ValmeRix.Timing.Device.WPF.OPN.IOPNRequest_Control;
 using Com.ValmeRix.Timing.Device.OPN;
 using Com.ValmeRix.Timing.Device.WPF.Services.Common.Controls;
 using System;

@@ -1,3 +1,4 @@
+using IRequestInfoControl = Com.ValmeRix.Timing.Device.WPF.OPN.IOPNRequest_Control;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -3,6 +3,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Wizard;
 using System;
+using HtmlBuilder = System.Text.StringBuilder;
 
 namespace Com.ValmeRix.Timing.Device.WPF.PhaseNoiseRequest.WizardPages {
     public partial class SuccessPageControl : PNWizardPageControl {

@@ -53,7 +53,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common {
 
 		//////////////////////////////////////////////////////////////////////////////
 		//
-		protected enum VersionCheckResult { UpToDate, OutOfDate, NotRun, Error }
+		protected enum VersionCheckResult { UpToDate, OutOfDate, NotRun, Error,
+			// The engines' names: not checked yet, or checked without an answer (the check is run again).
+			Unchecked = NotRun, Unknown = NotRun, Ahead_Of_Release = Error }
 		protected VersionCheckResult Version_Check_Result = VersionCheckResult.NotRun;
 
 		//////////////////////////////////////////////////////////////////////////////

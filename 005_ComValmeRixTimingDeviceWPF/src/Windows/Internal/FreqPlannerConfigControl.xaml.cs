@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
+using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Misc;
 

@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows.Internal
 		/// Must be called before the control is used; m_prefs is null until then. The matching
 		/// Deinit detaches the handler.
 		/// </summary>
-		public void Init(Misc.IPhaseNoiseSimulator sim, PhaseNoiseEstimatePrefs prefs)
+		public void Init(IPhaseNoiseSimulator sim, PhaseNoiseEstimatePrefs prefs)
 		{
 			this.m_prefs = prefs;
 			this.RadioButton_Input_PN_Mode_None.Text1 = "No input PN";

@@ -1,3 +1,4 @@
+using DoubleRange = Com.ValmeRix.Timing.Device.Misc.MinMaxDoubleRange;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,7 +43,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows.Internal
 			this.Chart.CustomDrawCrosshair += Chart_CustomDrawCrosshair;
 		}
 
-		public void Update_Data(Misc.PhaseNoiseSimulator.Result result, bool show_input_in_if_avail)
+		public void Update_Data(PhaseNoiseSimulator.Result result, bool show_input_in_if_avail)
 		{
 			this.Chart.CrosshairEnabled = true;
 			// The bandwidth text opens a parenthesis that is left unclosed.

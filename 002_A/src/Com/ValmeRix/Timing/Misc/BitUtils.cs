@@ -7,6 +7,10 @@ namespace Com.ValmeRix.Timing.Misc
         {
             return bit_value ? value | (1UL << bit_index) : value & ~(1UL << bit_index);
         }
+
+        // The forms the I2C address control calls.
+        public static void Set_Bit(byte bit_index, ref byte value, bool bit_value) { value = (byte)Set_Bit(bit_index, (ulong)value, bit_value); }
+        public static bool HasBit(this uint value, int bit_index) { return (value & (1u << bit_index)) != 0; }
     }
 
     /// <summary>Bit operations on a register byte.</summary>

@@ -78,6 +78,7 @@ namespace Com.ValmeRix.Timing.Misc
             // Members the callers name that the first commit lacks.
             WITH,
             Hz,
+            NONE = Limit_To_Max_Decimal_Places,
         }
 
         /// <summary>Whether the exact fraction is added to a decimal that is not exact.</summary>

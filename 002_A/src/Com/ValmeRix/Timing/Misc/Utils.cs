@@ -29,5 +29,8 @@ namespace Com.ValmeRix.Timing.Misc
             public static string ToHex2(byte value) { return value.ToString("X2"); }
             public static string ToHex2(byte[] values) { return string.Join(" ", values.Select(value => value.ToString("X2"))); }
         }
+
+        /// <summary>Runs the action on a pool thread: null when it ends, else the exception it threw (logged with the message).</summary>
+        public static System.Threading.Tasks.Task<Exception> TaskWithException(string message, Action action) { return A.TaskHelper.RunSafeAsync(message, action); }
     }
 }
