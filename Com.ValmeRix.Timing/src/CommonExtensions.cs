@@ -128,6 +128,8 @@ namespace Com.ValmeRix.Timing
 
         /// <summary>The messages of the exception and its inner exceptions, one a line.</summary>
         public static string Full_Message(this Exception ex) { return Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
+        /// <summary>The messages of the exception and its inner ones on one line.</summary>
+        public static string As_One_Line_String(this Exception ex) { return Full_Message(ex).Replace(Environment.NewLine, " "); }
         public static string GetMessageEx(this Exception ex) { return Full_Message(ex); }
         public static string XX(this Exception ex) { return Full_Message(ex); }
 
@@ -295,6 +297,9 @@ namespace Com.ValmeRix.Timing
             string name = assembly.GetManifestResourceNames().FirstOrDefault(n => ("." + n).EndsWith(suffix, StringComparison.OrdinalIgnoreCase));
             return Open_Resource_Stream(assembly, name ?? path);
         }
+
+        /// <summary>True when a value of the type can be stored in the target type.</summary>
+        public static bool Is_Assignable_To(this Type type, Type target) { return A.GeneralUtils.IsAssignableTo(type, target); }
 
         /// <summary>The items' texts joined by the separator (a list of any items).</summary>
         public static string ToDelimitedString(this IEnumerable items, string separator) { return string.Join(separator, items.Cast<object>()); }

@@ -11,4 +11,14 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
     {
         public BindingRecord(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }
     }
+
+    /// <summary>Reflection on a bound member, as the frequency popup's adapter calls it.</summary>
+    public static class Record
+    {
+        /// <summary>The declared type of the member that property names on obj.</summary>
+        public static System.Type Get_Set_Type(object obj, string property)
+        {
+            return new BindingRecord(obj, property, null).Property_Type;
+        }
+    }
 }

@@ -5,6 +5,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls {
   using System.Windows.Controls;
 
   using dcl = Com.ValmeRix.Timing.Device.Data;
+  using M = A.PropertyChangedListener;
   using System.ComponentModel;
   using Com.ValmeRix.Timing.WPF.Misc;
   using Com.ValmeRix.Timing.Device.Data;

@@ -20,6 +20,8 @@ using System.Windows.Media;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Multiprofile
 {
+  using PreciseTimingAPI = A.ZRL;
+  using Log = Com.ValmeRix.Timing.Misc.Log;
   public class MultiprofileNVMUsageControl : UserControl, IComponentConnector
   {
     private ISingleDeviceDesign design;

@@ -11,7 +11,7 @@ namespace A
 	/// row and data rows, written out as padded columns (Fixed_Width, FormattedText), tab- or
 	/// comma-separated text. The short names BZ, YZ and HZ are the header, row and format calls.
 	/// </summary>
-	public class IWL
+	public class IWL : Com.ValmeRix.Timing.ISimpleTable
 	{
 		public enum OutputFormat
 		{
@@ -82,6 +82,16 @@ namespace A
 		public string HZ(OutputFormat format) { return To_String(format); }
 
 		public override string ToString() { return To_String(OutputFormat.Fixed_Width); }
+
+		/// <summary>The table as the table window shows and saves it: the same cells as an HTMLTableBuilder.</summary>
+		public string GenerateOutput(Com.ValmeRix.Timing.TableUtils.TableWriter2.OutputFormat format)
+		{
+			var table = new Com.ValmeRix.Timing.Misc.HTMLTableBuilder();
+			table.Add_Header(Header.ToArray());
+			foreach (var row in Rows)
+				table.Add(row.ToArray());
+			return table.GenerateOutput(format);
+		}
 	}
 
 	/// <summary>

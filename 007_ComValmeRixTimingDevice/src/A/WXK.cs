@@ -72,8 +72,17 @@ namespace A
 		}
 
 		/// <summary>Data of the locked-features change (FeatureLocker.FeaturesChanged).</summary>
-		public class VBL : EventArgs
+		public class VBL : Locked_Feature
 		{
+		}
+
+		/// <summary>
+		/// The locked features by their readable names (the views' PreciseTimingAPI.Locked_Feature), and the
+		/// base of the change's data, so that a handler of either takes it. Each is a factory feature.
+		/// </summary>
+		public class Locked_Feature : EventArgs
+		{
+			public const WXK NVM_Usage_Compare = WXK.Unlocked;
 		}
 
 		/// <summary>Data of the engineering setting names' enable change.</summary>
@@ -110,6 +119,12 @@ namespace A
 		{
 			return null;
 		}
+	}
+
+	public static class LockedFeatureExtensions
+	{
+		/// <summary>True when the locked feature is unlocked (ZRL.CZ): the check stays in force.</summary>
+		public static bool Is_Enabled(this WXK feature) { return ZRL.CZ(feature); }
 	}
 }
 

@@ -18,6 +18,8 @@ namespace Com.ValmeRix.Timing.Device.Data
         public enum ErrorType { OutOfRange, ExpressionError, None }
 
         public static readonly string Frequency_User_Key = "Frequency_User";
+        /// <summary>The most characters a frequency caption is given (its significant digits).</summary>
+        public const uint MaxEntryChars = 16;
         public static readonly string Frequency_User_Error_Key = "Frequency_User_Error";
         public static readonly string Frequency_Double_Key = "Frequency_Double";
         public static readonly string Frequency_Key = "Frequency";

@@ -10,6 +10,11 @@ namespace A {
             return new PropertyChangedListener(target, handler);
         }
 
+        /// <summary>Create, as the frequency display calls it (M.New).</summary>
+        static public PropertyChangedListener New(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) {
+            return Create(target, handler);
+        }
+
         protected override void LZ(INotifyPropertyChanged target) {
             target.PropertyChanged += new PropertyChangedEventHandler(BZ);
         }

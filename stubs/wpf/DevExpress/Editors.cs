@@ -375,6 +375,7 @@ namespace DevExpress.Xpf.Editors
 		public string DisplayMember { get => DisplayMemberPath; set => DisplayMemberPath = value; }
 		public string NullText { get; set; }
 		public bool ShowBorder { get; set; } = true;
+		public TextTrimming TextTrimming { get; set; }
 		public bool AllowNullInput { get; set; } = true;
 		public PostMode EditValuePostMode { get; set; } = PostMode.Immediate;
 		public InvalidValueBehavior InvalidValueBehavior { get; set; }

@@ -111,10 +111,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows.Internal
 				Data.ClockFrequency def = m_overr.Default as Data.ClockFrequency;
 				// A null default frequency clears the value; otherwise a copy is taken so later
 				// edits do not change the default.
-				val.Frequency = !Timing.Misc.RationalFraction.Compare(def.Frequency, null) ? def.Frequency.Copy() : null;
+				val.Frequency = !Timing.Misc.RationalFraction.Eq(def.Frequency, null) ? def.Frequency.Copy() : null;
 				// With no default frequency there is nothing to override, so the enable box is
 				// cleared as well.
-				if (m_overr.Value == null || (Timing.Misc.RationalFraction.Compare(def.Frequency, null)))
+				if (m_overr.Value == null || (Timing.Misc.RationalFraction.Eq(def.Frequency, null)))
 				{
 					CheckBox_Enabled.IsChecked = false;
 				}
@@ -133,7 +133,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows.Internal
 			if (m_overr.Data_Type == FreqPlannerPropertyDataType.ClockFrequency)
 			{
 				// Treat null values as the same (i.e. if both are user-reset)
-				return Timing.Misc.RationalFraction.Compare((m_overr.Value as Data.ClockFrequency).Frequency, (m_overr.Default as Data.ClockFrequency).Frequency);
+				return Timing.Misc.RationalFraction.Eq((m_overr.Value as Data.ClockFrequency).Frequency, (m_overr.Default as Data.ClockFrequency).Frequency);
 			}
 
 

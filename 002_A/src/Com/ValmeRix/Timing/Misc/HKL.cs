@@ -49,6 +49,9 @@ namespace Com.ValmeRix.Timing.Misc
             VoltsPerNanosecond,
             PPMPerMicroSecond,
 	        PPxPerSecond,
+            // The frequency views' names (As_String): Hertz, and a unit picked from the value.
+            Hz = Hertz,
+            Auto,
         }
 
         public static TKL Unit = new TKL();
@@ -999,5 +1002,10 @@ namespace Com.ValmeRix.Timing.Misc
 
             return false;    
         }
+    }
+
+    /// <summary>HKL under the name the frequency views use (Units.UnitID).</summary>
+    public class Units : HKL
+    {
     }
 }

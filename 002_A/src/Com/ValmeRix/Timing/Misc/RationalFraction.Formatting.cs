@@ -57,6 +57,11 @@ namespace Com.ValmeRix.Timing.Misc
             Commas = Decimal,
             SIgnificant_Digits = g6,
             AUTO = Auto,
+            // The frequency views' names (As_String): decimal digits.
+            Plain = Normal,
+            Full_Frequency = Normal,
+            // Significant digits only (the frequency caption's form).
+            Reduced = g6,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -81,6 +86,77 @@ namespace Com.ValmeRix.Timing.Misc
             NONE = Limit_To_Max_Decimal_Places,
         }
 
+        /// <summary>The frequency in Hz with at most sigs significant digits (the frequency caption).</summary>
+        public string ToFreqString( int sigs, FormatMode mode = FormatMode.Reduced )
+        {
+            return ToFormattedString( mode, HKL.UnitID.Hertz, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, sigs );
+        }
+
+        /// <summary>The value rounded to max_chars significant digits, so that its decimal text fits an entry.</summary>
+        public RationalFraction Rationalized_For_Display( long max_chars )
+        {
+            if (Sign == 0) { return this; }
+            int e = (int)Math.Floor( BigInteger.Log10( BigInteger.Abs( N ) ) - BigInteger.Log10( D ) );
+            RationalFraction scale = Exp10( max_chars - 1 - e );
+            return ( this * scale ).Round() / scale;
+        }
+
+        /// <summary>Whether the whole part's digits are grouped by thousands (As_String).</summary>
+        public enum Grouping { None, Thousands }
+
+        /// <summary>The value in a notation, with up to 16 decimals.</summary>
+        public string As_String( Notation notation )
+        {
+            return As_String( FormatMode.Normal, HKL.UnitID.None, notation, Grouping.None, -1, "" );
+        }
+
+        /// <summary>
+        /// The value as the frequency views show it. Fraction is "n / d"; Scientific and Engineering a
+        /// mantissa and a power of ten (Engineering's a multiple of three); Decimal the mode's digits, scaled
+        /// by a metric prefix with the unit's symbol when a unit is given (Auto: Hertz). The suffix goes last.
+        /// </summary>
+        public string As_String( FormatMode mode, HKL.UnitID unit, Notation notation, Grouping grouping, int max_decimal_places, string suffix )
+        {
+            HKL.UnitID symbol_unit = unit == HKL.UnitID.Auto ? HKL.UnitID.Hertz : unit;
+            string symbol = HKL.Unit.ContainsKey( symbol_unit ) ? " " + HKL.Unit[ symbol_unit ].Abbreviation : "";
+            string s;
+            switch (notation)
+            {
+                case Notation.Fraction:
+                    s = ToFormattedString( FormatMode.Fractional, unit, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places );
+                    break;
+                case Notation.Scientific:
+                    s = ToFormattedString( FormatMode.Scientific, unit, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places ) + symbol;
+                    break;
+                case Notation.Engineering:
+                    {
+                        int e = 0;
+                        RationalFraction m = this;
+                        while (m.Sign != 0 && Abs( m ) >= 1000) { m = m / 1000; e += 3; }
+                        while (m.Sign != 0 && Abs( m ) < 1) { m = m * 1000; e -= 3; }
+                        s = Group( m.ToFormattedString( FormatMode.Normal, unit, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places ), grouping ) + "e" + e + symbol;
+                    }
+                    break;
+                default:
+                    s = symbol_unit == HKL.UnitID.None
+                        ? Group( ToFormattedString( mode, unit, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places ), grouping )
+                        : ToFormattedString( FormatMode.NonZeroUnit, symbol_unit, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places );
+                    break;
+            }
+            return s + suffix;
+        }
+
+        /// <summary>Commas between the thousands of the whole part, with Grouping.Thousands.</summary>
+        static string Group( string digits, Grouping grouping )
+        {
+            if (grouping != Grouping.Thousands) { return digits; }
+            int start = digits.StartsWith( "-" ) ? 1 : 0;
+            int end = digits.IndexOf( '.' );
+            if (end < 0) { end = digits.Length; }
+            for (int i = end - 3; i > start; i -= 3) { digits = digits.Insert( i, "," ); }
+            return digits;
+        }
+
         /// <summary>Whether the exact fraction is added to a decimal that is not exact.</summary>
         public enum JOL
         {
@@ -91,7 +167,9 @@ namespace Com.ValmeRix.Timing.Misc
         public enum FreqUnit { Hz, kHz, MHz, GHz }
         public enum Prefix { None, Kilo, Mega, Giga }
         public enum Unit { Hertz }
-        public enum Notation { Scientific }
+        public enum Notation { Scientific,
+            // The display notations the frequency views call (As_String).
+            Decimal, Fraction, Engineering }
 
         /// <summary>The limit values that stand for an overflow or a division by zero.</summary>
         public static RationalFraction MAX_VAL { get { return new RationalFraction( long.MaxValue ); } }
@@ -101,6 +179,7 @@ namespace Com.ValmeRix.Timing.Misc
         public static RationalFraction Parse( double value ) { return new RationalFraction( value ); }
         public static bool Is_Null( RationalFraction value ) { return ReferenceEquals( value, null ); }
         public static bool Eq( RationalFraction a, RationalFraction b ) { return a == b; }
+        public static bool Are_Equal( RationalFraction a, RationalFraction b ) { return a == b; }
         public static RationalFraction Inv( RationalFraction value ) { return Invert( value ); }
         public static RationalFraction Exp10( double exponent ) { return Exp( 10, exponent ); }
 
