@@ -130,6 +130,7 @@ namespace Com.ValmeRix.Timing
         public static string Full_Message(this Exception ex) { return Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
         /// <summary>The messages of the exception and its inner ones on one line.</summary>
         public static string As_One_Line_String(this Exception ex) { return Full_Message(ex).Replace(Environment.NewLine, " "); }
+        public static string To_String_Ex(this Exception ex) { return Full_Message(ex); }
         public static string GetMessageEx(this Exception ex) { return Full_Message(ex); }
         public static string XX(this Exception ex) { return Full_Message(ex); }
 

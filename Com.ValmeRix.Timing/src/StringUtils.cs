@@ -68,5 +68,7 @@ namespace Com.ValmeRix.Timing
     public static class StringHelper
     {
         public static string Format_Safe(string format, params object[] args) { return StringUtils.Safe_Format(format, args); }
+        /// <summary>The items joined by ", " (e.g. "Total Power, Junction Temp").</summary>
+        public static string List_With_Commas(IEnumerable<string> items) { return string.Join(", ", items); }
     }
 }

@@ -262,7 +262,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls {
 
         public enum DisplayEditFormat {
             Numeric,
-            Scientific
+            Scientific,
+            // The override rows' name for plain decimal digits.
+            Decimal = Numeric
         }
 
 

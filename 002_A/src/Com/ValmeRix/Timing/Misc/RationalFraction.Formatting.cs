@@ -86,6 +86,12 @@ namespace Com.ValmeRix.Timing.Misc
             NONE = Limit_To_Max_Decimal_Places,
         }
 
+        /// <summary>The value as an entry box shows it, in a form that reads back: the exact decimal, else "n/d".</summary>
+        public string To_Display_String()
+        {
+            return ToFormattedString( FormatMode.ExactTimingGuru, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, 16 );
+        }
+
         /// <summary>The frequency in Hz with at most sigs significant digits (the frequency caption).</summary>
         public string ToFreqString( int sigs, FormatMode mode = FormatMode.Reduced )
         {
