@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
+using Pop_Overable = System.Windows.Window;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Multiprofile
 {
