@@ -21,8 +21,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             InitializeComponent();
         }
 
-        private BindingRecord Disabled_State_Member;
-        private BindingRecord Format_Mode_Member;
+        private GenericBinding Disabled_State_Member;
+        private GenericBinding Format_Mode_Member;
         private OutputModeID Format_Mode => Format_Mode_Member.Get<OutputModeID>();
         private OutputDisabledStateID Disabled_State => Disabled_State_Member.Get<OutputDisabledStateID>();
         private bool Is_CMOS => Format_Mode == OutputModeID.CMOS || Format_Mode == OutputModeID.LCPECL_CMOS;
@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
         /// Both records are required. The format-mode record's Object must implement
         /// INotifyPropertyChanged, or the cast below throws.
         /// </summary>
-        public void Bind(BindingRecord disabled_state_member, BindingRecord driver_format_mode_member)
+        public void Bind(GenericBinding disabled_state_member, GenericBinding driver_format_mode_member)
         {
             if (disabled_state_member == null || driver_format_mode_member == null)
             {

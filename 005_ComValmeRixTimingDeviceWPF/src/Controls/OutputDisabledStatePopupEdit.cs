@@ -9,8 +9,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 {
     public class OutputDisabledStatePopupEdit : PopupEditControlWithManager<OutputDisabledStateControl>
     {
-        private EGL Disabled_State_Member;
-        private EGL Format_Mode_Member;
+        private Com.ValmeRix.Timing.WPF.Misc.GenericBinding Disabled_State_Member;
+        private Com.ValmeRix.Timing.WPF.Misc.GenericBinding Format_Mode_Member;
         private ClockConfig Output;
         private OutputModeID Format_Mode
         {
@@ -38,7 +38,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
         {
             base.Manager.BeforePopup += new EventHandler(Manager_BeforePopup);
         }
-        public void Bind(EGL disabled_state_member, EGL driver_format_mode_member, ClockConfig output)
+        public void Bind(Com.ValmeRix.Timing.WPF.Misc.GenericBinding disabled_state_member, Com.ValmeRix.Timing.WPF.Misc.GenericBinding driver_format_mode_member, ClockConfig output)
         {
             this.Disabled_State_Member = disabled_state_member;
             this.Format_Mode_Member = driver_format_mode_member;
@@ -70,7 +70,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
         {
             // An output whose mode is OFF disables the editor, and it then never flags input as
             // needed.
-            base.IsEnabled = (this.Output.Mode != OutputModeID.OFF);
+            base.IsEnabled = (this.Output.Mode != ClockConfigMode.OFF);
             bool flag = base.IsEnabled;
             if (flag)
             {
