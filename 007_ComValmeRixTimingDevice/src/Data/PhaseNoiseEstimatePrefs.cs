@@ -118,6 +118,15 @@ namespace Com.ValmeRix.Timing.Device.Data
         public static string RMS_Jitter_Start_Freq_Key = LN.ZZ(79720);
         public static string RMS_Jitter_End_Freq_Key = LN.ZZ(79763);
 
+        // The phase-noise input control's check box (PhaseNoiseInputControl) binds it.
+        public static string Add_Good_Secs_Key = "Add_Good_Secs";
+
+        public bool Add_Good_Secs
+        {
+            get => Get_Property<bool>(Add_Good_Secs_Key);
+            set => Set_Property(Add_Good_Secs_Key, value);
+        }
+
     }
 
     
