@@ -85,6 +85,13 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 
         public void Set(object value) => Set_With_Exceptions(value);
 
+        /// <summary>Calls handler as well when the member changes (the popup editors' name for it).</summary>
+        public void GZ(EventHandler<PropertyChangedEventArgs> handler)
+        {
+            if (Object is INotifyPropertyChanged npc)
+                npc.PropertyChanged += (sender, e) => { if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == Path[0]) handler(sender, e); };
+        }
+
         public void Dispose()
         {
             if (Handler != null && Object is INotifyPropertyChanged npc)
@@ -139,6 +146,16 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     public class PropertyChangedWrapper : GenericBinding { public PropertyChangedWrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
     public class Emily_Bind_Wrapper : GenericBinding { public Emily_Bind_Wrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
     public class PropertyEntry : GenericBinding { public PropertyEntry(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
+    public class EVPropertyBinding : GenericBinding
+    {
+        public EVPropertyBinding(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }
+        public T Get_Value<T>() => OZ<T>();
+    }
+    public class BindCatch : GenericBinding
+    {
+        public BindCatch(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }
+        public T VALUE<T>() => OZ<T>();
+    }
     public class EGenericListener : GenericBinding
     {
         public EGenericListener(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }

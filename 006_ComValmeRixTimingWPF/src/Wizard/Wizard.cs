@@ -179,7 +179,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Hidden,
         // Enabled, and the button that Enter presses.
         Is_Default,
-        Normal = Enabled
+        Normal = Enabled,
+        Invisible = Hidden
     }
 
     /// <summary>

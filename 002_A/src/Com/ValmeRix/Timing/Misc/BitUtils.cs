@@ -36,6 +36,10 @@ namespace Com.ValmeRix.Timing.Misc
 
         /// <summary>The number of set bits.</summary>
         public static int Count_Bits(ulong value) { int n = 0; for (; value != 0; value &= value - 1) n++; return n; }
+
+        // The forms the I2C address control calls.
+        public static void Set_Bit(byte bit_index, ref byte value, bool bit_value) { value = (byte)Set_Bit(bit_index, (ulong)value, bit_value); }
+        public static bool HasBit(this uint value, int bit_index) { return (value & (1u << bit_index)) != 0; }
     }
 
     /// <summary>Bit operations on a register byte.</summary>

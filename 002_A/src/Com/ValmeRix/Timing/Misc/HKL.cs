@@ -49,6 +49,8 @@ namespace Com.ValmeRix.Timing.Misc
             VoltsPerNanosecond,
             PPMPerMicroSecond,
 	        PPxPerSecond,
+            // The frequency views' name (As_String): a unit picked from the value.
+            Auto,
             // The crosstalk list's name.
             Hz = Hertz,
         }
@@ -1001,5 +1003,10 @@ namespace Com.ValmeRix.Timing.Misc
 
             return false;    
         }
+    }
+
+    /// <summary>HKL under the name the frequency views use (Units.UnitID).</summary>
+    public class Units : HKL
+    {
     }
 }

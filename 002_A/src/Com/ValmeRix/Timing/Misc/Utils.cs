@@ -37,5 +37,8 @@ namespace Com.ValmeRix.Timing.Misc
             using (var file = System.IO.File.Create(filename))
                 stream.CopyTo(file);
         }
+
+        /// <summary>Runs the action on a pool thread: null when it ends, else the exception it threw (logged with the message).</summary>
+        public static System.Threading.Tasks.Task<Exception> TaskWithException(string message, Action action) { return A.TaskHelper.RunSafeAsync(message, action); }
     }
 }
