@@ -31,9 +31,6 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         public EmbeddedProjectReview(IEnumerable<BundledProject> bundled_projects) {
             this._Projects = bundled_projects.ToList();
         }
-        /// <summary>The review window's form: the bundled projects of each family given, filtered as above.</summary>
-        public EmbeddedProjectReview(IEnumerable<PartFamily> families)
-            : this(Filter_Projects(families.SelectMany(f => PartFamilyServices.Service(f.ID).Bundled_Projects))) { }
 
         /// <summary>
         /// Stays null until Check() runs; HTML_Report() relies on that to detect the wrong call
