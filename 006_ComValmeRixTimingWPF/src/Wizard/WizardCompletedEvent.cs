@@ -33,6 +33,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         SizeToParent,       //containing window sets the page's size
         Content = SizeToContents,
         Auto_Grow_To_Fill_Host = SizeToParent,
+        Auto = SizeToContents,
     }
 
     /// <summary>

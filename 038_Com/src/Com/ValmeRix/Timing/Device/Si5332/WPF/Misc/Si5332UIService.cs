@@ -16,6 +16,7 @@ using Com.ValmeRix.Timing.Device.WPF.NVMBurner.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Wizard;
+using Com.ValmeRix.Timing.WPF.Package.Si5332.PartWizard;
 using Com.ValmeRix.Timing.Device.WPF.Windows;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.WPF.Misc

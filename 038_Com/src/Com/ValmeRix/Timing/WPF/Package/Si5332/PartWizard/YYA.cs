@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Device.Si5332.Data.Multiprofile;
 using Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si5332.IO;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
+using Com.ValmeRix.Timing.Device.Si5332.WPF;
 using Com.ValmeRix.Timing.Device.WPF.CBPro;
 using Com.ValmeRix.Timing.WPF.Wizard;
 

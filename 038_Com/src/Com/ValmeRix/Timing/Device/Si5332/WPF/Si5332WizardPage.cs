@@ -1,0 +1,54 @@
+using Com.ValmeRix.Timing.Device.Si5332.Data;
+using Com.ValmeRix.Timing.Device.Si5332.Misc;
+using Com.ValmeRix.Timing.Device.Si5332.WPF.EditorsPage;
+using Com.ValmeRix.Timing.WPF.Wizard;
+
+namespace Com.ValmeRix.Timing.Device.Si5332.WPF
+{
+    /// <summary>
+    /// The pages of the Si5332 part wizard, in YYA's page order (YYA gives each its caption and
+    /// multiprofile function: OZ/SZ inputs, GZ/JZ/BZ output frequencies, RZ output drivers, YZ
+    /// output skew, IZ output enable, DZ host interface; SZ and JZ are the clock-buffer forms).
+    /// PageControl names the control of a page whose page class builds; the controls the other
+    /// editor pages show (Si5332DesignIDControl, Si5332InputClockControl, ...) are not in this
+    /// part, so those members have none yet.
+    /// </summary>
+    public enum AYA
+    {
+        [PageControl(typeof(Si5332IntroPage))]
+        AZ,
+        FZ,
+        KZ,
+        QZ,
+        ZZ,
+        LZ,
+        DZ,
+        OZ,
+        SZ,
+        GZ,
+        JZ,
+        BZ,
+        RZ,
+        YZ,
+        IZ,
+        WZ
+    }
+
+    /// <summary>
+    /// Common base of the Si5332 editor pages: typed Design, API and page ID.
+    /// </summary>
+    public class Si5332WizardPage : Com.ValmeRix.Timing.Device.WPF.CBPro.CBProPartWizardPageControl<Si5332Design, Si5332API, AYA>
+    {
+        public Si5332WizardPage()
+        {
+        }
+
+        /// <summary>
+        /// Shorthand for Design.Config; Design must be set first.
+        /// </summary>
+        public Si5332Config Config
+        {
+            get { return this.Design.Config; }
+        }
+    }
+}
