@@ -153,6 +153,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Custom0 = CustomLeft1,
         Custom_0 = CustomLeft1,
         Custom_1 = CustomLeft2,
+        // 022's names
+        BACK = Previous,
+        NEXT = Next,
     }
 
     /// <summary>
@@ -179,7 +182,10 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Hidden,
         // Enabled, and the button that Enter presses.
         Is_Default,
-        Normal = Enabled
+        Normal = Enabled,
+        // 022's names: an enabled button that is not shown is hidden
+        DISABLED = Disabled,
+        ENABLED_INVISIBLE = Hidden,
     }
 
     /// <summary>

@@ -33,6 +33,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         SizeToParent,       //containing window sets the page's size
         Content = SizeToContents,
         Auto_Grow_To_Fill_Host = SizeToParent,
+        // 022's name: the page keeps its own size
+        FIXED = SizeToContents,
     }
 
     /// <summary>
