@@ -33,7 +33,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
   /// DontCareNoDesign is kept apart from NoEVB so board state can be reported without an open
   /// design.
   /// </summary>
-  public enum DeviceStateID { MultipleCompatibleEVBs, SingleCompatibleEVB, NoEVB, IncompatibleEVB, Error, DontCareNoDesign }
+  public enum DeviceStateID { MultipleCompatibleEVBs, SingleCompatibleEVB, NoEVB, IncompatibleEVB, Error, DontCareNoDesign,
+    // 022's name: the board is gone
+    Disconnected = NoEVB }
 
   public interface IPartFamilyWizardHelper
   {
@@ -59,7 +61,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 
   public enum WizardActionMode { DesignOpened, EditFinished }
 
-  public enum WizardDesignMode { NewDesign, Import, EditExisting, EVB, Sample }
+  public enum WizardDesignMode { NewDesign, Import, EditExisting, EVB, Sample,
+    // 022's name: a new design, free to change
+    Flexible = NewDesign }
 
   public interface IPartWizardEngineBaggage
   {

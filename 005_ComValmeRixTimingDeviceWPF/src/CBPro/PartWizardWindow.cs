@@ -46,7 +46,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
   {
     NotHandled,
     Success, // successfully wrote custom design, so skip regular writing step
-    Failure // either a failure, or the user cancelled
+    Failure, // either a failure, or the user cancelled
+    // 022's names
+    Completed = Success,
+    Canceled = Failure
   }
 }
 

@@ -13,6 +13,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Finish,     //== apply the whole wizard's changes / close the dialog / do the real thing
         None,       //no hint: the wizard closes without a verdict
         ForwardOn,  //the wizard is done and the host moves on to the next step
+        // 022's name: the wizard is stopped
+        Abort = Cancel,
     }
 
     public enum WizardDirection

@@ -315,6 +315,12 @@ namespace Com.ValmeRix.Timing.Device.Si535x.IO
 		{
 			Set_I2C_Slave_Address(96);
 		}
+
+		/// <summary>True when the board is the 16-pin QFN board.</summary>
+		public bool Is_16_QFN
+		{
+			get { return Board_Type == BoardType.QFN_16; }
+		}
 	}
 
 }

@@ -14,6 +14,7 @@ using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.Data;
 using Com.ValmeRix.Timing.WPF.Controls;
 using XAF = Si535xCBPro.WizardPages.PR535x.PR535xWizardPage;
+using RAF = Com.ValmeRix.Timing.Device.Si535x.WPF.Si535x_Part_Wizard;
 
 namespace A
 {
@@ -84,6 +85,7 @@ namespace A
     public class Si535xWizardHelper : PartFamilyWizardHelper<Si535xDesign, Si535xAPI, XAF>
     {
         public bool Custom_Write_Shown = false;
+        public bool Page_Active;
         internal Si535xWizardHelper(IPartWizardEngine<Si535xDesign, Si535xAPI, XAF> engine) : base(engine)
         {
         }

@@ -9,5 +9,11 @@ namespace A
 		{
 			return string.Empty;
 		}
+
+		// the name the write wizard's file reads it by (StringTable.Get)
+		internal static string Get(int offset)
+		{
+			return ZZ(offset);
+		}
 	}
 }

@@ -379,6 +379,39 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc {
         /// <summary> Lock_Level.
         /// </summary>
         public A.ZRL.UBL Lock_Level;
+
+        // The chained form 022 builds its panels with
+        public EVBGUIPanel() { }
+
+        public EVBGUIPanel(IEVBGUIHelper helper) { }
+
+        public EVBGUIPanel Panel_Interface(Control control) {
+            this.Control = control;
+            return this;
+        }
+
+        public EVBGUIPanel Panel_Display(PanelDisplay display) {
+            this.Caption = display.Caption;
+            this.Put_In_Scrollviewer = display.Put_In_Scrollviewer;
+            return this;
+        }
+    }
+
+    /// <summary> How a panel is shown: its caption, and whether it scrolls instead of clipping.
+    /// </summary>
+    public class PanelDisplay {
+        public string Caption;
+        public bool Put_In_Scrollviewer;
+
+        public PanelDisplay Title(string caption) {
+            this.Caption = caption;
+            return this;
+        }
+
+        public PanelDisplay Prevent_Clipping(System.Windows.Controls.ScrollBarVisibility horizontal, System.Windows.Controls.ScrollBarVisibility vertical) {
+            this.Put_In_Scrollviewer = true;
+            return this;
+        }
     }
 
     /// <summary> Helper implementation for evalution boards based on CEVB.

@@ -67,6 +67,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
     {
         EVB_MCU_Info,
         DUT_Info,
-        DUT_Comms_Mode
+        DUT_Comms_Mode,
+        // 022's name: the second panel
+        PANEL_B = DUT_Info
     }
 }

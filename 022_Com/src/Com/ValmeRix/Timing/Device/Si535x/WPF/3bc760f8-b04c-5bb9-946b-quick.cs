@@ -9,6 +9,8 @@ using Com.ValmeRix.Timing.Device.WPF.CBPro;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
 using Com.ValmeRix.Timing.WPF.Wizard;
+using Si535x_Wizard_Helper = A.Si535xWizardHelper;
+using StringTable = A.PFF;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.WPF
 {
