@@ -13,9 +13,6 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 		MSOP_10,
 		// Members the callers name that the first commit lacks (values of their own).
 		QFN_24,
-		DNE,
-		// 022's names
-		Package_20 = QFN_20,
-		Package_16 = QFN_16
+		DNE
 	}
 }

@@ -206,9 +206,9 @@ namespace A
         {
             if (!design.Is_5350 || (design.Meta.Is_FSel_Enabled == false && design.Meta.Is_SS_Pin_Enabled == false))
             {
-                if (design.Config.Package_Type != Si535xPackageType.Package_16 || api.CEVB.Is_16_QFN)
+                if (design.Config.Package_Type != Si535xPackageType.QFN_16 || api.CEVB.Is_16_QFN)
                 {
-                    return design.Config.Package_Type == Si535xPackageType.Package_20;
+                    return design.Config.Package_Type == Si535xPackageType.QFN_20;
                 }
             }
 

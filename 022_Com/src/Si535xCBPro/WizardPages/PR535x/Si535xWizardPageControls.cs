@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Controls;
 using System.Windows.Data;
 
@@ -15,7 +14,8 @@ namespace Si535xCBPro.WizardPages.PR535x
     {
         public void Init(Si535xDesign design)
         {
-            this.ItemsSource = Enum.GetValues(typeof(Si535xPackageType));
+            // the packages the design knows (its part names cover these three)
+            this.ItemsSource = new[] { Si535xPackageType.QFN_20, Si535xPackageType.QFN_16, Si535xPackageType.MSOP_10 };
             this.SetBinding(SelectedItemProperty, new Binding(nameof(Si535xConfig.Package_Type)) { Source = design.Config, Mode = BindingMode.TwoWay });
         }
     }
