@@ -96,13 +96,13 @@ namespace A
         {
             ComboItem new_selection = (ComboItem)e.Value;
             PinControlledFunction new_function = PinControlledFunction.None;
-            if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.FSel0))
+            if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_0))
             {
-                new_function = PinControlledFunction.FSel0;
+                new_function = PinControlledFunction.Frequency_Select_0;
             }
-            else if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.FSel1))
+            else if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_1))
             {
-                new_function = PinControlledFunction.FSel1;
+                new_function = PinControlledFunction.Frequency_Select_1;
             }
 
             if (!string.IsNullOrEmpty(this.error))
@@ -141,12 +141,12 @@ namespace A
             bool is_error = false;
             string device_name = string.Empty;
 
-            if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.FSel0))
+            if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_0))
             {
                 is_error = !this.Device.Design.Meta.Is_FSel0_Enabled;
                 device_name = PFF.ZZ(17417);
             }
-            else if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.FSel1))
+            else if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_1))
             {
                 is_error = !this.Device.Design.Meta.Is_FSel1_Enabled;
                 device_name = PFF.ZZ(17428);
@@ -166,7 +166,7 @@ namespace A
 
         protected override string Caption_Fixed(ComboEditCaptionMode mode, PinControlledFunction item)
         {
-            if (item == PinControlledFunction.FSel0)
+            if (item == PinControlledFunction.Frequency_Select_0)
             {
                 if (mode != default(ComboEditCaptionMode))
                 {
@@ -176,7 +176,7 @@ namespace A
                 return PFF.ZZ(17417);
             }
 
-            if (item == PinControlledFunction.FSel1)
+            if (item == PinControlledFunction.Frequency_Select_1)
             {
                 if (mode != default(ComboEditCaptionMode))
                 {
@@ -197,24 +197,24 @@ namespace A
         {
             base.OnSelectedItemChanged();
 
-            if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.FSel0))
+            if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_0))
             {
-                if (this.Selection.Item == PinControlledFunction.FSel0)
+                if (this.Selection.Item == PinControlledFunction.Frequency_Select_0)
                 {
                     return;
                 }
             }
 
-            if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.FSel1))
+            if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_1))
             {
-                if (this.Selection.Item == PinControlledFunction.FSel1)
+                if (this.Selection.Item == PinControlledFunction.Frequency_Select_1)
                 {
                     return;
                 }
             }
 
-            this.Device.Pin_Controlled_Functions &= ~PinControlledFunction.FSel0;
-            this.Device.Pin_Controlled_Functions &= ~PinControlledFunction.FSel1;
+            this.Device.Pin_Controlled_Functions &= ~PinControlledFunction.Frequency_Select_0;
+            this.Device.Pin_Controlled_Functions &= ~PinControlledFunction.Frequency_Select_1;
 
             // Choosing none leaves both FSel flags cleared.
             if (this.Selection.Is_None)
@@ -228,16 +228,16 @@ namespace A
         private void Init_Combo()
         {
             PinControlledFunction selected = PinControlledFunction.None;
-            if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.FSel0))
+            if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_0))
             {
-                selected = PinControlledFunction.FSel0;
+                selected = PinControlledFunction.Frequency_Select_0;
             }
-            else if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.FSel1))
+            else if (VXK.WZ(this.Device.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_1))
             {
-                selected = PinControlledFunction.FSel1;
+                selected = PinControlledFunction.Frequency_Select_1;
             }
 
-            this.Init(new PinControlledFunction[] { PinControlledFunction.FSel0, PinControlledFunction.FSel1 }, true, false, selected);
+            this.Init(new PinControlledFunction[] { PinControlledFunction.Frequency_Select_0, PinControlledFunction.Frequency_Select_1 }, true, false, selected);
         }
 
         /// <summary>
@@ -253,7 +253,7 @@ namespace A
             else
             {
                 this.IsEnabled = false;
-                this.Init(new PinControlledFunction[] { PinControlledFunction.FSel0, PinControlledFunction.FSel1 }, true, false, null);
+                this.Init(new PinControlledFunction[] { PinControlledFunction.Frequency_Select_0, PinControlledFunction.Frequency_Select_1 }, true, false, null);
             }
 
             this.Auto_Set_Input_Needed = false;
