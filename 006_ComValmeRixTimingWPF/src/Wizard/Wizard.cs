@@ -180,12 +180,12 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Enabled,
         Disabled,
         Hidden,
-        // Enabled, and the button that Enter presses.
-        Is_Default,
-        Normal = Enabled,
         // 022's names: an enabled button that is not shown is hidden
         DISABLED = Disabled,
         ENABLED_INVISIBLE = Hidden,
+        // Enabled, and the button that Enter presses.
+        Is_Default,
+        Normal = Enabled
     }
 
     /// <summary>
