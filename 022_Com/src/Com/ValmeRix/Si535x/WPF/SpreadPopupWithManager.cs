@@ -7,6 +7,7 @@ using Com.ValmeRix.Timing.Device.WPF;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.Data;
+using RangeAndResolution = Com.ValmeRix.Timing.WPF.Misc.MinMaxRange;
 
 namespace Com.ValmeRix.Si535x.WPF
 {

@@ -14,13 +14,13 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls
         /// </summary>
         public void Bind(object provider, string member)
         {
-            Bind(provider, member, new[] { SpreadSpectrumMode.SPREAD_SPECTRUM_DIWIDE, SpreadSpectrumMode.SPREAD_SPECTRUM_CENTERSPREAD }, false, false);
+            Bind(provider, member, new[] { SpreadSpectrumMode.Down, SpreadSpectrumMode.Center }, false, false);
         }
 
         protected override string Caption_Fixed(ComboEditCaptionMode mode, SpreadSpectrumMode item)
         {
-            if (item == SpreadSpectrumMode.SPREAD_SPECTRUM_DIWIDE) return "Down Spread";
-            if (item == SpreadSpectrumMode.SPREAD_SPECTRUM_CENTERSPREAD) return "Center Spread";
+            if (item == SpreadSpectrumMode.Down) return "Down Spread";
+            if (item == SpreadSpectrumMode.Center) return "Center Spread";
 
             return base.Caption_Fixed(mode, item);
         }
