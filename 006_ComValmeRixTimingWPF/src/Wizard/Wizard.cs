@@ -153,6 +153,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Custom0 = CustomLeft1,
         Custom_0 = CustomLeft1,
         Custom_1 = CustomLeft2,
+        // 022's names
+        BACK = Previous,
+        NEXT = Next,
     }
 
     /// <summary>
@@ -177,6 +180,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Enabled,
         Disabled,
         Hidden,
+        // 022's names: an enabled button that is not shown is hidden
+        DISABLED = Disabled,
+        ENABLED_INVISIBLE = Hidden,
         // Enabled, and the button that Enter presses.
         Is_Default,
         Normal = Enabled,
