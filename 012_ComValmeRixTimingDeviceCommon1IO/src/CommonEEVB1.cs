@@ -1045,7 +1045,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
             GainOffsetsInternalCurrentMonitor = InternalCurrent,
             Vcc = InternalVoltage,
-            GainOffsetsExternalVoltageMonitor = ExternalVoltage
+            GainOffsetsExternalVoltageMonitor = ExternalVoltage,
+            External_Current = ExternalCurrent
 
         };
 
