@@ -74,5 +74,17 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         REFCLKSE,
         FDBKSE,
         GND,
+        // Members the callers name that the first commit lacks (values of their own): the output
+        // functions the pin-pair panels set on pins 3/4 and 4/5.
+        CMOS,
+        CMOSInverted,
+        Disabled,
+        DifferentialOutput,
+        DifferentialOutputComplement,
+        DifferentialPseudoOutput,
+        DifferentialPseudoOutputComplement,
+        Gb1,
+        Gb2,
+        OutputDivider4b5,
     }
 }

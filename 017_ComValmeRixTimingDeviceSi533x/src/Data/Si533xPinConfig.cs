@@ -116,5 +116,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
             Design = design;
             Available_Functions = available_functions;
         }
+
+        // Members the callers name that the first commit lacks: the name a property change is raised under.
+        public static string NM(string property_name)
+        {
+            return property_name;
+        }
     }
 }
