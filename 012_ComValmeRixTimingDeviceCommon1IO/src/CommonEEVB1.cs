@@ -1164,7 +1164,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             VDD_PUPD,
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
             MUX_CHAN_EXT,
-            MUX_CHAN_ADC4
+            MUX_CHAN_ADC4,
+            Voltage_1_8v = RAIL_1P8V
 
         }
 
@@ -1198,7 +1199,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             VDDS,
             MUX_CHAN_EXT,
             MUX_CHAN_IO_VIO,
-            OFF = Off
+            OFF = Off,
+            OCXO_Power_Current = MUX_CHAN_IO_VIO + 1
 
         }
 

@@ -23,6 +23,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         FAILURE = Critical,
         SUCCESS = Complete,
         Checkmark = Complete,
-        Accept = Complete
+        Accept = Complete,
+        INFORMATION = Info
     }
 }

@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal
         private async void Measure_Button_Click(object sender, EventArgs e)
         {
             var numSamples = (int)this.Spin_NumSamples.Value.Value;
-            var src = this.Selector_Sense_Resistor.Selection.Item as SenseResistor?;
+            var src = (SenseResistor)this.Selector_Sense_Resistor.Selection.Item;
             var pullUp = this.Slider_PullUp.IsChecked;
 
             // On-board path: the board's counter measures first, and its reading is passed as the
