@@ -359,6 +359,13 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             Text_Block2.Visibility = ( Has_Text2 && !Hide_Text2 ? Visibility.Visible : Visibility.Collapsed );
         }
 
+        // The name the family views set in their markup (RadioButton's spelling): the same value as Group_Name.
+        public string GroupName
+        {
+            get { return Group_Name; }
+            set { Group_Name = value; }
+        }
+
         public enum BoldText1
         {
             Always,
