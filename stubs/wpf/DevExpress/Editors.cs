@@ -374,6 +374,7 @@ namespace DevExpress.Xpf.Editors
 		public string ValueMember { get => SelectedValuePath; set => SelectedValuePath = value; }
 		public string DisplayMember { get => DisplayMemberPath; set => DisplayMemberPath = value; }
 		public string NullText { get; set; }
+		public bool AllowRejectUnknownValues { get; set; }
 		public bool ShowBorder { get; set; } = true;
 		public bool AllowNullInput { get; set; } = true;
 		public PostMode EditValuePostMode { get; set; } = PostMode.Immediate;

@@ -30,6 +30,8 @@ namespace DevExpress.Xpf.PropertyGrid
 	{
 		public int Level { get; set; }
 		public System.Type ValueType { get; set; }
+		public string FullPath { get; set; }
+		public object Value { get; set; }
 	}
 
 	public class RowControl : ContentControl
@@ -79,5 +81,24 @@ namespace DevExpress.Xpf.PropertyGrid
 		}
 
 		protected virtual PropertyGridView CreatePropertyGridView() => new PropertyGridView();
+
+		/// <summary>Sets the property at a dotted path under SelectedObject; returns the failure, or null.</summary>
+		public System.Exception SetRowValueByRowPath(string rowPath, object value)
+		{
+			try
+			{
+				object target = _selected;
+				var names = rowPath.Split('.');
+				for (int i = 0; i < names.Length - 1; i++)
+					target = TypeDescriptor.GetProperties(target)[names[i]].GetValue(target);
+				TypeDescriptor.GetProperties(target)[names[names.Length - 1]].SetValue(target, value);
+				SelectedObject = _selected;
+				return null;
+			}
+			catch (System.Exception ex)
+			{
+				return ex;
+			}
+		}
 	}
 }
