@@ -20,6 +20,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         Dis_w_PDN_KPDN,
         Dis_w_PDN_HZ,
         Dis_w_PDN_LZ,
+        // The output-enable popup's names (clocks on CKA and CKB, CKA only, CKB only, both off).
+        Both = Enable_AB,
+        CKA_Only = Enable_A,
+        CKB_Only = Enable_B,
+        Off = Unused,
     }
 
     [Serializable]

@@ -12,6 +12,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 		Center,
 		Down,
 		// The name the register writes test for: the same value as None.
-		Disabled = None
+		Disabled = None,
+		// The names the spread-spectrum combo offers (its captions: down spread, center spread).
+		SPREAD_SPECTRUM_DIWIDE = Down,
+		SPREAD_SPECTRUM_CENTERSPREAD = Center
 	}
 }

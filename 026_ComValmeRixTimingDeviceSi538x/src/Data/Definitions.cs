@@ -359,7 +359,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// Pad power source.
         /// </summary>
         VddCore = default(int),
-        V3P3
+        V3P3,
+        // Members the callers name that the first commit lacks (the same value where only the spelling differs):
+        // the pad-power combo's 1.8 V (the core supply) and 3.3 V.
+        _1_8V = VddCore,
+        _3_3V = V3P3
     }
 
     /// <summary>
