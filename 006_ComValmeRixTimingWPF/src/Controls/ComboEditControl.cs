@@ -820,5 +820,19 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
       ThrowException,
       SelectNone
       }
+
+   //---------------------------------------------------------------------
+
+   // The shorter forms the family views call: no selection given (and, with the items alone,
+   // neither reset-to-none nor custom).
+   public void Init(IEnumerable<TItem> fixed_items, bool allow_reset_to_none, bool allow_custom)
+      {
+      Init(fixed_items, allow_reset_to_none, allow_custom, null);
+      }
+
+   public void Init(IEnumerable<TItem> fixed_items)
+      {
+      Init(fixed_items, false, false, null);
+      }
    }
 }

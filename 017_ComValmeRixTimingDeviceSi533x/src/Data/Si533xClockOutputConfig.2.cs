@@ -48,6 +48,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
     {
         Down,
         Center,
+        // The spread-direction combo's names.
+        Down_Spread = Down,
+        Center_Spread = Center,
     }
 
     /// <summary>
