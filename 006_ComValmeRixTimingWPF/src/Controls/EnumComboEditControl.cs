@@ -80,5 +80,18 @@ namespace Com.ValmeRix.Timing.WPF.Controls
                     return c.Value;
             return base.Caption_Fixed(mode, item);
         }
+
+        /// <summary>
+        /// The parameterless form callers name: every value of the enum, and for a nullable enum
+        /// the null entry first (its caption is Caption_None).
+        /// </summary>
+        public void Add()
+        {
+            var type = System.Nullable.GetUnderlyingType(typeof(TItem));
+            if (type != null)
+                Add_None(default(TItem));
+            foreach (var value in System.Enum.GetValues(type ?? typeof(TItem)))
+                Add((TItem)value);
+        }
     }
 }
