@@ -245,6 +245,7 @@ namespace Com.ValmeRix.Timing.Misc
         public T GetPropertyValue<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool SetPropertyValue<T>(string key, T value) { return Set_Property(key, value); }
         public bool SetPropertyValue<T>(T value, [CallerMemberName] string key = null, int _ = 0) { return Set_Property(key, value); }
+        public bool Set_Setting<T>(string key, T value) { return Set_Property(key, value); }
         /// <summary>The property named by its accessor (MethodBase.GetCurrentMethod() in a get_ or set_).</summary>
         public T GetPropertyValue<T>(System.Reflection.MethodBase accessor) { return Get_Property<T>(accessor.Name.Substring(accessor.Name.IndexOf('_') + 1)); }
         public bool SetPropertyValue<T>(System.Reflection.MethodBase accessor, T value) { return Set_Property(accessor.Name.Substring(accessor.Name.IndexOf('_') + 1), value); }
