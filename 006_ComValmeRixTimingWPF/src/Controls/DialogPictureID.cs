@@ -24,6 +24,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         SUCCESS = Complete,
         Checkmark = Complete,
         Accept = Complete,
-        Information = Info
+        Information = Info,
+        INFORMATION = Info
     }
 }

@@ -20,6 +20,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         Dis_w_PDN_KPDN,
         Dis_w_PDN_HZ,
         Dis_w_PDN_LZ,
+        // The output-enable popup's names (clocks on CKA and CKB, CKA only, CKB only, both off).
+        Both = Enable_AB,
+        CKA_Only = Enable_A,
+        CKB_Only = Enable_B,
+        Off = Unused,
     }
 
     [Serializable]
@@ -43,6 +48,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
     {
         Down,
         Center,
+        // The spread-direction combo's names.
+        Down_Spread = Down,
+        Center_Spread = Center,
     }
 
     /// <summary>
@@ -74,5 +82,17 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         REFCLKSE,
         FDBKSE,
         GND,
+        // Members the callers name that the first commit lacks (values of their own): the output
+        // functions the pin-pair panels set on pins 3/4 and 4/5.
+        CMOS,
+        CMOSInverted,
+        Disabled,
+        DifferentialOutput,
+        DifferentialOutputComplement,
+        DifferentialPseudoOutput,
+        DifferentialPseudoOutputComplement,
+        Gb1,
+        Gb2,
+        OutputDivider4b5,
     }
 }
