@@ -13,7 +13,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 using Com.ValmeRix.Timing.Misc.UnitConversion;
-using Com.ValmeRix.TimingAPI;
+using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 {
@@ -61,7 +61,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
         /// A locked feature being enabled or disabled can change which revisions or configs are
         /// offered, so the list is rebuilt.
         /// </summary>
-        void TimingAPI_LockedFeatureEnableChanged(object sender, TimingAPI.LockedFeatureEventArgs e)
+        void TimingAPI_LockedFeatureEnableChanged(object sender, TimingAPI.VBL e)
         {
             this.ConfigRevsCtl.Fill_Meta(Design);
         }
@@ -89,13 +89,13 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 
         private void LoadTBDialog()
         {
-            TimingAPI.LockedFeatureEnableChanged += new EventHandler<TimingAPI.LockedFeatureEventArgs>(TimingAPI_LockedFeatureEnableChanged);
+            TimingAPI.WZ += new EventHandler<TimingAPI.VBL>(TimingAPI_LockedFeatureEnableChanged);
             Design.PropertyChanged += new PropertyChangedEventHandler(Design_PropertyChanged);
         }
 
         private void UnloadTBDialog()
         {
-            TimingAPI.LockedFeatureEnableChanged -= new EventHandler<TimingAPI.LockedFeatureEventArgs>(TimingAPI_LockedFeatureEnableChanged);
+            TimingAPI.WZ -= new EventHandler<TimingAPI.VBL>(TimingAPI_LockedFeatureEnableChanged);
             Design.PropertyChanged -= new PropertyChangedEventHandler(Design_PropertyChanged);
         }
     }

@@ -1,4 +1,5 @@
 using System;
+using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
@@ -93,7 +94,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.HostInterface
          Secondary_Warning.SetVisible(!Enable_Secondary_SPI.IsEnabled);
          }
 
-      private void Locked_Feature_Enable_Changed(TimingAPI.LockedFeatureChangedInfo info)
+      private void Locked_Feature_Enable_Changed(TimingAPI.VBL info)
          {
          Update_UI_State();
          }

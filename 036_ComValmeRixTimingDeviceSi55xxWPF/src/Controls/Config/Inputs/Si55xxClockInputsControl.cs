@@ -1,4 +1,5 @@
 using Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc;
+using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 
 using System.Collections.Generic;
 using System.Windows;
@@ -186,7 +187,7 @@ public class Si55xxInputClockConfigStatePopupEdit : ClockInputConfigModeControl 
 			);
 	}
 
-	private void TimingAPI_Locked_Changed(TimingAPI.Operation o) {
+	private void TimingAPI_Locked_Changed(TimingAPI.VBL o) {
 		Do_UpdateControlAccess();
 	}
 } // CLASS:Si55xxInputClockConfigStatePopupEdit

@@ -1,4 +1,5 @@
 using Com.ValmeRix.Timing.Device.Data;
+using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 using Com.ValmeRix.Timing.Device.Si55xx.Data;
 using Com.ValmeRix.Timing.Device.Si55xx.WPF.Data;
 using Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc;
@@ -135,7 +136,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Reference
             Grid1.Set_Grid_Row_Visibility(2, TimingAPI.Is_Locked_Feature_Enabled(LockedFeature.Dual_Clocking), "dual");
         }
 
-        private void Locked_Feature_Enable_Changed(TimingAPI.LockedFeatureState state)
+        private void Locked_Feature_Enable_Changed(TimingAPI.VBL state)
         {
             Refresh();
         }
