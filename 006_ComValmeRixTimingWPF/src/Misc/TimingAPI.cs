@@ -81,13 +81,42 @@ namespace Com.ValmeRix.Timing.WPF
 		/// <summary>The locked features the EVB register editor asks about.</summary>
 		public enum LockedFeature
 		{
-			Factory_Register_Access
+			Factory_Register_Access,
+			// The Si55xx views' features.
+			Dual_Clocking,
+			IN0_Zero_Delay,
+			Engineering,
+			OOF_Reference
 		}
 
 		/// <summary>True when the locked feature is unlocked: the factory features' check (nothing unlocks it).</summary>
 		public static bool Is_Locked_Feature_Enabled(LockedFeature feature, Com.ValmeRix.Timing.WPF.Misc.LockedFeatureCheckMode mode)
 		{
 			return CZ(A.WXK.Unlocked);
+		}
+
+		/// <summary>The Si55xx views' internal features.</summary>
+		public enum LockedFeatureID
+		{
+			Internal
+		}
+
+		/// <summary>True when the locked feature is unlocked: the factory features' check (nothing unlocks it).</summary>
+		public static bool Is_Locked_Feature_Enabled(LockedFeature feature)
+		{
+			return CZ(A.WXK.Unlocked);
+		}
+
+		/// <summary>True when the internal feature is unlocked: the factory features' check (nothing unlocks it).</summary>
+		public static bool Is_Locked_Feature_Enabled(LockedFeatureID feature)
+		{
+			return CZ(A.WXK.Unlocked);
+		}
+
+		/// <summary>The same check under the name the Si55xx inputs view gives it.</summary>
+		public static bool Is_Feature_Enabled(LockedFeature feature)
+		{
+			return Is_Locked_Feature_Enabled(feature);
 		}
 	}
 }

@@ -1,4 +1,6 @@
 using Com.ValmeRix.Timing.Device.Common1.API;
+using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
+using LockedFeature = Com.ValmeRix.Timing.WPF.TimingAPI.LockedFeature;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc;

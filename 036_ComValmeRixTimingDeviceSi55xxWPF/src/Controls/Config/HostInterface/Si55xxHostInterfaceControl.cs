@@ -1,4 +1,5 @@
 using System;
+using LockedFeatureID = Com.ValmeRix.Timing.WPF.TimingAPI.LockedFeatureID;
 using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 using System.ComponentModel;
 using System.Windows;

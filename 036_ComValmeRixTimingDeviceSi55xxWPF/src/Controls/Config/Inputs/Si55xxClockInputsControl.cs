@@ -1,5 +1,7 @@
 using Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc;
+using LockedFeature = Com.ValmeRix.Timing.WPF.TimingAPI.LockedFeature;
 using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
+using Si55xxClockFrequencyInt32TextEdit = Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Si55xxClockFrequencyControl;
 
 using System.Collections.Generic;
 using System.Windows;

@@ -1,4 +1,6 @@
 using System.Linq;
+using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
+using TimingAPILockedFeature = Com.ValmeRix.Timing.WPF.TimingAPI.LockedFeature;
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.Si55xx.Data;
 using Com.ValmeRix.Timing.Misc;

@@ -1,4 +1,5 @@
 using Com.ValmeRix.Timing.Device.Data;
+using LockedFeature = Com.ValmeRix.Timing.WPF.TimingAPI.LockedFeature;
 using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 using Com.ValmeRix.Timing.Device.Si55xx.Data;
 using Com.ValmeRix.Timing.Device.Si55xx.WPF.Data;
