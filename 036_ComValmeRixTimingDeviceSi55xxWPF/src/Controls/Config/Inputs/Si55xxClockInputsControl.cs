@@ -1,4 +1,7 @@
 using Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc;
+using LockedFeature = Com.ValmeRix.Timing.WPF.TimingAPI.LockedFeature;
+using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
+using Si55xxClockFrequencyInt32TextEdit = Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Si55xxClockFrequencyControl;
 
 using System.Collections.Generic;
 using System.Windows;
@@ -186,7 +189,7 @@ public class Si55xxInputClockConfigStatePopupEdit : ClockInputConfigModeControl 
 			);
 	}
 
-	private void TimingAPI_Locked_Changed(TimingAPI.Operation o) {
+	private void TimingAPI_Locked_Changed(TimingAPI.VBL o) {
 		Do_UpdateControlAccess();
 	}
 } // CLASS:Si55xxInputClockConfigStatePopupEdit
