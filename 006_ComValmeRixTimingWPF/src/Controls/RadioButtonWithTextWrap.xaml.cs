@@ -375,14 +375,5 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             OnlyIfText2NotEmpty,
             Never
         }
-
-        /// <summary>
-        /// The name the XAML gives Group_Name (as on RadioButton).
-        /// </summary>
-        public string GroupName
-        {
-            get { return Group_Name; }
-            set { Group_Name = value; }
-        }
     }
 }
