@@ -11,6 +11,9 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
         /// </summary>
         M88,
         M68,
-        M64
+        M64,
+        OPTS,
+        W57xOnly,
+        Low_Cost_Busybee
     }
 }

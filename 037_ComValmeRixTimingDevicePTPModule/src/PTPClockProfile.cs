@@ -20,6 +20,12 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
         [Display(Name = "ITU-T G.8275.1")]
         ITUT_G_8275_1,
         [Display(Name = "ITU-T G.8275.2")]
-        ITUT_G_8275_2
+        ITUT_G_8275_2,
+        // Members the PTP module's profile page names that the first commit lacks.
+        Owner_Master_only,
+        Owner_Master_and_Slave,
+        G8271d1_cc,
+        G8271d1_PRTC_fully,
+        G8271d1_PRTC_partial
     }
 }

@@ -16,12 +16,12 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
         {
             this.Config = config;
 
-            this.Errors = new ConcurrentDictionary<string, List<string>>();
+            this.Errors = new ObservableConcurrentDictionary<string, List<string>>();
         }
 
-        public ConcurrentDictionary<string, List<string>> Errors
+        public ObservableConcurrentDictionary<string, List<string>> Errors
         {
-            get => Get<ConcurrentDictionary<string, List<string>>>();
+            get => Get<ObservableConcurrentDictionary<string, List<string>>>();
             set => Set(nameof(Errors), value);
         }
 

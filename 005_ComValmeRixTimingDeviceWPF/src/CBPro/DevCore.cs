@@ -59,7 +59,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 
   public enum WizardActionMode { DesignOpened, EditFinished }
 
-  public enum WizardDesignMode { NewDesign, Import, EditExisting, EVB, Sample }
+  public enum WizardDesignMode { NewDesign, Import, EditExisting, EVB, Sample, New_Design = NewDesign }
 
   public interface IPartWizardEngineBaggage
   {

@@ -46,7 +46,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
   {
     NotHandled,
     Success, // successfully wrote custom design, so skip regular writing step
-    Failure // either a failure, or the user cancelled
+    Failure, // either a failure, or the user cancelled
+    // the Si512x helper's names
+    Design_Written = Success,
+    Design_Not_Written = Failure,
   }
 }
 

@@ -18,6 +18,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Controls;
 using Com.ValmeRix.Timing.Device.Data;
+using NotifyPropertyChanged = Com.ValmeRix.Timing.Device.WPF.Misc.NotifyPropertyChanged;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls {
     /// <summary>

@@ -898,11 +898,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     public static Storyboard FadeTo(
-      System.Windows.Controls.Image image_control,
+      this System.Windows.Controls.Image image_control,
       ImageSource new_image_source,
       double new_opacity,
-      uint durationInMilliseconds,
-      bool begin_immediately)
+      uint durationInMilliseconds = 250,
+      bool begin_immediately = true)
     {
       Storyboard storyboard = (Storyboard) null;
       if (image_control != null)
@@ -1398,6 +1398,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       // true: the subscription starts at once, so events are seen even before the element is
       // loaded.
       UIUtils.Run_Load_Unload(element, () => { A.ZRL.WZ += handler; }, true, () => { A.ZRL.WZ -= handler; });
+    }
+
+    /// <summary>The form for an action that does not read the event's data.</summary>
+    public static void Run_On_TimingAPI_LockedFeatureEnableChanged(this FrameworkElement element, Action action)
+    {
+      element.Run_On_TimingAPI_LockedFeatureEnableChanged((A.ZRL.VBL e) => action());
     }
 
     public static void Run_Load_Unload(

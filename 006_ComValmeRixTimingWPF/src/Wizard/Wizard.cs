@@ -153,6 +153,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Custom0 = CustomLeft1,
         Custom_0 = CustomLeft1,
         Custom_1 = CustomLeft2,
+        Previous_Page = Previous,
+        Next_Page = Next,
     }
 
     /// <summary>
@@ -179,7 +181,10 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Hidden,
         // Enabled, and the button that Enter presses.
         Is_Default,
-        Normal = Enabled
+        Normal = Enabled,
+        // the families' pages' other names
+        Optional = Enabled,
+        NotAvailable = Disabled,
     }
 
     /// <summary>

@@ -33,6 +33,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         SizeToParent,       //containing window sets the page's size
         Content = SizeToContents,
         Auto_Grow_To_Fill_Host = SizeToParent,
+        Fill_Parent = SizeToParent,
+        Use_Design_Target_Size = SizeToContents,
+        Free_Same = SizeToContents,
     }
 
     /// <summary>

@@ -472,5 +472,6 @@ namespace Com.ValmeRix.Timing.Device.Data
         public static readonly string   Integration_Bandwidth_Mode_Key  = @"Integration_Bandwidth_Mode";
         public static readonly string   Integration_Bandwidth_Key       = @"Integration_Bandwidth";
         public static readonly string   Anchored_To_Pin_Key             = @"Anchored_To_Pin";
+        public static readonly string   Crosstalk_Warnings              = @"Crosstalk_Warnings";
     }
 }

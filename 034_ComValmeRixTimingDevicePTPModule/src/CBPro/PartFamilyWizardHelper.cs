@@ -9,6 +9,7 @@ using Com.ValmeRix.Timing.Device.WPF.CBPro;
 using Com.ValmeRix.Timing.Device.Common1.API;
 using Com.ValmeRix.Timing.WPF.Wizard;
 using Com.ValmeRix.Timing.WPF.Windows;
+using WizardPageLabelAttribute = Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.WizardOverviewTitleAttribute;
 
 namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro {
   //------------------------------------------------------------------------------------------------------
@@ -169,6 +170,12 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro {
 	#endregion
 
 	#endregion
+
+	/// <summary>Every dashboard page (ID, label), in page order; the property-grid pages step through it.</summary>
+	internal IEnumerable<Tuple<PTPModuleWizardPageID, string>> Get_Data() { return All_Dashboard_Items().Select(item => Tuple.Create(item.Page_ID, item.Label)); }
+
+	/// <summary>The dashboard pages shown for the design now (ID, label).</summary>
+	internal IEnumerable<Tuple<PTPModuleWizardPageID, string>> Get_Active_Page_IDs() { return Visible_Dashboard_Items().Select(item => Tuple.Create(item.Page_ID, item.Label)); }
   }
 
   //------------------------------------------------------------------------------------------------------

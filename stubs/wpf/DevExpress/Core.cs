@@ -30,6 +30,7 @@ namespace DevExpress.Xpf.Editors.Settings
 	public abstract class BaseEditSettings : DependencyObject
 	{
 		public string DisplayFormat { get; set; }
+		public string NullText { get; set; }
 	}
 
 	public class TextEditSettings : BaseEditSettings { }
@@ -40,6 +41,7 @@ namespace DevExpress.Xpf.Editors.Settings
 		public string DisplayMember { get; set; }
 		public string ValueMember { get; set; }
 		public bool IsTextEditable { get; set; } = true;
+		public bool AllowRejectUnknownValues { get; set; }
 	}
 
 	public class CheckEditSettings : BaseEditSettings { }

@@ -239,4 +239,10 @@ namespace DevExpress.Xpf.Bars
 		public void SaveLayoutToXml(string path) => new XElement("Bars").Save(path);
 		public void RestoreLayoutFromXml(string path) => XElement.Load(path);
 	}
+
+	/// <summary>A context-menu customization that removes the named element.</summary>
+	public class RemoveAction
+	{
+		public string ElementName { get; set; }
+	}
 }

@@ -30,6 +30,8 @@ namespace DevExpress.Xpf.PropertyGrid
 	{
 		public int Level { get; set; }
 		public System.Type ValueType { get; set; }
+		public string FullPath { get; set; }
+		public object Value { get; set; }
 	}
 
 	public class RowControl : ContentControl
@@ -46,8 +48,12 @@ namespace DevExpress.Xpf.PropertyGrid
 		protected override DependencyObject GetContainerForItemOverride() => new RowControl();
 	}
 
+	[System.Windows.Markup.ContentProperty("PropertyDefinitions")]
 	public class PropertyGridControl : ContentControl
 	{
+		/// <summary>The definitions declared in markup; the stand-in lists every property alike.</summary>
+		public System.Collections.ObjectModel.ObservableCollection<PropertyDefinitionBase> PropertyDefinitions { get; } = new System.Collections.ObjectModel.ObservableCollection<PropertyDefinitionBase>();
+
 		readonly DockPanel panel = new DockPanel();
 		readonly PropertyGridView view;
 
@@ -63,6 +69,7 @@ namespace DevExpress.Xpf.PropertyGrid
 		public TextBox SearchControl { get; } = new TextBox();
 		public DescriptionLocation ShowDescriptionIn { get; set; } = DescriptionLocation.Panel;
 		public bool ShowCategories { get; set; } = true;
+		public bool ShowSearchBox { get => SearchControl.Visibility == Visibility.Visible; set => SearchControl.Visibility = value ? Visibility.Visible : Visibility.Collapsed; }
 		public bool ExpandCategoriesWhenSelectedObjectChanged { get; set; }
 
 		object _selected;
@@ -79,5 +86,42 @@ namespace DevExpress.Xpf.PropertyGrid
 		}
 
 		protected virtual PropertyGridView CreatePropertyGridView() => new PropertyGridView();
+
+		public event System.EventHandler<CustomExpandEventArgs> CustomExpand;
+		public event System.EventHandler<ValidateCellEventArgs> ValidateCell;
+		public System.Collections.Generic.List<DevExpress.Xpf.Bars.RemoveAction> MenuCustomizations { get; } = new System.Collections.Generic.List<DevExpress.Xpf.Bars.RemoveAction>();
+		/// <summary>Re-reads the shown object's values.</summary>
+		public void InvalidateData() { SelectedObject = _selected; }
+		/// <summary>Sets the property at the dotted path below the shown object; returns the exception, if any.</summary>
+		public System.Exception SetRowValueByRowPath(string path, object value)
+		{
+			try
+			{
+				object target = _selected;
+				string[] names = path.Split('.');
+				for (int i = 0; i < names.Length - 1; i++) target = TypeDescriptor.GetProperties(target)[names[i]].GetValue(target);
+				TypeDescriptor.GetProperties(target)[names[names.Length - 1]].SetValue(target, value);
+				InvalidateData();
+				return null;
+			}
+			catch (System.Exception ex) { return ex; }
+		}
 	}
+
+	public class RowDataInfo { public string FullPath { get; set; } }
+
+	public class CustomExpandEventArgs : System.EventArgs
+	{
+		public RowDataInfo Row { get; set; }
+		public bool IsExpanded { get; set; }
+		public bool Handled { get; set; }
+	}
+
+	public class ValidateCellEventArgs : System.EventArgs { }
+}
+
+// The files name this namespace in a using directive only; one type keeps the namespace.
+namespace DevExpress.Mvvm.Native
+{
+	public static class NativeNamespace { }
 }

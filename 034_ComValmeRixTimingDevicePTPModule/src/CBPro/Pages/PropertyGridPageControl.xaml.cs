@@ -12,6 +12,7 @@ using Com.ValmeRix.Timing.Device.WPF.CBPro;
 using Com.ValmeRix.Timing.WPF.Wizard;
 using DevExpress.Mvvm.Native;
 using Com.ValmeRix.Timing.WPF.Misc;
+using PTPModuleWizardHelper = Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.PartFamilyWizardHelper;
 
 namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.Pages
 {

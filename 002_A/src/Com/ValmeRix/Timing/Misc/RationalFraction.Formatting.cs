@@ -67,6 +67,8 @@ namespace Com.ValmeRix.Timing.Misc
             Design_Specification_Verbose = Verbose,
             // The Si5332 family's names (018).
             Show_Fractional = Fractional,
+            // The PTP module's input page's name.
+            Only_Exact = Exact,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>

@@ -1431,6 +1431,9 @@ namespace Com.ValmeRix.Timing.Misc
             Fraction = new BigRational( value, 0, 1 );
         }
 
+        /// <summary>The static form the percent entry control calls: the value as a fraction.</summary>
+        public static RationalFraction FromUInt32( double value ) { return new RationalFraction( value ); }
+
         protected void FromUInt32( uint value )
         {
             Fraction = new BigRational( value, 0, 1 );
