@@ -1,19 +1,19 @@
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Controls;
-using Com.ValmeRix.Timing.WPF.Misc;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls
 {
     /// <summary>
-    /// A combo edit of frequencies, each shown scaled in Hz with Decimal_Paces decimals (-1: as many as needed).
+    /// A combo of fixed frequencies bound to a RationalFraction member: each frequency shows with at most
+    /// Decimal_Paces decimals (a negative count: up to 16); nothing selected shows Caption_None_Inline.
     /// </summary>
-    public class RationalFractionFrequencyComboEditControl : ComboEditControl<RationalFraction>
+    public class RationalFractionFrequencyComboEditControl : NoneCaptionedComboEditControl<RationalFraction>
     {
-        public int Decimal_Paces = -1;
+        public int Decimal_Paces { get; set; } = -1;
 
         protected override string Caption_Fixed(ComboEditCaptionMode mode, RationalFraction item)
         {
-            return UnitUtils.Auto_Scale(item == null ? (double?)null : (double)item, this.Decimal_Paces, UnitUtils.UnitID.Hertz);
+            return item.ToFreqString(RationalFraction.FormatMode.Verbose, RationalFraction.HOL.Limit_To_Max_Decimal_Places, Decimal_Paces);
         }
     }
 }

@@ -139,6 +139,16 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     public class PropertyChangedWrapper : GenericBinding { public PropertyChangedWrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
     public class Emily_Bind_Wrapper : GenericBinding { public Emily_Bind_Wrapper(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
     public class PropertyEntry : GenericBinding { public PropertyEntry(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { } }
+    public class EVPropertyBinding : GenericBinding
+    {
+        public EVPropertyBinding(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }
+        public T Get_Value<T>() => OZ<T>();
+    }
+    public class BindCatch : GenericBinding
+    {
+        public BindCatch(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }
+        public T VALUE<T>() => OZ<T>();
+    }
     public class EGenericListener : GenericBinding
     {
         public EGenericListener(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }

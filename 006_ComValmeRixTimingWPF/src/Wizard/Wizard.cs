@@ -26,7 +26,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         int? Simulate_Goto(string page_id_token);
 
         string Header { get; }
-        void Set_Header(string title, string subtitle);
+        void Set_Header(string title, string subtitle = null);
         /// <summary>
         /// The indexer gets or sets each button's enabled, disabled or hidden state.
         /// </summary>

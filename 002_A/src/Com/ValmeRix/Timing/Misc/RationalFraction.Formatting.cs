@@ -65,10 +65,10 @@ namespace Com.ValmeRix.Timing.Misc
             AUTO = Auto,
             // The Si535x divider report's name.
             Design_Specification_Verbose = Verbose,
-            // The Si5332 family's names (018).
-            Show_Fractional = Fractional,
             // The PTP module's input page's name.
             Only_Exact = Exact,
+            // The Si5332 family's names (018).
+            Show_Fractional = Fractional,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
