@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 
   public enum WizardDesignMode { NewDesign, Import, EditExisting, EVB, Sample,
     // 022's name: a new design, free to change
-    Flexible = NewDesign }
+    Flexible = NewDesign, New_Design = NewDesign }
 
   public interface IPartWizardEngineBaggage
   {

@@ -49,7 +49,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
     Failure, // either a failure, or the user cancelled
     // 022's names
     Completed = Success,
-    Canceled = Failure
+    Canceled = Failure,
+    // the Si512x helper's names
+    Design_Written = Success,
+    Design_Not_Written = Failure,
   }
 }
 

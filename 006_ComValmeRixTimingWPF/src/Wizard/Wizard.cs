@@ -156,6 +156,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         // 022's names
         BACK = Previous,
         NEXT = Next,
+        Previous_Page = Previous,
+        Next_Page = Next,
     }
 
     /// <summary>
@@ -186,7 +188,10 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         // Enabled, and the button that Enter presses.
         Is_Default,
         Normal = Enabled,
-        Invisible = Hidden
+        Invisible = Hidden,
+        // the families' pages' other names
+        Optional = Enabled,
+        NotAvailable = Disabled,
     }
 
     /// <summary>

@@ -38,6 +38,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Auto = SizeToContents,
         // 022's name: the page keeps its own size
         FIXED = SizeToContents,
+        Fill_Parent = SizeToParent,
+        Use_Design_Target_Size = SizeToContents,
+        Free_Same = SizeToContents,
     }
 
     /// <summary>

@@ -65,6 +65,8 @@ namespace Com.ValmeRix.Timing.Misc
             AUTO = Auto,
             // The Si535x divider report's name.
             Design_Specification_Verbose = Verbose,
+            // The PTP module's input page's name.
+            Only_Exact = Exact,
             // The Si5332 family's names (018).
             Show_Fractional = Fractional,
             // The Si538x (026) plans' names: same-word spellings share the value, the others have their own (written as Verbose).
