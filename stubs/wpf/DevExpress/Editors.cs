@@ -358,7 +358,6 @@ namespace DevExpress.Xpf.Editors
 	/// <summary>A combo box with EditValue (the picked item, or the typed text).</summary>
 	public class ComboBoxEdit : LookUpEditBase
 	{
-		public bool AllowRejectUnknownValues { get; set; }
 		public static readonly DependencyProperty EditValueProperty = BaseEdit.EditValueProperty.AddOwner(typeof(ComboBoxEdit),
 			new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((ComboBoxEdit)d).On_Edit_Value_Changed(e)));
 		public static readonly DependencyProperty HasValidationErrorProperty = BaseEdit.HasValidationErrorProperty.AddOwner(typeof(ComboBoxEdit));
