@@ -3,24 +3,15 @@ using System.Windows;
 using Com.ValmeRix.Timing.ClockBuilderApp.Common;
 using Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI;
 using Com.ValmeRix.Timing.Device.PTPModule.Misc;
-using Com.ValmeRix.Timing.Device.PTPModule.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si512x.Misc;
 using Com.ValmeRix.Timing.Device.Si52200.Misc;
 using Com.ValmeRix.Timing.Device.Si5302.Misc;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
-using Com.ValmeRix.Timing.Device.Si5332.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si533x.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
-using Com.ValmeRix.Timing.Device.Si538x.Misc;
-using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
-using Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc;
-using Com.ValmeRix.Timing.Device.Si512x.WPF;
-using Com.ValmeRix.Timing.Device.Si533x.WPF;
-using Com.ValmeRix.Timing.Device.Si535x.WPF;
 using Com.ValmeRix.Timing.Device.SiMock1.Misc;
 using Com.ValmeRix.Timing.Device.SiMock2.Misc;
-using Com.ValmeRix.Timing.Device.SiMock2.WPF.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp
@@ -29,7 +20,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
     /// The app's start. The WPF Application comes first, because the engine reads Application.Current.
     /// A second start hands its arguments to the running instance's launcher and ends.
     /// </summary>
-    public class App : Application
+    public partial class App : Application
     {
         [STAThread]
         public static void Main(string[] args)
@@ -59,7 +50,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
         /// </summary>
         static void Register_Part_Families()
         {
-            Si538xPartFamilyService.Register();
+            Register_Si538x();
             Si5332PartFamilyService.Register();
             Si535xPartFamilyService.Register();
             Si55xxPartFamilyService.Register();
@@ -71,14 +62,13 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
             SiMock1PartFamilyService.Register();
             SiMock2PartFamilyService.Register();
 
-            PartFamilyUIServices.Register<Si538xPartFamilyUIService>();
-            PartFamilyUIServices.Register<Si5332UIService>();
-            PartFamilyUIServices.Register<Si55xxPartFamilyUIService>();
-            PartFamilyUIServices.Register<PTPModulePartFamilyUIService>();
-            PartFamilyUIServices.Register<Si512xUIService>();
-            PartFamilyUIServices.Register<Si533xUIService>();
-            PartFamilyUIServices.Register<Si535xUIService>();
-            PartFamilyUIServices.Register<SiMock2UIService>();
+            Register_Family_UIs();
         }
+
+        /// <summary>Si538x's service and UI service, from App.Families.cs (built once 026 and 028 build).</summary>
+        static partial void Register_Si538x();
+
+        /// <summary>The other families' UI services, from App.Families.cs (built once the family UIs build).</summary>
+        static partial void Register_Family_UIs();
     }
 }

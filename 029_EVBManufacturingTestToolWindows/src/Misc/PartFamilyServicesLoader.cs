@@ -5,7 +5,6 @@ using Com.ValmeRix.Timing.Device.Si5302.Misc;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
 using Com.ValmeRix.Timing.Device.Si533x.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
-using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 
 namespace EVBManufacturingTestTool
@@ -14,7 +13,7 @@ namespace EVBManufacturingTestTool
 	/// Registers the part families with PartFamilyServices at the tool's start, so that the family
 	/// picker lists each family whose service offers EVB tests.
 	/// </summary>
-	public static class PartFamilyServicesLoader
+	public static partial class PartFamilyServicesLoader
 	{
 		public enum AddOption
 		{
@@ -26,7 +25,7 @@ namespace EVBManufacturingTestTool
 
 		public static void Add_Standard_Services(AddOption option)
 		{
-			Si538xPartFamilyService.Register();
+			Register_Si538x();
 			Si5332PartFamilyService.Register();
 			Si535xPartFamilyService.Register();
 			Si55xxPartFamilyService.Register();
@@ -36,5 +35,10 @@ namespace EVBManufacturingTestTool
 			Si5302PartFamilyService.Register();
 			PTPModulePartFamilyService.Register();
 		}
+
+		/// <summary>
+		/// Si538x registers from PartFamilyServicesLoader.Si538x.cs, built once the family builds in Core.
+		/// </summary>
+		static partial void Register_Si538x();
 	}
 }

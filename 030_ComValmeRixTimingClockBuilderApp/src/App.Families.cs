@@ -1,0 +1,34 @@
+// The registrations that wait on parts still out of the build: Si538x (026, 028) and the family UIs.
+using Com.ValmeRix.Timing.Device.WPF.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
+using Com.ValmeRix.Timing.Device.PTPModule.WPF.Misc;
+using Com.ValmeRix.Timing.Device.Si5332.WPF.Misc;
+using Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc;
+using Com.ValmeRix.Timing.Device.Si512x.WPF;
+using Com.ValmeRix.Timing.Device.Si533x.WPF;
+using Com.ValmeRix.Timing.Device.Si535x.WPF;
+using Com.ValmeRix.Timing.Device.SiMock2.WPF.Misc;
+
+namespace Com.ValmeRix.Timing.ClockBuilderApp
+{
+    public partial class App
+    {
+        static partial void Register_Si538x()
+        {
+            Si538xPartFamilyService.Register();
+            PartFamilyUIServices.Register<Si538xPartFamilyUIService>();
+        }
+
+        static partial void Register_Family_UIs()
+        {
+            PartFamilyUIServices.Register<Si5332UIService>();
+            PartFamilyUIServices.Register<Si55xxPartFamilyUIService>();
+            PartFamilyUIServices.Register<PTPModulePartFamilyUIService>();
+            PartFamilyUIServices.Register<Si512xUIService>();
+            PartFamilyUIServices.Register<Si533xUIService>();
+            PartFamilyUIServices.Register<Si535xUIService>();
+            PartFamilyUIServices.Register<SiMock2UIService>();
+        }
+    }
+}
