@@ -60,7 +60,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Multiprofile
     protected override void OnMouseDown(MouseButtonEventArgs e)
     {
       base.OnMouseDown(e);
-      CBProUIUtils.Show_DRCs((ISingleDeviceDesign) this.profile.Design, (Pop_Overable) null);
+      CBProUIUtils.Show_DRCs(this.profile.Design, (Pop_Overable) null);
       this.Update(this.profile);
     }
 
