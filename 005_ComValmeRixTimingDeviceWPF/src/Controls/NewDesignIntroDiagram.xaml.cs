@@ -140,7 +140,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls {
         private void Output_PropertyChanged ( object sender , System.ComponentModel.PropertyChangedEventArgs e ) {
             // Only changes that can affect the glyph, tooltip or visibility trigger an update.
             // Other property changes are ignored.
-            if ( new List<string> { ClockFrequency.Frequency_Key , DesignCrosstalkativeClockOutputConfig.Crosstalk_State_Key , DesignCrosstalkativeClockOutputConfig.Crosstalk_Score_Key , DesignCrosstalkativeClockOutputConfig.Integration_Bandwidth_Key , nameof ( DesignCrosstalkativeClockOutputConfig.Crosstalk_Warnings ) , ClockConfig.Mode_Key }.Contains ( e.PropertyName ) ) {
+            if ( new List<string> { ClockFrequency.Frequency_Key , DesignCrosstalkativeClockOutputConfig.Crosstalk_State_Key , DesignCrosstalkativeClockOutputConfig.Crosstalk_Score_Key , DesignCrosstalkativeClockOutputConfig.Integration_Bandwidth_Key , nameof ( IDesignCrosstalkativeClockOutputConfig.Crosstalk_Warnings ) , ClockConfig.Mode_Key }.Contains ( e.PropertyName ) ) {
                 this.Update ();
             }
         }
@@ -484,10 +484,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls {
                 // RationalFraction has no sign or exponent.
                 var mantissa = new RationalFraction ( match.Result ( "$1" ) );
                 var units = match.Result ( "$2" );
-                // The parsed number is divided by the table entry for the unit as typed, so every
+                // The parsed number is multiplied by the table entry (the unit's part of one) for the unit as typed, so every
                 // unit lands on the same scale as Value, Min_Value and Max_Value. A unit missing
                 // from the table throws, and the catch below turns that into an "Invalid" message.
-                mantissa = mantissa / RationalFraction.FromUInt32 ( TimingDeviceGlobals.Percentages [ units ] );
+                mantissa = mantissa * new RationalFraction ( TimingDeviceGlobals.Percentages [ units ] );
 
                 // A null limit means there is no bound on that side. Min_Value starts at zero, so
                 // negative results are rejected unless it is set to null.

@@ -632,7 +632,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
         /// Replaces the text placeholders with the user scratch length and with that length minus
         /// one; a length of 8 gives "8" and "7".
         /// </summary>
-        public static void Replace_Design_ID_Text_Macros(UIElement parent, IUserScratchBasedDesignID data)
+        public static void Replace_Design_ID_Text_Macros(this UIElement parent, IUserScratchBasedDesignID data)
         {
             var str = data.User_Scratch_Length.ToString();
             var str2 = (data.User_Scratch_Length - 1).ToString();

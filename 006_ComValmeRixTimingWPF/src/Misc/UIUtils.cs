@@ -897,6 +897,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       window.Activate();
     }
 
+    /// <summary>The image's fade begun at once (the crosstalk indicators' form).</summary>
+    public static Storyboard FadeTo(this System.Windows.Controls.Image image_control, ImageSource new_image_source, double new_opacity, uint durationInMilliseconds = 500)
+    {
+      return UIUtils.FadeTo(image_control, new_image_source, new_opacity, durationInMilliseconds, true);
+    }
+
     public static Storyboard FadeTo(
       System.Windows.Controls.Image image_control,
       ImageSource new_image_source,
@@ -1386,6 +1392,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       FileStream fileStream = new FileStream(filename, FileMode.Create);
       pngBitmapEncoder.Save((Stream) fileStream);
       fileStream.Close();
+    }
+
+    /// <summary>The crosstalk indicator's form: the action takes no argument.</summary>
+    public static void Run_On_TimingAPI_LockedFeatureEnableChanged(this FrameworkElement element, Action action)
+    {
+      UIUtils.Run_On_TimingAPI_LockedFeatureEnableChanged(element, (A.ZRL.VBL e) => action());
     }
 
     public static void Run_On_TimingAPI_LockedFeatureEnableChanged(

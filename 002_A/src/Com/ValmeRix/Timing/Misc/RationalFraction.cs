@@ -207,7 +207,7 @@ namespace Com.ValmeRix.Timing.Misc
             }
             else if( value is uint )
             {
-                FromUInt32( (uint)value );
+                Set_From_UInt32( (uint)value );
             }
             else if( value is ushort )
             {
@@ -1431,7 +1431,7 @@ namespace Com.ValmeRix.Timing.Misc
             Fraction = new BigRational( value, 0, 1 );
         }
 
-        protected void FromUInt32( uint value )
+        protected void Set_From_UInt32( uint value )
         {
             Fraction = new BigRational( value, 0, 1 );
         }
