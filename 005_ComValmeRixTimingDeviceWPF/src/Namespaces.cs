@@ -12,6 +12,9 @@ global using HtmlText = A.HtmlText;
 global using AsyncTaskUtils = Com.ValmeRix.Timing.WPF.Misc.WindowAsyncUtils;
 // The crosstalk list's name for the base library's unit formatter.
 global using HKL = Com.ValmeRix.Timing.Misc.HKL;
+// The setting editors' names for the privilege check and its privileges.
+global using Access = Com.ValmeRix.Timing.WPF.TimingAPI;
+global using Access_Right = Com.ValmeRix.Timing.WPF.Privilege;
 
 // Namespaces that 005's files import and that hold no type of this assembly, of 006 or of Core (an empty
 // namespace of another assembly can't be imported). Declared here so that the imports resolve.

@@ -22,6 +22,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls {
 		// setting names offered to the rows
 		internal PelsaRel<string> All_Cust_Names;
 		internal PelsaRel<string> All_Eng_Names;
+		// The rows' names for them.
+		internal IEnumerable<string> List_Of_Customer_Names => All_Cust_Names;
+		internal IEnumerable<string> List_Of_Firmware_Names => All_Eng_Names;
 
 		public SettingOverridesControl() {
 			InitializeComponent();

@@ -42,6 +42,12 @@ namespace Com.ValmeRix.Timing.WPF
 			return CZ(A.WXK.Unlocked);
 		}
 
+		/// <summary>The setting editors' name (Access.Has): the same check as Has_Privilege.</summary>
+		public static bool Has(Privilege privilege)
+		{
+			return Has_Privilege(privilege);
+		}
+
 		/// <summary>True when the availability is open to the present user (FeatureLocker.IsFeatureUnlocked).</summary>
 		public static bool whenFA(Com.ValmeRix.Timing.Misc.FeatureAvailablility availability)
 		{

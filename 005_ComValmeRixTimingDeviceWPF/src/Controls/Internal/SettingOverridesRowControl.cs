@@ -10,6 +10,8 @@ using Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls;
 using DevExpress.Xpf.Editors.Validation;
 using DevExpress.Xpf.Grid;
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.WPF.Misc;
+using Dbg = Com.ValmeRix.Timing.Misc.Dbg;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls.Internal
 {
