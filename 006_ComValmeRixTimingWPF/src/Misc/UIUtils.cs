@@ -897,12 +897,6 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       window.Activate();
     }
 
-    /// <summary>The image's fade begun at once (the crosstalk indicators' form).</summary>
-    public static Storyboard FadeTo(this System.Windows.Controls.Image image_control, ImageSource new_image_source, double new_opacity, uint durationInMilliseconds = 500)
-    {
-      return UIUtils.FadeTo(image_control, new_image_source, new_opacity, durationInMilliseconds, true);
-    }
-
     public static Storyboard FadeTo(
       this System.Windows.Controls.Image image_control,
       ImageSource new_image_source,
@@ -1410,12 +1404,6 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       // true: the subscription starts at once, so events are seen even before the element is
       // loaded.
       UIUtils.Run_Load_Unload(element, () => { A.ZRL.WZ += handler; }, true, () => { A.ZRL.WZ -= handler; });
-    }
-
-    /// <summary>The form for an action that does not read the event's data.</summary>
-    public static void Run_On_TimingAPI_LockedFeatureEnableChanged(this FrameworkElement element, Action action)
-    {
-      element.Run_On_TimingAPI_LockedFeatureEnableChanged((A.ZRL.VBL e) => action());
     }
 
     public static void Run_Load_Unload(
