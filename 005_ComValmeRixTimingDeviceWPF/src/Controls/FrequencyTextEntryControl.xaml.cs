@@ -68,5 +68,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 
 		/// <summary>The text editor, as the controls holding this one name it.</summary>
 		public Com.ValmeRix.Timing.WPF.Controls.SiTextEdit Text_Entry { get { return Frequency_Edit; } }
+
+		/// <summary>Shows the bound clock's frequency status again, as a clock change would.</summary>
+		public void Refresh_Status_Display_From_Clock()
+		{
+			if (Clock != null) Clock_PropertyChanged(Clock, new PropertyChangedEventArgs(null));
+		}
 	}
 }
