@@ -63,6 +63,7 @@ namespace Com.ValmeRix.Timing.Misc
         public static string Format(string format, params object[] args) { return args == null || args.Length == 0 ? format : string.Format(format, args); }
         public static string Repeat(string text, int count) { return count <= 0 ? "" : string.Concat(Enumerable.Repeat(text, count)); }
         public static bool IsBlank(string text) { return string.IsNullOrWhiteSpace(text); }
+        public static bool Is_Blank(this string text) { return IsBlank(text); }
     }
 
     public static class ColorHelper

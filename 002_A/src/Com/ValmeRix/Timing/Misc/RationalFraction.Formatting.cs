@@ -54,6 +54,8 @@ namespace Com.ValmeRix.Timing.Misc
             Spaced,
             Fixed_Width,
             LFM_OTHER_PF,
+            Logical,
+            Display,
             Auto = Verbose,
             // Members the callers name that the first commit lacks (aliases: the same value where only the spelling differs).
             Automatic = Auto,

@@ -169,7 +169,7 @@ public class OutputClockPopupEdit : PopupEditControlWithManager<OutputClockEdito
                     }
                     else {
                         string str = Clock.Frequency.ToFreqString(
-                            RationalFraction.FormatMode.Logical, 0, digits);
+                            RationalFraction.FormatMode.Logical, RationalFraction.FreqUnit.Hz, digits);
 
                         // display the actual clock frequency
                         n += string.Format("{0}", str);
@@ -179,7 +179,7 @@ public class OutputClockPopupEdit : PopupEditControlWithManager<OutputClockEdito
                     }
                     else {
                         string str = Clock.FSel_Clock.Frequency.ToFreqString(
-                            RationalFraction.FormatMode.Logical, 0, digits);
+                            RationalFraction.FormatMode.Logical, RationalFraction.FreqUnit.Hz, digits);
 
                         // display the actual clock frequency
                         n += string.Format(" / {0}", str);
@@ -201,7 +201,7 @@ public class OutputClockPopupEdit : PopupEditControlWithManager<OutputClockEdito
                     int n1 = (int) ((this.ActualWidth - 160) / Combo.FontSize);
                     n1 = Math_Ex.Clamp(4, n1, 16);
                     Caption = Clock.Frequency.ToFreqString(
-                        RationalFraction.FormatMode.Display, 0, n1);
+                        RationalFraction.FormatMode.Display, RationalFraction.FreqUnit.Hz, n1);
                 }
             }
         }
