@@ -21,6 +21,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
         KZ,
         QZ,
         ZZ,
+        [PageControl(typeof(Si5332MetaPage))]
         LZ,
         DZ,
         OZ,
