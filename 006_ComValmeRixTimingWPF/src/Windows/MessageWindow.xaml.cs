@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 		public enum MessageButtons
 		{
 			OK, Custom1Cancel, Custom1And2Cancel, OKCancel, OKCustom1, OKCustom1And2, AbortRetryIgnore, YesNoCancel, YesNo, RetryCancel, SaveDontSaveCancel,
-			YES_NO = YesNo, Continue_Or_Cancel = OKCancel, OK_Custom1 = OKCustom1, Ok_Cancel = OKCancel, Ok = OK
+			YES_NO = YesNo, Continue_Or_Cancel = OKCancel, OK_Custom1 = OKCustom1, Ok_Cancel = OKCancel, Ok = OK, OK_Only = OK
 		}
 
 		public enum ResultID

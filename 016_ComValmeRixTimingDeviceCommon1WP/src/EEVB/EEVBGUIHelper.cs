@@ -19,7 +19,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 	/// Base helper for EEVB engineering windows. It decides which standard panels exist, builds
 	/// them, and supplies status-bar text. Subclasses adjust this through the virtual members.
 	/// </summary>
-	public abstract class EEVBGUIHelper<TDeviceAPI, TDeviceEEVB> : EVBGUIHelper<TDeviceAPI>, IEEVBGUIHelper
+	public abstract class EEVBGUIHelper<TDeviceAPI, TDeviceEEVB> : EVBGUIHelper<TDeviceAPI>, IEEVBGUIHelper, IEVBGUIHelperWithPrefs
 			where TDeviceAPI : ICommonEEVBAPI1
 			where TDeviceEEVB : ICommonEEVB1
 	{

@@ -37,7 +37,17 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 		FGTM,
 		Ref_Clock,
 		Status_Registers,
-		Calibration
+		Calibration,
+		// 016's names
+		Board_Info,
+		DUT_Mode,
+		Plotting,
+		DUT_I2C = I2C,
+		Settings_Editor = DUT_Settings_Editor,
+		Register_Editor = DUT_Register_Editor,
+		DUT_GPIO = GPIO,
+		DUT_PullUpDown = Pull_Up_Down,
+		Reference_Clocks = Ref_Clock
 	}
 
 	public interface IEVBGUI

@@ -68,6 +68,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
         EVB_MCU_Info,
         DUT_Info,
         DUT_Comms_Mode,
+        DUT_Board,
+        SPARE_2,
         // 022's name: the second panel
         PANEL_B = DUT_Info
     }
