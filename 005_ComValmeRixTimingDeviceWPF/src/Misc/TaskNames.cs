@@ -14,6 +14,18 @@ namespace Com.ValmeRix.Timing.Device.WPF
     {
         public static Task Run_Task_On_ThreadPool(Action action) => Task.Run(action);
         public static Task<T> Run<T>(Func<T> function) => Task.Run(function);
+        // 016's name: runs the action on the thread pool and returns its exception (null when it ran through).
+        public static async Task<Exception> Run_Exception_Aware(string what, Action action)
+        {
+            try { await Task.Run(action); return null; }
+            catch (Exception ex) { return ex; }
+        }
+    }
+
+    /// <summary>016's name for running device I/O on the thread pool, the exception returned and not raised.</summary>
+    public static class AsyncUtils
+    {
+        public static Task<Exception> Run_With_Catch(string what, Action action) => TaskUtils.Run_Exception_Aware(what, action);
     }
 
     public static class Async_Task

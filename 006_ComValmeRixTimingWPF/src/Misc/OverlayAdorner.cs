@@ -51,7 +51,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             /// <summary>
             /// The regulators panel's name: the parent window is covered (blurred and disabled), as Standard
             /// </summary>
-            Parent_Window = Standard
+            Parent_Window = Standard,
+            Cover_Window = Standard
         }
 
 

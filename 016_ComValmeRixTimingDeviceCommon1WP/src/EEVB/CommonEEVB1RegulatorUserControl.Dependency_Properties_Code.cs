@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls;
 using RegulatorID = Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1.RegulatorID;
 using RegulatorVoltageID = Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1.RegulatorVoltageID;
 
+using Com.ValmeRix.Timing.Device.WPF;
 namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 {
     ///////////////////////////////////////////////////////////////////////////////////////////////////////////////////////

@@ -15,6 +15,7 @@ using Microsoft.Win32;
 using RegulatorID = Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1.RegulatorID;
 using RegulatorVoltageID = Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1.RegulatorVoltageID;
 
+using Com.ValmeRix.Timing.Device.WPF;
 namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 {
     /// <summary>

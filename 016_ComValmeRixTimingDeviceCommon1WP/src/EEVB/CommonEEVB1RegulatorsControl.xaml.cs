@@ -14,6 +14,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device;
 
 
+using Com.ValmeRix.Timing.Device.WPF;
 namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 {
    /// <summary>
@@ -230,6 +231,15 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
       /// This is null when nothing is selected or "Not In Sync" is chosen. Otherwise the selection
       /// is looked up in the board's voltage table.
       /// </summary>
+      public new CommonEEVB1.RegulatorVoltageID? Selection
+      {
+         get => base.Selection.Is_None ? null : base.Selection.Item;
+         set => Select( value );
+      }
+
+      public bool Is_None_Selected => base.Selection.Is_None;
+
+
       public CommonEEVB1.RegulatorVoltageInfo Selection_Info => !Selection.HasValue ? null : EVB.Tables.Regulator_Voltages[ Selection.Value ];
 
 

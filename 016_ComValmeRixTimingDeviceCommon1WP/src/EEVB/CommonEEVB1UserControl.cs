@@ -49,5 +49,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
             this.EVB = (ICommonEEVB1)board;
         }
         // ----------------------------------------------------------------
+        // Marks the start of a step in the trace log.
+        protected void Write_Log_Begin_Subentry(string text) => System.Diagnostics.Trace.WriteLine(text);
     }
 }
