@@ -122,6 +122,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         Cancelled,
         Error,
         SUCCESS = Opened,
-        File_Selected = Opened
+        File_Selected = Opened,
+        Success = Opened
     }
 }
