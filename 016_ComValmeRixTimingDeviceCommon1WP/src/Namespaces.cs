@@ -5,3 +5,10 @@ namespace Com.ValmeRix.Timing.WPF.Devices { }
 namespace Com.ValmeRix.Timing.USB.Core { }
 namespace Com.ValmeRix.Timing.Device.IO.MCU.CygnalDLL { }
 namespace Com.ValmeRix.Timing.Device.Common1.EEVB.Commands { }
+namespace Com.ValmeRix.Timing.WPF.Common { }
+namespace Com.ValmeRix.Timing.Device.WPF.Data { }
+namespace Com.ValmeRix.Timing.WPF.Info { }
+namespace Com.ValmeRix.Timing.Misc.Info { }
+namespace Com.ValmeRix.Timing.Misc.Logging { }
+namespace Com.ValmeRix.Timing.Device.Si533x.WPF.Extensions { }
+namespace Com.ValmeRix.Timing.WPF.Common.CustomControl.Clock { }
