@@ -54,6 +54,17 @@ namespace Com.ValmeRix.Timing
         {
             return value == null || double.IsNaN(value.Value) ? "" : value.Value.ToString();
         }
+
+        /// <summary>The GUI's trace sources; each writes its messages to the program's trace.</summary>
+        public static class Trace
+        {
+            public static readonly Source Source_EEVB_UI = new Source();
+
+            public class Source
+            {
+                public void Write(string text) { System.Diagnostics.Trace.WriteLine(text); }
+            }
+        }
     }
 
     /// <summary>A table that the table window shows and saves as HTML, text or CSV.</summary>

@@ -25,6 +25,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Checkmark = Complete,
         Accept = Complete,
         Information = Info,
-        INFORMATION = Info
+        INFORMATION = Info,
+        Error = Critical
     }
 }

@@ -1501,5 +1501,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     public static void Open_URL(string url) => Launch_URL(url);
     // The device UI's name for opening a file with its program.
     public static void Start_Process(string path) => Com.ValmeRix.Timing.Misc.ProcessUtilities.Start_Process(path);
+    // Opens the file or link; a failure shows the error dialog only when show_error is set.
+    public static bool Launch_URL(this string url, bool show_error)
+    {
+      if (show_error) return Launch_URL(url);
+      try { Process.Start(url); return true; } catch (Exception) { return false; }
+    }
   }
 }

@@ -266,7 +266,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 			{
 				// After the sweep the regulator is left at 3.3 V and on, without resetting the
 				// digipot, so the calibrated offsets stay in effect.
-				EVB.Set_Voltage_Regulator_Level(regulator, 3.3, on: true, reset_digipot_first: false);
+				EVB.Set_Voltage_Regulator_Level(regulator, 3.3, enable_after_set: true);
 			}
 			catch (Exception ex2)
 			{

@@ -19,13 +19,19 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB {
         #region ---------- properties ----------
         public CommonEEVB1.RegulatorInfo Selection_Info {
             get {
-                if(!this.Selection.Item.HasValue) {
+                if(!base.Selection.Item.HasValue) {
                     return null;
                 }
                 // If Bind was never called, __COMMON_EEVB1 is null and this throws once a
                 // selection exists.
-                return  __COMMON_EEVB1.Tables.Regulators[this.Selection.Item.Value];
+                return  __COMMON_EEVB1.Tables.Regulators[base.Selection.Item.Value];
             }
+        }
+
+        /// <summary>Null when nothing or the "none" entry is selected.</summary>
+        public new CommonEEVB1.RegulatorID? Selection {
+            get => base.Selection.Is_None ? null : base.Selection.Item;
+            set => Select(value);
         }
         #endregion ---------- properties ----------
 

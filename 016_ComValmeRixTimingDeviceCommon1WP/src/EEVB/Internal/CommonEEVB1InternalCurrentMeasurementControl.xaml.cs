@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal
       {
          // Channels are read one after another, never in parallel; only visible ones, so hidden
          // channels without a mux are skipped.
-         foreach(CurrentChannelQueryControl control in Find_Logical_Children<CurrentChannelQueryControl>())
+         foreach(CurrentChannelQueryControl control in this.Find_Logical_Children<CurrentChannelQueryControl>())
          {
             if(control.Visibility == Visibility.Visible)
                await control.Query_Current_Channel();

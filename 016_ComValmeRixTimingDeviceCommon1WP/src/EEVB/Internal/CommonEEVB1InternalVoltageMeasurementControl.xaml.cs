@@ -54,7 +54,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal
       private async void Button_Read_All_Click(object sender, RoutedEventArgs e)
       {
          // Reads run one at a time and skip hidden channels, which have no voltage mux.
-         foreach (VoltageChannelQueryControl control in Find_Logical_Children<VoltageChannelQueryControl>())
+         foreach (VoltageChannelQueryControl control in this.Find_Logical_Children<VoltageChannelQueryControl>())
          {
             if (control.Visibility == Visibility.Visible)
                await control.Query_Voltage_Channel();
