@@ -93,7 +93,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 	/// Rescan_Needed is kept apart from Scan_Needed so a stale identification can be told from a
 	/// first scan.
 	/// </summary>
-	public enum DUTIdentificationState { Scan_Needed, Rescan_Needed, Known, Unknown, Unverified, Verified }
+	public enum DUTIdentificationState { Scan_Needed, Rescan_Needed, Known, Unknown, Unverified, Verified,
+		// The field programmer's states (an identified DUT is a known one).
+		Identifying, Not_Identified, Identified_Unsupported, Identified_And_CONFIG_Common_to_All,
+		Identified = Known, Identified_Supported = Known }
 
 	public interface ICEVBGUIHelper : IEVBGUIHelperWithPrefs, IEVBGUIHelper
 	{
