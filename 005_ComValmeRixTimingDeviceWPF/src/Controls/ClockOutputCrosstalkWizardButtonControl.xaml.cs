@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 
         private void Design_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == SingleDevicedDesignWithPlan.State_Key)
+            if (e.PropertyName == A.Constants.PLAN_KEY)
             {
                 this.Update();
             }
