@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         public enum ContentMode { XAML, HTML, Text, Custom_Mode_1 = HTML,
             // The names the request pages give them.
-            PlainText = Text, MARKUP = HTML, Arbitrary = Text, ByModifyCode = Text }
+            PlainText = Text, MARKUP = HTML, Arbitrary = Text, ByModifyCode = Text, Basic = HTML }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

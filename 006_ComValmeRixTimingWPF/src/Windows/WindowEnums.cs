@@ -34,6 +34,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
         Next,
         Close,
         Finish,
-        Back = Previous
+        Back = Previous,
+        ForwardEnter = Next
     }
 }

@@ -153,6 +153,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Custom0 = CustomLeft1,
         Custom_0 = CustomLeft1,
         Custom_1 = CustomLeft2,
+        Custom1 = CustomLeft2,
         // 022's names
         BACK = Previous,
         NEXT = Next,
