@@ -328,7 +328,7 @@ namespace A
 	public static class HYL
 	{
 		public static string GZ(string format, params object[] args) { return TextFunctions.Format(format, args); }
-		public static string BZ(string format, params object[] args) { return TextFunctions.Format(format, args); }
+		public static string BZ(this string format, params object[] args) { return TextFunctions.Format(format, args); }
 		public static void EZ(ref string text, string pattern, string replacement) { TextFunctions.RegexReplace(ref text, pattern, replacement); }
 		public static string JZ(double amount, string unit, bool showAmount) { return TextFunctions.Pluralize(amount, unit, showAmount); }
 		public static string BF(long bytes, int decimals) { return TextFunctions.FormatBytes(bytes, decimals); }

@@ -8,6 +8,10 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si512x.Data;
 using Com.ValmeRix.Timing.Device.Si512x.Misc;
 using Com.ValmeRix.Timing.WPF.Misc;
+// The pin panels under the names of their markup files (BMZ.xaml, GMZ.xaml, A.WZ_QMZ.cs).
+using BMZ = A.Si514ThirdOverToneClockEdit;
+using GMZ = A.Si512xThirdOverToneClockEdit;
+using QMZ = A.Board_Panel_4;
 
 namespace A
 {

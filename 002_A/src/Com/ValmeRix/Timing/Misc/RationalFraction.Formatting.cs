@@ -85,6 +85,8 @@ namespace Com.ValmeRix.Timing.Misc
             Full_Frequency = Normal,
             // Significant digits only (the frequency caption's form).
             Reduced = g6,
+            // The Si512x frequency caption's name: the unit steps by thousands (kHz, MHz).
+            Units_On_Even_Thousands = NonZeroUnit,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -115,6 +117,8 @@ namespace Com.ValmeRix.Timing.Misc
             B, HOL_Hertz, Hertz, Int, One, Percent, Round, SPECIFIC, kHz,
             Auto = Limit_To_Max_Decimal_Places,
             NONE = Limit_To_Max_Decimal_Places,
+            // The Si512x frequency caption's name: every digit of a terminating decimal.
+            No_Limit = All,
         }
 
         /// <summary>The value as an entry box shows it, in a form that reads back: the exact decimal, else "n/d".</summary>
