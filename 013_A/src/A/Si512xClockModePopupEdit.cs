@@ -17,6 +17,7 @@ using System.Windows.Markup;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Si512xPart = Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xPart;
+using NotifyPropertyChanged = Com.ValmeRix.Timing.Misc.NotifyPropertyChanged;
 using Com.ValmeRix.Timing.Device.Data;
 
 namespace A

@@ -70,7 +70,7 @@ namespace A
             // is not this exact SingleDeviceDesign type.
             if (this.Pin.Pad_Number == 9)
             {
-                if (((Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xPartFamilyService, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xDesign, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xConfig, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xRegmapRevision, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xDeviceRevision, global::Si512xField, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xPart, Com.ValmeRix.Timing.Device.IO.StandardRegmapSetting, Com.ValmeRix.Timing.Device.IO.StandardRegmapRegister>)this.Pin.Design).Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.Si5328)
+                if (((Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xPartFamilyService, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xDesign, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xConfig, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xRegmapRevision, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xDeviceRevision, global::Si512xField, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>)this.Pin.Design).Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.Si5328)
                 {
                     FDC_Pos_Button.Text1 = XUZ.ZZ(6419);
                 }
@@ -89,7 +89,7 @@ namespace A
             // This first sets the baseline state. The pairing checks below can only tighten it, or
             // turn FDC_Pos back on.
             FDC_Neg_Button.IsEnabled = !Pin.Meta.Only_Clock_Output;
-            if (((Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xPartFamilyService, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xDesign, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xConfig, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xRegmapRevision, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xDeviceRevision, global::Si512xField, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xPart, Com.ValmeRix.Timing.Device.IO.StandardRegmapSetting, Com.ValmeRix.Timing.Device.IO.StandardRegmapRegister>)Pin.Design).Part_ID != Com.ValmeRix.Timing.Device.Misc.PartID.Si5328)
+            if (((Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xPartFamilyService, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xDesign, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xConfig, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xRegmapRevision, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xDeviceRevision, global::Si512xField, Com.ValmeRix.Timing.Device.Si512x.Misc.Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>)Pin.Design).Part_ID != Com.ValmeRix.Timing.Device.Misc.PartID.Si5328)
             {
                 if (Pin.Pad_Number == 2)
                 {
