@@ -327,6 +327,8 @@ namespace Com.ValmeRix.Timing
 
         /// <summary>The items' texts joined by the separator (a list of any items).</summary>
         public static string ToDelimitedString(this IEnumerable items, string separator) { return string.Join(separator, items.Cast<object>()); }
+        /// <summary>A frequency in Hz with a metric prefix and decimals places ("10 kHz", "1.5 MHz"; the chart labels).</summary>
+        public static string ToString_Freq_Pretty(this double value, int decimals) { return HKL.GetHertz(value, decimals); }
     }
 
     /// <summary>Formatted lines added to a list of texts (kept apart: a member named A would hide namespace A).</summary>

@@ -66,6 +66,9 @@ namespace Com.ValmeRix.Timing
 
         /// <summary>The status indicator's tooltip form: lines of at most 80 characters.</summary>
         public static string Word_Wrap(this string text) { return Word_Wrap(text, "", 80); }
+
+        /// <summary>The items' texts with the separator between them.</summary>
+        public static string Join(IEnumerable<string> items, string separator) { return string.Join(separator, items); }
     }
 
     public static class StringHelper

@@ -12,6 +12,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc {
   using System.Linq;
   using System.IO;
   using Ex = System.Exception;
+  using ExtraSharpResources = A.Resources;
 
   public class PhaseNoiseSimulationReportGenerator {
     public PhaseNoiseSimulationReportGenerator() {
@@ -24,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc {
     public static void Create(PhaseNoiseSimulator.Result result, string pdf_filename) {
       var design = result.Design;
       var control = new PhaseNoiseChartControl();
-      control.Update_Data(result, reveal: true);
+      control.Update_Data(result, show_input_in_if_avail: true);
       string tmpdir = FilesystemUtils.Get_Temporary_Directory();
       try {
         string png_filename = "phase_noise.png";

@@ -24,6 +24,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using ClockEstimationPointPrefs = Com.ValmeRix.Timing.Device.Data.PhaseNoiseEstimatePrefs;
+using NotifyPropertyChanged = Com.ValmeRix.Timing.Misc.NotifyPropertyChanged;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Windows
 {
@@ -112,8 +114,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
 			// recalculation. Only the Set button copies the values into Prefs.
 			_ibwPrefs = new PhaseNoiseEstimatePrefs
 			{
-				RMS_Jitter_Start_Freq = ((ClockFrequency)((ClockEstimationPointPrefs)Prefs).RMS_Jitter_Start_Freq).Clone(),
-				RMS_Jitter_End_Freq = ((ClockFrequency)((ClockEstimationPointPrefs)Prefs).RMS_Jitter_End_Freq).Clone()
+				RMS_Jitter_Start_Freq = ((ClockEstimationPointPrefs)Prefs).RMS_Jitter_Start_Freq.Clone(),
+				RMS_Jitter_End_Freq = ((ClockEstimationPointPrefs)Prefs).RMS_Jitter_End_Freq.Clone()
 			};
 			IBW_Start_Freq.Bind(_ibwPrefs.RMS_Jitter_Start_Freq);
 			IBW_End_Freq.Bind(_ibwPrefs.RMS_Jitter_End_Freq);

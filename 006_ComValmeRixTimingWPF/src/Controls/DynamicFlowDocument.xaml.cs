@@ -16,7 +16,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         public enum ContentMode { XAML, HTML, Text, Custom_Mode_1 = HTML,
             // The names the request pages give them.
-            PlainText = Text, MARKUP = HTML, Arbitrary = Text, ByModifyCode = Text }
+            PlainText = Text, MARKUP = HTML, Arbitrary = Text, ByModifyCode = Text,
+            // The phase-noise window's name for the XAML fragment mode.
+            RedXml = XAML }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

@@ -85,6 +85,8 @@ namespace Com.ValmeRix.Timing.Misc
             Full_Frequency = Normal,
             // Significant digits only (the frequency caption's form).
             Reduced = g6,
+            // The phase-noise chart's name: scaled by a metric prefix, with the unit's symbol.
+            Pretty_Freq = NonZeroUnit,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>

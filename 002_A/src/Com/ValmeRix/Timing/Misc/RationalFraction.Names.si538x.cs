@@ -45,8 +45,8 @@ namespace Com.ValmeRix.Timing.Misc
     // More of the Si538x (026) names: tests, parts, conversions and the formatting choices its plans pass.
     public partial class RationalFraction
     {
-        /// <summary>Where the plans pass a rounding or unit choice in place of HOL.</summary>
-        public static class Rounding { public const HOL Nearest = HOL.Limit_To_Max_Decimal_Places; }
+        /// <summary>Where the plans pass a rounding or unit choice in place of HOL (Exact: every digit of a terminating decimal, the phase-noise chart's).</summary>
+        public static class Rounding { public const HOL Nearest = HOL.Limit_To_Max_Decimal_Places; public const HOL Exact = HOL.All; }
         public static class HorzUnit { public const HOL Auto = HOL.Auto; }
         public static HOL PhaseFrequencyDetectorMargin { get { return HOL.Limit_To_Max_Decimal_Places; } }
 
