@@ -327,6 +327,9 @@ namespace Com.ValmeRix.Timing
 
         /// <summary>The items' texts joined by the separator (a list of any items).</summary>
         public static string ToDelimitedString(this IEnumerable items, string separator) { return string.Join(separator, items.Cast<object>()); }
+
+        public static string Join_Strings(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
+        public static bool Is_Not_Empty(this string text) { return !string.IsNullOrEmpty(text); }
     }
 
     /// <summary>Formatted lines added to a list of texts (kept apart: a member named A would hide namespace A).</summary>

@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 			get
 			{
 				// Returns an empty string rather than null when nothing is selected.
-				return (Selection != null ? Selection.ToString() : "");
+				return (Selection.Has_Selection ? Selection.Item : "");
 			}
 		}
 

@@ -185,6 +185,8 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
          ComboItem c = items[Combo_Edit.SelectedIndex];
          return new SelectionInfo(c.Category, c.Item);
          }
+      // The pages set an item (or null for none) as the selection: the same as Select.
+      set { Select(value == null || !value.Has_Selection ? null : (object)value.Item); }
       }
 
    //-------------------------------------------------------------------------------------------------------------
@@ -682,6 +684,14 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
       public bool Has_Selection
          {
          get { return Category!=ComboEditControlSelectionCategory.SetToNone && Category!=ComboEditControlSelectionCategory.NoItems; }
+         }
+
+      //-------------------------------------------------------------------------------------------------------------
+
+      /// <summary>An item set as the selection (Selection = item).</summary>
+      public static implicit operator SelectionInfo(TItem item)
+         {
+         return new SelectionInfo(ComboEditControlSelectionCategory.FixedItem, item);
          }
 
       //-------------------------------------------------------------------------------------------------------------

@@ -26,6 +26,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Accept = Complete,
         Information = Info,
         INFORMATION = Info,
-        Error = Critical
+        Error = Critical,
+        // The OPN wizard's picture for a finished generation.
+        OPN_Generation_Completed = Complete
     }
 }

@@ -34,6 +34,9 @@ namespace Com.ValmeRix.Timing.WPF.Windows
         Next,
         Close,
         Finish,
-        Back = Previous
+        /// <summary>The OPN wizard's step load (its submit step's start).</summary>
+        Load,
+        Back = Previous,
+        Prev = Previous
     }
 }

@@ -204,4 +204,13 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         /// </summary>
         internal static WizardButtonID Button_ID;
     }
+
+    /// <summary>The pages' short form of the custom button: the caption alone, enabled at its own width.</summary>
+    public static class WizardCustomButtonExtensions
+    {
+        public static void Set_Custom_Button(this IWizard wizard, WizardButtonID id, string caption)
+        {
+            wizard.Set_Custom_Button(id, caption, double.NaN, WizardButtonState.Enabled, "");
+        }
+    }
 }

@@ -57,6 +57,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         // The request pages' names for the first arrival (via Next).
         Next = FirstTime,
         Show = FirstTime,
+        // The OPN wizard's name for the first arrival (via Next).
+        EnterByNext = FirstTime,
     }
 
     // CONTROLLER ================================================================

@@ -30,6 +30,9 @@ namespace Com.ValmeRix.Timing.Device.OPN
             public OrderType OPN_Type;
             public byte OPN_Revision;
             public string OPN_ID;
+            /// <summary>Full keeps the OPN's files in Archive_Folder; XML (the default) keeps none.</summary>
+            public OPNFileGenerator.ERPC_PlanType Archive_Type;
+            public string Archive_Folder;
         }
 
         /// <summary>A phase-noise (no OPN) request: AZ the user's information, WZ the design, KZ for a third party, ZZ the device revision, IZ the outputs.</summary>
@@ -74,6 +77,8 @@ namespace Com.ValmeRix.Timing.Device.OPN
                 OrderType = p.OPN_Type,
                 OPN_Revision = p.OPN_Revision,
                 OPN = p.OPN_ID,
+                Download_Mode = OPNFileGenerator.Download_Mode(p.Archive_Type),
+                Dest_Dir = p.Archive_Folder,
             });
         }
 

@@ -100,7 +100,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages {
                     // The original design is kept so a later Next after going back can restore it
                     // before deciding again.
                     Saved_Design = Wizard2.Design;
-                    Wizard2.Design = (ISingleDeviceDesignWithPlan)Wizard2.Design.Create_OPN_Only_Derivative_Design(Combo_Part.Selection);
+                    Wizard2.Design = (ISingleDeviceDesignWithPlan)Wizard2.Design.Create_OPN_Only_Derivative_Design(Combo_Part.Selection.Item);
                 }
 
                 if (Adv_Prefs.Mode == AdvancedPrefs.ModeID.NoServer) {

@@ -377,7 +377,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common {
 			/// </summary>
 			[Serializable]
 			[System.Xml.Serialization.XmlType("ServicePrefsAdvancedModeID")]
-			public enum ModeID { Standard, NoUpload, NoServer, }
+			public enum ModeID { Standard, NoUpload, NoServer,
+				// The OPN wizard's name for the standard (server) mode.
+				Normal = Standard, }
 		}
 	}
 }

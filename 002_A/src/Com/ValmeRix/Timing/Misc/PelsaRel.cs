@@ -333,5 +333,8 @@ namespace Com.ValmeRix.Timing.Misc {
         public delegate string QV(int index);
 
         public delegate bool UV(int index);
+
+        /// <summary>The items as a phrase: "a, b and c".</summary>
+        public string Comma_And() { return K(", ", " and "); }
     }
 }

@@ -93,6 +93,8 @@ namespace Com.ValmeRix.Timing.Misc
         public static string Join(string separator, IEnumerable cells) { return A.TextFunctions.JoinValues(separator, cells); }
         public static string Repeat(string text, int count) { return A.TextFunctions.Repeat(text, count); }
         public static bool IsBlank(string text) { return string.IsNullOrWhiteSpace(text); }
+        /// <summary>"2 warnings", "1 warning"; without the count, only the word.</summary>
+        public static string Str_Plural(int count, string word, bool show_count) { return A.TextFunctions.Pluralize(count, word, show_count); }
     }
 
     /// <summary>CSV lines, done by CsvWriter.</summary>
