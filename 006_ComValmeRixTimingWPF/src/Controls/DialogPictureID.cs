@@ -27,6 +27,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Information = Info,
         INFORMATION = Info,
         Error = Critical,
-        Question = Help
+        Question = Help,
+        // The OPN wizard's picture for a finished generation.
+        OPN_Generation_Completed = Complete
     }
 }
