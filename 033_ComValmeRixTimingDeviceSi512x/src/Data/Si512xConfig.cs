@@ -70,7 +70,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
         public Si512xJitterMode Jitter_Mode
         {
             get { return SLZ<Si512xJitterMode>(StringDecoder.GetString(15728)); }
-            set { TLZ(StringDecoder.GetString(15728), value); }
+            set { TLZ(StringDecoder.GetString(15728), value); OnPropertyChanged(nameof(Pll_Jitter_Mode)); }
         }
 
         public void Write(Si512xEasyDUT edut)
@@ -179,6 +179,16 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
                         cr.Add_Error(PlanCalc.PlanningError, StringDecoder.GetString(16378), pad2_pin.Pin_Number);
                 }
             }
+        }
+
+        /// <summary>
+        /// The jitter editor's name for Jitter_Mode (013); not stored apart.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public Si512xJitterMode Pll_Jitter_Mode
+        {
+            get { return Jitter_Mode; }
+            set { Jitter_Mode = value; }
         }
 	}
 }
