@@ -39,5 +39,17 @@ namespace A
 
 		public double Min { get { return Lowest; } }
 		public double Max { get { return Highest; } }
+
+		/// <summary>
+		/// Whether a frequency given in Hz lies in one of the ranges, both compared in MHz.
+		/// </summary>
+		public bool Contains_Frequency_Mhz(double frequency_hz)
+		{
+			double mhz = frequency_hz / 1e6;
+			foreach (var r in this)
+				if (mhz >= r.Min / 1e6 && mhz <= r.Max / 1e6)
+					return true;
+			return false;
+		}
 	}
 }
