@@ -11,9 +11,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using ArgumentException = System.ArgumentException;
+using PropertyChangedListener = A.PropertyChangedListener;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls
 {
+    using Crosstalk = Com.ValmeRix.Timing.Device.Data.Crosstalk;
+
     /// <summary>
     /// Icon that fades between an OK and a collision image for one output's crosstalk state, with
     /// an HTML tooltip listing its warnings.

@@ -9,6 +9,9 @@ namespace A
 	public class EGL : GenericBinding
 	{
 		public EGL(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }
+		// The frequency list's form, with a handler of the generic kind. The unused last parameter keeps a
+		// method group passed by the other callers on the constructor above.
+		public EGL(object obj, string property, System.EventHandler<PropertyChangedEventArgs> handler, bool unused = false) : base(obj, property, (s, e) => handler(s, e)) { }
 	}
 }
 

@@ -1507,5 +1507,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       if (show_error) return Launch_URL(url);
       try { Process.Start(url); return true; } catch (Exception) { return false; }
     }
+    // The pack URI of a resource compiled into the assembly that holds type.
+    public static string PackURI_To_String(Type type, string resource_path) =>
+      "pack://application:,,,/" + type.Assembly.GetName().Name + ";component/" + resource_path.TrimStart('/');
   }
 }

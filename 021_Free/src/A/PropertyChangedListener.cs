@@ -15,6 +15,11 @@ namespace A {
             return Create(target, handler);
         }
 
+        /// <summary>Create, as the crosstalk indicator calls it.</summary>
+        static public PropertyChangedListener Attach(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) {
+            return Create(target, handler);
+        }
+
         protected override void LZ(INotifyPropertyChanged target) {
             target.PropertyChanged += new PropertyChangedEventHandler(BZ);
         }

@@ -51,6 +51,8 @@ namespace Com.ValmeRix.Timing.Misc
 	        PPxPerSecond,
             // The frequency views' name (As_String): a unit picked from the value.
             Auto,
+            // The frequency list popup's unit (RationalFraction.BF): the value in Hz over 1e6.
+            MHz,
             // The crosstalk list's name.
             Hz = Hertz,
         }

@@ -85,6 +85,11 @@ namespace Com.ValmeRix.Timing.Misc
             Full_Frequency = Normal,
             // Significant digits only (the frequency caption's form).
             Reduced = g6,
+            // The frequency list popup's caption: decimal and fraction (for a value that is not whole),
+            // decimal only, and the fraction only when the decimal is not exact.
+            FULL = FullDenomSeparator,
+            DECIMAL_ONLY = Decimal,
+            DECIMAL_OR_FULL = Verbose,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -113,6 +118,8 @@ namespace Com.ValmeRix.Timing.Misc
             NoSpace,
             // The Si538x (026) plans' names (written as Limit_To_Max_Decimal_Places).
             B, HOL_Hertz, Hertz, Int, One, Percent, Round, SPECIFIC, kHz,
+            // The frequency list popup's name (written as Limit_To_Max_Decimal_Places).
+            ERROR_AMT_RELATIVE_LESS_THAN_ONE,
             Auto = Limit_To_Max_Decimal_Places,
             NONE = Limit_To_Max_Decimal_Places,
         }
@@ -199,6 +206,8 @@ namespace Com.ValmeRix.Timing.Misc
         {
             Suppress,
             Wrap_In_Parens,
+            /// <summary>The exact fraction is given for every value, exact or not (BF).</summary>
+            INCLUDE_ALL,
             // The crosstalk list's name.
             Normal = Suppress,
         }
@@ -435,6 +444,45 @@ namespace Com.ValmeRix.Timing.Misc
             while (d % 2 == 0) { d /= 2; }
             while (d % 5 == 0) { d /= 5; }
             return d == 1;
+        }
+
+        /// <summary>
+        /// The pieces of a value as a list shows it in aligned columns: the decimal text split at the
+        /// point (AZ the part before it, RZ the point and the digits after it), the exact fraction
+        /// (GZ the numerator, BZ the denominator; empty when the fraction is not given) and the suffix (LZ).
+        /// </summary>
+        public class EOL
+        {
+            public string AZ = "";
+            public string RZ = "";
+            public string GZ = "";
+            public string BZ = "";
+            public string LZ = "";
+        }
+
+        /// <summary>
+        /// Splits the value, written in the unit (MHz: the value in Hz over 1e6), into its column pieces.
+        /// The fraction is given for every value with JOL.INCLUDE_ALL, for a decimal that is not exact with
+        /// Wrap_In_Parens, and never with Suppress. A negative max_decimal_places means 16.
+        /// </summary>
+        /// <summary>Whether the decimal of the value repeats (does not end).</summary>
+        public bool DZ() { return !Terminates( D ); }
+
+        public EOL BF( HKL.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix )
+        {
+            RationalFraction v = unit == HKL.UnitID.MHz ? this / 1000000 : this;
+            string s = v.Decimal_Text( max_decimal_places < 0 ? 16 : max_decimal_places, repeating_decimal_mode, out bool exact );
+            int dot = s.IndexOf( '.' );
+            EOL pieces = new EOL();
+            pieces.AZ = dot < 0 ? s : s.Substring( 0, dot );
+            pieces.RZ = dot < 0 ? "" : s.Substring( dot );
+            if (frac_mode == JOL.INCLUDE_ALL || ( frac_mode == JOL.Wrap_In_Parens && !exact ))
+            {
+                pieces.GZ = v.N.ToString();
+                pieces.BZ = v.D.ToString();
+            }
+            pieces.LZ = suffix ?? "";
+            return pieces;
         }
     }
 

@@ -17,6 +17,7 @@ namespace Com.ValmeRix.Timing.Misc
         public static RationalFraction Sub(RationalFraction a, RationalFraction b) { return a - b; }
 
         public static bool Not_Equals(RationalFraction a, RationalFraction b) { return a != b; }
+        public static bool Not_Equal(RationalFraction a, RationalFraction b) { return a != b; }
         public static bool NotEqual(RationalFraction a, RationalFraction b) { return a != b; }
         public static bool GreaterThan(RationalFraction a, RationalFraction b) { return a > b; }
         public static bool Gt(RationalFraction a, RationalFraction b) { return a > b; }
