@@ -26,6 +26,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Accept = Complete,
         Information = Info,
         INFORMATION = Info,
-        Error = Critical
+        Error = Critical,
+        Question = Help
     }
 }

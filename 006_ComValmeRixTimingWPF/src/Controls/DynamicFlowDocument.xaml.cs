@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
     {
         public event EventHandler<HyperlinkClickedEventArgs> HyperlinkClicked;
 
-        public enum ContentMode { XAML, HTML, Text, Custom_Mode_1 = HTML,
+        public enum ContentMode { XAML, HTML, Text, Custom_Mode_1 = HTML, Markup = HTML,
             // The names the request pages give them.
             PlainText = Text, MARKUP = HTML, Arbitrary = Text, ByModifyCode = Text }
 

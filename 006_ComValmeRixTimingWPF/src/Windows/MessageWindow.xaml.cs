@@ -58,6 +58,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 		public enum MessageButtons
 		{
 			OK, Custom1Cancel, Custom1And2Cancel, OKCancel, OKCustom1, OKCustom1And2, AbortRetryIgnore, YesNoCancel, YesNo, RetryCancel, SaveDontSaveCancel,
+			YesCancel,
 			YES_NO = YesNo, Continue_Or_Cancel = OKCancel, OK_Custom1 = OKCustom1, Ok_Cancel = OKCancel, Ok = OK, OK_Only = OK
 		}
 
@@ -448,6 +449,12 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			return Do_Show_Html_Dialog(buttons, DialogPictureID.Info, html_msg, header, title);
 		}
 
+		// The overrides import's form, with named arguments.
+		public static ResultID Do_Show_Html_Dialog(DialogPictureID picture, string text, string dialog_header)
+		{
+			return Do_Show_Html_Dialog(MessageButtons.OK, picture, text, dialog_header);
+		}
+
 		public static ResultID Do_Show_Html_Dialog(string html_msg, string header = "", string title = "")
 		{
 			return Do_Show_Html_Dialog(MessageButtons.OK, html_msg, header, title);
@@ -599,6 +606,11 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 
 				case MessageButtons.YesNoCancel:
 					UIUtils.Set_Visible(true, BYes, BNo, BCancel);
+					BYes.Focus();
+					break;
+
+				case MessageButtons.YesCancel:
+					UIUtils.Set_Visible(true, BYes, BCancel);
 					BYes.Focus();
 					break;
 
