@@ -54,7 +54,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     /// </summary>
     public enum FeatureFlag
     {
-        SRL_LVCMOS
+        SRL_LVCMOS,
+        // The Python data export's option to include the factory-only files (FeatureFlagID there).
+        Factory_Records
     }
 
     public static class FeatureFlags

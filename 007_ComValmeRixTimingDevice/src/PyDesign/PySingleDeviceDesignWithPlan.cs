@@ -736,7 +736,9 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
 
 
         //serializes the design out to the specified folder
-        public NoteList Export_Debug_To_Folder(string folder_path, bool force_plan_calc = true)
+        // WriteOnlyFactoryRecords: the factory-only export passes true. The debug export below makes no split
+        // between factory and other records, so the flag changes nothing here.
+        public NoteList Export_Debug_To_Folder(string folder_path, bool force_plan_calc = true, bool WriteOnlyFactoryRecords = false)
         {
             //Make a new folder if needed
             var output_folder_path = folder_path;
@@ -820,7 +822,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
             return notes;
         }
 
-        public NoteList Export_Debug_To_ZIP(string zip_pathname, bool force_plan_calc = true)
+        public NoteList Export_Debug_To_ZIP(string zip_pathname, bool force_plan_calc = true, bool WriteOnlyFactoryRecords = false)
         {
             //clear out any existing stuff...someone thought it was a good idea to leave the folders lying around causing duplicate file create errors and other weirdness
             var tmp = U.Get_Temp_Folder_Pathname();
@@ -829,7 +831,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
                 // Any existing zip is removed first, because ZipFile.CreateFromDirectory throws
                 // when the target already exists.
                 F.Ensure_File_Does_Not_Exist(zip_pathname, false);
-                var result = this.Export_Debug_To_Folder(tmp,force_plan_calc);
+                var result = this.Export_Debug_To_Folder(tmp,force_plan_calc,WriteOnlyFactoryRecords);
                 // The archive holds the temp folder's contents, the files written by
                 // Export_Debug_To_Folder.
                 ZipFile.CreateFromDirectory(tmp, zip_pathname);

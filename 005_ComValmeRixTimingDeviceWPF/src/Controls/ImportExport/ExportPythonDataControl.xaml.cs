@@ -9,6 +9,8 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
+using FeatureFlagUtils = Com.ValmeRix.Timing.Device.Si55xx.FeatureFlags;
+using FeatureFlagID = Com.ValmeRix.Timing.Device.Si55xx.FeatureFlag;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls.ImportExport {
     /// <summary>
