@@ -11,6 +11,8 @@ using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
 using Microsoft.Win32;
+using Globals = A.YPK;
+using AutoStartStopwatch = Com.ValmeRix.Timing.Misc.AutoStopwatch;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Windows
 {

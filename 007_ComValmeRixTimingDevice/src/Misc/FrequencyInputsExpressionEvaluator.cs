@@ -25,6 +25,18 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             this.Map_Milli_to_Mega = map_milli_to_mega;
         }
 
+        /// <summary>
+        /// The tools' form (named arguments): with requireNonZeroFreq an entry that evaluates to zero is an
+        /// error, and without allowDividerExpr an expression may not divide ('/').
+        /// </summary>
+        public FrequencyInputsExpressionEvaluator(bool requireNonZeroFreq, bool allowDividerExpr, bool auto_evaluate_on_frequency_change = true) : this(auto_evaluate_on_frequency_change) {
+            this.Require_Non_Zero_Freq = requireNonZeroFreq;
+            this.Allow_Divider_Expr = allowDividerExpr;
+        }
+
+        public bool Require_Non_Zero_Freq { get; private set; }
+        public bool Allow_Divider_Expr { get; private set; } = true;
+
         public bool Auto_Evaluate_On_Frequency_Change {
             get { return auto_evaluate_on_frequency_change; }
             private set { auto_evaluate_on_frequency_change = value; }
@@ -172,7 +184,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                             // Set_Reference_Value.
                             apr.Expression = Expression_Reference_Regex.Replace(Pre_Processed_Expression, me => "<" + me.Groups[1].Value.ToUpper() + ">");
                             try {
+                                if (!this.Allow_Divider_Expr && apr.Expression.Contains("/")) throw new ApplicationException("a divider expression is not allowed here");
                                 (fe.Clock as ClockFrequency).Set_Calculated_Frequency(new RationalFraction((object)apr.Calculate()));
+                                if (this.Require_Non_Zero_Freq && !ReferenceEquals(fe.Clock.Frequency, null) && fe.Clock.Frequency.Sign == 0) throw new ApplicationException("the frequency must not be zero");
                                 fe.Resolved = true;
 
                                 // Publishes the result so that later entries in this pass or later

@@ -56,6 +56,8 @@ namespace Com.ValmeRix.Timing.Misc
             LFM_OTHER_PF,
             Logical,
             Display,
+            /// <summary>The decimal digits and the exact fraction with numerator and denominator in hex (the LCM tool's).</summary>
+            HexDouble,
             Auto = Verbose,
             // Members the callers name that the first commit lacks (aliases: the same value where only the spelling differs).
             Automatic = Auto,
@@ -78,6 +80,11 @@ namespace Com.ValmeRix.Timing.Misc
             Fraction = Fractional,
             General = Auto,
             Long = Verbose,
+            // The frequency list popup's caption: decimal and fraction (for a value that is not whole),
+            // decimal only, and the fraction only when the decimal is not exact.
+            FULL = FullDenomSeparator,
+            DECIMAL_ONLY = Decimal,
+            DECIMAL_OR_FULL = Verbose,
             DecimalApproximation = Decimal,
             Round = Fixed,
             FORCE_FIXED_POINT = Fixed,
@@ -85,11 +92,6 @@ namespace Com.ValmeRix.Timing.Misc
             Full_Frequency = Normal,
             // Significant digits only (the frequency caption's form).
             Reduced = g6,
-            // The frequency list popup's caption: decimal and fraction (for a value that is not whole),
-            // decimal only, and the fraction only when the decimal is not exact.
-            FULL = FullDenomSeparator,
-            DECIMAL_ONLY = Decimal,
-            DECIMAL_OR_FULL = Verbose,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -288,6 +290,11 @@ namespace Com.ValmeRix.Timing.Misc
             return best;
         }
 
+        public string ToFreqString( FormatMode mode )
+        {
+            return ToFreqString( mode, -1 );
+        }
+
         public string ToFreqString( FormatMode mode, int width )
         {
             return ToFormattedString( mode, HKL.UnitID.Hertz, JOL.Wrap_In_Parens, HOL.Limit_To_Max_Decimal_Places, width );
@@ -369,6 +376,9 @@ namespace Com.ValmeRix.Timing.Misc
                     break;
                 case FormatMode.Fractional:
                     s = IsWholeNumber() ? GetWholePart().ToString() : N + " / " + D;
+                    break;
+                case FormatMode.HexDouble:
+                    s = ToPresentation( PresentationFormat.Both, MetricPrefixes.Unit.None, FractionView.Hex );
                     break;
                 case FormatMode.FullDigits:
                     s = Decimal_Text( places, repeating_decimal_mode, out exact );
