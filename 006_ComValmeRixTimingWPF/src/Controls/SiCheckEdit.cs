@@ -52,6 +52,38 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         public static DependencyProperty Show_Unchecked_When_Disabled_Property
             = DependencyProperty.Register("Show_Unchecked_When_Disabled", typeof(bool), typeof(SiCheckEdit), new FrameworkPropertyMetadata(false));
 
+        // The names the multiprofile rows' markup sets: the key of a string resource that gives the text
+        // (Content), looked up from this control once it is in its window; and a text drawn as a link.
+        private string content_source;
+        public string ContentSource
+        {
+            get { return content_source; }
+            set
+            {
+                content_source = value;
+                if (IsLoaded) Apply_Content_Source();
+                else Loaded += (sender, e) => Apply_Content_Source();
+            }
+        }
+
+        private void Apply_Content_Source()
+        {
+            string text = string.IsNullOrEmpty(content_source) ? null : TryFindResource(content_source) as string;
+            if (text != null) Content = text;
+        }
+
+        private bool is_text_link_style;
+        public bool IsTextLinkStyle
+        {
+            get { return is_text_link_style; }
+            set
+            {
+                is_text_link_style = value;
+                Text_Block.TextDecorations = value ? TextDecorations.Underline : null;
+                Text_Block.Cursor = value ? System.Windows.Input.Cursors.Hand : null;
+            }
+        }
+
 
 
 
