@@ -39,6 +39,17 @@ namespace Com.ValmeRix.Timing.WPF.Windows
          Construct(opts);
       }
 
+      /// <summary>
+      /// The setup program's address for a version, from the setting "CBProInstallerUrlFormat" (appSettings; {0}
+      /// is the version). This build knows no download server: without the setting the address is empty and the
+      /// download reports that it cannot start.
+      /// </summary>
+      private static string CBPro_Installer_URL(string version)
+      {
+         string format = System.Configuration.ConfigurationManager.AppSettings["CBProInstallerUrlFormat"];
+         return string.IsNullOrEmpty(format) ? "" : string.Format(format, version);
+      }
+
       protected override void Show_Download_Error_Dialog(Exception ex)
       {
          // A server error whose message contains "not found" (any case) means that version has no
