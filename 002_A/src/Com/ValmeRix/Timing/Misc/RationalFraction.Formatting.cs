@@ -56,6 +56,8 @@ namespace Com.ValmeRix.Timing.Misc
             LFM_OTHER_PF,
             Logical,
             Display,
+            /// <summary>The decimal digits and the exact fraction with numerator and denominator in hex (the LCM tool's).</summary>
+            HexDouble,
             Auto = Verbose,
             // Members the callers name that the first commit lacks (aliases: the same value where only the spelling differs).
             Automatic = Auto,
@@ -78,6 +80,11 @@ namespace Com.ValmeRix.Timing.Misc
             Fraction = Fractional,
             General = Auto,
             Long = Verbose,
+            // The frequency list popup's caption: decimal and fraction (for a value that is not whole),
+            // decimal only, and the fraction only when the decimal is not exact.
+            FULL = FullDenomSeparator,
+            DECIMAL_ONLY = Decimal,
+            DECIMAL_OR_FULL = Verbose,
             DecimalApproximation = Decimal,
             Round = Fixed,
             FORCE_FIXED_POINT = Fixed,
@@ -117,6 +124,8 @@ namespace Com.ValmeRix.Timing.Misc
             NoSpace,
             // The Si538x (026) plans' names (written as Limit_To_Max_Decimal_Places).
             B, HOL_Hertz, Hertz, Int, One, Percent, Round, SPECIFIC, kHz,
+            // The frequency list popup's name (written as Limit_To_Max_Decimal_Places).
+            ERROR_AMT_RELATIVE_LESS_THAN_ONE,
             Auto = Limit_To_Max_Decimal_Places,
             NONE = Limit_To_Max_Decimal_Places,
             // The Si512x frequency caption's name: every digit of a terminating decimal.
@@ -205,6 +214,8 @@ namespace Com.ValmeRix.Timing.Misc
         {
             Suppress,
             Wrap_In_Parens,
+            /// <summary>The exact fraction is given for every value, exact or not (BF).</summary>
+            INCLUDE_ALL,
             // The crosstalk list's name.
             Normal = Suppress,
         }
@@ -283,6 +294,11 @@ namespace Com.ValmeRix.Timing.Misc
                 n = d; d = r;
             }
             return best;
+        }
+
+        public string ToFreqString( FormatMode mode )
+        {
+            return ToFreqString( mode, -1 );
         }
 
         public string ToFreqString( FormatMode mode, int width )
@@ -367,6 +383,9 @@ namespace Com.ValmeRix.Timing.Misc
                 case FormatMode.Fractional:
                     s = IsWholeNumber() ? GetWholePart().ToString() : N + " / " + D;
                     break;
+                case FormatMode.HexDouble:
+                    s = ToPresentation( PresentationFormat.Both, MetricPrefixes.Unit.None, FractionView.Hex );
+                    break;
                 case FormatMode.FullDigits:
                     s = Decimal_Text( places, repeating_decimal_mode, out exact );
                     if (places > 0 && exact)
@@ -441,6 +460,45 @@ namespace Com.ValmeRix.Timing.Misc
             while (d % 2 == 0) { d /= 2; }
             while (d % 5 == 0) { d /= 5; }
             return d == 1;
+        }
+
+        /// <summary>
+        /// The pieces of a value as a list shows it in aligned columns: the decimal text split at the
+        /// point (AZ the part before it, RZ the point and the digits after it), the exact fraction
+        /// (GZ the numerator, BZ the denominator; empty when the fraction is not given) and the suffix (LZ).
+        /// </summary>
+        public class EOL
+        {
+            public string AZ = "";
+            public string RZ = "";
+            public string GZ = "";
+            public string BZ = "";
+            public string LZ = "";
+        }
+
+        /// <summary>
+        /// Splits the value, written in the unit (MHz: the value in Hz over 1e6), into its column pieces.
+        /// The fraction is given for every value with JOL.INCLUDE_ALL, for a decimal that is not exact with
+        /// Wrap_In_Parens, and never with Suppress. A negative max_decimal_places means 16.
+        /// </summary>
+        /// <summary>Whether the decimal of the value repeats (does not end).</summary>
+        public bool DZ() { return !Terminates( D ); }
+
+        public EOL BF( HKL.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix )
+        {
+            RationalFraction v = unit == HKL.UnitID.MHz ? this / 1000000 : this;
+            string s = v.Decimal_Text( max_decimal_places < 0 ? 16 : max_decimal_places, repeating_decimal_mode, out bool exact );
+            int dot = s.IndexOf( '.' );
+            EOL pieces = new EOL();
+            pieces.AZ = dot < 0 ? s : s.Substring( 0, dot );
+            pieces.RZ = dot < 0 ? "" : s.Substring( dot );
+            if (frac_mode == JOL.INCLUDE_ALL || ( frac_mode == JOL.Wrap_In_Parens && !exact ))
+            {
+                pieces.GZ = v.N.ToString();
+                pieces.BZ = v.D.ToString();
+            }
+            pieces.LZ = suffix ?? "";
+            return pieces;
         }
     }
 
