@@ -10,8 +10,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
     }
 
     /// <summary>
-    /// The datasheet addendum's PDF writer. The project's PDF output goes through HiQPdf, which is not
-    /// available here: writing refuses, and the caller reports that the addendum could not be made.
+    /// The datasheet addendum's PDF writer. The addendum's content is not stated in the code: writing
+    /// refuses, and the caller reports that the addendum could not be made.
     /// </summary>
     public static class DatasheetAddendumPDF
     {
