@@ -1610,5 +1610,11 @@ namespace A
             }
 
         }
+
+        /// <summary> SetBits under the name 022's output feature editor uses. </summary>
+        public static T SetFlags<T>(this System.Enum type, T bits, bool set)
+        {
+            return type.SetBits(bits, set);
+        }
     }
 }

@@ -107,6 +107,8 @@ namespace A
 		public static byte WF(string hex) { return Convert.ToByte(hex, 16); }
 		/// <summary>The byte with the bits given set in its upper three bits (the PROG2 page marker).</summary>
 		public static byte HA(int bits, byte value) { return (byte)(value | (bits << 5)); }
+		/// <summary>The enum value with the given bits set (022's output feature editor).</summary>
+		public static T ZZ<T>(T value, T bits) where T : struct, Enum { return ((Enum)(object)value).SetBits(bits, true); }
 	}
 
 	/// <summary>

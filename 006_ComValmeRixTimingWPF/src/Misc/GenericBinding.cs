@@ -135,6 +135,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             if (value is IConvertible) return Convert.ChangeType(value, u, CultureInfo.InvariantCulture);
             return value;
         }
+
+        // The names 022's output feature editors read and write the member by.
+        public T Cast<T>() => OZ<T>();
+        public void Set_Value(object value) => Set(value);
+        public void LZ(object value) => Set(value);
     }
 
     // The names the controls use for the same helper.

@@ -15,6 +15,14 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 		SpreadSpectrum	=	0x02,
 		VCXO			=	0x04,
 		PLLA			=	0x08,
-		PLLB			=	0x10
+		PLLB			=	0x10,
+		// Members the callers name that the first commit lacks (values of their own).
+		Enabled			=	0x20,
+		Spread_Spectrum_Input	=	0x40,
+		Bypass			=	0x80,
+		FOD				=	0x100,
+		OUTPUT_DIVIDER	=	0x200,
+		OUTNBias		=	0x400,
+		ENABLED			=	Enabled
 	}
 }

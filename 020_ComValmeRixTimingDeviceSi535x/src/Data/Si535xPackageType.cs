@@ -13,6 +13,17 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 		MSOP_10,
 		// Members the callers name that the first commit lacks (values of their own).
 		QFN_24,
-		DNE
+		DNE,
+		QFN_32,
+		QFN_44,
+		QFN,
+		Package40QFN,
+		Package50QFN,
+		Package64QFP,
+		Package7mm,
+		Package9mm,
+		Package10mm,
+		_20_QFN,
+		_28_QFN
 	}
 }

@@ -32,6 +32,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 		PDN = 0x020000,
 		// Members the callers name that the first commit lacks (values of their own).
 		PIN_CONTROL_0 = 0x040000,
-		PIN_CONTROL_1 = 0x080000
+		PIN_CONTROL_1 = 0x080000,
+		OE = 0x100000,
+		OEn = 0x200000,
+		SEL = 0x400000
 	}
 }

@@ -11,6 +11,11 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 		Not_Applicable,
 		Load_06pF,
 		Load_08pF,
-		Load_10pF
+		Load_10pF,
+		// Members the callers name that the first commit lacks (values of their own).
+		C3pF,
+		C4pF,
+		C9pF,
+		C10pF
 	}
 }

@@ -115,11 +115,11 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
       {
         bool b = false;
 
-        if (pin_controlled_function == PinControlledFunction.FSEL0)
+        if (pin_controlled_function == PinControlledFunction.Frequency_Select_0)
         {
           b = fsel0;
         }
-        else if (pin_controlled_function == PinControlledFunction.FSEL1)
+        else if (pin_controlled_function == PinControlledFunction.Frequency_Select_1)
         {
           b = fsel1;
         }
@@ -149,17 +149,17 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
     {
       if (oc_config.Is_Fsel)
       {
-        bool b_fsel0 = oc_config.Pin_Controlled_Functions.HasFlag(PinControlledFunction.FSEL0);
-        bool b_fsel1 = oc_config.Pin_Controlled_Functions.HasFlag(PinControlledFunction.FSEL1);
+        bool b_fsel0 = oc_config.Pin_Controlled_Functions.HasFlag(PinControlledFunction.Frequency_Select_0);
+        bool b_fsel1 = oc_config.Pin_Controlled_Functions.HasFlag(PinControlledFunction.Frequency_Select_1);
 
         if (b_fsel0)
         {
-          pin_controlled_function = PinControlledFunction.FSEL0;
+          pin_controlled_function = PinControlledFunction.Frequency_Select_0;
           freq_fsel0.Text = "FSEL0";
         }
         else if (b_fsel1)
         {
-          pin_controlled_function = PinControlledFunction.FSEL1;
+          pin_controlled_function = PinControlledFunction.Frequency_Select_1;
           freq_fsel0.Text = "FSEL1";
         }
         else

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using A;
 using System.ComponentModel;
 
 
@@ -137,13 +138,13 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
             };
 
             if (_design.Config.Spread_Spectrum_Feature_Enabled || _design.Meta.Is_SS_Pin_Enabled)
-                list.Add(ClockOutputFeature.Spread_Spectrum);
+                list.Add(ClockOutputFeature.SpreadSpectrum);
 
             // VCXO is offered only on Si5348 and Si5346, and only when the VCXO feature is turned
             // on in the config.
             if (_design.Part_ID == Device.Misc.PartID.Si5348 || _design.Part_ID == Device.Misc.PartID.Si5346)
                 if (_design.Config.Vcxo_Feature_Enabled)
-                    list.Add(ClockOutputFeature.Vcxo);
+                    list.Add(ClockOutputFeature.VCXO);
 
             // With None, Spread_Spectrum and Vcxo all allowed there are exactly three entries, and
             // None is dropped so the output must carry one of the two features.
@@ -176,11 +177,11 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
         protected override string Caption_Fixed(ComboEditCaptionMode mode, ClockOutputFeature item)
         {
             // Spread spectrum
-            if (item == ClockOutputFeature.Spread_Spectrum)
+            if (item == ClockOutputFeature.SpreadSpectrum)
                 return PFF.ZZ(17959);
 
             // VCXO
-            if (item == ClockOutputFeature.Vcxo)
+            if (item == ClockOutputFeature.VCXO)
                 return PFF.ZZ(17966);
 
             // None

@@ -1,4 +1,5 @@
 using Com.ValmeRix.Timing.WPF.Controls;
+using A;
 using System.Linq;
 using System;
 using Com.ValmeRix.Timing.Misc;
@@ -93,7 +94,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
 
             // Rebinding on every Inputs change keeps the choices equal to the current input list,
             // with no empty entry and the list order kept.
-            Bind(item: design.Config, property_name: property_name, fixed_items: design.Config.Inputs, null_enabled: false, auto_sort: false);
+            Bind(design.Config, property_name, design.Config.Inputs, false, false);
             // A single input leaves nothing to choose, so it is selected directly and the property
             // is never left unset.
             if (design.Config.Inputs.Count == 1)
@@ -171,10 +172,10 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
             // flags a missing input.
             switch (Feature)
             {
-                case ClockOutputFeature.Spread_Spectrum:
+                case ClockOutputFeature.SpreadSpectrum:
                     enabled = design.Config.Spread_Spectrum_Feature_Enabled;
                     break;
-                case ClockOutputFeature.Vcxo:
+                case ClockOutputFeature.VCXO:
                     enabled = design.Config.Vcxo_Feature_Enabled;
                     break;
             }

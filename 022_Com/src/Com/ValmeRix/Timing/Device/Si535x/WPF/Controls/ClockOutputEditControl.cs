@@ -1,4 +1,5 @@
 using DevExpress.Xpf.Editors;
+using A;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -115,19 +116,19 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls
         }
         private void Init_For_Grade_A_B_Clock()
         {
-            var items = new List<ClockOutputFeature> { ClockOutputFeature.NONE };
+            var items = new List<ClockOutputFeature> { ClockOutputFeature.None };
 
             if (design.Config.Spread_Spectrum_Feature_Enabled || design.Meta.Is_SS_Pin_Enabled)
-                items.Add(ClockOutputFeature.SS_ENABLED);
+                items.Add(ClockOutputFeature.SpreadSpectrum);
 
             if (design.Part_ID == Device.Misc.PartID.Si5348 || design.Part_ID == Device.Misc.PartID.Si5345)
                 if (design.Config.Vcxo_Feature_Enabled)
-                    items.Add(ClockOutputFeature.VCXO_ENABLED);
+                    items.Add(ClockOutputFeature.VCXO);
 
             // Three items means both SS and VCXO were added, so NONE (Intrinsic) is dropped and
             // the user must pick one of the two; with only one extra item, NONE stays selectable.
             if (items.Count == 3) // There are more than just the default items (Intrinsic)...
-                items.Remove(ClockOutputFeature.NONE); // ... remove default Intrisinc
+                items.Remove(ClockOutputFeature.None); // ... remove default Intrisinc
 
             // With a single item there is nothing to choose, so the combo is disabled.
             IsEnabled = items.Count > 1 && clock.Mode != ClockConfigMode.FIXEDTIMINGELEMENT;
@@ -145,9 +146,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls
 
         protected override string Caption_Fixed(ComboEditCaptionMode mode, ClockOutputFeature item)
         {
-            if (item == ClockOutputFeature.SS_ENABLED) return "SSC";
-            if (item == ClockOutputFeature.VCXO_ENABLED) return "VCXO";
-            if (item == ClockOutputFeature.NONE)
+            if (item == ClockOutputFeature.SpreadSpectrum) return "SSC";
+            if (item == ClockOutputFeature.VCXO) return "VCXO";
+            if (item == ClockOutputFeature.None)
             {
                 // NONE caption depends on part grade.
                 return design.Part_Grade_Fixed==PartGrade.M ? "Options (Forced by Part Grade)" : "Intrinsic";

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using A;
 using System.Windows;
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.Si535x.Data;

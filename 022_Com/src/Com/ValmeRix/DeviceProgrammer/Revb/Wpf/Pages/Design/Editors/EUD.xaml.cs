@@ -1,4 +1,5 @@
 using System;
+using A;
 using System.Windows;
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.Data;

@@ -1,0 +1,13 @@
+namespace Com.ValmeRix.Timing.Device.Si535x.Data
+{
+	/// <summary>
+	/// Part grade letters as Si535xDesign.Part_Grade_Fixed gives them.
+	/// </summary>
+	public static class PartGrade
+	{
+		public const string A = "A";
+		public const string B = "B";
+		public const string C = "C";
+		public const string M = "M";
+	}
+}
