@@ -209,5 +209,28 @@ namespace Com.ValmeRix.Timing.WPF.Controls
                 }
             }
         }
+
+        // The names 022's pin-control editor (EUD) sets in its markup: a caption before the box,
+        // and the box's own text (Content).
+        private TextBlock Caption_Block;
+
+        public string CheckBoxText { get { return Content; } set { Content = value; } }
+
+        public string Caption
+        {
+            get { return Caption_Block?.Text; }
+            set
+            {
+                if (Caption_Block == null)
+                {
+                    Caption_Block = new TextBlock { VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(0, 0, 6, 0) };
+                    ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                    ColumnDefinitions.Add(new ColumnDefinition());
+                    Grid1.SetValue(Grid.ColumnProperty, 1);
+                    Children.Add(Caption_Block);
+                }
+                Caption_Block.Text = value;
+            }
+        }
     }
 }
