@@ -85,5 +85,14 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 			bool any_checked = this.Collection.Any(x => x.Control.IsChecked == true);
 			this.Collection.ForEach((x) => x.Control.Input_Needed = !any_checked);
 		}
+
+		/// <summary>
+		/// The one-argument form 022's part-number page calls: binds to the object's property of
+		/// type TValue.
+		/// </summary>
+		public void Bind(object obj)
+		{
+			this.Bind(obj, obj.GetType().GetProperties().First(p => p.PropertyType == typeof(TValue)).Name);
+		}
 	}
 }

@@ -841,5 +841,8 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
         #endregion
 
         #endregion
+
+        /// <summary>The key the clock configuration view rebuilds its outputs on: the register settings as a whole.</summary>
+        public static readonly string REGISTERS_KEY = "Registers";
     }
 }
