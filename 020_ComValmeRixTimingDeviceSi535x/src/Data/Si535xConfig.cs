@@ -844,5 +844,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 
         /// <summary>The key the clock configuration view rebuilds its outputs on: the register settings as a whole.</summary>
         public static readonly string REGISTERS_KEY = "Registers";
+        /// <summary>The spread-spectrum panel's names: the amplitude (a fraction; the panel's spin runs 0.001 to 0.025), the design's meta data and the grade-B spread setting.</summary>
+        public static string Spread_Spectrum_Deviation_Ppm_Key { get { return Spread_Spectrum_Amplitude_Key; } }
+        public static readonly string Meta_Design_Key = "Meta_Design";
+        public static readonly string Spread_Spectrum_B_Key = "Spread_Spectrum_B";
     }
 }

@@ -11,6 +11,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Validation;
+using RangeAndResolution = Com.ValmeRix.Timing.WPF.Misc.MinMaxRange;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls.Feature
 {
