@@ -11,6 +11,7 @@ using Com.ValmeRix.Timing.WPF.Misc;
 using DevExpress.Xpf.Editors;
 using Com.ValmeRix.Timing.WPF.Controls;
 using YYL = A.YYL;
+using UAL = A.UAL;
 
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls

@@ -16,7 +16,16 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         protected override string Caption_For_None(ComboEditCaptionMode mode)
         {
-            return mode == ComboEditCaptionMode.Inline ? caption_none_inline : base.Caption_For_None(mode);
+            return mode == ComboEditCaptionMode.Inline ? caption_none_inline : (caption_none_popup ?? base.Caption_For_None(mode));
+        }
+
+        // The popup list's none caption (null: the plain one), which the clock frequency control sets.
+        private string caption_none_popup;
+
+        public string Caption_None_Popup
+        {
+            get { return caption_none_popup; }
+            set { caption_none_popup = value; Refresh_No_Selected_Caption(); }
         }
     }
 }

@@ -39,5 +39,11 @@ namespace A
 
 		public double Min { get { return Lowest; } }
 		public double Max { get { return Highest; } }
+
+		/// <summary>
+		/// Whether a range holds the frequency (the clock frequency control's name; it passes the
+		/// frequency as the clock holds it, in Hz like the ranges).
+		/// </summary>
+		public bool Contains_Frequency_Mhz(double frequency) { return Contains(frequency); }
 	}
 }

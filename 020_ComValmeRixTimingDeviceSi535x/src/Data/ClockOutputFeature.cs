@@ -25,4 +25,15 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 		OUTNBias		=	0x400,
 		ENABLED			=	Enabled
 	}
+
+	/// <summary>
+	/// Sets or clears output features (the output bias control's call).
+	/// </summary>
+	public static class ClockOutputFeatureExtensions
+	{
+		public static ClockOutputFeature Set(this ClockOutputFeature features, ClockOutputFeature flag, bool on)
+		{
+			return on ? features | flag : features & ~flag;
+		}
+	}
 }

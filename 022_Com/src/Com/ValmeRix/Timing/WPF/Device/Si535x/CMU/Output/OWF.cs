@@ -190,7 +190,7 @@ namespace Com.ValmeRix.Timing.WPF.Device.Si535x.CMU.Output
             string edge_speed_mode = string.Empty;
             // The FSEL number is 0 when the MultiSynthFs0 flag is set and 1 otherwise, so an
             // output with neither flag still shows FSEL1.
-            int f = _ClockConfig.Pin_Controlled_Functions.HasFlag(PinControlledFunction.MultiSynthFs0) ? 0 : 1;
+            int f = _ClockConfig.Pin_Controlled_Functions.HasFlag(PinControlledFunction.Frequency_Select_0) ? 0 : 1;
             if (_ClockConfig.Is_Fsel)
             {
                 edge_speed_mode = String.Format("FSEL{0}=", f);
@@ -384,8 +384,8 @@ namespace Com.ValmeRix.Timing.WPF.Device.Si535x.CMU.Output
         {
             // The reference divider editor is shown only when either FS pin function is set and
             // the output is not Fixed, matching when an alternate frequency exists.
-            if (_ClockConfig.Pin_Controlled_Functions.HasFlag(PinControlledFunction.MultiSynthFs0)
-                || _ClockConfig.Pin_Controlled_Functions.HasFlag(PinControlledFunction.MultiSynthFs1))
+            if (_ClockConfig.Pin_Controlled_Functions.HasFlag(PinControlledFunction.Frequency_Select_0)
+                || _ClockConfig.Pin_Controlled_Functions.HasFlag(PinControlledFunction.Frequency_Select_1))
             {
                 if (_ClockConfig.Mode != ClockConfigMode.Fixed)
                 {
