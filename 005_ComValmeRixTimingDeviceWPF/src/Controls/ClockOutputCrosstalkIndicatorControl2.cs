@@ -11,6 +11,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using ArgumentException = System.ArgumentException;
+using PropertyChangedListener = A.PropertyChangedListener;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls
 {
@@ -94,11 +96,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             {
                 object available_resource = this.Available_Resources["xtalk_OK"];
                 // Either harmonic or fundamental crosstalk is enough to show the collision image.
-                if (Crosstalk.Has_Harmonic_Crosstalk(this.Output))
+                if (global::Com.ValmeRix.Timing.Device.Data.Crosstalk.Has_Harmonic_Crosstalk(this.Output))
                 {
                     available_resource = this.Available_Resources["xtalk_COL"];
                 }
-                if (Crosstalk.Has_Fundamental_Crosstalk(this.Output))
+                if (global::Com.ValmeRix.Timing.Device.Data.Crosstalk.Has_Fundamental_Crosstalk(this.Output))
                 {
                     available_resource = this.Available_Resources["xtalk_COL"];
                 }

@@ -1507,5 +1507,10 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       if (show_error) return Launch_URL(url);
       try { Process.Start(url); return true; } catch (Exception) { return false; }
     }
+    /// <summary>The pack URI of a resource file compiled into the assembly that holds the type.</summary>
+    public static string PackURI_To_String(Type type, string relative_path)
+    {
+      return "pack://application:,,,/" + type.Assembly.GetName().Name + ";component/" + relative_path.TrimStart('/');
+    }
   }
 }

@@ -28,6 +28,11 @@ namespace A {
         protected PropertyChangedListener(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) :
           base(target, handler){
         }
+
+        /// <summary>Create, as the crosstalk indicator calls it.</summary>
+        static public PropertyChangedListener Attach(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) {
+            return Create(target, handler);
+        }
     }
 
 }

@@ -123,5 +123,7 @@ namespace Com.ValmeRix.Timing.Misc
         public string Format_QMN() { return KF(0, HKL.UnitID.Hz, JOL.Normal, HOL.NoSpace, 4, ""); }
         // The percent entry's name for the decimal with at most max_decimal_places places.
         public string Format(int max_decimal_places) { return ToFormattedString(FormatMode.Normal, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places); }
+        // The crosstalk indicator 2's name.
+        public static bool Not_Equal(RationalFraction a, RationalFraction b) { return a != b; }
     }
 }
