@@ -112,7 +112,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls
             items.Add(ClockOutputFeature.FOD);
             items.Add(ClockOutputFeature.OUTPUT_DIVIDER);
 
-            Bind(clock, nameof(ClockOutputFeature), items);
+            Bind(clock, nameof(Si535xClockOutputConfig.Features), items);
         }
         private void Init_For_Grade_A_B_Clock()
         {
@@ -133,7 +133,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls
             // With a single item there is nothing to choose, so the combo is disabled.
             IsEnabled = items.Count > 1 && clock.Mode != ClockConfigMode.FIXEDTIMINGELEMENT;
 
-            Bind(clock, nameof(ClockOutputFeature), items);
+            Bind(clock, nameof(Si535xClockOutputConfig.Features), items);
         }
 
         protected override string Caption_For_None(ComboEditCaptionMode mode)
