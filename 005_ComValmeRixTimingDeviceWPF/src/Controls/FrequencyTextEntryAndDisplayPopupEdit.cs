@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 	public class FrequencyTextEntryAndDisplayPopupEdit: PopupEditControlWithManager<FrequencyTextEntryAndDisplayControl>
 	{
 		private enum Frequency_Mode { Rational, Double }
-		public enum CaptionMode { ExpressionOnly, EvaluatedOnly, Custom, Clock_Frequency }
+		public enum CaptionMode { ExpressionOnly, EvaluatedOnly, Custom, Clock_Frequency, ForceUserFractionIfIEEE, ForceDecimal }
 
 		/// <summary>
 		/// Changing the custom caption rebuilds the caption, but Update_Caption only uses it when

@@ -35,6 +35,8 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 		PIN_CONTROL_1 = 0x080000,
 		OE = 0x100000,
 		OEn = 0x200000,
-		SEL = 0x400000
+		SEL = 0x400000,
+		Input_GPO_Readable = 0x800000,
+		Input_PDN = 0x1000000
 	}
 }

@@ -66,6 +66,12 @@ namespace Com.ValmeRix.Timing.Misc
         public static bool Is_Blank(this string text) { return IsBlank(text); }
     }
 
+    /// <summary>StringHelper.IsBlank as the extension the Si535x frequency edit calls.</summary>
+    public static class StringBlankExtensions
+    {
+        public static bool IsBlank(this string text) { return StringHelper.IsBlank(text); }
+    }
+
     public static class ColorHelper
     {
         /// <summary>The colour as HTML writes it: a name for a named colour, else #RRGGBB.</summary>

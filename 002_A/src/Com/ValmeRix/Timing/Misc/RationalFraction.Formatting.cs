@@ -73,6 +73,8 @@ namespace Com.ValmeRix.Timing.Misc
             Show_Fractional = Fractional,
             // The Si538x (026) plans' names: same-word spellings share the value, the others have their own (written as Verbose).
             B = 100, BRIEF, Compact, FREQUENCY, Finest, Number, POINT_OH_HERTZ, Real, ValueWithUnit, WMC_Style,
+            // The Si535x frequency edit's names (written as Verbose: decimal digits, then the fraction when they are not exact).
+            NormalizedFractionOnly, NormalizedFractionAndIEEEString32,
             Engineering = ENGINEERING,
             Plain = PLAIN_STRING,
             Fraction = Fractional,

@@ -125,5 +125,13 @@ namespace Com.ValmeRix.Timing.Misc
         public string Format(int max_decimal_places) { return ToFormattedString(FormatMode.Normal, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places); }
         // The crosstalk indicator 2's name.
         public static bool Not_Equal(RationalFraction a, RationalFraction b) { return a != b; }
+        // The Si535x frequency edit's form: the value rounded to max_decimal_places places (Round) or cut there (Truncate), then written in Hz.
+        public enum RoundingMode { Round, Truncate }
+        public string ToFreqString(FormatMode mode, RoundingMode rounding, int max_decimal_places)
+        {
+            if (rounding == RoundingMode.Truncate) return ToFreqString(mode, FreqUnit.Hz, max_decimal_places);
+            RationalFraction scale = BigInteger.Pow(10, Math.Max(0, max_decimal_places));
+            return ((this * scale).Round() / scale).ToFreqString(mode, FreqUnit.Hz, max_decimal_places);
+        }
     }
 }

@@ -229,4 +229,10 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>A new T made by its public constructor that takes args.</summary>
         public static T Create<T>(params object[] args) { return (T)Activator.CreateInstance(typeof(T), args); }
     }
+
+    public static class MathUtil
+    {
+        /// <summary>The value held to min..max (the Si535x frequency edit's digit count).</summary>
+        public static int Clamp(int min, int value, int max) { return value < min ? min : (value > max ? max : value); }
+    }
 }
