@@ -98,11 +98,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             {
                 object available_resource = this.Available_Resources["xtalk_OK"];
                 // Either harmonic or fundamental crosstalk is enough to show the collision image.
-                if (Crosstalk.Has_Harmonic_Crosstalk(this.Output))
+                if (global::Com.ValmeRix.Timing.Device.Data.Crosstalk.Has_Harmonic_Crosstalk(this.Output))
                 {
                     available_resource = this.Available_Resources["xtalk_COL"];
                 }
-                if (Crosstalk.Has_Fundamental_Crosstalk(this.Output))
+                if (global::Com.ValmeRix.Timing.Device.Data.Crosstalk.Has_Fundamental_Crosstalk(this.Output))
                 {
                     available_resource = this.Available_Resources["xtalk_COL"];
                 }
