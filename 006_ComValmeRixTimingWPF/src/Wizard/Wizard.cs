@@ -158,6 +158,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         NEXT = Next,
         Previous_Page = Previous,
         Next_Page = Next,
+        // 038's name
+        Custom2 = CustomLeft3,
     }
 
     /// <summary>

@@ -9,9 +9,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
     /// The pages of the Si5332 part wizard, in YYA's page order (YYA gives each its caption and
     /// multiprofile function: OZ/SZ inputs, GZ/JZ/BZ output frequencies, RZ output drivers, YZ
     /// output skew, IZ output enable, DZ host interface; SZ and JZ are the clock-buffer forms).
-    /// PageControl names the control of a page whose page class builds; the controls the other
-    /// editor pages show (Si5332DesignIDControl, Si5332InputClockControl, ...) are not in this
-    /// part, so those members have none yet.
+    /// PageControl names the control of a page whose page class builds: the input, output
+    /// frequency and skew pages by their functions; the other members name no page.
     /// </summary>
     public enum AYA
     {
@@ -24,12 +23,17 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
         [PageControl(typeof(Si5332MetaPage))]
         LZ,
         DZ,
+        [PageControl(typeof(Si5332InputClockPage))]
         OZ,
+        [PageControl(typeof(Si5332InputClockPage))]
         SZ,
+        [PageControl(typeof(Si5332OutputClockPage))]
         GZ,
+        [PageControl(typeof(Si5332OutputClockPage))]
         JZ,
         BZ,
         RZ,
+        [PageControl(typeof(Si5332SkewPage))]
         YZ,
         IZ,
         WZ
