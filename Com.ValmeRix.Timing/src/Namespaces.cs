@@ -11,3 +11,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.MVC { }
 namespace Com.ValmeRix.Timing.Misc.UnitConversion { }
 namespace Com.ValmeRix.Timing.Device.Common1.EEVB.MCUCmds.Msgs { }
 namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Plotting { }
+namespace Com.ValmeRix.Timing.Device.Misc.IrigSettings { }
+namespace Com.ValmeRix.Timing.Device.WPF.Windows.Plot { }
+namespace Com.ValmeRix.Timing.Device.WPF.NVMBurner { }
+namespace Com.ValmeRix.Timing.Device.WPF.NVMBurner.Misc { }

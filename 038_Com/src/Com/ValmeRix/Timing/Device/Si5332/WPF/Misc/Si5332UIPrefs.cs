@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Serialization;
+using A;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Controls;
 using Com.ValmeRix.Timing.Device.WPF.Controls.ImportExport;
