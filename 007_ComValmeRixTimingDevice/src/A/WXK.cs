@@ -45,12 +45,20 @@ namespace A
 			Early_Revisions = (int)FeatureLocker.LocalFeatures.FEATURE_FACTORY_ONLY,
 			Si534x = (int)FeatureLocker.LocalFeatures.FEATURE_FACTORY_ONLY,
 			Si5345 = (int)FeatureLocker.LocalFeatures.FEATURE_SI5345_REVE,
+			// The Si5332 export window's NVM burn tab (Si5332UIService): factory only.
+			Export_NVM_Tab_On_Export_Window = (int)FeatureLocker.LocalFeatures.FEATURE_FACTORY_ONLY,
 		}
 
 		/// <summary>True when the protected content or feature is unlocked.</summary>
 		public static bool CZ(WXK feature)
 		{
 			return FeatureLocker.IsFeatureUnlocked(FeatureLocker.LocalFeatures.FEATURE_FACTORY_ONLY, BH.H);
+		}
+
+		/// <summary>True when every bit of the feature is unlocked now (the level asked, such as WXK.On, changes nothing).</summary>
+		public static bool MZ(UBL feature, WXK level)
+		{
+			return feature != UBL.None && (IZ & feature) == feature;
 		}
 
 		/// <summary>The features unlocked now.</summary>

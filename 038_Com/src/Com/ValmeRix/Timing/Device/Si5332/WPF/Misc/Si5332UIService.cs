@@ -5,6 +5,8 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si5332.Data;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
+using Com.ValmeRix.Timing.Device.Si5332.IO;
+using A;
 using Com.ValmeRix.Timing.Device.Si5332.WPF.Misc;
 using Com.ValmeRix.Timing.Device.WPF;
 using Com.ValmeRix.Timing.Device.WPF.Controls.ImportExport;
