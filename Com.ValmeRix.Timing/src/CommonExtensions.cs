@@ -177,6 +177,8 @@ namespace Com.ValmeRix.Timing
         public static string If_Any_Then(this string text, Func<string, string> then) { return string.IsNullOrEmpty(text) ? "" : then(text); }
         /// <summary>Writes the formatted message to the log as an error.</summary>
         public static void Log_Error(this string format, params object[] args) { Log.Error(format, args); }
+        /// <summary>Writes the message and the exception to the log as an error (the source names the caller only).</summary>
+        public static void LogEx(this object source, string message, Exception ex) { Misc.Log.Error(ex, "{0}", message); }
 
         // Enum texts.
         public static T EK<T>(this string text, bool ignore_case = false) { return (T)Enum.Parse(typeof(T), text.Trim(), ignore_case); }

@@ -15,3 +15,4 @@ namespace Com.ValmeRix.Timing.Device.Misc.IrigSettings { }
 namespace Com.ValmeRix.Timing.Device.WPF.Windows.Plot { }
 namespace Com.ValmeRix.Timing.Device.WPF.NVMBurner { }
 namespace Com.ValmeRix.Timing.Device.WPF.NVMBurner.Misc { }
+namespace Com.ValmeRix.Timing.ApplicationSettings { }
