@@ -16,3 +16,5 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows.Plot { }
 namespace Com.ValmeRix.Timing.Device.WPF.NVMBurner { }
 namespace Com.ValmeRix.Timing.Device.WPF.NVMBurner.Misc { }
 namespace Com.ValmeRix.Timing.ApplicationSettings { }
+namespace Com.ValmeRix.Timing.Device.WPF.MiscControl { }
+namespace ValmeRixCommon1.WPF.Misc { }

@@ -11,7 +11,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
     public enum ComboEditCaptionMode
     {
         Inline,
-        Popup
+        Popup,
+        // the collapsed combo's caption (038's name)
+        COLLAPSED = Inline
     }
 
     /// <summary>

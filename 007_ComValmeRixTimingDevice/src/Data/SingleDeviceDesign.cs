@@ -18,6 +18,8 @@ namespace Com.ValmeRix.Timing.Device.Data
         public static readonly string Config_Key = "Config";
         public static readonly string Part_ID_Key = "Part_ID";
         public static readonly string Notes_Key = "Notes";
+        /// <summary>The profile count's key on the design's profiles (DesignProfiles.Num_Profiles_Key).</summary>
+        public static readonly string Num_Profiles_Key = "Desired_Profiles";
         public static readonly string OPN_ID_Key = "OPN_ID";
         public static readonly string OPN_Revision_Key = "OPN_Revision";
         public static readonly string Check_Result_Key = "Check_Result";
