@@ -150,7 +150,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.UI.WPF.Output
       bool control_method_applies = outputs [0].Divider != null;
       // The pin choice only applies when a divider exists and the frequency is selected by pin;
       // otherwise the control is disabled and cleared.
-      if ((! control_method_applies) || (outputs[0].Frequency_Select_Control_Method != Si5332FunctionControlMethod.Pin))
+      if ((! control_method_applies) || (outputs[0].Frequency_Select_Control_Method != Si5332FunctionControlMethod.Input_Pin_Controlled))
       {
         IsEnabled = false;
         Select (null);
@@ -256,7 +256,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.UI.WPF.Output
       // Same condition as Refresh_Enabled: "---" when the choice does not apply, "Not Selected"
       // when a pin is still missing.
       bool control_method_applies = outputs [0].Divider != null;
-      if ((! control_method_applies) || (outputs[0].Frequency_Select_Control_Method != Si5332FunctionControlMethod.Pin))
+      if ((! control_method_applies) || (outputs[0].Frequency_Select_Control_Method != Si5332FunctionControlMethod.Input_Pin_Controlled))
         return "---";
       else
         return "Not Selected";
