@@ -193,6 +193,12 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data {
             set { var b = this.Set_Value(Skew_Steps_Key,value); }
         }
 
+        /// <summary>The skew in ps (the output skew editor's value): Skew_Steps steps of 35 ps.</summary>
+        [XmlIgnore] public double Skew_Ps {
+            get { return this.Skew_Steps * 35; }
+            set { this.Skew_Steps = (int)Math.Round(value / 35); }
+        }
+
         [XmlIgnore] public bool? Fsel_Plan {
             get;
             set;
