@@ -85,6 +85,8 @@ namespace Com.ValmeRix.Timing.Misc
             Full_Frequency = Normal,
             // Significant digits only (the frequency caption's form).
             Reduced = g6,
+            // The Si5332 clock panels' name (038): decimal digits, not padded with zeros.
+            Delete_Trailing_Zeros_OLD = Decimal,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
