@@ -107,6 +107,8 @@ namespace A
 		public static byte WF(string hex) { return Convert.ToByte(hex, 16); }
 		/// <summary>The byte with the bits given set in its upper three bits (the PROG2 page marker).</summary>
 		public static byte HA(int bits, byte value) { return (byte)(value | (bits << 5)); }
+		/// <summary>Sets bit index of the byte to the check box's state (unchecked or unknown clears it); the I2C address control's name (038).</summary>
+		public static void UA(int index, ref byte value, bool? bit_value) { Com.ValmeRix.Timing.Misc.BitUtils.Set_Bit((byte)index, ref value, bit_value == true); }
 	}
 
 	/// <summary>
