@@ -12,3 +12,10 @@ namespace Com.ValmeRix.Timing.Misc.UnitConversion { }
 namespace Com.ValmeRix.Timing.Device.Common1.EEVB.MCUCmds.Msgs { }
 namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Plotting { }
 namespace Com.ValmeRix.Timing.WPF.Validation { }
+namespace Com.ValmeRix.Timing.Device.Misc.IrigSettings { }
+namespace Com.ValmeRix.Timing.Device.WPF.Windows.Plot { }
+namespace Com.ValmeRix.Timing.Device.WPF.NVMBurner { }
+namespace Com.ValmeRix.Timing.Device.WPF.NVMBurner.Misc { }
+namespace Com.ValmeRix.Timing.ApplicationSettings { }
+namespace Com.ValmeRix.Timing.Device.WPF.MiscControl { }
+namespace ValmeRixCommon1.WPF.Misc { }

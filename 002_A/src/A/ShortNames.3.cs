@@ -109,6 +109,8 @@ namespace A
 		public static byte HA(int bits, byte value) { return (byte)(value | (bits << 5)); }
 		/// <summary>The enum value with the given bits set (022's output feature editor).</summary>
 		public static T ZZ<T>(T value, T bits) where T : struct, Enum { return ((Enum)(object)value).SetBits(bits, true); }
+		/// <summary>Sets bit index of the byte to the check box's state (unchecked or unknown clears it); the I2C address control's name (038).</summary>
+		public static void UA(int index, ref byte value, bool? bit_value) { Com.ValmeRix.Timing.Misc.BitUtils.Set_Bit((byte)index, ref value, bit_value == true); }
 	}
 
 	/// <summary>

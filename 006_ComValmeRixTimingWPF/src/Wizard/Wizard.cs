@@ -159,6 +159,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         NEXT = Next,
         Previous_Page = Previous,
         Next_Page = Next,
+        // 038's name
+        Custom2 = CustomLeft3,
     }
 
     /// <summary>

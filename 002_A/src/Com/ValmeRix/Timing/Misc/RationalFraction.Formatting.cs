@@ -98,6 +98,8 @@ namespace Com.ValmeRix.Timing.Misc
             Pretty_Freq = NonZeroUnit,
             // The Si512x frequency caption's name: the unit steps by thousands (kHz, MHz).
             Units_On_Even_Thousands = NonZeroUnit,
+            // The Si5332 clock panels' name (038): decimal digits, not padded with zeros.
+            Delete_Trailing_Zeros_OLD = Decimal,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
