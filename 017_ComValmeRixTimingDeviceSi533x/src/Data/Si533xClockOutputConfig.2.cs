@@ -32,6 +32,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
     {
         PLL,
         Input,
+        // The output panels' name of a source they do not support (slew rate, phase offset and spread
+        // spectrum show "Not Supported" for it).
+        SAWB,
     }
 
     [Serializable]
@@ -40,7 +43,12 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         StopLow,
         StopHigh,
         HiZ,
-        AlwaysOn
+        AlwaysOn,
+        // The disabled-state combo's names: one line of the differential pair high, the other low,
+        // has a value of its own; Low and High are the stopped lines.
+        Both,
+        Low = StopLow,
+        High = StopHigh,
     }
 
     [Serializable]
@@ -51,6 +59,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         // The spread-direction combo's names.
         Down_Spread = Down,
         Center_Spread = Center,
+        DownSpread = Down,
     }
 
     /// <summary>

@@ -30,6 +30,14 @@ namespace A
             Update_Caption();
         }
 
+        /// <summary>
+        /// The name the spread-spectrum view (CEA) binds it by.
+        /// </summary>
+        public void XR(Si533xDesign design, int profile_index)
+        {
+            Bind(design, profile_index);
+        }
+
         private void Output_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "SS_NVM_Enabled")

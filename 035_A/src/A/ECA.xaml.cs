@@ -142,6 +142,14 @@ namespace A
         }
 
         /// <summary>
+        /// 关联 指定 输出 格式: the combo edits the format's disabled state, any of the states.
+        /// </summary>
+        void XR(Si533xClockOutputFormat format)
+        {
+            Bind(format, "Disabled_State", System.Linq.Enumerable.Distinct((Si533xOutputDisabledStateID[])System.Enum.GetValues(typeof(Si533xOutputDisabledStateID))));
+        }
+
+        /// <summary>
         /// 字典: 枚举 显示 内容
         /// </summary>
         /// <param name="item">枚举</param>

@@ -9,6 +9,7 @@ using Com.ValmeRix.Timing.WPF.Wizard;
 using Com.ValmeRix.Timing.Device.WPF.CBPro;
 using Com.ValmeRix.Timing.Device.Si533x.IO;
 using Enc_SiPartFamilyWizard = A.QUA;
+using TMA = A.Si533xWizardPageID;
 
 
 
@@ -66,7 +67,7 @@ namespace A
         {
             HashSet< TMA > e = new HashSet<TMA>();
 
-            if(Wizard.Wizard_Data.Design_Mode == WizardDesignMode.Part)
+            if(Wizard.Wizard_Data.Design_Mode == WizardDesignMode.NewDesign)
             {
                 e.Add(TMA.WZ);                    // device selection
             }

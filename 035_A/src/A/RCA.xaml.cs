@@ -45,7 +45,7 @@ namespace A
 		{
 			// Only a bandwidth change in the profile reaches this handler's refresh; other profile
 			// properties are ignored.
-			if (e.PropertyName == nameof(Si533xProfile.PLL_Bandwidth_Ps))
+			if (e.PropertyName == nameof(Si533xProfile.Loop_Bandwidth))
 			{
 				this.UpdateVisibility();
 			}

@@ -1,0 +1,289 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using Com.ValmeRix.Timing.Device.Data;
+using Com.ValmeRix.Timing.Device.Si533x.Data;
+using Com.ValmeRix.Timing.Device.WPF.Controls;
+using Com.ValmeRix.Timing.Device.WPF.Misc;
+
+namespace A
+{
+    /// <summary>
+    /// The views of the Si533x wizard pages that the page files name by their short names and no file holds
+    /// (written from their callers: each page shows one and binds it to the current design).
+    /// </summary>
+
+    /// <summary>
+    /// The spread-spectrum page's base (SMA): the Si533x page base.
+    /// </summary>
+    public class NMA : Si533xWizardPageControl
+    {
+    }
+
+    /// <summary>
+    /// Binds the clock controls inside a panel (each names its clock in its Tag) to the design.
+    /// </summary>
+    internal static class VJA
+    {
+        internal static void AZ(Si533xDesign design, Panel panel)
+        {
+            TimingUIUtils.Bind_Clock_Controls(design, panel);
+        }
+    }
+
+    /// <summary>
+    /// The name of an output clock, first column of the output panels.
+    /// </summary>
+    internal class ZCA : ClockNameControl
+    {
+        public void XR(Si533xClockOutputConfig output)
+        {
+            Bind(output);
+        }
+    }
+
+    /// <summary>
+    /// The format of an output clock, following its changes.
+    /// </summary>
+    internal class NHA : Label
+    {
+        private Si533xClockOutputConfig Output;
+
+        /// <summary>
+        /// with_spread: the panel also shows the spread-spectrum setting (ICA); the format then says so.
+        /// </summary>
+        public void LZ(Si533xClockOutputConfig output, bool with_spread)
+        {
+            Output = output;
+            Output.Add_PropertyChanged_Weak_Handler((s, e) => Update());
+            Update();
+        }
+
+        private void Update()
+        {
+            Content = Output.Format == null ? string.Empty : Output.Format.ToString();
+        }
+    }
+
+    /// <summary>
+    /// The mode of an output clock (its output mode and voltage panel).
+    /// </summary>
+    internal class UCA : OutputModeVoltagePanel
+    {
+        public void XR(Si533xClockOutputConfig output)
+        {
+            Bind_Output(output);
+        }
+    }
+
+    /// <summary>
+    /// A view of one row per clock of the design: the clock's name, then the controls that the row
+    /// maker gives it. The rows are made on the first VF, later ones bind them again.
+    /// </summary>
+    public abstract class Si533xClockRowsView : StackPanel, CJA
+    {
+        protected abstract IEnumerable<ClockConfig> Clocks(Si533xDesign design);
+
+        protected abstract IEnumerable<FrameworkElement> Row(Si533xDesign design, ClockConfig clock);
+
+        public void VF(Si533xDesign design)
+        {
+            Children.Clear();
+            foreach (var clock in Clocks(design))
+            {
+                var row = new StackPanel { Orientation = Orientation.Horizontal };
+                var name = new ClockNameControl();
+                name.Bind(clock);
+                row.Children.Add(name);
+                foreach (var element in Row(design, clock))
+                    row.Children.Add(element);
+                Children.Add(row);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Input clocks: each input's use (reference or unused).
+    /// </summary>
+    public class Si533xInputClocksView : Si533xClockRowsView
+    {
+        public bool First_Bind { get; set; }
+
+        protected override IEnumerable<ClockConfig> Clocks(Si533xDesign design)
+        {
+            return design.Config.Inputs.Cast<ClockConfig>();
+        }
+
+        protected override IEnumerable<FrameworkElement> Row(Si533xDesign design, ClockConfig clock)
+        {
+            var mode = new ClockInputConfigModeControl();
+            mode.Bind(clock);
+            yield return mode;
+        }
+    }
+
+    /// <summary>
+    /// Output clocks: each output's mode and its divider.
+    /// </summary>
+    public class Si533xOutputClocksView : Si533xClockRowsView
+    {
+        protected override IEnumerable<ClockConfig> Clocks(Si533xDesign design)
+        {
+            return design.Config.Outputs.Cast<ClockConfig>();
+        }
+
+        protected override IEnumerable<FrameworkElement> Row(Si533xDesign design, ClockConfig clock)
+        {
+            var mode = new LHA();
+            mode.Bind(clock);
+            yield return mode;
+            var divider = new FHA();
+            divider.Bind(design, clock.Name);
+            yield return divider;
+        }
+    }
+
+    /// <summary>
+    /// The inputs page of Si5338D/F.
+    /// </summary>
+    internal class GMA : Si533xInputClocksView
+    {
+    }
+
+    /// <summary>
+    /// The inputs page of Si5340.
+    /// </summary>
+    internal class OMA : Si533xInputClocksView
+    {
+    }
+
+    /// <summary>
+    /// A profile's view (the profile pages, and the inputs page of Si5339B/C): the inputs, then each
+    /// output's spread spectrum in that profile.
+    /// </summary>
+    internal class AMA : Si533xInputClocksView
+    {
+        public int Profile { get; set; }
+
+        protected override IEnumerable<ClockConfig> Clocks(Si533xDesign design)
+        {
+            return base.Clocks(design).Concat(design.Config.Outputs.Cast<ClockConfig>());
+        }
+
+        protected override IEnumerable<FrameworkElement> Row(Si533xDesign design, ClockConfig clock)
+        {
+            var output = clock as Si533xClockOutputConfig;
+            if (output == null)
+                return base.Row(design, clock);
+            var spread = new YCA();
+            spread.SetOutput(output, Profile);
+            return new FrameworkElement[] { spread };
+        }
+    }
+
+    /// <summary>
+    /// The universal pins of Si5338 and Si5310: each pin's function.
+    /// </summary>
+    internal class IHA : StackPanel, CJA
+    {
+        public void VF(Si533xDesign design)
+        {
+            Children.Clear();
+            foreach (var pin in design.Config.Misc.Pins)
+            {
+                var row = new StackPanel { Orientation = Orientation.Horizontal };
+                row.Children.Add(new Label { Content = pin.Name });
+                var function = new Com.ValmeRix.Timing.WPF.Controls.ComboEditControl<Si533xPinControlledFunction>();
+                function.Bind(pin, "Control_Function", pin.Available_Functions, false, false);
+                row.Children.Add(function);
+                Children.Add(row);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The universal pins of Si5339 and Si5311.
+    /// </summary>
+    internal class JHA : IHA
+    {
+        public bool First_Bind { get; set; }
+    }
+
+    /// <summary>
+    /// The output frequencies of Si5339 and Si5311.
+    /// </summary>
+    internal class CHA : Si533xOutputClocksView
+    {
+    }
+
+    /// <summary>
+    /// The design part of the output frequencies view of Si5338, Si5310 and Si5340 (BHA).
+    /// </summary>
+    internal class PHA : Si533xOutputClocksView
+    {
+    }
+
+    /// <summary>
+    /// The configuration part of BHA: each output's format and spread spectrum (ICA).
+    /// </summary>
+    internal class ACA : StackPanel
+    {
+        public void OZ(Si533xDesign design)
+        {
+            Children.Clear();
+            foreach (var output in design.Config.Outputs)
+            {
+                var panel = new ICA();
+                panel.SetOutput(output);
+                Children.Add(panel);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The output driver page's view: a driver panel (drive, format, mode, disabled state) per output.
+    /// </summary>
+    internal class JCA : StackPanel
+    {
+        public void SZ(Si533xDesign design)
+        {
+            Children.Clear();
+            foreach (var output in design.Config.Outputs)
+            {
+                var panel = new OutputClockPanel();
+                panel.Bind_Output(output);
+                Children.Add(panel);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The inputs of the supply page's diagram.
+    /// </summary>
+    internal class XCA : Si533xInputClocksView
+    {
+        public void OZ(Si533xDesign design)
+        {
+            VF(design);
+        }
+    }
+
+    /// <summary>
+    /// The outputs of the supply page's diagram: each output's format and slew rate (QCA).
+    /// </summary>
+    internal class NCA : StackPanel
+    {
+        public void IZ(Si533xDesign design)
+        {
+            Children.Clear();
+            foreach (var output in design.Config.Outputs)
+            {
+                var panel = new QCA();
+                panel.SetOutput(output);
+                Children.Add(panel);
+            }
+        }
+    }
+}
