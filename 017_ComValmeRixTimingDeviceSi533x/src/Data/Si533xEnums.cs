@@ -28,9 +28,12 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
     {
         Voltage_2p5,
         Voltage_1p8,
+        // The supply page's I2C bus choice of 1.0 V (UII2CBusVoltage), a value of its own.
+        OneZeroEightV,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
         _2_5_3_3V = Voltage_2p5,
         _1_8V = Voltage_1p8,
+        OneEightV = Voltage_1p8,
     }
 
     [Serializable]
