@@ -50,20 +50,28 @@ namespace A
     internal class NHA : Label
     {
         private Si533xClockOutputConfig Output;
+        private bool Short;
 
         /// <summary>
-        /// with_spread: the panel also shows the spread-spectrum setting (ICA); the format then says so.
+        /// with_spread: the row also shows the spread-spectrum setting (ICA), so the mode takes its short name.
         /// </summary>
         public void LZ(Si533xClockOutputConfig output, bool with_spread)
         {
             Output = output;
-            Output.Add_PropertyChanged_Weak_Handler((s, e) => Update());
+            Short = with_spread;
+            Output.Add_PropertyChanged_Weak_Handler(Output_PropertyChanged);
+            Update();
+        }
+
+        private void Output_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
             Update();
         }
 
         private void Update()
         {
-            Content = Output.Format == null ? string.Empty : Output.Format.ToString();
+            var format = Output.Format;
+            Content = format == null ? string.Empty : (Short ? format.Mode_String_Short : format.Mode_String) + " " + format.IO_Voltage + " V";
         }
     }
 
@@ -80,7 +88,7 @@ namespace A
 
     /// <summary>
     /// A view of one row per clock of the design: the clock's name, then the controls that the row
-    /// maker gives it. The rows are made on the first VF, later ones bind them again.
+    /// maker gives it. Each VF makes the rows again for the design given.
     /// </summary>
     public abstract class Si533xClockRowsView : StackPanel, CJA
     {
