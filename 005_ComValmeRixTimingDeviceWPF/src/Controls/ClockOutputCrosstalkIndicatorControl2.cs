@@ -11,9 +11,13 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using ArgumentException = System.ArgumentException;
+using PropertyChangedListener = A.PropertyChangedListener;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls
 {
+    using Crosstalk = Com.ValmeRix.Timing.Device.Data.Crosstalk;
+
     /// <summary>
     /// Icon that fades between an OK and a collision image for one output's crosstalk state, with
     /// an HTML tooltip listing its warnings.
@@ -94,11 +98,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             {
                 object available_resource = this.Available_Resources["xtalk_OK"];
                 // Either harmonic or fundamental crosstalk is enough to show the collision image.
-                if (Crosstalk.Has_Harmonic_Crosstalk(this.Output))
+                if (global::Com.ValmeRix.Timing.Device.Data.Crosstalk.Has_Harmonic_Crosstalk(this.Output))
                 {
                     available_resource = this.Available_Resources["xtalk_COL"];
                 }
-                if (Crosstalk.Has_Fundamental_Crosstalk(this.Output))
+                if (global::Com.ValmeRix.Timing.Device.Data.Crosstalk.Has_Fundamental_Crosstalk(this.Output))
                 {
                     available_resource = this.Available_Resources["xtalk_COL"];
                 }

@@ -14,9 +14,11 @@ namespace Com.ValmeRix.Timing.WPF.Controls
     {
         public event EventHandler<HyperlinkClickedEventArgs> HyperlinkClicked;
 
-        public enum ContentMode { XAML, HTML, Text, Custom_Mode_1 = HTML,
+        public enum ContentMode { XAML, HTML, Text, Custom_Mode_1 = HTML, Markup = HTML,
             // The names the request pages give them.
-            PlainText = Text, MARKUP = HTML, Arbitrary = Text, ByModifyCode = Text }
+            PlainText = Text, MARKUP = HTML, Arbitrary = Text, ByModifyCode = Text, Basic = HTML,
+            // The phase-noise window's name for the XAML fragment mode.
+            RedXml = XAML }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

@@ -153,6 +153,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Custom0 = CustomLeft1,
         Custom_0 = CustomLeft1,
         Custom_1 = CustomLeft2,
+        Custom1 = CustomLeft2,
         // 022's names
         BACK = Previous,
         NEXT = Next,
@@ -203,5 +204,14 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         /// A static field holds a single button id shared across the whole assembly.
         /// </summary>
         internal static WizardButtonID Button_ID;
+    }
+
+    /// <summary>The pages' short form of the custom button: the caption alone, enabled at its own width.</summary>
+    public static class WizardCustomButtonExtensions
+    {
+        public static void Set_Custom_Button(this IWizard wizard, WizardButtonID id, string caption)
+        {
+            wizard.Set_Custom_Button(id, caption, double.NaN, WizardButtonState.Enabled, "");
+        }
     }
 }

@@ -56,6 +56,8 @@ namespace Com.ValmeRix.Timing.Misc
             LFM_OTHER_PF,
             Logical,
             Display,
+            /// <summary>The decimal digits and the exact fraction with numerator and denominator in hex (the LCM tool's).</summary>
+            HexDouble,
             Auto = Verbose,
             // Members the callers name that the first commit lacks (aliases: the same value where only the spelling differs).
             Automatic = Auto,
@@ -73,11 +75,18 @@ namespace Com.ValmeRix.Timing.Misc
             Show_Fractional = Fractional,
             // The Si538x (026) plans' names: same-word spellings share the value, the others have their own (written as Verbose).
             B = 100, BRIEF, Compact, FREQUENCY, Finest, Number, POINT_OH_HERTZ, Real, ValueWithUnit, WMC_Style,
+            // The Si535x frequency edit's names (written as Verbose: decimal digits, then the fraction when they are not exact).
+            NormalizedFractionOnly, NormalizedFractionAndIEEEString32,
             Engineering = ENGINEERING,
             Plain = PLAIN_STRING,
             Fraction = Fractional,
             General = Auto,
             Long = Verbose,
+            // The frequency list popup's caption: decimal and fraction (for a value that is not whole),
+            // decimal only, and the fraction only when the decimal is not exact.
+            FULL = FullDenomSeparator,
+            DECIMAL_ONLY = Decimal,
+            DECIMAL_OR_FULL = Verbose,
             DecimalApproximation = Decimal,
             Round = Fixed,
             FORCE_FIXED_POINT = Fixed,
@@ -85,6 +94,10 @@ namespace Com.ValmeRix.Timing.Misc
             Full_Frequency = Normal,
             // Significant digits only (the frequency caption's form).
             Reduced = g6,
+            // The phase-noise chart's name: scaled by a metric prefix, with the unit's symbol.
+            Pretty_Freq = NonZeroUnit,
+            // The Si512x frequency caption's name: the unit steps by thousands (kHz, MHz).
+            Units_On_Even_Thousands = NonZeroUnit,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -113,8 +126,12 @@ namespace Com.ValmeRix.Timing.Misc
             NoSpace,
             // The Si538x (026) plans' names (written as Limit_To_Max_Decimal_Places).
             B, HOL_Hertz, Hertz, Int, One, Percent, Round, SPECIFIC, kHz,
+            // The frequency list popup's name (written as Limit_To_Max_Decimal_Places).
+            ERROR_AMT_RELATIVE_LESS_THAN_ONE,
             Auto = Limit_To_Max_Decimal_Places,
             NONE = Limit_To_Max_Decimal_Places,
+            // The Si512x frequency caption's name: every digit of a terminating decimal.
+            No_Limit = All,
         }
 
         /// <summary>The value as an entry box shows it, in a form that reads back: the exact decimal, else "n/d".</summary>
@@ -199,6 +216,8 @@ namespace Com.ValmeRix.Timing.Misc
         {
             Suppress,
             Wrap_In_Parens,
+            /// <summary>The exact fraction is given for every value, exact or not (BF).</summary>
+            INCLUDE_ALL,
             // The crosstalk list's name.
             Normal = Suppress,
         }
@@ -277,6 +296,11 @@ namespace Com.ValmeRix.Timing.Misc
                 n = d; d = r;
             }
             return best;
+        }
+
+        public string ToFreqString( FormatMode mode )
+        {
+            return ToFreqString( mode, -1 );
         }
 
         public string ToFreqString( FormatMode mode, int width )
@@ -361,6 +385,9 @@ namespace Com.ValmeRix.Timing.Misc
                 case FormatMode.Fractional:
                     s = IsWholeNumber() ? GetWholePart().ToString() : N + " / " + D;
                     break;
+                case FormatMode.HexDouble:
+                    s = ToPresentation( PresentationFormat.Both, MetricPrefixes.Unit.None, FractionView.Hex );
+                    break;
                 case FormatMode.FullDigits:
                     s = Decimal_Text( places, repeating_decimal_mode, out exact );
                     if (places > 0 && exact)
@@ -435,6 +462,45 @@ namespace Com.ValmeRix.Timing.Misc
             while (d % 2 == 0) { d /= 2; }
             while (d % 5 == 0) { d /= 5; }
             return d == 1;
+        }
+
+        /// <summary>
+        /// The pieces of a value as a list shows it in aligned columns: the decimal text split at the
+        /// point (AZ the part before it, RZ the point and the digits after it), the exact fraction
+        /// (GZ the numerator, BZ the denominator; empty when the fraction is not given) and the suffix (LZ).
+        /// </summary>
+        public class EOL
+        {
+            public string AZ = "";
+            public string RZ = "";
+            public string GZ = "";
+            public string BZ = "";
+            public string LZ = "";
+        }
+
+        /// <summary>
+        /// Splits the value, written in the unit (MHz: the value in Hz over 1e6), into its column pieces.
+        /// The fraction is given for every value with JOL.INCLUDE_ALL, for a decimal that is not exact with
+        /// Wrap_In_Parens, and never with Suppress. A negative max_decimal_places means 16.
+        /// </summary>
+        /// <summary>Whether the decimal of the value repeats (does not end).</summary>
+        public bool DZ() { return !Terminates( D ); }
+
+        public EOL BF( HKL.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix )
+        {
+            RationalFraction v = unit == HKL.UnitID.MHz ? this / 1000000 : this;
+            string s = v.Decimal_Text( max_decimal_places < 0 ? 16 : max_decimal_places, repeating_decimal_mode, out bool exact );
+            int dot = s.IndexOf( '.' );
+            EOL pieces = new EOL();
+            pieces.AZ = dot < 0 ? s : s.Substring( 0, dot );
+            pieces.RZ = dot < 0 ? "" : s.Substring( dot );
+            if (frac_mode == JOL.INCLUDE_ALL || ( frac_mode == JOL.Wrap_In_Parens && !exact ))
+            {
+                pieces.GZ = v.N.ToString();
+                pieces.BZ = v.D.ToString();
+            }
+            pieces.LZ = suffix ?? "";
+            return pieces;
         }
     }
 
