@@ -73,7 +73,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         public OverlayAdorner.Option Overlay_Options
         {
             get { return Overlay.Options; }
-            set { Overlay.Options = value; }
+            set
+            {
+                Overlay.Options = value;
+                Panel.FontWeight = value.HasFlag(OverlayAdorner.Option.Bold) ? System.Windows.FontWeights.Bold : System.Windows.FontWeights.Normal;
+            }
         }
 
         public double Width

@@ -49,6 +49,10 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             /// </summary>
             Hide_On_IsVisible = 8,
             /// <summary>
+            /// The overlay's message is drawn in bold
+            /// </summary>
+            Bold = 16,
+            /// <summary>
             /// The regulators panel's name: the parent window is covered (blurred and disabled), as Standard
             /// </summary>
             Parent_Window = Standard,

@@ -242,5 +242,15 @@ namespace Com.ValmeRix.Timing.Device.Data
             return this.Find_Included_In_Freq_Plan();
         }
         #endregion
+
+        /// <summary>Raised when a property of one of the clocks changes.</summary>
+        [field: NonSerialized]
+        public event EventHandler<ItemPropertyChangedEventArgs> ItemPropertyChanged;
+
+        protected override void OnItemPropertyChanged(object item, string property_name)
+        {
+            base.OnItemPropertyChanged(item, property_name);
+            ItemPropertyChanged?.Invoke(this, new ItemPropertyChangedEventArgs(item, property_name));
+        }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.ComponentModel;
 using System.Linq;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.PyDesign;
@@ -78,6 +80,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             // Re-binds every existing group to the given design without adding or removing
             // entries. This suits a dictionary that already holds its groups.
             Values.ForEach(og => og._design_post_initialize(design));
+            Values.ForEach(og => Watch(og));
         }
 
         /// <summary>
@@ -107,9 +110,26 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     this[supply_info.Number] = new Si55xxOutputGroup(Design, supply_info);
                 }
             }
+            Values.ForEach(og => Watch(og));
             // The null-conditional skips this step when the design has no output configurations.
             // Each output configuration is re-bound after the groups exist.
             Design.Config.Outputs?.ForEach(cfg => cfg._design_post_initialize(Design));
+        }
+
+        /// <summary>
+        /// Raised when a property of one of the output groups changes.
+        /// </summary>
+        public event EventHandler<ItemPropertyChangedEventArgs> ItemPropertyChanged;
+
+        private void Watch(Si55xxOutputGroup og)
+        {
+            og.PropertyChanged -= Item_PropertyChanged;
+            og.PropertyChanged += Item_PropertyChanged;
+        }
+
+        private void Item_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            ItemPropertyChanged?.Invoke(this, new ItemPropertyChangedEventArgs(sender, e.PropertyName));
         }
     }
 }

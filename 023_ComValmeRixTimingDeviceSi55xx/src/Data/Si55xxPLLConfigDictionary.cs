@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.PyDesign;
@@ -26,6 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             foreach(var x in design.Meta.PLL_IDs())
             {
                 this[x] = new Si55xxPLLConfig(design, x);
+                Watch(this[x]);
             }
         }
 
@@ -52,12 +55,29 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             foreach(var (pll_id, pll_cfg) in this)
             {
                 pll_cfg._design_post_initialize(design, pll_id);
+                Watch(pll_cfg);
             }
         }
 
         public virtual DesignCheckResult Check(bool ignore_incomplete_data_entry)
         {
             return DesignCheckResult.From_Range(ignore_incomplete_data_entry, Values);
+        }
+
+        /// <summary>
+        /// Raised when a property of one of the PLL configurations changes.
+        /// </summary>
+        public event EventHandler<Com.ValmeRix.Timing.Misc.CollectionItemChangedEventArgs> ItemPropertyChanged;
+
+        private void Watch(Si55xxPLLConfig pll_cfg)
+        {
+            pll_cfg.PropertyChanged -= Item_PropertyChanged;
+            pll_cfg.PropertyChanged += Item_PropertyChanged;
+        }
+
+        private void Item_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            ItemPropertyChanged?.Invoke(this, new Com.ValmeRix.Timing.Misc.CollectionItemChangedEventArgs(sender, e.PropertyName));
         }
 
         public void Write(PyCBProDictionary vars)

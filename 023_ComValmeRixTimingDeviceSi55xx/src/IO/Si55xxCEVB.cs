@@ -116,6 +116,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
             VDDREF_TPS,
             VDDHV,
             VDD18,
+            // The XO supply, which the regulators panel always hides.
+            VDDXO,
         }
 
         public class RegulatorInfoDictionary : Expander2PinBasedRegulatorInfoDictionaryBase

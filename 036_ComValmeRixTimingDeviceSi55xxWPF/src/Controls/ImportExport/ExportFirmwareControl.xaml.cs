@@ -11,7 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.IO;
 using Com.ValmeRix.Timing.Device.Data;
-using Formats = Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxFirmware.Formats;
+using Formats = A.NWL.Format;
 using Com.ValmeRix.Timing.Device.WPF.Windows;
 using Com.ValmeRix.Timing.WPF.Markup;
 using Si55xx = Com.ValmeRix.Timing.Device.Si55xx;
@@ -137,7 +137,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.ImportExport
             ExportWindow.ExportSuccessMessageOpts success_opts = new ExportWindow.ExportSuccessMessageOpts()
             {
                 Success_Msg = $@"Firmware image exported to {filename}",
-                Target_Type = ExportWindow.ExportTarget.FILE,
+                Target_Type = ExportWindow.ExportTarget.File,
                 Target_Path = filename
             };
             Window.Show_Success_Message(success_opts);

@@ -3,6 +3,7 @@ using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls;
+using Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.CEVB
 {
@@ -15,6 +16,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.CEVB
 		public Si55xxCEVB EVB { get; private set; }
 
 		public ICommonEEVBAPI1 API { get; private set; }
+
+		public IEVBGUI EVB_GUI => EVBGUIs.Find(API);
 
 		public virtual void Bind(ICommonEEVBAPI1 api)
 		{
