@@ -17,6 +17,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
                     text = text.Replace("@" + p.Name, Convert.ToString(p.GetValue(values, null)));
             Debug.WriteLine(text);
         }
+
+        /// <summary>Writes the formatted text to the debug output.</summary>
+        public static void echo(this string format, params object[] args)
+        {
+            Debug.WriteLine(string.Format(format, args));
+        }
     }
 
     /// <summary>Debug output of several values on one line.</summary>

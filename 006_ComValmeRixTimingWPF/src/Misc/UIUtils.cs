@@ -1507,5 +1507,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       if (show_error) return Launch_URL(url);
       try { Process.Start(url); return true; } catch (Exception) { return false; }
     }
+
+    /// <summary>The element's top edge in its parent's coordinates (0 when it has no parent element).</summary>
+    public static double GetTop(this FrameworkElement element)
+    {
+      FrameworkElement parent = VisualTreeHelper.GetParent(element) as FrameworkElement;
+      return parent == null ? 0.0 : UIUtils.Position_In_Parent(element, parent).Y;
+    }
   }
 }
