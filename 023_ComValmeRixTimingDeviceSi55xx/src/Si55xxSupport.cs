@@ -12,6 +12,47 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         {
             return Enum.GetValues(typeof(T)).Cast<T>();
         }
+
+        /// <summary>GetValues under the name the Si55xx wizard uses.</summary>
+        public static IEnumerable<T> Values<T>() where T : struct
+        {
+            return GetValues<T>();
+        }
+    }
+
+    /// <summary>Parsing of the wizard pages' tags.</summary>
+    public static class M
+    {
+        /// <summary>
+        /// The enum member the tag holds or names; null when it is neither a member nor the name of one (or is
+        /// null).
+        /// </summary>
+        public static T? Parse<T>(object tag) where T : struct
+        {
+            if (tag is T member)
+                return member;
+            T value;
+            if (tag is string name && Enum.TryParse(name, out value) && Enum.IsDefined(typeof(T), value))
+                return value;
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// Features held back for internal use. Each is enabled only while the factory features are unlocked
+    /// (FeatureLocker); the check stays in force.
+    /// </summary>
+    public enum FeatureSwitch
+    {
+        Internal
+    }
+
+    public static class FeatureSwitches
+    {
+        public static bool Is_Enabled(FeatureSwitch feature)
+        {
+            return A.ZRL.CZ(A.WXK.Unlocked);
+        }
     }
 
     public static class Tools

@@ -25,4 +25,13 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF
         internal static readonly string Zyc7VeCCfZ0Q = string.Empty;
         internal static readonly string Zycdj0h9He7Q = string.Empty;
     }
+
+    /// <summary>The strings that this part's wizard reads by number (ResourceStrings.Get), blank like the table above.</summary>
+    internal static class ResourceStrings
+    {
+        internal static string Get(int id)
+        {
+            return string.Empty;
+        }
+    }
 }

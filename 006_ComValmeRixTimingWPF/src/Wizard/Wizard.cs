@@ -158,6 +158,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         NEXT = Next,
         Previous_Page = Previous,
         Next_Page = Next,
+        // the Si55xx pages' names
+        Right = Next,
+        Left = Previous,
     }
 
     /// <summary>
@@ -187,11 +190,14 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         ENABLED_INVISIBLE = Hidden,
         // Enabled, and the button that Enter presses.
         Is_Default,
+        // Next turned into Finish: the Next button gives way to an enabled Finish button.
+        Finish,
         Normal = Enabled,
         Invisible = Hidden,
         // the families' pages' other names
         Optional = Enabled,
         NotAvailable = Disabled,
+        Visible_And_Enabled = Enabled,
     }
 
     /// <summary>

@@ -64,6 +64,15 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         public void State_Of(WizardButtonID id, WizardButtonState state)
         {
             Button b = mButtons[id];
+            if (state == WizardButtonState.Finish)
+            {
+                Button finish = mButtons[WizardButtonID.Finish];
+                finish.Visibility = Visibility.Visible;
+                finish.IsEnabled = true;
+                finish.IsDefault = b.IsDefault;
+                b.Visibility = Visibility.Collapsed;
+                return;
+            }
             b.Visibility = state == WizardButtonState.Hidden ? Visibility.Collapsed : Visibility.Visible;
             b.IsEnabled = state == WizardButtonState.Enabled || state == WizardButtonState.Is_Default;
             b.IsDefault = state == WizardButtonState.Is_Default;

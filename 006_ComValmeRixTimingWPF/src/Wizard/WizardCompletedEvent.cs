@@ -41,6 +41,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Fill_Parent = SizeToParent,
         Use_Design_Target_Size = SizeToContents,
         Free_Same = SizeToContents,
+        // The Si55xx pages' names: the page keeps its own (suggested) size
+        Autosize = SizeToContents,
+        Use_Suggested_Size = SizeToContents,
     }
 
     /// <summary>
@@ -57,6 +60,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         // The request pages' names for the first arrival (via Next).
         Next = FirstTime,
         Show = FirstTime,
+        // The Si55xx pages' name for the first arrival, when they attach their handlers.
+        Jump = FirstTime,
     }
 
     // CONTROLLER ================================================================

@@ -10,6 +10,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         Holdover,          
         PinBasedInputSelect,
         FrequencyLOL,
-        PhaseLOL
+        PhaseLOL,
+        // The Si55xx views' names for the same features.
+        Input_Clock_Assignment = InputClockAssignment,
+        Input_Selector = InputClockAssignment,
+        Phase = PLLConfigure,
+        Phase_LOL = PhaseLOL,
+        INPUT_SELECT_PINS = PinBasedInputSelect,
     }
 }

@@ -208,6 +208,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 			yield return Si55xxRefType.XTAL;
 		}
 
+		/// <summary>The full check, incomplete data entry counted as errors.</summary>
+		public DesignCheckResult Check() { return Check(false); }
+
 		public DesignCheckResult Check(bool ignore_incomplete_data_entry)
 		{
 			DesignCheckResult res = new DesignCheckResult();

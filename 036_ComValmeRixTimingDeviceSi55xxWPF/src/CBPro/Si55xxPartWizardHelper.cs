@@ -171,7 +171,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.CBPro
             {
                 // The null check comes first because the tag is optional for pages that are not
                 // repeated per PLL; the cast would throw on null.
-                if (pll_id != null && ((Si55xxPLLID)pll_id) == Si55xxPLLID.PLL_YY)
+                if (pll_id != null && ((Si55xxPLLID)pll_id) == Si55xxPLLID.B)
                 {
                     if (Design.Config.Topology.Anti_PTP_Enable)
                     {
@@ -191,7 +191,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.CBPro
             {
                 // The intro page appears only when the wizard was opened for a new design, not
                 // when an existing one is edited.
-                case Si55xxWizardPageID.NewDesignIntro: return ((IPartWizardEngineBaggage)Wizard).Wizard_Data.Design_Mode == WizardDesignMode.New;
+                case Si55xxWizardPageID.NewDesignIntro: return ((IPartWizardEngineBaggage)Wizard).Wizard_Data.Design_Mode == WizardDesignMode.NewDesign;
                 case Si55xxWizardPageID.Revision: return FeatureSwitches.Is_Enabled(FeatureSwitch.Internal);
 
                 // Topology and INTR are never shown, whatever the design mode or feature switches.

@@ -95,6 +95,6 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc
         /// Opening a project never triggers a plan recalculation for this family, whatever
         /// plan_changed says.
         /// </summary>
-        public override PlanRecalcAction Handle_Plan_Recalc_Via_Project_Open(Window parent_window, ISingleDeviceDesignWithPlan design, IFreqPlan old_plan, bool plan_changed, Action hide_dashboard_status_action) => PlanRecalcAction.DoNotRecalculate;
+        public override PlanRecalcAction Handle_Plan_Recalc_Via_Project_Open(Window parent_window, ISingleDeviceDesignWithPlan design, IFreqPlan old_plan, bool plan_changed, Action hide_dashboard_status_action) => PlanRecalcAction.ContinueOpen;
     }
 }

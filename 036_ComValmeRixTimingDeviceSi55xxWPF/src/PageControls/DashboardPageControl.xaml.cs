@@ -30,6 +30,16 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
             get { return Design.Config; }
         }
 
+        public Si55xxPart Part
+        {
+            get { return Design.Part; }
+        }
+
+        public Si55xxDesignMeta Meta
+        {
+            get { return Design.Meta; }
+        }
+
         /// <summary>
         /// Null when the page data's PLL_Tag does not parse as a Si55xxPLLID, which is the case for
         /// pages not tied to one PLL.

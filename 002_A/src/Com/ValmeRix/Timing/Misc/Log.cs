@@ -65,6 +65,12 @@ namespace Com.ValmeRix.Timing.Misc
         public static void ERR(Exception ex, string format, params object[] args) { Error(ex, format, args); }
         public static void Exception(Exception ex, string format, params object[] args) { Error(ex, format, args); }
     }
+
+    /// <summary>The log under the Si55xx pages' name: write logs a line of text as information.</summary>
+    public class LOG : Log
+    {
+        public static void write(string text) { Info("{0}", text); }
+    }
 }
 
 namespace Com.ValmeRix.Timing.Misc

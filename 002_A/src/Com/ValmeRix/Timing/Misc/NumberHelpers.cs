@@ -66,5 +66,11 @@ namespace Com.ValmeRix.Timing.Misc
         {
             return string.Join(separator, items);
         }
+
+        /// <summary>Join under the name the Si55xx pages use.</summary>
+        public static string To_Comma_Sep_String(this IEnumerable<string> items, string separator)
+        {
+            return string.Join(separator, items);
+        }
     }
 }
