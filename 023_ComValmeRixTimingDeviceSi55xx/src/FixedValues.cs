@@ -4,7 +4,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     /// A setting's value forced by the rest of the design, with the reason shown to the user; a
     /// setting with no forced value has none (null).
     /// </summary>
-    public class GNK<T>
+    public class GNK<T> : A.INK
     {
         public GNK(T value, string reason)
         {

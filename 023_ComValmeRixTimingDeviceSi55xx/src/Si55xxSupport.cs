@@ -171,7 +171,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     /// <summary>
     /// A forced value with no reason given; a setting with no forced value has none (null).
     /// </summary>
-    public class GenericNullable<T>
+    public class GenericNullable<T> : A.INK
     {
         public GenericNullable(T value)
         {
@@ -179,6 +179,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         }
 
         public T Value { get; private set; }
+
+        /// <summary>No reason is given for the forced value.</summary>
+        public string Reason { get { return null; } }
     }
 
     /// <summary>

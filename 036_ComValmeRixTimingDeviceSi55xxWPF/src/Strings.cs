@@ -26,6 +26,13 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF
         internal static readonly string Zycdj0h9He7Q = string.Empty;
     }
 
+    /// <summary>The captions that this part's views read from the locale table (Locale.X), blank like the table above.</summary>
+    internal static class Locale
+    {
+        internal static readonly string AVAILABLE = string.Empty;
+        internal static readonly string STHO_NOM = string.Empty;
+    }
+
     /// <summary>The strings that this part's wizard reads by number (ResourceStrings.Get), blank like the table above.</summary>
     internal static class ResourceStrings
     {

@@ -19,6 +19,9 @@ namespace Com.ValmeRix.Timing
         public static void Each<T>(this IEnumerable<T> items, Action<T> action) { Do(items, action); }
         public static void ForEach<T>(this IEnumerable<T> items, Action<T> action) { Do(items, action); }
         public static void Enumerate<T>(this IEnumerable<T> items, Action<T> action) { Do(items, action); }
+        // The Si55xx views' names.
+        public static void For_Each<T>(this IEnumerable<T> items, Action<T> action) { Do(items, action); }
+        public static void ForEveryItem<T>(this IEnumerable<T> items, Action<T> action) { Do(items, action); }
         public static string Unroll<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }
         /// <summary>The items joined with separator, followed by eol when that is given.</summary>
         public static string ListStrings<T>(this IEnumerable<T> items, string separator = ", ", string eol = "") { return string.Join(separator, items) + eol; }
@@ -99,6 +102,15 @@ namespace Com.ValmeRix.Timing
         }
 
         public static string ToStr(this double value) { return value.ToString(CultureInfo.InvariantCulture); }
+        /// <summary>The value with a metric prefix and the given number of significant digits: 0.00123.ToSI(3) is "1.23m".</summary>
+        public static string ToSI(this double value, int digits)
+        {
+            if (value == 0 || double.IsNaN(value) || double.IsInfinity(value)) return value.ToString(CultureInfo.InvariantCulture);
+            string[] prefixes = { "p", "n", "\u00b5", "m", "", "k", "M", "G", "T" };
+            int exp3 = Math.Max(-4, Math.Min(4, (int)Math.Floor(Math.Log10(Math.Abs(value)) / 3)));
+            double scaled = value / Math.Pow(10, 3 * exp3);
+            return scaled.ToString("G" + digits, CultureInfo.InvariantCulture) + prefixes[exp3 + 4];
+        }
         public static long RoundToLong(this double value) { return (long)Math.Round(value); }
         /// <summary>A time in seconds with its SI prefix (2 ms), or "Not a Value".</summary>
         public static string SecondsString(this double? value) { return value.HasValue ? HKL.GetntValue(value, -1, HKL.UnitID.Seconds) : HKL.GetntValue(value); }

@@ -43,6 +43,7 @@ namespace Com.ValmeRix.Timing
         public static TValue Get_Value<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key) { TValue value; return dictionary.TryGetValue(key, out value) ? value : default(TValue); }
         public static Misc.RationalFraction Maximum(this IEnumerable<Misc.RationalFraction> values) { return System.Linq.Enumerable.Max(values); }
         /// <summary>A frequency (a bandwidth, a phase detector rate) in hertz as the plans show it, to max_decimal_places.</summary>
+        public static string To_Display_String(this double? value, int max_decimal_places = 16) { return value.HasValue ? value.Value.To_Display_String(max_decimal_places) : ""; }
         public static string To_Display_String(this double value, int max_decimal_places = 16) { return Device.Misc.DeviceExtensionMethods.ToFreqString(new Misc.RationalFraction(value), Misc.RationalFraction.FormatMode.Decimal, Misc.RationalFraction.HOL.Limit_To_Max_Decimal_Places, max_decimal_places); }
         public static string ToFreqString(this double value) { return Device.Misc.DeviceExtensionMethods.ToFreqString(new Misc.RationalFraction(value)); }
         public static string ToFreqString(this double? value) { return value.HasValue ? value.Value.ToFreqString() : Device.Misc.DeviceExtensionMethods.ToFreqString(null); }

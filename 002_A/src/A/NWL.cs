@@ -24,8 +24,6 @@ namespace A
 			Individual,
 			Valmerix_Boot_Record,
 			INTEL_HEX = IntelHex,
-			// The Si55xx firmware export's name for the S-record (.s37) format.
-			S37 = SRecord,
 		}
 
 		public NWL() { }

@@ -264,7 +264,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls {
             Numeric,
             Scientific,
             // The override rows' name for plain decimal digits.
-            Decimal = Numeric
+            Decimal = Numeric,
+            // The Si55xx ramp rate's name.
+            ScientificNotation = Scientific
         }
 
 

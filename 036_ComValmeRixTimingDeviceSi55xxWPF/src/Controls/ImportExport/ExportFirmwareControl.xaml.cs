@@ -55,7 +55,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.ImportExport
 			Radio_Source_From_Design.Bind(prefs, PropertyUtils.Get(() => prefs.Contents), FlashContents.FROM_DESIGN);
 			Radio_Type_RAM.Bind(prefs, PropertyUtils.Get(() => prefs.Type), FirmwareExportType.RAM);
 			Radio_Type_Flash.Bind(prefs, PropertyUtils.Get(() => prefs.Type), FirmwareExportType.FLASH);
-			Radio_Format_S37.Bind(prefs, PropertyUtils.Get(() => prefs.Format), Formats.S37);
+			Radio_Format_S37.Bind(prefs, PropertyUtils.Get(() => prefs.Format), Formats.SRecord);
 			Radio_Format_Hex.Bind(prefs, PropertyUtils.Get(() => prefs.Format), Formats.Hex);
 
             // Keeps the UI refreshed whenever any preference changes; the helper owns the
@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.ImportExport
             // to Formats must also get a case here or the export throws before the dialog opens.
             switch (Prefs.Format)
             {
-                case Formats.S37:
+                case Formats.SRecord:
                     filter_ext = "s37";
                     filter_name = "Contoso S-Record";
                     break;

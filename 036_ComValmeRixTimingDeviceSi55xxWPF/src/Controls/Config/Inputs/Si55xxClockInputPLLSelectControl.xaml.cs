@@ -137,7 +137,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Inputs
 
                 // With a ZDB input in triple-loop topology, PLLA can only be unchecked, never
                 // newly checked, so it stays enabled only while already assigned.
-                if (pll.ID == Si55xxPLLID.PLLA)
+                if (pll.ID == Si55xxPLLID.A)
                 {
                     if (this.Input.Is_ZDB && this.Design.Config.Topology.Triple_Loop)
                     {

@@ -86,10 +86,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.LOL
         this.SetThresholdEntry = new PercentTextEntryControl();
         this.SetThresholdEntry.Bind((object) pll.Frequency_LOL, YFK.ZZ(43337));
         this.AutoSetCheck = new SiCheckEdit();
-        this.AutoSetCheck.Content = (object) YFK.ZZ(14752);
+        this.AutoSetCheck.Content = YFK.ZZ(14752);
         this.AutoSetCheck.Bind((object) pll.Frequency_LOL, YFK.ZZ(43364));
         this.StbEnableCheck = new SiCheckEdit();
-        this.StbEnableCheck.Content = (object) YFK.ZZ(43674);
+        this.StbEnableCheck.Content = YFK.ZZ(43674);
         this.StbEnableCheck.Show_Unchecked_When_Disabled = true;
         this.StbEnableCheck.Bind((object) pll.Frequency_LOL, YFK.ZZ(43681));
         // The array is sized from the PLL's Num_STB, and each entry is bound to a key made from a

@@ -57,7 +57,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Outputs
         }
         void Update_States()
         {
-            IsEnabled = !output.Is_GPIO && output.Supply_Group.Mode != ClockConfigMode.Disabled;
+            IsEnabled = !output.Is_GPIO && output.Supply_Group.Mode != Si55xxOutputGroupModeID.Off;
         }
     }
 }

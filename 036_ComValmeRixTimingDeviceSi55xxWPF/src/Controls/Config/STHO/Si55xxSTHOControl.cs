@@ -120,7 +120,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.STHO
 
             private void Refresh()
             {
-                Label.Text = Input.Label(Si55xxInputConfig.LabelComponent.All, margin: 4);
+                Label.Text = Input.Label(Si55xxInputConfig.LabelComponent.All, frequency_max_decimal_places: 4);
 
                 bool has_sth = Input.Supports_STHO;
 
