@@ -102,6 +102,8 @@ namespace Com.ValmeRix.Timing
         }
 
         public static string ToStr(this double value) { return value.ToString(CultureInfo.InvariantCulture); }
+        /// <summary>The property a get_/set_ accessor belongs to (as NotifyPropertyChanged.GetPropertyValue names it).</summary>
+        public static string GetPropertyName(this System.Reflection.MethodBase accessor) { return accessor.Name.Substring(accessor.Name.IndexOf('_') + 1); }
         /// <summary>The value with a metric prefix and the given number of significant digits: 0.00123.ToSI(3) is "1.23m".</summary>
         public static string ToSI(this double value, int digits)
         {

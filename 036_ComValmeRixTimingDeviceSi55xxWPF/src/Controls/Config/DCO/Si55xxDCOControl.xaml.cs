@@ -9,6 +9,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
+using Si55xxDCOForDividerControl = Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Divider.Si55xxDCOSteppedControl;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.DCO
 {

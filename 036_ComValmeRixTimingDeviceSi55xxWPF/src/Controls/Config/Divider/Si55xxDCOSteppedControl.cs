@@ -38,7 +38,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Divider
       ((NotifyPropertyChanged) this.Design).PropertyChanged += new PropertyChangedEventHandler(this.Design_PropertyChanged);
       ((NotifyPropertyChanged) this.divider).PropertyChanged += new PropertyChangedEventHandler(this.Divider_PropertyChanged);
       this.indentRect.SetVisible(showIndent);
-      this.enableCheck.Content = (object) divider.Label_Short;
+      this.enableCheck.Content = divider.Label_Short;
       this.enableCheck.Bind((object) divider, YFK.ZZ(28173));
       this.pllLabelText.Text = !string.IsNullOrEmpty(divider.Label_PLL) ? YFK.ZZ(9009) + divider.Label_PLL.Replace(YFK.ZZ(8909), "") + YFK.ZZ(9012) : "";
       this.stepPctGoalEntry.Bind((object) divider, Si55xxDCOForDivider.Step_Pct_Goal_Key);
@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Divider
       this.pllLabelPanel.SetMarginTop((double) (enableFixedValue != null ? 7 : 0));
       if (hasOutputs)
       {
-        this.stepPctActualText.Text = hasValidPlan ? this.divider.Step_Pct_Actual.ToPctString(digits: 5) : YFK.ZZ(5940);
+        this.stepPctActualText.Text = hasValidPlan ? this.divider.Step_Pct_Actual.ToPctString(max_decimal_places: 5) : YFK.ZZ(5940);
         YYL names = new YYL();
         YYL frequencies = new YYL();
         YYL stepFrequencies = new YYL();
@@ -133,7 +133,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Divider
 
     private string Format_Frequency(RationalFraction frequency)
     {
-      return frequency.ToFreqString(digits: 5);
+      return frequency.ToFreqString(max_decimal_places: 5);
     }
 
     private void On_Update_Display() => this.Update_Display();
