@@ -1510,5 +1510,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     // The pack URI of a resource compiled into the assembly that holds type.
     public static string PackURI_To_String(Type type, string resource_path) =>
       "pack://application:,,,/" + type.Assembly.GetName().Name + ";component/" + resource_path.TrimStart('/');
+
+    /// <summary>The element's top edge in its parent's coordinates (0 when it has no parent element).</summary>
+    public static double GetTop(this FrameworkElement element)
+    {
+      FrameworkElement parent = VisualTreeHelper.GetParent(element) as FrameworkElement;
+      return parent == null ? 0.0 : UIUtils.Position_In_Parent(element, parent).Y;
+    }
   }
 }

@@ -161,6 +161,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Next_Page = Next,
         // 038's name
         Custom2 = CustomLeft3,
+        // the Si55xx pages' names
+        Right = Next,
+        Left = Previous,
     }
 
     /// <summary>
@@ -190,11 +193,14 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         ENABLED_INVISIBLE = Hidden,
         // Enabled, and the button that Enter presses.
         Is_Default,
+        // Next turned into Finish: the Next button gives way to an enabled Finish button.
+        Finish,
         Normal = Enabled,
         Invisible = Hidden,
         // the families' pages' other names
         Optional = Enabled,
         NotAvailable = Disabled,
+        Visible_And_Enabled = Enabled,
     }
 
     /// <summary>

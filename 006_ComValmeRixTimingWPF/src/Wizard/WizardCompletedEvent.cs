@@ -41,6 +41,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Fill_Parent = SizeToParent,
         Use_Design_Target_Size = SizeToContents,
         Free_Same = SizeToContents,
+        // The Si55xx pages' names: the page keeps its own (suggested) size
+        Autosize = SizeToContents,
+        Use_Suggested_Size = SizeToContents,
     }
 
     /// <summary>
@@ -59,6 +62,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Show = FirstTime,
         // The OPN wizard's name for the first arrival (via Next).
         EnterByNext = FirstTime,
+        // The Si55xx pages' name for the first arrival, when they attach their handlers.
+        Jump = FirstTime,
     }
 
     // CONTROLLER ================================================================

@@ -11,7 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.IO;
 using Com.ValmeRix.Timing.Device.Data;
-using Formats = Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxFirmware.Formats;
+using Formats = A.NWL.Format;
 using Com.ValmeRix.Timing.Device.WPF.Windows;
 using Com.ValmeRix.Timing.WPF.Markup;
 using Si55xx = Com.ValmeRix.Timing.Device.Si55xx;
@@ -55,7 +55,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.ImportExport
 			Radio_Source_From_Design.Bind(prefs, PropertyUtils.Get(() => prefs.Contents), FlashContents.FROM_DESIGN);
 			Radio_Type_RAM.Bind(prefs, PropertyUtils.Get(() => prefs.Type), FirmwareExportType.RAM);
 			Radio_Type_Flash.Bind(prefs, PropertyUtils.Get(() => prefs.Type), FirmwareExportType.FLASH);
-			Radio_Format_S37.Bind(prefs, PropertyUtils.Get(() => prefs.Format), Formats.S37);
+			Radio_Format_S37.Bind(prefs, PropertyUtils.Get(() => prefs.Format), Formats.SRecord);
 			Radio_Format_Hex.Bind(prefs, PropertyUtils.Get(() => prefs.Format), Formats.Hex);
 
             // Keeps the UI refreshed whenever any preference changes; the helper owns the
@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.ImportExport
             // to Formats must also get a case here or the export throws before the dialog opens.
             switch (Prefs.Format)
             {
-                case Formats.S37:
+                case Formats.SRecord:
                     filter_ext = "s37";
                     filter_name = "Contoso S-Record";
                     break;
@@ -137,7 +137,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.ImportExport
             ExportWindow.ExportSuccessMessageOpts success_opts = new ExportWindow.ExportSuccessMessageOpts()
             {
                 Success_Msg = $@"Firmware image exported to {filename}",
-                Target_Type = ExportWindow.ExportTarget.FILE,
+                Target_Type = ExportWindow.ExportTarget.File,
                 Target_Path = filename
             };
             Window.Show_Success_Message(success_opts);
