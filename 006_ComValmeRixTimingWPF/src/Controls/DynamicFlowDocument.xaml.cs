@@ -18,7 +18,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // The names the request pages give them.
             PlainText = Text, MARKUP = HTML, Arbitrary = Text, ByModifyCode = Text, Basic = HTML,
             // The phase-noise window's name for the XAML fragment mode.
-            RedXml = XAML }
+            RedXml = XAML,
+            // The Si5332 burn tool's result modes: its results are plain text.
+            Good = Text, Bad = Text }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

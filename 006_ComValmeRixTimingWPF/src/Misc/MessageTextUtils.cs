@@ -36,6 +36,9 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         {
             return BravorioUtils.Exception_Stack_Trace(ex);
         }
+
+        /// <summary>The Si5332 debugging panel's name for Format_Chain.</summary>
+        public static string XtoString(this Exception ex) => Format_Chain(ex);
     }
 
     public static class GUtils

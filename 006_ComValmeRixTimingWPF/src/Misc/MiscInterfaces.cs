@@ -123,6 +123,9 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         Error,
         SUCCESS = Opened,
         File_Selected = Opened,
-        Success = Opened
+        Success = Opened,
+        // The Si5332 burn tool's names.
+        OK = Opened,
+        Cancel = Cancelled
     }
 }

@@ -1517,5 +1517,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       FrameworkElement parent = VisualTreeHelper.GetParent(element) as FrameworkElement;
       return parent == null ? 0.0 : UIUtils.Position_In_Parent(element, parent).Y;
     }
+
+    /// <summary>Runs synchronous work (such as a project restore) on the thread pool, so it can be awaited.</summary>
+    public static Task<T> Run_Sync_Task<T>(Func<T> function)
+    {
+      return Task.Run(function);
+    }
   }
 }

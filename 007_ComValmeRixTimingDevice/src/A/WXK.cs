@@ -95,6 +95,26 @@ namespace A
 			public const WXK NVM_Usage_Compare = WXK.Unlocked;
 		}
 
+		/// <summary>The locked features the Si5332 burn tool asks about (its NVM file panel: bias calibration).</summary>
+		public enum LFA
+		{
+			BiasCal,
+		}
+
+		/// <summary>Whether each locked feature is available: each is a factory feature (FeatureLocker), nothing unlocks it here.</summary>
+		public static class Locked_Features
+		{
+			public static readonly Availability Available = new Availability();
+
+			public class Availability
+			{
+				public bool this[LFA feature]
+				{
+					get { return CZ(WXK.Unlocked); }
+				}
+			}
+		}
+
 		/// <summary>Data of the engineering setting names' enable change.</summary>
 		public class EngineeringSettingNamesEnableChangedArgs : EventArgs
 		{

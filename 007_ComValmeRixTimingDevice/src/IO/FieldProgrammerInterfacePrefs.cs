@@ -86,6 +86,12 @@ namespace Com.ValmeRix.Timing.Device.IO {
             set => TLZ(SPI_Speed_Key, value);
         } // SPI_Speed
 
+        // The burn tools' firmware-check threshold; a change of it leaves the scan as it is.
+        public int FW_Check_Disabled_Threshold {
+            get => SLZ<int>(nameof(FW_Check_Disabled_Threshold));
+            set => TLZ(nameof(FW_Check_Disabled_Threshold), value);
+        } // FW_Check_Disabled_Threshold
+
         // ------------------------------------------------------
 
         public override string ToString() {

@@ -145,5 +145,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
       }
 
       #endregion
+
+      /// <summary>The family helpers' name for the DUT type field (they show the part there).</summary>
+      public System.Windows.Controls.TextBlock Text_DUT_Part => this.Text_DUT_Type;
    }
 }

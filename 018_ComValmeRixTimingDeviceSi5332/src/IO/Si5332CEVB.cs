@@ -163,6 +163,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
                 this.Add(I2CBus.I2C, I2CDevice.Expander2, 0x22);
                 this.Add(I2CBus.I2C, I2CDevice.VoltageMux0, 0x4C);
                 this.Add(I2CBus.I2C, I2CDevice.VoltageMux1, 0x4D);
+                this.Add(I2CBus.SMBus, I2CDevice.C2WI2CMux_Reg_1Byte, 0x6A);
             }
         }
 
@@ -424,6 +425,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
             VoltageMux1,
             Expander1,
             Expander2,
+            // The DUT's one-byte register entry over the C2-wire I2C mux (the NVM lock button points it at 0x6A).
+            C2WI2CMux_Reg_1Byte,
         }
 
         [Serializable]

@@ -42,6 +42,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 		Board_Info,
 		DUT_Mode,
 		Plotting,
+		// The standard control panel that a family's own panel replaces (Si5332)
+		Standard,
 		DUT_I2C = I2C,
 		Settings_Editor = DUT_Settings_Editor,
 		Register_Editor = DUT_Register_Editor,

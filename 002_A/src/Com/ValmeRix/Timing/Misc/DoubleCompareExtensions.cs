@@ -21,5 +21,11 @@ namespace Com.ValmeRix.Timing.Misc
         {
             return ex.Full_Message();
         }
+
+        /// <summary>The burn tools' name for Summarize: the messages shown to the user.</summary>
+        public static string Explain_Exception(this Exception ex)
+        {
+            return Summarize(ex);
+        }
     }
 }

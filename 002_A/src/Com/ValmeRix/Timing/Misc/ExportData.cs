@@ -16,6 +16,8 @@ namespace Com.ValmeRix.Timing.Misc
         Plain,
         // The Si5332 family's name for a project of unknown source: read as AutoDecrypt does.
         Unknown = AutoDecrypt,
+        // The Si5332 burn tool's restore level (FileRestoreLevel.Essential): the project read as AutoDecrypt does.
+        Essential = AutoDecrypt,
     }
 
     public partial class XmlSerializableClass<T>

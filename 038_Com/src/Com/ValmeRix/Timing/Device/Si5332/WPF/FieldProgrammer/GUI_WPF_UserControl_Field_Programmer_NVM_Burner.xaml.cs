@@ -9,7 +9,7 @@ using System.Windows.Media;
 
 using Microsoft.Win32;
 
-using ZRL;
+using static A.ZRL;
 
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.API;
@@ -19,7 +19,7 @@ using Com.ValmeRix.Timing.Device.Common1.WPF;
 using Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
+using static Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.Si5332.Data;
 using Com.ValmeRix.Timing.Device.Si5332.IO;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
@@ -28,10 +28,11 @@ using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF;
 using Com.ValmeRix.Timing.WPF.Controls;
-using Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument;
+using static Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument;
 using Com.ValmeRix.Timing.WPF.DepProp;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
+using FileRestoreLevel = Com.ValmeRix.Timing.Misc.EncryptionMode;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.WPF.FieldProgrammer
 {
@@ -705,6 +706,6 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.FieldProgrammer
         /// The interface exposes only a setter, which maps onto the control's own IsEnabled; it is
         /// separate from the Disabled counter.
         /// </summary>
-        bool IFieldProgrammerNVMBurnControl.IsEnabled { set => IsEnabled = value; }
+        bool IFieldProgrammerNVMBurnControl.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
     }
 }

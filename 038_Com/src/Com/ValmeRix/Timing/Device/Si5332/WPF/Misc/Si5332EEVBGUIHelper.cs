@@ -1,3 +1,4 @@
+using A;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc;
 using System.Windows;
 using System.Windows.Controls;

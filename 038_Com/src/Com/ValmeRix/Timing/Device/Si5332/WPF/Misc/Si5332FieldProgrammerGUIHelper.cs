@@ -1,3 +1,4 @@
+using A;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.Si5332.IO;

@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.EngGUI.Controls{
   public class PartForceUpdateButton : WriteRegisterButton{
 
     public PartForceUpdateButton(){
-      this.Setting_Name = (Si5332Field.LOCKBIT_OVERWRITE_REG).ToString();   
+      this.Setting_Name = (C_API.Si5332_Field.LOCKBIT_OVERWRITE_REG).ToString();   
       this.Description  = "This Command programs the clock generator in two steps.Writing LOCKBIT_PN to 0765 will mark the part as 5332A/B/C/D and writing 0 to this register will change the part type to 5338A.Si5332A/B/C/D -Replates NVM Bit7 of Reg DEVICE_CODE and Bit5 of PAGE0 Reg0.";
     }
 

@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.EngGUI.Controls{
   public class UnockNVMBitButton : WriteRegisterButton{
 
     public UnockNVMBitButton(){
-      this.Setting_Name = (Si5332Field.NVM_LOCK_VALUE_REG).ToString();   
+      this.Setting_Name = (C_API.Si5332_Field.NVM_LOCK_VALUE_REG).ToString();   
       this.Description  = "If the LOCKBIT_PROT_OFF is written to 0, then the software must also write the NVM_LOCK_VALUE_REG to 1.  \nWriting the LOCKBIT_PROT_OFF register to 0 will not have any impact on the Si5332 until the NVM_LOCK_VALUE_REG is written to 1.\nPOR or Software Reset will also cause the NVM_LOCK bit to change to 0.";
     }
 
