@@ -18,6 +18,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		Level2 = V2P50,
 		Level3 = V3P30,
 		OFF,
+		// The sample level the Si55xx CEVB regulator level picker shows in the designer.
+		V_0900_mV,
 		// The Si55xx CEVB's names for the same rails.
 		v1v8 = V1P80,
 		v2v5 = V2P50,

@@ -28,5 +28,11 @@ namespace Com.ValmeRix.Timing
         {
             return A.XKL.YZ(A.GeneralUtils.GetExceptionMessages(ex));
         }
+
+        /// <summary>The messages of the exception and its inner ones, as plain text (an error's tooltip).</summary>
+        public static string Get_Messages(Exception ex)
+        {
+            return A.GeneralUtils.GetExceptionMessages(ex);
+        }
     }
 }

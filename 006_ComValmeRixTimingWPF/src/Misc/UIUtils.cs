@@ -1517,5 +1517,17 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       FrameworkElement parent = VisualTreeHelper.GetParent(element) as FrameworkElement;
       return parent == null ? 0.0 : UIUtils.Position_In_Parent(element, parent).Y;
     }
+
+    /// <summary>A finished task, for handlers that must return one but do their work at once.</summary>
+    public static System.Threading.Tasks.Task WPF_Task()
+    {
+      return System.Threading.Tasks.Task.FromResult(true);
+    }
+
+    /// <summary>The text with each hyphen-minus shown as a true minus sign (U+2212), as numbers are displayed.</summary>
+    public static string Hyphens2Minuses(string text)
+    {
+      return text?.Replace('-', '\u2212');
+    }
   }
 }

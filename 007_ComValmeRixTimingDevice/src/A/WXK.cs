@@ -47,6 +47,8 @@ namespace A
 			Si5345 = (int)FeatureLocker.LocalFeatures.FEATURE_SI5345_REVE,
 			// The Si5332 export window's NVM burn tab (Si5332UIService): factory only.
 			Export_NVM_Tab_On_Export_Window = (int)FeatureLocker.LocalFeatures.FEATURE_FACTORY_ONLY,
+			// The Si55xx CEVB window's internal panels (settings and raw registers): factory only.
+			INTERNAL = (int)FeatureLocker.LocalFeatures.FEATURE_FACTORY_ONLY,
 		}
 
 		/// <summary>True when the protected content or feature is unlocked.</summary>

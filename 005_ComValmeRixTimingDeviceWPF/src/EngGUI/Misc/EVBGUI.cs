@@ -42,6 +42,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 		Board_Info,
 		DUT_Mode,
 		Plotting,
+		// 036's EEVB helper leaves these out (Should_Create_Panel)
+		SPREAD,
+		DCO,
 		DUT_I2C = I2C,
 		Settings_Editor = DUT_Settings_Editor,
 		Register_Editor = DUT_Register_Editor,

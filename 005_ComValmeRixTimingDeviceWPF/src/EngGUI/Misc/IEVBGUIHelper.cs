@@ -70,6 +70,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
         DUT_Comms_Mode,
         DUT_Board,
         SPARE_2,
+        // 036's CEVB helper hides it on USBiO_1a boards
+        MCU_VELOCITY,
         // 022's name: the second panel
         PANEL_B = DUT_Info
     }

@@ -5,6 +5,7 @@ using Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.Generic;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc;
 using System.Collections.Generic;
+using EVBGUIPanelLockLevel = A.ZRL.UBL;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.CEVB
 {

@@ -26,7 +26,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.CEVB
   /// </summary>
   private async void Button_Refresh_Click(object sender,RoutedEventArgs e)
    {
-    await Refresh(EVBControlRefreshReason.RANDOM);
+    await Refresh(EVBControlRefreshReason.UserInitiated);
    }
  }
 }

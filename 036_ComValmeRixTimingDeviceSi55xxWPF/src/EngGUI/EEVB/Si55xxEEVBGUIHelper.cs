@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.EEVB
         {
             // Only the status registers panel is replaced; every other panel id uses the base
             // panel.
-            if (panel_id == EVBGUIStandardPanelID.STATUS_REGISTERS)
+            if (panel_id == EVBGUIStandardPanelID.Status_Registers)
             {            
                 return Si55xxEVBGUI.Create_Status_Register_Panel(base.API, this);
             }

@@ -84,12 +84,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.Generic
         /// </summary>
         private void Enable_Devices()
         {
-            if (m_GUIHelper.DUT_Identification_State == DUTIdentificationState.Correct)
+            if (m_GUIHelper.DUT_Identification_State == DUTIdentificationState.Identified)
             {
                 Pulse_Box.Bind(FWAPI());
             }
 
-            this.IsEnabled = (m_GUIHelper.DUT_Identification_State == DUTIdentificationState.Correct);
+            this.IsEnabled = (m_GUIHelper.DUT_Identification_State == DUTIdentificationState.Identified);
         }
 
         /// <summary>

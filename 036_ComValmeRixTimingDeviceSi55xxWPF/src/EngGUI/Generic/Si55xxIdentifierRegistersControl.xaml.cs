@@ -5,6 +5,7 @@ using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc;
 using Com.ValmeRix.Timing.WPF.Misc;
+using Com.ValmeRix.Timing.Misc;
 using System.Threading.Tasks;
 using System.Windows.Controls;
 using System;

@@ -42,12 +42,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.CEVB.Internal
       get
       {
           // A null selection is the "leave the same" entry, so there is no table row to return.
-          if (this.Selection.HasValue == false)
+          if (this.Selection.Item.HasValue == false)
           { return null ; }
 
         // The lookup must cast through the EVB tables type to reach the CEVB regulator voltage
         // table. It throws if Bind has not run, because RZ is still null.
-        return (((CEVBTables.CEVBInfoTables) ((EVBTables) this.RZ).Tables).Regulator_Voltages)[this.Selection.Value];
+        return (((CEVBTables.CEVBInfoTables) ((EVBTables) this.RZ).Tables).Regulator_Voltages)[this.Selection.Item.Value];
       }
 
     }
