@@ -44,6 +44,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 		Plotting,
 		// The standard control panel that a family's own panel replaces (Si5332)
 		Standard,
+		// 036's EEVB helper leaves these out (Should_Create_Panel)
+		SPREAD,
+		DCO,
 		DUT_I2C = I2C,
 		Settings_Editor = DUT_Settings_Editor,
 		Register_Editor = DUT_Register_Editor,
