@@ -10,5 +10,5 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
         Task Refresh(EVBControlRefreshReason reason);
     }
 
-	public enum EVBControlRefreshReason { InitialLoad, UserInitiated, FieldProgrammerScanFinished, MajorDUTWriteFinished, FirmwareUpdated, NVMReload, First_Access, HelperRequest, Tab_Selected, UserRefresh = UserInitiated }
+	public enum EVBControlRefreshReason { InitialLoad, UserInitiated, FieldProgrammerScanFinished, MajorDUTWriteFinished, FirmwareUpdated, NVMReload, First_Access, HelperRequest, Tab_Selected, SERDES_APPLIED_CHANGED, UserRefresh = UserInitiated }
 }
