@@ -89,6 +89,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
             VDDO2,
             VDDO3,
             VDD,
+            // The supply row's default regulator (the auxiliary output's rail, a value of its own); this
+            // board's Power_Supply_Profiles hold no rail for it.
+            AUXOUT,
         }
 
         public enum DigipotPort
