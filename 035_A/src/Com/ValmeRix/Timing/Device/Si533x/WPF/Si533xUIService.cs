@@ -30,6 +30,14 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF
             return new QMA((IPartWizardEngine<Si533xDesign, Si533xAPI, Si533xWizardPageID>)wizard);
         }
 
+        public override IEVBGUIHelperWithPrefs Create_EVB_GUI_Helper(Device.API.IDUTEVBDeviceAPI device_api)
+        {
+            // The CEVB has this family's EVB window; other boards take the base one.
+            if (device_api.EVB is Si533x.IO.Si533xCEVB)
+                return new Si533xCEVBGUIHelper((Si533xAPI)device_api);
+            return base.Create_EVB_GUI_Helper(device_api);
+        }
+
         public override EVBGUIHelperForFieldProgrammerPart Create_FP_EVB_GUI_Helper(Device.Common1.IO.FieldProgrammerDeviceAPI fp_api, IEVBGUIHelperWithPrefs evb_gui_helper)
         {
             return new Si533xFieldProgrammerPart(fp_api, evb_gui_helper);
