@@ -50,5 +50,51 @@ namespace Com.ValmeRix.Timing
         public static double MHz(this double value) { return value * 1e6; }
         public static double kHz(this double value) { return value * 1e3; }
         public static double kHz(this int value) { return value * 1e3; }
+            // Value formats the Si538x output formats, PLL and delay settings print.
+        public static string ToVoltageString(this double value) { return Misc.HKL.GetUnitValue(value, Misc.HKL.UnitID.Volt); }
+        public static string ToResistance(this double value) { return Misc.HKL.GetUnitValue(value, Misc.HKL.UnitID.Ohm); }
+        /// <summary>With the given decimals; -1 leaves the value unrounded.</summary>
+        public static string ToResistance(this double value, int precision) { return Misc.HKL.GetUnitValue(value, precision, Misc.HKL.UnitID.Ohm); }
+        public static string ToFrequencyString(this double? value) { return value.ToFreqString(); }
+        public static string ToCSVString(this IEnumerable<double> values) { return string.Join(", ", System.Linq.Enumerable.Select(values, v => v.ToString(CultureInfo.InvariantCulture))); }
+        public static string To_Fixed_String(this double value, int decimals) { return value.ToString("F" + decimals, CultureInfo.InvariantCulture); }
+        public static string Str(this double value) { return value.ToString(CultureInfo.InvariantCulture); }
+        public static double RoundTo(this double value, int decimals) { return Math.Round(value, decimals); }
+        public static double Round_To_Digits(this double value, int decimals) { return Math.Round(value, decimals); }
+        public static double RoundedToNearestInteger(this double value) { return Math.Round(value, MidpointRounding.AwayFromZero); }
+        /// <summary>The value rounded to the nearest multiple of step.</summary>
+        public static double NRoundedToNearest(this double value, double step) { return Math.Round(value / step, MidpointRounding.AwayFromZero) * step; }
+
+        /// <summary>In engineering notation: a power of ten that is a multiple of three, with sig_figs significant digits.</summary>
+        public static string EngineeringFormat(this double value, int sig_figs)
+        {
+            if (value == 0 || double.IsNaN(value) || double.IsInfinity(value)) return value.ToString(CultureInfo.InvariantCulture);
+            int exp = (int)Math.Floor(Math.Log10(Math.Abs(value)));
+            int eng = (int)Math.Floor(exp / 3.0) * 3;
+            double mantissa = value / Math.Pow(10, eng);
+            int decimals = Math.Max(0, sig_figs - 1 - (exp - eng));
+            string text = Math.Round(mantissa, decimals).ToString("F" + decimals, CultureInfo.InvariantCulture);
+            return eng == 0 ? text : text + "e" + eng;
+        }
+
+        public static string Format_With(this string format, params object[] args) { return string.Format(format, args); }
+        public static string Wrap_Text(this string text, int width) { return StringUtils.Word_Wrap(text, width); }
+        public static string ToStringBlockWrapped(this string text, int width) { return StringUtils.Word_Wrap(text, width); }
+        /// <summary>Line ends as plain newlines, for comparing texts.</summary>
+        public static string RegularizeLineEndings(this string text) { return text.Replace("\r\n", "\n").Replace("\r", "\n"); }
+        /// <summary>Plain newlines back to the platform's line end.</summary>
+        public static string RestoreLineEndings(this string text) { return text.Replace("\n", Environment.NewLine); }
+        public static T ToEnumByName<T>(this string name) where T : struct { return (T)Enum.Parse(typeof(T), name, true); }
+        /// <summary>A number in hex (0x...) or decimal.</summary>
+        public static uint Decode_UInt32(this string text)
+        {
+            text = text.Trim();
+            return text.StartsWith("0x", StringComparison.OrdinalIgnoreCase) ? Convert.ToUInt32(text.Substring(2).Trim(), 16) : uint.Parse(text, CultureInfo.InvariantCulture);
+        }
+        /// <summary>The bits msb down to lsb of the byte, in place.</summary>
+        public static byte Mask(this byte value, int msb, int lsb) { return (byte)(value & (((1 << (msb - lsb + 1)) - 1) << lsb)); }
+        public static bool ValueAtBitIsSet(this uint value, int bit) { return ((value >> bit) & 1) != 0; }
+        /// <summary>The value in the unit, as the unit's table formats it.</summary>
+        public static string To(this Misc.RationalFraction value, Misc.HKL.UnitID unit) { return Misc.HKL.GetUnitValue((double?)value, unit); }
     }
 }

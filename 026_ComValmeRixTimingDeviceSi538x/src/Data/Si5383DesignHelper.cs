@@ -64,6 +64,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             }
         }
 
+        /// <summary>Slots of the two tables: 2-byte addresses from 56320 and values from 60416 to 62463.</summary>
+        private const int SIZE_BLOCK_CODES = 2048;
+
         private class FlashMap
         {
             public static uint Address_Start = 56320;

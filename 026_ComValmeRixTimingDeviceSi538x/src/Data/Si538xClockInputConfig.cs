@@ -77,7 +77,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			{
 				if (base.Design.Arch_ID == Si538xArchID.Si5348 && base.Index >= 3)
 				{
-					if (base.Design.Die_Revision_For_Write >= Si538xDeviceRevision.R_D)
+					if (base.Design.Device_Revision_For_Write >= Si538xDeviceRevision.R_D)
 					{
 						return base.Index - 3;
 					}
@@ -200,7 +200,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				// From R_D_Prime onward Standard_CMOS gets its own label and Non_Standard_CMOS is
 				// listed. On older revisions Standard_CMOS shares the Fixed_CMOS label and
 				// Non_Standard_CMOS throws.
-				if (base.Design.Die_Revision_For_Write >= Si538xDeviceRevision.R_D_Prime)
+				if (base.Design.Device_Revision_For_Write >= Si538xDeviceRevision.R_D_Prime)
 				{
 					return Buffer_Mode switch
 					{
@@ -391,7 +391,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				Si538xInputBufferMode.Differential => true, 
 				Si538xInputBufferMode.Fixed_CMOS => Is_CMOS_Only, 
 				Si538xInputBufferMode.Standard_CMOS => true, 
-				Si538xInputBufferMode.Non_Standard_CMOS => base.Design.Die_Revision_For_Write >= Si538xDeviceRevision.R_D_Prime, 
+				Si538xInputBufferMode.Non_Standard_CMOS => base.Design.Device_Revision_For_Write >= Si538xDeviceRevision.R_D_Prime, 
 				Si538xInputBufferMode.Pulsed_CMOS => !base.Design.Meta.Is_P_Like_Grade, 
 				_ => throw new NotSupportedException(), 
 			};
@@ -471,7 +471,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			// Hysteresis select applies only to HS_Buffer inputs 0 to 3 from R_D onward.
 			// Differential inputs use 2 when the frequency is compared against 1 MHz as WA
 			// decides, and 1 otherwise. Fixed_CMOS or None throws here.
-			if (base.Mode == ClockConfigMode.HS_Buffer && base.Index <= 3 && base.Design.Die_Revision_For_Write >= Si538xDeviceRevision.R_D)
+			if (base.Mode == ClockConfigMode.HS_Buffer && base.Index <= 3 && base.Design.Device_Revision_For_Write >= Si538xDeviceRevision.R_D)
 			{
 				int REFCLK_HYS_SEL = Buffer_Mode switch
 				{
@@ -558,7 +558,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		/// </summary>
 		private void Design_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (!(e.PropertyName == SingleDeviceDesign.Device_Revision_Key) || base.Design.Die_Revision_For_Write >= Si538xDeviceRevision.R_D_Prime)
+			if (!(e.PropertyName == SingleDeviceDesign.Device_Revision_Key) || base.Design.Device_Revision_For_Write >= Si538xDeviceRevision.R_D_Prime)
 			{
 				return;
 			}

@@ -418,5 +418,18 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         private Dictionary<string, bool> Always_Include_Valmerix_Internal_Settings;
         internal bool Is_Base_Part;
         #endregion
+
+        // Names the plans and PLL settings call on the design.
+        public string General_Purpose_Grade_Letter(PlanGrade plan_grade) => Si538xUtils.General_Purpose_Grade_Letter(this, plan_grade);
+
+        /// <summary>The design changes noted before they are made, oldest first.</summary>
+        [XmlIgnore]
+        internal readonly List<string> History = new List<string>();
+
+        /// <summary>Notes a change about to be made to the design (the PLL settings' edits).</summary>
+        public void Backup_History(string description)
+        {
+            History.Add(description);
+        }
     }
 }

@@ -441,6 +441,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         {
             return Design.Meta.Firmware_Processor.ToString();
         }
+
+        /// <summary>The firmware images' file type (as Firmware_Resource_Filename names them).</summary>
+        protected const string Firmware_File_Extension = ".hex";
     }
 
 }

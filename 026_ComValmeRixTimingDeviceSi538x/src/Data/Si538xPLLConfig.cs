@@ -469,7 +469,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			set => Set("Fine_Hitless_Switching", value);
 		}
 
-		public bool Supports_Fine_Hitless_Switching => Supports_Hitless_Switching ? Design.Die_Revision_For_Write >= Si538xRegmapRevision.D : false;
+		public bool Supports_Fine_Hitless_Switching => Supports_Hitless_Switching ? Design.Regmap_Revision_For_Write >= Si538xRegmapRevision.D : false;
 		public bool Use_Fine_Hitless_Switching => Supports_Fine_Hitless_Switching ? Fine_Hitless_Switching : false;
 
 		/// <summary>
@@ -841,7 +841,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 					var clock_count_text = ((double)cmos_inputs.Count()).To_Count_String("this clock");
 					var clock_list = cmos_inputs.Select(p => p.Name).join(", ");
 
-					if (Design.Die_Revision_For_Write < Misc.Si538xRegmapRevision.D)
+					if (Design.Regmap_Revision_For_Write < Misc.Si538xRegmapRevision.D)
 						dcr.Add_Error(PlanCalc.None, "It's not legal to have hitless switching enabled when the desired input clock switches with {1}." +
 										Environment.NewLine + "Either disable H/W Switching, or configure the two clocks for {2}.  The error is for {0}.",
 										User_Name, clock_count_text, clock_list);
@@ -920,7 +920,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			{
 				if (Is_IO_Delay_Used)
 				{
-					if (Design.Die_Revision_For_Write < Si538xRegmapRevision.E)
+					if (Design.Regmap_Revision_For_Write < Si538xRegmapRevision.E)
 					{
 						dcr.Add_Warning(PlanCalc.None, "Devices earlier than Si5345 Rev E don't support IO Delay with Holdovers for {0}.  {0} is set to use Holdovers but has the IO Delay option enabled (a non-disruptive method of slightly increasing or decreasing the PLL clock phase against input) but this isn't supported by devices earlier than Si5345 Rev E.  That combination is untestable and therefore unsupported.  Disable Holdover to use IO Delay on these device die revisions.",
 										User_Name);
@@ -1033,7 +1033,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 					if (!Is_IO_Delay_Used && Is_Hitless_Switching_Used)
 						if (Assigned_Inputs.Count(p => p.Supports_HSW) > 1)
 						{
-							if (Design.Die_Revision_For_Write < Misc.Si538xRegmapRevision.D)
+							if (Design.Regmap_Revision_For_Write < Misc.Si538xRegmapRevision.D)
 							{
 								double max_fpfd = 1e6;
 								if (RationalFraction.GreaterThan(Design.Plan.Fpfd[Index], max_fpfd))
@@ -1509,7 +1509,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				edut.Set_Input_Manual_Select_Clock(1, Si538xInputPortID.REF);
 				edut.Set_Input_Auto_Select_OOF_Enable(1, 3, false);
 
-				if (Design.Die_Revision_For_Write >= Si538xRegmapRevision.D)
+				if (Design.Regmap_Revision_For_Write >= Si538xRegmapRevision.D)
 					Write_PLLB_Limits(edut);
 			}
 			else
@@ -1540,7 +1540,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 							}
 						}
 
-						if (Design.Die_Revision_For_Write >= Si538xRegmapRevision.D)
+						if (Design.Regmap_Revision_For_Write >= Si538xRegmapRevision.D)
 							if (Design.Plan != null && Design.Plan.Has_Error == false)
 								if (Design.Meta.PLL_Type(Index) == Si538xPLLType.Si5345)
 									Write_PLLB_Limits(edut);
@@ -1572,7 +1572,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				//------ OOF & LOS MSK ------
 				if (Design.Regmap_Revision_For_Write >= Si538xRegmapRevision.C)
 				{
-					if (Design.Die_Revision_For_Write <= Si538xRegmapRevision.E)
+					if (Design.Regmap_Revision_For_Write <= Si538xRegmapRevision.E)
 					{
 						if (ID == Si538xPLLID.D)
 						{

@@ -49,7 +49,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 					edut.Set_PLL_Coefficients(p.Index,Bandwidth_Nominal[p.Index].Coeff,Bandwidth_Fastlock[p.Index].Coeff,Bandwidth_Holdover[p.Index].Coeff);
 					// The hitless-switching fields are written only for B3 or later register maps
 					// and only for PLLs that support the feature.
-					if(Design.Die_Revision_For_Write >= Si538xRegmapRevision.B3)
+					if(Design.Regmap_Revision_For_Write >= Si538xRegmapRevision.B3)
 					if(p.Supports_Hitless_Switching)
 					{
 						double a = (double)RationalFraction.GA(Fpfd[p.Index]);
@@ -103,7 +103,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 		}
 		protected void Write_Misc(Si538xEasyDUT edut)
 		{
-			if(Design.Die_Revision_For_Write >= Si538xRegmapRevision.B3)
+			if(Design.Regmap_Revision_For_Write >= Si538xRegmapRevision.B3)
 			{
 				// The result is 12480 or 12960, chosen by Is_H_Part, divided by the input PFD in
 				// MHz and then passed through QZ.

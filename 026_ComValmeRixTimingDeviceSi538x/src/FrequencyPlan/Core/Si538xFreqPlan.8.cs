@@ -318,5 +318,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
     {
       return new Si538xEasyDUT(Design);
     }
+
+    // Names the plan-grade tables call: the graded part number for a plan grade, and the grade letter.
+    private static string Parts_For_Plan_Grade(Si538xDesign design, PlanGrade grade) => Part_Number(design, grade);
+
+    private string Grade_Marker(PlanGrade grade) => Part_Number(grade);
+
+    private static string Grade_Letter_For(Si538xDesign design, PlanGrade grade) => Grade_Letter(design, grade);
   }
 }

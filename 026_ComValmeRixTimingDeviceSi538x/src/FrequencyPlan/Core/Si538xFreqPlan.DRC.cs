@@ -151,7 +151,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
                     {
                         if (Fpfd[pc.Index] < ramp_freqlimit)
                         {
-                            if ((Design.Die_Revision_For_Write >= Si538xDeviceRevision.Si538x_B2))
+                            if ((Design.Device_Revision_For_Write >= Si538xDeviceRevision.Si538x_B2))
                             {
                                 result.Add_Warning(PlanCalc.General, "{0:Phase Ramping is enabled and Fpfd is below {1}.",
                                     pc.User_Name,
@@ -307,7 +307,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
                     // This applies only to dies older than B1 and only to input 1. Frequencies up
                     // to and including 10 MHz pass, as do 16 MHz and above. For example, 12 MHz is
                     // an error.
-                    if ((Design.Die_Revision_For_Write < Si538xDeviceRevision.Si538x_B1) && input.Index == 1)
+                    if ((Design.Device_Revision_For_Write < Si538xDeviceRevision.Si538x_B1) && input.Index == 1)
                     {
                         // The input clock on Rev B is a bit jittery because of the missing
                         // E Divider.  We've measured things that look OK for F_IN < 10.0 MHz

@@ -685,7 +685,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
             List<PossibleSolution> best_solns;
             // On revisions up to Si5380_E2, when every input is above
             // Fin_Min_FracP_With_HS_Or_Hold, each mode ranks the integer-N output count first.
-            if (   Design.Die_Revision_For_Write <= Si538xDeviceRevision.Si5380_E2
+            if (   Design.Device_Revision_For_Write <= Si538xDeviceRevision.Si5380_E2
                 && Inputs.Count > 0
                 && Inputs.Min( input => input.Frequency ) > Fin_Min_FracP_With_HS_Or_Hold )
             {
@@ -752,8 +752,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
                         // has its spur key divided by 5. For example, a magnitude of 10 ranks as
                         // 2.
                         best_solns = Solutions
-                            .OrderBy( soln => soln.ScaledMaxSpurMagnitude / (Design.Die_Revision_For_Write >= Si538xDeviceRevision.Si5380_E2 && soln.Large_Fvco_To_Max_Distance ? 5.0 : 1.0) )
-                            .ThenBy( soln =>  soln.ScaledMaxSpur / (Design.Die_Revision_For_Write >= Si538xDeviceRevision.Si5380_E2 && soln.Large_Fvco_To_Max_Distance ? 5.0 : 1.0) )
+                            .OrderBy( soln => soln.ScaledMaxSpurMagnitude / (Design.Device_Revision_For_Write >= Si538xDeviceRevision.Si5380_E2 && soln.Large_Fvco_To_Max_Distance ? 5.0 : 1.0) )
+                            .ThenBy( soln =>  soln.ScaledMaxSpur / (Design.Device_Revision_For_Write >= Si538xDeviceRevision.Si5380_E2 && soln.Large_Fvco_To_Max_Distance ? 5.0 : 1.0) )
                             .ThenBy( soln => soln.ScaledMaxSpurWidth)
                             .ThenByDescending( soln => soln.NumIntegerNOutputs)
                             .ThenByDescending( soln => soln.NumSpurLess20dBFromMax)
@@ -770,9 +770,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
                         break;
                     case Si538xPlannerPriority.ModeID.LowestSpurOutput:
                         best_solns = Solutions
-                            .OrderBy( soln => soln.ScaledMaxSpur / (Design.Die_Revision_For_Write >= Si538xDeviceRevision.Si5380_E2 && soln.Large_Fvco_To_Max_Distance ? 5.0 : 1.0) )
+                            .OrderBy( soln => soln.ScaledMaxSpur / (Design.Device_Revision_For_Write >= Si538xDeviceRevision.Si5380_E2 && soln.Large_Fvco_To_Max_Distance ? 5.0 : 1.0) )
                             .ThenBy( soln => soln.ScaledMaxSpurOutput)
-                            .ThenBy( soln => soln.ScaledMaxSpurMagnitude / (Design.Die_Revision_For_Write >= Si538xDeviceRevision.Si5380_E2 && soln.Large_Fvco_To_Max_Distance ? 5.0 : 1.0) )
+                            .ThenBy( soln => soln.ScaledMaxSpurMagnitude / (Design.Device_Revision_For_Write >= Si538xDeviceRevision.Si5380_E2 && soln.Large_Fvco_To_Max_Distance ? 5.0 : 1.0) )
                             .ThenByDescending( soln => soln.NumIntegerNOutputs)
                             .ThenByDescending( soln => soln.NumSpurLess20dBFromMax)
                             .ThenBy( soln => soln.Fvco)

@@ -1008,5 +1008,7 @@ namespace Com.ValmeRix.Timing.Misc
     /// <summary>HKL under the name the frequency views use (Units.UnitID).</summary>
     public class Units : HKL
     {
+        // The unit the Si538x DCO settings format their percentages with (RationalFraction.To).
+        public const UnitID Percent = UnitID.Percent;
     }
 }
