@@ -8,6 +8,7 @@ using Com.ValmeRix.Timing.Device.Data;
 
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
+using StringListSorted = Com.ValmeRix.Timing.Misc.StringList;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 {

@@ -928,6 +928,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
         // Names the solvers use: one megahertz, and the debug messages' prefix (the solver's name).
         protected const double MHz = 1e6;
         protected string MessagePrefix => GetType().Name + ": ";
+        protected PartID Part_ID => Design.Part_ID;
 
         //-------------------------------------------------------------------------------------------------------------------
     } // end Class Si538xFreqPlanSolver

@@ -29,4 +29,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 			return values.Aggregate(Gcd);
 		}
 	}
+
+	/// <summary>The solvers' debug figures in engineering notation.</summary>
+	internal static class Calculate
+	{
+		public static string ToEngineeringFormat(double value, int sig_figs)
+		{
+			return value.EngineeringFormat(sig_figs);
+		}
+	}
 }
