@@ -56,6 +56,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
             public int Num_Integer_N { get; private set; }
             public int Num_Integer_N_Outputs { get; private set; }
             public int Num_Integer_M_Outer { get; private set; }
+            // The solution ranking's name for Num_Integer_N_Outputs.
+            public int NumIntegerNOutputs => Num_Integer_N_Outputs;
 
             /// <summary>
             /// High penalty if we have a USED prime N Divider that is non-integer-frequency

@@ -301,5 +301,7 @@ namespace Com.ValmeRix.Timing.Misc
         public bool Set_Config<T>(string key, T value) { return Set_Property(key, value); }
         public bool SetValue<T>(T value, [CallerMemberName] string key = null, int _ = 0) { return Set_Property(key, value); }
         public void Bind_To_Modified(PropertyChangedEventHandler handler) { PropertyChanged += handler; }
+        // The Si538x output format's name: sets (and notifies) only a value that differs, true when it did.
+        public bool SetValueIfDifferent<T>(string key, T value) { return Set_Property(key, value); }
     }
 }
