@@ -18,6 +18,7 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.PartSpecific;
 using Com.ValmeRix.Timing.Device.Si538x.PartSpecific.Presets;
 using Com.ValmeRix.Timing.Device.Si538x.NVM;
+using Si538xGen = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xGenerationID;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
+using Si538xGen = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xGenerationID;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {

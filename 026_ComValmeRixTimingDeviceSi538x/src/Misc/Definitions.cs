@@ -140,6 +140,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Second = 2,
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
         Gen3 = 3,
+        C = Gen3,
+        Gen30 = Gen3,
     }
 
     /// <summary>

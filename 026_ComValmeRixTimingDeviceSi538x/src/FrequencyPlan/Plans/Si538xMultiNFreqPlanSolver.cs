@@ -7,6 +7,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
+using Si538xGen = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xGenerationID;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 {

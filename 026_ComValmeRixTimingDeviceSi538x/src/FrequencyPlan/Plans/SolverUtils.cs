@@ -38,4 +38,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 			return value.EngineeringFormat(sig_figs);
 		}
 	}
+
+	/// <summary>The Si5345 solver's loop check: the solvers' cancel point.</summary>
+	internal static class LoopMonitor
+	{
+		public static void Check()
+		{
+			SolverUtils.Check_Cancel();
+		}
+	}
 }
