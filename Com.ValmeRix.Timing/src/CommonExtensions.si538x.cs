@@ -94,6 +94,14 @@ namespace Com.ValmeRix.Timing
         /// <summary>The bits msb down to lsb of the byte, in place.</summary>
         public static byte Mask(this byte value, int msb, int lsb) { return (byte)(value & (((1 << (msb - lsb + 1)) - 1) << lsb)); }
         public static bool ValueAtBitIsSet(this uint value, int bit) { return ((value >> bit) & 1) != 0; }
+        /// <summary>The position of the first item that matches, -1 when none does.</summary>
+        public static int IndexOf<T>(this IEnumerable<T> items, Func<T, bool> match)
+        {
+            int i = 0;
+            foreach (var item in items) { if (match(item)) return i; i++; }
+            return -1;
+        }
+        public static T To_Enum<T>(this string text, bool case_insensitive) where T : struct { return Misc.EnumHelper.To_Enum<T>(case_insensitive, text); }
         /// <summary>The value in the unit, as the unit's table formats it.</summary>
         public static string To(this Misc.RationalFraction value, Misc.HKL.UnitID unit) { return Misc.HKL.GetUnitValue((double?)value, unit); }
     }

@@ -247,6 +247,9 @@ namespace A
 		public MGL AppendText(string text) { Append(text); return this; }
 		/// <summary>A section heading, underlined.</summary>
 		public void DZ(string heading) { AppendUnderlined(heading); }
+		// The Si538x plans' blank line (026).
+		public MGL Lines() { AppendLine(); return this; }
+		public MGL WriteLine() { AppendLine(); return this; }
 	}
 
 	/// <summary>ProcessRunner under the short name: WZ runs a tool with arguments and gives its result.</summary>

@@ -128,10 +128,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
             }
             // LOL thresholds are indexed by the PLL's own Index and need no input backup.
             if (edit.Set_Threshold != null) {
-                Design.Config.Monitor.LOL[pll_config.Index].Set_Threshold = (decimal)edit.Set_Threshold;
+                Design.Config.Monitor.LOL[pll_config.Index].Set_Threshold = (double)edit.Set_Threshold;
             }
             if (edit.Clear_Threshold != null) {
-                Design.Config.Monitor.LOL[pll_config.Index].Clear_Threshold = (decimal)edit.Clear_Threshold;
+                Design.Config.Monitor.LOL[pll_config.Index].Clear_Threshold = (double)edit.Clear_Threshold;
             }
         }
 
