@@ -69,7 +69,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     else if (Config.FW != null)
                     {
                         s.Heading("Firmware-Controlled Address/Communications Mode:");
-                        if (Config.FW.I2C_Address_Mode == Si538xFirmwareI2CAddressModeID.SingletonHardemized)
+                        if (Config.FW.I2C_Address_Mode == Si538xFirmwareMCUConfig.I2CAddressMode.Fixed)
                         {
                             s.Line("  Fixed I2C Address Mode");
                             s.Line("  Hardware-Mandated I2C Address: 0x{0:x}/{0:d}", Config.FW.I2C_Address, Config.FW.I2C_Address);

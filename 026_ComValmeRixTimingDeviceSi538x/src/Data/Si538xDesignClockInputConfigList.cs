@@ -77,7 +77,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		public IEnumerable<Si538xClockInputConfig> Find_By_PLL(int pll_index)
 		{
 			// Disabled inputs are excluded even if assigned to the PLL.
-			return this.Items.Where(input => (input.Is_Assigned_To_PLL(pll_index) && (input.Mode != Si538xInputMode.Disabled)));
+			return this.Items.Where(input => (input.Is_Assigned_To_PLL(pll_index) && (input.Mode != ClockConfigMode.Disabled)));
 		}
 
 		public override void Post_Deserialize(Si538xDesign design)

@@ -414,7 +414,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 			get {
 				if (Part_Supports_Advanced_Wireless) {
 					if (!SFR.Is_Set(SFR.Flag.Advanced_Wireless, SFRLevel.On)) {
-						return Design.Config.Wireless_Unlock_Mode != Si539xWirelessUnlockMode.None;
+						return Design.Config.Wireless_Unlock_Mode != Si538xWirelessUnlockMode.Off;
 					}
 					return true;
 				}

@@ -27,7 +27,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
         /// <summary>
         /// Needs both part support and a wireless unlock mode other than None.
         /// </summary>
-        public bool Enable_Advanced_Wireless => Part_Supports_Advanced_Wireless && (Design.Config.Wireless_Unlock_Mode != Si538xWirelessMode.None);
+        public bool Enable_Advanced_Wireless => Part_Supports_Advanced_Wireless && (Design.Config.Wireless_Unlock_Mode != Si538xWirelessUnlockMode.Off);
 
         public double Advanced_Wireless_Fin_Min => 80000.0;
 

@@ -315,7 +315,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // no input is enabled. Otherwise it is enough for any PLL to have Free_Run_Enable set.
             if (Supports_Input_Clock_On_XAXB)
             {
-                if (Design.Config.XA_XB.Mode != Si538xClockInputSignalMode.Off)
+                if (Design.Config.XA_XB.Mode != Si538xXAXBConfig.ModeID.None)
                     return Design.Config.Inputs.Num_Enabled == 0; //enabled is when clock enable and freq plan is enabled on this clock, free run doesn't count
                 else
                     return false;

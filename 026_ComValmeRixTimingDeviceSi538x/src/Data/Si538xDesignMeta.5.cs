@@ -20,7 +20,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // the PLL-based tests below are skipped.
             if (this.Supports_Input_Clock_On_XAXB)
             {
-                if (this.Design.Config.XA_XB.Mode != Si538xXtalOrClockInputModeOnXAXB.Unused)
+                if (this.Design.Config.XA_XB.Mode != Si538xXAXBConfig.ModeID.None)
                 {
                     // XA/XB is in use and no other input is enabled, so nothing but XA/XB can
                     // drive the design.
@@ -223,7 +223,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 case Si538xInputPortID.XA_XB:
                     {
                         //XA_XB not available on all variants
-                        return this.Design.Arch_ID == Si538xArchID.Si5341 && this.Design.Config.XA_XB.Mode != Si538xXtalOrClockInputModeOnXAXB.Unused;
+                        return this.Design.Arch_ID == Si538xArchID.Si5341 && this.Design.Config.XA_XB.Mode != Si538xXAXBConfig.ModeID.None;
                     }
                 default:
                     {

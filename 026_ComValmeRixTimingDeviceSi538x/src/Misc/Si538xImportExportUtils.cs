@@ -517,7 +517,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             byte addr_mode;
             // A fixed address uses mode byte 0xFF with the firmware's own address; otherwise mode
             // 0xC3 with the configured base address.
-            if(design.Config.FW.I2C_Address_Mode == Si538xFirmwareI2CAddressMode.FIXED)
+            if(design.Config.FW.I2C_Address_Mode == Si538xFirmwareMCUConfig.I2CAddressMode.Fixed)
             {
                 addr = design.Config.FW.I2C_Address;
                 addr_mode = 0xFF;

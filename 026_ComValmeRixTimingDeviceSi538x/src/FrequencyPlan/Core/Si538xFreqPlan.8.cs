@@ -15,6 +15,7 @@ using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
 using MiniBeldatraLogger = global::A.MGL;
+using TextUtil = Com.ValmeRix.Timing.Misc.TextFormatter;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 {
@@ -325,5 +326,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
     private string Grade_Marker(PlanGrade grade) => Part_Number(grade);
 
     private static string Grade_Letter_For(Si538xDesign design, PlanGrade grade) => Grade_Letter(design, grade);
+
+    private static string Word_Wrap(string text) => StringUtils.Word_Wrap(text);
   }
 }

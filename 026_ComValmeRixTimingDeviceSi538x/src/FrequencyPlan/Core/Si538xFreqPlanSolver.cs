@@ -929,6 +929,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
         protected const double MHz = 1e6;
         protected string MessagePrefix => GetType().Name + ": ";
         protected PartID Part_ID => Design.Part_ID;
+        protected const double kHz = 1e3;
+        protected string Class_Name => GetType().Name;
 
         //-------------------------------------------------------------------------------------------------------------------
     } // end Class Si538xFreqPlanSolver

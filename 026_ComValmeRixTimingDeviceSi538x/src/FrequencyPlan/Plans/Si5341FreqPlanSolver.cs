@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 			// With no inputs in the plan, the crystal alone sets the phase-detector frequency, so
 			// it must be present and enabled.
 			if(this.Design.Config.Inputs.Num_Included_In_Freq_Plan == 0) {
-				if(this.Design.Config.XA_XB.Frequency_Double == 0 || this.Design.Config.XA_XB.Mode == XAXB_Function.None)
+				if(this.Design.Config.XA_XB.Frequency_Double == 0 || this.Design.Config.XA_XB.Mode == Si538xXAXBConfig.ModeID.None)
 					throw new Exception("no input");
 				Assign_Pxo();
 				Solution.Fpfd[0] = Solution.Fpfdi;

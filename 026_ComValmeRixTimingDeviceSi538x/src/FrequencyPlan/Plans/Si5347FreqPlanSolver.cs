@@ -11,6 +11,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;
+using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
 
 // ReSharper disable InconsistentNaming
