@@ -102,6 +102,57 @@ namespace Com.ValmeRix.Timing
             return -1;
         }
         public static T To_Enum<T>(this string text, bool case_insensitive) where T : struct { return Misc.EnumHelper.To_Enum<T>(case_insensitive, text); }
+        // Sequence helpers the Si538x designs, plans and reports call.
+        public static void For_Each<T>(this IEnumerable<T> items, Action<T> action) { foreach (var item in items) action(item); }
+        public static void Apply<T>(this IEnumerable<T> items, Action<T> action) { foreach (var item in items) action(item); }
+        /// <summary>The item with the largest key (the first of equal ones); throws on an empty sequence.</summary>
+        public static T MaxByValue<T, TKey>(this IEnumerable<T> items, Func<T, TKey> key)
+        {
+            var comparer = Comparer<TKey>.Default;
+            bool any = false;
+            T best = default(T);
+            TKey best_key = default(TKey);
+            foreach (var item in items)
+            {
+                var k = key(item);
+                if (!any || comparer.Compare(k, best_key) > 0) { best = item; best_key = k; any = true; }
+            }
+            if (!any) throw new InvalidOperationException("Sequence contains no elements");
+            return best;
+        }
+        public static T Find<T>(this IEnumerable<T> items, Func<T, bool> match) { return System.Linq.Enumerable.FirstOrDefault(items, match); }
+        public static T SingleByPredicateElseNullCondition<T>(this IEnumerable<T> items, Func<T, bool> match) { return System.Linq.Enumerable.SingleOrDefault(items, match); }
+        /// <summary>The list with count more default entries.</summary>
+        public static List<T> Fill<T>(this List<T> list, int count) { for (int i = 0; i < count; i++) list.Add(default(T)); return list; }
+        public static IEnumerable<int> Indices<T>(this IList<T> list) { return System.Linq.Enumerable.Range(0, list.Count); }
+        /// <summary>Every choice of k items, in list order.</summary>
+        public static IEnumerable<IEnumerable<T>> Combinations<T>(this IEnumerable<T> items, int k)
+        {
+            var list = new List<T>(items);
+            if (k == 0) { yield return new T[0]; yield break; }
+            for (int i = 0; i <= list.Count - k; i++)
+            {
+                foreach (var rest in Combinations(list.GetRange(i + 1, list.Count - i - 1), k - 1))
+                {
+                    var choice = new List<T> { list[i] };
+                    choice.AddRange(rest);
+                    yield return choice;
+                }
+            }
+        }
+        public static string Cat(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
+        public static string Join_To_String(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
+        /// <summary>"a, b and c".</summary>
+        public static string ConjunctionList(this IEnumerable<string> items) { return Word_List(items, "and"); }
+        /// <summary>"a, b or c".</summary>
+        public static string Join_As_Or_List(this IEnumerable<string> items) { return Word_List(items, "or"); }
+        private static string Word_List(IEnumerable<string> items, string conjunction)
+        {
+            var list = new List<string>(items);
+            if (list.Count <= 1) return string.Join("", list);
+            return string.Join(", ", list.GetRange(0, list.Count - 1)) + " " + conjunction + " " + list[list.Count - 1];
+        }
+        public static string ToLongString(this Exception ex) { return ex.ToString(); }
         /// <summary>The value in the unit, as the unit's table formats it.</summary>
         public static string To(this Misc.RationalFraction value, Misc.HKL.UnitID unit) { return Misc.HKL.GetUnitValue((double?)value, unit); }
     }
