@@ -53,6 +53,38 @@ namespace Com.ValmeRix.Timing.Misc
             string line = ReadLine();
             return line == null ? null : line.Split(',');
         }
+
+        // The Si538x mapping file's form (026): lines split into cells as LineOutputFormat wrote them
+        // (comma-separated for CSV, else tab-separated), as LineInputFormat reads them.
+        private readonly char separator = ',';
+
+        public LineReader(LineOutputFormat format, string filename) : base(filename)
+        {
+            separator = format == LineOutputFormat.CSV ? ',' : '\t';
+        }
+
+        /// <summary>One line: its text and its cells.</summary>
+        public class Line
+        {
+            public readonly string String;
+            public readonly string[] Strings;
+
+            public Line(string text, char separator)
+            {
+                String = text;
+                Strings = text.Length == 0 ? new string[0] : text.Split(separator);
+            }
+
+            public int Count { get { return Strings.Length; } }
+            public string this[int index] { get { return Strings[index]; } }
+        }
+
+        /// <summary>The next line, or null at the end of the file.</summary>
+        public Line Get_Next_Line()
+        {
+            string text = ReadLine();
+            return text == null ? null : new Line(text, separator);
+        }
     }
 
     /// <summary>A LineOutput table; in CSV with StrictQuotes every cell is written in double quotes.</summary>
