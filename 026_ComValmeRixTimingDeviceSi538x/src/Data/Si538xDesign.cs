@@ -431,5 +431,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         {
             History.Add(description);
         }
+
+        public bool Is_Gen2_Or_Higher() => Gen >= Si538xGenerationID.Second;
+
+        /// <summary>Whether the die written is revision B or earlier (as the register writes' B1 check reads it).</summary>
+        public bool Produces_Silicon_Revision_B_Or_Lower() => Die_Revision_For_Write <= Si538xDieRevision.B1;
     }
 }

@@ -20,6 +20,7 @@ using Com.ValmeRix.Timing.Misc;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using EnumerationHelper = Com.ValmeRix.Timing.Misc.EnumHelper;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data {
     public partial class Si538xDesignMeta : DesignMeta<Si538xDesign, Si538xConfig, ISi538xRefOrInputConfig, Si538xClockOutputConfig, Si538xPLLID, DummyDesignProfiles> {

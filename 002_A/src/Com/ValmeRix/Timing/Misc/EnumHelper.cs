@@ -38,5 +38,8 @@ namespace Com.ValmeRix.Timing.Misc
                 throw new ArgumentOutOfRangeException("value", value, typeof(T).Name + " has no member with this value");
             return (T)member;
         }
+
+        // The Si538x design meta's name (026, as EnumerationHelper).
+        public static IEnumerable<T> Get_Enum_Values<T>() where T : struct { return Values<T>(); }
     }
 }
