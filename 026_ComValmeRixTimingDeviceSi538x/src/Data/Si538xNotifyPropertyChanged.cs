@@ -18,5 +18,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         // After reading from a file: the design it belongs to, set again (the base's VY).
         public virtual void Post_Deserialize(Si538xDesign design) { VY(design); }
+
+        // The misc settings' getter name (Si538xMiscConfig): the stored value under its key.
+        protected T Value<T>(string key) { return Get_Property<T>(key); }
     }
 }

@@ -442,5 +442,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             get { return Design; }
         }
         #endregion Explicitly Implemented Interface Methods
+
+        // After reading from a file (Si538xDesign): the design attached again, as Attach_Design does.
+        internal void Post_Deserialize(Si538xDesign design) { Attach_Design(design); }
     }
 }

@@ -518,5 +518,10 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
         XAXB,
         Buffered,
         Disabled, }
+
+    // The design's names when it is made or read from a file: the defaults for the part, and the design set again.
+    internal void Set_Defaults() { UC(); }
+
+    internal void Post_Deserialize(Si538xDesign design) { Design = design; }
 }
 }
