@@ -50,6 +50,20 @@ namespace A
 		public void SetByte(uint address, byte value) { Set_Byte(address, value); }
 		public bool Has_Data_At_Address(uint address) { return Is_Address_Defined(address); }
 		public void Fill_Data(uint starting_address, uint ending_address, byte fill_value) { Add_Data(starting_address, ending_address, fill_value); }
+		public void AddRange(Binary_File other) { Add_Data(other); }
+		public void Add(uint starting_address, uint ending_address, byte fill_value) { Add_Data(starting_address, ending_address, fill_value); }
+		/// <summary>A 16-bit word at address, high byte first (as the MCU's firmware reads its words).</summary>
+		public void Add16(uint address, ushort value) { Set_Byte(address, (byte)(value >> 8)); Set_Byte(address + 1, (byte)value); }
+		/// <summary>The bytes at start_address on; throws where the image holds no data.</summary>
+		public byte[] Get_Bytes(uint start_address, int expected_length) { return Get_BytesReadN(start_address, expected_length, null); }
+		public new NWL Clone() { return new NWL(base.Clone().Block_List); }
+		public enum RecordFilter { ALL }
+		public enum RecordOrder { ASCENDING }
+		/// <summary>The image's bytes as address and value records, in ascending address order.</summary>
+		public IEnumerable<Com.ValmeRix.Timing.Misc.RegisterData> Records(RecordFilter filter, RecordOrder order)
+		{
+			foreach (var record in Get_Addresses_Data(Empty_Fill.Disregard, Block_Order.AddressAscending)) yield return record;
+		}
 
 		internal static Binary_File.Format To_Binary_File_Format(Format format)
 		{

@@ -40,6 +40,14 @@ namespace Com.ValmeRix.Timing.Misc
         // The forms the I2C address control calls.
         public static void Set_Bit(byte bit_index, ref byte value, bool bit_value) { value = (byte)Set_Bit(bit_index, (ulong)value, bit_value); }
         public static bool HasBit(this uint value, int bit_index) { return (value & (1u << bit_index)) != 0; }
+
+        // The Si538x NVM export's size count (026): the bytes a value needs, at least one.
+        public static int Byte_Count(ulong value)
+        {
+            int count = 1;
+            while ((value >>= 8) != 0) count++;
+            return count;
+        }
     }
 
     /// <summary>Bit operations on a register byte.</summary>
