@@ -153,6 +153,10 @@ namespace Com.ValmeRix.Timing
             return string.Join(", ", list.GetRange(0, list.Count - 1)) + " " + conjunction + " " + list[list.Count - 1];
         }
         public static string ToLongString(this Exception ex) { return ex.ToString(); }
+        // Instance forms of RationalFraction's static operations, as the Si538x plans call them.
+        public static Misc.RationalFraction Abs(this Misc.RationalFraction value) { return Misc.RationalFraction.Abs(value); }
+        public static bool EQ(this Misc.RationalFraction a, Misc.RationalFraction b) { return Misc.RationalFraction.EQ(a, b); }
+        public static Misc.RationalFraction Divide(this Misc.RationalFraction value, Misc.RationalFraction divisor) { return Misc.RationalFraction.Divide(value, divisor); }
         /// <summary>The value in the unit, as the unit's table formats it.</summary>
         public static string To(this Misc.RationalFraction value, Misc.HKL.UnitID unit) { return Misc.HKL.GetUnitValue((double?)value, unit); }
     }

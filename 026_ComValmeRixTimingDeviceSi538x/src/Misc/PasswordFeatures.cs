@@ -24,4 +24,20 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             return global::A.ZRL.CZ(global::A.WXK.Unlocked);
         }
     }
+
+    /// <summary>The grade list's unlock keys (Si538xDeviceGradeInfo: advanced-customer and engineering grades).</summary>
+    public enum SemiKeyFlags
+    {
+        SemigeekLabs,
+        Engineering,
+    }
+
+    /// <summary>The grade list's unlock check, through the design library's feature locks (A.ZRL): factory features, in force.</summary>
+    public static class SemiUtils
+    {
+        public static bool Is_Unlocked(SemiKeyFlags key)
+        {
+            return global::A.ZRL.CZ(global::A.WXK.Unlocked);
+        }
+    }
 }
