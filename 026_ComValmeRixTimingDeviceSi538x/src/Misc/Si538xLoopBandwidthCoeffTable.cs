@@ -1,5 +1,6 @@
 using Code_Bug = Com.ValmeRix.Timing.Misc.BugException;
 using Common_Utils = A.GeneralUtils;
+using CSV_Output_File = Com.ValmeRix.Timing.Misc.LineOutputWriter;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Misc;
 using System;
