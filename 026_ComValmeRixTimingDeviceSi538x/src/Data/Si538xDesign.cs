@@ -434,6 +434,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         public bool Is_Gen2_Or_Higher() => Gen >= Si538xGenerationID.Second;
 
+        /// <summary>The 1PPS firmware helper of the variants that carry one (Si5383, Si5388); none for the others.</summary>
+        private void Create_Helpers()
+        {
+            Si5383 = Variant_ID == Si538xVariantID.Si5383 ? new Si5383DesignHelper(this) : null;
+            Si5388 = Variant_ID == Si538xVariantID.Si5388 ? new Si5388DesignHelper(this) : null;
+        }
+
         /// <summary>Whether the die written is revision B or earlier (as the register writes' B1 check reads it).</summary>
         public bool Produces_Silicon_Revision_B_Or_Lower() => Die_Revision_For_Write <= Si538xDieRevision.B1;
     }

@@ -271,5 +271,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             LOS_XAXB_Enable = true;
             Clocks = new Si538xLOSClockConfigList(Design);
         }
+
+        // A settings key as it is written (the key names of this class).
+        private static string FixedL(string name) { return name; }
     }
 }

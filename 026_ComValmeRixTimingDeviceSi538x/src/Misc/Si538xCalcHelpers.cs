@@ -25,4 +25,22 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             return HKL.GetUnitValue(value, precision, HKL.UnitID.Hertz);
         }
     }
+
+    /// <summary>Numbers in the loop-bandwidth table exports, culture-independent.</summary>
+    internal static class Number_Format
+    {
+        public static string To_String(double value)
+        {
+            return value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+
+    /// <summary>The PTE NVM file header's timestamp.</summary>
+    internal static class DateUtils
+    {
+        public static DateTime Parse_Timestamp(string text)
+        {
+            return DateTime.Parse(text.Trim(), System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
 }
