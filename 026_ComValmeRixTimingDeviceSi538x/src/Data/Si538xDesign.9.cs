@@ -118,7 +118,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         {
             // Copies the handler into a local so a subscriber removed between the null check and
             // the call cannot cause a null invocation.
-            var handler = this.cq;
+            var handler = this.EnhancedStaticDelayUpdated;
             if (handler != null)
             {
                 handler(this, new EnhancedStaticDelayUpdatedEventArgs());

@@ -434,6 +434,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         public bool Is_Gen2_Or_Higher() => Gen >= Si538xGenerationID.Second;
 
+        // The design's change handlers under the names the event wiring (Si538xDesign.9) uses.
+        void On_PLLConfig_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) { Handle_PLL_PropertyChanged(sender, e); }
+
+        void On_ClockOutput_Format_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) { Handle_ClockOutputFormat_PropertyChanged(sender, e); }
+
         /// <summary>The 1PPS firmware helper of the variants that carry one (Si5383, Si5388); none for the others.</summary>
         private void Create_Helpers()
         {
