@@ -127,6 +127,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
       /// The threshold is strict, so a score of exactly 1.5 is not reportable.
       /// </summary>
       public bool Has_Reportable_Tone { get {return Tone_Score > 1.5;}}
+      // The plan check's name (Si538xFreqPlan.DRC).
+      public bool Has_Tones { get {return Has_Reportable_Tone;}}
     }  // ToneResultForOutput
 
     public class ToneResultForNDivider  {
@@ -139,6 +141,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
       public int Num_Outputs_With_Reportable_Tone {get {return Outputs.Count (pc => pc.Has_Reportable_Tone);}}
       internal void Add_Result (Si538xClockOutputConfig clock, double tone_score_n_only) {
         Outputs.Add (new ToneResultForOutput () {Clock = clock, Tone_Score_N_Only = tone_score_n_only});
+      }
+      // An output's tone score inside its PLL (Si538xFreqPlan's Nx estimate).
+      internal void Set (Si538xClockOutputConfig clock, double tone_score) {
+        Outputs.Add (new ToneResultForOutput () {Clock = clock, Tone_Score = tone_score});
       }
     }  // ToneResultForNDivider
 
