@@ -516,6 +516,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             }
         }
 
+        // An N divider's short name ("N0"), as the DCO settings name it; the solvers' messages call it both ways.
+        public string N_Name(int n_index) { return "N" + n_index; }
+
+        public string N_Divider_Name(int n_index) { return N_Name(n_index); }
+
     }
 
 
