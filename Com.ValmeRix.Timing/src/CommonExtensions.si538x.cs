@@ -105,6 +105,7 @@ namespace Com.ValmeRix.Timing
         // Sequence helpers the Si538x designs, plans and reports call.
         public static void For_Each<T>(this IEnumerable<T> items, Action<T> action) { foreach (var item in items) action(item); }
         public static void Apply<T>(this IEnumerable<T> items, Action<T> action) { foreach (var item in items) action(item); }
+        public static void Foreach<T>(this IEnumerable<T> items, Action<T> action) { foreach (var item in items) action(item); }
         /// <summary>The item with the largest key (the first of equal ones); throws on an empty sequence.</summary>
         public static T MaxByValue<T, TKey>(this IEnumerable<T> items, Func<T, TKey> key)
         {

@@ -15,6 +15,8 @@ namespace Com.ValmeRix.Timing.Device.Logging
 			public int Minimum { get; set; }
 			public int Maximum { get; set; }
 			public string Title { get; set; }
+			// The Si538x DUT analyzer's name (026).
+			public string Description => Title;
 		}
 
 		public class ProgressBarUpdateEventArgs : EventArgs
@@ -29,6 +31,8 @@ namespace Com.ValmeRix.Timing.Device.Logging
 		public class ProgressBarValueUpdateEventArgs : EventArgs
 		{
 			public int Value { get; set; }
+			// The Si538x DUT analyzer's name (026).
+			public int Progress_Now => Value;
 		}
 
 		public class ProgressBarMessageUpdateEventArgs : EventArgs
