@@ -309,5 +309,21 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 
         internal string Device_Descr1;
         private int Solve_For_Fvco_Range_Run_Number;
+
+        // The ranking's prioritized output (the planner priority's output name, or empty).
+        protected string Precedence_Prioritied_Output_Name;
+
+        // The ranking's debug trace: each candidate solution as its text.
+        protected void Debug_Solutions(IEnumerable<PossibleSolution> solutions, string title)
+        {
+            OnDebugMessage(MessagePrefix + title);
+            foreach (var solution in solutions)
+                Debug_Solution(solution);
+        }
+
+        protected void Debug_Solution(PossibleSolution solution)
+        {
+            OnDebugMessage(MessagePrefix + "{0}", solution);
+        }
     }
 }
