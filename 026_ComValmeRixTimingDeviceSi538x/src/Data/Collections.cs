@@ -25,6 +25,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     public class SiCollection<T> : List<T>
     {
         public SiCollection() { }
+
+        // The entries under the name the monitor lists and the design importer use.
+        public List<T> Items { get { return this; } }
     }
 
     /// <summary>A list of configuration entries, one per clock.</summary>

@@ -818,6 +818,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             obj.BandwidthRecalculated += Bw_Recalculated;
         }
 
+        /// <summary>Moved to another design (the LOL list's Design_Replaced): its design and index, with its events on the new design.</summary>
+        internal void Design_Replaced(Si538xDesign new_design, int i)
+        {
+            Design = new_design;
+            Index = i;
+            subscribe_to_events();
+        }
+
 
     }
 
