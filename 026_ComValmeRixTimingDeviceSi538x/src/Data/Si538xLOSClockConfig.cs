@@ -527,5 +527,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 i++;
             }
         }
+
+        // The LOS monitor's name when it moves to another design: resized and rebound as VY does.
+        internal void Design_Replaced(Si538xDesign new_design) { VY(new_design); }
     }
 }
