@@ -418,5 +418,35 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         private Dictionary<string, bool> Always_Include_Valmerix_Internal_Settings;
         internal bool Is_Base_Part;
         #endregion
+
+        // Names the plans and PLL settings call on the design.
+        public string General_Purpose_Grade_Letter(PlanGrade plan_grade) => Si538xUtils.General_Purpose_Grade_Letter(this, plan_grade);
+
+        /// <summary>The design changes noted before they are made, oldest first.</summary>
+        [XmlIgnore]
+        internal readonly List<string> History = new List<string>();
+
+        /// <summary>Notes a change about to be made to the design (the PLL settings' edits).</summary>
+        public void Backup_History(string description)
+        {
+            History.Add(description);
+        }
+
+        public bool Is_Gen2_Or_Higher() => Gen >= Si538xGenerationID.Second;
+
+        // The design's change handlers under the names the event wiring (Si538xDesign.9) uses.
+        void On_PLLConfig_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) { Handle_PLL_PropertyChanged(sender, e); }
+
+        void On_ClockOutput_Format_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) { Handle_ClockOutputFormat_PropertyChanged(sender, e); }
+
+        /// <summary>The 1PPS firmware helper of the variants that carry one (Si5383, Si5388); none for the others.</summary>
+        private void Create_Helpers()
+        {
+            Si5383 = Variant_ID == Si538xVariantID.Si5383 ? new Si5383DesignHelper(this) : null;
+            Si5388 = Variant_ID == Si538xVariantID.Si5388 ? new Si5388DesignHelper(this) : null;
+        }
+
+        /// <summary>Whether the die written is revision B or earlier (as the register writes' B1 check reads it).</summary>
+        public bool Produces_Silicon_Revision_B_Or_Lower() => Die_Revision_For_Write <= Si538xDieRevision.B1;
     }
 }

@@ -20,6 +20,7 @@ using Com.ValmeRix.Timing.Misc;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using EnumerationHelper = Com.ValmeRix.Timing.Misc.EnumHelper;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data {
     public partial class Si538xDesignMeta : DesignMeta<Si538xDesign, Si538xConfig, ISi538xRefOrInputConfig, Si538xClockOutputConfig, Si538xPLLID, DummyDesignProfiles> {
@@ -27,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
         /// <summary>
         /// Needs both part support and a wireless unlock mode other than None.
         /// </summary>
-        public bool Enable_Advanced_Wireless => Part_Supports_Advanced_Wireless && (Design.Config.Wireless_Unlock_Mode != Si538xWirelessMode.None);
+        public bool Enable_Advanced_Wireless => Part_Supports_Advanced_Wireless && (Design.Config.Wireless_Unlock_Mode != Si538xWirelessUnlockMode.Off);
 
         public double Advanced_Wireless_Fin_Min => 80000.0;
 
