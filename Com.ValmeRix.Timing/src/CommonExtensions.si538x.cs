@@ -104,7 +104,6 @@ namespace Com.ValmeRix.Timing
         }
         public static T To_Enum<T>(this string text, bool case_insensitive) where T : struct { return Misc.EnumHelper.To_Enum<T>(case_insensitive, text); }
         // Sequence helpers the Si538x designs, plans and reports call.
-        public static void For_Each<T>(this IEnumerable<T> items, Action<T> action) { foreach (var item in items) action(item); }
         public static void Apply<T>(this IEnumerable<T> items, Action<T> action) { foreach (var item in items) action(item); }
         public static void Foreach<T>(this IEnumerable<T> items, Action<T> action) { foreach (var item in items) action(item); }
         /// <summary>The item with the largest key (the first of equal ones); throws on an empty sequence.</summary>
