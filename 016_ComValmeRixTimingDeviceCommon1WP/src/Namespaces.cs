@@ -12,3 +12,7 @@ namespace Com.ValmeRix.Timing.Misc.Info { }
 namespace Com.ValmeRix.Timing.Misc.Logging { }
 namespace Com.ValmeRix.Timing.Device.Si533x.WPF.Extensions { }
 namespace Com.ValmeRix.Timing.WPF.Common.CustomControl.Clock { }
+namespace Com.ValmeRix.Timing.WPF.Attach.VT { }
+namespace Com.ValmeRix.Timing.WPF.AttFramework { }
+namespace Com.ValmeRix.Timing.WPF.Misc.MessageBoxFW { }
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB.Internal { }

@@ -792,5 +792,14 @@ namespace Com.ValmeRix.Timing.Device.Logging
                 return result.ToString();
             }
         }
+
+        /// <summary>
+        /// An exception that the caller handles itself: logged as an error message of no board,
+        /// with the name of the code it came from.
+        /// </summary>
+        public static void OnException(string debug, Exception ex)
+        {
+            _Log_All_Messages(LogSource.Other, null, MessageType.Misc, false, true, Error_Msg(debug, ex));
+        }
     }
 }
