@@ -228,6 +228,42 @@ namespace Tests
 		}
 
 		[Fact]
+		public void A5_settings_dialog_stays_open_on_a_refused_range()
+		{
+			using (var dialog = new CrystalConfigDialog())
+			{
+				bool clicked = false, stayed = false;
+				var driver = new Timer() { Interval = 200 };
+				driver.Tick += (s, e) =>
+				{
+					foreach (Form open in Application.OpenForms)
+						if (open != dialog)
+						{
+							open.Close(); // the refusal's message
+							return;
+						}
+					if (!clicked)
+					{
+						clicked = true;
+						F<NumericUpDown>(dialog, "nudFoscMin").Value = 5.7m;
+						F<NumericUpDown>(dialog, "nudFoscMax").Value = 5.67m;
+						// clicked from outside this tick, so that the next tick closes the refusal's message
+						dialog.BeginInvoke(new Action(() => F<Button>(dialog, "btnOk").PerformClick()));
+						return;
+					}
+					stayed = dialog.Visible;
+					driver.Stop();
+					dialog.DialogResult = DialogResult.Cancel;
+				};
+				driver.Start();
+				Assert.Equal(DialogResult.Cancel, dialog.ShowDialog());
+				driver.Dispose();
+				Assert.True(stayed);
+				Assert.Equal(5.7m, F<NumericUpDown>(dialog, "nudFoscMin").Value);
+			}
+		}
+
+		[Fact]
 		public void A6_board_jobs_report_that_no_board_answers()
 		{
 			FrequencyValidator.SerialNumber = "EC300-1";

@@ -75,19 +75,25 @@ namespace Tests
 			Assert.Equal(4, d2.Meta.Divider_Names.Count);
 		}
 
-		// D1 project file: a new SiMock1 design saves to a project file and opens again as the same part.
+		// D1 project file: each family's new design saves to a project file and opens again as the same part.
 		[Fact]
-		public void SiMock1_new_design_saves_and_opens()
+		public void New_designs_save_and_open()
 		{
-			var design = new Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1PartFamilyService().Create_New_Design(Com.ValmeRix.Timing.Device.Misc.PartID.Si5386);
-			string file = System.IO.Path.GetTempFileName();
-			try
+			var designs = new Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesign[] {
+				new Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1PartFamilyService().Create_New_Design(Com.ValmeRix.Timing.Device.Misc.PartID.Si5386),
+				new Com.ValmeRix.Timing.Device.SiMock2.Misc.SiMock2PartFamilyService().Create_New_Design(Com.ValmeRix.Timing.Device.Misc.PartID.Si5332B_SiMock) };
+			foreach (var design in designs)
 			{
-				Com.ValmeRix.Timing.Device.Data.TimingProject.Save(file, design, false);
-				var back = (Com.ValmeRix.Timing.Device.SiMock1.Data.SiMock1Design)Com.ValmeRix.Timing.Device.Data.TimingProject.Load(file, Com.ValmeRix.Timing.Misc.EncryptionMode.Plain).Devices[0];
-				Assert.Equal(Com.ValmeRix.Timing.Device.Misc.PartID.Si5386, back.Part.ID);
+				string file = System.IO.Path.GetTempFileName();
+				try
+				{
+					Com.ValmeRix.Timing.Device.Data.TimingProject.Save(file, design, false);
+					var back = Com.ValmeRix.Timing.Device.Data.TimingProject.Load(file, Com.ValmeRix.Timing.Misc.EncryptionMode.Plain).Devices[0];
+					Assert.Equal(design.GetType(), back.GetType());
+					Assert.Equal(design.Part_ID, ((Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesign)back).Part_ID);
+				}
+				finally { System.IO.File.Delete(file); }
 			}
-			finally { System.IO.File.Delete(file); }
 		}
 
 		// D2 simulated board: the SiMock1 register image takes the fields its offline DUT writes by name.

@@ -101,6 +101,19 @@ namespace Tests
 			}
 		}
 
+		// B2, B3: the grid holds the focus at start, unread; a click on Read or Decimal/Hex takes it away.
+		[Fact]
+		public void B2_B3_the_unread_grid_gives_up_the_focus()
+		{
+			using (var form = new MainForm())
+			{
+				form.Show();
+				((Control)AppCrystalTests.Get(form, "dgMap")).Select();
+				((Control)AppCrystalTests.Get(form, "rbDecimal")).Select();
+				Assert.Same(AppCrystalTests.Get(form, "rbDecimal"), form.ActiveControl);
+			}
+		}
+
 		[Fact]
 		public void B5_firmware_version_needs_a_board()
 		{

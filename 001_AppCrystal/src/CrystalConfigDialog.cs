@@ -527,7 +527,6 @@ namespace App.Crystal
 			array3[3] = 196608;
 			this.nudfxtal.Value = new decimal(array3);
 			this.btnOk.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
-			this.btnOk.DialogResult = DialogResult.OK;
 			this.btnOk.Font = new Font("Microsoft Sans Serif", 9.75f, FontStyle.Regular, GraphicsUnit.Point, 0);
 			this.btnOk.Location = new Point(170, 382);
 			this.btnOk.Name = "btnOk";

@@ -18,7 +18,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
     /// Design object for a PTP timing module part; it has no frequency plan, so its report is built
     /// from the config summary instead.
     /// </summary>
-    [Serializable]
+    [Serializable, A.VM]
     public class PTPModuleDesign : LimitedSingleDeviceDesign<PTPModulePartFamilyService, 
         PTPModuleDesign, PTPModuleConfig, PTPModuleDesignMeta, 
         PTPModuleDeviceRevision, PTPModulePart>, ICloneable

@@ -593,6 +593,8 @@ namespace RegisterViewer
             this.dgMap.BackgroundColor = System.Drawing.SystemColors.ControlLightLight;
             this.dgMap.CaptionVisible = false;
             this.dgMap.DataMember = "";
+            // an empty table rather than none: Mono's DataGrid throws when it loses the focus unbound
+            this.dgMap.DataSource = new DataTable();
             this.dgMap.Font = new System.Drawing.Font("Courier New", 9.0F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.dgMap.HeaderFont = new System.Drawing.Font("Courier New", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
             this.dgMap.HeaderForeColor = System.Drawing.SystemColors.ControlText;
@@ -917,7 +919,7 @@ namespace RegisterViewer
                 {
                     MessageBox("No register data retrieved.");
                     UpdateFormByStatus("No register data retrieved.");
-                    dgMap.DataSource = null;
+                    dgMap.DataSource = new DataTable();
 
                 }
                 else if (RegisterData.Length < 256)

@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Data
     /// Design for one part of the family, with a frequency plan. It is serializable to XML, so
     /// after loading, Perform_Post_Deserialize_Tasks has to rebuild the links that are not stored.
     /// </summary>
-    [Serializable]
+    [Serializable, A.VM]
     [ExceptionLocator]
     public class SiMock2Design : SingleDeviceDesignWithPlan<SiMock2PartFamilyService, SiMock2Design, SiMock2Config, SiMock2DesignMeta,
         SiMock2RegisterMap, SiMock2RegmapRevision, SiMock2DeviceRevision, SiMock2Field,

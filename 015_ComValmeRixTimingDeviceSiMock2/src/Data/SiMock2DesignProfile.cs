@@ -45,6 +45,8 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Data
         public SiMock2DesignProfiles(SiMock2Design design)
             : base(design)
         {
+            // no function has a scope yet; a saved design's Post_Deserialize wires up this list
+            Scope = new Com.ValmeRix.Timing.Device.Misc.MultiprofileScopeDictionary<SiMock2MultiprofileFunction>();
         }
 
         /// <summary>

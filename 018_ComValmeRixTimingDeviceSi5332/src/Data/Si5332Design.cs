@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
 {
 
     /// <include file="../Docs/refdoc.xml" path="//member[@name='T:Si5332Design']/*" />
-    [Serializable, VersionTolerant]
+    [Serializable, VersionTolerant, A.VM]
     public class Si5332Design :
         SingleDeviceDesignWithPlan<Si5332PartFamilyService, Si5332Design, Si5332Config, Si5332DesignMeta, Si5332RegisterMap, Si5332RegmapRevision, Si5332DeviceRevision, Si5332Field, Si5332EstimatedPowerHelper, Si5332EstimatedPowerSet, Si5332FreqPlan, Si5332EasyDUT, Si5332Part, Si5332FreqPlannerPropertyID, Si5332FreqPlannerPropertyOverride, Si5332FreqPlannerConfig, Si5332RegmapSetting, Si5332RegmapRegister>,
         ICloneable

@@ -41,6 +41,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan {
             }
         }
         
+        [System.Xml.Serialization.XmlIgnore]
         public Dictionary<OperationalPfd, Si512xMiniFreqPlan> Plans {
             get;
             set;
