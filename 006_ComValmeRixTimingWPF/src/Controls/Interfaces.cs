@@ -13,7 +13,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Inline,
         Popup,
         // the collapsed combo's caption (038's name)
-        COLLAPSED = Inline
+        COLLAPSED = Inline,
+        // the same caption under 035's name (the output source combo's)
+        Normal = Inline
     }
 
     /// <summary>

@@ -14,7 +14,12 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         SingleEndedClock_SSTL_HSTL,
         // Members the callers name that the first commit lacks (Crystal: the same value where only the spelling differs).
         HzGenerator,
+        // The input-mode combos' names: not applicable (NA, na), no input type (NONE), values of their own.
+        NA,
+        na,
+        NONE,
         Crystal = Xtal,
+        Differential = DifferentialClock,
     }
 
     [Serializable]
@@ -29,6 +34,15 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         /// </summary>
         None,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Unknown
+        Unknown,
+        // The input-pin combos' pins (CKIN1/2, SDI, XA/XB; the P0..P3 pairs), values of their own.
+        CKIN1,
+        CKIN2,
+        SDI,
+        XA_XB,
+        P0_P0B,
+        P1_P1B,
+        P2_P2B,
+        P3_P3B,
     }
 }

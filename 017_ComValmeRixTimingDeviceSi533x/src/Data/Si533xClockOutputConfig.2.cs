@@ -35,6 +35,10 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         // The output panels' name of a source they do not support (slew rate, phase offset and spread
         // spectrum show "Not Supported" for it).
         SAWB,
+        // The output source combos' and frames' names (VCO; crystal or clock input), values of their own.
+        VCO,
+        Crystal,
+        Clock,
     }
 
     [Serializable]
@@ -56,6 +60,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
     {
         Down,
         Center,
+        // Up spread, named by the output frequency view: a value of its own.
+        Up,
         // The spread-direction combo's names.
         Down_Spread = Down,
         Center_Spread = Center,
@@ -103,5 +109,16 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         Gb1,
         Gb2,
         OutputDivider4b5,
+        // The status functions the pin-function notes describe (values of their own).
+        Alarm_Status,
+        OOF,
+        COR,
+        Status_Real_Time,
+        Host_Status_Real_Time,
+        Summary_COR_Badge,
+        Summary_OOF_Alarm,
+        Summary_LOS_Badge,
+        Summary_LOS_Alarm,
+        LOS,
     }
 }

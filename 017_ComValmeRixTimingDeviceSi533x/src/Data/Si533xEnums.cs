@@ -21,6 +21,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         PLL,
         Buffer,
         None,
+        // Members the callers name that the first commit lacks: the input used free-running, a value of its own.
+        V7_1_80_0_Freerun,
     }
 
     [Serializable]
@@ -46,5 +48,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         kHz_475,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
         Hz_18_5,
+        // The loop-bandwidth combo's names: its 0.2x choice a value of its own, DEFAULT the value new profiles get.
+        x0p2,
+        DEFAULT = MHz_1_6,
     }
 }

@@ -26,6 +26,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
 
         public static string Pins_Key = "Pins";
 
+        public static string FSEL_Bits_Key = "FSEL_Bits";
+
         #endregion
 
         /// <summary>
@@ -87,6 +89,15 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         /// Fixed at 8, which is the same limit Check enforces.
         /// </summary>
         public int User_Scratch_Length { get { return 8; } }
+
+        /// <summary>
+        /// The FSEL bits the outputs' profile page edits (a plain setting; the model of the first commit lacks it).
+        /// </summary>
+        public int FSEL_Bits
+        {
+            get { return Get_Setting<int>(FSEL_Bits_Key); }
+            set { Setting_Changed(FSEL_Bits_Key, value); }
+        }
 
         public Si533xPinConfigList Pins
         {

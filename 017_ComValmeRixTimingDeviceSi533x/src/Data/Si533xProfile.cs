@@ -13,7 +13,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
     {
         public static string User_Device_Target_Key;
         public static string Enable_Lowest_Jitter_Key;
-        public static string Enable_ZDM_Key;
+        // The name Enable_ZDM raises its change under (the views compare with this key).
+        public static string Enable_ZDM_Key = "Enable_ZDM";
         /// <summary>
         /// Index and name are plain fields, so changing them raises no change notice.
         /// </summary>

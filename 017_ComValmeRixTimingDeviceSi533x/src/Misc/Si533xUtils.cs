@@ -81,6 +81,17 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc {
                 case Si533xClockInputPin.IN5_6:
                     return S0.L(12224);
 
+                // The pins the input-pin combos add: the code names them by their member names alone.
+                case Si533xClockInputPin.CKIN1:
+                case Si533xClockInputPin.CKIN2:
+                case Si533xClockInputPin.SDI:
+                case Si533xClockInputPin.XA_XB:
+                case Si533xClockInputPin.P0_P0B:
+                case Si533xClockInputPin.P1_P1B:
+                case Si533xClockInputPin.P2_P2B:
+                case Si533xClockInputPin.P3_P3B:
+                    return pin.ToString();
+
                 default:
                     throw new InvalidOperationException();
             }

@@ -100,6 +100,10 @@ namespace Com.ValmeRix.Timing.Misc
             Units_On_Even_Thousands = NonZeroUnit,
             // The Si5332 clock panels' name (038): decimal digits, not padded with zeros.
             Delete_Trailing_Zeros_OLD = Decimal,
+            // The Si533x output and multisynth views' names (035): decimal digits then the fraction when they
+            // are not exact; decimal digits and the fraction of a value that is not whole.
+            DecFrac = Verbose,
+            RationalAndDecimal = FullDenomSeparator,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -130,10 +134,14 @@ namespace Com.ValmeRix.Timing.Misc
             B, HOL_Hertz, Hertz, Int, One, Percent, Round, SPECIFIC, kHz,
             // The frequency list popup's name (written as Limit_To_Max_Decimal_Places).
             ERROR_AMT_RELATIVE_LESS_THAN_ONE,
+            // The Si533x multisynth view's name (035; written as Limit_To_Max_Decimal_Places).
+            HOLn,
             Auto = Limit_To_Max_Decimal_Places,
             NONE = Limit_To_Max_Decimal_Places,
             // The Si512x frequency caption's name: every digit of a terminating decimal.
             No_Limit = All,
+            // The Si533x output view's name (035): the digits needed, up to the places given.
+            NecessaryButMax = Limit_To_Max_Decimal_Places,
         }
 
         /// <summary>The value as an entry box shows it, in a form that reads back: the exact decimal, else "n/d".</summary>

@@ -21,5 +21,13 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF
         {
             return string.Empty;
         }
+
+        /// <summary>
+        /// The same table looked up by offset: every entry reads as empty.
+        /// </summary>
+        internal static string Get(int offset)
+        {
+            return string.Empty;
+        }
     }
 }

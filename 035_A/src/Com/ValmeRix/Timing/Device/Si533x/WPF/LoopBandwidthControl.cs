@@ -9,6 +9,7 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.WPF.Controls;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si533x.Data;
+using Si533xClockInputType = Com.ValmeRix.Timing.Device.Si533x.Data.Si533xClockInputModeID;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.WPF
 {

@@ -5,6 +5,7 @@ using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si533x.Data;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
+using ClockInputConfig = Com.ValmeRix.Timing.Device.Si533x.Data.Si533xClockInputConfig;
 
 namespace Com.ValmeRix.Timing.Device.Common1.WPF.Si533x.Control_Panel
 {
