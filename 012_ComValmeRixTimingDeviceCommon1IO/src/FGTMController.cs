@@ -1209,7 +1209,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         public enum Edge
         {
             Positive,
-            Negative
+            Negative,
+            // Members the counter page's selectors name that the first commit lacks: the same value where only the
+            // spelling differs, a value of its own otherwise.
+            CONSTANT_PEAK,
+            POSITIVE = Positive
         }
 
         /// <summary>
@@ -1218,7 +1222,10 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         public enum InputReference
         {
             Internal_10MHz,
-            External_100MHz
+            External_100MHz,
+            // Members the counter page's selectors name that the first commit lacks (values of their own).
+            SYSCLK,
+            SINGLE_ENDED
         }
 
         /// <summary>
@@ -1227,7 +1234,10 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         public enum Mode
         {
             Periods,    // whole signal
-            Pulses      // pulse length
+            Pulses,     // pulse length
+            // Members the counter page's selectors name that the first commit lacks (values of their own).
+            COUNTER,
+            TIME_INTERVAL_ANALYZER
         }
 
         /// <summary>
@@ -1241,7 +1251,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             /// </summary>
             Samples_8   = 8,
             Samples_32  = 32,
-            Samples_64  = 64
+            Samples_64  = 64,
+            // The counter page's spellings of the same counts.
+            _8_SAMPLES  = Samples_8,
+            _32_SAMPLES = Samples_32,
+            _64_SAMPLES = Samples_64
         }
 
         #endregion
