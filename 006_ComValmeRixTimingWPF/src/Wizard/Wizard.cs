@@ -164,6 +164,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         // the Si55xx pages' names
         Right = Next,
         Left = Previous,
+        // 013's names (the second Si512x page set): Generate is the button that ends the wizard with the design
+        NavNext = Next,
+        Generate = Finish,
     }
 
     /// <summary>
@@ -201,6 +204,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Optional = Enabled,
         NotAvailable = Disabled,
         Visible_And_Enabled = Enabled,
+        Show = Enabled,
     }
 
     /// <summary>

@@ -39,7 +39,7 @@ namespace A {
         public void BA(Si512xDesign design, string pinName)
         {
             this.design = design;
-            this.pin = (this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.IO.StandardRegmapSetting, Com.ValmeRix.Timing.Device.IO.StandardRegmapRegister>).Meta.IO_Pin(pinName);
+            this.pin = (this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>).Meta.IO_Pin(pinName);
             // If the design has no pin by this name, the panel stays unbound and no handlers are
             // attached.
             if (this.pin == null)
@@ -51,14 +51,14 @@ namespace A {
             this.pin.Add_PropertyChanged_Weak_Handler(Pin_OnPropertyChanged);
             OutputClock1Frequency.Bind(this.pin.Output_Clock1);
             OutputClock2Frequency.Bind(this.pin.Output_Clock2);
-            (this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.IO.StandardRegmapSetting, Com.ValmeRix.Timing.Device.IO.StandardRegmapRegister>).Config.IO_Pins.UO += IO_Pin_Collection_Item_PropertyChanged;
-            inputClock = (this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.IO.StandardRegmapSetting, Com.ValmeRix.Timing.Device.IO.StandardRegmapRegister>).Meta.Input_Or_Output(XUZ.ZZ(43));
+            (this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>).Config.IO_Pins.UO += IO_Pin_Collection_Item_PropertyChanged;
+            inputClock = (this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>).Meta.Input_Or_Output(XUZ.ZZ(43));
             // The handler is attached only when the design has this input clock.
             if (inputClock != null)
             {
                 ((UAL)inputClock).Add_PropertyChanged_Weak_Handler(IN0_PropertyChanged);
             }
-            if ((this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.IO.StandardRegmapSetting, Com.ValmeRix.Timing.Device.IO.StandardRegmapRegister>).Part_ID == ExtendedDividerPartId && this.pin.Pad_Number == 2)
+            if ((this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>).Part_ID == ExtendedDividerPartId && this.pin.Pad_Number == 2)
             {
                 // The wider divider range applies only to pad 2 on the extended part. Elsewhere
                 // the control keeps its own limits.
@@ -107,7 +107,7 @@ namespace A {
                 // input frequency and the divider value. Every other pin and part shows the input
                 // frequency unchanged. The divider is read from the control, not from the pin, so
                 // the result does not depend on when the pin's value is written back.
-                dividedClock.Frequency = ((pin.Pad_Number == 2 && (this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.IO.StandardRegmapSetting, Com.ValmeRix.Timing.Device.IO.StandardRegmapRegister>).Part_ID != ExtendedDividerPartId) ? Com.ValmeRix.Timing.Misc.RationalFraction.HZ(((Com.ValmeRix.Timing.Device.Data.IClockFrequency)inputClock).Frequency, Com.ValmeRix.Timing.Misc.RationalFraction.OA(ReferenceDivider.Value)) : ((Com.ValmeRix.Timing.Device.Data.IClockFrequency)inputClock).Frequency);
+                dividedClock.Frequency = ((pin.Pad_Number == 2 && (this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>).Part_ID != ExtendedDividerPartId) ? Com.ValmeRix.Timing.Misc.RationalFraction.HZ(((Com.ValmeRix.Timing.Device.Data.IClockFrequency)inputClock).Frequency, Com.ValmeRix.Timing.Misc.RationalFraction.OA(ReferenceDivider.Value)) : ((Com.ValmeRix.Timing.Device.Data.IClockFrequency)inputClock).Frequency);
                 // The divided frequency is derived, never typed in, so the field stays disabled in
                 // both branches.
                 dividedClock.Mode = FixedFrequencyMode;
@@ -137,7 +137,7 @@ namespace A {
         {
             // The first branch depends on every pin in the design, not just this one. That is why
             // a change to any item in the pin collection also triggers this method.
-            if (Enumerable.Any((this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.IO.StandardRegmapSetting, Com.ValmeRix.Timing.Device.IO.StandardRegmapRegister>).Config.IO_Pins, ioPin => ioPin.Pin_Mode == FrequencySelectMode) && pin.Pin_Mode == Si512xIOPinMode.Output_Clock3)
+            if (Enumerable.Any((this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>).Config.IO_Pins, ioPin => ioPin.Pin_Mode == FrequencySelectMode) && pin.Pin_Mode == Si512xIOPinMode.Output_Clock3)
             {
                 OutputClock2Grid.Visibility = Visibility.Visible;
                 OutputClock1Grid.Visibility = Visibility.Visible;
@@ -163,7 +163,7 @@ namespace A {
                 // width.
                 ReferenceDividerColumn.Width = new GridLength(1.0, GridUnitType.Star);
                 PinSettingsColumn.Width = new GridLength(1.0, GridUnitType.Auto);
-                if (pin.Pad_Number == 2 && (this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.IO.StandardRegmapSetting, Com.ValmeRix.Timing.Device.IO.StandardRegmapRegister>).Part_ID != ExtendedDividerPartId)
+                if (pin.Pad_Number == 2 && (this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>).Part_ID != ExtendedDividerPartId)
                 {
                     InputFrequencyLabel.Visibility = Visibility.Visible;
                     ReferenceDivider.Visibility = Visibility.Visible;

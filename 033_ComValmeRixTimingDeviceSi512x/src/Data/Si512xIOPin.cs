@@ -142,6 +142,10 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
             Up = 0,
             Down = 1,
             None = 2,
+            // The input-pin panel's choices (013's InputPinsDesign): a strong and a weak pull-up, which the first
+            // commit does not name (values of their own).
+            STRONG_PULL_UP = 3,
+            WEAK_PULL_UP = 4,
         }
 
         public override string ToString()

@@ -51,6 +51,42 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 
         public Si512xDesign Design { get; set; }
 
+        [NonSerialized]
+        private EventHandler<A.CAL> Pin_Property_Changed;
+        [NonSerialized]
+        private bool Pins_Subscribed;
+
+        /// <summary>
+        /// Raised when a property of one of the pins changes, with the pin and the property's name (the pin panels
+        /// follow the other pins' modes by it). The pins are subscribed when the first handler is added: a
+        /// design's pins are fixed by its part.
+        /// </summary>
+        public event EventHandler<A.CAL> UO
+        {
+            add
+            {
+                if (!Pins_Subscribed)
+                {
+                    Pins_Subscribed = true;
+                    foreach (Si512xIOPin pin in this)
+                    {
+                        pin.PropertyChanged += Pin_PropertyChanged;
+                    }
+                }
+                Pin_Property_Changed += value;
+            }
+            remove { Pin_Property_Changed -= value; }
+        }
+
+        private void Pin_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            EventHandler<A.CAL> handler = Pin_Property_Changed;
+            if (handler != null)
+            {
+                handler(this, new A.CAL(sender, e.PropertyName));
+            }
+        }
+
         public Si512xIOPin this[string pin_name]
         {
             get
