@@ -16,3 +16,5 @@ namespace Com.ValmeRix.Timing.WPF.Attach.VT { }
 namespace Com.ValmeRix.Timing.WPF.AttFramework { }
 namespace Com.ValmeRix.Timing.WPF.Misc.MessageBoxFW { }
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB.Internal { }
+namespace Com.ValmeRix.Timing.Device.WPF.Dialog { }
+namespace Com.ValmeRix.Timing.WPF.Control { }

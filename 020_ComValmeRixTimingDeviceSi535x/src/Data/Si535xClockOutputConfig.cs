@@ -123,6 +123,12 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
             }
         }
 
+        /// <summary>
+        /// The output driver's source setting that the clock output control (022) watches; the first commit does not
+        /// hold it.
+        /// </summary>
+        public int Si535x_Output_Driver_Source_AL { get; set; }
+
         public Si535xFSelClockOutputConfig Clock_Config_FS
         {
             get { return Get_Prop<Si535xFSelClockOutputConfig>(Clock_Config_FS_Key); }

@@ -24,6 +24,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 		Package9mm,
 		Package10mm,
 		_20_QFN,
-		_28_QFN
+		_28_QFN,
+		// The output pin map's package kinds (022's PJ), values of their own.
+		Rev_G,
+		Standard
 	}
 }

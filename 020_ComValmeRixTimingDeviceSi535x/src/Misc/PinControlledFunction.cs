@@ -37,6 +37,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 		OEn = 0x200000,
 		SEL = 0x400000,
 		Input_GPO_Readable = 0x800000,
-		Input_PDN = 0x1000000
+		Input_PDN = 0x1000000,
+		// The clock output control's frequency-switch functions (022), values of their own.
+		Frequency_Switch = 0x2000000,
+		Frequency_Switch_Input_Divider = 0x4000000
 	}
 }

@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
             // With fewer than two inputs there is nothing to choose between, so the selection
             // label, combo and the whole right-hand panel are hidden; they are never made visible
             // again here.
-            if (m_design.Config.Inputs.Count() < 2)
+            if (m_design.Config.Inputs.Count < 2)
             {
                 m_input_select_tbk.Visibility = System.Windows.Visibility.Collapsed;
                 m_input_select_combo.Visibility = System.Windows.Visibility.Collapsed;

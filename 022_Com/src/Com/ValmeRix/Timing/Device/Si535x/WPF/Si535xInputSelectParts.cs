@@ -1,0 +1,32 @@
+using System.Windows.Controls;
+using A;
+using Com.ValmeRix.Timing.Device.Si535x.Data;
+
+namespace Com.ValmeRix.Timing.Device.Si535x.WPF
+{
+	/// <summary>
+	/// Binds the clock table of the input select control: every IBindClock control in the panel whose Tag names a
+	/// clock is bound to it (JVA.AZ, TimingUIUtils.Bind_Clock_Controls).
+	/// </summary>
+	internal static class Si535xClockGeneratorSREService
+	{
+		public static void SetClockTable(Si535xDesign design, Panel clock_table)
+		{
+			JVA.AZ(design, clock_table);
+		}
+	}
+
+	/// <summary>
+	/// The input select control's table header: a header label of the clock table (Si535xHeaderTBK).
+	/// </summary>
+	internal class Si535xConfigHeader : Si535xHeaderTBK
+	{
+	}
+
+	/// <summary>
+	/// A section header of the input select control: a header label of the clock table (Si535xHeaderTBK).
+	/// </summary>
+	internal class Si535xSectionHeader : Si535xHeaderTBK
+	{
+	}
+}
