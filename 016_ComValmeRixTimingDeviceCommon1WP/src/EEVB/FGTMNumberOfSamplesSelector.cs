@@ -5,7 +5,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 	{
 		public FGTMNumberOfSamplesSelector()
 		{
-			System.Collections.Generic.IEnumerable<Com.ValmeRix.Timing.Device.Common1.IO.FGTMController.NumberOfSamples> items = System.Linq.Enumerable.Cast<Com.ValmeRix.Timing.Device.Common1.IO.FGTMController.NumberOfSamples>((System.Collections.IEnumerable)System.Enum.GetValues(typeof(Com.ValmeRix.Timing.Device.Common1.IO.FGTMController.NumberOfSamples)));
+			System.Collections.Generic.IEnumerable<Com.ValmeRix.Timing.Device.Common1.IO.FGTMController.NumberOfSamples> items = System.Linq.Enumerable.Distinct(System.Linq.Enumerable.Cast<Com.ValmeRix.Timing.Device.Common1.IO.FGTMController.NumberOfSamples>((System.Collections.IEnumerable)System.Enum.GetValues(typeof(Com.ValmeRix.Timing.Device.Common1.IO.FGTMController.NumberOfSamples))));
 			base.Init(items, false, false, (object)System.Linq.Enumerable.First(items));
 		}
 	}
