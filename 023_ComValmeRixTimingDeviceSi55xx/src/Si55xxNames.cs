@@ -25,11 +25,25 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static string ToShortName(this Si55xxOutputDividerID id) { return ReflectionHelper.ValueLabel2(id); }
         public static string Py_Output_Divider_String(this Si55xxOutputDividerID id) { return ReflectionHelper.ValueLabel2(id); }
         public static string BA(this Si55xxClockSwitchMode mode) { return ReflectionHelper.LabelText<YTAttribute>(mode); }
+        // The config views' names for the same labels.
+        public static string ToStringLong(this Si55xxClockSwitchMode mode) { return BA(mode); }
+        public static string ToDescription(this Si55xxHoldoverReferenceType type) { return ReflectionHelper.ValueLabel1(type); }
+        public static string MappedString(this Si55xxOutputDividerID id) { return ReflectionHelper.ValueLabel1(id); }
+        public static string Get_String_Magic_Version_Label(this Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxDeviceRevision revision) { return ReflectionHelper.ValueLabel1(revision); }
+
+        /// <summary>The pulser mode as the pulser combo shows it (its name).</summary>
+        public static string Format(this Si55xxJESD204SysrefPulserMode mode) { return ReflectionHelper.ValueLabel1(mode); }
 
         // Numbers, lists and dates.
         public static double ToDouble(this double? value, int decimals) { return !value.HasValue ? double.NaN : decimals < 0 ? value.Value : Math.Round(value.Value, decimals); }
         public static string JoinToString(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
         public static string CBPJoin(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
+        /// <summary>The action on each item that is a T (the grid helper's rows are held as objects).</summary>
+        public static void For_Each<T>(this IEnumerable<object> items, Action<T> action) { foreach (T item in System.Linq.Enumerable.OfType<T>(items)) action(item); }
+        public static string list_elems(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
+        /// <summary>Each name in double quotes, joined by ", ".</summary>
+        public static string To_Quoted_List(this IEnumerable<string> items) { return string.Join(", ", System.Linq.Enumerable.Select(items, s => "\"" + s + "\"")); }
+        public static RationalFraction To_Rational(this double value) { return new RationalFraction(value); }
         public static string F(this RationalFraction value, int decimals) { return Si55xxReportFormat.FA(value, decimals); }
         public static RationalFraction CeilingResult(this RationalFraction value) { return value.Ceiling(); }
         public static RationalFraction Divide(this RationalFraction value, RationalFraction divisor) { return RationalFraction.Divide(value, divisor); }

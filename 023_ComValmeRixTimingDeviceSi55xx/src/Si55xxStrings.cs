@@ -11,6 +11,17 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static string Short_PHMON_Desc { get { return string.Empty; } }
     }
 
+    /// <summary>The part's texts (Si55xxStrings) looked up by name and formatted with the arguments.</summary>
+    public static class StringResources
+    {
+        public static string Format(string name, params object[] args)
+        {
+            var property = typeof(Si55xxStrings).GetProperty(name);
+            string text = property == null ? string.Empty : (string)property.GetValue(null, null);
+            return string.Format(text, args);
+        }
+    }
+
     /// <summary>
     /// Blank placeholder for the power estimate report's texts (a string resource the first commit lacks): every entry reads
     /// as empty.

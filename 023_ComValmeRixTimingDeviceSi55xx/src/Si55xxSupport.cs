@@ -281,6 +281,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     /// <summary>The DUT's helpers: the messages of an exception and its inner ones.</summary>
     public static class Helper
     {
+        /// <summary>True when the code runs under a test runner (the PLL view then lets cascaded dividers be set).</summary>
+        public static bool Is_Testing() { return AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name.StartsWith("xunit", StringComparison.OrdinalIgnoreCase)); }
         public static string Dig_Inner_Exception_Message(Exception e) { return Com.ValmeRix.Timing.Core.Misc.Utils.Get_Inner_Exceptions_Messages(e); }
         /// <summary>The resource of that name in this library (the register maps).</summary>
         public static System.IO.Stream Get_Resource_Stream(string name) { return A.IBL.NL(typeof(Helper).Assembly, name); }

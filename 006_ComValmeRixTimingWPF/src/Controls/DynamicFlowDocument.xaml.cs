@@ -20,7 +20,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // The phase-noise window's name for the XAML fragment mode.
             RedXml = XAML,
             // The Si5332 burn tool's result modes: its results are plain text.
-            Good = Text, Bad = Text }
+            Good = Text, Bad = Text,
+            // The Si55xx input-selection text (036).
+            TEXT = Text }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

@@ -66,18 +66,35 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             Bind(obj, property, mItems.ToList(), mHas_None);
         }
 
+        /// <summary>Shown in place of the selection while the control is disabled and Use_Caption_Disabled is set.</summary>
+        public string Caption_Disabled { get; set; }
+
+        public bool Use_Caption_Disabled { get; set; }
+
+        /// <summary>Where an item added without a caption takes its caption from (its ToString when not set).</summary>
+        public Com.ValmeRix.Timing.Misc.DisplayLabelAttributeSource? Auto_Caption_Source { get; set; }
+
+        /// <summary>True while "none" (or nothing) is selected.</summary>
+        public bool Is_None_Selected => !Selection.Has_Selection;
+
         public override TItem No_Selection_Value => mHas_None ? mNone_Value : base.No_Selection_Value;
 
         protected override string Caption_For_None(ComboEditCaptionMode mode)
         {
+            if (Use_Caption_Disabled && !IsEnabled)
+                return Caption_Disabled;
             return mNone_Caption ?? base.Caption_For_None(mode);
         }
 
         protected override string Caption_Fixed(ComboEditCaptionMode mode, TItem item)
         {
+            if (Use_Caption_Disabled && !IsEnabled)
+                return Caption_Disabled;
             foreach (var c in mCaptions)
                 if (EqualityComparer<TItem>.Default.Equals(c.Key, item) && c.Value != null)
                     return c.Value;
+            if (Auto_Caption_Source.HasValue && item != null)
+                return Com.ValmeRix.Timing.Misc.TypeLabelExtensions.Get_Enum_Description(Auto_Caption_Source.Value, item);
             return base.Caption_Fixed(mode, item);
         }
 
@@ -90,7 +107,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             var type = System.Nullable.GetUnderlyingType(typeof(TItem));
             if (type != null)
                 Add_None(default(TItem));
-            foreach (var value in System.Enum.GetValues(type ?? typeof(TItem)))
+            // An alias names a value already listed: each value is offered once.
+            foreach (var value in System.Enum.GetValues(type ?? typeof(TItem)).Cast<object>().Distinct())
                 Add((TItem)value);
         }
     }

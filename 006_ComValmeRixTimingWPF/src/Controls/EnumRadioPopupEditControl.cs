@@ -109,13 +109,13 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             set { this.SetValue(Footnote_Property, value); }
         }
 
-        public void Add(TEnum value, string caption, string radio_label1 = "", string radio_label2 = "")
+        public void Add(TEnum value, string caption, string radio_label1 = "", string radio_label2 = "", string toolTip = null)
         {
             // An empty or null label1 falls back to the caption, so every radio shows some text.
             if (string.IsNullOrEmpty(radio_label1)) radio_label1 = caption;
             // Each value may be added once; a duplicate throws before the list changes.
             Check_Like_Caption_Not_Used(value);
-            Items.Add(new RadioItem(value, caption, radio_label1, radio_label2));
+            Items.Add(new RadioItem(value, caption, radio_label1, radio_label2) { Tool_Tip = toolTip });
         }
 
         public void Add(TEnum value)
@@ -142,6 +142,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             public string Radio_Label1;
             public string Radio_Label2;
             public RadioButtonWithTextWrap Radio;
+            /// <summary>Shown over the item's radio (none when null).</summary>
+            public string Tool_Tip;
 
             public RadioItem(TEnum value, string caption, string label1, string label2)
             {
@@ -238,7 +240,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
                         throw new Exception(A.HJL.ZZ(18633));
                 }
                 
-                r.Radio = new RadioButtonWithTextWrap { Text1 = r.Radio_Label1, Text2 = r.Radio_Label2, Bold_Text1 = shoud_bold, Width = Popup_Width };
+                r.Radio = new RadioButtonWithTextWrap { Text1 = r.Radio_Label1, Text2 = r.Radio_Label2, Bold_Text1 = shoud_bold, Width = Popup_Width, ToolTip = r.Tool_Tip };
                 // Each radio binds straight to the bound property with its own value, so checking
                 // it writes the value and fires Bound_Member_PropertyChanged.
                 r.Radio.Bind(Bound_Member.Object, Bound_Member.Property, r.Value);

@@ -21,6 +21,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 		public Si55xxDesignClockInputConfigList() {
 		}
 
+		/// <summary>The list's own property changes (its count and items), open to the views that listen to them.</summary>
+		public new event System.ComponentModel.PropertyChangedEventHandler PropertyChanged {
+			add { base.PropertyChanged += value; }
+			remove { base.PropertyChanged -= value; }
+		}
+
 		public Si55xxDesignClockInputConfigList(Si55xxDesign design)
 				: base(design, Enumerable.Empty<string>()) {
 			// Rebuilds from the device pin list, so a new design starts with one default config

@@ -183,6 +183,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 			set { Set_Value("Set_Threshold", value); }
 		}
 
+		/// <summary>The phase-LOL view's "alarm enabled at startup" (a plain setting: nothing in the plan reads it).</summary>
+		public bool Assert_From_Startup {
+			get { return As<bool> ("Assert_From_Startup"); }
+			set { Set_Value("Assert_From_Startup", value); }
+		}
+
 		public RangeDouble Set_Threshold_Range {
 			get {
 				// The set threshold must be at least twice the clear threshold; for example, a

@@ -13,6 +13,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         [A.YT("Phase Buildout")]
         PhaseBuildout,
         [A.YT("Phase Pull-In")]
-        PhasePullIn
+        PhasePullIn,
+        // The clock-switch view's modes (values of their own).
+        AUTO,
+        MANUAL
     }
 }

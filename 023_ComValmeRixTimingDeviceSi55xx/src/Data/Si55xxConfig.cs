@@ -52,6 +52,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
          get { return Get_Property<Si55xxReferenceConfig>(Reference_Key); }
          set { bool success = Set_Property(Reference_Key, value); }
       }
+      /// <summary>The config view's external-reference choice (a plain setting, not saved: nothing in the plan reads it).</summary>
+      [System.Xml.Serialization.XmlIgnore]
+      public object Ext_REF_Freq_Hz { get; set; }
+
       public Si55xxPackageID Package {
          get { return Get_Property<Si55xxPackageID>("Package"); }
          set {

@@ -232,7 +232,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 			return Config.PLLs.Values.Where(X => X.Enabled);
 		}
 
-		public IEnumerable<Si55xxInputConfig> Assigned_Inputs(Si55xxPLLID pll_id, bool include_zdb) {
+		public IEnumerable<Si55xxInputConfig> Assigned_Inputs(Si55xxPLLID pll_id, bool include_zdb = false) {
 			return Config.PLLs[pll_id].Inputs.Used_Clocks(include_zdb);
 		}
 

@@ -18,7 +18,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
     public enum FirmwareSelectMode
     {
       Embedded,
-      Custom
+      Custom,
+      // The config view's name: the firmware chosen for the revision is the embedded one.
+      Auto = Embedded
     };
 
     public static string Firmware_Select_Mode_Key = "FW_Mode";
@@ -48,6 +50,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         TLZ("FW_Mode", (object)value);
       }
     }
+
+    /// <summary>The config view's name for Firmware_Release.</summary>
+    public Si55xxFirmwareSpecification Firmware { get { return Firmware_Release; } }
 
     public Si55xxFirmwareSpecification Firmware_Release
     {

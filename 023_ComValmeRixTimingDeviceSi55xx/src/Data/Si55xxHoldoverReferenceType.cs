@@ -18,6 +18,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// <summary>
         /// Use OCXO in holdover mode
         /// </summary>
-        OCXO
+        OCXO,
+
+        // The holdover-reference view's choices (values of their own).
+        AUTO,
+        OPER,
+        NCO
     }
 }

@@ -16,6 +16,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// <summary>
         /// Pad input type is CMOS
         /// </summary>
-        CMOS
+        CMOS,
+
+        // The input-buffer view's terminations (values of their own).
+        Internal_Termination,
+        High_Impedance
     }
 }

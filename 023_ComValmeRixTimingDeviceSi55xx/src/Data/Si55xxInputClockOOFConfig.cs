@@ -61,6 +61,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
       /// </summary>
       public bool Auto_Set { get { return GetValue<bool>("Auto_Set"); } set { SetValue("Auto_Set", value); if (Design?.Is_Constructing_Or_Deserializing == false) Apply_Auto_Thresholds(); } }
 
+      /// <summary>The OOF view's auto-clear setting (a plain setting: nothing in the plan reads it).</summary>
+      public bool Auto_Clear { get { return GetValue<bool>("Auto_Clear"); } set { SetValue("Auto_Clear", value); } }
+
       #endregion // Properties (Public)
 
       #region Methods (Public)

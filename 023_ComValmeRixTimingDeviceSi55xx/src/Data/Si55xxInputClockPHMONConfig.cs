@@ -49,6 +49,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
       public Double Threshold { get { if (Auto_Set) return Get_Auto_Threshold(); return GetValue<Double>(Threshold_Key); } set { bool temp = SetValue(Threshold_Key, value); } }
       public string Threshold_String { get { return ((Double?)Threshold).SecondsString(); } }
       public RangeDouble Threshold_Range { get { return new TimeRangeDouble(250e-12, 0.0625e-3); } }
+      // The PHMON view's settings (plain settings: nothing in the plan reads them).
+      public Double Phase_Offset { get { return GetValue<Double>("Phase_Offset"); } set { SetValue("Phase_Offset", value); } }
+      public bool Filter_Enable { get { return GetValue<bool>("Filter_Enable"); } set { SetValue("Filter_Enable", value); } }
       public static string Auto_Set_Key = "Auto_Set";
       public bool Auto_Set
       {

@@ -100,7 +100,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         public int Num_Assigned(bool include_zdb) { return Used_Configs_Sorted_By_Priority(include_zdb).Count(); }
 
         public IEnumerable<Si55xxInputConfig> Used_Clocks_Sorted_By_Priority(bool include_zdb) { return Used_Configs_Sorted_By_Priority(include_zdb).Select(x => x.Clock); }
-        public IEnumerable<Si55xxInputConfig> Used_Clocks(bool include_zdb)
+        public IEnumerable<Si55xxInputConfig> Used_Clocks(bool include_zdb = false)
         {
             // Only assigned inputs that are in the frequency plan count; an input with no clock is
             // left out.
@@ -115,7 +115,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// Names are joined with no separator, so inputs A and B give "AB".
         /// </summary>
         public string Used_Clock_Names(bool include_zdb) { return string.Join("", Used_Clocks(include_zdb).Select(x => x.Name)); }
-        public IEnumerable<Si55xxInputClockPLLConfig> Used_Configs_Sorted_By_Priority(bool include_zdb)
+        public IEnumerable<Si55xxInputClockPLLConfig> Used_Configs_Sorted_By_Priority(bool include_zdb = false)
         {
             // Listed before sorting so the filter runs once; OrderBy is stable, so equal
             // priorities keep dictionary order.

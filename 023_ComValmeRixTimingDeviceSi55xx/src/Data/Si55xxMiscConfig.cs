@@ -68,6 +68,17 @@ public class Si55xxMiscConfig : Si55xxNotifyPropertyChanged , IDesignCheck, IUse
         get { return Design.Meta.Inputs_And_Ref().FirstOrDefault(icfg => (icfg.Name == OOF_Reference_Name)); }
     }
 
+    /// <summary>The OOF view's name for OOF_Reference_Name.</summary>
+    [XmlIgnore]
+    public string OOF_Monitoring_Reference_Input { get { return OOF_Reference_Name; } set { OOF_Reference_Name = value; } }
+
+    /// <summary>The OOF view's global monitoring switch (a plain setting: nothing in the plan reads it).</summary>
+    public bool OOF_Monitoring_Enable
+    {
+        get { return Get<bool>("OOF_Monitoring_Enable"); }
+       set { Set("OOF_Monitoring_Enable", value); }
+    }
+
     public bool Allow_Any_OOF_Reference
     {
         get { return Get<bool>(Allow_Any_OOF_Reference_Key); }

@@ -241,6 +241,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 		[XmlIgnore]
 		public Si55xxOutputGroup Supply_Group { get; private set; }
 
+		/// <summary>The output-divider view's name for Divider.</summary>
+		[XmlIgnore]
+		public Si55xxOutputDividerID? Divider_ID { get { return Divider; } set { Divider = value; } }
+
 		public Si55xxOutputDividerID? Divider
 		{
 			get

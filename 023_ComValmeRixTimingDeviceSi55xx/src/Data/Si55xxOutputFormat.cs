@@ -73,6 +73,19 @@ public class Si55xxOutputFormat : Si55xxNotifyPropertyChanged , ICloneable_T, ID
        set { bool dummy = Set(CMOS_Invert_B_Key, value); }
     }
 
+    // The output-format view's CMOS swap settings (plain settings: nothing in the plan reads them).
+    public bool CMOS_Swap_Drive
+    {
+        get { return Get<bool>("CMOS_Swap_Drive"); }
+       set { Set("CMOS_Swap_Drive", value); }
+    }
+
+    public bool CMOS_Swap_Slew
+    {
+        get { return Get<bool>("CMOS_Swap_Slew"); }
+       set { Set("CMOS_Swap_Slew", value); }
+    }
+
     public CMOSState CMOS_State_A { get { return Get_State(CMOS_Enable_A, CMOS_Invert_A); } }
     public CMOSState CMOS_State_B { get { return Get_State(CMOS_Enable_B, CMOS_Invert_B); } }
 

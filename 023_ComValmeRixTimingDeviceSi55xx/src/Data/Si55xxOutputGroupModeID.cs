@@ -26,6 +26,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// <summary>
         /// Operating as +3.3V output
         /// </summary>
-        V3P30
+        V3P30,
+
+        // The output-supply view's names, by output format (values of their own).
+        LVPECL,
+        CML,
+        LVDS,
+        HCSL
     }
 }

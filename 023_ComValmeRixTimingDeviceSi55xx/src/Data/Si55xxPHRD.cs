@@ -109,6 +109,15 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
                 Design?.OnFreqPlanNeedsCalc();
             }
         }
+        // The PHRD view's coarse and fine inputs (plain settings: nothing in the plan reads them).
+        public String Coarse {
+            get { return GetPropertyValue<String>(MethodInfo.GetCurrentMethod()); }
+            set { SetPropertyValue(MethodInfo.GetCurrentMethod(), value); }
+        }
+        public String Fine {
+            get { return GetPropertyValue<String>(MethodInfo.GetCurrentMethod()); }
+            set { SetPropertyValue(MethodInfo.GetCurrentMethod(), value); }
+        }
         public Si55xxInputConfig Reference_Clock { get {
             // Null when no assigned input has this name, for example after an input is renamed or
             // unassigned.

@@ -17,5 +17,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         Phase = PLLConfigure,
         Phase_LOL = PhaseLOL,
         INPUT_SELECT_PINS = PinBasedInputSelect,
+        // The input-selection view's priority order (a feature of its own).
+        INPUT_CLK_SEL_ORDER,
     }
 }

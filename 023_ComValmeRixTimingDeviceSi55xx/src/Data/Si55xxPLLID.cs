@@ -15,6 +15,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         A, 
 
         [A.DFL("DSPLL B")]
-        B
+        B,
+
+        // The config views' names: the first PLL and the second.
+        PLL0 = R,
+        PLL_0 = R,
+        PLL_1 = A,
     }
 }

@@ -18,5 +18,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// Package is 120-QFN
         /// </summary>
         QFN120,
+
+        // The clock-inputs view's names (values of their own).
+        QFN,
+        PCB,
     }
 }

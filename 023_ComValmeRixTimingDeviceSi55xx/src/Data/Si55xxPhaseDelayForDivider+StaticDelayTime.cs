@@ -117,7 +117,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             NotApplicable,
             IncOnly,
             DecOnly,
-            Either
+            Either,
+            // The dynamic-direction view's names (catch-up and back-off are values of their own).
+            DelayCatchUp,
+            DelayBackoff,
+            Indeterminate = Either
         }
 
         #endregion

@@ -28,5 +28,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         [A.IFL("XTAL (Crystal) on XA/XB")]
         [A.DFL("XTAL (XAXB)")]
         XTAL,
+
+        // The reference and output-divider views' names (values of their own; Valid_Types offers none).
+        SINGLE_OUTPUT,
+        EXTERNAL,
+        Clock,
     }
 }

@@ -23,5 +23,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// Dual-reference mode, jitter attenuator reference is XOC and clock generator reference is REFIN
         /// </summary>
         DualReferenceCG,
+
+        // The reference-mode view's names (values of their own).
+        XO,
+        DifferentialXO,
     }
 }

@@ -16,6 +16,7 @@ using Com.ValmeRix.Timing.Device.WPF.Controls.Config.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.Data;
 using Com.ValmeRix.Timing.Device.Si55xx.IO;
+using ClockMode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Inputs
 {

@@ -1,6 +1,7 @@
 using System.Linq;
 using Com.ValmeRix.Timing.Device.Si55xx.Data;
 using Com.ValmeRix.Timing.WPF.Controls;
+using Si55xxConfigMisc = Com.ValmeRix.Timing.Device.Si55xx.Data.Si55xxMiscConfig;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.OOF
 {

@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.PhaseLOL
 
 				// The enumerator is walked by hand, so the finally block disposes it the same way
 				// a foreach would.
-				var inputs = design.Config.PLLs.Values.GetEnumerator();
+				System.Collections.Generic.IEnumerator<Si55xxPLLConfig> inputs = design.Config.PLLs.Values.GetEnumerator();
 				try
 				{
 					while (inputs.MoveNext())

@@ -11,6 +11,10 @@ namespace Com.ValmeRix.Timing.Misc
 
         ValueLabel1,
 
-        ValueLabel2
+        ValueLabel2,
+
+        // The Si55xx combos' sources (036): the value's name in the code.
+        CODE,
+        Enum_Value_Name
     }
 }

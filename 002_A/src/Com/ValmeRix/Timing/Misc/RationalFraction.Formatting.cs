@@ -100,6 +100,8 @@ namespace Com.ValmeRix.Timing.Misc
             Units_On_Even_Thousands = NonZeroUnit,
             // The Si5332 clock panels' name (038): decimal digits, not padded with zeros.
             Delete_Trailing_Zeros_OLD = Decimal,
+            // The Si55xx output-selects caption (036).
+            DECIMAL = Decimal,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -134,6 +136,9 @@ namespace Com.ValmeRix.Timing.Misc
             NONE = Limit_To_Max_Decimal_Places,
             // The Si512x frequency caption's name: every digit of a terminating decimal.
             No_Limit = All,
+            // The Si55xx output and PHMON captions' names (036; written as Limit_To_Max_Decimal_Places).
+            ONES,
+            Frequency,
         }
 
         /// <summary>The value as an entry box shows it, in a form that reads back: the exact decimal, else "n/d".</summary>

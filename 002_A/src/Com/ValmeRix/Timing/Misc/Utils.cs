@@ -10,6 +10,9 @@ namespace Com.ValmeRix.Timing.Misc
         public static List<T> Enum_Values<T>() where T : struct { return EnumHelper.Values<T>().ToList(); }
         public static string Repo_Top_Dir { get { return A.GeneralUtils.Repo_Top_Dir; } }
 
+        /// <summary>The messages of the exception and its inner ones (the Si55xx phase-delay report).</summary>
+        public static string Signal_Message(Exception ex) { return Com.ValmeRix.Timing.Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
+
         public static void Swap<T>(ref T first, ref T second)
         {
             T held = first;

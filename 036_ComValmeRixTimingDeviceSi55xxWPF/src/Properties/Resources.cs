@@ -1,0 +1,11 @@
+namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Properties
+{
+  /// <summary>
+  /// Blank placeholder for the library's resources (a resource file the first commit lacks): the
+  /// reference help's text reads as empty.
+  /// </summary>
+  internal static class Resources
+  {
+    internal static string ReferenceHelp1 { get { return string.Empty; } }
+  }
+}
