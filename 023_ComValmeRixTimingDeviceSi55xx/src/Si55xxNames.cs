@@ -31,9 +31,6 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static string MappedString(this Si55xxOutputDividerID id) { return ReflectionHelper.ValueLabel1(id); }
         public static string Get_String_Magic_Version_Label(this Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxDeviceRevision revision) { return ReflectionHelper.ValueLabel1(revision); }
 
-        /// <summary>The pulser mode as the pulser combo shows it (its name).</summary>
-        public static string Format(this Si55xxJESD204SysrefPulserMode mode) { return ReflectionHelper.ValueLabel1(mode); }
-
         // Numbers, lists and dates.
         public static double ToDouble(this double? value, int decimals) { return !value.HasValue ? double.NaN : decimals < 0 ? value.Value : Math.Round(value.Value, decimals); }
         public static string JoinToString(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }

@@ -16,6 +16,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Help,
         Info,
         Warning,
+        // The Si55xx zero-delay help's picture (036), the maker's: a value of its own.
+        BradeFen,
         WARNING = Warning,
         ERROR = Critical,
         CAUTION = Warning,
@@ -29,8 +31,6 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Error = Critical,
         Question = Help,
         // The OPN wizard's picture for a finished generation.
-        OPN_Generation_Completed = Complete,
-        // The Si55xx zero-delay help's picture (036), the maker's: a value of its own.
-        BradeFen
+        OPN_Generation_Completed = Complete
     }
 }

@@ -19,8 +19,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
     {
       Embedded,
       Custom,
-      // The config view's name: the firmware chosen for the revision is the embedded one.
-      Auto = Embedded
+      // The config view's automatic choice (a value of its own).
+      Auto
     };
 
     public static string Firmware_Select_Mode_Key = "FW_Mode";

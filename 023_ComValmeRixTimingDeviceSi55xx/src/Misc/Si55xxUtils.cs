@@ -66,7 +66,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
             }
         }
 
-        public static string Format(Si55xxJESD204SysrefPulserMode mode)
+        public static string Format(this Si55xxJESD204SysrefPulserMode mode)
         {
             switch(mode)
             {

@@ -132,13 +132,13 @@ namespace Com.ValmeRix.Timing.Misc
             B, HOL_Hertz, Hertz, Int, One, Percent, Round, SPECIFIC, kHz,
             // The frequency list popup's name (written as Limit_To_Max_Decimal_Places).
             ERROR_AMT_RELATIVE_LESS_THAN_ONE,
+            // The Si55xx output and PHMON captions' names (036; written as Limit_To_Max_Decimal_Places).
+            ONES,
+            Frequency,
             Auto = Limit_To_Max_Decimal_Places,
             NONE = Limit_To_Max_Decimal_Places,
             // The Si512x frequency caption's name: every digit of a terminating decimal.
             No_Limit = All,
-            // The Si55xx output and PHMON captions' names (036; written as Limit_To_Max_Decimal_Places).
-            ONES,
-            Frequency,
         }
 
         /// <summary>The value as an entry box shows it, in a form that reads back: the exact decimal, else "n/d".</summary>
