@@ -31,6 +31,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static string MappedString(this Si55xxOutputDividerID id) { return ReflectionHelper.ValueLabel1(id); }
         public static string Get_String_Magic_Version_Label(this Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxDeviceRevision revision) { return ReflectionHelper.ValueLabel1(revision); }
 
+        /// <summary>
+        /// The name the value is declared under first. ToString gives one of a value's names, found by a
+        /// binary search over them, so where a view's alias stands beside a name it may give the alias.
+        /// </summary>
+        public static string Declared_Name(this Enum value) { return System.Linq.Enumerable.First(value.GetType().GetFields(BindingFlags.Public | BindingFlags.Static), f => f.GetValue(null).Equals(value)).Name; }
+
         // Numbers, lists and dates.
         public static double ToDouble(this double? value, int decimals) { return !value.HasValue ? double.NaN : decimals < 0 ? value.Value : Math.Round(value.Value, decimals); }
         public static string JoinToString(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }

@@ -511,7 +511,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 if (pll.Enabled)
                 {
                     var select = pll.Input_Clock_Select.Select_Mode;
-                    var select_mode_string = select.ToString();
+                    var select_mode_string = select.Declared_Name();
                     var enabled = new StringBuilder();
                     if (pll.Input_Clock_Select.Select_Mode == Si55xxInputClockSelect.SelectMode.Automatic)
                     {

@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
 
         public static string Short_Label(this Si55xxOutputDividerID id)
         {
-            return id.ToString();
+            return id.Declared_Name();
         }
 
         public static string DCO_Divider_Label(this Si55xxDCODividerID id)
