@@ -16,6 +16,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Help,
         Info,
         Warning,
+        // The Si55xx zero-delay help's picture (036), the maker's: a value of its own.
+        BradeFen,
         WARNING = Warning,
         ERROR = Critical,
         CAUTION = Warning,

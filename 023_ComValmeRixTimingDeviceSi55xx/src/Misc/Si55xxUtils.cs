@@ -66,7 +66,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
             }
         }
 
-        public static string Format(Si55xxJESD204SysrefPulserMode mode)
+        public static string Format(this Si55xxJESD204SysrefPulserMode mode)
         {
             switch(mode)
             {
@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
 
         public static string Short_Label(this Si55xxOutputDividerID id)
         {
-            return id.ToString();
+            return id.Declared_Name();
         }
 
         public static string DCO_Divider_Label(this Si55xxDCODividerID id)

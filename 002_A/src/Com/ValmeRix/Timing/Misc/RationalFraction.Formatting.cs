@@ -104,6 +104,8 @@ namespace Com.ValmeRix.Timing.Misc
             // are not exact; decimal digits and the fraction of a value that is not whole.
             DecFrac = Verbose,
             RationalAndDecimal = FullDenomSeparator,
+            // The Si55xx output-selects caption (036).
+            DECIMAL = Decimal,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
@@ -136,6 +138,9 @@ namespace Com.ValmeRix.Timing.Misc
             ERROR_AMT_RELATIVE_LESS_THAN_ONE,
             // The Si533x multisynth view's name (035; written as Limit_To_Max_Decimal_Places).
             HOLn,
+            // The Si55xx output and PHMON captions' names (036; written as Limit_To_Max_Decimal_Places).
+            ONES,
+            Frequency,
             Auto = Limit_To_Max_Decimal_Places,
             NONE = Limit_To_Max_Decimal_Places,
             // The Si512x frequency caption's name: every digit of a terminating decimal.
