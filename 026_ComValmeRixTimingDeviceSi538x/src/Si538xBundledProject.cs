@@ -3,6 +3,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
+using Si538xRepoPaths = Com.ValmeRix.Timing.Device.Misc.RepoPaths;
 
 namespace Com.ValmeRix.Timing.Device.Si538x
 {

@@ -44,6 +44,8 @@ namespace A
 
 		/// <summary>DZ under the name the Si55xx firmware helper calls (as HexImage).</summary>
 		public void Save(Format format, string filename) { DZ(format, filename); }
+		/// <summary>DZ under the name the Si538x firmware downloader calls.</summary>
+		public void Write(Format format, string filename) { DZ(format, filename); }
 
 		// The Si538x firmware builders' names (026).
 		public List<Block> Blocks { get { return Block_List; } }
@@ -78,5 +80,8 @@ namespace A
 		{
 			HexFileConverter.ConvertFile(inputFormat, inputFile, outputFormat, outputFile);
 		}
+
+		/// <summary>ZZ under the name the Si538x firmware downloader calls (as BinUtils).</summary>
+		public static void SaveFile(NWL.Format inputFormat, string inputFile, NWL.Format outputFormat, string outputFile) { ZZ(inputFormat, inputFile, outputFormat, outputFile); }
 	}
 }

@@ -465,9 +465,16 @@ namespace A
 		public static Hashtable YZ(string query, bool lowerCaseKeys, bool extractFromUrl) { return QueryUri.ParseQuery(query, lowerCaseKeys, extractFromUrl); }
 	}
 
-	/// <summary>CsvReader.ParseLine under the name LineFileReader calls.</summary>
-	public static class LCL
+	/// <summary>
+	/// CsvReader under its short name: LZ parses a line (as LineFileReader calls it), KZ reads the
+	/// next row of the stream (null at its end).
+	/// </summary>
+	public class LCL : CsvReader
 	{
+		public LCL(System.IO.Stream stream) : base(stream) { }
+
+		public string[] KZ() { return NextLine(); }
+
 		public static string[] LZ(char separator, string line) { return CsvReader.ParseLine(separator, line); }
 	}
 

@@ -123,6 +123,8 @@ namespace Com.ValmeRix.Timing.Device.IO
             Errors = errors;
         }
 
+        public DUTRegisterMapCustomerNameMapException( PartFamilyID part_family_id, System.Collections.Generic.IEnumerable<string> errors ) : this( part_family_id, new StringList( errors ) ) { }
+
         public StringList Errors { get; private set; }
     }
 }

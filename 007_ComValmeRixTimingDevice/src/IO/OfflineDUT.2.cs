@@ -288,6 +288,9 @@ namespace Com.ValmeRix.Timing.Device.IO
 
         public abstract void Set(string setting_id, ulong value);
 
+        // The Si538x DUT writes SimpleDivider's parts (BigIntegers) as the fields' unsigned values.
+        public void Set(string setting_id, System.Numerics.BigInteger value) { Set(setting_id, (ulong) value); }
+
         public abstract void Set_Twos_Compliment(string setting_id, long value);
         
         public abstract void Set(string setting_id, bool value);

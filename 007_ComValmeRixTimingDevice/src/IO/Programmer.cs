@@ -593,7 +593,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         /// Uses a UInt32 address and an int count, unlike the 16-bit, byte-count MCU calls.
         /// </summary>
         byte[] Read_DUT_Bytes(UInt32 address, int numBytes);
-        void Write_DUT_Bytes(UInt32 address, byte[] data);
+        void Write_DUT_Bytes(UInt32 address, params byte[] data);
     }
 
     /// <summary>

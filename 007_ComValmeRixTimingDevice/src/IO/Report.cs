@@ -23,6 +23,9 @@ namespace Com.ValmeRix.Timing.Device.IO
         public Report AppendLine(string value) { text.AppendLine(value); return this; }
         public Report AppendLine(string format, params object[] args) { text.AppendFormat(format, args).AppendLine(); return this; }
 
+        /// <summary>Writes the formatted warning to the log (the boards' reports of a part they don't support).</summary>
+        public static void WARNING(string format, params object[] args) { Com.ValmeRix.Timing.Misc.Log.Warning(format, args); }
+
         public void Add_Header(Row row) { header.Add(row); }
         public void Add(Row row) { rows.Add(row); }
 

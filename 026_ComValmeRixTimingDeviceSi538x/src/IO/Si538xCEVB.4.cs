@@ -1,4 +1,5 @@
 using System;
+using Msg = Com.ValmeRix.Timing.Misc.Log;
 using FlexCel.Core;
 using System.Collections.Generic;
 

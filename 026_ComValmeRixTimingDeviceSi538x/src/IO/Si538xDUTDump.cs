@@ -924,7 +924,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                                 continue;
                             // Selecting the bank makes register reads at the volatile addresses
                             // return that bank's contents.
-                            dut.Enable_NVM_Writing(bank_user: n);
+                            dut.Enable_NVM_Writing(user_bank: n, internal_bank: 0);
                             TimingLogger.OnProgressBarMessageUpdate(dut.USB, "User Bank #" + n.ToString() + " of 2"); 
                             foreach (var reg in Register_Values())
                             {
@@ -952,7 +952,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                             if (opts.Include_ZalvoLix_Registers == false || Skip_ValmeRix_Bank(n))
                                 continue;
                             TimingLogger.OnProgressBarMessageUpdate(dut.USB, "ValmeRix Bank #" + n.ToString() + " of 2");
-                            dut.Enable_NVM_Writing(bank_zalvolix: n);
+                            dut.Enable_NVM_Writing(user_bank: 0, internal_bank: n);
                             foreach (var reg in Register_Values())
                             {
                                 TimingLogger.OnProgressBarValueUpdate(dut.USB, ++count);

@@ -117,6 +117,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             return ignore_data_source_state || Design != null;
         }
 
+        /// <summary>A failure of the scan or burn: written to the log as an error and shown as a message.</summary>
+        protected void Error(string format, params object[] args)
+        {
+            Com.ValmeRix.Timing.Misc.Log.Error(format, args);
+            OnMessage(format, args);
+        }
+
         /// <summary>
         /// Rescans, writes the design to the DUT and burns it into the next user NVM bank; the
         /// debug options may skip the burn or force the validation's result.

@@ -1,4 +1,6 @@
 using Bin = A.NWL;
+using BinUtils = A.GFL;
+using Stopwatch = System.Diagnostics.Stopwatch;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
     /// This is a utility class that has a number of functions that we found useful
     /// when getting the GUI up and running.
     /// </summary>
-    public static class Si538xUtils
+    public static partial class Si538xUtils
     {
         #region ToString methods
        /// <summary>

@@ -555,8 +555,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
                         default             :
                             int user_bank;
                             int slab_bank;
-                            user_bank = _opts.DUT_Dump_NVM_User_Bank == null ? dump.Active_User_Bank : _opts.DUT_Dump_NVM_User_Bank.Value;
-                            slab_bank = _opts.DUT_Dump_NVM_Slab_Bank == null ? dump.Active_ValmeRix_Bank : _opts.DUT_Dump_NVM_Slab_Bank.Value;
+                            user_bank = _opts.DUT_Dump_NVM_User_Bank == null ? (int)dump.Active_User_Bank : _opts.DUT_Dump_NVM_User_Bank.Value;
+                            slab_bank = _opts.DUT_Dump_NVM_Slab_Bank == null ? (int)dump.Active_ValmeRix_Bank : _opts.DUT_Dump_NVM_Slab_Bank.Value;
                             nvm = dump.NVM(s.Name, user_bank , slab_bank);
                             break;
                     }
