@@ -6,7 +6,7 @@ namespace A
     /// <summary>
     /// HTML text helpers: plain text made safe to place into an HTML page.
     /// </summary>
-    public static class XKL
+    public static partial class XKL
     {
         /// <summary>The text with HTML's special characters encoded.</summary>
         public static string OZ(string text)

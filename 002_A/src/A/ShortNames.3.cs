@@ -81,7 +81,7 @@ namespace A
 	}
 
 	/// <summary>BasicTypeEx under the short names of the base library's files.</summary>
-	public static class VXK
+	public static partial class VXK
 	{
 		public static byte[] FF(string hex, bool returnEmptyOnEmptyValue, bool tagReturnOnAnyError) { return BasicTypeEx.HexStringToBytes(hex, returnEmptyOnEmptyValue, tagReturnOnAnyError); }
 		public static ulong JZ(params byte[] bytes) { return BasicTypeEx.ToUInt64(bytes); }

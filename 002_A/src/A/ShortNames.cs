@@ -325,7 +325,7 @@ namespace A
 namespace A
 {
 	/// <summary>TextFunctions under the second set of short names the parts call.</summary>
-	public static class HYL
+	public static partial class HYL
 	{
 		public static string GZ(string format, params object[] args) { return TextFunctions.Format(format, args); }
 		public static string BZ(this string format, params object[] args) { return TextFunctions.Format(format, args); }

@@ -7,7 +7,7 @@ namespace A
 	/// The frequency ranges a clock or part accepts (FrequencyRangeList): a list of ranges in Hz,
 	/// built from bound pairs (OZ, Create) or from fixed frequencies (GZ).
 	/// </summary>
-	public class NAL : RangeDoubleList
+	public partial class NAL : RangeDoubleList
 	{
 		public NAL() { }
 

@@ -24,6 +24,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         PiCal,
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
         Disabled,
+        Cal_BW,
     }
 
     #region Part
@@ -401,6 +402,80 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     }
 
     #endregion
+
+    #endregion
+
+    #region Names the Si538x code uses that no file declared
+
+    /// <summary>
+    /// The kind of an input clock: the input it is on (Si5348's monitored inputs are IN0 to IN3).
+    /// </summary>
+    public enum Si538xClockInputConfigType
+    {
+        None = -1,
+        IN0a, IN0b, IN1a, IN1b, IN2a, IN2b, IN3a, IN3b
+    }
+
+    /// <summary>
+    /// Where a PLL takes its input from: nothing, an input clock, or the dedicated 1 Hz input.
+    /// </summary>
+    public enum Si538xPLLSourceID
+    {
+        No_Connection,
+        Input,
+        Dedicated_1Hz
+    }
+
+    /// <summary>
+    /// A PLL's inputs by number.
+    /// </summary>
+    public static class Si538xPLLInputs
+    {
+        public enum ID { IN0, IN1, IN2, IN3, IN4 }
+    }
+
+    /// <summary>
+    /// The signal format a PLL's input takes. The code names only OTHER.
+    /// </summary>
+    public static class Si538xSignalFormatPLL
+    {
+        public enum Signal_Type { OTHER }
+    }
+
+    /// <summary>
+    /// The input a PLL selects: an input by number, or the reference clock (RCLK).
+    /// </summary>
+    public enum Si538xClkInSelPLL
+    {
+        IN0, IN1, IN2, IN3, IN4,
+        RCLK = -3
+    }
+
+    /// <summary>
+    /// The divider an output is driven from. The code does not state which outputs use the FOD.
+    /// </summary>
+    public enum Si538xDividerID
+    {
+        N,
+        FOD
+    }
+
+    /// <summary>
+    /// The receiver an output drives. The code names only None.
+    /// </summary>
+    public enum ClockReceiver
+    {
+        None
+    }
+
+    /// <summary>
+    /// An N divider's entry in the design's and in a PLL's list of N dividers.
+    /// </summary>
+    public class Si538xNDividerSelection
+    {
+        public bool Enabled;
+        public bool Selected;
+    }
 
     #endregion
 }

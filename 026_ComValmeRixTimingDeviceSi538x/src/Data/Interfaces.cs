@@ -91,5 +91,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// Tells whether P is realized by a hardware divider.
         /// </summary>
         bool Has_Hardware_P_Divider { get; }
+        // IClockConfig's settable mode, named once here so that it is not ambiguous with
+        // ISi538xInputPortClock's.
+        new ClockConfigMode Mode { get; set; }
+        /// <summary>
+        /// The Si538x code's other names for the port, the gapped-clock flag and the frequency.
+        /// </summary>
+        Si538xInputPortID Input_Port_ID { get; }
+        bool Uses_Gapped_Clock { get; }
+        double Freq_Setting_Frequency { get; }
     }
 }

@@ -3,6 +3,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using System;
 using System.Diagnostics;
+using Logger = Com.ValmeRix.Timing.Misc.Logger;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
@@ -145,7 +146,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         {
             bool is_div_256_enabled = Design.Plan.Is_Divide_By_256_After_M_Outer_Enabled(3);
             bool is_div_by_cw = Design.Config.DCO.Dividers[3].Enable;
-            bool m3_in_frac_mode = Design.Plan.M_Outer[3].Fractional || is_div_by_cw;
+            bool m3_in_frac_mode = Design.Plan.M_Outer[3].IsFractional || is_div_by_cw;
 
             double Fpfd3 = Design.Plan.Fpfd[3].ToDouble();
             double Fdco3 = Design.Plan.Fdco[3].ToDouble();
@@ -231,6 +232,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             LOL_Clear_Threshold_Actual = Calc_LOL_Threshold(LOL_Clear_Threshold).Actual;
             this.Phase_Adjust_Actual = Calc_Phase_Adjust().Phase_Adjust_Actual;
 
+        }
+
+        /// <summary>
+        /// M0, the plan's outer M divider of input 0, in whose steps the phase adjust and holdover
+        /// settings are expressed.
+        /// </summary>
+        double Get_M0()
+        {
+            return Design.Plan.M_Outer[0].ToDouble();
         }
     }
 }

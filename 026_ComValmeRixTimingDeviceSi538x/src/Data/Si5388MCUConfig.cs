@@ -289,7 +289,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         private void PreSet_Default_Output_Buffer_Settings()
         {
-            Design.Config.Outputs
+            Design.Config.Outputs.Items
                 .Apply(_ => PreSet_Default_Output_Buffer_Settings(_));
         }
 
@@ -338,7 +338,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
                 // Sysclock
                 if (PTP_Sysclock != null)
-                    edut.Set(Si5380Field.FW88_PTP_SYSCLK_NUM_INIT, Design.Config.DCO.Dividers[PTP_Sysclock.PLL_Index.Value].Divider.N);
+                    edut.Set(Si5380Field.FW88_PTP_SYSCLK_NUM_INIT, (ulong)Design.Config.DCO.Dividers[PTP_Sysclock.PLL_Index.Value].Divider.N);
             }
 
             // The same PPS_Mode flag enables both the firmware 1PPS and the LOS feature.
@@ -632,5 +632,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         #endregion
 
         #endregion
+
+        /// <summary>
+        /// The outputs changed (a PLL, a frequency): the DCO dividers of the PTP outputs follow.
+        /// </summary>
+        internal void Update_From_Outputs() => Default_Corresponding_Other_Outputs();
     }
 }

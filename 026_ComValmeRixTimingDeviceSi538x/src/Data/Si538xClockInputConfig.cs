@@ -11,6 +11,7 @@ using System.ComponentModel;
 using System.Linq;
 using A;
 using ERF = A.ClockInputHelper;
+using Si538xInnerLoopCal = Com.ValmeRix.Timing.Device.Si538x.Data.InnerLoopCalibration;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
@@ -625,5 +626,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		}
 
 		Si538xDesign ISi538xDesignComponent.Design => base.Design;
+
+		public Si538xInputPortID Input_Port_ID => Port_ID;
+		public bool Uses_Gapped_Clock => Gapped_Clock;
+		public double Freq_Setting_Frequency => Frequency_Double;
 	}
 }

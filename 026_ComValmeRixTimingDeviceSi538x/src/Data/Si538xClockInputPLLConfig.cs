@@ -180,5 +180,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				edut.Set_Input_Auto_Select_OOF_Enable(pll_i, availablePortIndex, Deselect_On_OOF && Clock.OOF != null && Clock.OOF.Is_OOF_Enabled);
 			}
 		}
+
+		internal void VY(Si538xClockInputConfig clock) => Copy_From(clock);
 	}
 }

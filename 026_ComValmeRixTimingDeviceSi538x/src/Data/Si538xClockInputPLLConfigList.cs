@@ -98,5 +98,32 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
           this.Last<Si538xClockInputPLLConfig>().Clock = (ISi538xRefOrInputConfig) design.Config.Ref;
       }
     }
+
+    /// <summary>
+    /// Raised when the frequency of one of the PLL's inputs changes.
+    /// </summary>
+    public event EventHandler Frequency_Changed;
+
+    internal void Assign_Design_To_Config(Si538xDesign design, int pll_i) => this.VY(design, pll_i);
+
+    /// <summary>
+    /// The reference clock when it is assigned to this PLL, else null.
+    /// </summary>
+    public ISi538xRefOrInputConfig Reference => this.Enabled_Clocks().FirstOrDefault((Func<ISi538xRefOrInputConfig, bool>) (c => c.Port_Type == Si538xInputPortType.REF));
+
+    /// <summary>
+    /// A test input: the code states none.
+    /// </summary>
+    public ISi538xRefOrInputConfig For_Test => (ISi538xRefOrInputConfig) null;
+
+    /// <summary>
+    /// Whether the PLL also takes the XA/XB crystal: the code does not state it.
+    /// </summary>
+    public bool Union_With_A_XO => false;
+
+    /// <summary>
+    /// Whether the input at this position is assigned to the PLL and enabled.
+    /// </summary>
+    public bool Is_Clock_Enabled(int index) => index < this.Count && this[index].Assigned && this[index].Clock != null && this[index].Clock.Is_Enabled;
   }
 }

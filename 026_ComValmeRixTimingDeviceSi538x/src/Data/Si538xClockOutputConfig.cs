@@ -1302,5 +1302,48 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             return other.Index_Distance(this);
         }
         #endregion
+
+        //------ Names the Si538x code reads the output by ------
+
+        public int ID => this.Index;
+
+        /// <summary>
+        /// The divider driving the output. The code does not state which outputs use the FOD.
+        /// </summary>
+        public Si538xDividerID Divider => Si538xDividerID.N;
+
+        public string Output_Name() => this.Name;
+
+        /// <summary>
+        /// The receiver the output drives: the code states none.
+        /// </summary>
+        public ClockReceiver Receiver => ClockReceiver.None;
+
+        public OutputMeta Meta => new OutputMeta(this);
+
+        /// <summary>
+        /// The output as the planners' reports name it.
+        /// </summary>
+        public class OutputMeta
+        {
+            readonly Si538xClockOutputConfig Output;
+            public OutputMeta(Si538xClockOutputConfig output) { Output = output; }
+            public string Name(Si538xDesign design) => Output.Name;
+        }
+
+        /// <summary>
+        /// The highest frequency the output may carry.
+        /// </summary>
+        public double Fout_Max_Total => this.Max_Output_Freq();
+
+        /// <summary>
+        /// On PICAL grades, domain 1 outputs share the firm N divider.
+        /// </summary>
+        public bool Is_PICAL_Firm_Divider => this.PICAL_Domain == 1;
+
+        /// <summary>
+        /// The frequency set for the output, none when it is unused.
+        /// </summary>
+        public double? Configured_Frequency => this.Mode == ClockConfigMode.Unused ? (double?)null : this.Frequency_Double;
     }
 }

@@ -439,6 +439,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         void On_ClockOutput_Format_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) { Handle_ClockOutputFormat_PropertyChanged(sender, e); }
 
+        void On_Inputs_Frequency_Chagned(object sender, EventArgs e) { this.OnFreqPlanNeedsCalc("A PLL input's frequency"); }
+
         /// <summary>The 1PPS firmware helper of the variants that carry one (Si5383, Si5388); none for the others.</summary>
         private void Create_Helpers()
         {

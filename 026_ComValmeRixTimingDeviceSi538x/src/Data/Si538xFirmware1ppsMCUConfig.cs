@@ -270,6 +270,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
         /// </summary>
         protected string Setting_Prefix => Design.FW1pps.Setting_Prefix;
 
+
+        internal void Recalc_Plan_Related() => Recalc();
     } // Class
 
 } // Namespace

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
 using Si538xGen = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xGenerationID;
+using Si538xFW1ppsConfig = Com.ValmeRix.Timing.Device.Si538x.Data.Si538xFirmware1ppsMCUConfig;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
@@ -484,7 +485,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		public Si538xClockInputPLLConfigList Inputs
 		{
 			get => Get<Si538xClockInputPLLConfigList>(Inputs_Key);
-			set => Set_Child(Inputs_Key, value);
+			set
+			{
+				if (Inputs != null) Inputs.E -= Inputs_Item_Changed;
+				Set_Child(Inputs_Key, value);
+				if (value != null) value.E += Inputs_Item_Changed;
+			}
 		}
 
 		public IEnumerable<ISi538xRefOrInputConfig> Assigned_Inputs => Inputs.Enabled_Clocks();
@@ -1723,5 +1729,64 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			edut.Set($"OPLL{Name}_HO_STTL_TARGET", (ulong)vctrl_ho_min);
 		}
 		#endregion
+
+		//------ Names the Si538x code reads the PLL's settings by ------
+
+		/// <summary>
+		/// Raised when the PLL's input assignment changes.
+		/// </summary>
+		public event System.ComponentModel.PropertyChangedEventHandler PLLAssignmentChanged;
+
+		void Inputs_Item_Changed(object sender, A.CL e)
+		{
+			if (e.Property_Name == Si538xClockInputPLLConfig.Assigned_Key)
+				PLLAssignmentChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(e.Property_Name));
+		}
+
+		/// <summary>
+		/// No input assigned: No_Connection; a 1 Hz input: the dedicated 1 Hz input; else an input.
+		/// </summary>
+		public Si538xPLLSourceID Source => !Assigned_Inputs.Any() ? Si538xPLLSourceID.No_Connection
+			: Has_1Hz_Input ? Si538xPLLSourceID.Dedicated_1Hz : Si538xPLLSourceID.Input;
+
+		public Si538xPLLID PLL_ID_For_Counting => ID;
+
+		public Si538xSignalFormatPLL.Signal_Type Signal_Format => Si538xSignalFormatPLL.Signal_Type.OTHER;
+
+		/// <summary>
+		/// The input the PLL selects by default: an input by number, or the reference.
+		/// </summary>
+		public Si538xClkInSelPLL Clkin_Sel => (Si538xClkInSelPLL)(int)Input_Clock_Select.Manual_Default_Input;
+
+		/// <summary>
+		/// What the PLL is set to carry, as the fractional-PM check reads it: the PLL itself.
+		/// </summary>
+		public Si538xPLLConfig Workload => this;
+
+		public bool Is_Configurable => Is_Available;
+
+		/// <summary>
+		/// The design's N dividers, each Selected when it is on this PLL: the PLL that carries
+		/// several N dividers has them all.
+		/// </summary>
+		public List<Si538xNDividerSelection> N_Dividers => Enumerable.Range(0, Design.Meta.Max_Num_N_Dividers)
+			.Select(i => new Si538xNDividerSelection { Enabled = true, Selected = Index == Design.Meta.PLL_Index_That_Multiple_N_Dividers_Are_On }).ToList();
+
+		/// <summary>
+		/// Hitless switching after the N divider, on when the PLL uses hitless switching.
+		/// </summary>
+		public OnOffSetting Post_N_Divider_Hit_Less => new OnOffSetting(Is_Hitless_Switching_Used);
+
+		public struct OnOffSetting
+		{
+			public readonly bool Is_On;
+			public OnOffSetting(bool is_on) { Is_On = is_on; }
+		}
+
+		/// <summary>
+		/// The PLL's first and second inputs.
+		/// </summary>
+		public ISi538xRefOrInputConfig Ref_A => Inputs[0].Clock;
+		public ISi538xRefOrInputConfig Ref_B => Inputs.Count > 1 ? Inputs[1].Clock : Inputs[0].Clock;
 	}
 }

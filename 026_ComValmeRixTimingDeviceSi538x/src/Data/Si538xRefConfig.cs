@@ -208,7 +208,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             if (Design.Plan != null)
             {
                 // REF always writes gapped clocks as true, matching the Gapped_Clock property.
-                edut.Set_Input_Other(index, gapped_clocks: true, P: Design.Plan.P[index], use_los_detector: Design.Config.Monitor.LOS.Clocks[index].Enable);
+                edut.Set_Input_Other(index, true, Design.Plan.P[index], Design.Config.Monitor.LOS.Clocks[index].Enable);
             }
         }
 
@@ -445,5 +445,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         // After reading from a file (Si538xDesign): the design attached again, as Attach_Design does.
         internal void Post_Deserialize(Si538xDesign design) { Attach_Design(design); }
+
+		public double Freq_Setting_Frequency => Frequency_Double;
+		public Si538xInputPortID Input_Port_ID => Port_ID;
+		public bool Uses_Gapped_Clock => ((ISi538xRefOrInputConfig)this).Gapped_Clock;
     }
 }

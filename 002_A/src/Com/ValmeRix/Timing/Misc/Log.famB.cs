@@ -1,3 +1,4 @@
+using System;
 namespace Com.ValmeRix.Timing.Misc
 {
     public static partial class Logger
@@ -9,6 +10,9 @@ namespace Com.ValmeRix.Timing.Misc
         {
             /// <summary>The message, as it is, at the debug level.</summary>
             public void Debug(string message) { Log.Debug("{0}", message); }
+            // The Si5383 firmware configuration's (026).
+            public void InfoFormat(string format, params object[] args) { Log.Info(format, args); }
+            public void ErrorFormat(Exception ex, string format, params object[] args) { Log.Error(ex, format, args); }
         }
     }
 }
