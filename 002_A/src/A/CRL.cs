@@ -421,6 +421,9 @@ namespace A
             this.Value = value;
         }
 
+        /// <summary>The write of the value's bits that the mask selects.</summary>
+        public static RegisterWrite Create(uint address, byte value, byte mask) { return new RegisterWrite(address, (byte)(value & mask)); }
+
         public override string ToString()
         {
             return HYL.GZ("Address=0x{0:x3}, Value=0x{1:x2}", new object[] { Address, Value });

@@ -236,7 +236,9 @@ namespace A
             AX,
             KX,
             YX,
-            QX
+            QX,
+            // The unit of a frequency range (026's VCO ranges): hertz, the eighth unit.
+            Frequency = J
         }
         public enum TJ
         {

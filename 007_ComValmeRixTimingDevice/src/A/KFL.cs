@@ -49,6 +49,7 @@ namespace A
 		public uint WZ;
 		public byte ZZ;
 		public uint Address { get { return WZ; } set { WZ = value; } }
+		public uint Start_Addr { get { return WZ; } }
 		public byte Value { get { return ZZ; } set { ZZ = value; } }
 		public byte Data_Value { get { return ZZ; } }
 		public byte Mask = 0xFF;
@@ -65,6 +66,7 @@ namespace A
 		public static FFL Annotation(string text) { return new FFL { AZ = ZFL.Annotation, Comment = text }; }
 		public static FFL Setting(string name) { return new FFL { AZ = ZFL.Plan_Setting, Setting_Name = name }; }
 		public static FFL Wait(int milliseconds) { return new FFL { AZ = ZFL.Wait, WaitTime = milliseconds }; }
+		public static FFL Delay(int milliseconds) { return Wait(milliseconds); }
 
 		public override string ToString()
 		{

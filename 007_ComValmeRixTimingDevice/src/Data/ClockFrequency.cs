@@ -30,6 +30,9 @@ namespace Com.ValmeRix.Timing.Device.Data
         public static readonly string Frequency_Xtal_Fractional_Pull_Key = "Frequency_Xtal_Fractional_Pull";
         public static readonly string Frequency_N_Key = "Frequency_N";
 
+        /// <summary>A frequency given in Hz.</summary>
+        public static RationalFraction From_Hz(double hz) { return new RationalFraction(hz); }
+
         public ClockFrequency()
         {
         }

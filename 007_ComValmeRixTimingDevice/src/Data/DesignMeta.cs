@@ -167,6 +167,17 @@ namespace Com.ValmeRix.Timing.Device.Data {
 			return Assigned_Inputs();
 		}
 
+		/// <summary>
+		/// Every input of the design, the references included, to read from.
+		/// </summary>
+		public IEnumerable<TClockInput> Refs_Ins_RO() {
+			return Refs_And_Inputs();
+		}
+
+		protected virtual IEnumerable<TClockInput> Refs_And_Inputs() {
+			return Enumerable.Empty<TClockInput>();
+		}
+
 		public virtual IEnumerable<TClockInput> Assigned_Inputs() {
 			return Config.Inputs.Find_Included_In_Freq_Plan().Cast<TClockInput>();
 		}

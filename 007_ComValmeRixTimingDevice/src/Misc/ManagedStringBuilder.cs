@@ -28,6 +28,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
 		public ManagedStringBuilder AppendLine(object value) { sb.AppendLine(value == null ? "" : value.ToString()); return this; }
 
 		public ManagedStringBuilder L(string format, params object[] args) { return AppendLine(format, args); }
+		public ManagedStringBuilder Line(string format, params object[] args) { return AppendLine(format, args); }
+		public ManagedStringBuilder Line() { return AppendLine(); }
+		public ManagedStringBuilder Heading(string text) { return AppendLine(text); }
+		public ManagedStringBuilder AppendFormatLine(string format, params object[] args) { return AppendLine(format, args); }
 		public ManagedStringBuilder NL() { return AppendLine(); }
 		public ManagedStringBuilder GZ(string format, params object[] args) { return AppendLine(format, args); }
 		public ManagedStringBuilder GZ() { return AppendLine(); }

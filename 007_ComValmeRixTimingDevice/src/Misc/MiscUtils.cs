@@ -27,5 +27,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 		{
 			return assembly.Embedded_Resource_Stream(path);
 		}
+
+		public static Stream Open_Embedded_File(Assembly assembly, string path) { return Get_Resource_Stream(assembly, path); }
 	}
 }

@@ -52,6 +52,8 @@ namespace Com.ValmeRix.Timing.Misc
 	public partial class HKL
 	{
 		public static string BA(double value, int decimals) { return OA(value, decimals); }
+		/// <summary>The value with at least min and at most max decimals.</summary>
+		public static string OA(double value, int min_decimals, int max_decimals) { return value.ToString("0." + new string('0', min_decimals) + new string('#', Math.Max(0, max_decimals - min_decimals)), System.Globalization.CultureInfo.InvariantCulture); }
 	}
 
 	public partial class RationalFraction
@@ -74,8 +76,20 @@ namespace Com.ValmeRix.Timing
 		/// <summary>Whether the two frequencies agree to a part in 10^12.</summary>
 		public static bool EqApprox(this double a, RationalFraction b) { double d = (double)b; return Math.Abs(a - d) <= 1e-12 * Math.Max(Math.Abs(a), Math.Abs(d)); }
 		public static string To_Count_String(this double count, string unit) { return A.TextFunctions.Pluralize(count, unit); }
+		public static string Join_With(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
+		/// <summary>The item with the highest key (the latest release by version).</summary>
+		public static T Choose<T, TKey>(this IEnumerable<T> items, Func<T, TKey> key) { return items.MaxByValue(key); }
 		public static string Id_To_String(this int id) { return id.ToString(System.Globalization.CultureInfo.InvariantCulture); }
 		/// <summary>The value as text, with the given number of decimals (all when negative).</summary>
 		public static string ToRP(this double value, int decimals) { return decimals < 0 ? value.ToString(System.Globalization.CultureInfo.InvariantCulture) : value.ToString("F" + decimals, System.Globalization.CultureInfo.InvariantCulture); }
+	}
+}
+
+namespace Com.ValmeRix.Timing
+{
+	public static class ExtraExtensionsMethods
+	{
+		/// <summary>The value held within min and max.</summary>
+		public static T Clamp<T>(T min, T value, T max) where T : IComparable<T> { return value.CompareTo(min) < 0 ? min : value.CompareTo(max) > 0 ? max : value; }
 	}
 }

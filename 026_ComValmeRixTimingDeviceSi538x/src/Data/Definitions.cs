@@ -477,5 +477,27 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         public bool Selected;
     }
 
+    /// <summary>
+    /// The report sections that hold protected information, each shown only where it is allowed.
+    /// </summary>
+    public static class ProtectedInfo
+    {
+        public static readonly Section Tone_Score = new Section();
+
+        public class Section
+        {
+            /// <summary>Whether the report may show it: when the protected information the report allows is unlocked.</summary>
+            public bool Include_If_Protected(global::A.WXK allow_protected) => global::A.ZRL.CZ(allow_protected);
+        }
+    }
+
+    /// <summary>
+    /// The internal oscillator unlock mode, as the design report titles it.
+    /// </summary>
+    public static class Si539xInternalOscillatorUnlockModeID
+    {
+        public const string TITLE = "Internal Oscillator Unlock Mode";
+    }
+
     #endregion
 }

@@ -630,5 +630,28 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		public Si538xInputPortID Input_Port_ID => Port_ID;
 		public bool Uses_Gapped_Clock => Gapped_Clock;
 		public double Freq_Setting_Frequency => Frequency_Double;
+
+		/// <summary>
+		/// The input the clock is on, by kind (Si5348 monitors IN0 to IN3).
+		/// </summary>
+		public new Si538xClockInputConfigType Type
+		{
+			get
+			{
+				switch (Port_ID)
+				{
+					case Si538xInputPortID.IN0: return Si538xClockInputConfigType.IN0a;
+					case Si538xInputPortID.IN1: return Si538xClockInputConfigType.IN1a;
+					case Si538xInputPortID.IN2: return Si538xClockInputConfigType.IN2a;
+					case Si538xInputPortID.IN3: return Si538xClockInputConfigType.IN3a;
+					default: return Si538xClockInputConfigType.None;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Whether the input is in the frequency plan other than as the ZDB feedback.
+		/// </summary>
+		public bool Included_As_Non_ZDB_In_Freq_Plan() => Include_In_Freq_Plan && !Is_Assigned_To_ZDB;
 	}
 }

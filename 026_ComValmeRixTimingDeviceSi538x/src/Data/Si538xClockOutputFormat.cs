@@ -803,5 +803,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // from table {38, 30, 22}, and that result plus 1 is written.
             driver_config.IDRV = (byte)(1 + TimingUtils.Encode_From_Table("Si538xClockOutputFormat.LVCMOS_Impedance", LVCMOS_Impedance, LVCMOS_Impedance_Values));
         }
+
+        internal void Post_Deserialize(Si538xDesign design, Si538xClockOutputConfig output) => Register_With_Design(design, output);
     }
 }

@@ -580,7 +580,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
       {
         foreach (Si538xClockInputConfig siG538xClockInputConfig in (Collection<Si538xClockInputConfig>) ((SingleDeviceDesign<Si538xPartFamilyService, Si538xDesign, Si538xConfig, Si538xDesignMeta, Si538xRegisterMap, Si538xRegmapRevision, Si538xDeviceRevision, Si5380Field, Si538xPart, Si538xRegmapSetting, Si538xRegmapRegister>) this.Design).Config.Inputs)
           siG538xClockInputConfig.Gapped_Clock = false;
-        if (((SingleDeviceDesign<Si538xPartFamilyService, Si538xDesign, Si538xConfig, Si538xDesignMeta, Si538xRegisterMap, Si538xRegmapRevision, Si538xDeviceRevision, Si5380Field, Si538xPart, Si538xRegmapSetting, Si538xRegmapRegister>) this.Design).Variant_ID == Si538xVariantID.Si5341)
+        if (this.Design.Variant_ID == Si538xVariantID.Si5341)
           ((DesignClockConfigList<Si538xClockInputConfig, Si538xDesign>) ((SingleDeviceDesign<Si538xPartFamilyService, Si538xDesign, Si538xConfig, Si538xDesignMeta, Si538xRegisterMap, Si538xRegmapRevision, Si538xDeviceRevision, Si5380Field, Si538xPart, Si538xRegmapSetting, Si538xRegmapRegister>) this.Design).Config.Inputs).ForEach(input => ((ClockConfig) input).Mode = default(ClockConfigMode));
       }
       Si538xXAXBConfig.FixedReference fixedReference = ((SingleDeviceDesign<Si538xPartFamilyService, Si538xDesign, Si538xConfig, Si538xDesignMeta, Si538xRegisterMap, Si538xRegmapRevision, Si538xDeviceRevision, Si5380Field, Si538xPart, Si538xRegmapSetting, Si538xRegmapRegister>) this.Design).Config.XA_XB.Fixed_Reference;
@@ -595,5 +595,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
       return info.Mode == this.Si539xP_Unlock_Mode;
     }
+
+    /// <summary>
+    /// The design's N dividers, all available to the PLLs.
+    /// </summary>
+    [XmlIgnore]
+    public List<Si538xNDividerSelection> N_Dividers => Enumerable.Range(0, this.Design.Meta.Max_Num_N_Dividers).Select(i => new Si538xNDividerSelection { Enabled = true }).ToList();
+
+    /// <summary>
+    /// The design's name, its design ID.
+    /// </summary>
+    [XmlIgnore]
+    public string Design_Name => this.Design?.Design_ID;
   }
 }

@@ -205,7 +205,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 
 		public override String ToPlanRelatedString()
 		{
-			var sb = StringBuilder.NewLineJoiner();
+			var sb = new ManagedStringBuilder();
 
 			// The reference frequency appears only when XAXB is in use.
 			if (Meta.Is_XAXB_Used) {

@@ -1,5 +1,7 @@
 using RegisterValue = A.WFL;
 using TaskList = A.KFL;
+using DeviceTask = A.FFL;
+using ReportBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;

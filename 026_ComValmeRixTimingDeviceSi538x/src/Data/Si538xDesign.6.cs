@@ -25,6 +25,7 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using FeatureUnlock = A.ZRL;
 using OfflineTask = A.KFL;
+using FWMode = Com.ValmeRix.Timing.Device.Si538x.Data.Si538xFirmwareMCUConfig.FirmwareSelectMode;
 using PLLAssignmentChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
@@ -389,7 +390,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
 			if (FW1pps != null)
 			{
-				Config.FW1pps.Post_Deserialize();
+				Config.FW1pps.Post_Deserialize(this);
 			}
 		}//Perform_Post_Deserialize_Tasks
 

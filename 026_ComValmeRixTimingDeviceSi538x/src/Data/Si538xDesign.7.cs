@@ -11,6 +11,7 @@ using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
+using AvailabilityStatus = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xGradeAvailability;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data {
     public partial class Si538xDesign :

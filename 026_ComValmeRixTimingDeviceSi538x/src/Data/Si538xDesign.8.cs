@@ -1,5 +1,6 @@
 using Utils = A.Si538xStringTable;
 using RegisterWriteList = System.Collections.Generic.List<A.RegisterWrite>;
+using RegisterWrite = A.RegisterWrite;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -64,7 +65,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             
             // A matching override only forces inclusion; when it does not apply to this target,
             // the remaining rules still decide.
-            var ov = Setting_Overrides.FirstOrDefault(o => o.Field_Name == setting_name);
+            var ov = Setting_Overrides.FirstOrDefault(o => o.Name == setting_name);
             if (ov != null)
             {
                 if (TimingUtils.Apply_Override(ov.Target, opts.Target))

@@ -203,7 +203,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             XLApp lines = null;
 
             // Embedded XA/XB comment block.
-            if (base.Part.Supports_Embedded_XAXB)
+            if (this.Part.Supports_Embedded_XAXB)
             {
                 if (Config.XA_XB.Reference_ID != Si538xXAXBConfig.ReferenceID.Disabled)
                 {

@@ -370,7 +370,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     // Remove the register Settings for NVM_RELOAD_DETECT from the list
                     foreach (var regSetting in Reg_Map.Settings_For_Address(reg.Start_Addr))
                     {
-                        var ecx = rslt.Settings.RemoveAll(setting => setting.Reg == regSetting);
+                        var ecx = rslt.Settings.RemoveAll(setting => setting.Name == regSetting.Name);
                     }
                 }
                 catch (Exception exc)
@@ -450,5 +450,54 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         /// <summary>Whether the die written is revision B or earlier (as the register writes' B1 check reads it).</summary>
         public bool Produces_Silicon_Revision_B_Or_Lower() => Die_Revision_For_Write <= Si538xDieRevision.B1;
+
+        // Names the configurations and reports call on the design.
+
+        /// <summary>
+        /// The PLLs by number.
+        /// </summary>
+        internal static class PLL
+        {
+            public const int P_1 = 1;
+        }
+
+        public string Part_Grade => Part_Grade_Fixed;
+
+        /// <summary>
+        /// A setting the design depends on changed: the plan is computed again.
+        /// </summary>
+        public void Reset(string reason) => this.OnFreqPlanNeedsCalc(reason);
+
+        /// <summary>
+        /// The report's shared section: the code states none.
+        /// </summary>
+        internal CheckPair Report_Context() => null;
+
+        /// <summary>
+        /// Whether the PLL's plan runs its outer M divider fractionally; null without a plan.
+        /// </summary>
+        public bool? Workload_Uses_FractionalPM_Mode(Si538xPLLConfig pll)
+        {
+            if (Plan == null || Plan.Has_Error) return null;
+            return Plan.M_Outer[pll.Index].IsFractional;
+        }
+
+        /// <summary>
+        /// A wait of the given time after a step of the write.
+        /// </summary>
+        void WAIT_POLL_TIME(A.KFL tasks, int milliseconds) => tasks.Add(A.FFL.Wait(milliseconds));
+
+        // The register sequences that the pre-write tasks name: the code does not state their registers.
+        void Add_Preamble_Tasks(A.KFL tasks) { }
+        void Add_Recal_Group_Tasks(A.KFL tasks, int group) { }
+
+        /// <summary>
+        /// An output-supply regulator of the EVB, and whether it supplies an output.
+        /// </summary>
+        internal class RegulatorSupplyMatch
+        {
+            public Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1.RegulatorInfo Regulator;
+            public bool Supplies(Si538xClockOutputConfig output) => output.Mode != ClockConfigMode.Unused && output.Supply_Index == Regulator.Output_Supply_Index;
+        }
     }
 }

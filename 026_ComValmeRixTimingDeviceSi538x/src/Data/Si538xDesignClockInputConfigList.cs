@@ -118,7 +118,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 						{
 							result.Add_Error(
 								PlanCalc.CFG_INPUT_DESIGN, 
-								272966,
+								global::A.XDF.ZZ(272966),
 								pll.User_Name);
 						}
 					}

@@ -373,14 +373,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
         /// an unused input never counts.
         /// </summary>
         public bool PLL_Shares_Input_With_Another_PLL(int pll_i) => Assigned_Inputs(pll_i, true).Any(it =>
-            Assigned_PLLs(false).Any(other_pll => other_pll.Source != Si538xPLLSourceID.No_Connection && other_pll.ID != pll_i
-                && Assigned_Inputs(other_pll.ID, true).Contains(it)));
+            Assigned_PLLs(false).Any(other_pll => other_pll.Source != Si538xPLLSourceID.No_Connection && other_pll.Index != pll_i
+                && Assigned_Inputs(other_pll.Index, true).Contains(it)));
 
         /// <summary>
         /// True when any PLL in the chosen set shares an input; each call rescans every other PLL,
         /// so cost grows with the square of the PLL count.
         /// </summary>
-        public bool PLL_Shares_Input_With_Another_PLL(bool configurable_only) => Assigned_PLLs(configurable_only).Any(pll => PLL_Shares_Input_With_Another_PLL(pll.ID));
+        public bool PLL_Shares_Input_With_Another_PLL(bool configurable_only) => Assigned_PLLs(configurable_only).Any(pll => PLL_Shares_Input_With_Another_PLL(pll.Index));
 
         public bool Frequency_On_The_Fly_Not_Supported_Due_To_FracPM_Workload {
             get {

@@ -1,4 +1,5 @@
 using User1Exception = Com.ValmeRix.Timing.Misc.FormattedException;
+using UnitID = A.OJ.AJ;
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
     using System.Collections.Generic;
@@ -528,5 +529,30 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 return false;
             }
         }
+
+        // The Si5349 designs' Si5381 solver, made on first use (Multi_N_Solver).
+        private Si538xMultiNFreqPlanSolver FZ;
+
+        /// <summary>
+        /// Each PLL's assigned input indexes as they were before its first bandwidth edit.
+        /// </summary>
+        internal readonly Dictionary<int, List<int>> Backed_Up_Input_Indexes = new Dictionary<int, List<int>>();
+
+        private void Backup_Input_Indexes_For_PLL_Config_If_First_Time(Si538xPLLConfig pll_config)
+        {
+            if (Backed_Up_Input_Indexes.ContainsKey(pll_config.Index)) return;
+            Backed_Up_Input_Indexes[pll_config.Index] = pll_config.Assigned_Inputs.Select(i => i.Index).ToList();
+        }
+
+        /// <summary>
+        /// The inputs, then the reference when the part has one.
+        /// </summary>
+        protected override IEnumerable<ISi538xRefOrInputConfig> Refs_And_Inputs()
+        {
+            foreach (var input in Config.Inputs.Items) yield return input;
+            if (Config.Ref != null) yield return Config.Ref;
+        }
+
+        internal Si538xMultiNFreqPlanSolver PZ() => Multi_N_Solver();
     }
 }

@@ -158,7 +158,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         {
             get
             {
-                return this.Assigned_Outputs().Any(oc => oc.Format == Si538xClockOutputFormat.Format.JESD204);
+                return this.Assigned_Outputs().Any(oc => oc.JESD204?.Is_JESD ?? false);
             }
         }
 

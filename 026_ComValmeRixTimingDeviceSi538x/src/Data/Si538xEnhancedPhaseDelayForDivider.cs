@@ -827,5 +827,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				edut.Set(Setting_Prefix + "].N_Divider_Enhanced_Phase_Delay_Count", (ulong)encoded.Count);
 			}
 		} // DynamicDelayTime
+
+		/// <summary>
+		/// Whether the divider has a static delay set.
+		/// </summary>
+		public bool Enabled => Static?.Goal != null && Static.Goal != 0;
+
+		internal void VY(Si538xDesign design) => Attach_Design(design);
 	}
 }

@@ -405,7 +405,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // come after the design's own writes and follow register map order.
             Si538xEasyDUT edut = new Si538xEasyDUT(this.Design);
             edut.Set_Design_Errata(this.Design);
-            script.AddRange(edut.Registers(OfflineDUT.DUTRegisterOrder.Register_Map));
+            script.AddRange(edut.Registers(OfflineDUT.DUTRegisterOrder.Register_Map).Select(r => new WriteCommand(r.Address, r.Value)));
 
             return script;
         }

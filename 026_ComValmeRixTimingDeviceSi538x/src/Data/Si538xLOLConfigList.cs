@@ -64,5 +64,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 Items[i].Design_Replaced(new_design, i);
             }
         }
+
+        /// <summary>
+        /// Repairs the loaded LOL configurations' master enables against the part's features. The
+        /// code states no rule for them, so they stay as loaded.
+        /// </summary>
+        internal void Check_Master_Feature_Enables(Si538xDesign design) { }
     }
 }

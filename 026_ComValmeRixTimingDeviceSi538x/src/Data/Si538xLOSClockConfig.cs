@@ -368,7 +368,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                                                    RationalFraction.HZ(RationalFraction.MZ(RationalFraction.OA(Threshold_Scale), Clock.Frequency),
                                                                                            Design.Plan.Fvco)).SZ();
             // The result is cast to ushort, so a count above 2^16 fails here instead of wrapping.
-            if (count.N > Math.Pow(2, 16))
+            if ((double)count.N > Math.Pow(2, 16))
             {
                 throw new Exception(string.Format("f", count.N, Clock.Name, threshold));
             }

@@ -19,6 +19,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         // After reading from a file: the design it belongs to, set again (the base's VY).
         public virtual void Post_Deserialize(Si538xDesign design) { VY(design); }
 
+        /// <summary>
+        /// Repairs the master enables of a loaded monitor configuration against the part's
+        /// features. The code states no rule for them, so they stay as loaded.
+        /// </summary>
+        internal virtual void Check_Master_Feature_Enables(Si538xDesign design) { }
+
         // The misc settings' getter name (Si538xMiscConfig): the stored value under its key.
         protected T Value<T>(string key) { return Get_Property<T>(key); }
     }

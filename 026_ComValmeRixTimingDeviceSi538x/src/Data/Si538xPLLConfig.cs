@@ -1761,6 +1761,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		/// <summary>
 		/// What the PLL is set to carry, as the fractional-PM check reads it: the PLL itself.
 		/// </summary>
+		[XmlIgnore]
 		public Si538xPLLConfig Workload => this;
 
 		public bool Is_Configurable => Is_Available;
@@ -1769,12 +1770,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		/// The design's N dividers, each Selected when it is on this PLL: the PLL that carries
 		/// several N dividers has them all.
 		/// </summary>
+		[XmlIgnore]
 		public List<Si538xNDividerSelection> N_Dividers => Enumerable.Range(0, Design.Meta.Max_Num_N_Dividers)
 			.Select(i => new Si538xNDividerSelection { Enabled = true, Selected = Index == Design.Meta.PLL_Index_That_Multiple_N_Dividers_Are_On }).ToList();
 
 		/// <summary>
 		/// Hitless switching after the N divider, on when the PLL uses hitless switching.
 		/// </summary>
+		[XmlIgnore]
 		public OnOffSetting Post_N_Divider_Hit_Less => new OnOffSetting(Is_Hitless_Switching_Used);
 
 		public struct OnOffSetting
@@ -1786,7 +1789,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		/// <summary>
 		/// The PLL's first and second inputs.
 		/// </summary>
+		[XmlIgnore]
 		public ISi538xRefOrInputConfig Ref_A => Inputs[0].Clock;
+		[XmlIgnore]
 		public ISi538xRefOrInputConfig Ref_B => Inputs.Count > 1 ? Inputs[1].Clock : Inputs[0].Clock;
 	}
 }

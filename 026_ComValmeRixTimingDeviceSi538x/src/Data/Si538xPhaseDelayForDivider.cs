@@ -225,5 +225,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         }
 
         #endregion
+
+        /// <summary>
+        /// The delay goal as the register holds it: whole 256ths of the VCO period (I), and the
+        /// fractional remainder (N), which the register has none of.
+        /// </summary>
+        public int Phase_Delay_I => (short)new DelayValue(Design, Index, Delay_Time_Goal ?? (RationalFraction)0).Register;
+        public int Phase_Delay_N => 0;
     }
 }

@@ -237,6 +237,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
         public LocationID Location { get { return Grade_Group.Key.Ref_Loc; } }
         public ReferenceID ID { get { return Grade_Group.Key.Ref_ID; } }
         public String Grade { get { return Grade_Group.Grade; } }
+        public String Name { get { return Grade; } }
         public Boolean Is_Single_Grade { get { return Grade_Group.Is_Single_Grade; } }
         public Boolean Is_Multi_Grade { get { return Grade_Group.Is_Multi_Grade; } }
         public ModeID? Mode { get { return Grade_Group.Key.Ref_Mode; } }

@@ -72,7 +72,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             }
         }
         public string Recommended_Output
-        { get { return Design.Part.Outputs.ClockList.Names.Last(); } }
+        { get { return Design.Part.Outputs.Names.Last(); } }
         public int Input_Index { get { return 3; } }
         public Si538xClockInputConfig Input
         {
@@ -324,5 +324,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         }
         #endregion
 
+
+        /// <summary>
+        /// Files of older versions (before 2.2.30) name no feedback output: the choice is cleared.
+        /// </summary>
+        internal void Feedback_Clock_Source_Undefined()
+        {
+            Set_Value(Output_Key, (string)null);
+        }
     }
 }

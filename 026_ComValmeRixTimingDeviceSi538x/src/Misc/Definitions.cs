@@ -156,6 +156,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         None,
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
         Public = Anyone,
+        Available = Anyone,
     }
 
     /// <summary>
@@ -235,5 +236,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
     public enum Si538xTemperatureGrade
     {
         Industrial = default(int)
+    }
+}
+
+namespace Com.ValmeRix.Timing.Device.Si538x.Misc
+{
+    public static class Si538xDeviceRevisionExtensions
+    {
+        /// <summary>
+        /// Whether the revision has been released. The code lists no unreleased revision, so every
+        /// known revision counts as released.
+        /// </summary>
+        public static bool Is_Released(this Si538xDeviceRevision rev) => rev != Si538xDeviceRevision.Unknown;
     }
 }

@@ -41,3 +41,47 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         }
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.Si538x
+{
+    /// <summary>The features that only engineering builds offer (the MCU configurations' engineering values).</summary>
+    public enum Feature
+    {
+        Engineering,
+    }
+
+    /// <summary>The engineering features' check, through the design library's feature locks (A.ZRL): factory features, in force.</summary>
+    public static class Features
+    {
+        public static bool Is_Enabled(Feature feature)
+        {
+            return global::A.ZRL.CZ(global::A.WXK.Unlocked);
+        }
+    }
+
+    /// <summary>How far a special feature is switched on.</summary>
+    public enum SFRLevel
+    {
+        Off,
+        On,
+    }
+
+    /// <summary>
+    /// The special features the design meta shows only when they are unlocked (hex views, the
+    /// advanced wireless option), through the design library's feature locks (A.ZRL): factory
+    /// features, in force.
+    /// </summary>
+    public static class SFR
+    {
+        public enum Flag
+        {
+            Show_Hex,
+            Advanced_Wireless,
+        }
+
+        public static bool Is_Set(Flag flag, SFRLevel level)
+        {
+            return level == SFRLevel.On && global::A.ZRL.CZ(global::A.WXK.Unlocked);
+        }
+    }
+}

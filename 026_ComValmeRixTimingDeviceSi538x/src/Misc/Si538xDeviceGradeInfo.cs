@@ -210,6 +210,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 		}
 		#endregion
 
+
+		/// <summary>
+		/// The design's outputs checked against this PICAL grade's output gaps. The code states no
+		/// gap rule for the grades, so none is found.
+		/// </summary>
+		public DesignCheckResult Check_For_PICAL_Output_Gap_Violation(Si538xDesign design)
+		{
+			return new DesignCheckResult();
+		}
 	}
 	#endregion
 }

@@ -361,6 +361,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             return prefix != null && id.StartsWith(prefix);
         }
 
+
+        /// <summary>
+        /// Whether the part is offered in grade G.
+        /// </summary>
+        public bool IsGPart() => Grades.Any(g => g.Grade == "G");
     }
 
 }

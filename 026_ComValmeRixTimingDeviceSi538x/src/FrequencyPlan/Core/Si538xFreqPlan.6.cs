@@ -181,6 +181,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
             }
         }
 
+        internal void Calc_Bandwidth(Si538xPLLConfig pll) => Compute_PLL_Loop_Bandwidth(pll);
+
         internal void Compute_PLL_Loop_Bandwidth(Si538xPLLConfig pll) {
             Absorb_Spur_Powers();
             // A benefit of 1 means no scaling unless advanced wireless mode replaces it with the
