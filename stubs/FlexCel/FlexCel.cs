@@ -19,6 +19,8 @@ namespace FlexCel.Core
 
 	public enum TExcelFileFormat { v2003, v2007, v2010, v2013, v2016, v2019 }
 
+	public enum TFileFormats { Xlsx }
+
 	public enum TBuiltInStyle { Normal, Comma, Currency, Percent, Comma0, Currency0 }
 
 	[Flags]
@@ -153,6 +155,8 @@ namespace FlexCel.XlsAdapter
 		public void Open(Stream stream) { wb = new XLWorkbook(stream); active = 1; cell_formats.Clear(); }
 
 		public void Save(string fileName) { wb.SaveAs(fileName); }
+
+		public void Save(string fileName, FlexCel.Core.TFileFormats format) { wb.SaveAs(fileName); }
 
 		public void Save(Stream stream) { wb.SaveAs(stream); }
 

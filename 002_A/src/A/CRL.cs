@@ -664,6 +664,11 @@ namespace A
         /// Raises an event called Some_Progress
         /// </summary>
         /// <param name="new_progress_position">Progress made since last notification.</param>
+        // The short names the Si538x DUT analyzer raises them by.
+        protected void YA(string process_description, double minimum, double maximum) { Raise_Process_Begun(minimum, maximum, process_description); }
+        protected void IA(double new_progress_position) { Raise_Some_Progress(new_progress_position); }
+        protected void DA(string status) { Raise_Status_Changed(status); }
+
         protected void Raise_Some_Progress(double new_progress_position)
         {
             Last_Progress_Position = new_progress_position;

@@ -67,6 +67,9 @@ namespace A
 			foreach (var record in Get_Addresses_Data(Empty_Fill.Disregard, Block_Order.AddressAscending)) yield return record;
 		}
 
+		/// <summary>The image as text in the format given.</summary>
+		public string To_String(Format format) { return To_String_As(To_Binary_File_Format(format)); }
+
 		internal static Binary_File.Format To_Binary_File_Format(Format format)
 		{
 			return format == Format.Nuvoton_Intel_HEX ? Binary_File.Format.IntelHex : (Binary_File.Format)format;

@@ -196,6 +196,9 @@ namespace A
 
 		public static IEnumerable<T> QZ<T, TKey>(IEnumerable<T> items, Func<T, TKey> key) { return items.OrderBy(key); }
 
+		/// <summary>The item with the smallest key (the nearest of a set).</summary>
+		public static T DZ<T>(IEnumerable<T> items, Func<T, double> key) { return items.OrderBy(key).First(); }
+
 		/// <summary>The count items from start on, as a new array.</summary>
 		public static T[] KZ<T>(T[] items, int start, int count) { return items.SubArray(start, count); }
 
@@ -297,6 +300,10 @@ namespace A
 	/// <summary>OZ clamps a value to a range.</summary>
 	public static class KOL
 	{
+		// The smaller and the larger of two values (the Si538x phase noise simulator's bandwidth range).
+		public static double KZ(double a, double b) { return Math.Min(a, b); }
+		public static double LZ(double a, double b) { return Math.Max(a, b); }
+
 		public static T OZ<T>(T minimum, T value, T maximum) where T : IComparable<T>
 		{
 			if (value.CompareTo(minimum) < 0) return minimum;
@@ -366,6 +373,9 @@ namespace A
 		public static string BZ() { return RZ(DateTime.Now); }
 		public static string BZ(DateTime time) { return RZ(time); }
 		public static string RZ(DateTime time) { return time.ToString("yyyyMMdd_HHmmss_fff", System.Globalization.CultureInfo.InvariantCulture); }
+		// In a report's text (the Si538x DUT analyzer's and FOTF's): YZ now, or a given time.
+		public static string YZ() { return YZ(DateTime.Now); }
+		public static string YZ(DateTime time) { return time.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture); }
 	}
 
 	/// <summary>KZ: the base folder of the application's data (the user's local application data).</summary>

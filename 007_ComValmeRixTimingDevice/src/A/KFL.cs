@@ -50,6 +50,12 @@ namespace A
 		public byte ZZ;
 		public uint Address { get { return WZ; } set { WZ = value; } }
 		public uint Start_Addr { get { return WZ; } }
+		// The kind under the Si5363 prototype export's names.
+		public ZFL Item { get { return AZ; } }
+		public static class ItemID
+		{
+			public const ZFL Write = ZFL.Execute, Annotation = ZFL.Annotation, Setting = ZFL.Plan_Setting, Wait = ZFL.Wait;
+		}
 		public byte Value { get { return ZZ; } set { ZZ = value; } }
 		public byte Data_Value { get { return ZZ; } }
 		public byte Mask = 0xFF;

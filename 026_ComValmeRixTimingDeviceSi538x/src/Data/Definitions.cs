@@ -25,6 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
         Disabled,
         Cal_BW,
+        NonVolatile,
     }
 
     #region Part

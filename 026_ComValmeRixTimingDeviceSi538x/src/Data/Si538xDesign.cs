@@ -499,5 +499,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             public Com.ValmeRix.Timing.Device.Common1.IO.CommonEEVB1.RegulatorInfo Regulator;
             public bool Supplies(Si538xClockOutputConfig output) => output.Mode != ClockConfigMode.Unused && output.Supply_Index == Regulator.Output_Supply_Index;
         }
+
+        /// <summary>
+        /// The phase noise report's summary row of the XA/XB reference: its kind and frequency.
+        /// </summary>
+        internal A.NNK VN()
+        {
+            return new A.NNK
+            {
+                WZ = Config.XA_XB.Name,
+                ZZ = new List<string> { Config.XA_XB.Reference_ID.ToString(), Config.XA_XB.Frequency.ToFreqString() },
+            };
+        }
     }
 }

@@ -11,6 +11,8 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Services;
 using Fmt_XDF = A.XDF;
 
+using RegisterAddress = A.FFL;
+
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {
     /// <summary>

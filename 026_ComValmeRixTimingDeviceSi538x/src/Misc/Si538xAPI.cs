@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
     public static Si538xAPIFactory Factory
     {
-      get { return Si538xAPIFactory._Factory; }
+      get { return Si538xAPIFactory.Instance; }
     }
 
     public static IList<Si538xAPI> APIs

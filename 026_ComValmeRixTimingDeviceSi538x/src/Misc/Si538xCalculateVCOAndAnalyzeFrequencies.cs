@@ -12,6 +12,7 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
+using Solving_Plan_Freq_X_Conversion_To_N_Error = Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core.FrequencyPlanUnrealizableViaNAndRSearchException;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {

@@ -464,7 +464,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
                     if (!res.Trims.Any(t => t.Name == curr_mismatch.Setting.Name))
                         res.Issues.WA(XDF.ZZ(136034), curr_mismatch.Name,
-                            curr_mismatch.Value(0), curr_mismatch.Value(1));
+                            curr_mismatch.Value(0, MemoryType.NonVolatile), curr_mismatch.Value(1, MemoryType.NonVolatile));
                 }
             }
 

@@ -4,6 +4,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using System;
 using System.Linq;
+using Log = Com.ValmeRix.Timing.Misc.Log;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {

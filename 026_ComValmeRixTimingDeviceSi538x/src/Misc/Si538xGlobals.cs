@@ -25,6 +25,20 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
       /// </summary>
       public static readonly Si538xPartDictionary Parts = new Si538xPartDictionary();
 
+      /// <summary>
+      /// The parts that the design importer brings older parts' designs to.
+      /// </summary>
+      public static readonly PartID PartID_Si5380x5 = PartID.Si5380x5;
+      public static readonly PartID PartID_Si5380x6 = PartID.Si5380x6;
+      public static readonly PartID PartID_Si5380x7 = PartID.Si5380x7;
+      public static readonly PartID PartID_Si5380x8 = PartID.Si5380x8;
+      public static readonly PartID PartID_Si5380x9 = PartID.Si5380x9;
+      public static readonly PartID PartID_Si5380xA = PartID.Si5380xA;
+      public static readonly PartID PartID_Si5380xB = PartID.Si5380xB;
+      public static readonly PartID PartID_Si5380xC = PartID.Si5380xC;
+      public static readonly PartID PartID_Si5384B = PartID.Si5384B;
+      public static readonly PartID PartID_Si5384D = PartID.Si5384D;
+
       #endregion
 
       #region Revisions

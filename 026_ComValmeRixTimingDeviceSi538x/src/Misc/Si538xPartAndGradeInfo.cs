@@ -20,7 +20,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             // Only the low 16 bits of the base are kept; on little-endian hosts byte 1 is the high
             // byte and byte 0 the low byte.
             byte[] name_bytes = BitConverter.GetBytes((ushort) device_pn_base);
-            return Com.ValmeRix.Timing.Device.Si538x.Si538xUtils.Decode_DEVICE_PN_BASE_To_Part_Name(name_bytes[1], name_bytes[0]);
+            return Si538xUtils.Decode_DEVICE_PN_BASE_To_Part_Name(name_bytes[1], name_bytes[0]);
         }
 
         /*

@@ -18,6 +18,8 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using Si538xCalType = Com.ValmeRix.Timing.Device.Si538x.Data.InnerLoopCalibration;
+using PartGrade = Com.ValmeRix.Timing.Device.Si538x.Data.Si5388GradeID;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {
@@ -148,7 +150,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             // This assumes a pad exists for the part and pin. The bit is then tested in the
             // setting read back from the DUT.
             Si538xPad.DesignPin pad = Si538xPad.Find_Pad(api.Part_ID, pin_id);
-            uint pin_mcu_pinetc = api.DUT.Read_Setting(pad.PADx_DIN_RD_Setting);
+            uint pin_mcu_pinetc = (uint)api.DUT.Read_Setting(pad.PADx_DIN_RD_Setting);
             bool is_high = pin_mcu_pinetc.ValueAtBitIsSet(pad.Bit);
             return is_high;
         }
@@ -1120,7 +1122,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                 // The two bytes from 0x0002 are combined by passing bytes[1] and bytes[0] to the
                 // big-endian helper. As a result, the byte at 0x0003 becomes the high byte. The
                 // byte at 0x0004 is passed separately.
-                return new Si538xPartAndGradeInfo((ulong)IO.IO.BYTES_2BE_TO_UINT(part_info_bytes[1], part_info_bytes[0]), part_info_byte_two);
+                return new Si538xPartAndGradeInfo((ulong)BYTES_2BE_TO_UINT(part_info_bytes[1], part_info_bytes[0]), part_info_byte_two);
             }
             catch(Exception ex)
             {

@@ -82,7 +82,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting
 
             // A fresh EasyDUT is built on every call, so only the given output's state is changed
             // before the write to API.DUT.
-            Si538xEasyDUT easy_dut = new Si538xEasyDUT(API.Part_ID, ((API as Si538xAPI).Die_Revision as Si538xDeviceRevision));
+            Si538xEasyDUT easy_dut = new Si538xEasyDUT(API.Part_ID, (API as Si538xAPI).Die_Revision);
             easy_dut.Set_Output_State(output_index, update_state);
             easy_dut.Write(API.DUT);
         }

@@ -1,4 +1,5 @@
 using RegisterValue = A.WFL;
+using OutputMessage = Com.ValmeRix.Timing.Misc.StringList;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -174,7 +175,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
             else Log(LogLevel.Info, confirm);
             // Only the voltage line is also written to Logger; the current line goes to the
             // LogMessage handler alone.
-            Logger.Log(confirm);
+            Logger.Info(confirm);
 
             confirm = string.Format("Confirming EVB Regulator:{0} Current:{1}A within expected limits:{2}A to {3}A", reg_id, regCurrent, limits.Min_Current, limits.Max_Current);
             if (regCurrent < limits.Min_Current || regCurrent > limits.Max_Current) {
@@ -1074,7 +1075,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
 
     private static Si538xDesign Load_EVB_Design(EVBTesterData data) {
       string path = data.Family_Service.EVB_Test_Project(data.API).Test_Project_Path;
-      Logger.Log("restore Si538x EVB Test Project...");
+      Logger.Info("restore Si538x EVB Test Project...");
 
       return Si538xDesign.Restore(HMDeploy.Unpack(path));
     }

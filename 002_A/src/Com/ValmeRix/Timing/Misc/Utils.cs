@@ -10,6 +10,14 @@ namespace Com.ValmeRix.Timing.Misc
         public static List<T> Enum_Values<T>() where T : struct { return EnumHelper.Values<T>().ToList(); }
         public static string Repo_Top_Dir { get { return A.GeneralUtils.Repo_Top_Dir; } }
 
+        /// <summary>A relative path from the repository's top folder, or the program's folder outside a repository; a full path as it is.</summary>
+        public static string Resolve_Path(string path)
+        {
+            if (System.IO.Path.IsPathRooted(path)) return path;
+            string top = string.IsNullOrEmpty(Repo_Top_Dir) ? AppDomain.CurrentDomain.BaseDirectory : Repo_Top_Dir;
+            return System.IO.Path.Combine(top, path);
+        }
+
         public static void Swap<T>(ref T first, ref T second)
         {
             T held = first;
