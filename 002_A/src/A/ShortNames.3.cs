@@ -441,6 +441,29 @@ namespace A
 
 		/// <summary>A line of text built from format and its arguments.</summary>
 		public void BA(string format, params object[] args) { WriteFormat(format, args); }
+
+		// The Si538x divider bug report's names: a table kept as a string (TLL the output target),
+		// GA a line across the table, JLL a row of cells whose ZZ adds a cell (its ZZ the back
+		// color), PZ writes the row.
+		public enum TLL { StringResult, StandardOutput, StandardError }
+		public ELL(TLL target, LineOutputFormat format) : base((OutputTarget)target, format) { }
+		public void GA(string text) { WriteNote(text); }
+		public void PZ(JLL row) { WriteCells(row); }
+
+		public class JLL : CellList
+		{
+			public KLL ZZ(string text)
+			{
+				var cell = new KLL { Text = text };
+				Add(cell);
+				return cell;
+			}
+		}
+
+		public class KLL : Cell
+		{
+			public System.Drawing.Color? ZZ { get { return BackColor; } set { BackColor = value; } }
+		}
 	}
 }
 

@@ -131,7 +131,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             // plan's name as only ".".
             string Design_Version = Design.CBPro_Version != null ? "CBPro Version: " + A.IBL.AF(Design.CBPro_Version) : "";
             string si2ConventionFix = Design.Meta.Num_PLLs_Avail > 1 ? ", but fix device bug" : "";
-            string Current_Version = "CBPro Version: " + A.IBL.AF(new A.JGL().PZ);
+            string Current_Version = "CBPro Version: " + A.IBL.AF((System.Reflection.Assembly.GetEntryAssembly() ?? System.Reflection.Assembly.GetExecutingAssembly()).GetName().Version);
             this.Plan_Names[Si538xRevBDivBugPlanType.Original] = Design_Version + ".";
             this.Plan_Names[Si538xRevBDivBugPlanType.DitherFixOnly] = Current_Version + ", ignore issue where getting right divider but dividing using hypothetical PHJ";
             this.Plan_Names[Si538xRevBDivBugPlanType.FullFixRevB] = Current_Version + ", apply workaround for RevB and RevD, (Dither Fixed!)";
@@ -392,7 +392,7 @@ vertical-align: top;
 
         private string Bandwidth_String(double Value)
         {
-            return A.HKL.CZ(Value, 3);
+            return HKL.CZ(Value, 3);
         }
 
         /// <summary>

@@ -100,3 +100,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x
         public static string Unpack(string path) { return Utils.Resolve_Path(path); }
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.Si538x
+{
+    /// <summary>
+    /// The program's run state. Only a brand-new run lets the parts' factory-written (PTE)
+    /// registers be written; the code states no way to start one, so it runs as usual.
+    /// </summary>
+    public static class MiscU
+    {
+        public enum RunState { Brand_New, Running }
+
+        public static RunState Run_State = RunState.Running;
+    }
+}
