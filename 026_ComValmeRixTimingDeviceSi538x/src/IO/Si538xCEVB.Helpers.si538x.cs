@@ -1,8 +1,6 @@
-using System;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
-using Com.ValmeRix.Timing.Device.Si538x.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.IO
 {
