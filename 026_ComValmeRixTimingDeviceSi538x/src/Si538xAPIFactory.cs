@@ -18,6 +18,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x
 		/// Single shared instance; the private constructor prevents others.
 		/// </summary>
 		internal static readonly Si538xAPIFactory Instance = new Si538xAPIFactory();
+		/// <summary>Instance under the name Si538xAPI.Factory reads.</summary>
+		internal static Si538xAPIFactory _Factory { get { return Instance; } }
 		private Si538xAPIFactory():base()
 		{ }
 
