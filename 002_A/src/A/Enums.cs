@@ -82,6 +82,7 @@ namespace Com.ValmeRix.Timing.Logging
     INFO = Info,
     ERROR = Error,
     Normal = Info,
+    Verbose = Debug,
     // The EVB test tool's failed test: shown as an error, never filtered out (its own value, so the
     // other levels keep their names).
     Fail = 6,

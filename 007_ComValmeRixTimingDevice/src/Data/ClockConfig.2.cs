@@ -18,6 +18,9 @@ public interface IClockConfig:
   IClock, IClockFrequency, INotifyPropertyChanged, Misc.IFindEquivalent, Misc.IMergeWith, IDesignCheck, A.LLL, LXL.Utility.ICopyable
 {
   string Suffix {get;}
+
+  /// <summary>What the planners tell of the clock (its name in a design).</summary>
+  ClockConfigMeta Meta {get;}
   
   bool Is_Enabled {get;}
   

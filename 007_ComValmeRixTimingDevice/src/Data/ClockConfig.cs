@@ -25,6 +25,9 @@ namespace Com.ValmeRix.Timing.Device.Data
 			Name = name;
 		}
 
+		[System.Xml.Serialization.XmlIgnore]
+		public ClockConfigMeta Meta { get { return new ClockConfigMeta(this); } }
+
 		static ClockConfig()
 		{
 			Name_Key = (LN.ZZ(2054));

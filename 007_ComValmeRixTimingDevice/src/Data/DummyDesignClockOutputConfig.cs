@@ -28,6 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 		string IClockIndexedConfig.User_Name { get { throw new System.NotImplementedException(); } }
 		ISingleDeviceDesign IDesignClockConfig.Design { get { throw new System.NotImplementedException(); } }
 		string IClockConfig.Suffix { get { throw new System.NotImplementedException(); } }
+		ClockConfigMeta IClockConfig.Meta { get { return new ClockConfigMeta(this); } }
 		bool IClockConfig.Is_Enabled { get { throw new System.NotImplementedException(); } }
 		bool IClockConfig.Include_In_Freq_Plan { get { throw new System.NotImplementedException(); } }
 		ClockConfigMode IClockConfig.Mode { get { throw new System.NotImplementedException(); } set { throw new System.NotImplementedException(); } }
@@ -97,6 +98,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 		string IClockIndexedConfig.User_Name { get { throw new System.NotImplementedException(); } }
 		ISingleDeviceDesign IDesignClockConfig.Design { get { throw new System.NotImplementedException(); } }
 		string IClockConfig.Suffix { get { throw new System.NotImplementedException(); } }
+		ClockConfigMeta IClockConfig.Meta { get { return new ClockConfigMeta(this); } }
 		bool IClockConfig.Is_Enabled { get { throw new System.NotImplementedException(); } }
 		bool IClockConfig.Include_In_Freq_Plan { get { throw new System.NotImplementedException(); } }
 		ClockConfigMode IClockConfig.Mode { get { throw new System.NotImplementedException(); } set { throw new System.NotImplementedException(); } }

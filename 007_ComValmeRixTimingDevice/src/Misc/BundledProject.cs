@@ -202,6 +202,8 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 
     // The index-th quotient in the given order.
     public RationalFraction Get_Quotient(A.QFL order, long index) => Enumerate(order).ElementAt((int)index);
+    // The quotients in the order.
+    public IEnumerable<RationalFraction> this[A.QFL order] => Enumerate(order);
 
   } //ClockCommonQuotients
 

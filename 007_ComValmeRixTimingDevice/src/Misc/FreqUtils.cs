@@ -261,6 +261,25 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// <param name="max_num_multiples">Above.</param>
         /// <param name="filter_and_sort_mode">Above.</param>
         /// <returns>Above.</returns>
+        /// <summary>The groups of clocks sharing a multiple in the range, at most max_groups, in the preferred order.</summary>
+        public static MultipleGroupList Find_Common_Multiple_Groups(
+            FreqUtils.CommonMode mode,
+            IEnumerable<IClockConfig> clocks,
+            RationalFraction min_common_multiple,
+            RationalFraction max_common_multiple,
+            int max_groups,
+            QFL preferred_mult)
+        {
+            return Find_Common_Multiple_Groups(mode, clocks, min_common_multiple, max_common_multiple, 1, 1, max_groups, preferred_mult);
+        }
+
+        // The quotient orders by the bound taken first.
+        public static class Bound
+        {
+            public const QFL Min = QFL.Min;
+            public const QFL Max = QFL.Max;
+        }
+
         public static MultipleGroupList Find_Common_Multiple_Groups(
             IClockConfig clock, 
             RationalFraction min_common_multiple, 

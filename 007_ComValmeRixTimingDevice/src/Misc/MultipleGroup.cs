@@ -31,6 +31,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
 		public ClockConfigList      Clocks
 										{ get { return clocks; } private set { clocks = value; } }
 
+		// The solvers' names: the number of clocks, and the multiple as an intermediate frequency.
+		public int                  Count
+										{ get { return Clocks.Count; } }
+		public RationalFraction     Fid
+										{ get { return Multiple; } }
+
 		public override string      ToString()
 			{ return "Mult: " + Multiple + ", Clocks: " + Clocks.Count + ", " + Clocks.Format("{0}", ", "); }
 
@@ -104,6 +110,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
 	{
 		public                      MultipleGroupList(){}
 		public                      MultipleGroupList(IEnumerable<MultipleGroup> groups) { AddRange(groups); }
+
+		/// <summary>A copy whose groups are copies (the clocks are shared).</summary>
+		public MultipleGroupList    Clone()
+			{ return new MultipleGroupList(this.Select(mg => mg.Clone())); }
 
 		public MultipleGroupList    Find_Freq(RationalFraction freq)
 			{ return new MultipleGroupList(this.Where(mg => mg.Has_Frequency(freq)).ToList()); }

@@ -19,7 +19,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
     [Serializable]
     [VT]
-    public class Si538xClockOutputConfig : DesignCrosstalkativeClockOutputConfig<Si538xDesign, Si538xClockOutputFormat, Si538xPLLID>, ISi538xDesignComponent
+    public partial class Si538xClockOutputConfig : DesignCrosstalkativeClockOutputConfig<Si538xDesign, Si538xClockOutputFormat, Si538xPLLID>, ISi538xDesignComponent
     {
         #region Fields
         public bool Low_Jitter;

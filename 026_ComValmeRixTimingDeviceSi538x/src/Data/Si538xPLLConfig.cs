@@ -13,7 +13,7 @@ using Si538xGen = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xGenerationID;
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
 	[Serializable]
-	public class Si538xPLLConfig : Si538xNotifyPropertyChanged, IDesignCheck, ISi538xHoldoverConfig
+	public partial class Si538xPLLConfig : Si538xNotifyPropertyChanged, IDesignCheck, ISi538xHoldoverConfig
 	{
 		/// <summary>
 		/// This is fired when the bandwidth has been recalculated by the Si538xFreqPlan library.

@@ -295,6 +295,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             get { return this.Name; }
         }
 
+        ClockConfigMeta IClockConfig.Meta
+        {
+            get { return new ClockConfigMeta(this); }
+        }
+
         bool IClockConfig.Is_Enabled
         {
             get { return true; }

@@ -79,6 +79,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         D1,
         F,
         A_Through_F,
+        // The die revisions the planners compare with (their own values: the code does not place them)
+        Rev13,
+        Rev15,
         RevD = D,
         D_0 = D,
         Si5341D = D,

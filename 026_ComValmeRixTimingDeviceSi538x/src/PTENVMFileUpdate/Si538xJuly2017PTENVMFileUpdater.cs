@@ -16,7 +16,7 @@ using FlexCel.Core;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.PTENVMFileUpdate
 {
-    public class Si538xJuly2017PTENVMFileUpdater : Si538xPTENVMFileUpdater
+    public partial class Si538xJuly2017PTENVMFileUpdater : Si538xPTENVMFileUpdater
     {
         public Si538xJuly2017PTENVMFileUpdater()
             : base()
@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.PTENVMFileUpdate
             {
                 // The output-buffer patch applies only to Si5341 and Si5345 at regmap revision B
                 // or later.
-                if (nvm.Device_Revision >= Si538xRegmapRevision.B)
+                if (nvm.Regmap_Revision >= Si538xRegmapRevision.B)
                 {
                     var i_have_the_ports_flag = false;
 

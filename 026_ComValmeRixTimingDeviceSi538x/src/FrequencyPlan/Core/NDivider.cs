@@ -39,6 +39,18 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 			get { return Outputs.Any(output => output.JESD204.Is_JESD); }
 		}
 
+		// What the divider is set up for (the plan summaries' name for Use).
+		public UseID Source
+		{
+			get { return Use; }
+		}
+
+		// A divider that divides no output down.
+		public bool Is_Bypass
+		{
+			get { return !Is_Used; }
+		}
+
 		public NDivider()
 		{
 		}
@@ -145,6 +157,24 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 		{
 			return delay.Index == Index;
 		}
+
+		/// <summary>
+		/// Takes the other divider's value, intermediate frequency and outputs (this design's outputs
+		/// of the same index); this divider keeps its own index.
+		/// </summary>
+		public void Copy(Si538xDesign design, NDivider source)
+		{
+			Design = design;
+			Value = source?.Value;
+			Fid = source?.Fid;
+			Is_Manually_Assigned = source?.Is_Manually_Assigned ?? false;
+			Outputs.Clear();
+			if (source == null) return;
+			foreach (var output in source.Outputs)
+				Outputs.Add(design?.Config.Outputs.Items.FirstOrDefault(o => o.Index == output.Index) ?? output);
+		}
+
+		public void Total_Set_Using_Instance(Si538xDesign design, NDivider source) { Copy(design, source); }
 
 		public enum UseID
 		{

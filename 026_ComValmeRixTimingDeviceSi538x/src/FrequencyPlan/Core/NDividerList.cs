@@ -16,6 +16,23 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 		{
 		}
 
+		/// <summary>
+		/// Sets the PLL's N divider (the one of its index) for the PLL's DCO frequency: the value
+		/// Fvco / Fdco, the intermediate frequency Fdco, and the PLL's outputs.
+		/// </summary>
+		public void Set(Si538xPLLConfig pll, RationalFraction fvco, RationalFraction fdco)
+		{
+			if (this[pll.Index] == null) this[pll.Index] = new NDivider(pll.Design, pll.Index);
+			var n = this[pll.Index];
+			n.Value = RationalFraction.Divide(fvco, fdco);
+			n.Fid = fdco;
+			n.Outputs.Clear();
+			n.Outputs.AddRange(pll.Assigned_Outputs);
+		}
+
+		public void Update(Si538xPLLConfig pll, RationalFraction fvco, RationalFraction fdco) { Set(pll, fvco, fdco); }
+		public void WZ(Si538xPLLConfig pll, RationalFraction fvco, RationalFraction fdco) { Set(pll, fvco, fdco); }
+
 		public NDividerList(Si538xDesign design, int count)
 			: base(design, count)
 		{

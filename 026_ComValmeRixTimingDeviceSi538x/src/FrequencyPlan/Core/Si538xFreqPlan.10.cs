@@ -97,6 +97,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 
             public readonly double Frac;
 
+            // The fraction's name in the tone tables (N/D).
+            public string OID => N + "/" + D;
+
             public OIDToneFrac(
                 int n,
                 int d,

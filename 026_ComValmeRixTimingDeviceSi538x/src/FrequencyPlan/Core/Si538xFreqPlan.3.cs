@@ -11,6 +11,9 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Xdf = A.XDF;
 using TextLog = global::A.MGL;
+using Si538xPLLBase = Com.ValmeRix.Timing.Device.Si538x.Data.Si538xPLLConfig;
+using Si538xHardwareSoftwareConfigHelper = Com.ValmeRix.Timing.Device.Si538x.Data.Si538xHitlessSwitchingHelper;
+using TextHelper = Com.ValmeRix.Timing.StringUtils;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 {
@@ -65,7 +68,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
       // updated loop settings.
       if (config.Monitor.LOL != null)
       {
-        foreach (Si538xLOLConfig si538xLoLConfig in (Collection<Si538xLOLConfig>) config.Monitor.LOL)
+        foreach (Si538xLOLConfig si538xLoLConfig in config.Monitor.LOL)
           si538xLoLConfig.Set_Auto_Set_Values();
       }
       if (this.Design.Meta.Supports_Enhanced_Phase_Delay)
@@ -100,7 +103,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
           table.Set_Headers(Xdf.ZZ(229304), Xdf.ZZ(229331), Xdf.ZZ(229354));
           // Inner-loop tone fractions are grouped by their fraction text so outputs sharing a
           // fraction form one table row; scores are taken from the first entry of each group.
-          foreach (IGrouping<string, Si538xFreqPlan.OIDToneFrac> group in this.Tone_Fracs(this.Tone_Score_Version, Si538xFreqPlan.ToneSource.Mi).GroupBy<Si538xFreqPlan.OIDToneFrac, string>(t => t.Frac.ToString()))
+          foreach (IGrouping<string, Si538xFreqPlan.OIDToneFrac> group in Tone_Fracs(this.Tone_Score_Version, Si538xFreqPlan.ToneSource.Mi).GroupBy<Si538xFreqPlan.OIDToneFrac, string>(t => t.Frac.ToString()))
           {
             string oids = TextHelper.Join(group.Select<Si538xFreqPlan.OIDToneFrac, string>(t => t.OID.ToString()), Xdf.ZZ(121655));
             Si538xFreqPlan.OIDToneFrac first = group.First<Si538xFreqPlan.OIDToneFrac>();

@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
 	public abstract partial class Si538xFreqPlan: FreqPlan<Si538xDesign, Si538xEstimatedPowerSet, Si538xEasyDUT> {
 
 		public Si538xLoopBandwidthCoeffTableEntry Coeff_Table_Entry( Si538xLoopBandwidthTableUse use, int pll_index ) {
-			if ( Fpfd.Count <= pll_index || Fpfd[pll_index].Is_Null || Bandwidth_Nominal[pll_index] == null ) {
+			if ( Fpfd.Count <= pll_index || RationalFraction.Is_Null( Fpfd[pll_index] ) || Bandwidth_Nominal[pll_index] == null ) {
 				return null;
 			}
 			return Si538xLoopBandwidthCoeffTable.Table( this, use, pll_index ).Find( (double) Fpfd[pll_index].GHz, Bandwidth_Nominal[pll_index].Actual_Bandwidth );

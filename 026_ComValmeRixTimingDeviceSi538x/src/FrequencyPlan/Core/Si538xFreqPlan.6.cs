@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
             foreach (Si538xEnhancedPhaseDelayForDivider dividerThatNeedsNewShifting in allOutputsWithoutAnyStaticDelayGoal) {
                 Si538xClockOutputConfig controllingClockOutput = dividerThatNeedsNewShifting.N_Divider(this).Outputs.First(clockOutput => clockOutput.Is_Highest_Value_In_Divider);
                 Si538xClockOutputConfig dclkData = controllingClockOutput.JESD204.DCLK;
-                Si538xEnhancedPhaseDelayForDivider outputWhichControlsDividerPhaseDelay = outputs.First(o => o.N_Divider(this) == dclkData.PLL.ClockNDivider);
+                Si538xEnhancedPhaseDelayForDivider outputWhichControlsDividerPhaseDelay = outputs.First(o => o.N_Divider(this) == Find(dclkData));
                 // The target adds the DCLK's output-to-output delay, so this divider follows the
                 // DCLK edge rather than the common IO target.
                 Compute_Enhanced_Static_Delay_For_Clock(dividerThatNeedsNewShifting,

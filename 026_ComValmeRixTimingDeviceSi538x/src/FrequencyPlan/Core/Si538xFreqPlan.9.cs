@@ -37,8 +37,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
       if (!no_pdivs_assigned_inputs.Any())
         return true;
       var coeff = Bandwidth_Nominal [pll_index].Coeff;
-      var NICP0 = coeff.NICP;
-      var NIFB0 = coeff.NIFB;
+      double NICP0 = coeff.NICP;
+      double NIFB0 = coeff.NIFB;
       var f_pfd = (double)Fpfd [pll_index].Freq ();
       // The lowest input frequency among those inputs is used, so the check is made against the
       // worst case.
@@ -129,6 +129,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
       public bool Has_Reportable_Tone { get {return Tone_Score > 1.5;}}
       // The plan check's name (Si538xFreqPlan.DRC).
       public bool Has_Tones { get {return Has_Reportable_Tone;}}
+      // The output's score as the solver's trace reads it (OS: the output's own tone score).
+      public ToneResultForOutput Output_Tone_Score => this;
+      public double OS_Tone_Score => Tone_Score;
     }  // ToneResultForOutput
 
     public class ToneResultForNDivider  {

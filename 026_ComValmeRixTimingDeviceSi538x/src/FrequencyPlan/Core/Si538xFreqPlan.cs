@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
 using TextLog = global::A.MGL;
 using OntologyClassAttribute = global::A.VTAttribute;
+using LogLevel = Com.ValmeRix.Timing.Logging.LogLevel;
 
 
 

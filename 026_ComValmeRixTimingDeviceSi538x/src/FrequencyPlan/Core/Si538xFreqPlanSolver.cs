@@ -1,4 +1,5 @@
 using SortOrder = A.QFL;
+using DeviceRevision = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDieRevision;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -924,6 +925,26 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
             // does not share the other planner's N object.
             Solution.N[to_pll_i].Copy(Design, planner.Solution.N[from_pll_i]);
         }
+
+        // PLL 0's Fdco order (the single-PLL solvers').
+        protected SortOrder Fdco_Solve_Order() { return Fdco_Solve_Order(0); }
+
+        /// <summary>Solves as part of another solver's plan (a composition) or on its own.</summary>
+        internal void Solve(bool is_compostition_solver) { Do_Solve(is_compostition_solver); }
+
+        /// <summary>Solves, then throws with the list of problems when the plan breaks a rule (Do_Validate).</summary>
+        internal void Solve_Or_Throw(bool is_compostition_solver)
+        {
+            Do_Solve(is_compostition_solver);
+            var errors = new A.YYL();
+            Do_Validate(errors);
+            if (errors.Count > 0)
+                throw new FrequencyPlanUnrealizableException("Invalid clock combination", errors);
+        }
+
+        // The checks of a composed solver's plan, added to the composing solver's list.
+        internal void Validate(A.YYL errors) { Do_Validate(errors); }
+        internal void Validate_Solution_FpfdPLLGroups(A.YYL errors) { Do_Validate(errors); }
 
         // Names the solvers use: one megahertz, and the debug messages' prefix (the solver's name).
         protected const double MHz = 1e6;

@@ -13,6 +13,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 	{
 		protected Si538xMultiNFreqPlan() {}
 
+		/// <summary>A plan with its VCO frequency and a value for every N divider that has outputs.</summary>
+		public bool Is_Valid()
+		{
+			return Fvco != null && N != null && N.Where(n => n != null && n.Outputs.Count > 0).All(n => n.Value != null);
+		}
+
 		protected Si538xMultiNFreqPlan(Si538xDesign design)
 			: base(design)
 		{

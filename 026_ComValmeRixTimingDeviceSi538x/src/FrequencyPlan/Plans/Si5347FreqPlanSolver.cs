@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
+using Si538xRefOrInputConfig = Com.ValmeRix.Timing.Device.Si538x.Data.ISi538xRefOrInputConfig;
 
 // ReSharper disable InconsistentNaming
 #endregion

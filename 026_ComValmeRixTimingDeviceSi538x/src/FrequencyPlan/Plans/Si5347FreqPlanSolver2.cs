@@ -480,11 +480,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 
         public class PLLGroupList : FpfdPLLGroupList<PLLGroup>
         {
-            public PLLGroupList(Si538xDesign design) : base(design, has_1hz_inputs : true)
+            public PLLGroupList(Si538xDesign design) : base(design, include_free_run_only : true)
             {
             }
 
-            public PLLGroupList(Si5347FreqPlanSolverBase solver) : base(solver, has_1hz_inputs : true)
+            public PLLGroupList(Si5347FreqPlanSolverBase solver) : base(solver, include_free_run_only : true)
             {
             }
 

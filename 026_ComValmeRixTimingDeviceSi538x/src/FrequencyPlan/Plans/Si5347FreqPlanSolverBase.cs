@@ -22,6 +22,19 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 		
 		internal IEnumerable<RationalFraction> 
 			Mi_Fracs;
+
+	// The composing solver's names for the M inner fractions to try and the solver's flag.
+	internal IEnumerable<RationalFraction> Fnms { get { return Mi_Fracs; } set { Mi_Fracs = value; } }
+	internal bool Force_Adjust_Divider_N { get { return Solver_Flag; } set { Solver_Flag = value; } }
+
+	// Fvco fixed by the user (not the searched one): no configuration sets it, so it stays off.
+	public bool Is_Fixed_Fvco { get; set; }
+	protected bool Is_Fvco_Fixed => Is_Fixed_Fvco;
+
+	// The offsets tried on the M inner divider below its highest value: none beside zero is
+	// stated by the code.
+	protected IEnumerable<RationalFraction> Fvco_Solve_Order_For_PLL => new RationalFraction[] { 0 };
+	protected IEnumerable<RationalFraction> HA => Fvco_Solve_Order_For_PLL;
 	public new Si5347FreqPlan 
 			Solution
 	{

@@ -86,7 +86,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 			pllB_only_design.Planner_Config.Import_With_Mapping(Design.Planner_Config, Si538xFreqPlannerPropertyID.Fpfd_Max_PLLB, Si538xFreqPlannerPropertyID.Fpfd_Max);
 
 			if (pll_group != null) {
-				foreach (Si538xClockInputConfig source_input in Design.Config.Inputs.Where(x => x.Include_In_Freq_Plan && x.Is_Assigned_To_PLL(1))) {
+				foreach (Si538xClockInputConfig source_input in Design.Config.Inputs.Items.Where(x => x.Include_In_Freq_Plan && x.Is_Assigned_To_PLL(1))) {
 					Si538xClockInputConfig target_input = pllB_only_design.Config.Inputs[source_input.Index];
 					target_input.Frequency = source_input.Frequency;
 					target_input.Mode = ClockConfigMode.Auto;

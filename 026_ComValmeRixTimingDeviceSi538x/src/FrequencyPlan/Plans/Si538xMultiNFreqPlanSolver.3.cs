@@ -59,7 +59,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 
                 // Only Si5341 treats an empty quotient set as fatal. Other parts go on without
                 // one.
-                if (Fpfd_Quotients.Count() == 0 && Design.Arch_ID == Si538xArchID.Si5341)
+                if (Fpfd_Quotients.Count == 0 && Design.Arch_ID == Si538xArchID.Si5341)
                 {
                     throw new FrequencyPlanUnrealizableException(
                         "No common FPFD quotients found for Si5341 - try ZDB: {0}"
@@ -568,7 +568,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
                 }
                 ReOrg_N_Seqeunces(N_Divider_Combinations);
                 var sb = new PelsaRel<string>();
-                var outputsToCheck = Outputs.Items.Where(ccfg => ccfg.Include_In_Freq_Plan == false );
+                var outputsToCheck = Config.Outputs.Items.Where(ccfg => ccfg.Include_In_Freq_Plan == false );
                 var dividers = outputsToCheck.Select(ccfg => ccfg.N_Divider ?? 0).Distinct();
                 foreach (var divid in dividers)
                 {

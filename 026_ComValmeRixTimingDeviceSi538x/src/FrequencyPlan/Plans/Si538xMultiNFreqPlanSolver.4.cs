@@ -161,7 +161,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 			OnDebugMessage( MessagePrefix + "\t\t\t\t\tM Outer:\t{0}", possible_solution.Plan.M_Outer[0].ToDividerString() );
 			OnDebugMessage( MessagePrefix + "\t\t\t\t\tInteger N Outputs: {0}", possible_solution.Num_Integer_N_Outputs );
 			OnDebugMessage( MessagePrefix + "\t\t\t\t\tP Outputs: {0}", possible_solution.Plan.P.Count(p => p != null) );
-			OnDebugMessage( MessagePrefix + "\t\t\t\t\tAll N TS Mets: {0,1}", ( (double?)dividers.Sum( p => p.Value ) ).ToScoreString() );
+			OnDebugMessage( MessagePrefix + "\t\t\t\t\tAll N TS Mets: {0,1}", ( (double?)dividers.Sum( p => (double)p.Value ) ).ToScoreString() );
 			OnDebugMessage( MessagePrefix + "\t\t\t\t\tTone Score: OID={0,2}, Max={1} (Integer N={2}, Integer N Outputs={3})", possible_solution.Tones.M_Inner_Score, possible_solution.Tones.Max_Output_Tone_Score, possible_solution.Num_Integer_N, possible_solution.Num_Integer_N_Outputs );
 
 			foreach ( var div in dividers ) {

@@ -111,6 +111,30 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
                 }
             }
 
+            // The ranking's keys (Solve_Frequency_Plan), from the plan and its tone estimate.
+            public RationalFraction Fvco => Plan.Fvco;
+            public double FvcoScaled => Plan.Fvco.ToDouble() / 1e9;
+            public double ScaledMaxSpur => Tones.Max_Output_Tone_Score;
+            // The prioritized output's tone score (0 without one).
+            public double ScaledMaxSpurOutput => Prioritized_Output_Tones.Select(t => t.Tone_Score).DefaultIfEmpty(0d).Max();
+            // The prioritized output's tone score, else the highest one.
+            public double ScaledMaxSpurMagnitude => Prioritized_Output_Tones.Any() ? ScaledMaxSpurOutput : ScaledMaxSpur;
+            // The tone estimate gives no spur widths: they rank every solution the same.
+            public double ScaledMaxSpurWidth => 0d;
+            public double ScaledCatenatedMaxSpurWidth => 0d;
+            public double Convergence_Artifact_Metric => Tones.M_Inner_Score;
+            // Outputs whose tone score is at least 20 (dB) below the highest.
+            public int NumSpurLess20dBFromMax => Tones.Outputs.Count(t => t.Tone_Score <= ScaledMaxSpur - 20d);
+            // N dividers whose intermediate frequency is also an input frequency.
+            public int NumSharingInputOutputNDiv => solver == null ? 0 : Plan.N.Non_Null().Count(n => n.Is_Used && solver.Inputs.Any(i => RationalFraction.KA(i.Frequency, n.Fid)));
+            // Fvco in the lower half of the VCO range, far from its maximum.
+            public bool Large_Fvco_To_Max_Distance => solver != null && Plan.Fvco < (solver.Fvco_Min + solver.Fvco_Max) / 2;
+
+            private Si538xMultiNFreqPlanSolver solver;
+            private IEnumerable<Si538xFreqPlan.ToneResultForOutput> Prioritized_Output_Tones =>
+                string.IsNullOrEmpty(solver?.Precedence_Prioritied_Output_Name) ? Enumerable.Empty<Si538xFreqPlan.ToneResultForOutput>()
+                    : Tones.Outputs.Where(t => t.Clock.Name == solver.Precedence_Prioritied_Output_Name);
+
             #endregion Public Properties
 
             #region Public Methods
@@ -128,6 +152,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
             /// </summary>
             public void Finish(Si538xMultiNFreqPlanSolver solver )
             {
+                this.solver = solver;
 
                 // rebuild the netlist here
                 foreach (var n_divider in Plan.N.Non_Null ())
@@ -160,7 +185,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
                         // is recomputed from Fvco and that N so the two stay consistent.
                         var res = solver.Calculate_N_And_R(Plan.Design, Plan.Fvco, n_divider.Value, n_divider.Outputs);
                         n_divider.Value = res.N;
-                        n_divider.Fid = RationalFraction.Frequency(Plan.Fvco, res.N);
+                        n_divider.Fid = RationalFraction.Divide(Plan.Fvco, res.N);
 
                         foreach (var clk in n_divider.Outputs)
                         {
@@ -240,6 +265,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
                 this.Clocks = clocks;
             }
 
+            // A divider value for one clock.
+            public PossibleNDivider(bool is_prime_n, RationalFraction value,
+                 RationalFraction fid, int? n_index, IClockConfig clock)
+                : this(is_prime_n, value, fid, n_index, new List<IClockConfig> { clock })
+            {
+            }
+
             #endregion Public Constructors
 
             #region Public Fields
@@ -287,6 +319,20 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 
             public PossibleNDividerCombinationsList()
             {
+            }
+
+            // A combination as the Fvco range search takes it (Solve_For_Fvco_Range).
+            public new Solution_Group_FVCO this[int index] { get { return new Solution_Group_FVCO(index, base[index]); } }
+
+            private static readonly Random Random = new Random();
+
+            /// <summary>Any one of the combinations, at random (null when there is none).</summary>
+            public Solution_Group_FVCO Random_Divider_Combination()
+            {
+                if (Count == 0) return null;
+                int index;
+                lock (Random) index = Random.Next(Count);
+                return this[index];
             }
 
             #endregion Public Constructors

@@ -21,6 +21,15 @@ namespace Com.ValmeRix.Timing.Misc
 		{
 			return string.Join(separator, items.Select(i => Convert.ToString(i)));
 		}
+
+		/// <summary>Every way of taking one item from each list, in the lists' order (one empty set for no lists).</summary>
+		public static List<List<T>> Cartesian_Product<T>(IEnumerable<IList<T>> lists)
+		{
+			var sets = new List<List<T>> { new List<T>() };
+			foreach (var list in lists)
+				sets = sets.SelectMany(set => list.Select(item => new List<T>(set) { item })).ToList();
+			return sets;
+		}
 	}
 
 	/// <summary>Every line of the text set in by the indent.</summary>
