@@ -81,7 +81,7 @@ namespace A
 	}
 
 	/// <summary>BasicTypeEx under the short names of the base library's files.</summary>
-	public static class VXK
+	public static partial class VXK
 	{
 		public static byte[] FF(string hex, bool returnEmptyOnEmptyValue, bool tagReturnOnAnyError) { return BasicTypeEx.HexStringToBytes(hex, returnEmptyOnEmptyValue, tagReturnOnAnyError); }
 		public static ulong JZ(params byte[] bytes) { return BasicTypeEx.ToUInt64(bytes); }
@@ -465,9 +465,16 @@ namespace A
 		public static Hashtable YZ(string query, bool lowerCaseKeys, bool extractFromUrl) { return QueryUri.ParseQuery(query, lowerCaseKeys, extractFromUrl); }
 	}
 
-	/// <summary>CsvReader.ParseLine under the name LineFileReader calls.</summary>
-	public static class LCL
+	/// <summary>
+	/// CsvReader under its short name: LZ parses a line (as LineFileReader calls it), KZ reads the
+	/// next row of the stream (null at its end).
+	/// </summary>
+	public class LCL : CsvReader
 	{
+		public LCL(System.IO.Stream stream) : base(stream) { }
+
+		public string[] KZ() { return NextLine(); }
+
 		public static string[] LZ(char separator, string line) { return CsvReader.ParseLine(separator, line); }
 	}
 
