@@ -4,13 +4,6 @@ using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
-    /// <summary>What an output drives: nothing (disabled), or a receiver.</summary>
-    public enum ClockReceiver
-    {
-        None,
-        Connected,
-    }
-
     /// <summary>How an output is linked to an N divider: not at all, or to the N0 divider's group.</summary>
     public enum LinkConfigType
     {
@@ -28,8 +21,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         public RationalFraction Fout => Frequency;
 
-        public string Output_Name() { return Name; }
-
         // The output with its label (name and frequency), as the planners' messages list it.
         public string FullName => ToStringWithLabel();
 
@@ -38,9 +29,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         // No N0 link is stated by the configuration.
         public LinkConfig Link_Config_Struct => new LinkConfig { Type = LinkConfigType.None };
-
-        // An enabled output drives a receiver.
-        public ClockReceiver Receiver => Is_Enabled ? ClockReceiver.Connected : ClockReceiver.None;
 
         public bool Is_SYSREF => JESD204?.Is_SYSREF ?? false;
 
