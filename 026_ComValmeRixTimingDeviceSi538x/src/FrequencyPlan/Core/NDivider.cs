@@ -174,6 +174,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 				Outputs.Add(design?.Config.Outputs.Items.FirstOrDefault(o => o.Index == output.Index) ?? output);
 		}
 
+		public bool Is_Used_By(Si538xClockOutputConfig output) { return Outputs.Contains(output); }
+
 		public void Total_Set_Using_Instance(Si538xDesign design, NDivider source) { Copy(design, source); }
 
 		public enum UseID

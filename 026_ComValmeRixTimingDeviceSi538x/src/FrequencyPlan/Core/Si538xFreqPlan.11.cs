@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Misc;
@@ -17,6 +18,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 
         /// <summary>The plan as text at a log level: the text without protected content.</summary>
         public string ToString(Com.ValmeRix.Timing.Logging.LogLevel level) { return ToString(ProtectedContent.No); }
+
+        /// <summary>Whether the clock of this index (an output on the PLL, or an input assigned to it) uses the PLL.</summary>
+        public bool Is_PLL_Used(int clock_index, int pll_index)
+        {
+            return Design.Config.Outputs.Items.Any(o => o.Index == clock_index && o.PLL_Index == pll_index)
+                || Design.Config.Inputs.Items.Any(i => i.Index == clock_index && i.Is_Assigned_To_PLL(pll_index));
+        }
 
         // The text summaries' forms that write to a StringBuilder.
         protected void Add_P_TOS(StringBuilder sb) { Add_P_TOS(new A.MGL { Builder = sb }); }

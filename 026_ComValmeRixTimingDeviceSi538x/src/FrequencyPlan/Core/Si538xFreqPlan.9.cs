@@ -132,6 +132,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
       // The output's score as the solver's trace reads it (OS: the output's own tone score).
       public ToneResultForOutput Output_Tone_Score => this;
       public double OS_Tone_Score => Tone_Score;
+      // The reportable tones: the output's whole score and its N divider's own one, each when above 1.5.
+      public List<string> TONES {
+        get {
+          var tones = new List<string> ();
+          if (Tone_Score > 1.5) tones.Add ("MXAXB+N");
+          if (Tone_Score_N_Only > 1.5) tones.Add ("N");
+          return tones;
+        }
+      }
+      public string ToneString () { return string.Join ("/", TONES); }
     }  // ToneResultForOutput
 
     public class ToneResultForNDivider  {

@@ -146,8 +146,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
             public void Apply(Si538xMultiNFreqPlan solution)
             {
                 if (found == null || found.Count == 0) return;
-                solver.Solutions.AddRange(found);
-                solver.Solution = found[found.Count - 1].Plan;
+                lock (solver.Search_Lock)
+                {
+                    solver.Solutions.AddRange(found);
+                    solver.Solution = found[found.Count - 1].Plan;
+                }
                 found = new List<PossibleSolution>();
             }
         }
