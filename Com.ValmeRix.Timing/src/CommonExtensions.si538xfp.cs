@@ -13,12 +13,6 @@ namespace Com.ValmeRix.Timing
     {
         public static bool IsTrue(this bool value) { return value; }
 
-        /// <summary>Runs the action on every item, in order.</summary>
-        public static void ForAll<T>(this IEnumerable<T> items, Action<T> action)
-        {
-            foreach (var item in items) action(item);
-        }
-
         /// <summary>The clock with its label (name and frequency).</summary>
         public static string To_String(this IClockConfig clock) { return clock == null ? "" : clock.ToStringWithLabel(); }
 
