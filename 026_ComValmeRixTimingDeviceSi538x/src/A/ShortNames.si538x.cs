@@ -79,6 +79,7 @@ namespace Com.ValmeRix.Timing
 		public static T HASH_Parse_Enum<T>(this string name) where T : struct { return (T)Enum.Parse(typeof(T), name.Trim(), true); }
 		/// <summary>The text as a number; null when it is not one.</summary>
 		public static double? HA(this string text) { return A.IBL.PA(text); }
+		public static void ForAll<T>(this IEnumerable<T> items, Action<T> action) { foreach (T item in items) action(item); }
 		public static string Join_With(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
 		/// <summary>The item with the highest key (the latest release by version).</summary>
 		public static T Choose<T, TKey>(this IEnumerable<T> items, Func<T, TKey> key) { return items.MaxByValue(key); }
