@@ -449,6 +449,8 @@ namespace A
 		public ELL(TLL target, LineOutputFormat format) : base((OutputTarget)target, format) { }
 		public void GA(string text) { WriteNote(text); }
 		public void PZ(JLL row) { WriteCells(row); }
+		/// <summary>A row of the texts of a list (the FOTF comparison sheets).</summary>
+		public void UZ(YYL row) { Row(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<object>(row))); }
 
 		public class JLL : CellList
 		{

@@ -653,5 +653,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		/// Whether the input is in the frequency plan other than as the ZDB feedback.
 		/// </summary>
 		public bool Included_As_Non_ZDB_In_Freq_Plan() => Include_In_Freq_Plan && !Is_Assigned_To_ZDB;
+
+		/// <summary>
+		/// Whether the input's OOF monitor is on, precise or fast.
+		/// </summary>
+		public bool Using_OOF => Supports_OOF && OOF != null && (OOF.Precision_OOF_Enable || OOF.Fast_OOF_Enable);
 	}
 }

@@ -182,5 +182,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		}
 
 		internal void VY(Si538xClockInputConfig clock) => Copy_From(clock);
+
+		/// <summary>The OOF monitor settings of the entry's clock.</summary>
+		[XmlIgnore]
+		public Si538xOOFConfig.InputConfig OOF => Clock?.OOF;
 	}
 }

@@ -321,6 +321,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			public static readonly string Fast_OOF_Clear_Threashold_Key = XDF.ZZ(313029);
 			public static double Precision_Extension_Resolution;
 
+            // The FOTF tool's name for it.
+            public bool Use_Precision_OOF { get { return Precision_OOF_Enable; } set { Precision_OOF_Enable = value; } }
+
             public bool Precision_OOF_Enable
 			{
 				get

@@ -128,5 +128,40 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 			yield return "FASTLOCK_LOL_SET_THRESHOLD";
 			yield return "FASTLOCK_LOL_CLEAR_THRESHOLD";
 		}
+
+		/// <summary>
+		/// The item the edit sets.
+		/// </summary>
+		public Si538xPLLEditID ID
+		{
+			get
+			{
+				if (Bandwidth.HasValue) return Si538xPLLEditID.BANDWIDTH;
+				if (Fastlock_Bandwidth.HasValue) return Si538xPLLEditID.FASTLOCK_BANDWIDTH;
+				if (Holdover_Bandwidth.HasValue) return Si538xPLLEditID.HOLDOVER_BANDWIDTH;
+				if (Set_Threshold.HasValue) return Si538xPLLEditID.FASTLOCK_LOL_SET_THRESHOLD;
+				return Si538xPLLEditID.FASTLOCK_LOL_CLEAR_THRESHOLD;
+			}
+		}
+	}
+}
+
+namespace Com.ValmeRix.Timing.Device.Si538x.Misc
+{
+	/// <summary>
+	/// The items a PLL edit sets (Item_Keywords), and the divider items the plan files' checks
+	/// name (NPR, NPRNUM, DEN, DENNUM), which no edit sets.
+	/// </summary>
+	public enum Si538xPLLEditID
+	{
+		BANDWIDTH,
+		FASTLOCK_BANDWIDTH,
+		HOLDOVER_BANDWIDTH,
+		FASTLOCK_LOL_SET_THRESHOLD,
+		FASTLOCK_LOL_CLEAR_THRESHOLD,
+		NPR,
+		NPRNUM,
+		DEN,
+		DENNUM,
 	}
 }

@@ -16,6 +16,8 @@ namespace Com.ValmeRix.Timing.Misc
         Plain,
         // The Si5332 family's name for a project of unknown source: read as AutoDecrypt does.
         Unknown = AutoDecrypt,
+        // The FOTF tool's restore with no options: read as AutoDecrypt does.
+        None = AutoDecrypt,
         // The Si5332 burn tool's restore level (FileRestoreLevel.Essential): the project read as AutoDecrypt does.
         Essential = AutoDecrypt,
     }

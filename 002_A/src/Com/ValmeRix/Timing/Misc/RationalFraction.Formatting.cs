@@ -58,6 +58,8 @@ namespace Com.ValmeRix.Timing.Misc
             Display,
             /// <summary>The decimal digits and the exact fraction with numerator and denominator in hex (the LCM tool's).</summary>
             HexDouble,
+            // The FOTF report's frequency format (026): a value of its own (written as Normal).
+            FractionExactDigitsWithPrefix,
             Auto = Verbose,
             // Members the callers name that the first commit lacks (aliases: the same value where only the spelling differs).
             Automatic = Auto,
@@ -132,6 +134,8 @@ namespace Com.ValmeRix.Timing.Misc
             ERROR_AMT_RELATIVE_LESS_THAN_ONE,
             Auto = Limit_To_Max_Decimal_Places,
             NONE = Limit_To_Max_Decimal_Places,
+            // The FOTF report's name for Hz.
+            HZ = Hz,
             // The Si512x frequency caption's name: every digit of a terminating decimal.
             No_Limit = All,
         }

@@ -15,7 +15,12 @@ namespace Com.ValmeRix.Timing.Misc
         {
             Default,
             Underlined,
+            // The FOTF report's style (026): a value of its own.
+            SimpleBordered,
         }
+
+        // The FOTF report's names (026): TTS its styles, AddHeader, AddRow, EndRow.
+        public static class TTS { public const TableStyle SimpleBordered = TableStyle.SimpleBordered; }
 
         public enum OutputFormat
         {
@@ -56,6 +61,10 @@ namespace Com.ValmeRix.Timing.Misc
 
         /// <summary>Ends the table: nothing more is added (the table is laid out when written).</summary>
         public void EndTable() { }
+
+        public void AddHeader(params object[] cells) { Set_Header(cells); }
+        public void AddRow(params object[] cells) { Row(cells); }
+        public void EndRow() { EndTable(); }
 
         public string Format(OutputFormat format)
         {

@@ -10,6 +10,10 @@ namespace Com.ValmeRix.Timing.Misc
         public static List<T> Enum_Values<T>() where T : struct { return EnumHelper.Values<T>().ToList(); }
         public static string Repo_Top_Dir { get { return A.GeneralUtils.Repo_Top_Dir; } }
 
+        // The FOTF tool's names (026): an enum member by its name, an exception's messages.
+        public static T Parse_Enum<T>(string text) { return CommonExtensions.Parse_Enum<T>(text); }
+        public static string AsStr(Exception ex) { return A.GeneralUtils.GetExceptionMessages(ex); }
+
         /// <summary>A relative path from the repository's top folder, or the program's folder outside a repository; a full path as it is.</summary>
         public static string Resolve_Path(string path)
         {

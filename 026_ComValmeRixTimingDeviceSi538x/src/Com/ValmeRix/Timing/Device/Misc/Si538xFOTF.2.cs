@@ -44,14 +44,14 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 Disable_Input_Monitors(dut, design.Meta.Assigned_Inputs(pll_index));
                 // The manual smooth field is only written for die revision D1 and later; older
                 // dies skip it in both sequences.
-                if (design.Die_Revision_For_Write >= Si538xDeviceRevision.Rev_D1)
+                if (design.Device_Revision_For_Write >= Si538xDeviceRevision.Rev_D1)
                 {
                     dut.Set("DSPLL" + pll_name + "_MANUAL_SMOOTH", 0);
                 }
                 dut.Set("DSPLL" + pll_name + "_ERR_STATUS_CLR", 0);
             }
 
-            return dut.Registers();
+            return Writes(dut.Registers());
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                     if (changed_settings.Any(setting_names.AZ)) dut.Set("CLK_" + i.Index + "_EN", 1);
                 }
 
-                if (design.Die_Revision_For_Write >= Si538xDeviceRevision.Rev_D1) dut.Set("DSPLL" + pll_name + "_MANUAL_SMOOTH", 1);
+                if (design.Device_Revision_For_Write >= Si538xDeviceRevision.Rev_D1) dut.Set("DSPLL" + pll_name + "_MANUAL_SMOOTH", 1);
                 dut.Set("DSPLL" + pll_name + "_ERR_STATUS_CLR", 1);
 
                 Restore_Input_Monitors(dut);
@@ -115,7 +115,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 var cal_setting = "PLL_" + pll_name + "_CAL_PLL_CFG";
                 dut.Set(cal_setting, 1);
 
-                var first_registers = dut.Registers();
+                var first_registers = Writes(dut.Registers());
 
                 dut = OZ();
                 dut.Set(cal_setting, 0);
@@ -135,7 +135,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 dut.Set("OUT" + output.Driver_Index + "_DIS", unchecked((byte) (pll_index + 1)));
             }
 
-            result.AddRange(dut.Registers());
+            result.AddRange(Writes(dut.Registers()));
 
             return result;
         }
@@ -176,7 +176,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             dut.Set("SR_OL" + pll_index + "_DIG_RST_MSK", 1);
 
             // This register order keeps the soft reset write apart from the design's other writes.
-            return dut.Registers(OfflineDUT.DUTRegisterOrder.NotWorseThan);
+            return Writes(dut.Registers(OfflineDUT.DUTRegisterOrder.NotWorseThan));
         }
 
         private string Build_Target_Report(EditTarget target, IList<AltPlan> plans)

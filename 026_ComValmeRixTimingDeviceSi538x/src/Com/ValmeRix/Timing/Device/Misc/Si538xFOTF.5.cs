@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             // alternate plans tested here.
             var
                 targets = (from eid in All_Plans.Keys
-                select eid.Target)
+                select new EditTarget(eid))
                 .Where((check) => !(check.Free_Run_Allowed)).ToList();
             var
                 fvcoTester = new FvcoTester(this, targets,

@@ -39,6 +39,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
             public readonly string Type_Label;
 
+            /// <summary>Whether the target may run free of an input: the code states it for none.</summary>
+            public bool Free_Run_Allowed => false;
+
             public EditTarget(EditTargetID id)
             {
                 // Undefined enum values are rejected here, so Type and Index below always come
@@ -95,6 +98,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
             public List<Si538xPLLEdit> PLL_Edits = new List<Si538xPLLEdit>();
 
+            /// <summary>The plan's routes as the report lists them: the code fills in none.</summary>
+            public string[] Routes = new string[0];
+
             public AltPlan(int plan_number, Si538xFOTF.EditTarget target)
             {
                 this.Number = plan_number;
@@ -106,7 +112,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// Thins out which plans get reported, so that roughly the requested number of steps
         /// appears across all targets.
         /// </summary>
-        private class VFF
+        private partial class VFF
         {
             private readonly Si538xFOTF owner;
             private int interval;

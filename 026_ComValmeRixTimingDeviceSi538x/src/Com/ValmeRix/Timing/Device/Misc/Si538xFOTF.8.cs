@@ -14,6 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             NDivider,
             // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
             Plan,
+            PIBYP,
             PLL = DSPLL,
         }
 
@@ -38,6 +39,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
             NoFiles,
             OutputFilesOnly,
             InputAndOutputFiles,
+            // Names the Si538x code uses: a value of its own
+            InputFileOnly,
         }
 
         /// <summary>

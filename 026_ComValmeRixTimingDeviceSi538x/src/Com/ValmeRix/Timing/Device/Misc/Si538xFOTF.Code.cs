@@ -12,6 +12,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Planners;
+using ElapsedStopwatch = Com.ValmeRix.Timing.Misc.AutoStopwatch;
 
 
 namespace Com.ValmeRix.Timing.Device.Misc

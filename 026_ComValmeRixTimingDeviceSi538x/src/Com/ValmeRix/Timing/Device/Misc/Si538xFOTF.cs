@@ -13,6 +13,8 @@ using System.Text.RegularExpressions;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;
 using SettingChange = global::A.WFL;
+using RestoreOptions = Com.ValmeRix.Timing.Misc.EncryptionMode;
+using AdvReporterException = System.Exception;
 
 namespace Com.ValmeRix.Timing.Device.Misc {
     /// <summary>
@@ -174,7 +176,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 
             // Multi-PLL parts are accepted only when the write die revision is at least f5A.
             // Single-PLL parts skip this check whatever their revision.
-            if (Base_Design.Meta.Num_PLLs_Avail > 1 && Base_Design.Die_Revision_For_Write < Si538xDeviceRevision.f5A)
+            if (Base_Design.Meta.Num_PLLs_Avail > 1 && Base_Design.Device_Revision_For_Write < Si538xDeviceRevision.f5A)
                 throw new MessageException(Messages.Message_FOTF_PLL_Spurs_Die_Rev_Not_Supported,
                     Base_Design.Part_Name, Base_Design.Device_Revision_For_Write);
 
@@ -261,7 +263,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                         edits.AddRange(plan.Output_Clock_Edits);
                         edits.AddRange(plan.Input_Clock_Edits);
                         edits.AddRange(plan.Input_Config_Edits);
-                        plan.Design.Meta.Apply_Edits(edits, editor_mode: false);
+                        plan.Design.Meta.Apply_Edits(edits, false);
 
                         //Compute frequency plan
                         //If N Dividers are to be re-optimized, do not re-introduce constraints for output frequencies.
