@@ -506,8 +506,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
       /// <summary>
       /// Projects are stored in the order they are added here. Several entries take their
-      /// Typical_Applications from the part catalogue, so each such part must be present in Parts
-      /// before this runs.
+      /// Typical_Applications from the part catalogue; a part missing from Parts (the part data is
+      /// not shipped) gives none.
       /// </summary>
       private static void init_array_of_bundled_projects()
       {
@@ -531,7 +531,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "si538BEB",  
                            Short_Descr = "BaseT Basestation",                                                           
                            Long_Descr = "BaseT Ethernet Basestation PHY clock (SGMII)",      
-                           Typical_Applications  = Parts[PartID.Si5381].Applications, 
+                           Typical_Applications  = Parts[PartID.Si5381]?.Applications, 
                            Sample_Frequencies    = new StringList(new [] { "125 MHz", "155.52 MHz", "30.72 MHz", "156.25 MHz", "644.53125 MHz", "96 MHz", "12.5 MHz", "622.08 MHz", "161.13 MHz" })
                         });
                         
@@ -566,7 +566,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "si538cas",  
                            Short_Descr = "REVD2 Optical UELR 312500  kHz",                                                           
                            Long_Descr = "REVD2 OC-48 Optical UELR Timing Applications. XFI Optical Networks(10G Ethernet, 10G Infiniband, 10 Gbs XAUI), 10G Active Copper Cable (ACC) and Active Optical Cable (AOC)",
-                           Typical_Applications = Parts[PartID.Si5382B].Applications, 
+                           Typical_Applications = Parts[PartID.Si5382B]?.Applications, 
                            Sample_Frequencies = new StringList(new [] {"30.72 MHz", "368.64 MHz"})
                         });
 
@@ -599,7 +599,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "si538eeal_P",  
                            Short_Descr = "REVE FlexPLL AL 312500 kHz",                                                           
                            Long_Descr = "REVE Flexible PLL with output dividers that support clock rates from 19.53 kHz to 644.53125 MHz with 9 have fractional dividers",
-                           Typical_Applications = Parts[PartID.Si5383].Applications, 
+                           Typical_Applications = Parts[PartID.Si5383]?.Applications, 
                            Sample_Frequencies = new StringList(new [] { "155.52 MHz", "30.72 MHz", "156.25 MHz", "644.53125 MHz", "312.5 MHz", "12.5 MHz", "622.08 MHz", "161.13 MHz"})
                         });
 
@@ -612,7 +612,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "si538FEB",  
                            Short_Descr = "3:1 Doppler",                                                           
                            Long_Descr  = "Stratum3/4E Timing Applications that supports inputs up to 750 MHz",
-                           Typical_Applications = Parts[PartID.Si5384].Applications, 
+                           Typical_Applications = Parts[PartID.Si5384]?.Applications, 
                            Sample_Frequencies = new StringList(new [] { "322.265625 MHz", "375 MHz", "30.72 MHz", "466.56", "475.2475"})
                         });
 
@@ -634,7 +634,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "si538HEB", 
                            Short_Descr = "Gen. Acq. Timing",
                            Long_Descr = "Clock Multiplier for Hitless Generation Acquisition Timing that supports historically noisy Rubidium and high accuracy references up to 848 MHz",
-                           Typical_Applications = Parts[PartID.Si5386].Applications, 
+                           Typical_Applications = Parts[PartID.Si5386]?.Applications, 
                            Sample_Frequencies = new StringList(new [] {"622.08", "666.67", "155.52 MHz", "156.25 MHz", "644.53125 MHz", "12.5 MHz", "567", "161.13 MHz"})
                         });
 
@@ -656,7 +656,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename         = "si538LEB",
                            Short_Descr      = "Ultra Low Jitter",
                            Long_Descr       = "Ultra Low Jitter",
-                           Typical_Applications  = Parts[PartID.Si5389].Applications, 
+                           Typical_Applications  = Parts[PartID.Si5389]?.Applications, 
                            Sample_Frequencies    = new StringList(new [] {"166.64 MHz", "30.72 MHz"})
                         });
 
@@ -667,7 +667,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "si538MEB",
                            Short_Descr = "Ultra Low Jitter Core Clock",                                                           
                            Long_Descr = "Ultra low jitter Core Clock for 100G/200G/400G, Analog Divider, Mutli-output PLL Clock Selection Multiplexer (MUX)",                                 
-                           Typical_Applications  = Parts[PartID.Si5390].Applications, 
+                           Typical_Applications  = Parts[PartID.Si5390]?.Applications, 
                            Sample_Frequencies    = new StringList(new [] {"155.52 MHz", "30.72 MHz", "111.81 MHz", "368.64 MHz"})
                         });
          
@@ -689,7 +689,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "si538PEB",  
                            Short_Descr = "Ultra Low Jitter Remapper",                                                           
                            Long_Descr = "Ultra low jitter frequency Multiplier on Clock and Data Remapper (DSPLNere) that supports up to 875 MHz",                                 
-                           Typical_Applications = Parts[PartID.Si5392].Applications, 
+                           Typical_Applications = Parts[PartID.Si5392]?.Applications, 
                            Sample_Frequencies = new StringList(new [] {"312.25 MHz", "375 MHz", "155.52 MHz", "30.72 MHz", "466.56", "475.2475", "751 MHz"})
                         });
 
@@ -700,7 +700,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "si538QEB",
                            Short_Descr = "Ultra Low Jitter Remapper",
                            Long_Descr = "Ultra low jitter frequency Multiplier on Clock and Data Remapper (DSPLNere) that supports up to 875 MHz with ability to lock to low input frequency",                                 
-                           Typical_Applications = Parts[PartID.Si5394].Applications, 
+                           Typical_Applications = Parts[PartID.Si5394]?.Applications, 
                            Sample_Frequencies = new StringList(new [] {"733.3333333 MHz", "515.625 MHz", "375 MHz", "155.52 MHz", "30.72 MHz", "466.56", "311.04"})
                         });
 
@@ -733,7 +733,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename      = "si538YEB",
                            Short_Descr   = "ClockBuilder Clock Default",
                            Long_Descr    = "ClockBuilder clock",
-                           Typical_Applications = Parts[PartID.Si53342].Applications, 
+                           Typical_Applications = Parts[PartID.Si53342]?.Applications, 
                            Sample_Frequencies = new StringList(new [] {"1000", "155.52 MHz", "30.72 MHz", "751 MHz", "313.28125", "645.3125 MHz"})
                         });
 
@@ -755,7 +755,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "Si53038EB",  
                            Short_Descr   = "Ultra Low Jitter 8 Port Fanout Buffer",                                                           
                            Long_Descr    = "Ultra low jitter 8 port fanout buffer and divider that supports rates up to 644.53125 MHz",
-                           Typical_Applications = Parts[PartID.Si53036].Applications, 
+                           Typical_Applications = Parts[PartID.Si53036]?.Applications, 
                            Sample_Frequencies = new StringList(new [] {"125 MHz", "250 MHz", "66.666667", "155.52 MHz", "30.72 MHz", "156.25 MHz", "644.53125 MHz", "96 MHz", "12.5 MHz", "622.08 MHz", "161.13 MHz"})
                         });
 
@@ -803,7 +803,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename      = "Si53044EB",  
                            Short_Descr   = "Ultra Low Jitter 12 Port Frequency Multiplying Clock Generator",                                                           
                            Long_Descr    = "Ultra-low jitter 12 port frequency multiplying clock generator with dual PLLs with flexPLL and optional divider for synchronizing to reference input",
-                           Typical_Applications  = Parts[PartID.Si53040].Applications, 
+                           Typical_Applications  = Parts[PartID.Si53040]?.Applications, 
                            Sample_Frequencies = new StringList(new [] {"30.72 MHz", "312.5 MHz", "622.08 MHz", "161.13 MHz"})
                         });
 
@@ -825,7 +825,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "Si53050EB",  
                            Short_Descr   = "Ultra low jitter",                                                           
                            Long_Descr    = "Ultra-low jitter free run, use case 2 is being described in project, Analog Divider, Multi-output PLL Clock Selection Multiplexer (MUX)",
-                           Typical_Applications  = Parts[PartID.Si53042].Applications, 
+                           Typical_Applications  = Parts[PartID.Si53042]?.Applications, 
                            Sample_Frequencies = new StringList(new [] {"155.52 MHz", "30.72 MHz", "156.25 MHz", "644.53125 MHz", "312.5 MHz", "12.5 MHz", "622.08 MHz", "161.13 MHz" })
                         });
 
@@ -847,7 +847,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "Si53052EB",  
                            Short_Descr   = "Ultra Low Jitter 20 Port Fanout Buffer",                                                           
                            Long_Descr    = "Ultra-low jitter 20 port Fanout Buffer with FlexPLL technology and optional divider for synchronizing multiple clock outputs to a reference input",
-                           Typical_Applications  = Parts[PartID.Si53044].Applications, 
+                           Typical_Applications  = Parts[PartID.Si53044]?.Applications, 
                            Sample_Frequencies = new StringList(new [] {"156.25 MHz", "644.53125 MHz", "567", "161.13 MHz" })
                         });
 
@@ -858,7 +858,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                            Basename = "Si53054EB",  
                            Short_Descr   = "Ultra Low Jitter 20 Port Frequency Multiplying Clock Generator",                                                           
                            Long_Descr    = "Ultra-low jitter 20 port frequency multiplying clock generator with dual PLLs with flexPLL and optional divider for synchronizing to reference input",
-                           Typical_Applications  = Parts[PartID.Si53049].Applications, 
+                           Typical_Applications  = Parts[PartID.Si53049]?.Applications, 
                            Sample_Frequencies = new StringList(new [] {"622.08", "666.67", "155.52 MHz", "156.25 MHz", "644.53125 MHz", "12.5 MHz", "567", "161.13 MHz"})
                         });
       }
