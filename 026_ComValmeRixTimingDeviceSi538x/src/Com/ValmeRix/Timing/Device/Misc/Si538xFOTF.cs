@@ -46,9 +46,10 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// Base design to use if Run_Mode is not InputAndOutputFiles
         /// </summary>
         public Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign Design;
-        // The same design, under the names that other pieces of this class use.
-        private Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign Updater { get { return Design; } }
-        private Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign FZ { get { return Design; } }
+        // The base design (Base_Design: Design's copy or the restored Base_Project), under the
+        // names that other pieces of this class use.
+        private Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign Updater { get { return Base_Design; } }
+        private Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign FZ { get { return Base_Design; } }
         /// <summary>
         /// Map of edit targets to the plan files that define their alternative configurations.
         /// </summary>
@@ -191,6 +192,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             if (errs.Count > 0)
                 throw new MessageException(Messages.Message_FOTF_N_Divider_Undefined, errs.To_Delimited_String(", "));
 
+
+            // The plan files define the alternative plans of their targets.
+            Read_Plan_Files();
 
             // Base reports are generated only when the base design came from a project file.
             if (Run_Mode == RunMode.InputAndOutputFiles) Generate_Base_Reports(); //Create references reports
