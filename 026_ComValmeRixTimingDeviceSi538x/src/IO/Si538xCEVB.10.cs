@@ -66,7 +66,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             None,
         }
         [Serializable]
-        public enum RegulatorVoltageID { V1P80, V2P50, V3P30, /* Names the Si538x code uses: the same value where only the spelling differs, else a value of its own */ Min = V1P80, Max = V3P30 }
+        public enum RegulatorVoltageID { V1P80, V2P50, V3P30, /* Names the Si538x code uses: the same value where only the spelling differs, else a value of its own */ Min = V1P80, Max = V3P30,
+            // The names the four-state regulator boards' voltage table (RegulatorVoltageDictionary) looks the levels up by
+            FIXED_1p8_V = V1P80, FIXED_2p5_V = V2P50, FIXED_3p3_V = V3P30 }
         [Serializable]
         public enum MCUSignalID : int
         {
