@@ -44,6 +44,8 @@ namespace A
 
 		/// <summary>DZ under the name the Si55xx firmware helper calls (as HexImage).</summary>
 		public void Save(Format format, string filename) { DZ(format, filename); }
+		/// <summary>DZ under the name the Si538x firmware downloader calls.</summary>
+		public void Write(Format format, string filename) { DZ(format, filename); }
 
 		// The Si538x firmware builders' names (026).
 		public List<Block> Blocks { get { return Block_List; } }
@@ -65,6 +67,9 @@ namespace A
 			foreach (var record in Get_Addresses_Data(Empty_Fill.Disregard, Block_Order.AddressAscending)) yield return record;
 		}
 
+		/// <summary>The image as text in the format given.</summary>
+		public string To_String(Format format) { return To_String_As(To_Binary_File_Format(format)); }
+
 		internal static Binary_File.Format To_Binary_File_Format(Format format)
 		{
 			return format == Format.Nuvoton_Intel_HEX ? Binary_File.Format.IntelHex : (Binary_File.Format)format;
@@ -78,5 +83,8 @@ namespace A
 		{
 			HexFileConverter.ConvertFile(inputFormat, inputFile, outputFormat, outputFile);
 		}
+
+		/// <summary>ZZ under the name the Si538x firmware downloader calls (as BinUtils).</summary>
+		public static void SaveFile(NWL.Format inputFormat, string inputFile, NWL.Format outputFormat, string outputFile) { ZZ(inputFormat, inputFile, outputFormat, outputFile); }
 	}
 }

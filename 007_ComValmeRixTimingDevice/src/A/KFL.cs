@@ -49,6 +49,13 @@ namespace A
 		public uint WZ;
 		public byte ZZ;
 		public uint Address { get { return WZ; } set { WZ = value; } }
+		public uint Start_Addr { get { return WZ; } }
+		// The kind under the Si5363 prototype export's names.
+		public ZFL Item { get { return AZ; } }
+		public static class ItemID
+		{
+			public const ZFL Write = ZFL.Execute, Annotation = ZFL.Annotation, Setting = ZFL.Plan_Setting, Wait = ZFL.Wait;
+		}
 		public byte Value { get { return ZZ; } set { ZZ = value; } }
 		public byte Data_Value { get { return ZZ; } }
 		public byte Mask = 0xFF;
@@ -65,6 +72,7 @@ namespace A
 		public static FFL Annotation(string text) { return new FFL { AZ = ZFL.Annotation, Comment = text }; }
 		public static FFL Setting(string name) { return new FFL { AZ = ZFL.Plan_Setting, Setting_Name = name }; }
 		public static FFL Wait(int milliseconds) { return new FFL { AZ = ZFL.Wait, WaitTime = milliseconds }; }
+		public static FFL Delay(int milliseconds) { return Wait(milliseconds); }
 
 		public override string ToString()
 		{

@@ -180,5 +180,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				edut.Set_Input_Auto_Select_OOF_Enable(pll_i, availablePortIndex, Deselect_On_OOF && Clock.OOF != null && Clock.OOF.Is_OOF_Enabled);
 			}
 		}
+
+		internal void VY(Si538xClockInputConfig clock) => Copy_From(clock);
+
+		/// <summary>The OOF monitor settings of the entry's clock.</summary>
+		[XmlIgnore]
+		public Si538xOOFConfig.InputConfig OOF => Clock?.OOF;
 	}
 }

@@ -12,6 +12,17 @@ namespace Com.ValmeRix.Timing.Misc
 
         /// <summary>The messages of the exception and its inner ones (the Si55xx phase-delay report).</summary>
         public static string Signal_Message(Exception ex) { return Com.ValmeRix.Timing.Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
+        // The FOTF tool's names (026): an enum member by its name, an exception's messages.
+        public static T Parse_Enum<T>(string text) { return CommonExtensions.Parse_Enum<T>(text); }
+        public static string AsStr(Exception ex) { return A.GeneralUtils.GetExceptionMessages(ex); }
+
+        /// <summary>A relative path from the repository's top folder, or the program's folder outside a repository; a full path as it is.</summary>
+        public static string Resolve_Path(string path)
+        {
+            if (System.IO.Path.IsPathRooted(path)) return path;
+            string top = string.IsNullOrEmpty(Repo_Top_Dir) ? AppDomain.CurrentDomain.BaseDirectory : Repo_Top_Dir;
+            return System.IO.Path.Combine(top, path);
+        }
 
         public static void Swap<T>(ref T first, ref T second)
         {

@@ -12,6 +12,9 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using System.Text.RegularExpressions;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;
+using SettingChange = global::A.WFL;
+using RestoreOptions = Com.ValmeRix.Timing.Misc.EncryptionMode;
+using AdvReporterException = System.Exception;
 
 namespace Com.ValmeRix.Timing.Device.Misc {
     /// <summary>
@@ -43,9 +46,10 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// Base design to use if Run_Mode is not InputAndOutputFiles
         /// </summary>
         public Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign Design;
-        // The same design, under the names that other pieces of this class use.
-        private Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign Updater { get { return Design; } }
-        private Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign FZ { get { return Design; } }
+        // The base design (Base_Design: Design's copy or the restored Base_Project), under the
+        // names that other pieces of this class use.
+        private Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign Updater { get { return Base_Design; } }
+        private Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign FZ { get { return Base_Design; } }
         /// <summary>
         /// Map of edit targets to the plan files that define their alternative configurations.
         /// </summary>
@@ -173,7 +177,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 
             // Multi-PLL parts are accepted only when the write die revision is at least f5A.
             // Single-PLL parts skip this check whatever their revision.
-            if (Base_Design.Meta.Num_PLLs_Avail > 1 && Base_Design.Die_Revision_For_Write < Si538xDeviceRevision.f5A)
+            if (Base_Design.Meta.Num_PLLs_Avail > 1 && Base_Design.Device_Revision_For_Write < Si538xDeviceRevision.f5A)
                 throw new MessageException(Messages.Message_FOTF_PLL_Spurs_Die_Rev_Not_Supported,
                     Base_Design.Part_Name, Base_Design.Device_Revision_For_Write);
 
@@ -188,6 +192,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             if (errs.Count > 0)
                 throw new MessageException(Messages.Message_FOTF_N_Divider_Undefined, errs.To_Delimited_String(", "));
 
+
+            // The plan files define the alternative plans of their targets.
+            Read_Plan_Files();
 
             // Base reports are generated only when the base design came from a project file.
             if (Run_Mode == RunMode.InputAndOutputFiles) Generate_Base_Reports(); //Create references reports
@@ -260,7 +267,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                         edits.AddRange(plan.Output_Clock_Edits);
                         edits.AddRange(plan.Input_Clock_Edits);
                         edits.AddRange(plan.Input_Config_Edits);
-                        plan.Design.Meta.Apply_Edits(edits, editor_mode: false);
+                        plan.Design.Meta.Apply_Edits(edits, false);
 
                         //Compute frequency plan
                         //If N Dividers are to be re-optimized, do not re-introduce constraints for output frequencies.
