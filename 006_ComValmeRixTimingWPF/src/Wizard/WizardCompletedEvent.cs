@@ -64,6 +64,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         EnterByNext = FirstTime,
         // The Si55xx pages' name for the first arrival, when they attach their handlers.
         Jump = FirstTime,
+        // The Si5332 timing tool wizard's name for the first arrival (via Next), when it attaches its handlers.
+        Forward = FirstTime,
     }
 
     // CONTROLLER ================================================================
