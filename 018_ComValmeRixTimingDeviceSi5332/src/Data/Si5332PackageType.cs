@@ -15,5 +15,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         QFN_40 = 2,
         QFN_32 = 1,
         QFN_56 = 0,
+        // The packages the output pin status view names (values of their own).
+        S10_QFN4_STANDARD_CLOCK_8_10 = 7,
+        S10_QFN_RADIAL_CLOCK_8_10 = 8,
     }
 }

@@ -32,6 +32,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Multiprofile_Sel_3 = 0x0200,
         Multiprofile_Sel_4 = 0x0400,
         Multiprofile_Sel_5 = 0x0800,
-
+        // Members the views name that the first commit lacks: the pin's output-enable function is OEB;
+        // the DOA pin function is a value of its own.
+        Output_Enable = OEB,
+        DOA = 0x4000,
     }
 }

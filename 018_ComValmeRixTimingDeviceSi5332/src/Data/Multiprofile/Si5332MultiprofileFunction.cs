@@ -15,6 +15,13 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.Multiprofile
         Output_Drivers,     // Output driver configuration
         Output_Skew,        // Output skew configuration
         Output_Enable,      // Output enable/disable
-        Host_Interface      // Address and strap configuration in multiprofile
+        Host_Interface,     // Address and strap configuration in multiprofile
+        // The multiprofile pin functions the views name (the pins whose scope they select): values of their own.
+        X2,
+        C0,
+        OE,
+        Sel0,
+        Sel1,
+        Sel2,
     }
 }

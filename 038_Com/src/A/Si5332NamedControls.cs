@@ -1,0 +1,116 @@
+using System.Linq;
+using System.Windows.Controls;
+using Com.ValmeRix.Timing.Device.Si5332.Data;
+using Com.ValmeRix.Timing.Device.Si5332.Misc;
+using Com.ValmeRix.Timing.Device.Si5332.UI;
+using Com.ValmeRix.Timing.Device.Si5332.WPF.Controls;
+using Com.ValmeRix.Timing.Device.Si5332.WPF.Timing_Tool_Wizards.Wizard_Pages;
+
+namespace A
+{
+    /// <summary>
+    /// A design view that a tab shows (HOA, the advanced clock panel): VZ binds it to the design.
+    /// </summary>
+    public interface SFA
+    {
+        void VZ(Si5332Design design);
+    }
+
+    /// <summary>
+    /// The advanced clock panel under the name HOA creates it by.
+    /// </summary>
+    public class EGA : Si5332AdvancedClockPanel
+    {
+    }
+
+    /// <summary>
+    /// One bank of outputs (ClockOutputBankControl) under the name the advanced clock panel binds
+    /// it by: DA is its Bind.
+    /// </summary>
+    internal class QGA : ClockOutputBankControl
+    {
+        public void DA(Si5332Design design, int index, params string[] output_names)
+        {
+            Bind(design, index, output_names);
+        }
+    }
+
+    /// <summary>
+    /// The clock panel of the advanced clock panel: the design's input clocks.
+    /// </summary>
+    public class CBA : Si5332InputClockControl
+    {
+        public void RZ(Si5332Design design)
+        {
+            Bind(design, true);
+        }
+    }
+
+    /// <summary>
+    /// The divider features of the outputs CGA edits together: each output's name and divider.
+    /// </summary>
+    public class LBA : StackPanel
+    {
+        public void RZ(params Si5332ClockOutputConfig[] outputs)
+        {
+            this.Children.Clear();
+            foreach (Si5332ClockOutputConfig output in outputs)
+                this.Children.Add(new TextBlock() { Text = output.User_Name + ": " + (output.Divider.HasValue ? output.Divider.Value.ToString() : "Auto") });
+        }
+    }
+
+    /// <summary>
+    /// The design's part name view (PartNameView) under the name DOA binds it by: FZ is its Bind.
+    /// </summary>
+    internal class EBA : PartNameView
+    {
+        public void FZ(Si5332Design design)
+        {
+            Bind(design);
+        }
+    }
+
+    /// <summary>
+    /// The frequency of one crystal input (XA, XB), found by its name: DZ binds it.
+    /// </summary>
+    public class VGA : Com.ValmeRix.Timing.Device.WPF.Controls.ClockFrequencyControl
+    {
+        public void DZ(Si5332Design design, string clock_name)
+        {
+            Bind(design, clock_name);
+        }
+    }
+
+    /// <summary>
+    /// The multiprofile profiles control: the number of profiles of the design.
+    /// </summary>
+    public class RRA : Si5332_Profiles_Display
+    {
+        public void XR(Si5332Design design)
+        {
+            Display(design);
+        }
+    }
+
+    /// <summary>
+    /// One free-running output of the outputs control (Si3332Si5332C_Freerunning_UserControl) under
+    /// the names it is called by: JZ binds, EZ applies and CZ cancels its frequency.
+    /// </summary>
+    internal class BOA : Si3332Si5332C_Freerunning_UserControl
+    {
+        public void JZ(Si5332Design design, Si5332API api, string output_name, int output_index, string name)
+        {
+            Bind(design, api, output_name, output_index, name);
+        }
+
+        public void EZ()
+        {
+            ApplyFrequency();
+        }
+
+        public void CZ()
+        {
+            CancelFrequency();
+        }
+    }
+}
