@@ -17,5 +17,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         IN2,
         // Members the callers name that the first commit lacks (values of their own).
         Input,
+        // The inputs the input source pickers name (values of their own).
+        In0,
+        In1,
+        In2,
+        In3,
     }
 }

@@ -11,6 +11,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         None = 0,
         External_Crystal = 1,
         External_Crystal_Automotive = 2,
-        Internal_50M_Crystal = 3
+        Internal_50M_Crystal = 3,
+        // The package options the package view names (values of their own).
+        Pkg7x5 = 4,
+        Pkg5x3_2 = 5,
+        Pkg5x3_2UFlip = 6,
     }
 }

@@ -18,5 +18,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         // The packages the output pin status view names (values of their own).
         S10_QFN4_STANDARD_CLOCK_8_10 = 7,
         S10_QFN_RADIAL_CLOCK_8_10 = 8,
+        // The packages the input pickers name (values of their own).
+        Type_3x3 = 9,
+        Type_4x4_QFN20 = 10,
+        TSSOP20 = 11,
+        BGA = 12,
     }
 }

@@ -36,5 +36,11 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         // the DOA pin function is a value of its own.
         Output_Enable = OEB,
         DOA = 0x4000,
+        // The pin modes the pin pickers name (values of their own): a pin free for a controlled
+        // function (GPIOpin), one that carries the spread spectrum function (Alias), one selectable
+        // for an output's input (Enabled).
+        GPIOpin = 0x8000,
+        Alias = 0x10000,
+        Enabled = 0x20000,
     }
 }

@@ -23,5 +23,11 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.Multiprofile
         Sel0,
         Sel1,
         Sel2,
+        // The functions the multiprofile group boxes name (values of their own).
+        PLL_Clocks,
+        Tx_Clocks,
+        Outputs,
+        Si534x_and_Port_Configuration_Mask,
+        Spread_Spectrum,
     }
 }

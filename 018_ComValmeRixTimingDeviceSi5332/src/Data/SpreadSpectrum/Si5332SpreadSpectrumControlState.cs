@@ -15,6 +15,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum
         // Older designs' state, read from their files and migrated to Reg_Controlled.
         Native,
         // Members the callers name that the first commit lacks (values of their own).
-        Static
+        Static,
+        // The spread spectrum views' names: Off is Disabled, User (a pin the user picks) is Pin_Controlled.
+        Off = Disabled,
+        User = Pin_Controlled,
     }
 }

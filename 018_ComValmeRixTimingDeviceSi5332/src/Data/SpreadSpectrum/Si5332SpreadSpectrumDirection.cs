@@ -11,6 +11,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum
     {
         None,
         Down_Spread,
-        Center_Spread
+        Center_Spread,
+        // The spread spectrum views' names: OFF is None; INT9143_C and INT9143_D are values of their own.
+        OFF = None,
+        INT9143_C = 3,
+        INT9143_D = 4,
     }
 }
