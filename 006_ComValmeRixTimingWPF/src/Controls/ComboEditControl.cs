@@ -840,6 +840,11 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
       Init(fixed_items, allow_reset_to_none, allow_custom, null);
       }
 
+   public void Init(IEnumerable<TItem> fixed_items, bool allow_reset_to_none)
+      {
+      Init(fixed_items, allow_reset_to_none, false, null);
+      }
+
    public void Init(IEnumerable<TItem> fixed_items)
       {
       Init(fixed_items, false, false, null);

@@ -13,7 +13,7 @@ namespace Com.ValmeRix.Timing.Device.Data
         /// Key names under which values are stored in the base data store; changing them breaks
         /// lookup of stored values.
         /// </summary>
-        public static readonly string Mode_Key = "Output_Mode";
+        public const string Mode_Key = "Output_Mode";
         public static readonly string IO_Voltage_Key = "IO_Voltage";
 
         public OutputModeID Mode

@@ -14,5 +14,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         External,
         // An output without termination (the LVDS off-chip power).
         Off,
+        // The termination types the output group's combo names (values of their own).
+        SelfBiased,
+        VDD_Bias,
     }
 }

@@ -22,5 +22,11 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         In1,
         In2,
         In3,
+        // The sources the output source popup names (values of their own).
+        P,
+        N,
+        Xtal,
+        Clock,
+        Si5332InputSource_PAIR,
     }
 }

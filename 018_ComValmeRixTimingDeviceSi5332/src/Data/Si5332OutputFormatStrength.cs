@@ -11,6 +11,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
     {
         Voltage_2p5_3p3 = 0,
         Voltage_1p8_2p5_3p3 = 1,
-        Voltage_1p8 = 2
+        Voltage_1p8 = 2,
+        // The driver strengths the output group's combo names (values of their own).
+        Low = 3,
+        Normal = 4,
+        High = 5
     }
 }

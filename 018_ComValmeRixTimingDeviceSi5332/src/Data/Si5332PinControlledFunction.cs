@@ -58,5 +58,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Multiprofile_Sel_5 = 0x20000000,
         Multiprofile_Sel_6 = 0x40000000,
         #endregion
+        // The spread spectrum panel's names for the N dividers' frequency select pins.
+        FSel0 = Frequency_Select_N0,
+        FSel1 = Frequency_Select_N1,
     }
 }

@@ -66,6 +66,15 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum
             set { Set(value); }
         }
 
+        /// <summary>
+        /// Whether profile 1 spreads the output (the spread spectrum panel's Spread_Output).
+        /// </summary>
+        public bool Profile1_Output
+        {
+            get { return Get<bool>(); }
+            set { Set(value); }
+        }
+
         // eg. N0
         public string N_Divider_Name { get; set; }
 

@@ -19,5 +19,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum
         // The spread spectrum views' names: Off is Disabled, User (a pin the user picks) is Pin_Controlled.
         Off = Disabled,
         User = Pin_Controlled,
+        // The spread spectrum panel's modes (values of their own).
+        Combined = 5,
+        Manual = 6,
     }
 }

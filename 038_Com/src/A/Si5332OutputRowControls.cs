@@ -1,0 +1,110 @@
+using System;
+using System.Linq;
+using System.Windows.Controls;
+using Com.ValmeRix.Timing.Device.Si5332.Data;
+using Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum;
+using Com.ValmeRix.Timing.Device.Si5332.WPF.Controls;
+using Com.ValmeRix.Timing.Device.Si5332.WPF.UI.ConfigPanes.SpreadSpectrum;
+
+namespace A
+{
+    /// <summary>
+    /// The output clock editor (OutputClockEditor) under the name the output group binds it by.
+    /// </summary>
+    public class JGA : OutputClockEditor
+    {
+        public void KZ(Si5332ClockOutputConfig clock)
+        {
+            Bind(clock);
+        }
+    }
+
+    /// <summary>
+    /// The output clock editor under the name the output bank panel binds it by (its options).
+    /// </summary>
+    public class XRA : OutputClockEditor
+    {
+        public void XR(Si5332ClockOutputConfig clock)
+        {
+            Bind(clock);
+        }
+    }
+
+    /// <summary>
+    /// The driver strength combo of one output.
+    /// </summary>
+    internal class DBA : DriverStrengthComboEdit
+    {
+        public void XR(Si5332ClockOutputConfig clock)
+        {
+            Bind_Output(clock);
+        }
+    }
+
+    /// <summary>
+    /// The termination type combo of one output's format.
+    /// </summary>
+    public class RBA : TerminationTypeComboEdit
+    {
+        public void XR(Si5332ClockOutputConfig clock)
+        {
+            Bind_Format(clock.Format);
+        }
+    }
+
+    /// <summary>
+    /// The frequency of one output of the output bank panel.
+    /// </summary>
+    public class SGA : Com.ValmeRix.Timing.Device.WPF.Controls.ClockFrequencyControl
+    {
+    }
+
+    /// <summary>
+    /// The spread profile being edited: its spread direction.
+    /// </summary>
+    internal class NGA : ControlDropDown
+    {
+        public void OZ(Si5332SpreadSpectrumProfile profile)
+        {
+            Bind(profile, Si5332SpreadSpectrumProfile.Direction_Key);
+        }
+    }
+
+    /// <summary>
+    /// One spread profile of the frequency select description: its direction and modulation.
+    /// </summary>
+    public class ZBA : TextBlock
+    {
+        public void XR(Si5332Design design, Si5332SpreadSpectrumProfile profile)
+        {
+            this.Text = profile.Direction + " " + profile.Modulation;
+        }
+    }
+
+    /// <summary>
+    /// The popup of the output source: the input source of the outputs it edits, set on all of
+    /// them.
+    /// </summary>
+    public class WYA : ComboBox
+    {
+        private Si5332ClockOutputConfig[] Outputs = new Si5332ClockOutputConfig[0];
+
+        public WYA()
+        {
+            this.ItemsSource = Enum.GetValues(typeof(Si5332InputSource));
+            this.SelectionChanged += (sender, args) =>
+            {
+                if (this.SelectedItem is Si5332InputSource source)
+                    foreach (Si5332ClockOutputConfig output in this.Outputs)
+                        output.Input_Source = source;
+            };
+        }
+
+        public void GZ(Si5332ClockOutputConfig[] outputs)
+        {
+            this.Outputs = new Si5332ClockOutputConfig[0];
+            this.SelectedItem = outputs.Length > 0 ? (object)outputs[0].Input_Source : null;
+            this.Outputs = outputs;
+        }
+    }
+}
