@@ -42,5 +42,20 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         GPIOpin = 0x8000,
         Alias = 0x10000,
         Enabled = 0x20000,
+        // The pin I/O mode selector's modes: its profile groups are the multiprofile select pins; the
+        // others are values of their own.
+        Profile_Group_0 = Multiprofile_Sel_0,
+        Profile_Group_1 = Multiprofile_Sel_1,
+        Profile_Group_2 = Multiprofile_Sel_2,
+        Profile_Group_3 = Multiprofile_Sel_3,
+        Profile_Group_4 = Multiprofile_Sel_4,
+        Profile_Group_5 = Multiprofile_Sel_5,
+        SelectConditionally = 0x40000,
+        AlwaysDevice0 = 0x80000,
+        AlwaysDevice1 = 0x100000,
+        Configurable = 0x200000,
+        AlwaysTristated = 0x400000,
+        Clock_Buffer = 0x800000,
+        Input_as_Output = 0x1000000,
     }
 }

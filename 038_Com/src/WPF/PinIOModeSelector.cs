@@ -1,5 +1,6 @@
 namespace WPF {
     using System.Windows;
+    using A;
     using System.Windows.Controls;
     using System.Windows.Markup;
     using Com.ValmeRix.Timing.Device.Si5332.Data;

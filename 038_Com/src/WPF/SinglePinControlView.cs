@@ -1,5 +1,6 @@
 namespace WPF {
     using System.Linq;
+    using A;
     using System.Windows;
     using Com.ValmeRix.Timing.Device.Si5332.Misc;
     
