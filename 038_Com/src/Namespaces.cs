@@ -2,3 +2,4 @@
 // imports resolve (an empty namespace does not cross an assembly).
 namespace Com.ValmeRix.Timing.Device.Wizard.Page { }
 namespace Com.ValmeRix.Timing.WPF.DepProp.Element { }
+namespace Com.ValmeRix.Timing.Misc.Validation { }

@@ -57,5 +57,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         AlwaysTristated = 0x400000,
         Clock_Buffer = 0x800000,
         Input_as_Output = 0x1000000,
+        // The pin the output selection control's IDIV entry names (a value of its own).
+        P0 = 0x2000000,
     }
 }
