@@ -15,6 +15,11 @@ namespace Com.ValmeRix.Timing.Device.Data
         /// </summary>
         public const string Mode_Key = "Output_Mode";
         public static readonly string IO_Voltage_Key = "IO_Voltage";
+        // The keys the Si5332 output format views watch on any format (the Si5332 format stores its
+        // impedance and disabled state under these names).
+        public static readonly string Impedance_Key = "Impedance";
+        public static readonly string Disabled_State_Key = "Disabled_State";
+        public static readonly string Diff_Output_Amplitude_Key = "Diff_Output_Amplitude";
 
         public OutputModeID Mode
         {

@@ -36,6 +36,12 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data {
             this.Init_Defaults();
         }
 
+        /// <summary>
+        /// Whether a SyncE output is allowed in this design's mode: only for a master design whose
+        /// outputs are in the profiles (what the disabled state combo checks).
+        /// </summary>
+        [XmlIgnore] public bool Is_Allowed_For_This_Design_Mode => this.Design.Is_Master_And_Outputs_In_Profile;
+
         public Si5332ClockOutputConfig(Si5332Design design, int index, string name) : base(design,index,name) {
             this.Init_Defaults();
             if ( design!=null ) {

@@ -15,6 +15,13 @@ namespace Si5332_PSU_GUI.WPF {
         }
 
         /// <summary>
+        /// Binds the combo to the output format's mode, offering the driver modes.
+        /// </summary>
+        public void Init(Si5332ClockOutputConfig outConfig) {
+            Bind(outConfig.Format, ClockOutputFormat.Mode_Key, new[] { OutputModeID.LVCMOS, OutputModeID.LVPECL, OutputModeID.LVDS, OutputModeID.CML });
+        }
+
+        /// <summary>
         /// When PrimaryDevice is set, only the four signal formats have captions; any other item
         /// throws.
         /// </summary>
