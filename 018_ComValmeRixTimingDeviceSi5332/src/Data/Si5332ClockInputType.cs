@@ -15,6 +15,11 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         // The name the input checks use: the same value as Unused.
         Disabled = Unused,
         // Older designs' input type, read from their files and migrated to Enabled_Differential.
-        Native = 6
+        Native = 6,
+        // The input type editor's names: single-ended is LVCMOS, differential is Differential; an
+        // invalid input is a value of its own.
+        INPUT_SE = Enabled_LVCMOS,
+        INPUT_DIFF = Enabled_Differential,
+        INVALID_INPUT = 7,
     }
 }

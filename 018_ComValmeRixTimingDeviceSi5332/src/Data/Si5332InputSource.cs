@@ -28,5 +28,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Xtal,
         Clock,
         Si5332InputSource_PAIR,
+        // The sources the output input selection names (values of their own).
+        In,
+        Xo,
     }
 }

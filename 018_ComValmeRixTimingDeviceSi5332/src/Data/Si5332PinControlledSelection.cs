@@ -59,5 +59,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Input_as_Output = 0x1000000,
         // The pin the output selection control's IDIV entry names (a value of its own).
         P0 = 0x2000000,
+        // The pin the output input selection names (a value of its own).
+        BAW = 0x4000000,
     }
 }
