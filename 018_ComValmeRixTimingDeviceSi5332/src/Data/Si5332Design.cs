@@ -38,6 +38,12 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         #region Attributes
 
         /// <summary>
+        /// The clock buffers' limit of virtual outputs and interrupts that the documentation
+        /// overview states. Chip data the code does not hold: declared blank.
+        /// </summary>
+        public static readonly string Virtual_Output_And_Interrupt_Limit = string.Empty;
+
+        /// <summary>
         /// Is the design for franken on FOTF board so set the FACT_START bit?
         /// </summary>
         [XmlIgnore]

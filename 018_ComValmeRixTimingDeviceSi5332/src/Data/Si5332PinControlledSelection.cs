@@ -61,5 +61,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         P0 = 0x2000000,
         // The pin the output input selection names (a value of its own).
         BAW = 0x4000000,
+        // The pin the settings overview names (a value of its own).
+        GPIO0 = 0x8000000,
     }
 }
