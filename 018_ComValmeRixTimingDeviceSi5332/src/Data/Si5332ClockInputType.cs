@@ -21,5 +21,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         INPUT_SE = Enabled_LVCMOS,
         INPUT_DIFF = Enabled_Differential,
         INVALID_INPUT = 7,
+        // The input type radio's types (values of their own).
+        Crystal = 8,
+        JitterAttenuator_Enabled_Default = 9,
+        IsolatedDividerMode = 10,
+        JitterAttenuator_Disabled = 11,
     }
 }

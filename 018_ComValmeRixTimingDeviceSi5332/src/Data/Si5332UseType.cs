@@ -12,6 +12,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         None = 0,
         PLL = 1,
         Buffer = 2,
-        Buffer_PLL = 3
+        Buffer_PLL = 3,
+        // The input use editor's uses (values of their own).
+        Dedicated = 4,
+        NSync = 5,
+        NSync_FanIn = 6
     }
 }
