@@ -25,7 +25,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 	public class FrequencyTextEntryAndDisplayPopupEdit: PopupEditControlWithManager<FrequencyTextEntryAndDisplayControl>
 	{
 		private enum Frequency_Mode { Rational, Double }
-		public enum CaptionMode { ExpressionOnly, EvaluatedOnly, Custom, Clock_Frequency, ForceUserFractionIfIEEE, ForceDecimal }
+		public enum CaptionMode { ExpressionOnly, EvaluatedOnly, Custom, Clock_Frequency, ForceUserFractionIfIEEE, ForceDecimal,
+			// The Si5332 output frequency editor's mode (shown as the evaluated frequency).
+			Bandwidth }
 
 		/// <summary>
 		/// Changing the custom caption rebuilds the caption, but Update_Caption only uses it when

@@ -31,5 +31,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         // The sources the output input selection names (values of their own).
         In,
         Xo,
+        // The sources the output frequency control names: an output fed by the MultiSynth is fed by
+        // the PLL; one whose input the input select pin chooses is a value of its own.
+        MultiSynth = PLL,
+        Input_Sel_0 = 17,
     }
 }

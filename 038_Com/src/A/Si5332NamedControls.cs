@@ -114,3 +114,24 @@ namespace A
         }
     }
 }
+
+namespace A
+{
+    /// <summary>
+    /// The frequency editor of one Si5332 output: JI is its caption mode, XR binds it to the
+    /// output.
+    /// </summary>
+    public class GBA : Com.ValmeRix.Timing.Device.WPF.Controls.FrequencyTextEntryAndDisplayPopupEdit
+    {
+        public CaptionMode JI
+        {
+            get { return Caption_Mode; }
+            set { Caption_Mode = value; }
+        }
+
+        public void XR(Si5332ClockOutputConfig clock)
+        {
+            Bind(clock);
+        }
+    }
+}

@@ -56,6 +56,7 @@ namespace Com.ValmeRix.Timing.Misc
             LFM_OTHER_PF,
             Logical,
             Display,
+            OmitTrailing,
             /// <summary>The decimal digits and the exact fraction with numerator and denominator in hex (the LCM tool's).</summary>
             HexDouble,
             Auto = Verbose,
