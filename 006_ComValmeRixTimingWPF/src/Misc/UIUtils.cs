@@ -619,6 +619,20 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       grid.RowDefinitions[row_i].Height = UIUtils.Parse_Grid_Length(visible ? height_spec_if_visible : A.HJL.ZZ(15978));
     }
 
+    /// <summary>
+    /// The form the Si5332 spread spectrum panes call: visibility names the same state as visible
+    /// ("Visible" or "Collapsed"); a visible row sizes to its content.
+    /// </summary>
+    public static void Set_Grid_Row_Visibility(
+      this System.Windows.Controls.Grid grid,
+      int rows,
+      bool visible,
+      string visibility,
+      bool auto_height = true)
+    {
+      UIUtils.Set_Grid_Row_Visibility(grid, rows, visible, auto_height ? "Auto" : "*");
+    }
+
     public static void Set_Grid_Row_Enabled(
       this System.Windows.Controls.Grid grid,
       int row_i,

@@ -22,5 +22,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum
         // The spread spectrum panel's modes (values of their own).
         Combined = 5,
         Manual = 6,
+        // The spread spectrum pane's mixed control modes (values of their own): enabled by default
+        // (HD_PC) and disableable (HD_WC).
+        HD_PC = 7,
+        HD_WC = 8,
     }
 }

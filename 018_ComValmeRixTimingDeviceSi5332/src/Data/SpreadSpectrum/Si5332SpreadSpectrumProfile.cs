@@ -34,6 +34,15 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum
             set { Set(value, null); }
         }
 
+        /// <summary>
+        /// The spreading in tenths that the spread spectrum panes edit.
+        /// </summary>
+        public int Spreading_Tenths
+        {
+            get { return Get<int>(); }
+            set { Set(value); }
+        }
+
         public bool Enabled
         {
             get { return Get<bool>(); }
