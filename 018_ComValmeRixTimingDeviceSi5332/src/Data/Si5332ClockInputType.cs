@@ -26,5 +26,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         JitterAttenuator_Enabled_Default = 9,
         IsolatedDividerMode = 10,
         JitterAttenuator_Disabled = 11,
+        // The input panel's name for the crystal input type.
+        XTAL = Enabled_Xtal,
     }
 }

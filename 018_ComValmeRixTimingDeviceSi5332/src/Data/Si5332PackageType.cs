@@ -23,5 +23,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Type_4x4_QFN20 = 10,
         TSSOP20 = 11,
         BGA = 12,
+        // The packages the input panel names (values of their own).
+        G10887 = 13,
+        GV4144 = 14,
+        GV4139 = 15,
+        GV4140 = 16,
     }
 }

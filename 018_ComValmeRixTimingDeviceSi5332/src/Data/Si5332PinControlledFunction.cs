@@ -61,5 +61,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         // The spread spectrum panel's names for the N dividers' frequency select pins.
         FSel0 = Frequency_Select_N0,
         FSel1 = Frequency_Select_N1,
+        // The clock input pins the input panel names (values of their own).
+        CKIN1P = 0x200000000,
+        CKIN2P = 0x400000000,
     }
 }

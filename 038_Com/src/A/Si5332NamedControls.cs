@@ -135,3 +135,79 @@ namespace A
         }
     }
 }
+
+namespace A
+{
+    /// <summary>
+    /// Binds the clock controls of a panel to the design (Si5332UI.Bind_Clock_Controls).
+    /// </summary>
+    internal static class VFA
+    {
+        public static void AZ(Si5332Design design, System.Windows.Controls.Panel panel)
+        {
+            Com.ValmeRix.Timing.Device.Si5332.WPF.Misc.Si5332UI.Bind_Clock_Controls(design, panel);
+        }
+    }
+
+    /// <summary>
+    /// The design's outputs view (ChipOutputsView) under the name the input panel binds it by.
+    /// </summary>
+    internal class HBA : ChipOutputsView
+    {
+        public void OZ(Si5332Design design)
+        {
+            Bind(design);
+        }
+    }
+
+    /// <summary>
+    /// The input type editor (Si5332ClockInputTypeEditor) under the name the input panel binds it by.
+    /// </summary>
+    public class MRA : Com.ValmeRix.Timing.Device.Si5332.WPF.Si5332ClockInputTypeEditor
+    {
+        public void XR(Si5332ClockInputConfig config)
+        {
+            Bind(config);
+        }
+    }
+
+    /// <summary>
+    /// The crystal's frequency on the input panel (bound by its clock name with the panel's clocks).
+    /// </summary>
+    public class QRA : Com.ValmeRix.Timing.Device.WPF.Controls.ClockFrequencyControl
+    {
+    }
+
+    /// <summary>
+    /// The first settings area of the input panel (the code names no content of it).
+    /// </summary>
+    public class DRA : ContentControl
+    {
+    }
+
+    /// <summary>
+    /// The second settings area of the input panel (the code names no content of it).
+    /// </summary>
+    public class JRA : ContentControl
+    {
+    }
+
+    /// <summary>
+    /// The ball count of the input panel: the design's package, or the not-applicable caption
+    /// (Caption_NA) that AD shows.
+    /// </summary>
+    public class URA : TextBlock
+    {
+        public string Caption_NA { get; set; }
+
+        public void XR(Si5332Design design)
+        {
+            this.Text = design.Config.Misc.Package_Type.ToString();
+        }
+
+        public void AD()
+        {
+            this.Text = this.Caption_NA;
+        }
+    }
+}
