@@ -27,6 +27,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         public static string Input_Use_Key;
         public static string Clock_Input_Type_Key;
         public static string Load_Capacitance_Key;
+        // The name under which an output's input source changes (the divider popup watches it).
+        public static string Input_Source_Key = Si5332ClockOutputConfig.Input_Source_Key;
 
         #endregion
 

@@ -35,5 +35,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         // the PLL; one whose input the input select pin chooses is a value of its own.
         MultiSynth = PLL,
         Input_Sel_0 = 17,
+        // The source the divider popup blocks an output on (a value of its own).
+        Crystal = 18,
     }
 }

@@ -211,3 +211,13 @@ namespace A
         }
     }
 }
+
+namespace A
+{
+    /// <summary>
+    /// The divider edit of an output group (MGA); it names no member of its own.
+    /// </summary>
+    public interface JFA
+    {
+    }
+}
