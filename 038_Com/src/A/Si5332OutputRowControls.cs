@@ -53,9 +53,9 @@ namespace A
     }
 
     /// <summary>
-    /// The frequency of one output of the output bank panel.
+    /// The frequency of one output of the output bank panel (the Si5332 output frequency control).
     /// </summary>
-    public class SGA : Com.ValmeRix.Timing.Device.WPF.Controls.ClockFrequencyControl
+    public class SGA : Si5332OutputFrequencyControl
     {
     }
 

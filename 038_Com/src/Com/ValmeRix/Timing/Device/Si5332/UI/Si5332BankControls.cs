@@ -15,9 +15,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.UI
     }
 
     /// <summary>
-    /// The frequency of one output of a bank.
+    /// The frequency of one output of a bank (the Si5332 output frequency control).
     /// </summary>
-    public class ClockOutputFrequencyControl : Com.ValmeRix.Timing.Device.WPF.Controls.ClockFrequencyControl
+    public class ClockOutputFrequencyControl : A.Si5332OutputFrequencyControl
     {
     }
 
