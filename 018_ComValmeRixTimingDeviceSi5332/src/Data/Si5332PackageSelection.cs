@@ -16,5 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Pkg7x5 = 4,
         Pkg5x3_2 = 5,
         Pkg5x3_2UFlip = 6,
+        // The board package the EVB power panel compares with (a value of its own).
+        Package_Pins_48 = 7,
     }
 }
