@@ -17,5 +17,25 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         IN2,
         // Members the callers name that the first commit lacks (values of their own).
         Input,
+        // The inputs the input source pickers name (values of their own).
+        In0,
+        In1,
+        In2,
+        In3,
+        // The sources the output source popup names (values of their own).
+        P,
+        N,
+        Xtal,
+        Clock,
+        Si5332InputSource_PAIR,
+        // The sources the output input selection names (values of their own).
+        In,
+        Xo,
+        // The sources the output frequency control names: an output fed by the MultiSynth is fed by
+        // the PLL; one whose input the input select pin chooses is a value of its own.
+        MultiSynth = PLL,
+        Input_Sel_0 = 17,
+        // The source the divider popup blocks an output on (a value of its own).
+        Crystal = 18,
     }
 }

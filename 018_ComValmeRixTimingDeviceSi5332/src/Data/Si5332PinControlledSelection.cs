@@ -32,6 +32,36 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Multiprofile_Sel_3 = 0x0200,
         Multiprofile_Sel_4 = 0x0400,
         Multiprofile_Sel_5 = 0x0800,
-
+        // Members the views name that the first commit lacks: the pin's output-enable function is OEB;
+        // the DOA pin function is a value of its own.
+        Output_Enable = OEB,
+        DOA = 0x4000,
+        // The pin modes the pin pickers name (values of their own): a pin free for a controlled
+        // function (GPIOpin), one that carries the spread spectrum function (Alias), one selectable
+        // for an output's input (Enabled).
+        GPIOpin = 0x8000,
+        Alias = 0x10000,
+        Enabled = 0x20000,
+        // The pin I/O mode selector's modes: its profile groups are the multiprofile select pins; the
+        // others are values of their own.
+        Profile_Group_0 = Multiprofile_Sel_0,
+        Profile_Group_1 = Multiprofile_Sel_1,
+        Profile_Group_2 = Multiprofile_Sel_2,
+        Profile_Group_3 = Multiprofile_Sel_3,
+        Profile_Group_4 = Multiprofile_Sel_4,
+        Profile_Group_5 = Multiprofile_Sel_5,
+        SelectConditionally = 0x40000,
+        AlwaysDevice0 = 0x80000,
+        AlwaysDevice1 = 0x100000,
+        Configurable = 0x200000,
+        AlwaysTristated = 0x400000,
+        Clock_Buffer = 0x800000,
+        Input_as_Output = 0x1000000,
+        // The pin the output selection control's IDIV entry names (a value of its own).
+        P0 = 0x2000000,
+        // The pin the output input selection names (a value of its own).
+        BAW = 0x4000000,
+        // The pin the settings overview names (a value of its own).
+        GPIO0 = 0x8000000,
     }
 }
