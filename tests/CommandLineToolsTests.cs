@@ -1,3 +1,4 @@
+extern alias write;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -57,7 +58,7 @@ namespace Tests
         public void Device_write_needs_a_board()
         {
             string errors;
-            Assert.Equal(1, Run(CBProDeviceWrite.Main, out errors, "--project=design.xml", "--device=EVB1"));
+            Assert.Equal(1, Run(write::Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.CBProDeviceWrite.Main, out errors, "--project=design.xml", "--device=EVB1"));
             Assert.Contains("No devices found.", errors);
         }
     }

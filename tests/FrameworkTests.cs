@@ -83,6 +83,10 @@ namespace Tests
 			Com.ValmeRix.Timing.Device.SwitchMatrix.Misc.SwitchMatrixPartFamilyService.Register();
 			Com.ValmeRix.Timing.Device.Common1.IO.FieldProgrammerDeviceAPIFactory.Register();
 			Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1PartFamilyService.Register();
+			// Si538x, which the tools' tests register, makes its simulated board from register maps the code does not hold
+			var factories = (System.Collections.Generic.List<Com.ValmeRix.Timing.Device.API.IDeviceAPIFactory>)typeof(Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory)
+				.GetField("factories", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			factories.RemoveAll(f => f is Com.ValmeRix.Timing.Device.Si538x.Si538xAPIFactory);
 			Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = true;
 			try
 			{

@@ -8,6 +8,21 @@ namespace Tests
 	// Si538x family (026) and the PTP module (037).
 	public class Si538xTests
 	{
+		// The family as the tools register it (025 PartFamilies): the program finds its service by design
+		// type, and the EVB test tool's list (029) starts with the firmware write. A new design stops with the
+		// code's message: the part list (Si538xGlobals.Parts) is chip data the code does not hold.
+		[Fact]
+		public void Si538x_registered_family_service_answers_for_its_parts()
+		{
+			Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core.PartFamilies.Register_Part_Families();
+			var service = Com.ValmeRix.Timing.Device.API.PartFamilyServices.Service<Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign>();
+			Assert.IsType<Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xPartFamilyService>(service);
+			var first = System.Linq.Enumerable.First(System.Linq.Enumerable.First(service.EVB_Testers()).Operations);
+			Assert.Equal(new[] { PartID.Si5376A }, first.Specialized_For_Parts);
+			var stop = Assert.ThrowsAny<System.Exception>(() => Com.ValmeRix.Timing.Device.API.PartFamilyServices.Create_New_Design(PartID.Si5345));
+			Assert.Equal("Part ID SI5345 is not supported by any part family service", stop.Message);
+		}
+
 		// The PTP module configuration disables a property while any of its conditions holds
 		// (AccuTimeConfigurableProperty, MxxInputPinPriorityList); the conditions are asked again
 		// at each query, and a property with none is not disabled.

@@ -7,6 +7,7 @@ using Com.ValmeRix.Timing.Device.Si52200.Misc;
 using Com.ValmeRix.Timing.Device.Si5302.Misc;
 using Com.ValmeRix.Timing.Device.Si533x.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.Misc;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 {
@@ -14,8 +15,8 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
     /// The part families and board factories the tools know, registered before a project is read
     /// or a board is looked up, as the application registers them at its start (030's
     /// App.Register_Part_Families). Listed are those that build in Core: the field programmer
-    /// boards (012) and the Si512x, PTPModule, SiMock1, SiMock2, Si533x, Si52200, Si5302 and Si535x services. The other
-    /// families' services (Si538x, Si5332, Si55xx) join this list as they build.
+    /// boards (012) and the Si512x, PTPModule, SiMock1, SiMock2, Si533x, Si52200, Si5302, Si535x and Si538x services. The
+    /// other families' services (Si5332, Si55xx) join this list as they build.
     /// </summary>
     public static class PartFamilies
     {
@@ -30,6 +31,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
             Si52200PartFamilyService.Register();
             Si5302PartFamilyService.Register();
             Si535xPartFamilyService.Register();
+            Si538xPartFamilyService.Register();
         }
     }
 }
