@@ -47,3 +47,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls.Tree { }
 namespace Com.ValmeRix.Timing.WPF.Dialogs { }
 namespace Com.ValmeRix.Timing.WPF.Misc.Drawing { }
 namespace Com.ValmeRix.Timing.WPF.Walkthrough { }
+namespace DiffPlex.Wpf.Controls { }
+namespace ValmeRix.Timing.Core.OS { }
+namespace Com.ValmeRix.Timing.Device.Device { }
+namespace DevExpress.Xpf.Data { }
+namespace Com.ValmeRix.Timing.Device.OPN.Data.WPF._538x { }

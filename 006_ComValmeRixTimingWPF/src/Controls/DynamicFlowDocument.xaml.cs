@@ -22,7 +22,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // The Si5332 burn tool's result modes: its results are plain text.
             Good = Text, Bad = Text,
             // The Si55xx input-selection text (036).
-            TEXT = Text }
+            TEXT = Text,
+            // The app's about window (an engine's environment info as XAML blocks) and its message windows' markup (030).
+            XML = XAML, SimpleMarkup = HTML }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

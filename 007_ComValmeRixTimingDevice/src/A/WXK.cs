@@ -138,6 +138,27 @@ namespace A
 		static ZRL()
 		{
 			FeatureLocker.FeaturesChanged += (sender, e) => WZ?.Invoke(sender, new VBL());
+			FeatureLocker.FeaturesChanged += (sender, e) => UnlockedFeaturesChanged?.Invoke(sender, new FeaturesEnabledEventArgs());
+		}
+
+		/// <summary>Data of the unlocked features' change, as the app's EVB window takes it.</summary>
+		public class FeaturesEnabledEventArgs : VBL
+		{
+		}
+
+		/// <summary>Raised when the unlocked features change (as WZ), under the app's EVB window's name.</summary>
+		public static event EventHandler<FeaturesEnabledEventArgs> UnlockedFeaturesChanged;
+
+		/// <summary>The lock levels of the EVB panels: the unlocked features' flags (UBL); None is no lock.</summary>
+		public static class LockLevel
+		{
+			public const UBL None = UBL.None;
+		}
+
+		/// <summary>True when every bit of the level is unlocked now (MZ).</summary>
+		public static bool Is_Unlocked(UBL level, WXK mode)
+		{
+			return MZ(level, mode);
 		}
 
 		/// <summary>The unlock state now, as FeatureLocker holds it.</summary>

@@ -450,9 +450,11 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
     /// Engine for one app process. Several instances may run at once, and it registers itself as
     /// the global SiApp engine.
     /// </summary>
-    public class MyAppEngine : SiAppEngineWithPrefsAndOpts<MainPrefs, MyOpts>, VersionedAppEngine
+    public class MyAppEngine : SiAppEngineWithPrefsAndOpts<MainPrefs, MyOpts>, VersionedAppEngine, Lab.AppEngine
     {
         Version VersionedAppEngine.Version { get { return typeof(MyAppEngine).Assembly.GetName().Version; } }
+
+        public string Get_Environment_Info() { return Lab.AppEngineInfo.Environment_Info(this); }
 
         public MyAppEngine()
             : base()

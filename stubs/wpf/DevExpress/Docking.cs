@@ -48,8 +48,18 @@ namespace DevExpress.Xpf.Docking
 	public class DocumentGroup : BaseLayoutItem
 	{
 		readonly TabControl tabs = new TabControl();
-		public DocumentGroup() { Content = tabs; }
+		public DocumentGroup()
+		{
+			Content = tabs;
+			tabs.SelectionChanged += (sender, e) =>
+			{
+				if (e.OriginalSource == tabs)
+					SelectedItemChanged?.Invoke(this, new Base.SelectedItemChangedEventArgs(e.AddedItems.Count > 0 ? e.AddedItems[0] : null, e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null));
+			};
+		}
 		public ItemCollection Items => tabs.Items;
+		/// <summary>Raised when another tab is selected.</summary>
+		public event Base.SelectedItemChangedEventHandler SelectedItemChanged;
 	}
 
 	public class TabbedGroup : DocumentGroup { }

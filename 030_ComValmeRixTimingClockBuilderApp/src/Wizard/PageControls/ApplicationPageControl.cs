@@ -81,6 +81,8 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
 
         protected abstract bool Has_Items(TimingApplicationID application_id);
         protected abstract bool Has_Items(TimingFunctionID function_id);
+        /// <summary>Goes on once an application or function is chosen (each page says where).</summary>
+        protected abstract void Selection_Made();
         #endregion
 
         #region Overrides

@@ -20,7 +20,7 @@ namespace Com.ValmeRix.Timing.Lab
     /// <summary>
     /// The application engine of a Lab API host; it tells the updater which version runs.
     /// </summary>
-    public class LabEngine : SiAppEngine
+    public class LabEngine : SiAppEngine, AppEngine
     {
         public LabEngine(string name, string settings_dir, System.Windows.Media.ImageSource icon = null) : base(name, settings_dir, icon)
         {
@@ -29,6 +29,11 @@ namespace Com.ValmeRix.Timing.Lab
         public Version Version_Info
         {
             get { return Globals.MajorMinorAPIVersion; }
+        }
+
+        public string Get_Environment_Info()
+        {
+            return AppEngineInfo.Environment_Info(this);
         }
     }
 
