@@ -59,11 +59,19 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 
   public enum UpdateType { CalcPlanAndForceSave, CalcPlan, RunDRC, RefreshDRC }
 
-  public enum WizardActionMode { DesignOpened, EditFinished }
+  public enum WizardActionMode { DesignOpened, EditFinished,
+    // The app's dashboard's name (030)
+    Open = DesignOpened }
 
   public enum WizardDesignMode { NewDesign, Import, EditExisting, EVB, Sample,
     // 022's name: a new design, free to change
-    Flexible = NewDesign, New_Design = NewDesign }
+    Flexible = NewDesign, New_Design = NewDesign,
+    // The app's names (030): its start, generic wizard, welcome page and dashboard. A blank design is new, a template
+    // one a sample; an imported configuration (a chosen example too) is imported.
+    New = NewDesign, Custom = NewDesign, CreateNewPart = NewDesign, Blank = NewDesign, NORMAL = NewDesign,
+    Edit = EditExisting, Existing = EditExisting, OpenProbject = EditExisting,
+    ImportDesign = Import, ImportExistingConfiguration = Import,
+    SampleDesign = Sample, ExampleProject = Sample, Template = Sample }
 
   public interface IPartWizardEngineBaggage
   {

@@ -10,7 +10,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
 {
   /// <summary>This class extends the prefs for a <see cref="WindowApp" />. The is an instance<br />
   /// of this class given to every <see cref="Com.ValmeRix.Timing.Device.WPF.DeviceEngAppWindow" />.</summary>
-  public class TimingAppWindowWithProtectedFeaturesPasswordPrefs : WindowAppPrefs, IKeyProvider
+  public class TimingAppWindowWithProtectedFeaturesPasswordPrefs : WindowAppPrefs, IKeyProvider, A.RLL
   {
 
     /// <summary>

@@ -31,6 +31,11 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Error = Critical,
         Question = Help,
         // The OPN wizard's picture for a finished generation.
-        OPN_Generation_Completed = Complete
+        OPN_Generation_Completed = Complete,
+        // The app's pictures (030): its "to do" notice (a picture of its own), and the same checkmark, warning and info.
+        Build_Dev = BradeFen + 1,
+        Checkmark_48x48 = Complete,
+        Attention = Warning,
+        Lightbulb = Info
     }
 }

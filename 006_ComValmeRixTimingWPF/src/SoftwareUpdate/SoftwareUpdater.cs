@@ -384,7 +384,9 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
         public enum UpdateType
         {
             File_Download,          
-            URL_Redirect            
+            URL_Redirect,
+            // The app's name (030): it only tells the user of the release, whose page the download button opens.
+            Check_And_Inform_User_Only = URL_Redirect
         }
 
         public class Options

@@ -59,13 +59,17 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 		{
 			OK, Custom1Cancel, Custom1And2Cancel, OKCancel, OKCustom1, OKCustom1And2, AbortRetryIgnore, YesNoCancel, YesNo, RetryCancel, SaveDontSaveCancel,
 			YesCancel,
-			YES_NO = YesNo, Continue_Or_Cancel = OKCancel, OK_Custom1 = OKCustom1, Ok_Cancel = OKCancel, Ok = OK, OK_Only = OK
+			YES_NO = YesNo, Continue_Or_Cancel = OKCancel, OK_Custom1 = OKCustom1, Ok_Cancel = OKCancel, Ok = OK, OK_Only = OK,
+			// The app's names (030)
+			CB_Custom = Custom1Cancel, OK_Cancel = OKCancel, Yes_No = YesNo, SaveDiscardCancel = SaveDontSaveCancel
 		}
 
 		public enum ResultID
 		{
 			Cancel, OK, Abort, Retry, Ignore, Yes, No, Save, DontSave, Custom1, Custom2,
-			NONE = -1, YES = Yes, NO = No, Custom1_Button = Custom1, Ok = OK
+			NONE = -1, YES = Yes, NO = No, Custom1_Button = Custom1, Ok = OK,
+			// The app's name (030)
+			Discard = DontSave
 		}
 
 		//-------------

@@ -18,7 +18,10 @@ namespace Com.ValmeRix.Timing.WPF.Windows
         Close,
         Minimize,
         Maximize,
-        Dock
+        Dock,
+        // The app's close of every window once the user has accepted it (030): a value of its own, which no
+        // wizard vetoes (they veto Close alone).
+        Close_All_USER_ACCEPTED
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
-// Stand-in for DevExpress.Xpf.Docking.Base (DevExpress WPF docking's event data) and DevExpress.Xpf.Core.DXDialog:
-// the selected tab's change carries the new and the old item; the dialog is a WPF window.
+// Stand-in for DevExpress.Xpf.Docking.Base (DevExpress WPF docking's event data), DevExpress.Xpf.Core.DXDialog and
+// DXGridDataController: the selected tab's change carries the new and the old item; the dialog is a WPF window; the grid's
+// threading check is a setting that nothing here checks (the stand-in grid is a DataGrid).
 using System;
 
 namespace DevExpress.Xpf.Docking.Base
@@ -17,4 +18,9 @@ namespace DevExpress.Xpf.Docking.Base
 namespace DevExpress.Xpf.Core
 {
 	public class DXDialog : System.Windows.Window { }
+
+	public static class DXGridDataController
+	{
+		public static bool DisableThreadingProblemsDetection { get; set; }
+	}
 }

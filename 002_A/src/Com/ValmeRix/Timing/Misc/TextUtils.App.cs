@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    public static partial class TextUtils
+    {
+        /// <summary>The items joined by the separator (CommonExtensions.To_Delimited_String), as the app's launcher calls it.</summary>
+        public static string To_Delimited_String<T>(IEnumerable<T> items, string separator)
+        {
+            return CommonExtensions.To_Delimited_String(items, separator);
+        }
+    }
+}
