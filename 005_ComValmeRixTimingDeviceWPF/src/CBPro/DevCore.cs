@@ -26,7 +26,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
   public enum CBProModalDesignEditorMode
   {
     Profile,
-    Standard
+    Standard,
+    // The app's modal editor's mode in which its owner follows it (030): a value of its own, which nothing here sets.
+    Overlay
   }
 
   /// <summary>

@@ -117,6 +117,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Cancel,
         Close,
         CopyToClipboard,
+        /// <summary>The app's generic wizard's name for the button that ends the wizard (030).</summary>
+        Ok = Finish,
 
         /// <summary>The bit every custom button's ID carries.</summary>
         Custom = 0x10000,

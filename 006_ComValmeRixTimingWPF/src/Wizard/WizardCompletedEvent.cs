@@ -44,6 +44,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         // The Si55xx pages' names: the page keeps its own (suggested) size
         Autosize = SizeToContents,
         Use_Suggested_Size = SizeToContents,
+        // The app's pages' names (030): the page keeps its own size
+        Natural = SizeToContents,
+        FitContent = SizeToContents,
     }
 
     /// <summary>

@@ -450,11 +450,14 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
     /// Engine for one app process. Several instances may run at once, and it registers itself as
     /// the global SiApp engine.
     /// </summary>
-    public class MyAppEngine : SiAppEngineWithPrefsAndOpts<MainPrefs, MyOpts>, VersionedAppEngine, Lab.AppEngine
+    public class MyAppEngine : SiAppEngineWithPrefsAndOpts<MainPrefs, MyOpts>, VersionedAppEngine, Lab.AppEngine, ClockBuilderEngine
     {
         Version VersionedAppEngine.Version { get { return typeof(MyAppEngine).Assembly.GetName().Version; } }
 
         public string Get_Environment_Info() { return Lab.AppEngineInfo.Environment_Info(this); }
+
+        /// <summary>The program's build time.</summary>
+        public DateTime Release_Date { get { return XBuild_dt; } }
 
         public MyAppEngine()
             : base()

@@ -150,4 +150,12 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
             }
         }
     }
+
+    /// <summary>The wizard pages' tools menu under the name the welcome page gives it.</summary>
+    internal class CBProWizardPageContextMenu : WizardToolsContextMenu
+    {
+        internal CBProWizardPageContextMenu(IWizard wizard) : base(wizard)
+        {
+        }
+    }
 }

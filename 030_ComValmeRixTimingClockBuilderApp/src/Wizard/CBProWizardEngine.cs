@@ -105,7 +105,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         /// </summary>
         /// <param name="host">The wizard control to assign to.</param>
         /// <param name="opts">Options object from wizard startup.</param>
-        public CBProWizardEngine(IWizardControl host, PartWizardEngineOptions opts) : base(host, operates_from_stack: false)
+        public CBProWizardEngine(IWizardControl host, PartWizardEngineOptions opts) : base(host, false)
         {
             m_Options = opts;
 
@@ -158,6 +158,18 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         /// <summary>
         /// Peek page order.
         /// </summary>
+        /// <summary>A page of the flow, shown or not (every page here has the banner; Alternate_Banner_Pages names the other banner).</summary>
+        static new WizardPageFlowInfo<CBProWizardPageID> Create_PageFlowInfo(CBProWizardPageID page_id, bool has_banner, bool is_visible)
+        {
+            return WizardEngine<CBProWizardPageID>.Create_PageFlowInfo(page_id, is_visible, true);
+        }
+
+        /// <summary>The pages of the flow in order: the shown ones, or all of them.</summary>
+        new IEnumerable<CBProWizardPageID> Get_Page_Flow(bool include_invisible)
+        {
+            return include_invisible ? Peek_Page_Order().Select(info => info.Page_ID) : base.Get_Page_Flow(false);
+        }
+
         protected override IEnumerable<WizardPageFlowInfo<CBProWizardPageID>> Peek_Page_Order()
         {
             // Each page appears exactly once in the sequence; only its visibility changes with the

@@ -11,4 +11,28 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
 		{
 		}
 	}
+
+	/// <summary>The wizard window's bridge (PartWizardBridge) under the name the welcome page gives it.</summary>
+	class CBProWizardHostBridge : PartWizardBridge
+	{
+		internal CBProWizardHostBridge(PartWizardWindow win) : base(win)
+		{
+		}
+	}
+
+	/// <summary>The wizard window's bridge (PartWizardBridge) under the name the modal design editor gives it.</summary>
+	class AppPartWizardBridge : PartWizardBridge
+	{
+		internal AppPartWizardBridge(PartWizardWindow win) : base(win)
+		{
+		}
+	}
+
+	/// <summary>The wizard window's bridge (PartWizardBridge) under the name the welcome page's board panel gives it.</summary>
+	class CBWizardBridgeForOnlyOpenTheGUI : PartWizardBridge
+	{
+		internal CBWizardBridgeForOnlyOpenTheGUI(PartWizardWindow win) : base(win)
+		{
+		}
+	}
 }

@@ -12,6 +12,7 @@ using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Common1.API;
 using Com.ValmeRix.Timing.WPF.Controls;
+using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls {
 	public partial class WelcomePageControl : WizardPageControl , IBrushProvider {

@@ -9,5 +9,11 @@ namespace Com.ValmeRix.Timing.Misc
         {
             return CommonExtensions.To_Delimited_String(items, separator);
         }
+
+        /// <summary>The count in its format ("{0}"), as the app's welcome page tells the boards found.</summary>
+        public static string Format_Count(int count, string format)
+        {
+            return string.Format(format, count);
+        }
     }
 }
