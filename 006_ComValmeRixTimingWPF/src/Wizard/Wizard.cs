@@ -101,7 +101,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         /// </summary>
         Always,
         Mimic,
-        Never 
+        Never,
+        /// <summary>The app's application page's choice (030): a value of its own.</summary>
+        Top
     }
 
   /// <summary>

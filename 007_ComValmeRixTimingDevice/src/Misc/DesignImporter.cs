@@ -10,6 +10,9 @@ public abstract class DesignImporter {
     BulkOpDevice,
     // Members the callers name that the first commit lacks (the same value where only the spelling differs).
     Si5338_Si534x_Si535x,
+    // The app's import page's names (030): a project file opened as a project, an NVM file opened as one.
+    ClockBuilder = CBProProjectFile,
+    NVM = CBDesktopNVMFile,
   }
   public abstract SchemeID Scheme { get; }
   public abstract string Intro_Text ();

@@ -81,6 +81,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
 				get { return TimingDeviceGlobals.Parts[Import_Target_Part_ID]; }
 			}
 
+			/// <summary>The wizard's window titles.</summary>
+			public CBProWizardLanguage Language { get; } = new CBProWizardLanguage();
+
 			#endregion
 
 		}

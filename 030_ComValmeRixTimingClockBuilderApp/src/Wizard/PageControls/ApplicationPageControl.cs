@@ -83,6 +83,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
         protected abstract bool Has_Items(TimingFunctionID function_id);
         /// <summary>Goes on once an application or function is chosen (each page says where).</summary>
         protected abstract void Selection_Made();
+        protected CBProWizardEngine.CBProWizardEngineData Data { get { return (Wizard as CBProWizardEngine).Data; } }
         #endregion
 
         #region Overrides
