@@ -64,6 +64,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         public virtual String Aux_Item_Dir { get { return Path.GetDirectoryName(Program_Path); } }
         public virtual String Support_URL { get { return ""; } }
         public virtual String Program_Vendor_URL { get { return ""; } }
+        /// <summary>The sales phone number the app's device page tells; not stated in the code, so blank.</summary>
+        public virtual String NC_Sales_Phone { get { return ""; } }
 
         /// <summary>What a fatal-error report says about the program.</summary>
         public virtual String About_Exception_Text()

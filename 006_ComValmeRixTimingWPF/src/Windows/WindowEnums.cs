@@ -41,6 +41,8 @@ namespace Com.ValmeRix.Timing.WPF.Windows
         Load,
         Back = Previous,
         Prev = Previous,
-        ForwardEnter = Next
+        ForwardEnter = Next,
+        // The app's device page's name for the OK that ends the wizard (030).
+        OK = Finish
     }
 }

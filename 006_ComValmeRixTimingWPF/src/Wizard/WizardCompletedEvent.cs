@@ -67,6 +67,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         EnterByNext = FirstTime,
         // The Si55xx pages' name for the first arrival, when they attach their handlers.
         Jump = FirstTime,
+        // The app's device page's name for the return via Previous (030).
+        Back_To = SecondTimeViaPrev,
     }
 
     // CONTROLLER ================================================================

@@ -97,6 +97,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
 		/// </summary>
 		public readonly CBProWizardEngineData Data;
 
+		/// <summary>The wizard's window title (Data.Language).</summary>
+		public string Wizard_Title { get { return Data.Language.App_Wizard; } }
+
         private readonly PartWizardEngineOptions m_Options;
 
         private readonly bool m_Is_Mainline_Wizard;

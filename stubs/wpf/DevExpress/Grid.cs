@@ -141,6 +141,14 @@ namespace DevExpress.Xpf.Grid
 		public event FocusedRowChangedEventHandler FocusedRowChanged;
 		public event RowDoubleClickEventHandler RowDoubleClick;
 
+		/// <summary>Sizes every column to its cells and header.</summary>
+		public void BestFitColumns()
+		{
+			if (Grid == null) return;
+			foreach (var column in Grid.Data_Grid.Columns)
+				column.Width = new DataGridLength(1, DataGridLengthUnitType.Auto);
+		}
+
 		internal void Attach(GridControl grid)
 		{
 			Grid = grid;

@@ -44,6 +44,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
 		#region Public properties/methods
 
 		protected CBProWizardEngine.CBProWizardEngineData Data { get { return (Wizard as CBProWizardEngine).Data; } }
+		protected CBProWizardEngine Engine { get { return Wizard as CBProWizardEngine; } }
 
 		#endregion											// Public properties/methods
 		#region Private/protected helper methods 
