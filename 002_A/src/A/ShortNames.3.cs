@@ -340,6 +340,14 @@ namespace A
 	public static class ZVK
 	{
 		public static TValue SZ<TKey, TValue>(IDictionary<TKey, TValue> dictionary, TKey key, TValue defaultValue) { return GA.SX(dictionary, key, defaultValue); }
+		/// <summary>The stack's top, if it has one (the app's wizard window's stack of wizards).</summary>
+		public static bool OZ<T>(Stack<T> stack, out T top)
+		{
+			top = stack.Count > 0 ? stack.Peek() : default(T);
+			return stack.Count > 0;
+		}
+		/// <summary>The stack's top, or the default when it is empty.</summary>
+		public static T OZ<T>(Stack<T> stack) { return stack.Count > 0 ? stack.Peek() : default(T); }
 	}
 
 	/// <summary>YK under the short names of its other callers.</summary>

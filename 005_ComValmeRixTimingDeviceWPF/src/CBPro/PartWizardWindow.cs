@@ -53,6 +53,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
     // the Si512x helper's names
     Design_Written = Success,
     Design_Not_Written = Failure,
+    // the app's bridge's names (030)
+    Not_Implemented = NotHandled,
+    OK = Success,
   }
 }
 

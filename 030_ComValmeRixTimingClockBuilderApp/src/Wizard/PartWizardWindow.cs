@@ -23,6 +23,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
     public partial class PartWizardWindow : Window, IWizardControl, IPartWizardWindow {
         private readonly Stack<WizardContext> wizard_stack = new Stack<WizardContext>();
 
+        /// <summary>The design status bar (Design_Status) under the name the window's bridge gives it.</summary>
+        internal DesignStatusControl EGUI { get { return Design_Status; } }
+
         internal PartWizardWindow(PartWizardEngineOptions options) {
             InitializeComponent();
             Text_Version.Text = A.GQ.ZZ(4183) + ((A.JGL)MyApp.Engine).XZ;

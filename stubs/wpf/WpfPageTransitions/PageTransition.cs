@@ -42,5 +42,11 @@ namespace WpfPageTransitions
 				Background = background;
 			Content = newPage;
 		}
+
+		/// <summary>Takes the shown page away at once.</summary>
+		public void RemovePageNotAnimated()
+		{
+			Content = null;
+		}
 	}
 }
