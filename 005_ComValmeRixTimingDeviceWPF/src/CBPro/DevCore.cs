@@ -37,7 +37,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
   /// </summary>
   public enum DeviceStateID { MultipleCompatibleEVBs, SingleCompatibleEVB, NoEVB, IncompatibleEVB, Error, DontCareNoDesign,
     // 022's name: the board is gone
-    Disconnected = NoEVB }
+    Disconnected = NoEVB,
+    // The app's dashboard's names (030): no board; one compatible board (its API known); several (the user picks);
+    // a board of another type; a connection not identified.
+    Offline = NoEVB, Online_Device_Detected = SingleCompatibleEVB, Online = MultipleCompatibleEVBs,
+    Online_EVB_Type_Not_Detected = IncompatibleEVB, Online_Device_Not_Identified = Error }
 
   public interface IPartFamilyWizardHelper
   {

@@ -38,5 +38,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Properties
                 resourceCulture = value;
             }
         }
+
+        // The design debugger's texts around its first export; not stated in the code, so blank.
+        internal static string Design_Debug_Startup_Info0 { get { return ""; } }
+        internal static string Design_Debug_Startup_Info1 { get { return ""; } }
     }
 }
