@@ -16,6 +16,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls.Support {
             Update_Height();
         }
 
+        /// <summary>The shortcut's link (Link_Hyperlink) under the name the dashboard gives it.</summary>
+        public HyperlinkControl Link { get { return Link_Hyperlink; } }
+
         public double Link_Font_Size { get { return Link_Hyperlink.FontSize; } set { Link_Hyperlink.FontSize = value; Update_Height(); } }
 
         /// <summary>

@@ -11,4 +11,10 @@ namespace Com.ValmeRix.Timing.Misc
     {
         public AutoStopwatch(bool start) : base(start) { }
     }
+
+    /// <summary>The app's dashboard's name for it (030): a stopwatch started on creation when asked.</summary>
+    public class OperationDurationStopwatch : AutoStopwatch
+    {
+        public OperationDurationStopwatch(bool start) : base(start) { }
+    }
 }
