@@ -37,4 +37,29 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
                 Assembly.Load(name);
         }
     }
+
+    /// <summary>The protected features that a password can unlock (the app's preferences ask for the advanced debug sources).</summary>
+    [Flags]
+    public enum ProtectedFeatureList
+    {
+        Advanced_Debug = 1
+    }
+
+    /// <summary>The features a password unlocks (DataConversion): the lock stays in force, no password unlocks one.</summary>
+    public static class ProtectedFeaturePassword
+    {
+        public static bool Has_Flags(this string password, ProtectedFeatureList features)
+        {
+            return ((int)Com.ValmeRix.Timing.Core.DataConversion.Get_Features_From_Password(password) & (int)features) == (int)features;
+        }
+    }
+
+    /// <summary>The preferences' debug trace (EZDebug).</summary>
+    internal static class trap
+    {
+        internal static void msgf(string format, params object[] args)
+        {
+            EZDebug.Message(format, args);
+        }
+    }
 }

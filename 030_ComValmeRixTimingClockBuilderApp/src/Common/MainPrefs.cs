@@ -271,6 +271,13 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
             return this.Python_Custom_Sources[family_id];
         }
 
+        /// <summary>An entry's key and value.</summary>
+        static void Decompose<TKey, TValue>(System.Collections.Generic.KeyValuePair<TKey, TValue> entry, out TKey key, out TValue value)
+        {
+            key = entry.Key;
+            value = entry.Value;
+        }
+
         public void Setup_Service_From_Python_Custom_Sources()
         {
             // The custom source map is cleared first, so without the Advanced_Debug flag no custom
