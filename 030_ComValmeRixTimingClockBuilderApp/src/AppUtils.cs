@@ -32,3 +32,27 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
         }
     }
 }
+
+namespace Com.ValmeRix.Timing.ClockBuilderApp
+{
+    /// <summary>The design status bar's localized texts (plan error dialog, widget errors): not stated in the code, so blank.</summary>
+    internal static class LocRM
+    {
+        internal static string GetString(string key) { return ""; }
+    }
+
+    /// <summary>The design status bar's localized texts of its checks: not stated in the code, so blank.</summary>
+    internal static class LocDP
+    {
+        internal static string GetString(string key) { return ""; }
+    }
+
+    /// <summary>The design status bar's log (the app's log, SimpleFileLog).</summary>
+    internal static class Logs
+    {
+        internal static class Log
+        {
+            internal static void Error(string message) { SimpleFileLog.Write(LogLevel.Error, message); }
+        }
+    }
+}

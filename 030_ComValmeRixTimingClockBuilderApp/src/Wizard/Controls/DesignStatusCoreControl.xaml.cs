@@ -42,6 +42,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls {
         /// Hides the result panel and removes the plan tooltip and cursor until Update_Plan runs
         /// again.
         /// </summary>
+        /// <summary>The plan widget, where the calculation's progress shows.</summary>
+        public FrameworkElement Status_Control { get { return Plan_Grid; } }
+
         public void Calculating() {
             Grid_Done.Visibility = Visibility.Collapsed;
             Calculating_Grid.Visibility = Visibility.Visible;
