@@ -85,6 +85,12 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             }
         }
 
+        /// <summary>The features a password can unlock, as the app's preferences name them.</summary>
+        public static class Feature
+        {
+            public const DataConversion.FeatureTypes Engineering_Data = DataConversion.FeatureTypes.Engineering_Data;
+        }
+
         /// <summary>
         /// What features are locked / unlocked.
         /// </summary>

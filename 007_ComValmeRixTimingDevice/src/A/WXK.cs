@@ -155,6 +155,12 @@ namespace A
 			public const UBL None = UBL.None;
 		}
 
+		/// <summary>Locks the features again (FeatureLocker.ClearBuild): the app's preferences when advanced features are turned off.</summary>
+		public static void HZ()
+		{
+			FeatureLocker.ClearBuild();
+		}
+
 		/// <summary>True when every bit of the level is unlocked now (MZ).</summary>
 		public static bool Is_Unlocked(UBL level, WXK mode)
 		{

@@ -13,6 +13,8 @@ namespace Com.ValmeRix.Timing.Core
         public enum FeatureTypes
         {
             None = 0,
+            // The engineering data the app's preferences show once a password unlocks it (none does here).
+            Engineering_Data = 1,
         }
 
         /// <summary>True when the text is well-formed base64 (the form a key is typed in).</summary>
