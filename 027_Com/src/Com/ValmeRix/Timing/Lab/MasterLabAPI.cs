@@ -11,6 +11,7 @@ using Com.ValmeRix.Timing.Device.Si512x.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Exc = Com.ValmeRix.Timing.Lab.LabAPIException;
 using Com.ValmeRix.Timing.Device.SwitchMatrix.Misc;
+using Com.ValmeRix.Timing.Misc;
 
 
 namespace Com.ValmeRix.Timing.Lab
