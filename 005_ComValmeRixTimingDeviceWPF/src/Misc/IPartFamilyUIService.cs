@@ -89,7 +89,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
     {
         Saved,
         Cancelled,
-        Error
+        Error,
+        // The app's PTP stack GUI's names (030).
+        Success = Saved,
+        Failure = Error
     }
     /// <summary>
     /// Outcome of Handle_Plan_Recalc_Via_Project_Open.

@@ -126,6 +126,10 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         Success = Opened,
         // The Si5332 burn tool's names.
         OK = Opened,
-        Cancel = Cancelled
+        Cancel = Cancelled,
+        // The app's EVB GUI's and PTP stack GUI's names (030).
+        ok = Opened,
+        Okay = Opened,
+        Failure = Error
     }
 }

@@ -10,5 +10,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
         Task Refresh(EVBControlRefreshReason reason);
     }
 
-	public enum EVBControlRefreshReason { InitialLoad, UserInitiated, FieldProgrammerScanFinished, MajorDUTWriteFinished, FirmwareUpdated, NVMReload, First_Access, HelperRequest, Tab_Selected, Activation, None, SERDES_APPLIED_CHANGED, UserRefresh = UserInitiated, DeviceNVMReload = NVMReload }
+	public enum EVBControlRefreshReason { InitialLoad, UserInitiated, FieldProgrammerScanFinished, MajorDUTWriteFinished, FirmwareUpdated, NVMReload, First_Access, HelperRequest, Tab_Selected, Activation, None, SERDES_APPLIED_CHANGED, UserRefresh = UserInitiated, DeviceNVMReload = NVMReload,
+    // The app's EVB GUI's names (030): the chip written (a settings file or a design), the part's firmware downloaded.
+    Chip_Changed = MajorDUTWriteFinished, Part_Download = FirmwareUpdated }
 }
