@@ -26,7 +26,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
   public enum CBProModalDesignEditorMode
   {
     Profile,
-    Standard
+    Standard,
+    // The app's modal editor's mode in which its owner follows it (030): a value of its own, which nothing here sets.
+    Overlay
   }
 
   /// <summary>
@@ -35,7 +37,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
   /// </summary>
   public enum DeviceStateID { MultipleCompatibleEVBs, SingleCompatibleEVB, NoEVB, IncompatibleEVB, Error, DontCareNoDesign,
     // 022's name: the board is gone
-    Disconnected = NoEVB }
+    Disconnected = NoEVB,
+    // The app's dashboard's names (030): no board; one compatible board (its API known); several (the user picks);
+    // a board of another type; a connection not identified.
+    Offline = NoEVB, Online_Device_Detected = SingleCompatibleEVB, Online = MultipleCompatibleEVBs,
+    Online_EVB_Type_Not_Detected = IncompatibleEVB, Online_Device_Not_Identified = Error }
 
   public interface IPartFamilyWizardHelper
   {
@@ -59,11 +65,19 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 
   public enum UpdateType { CalcPlanAndForceSave, CalcPlan, RunDRC, RefreshDRC }
 
-  public enum WizardActionMode { DesignOpened, EditFinished }
+  public enum WizardActionMode { DesignOpened, EditFinished,
+    // The app's dashboard's name (030)
+    Open = DesignOpened }
 
   public enum WizardDesignMode { NewDesign, Import, EditExisting, EVB, Sample,
     // 022's name: a new design, free to change
-    Flexible = NewDesign, New_Design = NewDesign }
+    Flexible = NewDesign, New_Design = NewDesign,
+    // The app's names (030): its start, generic wizard, welcome page and dashboard. A blank design is new, a template
+    // one a sample; an imported configuration (a chosen example too) is imported.
+    New = NewDesign, Custom = NewDesign, CreateNewPart = NewDesign, Blank = NewDesign, NORMAL = NewDesign,
+    Edit = EditExisting, Existing = EditExisting, OpenProbject = EditExisting,
+    ImportDesign = Import, ImportExistingConfiguration = Import,
+    SampleDesign = Sample, ExampleProject = Sample, Template = Sample }
 
   public interface IPartWizardEngineBaggage
   {

@@ -101,7 +101,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         /// </summary>
         Always,
         Mimic,
-        Never 
+        Never,
+        /// <summary>The app's application page's choice (030): a value of its own.</summary>
+        Top
     }
 
   /// <summary>
@@ -117,6 +119,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Cancel,
         Close,
         CopyToClipboard,
+        /// <summary>The app's generic wizard's name for the button that ends the wizard (030).</summary>
+        Ok = Finish,
 
         /// <summary>The bit every custom button's ID carries.</summary>
         Custom = 0x10000,

@@ -44,6 +44,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         // The Si55xx pages' names: the page keeps its own (suggested) size
         Autosize = SizeToContents,
         Use_Suggested_Size = SizeToContents,
+        // The app's pages' names (030): the page keeps its own size
+        Natural = SizeToContents,
+        FitContent = SizeToContents,
     }
 
     /// <summary>
@@ -66,6 +69,8 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Jump = FirstTime,
         // The Si5332 timing tool wizard's name for the first arrival (via Next), when it attaches its handlers.
         Forward = FirstTime,
+        // The app's device page's name for the return via Previous (030).
+        Back_To = SecondTimeViaPrev,
     }
 
     // CONTROLLER ================================================================
