@@ -21,6 +21,23 @@ namespace Tests
             return port;
         }
 
+        // D3 Timing Lab: a project of every kind of script item (its variables, array values, instruments, boards,
+        // loops and conditionals) saves and opens again whole.
+        [Fact]
+        public void Lab_project_saves_and_opens_again()
+        {
+            var project = Com.ValmeRix.Timing.Lab.Project.LabProject.CreateExample();
+            string file = System.IO.Path.GetTempFileName();
+            try
+            {
+                project.Save(file, false);
+                var back = Com.ValmeRix.Timing.Lab.Project.LabProject.Load(file, Com.ValmeRix.Timing.Misc.EncryptionMode.Plain);
+                Assert.Equal(3, ((A.THK)back.Variables[2].Value).Count);
+                Assert.Equal(project.Save_To_String(), back.Save_To_String());
+            }
+            finally { System.IO.File.Delete(file); }
+        }
+
         // OPN: the client reaches the service named by the endpoint setting; a login is answered,
         // an OPN is reserved, its file uploaded and the order taken.
         [Fact]

@@ -7,9 +7,9 @@ using Com.ValmeRix.Timing.Lab;
 namespace A
 {
 	/// <summary>
-	/// The elements of an array variable of a lab project.
+	/// The elements of an array variable of a lab project (exported: a variable's value is written as its type).
 	/// </summary>
-	[Serializable]
+	[Serializable, VM]
 	public class THK : List<object>
 	{
 		public THK()
