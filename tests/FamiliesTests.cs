@@ -81,7 +81,8 @@ namespace Tests
 		{
 			var designs = new Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesign[] {
 				new Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1PartFamilyService().Create_New_Design(Com.ValmeRix.Timing.Device.Misc.PartID.Si5386),
-				new Com.ValmeRix.Timing.Device.SiMock2.Misc.SiMock2PartFamilyService().Create_New_Design(Com.ValmeRix.Timing.Device.Misc.PartID.Si5332B_SiMock) };
+				new Com.ValmeRix.Timing.Device.SiMock2.Misc.SiMock2PartFamilyService().Create_New_Design(Com.ValmeRix.Timing.Device.Misc.PartID.Si5332B_SiMock),
+				new Com.ValmeRix.Timing.Device.PTPModule.Misc.PTPModulePartFamilyService().Create_New_Design(Com.ValmeRix.Timing.Device.Misc.PartID.M88) };
 			foreach (var design in designs)
 			{
 				string file = System.IO.Path.GetTempFileName();

@@ -642,10 +642,18 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data {
             this.Ports.Bind(this);
             this.PLLs.Bind(this);
             this.Input_Pins.Bind(this);
+            // The pins and PLLs read from a file are bound as a new design binds them when it adds them.
+            foreach (MxxInputConfig pin in this.Input_Pins) {
+                pin.Bind(this);
+            }
+            foreach (MxxOutputConfig pin in this.Outputs_Config.Output_Pins) {
+                pin.Bind(this);
+            }
 
             // Each PLL's priority list is bound separately because binding the PLL list does not
             // reach it here.
             foreach (MxxPLLConfig pll in this.PLLs) {
+                pll.Bind(this);
                 pll.Input_Pin_Priority.Bind(this);
             }
         }
