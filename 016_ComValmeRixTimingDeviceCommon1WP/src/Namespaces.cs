@@ -18,3 +18,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc.MessageBoxFW { }
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB.Internal { }
 namespace Com.ValmeRix.Timing.Device.WPF.Dialog { }
 namespace Com.ValmeRix.Timing.WPF.Control { }
+namespace Com.ValmeRix.Timing.Device.Si538x.Interface { }
+namespace Com.ValmeRix.Timing.Device.Si538x.Si538xLink { }
+namespace Com.ValmeRix.Timing.Device.FrequencyPlan.External { }
+namespace Com.ValmeRix.Timing.WPF.Converter { }

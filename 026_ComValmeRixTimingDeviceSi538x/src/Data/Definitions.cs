@@ -209,6 +209,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Off = Disabled,
         Abrupt,
         Smooth,
+        // The phase-delay ramp's kinds (the ramp mode editor): values of their own
+        REGULATED,
+        UNREGULATED_INTERNAL,
+        UNREGULATED_EXTERNAL,
     }
 
     /// <summary>

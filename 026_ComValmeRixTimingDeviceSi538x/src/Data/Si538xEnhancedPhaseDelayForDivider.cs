@@ -703,7 +703,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		} // StaticDelayTime
 
 		[Serializable]
-		public enum DynamicDirection { NotApplicable, IncOnly, DecOnly, Either };
+		public enum DynamicDirection { NotApplicable, IncOnly, DecOnly, Either,
+			// Names the direction editor uses: the same values
+			MonotonicallyIncreasing = IncOnly, MonotonicallyDecreasing = DecOnly, BiDirectional = Either };
 
 		[Serializable]
 		public class DynamicDelayTime : DelayTime
