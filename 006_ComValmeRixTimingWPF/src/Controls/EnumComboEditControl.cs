@@ -23,12 +23,12 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             mNone_Caption = null;
         }
 
-        public void Add(TItem item)
+        public virtual void Add(TItem item)
         {
             mItems.Add(item);
         }
 
-        public void Add(TItem item, string caption)
+        public virtual void Add(TItem item, string caption)
         {
             mItems.Add(item);
             mCaptions.Add(new KeyValuePair<TItem, string>(item, caption));

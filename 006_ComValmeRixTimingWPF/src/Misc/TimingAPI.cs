@@ -14,17 +14,37 @@ namespace Com.ValmeRix.Timing.WPF
 	/// </summary>
 	public abstract class TimingAPI : A.ZRL
 	{
+		/// <summary>Data of the unlocked features' change under the Si538x views' name: the features unlocked now (ZRL.IZ).</summary>
+		public class UnlockedFeaturesChangedEventArgs : Com.ValmeRix.Timing.Misc.EventArgs<long>
+		{
+			public UnlockedFeaturesChangedEventArgs() : base((long)IZ) { }
+		}
+
 		/// <summary>Data of the unlocked features' change, as the views' handlers take it.</summary>
-		public class UnlockedFeaturesChangedArgs : EventArgs
+		public class UnlockedFeaturesChangedArgs : UnlockedFeaturesChangedEventArgs
 		{
 		}
 
 		/// <summary>Raised when the unlocked features change (ZRL.WZ).</summary>
 		public static event EventHandler<UnlockedFeaturesChangedArgs> UnlockedFeaturesChanged;
 
+		/// <summary>Data of the locked features' enable change (ZRL.VBL), under the Si538x views' name.</summary>
+		public class LockedFeatureEnableChangedEventArgs : VBL
+		{
+		}
+
+		/// <summary>The same data under the name the Si538x revision page gives it.</summary>
+		public class LockedFeatureEnableEventArgs : LockedFeatureEnableChangedEventArgs
+		{
+		}
+
+		/// <summary>Raised when the unlocked features change (ZRL.WZ), as the Si538x views listen for it.</summary>
+		public static event EventHandler<LockedFeatureEnableEventArgs> LockedFeatureEnableChanged;
+
 		static TimingAPI()
 		{
 			WZ += (sender, e) => UnlockedFeaturesChanged?.Invoke(sender, new UnlockedFeaturesChangedArgs());
+			WZ += (sender, e) => LockedFeatureEnableChanged?.Invoke(sender, new LockedFeatureEnableEventArgs());
 		}
 
 		/// <summary>The register map's engineering names: a factory feature.</summary>
@@ -92,7 +112,9 @@ namespace Com.ValmeRix.Timing.WPF
 			Dual_Clocking,
 			IN0_Zero_Delay,
 			Engineering,
-			OOF_Reference
+			OOF_Reference,
+			// The Si538x crystal views' feature.
+			Extended_XTAL_Features_KiT
 		}
 
 		/// <summary>True when the locked feature is unlocked: the factory features' check (nothing unlocks it).</summary>

@@ -11,6 +11,16 @@ namespace A
 	public class HGL<T> : Com.ValmeRix.Timing.Misc.ObservableItemList<T>
 	{
 		public HGL() { }
+
+		/// <summary>Raised when a property of one of the items changes.</summary>
+		[field: NonSerialized]
+		public event EventHandler<Com.ValmeRix.Timing.Device.Data.ItemPropertyChangedEventArgs> ItemPropertyChanged;
+
+		protected override void OnItemPropertyChanged(object item, string property_name)
+		{
+			base.OnItemPropertyChanged(item, property_name);
+			ItemPropertyChanged?.Invoke(this, new Com.ValmeRix.Timing.Device.Data.ItemPropertyChangedEventArgs(item, property_name));
+		}
 	}
 }
 

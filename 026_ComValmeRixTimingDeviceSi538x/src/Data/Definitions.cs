@@ -144,7 +144,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         None = 0,
         Normal = 1,
         High = 2,
-        RailToRail = 3
+        RailToRail = 3,
+        // Names the Si538x views use (the output format's swing combo and its checks), values of their own
+        LVPECL = 4,
+        HCSL = 5,
+        MANUAL_LVEL = 6,
+        CNT_CM = 7
     }
 
     /// <summary>
