@@ -38,6 +38,30 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             Bind(obj, property, items, false, false);
         }
 
+        // The names 028's LOL and MCU loop markup sets: a caption before the combo (Header is the
+        // same), a hint shown as its tooltip, and the chosen value's format ('@' a digit) and unit.
+        private System.Windows.Controls.TextBlock Caption_Block;
+        public string Caption
+        {
+            get { return Caption_Block?.Text; }
+            set
+            {
+                if (Caption_Block == null)
+                {
+                    Caption_Block = new System.Windows.Controls.TextBlock { VerticalAlignment = System.Windows.VerticalAlignment.Center, Margin = new System.Windows.Thickness(0, 0, 6, 0) };
+                    ColumnDefinitions.Add(new System.Windows.Controls.ColumnDefinition { Width = System.Windows.GridLength.Auto });
+                    ColumnDefinitions.Add(new System.Windows.Controls.ColumnDefinition());
+                    Combo_Edit.SetValue(System.Windows.Controls.Grid.ColumnProperty, 1);
+                    Children.Add(Caption_Block);
+                }
+                Caption_Block.Text = value;
+            }
+        }
+        public string Header { get { return Caption; } set { Caption = value; } }
+        public string HintText { get { return ToolTip as string; } set { ToolTip = value; } }
+        public string SelectedValueFormat { get { return Format; } set { Format = value?.Replace('@', '0'); } }
+        public string SelectedValueUnit { get; set; }
+
         protected override string Caption_Fixed(ComboEditCaptionMode mode, double item)
         {
             if (Units != UnitUtils.UnitID.None)

@@ -77,6 +77,17 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             set { SetValue(Theme_Property, value); }
         }
 
+        // The name 028's LOL header sets: a caption shown before the question mark.
+        public string Text
+        {
+            get { return Caption_Part.Text; }
+            set
+            {
+                Caption_Part.Text = value;
+                Caption_Part.Visibility = string.IsNullOrEmpty(value) ? Visibility.Collapsed : Visibility.Visible;
+            }
+        }
+
         ThemeInfo Theme_Info
         {
             get { return Themes[Theme]; }

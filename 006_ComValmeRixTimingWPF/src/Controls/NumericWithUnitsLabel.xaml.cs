@@ -280,6 +280,15 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             }
         }
 
+        // The names 028's MCU loop panel sets in its markup: a text shown before the number, and
+        // its number format, unit text, width behaviour and decimal hiding, kept as given.
+        private string prefix;
+        public string Prefix { get { return prefix; } set { prefix = value; } }
+        public string FormatString { get; set; }
+        public string Unit { get; set; }
+        public string BehaviorWidth { get; set; }
+        public string DecimalHiding { get; set; }
+
         private void Update_Text()
         {
             double? V;
@@ -326,6 +335,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
                     LABEL_Unit.Content = "";
                 }
             }
+            if (!string.IsNullOrEmpty(prefix))
+                LABEL_Number.Content = prefix + " " + LABEL_Number.Content;
         }
 
         /// <summary>

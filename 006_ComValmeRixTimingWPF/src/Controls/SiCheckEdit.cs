@@ -264,5 +264,19 @@ namespace Com.ValmeRix.Timing.WPF.Controls
                 Caption_Block.Text = value;
             }
         }
+
+        // The names 028's LOL and LOS rows set: the caption's width, and where the box sits in
+        // its column.
+        public double CaptionWidth
+        {
+            get { return Caption_Block?.Width ?? double.NaN; }
+            set { if (Caption_Block == null) Caption = ""; Caption_Block.Width = value; }
+        }
+
+        public HorizontalAlignment CheckboxAlignment
+        {
+            get { return Grid1.HorizontalAlignment; }
+            set { Grid1.HorizontalAlignment = value; }
+        }
     }
 }

@@ -629,5 +629,12 @@ namespace Com.ValmeRix.Timing.WPF.Controls
                 EnterKeyPressed(this, new EnterKeyPressedEventArgs());
             }
         }
+
+        // The names 028's MCU loop panel sets in its markup: the bounds (Minimum, Maximum), and a
+        // caption before the box and a unit after it.
+        public double Min { get { return Minimum; } set { Minimum = value; } }
+        public double Max { get { return Maximum; } set { Maximum = value; } }
+        public string Label { get; set; }
+        public string Suffix { get; set; }
     }
 }

@@ -355,6 +355,9 @@ namespace DevExpress.Xpf.Editors
 
 	public abstract class LookUpEditBase : ComboBox { }
 
+	/// <summary>An item written in a ComboBoxEdit's markup.</summary>
+	public class ComboBoxEditItem : ComboBoxItem { }
+
 	/// <summary>A combo box with EditValue (the picked item, or the typed text).</summary>
 	public class ComboBoxEdit : LookUpEditBase
 	{
