@@ -24,6 +24,9 @@ namespace A
 			Individual,
 			Valmerix_Boot_Record,
 			INTEL_HEX = IntelHex,
+			// The Si538x firmware export view's formats: values of their own
+			BIN,
+			EPROM,
 		}
 
 		public NWL() { }

@@ -187,7 +187,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
         public enum ExportTarget
         {
             File,
-            Folder
+            Folder,
+            // The firmware export view's name for a file path target: the same as File
+            Path = File
         }
 
         public class ExportSuccessMessageOpts

@@ -1121,7 +1121,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     public static void Edit_TextBlock_Exact(
-      UIElement parent_container_or_textblock,
+      this UIElement parent_container_or_textblock,
       string template_text,
       string replacement_text,
       bool required)
@@ -1139,7 +1139,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     public static void Edit_TextBlock_Substring(
-      DependencyObject parent_container_or_textblock,
+      this DependencyObject parent_container_or_textblock,
       string macro_text,
       string replacement_text,
       bool required)

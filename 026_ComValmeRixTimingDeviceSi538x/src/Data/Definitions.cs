@@ -58,7 +58,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         None = default(int),
         Sysclock,
-        OnePPS
+        OnePPS,
+        // Names the PTP function editor uses: the same where only the spelling differs, else a value of its own
+        Off = None,
+        One_Pulse_Every_Second = OnePPS,
+        One_Pulse_Every_Millisecond,
     }
 
     [Serializable]
@@ -274,6 +278,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         [XmlEnum("Everything")]
         [A.DisplayLabel("Mode #2")]
         Mode2,
+
+        // The wireless advanced mode editor's modes: values of their own
+        Allow_Main_NCO_To_Run_Free,
+        Force_Freeze,
+        Enable_External_NCO_Control,
     }
 
     /// <summary>
@@ -388,7 +397,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         // Members the callers name that the first commit lacks (the same value where only the spelling differs):
         // the pad-power combo's 1.8 V (the core supply) and 3.3 V.
         _1_8V = VddCore,
-        _3_3V = V3P3
+        _3_3V = V3P3,
+        // Names the Si538x communication views use: the same 1.8 V and 3.3 V; the pad power editors'
+        // other choices are values of their own.
+        _1P8 = VddCore,
+        _3P3 = V3P3,
+        PowerDown,
+        PowerUp,
+        Pad_Power_Is_IOVDD,
+        Pad_Power_Is_IOVDD_or_VD,
     }
 
     /// <summary>

@@ -824,6 +824,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             UsedLowJitterFreqOK,
             UsedLowJitterFreqNotOK,
             UsedStandardFreq,
+            // The output jitter check's states: values of their own
+            Good,
+            Not_Good,
+            Not_Good_But_You_Have_Not_Done_Anything,
+            Undetermined,
+            Warn_X_Label_Conflict,
         }
 
         public class PGradeStateInfo

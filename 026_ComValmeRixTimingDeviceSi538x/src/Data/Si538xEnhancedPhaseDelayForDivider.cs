@@ -391,7 +391,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		} // StaticDelayRegisterValues
 
 		[Serializable]
-		public enum DelayType { Static, Dynamic };
+		public enum DelayType { Static, Dynamic,
+			// Names the divider delay editor uses: the same values
+			STATIC = Static, DYNAMIC = Dynamic };
 
 		[Serializable]
 		public abstract class DelayTime : NotifyPropertyChanged

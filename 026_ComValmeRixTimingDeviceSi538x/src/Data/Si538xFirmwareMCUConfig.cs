@@ -59,7 +59,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         public static string I2C_Address_Mode_Key = "I2C_Address_Mode";
         [Serializable]
-        public enum I2CAddressMode { Fixed, LowerBitsConfigurable }
+        public enum I2CAddressMode { Fixed, LowerBitsConfigurable,
+            // Names the Si5383 communication view uses: a fixed 7-bit address, a 5-bit base address with the lower bits configurable
+            S7Bit = Fixed, S5Bit = LowerBitsConfigurable }
         public I2CAddressMode I2C_Address_Mode
         {
             get => GetVal<I2CAddressMode>("I2C_Address_Mode");

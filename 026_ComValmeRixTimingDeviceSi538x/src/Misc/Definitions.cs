@@ -17,6 +17,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Custom,
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
         Si5340,
+        Si5386,
+        Si5388,
+        Arch6,
     }
 
     /// <summary>
