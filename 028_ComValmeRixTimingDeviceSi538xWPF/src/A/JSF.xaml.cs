@@ -318,3 +318,14 @@ namespace A {
 
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
+{
+    /// <summary>
+    /// The field programmer's firmware download panel's name for this selector (its selection, busy
+    /// state and change events).
+    /// </summary>
+    internal class Si538xFirmwareSelectorControl : A.JSF
+    {
+    }
+}

@@ -107,7 +107,7 @@ public partial class Si538xFieldProgrammerFirmwareDownloadControl : UserControl,
 	private Si538xPart? Sample_Part
 		=> this.api_wrapper.FP_Prefs.Family?.Sample_Part as Si538xPart;
 
-	bool IFieldProgrammerNVMBurnControl.IsEnabled { set => IsEnabled = value; }
+	bool IFieldProgrammerNVMBurnControl.IsEnabled { get => IsEnabled; set => IsEnabled = value; }
 
 	/// <summary>
 	/// Counts nested busy sections. The controls are enabled again only when the count returns to

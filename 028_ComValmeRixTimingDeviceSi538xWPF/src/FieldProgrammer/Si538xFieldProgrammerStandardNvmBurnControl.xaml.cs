@@ -10,9 +10,9 @@ using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
-using Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument;
+using static Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument;
 using Com.ValmeRix.Timing.WPF.Controls;
-using Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
+using static Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
 using System.Windows.Media;
 using System.Windows;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
@@ -184,6 +184,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
 
 		bool IFieldProgrammerNVMBurnControl.IsEnabled
 		{
+			get { return this.IsEnabled; }
 			set { this.IsEnabled = value; }
 		}
 		#endregion

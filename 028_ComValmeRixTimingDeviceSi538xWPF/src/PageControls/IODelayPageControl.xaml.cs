@@ -4,6 +4,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF;
 using Com.ValmeRix.Timing.WPF.Wizard;
 using System.Linq;
+using Com.ValmeRix.Timing.Device.Data;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 {

@@ -55,3 +55,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
         }
 	}
 }
+
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
+{
+    /// <summary>This page's name (in its markup) for Config.Si538xPlannerPriorityControl.</summary>
+    internal class Si538xPlannerPriorityControl : Config.Si538xPlannerPriorityControl { }
+}

@@ -6,6 +6,7 @@ using Com.ValmeRix.Timing.Device.WPF.Controls;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Wizard;
+using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 {

@@ -39,3 +39,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls {
 
   }
 }
+
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
+{
+    /// <summary>This page's name (in its markup) for Config.Si538xZDBFullControl.</summary>
+    public class Si538xZDBFullControl : Config.Si538xZDBFullControl { }
+}

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
+using static Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;

@@ -1,7 +1,7 @@
 using System;
 using Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
+using static Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
@@ -12,6 +12,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF;
 using Com.ValmeRix.Timing.WPF.Misc;
 using WpfPageTransitions;
+using NotifyPropertyChanged = Com.ValmeRix.Timing.Misc.NotifyPropertyChanged;
 
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows

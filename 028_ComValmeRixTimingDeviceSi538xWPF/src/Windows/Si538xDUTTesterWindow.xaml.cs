@@ -11,7 +11,7 @@ using Ookii.Dialogs.Wpf;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
+using static Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls;

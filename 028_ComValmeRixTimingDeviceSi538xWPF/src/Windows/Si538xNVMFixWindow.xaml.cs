@@ -2,7 +2,7 @@ using Com.ValmeRix.Timing.Device.Common1.API;
 using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.IO;
-using Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
+using static Com.ValmeRix.Timing.Device.IO.FieldProgrammer;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
@@ -16,6 +16,7 @@ using Com.ValmeRix.Timing.WPF.Misc;
 using System;
 using System.Linq;
 using System.Windows;
+using NotifyPropertyChanged = Com.ValmeRix.Timing.Misc.NotifyPropertyChanged;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows {
 

@@ -13,6 +13,7 @@ using System.Media;
 using System.Threading.Tasks;
 using System.Windows;
 using WpfPageTransitions;
+using FirmwareData = A.NWL;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 {

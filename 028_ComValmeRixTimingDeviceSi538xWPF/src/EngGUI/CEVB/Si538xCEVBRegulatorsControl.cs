@@ -1,3 +1,4 @@
+using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 #pragma warning disable 1591
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB {

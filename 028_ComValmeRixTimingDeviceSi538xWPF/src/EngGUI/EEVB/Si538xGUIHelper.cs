@@ -38,7 +38,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
-using Com.ValmeRix.Timing.Device.Si538x.Si538xCEVB;
+using static Com.ValmeRix.Timing.Device.Si538x.IO.Si538xCEVB;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc;
 using Com.ValmeRix.Timing.Misc;

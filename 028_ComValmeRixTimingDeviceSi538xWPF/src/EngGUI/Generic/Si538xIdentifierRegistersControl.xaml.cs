@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic

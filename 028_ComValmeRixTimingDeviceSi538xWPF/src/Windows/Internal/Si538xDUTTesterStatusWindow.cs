@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using static Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDUTAnalyzer;
+using Com.ValmeRix.Timing.Device.IO;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows.Internal
 {

@@ -138,3 +138,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
         }
     }
 }
+
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic
+{
+    /// <summary>
+    /// The phase adjust panel's name for this cell (the Mi index's step buttons); Update_UI is Init.
+    /// </summary>
+    internal class Si538xPhaseAdjustCellControl : Internal.GEF
+    {
+        public void Update_UI(Si538xDUT dut, int clock_output_index) => Init(dut, clock_output_index);
+    }
+}

@@ -1,0 +1,70 @@
+using System.Windows;
+using System.Windows.Controls;
+using Com.ValmeRix.Timing.Device.Si538x.Data;
+using Com.ValmeRix.Timing.WPF.Controls;
+
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
+{
+    /// <summary>
+    /// The hitless switching page's editor (no file holds it): a row per PLL of the design's
+    /// HSW_Helper with its enable and custom range; the page checks the helper itself.
+    /// </summary>
+    public class Si538xHSWHelperControl : UserControl
+    {
+        readonly StackPanel Rows = new StackPanel();
+
+        public Si538xHSWHelperControl() { Content = Rows; }
+
+        public void Bind(Si538xDesign design)
+        {
+            Rows.Children.Clear();
+            foreach (Si538xHitlessSwitchingHelper.PLLConfig pll in design.Config.HSW_Helper.PLLs)
+            {
+                var row = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(4) };
+                var enable = new SiCheckEdit { Content = pll.PLL.Name, Width = 180 };
+                enable.Bind(pll, nameof(Si538xHitlessSwitchingHelper.PLLConfig.Enable));
+                var range = new SpinEditControl { Width = 120 };
+                range.Bind(pll, nameof(Si538xHitlessSwitchingHelper.PLLConfig.Custom_Range));
+                row.Children.Add(enable);
+                row.Children.Add(range);
+                Rows.Children.Add(row);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The IO delay page's editor (no file holds it): a row per PLL with its IO delay enable and
+    /// desired delay; the page checks each PLL's Is_IO_Delay_Valid.
+    /// </summary>
+    public class Si538xIODelayControl : UserControl
+    {
+        readonly StackPanel Rows = new StackPanel();
+
+        public Si538xIODelayControl() { Content = Rows; }
+
+        public void Bind(Si538xDesign design)
+        {
+            Cleanup();
+            foreach (Si538xPLLConfig pll in design.Config.PLLs)
+            {
+                var row = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(4) };
+                var enable = new SiCheckEdit { Content = pll.Name, Width = 180 };
+                enable.Bind(pll, nameof(Si538xPLLConfig.IO_Delay_Enable));
+                var delay = new SpinEditControl { Width = 120 };
+                delay.Bind(pll, nameof(Si538xPLLConfig.IO_Delay_Desired));
+                row.Children.Add(enable);
+                row.Children.Add(delay);
+                Rows.Children.Add(row);
+            }
+        }
+
+        /// <summary>Releases the rows' bindings.</summary>
+        public void Cleanup()
+        {
+            foreach (StackPanel row in Rows.Children)
+                foreach (UIElement editor in row.Children)
+                    (editor as SiCheckEdit)?.Unbind();
+            Rows.Children.Clear();
+        }
+    }
+}
