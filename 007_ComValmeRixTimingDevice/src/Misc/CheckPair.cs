@@ -57,5 +57,18 @@ namespace A
     /// </summary>
     public class MBL<TKey, TValue> : Dictionary<TKey, TValue>
     {
+        /// <summary>Raised when an entry is set (the enables' popup editor shows the change).</summary>
+        [field: NonSerialized]
+        public event System.Collections.Specialized.NotifyCollectionChangedEventHandler CollectionChanged;
+
+        public new TValue this[TKey key]
+        {
+            get { return base[key]; }
+            set
+            {
+                base[key] = value;
+                CollectionChanged?.Invoke(this, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Reset));
+            }
+        }
     }
 }

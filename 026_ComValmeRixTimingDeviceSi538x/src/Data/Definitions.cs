@@ -171,7 +171,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         T2ms = default(int),
         T100ms,
         T200ms,
-        T1000ms
+        T1000ms,
+        // Names the LOS validation time combo uses, values of their own (Validation_Time_In_Seconds knows none of them)
+        Seconds_Is_100Hz,
+        Seconds2,
+        Seconds13,
+        Seconds100
     }
 
     /// <summary>
