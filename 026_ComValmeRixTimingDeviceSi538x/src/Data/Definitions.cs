@@ -144,7 +144,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         None = 0,
         Normal = 1,
         High = 2,
-        RailToRail = 3
+        RailToRail = 3,
+        // Names the Si538x views use (the output format's swing combo and its checks), values of their own
+        LVPECL = 4,
+        HCSL = 5,
+        MANUAL_LVEL = 6,
+        CNT_CM = 7
     }
 
     /// <summary>
@@ -166,7 +171,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         T2ms = default(int),
         T100ms,
         T200ms,
-        T1000ms
+        T1000ms,
+        // Names the LOS validation time combo uses, values of their own (Validation_Time_In_Seconds knows none of them)
+        Seconds_Is_100Hz,
+        Seconds2,
+        Seconds13,
+        Seconds100
     }
 
     /// <summary>
@@ -209,6 +219,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Off = Disabled,
         Abrupt,
         Smooth,
+        // The phase-delay ramp's kinds (the ramp mode editor): values of their own
+        REGULATED,
+        UNREGULATED_INTERNAL,
+        UNREGULATED_EXTERNAL,
     }
 
     /// <summary>
