@@ -23,10 +23,10 @@ namespace A
 			COMMA_HEX = 100,
 			Individual,
 			Valmerix_Boot_Record,
-			INTEL_HEX = IntelHex,
 			// The Si538x firmware export view's formats: values of their own
 			BIN,
 			EPROM,
+			INTEL_HEX = IntelHex,
 		}
 
 		public NWL() { }

@@ -262,7 +262,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         FOTF,
         PinBasedInputSelect,
         IODelay,
-        FreeRun
+        FreeRun,
+        // The LOL text's name for the PLLs that monitor loss of lock: the same feature as LOL
+        LOL_MON = LOL,
     }
 
     [Serializable]

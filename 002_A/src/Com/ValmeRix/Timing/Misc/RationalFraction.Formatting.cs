@@ -109,6 +109,8 @@ namespace Com.ValmeRix.Timing.Misc
             RationalAndDecimal = FullDenomSeparator,
             // The Si55xx output-selects caption (036).
             DECIMAL = Decimal,
+            // The phase delay divider editor's spelling of Short: the same value
+            SHORT = Short,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
