@@ -1087,6 +1087,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
 
 
+        /// <summary>
+        /// The compact label (name and frequency) with phase_sig_figs decimal places, as the output jitter check writes it.
+        /// </summary>
+        public string ToStringWithLabelCompact(RationalFraction.FormatMode frac_mode, int phase_sig_figs)
+        {
+            return ToStringWithLabelCompact(frac_mode, RationalFraction.HOL.Ellipsis, phase_sig_figs);
+        }
+
         #region Crosstalk
         protected override bool Is_LVCMOS_For_Crosstalk_Check()
         {
