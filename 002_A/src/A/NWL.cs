@@ -23,6 +23,9 @@ namespace A
 			COMMA_HEX = 100,
 			Individual,
 			Valmerix_Boot_Record,
+			// The Si538x firmware export view's formats: values of their own
+			BIN,
+			EPROM,
 			INTEL_HEX = IntelHex,
 		}
 

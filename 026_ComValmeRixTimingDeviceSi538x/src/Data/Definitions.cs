@@ -58,7 +58,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         None = default(int),
         Sysclock,
-        OnePPS
+        OnePPS,
+        // Names the PTP function editor uses: the same where only the spelling differs, else a value of its own
+        Off = None,
+        One_Pulse_Every_Second = OnePPS,
+        One_Pulse_Every_Millisecond,
     }
 
     [Serializable]
@@ -144,7 +148,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         None = 0,
         Normal = 1,
         High = 2,
-        RailToRail = 3
+        RailToRail = 3,
+        // Names the Si538x views use (the output format's swing combo and its checks), values of their own
+        LVPECL = 4,
+        HCSL = 5,
+        MANUAL_LVEL = 6,
+        CNT_CM = 7
     }
 
     /// <summary>
@@ -166,7 +175,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         T2ms = default(int),
         T100ms,
         T200ms,
-        T1000ms
+        T1000ms,
+        // Names the LOS validation time combo uses, values of their own (Validation_Time_In_Seconds knows none of them)
+        Seconds_Is_100Hz,
+        Seconds2,
+        Seconds13,
+        Seconds100
     }
 
     /// <summary>
@@ -209,6 +223,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Off = Disabled,
         Abrupt,
         Smooth,
+        // The phase-delay ramp's kinds (the ramp mode editor): values of their own
+        REGULATED,
+        UNREGULATED_INTERNAL,
+        UNREGULATED_EXTERNAL,
     }
 
     /// <summary>
@@ -244,7 +262,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         FOTF,
         PinBasedInputSelect,
         IODelay,
-        FreeRun
+        FreeRun,
+        // The LOL text's name for the PLLs that monitor loss of lock: the same feature as LOL
+        LOL_MON = LOL,
     }
 
     [Serializable]
@@ -265,6 +285,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         [XmlEnum("Everything")]
         [A.DisplayLabel("Mode #2")]
         Mode2,
+
+        // The wireless advanced mode editor's modes: values of their own
+        Allow_Main_NCO_To_Run_Free,
+        Force_Freeze,
+        Enable_External_NCO_Control,
     }
 
     /// <summary>
@@ -379,7 +404,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         // Members the callers name that the first commit lacks (the same value where only the spelling differs):
         // the pad-power combo's 1.8 V (the core supply) and 3.3 V.
         _1_8V = VddCore,
-        _3_3V = V3P3
+        _3_3V = V3P3,
+        // Names the Si538x communication views use: the same 1.8 V and 3.3 V; the pad power editors'
+        // other choices are values of their own.
+        _1P8 = VddCore,
+        _3P3 = V3P3,
+        PowerDown,
+        PowerUp,
+        Pad_Power_Is_IOVDD,
+        Pad_Power_Is_IOVDD_or_VD,
     }
 
     /// <summary>

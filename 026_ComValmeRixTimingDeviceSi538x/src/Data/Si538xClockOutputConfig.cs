@@ -824,6 +824,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             UsedLowJitterFreqOK,
             UsedLowJitterFreqNotOK,
             UsedStandardFreq,
+            // The output jitter check's states: values of their own
+            Good,
+            Not_Good,
+            Not_Good_But_You_Have_Not_Done_Anything,
+            Undetermined,
+            Warn_X_Label_Conflict,
         }
 
         public class PGradeStateInfo
@@ -1080,6 +1086,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         #endregion
 
 
+
+        /// <summary>
+        /// The compact label (name and frequency) with phase_sig_figs decimal places, as the output jitter check writes it.
+        /// </summary>
+        public string ToStringWithLabelCompact(RationalFraction.FormatMode frac_mode, int phase_sig_figs)
+        {
+            return ToStringWithLabelCompact(frac_mode, RationalFraction.HOL.Ellipsis, phase_sig_figs);
+        }
 
         #region Crosstalk
         protected override bool Is_LVCMOS_For_Crosstalk_Check()
