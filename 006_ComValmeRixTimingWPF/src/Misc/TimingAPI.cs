@@ -28,8 +28,13 @@ namespace Com.ValmeRix.Timing.WPF
 		/// <summary>Raised when the unlocked features change (ZRL.WZ).</summary>
 		public static event EventHandler<UnlockedFeaturesChangedArgs> UnlockedFeaturesChanged;
 
+		/// <summary>Data of the locked features' state change (ZRL.VBL), under the Si538x PLL view's name.</summary>
+		public class StateChangedEventArgs : VBL
+		{
+		}
+
 		/// <summary>Data of the locked features' enable change (ZRL.VBL), under the Si538x views' name.</summary>
-		public class LockedFeatureEnableChangedEventArgs : VBL
+		public class LockedFeatureEnableChangedEventArgs : StateChangedEventArgs
 		{
 		}
 

@@ -258,7 +258,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         FOTF,
         PinBasedInputSelect,
         IODelay,
-        FreeRun
+        FreeRun,
+        // Names the Si538x views use: the same feature under another spelling
+        LOL_Enable = LOL,
+        Free_Run_Enable = FreeRun,
+        External_Input_Select_Pins = PinBasedInputSelect,
+        Input_Sel = InputClockAssignment,
+        PHASE_LOCK = LOL,
+        HOLDOVER_FREQ_ERROR = Holdover
     }
 
     [Serializable]

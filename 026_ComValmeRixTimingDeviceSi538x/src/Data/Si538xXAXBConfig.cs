@@ -508,7 +508,9 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
     }
 
     [Serializable]
-    public enum ModeID { None=0, XTAL, ExtClock, /* Names the Si538x code uses: the same value where only the spelling differs, else a value of its own */ Crystal = XTAL, XO = ExtClock }
+    public enum ModeID { None=0, XTAL, ExtClock, /* Names the Si538x code uses: the same value where only the spelling differs, else a value of its own */ Crystal = XTAL, XO = ExtClock,
+        // The external reference views' names: XA/XB taking the crystal, REFCLK the clock; the Si5341 views' modes are values of their own
+        XAXB = XTAL, RefCLK = ExtClock, ClockBuffer = 3, VCXO, Internal, External, States }
 
     [Serializable]
     public enum ReferenceID { NoSelection, Custom,

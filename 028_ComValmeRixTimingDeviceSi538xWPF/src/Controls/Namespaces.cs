@@ -7,3 +7,4 @@ namespace Com.ValmeRix.Timing.Device.Common { }
 namespace Com.ValmeRix.Timing.Device.Misc.Clock { }
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Dialogs { }
 namespace Com.ValmeRix.Timing.Device.WPF.Dialogs { }
+namespace Com.ValmeRix.Timing.Device.Si538x.WPF.CBPro { }

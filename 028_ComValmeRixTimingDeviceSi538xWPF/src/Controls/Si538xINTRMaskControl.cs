@@ -4,9 +4,4 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
     internal class Si538xINTRMaskControl : A.Si538xINTRHost
     {
     }
-
-    /// <summary>The crystal or reference clock editor of XA/XB (A.XAXBControlHost) under the name the XAXB view gives it.</summary>
-    internal class Si538xCrystalOrRefCLKControl : A.XAXBControlHost
-    {
-    }
 }
