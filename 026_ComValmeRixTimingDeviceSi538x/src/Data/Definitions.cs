@@ -265,6 +265,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         FreeRun,
         // The LOL text's name for the PLLs that monitor loss of lock: the same feature as LOL
         LOL_MON = LOL,
+        // Names the Si538x views use: the same feature under another spelling
+        LOL_Enable = LOL,
+        Free_Run_Enable = FreeRun,
+        External_Input_Select_Pins = PinBasedInputSelect,
+        Input_Sel = InputClockAssignment,
+        PHASE_LOCK = LOL,
+        HOLDOVER_FREQ_ERROR = Holdover
     }
 
     [Serializable]
