@@ -83,6 +83,7 @@ namespace Com.ValmeRix.Timing.Logging
     ERROR = Error,
     Normal = Info,
     Verbose = Debug,
+    Warn = Warning,
     // The EVB test tool's failed test: shown as an error, never filtered out (its own value, so the
     // other levels keep their names).
     Fail = 6,

@@ -31,6 +31,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Error = Critical,
         Question = Help,
         // The OPN wizard's picture for a finished generation.
-        OPN_Generation_Completed = Complete
+        OPN_Generation_Completed = Complete,
+        // The Si538x DUT dump report's names.
+        INFO_32x32 = Info,
+        QUESTION_32x32 = Question
     }
 }

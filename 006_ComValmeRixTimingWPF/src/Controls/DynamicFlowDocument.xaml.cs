@@ -22,7 +22,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // The Si5332 burn tool's result modes: its results are plain text.
             Good = Text, Bad = Text,
             // The Si55xx input-selection text (036).
-            TEXT = Text }
+            TEXT = Text,
+            // The Si538x DUT dump report's name.
+            Html = HTML }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

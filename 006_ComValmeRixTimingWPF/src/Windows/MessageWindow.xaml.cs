@@ -59,7 +59,9 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 		{
 			OK, Custom1Cancel, Custom1And2Cancel, OKCancel, OKCustom1, OKCustom1And2, AbortRetryIgnore, YesNoCancel, YesNo, RetryCancel, SaveDontSaveCancel,
 			YesCancel,
-			YES_NO = YesNo, Continue_Or_Cancel = OKCancel, OK_Custom1 = OKCustom1, Ok_Cancel = OKCancel, Ok = OK, OK_Only = OK
+			YES_NO = YesNo, Continue_Or_Cancel = OKCancel, OK_Custom1 = OKCustom1, Ok_Cancel = OKCancel, Ok = OK, OK_Only = OK,
+			// The Si538x DUT dump report's names (its cancel button reads Close).
+			Yes_No = YesNo, Custom1_Close = Custom1Cancel, Custom1_Custom2_Close = Custom1And2Cancel
 		}
 
 		public enum ResultID

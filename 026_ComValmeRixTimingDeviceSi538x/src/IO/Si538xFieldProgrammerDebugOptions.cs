@@ -33,7 +33,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         {
             Normal,
             ForceValid,
-            ForceInvalid
+            ForceInvalid,
+            // The field programmer's options window: its default, and the skipped and complete validations (values of their own).
+            Auto = Normal,
+            Skip = 3,
+            Complete = 4
         }
 
         public bool Skip_Burn
