@@ -24,7 +24,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // The Si55xx input-selection text (036).
             TEXT = Text,
             // The Si538x DUT dump report's name.
-            Html = HTML }
+            Html = HTML,
+            // The Si538x NVM burn tool's result modes: plain text, as the Si5332 tool's.
+            Success = Text, Error = Text }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

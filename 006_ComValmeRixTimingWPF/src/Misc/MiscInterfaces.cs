@@ -126,6 +126,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         Success = Opened,
         // The Si5332 burn tool's names.
         OK = Opened,
-        Cancel = Cancelled
+        Cancel = Cancelled,
+        // The Si538x burn tool's and firmware selector's names: an aborted open is an error; Clear (the
+        // project taken away) is a value of its own.
+        Open = Opened,
+        Aborted = Error,
+        Clear
     }
 }

@@ -46,8 +46,23 @@ namespace Com.ValmeRix.Timing.WPF
 		/// <summary>Raised when the unlocked features change (ZRL.WZ), as the Si538x views listen for it.</summary>
 		public static event EventHandler<LockedFeatureEnableEventArgs> LockedFeatureEnableChanged;
 
+		/// <summary>Data of the protected features' enable change, under the Si538x identifier registers' name.</summary>
+		public class ProtectedFeatureEnableEventArgs : LockedFeatureEnableEventArgs
+		{
+		}
+
+		/// <summary>Raised when the unlocked features change (ZRL.WZ), as the protected features' views listen for it.</summary>
+		public static event EventHandler<ProtectedFeatureEnableEventArgs> ProtectedFeatureEnableChanged;
+
+		/// <summary>True when the protected feature is unlocked: each is a factory feature (ZRL.CZ).</summary>
+		public static bool Is_Protected_Feature_Enabled(Com.ValmeRix.Timing.WPF.Misc.ProtectedFeature feature)
+		{
+			return CZ(A.WXK.Unlocked);
+		}
+
 		static TimingAPI()
 		{
+			WZ += (sender, e) => ProtectedFeatureEnableChanged?.Invoke(sender, new ProtectedFeatureEnableEventArgs());
 			WZ += (sender, e) => UnlockedFeaturesChanged?.Invoke(sender, new UnlockedFeaturesChangedArgs());
 			WZ += (sender, e) => LockedFeatureEnableChanged?.Invoke(sender, new LockedFeatureEnableEventArgs());
 		}

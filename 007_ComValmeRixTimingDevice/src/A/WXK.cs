@@ -92,9 +92,14 @@ namespace A
 		/// The locked features by their readable names (the views' PreciseTimingAPI.Locked_Feature), and the
 		/// base of the change's data, so that a handler of either takes it. Each is a factory feature.
 		/// </summary>
-		public class Locked_Feature : EventArgs
+		public class Locked_Feature : LockedFeatureEnable
 		{
 			public const WXK NVM_Usage_Compare = WXK.Unlocked;
+		}
+
+		/// <summary>The change's data as the Si538x CEVB regulators' handler takes it (TimingAPI.LockedFeatureEnable).</summary>
+		public class LockedFeatureEnable : EventArgs
+		{
 		}
 
 		/// <summary>The locked features the Si5332 burn tool asks about (its NVM file panel: bias calibration).</summary>

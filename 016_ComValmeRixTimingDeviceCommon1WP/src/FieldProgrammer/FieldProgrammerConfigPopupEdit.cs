@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
         /// ShowInCaptionButNotEditor puts the family in the caption but hides it in the editor;
         /// HideAways leaves it out of both.
         /// </summary>
-        public enum FamilyVisibility { ShowInCaptionButNotEditor, HideAways, ShowAlways, Hidden = HideAways }
+        public enum FamilyVisibility { ShowInCaptionButNotEditor, HideAways, ShowAlways, Hidden = HideAways, Hide = HideAways }
 
         public class Options
         {

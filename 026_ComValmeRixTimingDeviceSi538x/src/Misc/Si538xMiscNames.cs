@@ -51,6 +51,20 @@ namespace Com.ValmeRix.Timing.Device.Si538x
     public static class CommonUtils
     {
         public static void Delete_File(string path, bool should_quarantine) { FileUtils.Delete_File(path, should_quarantine); }
+
+        /// <summary>A task already finished, for the views' synchronous Task methods.</summary>
+        public static System.Threading.Tasks.Task Task_From_Result() { return System.Threading.Tasks.Task.FromResult(0); }
+    }
+
+    /// <summary>The Si538x EVB views' name for the log.</summary>
+    public class SiTimingLog : Log
+    {
+    }
+
+    /// <summary>The Si538x EVB views' name for an exception's messages (Explain_Exception).</summary>
+    public static class Si538xExceptionNames
+    {
+        public static string Format_Exception(this Exception ex) { return ex.Explain_Exception(); }
     }
 
     /// <summary>

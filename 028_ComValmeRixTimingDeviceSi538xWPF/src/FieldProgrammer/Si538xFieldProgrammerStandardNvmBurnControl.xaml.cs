@@ -23,6 +23,7 @@ using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.WPF.Windows;
 using Com.ValmeRix.Timing.Device.IO;
+using FieldProgrammerNVMDataSource = Com.ValmeRix.Timing.Device.Common1.IO.FieldProgrammerNVMBurner<Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign, Com.ValmeRix.Timing.Device.Si538x.IO.Si538xAPIWrapper, Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xAPI, Com.ValmeRix.Timing.Device.Si538x.IO.Si538xDUT>.DataSource;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
 {

@@ -101,7 +101,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 	public enum DUTIdentificationState { Scan_Needed, Rescan_Needed, Known, Unknown, Unverified, Verified,
 		// The field programmer's states (an identified DUT is a known one).
 		Identifying, Not_Identified, Identified_Unsupported, Identified_And_CONFIG_Common_to_All,
-		Identified = Known, Identified_Supported = Known }
+		Identified = Known, Identified_Supported = Known,
+		// The Si538x EVB views' names.
+		NOT_IDENTIFIED = Not_Identified, IDENTIFIED_OK = Known }
 
 	public interface ICEVBGUIHelper : IEVBGUIHelperWithPrefs, IEVBGUIHelper
 	{

@@ -10,5 +10,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
         Task Refresh(EVBControlRefreshReason reason);
     }
 
-	public enum EVBControlRefreshReason { InitialLoad, UserInitiated, FieldProgrammerScanFinished, MajorDUTWriteFinished, FirmwareUpdated, NVMReload, First_Access, HelperRequest, Tab_Selected, Activation, None, SERDES_APPLIED_CHANGED, UserRefresh = UserInitiated, DeviceNVMReload = NVMReload }
+	public enum EVBControlRefreshReason { InitialLoad, UserInitiated, FieldProgrammerScanFinished, MajorDUTWriteFinished, FirmwareUpdated, NVMReload, First_Access, HelperRequest, Tab_Selected, Activation, None, SERDES_APPLIED_CHANGED, UserRefresh = UserInitiated, DeviceNVMReload = NVMReload,
+		// The Si538x EVB views' names: the first update and the NVM reload; a changed DUT is a reason of its own.
+		INITIAL_UPDATE = InitialLoad, NVM_Reload = NVMReload, DUT_CHANGED = SERDES_APPLIED_CHANGED + 1 }
 }
