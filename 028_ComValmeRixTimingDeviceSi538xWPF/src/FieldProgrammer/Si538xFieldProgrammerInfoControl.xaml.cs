@@ -12,6 +12,7 @@ using Com.ValmeRix.Timing.Device.Common1.API;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc;
+using Log = Com.ValmeRix.Timing.Misc.Log;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
 {
