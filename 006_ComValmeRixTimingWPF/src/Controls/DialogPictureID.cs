@@ -36,6 +36,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Build_Dev = BradeFen + 1,
         Checkmark_48x48 = Complete,
         Attention = Warning,
-        Lightbulb = Info
+        Lightbulb = Info,
+        // The Si538x DUT dump report's names.
+        INFO_32x32 = Info,
+        QUESTION_32x32 = Question
     }
 }

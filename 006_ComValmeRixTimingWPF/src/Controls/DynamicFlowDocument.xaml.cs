@@ -24,7 +24,11 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // The Si55xx input-selection text (036).
             TEXT = Text,
             // The app's about window (an engine's environment info as XAML blocks) and its message windows' markup (030).
-            XML = XAML, SimpleMarkup = HTML }
+            XML = XAML, SimpleMarkup = HTML,
+            // The Si538x DUT dump report's name.
+            Html = HTML,
+            // The Si538x NVM burn tool's result modes: plain text, as the Si5332 tool's.
+            Success = Text, Error = Text }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

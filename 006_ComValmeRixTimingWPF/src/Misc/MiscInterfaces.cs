@@ -130,6 +130,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         // The app's EVB GUI's and PTP stack GUI's names (030).
         ok = Opened,
         Okay = Opened,
-        Failure = Error
+        Failure = Error,
+        // The Si538x burn tool's and firmware selector's names: an aborted open is an error; Clear (the
+        // project taken away) is a value of its own.
+        Open = Opened,
+        Aborted = Error,
+        Clear
     }
 }

@@ -99,6 +99,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             AllBanks,
             UpToCurrentBank,
             CurrentBankOnly,
+            // The dump window's default: every bank read in one pass.
+            Bulk = AllBanks,
         }
 
         [Serializable]

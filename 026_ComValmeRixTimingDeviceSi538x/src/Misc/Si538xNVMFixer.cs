@@ -18,14 +18,20 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         [Serializable]
         public enum FixID
         {
-            StuckDivider
+            StuckDivider,
+            // The fix window's choice: fix every part detected (a value of its own).
+            Fix_All
         }
 
         public enum Support
         {
             NotApplicable,
             FullySupported,
-            NotSupported
+            NotSupported,
+            // The fix window's names.
+            Not = NotApplicable,
+            Possible = FullySupported,
+            Complex = NotSupported
         }
 
 

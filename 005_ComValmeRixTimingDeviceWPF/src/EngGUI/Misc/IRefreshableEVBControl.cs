@@ -12,5 +12,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 
 	public enum EVBControlRefreshReason { InitialLoad, UserInitiated, FieldProgrammerScanFinished, MajorDUTWriteFinished, FirmwareUpdated, NVMReload, First_Access, HelperRequest, Tab_Selected, Activation, None, SERDES_APPLIED_CHANGED, UserRefresh = UserInitiated, DeviceNVMReload = NVMReload,
     // The app's EVB GUI's names (030): the chip written (a settings file or a design), the part's firmware downloaded.
-    Chip_Changed = MajorDUTWriteFinished, Part_Download = FirmwareUpdated }
+    Chip_Changed = MajorDUTWriteFinished, Part_Download = FirmwareUpdated,
+		// The Si538x EVB views' names: the first update and the NVM reload; a changed DUT is a reason of its own.
+		INITIAL_UPDATE = InitialLoad, NVM_Reload = NVMReload, DUT_CHANGED = SERDES_APPLIED_CHANGED + 1 }
 }

@@ -235,6 +235,8 @@ namespace Com.ValmeRix.Timing.Misc
         public bool SetProp<T>(string key, T value) { return Set_Property(key, value); }
         public T GetProp<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool Put<T>(string key, T value) { return Set_Property(key, value); }
+        // The Si538x NVM fix window's prefs (028).
+        public T Get_Or_Create<T>([CallerMemberName] string key = null) { return Do_Getter_And_Lazy_Init<T>(key); }
         public bool Set_Notify<T>(string key, T value) { return Set_Property(key, value); }
         public bool SetNotify<T>(string key, T value) { return Set_Property(key, value); }
         public bool SetAndVerify<T>(string key, T value) { return Set_Property(key, value); }
