@@ -104,6 +104,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         public override bool Supports_Read_CLI { get { return true; } }
 
+        /// <summary>Without a scan (None, the default behaviour), as the Si538x I2C address burn window calls it.</summary>
+        public void Ready_For_Programming() { Ready_For_Programming(ReadyForProgrammingScan.None); }
+
         public override void Ready_For_Programming(ReadyForProgrammingScan scan)
         {
             // Handle SPI mode issue

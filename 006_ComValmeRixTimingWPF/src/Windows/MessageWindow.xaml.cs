@@ -61,7 +61,9 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			YesCancel,
 			YES_NO = YesNo, Continue_Or_Cancel = OKCancel, OK_Custom1 = OKCustom1, Ok_Cancel = OKCancel, Ok = OK, OK_Only = OK,
 			// The app's names (030)
-			CB_Custom = Custom1Cancel, OK_Cancel = OKCancel, Yes_No = YesNo, SaveDiscardCancel = SaveDontSaveCancel
+			CB_Custom = Custom1Cancel, OK_Cancel = OKCancel, Yes_No = YesNo, SaveDiscardCancel = SaveDontSaveCancel,
+			// The Si538x DUT dump report's names (its cancel button reads Close).
+			Custom1_Close = Custom1Cancel, Custom1_Custom2_Close = Custom1And2Cancel
 		}
 
 		public enum ResultID
