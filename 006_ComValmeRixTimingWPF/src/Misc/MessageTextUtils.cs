@@ -39,6 +39,9 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 
         /// <summary>The Si5332 debugging panel's name for Format_Chain.</summary>
         public static string XtoString(this Exception ex) => Format_Chain(ex);
+
+        /// <summary>The Si538x DCO report's name: the messages of the exception and its inner exceptions.</summary>
+        public static string Get_Error_Message(this Exception ex) => BravorioUtils.Exception_Messages(ex);
     }
 
     public static class GUtils

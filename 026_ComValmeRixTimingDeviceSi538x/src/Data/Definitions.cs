@@ -329,7 +329,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         FincFdec = default(int),
 
-        DirectWrite
+        DirectWrite,
+
+        // The DCO views' names: the FEC digits of SS_CFG are written directly; the FINC/FDEC pins are the other way.
+        SS_CFG_FEC_digits = DirectWrite,
+        DCO_FINC_FDEC_req = FincFdec
     }
 
     /// <summary>
@@ -366,7 +370,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         N,
         MInner,
 
-        OnePPS
+        OnePPS,
+
+        // The DCO control's name for the 1 PPS firmware's general-purpose DCO on each PLL: a value of its own.
+        Per_PLL_General_Purpose
     }
 
     /// <summary>

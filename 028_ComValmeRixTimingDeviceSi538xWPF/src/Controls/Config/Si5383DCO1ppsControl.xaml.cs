@@ -8,10 +8,12 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
+using Com.ValmeRix.Timing.Device.WPF.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
 {
-    public partial class Si5383DCO1ppsControl
+    public partial class Si5383DCO1ppsControl : ISi538xBindDesign, IBindable<Si538xDesign>
     {
         private Si538xDesign _design;
         private Si538xDCOLinks _links;
