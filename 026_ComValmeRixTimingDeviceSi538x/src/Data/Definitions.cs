@@ -271,7 +271,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         External_Input_Select_Pins = PinBasedInputSelect,
         Input_Sel = InputClockAssignment,
         PHASE_LOCK = LOL,
-        HOLDOVER_FREQ_ERROR = Holdover
+        HOLDOVER_FREQ_ERROR = Holdover,
+        // The output jitter and crosstalk entries' feature: a value of its own
+        OutputFrequency_GTE_50Megahertz = FreeRun + 1
     }
 
     [Serializable]

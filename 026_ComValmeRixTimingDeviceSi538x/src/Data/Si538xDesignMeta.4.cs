@@ -245,6 +245,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     // only, and only when the part has input select pins.
                     return (Design.Part.Has_Input_Select_Pins && pll_i == (int)Si538xPLLID.B)
                         || Num_PLLs_Avail == 1;
+                case Si538xPLLFeature.OutputFrequency_GTE_50Megahertz:
+                    // Which parts carry it is chip data the code does not hold: none is declared.
+                    return false;
                 default:
                     throw new Exception("Unknown pll feature " + feature + "to check");
             }
