@@ -50,7 +50,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         None = default(int),
         GM,
         BC,
-        Generic
+        Generic,
+        // Names the Si538x views use: values of their own
+        R1,
+        R0Simple,
+        R0Advanced,
     }
 
     [Serializable]
@@ -75,6 +79,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         SerDes_30G,
         WAN_10GbE,
         SDH_OC192,
+        Jitter_Attenuating_Clock,
+        Low_Use_Clock_Extension,
+        OTN,
+        WAN_ACCESS,
+        NONE = None,
     }
     #endregion
 
@@ -104,7 +113,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         XA_XB = -2,
 
-        REF = -3
+        REF = -3,
+        // Names the Si538x views use: the same value where only the spelling differs, else a value of its own
+        In0 = IN0,
+        Manual = -4
     }
 
     /// <summary>
@@ -203,6 +215,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Differential,
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
         CMOS = Pulsed_CMOS,
+        Single_Ended,
+        Lvcmos,
+        Hcsl,
+        Lvds,
+        Lvpecl,
+        Cml,
     }
 
     #endregion
@@ -297,6 +315,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Allow_Main_NCO_To_Run_Free,
         Force_Freeze,
         Enable_External_NCO_Control,
+        Disabled = Off,
     }
 
     /// <summary>

@@ -1732,6 +1732,25 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
 		//------ Names the Si538x code reads the PLL's settings by ------
 
+		// The PLL view's settings (Si538xPLLControl binds them by name)
+		public bool Holdover_On_Elock_Fault_Only
+		{
+			get => Get<bool>("Holdover_On_Elock_Fault_Only");
+			set => Set("Holdover_On_Elock_Fault_Only", value);
+		}
+
+		public bool Sync_Fastlock_Bandwidth_To_Nominal_Bandwidth
+		{
+			get => Get<bool>("Sync_Fastlock_Bandwidth_To_Nominal_Bandwidth");
+			set => Set("Sync_Fastlock_Bandwidth_To_Nominal_Bandwidth", value);
+		}
+
+		public int OLPD_Kv
+		{
+			get => Get<int>("OLPD_Kv");
+			set => Set("OLPD_Kv", value);
+		}
+
 		/// <summary>
 		/// Raised when the PLL's input assignment changes.
 		/// </summary>

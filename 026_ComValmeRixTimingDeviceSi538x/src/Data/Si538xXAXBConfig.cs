@@ -505,6 +505,8 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
         NoSelection=0,
         Internal=1,
         External=2,
+        // Names the Si538x views use: the same value where only the spelling differs, else a value of its own
+        PCB_Main, SMA, HARDWARE_PIN, INTERNAL_OSC_XO, ON_REF_XAXB_PINS, ON_XAXB_PINS,
     }
 
     [Serializable]
@@ -520,7 +522,9 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
         XAXB,
         Buffered,
-        Disabled, }
+        Disabled,
+        External_Clock, XO_External, IO, Hand_YOKE,
+        FREE_RUNNING_100M, FREE_RUNNING_195M, LO_BW_PLL_BASED_CLOCK, None = NoSelection, NONE = NoSelection, }
 
     // The design's names when it is made or read from a file: the defaults for the part, and the design set again.
     internal void Set_Defaults() { UC(); }

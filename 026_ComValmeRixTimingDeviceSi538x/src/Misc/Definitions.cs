@@ -20,6 +20,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si5386,
         Si5388,
         Arch6,
+        A6 = Arch6,
+        M3,
+        M4,
+        REF,
+        Architecture_F,
+        Evolution,
+        Si5382,
+        Si5387,
+        Si538xM,
     }
 
     /// <summary>

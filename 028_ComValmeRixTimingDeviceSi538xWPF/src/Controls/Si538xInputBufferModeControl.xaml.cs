@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
+using Si538x_Device_Revision = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDieRevision;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Misc;
 

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
+using Si538x_Device_Revision = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDieRevision;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.DepProp;
