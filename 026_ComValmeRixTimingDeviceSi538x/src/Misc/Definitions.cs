@@ -157,6 +157,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Gen3 = 3,
         C = Gen3,
         Gen30 = Gen3,
+        Series5,
+        Series2 = Second,
     }
 
     /// <summary>
