@@ -458,7 +458,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         LTE = 2,
         LTE204B = 3,
 
-        WiMax = 4
+        WiMax = 4,
+
+        // The XA/XB-only view's mode: a value of its own
+        Mode_4_Cap_Only = 5
     }
 
     #endregion

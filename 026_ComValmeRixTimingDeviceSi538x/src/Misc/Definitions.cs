@@ -159,6 +159,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Gen30 = Gen3,
         Series5,
         Series2 = Second,
+        Gen_2 = Second,
     }
 
     /// <summary>
