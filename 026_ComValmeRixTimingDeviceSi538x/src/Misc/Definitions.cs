@@ -20,6 +20,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si5386,
         Si5388,
         Arch6,
+        A6 = Arch6,
+        M3,
+        M4,
+        REF,
+        Architecture_F,
+        Evolution,
+        Si5382,
+        Si5387,
+        Si538xM,
     }
 
     /// <summary>
@@ -148,6 +157,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Gen3 = 3,
         C = Gen3,
         Gen30 = Gen3,
+        Series5,
+        Series2 = Second,
+        Gen_2 = Second,
     }
 
     /// <summary>
