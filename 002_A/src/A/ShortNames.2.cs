@@ -167,6 +167,7 @@ namespace A
 	{
 		/// <summary>The key's value, or the given default where the key is missing.</summary>
 		public TValue YZ(TKey key, TValue @default) { return GetValueOrDefault(key, @default); }
+		public TValue Get_Value_Or_Default(TKey key, TValue @default) { return YZ(key, @default); }
 	}
 
 	/// <summary>

@@ -92,7 +92,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
         Error,
         // The app's PTP stack GUI's names (030).
         Success = Saved,
-        Failure = Error
+        Failure = Error,
+        // The Si538x UI's name (028).
+        OK = Saved
     }
     /// <summary>
     /// Outcome of Handle_Plan_Recalc_Via_Project_Open.
@@ -109,6 +111,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
     {
         Always,
         CollapseIfOK,
-        HideIfOK
+        HideIfOK,
+        // The Si538x UI's name (028): no hollow cross, the place kept (as HideIfOK).
+        Never = HideIfOK
     }
 }

@@ -39,6 +39,14 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Lightbulb = Info,
         // The Si538x DUT dump report's names.
         INFO_32x32 = Info,
-        QUESTION_32x32 = Question
+        QUESTION_32x32 = Question,
+        // The Si538x UI's names (028): the same alert, question, error, checkmark and warning pictures.
+        ALERT = Alert,
+        ASK = Question,
+        Stop = Critical,
+        NotOK = Critical,
+        Success = Complete,
+        Yes = Complete,
+        WARNING_ASTERISK = Warning
     }
 }

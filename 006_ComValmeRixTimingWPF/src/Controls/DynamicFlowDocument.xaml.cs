@@ -28,7 +28,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // The Si538x DUT dump report's name.
             Html = HTML,
             // The Si538x NVM burn tool's result modes: plain text, as the Si5332 tool's.
-            Success = Text, Error = Text }
+            Success = Text, Error = Text,
+            // The Si538x UI's names (028): its messages' paragraphs are HTML tags, its test results plain text.
+            Tagged = HTML, String = Text }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

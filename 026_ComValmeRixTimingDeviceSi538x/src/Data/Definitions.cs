@@ -291,7 +291,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         PHASE_LOCK = LOL,
         HOLDOVER_FREQ_ERROR = Holdover,
         // The output jitter and crosstalk entries' feature: a value of its own
-        OutputFrequency_GTE_50Megahertz = FreeRun + 1
+        OutputFrequency_GTE_50Megahertz = FreeRun + 1,
+        // The Si538x UI's names (028): the input clock selection page's feature is the input assignment (a guess);
+        // the others values of their own
+        Clock_Selection = InputClockAssignment,
+        Has_DSPLL = OutputFrequency_GTE_50Megahertz + 1,
+        Xaxb_or_XTAL
     }
 
     [Serializable]
@@ -338,6 +343,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         IfAllAvailablePLLsAreFreeRun = default(int),
         IfAllAssignedPLLsAreFreeRun,
+        // The Si538x UI's name (028): every available PLL (a guess)
+        All = IfAllAvailablePLLsAreFreeRun,
     }
 
     #region Calibration
@@ -394,7 +401,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         OnePPS,
 
         // The DCO control's name for the 1 PPS firmware's general-purpose DCO on each PLL: a value of its own.
-        Per_PLL_General_Purpose
+        Per_PLL_General_Purpose,
+
+        // The Si538x UI's names (028): the DCO's control (pins, registers or both) and the numbered schemes, values of their own
+        Pins,
+        Registers,
+        Pins_And_Registers,
+        Scheme_1,
+        Scheme_2_FEC_Digits_Up_Down,
+        Scheme_3_FINC_FDEC_Pin
     }
 
     /// <summary>

@@ -29,6 +29,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si5382,
         Si5387,
         Si538xM,
+        // The Si538x UI's architecture names (028): values of their own
+        PILL,
+        GAPLL,
+        G4,
+        G5,
+        GCE,
+        BX,
+        FA,
+        VCO_Up_PD_Down,
+        ADPLL_APLL,
     }
 
     /// <summary>
@@ -97,6 +107,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         RevD = D,
         D_0 = D,
         Si5341D = D,
+        // The Si538x UI's name (028): revision C is its first die, C0
+        C = C0,
     }
 
     /// <summary>

@@ -306,7 +306,6 @@ namespace A
                     // method returns null at once.
                     switch (Design.Part.ID)
                     {
-                        case (PartID)54:
                         case (PartID)58:
                             pll_names = Design.FW1pps.PPS_Mode ? "DSPLLs and 1PPS" : "DSPLLs";
                             break;

@@ -193,7 +193,7 @@ namespace A {
         }
 
         private String Format_Frequency(RationalFraction Value) {
-            return Value.ToFreqString(default, default, 4);
+            return Value.ToFreqString(default, default(RationalFraction.HOL), 4);
         }
     }
 }

@@ -52,7 +52,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 		Register_Editor = DUT_Register_Editor,
 		DUT_GPIO = GPIO,
 		DUT_PullUpDown = Pull_Up_Down,
-		Reference_Clocks = Ref_Clock
+		Reference_Clocks = Ref_Clock,
+		// 028's name
+		StatusRegisters = Status_Registers
 	}
 
 	public interface IEVBGUI

@@ -73,6 +73,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
         // 036's CEVB helper hides it on USBiO_1a boards
         MCU_VELOCITY,
         // 022's name: the second panel
-        PANEL_B = DUT_Info
+        PANEL_B = DUT_Info,
+        // 028's name: the MCU (and communication) info panel
+        MCUAndOrCommInfo = EVB_MCU_Info
     }
 }

@@ -137,7 +137,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB
       /// <summary>
       /// Reads and updates the state of the control to the actual hardware settings.
       /// </summary>
-      public async Task<RegulatorMeasurement> Read_Async(Boolean update_UI)
+      public async Task<RegulatorMeasurement> Read_Async(Boolean update_UI, Boolean report_errors = true)
       {
          if (update_UI)
          {
@@ -162,12 +162,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB
          }
          catch (Exception ex)
          {
-            MessageWindow.Do_Show_Ex_Messages_Dialog(ex, "Error occured while reading regulator voltage, current, and power.", "");
+            if (report_errors)
+               MessageWindow.Do_Show_Ex_Messages_Dialog(ex, "Error occured while reading regulator voltage, current, and power.", "");
             Label_Voltage.Value_Double = Label_Current.Value_Double = Label_Power.Value_Double = null;
             return null;
          }
       }
 
+
+      /// <summary>Reads the regulator and shows it (the regulators panel's read), reporting a failure only when asked.</summary>
+      public Task<RegulatorMeasurement> Update(Boolean Report_Errors) => Read_Async(true, Report_Errors);
 
       private async void Slider_On_Off_CheckChanged(Object sender, EventArgs e)
       {

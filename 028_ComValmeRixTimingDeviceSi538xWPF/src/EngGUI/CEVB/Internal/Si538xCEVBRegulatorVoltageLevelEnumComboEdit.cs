@@ -22,6 +22,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB.Internal
         }
 
         /// <summary>
+        /// The selected level, null for none (the regulator controls read and set it as the item).
+        /// </summary>
+        public new Si538xCEVB.RegulatorVoltageID? Selection
+        {
+            get { return base.Selection.Has_Selection ? base.Selection.Item : null; }
+            set { base.Selection = value; }
+        }
+
+        /// <summary>
         /// Info about the currently selected Selection.
         /// </summary>
         public Si538xCEVB.RegulatorVoltageInfo Selection_Info => Selection == null ? null : EVB.Tables.Regulator_Voltages[Selection.Value];

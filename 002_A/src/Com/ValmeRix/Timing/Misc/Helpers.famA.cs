@@ -48,5 +48,6 @@ namespace Com.ValmeRix.Timing.Misc
 		public static void Log(string format, params object[] args) { Misc.Log.Info(format, args); }
 		public static void Log_Debug(string format, params object[] args) { Misc.Log.Debug(format, args); }
 		public static void Warning(Exception ex, string format, params object[] args) { Misc.Log.Warning("{0}: {1}", string.Format(format, args), ex.Message); }
+		public static void Log_Error(Exception ex, string format, params object[] args) { Misc.Log.Error(ex, format, args); }
 	}
 }

@@ -111,6 +111,8 @@ namespace Com.ValmeRix.Timing.Misc
             DECIMAL = Decimal,
             // The phase delay divider editor's spelling of Short: the same value
             SHORT = Short,
+            // The Si538x clock frequency caption's name (028): the frequency in Hz.
+            Hz = Si_Hz,
         }
 
         /// <summary>How decimals that go on beyond max_decimal_places are written.</summary>
