@@ -39,6 +39,15 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Lightbulb = Info,
         // The Si538x DUT dump report's names.
         INFO_32x32 = Info,
-        QUESTION_32x32 = Question
+        QUESTION_32x32 = Question,
+        // The Si538x UI's names (028): its alert, question and stop pictures, the DUT tester's pass/fail and the
+        // download window's success.
+        ALERT = Alert,
+        ASK = Question,
+        Stop = Critical,
+        NotOK = Critical,
+        Yes = Complete,
+        Success = Complete,
+        WARNING_ASTERISK = Warning
     }
 }

@@ -71,7 +71,9 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			Cancel, OK, Abort, Retry, Ignore, Yes, No, Save, DontSave, Custom1, Custom2,
 			NONE = -1, YES = Yes, NO = No, Custom1_Button = Custom1, Ok = OK,
 			// The app's name (030)
-			Discard = DontSave
+			Discard = DontSave,
+			// The Si538x test control's name (028): no button chosen
+			NotDefined = NONE
 		}
 
 		//-------------

@@ -171,6 +171,9 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         // 013's names (the second Si512x page set): Generate is the button that ends the wizard with the design
         NavNext = Next,
         Generate = Finish,
+        // the Si538x pages' names (028)
+        Btn_Next = Next,
+        Btn_Back = Previous,
     }
 
     /// <summary>

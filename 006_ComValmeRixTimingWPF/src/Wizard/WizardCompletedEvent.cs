@@ -47,6 +47,10 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         // The app's pages' names (030): the page keeps its own size
         Natural = SizeToContents,
         FitContent = SizeToContents,
+        // The Si538x pages' names (028): the page keeps its own size, or fills its host
+        Fixed = SizeToContents,
+        Size_To_Content = SizeToContents,
+        Expand = SizeToParent,
     }
 
     /// <summary>
