@@ -40,13 +40,14 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         // The Si538x DUT dump report's names.
         INFO_32x32 = Info,
         QUESTION_32x32 = Question,
-        // The Si538x UI's names (028): the same alert, question, error, checkmark and warning pictures.
+        // The Si538x UI's names (028): its alert, question and stop pictures, the DUT tester's pass/fail and the
+        // download window's success.
         ALERT = Alert,
         ASK = Question,
         Stop = Critical,
         NotOK = Critical,
-        Success = Complete,
         Yes = Complete,
+        Success = Complete,
         WARNING_ASTERISK = Warning
     }
 }
