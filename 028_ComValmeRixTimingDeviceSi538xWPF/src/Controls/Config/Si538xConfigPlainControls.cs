@@ -25,6 +25,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
 			TimingUIUtils.Update_Diagram_Device_Labels(design, this);
 		}
 	}
+
+	/// <summary>
+	/// The holdover timeline under the name the MCU loop view's markup gives it (Controls.Config): the same
+	/// control as <see cref="Controls.Si538xHoldoverControl"/>.
+	/// </summary>
+	public class Si538xHoldoverControl : Controls.Si538xHoldoverControl
+	{
+	}
 }
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
