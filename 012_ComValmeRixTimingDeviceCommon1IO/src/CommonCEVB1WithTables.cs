@@ -105,6 +105,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO {
 
             public System.Nullable<TRegulatorVoltageID> Fixed_Voltage_Level { get; internal set; }
 
+            /// <summary>The regulator this entry describes, as the Si538x regulators panel names it (its Name is the entry's).</summary>
+            public RegulatorInfoBase Regulator {
+                get {
+                    return this;
+                }
+            }
+
             public virtual bool Allow_Edit(RegulatorEditType edit_type) {
                 // Only voltage edits are blocked, and only on fixed-voltage regulators. All other
                 // edit types are always allowed.

@@ -87,6 +87,9 @@ namespace Com.ValmeRix.Timing.Logging
     // The EVB test tool's failed test: shown as an error, never filtered out (its own value, so the
     // other levels keep their names).
     Fail = 6,
+    // The Si538x EVB panels' UI event and entry/exit traces (028): software-internal detail, values of their own.
+    UIEvent = -3,
+    EntryExit = -4,
     }
   }
 

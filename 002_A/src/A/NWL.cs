@@ -62,6 +62,8 @@ namespace A
 		/// <summary>The bytes at start_address on; throws where the image holds no data.</summary>
 		public byte[] Get_Bytes(uint start_address, int expected_length) { return Get_BytesReadN(start_address, expected_length, null); }
 		public new NWL Clone() { return new NWL(base.Clone().Block_List); }
+		/// <summary>The document's MD5 hash (Get_MD5Hash), as the Si538x firmware selector hashes a script.</summary>
+		public byte[] UZ() { return Get_MD5Hash(); }
 		public enum RecordFilter { ALL }
 		public enum RecordOrder { ASCENDING }
 		/// <summary>The image's bytes as address and value records, in ascending address order.</summary>

@@ -52,6 +52,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             /// The overlay's message is drawn in bold
             /// </summary>
             Bold = 16,
+            // The Si538x regulators panel's option (028): a value of its own, not read by the adorner.
+            RemoveBackgroundDimming = 32,
             /// <summary>
             /// The regulators panel's name: the parent window is covered (blurred and disabled), as Standard
             /// </summary>

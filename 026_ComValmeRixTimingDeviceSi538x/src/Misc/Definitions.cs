@@ -109,6 +109,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si5341D = D,
         // The Si538x UI's name (028): revision C is its first die, C0
         C = C0,
+        // The interrupt-mask host's die revision (028): a value of its own (the code does not place it)
+        C5 = Rev15 + 1,
     }
 
     /// <summary>
@@ -278,5 +280,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         /// known revision counts as released.
         /// </summary>
         public static bool Is_Released(this Si538xDeviceRevision rev) => rev != Si538xDeviceRevision.Unknown;
+    }
+}
+
+namespace Com.ValmeRix.Timing.Device.Misc
+{
+    /// <summary>The die revisions the Si538x interrupt-mask host compares with, under the name it gives them.</summary>
+    public static class Revision
+    {
+        public const Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDieRevision C5 = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDieRevision.C5;
     }
 }

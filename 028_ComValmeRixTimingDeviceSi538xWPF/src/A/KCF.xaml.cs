@@ -4,6 +4,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 using System.ComponentModel;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
+using Com.ValmeRix.Timing.Misc;
 
 namespace A
 {

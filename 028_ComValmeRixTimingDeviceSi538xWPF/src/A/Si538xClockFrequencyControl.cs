@@ -7,6 +7,7 @@ namespace A {
     using Com.ValmeRix.Timing.Device.Si538x.Misc;
     using Com.ValmeRix.Timing.Device.WPF.Controls;
     using Com.ValmeRix.Timing.Misc;
+    using MAL = Com.ValmeRix.Timing.Misc.NotifyPropertyChanged;
 
     /// <summary>
     /// Frequency display for a Si538x clock that locks itself, with an explanatory caption, while

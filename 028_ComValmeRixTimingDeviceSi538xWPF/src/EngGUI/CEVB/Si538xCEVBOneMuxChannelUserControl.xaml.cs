@@ -29,6 +29,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB
         [System.ComponentModel.Category("ValmeRix")]
         public Si538xCEVB.VoltageMuxChannel Channel { get => (Si538xCEVB.VoltageMuxChannel)GetValue(Channel_Property); set => SetValue(Channel_Property, value); }
 
+        /// <summary>The voltage panel's read of this channel (Force_Measurement_UpdateAsync).</summary>
+        public System.Threading.Tasks.Task Read_Async() => Force_Measurement_UpdateAsync();
+
         public async System.Threading.Tasks.Task Force_Measurement_UpdateAsync()
         {
             // Captures the channel before the await so the measurement uses the channel that was

@@ -30,6 +30,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB {
     using Com.ValmeRix.Timing.WPF.Misc;
     using Com.ValmeRix.Timing.WPF.Misc.MessageBoxFW;
     using RegulatorControl = Si538xCEVBRegulatorControl;
+    using LogLevel = Com.ValmeRix.Timing.Logging.LogLevel;
     
     
     /// <summary>

@@ -17,6 +17,8 @@ using Com.ValmeRix.Timing.WPF.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB
 {
+	using VoltageMeasurementChannelControl = Si538xCEVBOneMuxChannelUserControl;
+
 	/// <summary>
 	/// Interaction logic for Si538xCEVBVoltageMeasurementControl.xaml
 	/// </summary>

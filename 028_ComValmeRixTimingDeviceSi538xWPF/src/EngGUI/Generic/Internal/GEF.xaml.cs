@@ -11,6 +11,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using AGL = A.AGL;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
 {
