@@ -135,6 +135,7 @@ namespace Com.ValmeRix.Timing
         public static string XTrace(this Exception ex) { return ex.ToString(); }
         public static string XToLogString(this Exception ex) { return XTrace(ex); }
         public static string XToString(this Exception ex) { return ex.ToString(); }
+        public static string ToFullString(this Exception ex) { return ex.ToString(); }
         public static string ToMessageAndStackString(this Exception ex) { return ex.Message + Environment.NewLine + ex.StackTrace; }
 
         public static bool Is_Null_Or_Empty(this string text) { return string.IsNullOrEmpty(text); }
@@ -259,6 +260,12 @@ namespace Com.ValmeRix.Timing
         /// <summary>The value with bit index set or cleared.</summary>
         public static byte SB(this byte value, int index, bool set) { Set_Bit(ref value, index, set); return value; }
         public static byte Set_Bit(this byte value, int index) { return SB(value, index, true); }
+        /// <summary>The flags with the given flag bits set or cleared (the hitless switching standards' choice).</summary>
+        public static T Set_Bit<T>(this T flags, T bits, bool set) where T : struct, Enum
+        {
+            long value = Convert.ToInt64(flags), mask = Convert.ToInt64(bits);
+            return (T)Enum.ToObject(typeof(T), set ? value | mask : value & ~mask);
+        }
         public static byte Clear_Bit(this byte value, int index) { return SB(value, index, false); }
 
         // Bytes as the MCU sends and takes them: the most significant byte first.

@@ -202,5 +202,11 @@ namespace Com.ValmeRix.Timing.WPF
         {
             return new GenericBinding(obj, property, null).Property_Type;
         }
+
+        /// <summary>Adds the handler to the object's change event, named, held weakly: the object does not keep the listener alive.</summary>
+        public static void WeakAddHandler(this INotifyPropertyChanged obj, string event_name, EventHandler<PropertyChangedEventArgs> handler)
+        {
+            System.Windows.WeakEventManager<INotifyPropertyChanged, PropertyChangedEventArgs>.AddHandler(obj, event_name, handler);
+        }
     }
 }

@@ -134,7 +134,10 @@ namespace Com.ValmeRix.Timing.WPF
 			Engineering,
 			OOF_Reference,
 			// The Si538x crystal views' feature.
-			Extended_XTAL_Features_KiT
+			Extended_XTAL_Features_KiT,
+			// The Si538x Si5388 mode and planner priority views' features.
+			Evaluation_Board,
+			OutputPriority
 		}
 
 		/// <summary>True when the locked feature is unlocked: the factory features' check (nothing unlocks it).</summary>
@@ -166,6 +169,24 @@ namespace Com.ValmeRix.Timing.WPF
 		{
 			return Is_Locked_Feature_Enabled(feature);
 		}
+
+		/// <summary>True while the locked feature stays locked: the Si538x planner priority view's form of the same check.</summary>
+		public static bool IsFeatureLocked(LockedFeature feature)
+		{
+			return !Is_Locked_Feature_Enabled(feature);
+		}
+
+		/// <summary>The features the Si538x phase delay view asks to be unlocked.</summary>
+		public enum UnlockedFeature
+		{
+			ENHANCED_DELAY
+		}
+
+		/// <summary>True when the feature is unlocked: the factory features' check (nothing unlocks it).</summary>
+		public static bool Is_Feature_Unlocked(UnlockedFeature feature, Com.ValmeRix.Timing.WPF.Misc.FeatureUnlockQuery query)
+		{
+			return CZ(A.WXK.Unlocked);
+		}
 	}
 }
 
@@ -175,5 +196,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 	public enum LockedFeatureCheckMode
 	{
 		Silent
+	}
+
+	/// <summary>How a feature unlock is asked: CHECK_ONLY asks without offering to unlock it.</summary>
+	public enum FeatureUnlockQuery
+	{
+		CHECK_ONLY
 	}
 }

@@ -1138,6 +1138,15 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       A.UFL.WZ<TextBlock>(textBlocks, text_block => text_block.Text = replacement_text);
     }
 
+    /// <summary>The form the Si538x lock view calls: the text blocks are edited where found, none is required.</summary>
+    public static void Edit_TextBlock_Exact(
+      this UIElement parent_container_or_textblock,
+      string template_text,
+      string replacement_text)
+    {
+      UIUtils.Edit_TextBlock_Exact(parent_container_or_textblock, template_text, replacement_text, false);
+    }
+
     public static void Edit_TextBlock_Substring(
       this DependencyObject parent_container_or_textblock,
       string macro_text,
@@ -1227,13 +1236,13 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       }
     }
 
-    public static void Set_Text(System.Windows.Documents.Span span, string text)
+    public static void Set_Text(this System.Windows.Documents.Span span, string text)
     {
       span.Inlines.Clear();
       span.Inlines.Add(text);
     }
 
-    public static void Set_Text(Paragraph para, string text)
+    public static void Set_Text(this Paragraph para, string text)
     {
       para.Inlines.Clear();
       para.Inlines.Add(text);
@@ -1470,6 +1479,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       Action shutdown_code)
     {
       UIUtils.Run_Load_Unload(element, startup_code, false, shutdown_code);
+    }
+
+    /// <summary>The same for a grid, by its plain name where UIUtils is imported statically (the Si538x DCO view).</summary>
+    public static void Clear_Children(System.Windows.Controls.Grid grid)
+    {
+      UIUtils.Clear_Children((System.Windows.Controls.Panel) grid);
     }
 
     public static void Clear_Children(this System.Windows.Controls.Panel panel)

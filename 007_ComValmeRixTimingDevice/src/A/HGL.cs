@@ -16,10 +16,15 @@ namespace A
 		[field: NonSerialized]
 		public event EventHandler<Com.ValmeRix.Timing.Device.Data.ItemPropertyChangedEventArgs> ItemPropertyChanged;
 
+		/// <summary>The same change under the short name the item-watching collections give it (ObservableItemCollection.UO).</summary>
+		[field: NonSerialized]
+		public event EventHandler<CAL> UO;
+
 		protected override void OnItemPropertyChanged(object item, string property_name)
 		{
 			base.OnItemPropertyChanged(item, property_name);
 			ItemPropertyChanged?.Invoke(this, new Com.ValmeRix.Timing.Device.Data.ItemPropertyChangedEventArgs(item, property_name));
+			UO?.Invoke(this, new CAL(item, property_name));
 		}
 	}
 }

@@ -145,6 +145,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
             return f.ToFreqString();
         }
 
+        /// <summary>The divider in a notation (the Si538x DCO views'), with so many decimals at most.</summary>
+        public static string ToDividerString(this RationalFraction f, RationalFraction.Notation notation, int max_decimal_places)
+        {
+            return f.As_String(RationalFraction.FormatMode.Normal, UnitID.None, notation, RationalFraction.Grouping.None, max_decimal_places, "");
+        }
+
         public static string ToDividerString(this RationalFraction f, bool freq_plan)
         {
             return f.ToDividerString();

@@ -38,7 +38,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         None = default(int),
         ModuleCapable,
-        NotModuleCapable
+        NotModuleCapable,
+        // Names the Si5388 mode view uses: values of their own
+        E,
+        AB,
     }
 
     /// <summary>
@@ -55,6 +58,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         R1,
         R0Simple,
         R0Advanced,
+        // Names the Si5388 mode view uses: values of their own
+        Free_Run,
+        XO,
+        Clock_or_Frame_Sync,
     }
 
     [Serializable]
@@ -255,7 +262,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Never = default(int),
         FactoryWithoutWarning,
         FactoryWithWarning,
-        Always
+        Always,
+        // Names the enhanced phase delay view uses: the same value where only the spelling differs, else a value of its own
+        NOT_USED_TO_SET_STATIC_DELAY,
+        NOT_SUPPORTED = Never,
     }
 
     #endregion
@@ -376,6 +386,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         ByWord = default(int),
 
         ByExact,
+
+        // The 1 PPS DCO view's name: the step by word
+        Normal = ByWord,
     }
 
     /// <summary>
@@ -394,7 +407,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         OnePPS,
 
         // The DCO control's name for the 1 PPS firmware's general-purpose DCO on each PLL: a value of its own.
-        Per_PLL_General_Purpose
+        Per_PLL_General_Purpose,
+
+        // The DCO view's schemes: values of their own
+        Scheme_1,
+        Scheme_2_FEC_Digits_Up_Down,
+        Scheme_3_FINC_FDEC_Pin
     }
 
     /// <summary>

@@ -15,6 +15,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
         public enum HoldoverExitMode {
             Manual,
             Auto,
+            // The MCU loop view's names: values of their own
+            Hard,
+            Soft,
         } // Enum
 
         [Serializable]

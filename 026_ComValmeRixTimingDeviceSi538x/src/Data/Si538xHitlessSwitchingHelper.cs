@@ -19,7 +19,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
             ITUT_G812_Type_II_IV = 1 << 2,
             ITUT_G813_Opt_1 = 1 << 3,
             Telcordia_GR253_1244_Stratum3 = 1 << 4,
-            Telcordia_GR253_1244_Stratum4 = 1 << 5
+            Telcordia_GR253_1244_Stratum4 = 1 << 5,
+            // The standards popup's name of the custom range's bit
+            Meta_Custom = Custom
         };
 
         public class Standard {
@@ -85,6 +87,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
             public IEnumerable<Standard> Standards { get { return Si538xHitlessSwitchingHelper.Standards.Where( std => Standard_ID.HasFlag( std.ID ) ); } }
 
             public double Custom_Range { get { return SLZ<double>( "Custom_Range" ); } set { TLZ( "Custom_Range", value ); } }
+
+            /// <summary>The hitless switching view's check box beside the PLL's standards (stored as it is set).</summary>
+            public bool Has_Si_Standards { get { return SLZ<bool>( "Has_Si_Standards" ); } set { TLZ( "Has_Si_Standards", value ); } }
 
             public double Range { get { 
                     // NaN, not 0, so a PLL with no standard cannot fall into a "range <= 5" table
@@ -165,7 +170,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 
         public enum LOSOOFEffect { None, Tighten }
         public enum Bandwidth { High, Low }
-        public enum StandardLabel { Short, Long, LongWithRange }
+        public enum StandardLabel { Short, Long, LongWithRange,
+            // The hitless switching view's name of the short label
+            Meta = Short }
         [Serializable]
         public enum SwitchType { External, Internal, Unknown }
 

@@ -121,6 +121,27 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         }
 
         /// <summary>
+        /// The name of the output that the planner priority view's clock choices set (its affinity and hitless switch modes).
+        /// </summary>
+        public string Clock_Affinity
+        {
+            get
+            {
+                return SLZ<string>("Clock_Affinity");
+            }
+            set
+            {
+                if (TLZ("Clock_Affinity", value))
+                {
+                    if (Design != null)
+                    {
+                        Design.HH("Si538xPlannerPriority.Clock_Affinity");
+                    }
+                }
+            }
+        }
+
+        /// <summary>
         /// Gets a value indicating whether this instance is valid.
         /// </summary>
         /// <value>
@@ -230,6 +251,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             LowestSpurOutput = 3,
             // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
             Default = MaxIntegerNOutputs,
+            // The planner priority view's modes: values of their own
+            PrioritizeBothAffinityAndHitlessSwitch = 4,
+            PrioritizeAffinity,
+            PrioritizeHitlessSwitch,
+            Custom,
         }
     }
 }

@@ -507,6 +507,8 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
         External=2,
         // Names the Si538x views use: the same value where only the spelling differs, else a value of its own
         PCB_Main, SMA, HARDWARE_PIN, INTERNAL_OSC_XO, ON_REF_XAXB_PINS, ON_XAXB_PINS,
+        // The AGile XA/XB view's name of the crystal pins
+        XA_XB = ON_XAXB_PINS,
     }
 
     [Serializable]
@@ -524,7 +526,9 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
         Buffered,
         Disabled,
         External_Clock, XO_External, IO, Hand_YOKE,
-        FREE_RUNNING_100M, FREE_RUNNING_195M, LO_BW_PLL_BASED_CLOCK, None = NoSelection, NONE = NoSelection, }
+        FREE_RUNNING_100M, FREE_RUNNING_195M, LO_BW_PLL_BASED_CLOCK, None = NoSelection, NONE = NoSelection,
+        // The AGile XA/XB view's names: the crystal (as the reference panel's crystal radio takes it) and the external clock
+        XTAL = XO_External, External = External_Clock, }
 
     // The design's names when it is made or read from a file: the defaults for the part, and the design set again.
     internal void Set_Defaults() { UC(); }

@@ -126,7 +126,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         MOuter,
         N,
         P,
-        R
+        R,
+        // The DCO via XA/XB view's name: a value of its own
+        XO
     }
 
     /// <summary>

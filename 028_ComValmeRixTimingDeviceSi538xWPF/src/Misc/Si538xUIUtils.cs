@@ -37,6 +37,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
     {
         public static string Reserved_For_ZDB_Label = "Reserved for ZDB";
         public static string PTE_NVM_File_Filter = "Pre-Test Engineering NVM File (*.pte_nvm; *.nvm)|*.pte_nvm;*.nvm|All Files (*.*)|*.*";
+        /// <summary>The placeholder of a value not calculated yet (the phase delay editor's without a plan).</summary>
+        public static string Tbd = "TBD";
 
         public enum WritePTENVMResultID
         {

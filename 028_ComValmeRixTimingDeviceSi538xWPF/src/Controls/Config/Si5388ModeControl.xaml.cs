@@ -11,6 +11,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.CBPro;
 using Com.ValmeRix.Timing.WPF.Misc;
 using System.Threading.Tasks;
+using LockedFeature = Com.ValmeRix.Timing.WPF.TimingAPI.LockedFeature;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
 {

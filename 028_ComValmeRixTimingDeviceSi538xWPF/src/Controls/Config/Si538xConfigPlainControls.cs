@@ -1,3 +1,4 @@
+using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 using System.Windows;
@@ -32,6 +33,50 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
 	/// </summary>
 	public class Si538xHoldoverControl : Controls.Si538xHoldoverControl
 	{
+	}
+
+	/// <summary>
+	/// The phase delay view's diagram (its markup's UG): WZ shows the part's phase delay diagram, chosen as the
+	/// diagram host of Si538xPhaseDelayControl.cs (a repeated name, kept out of the build) chooses it.
+	/// </summary>
+	public class Si538xPhaseDelayDiagramHost : Grid
+	{
+		public void WZ(Si538xDesign design)
+		{
+			Children.Clear();
+			UserControl child = Create_Diagram(design);
+			if (child != null)
+			{
+				child.Width = child.Height = double.NaN;
+				Children.Add(child);
+			}
+		}
+
+		private static UserControl Create_Diagram(Si538xDesign design)
+		{
+			switch (design.Part_ID)
+			{
+				case PartID.Si5357:
+				case PartID.Si5358:
+				case PartID.Si5359:
+				case PartID.Si5381:
+					return new Internal.Si5381PhaseDelayDiagram();
+				case PartID.Si5385:
+				case PartID.Si5382:
+					return new Internal.Si5382PhaseDelayDiagram();
+				case PartID.Si5380:
+				case PartID.Si5389:
+					return new Internal.Si5380PhaseDelayDiagram();
+				default:
+					switch (design.Meta.Max_Num_N_Dividers)
+					{
+						case 5: return new Internal.Si538xPhaseDelay5N6PlusOutputDiagram();
+						case 4: return new Internal.Si538xPhaseDelay4N4OutputDiagram();
+						case 2: return new Internal.Si538xPhaseDelay2N2OutputDiagram();
+						default: return null;
+					}
+			}
+		}
 	}
 }
 
@@ -87,6 +132,39 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
 		{
 			Design = design;
 			DataContext = design;
+		}
+	}
+
+	/// <summary>The Si5381 engineering samples' clock outputs diagram: blank (its drawing is not in the sources).</summary>
+	public class Si5382_Si5387ClockOutputsDiagram_P : UserControl
+	{
+		public Si5382_Si5387ClockOutputsDiagram_P()
+		{
+			Content = new Grid();
+		}
+	}
+
+	/// <summary>
+	/// One PLL's line on the alternate PLL clock frequency view (no file holds it): the PLL's name and its
+	/// hitless switching standards. The header above the lines is blank (its captions are not in the sources).
+	/// </summary>
+	internal class AlternatePLLClockFrequencyItemControl : UserControl
+	{
+		private readonly TextBlock Text_Block = new TextBlock { TextWrapping = TextWrapping.Wrap };
+
+		public AlternatePLLClockFrequencyItemControl()
+		{
+			Content = Text_Block;
+		}
+
+		public static void SetupHeader(Si538xDesign design, Grid header)
+		{
+			header.Children.Clear();
+		}
+
+		public void Bind(Si538xHitlessSwitchingHelper.PLLConfig pll, bool first)
+		{
+			Text_Block.Text = pll.PLL.Name + ": " + pll.Standards_Text(Si538xHitlessSwitchingHelper.StandardLabel.Long, ", ");
 		}
 	}
 }

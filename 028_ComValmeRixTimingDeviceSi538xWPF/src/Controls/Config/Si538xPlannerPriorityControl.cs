@@ -2,6 +2,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using LockedFeature = Com.ValmeRix.Timing.WPF.TimingAPI.LockedFeature;
 
 #nullable enable
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
+using VXK = A.VXK;
 
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal

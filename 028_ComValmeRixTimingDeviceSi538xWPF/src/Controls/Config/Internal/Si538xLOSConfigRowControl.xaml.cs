@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Misc;

@@ -19,6 +19,7 @@ namespace Com.ValmeRix.Timing.Misc
     {
         public static T To_Enum<T>(bool ignore_case, string text) where T : struct { return EnumHelper.To_Enum<T>(ignore_case, text); }
         public static IEnumerable<T> Get_Values<T>() where T : struct { return EnumHelper.Get_Values<T>(); }
+        public static IEnumerable<T> GetValues<T>() where T : struct { return Get_Values<T>(); }
         public static T To_Value<T>(string text) where T : struct { return EnumHelper.Parse<T>(text); }
         public static IEnumerable<T> Values<T>() where T : struct { return EnumHelper.Values<T>(); }
     }

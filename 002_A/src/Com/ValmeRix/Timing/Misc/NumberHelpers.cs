@@ -10,6 +10,19 @@ namespace Com.ValmeRix.Timing.Misc
     public static class NumberFormat
     {
         public static string DecimalSeparator { get { return CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator; } }
+
+        /// <summary>
+        /// The value in engineering notation: scaled by a power of 1000 into 1..1000, with so many decimals and the
+        /// metric prefix's symbol (3.9E-13 with 2 decimals gives "390.00f").
+        /// </summary>
+        public static string To_Engineering_String(double value, int decimals)
+        {
+            if (value == 0 || double.IsNaN(value) || double.IsInfinity(value))
+                return value.ToString("F" + decimals);
+            int power = (int)Math.Floor(Math.Log10(Math.Abs(value)) / 3);
+            power = Math.Max(-8, Math.Min(8, power));
+            return (value / Math.Pow(1000, power)).ToString("F" + decimals) + "yzafpn\u00b5m kMGTPEZY"[power + 8].ToString().Trim();
+        }
     }
 
     public static class NumberParser

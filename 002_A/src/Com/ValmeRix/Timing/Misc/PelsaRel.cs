@@ -109,6 +109,7 @@ namespace Com.ValmeRix.Timing.Misc {
         }
 
         public string JoinToString(string separator) { return K(separator); }
+        public string Concatenate(string separator) { return K(separator); }
         /// <summary>The items one a line.</summary>
         public string Bind() { return K(Environment.NewLine); }
 

@@ -61,6 +61,8 @@ namespace Com.ValmeRix.Timing.Misc
             HexDouble,
             // The FOTF report's frequency format (026): a value of its own (written as Normal).
             FractionExactDigitsWithPrefix,
+            // The Si538x DCO view's reference frequency format: a value of its own (written as Normal).
+            NumeratorOnly,
             Auto = Verbose,
             // Members the callers name that the first commit lacks (aliases: the same value where only the spelling differs).
             Automatic = Auto,
@@ -184,6 +186,12 @@ namespace Com.ValmeRix.Timing.Misc
         public string As_String( Notation notation )
         {
             return As_String( FormatMode.Normal, HKL.UnitID.None, notation, Grouping.None, -1, "" );
+        }
+
+        /// <summary>The frequency in Hz in a notation (the Si538x DCO views'): As_String with the Hertz unit.</summary>
+        public string ToFreqString( FormatMode numFmt, Notation notation = Notation.Decimal, int max_decimal_places = 16 )
+        {
+            return As_String( numFmt, HKL.UnitID.Hertz, notation, Grouping.None, max_decimal_places, "" );
         }
 
         /// <summary>
