@@ -102,6 +102,11 @@ namespace Com.ValmeRix.Timing
             foreach (var item in items) { if (match(item)) return i; i++; }
             return -1;
         }
+        /// <summary>The texts joined with the separator (the Si538x views' lists of names; ", " when none is given).</summary>
+        public static string ToCSV(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
+        public static string ToQSV(this IEnumerable<string> items, string separator = ", ") { return string.Join(separator, items); }
+        /// <summary>The position of the item, -1 when it is not there.</summary>
+        public static int IndexOf<T>(this IEnumerable<T> items, T item) { return Misc.Extensions.IndexOfItem(items, item); }
         public static T To_Enum<T>(this string text, bool case_insensitive) where T : struct { return Misc.EnumHelper.To_Enum<T>(case_insensitive, text); }
         // Sequence helpers the Si538x designs, plans and reports call.
         public static void Apply<T>(this IEnumerable<T> items, Action<T> action) { foreach (var item in items) action(item); }

@@ -205,6 +205,9 @@ namespace A
 		/// <summary>The number of leading items that match (the index of the first that does not).</summary>
 		public static int WZ<T>(IEnumerable<T> items, Func<T, bool> predicate) { return items.TakeWhile(predicate).Count(); }
 
+		/// <summary>The position of the item, -1 when it is not there.</summary>
+		public static int AZ<T>(IEnumerable<T> items, T item) { return items.IndexOfItem(item); }
+
 		/// <summary>Merges overlapping or touching ranges into the fewest ranges that cover them.</summary>
 		public static List<Range<T>> RZ<T>(IEnumerable<Range<T>> ranges) where T : struct, IComparable<T>
 		{

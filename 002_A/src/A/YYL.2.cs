@@ -4,6 +4,7 @@ namespace A
 	{
 		/// <summary>The entries joined with separator, or the empty text (BZ) when there are none.</summary>
 		public string ToXstrings(string separator) { return AZ(separator); }
+		public string ZZ(string separator) { return AZ(separator); }
 
 		/// <summary>Adds the formatted text (WA).</summary>
 		public void AddFormat(string format, params object[] args) { WA(format, args); }

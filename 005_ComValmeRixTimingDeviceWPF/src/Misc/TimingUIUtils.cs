@@ -640,7 +640,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
             UIUtils.Edit_TextBlock_Substring(parent, "USERW2LEN", str2, false);
         }
 
-        public static void Bind_Clock_Controls<TDesign>(TDesign design, Panel parent_panel)
+        public static void Bind_Clock_Controls<TDesign>(this TDesign design, Panel parent_panel)
 
             where TDesign : ISingleDeviceDesign
 
@@ -681,7 +681,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
 
 
         public static void Replace_Part_Num(
-            FrameworkElement parent,
+            this FrameworkElement parent,
             string part_name)
         {
             foreach (var b in parent.Find_Logical_Children<TextBlock>(true))

@@ -28,7 +28,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // The Si538x DUT dump report's name.
             Html = HTML,
             // The Si538x NVM burn tool's result modes: plain text, as the Si5332 tool's.
-            Success = Text, Error = Text }
+            Success = Text, Error = Text,
+            // The Si538x input selection notes (MarkupBuilder's text).
+            Simple = Text }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

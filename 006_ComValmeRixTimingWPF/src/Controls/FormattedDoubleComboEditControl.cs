@@ -38,6 +38,27 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             Bind(obj, property, items, false, false);
         }
 
+        /// <summary>The values of a setting's range (A.RXK) from its minimum to its maximum in steps of its resolution, as 028's OOF thresholds list them.</summary>
+        public void Bind(object obj, string property, global::A.RXK range, bool wrap_in_set = true)
+        {
+            var items = new List<double>();
+            for (double v = range.Minimum; v <= range.Maximum; v += range.Resolution)
+            {
+                items.Add(v);
+                if (range.Resolution <= 0)
+                    break;
+            }
+            if (!items.Contains(range.Maximum))
+                items.Add(range.Maximum);
+            Bind(obj, property, items, wrap_in_set);
+        }
+
+        /// <summary>The form 028's output format view fills a fixed list with: sorted or as given, the typed value allowed or not, and the item shown.</summary>
+        public void Init(IEnumerable<double> fixed_items, bool autosort, bool editable, double selected_item)
+        {
+            Init(autosort ? fixed_items.OrderBy(v => v) : fixed_items, false, editable, selected_item);
+        }
+
         // The names 028's LOL and MCU loop markup sets: a caption before the combo (Header is the
         // same), a hint shown as its tooltip, and the chosen value's format ('@' a digit) and unit.
         private System.Windows.Controls.TextBlock Caption_Block;

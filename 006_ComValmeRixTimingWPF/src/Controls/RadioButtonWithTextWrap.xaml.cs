@@ -73,6 +73,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
             Loaded += new RoutedEventHandler( RadioButtonWithTextWrap_Loaded );
             IsEnabledChanged += new DependencyPropertyChangedEventHandler( RadioButtonWithTextWrap_IsEnabledChanged );
+            // BoldText1.Selected follows the check.
+            RadioButton.Checked += ( s, e ) => UpdateBold();
+            RadioButton.Unchecked += ( s, e ) => UpdateBold();
 
             // Applies the starting bold state, since property-changed callbacks do not run for
             // default values.
@@ -347,7 +350,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         {
             // Example: with OnlyIfText2NotEmpty and Text2 "x", Text1 is bold; with Text2 null or
             // "" it is normal.
-            bool? bold = Bold_Text1 == BoldText1.Always || ( !string.IsNullOrEmpty( Text2 ) && Bold_Text1 == BoldText1.OnlyIfText2NotEmpty );
+            bool? bold = Bold_Text1 == BoldText1.Always || ( !string.IsNullOrEmpty( Text2 ) && Bold_Text1 == BoldText1.OnlyIfText2NotEmpty ) || ( Bold_Text1 == BoldText1.Selected && IsChecked == true );
 
             Text_Block1.FontWeight = ( bold == true ? FontWeights.SemiBold : FontWeights.Normal );
         }
@@ -373,7 +376,11 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             /// Bold if Text2 is not empty
             /// </summary>
             OnlyIfText2NotEmpty,
-            Never
+            Never,
+            /// <summary>
+            /// Bold while checked (028's N divider radios)
+            /// </summary>
+            Selected
         }
     }
 }

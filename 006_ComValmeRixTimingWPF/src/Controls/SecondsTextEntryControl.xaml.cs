@@ -443,6 +443,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 		{
 			Short,
 			Long,
+			// 028's LOL clear timer: its own value, formatted as Short
+			CommaSeparatedNoSpace,
 		}
 
 		#endregion

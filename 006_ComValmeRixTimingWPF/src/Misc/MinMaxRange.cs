@@ -15,6 +15,9 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         public double Minimum { get; set; }
         public double Maximum { get; set; }
         public double Resolution { get; set; }
+
+        /// <summary>A setting's range as the device library gives it (A.RXK, 028's OOF thresholds).</summary>
+        public static implicit operator MinMaxRange(global::A.RXK range) { return new MinMaxRange(range.Minimum, range.Maximum, range.Resolution); }
     }
 
     /// <summary>

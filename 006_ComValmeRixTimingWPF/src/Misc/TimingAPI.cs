@@ -70,6 +70,12 @@ namespace Com.ValmeRix.Timing.WPF
 		/// <summary>The register map's engineering names: a factory feature.</summary>
 		public const A.WXK FEATURE_SHOW_REG_MAP_ENG_NAMES = A.WXK.Unlocked;
 
+		/// <summary>The features unlocked now (FeatureLocker): none unless a known build is selected.</summary>
+		public static A.FeatureLocker.LocalFeatures UnlockedFeatures
+		{
+			get { return A.FeatureLocker.UnlockedFeatures; }
+		}
+
 		/// <summary>True when the feature is unlocked (ZRL.CZ).</summary>
 		public static bool Is_Unlocked(A.WXK feature)
 		{

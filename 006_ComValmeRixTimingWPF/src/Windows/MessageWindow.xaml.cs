@@ -63,7 +63,9 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			// The app's names (030)
 			CB_Custom = Custom1Cancel, OK_Cancel = OKCancel, Yes_No = YesNo, SaveDiscardCancel = SaveDontSaveCancel,
 			// The Si538x DUT dump report's names (its cancel button reads Close).
-			Custom1_Close = Custom1Cancel, Custom1_Custom2_Close = Custom1And2Cancel
+			Custom1_Close = Custom1Cancel, Custom1_Custom2_Close = Custom1And2Cancel,
+			// The Si538x free-run warning's names, joined as YES | NO: the Yes and No buttons
+			YES = YesNo, NO = YesNo
 		}
 
 		public enum ResultID

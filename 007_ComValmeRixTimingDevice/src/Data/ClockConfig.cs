@@ -14,6 +14,8 @@ namespace Com.ValmeRix.Timing.Device.Data
 	{
 		public static readonly string Name_Key;
 		public static readonly string Mode_Key;
+		/// <summary>The placeholder that 028's port diagrams replace with the ZDB output (not stated in the code: worded from its name).</summary>
+		public const string kZDBKeyword = "ZDB_KEYWORD";
 
 		public ClockConfig()
 			: this(null)

@@ -138,7 +138,9 @@ public enum ClockConfigMode
   // The names the clock-mode checks use (ClockMode).
   PRI_ALT,
   Source,
-  DISABLED = Disabled
+  DISABLED = Disabled,
+  // The Si538x output views' name for a mode not known yet.
+  Null = Unknown
 
 }
 

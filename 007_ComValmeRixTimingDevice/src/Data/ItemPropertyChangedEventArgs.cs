@@ -16,6 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Metadata.Events
     public class ItemPropertyChangedEventArgs : Com.ValmeRix.Timing.Device.ItemPropertyChangedEventArgs
     {
         public ItemPropertyChangedEventArgs(object item, string propertyName) : base(item, propertyName) { }
+        public string PropertyName { get { return Property_Name; } }
     }
 }
 

@@ -26,6 +26,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Disabled,
         Cal_BW,
         NonVolatile,
+        GAIN = GainCal,
+        // The internal XA/XB view's calibrations of its grades: values of their own
+        FAST_WC_HI_BW,
+        SLOW_WC_LOOPFILTERTHEN1MHZLSB,
     }
 
     #region Part
@@ -55,6 +59,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         R1,
         R0Simple,
         R0Advanced,
+        // The free-run view's register-controlled mode: a value of its own
+        Reg_Controlled,
     }
 
     [Serializable]
@@ -116,7 +122,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         REF = -3,
         // Names the Si538x views use: the same value where only the spelling differs, else a value of its own
         In0 = IN0,
-        Manual = -4
+        Manual = -4,
+        A = -5
     }
 
     /// <summary>
@@ -245,6 +252,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         REGULATED,
         UNREGULATED_INTERNAL,
         UNREGULATED_EXTERNAL,
+        // The PLL view's name: a value of its own
+        Ramp_Valid,
     }
 
     /// <summary>
@@ -291,7 +300,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         PHASE_LOCK = LOL,
         HOLDOVER_FREQ_ERROR = Holdover,
         // The output jitter and crosstalk entries' feature: a value of its own
-        OutputFrequency_GTE_50Megahertz = FreeRun + 1
+        OutputFrequency_GTE_50Megahertz = FreeRun + 1,
+        // The output PLL choice's name for a PLL that has a DSPLL to drive outputs (a judgement)
+        Has_DSPLL = OutputClockAssignment,
+        // The input selection view's XA/XB or crystal input: a value of its own
+        Xaxb_or_XTAL = OutputFrequency_GTE_50Megahertz + 1,
     }
 
     [Serializable]
@@ -407,6 +420,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         B = 1,
         C = 2,
         D = 3,
+        // Names the Si538x views use: the PLL of the same index
+        PLL0 = A,
+        PLL1 = B,
+        PLL2 = C,
+        PLL3 = D,
     }
 
     /// <summary>

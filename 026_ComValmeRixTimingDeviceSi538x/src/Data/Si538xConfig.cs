@@ -109,6 +109,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
       }
     }
 
+    /// <summary>Whether a PLL of the design uses fine hitless switching (the PLL view watches it on the design's config).</summary>
+    [XmlIgnore]
+    public bool Fine_Hitless_Switching => PLLs.Any(pll => pll.Fine_Hitless_Switching);
+
     [XmlArrayItem(ElementName = "PLL", IsNullable = true)]
     public Si538xPLLConfigList PLLs
     {

@@ -246,6 +246,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     return (Design.Part.Has_Input_Select_Pins && pll_i == (int)Si538xPLLID.B)
                         || Num_PLLs_Avail == 1;
                 case Si538xPLLFeature.OutputFrequency_GTE_50Megahertz:
+                case Si538xPLLFeature.Xaxb_or_XTAL:
                     // Which parts carry it is chip data the code does not hold: none is declared.
                     return false;
                 default:

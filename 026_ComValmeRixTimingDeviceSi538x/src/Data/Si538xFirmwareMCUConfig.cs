@@ -14,7 +14,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         public static string Firmware_Select_Mode_Key = "Firmware_Select_Mode";
         [Serializable]
-        public enum FirmwareSelectMode { Embedded, Custom }
+        public enum FirmwareSelectMode { Embedded, Custom,
+            // The design detail view's names: the embedded firmware, and the reset to all-program-all-zero that takes the custom file
+            EMBEDDED = Embedded, ALL_PROGRAM_ALL_ZERO = Custom }
         public FirmwareSelectMode Firmware_Select_Mode
         {
             get => GetVal<FirmwareSelectMode>("Firmware_Select_Mode");
@@ -23,6 +25,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         public static string Firmware_Embedded_Release_Key = "Firmware_Embedded_Release";
         public static string Firmware_Custom_Release_Key = "Firmware_Custom_Release";
+        /// <summary>The design detail view's name for the embedded release's key.</summary>
+        public static string Firmware_Embedded_Key => Firmware_Embedded_Release_Key;
         public Si538xFirmwareSpecification Firmware_Release
         {
             // Returns the release matching the current select mode, so switching modes keeps the

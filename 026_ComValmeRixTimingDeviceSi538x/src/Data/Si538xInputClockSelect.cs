@@ -11,7 +11,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     [Serializable]
     public class Si538xInputClockSelect : Si538xNotifyPropertyChanged, IDesignCheck
     {
-        public enum SelectMode { None, ManualViaRegister, ManualViaPins, Automatic }
+        public enum SelectMode { None, ManualViaRegister, ManualViaPins, Automatic,
+            // The input selection view's names: automatic (hitless), pins, register, and undecided
+            HITLESSRESET = Automatic, Manual_Mode = ManualViaPins, Timing_Mode = ManualViaRegister, AUTO = None }
 
         public static readonly string Reference_Clock_Select_Key = "Reference_Clock_Select";
         public SelectMode Reference_Clock_Select { get { return GetValue<SelectMode>(Reference_Clock_Select_Key); } set { SetValue(Reference_Clock_Select_Key, value); } }

@@ -212,6 +212,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             }
         }
 
+        /// <summary>The LOL view's description of this config: its PLL's name.</summary>
+        public string Name => PLL_Config.Name;
+
         /// <summary>
         /// True means the loss-of-lock settings are not computed for this PLL: the PLL is unused,
         /// has a 1 Hz input, runs free, or there is no plan. With a plan present, the plan's error

@@ -573,6 +573,18 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			set => Set("IO_Delay_Desired", value);
 		}
 
+		/// <summary>The PLL view's name for the desired I/O delay.</summary>
+		[XmlIgnore]
+		public double IO_Delay
+		{
+			get => IO_Delay_Desired;
+			set => IO_Delay_Desired = value;
+		}
+
+		/// <summary>The DCO frequencies of the design's plan, one a PLL (null without a plan), as the PLL view watches them.</summary>
+		[XmlIgnore]
+		public Com.ValmeRix.Timing.Device.FrequencyPlan.RationalFractionList Fdco_List => Design.Plan?.Fdco;
+
 		public static string IO_Delay_Untrimmed_Key;
 		public double IO_Delay_Untrimmed
 		{

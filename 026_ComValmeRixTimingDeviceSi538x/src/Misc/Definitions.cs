@@ -61,6 +61,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si538x_B1,
         Si538x_B2,
         f5A,
+        REVB = B,
     }
 
     public enum Si538xDieProcessTarget
@@ -97,6 +98,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         RevD = D,
         D_0 = D,
         Si5341D = D,
+        A = A0,
+        B = B0,
     }
 
     /// <summary>
@@ -175,6 +178,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
         Public = Anyone,
         Available = Anyone,
+        AVAILABLE = Anyone,
+        UNAVAILABLE = None,
     }
 
     /// <summary>

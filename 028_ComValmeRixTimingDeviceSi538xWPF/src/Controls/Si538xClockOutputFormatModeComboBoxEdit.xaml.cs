@@ -1,7 +1,6 @@
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.WPF.Controls;
 
-using A = Free.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Misc;
 using System.Linq;

@@ -75,7 +75,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
         {
             // If every bound output is off, the editor shows "N/C", is disabled and never asks for
             // input; otherwise the caption comes from the shared format.
-            if ( Outputs.Count( output => output.Mode != OutputModeID.Off ) > 0 )
+            if ( Outputs.Count( output => output.Mode != ClockConfigMode.Unused ) > 0 )
             {
                 Caption = Format.Mode == OutputModeID.Off ? "Off" : Format.ToString();
                 // Flags the caption as needing input while the shared format is not valid.

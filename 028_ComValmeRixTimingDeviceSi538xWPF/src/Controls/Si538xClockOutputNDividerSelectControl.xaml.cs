@@ -6,7 +6,6 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Misc;
 
-using A = Free.Misc;
 
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls

@@ -9,6 +9,7 @@ using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Data;
+using Si538xClockOutputMode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 {

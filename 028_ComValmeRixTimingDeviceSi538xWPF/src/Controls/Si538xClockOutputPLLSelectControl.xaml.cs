@@ -95,9 +95,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 			if (0 == Reload_Depth)
 			{
 				if (Clock_Config.Mode == ClockConfigMode.FLO)
-					Clock_Config.PLL = this.Selection;
+					Clock_Config.PLL = this.Selection.Item;
 				else if (Clock_Config.Mode == ClockConfigMode.NCLK)
-					Clock_Config.PLL = this.Selection;
+					Clock_Config.PLL = this.Selection.Item;
 			}
 		}
 

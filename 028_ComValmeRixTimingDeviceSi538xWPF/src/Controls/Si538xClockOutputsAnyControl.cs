@@ -10,6 +10,7 @@ using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
+using Frequency_Formatter = Com.ValmeRix.Timing.Misc.NumberFormatting;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
 	/// <summary>

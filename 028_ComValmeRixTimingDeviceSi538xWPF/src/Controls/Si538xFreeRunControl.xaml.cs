@@ -9,6 +9,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Controls;
 using static Com.ValmeRix.Timing.WPF.Windows.MessageWindow;
+using Si538xArchID = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xArchID;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
     [DesignTimeVisible(false)]
@@ -144,7 +145,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
 
                 // Any result other than Ok, including closing the window or answering NO, leaves
                 // free-run disabled.
-                if (MessageWindow.Do_Show_Html_Dialog(MessageButtons.YES | MessageButtons.NO, msg.ToQSV(""), "Warning") is not ResultID.Ok) {
+                if (MessageWindow.Do_Show_Html_Dialog(MessageButtons.YES | MessageButtons.NO, msg.ToQSV(""), "Warning") is not ResultID.Yes) {
                     // Unchecking here raises Unchecked, which clears Free_Run_Enable, so the
                     // config stays off when the user declines.
                     cb.IsChecked = false;

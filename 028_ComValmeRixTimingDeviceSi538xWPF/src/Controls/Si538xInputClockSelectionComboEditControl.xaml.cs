@@ -35,7 +35,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 			// only inputs assigned to this PLL.
 			var options =
 			design.Arch_ID == Si538xArchID.Architecture_F
-				? design.Meta.Input_Ports(true, false, false)
+				? (System.Collections.Generic.IEnumerable<ISi538xInputPortClock>)design.Meta.Input_Ports(true, false, false)
 				: design.Meta.Assigned_Inputs(pll_index, true);
 			
 			foreach (ISi538xInputPortClock c in options)

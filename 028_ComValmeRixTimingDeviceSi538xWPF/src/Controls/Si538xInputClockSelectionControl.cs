@@ -13,6 +13,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Si538xDeviceRevision = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDieRevision;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 {

@@ -7,6 +7,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal;
 using Com.ValmeRix.Timing.WPF.Misc;
+using Si530XXDieRevAlpha = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDieRevision;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 {

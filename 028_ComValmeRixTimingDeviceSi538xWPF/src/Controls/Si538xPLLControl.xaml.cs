@@ -11,6 +11,7 @@ using Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Controls; // NB: keep here to ensure all xaml gets built correctly
 using DevExpress.Xpf.Editors;
+using Si538xDeviceRevision = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDieRevision;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 {

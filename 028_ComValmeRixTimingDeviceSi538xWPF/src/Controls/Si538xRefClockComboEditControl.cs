@@ -8,6 +8,7 @@ using Com.ValmeRix.Timing.Device.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Clock = Com.ValmeRix.Timing.Device.Misc.Clock;
+using InMode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
     public class Si538xRefClockComboEditControl : EnumComboEditControl<Si538xInputPortID> {

@@ -57,7 +57,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
             {
                 return typeof(Si538x_XAXB_V1_Control);
             }
-            if (design.Part.Gen_ID >= 2) // Since 538xV1 *should* be handled above, we should be 538xV2 or above *unless* the part is an unknown new part
+            if (design.Part.Gen_ID >= Si538xGenerationID.Second) // Since 538xV1 *should* be handled above, we should be 538xV2 or above *unless* the part is an unknown new part
             {
                 if (design.Variant_ID == Si538xVariantID.B) return typeof(Si538xXAXBControl);
                 else if (design.Arch_ID == Si538xArchID.M3) return typeof(Si538x_XAXB_M3_Control);

@@ -13,6 +13,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using EventSource = Com.ValmeRix.Timing.Misc.EventLogger;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal {
 	/// <summary>

@@ -158,7 +158,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal
         public void Hide_All()
         {
             // Check_Timer_Enable_Auto_Set and the clear-timer panel are not hidden here.
-            UIUtils.Set_Visible(false, new[] { Check_Auto_Set, Check_Relaxed_Auto_Set, Text_Caption, Combo_Clear, Combo_Trigger, Check_Timer_Enable });
+            UIUtils.Set_Visible(false, new UIElement[] { Check_Auto_Set, Check_Relaxed_Auto_Set, Text_Caption, Combo_Clear, Combo_Trigger, Check_Timer_Enable });
         }
     }
 }

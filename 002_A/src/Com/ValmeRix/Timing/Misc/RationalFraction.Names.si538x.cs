@@ -79,4 +79,13 @@ namespace Com.ValmeRix.Timing.Misc
         public static RationalFraction Convert(double value) { return new RationalFraction(value); }
         public static RationalFraction Clamp(RationalFraction value, RationalFraction min, RationalFraction max) { return value < min ? min : value > max ? max : value; }
     }
+
+    // The Si538x views (028) make fractions and compare them under these names. The static forms take
+    // double? and long, as RationalFraction.cs holds FromDouble(double) and FromInt32(int) for its constructors.
+    public partial class RationalFraction
+    {
+        public static RationalFraction FromDouble(double? value) { return new RationalFraction(value.Value); }
+        public static RationalFraction FromInt32(long value) { return new RationalFraction(value); }
+        public bool IsSameNumericValueAs(RationalFraction other) { return this == other; }
+    }
 }
