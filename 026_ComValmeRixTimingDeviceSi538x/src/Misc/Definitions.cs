@@ -71,6 +71,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si538x_B1,
         Si538x_B2,
         f5A,
+        REVB = B,
     }
 
     public enum Si538xDieProcessTarget
@@ -111,6 +112,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         C = C0,
         // The interrupt-mask host's die revision (028): a value of its own (the code does not place it)
         C5 = Rev15 + 1,
+        A = A0,
+        B = B0,
     }
 
     /// <summary>
@@ -191,6 +194,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
         Public = Anyone,
         Available = Anyone,
+        AVAILABLE = Anyone,
+        UNAVAILABLE = None,
     }
 
     /// <summary>
