@@ -24,6 +24,12 @@ namespace Com.ValmeRix.Timing
 
         public static string To_String(this bool value) { return value.ToString(); }
 
+        /// <summary>The text's characters, two hex digits each (the DUT tester shows the design ID so); empty text for none.</summary>
+        public static string To_HEX_String(this string value) { return value == null ? "" : string.Concat(System.Linq.Enumerable.Select(value, c => ((int)c).ToString("X2"))); }
+
+        /// <summary>The text as shown, empty text for none.</summary>
+        public static string To_Display_String(this string value) { return value ?? ""; }
+
         public static string Listify(this IEnumerable<string> items, string delimiter = ", ") { return string.Join(delimiter, items); }
         public static string join(this IEnumerable<string> items, string delimiter) { return string.Join(delimiter, items); }
         public static string ToDelimitedString<T>(this IEnumerable<T> items, string separator) { return string.Join(separator, items); }

@@ -114,6 +114,14 @@ namespace Com.ValmeRix.Timing.Misc
     Nobody = 3,
     // The name the status views' options give the open-to-all value.
     ENABLED = Everyone,
+    // The Si538x firmware burn tool's production users: the factory's, behind the factory lock.
+    PRODUCTION_USERS = EngineeringOnly,
+    }
+
+  /// <summary>Whether an availability is open to the present user (the feature locks decide).</summary>
+  public static class FeatureAvailablilityExtensions
+    {
+    public static bool Is_Available(this FeatureAvailablility availability) { return A.FeatureLocker.IsFeatureUnlocked(availability); }
     }
 
   [Serializable]
@@ -176,6 +184,10 @@ namespace Com.ValmeRix.Timing.Misc
     Compact,
     Ini,
     Radiant_3_Extra_Space_Delimited,
+    // The Si538x DUT dump report window's three reports (a register script, the non-default settings, the decoded table)
+    Mimi_Return_To_Mimi,
+    Setting_With_Nondefault,
+    Table_View_And_Text,
     Csv = CSV,
     Tabbed = Tab,
     Html_Fragment = HTML,

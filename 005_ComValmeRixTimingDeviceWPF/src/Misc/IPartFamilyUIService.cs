@@ -102,7 +102,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
         ContinueOpen,
         ShowPlanChangedNoticeAndForceSave,
         CancelOpen,
-        PromptToSave
+        PromptToSave,
+        // The Si538x Rev B divider bug window's names (028): cancel, or the chosen workaround plan kept and the design saved
+        Cancel = CancelOpen,
+        Execute_DivBug_Plan = PromptToSave
     }
 
     public enum CrosstalkIndicatorVisibility

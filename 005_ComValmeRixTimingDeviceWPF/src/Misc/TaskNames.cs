@@ -14,6 +14,8 @@ namespace Com.ValmeRix.Timing.Device.WPF
     {
         public static Task Run_Task_On_ThreadPool(Action action) => Task.Run(action);
         public static Task<T> Run<T>(Func<T> function) => Task.Run(function);
+        // The Si538x firmware download window's name (028).
+        public static Task Run(Action action) => Task.Run(action);
         // 016's name: runs the action on the thread pool and returns its exception (null when it ran through).
         public static async Task<Exception> Run_Exception_Aware(string what, Action action)
         {

@@ -16,7 +16,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
         /// ShowInCaptionButNotEditor puts the family in the caption but hides it in the editor;
         /// HideAways leaves it out of both.
         /// </summary>
-        public enum FamilyVisibility { ShowInCaptionButNotEditor, HideAways, ShowAlways, Hidden = HideAways, Hide = HideAways }
+        public enum FamilyVisibility { ShowInCaptionButNotEditor, HideAways, ShowAlways, Hidden = HideAways, Hide = HideAways,
+            // The Si538x tools' names (028): the forced family shown but not edited (LOCKED), or shown in the editor too
+            LOCKED = ShowInCaptionButNotEditor, Force_Family_Visibile = ShowAlways }
 
         public class Options
         {

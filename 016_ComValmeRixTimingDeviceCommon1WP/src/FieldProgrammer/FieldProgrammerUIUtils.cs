@@ -8,6 +8,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
 {
     public static class FieldProgrammerUIUtils
     {
+        /// <summary>The text a status shows when there is nothing to show (the Si538x burn tool's name).</summary>
+        public const string NotAvailable = "N/A";
+
         public static void Set_Status_Text (TextBlock tb, string label, bool ok)
         {
             tb.Text = label;

@@ -55,6 +55,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         R1,
         R0Simple,
         R0Advanced,
+        ZDB_CORE,
     }
 
     [Serializable]

@@ -607,5 +607,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     /// </summary>
     [XmlIgnore]
     public string Design_Name => this.Design?.Design_ID;
+
+    /// <summary>
+    /// The external reference, the name the reference selector page watches: the REF input's config.
+    /// </summary>
+    [XmlIgnore]
+    public Si538xRefConfig External_Reference => this.Ref;
   }
 }

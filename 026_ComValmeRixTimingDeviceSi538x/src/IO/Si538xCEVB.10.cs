@@ -64,6 +64,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             VDD_DUT_CORE, VDD_DUT_3P3V, VDD_S, VDD_0, VDD_1, VDD_2, VDD_3, VDD_4, VDD_5, VDD_6, VDD_7, VDD_8, VDD_9,
             // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
             None,
+            // The timing card's two regulators (the PIO power fix window): values of their own
+            R0, R1,
         }
         [Serializable]
         public enum RegulatorVoltageID { V1P80, V2P50, V3P30, /* Names the Si538x code uses: the same value where only the spelling differs, else a value of its own */ Min = V1P80, Max = V3P30,

@@ -43,6 +43,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             Copy
             , Misc
             , Warning
+            // The mashup window's error messages: a value of its own
+            , Error
         };
 
         public class MessageEventArgs : EventArgs

@@ -61,6 +61,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si538x_B1,
         Si538x_B2,
         f5A,
+        // The plan upgrade window's names (028)
+        RevB = B,
+        RevD = D,
     }
 
     public enum Si538xDieProcessTarget
@@ -244,7 +247,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Original = default(int),
         DitherFixOnly,
         FullFixRevB,
-        FullFixRevD
+        FullFixRevD,
+        // The plan upgrade window's names (028): the plan of the older software, the Rev B workaround, Rev B without it, Rev D
+        OldSoftwarePlan = Original,
+        RevBDividerBugAvoided = FullFixRevB,
+        RevB = DitherFixOnly,
+        RevD = FullFixRevD
     }
 
     /// <summary>

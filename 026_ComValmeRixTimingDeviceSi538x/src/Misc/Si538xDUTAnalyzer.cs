@@ -37,7 +37,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             /// <summary>
             /// From the a saved dump file
             /// </summary>
-            DumpFile = 1
+            DumpFile = 1,
+
+            // The tester window's names: the live device is read through the field programmer
+            FIELD_PROGRAMMER = Device,
+            FILE = DumpFile
         }
 
         /// <summary>
@@ -196,7 +200,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                 throw new AGL(XDF.ZZ(138748), opts.Dest_Directory);
 
             this.opts = opts;
+
+            // The tester window follows the same reports under its progress bar's names.
+            Process_Begun += (s, e) => ProgressBarStart?.Invoke(this, new ProgressBarStartEventArgs { Minimum = (int)e.ZZ, Maximum = (int)e.AZ, Message = e.FZ });
+            Some_Progress += (s, e) => ProgressBarValueUpdate?.Invoke(this, new ProgressBarValueEventArgs { Value = (int)e.FZ });
+            Status_Changed += (s, e) => ProgressBarMessageUpdate?.Invoke(this, new ProgressBarMessageEventArgs { Message = e.ZZ });
         }
+
+        /// <summary>The process begun, progress and status reports, as the tester window's progress bar names them.</summary>
+        public event EventHandler<ProgressBarStartEventArgs> ProgressBarStart;
+        public event EventHandler<ProgressBarValueEventArgs> ProgressBarValueUpdate;
+        public event EventHandler<ProgressBarMessageEventArgs> ProgressBarMessageUpdate;
 
         /// <summary>
         /// Runs the DUT analysis

@@ -37,6 +37,12 @@ namespace A {
             /// True if something has been selected
             /// </summary>
             public bool IsSelected { get { return (Script != null) || (BootRecord != null); } }
+
+            // The field programmer's firmware download panel's names for the same selection.
+            public NWL Firmware_Data { get { return Script; } }
+            public byte[] Boot_Record_Data { get { return BootRecord; } }
+            public bool Has_File { get { return IsSelected; } }
+            public string Checksum { get { return Hash; } }
         }
 
         /// <summary>
@@ -47,6 +53,9 @@ namespace A {
             // Public (get/set) property accessors
             //
             public bool Busy;
+
+            /// <summary>The field programmer's firmware download panel's name for Busy.</summary>
+            public bool Is_Busy { get { return Busy; } }
 
         }
 
@@ -327,5 +336,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
     /// </summary>
     internal class Si538xFirmwareSelectorControl : A.JSF
     {
+        /// <summary>The panel's names for Attach and Detach.</summary>
+        public System.Threading.Tasks.Task Load(Si538xFieldProgrammerFirmwareDownloadPrefs prefs) { return Attach(prefs); }
+        public void Unload() { Detach(); }
     }
 }

@@ -26,6 +26,7 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Windows;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
+using Mylog = Com.ValmeRix.Timing.Misc.Log;
 
 #endregion
 

@@ -167,6 +167,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                     }
                 }
 
+                /// <summary>
+                /// The burn tool's requirements note, shown under its buttons' tips; its text is not
+                /// stated, so it is blank.
+                /// </summary>
+                [XmlIgnore]
+                public string I2C_Addressing_Burn_Tool_Requirements_Help_Blurb => "";
+
             #endregion
 
             #region Fix Stuck Divider Issue

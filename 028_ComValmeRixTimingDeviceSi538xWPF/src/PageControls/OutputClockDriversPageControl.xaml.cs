@@ -3,6 +3,7 @@ using System.Linq;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Controls;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Wizard;
+using Debug = Com.ValmeRix.Timing.Misc.Log;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 {

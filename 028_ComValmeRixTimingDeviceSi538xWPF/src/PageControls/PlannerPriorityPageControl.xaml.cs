@@ -59,5 +59,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 {
     /// <summary>This page's name (in its markup) for Config.Si538xPlannerPriorityControl.</summary>
-    internal class Si538xPlannerPriorityControl : Config.Si538xPlannerPriorityControl { }
+    internal class Si538xPlannerPriorityControl : Config.Si538xPlannerPriorityControl
+    {
+        /// <summary>The page's name for SetDesign.</summary>
+        public void Bind(Si538xDesign design) => SetDesign(design);
+    }
 }

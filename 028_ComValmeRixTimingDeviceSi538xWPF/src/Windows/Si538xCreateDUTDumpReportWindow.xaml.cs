@@ -11,6 +11,8 @@ using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using SiError = Com.ValmeRix.Timing.Misc.FormattedException;
 using System.Windows;
 using System.IO;
 

@@ -19,6 +19,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using WpfPageTransitions;
+using XTask = System.Threading.Tasks.Task;
+using EventLog = Com.ValmeRix.Timing.Misc.Log;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 {

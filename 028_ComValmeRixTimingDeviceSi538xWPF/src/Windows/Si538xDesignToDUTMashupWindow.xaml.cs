@@ -9,6 +9,7 @@ using Microsoft.Win32;
 using DevExpress.Xpf.Editors;
 
 using Com.ValmeRix.Timing.Logging;
+using IOUtils = Com.ValmeRix.Timing.Misc.IOUtils;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.Device.WPF.Controls;

@@ -20,6 +20,8 @@ using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
 using Com.ValmeRix.Timing.WPF.DepProp.Control;
+using SiLogger = Com.ValmeRix.Timing.Misc.Log;
+using Log = Com.ValmeRix.Timing.Core.EventArgsBase;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 {

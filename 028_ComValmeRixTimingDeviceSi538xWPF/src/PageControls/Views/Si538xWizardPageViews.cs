@@ -67,4 +67,30 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
             Rows.Children.Clear();
         }
     }
+
+    /// <summary>
+    /// The revision page's editor (no file holds it): the design's device revision and, where the
+    /// design has firmware, its firmware release; the page checks both before Next.
+    /// </summary>
+    public class Si538xRevisionControl : UserControl
+    {
+        readonly Si538xDeviceRevisionComboEditControl Device_Revision_Combo = new Si538xDeviceRevisionComboEditControl { Margin = new Thickness(4) };
+        readonly Config.Internal.Si538xFirmwareRevisionComboEditControl Firmware_Release_Combo = new Config.Internal.Si538xFirmwareRevisionComboEditControl { Margin = new Thickness(4) };
+
+        public Si538xRevisionControl()
+        {
+            var rows = new StackPanel();
+            rows.Children.Add(Device_Revision_Combo);
+            rows.Children.Add(Firmware_Release_Combo);
+            Content = rows;
+        }
+
+        public void Bind(Si538xDesign design)
+        {
+            Device_Revision_Combo.Bind(design, nameof(Si538xDesign.Device_Revision));
+            Firmware_Release_Combo.Visibility = design.Config.FW != null ? Visibility.Visible : Visibility.Collapsed;
+            if (design.Config.FW != null)
+                Firmware_Release_Combo.Bind(design.Config.FW);
+        }
+    }
 }

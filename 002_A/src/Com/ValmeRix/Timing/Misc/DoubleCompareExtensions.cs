@@ -27,5 +27,11 @@ namespace Com.ValmeRix.Timing.Misc
         {
             return Summarize(ex);
         }
+
+        /// <summary>The Si538x firmware burn tool's name for Summarize: the messages shown as a scan error.</summary>
+        public static string Excepting_Module_Line_ID(this Exception ex)
+        {
+            return Summarize(ex);
+        }
     }
 }
