@@ -68,6 +68,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Clock_or_Frame_Sync,
         // The free-run view's register-controlled mode: a value of its own
         Reg_Controlled,
+        ZDB_CORE,
     }
 
     [Serializable]

@@ -62,6 +62,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si538x_B2,
         f5A,
         REVB = B,
+        // The plan upgrade window's names (028)
+        RevB = B,
+        RevD = D,
     }
 
     public enum Si538xDieProcessTarget
@@ -251,7 +254,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Original = default(int),
         DitherFixOnly,
         FullFixRevB,
-        FullFixRevD
+        FullFixRevD,
+        // The plan upgrade window's names (028): the plan of the older software, the Rev B workaround, Rev B without it, Rev D
+        OldSoftwarePlan = Original,
+        RevBDividerBugAvoided = FullFixRevB,
+        RevB = DitherFixOnly,
+        RevD = FullFixRevD
     }
 
     /// <summary>
