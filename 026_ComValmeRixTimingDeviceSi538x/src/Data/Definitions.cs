@@ -42,7 +42,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         None = default(int),
         ModuleCapable,
-        NotModuleCapable
+        NotModuleCapable,
+        // Names the Si5388 mode view uses: values of their own
+        E,
+        AB,
     }
 
     /// <summary>
@@ -59,8 +62,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         R1,
         R0Simple,
         R0Advanced,
+        // Names the Si5388 mode view uses: values of their own
+        Free_Run,
+        XO,
+        Clock_or_Frame_Sync,
         // The free-run view's register-controlled mode: a value of its own
         Reg_Controlled,
+        ZDB_CORE,
     }
 
     [Serializable]
@@ -264,7 +272,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Never = default(int),
         FactoryWithoutWarning,
         FactoryWithWarning,
-        Always
+        Always,
+        // Names the enhanced phase delay view uses: the same value where only the spelling differs, else a value of its own
+        NOT_USED_TO_SET_STATIC_DELAY,
+        NOT_SUPPORTED = Never,
     }
 
     #endregion
@@ -392,6 +403,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         ByWord = default(int),
 
         ByExact,
+
+        // The 1 PPS DCO view's name: the step by word
+        Normal = ByWord,
     }
 
     /// <summary>
