@@ -72,6 +72,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si538x_B2,
         f5A,
         REVB = B,
+        // The plan upgrade window's names (028)
+        RevB = B,
+        RevD = D,
     }
 
     public enum Si538xDieProcessTarget
@@ -108,12 +111,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         RevD = D,
         D_0 = D,
         Si5341D = D,
+        A = A0,
+        B = B0,
         // The Si538x UI's name (028): revision C is its first die, C0
         C = C0,
         // The interrupt-mask host's die revision (028): a value of its own (the code does not place it)
         C5 = Rev15 + 1,
-        A = A0,
-        B = B0,
     }
 
     /// <summary>
@@ -265,7 +268,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Original = default(int),
         DitherFixOnly,
         FullFixRevB,
-        FullFixRevD
+        FullFixRevD,
+        // The plan upgrade window's names (028): the plan of the older software, the Rev B workaround, Rev B without it, Rev D
+        OldSoftwarePlan = Original,
+        RevBDividerBugAvoided = FullFixRevB,
+        RevB = DitherFixOnly,
+        RevD = FullFixRevD
     }
 
     /// <summary>
