@@ -29,6 +29,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si5382,
         Si5387,
         Si538xM,
+        // The Si538x UI's architecture names (028): values of their own
+        PILL,
+        GAPLL,
+        G4,
+        G5,
+        GCE,
+        BX,
+        FA,
+        VCO_Up_PD_Down,
+        ADPLL_APLL,
     }
 
     /// <summary>
@@ -103,6 +113,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si5341D = D,
         A = A0,
         B = B0,
+        // The Si538x UI's name (028): revision C is its first die, C0
+        C = C0,
+        // The interrupt-mask host's die revision (028): a value of its own (the code does not place it)
+        C5 = Rev15 + 1,
     }
 
     /// <summary>
@@ -281,5 +295,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         /// known revision counts as released.
         /// </summary>
         public static bool Is_Released(this Si538xDeviceRevision rev) => rev != Si538xDeviceRevision.Unknown;
+    }
+}
+
+namespace Com.ValmeRix.Timing.Device.Misc
+{
+    /// <summary>The die revisions the Si538x interrupt-mask host compares with, under the name it gives them.</summary>
+    public static class Revision
+    {
+        public const Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDieRevision C5 = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDieRevision.C5;
     }
 }
