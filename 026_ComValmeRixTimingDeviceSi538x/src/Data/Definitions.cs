@@ -312,12 +312,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         HOLDOVER_FREQ_ERROR = Holdover,
         // The output jitter and crosstalk entries' feature: a value of its own
         OutputFrequency_GTE_50Megahertz = FreeRun + 1,
-        // The output PLL choice's name for a PLL that has a DSPLL to drive outputs (a judgement)
-        Has_DSPLL = OutputClockAssignment,
-        // The input selection view's XA/XB or crystal input: a value of its own
-        Xaxb_or_XTAL = OutputFrequency_GTE_50Megahertz + 1,
-        // The Si538x UI's name (028): the input clock selection page's feature is the input assignment (a guess)
+        // The Si538x UI's names (028): the input clock selection page's feature is the input assignment (a guess),
+        // a PLL that has a DSPLL is one that drives outputs (a judgement); XA/XB or crystal input a value of its own
         Clock_Selection = InputClockAssignment,
+        Has_DSPLL = OutputClockAssignment,
+        Xaxb_or_XTAL = OutputFrequency_GTE_50Megahertz + 1,
     }
 
     [Serializable]
@@ -427,11 +426,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         // The DCO control's name for the 1 PPS firmware's general-purpose DCO on each PLL: a value of its own.
         Per_PLL_General_Purpose,
 
-        // The Si538x UI's names (028): the DCO's control (pins, registers or both) values of their own
+        // The Si538x UI's names (028): the DCO's control (pins, registers or both) and the numbered schemes, values of their own
         Pins,
         Registers,
         Pins_And_Registers,
-        // The DCO view's schemes: values of their own
         Scheme_1,
         Scheme_2_FEC_Digits_Up_Down,
         Scheme_3_FINC_FDEC_Pin
