@@ -38,6 +38,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
 
         #endregion
 
+            /// <summary>
+            /// The I2C address burn tool's requirements note that ends its buttons' tooltips: not stated in
+            /// the code, so blank.
+            /// </summary>
+            public string I2C_Addressing_Burn_Tool_Requirements_Help_Blurb { get { return ""; } }
+
             #region Create DUT Dump
 
                 public Windows.Si538xCreateDUTDumpPrefs Create_DUT_Dump
@@ -166,13 +172,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                         return _Si538x_I2C_Address_Burn_Tool;
                     }
                 }
-
-                /// <summary>
-                /// The burn tool's requirements note, shown under its buttons' tips; its text is not
-                /// stated, so it is blank.
-                /// </summary>
-                [XmlIgnore]
-                public string I2C_Addressing_Burn_Tool_Requirements_Help_Blurb => "";
 
             #endregion
 
