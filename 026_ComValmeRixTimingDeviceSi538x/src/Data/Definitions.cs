@@ -66,9 +66,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Free_Run,
         XO,
         Clock_or_Frame_Sync,
+        ZDB_CORE,
         // The free-run view's register-controlled mode: a value of its own
         Reg_Controlled,
-        ZDB_CORE,
     }
 
     [Serializable]

@@ -71,7 +71,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             Isolator_Analog, Linear_Div_Analog_Vin, Linear_Div_Dig_Vin,
             VDDO0 = VDD_0, VDDO1 = VDD_1,
             // The timing card's two regulators (the PIO power fix window): values of their own
-            R0, R1,
+            R0 = Linear_Div_Dig_Vin + 1, R1,
         }
         [Serializable]
         public enum RegulatorVoltageID { V1P80, V2P50, V3P30, /* Names the Si538x code uses: the same value where only the spelling differs, else a value of its own */ Min = V1P80, Max = V3P30,
