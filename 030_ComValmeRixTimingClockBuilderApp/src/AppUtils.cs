@@ -23,6 +23,18 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
         }
     }
 
+    /// <summary>
+    /// A window's title from its label (the EVB window's board label): the label, then the
+    /// application's name, as message windows name the application in theirs.
+    /// </summary>
+    public static class WindowTitleExtensions
+    {
+        public static string RA(this string label)
+        {
+            return label + " - " + SiApp.Engine.Title_Text;
+        }
+    }
+
     /// <summary>An exception told to the user, after the page's message (MessageWindow).</summary>
     public static class ExceptionAlertExtensions
     {

@@ -35,13 +35,11 @@ namespace Com.ValmeRix.Timing.Device.GridData { }
 namespace Com.ValmeRix.Timing.Device.IO.CargoCult { }
 namespace Com.ValmeRix.Timing.Device.OPN.Tree.WPF { }
 namespace Com.ValmeRix.Timing.Device.Plan { }
-namespace Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine { }
 namespace Com.ValmeRix.Timing.Device.Si538x.CBScript { }
 namespace Com.ValmeRix.Timing.Device.Si538x.SubClasses { }
 namespace Com.ValmeRix.Timing.Device.WPF.API { }
 namespace Com.ValmeRix.Timing.Device.WPF.CBPro.Misc { }
 namespace Com.ValmeRix.Timing.Device.WPF.GridData { }
-namespace Com.ValmeRix.Timing.Platform.Win { }
 namespace Com.ValmeRix.Timing.WPF.Commands { }
 namespace Com.ValmeRix.Timing.WPF.Controls.Tree { }
 namespace Com.ValmeRix.Timing.WPF.Dialogs { }

@@ -84,3 +84,18 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
         }
     }
 }
+
+namespace Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI
+{
+    /// <summary>
+    /// The PTP boards' setup (SetupEVBs_Window: pick the boards, the profile and the network type,
+    /// then write them) under the name the PTP stack GUI opens it by; initial is set when it opens
+    /// for boards whose configuration is still blank, whose setup is then written.
+    /// </summary>
+    internal class RevisionBasedStudy : SetupEVBs_Window
+    {
+        public RevisionBasedStudy(IEnumerable<PTPDeviceAPI> devices, bool initial) : base(devices, initial)
+        {
+        }
+    }
+}

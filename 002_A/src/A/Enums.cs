@@ -87,6 +87,8 @@ namespace Com.ValmeRix.Timing.Logging
     // The EVB test tool's failed test: shown as an error, never filtered out (its own value, so the
     // other levels keep their names).
     Fail = 6,
+    // The base-part creator's progress lines (030): information.
+    Status = Info,
     }
   }
 
@@ -164,6 +166,8 @@ namespace Com.ValmeRix.Timing.Misc
     Fixed = Text,
     // The Si5332 setup report's C-code form (018); its layout is not in the code, so it is written as the default.
     C_CODE = 7,
+    // The design debugger's settings dump (030): the C-code form.
+    Inline_Code_C_Macro = C_CODE,
     // The settings editor's name.
     TAB_SEP = Tab,
     // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own

@@ -189,6 +189,18 @@ namespace A
 		/// <summary>The first item that matches, or the default.</summary>
 		public static T ZZ<T>(IEnumerable<T> items, Func<T, bool> predicate) { return items.FirstOrDefault(predicate); }
 
+		/// <summary>The position of the first item that matches, or -1.</summary>
+		public static int IndexOf<T>(IEnumerable<T> items, Func<T, bool> predicate)
+		{
+			int i = 0;
+			foreach (var item in items)
+			{
+				if (predicate(item)) return i;
+				i++;
+			}
+			return -1;
+		}
+
 		public static string LZ(this IEnumerable items, string separator)
 		{
 			return string.Join(separator, items.Cast<object>().Select(x => x == null ? "" : x.ToString()));

@@ -25,6 +25,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
             set { Set_Config("Py_Src_Folder", value); }
         }
 
+        /// <summary>The folder (Folder) under the name the app's preference control binds.</summary>
+        public string Path
+        {
+            get { return Folder; }
+            set { Folder = value; }
+        }
+
         /// <summary>
         /// Shows only the switch state; the folder is left out.
         /// </summary>

@@ -49,6 +49,10 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         public virtual Version App_Version { get { return Program_Assembly.GetName().Version; } }
         public String Version { get { return App_Version.ToString(); } }
         public String Long_Version { get { return Product_Name + " " + Version; } }
+        /// <summary>The product's name and version (Long_Version), as the base-part creator's index names its maker.</summary>
+        public String App_Name_And_Version { get { return Long_Version; } }
+        /// <summary>The process's memory in use, for the EVB window's status bar: the working set in megabytes, read when asked.</summary>
+        public String NZ { get { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:N0} MB", Environment.WorkingSet / (1024 * 1024)); } }
         /// <summary>The program's name as the software-update window shows it.</summary>
         public String ZZ { get { return Product_Name; } }
 

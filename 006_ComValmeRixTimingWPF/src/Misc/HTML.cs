@@ -21,9 +21,27 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             sb.Append("<p>").Append(args.Length == 0 ? format : string.Format(format, args)).Append("</p>");
         }
 
+        /// <summary>Markup added as it is.</summary>
+        protected void Append_Markup(string markup)
+        {
+            sb.Append(markup);
+        }
+
         public override string ToString()
         {
             return sb.ToString();
+        }
+    }
+
+    /// <summary>
+    /// The markup builder (HTML) under the dashboard's name: Append adds markup as it is, formatted
+    /// with the arguments when there are any.
+    /// </summary>
+    public class SimpleMarkup : HTML
+    {
+        public void Append(string format, params object[] args)
+        {
+            Append_Markup(args.Length == 0 ? format : string.Format(format, args));
         }
     }
 }

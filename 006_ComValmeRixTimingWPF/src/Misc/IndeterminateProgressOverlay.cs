@@ -153,7 +153,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         }
 
         // For easier using syntax
-        void IDisposable.Dispose()
+        public void Dispose()
         {
             // Allows a using block to hide the overlay on exit, even when the block throws.
             Hide();

@@ -72,5 +72,13 @@ namespace Com.ValmeRix.Timing.WPF.Misc {
 
     /// <summary>The application's name (the engine's), for window titles.</summary>
     public static string APPLICATION_NAME { get { return Engine.Name; } }
+
+    /// <summary>The application's log, as the PTP stack GUI writes to it.</summary>
+    public static readonly SiAppLog Log = new SiAppLog();
+  }
+
+  /// <summary>The application's diagnostic log: each entry is a line of the program's log (SimpleFileLog).</summary>
+  public class SiAppLog {
+    public void Entry(string text) { Com.ValmeRix.Timing.Logging.SimpleFileLog.Write(Com.ValmeRix.Timing.Logging.LogLevel.Info, text); }
   }
 }

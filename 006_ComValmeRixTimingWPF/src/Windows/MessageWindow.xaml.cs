@@ -63,7 +63,9 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			// The app's names (030)
 			CB_Custom = Custom1Cancel, OK_Cancel = OKCancel, Yes_No = YesNo, SaveDiscardCancel = SaveDontSaveCancel,
 			// The Si538x DUT dump report's names (its cancel button reads Close).
-			Custom1_Close = Custom1Cancel, Custom1_Custom2_Close = Custom1And2Cancel
+			Custom1_Close = Custom1Cancel, Custom1_Custom2_Close = Custom1And2Cancel,
+			// The base-part creator's name (030).
+			yes_no = YesNo
 		}
 
 		public enum ResultID
@@ -71,7 +73,9 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			Cancel, OK, Abort, Retry, Ignore, Yes, No, Save, DontSave, Custom1, Custom2,
 			NONE = -1, YES = Yes, NO = No, Custom1_Button = Custom1, Ok = OK,
 			// The app's name (030)
-			Discard = DontSave
+			Discard = DontSave,
+			// The base-part creator's name (030).
+			no = No
 		}
 
 		//-------------
@@ -466,9 +470,9 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			return Do_Show_Html_Dialog(MessageButtons.OK, html_msg, header, title);
 		}
 
-		public static void Do_Show_Error_Html_Dialog(string html_msg, string header = "", string title = "")
+		public static ResultID Do_Show_Error_Html_Dialog(string html_msg, string header = "", string title = "")
 		{
-			ResultID res = Do_Show_Html_Dialog(MessageButtons.OK, DialogPictureID.Critical, html_msg, header, title);
+			return Do_Show_Html_Dialog(MessageButtons.OK, DialogPictureID.Critical, html_msg, header, title);
 		}
 
 		public static void Do_Show_Warning_Html_Dialog(string html_msg, string header = "", string title = "")

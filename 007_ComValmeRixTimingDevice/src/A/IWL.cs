@@ -22,7 +22,9 @@ namespace A
 			ZZ,
 			FormattedText = Fixed_Width,
 			DelimitedText = Tab,
-			Text = Fixed_Width
+			Text = Fixed_Width,
+			// The Python debug window's form (030): an HTML table, to be placed in a page's body.
+			HTML_Body = 5
 		}
 
 		public readonly List<string> Header = new List<string>();
@@ -71,6 +73,12 @@ namespace A
 				case OutputFormat.CSV:
 					foreach (var r in all) sb.AppendLine(string.Join(",", r.Select(c => c.IndexOfAny(new[] { ',', '"' }) >= 0 ? "\"" + c.Replace("\"", "\"\"") + "\"" : c)));
 					break;
+				case OutputFormat.HTML_Body:
+					sb.AppendLine("<table>");
+					if (Header.Count > 0) sb.AppendLine("<tr>" + string.Concat(Header.Select(c => "<th>" + System.Net.WebUtility.HtmlEncode(c) + "</th>")) + "</tr>");
+					foreach (var r in Rows) sb.AppendLine("<tr>" + string.Concat(r.Select(c => "<td>" + System.Net.WebUtility.HtmlEncode(c) + "</td>")) + "</tr>");
+					sb.AppendLine("</table>");
+					break;
 				default:
 					int cols = all.Count == 0 ? 0 : all.Max(r => r.Count);
 					var widths = Enumerable.Range(0, cols).Select(i => all.Max(r => i < r.Count ? r[i].Length : 0)).ToArray();
@@ -88,6 +96,7 @@ namespace A
 
 		public string To_Output_String(OutputFormat format) { return To_String(format); }
 		public string HZ(OutputFormat format) { return To_String(format); }
+		public string Output_Format_String(OutputFormat format) { return To_String(format); }
 
 		public override string ToString() { return To_String(OutputFormat.Fixed_Width); }
 

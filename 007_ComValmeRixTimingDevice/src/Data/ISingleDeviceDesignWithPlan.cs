@@ -17,6 +17,12 @@ namespace Com.ValmeRix.Timing.Device.Data {
       /// </summary>
       event EventHandler FreqPlanCalculated;
 
+      /// <summary>
+      /// The layout version of the design's data, which loading a design sets (the design debugger
+      /// passes over its change notices). Its values are not stated: none is set here.
+      /// </summary>
+      string Current_Layout_Version { get; }
+
       // To calculate the frequency plan
       void Compute_Freq_Plan();
 

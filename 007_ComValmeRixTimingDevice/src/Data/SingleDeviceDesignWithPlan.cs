@@ -278,6 +278,9 @@ namespace Com.ValmeRix.Timing.Device.Data
 		#endregion
 		#endregion
 
+		/// <summary>The layout version of the design's data (ISingleDeviceDesignWithPlan): not stated, none is set.</summary>
+		public string Current_Layout_Version { get; protected set; }
+
 		#region Abstract members
 		public abstract bool Has_Planner { get; }
 		public abstract string ToPlanRelatedString();

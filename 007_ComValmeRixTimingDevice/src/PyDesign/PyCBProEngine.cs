@@ -92,6 +92,12 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
             /// For non-manual designs that use the distributor to modify register settings, this works better than text formatted.
             /// </summary>
             CSV,
+
+            /// <summary>
+            /// Every user variable with its state (classification, design entry, last used value) as an
+            /// HTML table, as the Python debug window shows the design's inputs.
+            /// </summary>
+            All_Variables,
         }
 
         /// <summary>

@@ -249,6 +249,8 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
                     return user.As_Table().To_Output_String(SiTable.OutputFormat.DelimitedText);
                 case PyCBProEngine.ExportType.TextFormatted:
                     return user.As_Table().To_Output_String(SiTable.OutputFormat.FormattedText);
+                case PyCBProEngine.ExportType.All_Variables:
+                    return Export_Variable_State().To_Output_String(SiTable.OutputFormat.HTML_Body);
                 default:
                     throw new NotSupportedException();
             }

@@ -33,6 +33,15 @@ namespace A
 	public static class EMK
 	{
 		public const string BZ = "Timing Lab";
+
+		/// <summary>
+		/// The path of the Lab API installer of a version, as the app's tools menu runs it. Where the
+		/// installer lies is not stated: none is named, and the menu reports that the version has none.
+		/// </summary>
+		public static string UZ(System.Version version)
+		{
+			return "";
+		}
 	}
 }
 

@@ -456,6 +456,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
 
         public string Get_Environment_Info() { return Lab.AppEngineInfo.Environment_Info(this); }
 
+        /// <summary>The program's name and version, as the NVM mashup tool names the creator of what it writes.</summary>
+        public string NVM_Mashup { get { return Long_Version; } }
+
         /// <summary>The program's build time.</summary>
         public DateTime Release_Date { get { return XBuild_dt; } }
 

@@ -29,6 +29,7 @@ using Com.ValmeRix.Timing.WPF.Windows;
 using DevExpress.Xpf.Bars;
 using ValmeRix.Timing.Core;
 using ValmeRix.Timing.Core.OS;
+using IUnbind = A.IUnbindable;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI {
  public class EVBGUI : IEVBGUI {

@@ -19,6 +19,11 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI
 
 		private Dictionary<DevExpress.Xpf.Docking.DocumentPanel, EVBGUIPanel> Panels = new Dictionary<DevExpress.Xpf.Docking.DocumentPanel, EVBGUIPanel>();
 
+		/// <summary>The log panel, quick panel and tab group (RightPanel, Control_Panel, Tabs) under the names the EVB GUI saves them by.</summary>
+		internal DevExpress.Xpf.Docking.LayoutPanel panelLogger => RightPanel;
+		internal DevExpress.Xpf.Docking.LayoutPanel panelQuick => Control_Panel;
+		internal DevExpress.Xpf.Docking.DocumentGroup tabGroupCenter => Tabs;
+
 		/// <summary>
 		/// Construction order matters: Helper must know the window before status text and panels
 		/// are built, and Restore_Window_State runs last so saved layout applies to panels that

@@ -21,6 +21,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Shapes;
+using TaskHelper = A.TaskHelper;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI
 {

@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.Device.Logging;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Controls;
 using DevExpress.Xpf.Editors;
+using ExportSettingsOptions = Com.ValmeRix.Timing.Device.ExportSettingsOptions;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
 {

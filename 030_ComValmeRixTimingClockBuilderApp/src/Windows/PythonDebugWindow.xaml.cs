@@ -9,7 +9,7 @@ using System.ComponentModel;
 using Com.ValmeRix.Timing.Aardvark;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.PyDesign;
-using Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
+using static Com.ValmeRix.Timing.Device.PyDesign.PyCBProEngine;
 using Com.ValmeRix.Timing.Device.WPF.CBPro;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.Misc;
@@ -30,6 +30,7 @@ using MessageBoxImage = Com.ValmeRix.Timing.WPF.Misc.MessageBoxImage;
 using MessageBoxResult = Com.ValmeRix.Timing.WPF.Misc.MessageBoxResult;
 
 using MessageBox = System.Windows.MessageBox;
+using Table = A.IWL;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
 {

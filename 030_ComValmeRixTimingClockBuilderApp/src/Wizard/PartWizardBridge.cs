@@ -35,4 +35,12 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
 		{
 		}
 	}
+
+	/// <summary>The wizard window's bridge (PartWizardBridge) under the name the new-design device page gives it.</summary>
+	class Si538x_WPF_PartWizardToCBProEngineBridge : PartWizardBridge
+	{
+		internal Si538x_WPF_PartWizardToCBProEngineBridge(PartWizardWindow win) : base(win)
+		{
+		}
+	}
 }

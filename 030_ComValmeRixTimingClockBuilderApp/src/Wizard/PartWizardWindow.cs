@@ -25,6 +25,8 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
 
         /// <summary>The design status bar (Design_Status) under the name the window's bridge gives it.</summary>
         internal DesignStatusControl EGUI { get { return Design_Status; } }
+        /// <summary>The design status bar (Design_Status), which shows the plan, under the name the dashboard gives it.</summary>
+        internal DesignStatusControl Design_Plan_Viewer { get { return Design_Status; } }
 
         internal PartWizardWindow(PartWizardEngineOptions options) {
             InitializeComponent();

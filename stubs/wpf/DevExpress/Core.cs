@@ -16,6 +16,23 @@ namespace DevExpress.Xpf.Core
 	public static class ThemeManager
 	{
 		public static string ApplicationThemeName { get; set; }
+		/// <summary>The theme a window shows in: kept by name only.</summary>
+		public static void SetTheme(DependencyObject element, Theme theme) { SetThemeName(element, theme == null ? null : theme.Name); }
+		public static readonly DependencyProperty ThemeNameProperty = DependencyProperty.RegisterAttached("ThemeName", typeof(string), typeof(ThemeManager));
+		public static void SetThemeName(DependencyObject element, string name) { element.SetValue(ThemeNameProperty, name); }
+		public static string GetThemeName(DependencyObject element) { return (string)element.GetValue(ThemeNameProperty); }
+	}
+
+	/// <summary>A theme known by name; registering keeps it in the list of themes (its look is not loaded).</summary>
+	public class Theme
+	{
+		public Theme(string name, string fullName, string category) { Name = name; FullName = fullName; Category = category; }
+		public string Name { get; }
+		public string FullName { get; }
+		public string Category { get; }
+		public string AssemblyName { get; set; }
+		public static readonly System.Collections.Generic.List<Theme> Themes = new System.Collections.Generic.List<Theme>();
+		public static void RegisterTheme(Theme theme) { if (!Themes.Contains(theme)) Themes.Add(theme); }
 	}
 
 	/// <summary>The members of an enum type as a combo box's items (the stand-in lists the values).</summary>
@@ -34,6 +51,19 @@ namespace DevExpress.Xpf.Editors.Settings
 	}
 
 	public class TextEditSettings : BaseEditSettings { }
+
+	/// <summary>The kind of a list box editor: a plain list, or a list whose items are checked.</summary>
+	public abstract class BaseListBoxEditStyleSettings : DependencyObject { }
+	public class ListBoxEditStyleSettings : BaseListBoxEditStyleSettings { }
+}
+
+namespace DevExpress.Xpf.Editors
+{
+	public class CheckedListBoxEditStyleSettings : DevExpress.Xpf.Editors.Settings.BaseListBoxEditStyleSettings { }
+}
+
+namespace DevExpress.Xpf.Editors.Settings
+{
 
 	public class ComboBoxEditSettings : TextEditSettings
 	{

@@ -51,18 +51,31 @@ namespace DevExpress.Xpf.Docking
 		public DocumentGroup()
 		{
 			Content = tabs;
+			Items.CollectionChanged += (sender, e) =>
+			{
+				tabs.Items.Clear();
+				foreach (var item in Items)
+					tabs.Items.Add(item);
+			};
 			tabs.SelectionChanged += (sender, e) =>
 			{
 				if (e.OriginalSource == tabs)
 					SelectedItemChanged?.Invoke(this, new Base.SelectedItemChangedEventArgs(e.AddedItems.Count > 0 ? e.AddedItems[0] : null, e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null));
 			};
 		}
-		public ItemCollection Items => tabs.Items;
+		/// <summary>The group's panels, shown as its tabs in this order.</summary>
+		public BaseLayoutItemCollection Items { get; } = new BaseLayoutItemCollection();
+		public void Add(BaseLayoutItem item) { Items.Add(item); }
+		public void Clear() { Items.Clear(); }
+		public int SelectedTabIndex { get => tabs.SelectedIndex; set => tabs.SelectedIndex = value; }
+		public BaseLayoutItem SelectedItem => tabs.SelectedItem as BaseLayoutItem;
 		/// <summary>Raised when another tab is selected.</summary>
 		public event Base.SelectedItemChangedEventHandler SelectedItemChanged;
 	}
 
 	public class TabbedGroup : DocumentGroup { }
+
+	public class BaseLayoutItemCollection : ObservableCollection<BaseLayoutItem> { }
 
 	public class DockController
 	{
@@ -132,6 +145,8 @@ namespace DevExpress.Xpf.Bars
 	public class BarItem : MenuItem
 	{
 		public object Content { get => Header; set => Header = value; }
+		/// <summary>Whether the item is shown (DevExpress sets it; WPF's own IsVisible is read-only).</summary>
+		public new bool IsVisible { get => Visibility == Visibility.Visible; set => Visibility = value ? Visibility.Visible : Visibility.Collapsed; }
 		public event ItemClickEventHandler ItemClick;
 		protected override void OnClick()
 		{

@@ -493,6 +493,36 @@ namespace DevExpress.Xpf.Editors
 		public event EditValueChangedEventHandler EditValueChanged { add => AddHandler(EditValueChangedEvent, value); remove => RemoveHandler(EditValueChangedEvent, value); }
 		public event RoutedEventHandler SelectedIndexChanged { add => AddHandler(SelectedIndexChangedEvent, value); remove => RemoveHandler(SelectedIndexChangedEvent, value); }
 
+		Settings.BaseListBoxEditStyleSettings _style;
+		/// <summary>The list's kind: the checked list lets several items be picked.</summary>
+		public Settings.BaseListBoxEditStyleSettings StyleSettings
+		{
+			get => _style;
+			set { _style = value; SelectionMode = value is CheckedListBoxEditStyleSettings ? SelectionMode.Multiple : SelectionMode.Single; }
+		}
+
+		/// <summary>The picked items, as DevExpress types them (a list of objects); changes go to the list box's own.</summary>
+		public new System.Collections.Generic.IList<object> SelectedItems => new SelectedItemsList(base.SelectedItems);
+
+		sealed class SelectedItemsList : System.Collections.Generic.IList<object>
+		{
+			readonly System.Collections.IList items;
+			public SelectedItemsList(System.Collections.IList items) { this.items = items; }
+			public object this[int index] { get => items[index]; set => items[index] = value; }
+			public int Count => items.Count;
+			public bool IsReadOnly => items.IsReadOnly;
+			public void Add(object item) => items.Add(item);
+			public void Clear() => items.Clear();
+			public bool Contains(object item) => items.Contains(item);
+			public void CopyTo(object[] array, int index) => items.CopyTo(array, index);
+			public System.Collections.Generic.IEnumerator<object> GetEnumerator() { foreach (object o in items) yield return o; }
+			System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => items.GetEnumerator();
+			public int IndexOf(object item) => items.IndexOf(item);
+			public void Insert(int index, object item) => items.Insert(index, item);
+			public bool Remove(object item) { bool had = items.Contains(item); items.Remove(item); return had; }
+			public void RemoveAt(int index) => items.RemoveAt(index);
+		}
+
 		bool _syncing;
 
 		void On_Edit_Value_Changed(DependencyPropertyChangedEventArgs e)

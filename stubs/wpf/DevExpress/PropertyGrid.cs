@@ -90,6 +90,10 @@ namespace DevExpress.Xpf.PropertyGrid
 		public event System.EventHandler<CustomExpandEventArgs> CustomExpand;
 		public event System.EventHandler<ValidateCellEventArgs> ValidateCell;
 		public System.Collections.Generic.List<DevExpress.Xpf.Bars.RemoveAction> MenuCustomizations { get; } = new System.Collections.Generic.List<DevExpress.Xpf.Bars.RemoveAction>();
+		/// <summary>How the search box shows matches; the stand-in's search box keeps the setting only.</summary>
+		public PropertyGridFilterMode FilterMode { get; set; }
+		/// <summary>The dotted path of the property row that has focus (the stand-in's rows are text: the path is kept).</summary>
+		public string SelectedPropertyPath { get; set; }
 		/// <summary>Re-reads the shown object's values.</summary>
 		public void InvalidateData() { SelectedObject = _selected; }
 		/// <summary>Sets the property at the dotted path below the shown object; returns the exception, if any.</summary>
@@ -107,6 +111,9 @@ namespace DevExpress.Xpf.PropertyGrid
 			catch (System.Exception ex) { return ex; }
 		}
 	}
+
+	[System.Flags]
+	public enum PropertyGridFilterMode { Filter = 0, HighlightMatch = 1, VerticalExpand = 2 }
 
 	public class RowDataInfo { public string FullPath { get; set; } }
 

@@ -73,6 +73,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
         // 036's CEVB helper hides it on USBiO_1a boards
         MCU_VELOCITY,
         // 022's name: the second panel
-        PANEL_B = DUT_Info
+        PANEL_B = DUT_Info,
+        // The app's EVB window's status items (030): the part, and two of their own (activity, the port lock)
+        DUT = DUT_Info,
+        Activity = MCU_VELOCITY + 1,
+        LockPort
     }
 }

@@ -7,7 +7,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
     /// </summary>
     public interface IRefreshableEVBControl
     {
-        Task Refresh(EVBControlRefreshReason reason);
+        Task Refresh(EVBControlRefreshReason reason = EVBControlRefreshReason.InitialLoad);
     }
 
 	public enum EVBControlRefreshReason { InitialLoad, UserInitiated, FieldProgrammerScanFinished, MajorDUTWriteFinished, FirmwareUpdated, NVMReload, First_Access, HelperRequest, Tab_Selected, Activation, None, SERDES_APPLIED_CHANGED, UserRefresh = UserInitiated, DeviceNVMReload = NVMReload,

@@ -101,3 +101,19 @@ namespace Com.ValmeRix.Timing.Misc
         }
     }
 }
+
+namespace Com.ValmeRix.Timing.Misc
+{
+    /// <summary>
+    /// A text table (TextTable) under the base-part creator's name: the document begins with the
+    /// heading row, each row follows, and the document ends; ToString writes it in its format.
+    /// </summary>
+    public class HtmlOut : TextTable
+    {
+        public HtmlOut(TableStyle style, LineOutputFormat format) : base(style, format) { }
+
+        public void Do_Begin_Document(object[] heading) { Set_Header(heading); }
+        public void Do_Row(object[] cells) { Row(cells); }
+        public void Do_End_Document() { EndTable(); }
+    }
+}

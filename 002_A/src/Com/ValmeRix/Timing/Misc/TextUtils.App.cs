@@ -10,6 +10,12 @@ namespace Com.ValmeRix.Timing.Misc
             return CommonExtensions.To_Delimited_String(items, separator);
         }
 
+        /// <summary>Deletes the file if it is there (FileUtils.Delete_File), as the base-part creator clears its old index.</summary>
+        public static void Delete_File(string path, bool should_quarantine)
+        {
+            FileUtils.Delete_File(path, should_quarantine);
+        }
+
         /// <summary>The count in its format ("{0}"), as the app's welcome page tells the boards found.</summary>
         public static string Format_Count(int count, string format)
         {
