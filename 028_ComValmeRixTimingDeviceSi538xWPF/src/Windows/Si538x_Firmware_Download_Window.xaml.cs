@@ -356,6 +356,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             Cancelled = 0,
             Completed = 1,
             Error = 2,
+            // The app's EVB GUI's name (030)
+            Success = Completed,
         }
 
         private enum DownloadPage
