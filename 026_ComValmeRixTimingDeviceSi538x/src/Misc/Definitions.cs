@@ -111,12 +111,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         RevD = D,
         D_0 = D,
         Si5341D = D,
-        A = A0,
-        B = B0,
         // The Si538x UI's name (028): revision C is its first die, C0
         C = C0,
         // The interrupt-mask host's die revision (028): a value of its own (the code does not place it)
         C5 = Rev15 + 1,
+        A = A0,
+        B = B0,
     }
 
     /// <summary>
