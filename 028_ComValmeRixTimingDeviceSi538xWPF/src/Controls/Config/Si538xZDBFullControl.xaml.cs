@@ -100,3 +100,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
         }
 	}
 }
+
+/// <summary>
+/// The ZDB view's name in its markup (the global namespace, xmlns "clr-namespace:") for the Controls ZDB editor.
+/// </summary>
+public class Si538xZDBControl : Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Si538xZDBControl
+{
+}
