@@ -278,8 +278,8 @@ namespace Com.ValmeRix.Timing.Device.Data
 		#endregion
 		#endregion
 
-		/// <summary>The layout version of the design's data (ISingleDeviceDesignWithPlan): not stated, none is set.</summary>
-		public string Current_Layout_Version { get; protected set; }
+		/// <summary>The layout version of the design's data (ISingleDeviceDesignWithPlan), set as the design file is read; none is stated.</summary>
+		public string Current_Layout_Version { get; set; }
 
 		#region Abstract members
 		public abstract bool Has_Planner { get; }
