@@ -75,6 +75,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
         // 022's name: the second panel
         PANEL_B = DUT_Info,
         // 028's name: the MCU (and communication) info panel
-        MCUAndOrCommInfo = EVB_MCU_Info
+        MCUAndOrCommInfo = EVB_MCU_Info,
+        // The app's EVB window's status items (030): the part, and two of their own (activity, the port lock)
+        DUT = DUT_Info,
+        Activity = MCU_VELOCITY + 1,
+        LockPort
     }
 }
