@@ -23,7 +23,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 
 			this.design = design;
 
-			Precision_OOF_Reference_SpinEdit.Bind(design, OOF_Config, Si538xOOFConfig.Reference_Clock_Key);
+			Precision_OOF_Reference_SpinEdit.Bind(design, OOF_Config, nameof(Si538xOOFConfig.Reference_Clock));
 
 			Update_Precision_OOF_Trigger_Threshold_UI();
 			Update_Precision_OOF_Clear_Threshold_UI();
