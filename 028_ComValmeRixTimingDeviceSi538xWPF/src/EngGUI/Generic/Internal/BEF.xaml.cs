@@ -2,6 +2,7 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
+using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Controls;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal;
