@@ -90,6 +90,8 @@ namespace Com.ValmeRix.Timing.Logging
     // The Si538x EVB panels' UI event and entry/exit traces (028): software-internal detail, values of their own.
     UIEvent = -3,
     EntryExit = -4,
+    // The base-part creator's progress lines (030): information.
+    Status = Info,
     }
   }
 
@@ -175,6 +177,8 @@ namespace Com.ValmeRix.Timing.Misc
     Fixed = Text,
     // The Si5332 setup report's C-code form (018); its layout is not in the code, so it is written as the default.
     C_CODE = 7,
+    // The design debugger's settings dump (030): the C-code form.
+    Inline_Code_C_Macro = C_CODE,
     // The settings editor's name.
     TAB_SEP = Tab,
     // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own

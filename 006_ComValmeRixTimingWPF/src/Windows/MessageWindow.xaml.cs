@@ -65,7 +65,9 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			// The Si538x DUT dump report's names (its cancel button reads Close).
 			Custom1_Close = Custom1Cancel, Custom1_Custom2_Close = Custom1And2Cancel,
 			// The Si538x free-run warning's names, joined as YES | NO: the Yes and No buttons
-			YES = YesNo, NO = YesNo
+			YES = YesNo, NO = YesNo,
+			// The base-part creator's name (030).
+			yes_no = YesNo
 		}
 
 		public enum ResultID
@@ -75,7 +77,9 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			// The app's name (030)
 			Discard = DontSave,
 			// The Si538x test control's name (028): no button chosen
-			NotDefined = NONE
+			NotDefined = NONE,
+			// The base-part creator's name (030).
+			no = No
 		}
 
 		//-------------
@@ -470,9 +474,9 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			return Do_Show_Html_Dialog(MessageButtons.OK, html_msg, header, title);
 		}
 
-		public static void Do_Show_Error_Html_Dialog(string html_msg, string header = "", string title = "")
+		public static ResultID Do_Show_Error_Html_Dialog(string html_msg, string header = "", string title = "")
 		{
-			ResultID res = Do_Show_Html_Dialog(MessageButtons.OK, DialogPictureID.Critical, html_msg, header, title);
+			return Do_Show_Html_Dialog(MessageButtons.OK, DialogPictureID.Critical, html_msg, header, title);
 		}
 
 		public static void Do_Show_Warning_Html_Dialog(string html_msg, string header = "", string title = "")
