@@ -168,3 +168,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
 		}
 	}
 }
+
+/// <summary>
+/// The zero delay view under the name the full ZDB view's markup gives it (the global namespace, "clr-namespace:"):
+/// the same control as Controls.Si538xZDBControl.
+/// </summary>
+public class Si538xZDBControl : Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Si538xZDBControl
+{
+}
