@@ -38,6 +38,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
 
         #endregion
 
+            /// <summary>
+            /// The I2C address burn tool's requirements note that ends its buttons' tooltips: not stated in
+            /// the code, so blank.
+            /// </summary>
+            public string I2C_Addressing_Burn_Tool_Requirements_Help_Blurb { get { return ""; } }
+
             #region Create DUT Dump
 
                 public Windows.Si538xCreateDUTDumpPrefs Create_DUT_Dump
