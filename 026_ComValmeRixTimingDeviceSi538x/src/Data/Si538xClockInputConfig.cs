@@ -78,7 +78,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			{
 				if (base.Design.Arch_ID == Si538xArchID.Si5348 && base.Index >= 3)
 				{
-					if (base.Design.Device_Revision_For_Write >= Si538xDeviceRevision.R_D)
+					if (base.Design.Device_Revision_For_Write >= Si538xDeviceRevision.D)
 					{
 						return base.Index - 3;
 					}
@@ -472,7 +472,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			// Hysteresis select applies only to HS_Buffer inputs 0 to 3 from R_D onward.
 			// Differential inputs use 2 when the frequency is compared against 1 MHz as WA
 			// decides, and 1 otherwise. Fixed_CMOS or None throws here.
-			if (base.Mode == ClockConfigMode.HS_Buffer && base.Index <= 3 && base.Design.Device_Revision_For_Write >= Si538xDeviceRevision.R_D)
+			if (base.Mode == ClockConfigMode.HS_Buffer && base.Index <= 3 && base.Design.Device_Revision_For_Write >= Si538xDeviceRevision.D)
 			{
 				int REFCLK_HYS_SEL = Buffer_Mode switch
 				{

@@ -62,19 +62,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         C = 2,
         D = 3,
         E = 4,
-        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
-        R_D = D,
-        Si5380_Rev_B = B,
+        // Names the Si538x code uses: values of their own (its spellings of B and D are written as B and D, since a
+        // second name for a value can become the one ToString gives, and part names print it)
         Rev_D1 = 5,
         R_D_Prime,
         Si5380_E2,
         Si538x_B1,
         Si538x_B2,
         f5A,
-        REVB = B,
-        // The plan upgrade window's names (028)
-        RevB = B,
-        RevD = D,
     }
 
     public enum Si538xDieProcessTarget

@@ -30,7 +30,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 			this.Offset_Max = new List<RationalFraction>().Fill(N_out);
 			// The Si5380 and Si5341 architectures and parts at Si5380_Rev_B or later get zero for
 			// every output.
-			if (this.Design.Arch_ID == Si538xArchID.Si5380 || this.Design.Arch_ID == Si538xArchID.Si5341 || rev >= Si538xDeviceRevision.Si5380_Rev_B) { //' there's no bug
+			if (this.Design.Arch_ID == Si538xArchID.Si5380 || this.Design.Arch_ID == Si538xArchID.Si5341 || rev >= Si538xDeviceRevision.B) { //' there's no bug
 				foreach (int iOut in this.Offset_Max.Indices()) {
 					this.Offset_Max[iOut] = RationalFraction.Create(0);
 				}

@@ -140,7 +140,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
         {
             // The note about disabling external storage applies only when the revision to be
             // written is REVB.
-            this.TextBlock_Revision_Note.SetVisible(mDesign.Device_Revision_For_Write == Si538xDeviceRevision.REVB);
+            this.TextBlock_Revision_Note.SetVisible(mDesign.Device_Revision_For_Write == Si538xDeviceRevision.B);
 
             this.StackPanel_Advanced_Wireless_Modes.SetVisible(mDesign.Meta.Show_Advanced_Wireless_Option);
         }

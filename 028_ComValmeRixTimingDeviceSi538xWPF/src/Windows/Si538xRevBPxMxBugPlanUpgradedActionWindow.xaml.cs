@@ -123,7 +123,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             if (result == MessageWindow.ResultID.OK)
             {
                 _design.Plan         = _plans[Si538xRevBDivBugPlanType.RevB];
-                _design.Device_Revision = Si538xDeviceRevision.RevB;
+                _design.Device_Revision = Si538xDeviceRevision.B;
                 _design.Config.Misc.Avoid_RevB_Px_Mx_Bug = false ;
                 this.Close_With_Action(PlanRecalcAction.Execute_DivBug_Plan);
             }
@@ -132,7 +132,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
         {
             // Rev D does not change Avoid_RevB_Px_Mx_Bug; after Compute_Plans it remains false.
             _design.Plan = _plans[Si538xRevBDivBugPlanType.RevD];
-            _design.Device_Revision      = Si538xDeviceRevision.RevD;
+            _design.Device_Revision      = Si538xDeviceRevision.D;
             this.Close_With_Action(PlanRecalcAction.Execute_DivBug_Plan);
         }
         private void Button_Fix_RevB_Click(Object sender, RoutedEventArgs e)
@@ -140,7 +140,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             // The plan for this key was taken from design.Plan at construction, before
             // Compute_Plans replaced it.
             _design.Plan                 = _plans[Si538xRevBDivBugPlanType.RevBDividerBugAvoided]; 
-            _design.Device_Revision      = Si538xDeviceRevision.RevB;
+            _design.Device_Revision      = Si538xDeviceRevision.B;
             _design.Config.Misc.Avoid_RevB_Px_Mx_Bug = true;
             this.Close_With_Action(PlanRecalcAction.Execute_DivBug_Plan);
         }
@@ -176,7 +176,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                 // From here on the design is left on Rev D with the Rev D plan; each button
                 // handler must set Plan and Device_Revision again, since the design no longer
                 // holds what the caller passed in.
-                _design.Device_Revision = Si538xDeviceRevision.RevD;
+                _design.Device_Revision = Si538xDeviceRevision.D;
                 _design.Compute_Freq_Plan();
                 _plans[Si538xRevBDivBugPlanType.RevD] = _design.Plan;
             }
