@@ -279,6 +279,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 		#endregion
 
 		/// <summary>The layout version of the design's data (ISingleDeviceDesignWithPlan): not stated, none is set.</summary>
+		[System.Xml.Serialization.XmlIgnore]
 		public string Current_Layout_Version { get; protected set; }
 
 		#region Abstract members
