@@ -65,10 +65,10 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
             Register_Family_UIs();
         }
 
-        /// <summary>Si538x's service and UI service, from App.Families.cs (built once 026 and 028 build).</summary>
+        /// <summary>Si538x's service and UI service, from App.Families.cs.</summary>
         static partial void Register_Si538x();
 
-        /// <summary>The other families' UI services, from App.Families.cs (built once the family UIs build).</summary>
+        /// <summary>The other families' UI services, from App.Families.cs.</summary>
         static partial void Register_Family_UIs();
     }
 }
