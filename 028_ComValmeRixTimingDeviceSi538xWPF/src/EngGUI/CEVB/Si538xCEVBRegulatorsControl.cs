@@ -36,29 +36,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB {
     /// <summary>
     /// Si538xCEVBRegulatorsControl
     /// </summary>
-    public class Si538xCEVBRegulatorsControl : Si538xCEVBUserControl, IRegulatorsControl, IDesignWritten, System.Windows.Markup.IComponentConnector {
+    public partial class Si538xCEVBRegulatorsControl : Si538xCEVBUserControl, IRegulatorsControl, IDesignWritten {
         
         private System.Collections.Generic.IEnumerable<RegulatorControl> regControls;
         
         private Si538xDesign design;
-        
-        internal Com.ValmeRix.Timing.WPF.Controls.NumericWithUnitsLabel Ammeter_Numeric;
-        
-        internal Com.ValmeRix.Timing.WPF.Controls.NumericWithUnitsLabel Wattmeter_Numeric;
-        
-        internal System.Windows.Controls.Button Button_Read_All;
-        
-        internal Si538xCEVBRegulatorVoltageLevelEnumComboEdit Combo_All_Voltages;
-        
-        internal System.Windows.Controls.Button Button_All_On;
-        
-        internal System.Windows.Controls.Button Button_All_Off;
-        
-        internal System.Windows.Controls.Button Button_Compare_Est_Power_To_Actual;
-        
-        internal System.Windows.Controls.Grid Grid_Compare_Est_Power_To_Actual;
-        
-        private bool _contentLoaded;
         
         public Si538xCEVBRegulatorsControl() {
             this.InitializeComponent();
@@ -230,65 +212,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB {
         
         private void TimingAPI_LockedFeatureEnable_Changed(TimingAPI.LockedFeatureEnable state) {
             this.Update_Lock_State();
-        }
-        
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/Si538xWPF;component/egui/cevb/si538xcevbregulatorscontrol.xaml", System.UriKind.Relative);
-            
-            #line 1 "..\..\..\..\EngGUI\CEVB\Si538xCEVBRegulatorsControl.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        internal System.Delegate _CreateDelegate(System.Type delegateType, string handler) {
-            return System.Delegate.CreateDelegate(delegateType, this, handler);
-        }
-        
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId) {
-            case 1:
-                this.Ammeter_Numeric = ((Com.ValmeRix.Timing.WPF.Controls.NumericWithUnitsLabel)(target));
-                return;
-            case 2:
-                this.Wattmeter_Numeric = ((Com.ValmeRix.Timing.WPF.Controls.NumericWithUnitsLabel)(target));
-                return;
-            case 3:
-                this.Button_Read_All = ((System.Windows.Controls.Button)(target));
-                this.Button_Read_All.Click += new System.Windows.RoutedEventHandler(this.Button_Read_All_Click);
-                return;
-            case 4:
-                this.Combo_All_Voltages = ((Si538xCEVBRegulatorVoltageLevelEnumComboEdit)(target));
-                return;
-            case 5:
-                this.Button_All_On = ((System.Windows.Controls.Button)(target));
-                this.Button_All_On.Click += new System.Windows.RoutedEventHandler(this.Button_All_On_Click);
-                return;
-            case 6:
-                this.Button_All_Off = ((System.Windows.Controls.Button)(target));
-                this.Button_All_Off.Click += new System.Windows.RoutedEventHandler(this.Button_All_Off_Click);
-                return;
-            case 7:
-                this.Button_Compare_Est_Power_To_Actual = ((System.Windows.Controls.Button)(target));
-                this.Button_Compare_Est_Power_To_Actual.Click += new System.Windows.RoutedEventHandler(this.Button_Compare_Est_Power_To_Actual_Click);
-                return;
-            case 8:
-                this.Grid_Compare_Est_Power_To_Actual = ((System.Windows.Controls.Grid)(target));
-                return;
-            }
-            this._contentLoaded = true;
         }
     }
 }
