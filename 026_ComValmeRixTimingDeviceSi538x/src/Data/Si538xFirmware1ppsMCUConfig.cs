@@ -46,6 +46,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
             set { Set_Setting(LOL_Clear_Count_Key, value); }
         } // Prop
 
+        // The names the 1PPS LOL view (A.Firmware1ppsLOLControl) binds its editors by: the trigger and clear thresholds,
+        // and for its two "sticky" editors the trigger and clear counts (a judgement: the four settings the view edits)
+        [XmlIgnore] public double LOLTT { get { return LOL_Trigger_Threshold; } set { LOL_Trigger_Threshold = value; } }
+        [XmlIgnore] public double LOLCT { get { return LOL_Clear_Threshold; } set { LOL_Clear_Threshold = value; } }
+        [XmlIgnore] public int LOLSKT { get { return LOL_Trigger_Count; } set { LOL_Trigger_Count = value; } }
+        [XmlIgnore] public int LOLSKCT { get { return LOL_Clear_Count; } set { LOL_Clear_Count = value; } }
+
         public static string LOL_Trigger_Threshold_Key = "LOL_Trigger_Threshold";
         public double LOL_Trigger_Threshold {
             get { return Get_Setting<double>(LOL_Trigger_Threshold_Key); }
