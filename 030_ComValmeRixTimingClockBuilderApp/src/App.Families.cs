@@ -3,7 +3,6 @@ using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
 using Com.ValmeRix.Timing.Device.PTPModule.WPF.Misc;
-using Com.ValmeRix.Timing.Device.Si5332.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si512x.WPF;
 using Com.ValmeRix.Timing.Device.Si533x.WPF;
@@ -22,7 +21,6 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
 
         static partial void Register_Family_UIs()
         {
-            PartFamilyUIServices.Register<Si5332UIService>();
             PartFamilyUIServices.Register<Si55xxPartFamilyUIService>();
             PartFamilyUIServices.Register<PTPModulePartFamilyUIService>();
             PartFamilyUIServices.Register<Si512xUIService>();

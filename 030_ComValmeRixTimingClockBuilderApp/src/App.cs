@@ -2,11 +2,11 @@ using System;
 using System.Windows;
 using Com.ValmeRix.Timing.ClockBuilderApp.Common;
 using Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI;
+using Com.ValmeRix.Timing.Device.Common1.IO;
 using Com.ValmeRix.Timing.Device.PTPModule.Misc;
 using Com.ValmeRix.Timing.Device.Si512x.Misc;
 using Com.ValmeRix.Timing.Device.Si52200.Misc;
 using Com.ValmeRix.Timing.Device.Si5302.Misc;
-using Com.ValmeRix.Timing.Device.Si5332.Misc;
 using Com.ValmeRix.Timing.Device.Si533x.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
@@ -46,12 +46,13 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
 
         /// <summary>
         /// The part families and their UIs, registered before the engine loads the preferences
-        /// (which read each family's UI prefs) and before the wizard lists the families.
+        /// (which read each family's UI prefs) and before the wizard lists the families, and the
+        /// field programmer boards. Si5332's service and UI service join this list once its
+        /// registration builds its tables (keyed by blank hidden literals, it throws).
         /// </summary>
         static void Register_Part_Families()
         {
             Register_Si538x();
-            Si5332PartFamilyService.Register();
             Si535xPartFamilyService.Register();
             Si55xxPartFamilyService.Register();
             Si512xPartFamilyService.Register();
@@ -61,6 +62,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
             PTPModulePartFamilyService.Register();
             SiMock1PartFamilyService.Register();
             SiMock2PartFamilyService.Register();
+            FieldProgrammerDeviceAPIFactory.Register();
 
             Register_Family_UIs();
         }

@@ -2,7 +2,6 @@ using Com.ValmeRix.Timing.Device.PTPModule.Misc;
 using Com.ValmeRix.Timing.Device.Si512x.Misc;
 using Com.ValmeRix.Timing.Device.Si52200.Misc;
 using Com.ValmeRix.Timing.Device.Si5302.Misc;
-using Com.ValmeRix.Timing.Device.Si5332.Misc;
 using Com.ValmeRix.Timing.Device.Si533x.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
@@ -11,7 +10,8 @@ namespace EVBManufacturingTestTool
 {
 	/// <summary>
 	/// Registers the part families with PartFamilyServices at the tool's start, so that the family
-	/// picker lists each family whose service offers EVB tests.
+	/// picker lists each family whose service offers EVB tests. Si5332 joins this list once its
+	/// registration builds its tables (keyed by blank hidden literals, it throws).
 	/// </summary>
 	public static partial class PartFamilyServicesLoader
 	{
@@ -26,7 +26,6 @@ namespace EVBManufacturingTestTool
 		public static void Add_Standard_Services(AddOption option)
 		{
 			Register_Si538x();
-			Si5332PartFamilyService.Register();
 			Si535xPartFamilyService.Register();
 			Si55xxPartFamilyService.Register();
 			Si512xPartFamilyService.Register();
