@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
         Back = Previous,
         Prev = Previous,
         ForwardEnter = Next,
-        // The app's device page's name for the OK that ends the wizard (030).
-        OK = Finish
+        // The app's device page's name for the transition its Next makes (030).
+        OK = Next
     }
 }
