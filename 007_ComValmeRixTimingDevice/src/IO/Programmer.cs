@@ -1029,8 +1029,6 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Si549,
         Si55x,
         W,
-        _538x,
-        _8X,
         PTP_MODULE = PTPModule,
         SI533X = Si533x,
         SI535X = Si535x,
@@ -1041,6 +1039,8 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         SI538X = Si538x_4x,
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
         _5388 = Si538x_4x,
+        _538x = Si538x_4x,
+        _8X = Si538x_4x,
     };
 
     public interface IClockEdit : IDesignEdit {
