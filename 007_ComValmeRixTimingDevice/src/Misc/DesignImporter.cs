@@ -7,9 +7,10 @@ public abstract class DesignImporter {
   public enum SchemeID {
     CBProProjectFile,
     CBDesktopNVMFile,
-    BulkOpDevice,
-    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-    Si5338_Si534x_Si535x,
+    // Members the callers name that the first commit lacks (the same value where only the spelling differs):
+    // Si538x's importer opens a project file (Import_Project), Si533x's reads its CSV export as an NVM file (Import_NVM).
+    BulkOpDevice = CBProProjectFile,
+    Si5338_Si534x_Si535x = CBDesktopNVMFile,
     // The app's import page's names (030): a project file opened as a project, an NVM file opened as one.
     ClockBuilder = CBProProjectFile,
     NVM = CBDesktopNVMFile,
@@ -27,8 +28,6 @@ public abstract class DesignImporter {
     get => Scheme switch {
       SchemeID.CBProProjectFile => "Clock Builder Pro",
       SchemeID.CBDesktopNVMFile => "Clock Builder Desktop",
-      SchemeID.BulkOpDevice => "Bulk Operation Device",
-      SchemeID.Si5338_Si534x_Si535x => "Si5338-Si534x-Si535x Export to CSV",
       _ => throw new NotSupportedException(),
     };
   }
