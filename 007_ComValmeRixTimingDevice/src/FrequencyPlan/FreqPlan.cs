@@ -17,12 +17,13 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
       PlanError,
       PlanComplete,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      Invalid,
-      Unknown,
-      Valid,
-      eHasPlan,
-      eInPlanCalculation,
-      eNotSolvablePlan
+      Invalid = PlanError,
+      Unknown = NoPlan,
+      Valid = PlanComplete,
+      eHasPlan = PlanComplete,
+      // The status bar's name for a design without a plan yet (before or while it is calculated).
+      eInPlanCalculation = NoPlan,
+      eNotSolvablePlan = PlanError
 
    }
    /// <summary>
