@@ -714,11 +714,11 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Simulation,
       StandAlone,
       TBD,
-      TargetDeviceInEVB,
       User_Space,
       VALMERIX_INTERNAL,
       Version_A10,
-      Volatile
+      Volatile,
+      TargetDeviceInEVB = EVB
 
    }
 

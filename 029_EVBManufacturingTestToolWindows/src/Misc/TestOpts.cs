@@ -37,12 +37,13 @@ namespace EVBManufacturingTestTool
 		}
 
 		/// <summary>
-		/// API of the board under test; null for an unknown device.
+		/// API of the board under test; null for an unknown device. A change is announced as a USB
+		/// change too: the main window then takes the board's USB device and tests from it.
 		/// </summary>
 		public IDUTEVBDeviceAPI API
 		{
 			get { return _api; }
-			set { if (_api == value) return; _api = value; OnPropertyChanged(); }
+			set { if (_api == value) return; _api = value; OnPropertyChanged(); OnPropertyChanged(nameof(USB)); }
 		}
 
 		/// <summary>

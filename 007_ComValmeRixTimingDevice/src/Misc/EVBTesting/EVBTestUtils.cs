@@ -29,7 +29,7 @@ public static class EVBTestUtils
     {
       OK, YesNo,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      NONE,
+      NONE = OK,
       Yes_No = YesNo
 
     }
