@@ -15,7 +15,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 	/// <summary>
 	/// Interaction logic for DUTModesControl.xaml
 	/// </summary>
-	public class EEVBDUTModesControl : UserControl, System.Windows.Markup.IComponentConnector
+	public partial class EEVBDUTModesControl : UserControl
 	{
 
 		///
@@ -26,20 +26,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 
 		// Prevent event processing cascades:
 		private int event_Suppression_Count = 0 ;
-
-		internal System.Windows.Controls.Grid Root_Grid ;
-		internal Com.ValmeRix.Timing.WPF.Controls.RadioButtonWithTextWrap Radio_SPI4_Write_X2_Read ;
-		internal Com.ValmeRix.Timing.WPF.Controls.RadioButtonWithTextWrap Radio_I2C ;
-		internal Com.ValmeRix.Timing.WPF.Controls.SiCheckEdit Check_SPI_Burst ;
-		internal Com.ValmeRix.Timing.WPF.Controls.RadioButtonWithTextWrap Radio_Command_Mode_High_Level ;
-		internal Com.ValmeRix.Timing.WPF.Controls.RadioButtonWithTextWrap Radio_Command_Mode_Low_Level ;
-		internal System.Windows.Controls.Label Label_I2C_Select_Bits ;
-		internal Com.ValmeRix.Timing.WPF.Controls.SliderCheckboxControl Check_A0 ;
-		internal Com.ValmeRix.Timing.WPF.Controls.SliderCheckboxControl Check_A1 ;
-		internal Com.ValmeRix.Timing.WPF.Controls.RadioButtonWithTextWrap Radio_SPI3_Write_X3_Read ;
-		internal Com.ValmeRix.Timing.WPF.Controls.HexEditControl Control_Computed_I2C_Address ;
-		internal Com.ValmeRix.Timing.WPF.Controls.SiCheckEdit Check_Auto_Set_I2C_Address ;
-		internal System.Windows.Controls.Button Button_Set_I2C_Address_Manually ;
 
 		//
 		// Constructors:
@@ -57,106 +43,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 		}
 		
 
-		bool loaded = false;
-		/// <summary>
-		/// InitializeComponent
-		/// </summary>
-		[System.Diagnostics.DebuggerNonUserCodeAttribute()]
-		[System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			if (loaded)
-				return;
-			this.loaded = true;
-
-
-			System.Uri resourceLocater = new System.Uri("/CBPro;component/engguis/eevb/dutmodescontrol.xaml", System.UriKind.Relative);
-
-			global::System.Windows.Application.LoadComponent(this, resourceLocater);
-
-
-
-		}
-		
-
-		
-
-		[System.Diagnostics.DebuggerNonUserCodeAttribute()]
-		[System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-		[System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-		void System.Windows.Markup.IComponentConnector.Connect( int connectionId, object target )
-		{
-			switch( connectionId )
-			{
-			case 1 :
-				this.Root_Grid = ( System.Windows.Controls.Grid )target ;
-				break ;
-
-			case 2 :
-				this.Radio_SPI4_Write_X2_Read = ( Com.ValmeRix.Timing.WPF.Controls.RadioButtonWithTextWrap )target ;
-				this.Radio_SPI4_Write_X2_Read.Checked += new System.Windows.RoutedEventHandler( this.Radio_SPI4_Checked ) ;
-				break ;
-
-			case 3 :
-				this.Radio_I2C = ( Com.ValmeRix.Timing.WPF.Controls.RadioButtonWithTextWrap )target ;
-				this.Radio_I2C.Checked += new System.Windows.RoutedEventHandler( this.Radio_I2C_Checked ) ;
-				break ;
-
-			case 4 :
-				this.Check_SPI_Burst = ( Com.ValmeRix.Timing.WPF.Controls.SiCheckEdit )target ;
-				this.Check_SPI_Burst.EditValueChanged += new EventHandler< DevExpress.Xpf.Editors.EditValueChangedEventArgs >( this.Check_SPI_Burst_EditValueChanged ) ;
-				break ;
-
-			case 5 :
-				this.Radio_Command_Mode_High_Level = ( Com.ValmeRix.Timing.WPF.Controls.RadioButtonWithTextWrap )target ;
-				this.Radio_Command_Mode_High_Level.Checked += new System.Windows.RoutedEventHandler( this.Radio_Command_Mode_High_Level_Checked ) ;
-				break ;
-
-			case 6 :
-				this.Radio_Command_Mode_Low_Level = ( Com.ValmeRix.Timing.WPF.Controls.RadioButtonWithTextWrap )target ;
-				this.Radio_Command_Mode_Low_Level.Checked += new System.Windows.RoutedEventHandler( this.Radio_Command_Mode_Low_Level_Checked ) ;
-				break ;
-
-			case 7 :
-				this.Label_I2C_Select_Bits = ( System.Windows.Controls.Label )target ;
-				break ;
-
-			case 8 :
-				this.Check_A0 = ( Com.ValmeRix.Timing.WPF.Controls.SliderCheckboxControl )target ;
-				this.Check_A0.CheckChanged += new EventHandler( this.Check_A0_CheckChanged ) ;
-				break ;
-
-			case 9 :
-				this.Check_A1 = ( Com.ValmeRix.Timing.WPF.Controls.SliderCheckboxControl )target ;
-				this.Check_A1.CheckChanged += new EventHandler( this.Check_A1_CheckChanged ) ;
-				break ;
-
-			case 10 :
-				this.Radio_SPI3_Write_X3_Read = ( Com.ValmeRix.Timing.WPF.Controls.RadioButtonWithTextWrap )target ;
-				this.Radio_SPI3_Write_X3_Read.Checked += new System.Windows.RoutedEventHandler( this.Radio_SPI3_Checked ) ;
-				break ;
-
-			case 11 :
-				this.Control_Computed_I2C_Address = ( Com.ValmeRix.Timing.WPF.Controls.HexEditControl )target ;
-				break ;
-
-			case 12 :
-				this.Check_Auto_Set_I2C_Address = ( Com.ValmeRix.Timing.WPF.Controls.SiCheckEdit )target ;
-				this.Check_Auto_Set_I2C_Address.EditValueChanged += new EventHandler< DevExpress.Xpf.Editors.EditValueChangedEventArgs >( this.Check_Auto_Set_I2C_Address_EditValueChanged ) ;
-				break ;
-
-			case 13 :
-				this.Button_Set_I2C_Address_Manually = ( System.Windows.Controls.Button )target ;
-				this.Button_Set_I2C_Address_Manually.Click += new System.Windows.RoutedEventHandler( this.Button_Set_I2C_Address_Manually_Click ) ;
-				break ;
-
-			default :
-				this.loaded = true ;
-				break ;
-			}
-		}
-		
-		
 		// Data binding
 		public void Bind( ICommonEVB1 evb )
 		{

@@ -20,29 +20,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Windows;
 /// <summary>
 /// Interaction logic for PreferencesWindow.xaml
 /// </summary>
-public class PreferencesWindow : Window, IComponentConnector
+public partial class PreferencesWindow : Window
 {
 	private readonly ISingleDeviceDesignWithPlan _design;
-
-	internal SiCheckEdit Check_Enable_Other_Polling;
-
-	internal SiCheckEdit Check_Enable_Advanced;
-
-	internal FeatureUnlockPasswordControl Passwd_Control;
-
-	internal StackPanel Panel_Engineering;
-
-	internal SiCheckEdit Check_Show_Engineering_Names;
-
-	internal DY Show_Registers_Control;
-
-	internal Button Button_Enable_Standard_Warnings;
-
-	internal Button Button_OK;
-
-	internal Button Button_Cancel;
-
-	private bool _contentLoaded;
 
 	public PreferencesWindow(ISingleDeviceDesignWithPlan design)
 	{
@@ -148,62 +128,6 @@ public class PreferencesWindow : Window, IComponentConnector
 			isEnabled = true;
 		}
 		Button_OK.IsEnabled = isEnabled;
-	}
-
-	[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-	[DebuggerNonUserCode]
-	public void InitializeComponent()
-	{
-		if (!_contentLoaded)
-		{
-			_contentLoaded = true;
-			Uri resourceLocator = new Uri(GQ.ZZ(4273), UriKind.Relative);
-			Application.LoadComponent(this, resourceLocator);
-		}
-	}
-
-	[DebuggerNonUserCode]
-	[EditorBrowsable(EditorBrowsableState.Never)]
-	[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-	void IComponentConnector.Connect(int connectionId, object target)
-	{
-		switch (connectionId)
-		{
-		case 1:
-			Check_Enable_Other_Polling = (SiCheckEdit)target;
-			break;
-		case 2:
-			Check_Enable_Advanced = (SiCheckEdit)target;
-			Check_Enable_Advanced.EditValueChanged += Check_Enable_Advanced_EditValueChanged;
-			break;
-		case 3:
-			Passwd_Control = (FeatureUnlockPasswordControl)target;
-			break;
-		case 4:
-			Panel_Engineering = (StackPanel)target;
-			break;
-		case 5:
-			Check_Show_Engineering_Names = (SiCheckEdit)target;
-			break;
-		case 6:
-			Show_Registers_Control = (DY)target;
-			break;
-		case 7:
-			Button_Enable_Standard_Warnings = (Button)target;
-			Button_Enable_Standard_Warnings.Click += Button_Enable_Standard_Warnings_Click;
-			break;
-		case 8:
-			Button_OK = (Button)target;
-			Button_OK.Click += Button_OK_Click;
-			break;
-		case 9:
-			Button_Cancel = (Button)target;
-			Button_Cancel.Click += Button_Cancel_Click;
-			break;
-		default:
-			_contentLoaded = true;
-			break;
-		}
 	}
 
 	private void Focus_Password()
