@@ -1,5 +1,6 @@
 using System;
 using Com.ValmeRix.Timing.Device.Data;
+using DevExpress.XtraReports.UI;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Misc
 {
@@ -10,14 +11,22 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
     }
 
     /// <summary>
-    /// The datasheet addendum's PDF writer. The addendum's content is not stated in the code: writing
-    /// refuses, and the caller reports that the addendum could not be made.
+    /// The datasheet addendum's PDF writer: the design's text report (as the design report window
+    /// shows it), a line a label, under a heading, exported through the report PDF writer.
     /// </summary>
     public static class DatasheetAddendumPDF
     {
         public static void Write_PDF(ISingleDeviceDesignWithPlan design, string filename, DatasheetAddendumType type)
         {
-            throw new NotSupportedException("No PDF writer is available to create the datasheet addendum.");
+            var detail = new DetailBand();
+            detail.Controls.Add(new XRLabel { Text = "Draft Datasheet Addendum" });
+            foreach (var line in design.ToDetailedString().Replace("\r", "").Split('\n'))
+            {
+                detail.Controls.Add(new XRLabel { Text = line });
+            }
+            var report = new XtraReport();
+            report.Bands.Add(detail);
+            report.ExportToPdf(filename);
         }
     }
 }
