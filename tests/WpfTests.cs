@@ -80,5 +80,18 @@ namespace Tests
 		{
 			Assert.Throws<Latino.Exception>(() => Com.ValmeRix.Timing.Device.WPF.Misc.PartFamilyUIServices.Service(Com.ValmeRix.Timing.Device.Misc.PartFamilyID.Si5302));
 		}
+
+		// F3: the dashboard's draft datasheet addendum is the design's report, written as a PDF.
+		[Fact]
+		public void Datasheet_addendum_writes_the_design_report_as_pdf()
+		{
+			var design = new Com.ValmeRix.Timing.Device.SiMock1.Misc.SiMock1PartFamilyService().Create_New_Design(Com.ValmeRix.Timing.Device.Misc.PartID.Si5386);
+			var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+			Com.ValmeRix.Timing.Device.WPF.Misc.DatasheetAddendumPDF.Write_PDF((Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesignWithPlan)design, file, Com.ValmeRix.Timing.Device.WPF.Misc.DatasheetAddendumType.Draft_Dist);
+			var pdf = File.ReadAllText(file);
+			File.Delete(file);
+			Assert.StartsWith("%PDF", pdf);
+			Assert.Contains("Si5386", pdf);
+		}
 	}
 }
