@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 		/// <summary>Every value of the enum type of the value it is called on, in declaration order.</summary>
 		public static IEnumerable<T> Enums<T>(this T any) where T : struct
 		{
-			return Enum.GetValues(typeof(T)).Cast<T>();
+			return Enum.GetValues(typeof(T)).Cast<T>().Distinct();
 		}
 	}
 }

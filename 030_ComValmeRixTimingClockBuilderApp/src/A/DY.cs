@@ -1,3 +1,4 @@
+using System.Windows;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Controls;
@@ -6,13 +7,18 @@ namespace A
 {
     /// <summary>
     /// The preferences window's show-registers check box: BZ binds it to a setting (by its key) of
-    /// a part family's UI preferences.
+    /// a part family's UI preferences; where the program registers no UI service for the family,
+    /// the box stays unbound and hidden.
     /// </summary>
     internal class DY : SiCheckEdit
     {
         internal void BZ(string key, PartFamilyID family)
         {
-            Bind(PartFamilyUIServices.Service(family).Prefs, key);
+            IPartFamilyUIService service;
+            if (PartFamilyUIServices.Services.TryGetValue(family, out service))
+                Bind(service.Prefs, key);
+            else
+                Visibility = Visibility.Collapsed;
         }
     }
 }

@@ -101,11 +101,6 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 			get { return string.Empty; }
 		}
 
-		public override bool Has_EVB_GUI
-		{
-			get { return true; }
-		}
-
 		public override DUTBaselineUtil Create_Baseline_Util(object regmap_version)
 		{
 			return new Si512xDUTBaselineUtil();

@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Misc
     {
         public static IEnumerable<T> Values<T>() where T : struct
         {
-            return Enum.GetValues(typeof(T)).Cast<T>();
+            return Enum.GetValues(typeof(T)).Cast<T>().Distinct();
         }
 
         public static IEnumerable<T> Get_Values<T>() where T : struct { return Values<T>(); }
