@@ -5,8 +5,7 @@ using Com.ValmeRix.Timing.Device.Si512x.Misc;
 namespace Com.ValmeRix.Timing.Device.Si512x.WPF
 {
     /// <summary>
-    /// The pages of the Si512x part wizard, in page order; PageType names the control of each
-    /// (the Output page has no control in this part yet).
+    /// The pages of the Si512x part wizard, in page order; PageType names the control of each.
     /// </summary>
     public enum WizardPageID
     {
@@ -14,7 +13,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF
         Intro,
         [PageType(typeof(Si512xInputPage)), PageTitle("Define Input Clock")]
         Input,
-        [PageTitle("Define Output Clock")]
+        [PageType(typeof(Si512xOutputPage)), PageTitle("Define Output Clock")]
         Output,
         [PageType(typeof(Si512xPowerPage)), PageTitle("Supply Voltages")]
         Supply,
