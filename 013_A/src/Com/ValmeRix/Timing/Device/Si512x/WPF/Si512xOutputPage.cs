@@ -22,17 +22,10 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF
         public override void Show(WizardShowPageMode mode)
         {
             base.Show(mode);
-            if (this.Bound_Design == this.Design)
+            if (this.Bound_Design != this.Design)
             {
-                return;
-            }
-            this.Bound_Design = this.Design;
-            this.Pins.Children.Clear();
-            foreach (Si512xIOPin pin in this.Config.IO_Pins)
-            {
-                var row = new A.ZMZ();
-                row.BA(this.Design, pin.Name);
-                this.Pins.Children.Add(row);
+                this.Bound_Design = this.Design;
+                Com.ValmeRix.Timing.Device.Si512x.WPF.Wizard.PinClockConfigurationPage.Show_Pins(this.Pins, this.Design);
             }
         }
     }

@@ -87,17 +87,22 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Wizard
         public override void Show(WizardShowPageMode mode)
         {
             base.Show(mode);
-            if (this.Bound_Design == this.Design)
+            if (this.Bound_Design != this.Design)
             {
-                return;
+                this.Bound_Design = this.Design;
+                Show_Pins(this.Pins, this.Design);
             }
-            this.Bound_Design = this.Design;
-            this.Pins.Children.Clear();
-            foreach (Si512xIOPin pin in this.Config.IO_Pins)
+        }
+
+        /// <summary>Fills the panel with one pin panel (A.ZMZ) per pin of the design, in place of those it held.</summary>
+        internal static void Show_Pins(StackPanel pins, Si512xDesign design)
+        {
+            pins.Children.Clear();
+            foreach (Si512xIOPin pin in design.Config.IO_Pins)
             {
                 var row = new A.ZMZ();
-                row.BA(this.Design, pin.Name);
-                this.Pins.Children.Add(row);
+                row.BA(design, pin.Name);
+                pins.Children.Add(row);
             }
         }
     }
