@@ -121,7 +121,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
                         string f = fam_opts.family.ToLowerInvariant();
                         // Family names are matched in lower case against CLI_Arg, so
                         // "--family=ABC" and "abc" are the same.
-                        var f_fam = TimingDeviceGlobals.Field_Programmer_Device_Families.Values.FirstOrDefault(x => x.CLI_Arg == f);
+                        var f_fam = TimingDeviceGlobals.Field_Programmer_Device_Families.Values.FirstOrDefault(x => x.CLI_Arg.ToLowerInvariant() == f);
                         if (f_fam == null)
                         {
                             this.Die("'{0}' is not a valid part family", fam_opts.family);
