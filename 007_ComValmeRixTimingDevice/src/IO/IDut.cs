@@ -48,13 +48,10 @@ namespace Com.ValmeRix.Timing.Device.IO {
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
       Burst_Read_Write = 10,
       C1M2,
-      C2I2C,
       Comm_Only,
       I2CWithOneBytePage,
       I2C_4LINE,
-      I2C_Bridge,
       I2C_CLIP,
-      I2C_MCU,
       IO,
       NVMUnit8BitI2C,
       ODC,
@@ -62,15 +59,18 @@ namespace Com.ValmeRix.Timing.Device.IO {
       SPI,
       SPI3_Write_X3_Read,
       SPI4_Write_X2_Read,
-      SPI_Bridge,
-      SPI_MCU,
       SPI_MCU_ThreeWire,
       UART,
       Unconfigured,
       VALMERIX_USB_DEVICE,
       NONE = None,
       SPI_3WIRE = SPI3Wire,
-      SPI_4WIRE = SPI4Wire
+      SPI_4WIRE = SPI4Wire,
+      C2I2C = C2OverI2C,
+      I2C_Bridge = I2CBridged,
+      I2C_MCU = MCU_I2C,
+      SPI_Bridge = SPIBridged,
+      SPI_MCU = MCU_SPI
 
    }
    public enum C1Target {
@@ -195,15 +195,15 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Config  = 2,
       Both    = Program | Config,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      All,
-      FIRMWARE_ONLY,
       FROM_DESIGN,
       FROM_DEVICE,
-      Firmware,
-      Flash_Config,
       Regs_Only,
       Regs_Then_Input_Clocks,
-      Settings
+      All = Both,
+      FIRMWARE_ONLY = Program,
+      Firmware = Program,
+      Flash_Config = Config,
+      Settings = Config
 
    }
 
@@ -230,7 +230,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Bus1,
       Bus_0,
       C0,
-      DUT_I2C,
       Daughter,
       EEPROM,
       Extended,
@@ -240,11 +239,12 @@ namespace Com.ValmeRix.Timing.Device.IO {
       I2C,
       I2C_0,
       I2C_1,
-      MAIN,
       MCU_I2C,
       Main,
       Primary,
-      SMBus
+      SMBus,
+      DUT_I2C = DUT,
+      MAIN = Main
 
    }
 
@@ -273,8 +273,8 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Si538xEclipseCapBank,
       UI,
       Undetermined,
-      WIRED,
-      SOCKET = Socket
+      SOCKET = Socket,
+      WIRED = Wire
 
    }
 
@@ -419,8 +419,8 @@ namespace Com.ValmeRix.Timing.Device.IO {
       I2CSideAddress,
       I2C_Stretch_Time,
       SPI,
-      SPI_Speed,
-      VDD_Selection
+      VDD_Selection,
+      SPI_Speed = SPI_Bus_Speed
 
    }
 
@@ -432,14 +432,14 @@ namespace Com.ValmeRix.Timing.Device.IO {
       V3P30,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
       NONE,
-      UP1,
-      UP2,
       UP3,
       Undefined,
-      V2P5,
-      V3P3,
-      V3_30,
-      V_33
+      UP1 = V1P80,
+      UP2 = V3P30,
+      V2P5 = V2P50,
+      V3P3 = V3P30,
+      V3_30 = V3P30,
+      V_33 = V3P30
 
    }
 
@@ -466,19 +466,19 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Fixed_BSPI_Only,
       GENERIC_WITH_I2C_SCAN,
       I2C,
-      NVM_Programming,
-      P238X,
-      P239X,
-      P3431,
       SI50x,
       SI510,
-      SI538x,
-      Si534x39x,
       Si5380_Series,
-      Si538x,
-      Si53xx,
-      Undefined,
-      Unknown
+      NVM_Programming = Si538xStandard,
+      P238X = Si538xStandard,
+      P239X = Si5383Firmware,
+      P3431 = Si5388Firmware,
+      SI538x = Si538xStandard,
+      Si534x39x = Si538xStandard,
+      Si538x = Si538xStandard,
+      Si53xx = Si5332,
+      Undefined = None,
+      Unknown = None
 
    }
 
@@ -581,12 +581,12 @@ namespace Com.ValmeRix.Timing.Device.IO {
       RAM,
       SREC_Paging,
       SREC_Updates,
-      StandAlone,
       VALMERIX_DEVICE_SETTING_ARRAY,
       VALMERIX_DEVICE_SETTING_HEADER,
       Valmerix_Boot_Record,
       Valmerix_Hex,
-      StandaloneFirmware = StandAloneFirmware
+      StandaloneFirmware = StandAloneFirmware,
+      StandAlone = StandAloneFirmware
 
    }
 
@@ -598,13 +598,13 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Basic,
       Hardware_Command,
       High_Level,
-      Low_Level,
       MCU,
       NeedsHighBytePriorToLowByte,
-      Register,
       SPEC,
       Using_I2C_API,
-      ViaRegisterPageCommand
+      ViaRegisterPageCommand,
+      Low_Level = LowLevelCommands,
+      Register = RegisterCommands
 
    }
 
@@ -614,13 +614,13 @@ namespace Com.ValmeRix.Timing.Device.IO {
       ByAddress,
       BySettingName,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      Address,
       Adhere_To_Usage,
       ByDutOrder,
       INTERNAL_ORDER,
       Ordered,
       Register,
-      SORTED
+      SORTED,
+      Address = ByAddress
 
    }
 
@@ -682,7 +682,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Final,
       Firestarter,
       GUI,
-      HARDWARE,
       Hardware,
       MCH,
       MCU,
@@ -718,7 +717,8 @@ namespace Com.ValmeRix.Timing.Device.IO {
       VALMERIX_INTERNAL,
       Version_A10,
       Volatile,
-      TargetDeviceInEVB = EVB
+      TargetDeviceInEVB = EVB,
+      HARDWARE = Hardware
 
    }
 
