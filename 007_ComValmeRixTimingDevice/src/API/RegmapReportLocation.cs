@@ -7,6 +7,6 @@ public enum RegmapReportLocation
 {
   Server, Repo,
   // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  Rego
+  Rego = Server
 
 }

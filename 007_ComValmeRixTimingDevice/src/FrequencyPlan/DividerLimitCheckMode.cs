@@ -11,19 +11,19 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
       RangeAndBitDepth,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
       Allow_Fractional,
-      Both_Min_Max,
       CanStore,
       Check_For_Next_Larger_By_Continuing_Division,
       Deep,
       FRACTION,
       IGNORE_RESOLUTION,
       Limited,
-      MIN_AND_MAX_LIMITS,
       OR,
-      Range,
       Resolved,
       StepBit1,
-      ValueMustBeW
+      ValueMustBeW,
+      Both_Min_Max = RangeOnly,
+      MIN_AND_MAX_LIMITS = RangeOnly,
+      Range = RangeOnly
 
    }
 }

@@ -22,15 +22,15 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
       Si538xMinNDivider,
       Si538xMinFracNDivider,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      Boolean,
-      ClockFrequency,
-      Clock_Frequency,
       Double,
       FreqDouble,
       Int64,
       Integer,
       String,
-      UnsignedInteger
+      UnsignedInteger,
+      Boolean = Bool,
+      ClockFrequency = Frequency,
+      Clock_Frequency = Frequency
 
    }
 

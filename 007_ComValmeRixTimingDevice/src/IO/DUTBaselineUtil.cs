@@ -69,9 +69,9 @@ namespace Com.ValmeRix.Timing.Device.IO
             PSNV,
             Project_File,
             WorkingFolder,
-            XLS_A,
-            XLS_B,
-            XML
+            XML,
+            XLS_A = XLS,
+            XLS_B = XLS
 
         }
 

@@ -596,8 +596,8 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			ReadyBusy = 0,
 			PassFail  = 1,
 			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			OTHER,
-			PASS_FAIL = PassFail
+			PASS_FAIL = PassFail,
+			OTHER = ReadyBusy
 
 		} // FieldProgrammer.LED
 
@@ -638,7 +638,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			EnabledHigh = 0,
 			EnabledLow  = 1,
 			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			HI
+			HI = EnabledHigh
 
 		} // FieldProgrammer.RegulatorControlMode
 

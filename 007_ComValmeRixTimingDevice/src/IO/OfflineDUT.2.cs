@@ -24,12 +24,12 @@ namespace Com.ValmeRix.Timing.Device.IO
             ByOrderDefined,
             ByAddress,
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            Address,
-            ByRegisterAddress,
             NotWorseThan,
             Outputs_First,
             Register_Map,
-            SORTED
+            SORTED,
+            Address = ByAddress,
+            ByRegisterAddress = ByAddress
 
         }
 

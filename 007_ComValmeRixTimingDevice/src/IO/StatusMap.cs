@@ -37,9 +37,9 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			Discrete,
 			Bits,
 			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			Encoded,
 			Multi_Value,
-			Simple
+			Simple,
+			Encoded = Discrete
 
 		}
 

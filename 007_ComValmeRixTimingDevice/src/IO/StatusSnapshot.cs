@@ -26,7 +26,7 @@ namespace Com.ValmeRix.Timing.Device.IO
             /// </summary>
             Flag,      // e.g. LOL, LOS
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            Sticky
+            Sticky = Flag
 
         }
 
