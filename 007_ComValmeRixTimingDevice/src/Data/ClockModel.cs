@@ -46,14 +46,11 @@ public enum ClockConfigMode
   Clock_Off,
   Custom_Frequency,
   DCO,
-  DIFFERENTIAL,
   Differential,
-  Disable,
   Disabled_And_Stopped_Low,
   Disabled_Low,
   Divided,
   Divider,
-  Enable,
   Enable_CMU_LVCMOS,
   Enable_CMU_LVDS,
   EnabledWithCoProp,
@@ -65,14 +62,11 @@ public enum ClockConfigMode
   Fixed,
   FosDCO,
   Free,
-  FreeRunning,
-  Free_Run,
   Free_Running,
   Free_Running_Xtal_or_Oscillator,
   Frequency,
   FrequencyXtal,
   Frequency_Targeted,
-  GENERIC,
   GPIO,
   Generic,
   HS_Buffer,
@@ -96,9 +90,6 @@ public enum ClockConfigMode
   Normal,
   NormalMode,
   NotDefined,
-  NotUsed,
-  OFF,
-  ON,
   Off,
   On,
   On_Enabled,
@@ -110,22 +101,18 @@ public enum ClockConfigMode
   PLL_Input,
   PLL_Source_VCXO,
   PowerDown,
-  Read_Only,
   Readonly,
   SIMPLIFIED_OUTPUT_CONFIGURATION,
-  SINGLE_ENDED,
   SKIP,
   SYNCE,
   Selectable,
   Si55x_Output_Disable_Input_IDrive_0_67,
   Si55x_Output_LVDS_100_Input_PECL_LVDS_LVCMOS_3_3,
-  Si55x_Zero_Delay,
   Single_Ended,
   Specify,
   Stopped,
   SyntheSizer,
   Synthesized,
-  USER,
   Unknown,
   Used,
   UsedInFrequencyPlan,
@@ -133,14 +120,28 @@ public enum ClockConfigMode
   User,
   UserFrequency,
   VCO,
-  ZDB,
-  ZeroDelay,
   // The names the clock-mode checks use (ClockMode).
   PRI_ALT,
   Source,
   DISABLED = Disabled,
   // The Si538x output views' name for a mode not known yet.
-  Null = Unknown
+  Null = Unknown,
+  NotUsed = Unused,
+  Enable = Enabled,
+  Disable = Disabled,
+  // ZDM is written to XML as "ZDB".
+  ZDB = ZDM,
+  ZeroDelay = ZDM,
+  Si55x_Zero_Delay = ZDM,
+  OFF = Off,
+  ON = On,
+  Read_Only = Readonly,
+  FreeRunning = Free_Running,
+  Free_Run = Free_Running,
+  GENERIC = Generic,
+  USER = User,
+  DIFFERENTIAL = Differential,
+  SINGLE_ENDED = Single_Ended
 
 }
 
@@ -149,10 +150,7 @@ public enum ClockType
 {
   Input, Output, Other,
   // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  CKOUT = 3,
-  CRAM,
-  ClockInput,
-  Clock_Out,
+  CRAM = 3,
   Clock_Source,
   Clock_Source_LOS,
   Config,
@@ -165,7 +163,10 @@ public enum ClockType
   SyncE,
   Unknown,
   INPUT = Input,
-  OUTPUT = Output
+  OUTPUT = Output,
+  ClockInput = Input,
+  CKOUT = Output,
+  Clock_Out = Output
 
 }
 
@@ -180,18 +181,19 @@ public enum ClockPairMode
   SYSREF, SYSCLK
   , OnePPS,
   // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  DEDICATED_1PPS = 5,
-  DEDICATED_J,
-  DIFFERENTIAL,
+  DIFFERENTIAL = 5,
   Disabled,
   Pair,
-  SHARE_J,
-  SHARE_SYSCLK,
   Split,
   Subclass1,
-  Sysref_to_DCLK,
   NONE = None,
-  One_PPS = OnePPS
+  One_PPS = OnePPS,
+  // The pairing radios (JESD204ClockControl): a dedicated DCLK or SYSCLK, or a SYSREF or 1PPS that names its partner.
+  DEDICATED_J = DCLK,
+  DEDICATED_1PPS = SYSCLK,
+  SHARE_J = SYSREF,
+  SHARE_SYSCLK = OnePPS,
+  Sysref_to_DCLK = SYSREF
 
 }
 
@@ -199,13 +201,13 @@ public enum ClockPairConfigMode
 {
   JESD204_Only, One_PPS_Only, Both,
   // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  BOTH_AVAIL,
   Default,
   IntGroup,
   NonIntGroup,
-  ONLY_1PPS,
-  ONLY_JESD204,
-  SYSREF_Only
+  BOTH_AVAIL = Both,
+  ONLY_1PPS = One_PPS_Only,
+  ONLY_JESD204 = JESD204_Only,
+  SYSREF_Only = JESD204_Only
 
 }
 
@@ -234,10 +236,10 @@ public enum CrosstalkState
   /// </summary>
   Harmonic_Any = Harmonic_Second | Harmonic_Third | Harmonic_Fourth,
   // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  No_Crosstalk = 15,
-  PROBABLE,
+  PROBABLE = 16,
   Present,
   Undefined,
-  NONE = None
+  NONE = None,
+  No_Crosstalk = None
 
 }

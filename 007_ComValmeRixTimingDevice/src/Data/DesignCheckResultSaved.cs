@@ -173,7 +173,8 @@ namespace Com.ValmeRix.Timing.Device.Data
             Warning,
             Error,
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            Pass
+            // Summarize sets OK; the status strip shows its pass image for Pass.
+            Pass = OK
 
         }
 

@@ -20,7 +20,7 @@ public enum DesignCheckCategory
   Errata,
   Rules,
   Train,
-  Warnings,
+  Warnings = Warning,
   // The Si535x checks' names of warnings by use (the same value as Warning).
   Warning_OEM_Or_Final_Act = Warning,
   Warning_Prototyping_Or_Eval = Warning
@@ -32,9 +32,10 @@ public enum DesignCheckIgnoreFilter
 {
   ExcludeIgnored, IncludeIgnored, IgnoredOnly,
   // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  Ignore_Off,
-  Ignore_On_And_Off,
-  No_Ignored
+  // Filter_Saved_Issues: ExcludeIgnored keeps the issues whose Ignore is off, IncludeIgnored those with it on and off.
+  Ignore_Off = ExcludeIgnored,
+  No_Ignored = ExcludeIgnored,
+  Ignore_On_And_Off = IncludeIgnored
 
 }
 

@@ -89,9 +89,10 @@ namespace Com.ValmeRix.Timing.Device.Data {
 			Customer_Distribution,
 			Designer,
 			EVB,
-			External,
 			Production,
-			Submit_to_Tech_Support
+			Submit_to_Tech_Support,
+			// Si538x passes Report_Use == External as ToGradeString's for_base_part; Si538xSummaryExport sets BasePart.
+			External = BasePart
 
 		}
 	}

@@ -36,9 +36,10 @@ namespace Com.ValmeRix.Timing.Device.Data {
       Profile,
       Global,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      Individual,
-      Local,
-      Undefined
+      Undefined,
+      // The Si5332 profiles' and the scope radios' names for a per-profile scope (Is_Profiled tests Profile).
+      Individual = Profile,
+      Local = Profile
 
    }
 
@@ -54,11 +55,12 @@ namespace Com.ValmeRix.Timing.Device.Data {
       GPIO_Mode,
       Grid_Simple,
       INDEPENDENT,
-      Master_Design,
       Not_Supported,
       PARALLEL,
       Pin_Controlled,
-      Worst_Case_CBPro
+      Worst_Case_CBPro,
+      // Is_Master_And_Outputs_In_Profile: "a master design", Multiprofile_Mode == Master.
+      Master_Design = Master
 
    }
 
@@ -68,19 +70,16 @@ namespace Com.ValmeRix.Timing.Device.Data {
       NotApplicable,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
       After,
-      Allowed,
       Automatic,
       BackToFront,
       Blank,
       Blocked,
-      CALC,
       CFG_INPUT_DESIGN,
       CLOCK,
       Calc,
       Calculated,
       ClockBuilder,
       Continuable,
-      DESIGN,
       DRC,
       Data,
       Default,
@@ -110,7 +109,6 @@ namespace Com.ValmeRix.Timing.Device.Data {
       Locked,
       MISC,
       Maybe,
-      NO,
       NULL,
       N_Divider_Value,
       No,
@@ -122,7 +120,6 @@ namespace Com.ValmeRix.Timing.Device.Data {
       OOF,
       Other,
       Output,
-      Output_Frequencies,
       Output_Frequency,
       Output_Out_Of_Range,
       PLL_Freq_Plan,
@@ -133,7 +130,6 @@ namespace Com.ValmeRix.Timing.Device.Data {
       Report_As_Warning,
       SAVE_DISABLE,
       Setting,
-      Settings,
       SubDesign,
       System,
       THEORETICAL,
@@ -146,7 +142,6 @@ namespace Com.ValmeRix.Timing.Device.Data {
       WillBeApplied,
       WillNotBeApplied,
       With_Fpfds,
-      YES,
       Yes,
       f_out_too_high,
       // The Si535x checks' names.
@@ -155,6 +150,13 @@ namespace Com.ValmeRix.Timing.Device.Data {
 
       // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
       FINAL_WORD,
+      Allowed = Allow,
+      CALC = Calc,
+      DESIGN = Design,
+      NO = No,
+      YES = Yes,
+      Settings = Setting,
+      Output_Frequencies = Output_Frequency,
    }
 
    /// <summary>
@@ -200,7 +202,6 @@ namespace Com.ValmeRix.Timing.Device.Data {
       CMOS_Positive,
       Clock_Buffer,
       CustomDifferential,
-      Diff,
       Differential,
       Disabled,
       HCSL100,
@@ -210,11 +211,9 @@ namespace Com.ValmeRix.Timing.Device.Data {
       HCSL_Low_Power,
       HCSL_Low_Power_External_Termination,
       High_CMOS,
-      High_Speed_Diff,
       LCPECL,
       LCPECL_CMOS,
       LEVEL_TRANSLATOR,
-      LP_HCSL,
       LVCMOS,
       LVCMOSInv,
       LVCMOS_1Hz_Cascade,
@@ -223,7 +222,6 @@ namespace Com.ValmeRix.Timing.Device.Data {
       LVCMOS_A_Only,
       LVCMOS_B_Only,
       LVCMOS_Inv_Slow,
-      LVCMOS_Inverted,
       LVCMOS_Slow,
       LVDS_2_50V,
       LVDS_LowI,
@@ -233,11 +231,8 @@ namespace Com.ValmeRix.Timing.Device.Data {
       LVPECL_High_Speed,
       LVX,
       Low_Swing_LVDS,
-      MODE_CMOS,
-      MODE_LVCMOS,
       NA,
       Normal,
-      OFF,
       Off,
       Programmable_Amplitude,
       Programmable_Current,
@@ -248,7 +243,14 @@ namespace Com.ValmeRix.Timing.Device.Data {
       Unknown,
       LVCMOS_Complementary = LVCMOSComplementary,
       LVCMOS_In_Phase = LVCMOSInPhase,
-      LVDS_FAST = LVDSFast
+      LVDS_FAST = LVDSFast,
+      High_Speed_Diff = HSDiff,
+      MODE_CMOS = CMOS,
+      MODE_LVCMOS = LVCMOS,
+      OFF = Off,
+      Diff = Differential,
+      LP_HCSL = HCSL_Low_Power,
+      LVCMOS_Inverted = LVCMOSInv
 
    }
 
@@ -261,31 +263,34 @@ namespace Com.ValmeRix.Timing.Device.Data {
       HiZ,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
       DISABLED_LO = 4,
-      Disable_High,
-      Disable_Low,
       Disable_Low_Centered_SSC,
-      Driven_Low,
       Fast,
       FullLowLow,
-      HIGH,
-      HIGH_Z,
-      High,
-      HighImpedance,
-      HighZ,
-      High_Impedance,
-      LOW,
-      Logic_Low,
-      Low,
       LowLowWhenDisabledSet,
       Never_Disabled,
       Retain,
-      StopLowDefault,
       Synchronous,
-      TRISTATE,
-      ThreeState,
       Tristate,
-      Z,
-      Hi_Z = HiZ
+      Hi_Z = HiZ,
+      HighZ = HiZ,
+      HIGH_Z = HiZ,
+      HighImpedance = HiZ,
+      High_Impedance = HiZ,
+      // Si535x's CLKx_DIS_STATE table: "1 for high impedance".
+      Z = HiZ,
+      // Si5332: the list offers LOW, HIGH and HIGH_Z; the writer tests StopLowDefault, StopHigh and HiZ.
+      Low = StopLow,
+      LOW = StopLow,
+      StopLowDefault = StopLow,
+      High = StopHigh,
+      HIGH = StopHigh,
+      // Si535x sets Driven_Low, its table holds Low; Si538x sets Low, its writer tests Logic_Low.
+      Driven_Low = StopLow,
+      Logic_Low = StopLow,
+      Disable_Low = StopLow,
+      Disable_High = StopHigh,
+      TRISTATE = Tristate,
+      ThreeState = Tristate
 
    }
 
@@ -293,8 +298,9 @@ namespace Com.ValmeRix.Timing.Device.Data {
       DUT,
       DeviceAPI,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      Device,
-      Si5500X
+      Si5500X,
+      // TimingUIUtils writes through the device API when the scheme is Device.
+      Device = DeviceAPI
 
    }
 }

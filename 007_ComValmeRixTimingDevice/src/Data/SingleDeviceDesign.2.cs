@@ -1691,14 +1691,15 @@ namespace Com.ValmeRix.Timing.Device.Data
             SingleVersionPerPart,
             SinglePartMultiVersion,
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            AclassArchive,
-            B_During_Config_C_After_Config_And_Calibration,
             Completely_Embed_Driver,
-            PER_PART_REV,
             Part_And_Version,
             Per_Revision,
             Standard,
-            XML_Stream
+            // Designs that give only the single-part archive (XML_Stream_For_Baseline_Via_Single_Part_Archive) that Baseline() reads for SinglePartMultiVersion.
+            AclassArchive = SinglePartMultiVersion,
+            B_During_Config_C_After_Config_And_Calibration = SinglePartMultiVersion,
+            PER_PART_REV = SinglePartMultiVersion,
+            XML_Stream = SinglePartMultiVersion
 
         }
         protected abstract BaselineScheme Baseline_Method { get; }
