@@ -34,8 +34,8 @@ namespace Com.ValmeRix.Timing.Device.OPN
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
         Password_Change_Required,
         Password_Reset_Required,
-        Successful,
-        UnknownEmail
+        UnknownEmail,
+        Successful = Valid
 
     }
 
@@ -60,11 +60,11 @@ namespace Com.ValmeRix.Timing.Device.OPN
         Development,
         Production,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        PROD,
         SPR,
         SWD,
         Stage,
-        TEST
+        TEST,
+        PROD = Production
 
     }
 

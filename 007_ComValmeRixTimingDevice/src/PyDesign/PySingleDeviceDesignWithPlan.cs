@@ -353,7 +353,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
 
         public IEnumerable<PyRAMFileInfo> Supported_RAM_Files()
         {
-            var values = GlobalUtils.GetEnumValues<PyRAMFileType>();
+            var values = GlobalUtils.GetEnumValues<PyRAMFileType>().Distinct();
             foreach(var v in values)
             {
                 yield return new PyRAMFileInfo()

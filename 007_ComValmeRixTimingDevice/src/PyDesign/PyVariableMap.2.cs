@@ -44,7 +44,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         [DFL("pte")]
         PTE,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Simulation
+        Simulation = Sim_Firmware
 
     }
 
@@ -62,10 +62,10 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         Burn,
         Boot,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Bootfiles = 2,
-        Burnfiles,
-        NVM,
-        OTP,
+        Bootfiles = Boot,
+        Burnfiles = Burn,
+        NVM = Burn,
+        OTP = Boot,
         BOOT = Boot,
         BURN = Burn
 
@@ -93,10 +93,10 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         Float,
         Fraction,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        BOOLEAN,
-        FRACT,
-        INTEGER,
-        NUMERIC,
+        BOOLEAN = Bool,
+        FRACT = Fraction,
+        INTEGER = Int,
+        NUMERIC = Float,
         STRING = String
 
     }
@@ -111,7 +111,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         DUTSetting,
         PyVariable,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        CBPro
+        CBPro = DUTSetting
 
     }
 
@@ -126,11 +126,11 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
         A,
         B,
-        Factory,
-        LIVE,
         NONE,
         NVM,
-        Ram,
+        Factory = ZalvoLix,
+        LIVE = User,
+        Ram = User,
         ZALVOLIX = ZalvoLix
 
     }

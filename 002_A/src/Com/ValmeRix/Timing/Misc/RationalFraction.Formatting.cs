@@ -142,7 +142,7 @@ namespace Com.ValmeRix.Timing.Misc
             Compact,
             NoSpace,
             // The Si538x (026) plans' names (written as Limit_To_Max_Decimal_Places).
-            B, HOL_Hertz, Hertz, Int, One, Percent, Round, SPECIFIC, kHz,
+            B, Int, One, Percent, Round, SPECIFIC, kHz,
             // The frequency list popup's name (written as Limit_To_Max_Decimal_Places).
             ERROR_AMT_RELATIVE_LESS_THAN_ONE,
             // The Si533x multisynth view's name (035; written as Limit_To_Max_Decimal_Places).
@@ -152,8 +152,10 @@ namespace Com.ValmeRix.Timing.Misc
             Frequency,
             Auto = Limit_To_Max_Decimal_Places,
             NONE = Limit_To_Max_Decimal_Places,
-            // The FOTF report's name for Hz.
+            // The FOTF report's names for Hz.
             HZ = Hz,
+            HOL_Hertz = Hz,
+            Hertz = Hz,
             // The Si512x frequency caption's name: every digit of a terminating decimal.
             No_Limit = All,
             // The Si533x output view's name (035): the digits needed, up to the places given.
