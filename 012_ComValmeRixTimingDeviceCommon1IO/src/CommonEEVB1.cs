@@ -1121,9 +1121,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             Si5346,
             Si5338,
             // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            Secondary = 2,
-            Primary,
-            Ref_Clock_5346 = Si5346
+            Ref_Clock_5346 = Si5346,
+            // 027's QUICKDEPLOY_INFO casts the primary embedded DUT's driver to an Si538x DUT (the Si5346's)
+            // and the secondary's to an Si533x DUT (the Si5338's).
+            Primary = Si5346,
+            Secondary = Si5338
 
         }
 

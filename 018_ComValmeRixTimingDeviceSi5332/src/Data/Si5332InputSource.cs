@@ -17,10 +17,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         IN2,
         // Members the callers name that the first commit lacks (values of their own).
         Input,
-        // The inputs the input source pickers name (values of their own).
+        // The inputs the input source pickers name (In0, In3: values of their own).
         In0,
-        In1,
-        In2,
         In3,
         // The sources the output source popup names (values of their own).
         P,
@@ -37,5 +35,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Input_Sel_0 = 17,
         // The source the divider popup blocks an output on (a value of its own).
         Crystal = 18,
+        // The pickers' In1 and In2: the same value where only the spelling differs.
+        In1 = IN1,
+        In2 = IN2,
     }
 }

@@ -91,7 +91,7 @@ namespace A
 
         public WYA()
         {
-            this.ItemsSource = Enum.GetValues(typeof(Si5332InputSource));
+            this.ItemsSource = ((Si5332InputSource[])Enum.GetValues(typeof(Si5332InputSource))).Distinct();
             this.SelectionChanged += (sender, args) =>
             {
                 if (this.SelectedItem is Si5332InputSource source)
