@@ -20,9 +20,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
         {
             base.Show(mode);
 
-            // Next is hidden on this page, so it has no forward step.
-            this.Wizard[WizardButtonID.Btn_Next] = WizardButtonState.Hidden;
-            
             this.DCO_Enable_Control.Bind(this.Design);
         }
 	}

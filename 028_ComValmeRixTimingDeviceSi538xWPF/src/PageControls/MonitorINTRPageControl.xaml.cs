@@ -19,9 +19,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
         {
             base.Show(mode);
             INTR_Config_Control.Bind(this.Design);
-            // Next is hidden rather than disabled, so this page cannot move forward to a following
-            // page.
-            base.Wizard[WizardButtonID.Btn_Next] = WizardButtonState.Hidden;
         }
     }
 }

@@ -36,10 +36,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 			// Set the wizard header
 			this.Wizard.Set_Header( string.Empty );
 
-			// Disable Next and Prev
-			this.Wizard[ WizardButtonID.Next ] = WizardButtonState.Disabled;
-			// Prev is disabled because the intro is the first page. Next stays disabled until the
-			// intro control enables it.
+			// Disable Prev, because the intro is the first page. Next stays as the wizard sets it.
 			this.Wizard[ WizardButtonID.Prev ] = WizardButtonState.Disabled;
 			// The write-to-EVB button is hidden, since there is no design to write yet.
 			this.Wizard[ this.Wizard2.Write_To_EVB_Button_ID ] = WizardButtonState.Hidden;

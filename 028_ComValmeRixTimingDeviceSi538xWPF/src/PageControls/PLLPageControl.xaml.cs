@@ -27,8 +27,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 		{
 			base.Show(mode);
 
-			// Next starts disabled; only the bound PLL control can enable it later.
-			this.Wizard[WizardButtonID.Next] = WizardButtonState.Disabled;
 			// A null PLL_Tag selects PLL index 0.
 			this.PLLControl.Bind( this.Design, this.Data.PLL_Tag == null ? 0 : (int) this.Data.PLL_Tag );
 		}

@@ -56,10 +56,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
             // The header is cleared to an empty title with no second argument for this page.
             this.Wizard.Set_Header(String.Empty, null);
 
-            // Both navigation buttons start disabled here; the evaluation-board write button is
-            // the one action enabled on this page.
-            this.Wizard[WizardButtonID.Right] = WizardButtonState.Disabled;
-
+            // Back starts disabled here and Next stays as the wizard sets it; the evaluation-board
+            // write button is enabled on this page.
             this.Wizard[WizardButtonID.Left] = WizardButtonState.Disabled;
             this.Wizard[this.Wizard2.Write_To_EVB_Button_ID] = WizardButtonState.Visible_And_Enabled;
 

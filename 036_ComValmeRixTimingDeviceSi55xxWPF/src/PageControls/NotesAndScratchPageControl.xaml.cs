@@ -50,9 +50,6 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
         {
             base.Show(mode);
 
-            // Next is disabled on this page before the notes editor is bound.
-            this.Wizard[WizardButtonID.Right] = WizardButtonState.Disabled;
-
             // Rebinding on every visit picks up edits made to the design on other pages.
             this.design_id_notes_scratch_control.Bind(this.Design, this.Design.Config.Misc);
         }

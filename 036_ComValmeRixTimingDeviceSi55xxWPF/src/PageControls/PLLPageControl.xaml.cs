@@ -44,9 +44,6 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
         {
             base.Show(mode);
 
-            // Next is disabled before the PLL editor is bound on each visit.
-            this.Wizard[WizardButtonID.Right] = WizardButtonState.Disabled;
-
             // Both arguments come from the base page after base.Show, so they reflect the current
             // design state.
             this.pll_control.Bind(this.Design, this.PLL);

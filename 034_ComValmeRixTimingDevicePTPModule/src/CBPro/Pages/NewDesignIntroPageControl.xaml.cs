@@ -25,8 +25,8 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.Pages
 
 
         /// <summary>
-        /// The intro page keeps the user on this step: Previous and Next are disabled and only the
-        /// write-to-board button is enabled.
+        /// The intro page disables Previous and enables the write-to-board button; Next stays as the
+        /// wizard sets it.
         /// </summary>
         public override void Show(WizardShowPageMode mode)
         {
@@ -34,7 +34,6 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.Pages
 
             Wizard.Set_Header("", null);
             Wizard[WizardButtonID.Previous_Page] = WizardButtonState.Disabled;
-            Wizard[WizardButtonID.Next_Page] = WizardButtonState.Disabled;
             Wizard[(Wizard2 as IPartWizardEngine).Write_To_EVB_Button_ID] = WizardButtonState.Enabled;
 
             // Called on each Show so the intro content reflects the current design.

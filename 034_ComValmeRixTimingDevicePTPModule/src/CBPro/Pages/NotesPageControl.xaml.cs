@@ -26,9 +26,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.Pages
         {
             base.Show(mode);
 
-            // Next is disabled on the notes page; the notes are rebound to the current design each
-            // time the page is shown.
-            Wizard[WizardButtonID.Next_Page] = WizardButtonState.Disabled;
+            // The notes are rebound to the current design each time the page is shown.
             Notes_Control.Bind(Design);
         }
     }

@@ -21,8 +21,8 @@ namespace Si535xCBPro.WizardPages.PR535x
         }
 
         /// <summary>
-        /// The overview page disables Back and Next and hides the write-to-board button, so the
-        /// wizard is left only through the new-design control.
+        /// The overview page disables Back and hides the write-to-board button; Next stays as the
+        /// wizard sets it.
         /// </summary>
         public override void Show(WizardShowPageMode mode)
         {
@@ -31,7 +31,6 @@ namespace Si535xCBPro.WizardPages.PR535x
             base.Wizard.Set_Header(String.Empty, null);
 
             this.Wizard[WizardButtonID.BACK] = WizardButtonState.DISABLED;
-            this.Wizard[WizardButtonID.NEXT] = WizardButtonState.DISABLED;
             this.Wizard[Wizard2.Write_To_EVB_Button_ID] = WizardButtonState.ENABLED_INVISIBLE;
 
             // Initialized after the buttons are set, so the control works with the current design.

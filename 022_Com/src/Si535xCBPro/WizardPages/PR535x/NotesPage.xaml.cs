@@ -18,13 +18,11 @@ namespace Si535xCBPro.WizardPages.PR535x
         }
 
         /// <summary>
-        /// Next stays disabled on this page; the notes editor is bound directly to the design.
+        /// The notes editor is bound directly to the design.
         /// </summary>
         public override void Show(WizardShowPageMode mode)
         {
             base.Show(mode);
-
-            this.Wizard[WizardButtonID.NEXT] = WizardButtonState.DISABLED;
 
             this._userNotes.Bind(base.Design);
         }

@@ -27,15 +27,13 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF
         #endregion
 
         /// <summary>
-        /// Start page of a new design: no header, and the user cannot go Next or Previous from
-        /// here.
+        /// Start page of a new design: no header, and the user cannot go Previous from here.
         /// </summary>
         public override void Show(WizardShowPageMode mode)
         {
             base.Show(mode);
 
             this.Wizard.Set_Header(string.Empty, null);
-            this.Wizard[WizardButtonID.Next] = WizardButtonState.Disabled;
             this.Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
             // Writing to the board is offered as optional even before any design settings are
             // made.

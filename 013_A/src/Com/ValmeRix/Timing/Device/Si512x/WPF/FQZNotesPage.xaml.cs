@@ -26,14 +26,12 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF
         #endregion
 
         /// <summary>
-        /// Last page of the order, so Next is disabled; base.Show runs first so this state is not
-        /// overwritten.
+        /// Last page of the order: Next, as the wizard sets it, leads on to the dashboard.
         /// </summary>
         public override void Show(WizardShowPageMode mode)
         {
             base.Show(mode);
 
-            this.Wizard[WizardButtonID.Next] = WizardButtonState.Disabled;
             this.Notes.Bind(this.Design);
         }
     }

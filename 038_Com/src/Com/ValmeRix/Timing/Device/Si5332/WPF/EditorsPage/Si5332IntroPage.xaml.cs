@@ -33,11 +33,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.EditorsPage
             // The intro page shows no header text.
             this.Wizard.Set_Header(string.Empty);
 
-            // This is the first page, so Back has nowhere to go; Next stays off until the intro
-            // control moves the wizard on.
+            // This is the first page, so Back has nowhere to go; Next stays as the wizard sets it.
             this.Wizard[WizardButtonID.Back] = WizardButtonState.Disabled;
-
-            this.Wizard[WizardButtonID.Next] = WizardButtonState.Disabled;
 
             // The EVB write button is hidden here; its identifier comes from the engine, not a
             // fixed button ID.
