@@ -449,7 +449,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
         CustomerReadOnly,
         FACTORY,
         FLASH,
-        Flash,
         ICS,
         LastCustFuse,
         MCU_FIRMWARE,
@@ -479,17 +478,18 @@ namespace Com.ValmeRix.Timing.Device.IO {
         UserFuse,
         UserVolatileNonVolatile,
         User_NVM,
-        VOLATILE,
         ValmeRix_NVM,
         Valmerix,
         Volatile,
-        VolatileOnly,
         Volatile_HID,
         Volatile_Only,
         Volatile_User,
         ZALVOLIX,
         NONE = None,
-        USER = User
+        USER = User,
+        Flash = FLASH,
+        VOLATILE = Volatile,
+        VolatileOnly = Volatile_Only
 
     }
 
@@ -822,14 +822,14 @@ namespace Com.ValmeRix.Timing.Device.IO {
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
         CustomerLabel,
         CustomerLabelAndName,
-        EngineeringName,
         English,
         FirmwareName,
         Hex,
         Name_Only,
         RadCOS,
         RegisterName,
-        Verbose
+        Verbose,
+        EngineeringName = Engineering
 
     }
 
@@ -871,7 +871,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         Enable,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
         Level_Only,
-        Voltage_Level
+        Voltage_Level = Voltage
 
     }
 
@@ -898,21 +898,21 @@ namespace Com.ValmeRix.Timing.Device.IO {
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
         AceFast = 2,
         DIRECT,
-        FourWire,
-        Four_Wire,
         MASTER,
-        Master,
         Mode1,
-        SPI3_Write_X3_Read,
-        SPI4_Write_X2_Read,
         Slave,
         Supports_HIRZ,
-        ThreeWire,
-        Three_Wire,
-        _3Wire_SPI,
-        _4Wire_SPI,
         SPI_3WIRE = SPI3Wire,
-        SPI_4WIRE = SPI4Wire
+        SPI_4WIRE = SPI4Wire,
+        FourWire = SPI4Wire,
+        Four_Wire = SPI4Wire,
+        _4Wire_SPI = SPI4Wire,
+        SPI4_Write_X2_Read = SPI4Wire,
+        ThreeWire = SPI3Wire,
+        Three_Wire = SPI3Wire,
+        _3Wire_SPI = SPI3Wire,
+        SPI3_Write_X3_Read = SPI3Wire,
+        Master = MASTER
 
     }
 
@@ -921,9 +921,9 @@ namespace Com.ValmeRix.Timing.Device.IO {
         First_Edge,
         Second_Edge,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Leading,
         LeadingEdge,
-        Rising_Trailing
+        Rising_Trailing,
+        Leading = LeadingEdge
 
     }
 
@@ -933,32 +933,32 @@ namespace Com.ValmeRix.Timing.Device.IO {
         High_When_Idle,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
         ActiveHigh,
-        IdleLow,
-        Normal
+        Normal,
+        IdleLow = Low_When_Idle
 
     }
 
     public enum StandardExportID { Settings, Registers, Regmap, MultiProject, Firmware, Bootfiles, Burnfiles,
     // Members the callers name that the first commit lacks (the same value where only the spelling differs).
     BIN = 7,
-    Bootfile,
-    Burnfile,
     CBP,
     CSV,
     C_Header,
     Configuration_Description,
     HEADER,
-    Intro_Register,
-    Intro_ValmeRix_Settings,
     Legacy_ClockBuilder_PRO,
     MCUProgrammer_RegisterExport,
     RAW,
     RegBurstSi55xx,
-    Register_Dump,
     Register_List,
-    Register_Map,
-    Setting_File_For_Production,
-    Multi_Project = MultiProject
+    Multi_Project = MultiProject,
+    Bootfile = Bootfiles,
+    Burnfile = Burnfiles,
+    Intro_Register = Registers,
+    Register_Dump = Registers,
+    Intro_ValmeRix_Settings = Settings,
+    Setting_File_For_Production = Settings,
+    Register_Map = Regmap
 
  }
 }
@@ -1149,18 +1149,18 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         OneMeterPerSecond,
         TwoMetersPerSecond,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Airflow_1_m_s = 4,
-        Airflow_1mps,
-        Airflow_2_m_s,
-        Airflow_2mps,
-        JEDEC__EIA_7000___Still_Air,
-        Option_1,
+        Option_1 = 4,
         Option_2,
         Option_3,
-        STILL_AIR,
-        Still_Air,
         low_250_LFPM,
-        NONE = None
+        NONE = None,
+        Airflow_1_m_s = OneMeterPerSecond,
+        Airflow_1mps = OneMeterPerSecond,
+        Airflow_2_m_s = TwoMetersPerSecond,
+        Airflow_2mps = TwoMetersPerSecond,
+        JEDEC__EIA_7000___Still_Air = None,
+        STILL_AIR = None,
+        Still_Air = None
 
     }
 
@@ -1171,11 +1171,11 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
         CONFIGURABLE,
         Conditional,
-        IsNotConfigurable,
         NOT_CONFIGURABLE,
         None,
         ReadOnly,
-        Yes
+        Yes,
+        IsNotConfigurable = NOT_CONFIGURABLE
 
     }
 
@@ -1185,9 +1185,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Expression,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
         AlwaysFixed,
-        EditValue,
         Editable,
-        FixedListOfValues,
         Freq_Advisory,
         FrequencyMaskOnly,
         Normal,
@@ -1196,7 +1194,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Single_Value,
         Standalone,
         Virtual,
-        XO
+        XO,
+        FixedListOfValues = FixedList,
+        EditValue = Expression
 
     }
 
@@ -1240,10 +1240,10 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// </summary>
         OverMaxTemp,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Error = 3,
-        Failure,
-        Warning,
-        Ok = OK
+        Ok = OK,
+        Error = OverMaxTemp,
+        Failure = OverMaxTemp,
+        Warning = CloseToMaxTemp
 
     }
 
@@ -1288,14 +1288,14 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 
     public enum InternetDocumentType { FamilyReferenceManual, Datasheet, Datashort, EVBUserGuide, AppNote, Other,
     // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-    Application_Note,
     DCO,
     Errata,
     Features,
     Programmer,
     Reference_Manual,
     Schematic,
-    User_Guide
+    User_Guide,
+    Application_Note = AppNote
 
  }
 
@@ -1326,8 +1326,6 @@ namespace Com.ValmeRix.Timing.Device.Logging {
     Dump,
     Error,
     Event,
-    FrequencyPlan,
-    Frequency_Plan,
     GUI,
     Hardware,
     Lab,
@@ -1343,7 +1341,9 @@ namespace Com.ValmeRix.Timing.Device.Logging {
     Si55xx,
     StatusControlHelper,
     USBXpressPolling,
-    WPF
+    WPF,
+    FrequencyPlan = FreqPlan,
+    Frequency_Plan = FreqPlan
 
  }
     public enum MessageType { RequestStart, RequestEnd, Misc, Pausing, Paused }
