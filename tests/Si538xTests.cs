@@ -20,7 +20,7 @@ namespace Tests
 			var first = System.Linq.Enumerable.First(System.Linq.Enumerable.First(service.EVB_Testers()).Operations);
 			Assert.Equal(new[] { PartID.Si5376A }, first.Specialized_For_Parts);
 			var stop = Assert.ThrowsAny<System.Exception>(() => Com.ValmeRix.Timing.Device.API.PartFamilyServices.Create_New_Design(PartID.Si5345));
-			Assert.Equal("Part ID SI5345 is not supported by any part family service", stop.Message);
+			Assert.Equal("Part ID Si5345 is not supported by any part family service", stop.Message);
 		}
 
 		// The PTP module configuration disables a property while any of its conditions holds

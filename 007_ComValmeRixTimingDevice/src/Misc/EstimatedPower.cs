@@ -604,8 +604,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
       HTMLBullets,
       // Members the callers name that the first commit lacks (the same value where only the spelling differs).
       Full,
-      Html,
-      Multi_Line
+      Multi_Line,
+      Html = HTMLBullets
 
     }
 

@@ -17,13 +17,13 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Speed100k,
         Speed400k,
         // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Fast,
         Highest,
-        Normal,
-        S100Khz,
-        Standard,
-        _100_kHz,
-        _100kHz
+        Fast = Speed400k,
+        Normal = Speed100k,
+        S100Khz = Speed100k,
+        Standard = Speed100k,
+        _100_kHz = Speed100k,
+        _100kHz = Speed100k
 
     }
 

@@ -25,15 +25,15 @@ namespace Com.ValmeRix.Timing.Device.Misc
 			Ideal,
 			HighJitter,
 			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			CSV,
-			CSV_File,
 			Flat_Noise_0_Hz,
 			Flat_Noise_10_MHz,
-			From_CSV,
 			HighSpeedIODefaults,
 			None,
-			Use_CSV,
-			Use_Output_Config
+			Use_Output_Config,
+			CSV = File,
+			CSV_File = File,
+			From_CSV = File,
+			Use_CSV = File
 
 		}
 
@@ -44,7 +44,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 			Report = 0x02,
 			Both = GUI | Report,
 			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			ClockEstimationForm
+			ClockEstimationForm = GUI
 
 		}
 
@@ -187,9 +187,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
 			BeforeInput,
 			AfterOutput,
 			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			Bottom,
-			Top,
-			after_clock_output
+			Bottom = AfterOutput,
+			Top = BeforeInput,
+			after_clock_output = AfterOutput
 
 		}
 

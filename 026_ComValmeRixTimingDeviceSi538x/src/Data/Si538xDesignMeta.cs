@@ -84,7 +84,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 switch (this.Design.Part_ID)
                 {
                     case PartID.Si5384_PROTO:
-                    case PartID.Si5384__PROTO:
                     case PartID.Si5386:
                         return false;
                     default:
