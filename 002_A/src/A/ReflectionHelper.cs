@@ -551,10 +551,10 @@ namespace A
 
             if (value?.GetType().IsEnum == true)
             {
-                // The enum value is matched to its declaring field by its ToString name. A
-                // combined flags value or an undefined number has no matching field and yields
-                // default.
-                field = value.GetType().GetFields().FirstOrDefault(candidate => candidate.Name == value.ToString());
+                // The enum value is matched to the first field declared with it (an alias's ToString
+                // can name a later field). A combined flags value or an undefined number has no
+                // matching field and yields default.
+                field = value.GetType().GetFields().FirstOrDefault(candidate => candidate.IsLiteral && candidate.GetValue(null).Equals(value));
 
                 if (field != null)
                     return field

@@ -203,7 +203,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         ENABLED_INVISIBLE = Hidden,
         // Enabled, and the button that Enter presses.
         Is_Default,
-        // Next turned into Finish: the Next button gives way to an enabled Finish button.
+        // Next turned into Finish: the Next button reads Finish and stays enabled.
         Finish,
         Normal = Enabled,
         Invisible = Hidden,

@@ -64,15 +64,15 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         public void State_Of(WizardButtonID id, WizardButtonState state)
         {
             Button b = mButtons[id];
+            // Next turned into Finish reads Finish and stays enabled: the engine's own Finish state, queued
+            // after it, can't hide it, and on a flow's last page Next ends the edit as Finish does.
             if (state == WizardButtonState.Finish)
             {
-                Button finish = mButtons[WizardButtonID.Finish];
-                finish.Visibility = Visibility.Visible;
-                finish.IsEnabled = true;
-                finish.IsDefault = b.IsDefault;
-                b.Visibility = Visibility.Collapsed;
-                return;
+                b.Content = "Finish";
+                state = WizardButtonState.Enabled;
             }
+            else if (Equals(b.Content, "Finish") && id != WizardButtonID.Finish)
+                b.Content = Caption_Of(id);
             b.Visibility = state == WizardButtonState.Hidden ? Visibility.Collapsed : Visibility.Visible;
             b.IsEnabled = state == WizardButtonState.Enabled || state == WizardButtonState.Is_Default;
             b.IsDefault = state == WizardButtonState.Is_Default;

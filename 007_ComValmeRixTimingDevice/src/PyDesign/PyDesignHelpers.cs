@@ -298,9 +298,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// </summary>
         public static string To_Arg(this PyRAMFileType file_type)
         {
-            // The member declared first with the value, as an alias (Simulation) carries no labels.
-            var member = typeof(PyRAMFileType).GetFields().FirstOrDefault(f => f.IsLiteral && Equals(f.GetValue(null), file_type));
-            var dfl = member == null ? null : (A.DFL)Attribute.GetCustomAttribute(member, typeof(A.DFL));
+            var dfl = A.ReflectionHelper.EnumValueAttribute<A.DFL>(file_type);
             return dfl != null ? dfl.Text : file_type.ToString();
         }
 
@@ -309,9 +307,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// </summary>
         public static string Description(this PyRAMFileType file_type)
         {
-            var member = typeof(PyRAMFileType).GetFields().FirstOrDefault(f => f.IsLiteral && Equals(f.GetValue(null), file_type));
-            var ifl = member == null ? null : (A.IFL)Attribute.GetCustomAttribute(member, typeof(A.IFL));
-            return ifl != null ? ifl.Text : null;
+            return A.ReflectionHelper.ValueLabel2(file_type);
         }
 
         public static string To_Planner_Arg(this PyBank bank)
