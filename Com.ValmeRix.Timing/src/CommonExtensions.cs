@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing
         /// <summary>The attribute of type T on the enum member value, or null.</summary>
         public static T Attribute<T>(this Enum value) where T : System.Attribute
         {
-            var field = value.GetType().GetField(value.ToString());
+            var field = value.GetType().GetFields().FirstOrDefault(f => f.IsLiteral && f.GetValue(null).Equals(value));
             return field == null ? null : (T)System.Attribute.GetCustomAttribute(field, typeof(T));
         }
 

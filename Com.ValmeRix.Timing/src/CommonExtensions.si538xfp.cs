@@ -34,7 +34,7 @@ namespace Com.ValmeRix.Timing
         /// <summary>The value's Description attribute, else its name.</summary>
         public static string ToDisplayString(this Enum value)
         {
-            var field = value.GetType().GetField(value.ToString());
+            var field = value.GetType().GetFields().FirstOrDefault(f => f.IsLiteral && f.GetValue(null).Equals(value));
             var description = field == null ? null : (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
             return description != null ? description.Description : value.ToString();
         }

@@ -630,9 +630,9 @@ namespace A
         public static TAttribute WZ<TAttribute>(this Enum value)
                where TAttribute : Attribute
         {
-            // The first member with the enum's name is used; a combined flags value with no single
-            // member name makes the array empty and throws.
-            var attributes = value.GetType().GetMember(value.ToString())[0].GetCustomAttributes(typeof(TAttribute), false);
+            // The first member declared with the value is used (an alias can print as a later one); a
+            // combined flags value with no single member throws.
+            var attributes = value.GetType().GetFields().First(f => f.IsLiteral && f.GetValue(null).Equals(value)).GetCustomAttributes(typeof(TAttribute), false);
             if (attributes.Length == 0)
             {
                 return null;

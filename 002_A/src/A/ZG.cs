@@ -512,11 +512,11 @@ namespace A
 
 		public static T GetTypeAttribute<T>(object obj) where T : Attribute
 		{
-			// Only enum values are looked up, by matching the value's name to a field. A
-			// combination of flags has no single field of that name, so it yields default(T).
+			// Only enum values are looked up, by the first field declared with the value (an alias
+			// can print as a later one). A combination of flags has no such field, so it yields default(T).
 			if (obj?.GetType().IsEnum ?? false)
 			{
-				FieldInfo fieldInfo = obj.GetType().GetFields().FirstOrDefault(f => f.Name == obj.ToString());
+				FieldInfo fieldInfo = obj.GetType().GetFields().FirstOrDefault(f => f.IsLiteral && f.GetValue(null).Equals(obj));
 				if (fieldInfo != null)
 				{
 					// Only attributes of exactly type T count; subclasses of T are ignored.

@@ -8,13 +8,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
     public static class AttributeUtils
     {
         /// <summary>
-        /// The attribute of type T (or one derived from it) on the member enum_value names, or null.
+        /// The attribute of type T (or one derived from it) on the first member declared with enum_value, or null.
         /// </summary>
         public static T Get_Attribute<T>(object enum_value) where T : Attribute
         {
             if (enum_value == null)
                 return null;
-            var field = enum_value.GetType().GetField(enum_value.ToString());
+            var field = System.Linq.Enumerable.FirstOrDefault(enum_value.GetType().GetFields(), f => f.IsLiteral && f.GetValue(null).Equals(enum_value));
             if (field == null)
                 return null;
             return (T)Attribute.GetCustomAttribute(field, typeof(T));
