@@ -101,12 +101,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             AllBanks,
             UpToCurrentBank,
             CurrentBankOnly,
-            // The dump window's default: every bank read in one pass.
-            Bulk = AllBanks,
             // The dump window's three NVM read choices (bank, fixed, test area): values of their own.
             BANK,
             FIXED,
             TEST_AREA,
+            // The dump window's default: every bank read in one pass.
+            Bulk = AllBanks,
             // The dump report window's name for a dump of the current bank (with the volatile registers).
             Read_Current_Bank_And_Shadow = CurrentBankOnly,
         }
