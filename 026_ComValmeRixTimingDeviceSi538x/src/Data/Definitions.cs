@@ -254,7 +254,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Disabled,
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
         Off = Disabled,
-        Abrupt,
         Smooth,
         // The phase-delay ramp's kinds (the ramp mode editor): values of their own
         REGULATED,
@@ -262,6 +261,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         UNREGULATED_EXTERNAL,
         // The PLL view's name: a value of its own
         Ramp_Valid,
+        // The hitless switching helper's mode for a PLL whose ramp is not enabled (its Ramped is false)
+        Abrupt = Disabled,
     }
 
     /// <summary>
