@@ -26,10 +26,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Disabled,
         Cal_BW,
         NonVolatile,
-        GAIN = GainCal,
         // The internal XA/XB view's calibrations of its grades: values of their own
         FAST_WC_HI_BW,
         SLOW_WC_LOOPFILTERTHEN1MHZLSB,
+        GAIN = GainCal,
     }
 
     #region Part
@@ -229,13 +229,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         Differential,
         // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
-        CMOS = Pulsed_CMOS,
         Single_Ended,
         Lvcmos,
         Hcsl,
         Lvds,
         Lvpecl,
         Cml,
+        CMOS = Pulsed_CMOS,
     }
 
     #endregion
