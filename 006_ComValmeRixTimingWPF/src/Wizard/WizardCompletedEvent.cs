@@ -11,10 +11,11 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Cancel,     //the user rejected a step, let's stop
         Abandon,    //says what happens to ALL applied changes in the process when hitting cancel
         Finish,     //== apply the whole wizard's changes / close the dialog / do the real thing
-        None,       //no hint: the wizard closes without a verdict
         ForwardOn,  //the wizard is done and the host moves on to the next step
         // 022's name: the wizard is stopped
         Abort = Cancel,
+        // The part wizard's return to the intro (005); the app (030) asks for it and tests it as value 1
+        None = Abandon,
     }
 
     public enum WizardDirection

@@ -648,8 +648,9 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			VDD       = 1,
 			VDDA_VDDS = 2,
 			// Members the field programmer board names (added by the framework); spelling variants
-			// take the existing value.
-			REG_5V0   = 3,
+			// take the existing value. REG_5V0 is the one regulator of the board's three (the
+			// regulator table, the power order) that VDD and VDDIO are not.
+			REG_5V0   = VDDA_VDDS,
 			DUT_VDD   = VDD,
 			DUT_VIO   = VDDIO,
 		} // FieldProgrammer.RegulatorID
