@@ -75,6 +75,15 @@ namespace Tests
 			Assert.Equal("", ZRL.KZ);
 		}
 
+		// D1 check: the crosstalk scores come from the states' attributes, which aliased states keep.
+		[Fact]
+		public void D1_crosstalk_states_keep_their_scores()
+		{
+			var scores = Com.ValmeRix.Timing.Device.Data.Crosstalk.Crosstalk_State_To_Score;
+			Assert.Equal(1.0, scores[Com.ValmeRix.Timing.Device.Data.CrosstalkState.Fundamental]);
+			Assert.Equal(0.75, scores[Com.ValmeRix.Timing.Device.Data.CrosstalkState.Harmonic_Second]);
+		}
+
 		// D2 discover: with Simulate on, the master factory lists the registered families' simulated boards;
 		// with it off, only USB boards count, and the bridge stand-in attaches none.
 		[Fact]
