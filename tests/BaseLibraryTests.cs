@@ -87,7 +87,7 @@ namespace Tests
 		[Fact]
 		public void Text_table_keeps_its_rows_for_any_format_and_pads_short_rows()
 		{
-			var table = new TextTable(TextTable.TableStyle.Underlined, LineOutputFormat.Fixed);
+			var table = new TextTable(TextTable.TableStyle.Underlined, LineOutputFormat.Text);
 			table.Heading("Pin", "Mode", "Code");
 			table.Row("IN0", "Low", "A");
 			table.Row("IN1", "High");

@@ -277,7 +277,7 @@ namespace App.Crystal
             try
             {
                 tempLLControl.Open(Conversions.ToString(e.Argument));
-                tempLLControl.CommunicationMode = Com.ValmeRix.Timing.ProgOsc.MCUInterface.F32xMCUCommunication.CommunicationModeType.I2C1Wire;
+                tempLLControl.CommunicationMode = Com.ValmeRix.Timing.ProgOsc.MCUInterface.F32xMCUCommunication.CommunicationModeType.I2C;
                 byte i = 1;
 
                 do

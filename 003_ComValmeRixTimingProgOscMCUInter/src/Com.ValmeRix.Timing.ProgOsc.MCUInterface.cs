@@ -1045,9 +1045,7 @@ namespace Com.ValmeRix.Timing.ProgOsc.MCUInterface
 			SingleWire = 0,
 			SPI = 1,
 			I2C = 2,
-			C1 = 3,
-			I2C1Wire = I2C,
-			CommunicationModeType_SoftwareI2C = I2C
+			C1 = 3
 		}
 
 	    /// <summary>

@@ -650,10 +650,7 @@ public class USBXpressDevice {
 			new Dictionary<USBStringID, string>();
 	public enum USBStringID {
 		BusReportedDeviceDesc, 
-		FriendlyName,
-		// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-		StringGetProductString = BusReportedDeviceDesc,
-		Product_String = BusReportedDeviceDesc
+		FriendlyName
 	};
 	void Update_Device_Strings_From_USB() {
 		// Group 1 is the optional REV part. m.Result("$1") is therefore empty when the link name

@@ -23,7 +23,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy
 			public enum Si5335LoopBandwidthOption
 			{
 				Bw1M6, Bw475k,
-				// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+				// Members the callers name that the first commit lacks (values of their own).
 				Bw65k, PllBypass
 			}
 
@@ -545,7 +545,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy
 			/// </summary>
 			public void SetFixedRegsForOE()
 			{
-				if ((FC.ChipType == ChipTypeOption.Si5338) || (FC.ChipType == ChipTypeOption.Si5356))
+				if ((FC.ChipType == ChipTypeOption.Si533x) || (FC.ChipType == ChipTypeOption.Si5356))
 				{
 					FC.WriteRegister(24, 230);
 					FC.WriteRegister(25, FC.ReadRegister(230));

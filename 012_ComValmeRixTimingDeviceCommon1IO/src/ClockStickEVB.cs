@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			MCU = mcu;
             Part_ID = part_id;
             MCU_Firmware_Version = MCU.Firmware_Version;
-			MCU_Board_Serial_Number = MCU.Read_Motherboard_Serial_Number(HexFormat.Hex);
+			MCU_Board_Serial_Number = MCU.Read_Motherboard_Serial_Number(HexFormat.Compact);
         }
         #endregion
 

@@ -659,7 +659,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO {
                         TMCUSignalID signal;
 
                         if (Enum.TryParse("EVB_ID_" + i.ToString(), out signal)) {
-                            if (this.Read_MCU_Signal(signal) == SignalState.High) {
+                            if (this.Read_MCU_Signal(signal) == SignalState.Logic1) {
                                 v += (byte)Math.Pow(2d, i);
                             }
                         }
@@ -688,7 +688,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO {
         /// <param name="signal_id"></param>
         /// <returns></returns>
         public void Set_MCU_Signal(TMCUSignalID signal_id, bool state) {
-            this.Set_MCU_Signal(signal_id, state ? SignalState.High : SignalState.Low);
+            this.Set_MCU_Signal(signal_id, state ? SignalState.Logic1 : SignalState.Logic0);
         }
 
         /// <summary>
@@ -712,7 +712,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO {
         /// <param name="port"></param>
         /// <param name="pin"></param>
         public void Set_Expander_Signal(byte expander_num, byte port, byte pin, bool state) {
-            Set_Expander_Signal(expander_num, port, pin, state ? SignalState.High : SignalState.Low);
+            Set_Expander_Signal(expander_num, port, pin, state ? SignalState.Logic1 : SignalState.Logic0);
         }
 
         /// <summary>
@@ -742,10 +742,10 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO {
         /// <returns></returns>
         public SignalState Read_Expander_Signal(byte expander_num, byte port, byte pin) {
             if (Bits.Test(this.Read_Expander_Signals_Raw(expander_num, port), pin)) {
-                return SignalState.High;
+                return SignalState.Logic1;
             }
             else {
-                return SignalState.Low;
+                return SignalState.Logic0;
             }
         }
 
@@ -1476,25 +1476,25 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO {
                         var enable = (reg as Expander2PinBasedRegulatorInfoBase).Enable_Expander;
                         SignalState state = this.Read_Expander_Signal(enable.Number, enable.Port, enable.Pin);
                         if (!enable.Active_High) {
-                            return state == SignalState.Low;
+                            return state == SignalState.Logic0;
                         }
-                        return state == SignalState.High;
+                        return state == SignalState.Logic1;
                     }
                 case RegulatorArchitecture.Expander_3Pin: {
                         var enable = (reg as Expander3PinBasedRegulatorInfoBase).Enable_Expander;
                         SignalState state = this.Read_Expander_Signal(enable.Number, enable.Port, enable.Pin);
                         if (!enable.Active_High) {
-                            return state == SignalState.Low;
+                            return state == SignalState.Logic0;
                         }
-                        return state == SignalState.High;
+                        return state == SignalState.Logic1;
                     }
                 case RegulatorArchitecture.MCU_GPIO: {
                         var enable = (reg as MCUGPIOBasedRegulatorInfo).Enable_GPIO;
                         SignalState state = this.MCU.Read_GPI(enable.Port, enable.Pin);
                         if (!enable.Active_High) {
-                            return state == SignalState.Low;
+                            return state == SignalState.Logic0;
                         }
-                        return state == SignalState.High;
+                        return state == SignalState.Logic1;
                     }
                 case RegulatorArchitecture.Custom:
                     throw new Exception("Custom regulator architectures must override this method");

@@ -327,11 +327,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                         SignalState enable_2p5 = MCU.Read_GPI(level_info.Port_2p5, level_info.Pin_2p5);
                         SignalState enable_3p3 = MCU.Read_GPI(level_info.Port_3p3, level_info.Pin_3p3);
 
-                        if ((enable_3p3 == SignalState.HIGH) && (enable_2p5 == SignalState.LOW))
+                        if ((enable_3p3 == SignalState.Logic1) && (enable_2p5 == SignalState.Logic0))
                             return V(3.3);
-                        else if ((enable_3p3 == SignalState.LOW) && (enable_2p5 == SignalState.HIGH))
+                        else if ((enable_3p3 == SignalState.Logic0) && (enable_2p5 == SignalState.Logic1))
                             return V(2.5);
-                        else if ((enable_3p3 == SignalState.LOW) && (enable_2p5 == SignalState.LOW))
+                        else if ((enable_3p3 == SignalState.Logic0) && (enable_2p5 == SignalState.Logic0))
                             return V(1.8);
                         else
                             return null;

@@ -57,7 +57,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             // The MCU input side is always configured as a plain input, while the output side
             // takes the requested drive mode.
-            MCU.Configure_GPIO(mcu_input_port, mcu_input_pin, F32xGPIOMode.Input);
+            MCU.Configure_GPIO(mcu_input_port, mcu_input_pin, F32xGPIOMode.InputOrOpenDrainOutput);
             MCU.Configure_GPIO(mcu_output_port, mcu_output_pin, mcu_output_mode.To_F32xGPIOMode());
 
             return pin;
@@ -119,7 +119,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             Pins.Add(pin);
 
-            MCU.Configure_GPIO(mcu_input_port, mcu_input_pin, F32xGPIOMode.Input);
+            MCU.Configure_GPIO(mcu_input_port, mcu_input_pin, F32xGPIOMode.InputOrOpenDrainOutput);
 
             return pin;
         }

@@ -639,11 +639,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			//short pulses.
 			if (Misc2.Get_Bit((uint)Expander_Pull_Bit_Changer_With_Rev3_Support(signal.Device, signal.Port), (int)signal.Pin))
 			{
-				return SignalState.HIGH;
+				return SignalState.Logic1;
 			}
 			else
 			{
-				return SignalState.LOW;
+				return SignalState.Logic0;
 			}
 		}//Read_Expander_Signal
 

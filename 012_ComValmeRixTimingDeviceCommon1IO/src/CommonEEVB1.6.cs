@@ -369,7 +369,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
 			// The digipots are switched to RAM mode so that later wiper changes do not wear the
 			// nonvolatile memory.
-			Set_Digipots_Memory_Mode(MemoryType.RAM);
+			Set_Digipots_Memory_Mode(MemoryType.Volatile);
 
                   // The mux tables are iterated over a copied list because entries are removed
                   // while looping. Removing from the dictionary during direct enumeration would
@@ -466,17 +466,17 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
 		protected virtual void  Configure_Board_ID_DUT_Signals()
 		{
-			MCU.Configure_GPIO(0, 3, F32xGPIOMode.DigitalInput);
-			MCU.Configure_GPIO(0, 2, F32xGPIOMode.DigitalInput);
-			MCU.Configure_GPIO(0, 1, F32xGPIOMode.DigitalInput);
-			MCU.Configure_GPIO(0, 0, F32xGPIOMode.DigitalInput);
+			MCU.Configure_GPIO(0, 3, F32xGPIOMode.InputOrOpenDrainOutput);
+			MCU.Configure_GPIO(0, 2, F32xGPIOMode.InputOrOpenDrainOutput);
+			MCU.Configure_GPIO(0, 1, F32xGPIOMode.InputOrOpenDrainOutput);
+			MCU.Configure_GPIO(0, 0, F32xGPIOMode.InputOrOpenDrainOutput);
 		}
 		protected virtual int  Read_DUT_Board_ID_Signals()
 		{
-			int b0 = MCU.Read_GPI(0, 3) == SignalState.Low ? 0 : 1;
-			int b1 = MCU.Read_GPI(0, 2) == SignalState.Low ? 0 : 1;
-			int b2 = MCU.Read_GPI(0, 1) == SignalState.Low ? 0 : 1;
-			int b3 = MCU.Read_GPI(0, 0) == SignalState.Low ? 0 : 1;
+			int b0 = MCU.Read_GPI(0, 3) == SignalState.Logic0 ? 0 : 1;
+			int b1 = MCU.Read_GPI(0, 2) == SignalState.Logic0 ? 0 : 1;
+			int b2 = MCU.Read_GPI(0, 1) == SignalState.Logic0 ? 0 : 1;
+			int b3 = MCU.Read_GPI(0, 0) == SignalState.Logic0 ? 0 : 1;
 			// GPIO pins 0.3 to 0.0 form bits 0 to 3, which gives a board ID code from 0 to 15.
 			// Example: only pin 0.1 high gives 4.
 			return b0 + (b1 << 1) + (b2 << 2) + (b3 << 3);
@@ -539,7 +539,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 				byte read_register = Digipot_Read_One_Register((Variables.Digipot)digipot_num, MCP4161_Registers.NV_Wiper_0);
 				// A nonvolatile wiper value of 255 is read as RAM mode. Any other value counts as
 				// NonVolatile.
-				return read_register == 255 ? MemoryType.RAM : MemoryType.NonVolatile;
+				return read_register == 255 ? MemoryType.Volatile : MemoryType.NonVolatile;
 			});
     		}
 

@@ -425,13 +425,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             switch (Mode)
             {
                 case CommonEEVB1.MeasureMode.Current:
-                    topSelectState = SignalState.High;
+                    topSelectState = SignalState.Logic1;
                     // In current mode the DC bus sense reading is divided by 10000; in voltage
                     // mode it is returned unchanged.
                     divider = 10000;
                     break;
                 case CommonEEVB1.MeasureMode.Voltage:
-                    topSelectState = SignalState.Low;
+                    topSelectState = SignalState.Logic0;
                     divider = 1;
                     break;
                 default:
@@ -459,7 +459,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             // The MCU pin is set to push-pull before it is driven, so the write reaches the pin
             // even if the pin was last set up as an input.
-            MCU.Configure_GPIO(info.Port, info.Pin, F32xGPIOMode.PushPull);
+            MCU.Configure_GPIO(info.Port, info.Pin, F32xGPIOMode.PushPullOutput);
 
             Set_Expander_Signal(signalID, State);
         }
@@ -472,9 +472,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             F32xGPIOMode mode;
 
             if (Direction == SignalDirection.Input)
-                mode = F32xGPIOMode.Input;
+                mode = F32xGPIOMode.InputOrOpenDrainOutput;
             else if (Direction == SignalDirection.Output)
-                mode = F32xGPIOMode.PushPull;
+                mode = F32xGPIOMode.PushPullOutput;
             else
                 throw new ArgumentException("", nameof(Direction));
 
@@ -488,7 +488,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             // The pin is switched to input before it is read, so reading it always stops the pin
             // from driving.
-            MCU.Configure_GPIO(info.Port, info.Pin, F32xGPIOMode.Input);
+            MCU.Configure_GPIO(info.Port, info.Pin, F32xGPIOMode.InputOrOpenDrainOutput);
 
             return Read_Expander_Signal(signalID);
         }
@@ -512,19 +512,19 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 Set_Voltage_Regulator_Level(CommonEEVB1.RegulatorID.VDD_AUX, Target_Voltage, true, true);
             }
 
-            Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_CTRL, SignalState.Low);
+            Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_CTRL, SignalState.Logic0);
 
-            if (Sense_Resistor == SenseResistor.TenMilliAmp)
+            if (Sense_Resistor == SenseResistor.Ohm_1)
             {
-                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_SENSE_CTRL, SignalState.Low);
-                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_GAIN_SEL_0, SignalState.Low);
-                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_GAIN_SEL_1, SignalState.Low);
+                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_SENSE_CTRL, SignalState.Logic0);
+                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_GAIN_SEL_0, SignalState.Logic0);
+                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_GAIN_SEL_1, SignalState.Logic0);
             }
             else if (Sense_Resistor == SenseResistor.TenOhm)
             {
-                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_SENSE_CTRL, SignalState.High);
-                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_GAIN_SEL_0, SignalState.High);
-                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_GAIN_SEL_1, SignalState.High);
+                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_SENSE_CTRL, SignalState.Logic1);
+                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_GAIN_SEL_0, SignalState.Logic1);
+                Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_GAIN_SEL_1, SignalState.Logic1);
             }
             else
                 throw new ArgumentOutOfRangeException(nameof(Sense_Resistor));

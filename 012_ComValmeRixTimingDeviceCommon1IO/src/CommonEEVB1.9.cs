@@ -79,7 +79,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 }
                 else if ( mode == MemoryMode_None )
                 {
-                    memory_type = MemoryType.RAM;
+                    memory_type = MemoryType.Volatile;
                 }
                 else
                 {

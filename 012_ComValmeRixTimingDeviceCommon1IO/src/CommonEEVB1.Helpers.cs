@@ -181,7 +181,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			{
 				CommonEEVB1.ExpanderSignalConnection signal = WZ.Tables.Expanders[ZZ];
 				byte latch = WZ.Expander_Pull_Bit_Changer_With_Rev3_Support(signal.Device, signal.Port);
-				latch = AZ == SignalState.High ? (byte)(latch | signal.Mask) : (byte)(latch & ~signal.Mask);
+				latch = AZ == SignalState.Logic1 ? (byte)(latch | signal.Mask) : (byte)(latch & ~signal.Mask);
 				WZ.I2C_Write(signal.Device, (byte)(signal.Port + 2), latch);
 			}
 		}
@@ -197,7 +197,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			public void KZ()
 			{
 				// Each regulator's enable is its expander pin (VDD_x_EN), driven high to enable.
-				WZ.Set_Expander_Signal(WZ.Tables.Regulators[ZZ].Expander_ID, AZ ? SignalState.High : SignalState.Low);
+				WZ.Set_Expander_Signal(WZ.Tables.Regulators[ZZ].Expander_ID, AZ ? SignalState.Logic1 : SignalState.Logic0);
 				WZ.OnRegulatorEnableChanged(new RegulatorEnableChangedEventArgs<CommonEEVB1.RegulatorID>() { Regulator_ID = ZZ, Is_Enabled = AZ });
 				if (FZ)
 				{
@@ -214,7 +214,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
 			public bool AZ()
 			{
-				return WZ.Read_Expander_Signal(WZ.Tables.Regulators[ZZ].Expander_ID) == SignalState.High;
+				return WZ.Read_Expander_Signal(WZ.Tables.Regulators[ZZ].Expander_ID) == SignalState.Logic1;
 			}
 		}
 
@@ -251,7 +251,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 				}
 				finally
 				{
-					WZ.Set_Digipot_Memory_Mode(regulator.Digipot_Num, MemoryType.RAM);
+					WZ.Set_Digipot_Memory_Mode(regulator.Digipot_Num, MemoryType.Volatile);
 				}
 			}
 		}
@@ -391,7 +391,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		{
 			CommonEEVB1.ExpanderSignalConnection signal = Tables.Expanders[id];
 			byte input = I2C_Read_Register(signal.Device, signal.Port, 1)[0];
-			return (input & signal.Mask) != 0 ? SignalState.High : SignalState.Low;
+			return (input & signal.Mask) != 0 ? SignalState.Logic1 : SignalState.Logic0;
 		}
 
 		private void Init_objFGTM_Controller()

@@ -348,11 +348,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             V3P30,
             V3P46,
             V3P63,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            VOUT300_6MHz_2300MHz = 25,
-            REG_3_3V = V3P30,
-            Level_3P3V = V3P30
-
+            // Members the callers name that the first commit lacks (values of their own).
+            VOUT300_6MHz_2300MHz = 25
         }
 
         public class DigipotResistors
@@ -1021,15 +1018,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             InternalVoltageDivideByTwoMux2 = 0xE7, // 0.25X and 2.000X
             InternalVoltageDivideByTwoMux3 = 0xEB, // 0.25X and 2.000X
             InternalVoltageDivideByThree = 0xEF,
-            ExternalVoltageDivideByFive = 0xF3,
-            // The divider calibration control's names for the same five entries, in table order
-            // (a new address here would overlap the 4-byte entries above).
-            ADC1_EEVB_2_5V = InternalVoltageDivideByTwoMux1,
-            ADC1_EEVB_3_3V = InternalVoltageDivideByTwoMux2,
-            ADC1_EEVB_5_0V = InternalVoltageDivideByTwoMux3,
-            EEVB_Out1_under15V = InternalVoltageDivideByThree,
-            EEVB_Out2_under50V = ExternalVoltageDivideByFive
-
+            ExternalVoltageDivideByFive = 0xF3
         }
 
         public enum ADCGainOffsetEepromLoc
@@ -1041,24 +1030,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             InternalVoltage = 0xD3,
             ExternalVoltage = 0xD7,
             InternalCurrent = 0xDB,
-            ExternalCurrent = 0xDF,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            GainOffsetsInternalCurrentMonitor = InternalCurrent,
-            Vcc = InternalVoltage,
-            GainOffsetsExternalVoltageMonitor = ExternalVoltage,
-            External_Current = ExternalCurrent
-
+            ExternalCurrent = 0xDF
         };
 
         [Serializable]
         public enum MeasureMode
         {
             Current,
-            Voltage,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            MODE_VOLTAGE = Voltage,
-            MODE_CURRENT = Current
-
+            Voltage
         }
 
         public enum InstrumentAmplifierGain
@@ -1066,10 +1045,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             Gain2 = 2,
             Gain5 = 5,
             Gain10 = 10,
-            Gain50 = 50,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            X10 = Gain10
-
+            Gain50 = 50
         }
 
         public enum InstrumentAmplifierMuxChannel
@@ -1119,14 +1095,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         public enum EmbeddedDUT
         {
             Si5346,
-            Si5338,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            Ref_Clock_5346 = Si5346,
-            // 027's QUICKDEPLOY_INFO casts the primary embedded DUT's driver to an Si538x DUT (the Si5346's)
-            // and the secondary's to an Si533x DUT (the Si5338's).
-            Primary = Si5346,
-            Secondary = Si5338
-
+            Si5338
         }
 
         [Serializable]
@@ -1164,11 +1133,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             USB_VOLTAGE,
             TRANSFORMER_VOLTAGE,
             VDD_PUPD,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            // Members the callers name that the first commit lacks (values of their own).
             MUX_CHAN_EXT,
-            MUX_CHAN_ADC4,
-            Voltage_1_8v = RAIL_1P8V
-
+            MUX_CHAN_ADC4
         }
 
         [Serializable]
@@ -1195,15 +1162,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             VDD_7,
             VDD_8,
             VDD_9,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            // Members the callers name that the first commit lacks (values of their own).
             OUT1 = 14,
             VDDA,
             VDDS,
             MUX_CHAN_EXT,
             MUX_CHAN_IO_VIO,
-            OFF = Off,
             OCXO_Power_Current = MUX_CHAN_IO_VIO + 1
-
         }
 
         [Serializable]
@@ -1227,7 +1192,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             /// None must stay last. It marks expander signals that drive no regulator.
             /// </summary>
             None,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            // Members the callers name that the first commit lacks (values of their own).
             VDD = 15,
             VDDR,
             VDDX,
@@ -1249,8 +1214,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             VDDO9,
             VDDO10,
             VDD12,
-            VDD1 = VDD_1,
-            VDD0 = VDD_0,
             // The common regulators of the Si5302 board's regulator map.
             VDD_DVDD = 36,
             VDD_SVDD,
@@ -1265,7 +1228,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             VDD_P1V8,
             VDD_AUX1,
             VDD_AUX2
-
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
 		protected DUTCommunicationMode? _DUT_Communication_Mode;
 
-		protected DUTCommandMode _DUT_Command_Mode = DUTCommandMode.Register;
+		protected DUTCommandMode _DUT_Command_Mode = DUTCommandMode.RegisterCommands;
 
 		protected Byte PAGE_Register_Address = 0x01;
 
@@ -157,7 +157,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 				// While no mode has been set, the board reports 4-wire MCU SPI.
 				if (!this._DUT_Communication_Mode.HasValue)
 				{
-					return DUTCommunicationMode.SPI_MCU;
+					return DUTCommunicationMode.MCU_SPI;
 				}
 
 				return this._DUT_Communication_Mode.Value;
@@ -388,7 +388,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			Supports_DUT_Mode_Config = true;
 
 			MCU_Firmware_Version = MCU.Firmware_Version;
-			MCU_Board_Serial_Number = MCU.Read_Motherboard_Serial_Number(HexFormat.Hex_String);
+			MCU_Board_Serial_Number = MCU.Read_Motherboard_Serial_Number(HexFormat.Compact);
 		}
 
 		#region IEVB Members
@@ -424,7 +424,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
 				// The old mode is captured before the change so the mode-changed hook receives it.
 				DUTCommunicationMode orig_mode = this.DUT_Communication_Mode;
-				this._DUT_Communication_Mode = DUTCommunicationMode.I2C_MCU;
+				this._DUT_Communication_Mode = DUTCommunicationMode.MCU_I2C;
 				this.DUT_I2C = new DUTI2CConfig
 				{
 					Address = address,
@@ -466,12 +466,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 				Forced_DUT_I2C_Address = i2c_address;
 				// The bridge is enabled with both pins high, but the stored config records them as
 				// low.
-				MCU.Enable_DUT_I2C_Mode(SignalState.High, SignalState.High, i2c_address);
-				DUT_Command_Mode = DUTCommandMode.Register;
+				MCU.Enable_DUT_I2C_Mode(SignalState.Logic1, SignalState.Logic1, i2c_address);
+				DUT_Command_Mode = DUTCommandMode.RegisterCommands;
 
 				DUTCommunicationMode orig_mode = DUT_Communication_Mode;
-				this._DUT_Communication_Mode = DUTCommunicationMode.I2C_Bridge;
-				DUT_I2C = new DUTI2CConfig() { Address = i2c_address, A0 = SignalState.Low, A1 = SignalState.Low };
+				this._DUT_Communication_Mode = DUTCommunicationMode.I2CBridged;
+				DUT_I2C = new DUTI2CConfig() { Address = i2c_address, A0 = SignalState.Logic0, A1 = SignalState.Logic0 };
 				DUT_I2C_Address_Changed(i2c_address);
 
 				OnDUTModeUpdated();
@@ -509,7 +509,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 				DUT_Communication_Mode_Changed(orig_mode);
 				// The command mode is reset to Register after the mode-changed notification.
 				// Setting it raises DUTModeUpdated a second time if it changes.
-				DUT_Command_Mode = DUTCommandMode.Register;
+				DUT_Command_Mode = DUTCommandMode.RegisterCommands;
 			});
 		}
 
@@ -563,7 +563,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 				throw new NotSupportedException("This board does not support DUT SPI.");
 			}
 
-			if (mode == SPIMode.ThreeWire)
+			if (mode == SPIMode.SPI3Wire)
 			{
 				this.Run_And_Log_Void("Set_DUT_To_SPI_Mode(ThreeWire)", Set_DUT_To_SPI_Mode_3Wire);
 			}
@@ -583,14 +583,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		{
 			DUTCommunicationMode mode = this.DUT_Communication_Mode;
 
-			if (mode == DUTCommunicationMode.SPI_MCU)
+			if (mode == DUTCommunicationMode.MCU_SPI)
 			{
-				Set_DUT_To_SPI_Mode(SPIMode.ThreeWire);
+				Set_DUT_To_SPI_Mode(SPIMode.SPI3Wire);
 				return true;
 			}
 			else if (mode == DUTCommunicationMode.SPI_MCU_ThreeWire)
 			{
-				Set_DUT_To_SPI_Mode(SPIMode.FourWire);
+				Set_DUT_To_SPI_Mode(SPIMode.SPI4Wire);
 				return true;
 			}
 
@@ -654,7 +654,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			summary.AppendLine(TimingUtils.ToString(this.DUT_Communication_Mode));
 			switch (this.DUT_Communication_Mode)
 			{
-				case DUTCommunicationMode.I2C_MCU:
+				case DUTCommunicationMode.MCU_I2C:
 					if ((this is IFieldProgrammer) || this.Part_Family_ID != PartFamilyID.Sage)
 					{
 						summary.AppendFormat("DUT I2C Address: {0} (0x{0:X2})", this.DUT_I2C.Address);
@@ -666,7 +666,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 					break;
 
 				case DUTCommunicationMode.SPI_MCU_ThreeWire:
-				case DUTCommunicationMode.SPI_MCU:
+				case DUTCommunicationMode.MCU_SPI:
 					if (this.DUT_Use_SPI_Burst_Write)
 					{
 						summary.AppendLine("Using SPI burst write");
@@ -1049,7 +1049,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
 			switch (this.DUT_Communication_Mode)
 			{
-				case DUTCommunicationMode.I2C_MCU:
+				case DUTCommunicationMode.MCU_I2C:
 					// The page is set by writing the page byte to PAGE_Register_Address before the
 					// register pointer is selected.
 					this.DUT_I2C_Write(new Byte[] { this.PAGE_Register_Address, paged_address.Page });
@@ -1062,7 +1062,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 					break;
 
 				case DUTCommunicationMode.SPI_MCU_ThreeWire:
-				case DUTCommunicationMode.SPI_MCU:
+				case DUTCommunicationMode.MCU_SPI:
 					// Selecting the page register and writing the page must come before addressing
 					// the target register.
 					this.MCU.SPI_Set_Address(this.PAGE_Register_Address);
@@ -1263,26 +1263,26 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			{
 				switch (DUT_Communication_Mode)
 				{
-					case DUTCommunicationMode.I2C_Bridge:
+					case DUTCommunicationMode.I2CBridged:
 						if (Forced_DUT_I2C_Address == null)
 						{
 							throw new Exception("Forced_DUT_I2C_Address must be set.");
 						}
 						return this.Read_DUT_Bytes_Indirect_I2C(I2CBus.Primary, Forced_DUT_I2C_Address.Value, (UInt16)address, 1)[0];
 
-					case DUTCommunicationMode.SPI_Bridge:
+					case DUTCommunicationMode.SPIBridged:
 						return this.BSPI.Read((UInt16)address, 1)[0];
 
 					case DUTCommunicationMode.C2OverI2C:
 						Byte offset = this.Set_DUT_Page_And_Address((UInt32)address, true);
 						return this.Read_DUT_Bytes_C2OverI2C(address, 1)[0];
 
-					case DUTCommunicationMode.I2C_MCU:
+					case DUTCommunicationMode.MCU_I2C:
 						Byte offset2 = this.Set_DUT_Page_And_Address((UInt32)address, true);
 						return this.DUT_I2C_Read(1)[0];
 
 					case DUTCommunicationMode.SPI_MCU_ThreeWire:
-					case DUTCommunicationMode.SPI_MCU:
+					case DUTCommunicationMode.MCU_SPI:
 						this.Set_DUT_Page_And_Address((UInt32)address, true);
 						return MCU.SPI_Read_Byte();
 
@@ -1321,7 +1321,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			{
 				switch (this.DUT_Communication_Mode)
 				{
-					case DUTCommunicationMode.I2C_Bridge:
+					case DUTCommunicationMode.I2CBridged:
 						Check_Address_Page_Range("Read_DUT_Bytes", address, num_bytes);
 						if (Forced_DUT_I2C_Address == null)
 						{
@@ -1335,7 +1335,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 						}
 						return this.Read_DUT_Bytes_Indirect_I2C(I2CBus.Primary, Forced_DUT_I2C_Address.Value, (UInt16)address, (Byte)num_bytes);
 
-					case DUTCommunicationMode.SPI_Bridge:
+					case DUTCommunicationMode.SPIBridged:
 						Check_Address_Page_Range("Read_DUT_Bytes", address,
 							num_bytes);
 						return this.BSPI.Read((UInt16)address, (Byte)num_bytes);
@@ -1345,13 +1345,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 						this.Set_DUT_Page_And_Address((UInt32)address, true);
 						return this.Read_DUT_Bytes_C2OverI2C(address, (Byte)num_bytes);
 
-					case DUTCommunicationMode.I2C_MCU:
+					case DUTCommunicationMode.MCU_I2C:
 						Check_Address_Page_Range("Read_DUT_Bytes", address, num_bytes);
 						this.Set_DUT_Page_And_Address((UInt32)address, true);
 						return this.DUT_I2C_Read((Byte)num_bytes);
 
 					case DUTCommunicationMode.SPI_MCU_ThreeWire:
-					case DUTCommunicationMode.SPI_MCU:
+					case DUTCommunicationMode.MCU_SPI:
 						Check_Address_Page_Range("Read_DUT_Bytes", address, num_bytes);
 						this.Set_DUT_Page_And_Address((UInt32)address, true);
 						Byte[] bytes_spi = new Byte[num_bytes];
@@ -1404,7 +1404,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			{
 				switch (DUT_Communication_Mode)
 				{
-					case DUTCommunicationMode.I2C_Bridge:
+					case DUTCommunicationMode.I2CBridged:
 						if (Forced_DUT_I2C_Address == null)
 						{
 							throw new Exception("Forced_DUT_I2C_Address must be set.");
@@ -1412,7 +1412,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 						this.Write_DUT_Bytes_Indirect_I2C(I2CBus.Primary, Forced_DUT_I2C_Address.Value, (UInt16)address, 0x01, data);
 						return;
 
-					case DUTCommunicationMode.SPI_Bridge:
+					case DUTCommunicationMode.SPIBridged:
 						this.BSPI.Write((UInt16)address, data);
 						return;
 
@@ -1421,13 +1421,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 						this.Write_DUT_Bytes_C2OverI2C((UInt32)offset, data);
 						return;
 
-					case DUTCommunicationMode.I2C_MCU:
+					case DUTCommunicationMode.MCU_I2C:
 						Byte offset2 = this.Set_DUT_Page_And_Address((UInt32)address, false);
 						this.DUT_I2C_Write(new Byte[] { offset2, data });
 						return;
 
 					case DUTCommunicationMode.SPI_MCU_ThreeWire:
-					case DUTCommunicationMode.SPI_MCU:
+					case DUTCommunicationMode.MCU_SPI:
 						this.Set_DUT_Page_And_Address((UInt32)address, true);
 						MCU.SPI_Write_Byte(data);
 						return;
@@ -1489,7 +1489,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			{
 				switch (DUT_Communication_Mode)
 				{
-					case DUTCommunicationMode.I2C_Bridge:
+					case DUTCommunicationMode.I2CBridged:
 						if (Forced_DUT_I2C_Address == null)
 						{
 							throw new Exception("Forced_DUT_I2C_Address must be set.");
@@ -1498,7 +1498,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 						this.Write_DUT_Bytes_Indirect_I2C(I2CBus.Primary, Forced_DUT_I2C_Address.Value, (UInt16)address, 0x01, data);
 						return;
 
-					case DUTCommunicationMode.SPI_Bridge:
+					case DUTCommunicationMode.SPIBridged:
 						Check_Address_Page_Range("Write_DUT_Bytes", address, data.Length);
 						this.BSPI.Write((UInt16)address, data);
 						return;
@@ -1509,7 +1509,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 						this.Write_DUT_Bytes_C2OverI2C((UInt32)reg_address, data);
 						return;
 
-					case DUTCommunicationMode.I2C_MCU:
+					case DUTCommunicationMode.MCU_I2C:
 						Check_Address_Page_Range("Write_DUT_Bytes", address, data.Length);
 						Byte reg_address2 = this.Set_DUT_Page_And_Address((UInt32)address, false);
 						// The register byte is placed in front of the data so the whole write goes
@@ -1521,7 +1521,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 						return;
 
 					case DUTCommunicationMode.SPI_MCU_ThreeWire:
-					case DUTCommunicationMode.SPI_MCU:
+					case DUTCommunicationMode.MCU_SPI:
 						Check_Address_Page_Range("Write_DUT_Bytes", address, data.Length);
 						if (m_use_spi_burst_write)
 						{
@@ -1583,7 +1583,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		private void OnSet_DUT_To_I2C_Mode()
 		{
 			DUTCommunicationMode orig_mode = this.DUT_Communication_Mode;
-			this._DUT_Communication_Mode = DUTCommunicationMode.I2C_MCU;
+			this._DUT_Communication_Mode = DUTCommunicationMode.MCU_I2C;
 
 			// The mode is already set to I2C_MCU before this check, so it stays changed even when
 			// the exception is thrown.
@@ -1605,19 +1605,19 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
 				MCU.Enable_DUT_SPI_Any_Mode(new CommonMCU1.EnableSPIConfig
 				{
-					Mode = SPIMode.FourWire,
+					Mode = SPIMode.SPI4Wire,
 					Phase = SPIPhase.Rising_Trailing,
 					Polarity = SPIPolarity.Normal
 				});
 			}
 
 			DUTCommunicationMode orig_mode = this.DUT_Communication_Mode;
-			this._DUT_Communication_Mode = DUTCommunicationMode.SPI_Bridge;
+			this._DUT_Communication_Mode = DUTCommunicationMode.SPIBridged;
 			this.DUT_I2C = null;
 
 			OnDUTModeUpdated();
 			DUT_Communication_Mode_Changed(orig_mode);
-			DUT_Command_Mode = DUTCommandMode.Register;
+			DUT_Command_Mode = DUTCommandMode.RegisterCommands;
 		}
 
 		private void Set_DUT_To_SPI_Mode_3Wire()
@@ -1642,7 +1642,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			}
 
 			DUTCommunicationMode orig_mode = this.DUT_Communication_Mode;
-			this._DUT_Communication_Mode = DUTCommunicationMode.SPI_MCU;
+			this._DUT_Communication_Mode = DUTCommunicationMode.MCU_SPI;
 			this.DUT_I2C = null;
 			OnDUTModeUpdated();
 			DUT_Communication_Mode_Changed(orig_mode);

@@ -170,7 +170,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         {
             // true maps to H and false maps to L.
             this.Set_DUT_Signal(signal,
-                state ? SignalState.H : SignalState.L);
+                state ? SignalState.Logic1 : SignalState.Logic0);
         }
 
         public virtual void Set_DUT_Signal(IDUTSignal signal, SignalState state)
@@ -352,13 +352,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
                 switch (signal.MCU_Direction)
                 {
-                    case SignalDirection.In:
+                    case SignalDirection.Input:
                         // Regardless, configure it as an Input.
                         Configure_DUT_Signal(
                             signal.ID,
-                            F32xGPIOMode.GPIOInput);
+                            F32xGPIOMode.InputOrOpenDrainOutput);
                         break;
-                    case SignalDirection.Out:
+                    case SignalDirection.Output:
                         switch (signal.GPO_Mode)
                         {
                             // Every output signal in the tables must have a GPO mode. A null value
@@ -371,7 +371,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                             case GPOMode.CMOS:
                                 Configure_DUT_Signal(
                                     signal.ID,
-                                    F32xGPIOMode.GPIOInput);
+                                    F32xGPIOMode.InputOrOpenDrainOutput);
                                 break;
                             // Every non-null GPO mode other than CMOS falls here and is configured
                             // as open-drain.
@@ -379,7 +379,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                                 // GPOMode.OpenDrain:
                                 Configure_DUT_Signal(
                                     signal.ID,
-                                    F32xGPIOMode.OpenDrain);
+                                    F32xGPIOMode.InputOrOpenDrainOutput);
                                 break;
                         }
                         break;
@@ -419,7 +419,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                     this.MCU.Configure_GPIO(
                         signal1.MCU_Port_Index,
                         signal1.MCU_Bit_Index,
-                        F32xGPIOMode.GPIOInput);
+                        F32xGPIOMode.InputOrOpenDrainOutput);
                 }
             }
 
@@ -447,7 +447,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                     this.MCU.Configure_GPIO(
                         signal1.MCU_Port_Index,
                         signal1.MCU_Bit_Index,
-                        F32xGPIOMode.OpenDrain);
+                        F32xGPIOMode.InputOrOpenDrainOutput);
                 }
             }
 

@@ -402,7 +402,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         public void I2C_Write(I2CBus bus, byte address, params byte[] data)
         {
-            if (bus != I2CBus.DUT_I2C)
+            if (bus != I2CBus.DUT)
             {
                 throw new InvalidOperationException("invalid i2c bus");
             }
@@ -412,7 +412,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         public byte[] I2C_Read(I2CBus bus, byte address, byte number_bytes_to_read)
         {
-            if (bus != I2CBus.DUT_I2C)
+            if (bus != I2CBus.DUT)
             {
                 throw new InvalidOperationException("invalid i2c bus");
             }
@@ -422,7 +422,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         public byte[] I2C_Read_Register(I2CBus i2c_bus, byte i2c_slave_address, byte command_or_register, byte number_bytes_to_read)
         {
-            if (i2c_bus != I2CBus.DUT_I2C)
+            if (i2c_bus != I2CBus.DUT)
             {
                 throw new InvalidOperationException("invalid i2c bus");
             }

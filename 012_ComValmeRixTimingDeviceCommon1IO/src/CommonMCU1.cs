@@ -171,7 +171,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         {
             public SPIMode Mode = SPIMode.Master;
             public SPIPhase Phase = SPIPhase.LeadingEdge;
-            public SPIPolarity Polarity = SPIPolarity.IdleLow;
+            public SPIPolarity Polarity = SPIPolarity.Low_When_Idle;
         }
 
         #region Backdoor into I2C or SPI Communication
@@ -219,7 +219,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         {
             string Log_Message = Fast_Mode > 0 ? "" : $"Set_I2C_Speed({speed})";
             Run_And_Log_Void(Log_Message, () => {
-                byte[] Data = { OP_CODE_SET_I2C_SPEED, speed == I2CSpeed.Standard ? (byte)0 : (byte)1 };
+                byte[] Data = { OP_CODE_SET_I2C_SPEED, speed == I2CSpeed.Speed100k ? (byte)0 : (byte)1 };
                 byte[] Response = Do_Transaction(Data, 1, Log_Message);
             });
         }
@@ -232,8 +232,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 byte[] Response = Do_Transaction(Data, 2, Log_Message, Timeout_I2C);
 
                 // Only 0 and 1 are known speed codes; any other value is reported as unexpected.
-                if (Response[1] == 0) return I2CSpeed.Standard;
-                else if (Response[1] == 1) return I2CSpeed.Fast;
+                if (Response[1] == 0) return I2CSpeed.Speed100k;
+                else if (Response[1] == 1) return I2CSpeed.Speed400k;
                 else throw new UnexpectedException("I2C speed code {0} in response from USB-to-SPI board", Response[1]);
             });
         }
@@ -584,7 +584,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         public void Set_GPO(byte port_index, byte pin_index, bool logic_1)
         {
-            Set_GPO(port_index, pin_index, logic_1 ? SignalState.High : SignalState.Low);
+            Set_GPO(port_index, pin_index, logic_1 ? SignalState.Logic1 : SignalState.Logic0);
         }
 
         public SignalState Read_GPI(byte port_index, byte pin_index)
@@ -708,8 +708,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 case DUTCommunicationMode.I2C:
                     Reg_Write_Via_I2C(reg_address, data);
                     break;
-                case DUTCommunicationMode.SPI_4WIRE:
-                case DUTCommunicationMode.SPI_3WIRE:
+                case DUTCommunicationMode.SPI4Wire:
+                case DUTCommunicationMode.SPI3Wire:
                     if (use_spi_burst_write)
                         Reg_Write_Via_SPI_Burst(reg_address, data);
                     else
@@ -717,7 +717,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                     break;
                 case DUTCommunicationMode.I2C_CLIP:
                     throw new Exception("DUT communication mode I2C_CLIP not supported by CommonMCU1");
-                case DUTCommunicationMode.NONE:
+                case DUTCommunicationMode.None:
                     throw new Exception("DUT communication mode NONE will not allow for read or write operations, only useful for init operations");
                 case DUTCommunicationMode.VALMERIX_USB_DEVICE:
                 case DUTCommunicationMode.RAW:
@@ -732,12 +732,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             {
                 case DUTCommunicationMode.I2C:
                     return Reg_Read_Via_I2C(reg_address, number_bytes_to_read);
-                case DUTCommunicationMode.SPI_4WIRE:
-                case DUTCommunicationMode.SPI_3WIRE:
+                case DUTCommunicationMode.SPI4Wire:
+                case DUTCommunicationMode.SPI3Wire:
                     return Reg_Read_Via_SPI(reg_address, number_bytes_to_read);
                 case DUTCommunicationMode.I2C_CLIP:
                     throw new Exception("DUT communication mode I2C_CLIP not supported by CommonMCU1");
-                case DUTCommunicationMode.NONE:
+                case DUTCommunicationMode.None:
                     throw new Exception("DUT communication mode NONE will not allow for read or write operations, only useful for init operations");
                 case DUTCommunicationMode.VALMERIX_USB_DEVICE:
                 case DUTCommunicationMode.RAW:

@@ -165,7 +165,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         /// </summary>
         public void Add(TPinID id, string trace_name, byte mcu_port, byte mcu_bit, byte mcu_pin, byte ribbon_pin, SignalDirection direction)
         {
-            Add(id, "", trace_name, mcu_port, mcu_bit, mcu_pin, ribbon_pin, direction, null, direction == SignalDirection.In ? (GPOMode?)null : GPOMode.Push_Pull);
+            Add(id, "", trace_name, mcu_port, mcu_bit, mcu_pin, ribbon_pin, direction, null, direction == SignalDirection.Input ? (GPOMode?)null : GPOMode.PushPull);
         }
 
         public void Add(TPinID id, string gui_label, string trace_name, byte mcu_port, byte mcu_bit, byte mcu_pin, byte ribbon_pin, SignalDirection direction, LogicMode? logic_mode, GPOMode? gpo_mode = null)
@@ -185,12 +185,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             };
 
             // Inputs must not have a GPO mode.
-            if (direction == SignalDirection.In && gpo_mode != null)
+            if (direction == SignalDirection.Input && gpo_mode != null)
             {
                 throw new ArgumentException("GPO Mode must be null");
             }
             // Non-comm outputs need a GPO mode; comm pins may omit it.
-            if (!s.Is_Comm_Pin && direction != SignalDirection.In && gpo_mode == null)
+            if (!s.Is_Comm_Pin && direction != SignalDirection.Input && gpo_mode == null)
             {
                 throw new ArgumentException("GPO Mode can not be null");
             }

@@ -1210,10 +1210,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         {
             Positive,
             Negative,
-            // Members the counter page's selectors name that the first commit lacks: the same value where only the
-            // spelling differs, a value of its own otherwise.
-            CONSTANT_PEAK,
-            POSITIVE = Positive
+            // Members the counter page's selectors name that the first commit lacks (values of their own).
+            CONSTANT_PEAK
         }
 
         /// <summary>
@@ -1251,11 +1249,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             /// </summary>
             Samples_8   = 8,
             Samples_32  = 32,
-            Samples_64  = 64,
-            // The counter page's spellings of the same counts.
-            _8_SAMPLES  = Samples_8,
-            _32_SAMPLES = Samples_32,
-            _64_SAMPLES = Samples_64
+            Samples_64  = 64
         }
 
         #endregion

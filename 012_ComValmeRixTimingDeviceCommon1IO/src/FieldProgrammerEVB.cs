@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
       this.Auto_Detect_Socket_Change = true;
       // At startup the board selects 3.3 V on REG_5V0, SPI master mode, and the idle LED states.
       // The socket is detected before the USB polling hook is attached.
-      this.Set_Voltage_Regulator_Level(RegulatorID.REG_5V0, 3.3, true, false);
+      this.Set_Voltage_Regulator_Level(RegulatorID.VDDA_VDDS, 3.3, true, false);
       this.Set_DUT_To_SPI_Mode(SPIMode.MASTER);
       this.Set_LED_Ready(false);
       this.Clear_LED_Pass_Fail();
@@ -67,9 +67,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
     //==================================================================================
     public InfoTables Tables { get; private set; }
     public SocketInfo Socket { get; private set; }
-    public bool Is_Socketed =>  (this.Target == FieldProgrammerTarget.SOCKET);
-    public bool Is_Wired => (this.Target == FieldProgrammerTarget.WIRED);
-    public FieldProgrammerTarget Target => ((this.Socket != null) ? FieldProgrammerTarget.SOCKET : FieldProgrammerTarget.WIRED);
+    public bool Is_Socketed =>  (this.Target == FieldProgrammerTarget.Socket);
+    public bool Is_Wired => (this.Target == FieldProgrammerTarget.Wire);
+    public FieldProgrammerTarget Target => ((this.Socket != null) ? FieldProgrammerTarget.Socket : FieldProgrammerTarget.Wire);
     public string Target_Label => ((this.Is_Wired) ? "Wired" : "Socket: " + this.Socket.Label);
 
     /// <summary>
@@ -90,9 +90,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
     }
 
     public override RegulatorID[] Regulator_Power_Off_Order => new RegulatorID[] {
-      RegulatorID.REG_5V0,
-      RegulatorID.DUT_VDD,
-      RegulatorID.DUT_VIO,
+      RegulatorID.VDDA_VDDS,
+      RegulatorID.VDD,
+      RegulatorID.VDDIO,
     };
     /// <summary>
     /// Power-on uses the same order as power-off: REG_5V0, then DUT_VDD, then DUT_VIO.
@@ -103,7 +103,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
     /// <summary>
     /// DUT power counts as on only when both DUT_VDD and DUT_VIO are flagged as enabled.
     /// </summary>
-    public bool Is_Socket_DUT_Power_On => ((this.Tables.Regulators[RegulatorID.DUT_VDD].Enabled) && (this.Tables.Regulators[RegulatorID.DUT_VIO].Enabled));
+    public bool Is_Socket_DUT_Power_On => ((this.Tables.Regulators[RegulatorID.VDD].Enabled) && (this.Tables.Regulators[RegulatorID.VDDIO].Enabled));
 
     protected override int Num_Address_Bytes => 2;
 
@@ -174,12 +174,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         }
         try
         {
-          this.MCU.Set_GPO(2, 4, SignalState.LO);   // USB_RJ10_COMPT1
-          this.MCU.Set_GPO(2, 5, SignalState.LO);   // USB_RJ10_COMPT2
-          this.MCU.Set_GPO(2, 6, SignalState.LO);   // USB_RJ10_COMPT3
-          this.MCU.Set_GPO(2, 7, SignalState.HI);   // USB_RJ10_COMPT4
-          this.MCU.Configure_GPIO(1, 0, F32xGPIOMode.OpenDrain);
-          this.MCU.Set_GPO(1, 0, SignalState.HI);   // Power to resistors
+          this.MCU.Set_GPO(2, 4, SignalState.Logic0);   // USB_RJ10_COMPT1
+          this.MCU.Set_GPO(2, 5, SignalState.Logic0);   // USB_RJ10_COMPT2
+          this.MCU.Set_GPO(2, 6, SignalState.Logic0);   // USB_RJ10_COMPT3
+          this.MCU.Set_GPO(2, 7, SignalState.Logic1);   // USB_RJ10_COMPT4
+          this.MCU.Configure_GPIO(1, 0, F32xGPIOMode.InputOrOpenDrainOutput);
+          this.MCU.Set_GPO(1, 0, SignalState.Logic1);   // Power to resistors
           // The 75 ms pause lets the COMPT outputs and resistor supply settle before the ADC is
           // sampled. Shortening it can make the reading land on the wrong side of the 0.5 V
           // threshold.
@@ -195,12 +195,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         }
         finally
         {
-          this.MCU.Set_GPO(2, 4, SignalState.LO);   // USB_RJ10_COMPT1
-          this.MCU.Set_GPO(2, 5, SignalState.LO);   // USB_RJ10_COMPT2
-          this.MCU.Set_GPO(2, 6, SignalState.LO);   // USB_RJ10_COMPT3
-          this.MCU.Set_GPO(2, 7, SignalState.LO);   // USB_RJ10_COMPT4
-          this.MCU.Set_GPO(1, 0, SignalState.HI);   // Power to resistors
-          this.MCU.Configure_GPIO(1, 0, F32xGPIOMode.PushPullDigital);
+          this.MCU.Set_GPO(2, 4, SignalState.Logic0);   // USB_RJ10_COMPT1
+          this.MCU.Set_GPO(2, 5, SignalState.Logic0);   // USB_RJ10_COMPT2
+          this.MCU.Set_GPO(2, 6, SignalState.Logic0);   // USB_RJ10_COMPT3
+          this.MCU.Set_GPO(2, 7, SignalState.Logic0);   // USB_RJ10_COMPT4
+          this.MCU.Set_GPO(1, 0, SignalState.Logic1);   // Power to resistors
+          this.MCU.Configure_GPIO(1, 0, F32xGPIOMode.PushPullOutput);
         }
         return (api_state);
       });
@@ -242,7 +242,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         var config = this.Tables.Regulators[regulator_id];
         // With active-low control, the pin level is the inverse of the requested state. The cached
         // Enabled flag always holds the logical state, never the pin level.
-        var enable_level = ((config.Control_Mode == RegulatorControlMode.HI) ? enabled : !enabled);
+        var enable_level = ((config.Control_Mode == RegulatorControlMode.EnabledHigh) ? enabled : !enabled);
         this.Set_MCU_Signal(config.Control, enable_level);
         this.Tables.Regulators[regulator_id].Enabled = enabled;
         if (pause_for_settle_time)
@@ -259,11 +259,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
       return this.Run_And_Log_And_Return<bool>(tag, () =>
       {
         var config = this.Tables.Regulators[regulator_id];
-        var is_enabled = (this.Read_MCU_Signal(config.Control) == SignalState.HI);
+        var is_enabled = (this.Read_MCU_Signal(config.Control) == SignalState.Logic1);
         // The pin level is converted back to a logical state the same way
         // Set_Voltage_Regulator_Enable wrote it. This reads the hardware pin rather than the
         // cached Enabled flag.
-        var result = ((config.Control_Mode == RegulatorControlMode.HI) ? is_enabled : !is_enabled);
+        var result = ((config.Control_Mode == RegulatorControlMode.EnabledHigh) ? is_enabled : !is_enabled);
         return (result);
       });
     } // Read_Voltage_Regulator_Enable
@@ -280,10 +280,10 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         // drives both lines true, and any other value throws.
         switch (voltage)
         {
-          case FieldProgrammerRegulatorVoltageID.V2P5:
+          case FieldProgrammerRegulatorVoltageID.V2P50:
             b2p5 = false; b3p3 = true;
             break;
-          case FieldProgrammerRegulatorVoltageID.V3P3:
+          case FieldProgrammerRegulatorVoltageID.V3P30:
             b2p5 = true; b3p3 = false;
             break;
           case FieldProgrammerRegulatorVoltageID.NONE:
@@ -327,7 +327,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
       {
         if (enabled)
         {
-          this.Set_Voltage_Regulator_Level(regulator_id, FieldProgrammerRegulatorVoltageID.V3P3, true, pause_for_settle_time);
+          this.Set_Voltage_Regulator_Level(regulator_id, FieldProgrammerRegulatorVoltageID.V3P30, true, pause_for_settle_time);
         }
         else
         {
@@ -342,11 +342,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
       // Two ADC averages are taken, one with RESISTORS HI and VDD_S LO and one with the levels
       // swapped. The result is twice their difference, and these readings are averaged ADC counts
       // with no volt scaling applied. Example: vhi 120 and vlo 100 give (120 - 100) * 2.0 = 40.
-      this.Set_MCU_Signal(MCUSignalID.RESISTORS, SignalState.HI);
-      this.Set_MCU_Signal(MCUSignalID.VDD_S, SignalState.LO);
+      this.Set_MCU_Signal(MCUSignalID.RESISTORS, SignalState.Logic1);
+      this.Set_MCU_Signal(MCUSignalID.VDD_SENSE, SignalState.Logic0);
       var vhi = this.Read_ADC(1);
-      this.Set_MCU_Signal(MCUSignalID.RESISTORS, SignalState.LO);
-      this.Set_MCU_Signal(MCUSignalID.VDD_S, SignalState.HI);
+      this.Set_MCU_Signal(MCUSignalID.RESISTORS, SignalState.Logic0);
+      this.Set_MCU_Signal(MCUSignalID.VDD_SENSE, SignalState.Logic1);
       var vlo = this.Read_ADC(1);
       var current = (vhi - vlo) * 2.0;
       return (current);
@@ -390,24 +390,24 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             this.LED_Timer = null;
           }
           this._LED_Busy_Count = 0;
-          this.Set_LED(LED.OTHER, LEDState.OFF);
+          this.Set_LED(LED.ReadyBusy, LEDState.Off);
         }
       }
     } // Set_LED_Ready
     
     //--------------------------------------------------------------------------
     public void Set_LED_Pass() {
-      this.Set_LED(LED.PASS_FAIL, LEDState.OFF);
+      this.Set_LED(LED.PassFail, LEDState.Off);
     } // Set_LED_Pass
     
     //--------------------------------------------------------------------------
     public void Set_LED_Fail() {
-      this.Set_LED(LED.PASS_FAIL, LEDState.ON);
+      this.Set_LED(LED.PassFail, LEDState.ON);
     } // Set_LED_Fail
     
     //--------------------------------------------------------------------------
     public void Clear_LED_Pass_Fail() {
-      this.Set_LED(LED.PASS_FAIL, LEDState.FLASH);
+      this.Set_LED(LED.PassFail, LEDState.FLASH);
     } // Clear_LED_Pass_Fail
     
     //--------------------------------------------------------------------------
@@ -417,11 +417,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
       byte mcu_pin_led, mcu_pin_enable;
       switch (led)
       {
-        case LED.OTHER:
+        case LED.ReadyBusy:
           mcu_pin_led = 6;
           mcu_pin_enable = 2;
           break;
-        case LED.PASS_FAIL:
+        case LED.PassFail:
           mcu_pin_led = 4;
           mcu_pin_enable = 5;
           break;
@@ -434,16 +434,16 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
       switch (state)
       {
         case LEDState.FLASH:
-          this.MCU.Set_GPO(MCU_PORT, mcu_pin_led, SignalState.HI);
-          this.MCU.Set_GPO(MCU_PORT, mcu_pin_enable, SignalState.HI);
+          this.MCU.Set_GPO(MCU_PORT, mcu_pin_led, SignalState.Logic1);
+          this.MCU.Set_GPO(MCU_PORT, mcu_pin_enable, SignalState.Logic1);
           break;
-        case LEDState.OFF:
-          this.MCU.Set_GPO(MCU_PORT, mcu_pin_led, SignalState.HI);
-          this.MCU.Set_GPO(MCU_PORT, mcu_pin_enable, SignalState.LO);
+        case LEDState.Off:
+          this.MCU.Set_GPO(MCU_PORT, mcu_pin_led, SignalState.Logic1);
+          this.MCU.Set_GPO(MCU_PORT, mcu_pin_enable, SignalState.Logic0);
           break;
         case LEDState.ON:
-          this.MCU.Set_GPO(MCU_PORT, mcu_pin_led, SignalState.LO);
-          this.MCU.Set_GPO(MCU_PORT, mcu_pin_enable, SignalState.HI);
+          this.MCU.Set_GPO(MCU_PORT, mcu_pin_led, SignalState.Logic0);
+          this.MCU.Set_GPO(MCU_PORT, mcu_pin_enable, SignalState.Logic1);
           break;
         default:
           throw new Exception("LED state is unrecognized.");
@@ -453,7 +453,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
     //--------------------------------------------------------------------------
     private void LED_Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
     {
-      this.Set_LED(LED.OTHER, Is_LED_On ? LEDState.FLASH : LEDState.OFF);
+      this.Set_LED(LED.ReadyBusy, Is_LED_On ? LEDState.FLASH : LEDState.Off);
       this.Is_LED_On = !this.Is_LED_On;
       // The null-conditional call matters here because Set_LED_Ready may have cleared LED_Timer
       // between ticks. In that case the restart is skipped and the flashing stops.
@@ -487,9 +487,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
       this.Run_And_Log_Void(tag, () =>
       {
         this.Forced_DUT_I2C_Address = address;
-        this.MCU.Enable_DUT_I2C_Mode(SignalState.LO, SignalState.LO, address);
+        this.MCU.Enable_DUT_I2C_Mode(SignalState.Logic0, SignalState.Logic0, address);
         this._DUT_Communication_Mode = DUTCommunicationMode.I2C_4LINE;
-        this.DUT_I2C = new DUTI2CConfig() { Address = address, A0 = SignalState.LO, A1 = SignalState.LO };
+        this.DUT_I2C = new DUTI2CConfig() { Address = address, A0 = SignalState.Logic0, A1 = SignalState.Logic0 };
         this.DUT_I2C_Address_Changed(address);
         this.OnDUTModeUpdated();
       });
@@ -512,8 +512,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
       try
       {
         // VDD is switched before VIO, both when powering on and when powering off.
-        this.Enable_Regulator(RegulatorID.DUT_VDD, power_on, pause_for_settle_time);
-        this.Enable_Regulator(RegulatorID.DUT_VIO, power_on, pause_for_settle_time);
+        this.Enable_Regulator(RegulatorID.VDD, power_on, pause_for_settle_time);
+        this.Enable_Regulator(RegulatorID.VDDIO, power_on, pause_for_settle_time);
       }
       finally
       {
@@ -554,19 +554,19 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         // For I2C_QFN, the select line is always set to port 2 pin 2, which overrides any I2C_SEL
         // configured by the socket just above.
         this.MCU.Configure_I2C_SEL(2, 2);
-        this.Set_Voltage_Regulator_Level(RegulatorID.REG_5V0, 3.3, true, false);
+        this.Set_Voltage_Regulator_Level(RegulatorID.VDDA_VDDS, 3.3, true, false);
         this.Set_DUT_To_I2C_Bridged_Mode(prefs.I2C_Address);
         this.Set_I2C_Speed(prefs.I2C_Speed);
       }
       else if (state.Has_Socket && state.Socket.ID == SocketID.SPI_QFN20)
       {
-        this.Set_Voltage_Regulator_Level(RegulatorID.REG_5V0, 3.3, true, false);
+        this.Set_Voltage_Regulator_Level(RegulatorID.VDDA_VDDS, 3.3, true, false);
         this.Set_DUT_To_SPI_Bridged_Mode();
         this.Set_SPI_Speed(12e6);
       }
       else if (state.Has_Socket && force_spi_in_socket_mode)
       {
-        this.Set_Voltage_Regulator_Level(RegulatorID.REG_5V0, 3.3, true, false);
+        this.Set_Voltage_Regulator_Level(RegulatorID.VDDA_VDDS, 3.3, true, false);
         this.Set_DUT_To_SPI_Mode(SPIMode.MASTER);
         this.Set_SPI_Speed(12e6);
       }
@@ -574,7 +574,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
       {
         // The user's IO voltage and comms mode apply only when no special socket or forced-SPI
         // path was chosen. This includes every wired setup.
-        this.Set_Voltage_Regulator_Level(RegulatorID.REG_5V0, prefs.IO_Voltage, true, false);
+        this.Set_Voltage_Regulator_Level(RegulatorID.VDDA_VDDS, prefs.IO_Voltage, true, false);
         switch (prefs.Comms_Mode)
         {
           case FieldProgrammerCommMode.I2C:
@@ -585,7 +585,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             }
             else if (prefs.Family_ID == FieldProgrammerDeviceFamilyID.GENERIC_WITH_I2C_SCAN)
             {
-              this.Set_DUT_To_MCU_I2C_Mode(SignalState.LO, SignalState.LO);
+              this.Set_DUT_To_MCU_I2C_Mode(SignalState.Logic0, SignalState.Logic0);
             }
             else
             {

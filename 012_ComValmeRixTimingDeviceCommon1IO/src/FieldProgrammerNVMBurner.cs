@@ -64,9 +64,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         [Serializable]
         public enum DataSource
         {
-            DesignObject, ProjectFile, NVMFile,
-            // The Si538x burn tool's name: the design of the project it opened, handed to the burner.
-            Project = DesignObject
+            DesignObject, ProjectFile, NVMFile
         }
         public DataSource Data_Source;
         public TAPIWrapper APIW;

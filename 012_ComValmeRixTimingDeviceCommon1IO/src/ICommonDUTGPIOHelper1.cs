@@ -2,10 +2,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO {
     public enum MCUGPIOConfiguredMode {
         Unknown,
         MCUInput,
-        MCUOutput,
-        // The Si55xx design's names for the same modes.
-        Input = MCUInput,
-        Output = MCUOutput
+        MCUOutput
     }
 
     /// <summary>

@@ -169,7 +169,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             // The motherboard serial number serves as the unique ID, so the MCU must exist before
             // this read.
             _Unique_ID = MCU.Read_Motherboard_Serial_Number();
-            Board_Type = BoardTypeID.FP;
+            Board_Type = BoardTypeID.Programming;
         }
 
         private void try_alternate_spi_mode(ReadyForProgrammingScan scan)

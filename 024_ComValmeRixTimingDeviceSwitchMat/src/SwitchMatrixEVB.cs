@@ -140,7 +140,7 @@ namespace Com.ValmeRix.Timing.Device.SwitchMatrix.IO
         ///<inheritdoc/>
         public Version MCU_Firmware_Version { get { return MCU.Firmware_Version; } }
         ///<inheritdoc/>
-        public string MCU_Board_Serial_Number { get { return MCU.Read_Motherboard_Serial_Number(HexFormat.Standard); } }
+        public string MCU_Board_Serial_Number { get { return MCU.Read_Motherboard_Serial_Number(HexFormat.Compact); } }
 
         protected override LogSource Log_Source { get { return LogSource.Auxilliary; } }
 

@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
         {
             #region Instance Variables
 
-            public I2CSpeed I2C_Speed = I2CSpeed.Fast;
+            public I2CSpeed I2C_Speed = I2CSpeed.Speed400k;
 
             public double SPI_Speed = 12000000;
 
@@ -135,19 +135,19 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 
                 // These checks run before Family_ID is overwritten below, so they compare the
                 // user's choice against the design and socket.
-                if (design != null && opts.Family_ID != FieldProgrammerDeviceFamilyID.Undefined && opts.Family_ID != design.Field_Programmer_Family_ID)
+                if (design != null && opts.Family_ID != FieldProgrammerDeviceFamilyID.None && opts.Family_ID != design.Field_Programmer_Family_ID)
                     this.Die("The design is the wrong kind of device for the specified or detected part family.");
 
-                if (design == null && opts.Family_ID == FieldProgrammerDeviceFamilyID.Undefined && es == null && use == UseID.Write)
+                if (design == null && opts.Family_ID == FieldProgrammerDeviceFamilyID.None && es == null && use == UseID.Write)
                     this.Die("You did not specify a design file and no device was detected.");
 
-                if (opts.Family_ID == FieldProgrammerDeviceFamilyID.Undefined && es == null && use == UseID.Read)
+                if (opts.Family_ID == FieldProgrammerDeviceFamilyID.None && es == null && use == UseID.Read)
                     this.Die("You did not specify a part family and no device was detected.");
 
-                if (design == null && es != null && opts.Family_ID != FieldProgrammerDeviceFamilyID.Undefined && opts.Family_ID != es.Family_ID)
+                if (design == null && es != null && opts.Family_ID != FieldProgrammerDeviceFamilyID.None && opts.Family_ID != es.Family_ID)
                     this.Die("The detected device is the wrong part family.");
 
-                if (es != null && design != null && opts.Family_ID != FieldProgrammerDeviceFamilyID.Undefined && es.Family_ID != design.Field_Programmer_Family_ID)
+                if (es != null && design != null && opts.Family_ID != FieldProgrammerDeviceFamilyID.None && es.Family_ID != design.Field_Programmer_Family_ID)
                     this.Die("In design {1} you are configuring, the socket contains a {0}, which is the wrong part number.", es.Label, design.Part_Name);
 
                 // Precedence for the family: the design first, then the detected part, then the
@@ -162,7 +162,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
                 }
                 else
                 {
-                    if (opts.Family_ID == FieldProgrammerDeviceFamilyID.Undefined)
+                    if (opts.Family_ID == FieldProgrammerDeviceFamilyID.None)
                         throw new Exception("Cannot determine part family.");
                     if (opts.Family == null)
                         throw new Exception("Invalid part family.");
@@ -221,9 +221,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
                         // I2C accepts only 100000 or 400000; any other value, such as 200000, ends
                         // the program.
                         if (speed == 100000)
-                            opts.I2C_Speed = I2CSpeed.Standard;
+                            opts.I2C_Speed = I2CSpeed.Speed100k;
                         else if (speed == 400000)
-                            opts.I2C_Speed = I2CSpeed.Fast;
+                            opts.I2C_Speed = I2CSpeed.Speed400k;
                         else
                             this.Die("{0} is not a valid I2C speed (expected 100 or 400 kHz)", Format.Frequency(speed));
                     }

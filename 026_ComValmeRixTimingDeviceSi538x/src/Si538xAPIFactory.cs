@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x
 
 		public override PartFamilyID Family_ID {
 			get {
-				return PartFamilyID._538x;
+				return PartFamilyID.Si538x_4x;
 			}
 		}
 
@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x
 		protected override IEnumerable<Si538xAPI> Create_Simulate_Devices()
 		{
 			// Simulation offers one Si5380 on a Solo board.
-			return new Si538xAPI[] { new Si538xAPI(PartID._5380, BoardTypeID.Solo) };
+			return new Si538xAPI[] { new Si538xAPI(PartID.Si5380, BoardTypeID.Solo) };
 		}
 	}
 }

@@ -10,12 +10,12 @@ public static class QUICKDEPLOY_INFO
     /// </summary>
     public static Com.ValmeRix.Timing.Device.Si533x.IO.Si533xDUT Si533xEEVB1(this Com.ValmeRix.Timing.Device.Common1.IO.ICommonEEVB1 eevb1)
     {
-        return (Si533xDUT)eevb1.Embedded_DUT_Driver(CommonEEVB1.EmbeddedDUT.Secondary).DUT;
+        return (Si533xDUT)eevb1.Embedded_DUT_Driver(CommonEEVB1.EmbeddedDUT.Si5338).DUT;
     }
 
     public static Si538xDUT Si538xEEVB1(this ICommonEEVB1 eevb1)
     {
         // The same cast for the primary embedded DUT, which is expected to be an Si538x.
-        return (Si538xDUT)eevb1.Embedded_DUT_Driver(CommonEEVB1.EmbeddedDUT.Primary).DUT;
+        return (Si538xDUT)eevb1.Embedded_DUT_Driver(CommonEEVB1.EmbeddedDUT.Si5346).DUT;
     }
 }

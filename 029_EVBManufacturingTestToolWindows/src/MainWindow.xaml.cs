@@ -200,7 +200,7 @@ namespace EVBManufacturingTestTool.Windows
 
 		void ComboEdit_Part_SelectedItemChanged(object sender, EventArgs e)
 		{
-			if (Opts.Part_Family == Enums.NONE) return;
+			if (Opts.Part_Family == Enums.None) return;
 
 			// Re-discover.
 			USBXpressDevice.Stop_Auto_Discover();
@@ -335,12 +335,12 @@ namespace EVBManufacturingTestTool.Windows
 			return api.Part_ID == PartID.SIM3C50AFM_EB;
 		}
 
-		void Handle_Grouping_Only_Part_ID(PartID partID = PartID.UNKNOWN)
+		void Handle_Grouping_Only_Part_ID(PartID partID = PartID.Unknown)
 		{
 			// Rebuild the list of tests.
 			UIUtils.Clear_Children(Panel_Tests);
 
-			if (Opts.Part_Family == Enums.NONE)
+			if (Opts.Part_Family == Enums.None)
 			{
 				TextBlock_Tests_Message.Text = "Please Select a Part Family";
 				return;
@@ -356,7 +356,7 @@ namespace EVBManufacturingTestTool.Windows
 				IEnumerable<EVBTester.EVBOperation> sel;
 				// With no specific part, only generic operations are listed. Part-specialized
 				// operations appear only for a matching Part_ID.
-				if (partID == PartID.UNKNOWN)
+				if (partID == PartID.Unknown)
 					sel = tester.Operations.Where(op => op.Specialized_For_Parts.IsNullOrEmpty(true));
 				else
 					sel = tester.Operations.Where(op => op.Specialized_For_Parts.IsNullOrEmpty(true) || (op.Specialized_For_Parts != null && op.Specialized_For_Parts.Contains(partID)));
@@ -389,8 +389,8 @@ namespace EVBManufacturingTestTool.Windows
 		{
 			MessageWindow.ResultID result = MessageWindow.ResultID.NONE;
 			UIUtils.Run_On_UI_Thread_Sync(() =>
-				result = MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.YES_NO, DialogPictureID.WARNING, "Do you want to continue", "", ""));
-			return result == MessageWindow.ResultID.YES;
+				result = MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.YesNo, DialogPictureID.Warning, "Do you want to continue", "", ""));
+			return result == MessageWindow.ResultID.Yes;
 		}
 
 		void fill_only_part()
@@ -434,7 +434,7 @@ namespace EVBManufacturingTestTool.Windows
 			// Run is disabled unless at least one optional test is checked, a USB device is
 			// chosen, a family is set and no run is in progress. A family with only mandatory
 			// tests cannot be started.
-			if (chks.Select(chk => chk.Content).IsNullOrEmpty(false) || Opts.USB == null || Opts.Part_Family == Enums.NONE || _tests_running)
+			if (chks.Select(chk => chk.Content).IsNullOrEmpty(false) || Opts.USB == null || Opts.Part_Family == Enums.None || _tests_running)
 				Button_Run_Tests.IsEnabled = false;
 			else
 				Button_Run_Tests.IsEnabled = true;
@@ -448,7 +448,7 @@ namespace EVBManufacturingTestTool.Windows
 		{
 			switch (Opts.Part_Family)
 			{
-				case Enums.SI538X:
+				case Enums.Si538x_4x:
 					if (hook)
 					{
 						Si538xPartFamilyEVBTests.LogMessage += EVBTests_Log_Message;
@@ -460,7 +460,7 @@ namespace EVBManufacturingTestTool.Windows
 						Si538xPartFamilyEVBTests.PromptMessage -= Test_Message_Prompt;
 					}
 					return;
-				case Enums.SI533X:
+				case Enums.Si533x:
 					if (hook)
 					{
 						Si5332PartFamilyEVBTests.LogMessage += EVBTests_Log_Message;
@@ -484,9 +484,9 @@ namespace EVBManufacturingTestTool.Windows
 			MessageWindow.ResultID result = MessageWindow.ResultID.OK;
 			// Any prompt with buttons becomes Yes/No. Only an explicit No stops the test; OK or
 			// closing the dialog continues it.
-			var btns = e.Prompt_Buttons == EVBTestUtils.PromptMessageEventArgs.Buttons.NONE ? MessageWindow.MessageButtons.OK : MessageWindow.MessageButtons.YES_NO;
+			var btns = e.Prompt_Buttons == EVBTestUtils.PromptMessageEventArgs.Buttons.OK ? MessageWindow.MessageButtons.OK : MessageWindow.MessageButtons.YesNo;
 			UIUtils.Run_On_UI_Thread_Sync(() => result = MessageWindow.Do_Show_Dialog(btns, e.Message, "", ""));
-			if (result == MessageWindow.ResultID.NO)
+			if (result == MessageWindow.ResultID.No)
 				e.Continue_Test = false;
 		}
 

@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
 			m_Out_Folder = Path.Combine(m_Prefs.Archive_Folder, $"{m_Prefs.Device_Revision}_{m_Prefs.Version}");
 			if (Directory.Exists(m_Out_Folder))
 			{
-                if (MessageWindow.Do_Show_Html_Dialog(MessageWindow.MessageButtons.yes_no, DialogPictureID.Error, $"<p>Version {m_Prefs.Version.ToString()} : Folder <b>{m_Out_Folder}</b> already exists.</p><p>Overwrite?</p>", "Overwrite Base Part Creation") == MessageWindow.ResultID.no)
+                if (MessageWindow.Do_Show_Html_Dialog(MessageWindow.MessageButtons.YesNo, DialogPictureID.Critical, $"<p>Version {m_Prefs.Version.ToString()} : Folder <b>{m_Out_Folder}</b> already exists.</p><p>Overwrite?</p>", "Overwrite Base Part Creation") == MessageWindow.ResultID.No)
 					return;
 			}
 			await Do_Catch_Task_Async("Create Base Parts", () => Do_Create());
@@ -87,13 +87,13 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
 			{
 				if (!part.Create_Base_Part)
 				{
-					LoggerControl.LogMessage part_message = Logger.Add(LogLevel.Status, "{0,20} : Excluded", part.Name);
+					LoggerControl.LogMessage part_message = Logger.Add(LogLevel.Info, "{0,20} : Excluded", part.Name);
 					continue;
 				}
 
 				if (part.Gen_ID != m_Prefs.Gen_ID)
 				{
-					Logger.Add(LogLevel.Status, "{0,20} : Wrong Generation {1} - Skipped", part.Name, part.Gen_ID);
+					Logger.Add(LogLevel.Info, "{0,20} : Wrong Generation {1} - Skipped", part.Name, part.Gen_ID);
 					continue;
 				}
 
@@ -113,7 +113,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
 
 							if (!is_match)
 							{
-								LoggerControl.LogMessage part_message = Logger.Add(LogLevel.Status, "{0,16} : Excluded - Doesn't match filter", name);
+								LoggerControl.LogMessage part_message = Logger.Add(LogLevel.Info, "{0,16} : Excluded - Doesn't match filter", name);
 								continue;
 							}
 						}
@@ -123,7 +123,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
 						// Create while the revision has no value.
 						if (!d.Supported_Device_Revisions.Contains(m_Prefs.Device_Revision.Value))
 						{
-                            LoggerControl.LogMessage part_message = Logger.Add(LogLevel.Status, "{0,20} : Doesn't support device revision {1}", name, m_Prefs.Device_Revision);
+                            LoggerControl.LogMessage part_message = Logger.Add(LogLevel.Info, "{0,20} : Doesn't support device revision {1}", name, m_Prefs.Device_Revision);
 							continue;
 						}
 

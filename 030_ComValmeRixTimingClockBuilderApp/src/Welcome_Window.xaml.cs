@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
         private async void Button_Open_Offline_Click(object sender, RoutedEventArgs e)
         {
             Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI.PTPApp.OpenSolutionResult x = await PTPApp.Open_Solution(true);
-            if(x.Result == OpenFileResultID.OK)
+            if(x.Result == OpenFileResultID.Opened)
             {
                 Selection = Selection_Type.Offline;
                 Solution = x.Solution;

@@ -287,7 +287,7 @@ namespace Com.ValmeRix.Timing
         // Other values as text.
         public static string ToYN(this bool value) { return value ? "Y" : "N"; }
         public static string To_C_sharp_Logical(this bool value) { return value ? "true" : "false"; }
-        public static SignalState ToSignalState(this bool value) { return value ? SignalState.High : SignalState.Low; }
+        public static SignalState ToSignalState(this bool value) { return value ? SignalState.Logic1 : SignalState.Logic0; }
         public static SignalState ToSignalState(this bool? value) { return ToSignalState(value == true); }
         public static string To_HMS_String(this DateTime time) { return time.ToString("HH:mm:ss", CultureInfo.InvariantCulture); }
         public static string To_File_Extension(this LineOutputFormat format) { return LineOutput.File_Extension(format); }

@@ -78,20 +78,12 @@ namespace Com.ValmeRix.Timing.Logging
     Always = -1,
     // Software-internal detail (firmware names in reports), below every other level.
     Swinfo = -2,
-    // The names the log window uses.
-    INFO = Info,
-    ERROR = Error,
-    Normal = Info,
-    Verbose = Debug,
-    Warn = Warning,
     // The EVB test tool's failed test: shown as an error, never filtered out (its own value, so the
     // other levels keep their names).
     Fail = 6,
     // The Si538x EVB panels' UI event and entry/exit traces (028): software-internal detail, values of their own.
     UIEvent = -3,
     EntryExit = -4,
-    // The base-part creator's progress lines (030): information.
-    Status = Info,
     }
   }
 
@@ -117,10 +109,6 @@ namespace Com.ValmeRix.Timing.Misc
     EngineeringOnly = 1,
     AdvancedCustomer = 2,
     Nobody = 3,
-    // The name the status views' options give the open-to-all value.
-    ENABLED = Everyone,
-    // The Si538x firmware burn tool's production users: the factory's, behind the factory lock.
-    PRODUCTION_USERS = EngineeringOnly,
     }
 
   /// <summary>Whether an availability is open to the present user (the feature locks decide).</summary>
@@ -142,12 +130,7 @@ namespace Com.ValmeRix.Timing.Misc
     CoderCommaSeparatedList = 6,
     None = 7,
     Uppercase_0x = 8,
-    // The names other parts' callers use: the plain digits (a board's serial number, a hex
-    // editor's text), the coder form, and the spaced, 24-per-line and alternative CSV layouts.
-    Hex = Compact,
-    Hex_String = Compact,
-    Standard = Compact,
-    C = Coder,
+    // The names other parts' callers use: the spaced, 24-per-line and alternative CSV layouts.
     HexSpace = 9,
     At_2_Spaces = 10,
     Format24 = 11,
@@ -162,26 +145,15 @@ namespace Com.ValmeRix.Timing.Misc
     CSV = 1,
     Text = 2,
     HTML = 3,
-    TXT = Text,
-    // Members the device library names (added by the framework).
-    TabDelim = Tab,
-    Screen = Text,
     // Names the WPF framework's grid and log export use.
-    Simple = Text,
-    Html = HTML,
-    Tab_Separated = Tab,
     Setting = 4,
     Windows = 5,
     Columnar = 6,
-    // Fixed-width columns (the text table layout).
-    Fixed = Text,
     // The Si5332 setup report's C-code form (018); its layout is not in the code, so it is written as the default.
     C_CODE = 7,
     // The design debugger's settings dump (030): the C-code form.
     Inline_Code_C_Macro = C_CODE,
-    // The settings editor's name.
-    TAB_SEP = Tab,
-    // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+    // Names the Si538x code uses: values of their own
     ExcelCompatible = 100,
     Exceli97,
     Xls,
@@ -195,10 +167,6 @@ namespace Com.ValmeRix.Timing.Misc
     Mimi_Return_To_Mimi,
     Setting_With_Nondefault,
     Table_View_And_Text,
-    Csv = CSV,
-    Tabbed = Tab,
-    Html_Fragment = HTML,
-    Padded = Fixed,
     }
 
   [Serializable]
@@ -206,20 +174,6 @@ namespace Com.ValmeRix.Timing.Misc
     {
     Active_High = 0,
     Active_Low = 1,
-    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-    PositiveLogic = Active_High,
-    positive = Active_High,
-    NegativeLogic = Active_Low,
-    negative = Active_Low,
-    High = Active_High,
-    // The Si5332 and Si55xx pin tables name their pins' kinds: a PECL clock input and a
-    // bidirectional pad are read active high, an inverted pin (RSTB) active low.
-    PECL = Active_High,
-    BIDIRECTIONAL = Active_High,
-    INVERTED = Active_Low,
-    // The Si538x CEVB's pin table names its pins' levels: CMOS and TTL pins are plain (not inverted) logic, read active high.
-    CMOS = Active_High,
-    TTL = Active_High,
     }
 
   [Serializable]
@@ -229,7 +183,7 @@ namespace Com.ValmeRix.Timing.Misc
     BB3 = 1,
     F380 = 2,
     Gecko = 3,
-    // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+    // Names the Si538x code uses: values of their own
     C8051F52xRX_UART = 100,
     C8051F70x_USB,
     Main,
@@ -238,7 +192,6 @@ namespace Com.ValmeRix.Timing.Misc
     ValmeRix5388,
     ValmeRix513_8B,
     ValmeRix513_8C,
-    C8051F38x_USB = F380,
     }
 
   [Serializable]
@@ -249,12 +202,9 @@ namespace Com.ValmeRix.Timing.Misc
     /// </summary>
     Ohm_10k = 10000,
     Ohm_1 = 1,
-    // The EEVB's calibration names its two sense ranges so: ten ohms by its name; the 10 mA range
-    // is taken as the 1 ohm resistor, the board's only other low value (10 mA gives 10 mV).
+    // The EEVB's calibration's name for its ten ohm sense range.
     TenOhm = 10,
-    TenMilliAmp = Ohm_1,
     NONE = 0,
-    _10K = Ohm_10k,
     }
 
   [Serializable]
@@ -262,18 +212,7 @@ namespace Com.ValmeRix.Timing.Misc
     {
     Logic0 = 0,
     Logic1 = 1,
-    // Members the board layer and families name (added by the framework); spelling variants take
-    // the existing value.
-    Low = Logic0,
-    LO = Logic0,
-    LOW = Logic0,
-    L = Logic0,
-    Zero = Logic0,
-    High = Logic1,
-    HI = Logic1,
-    HIGH = Logic1,
-    H = Logic1,
-    One = Logic1,
+    // Members the board layer and families name (added by the framework).
     Disconnected = 2,
     NC = Disconnected,
     }
@@ -283,13 +222,6 @@ namespace Com.ValmeRix.Timing.Misc
     {
     Null = 0,
     Space = 1,
-    // the names the parts use: Left pads with NUL characters, Right with spaces
-    Left = Null,
-    LEFT = Null,
-    Right = Space,
-    None = Null,
-    // the Si535x scratch text's name: padded on the right with NUL (zero) characters
-    RightZero = Null,
     }
 
   [Serializable]

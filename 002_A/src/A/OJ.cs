@@ -236,9 +236,7 @@ namespace A
             AX,
             KX,
             YX,
-            QX,
-            // The unit of a frequency range (026's VCO ranges): hertz, the eighth unit.
-            Frequency = J
+            QX
         }
         public enum TJ
         {

@@ -39,7 +39,7 @@ namespace A {
             this.Wizard.Set_Header(JEK.BHJ("KKOE", "RCEJ", "JLID", "KLID", new byte[] { 200, 24, 200, 8, 191, 35 }), null);
 
             this.Wizard[WizardButtonID.Finish] = WizardButtonState.Disabled;
-            this.Wizard[WizardButtonID.Cancel] = WizardButtonState.Normal;
+            this.Wizard[WizardButtonID.Cancel] = WizardButtonState.Enabled;
 
             // Runs without being awaited, so the page shows first and the warning appears once
             // detection completes.
@@ -50,7 +50,7 @@ namespace A {
 
             // Automatic setup is applied only when moving forward. Going Back, or choosing manual
             // mode, skips it.
-            if(!this.Manual_Mode && this.Wizard.Goto_Direction == WizardDirection.Next) {
+            if(!this.Manual_Mode && this.Wizard.Goto_Direction == WizardDirection.Forward) {
                 CrosstalkWizardEngine wiz = this.Wizard as CrosstalkWizardEngine;
                 if(wiz != null) {
                     wiz.KS();

@@ -54,7 +54,7 @@ namespace A
 				case Com.ValmeRix.Timing.Device.Misc.PhaseNoiseSimulator.InputPNMode.Flat_Noise_10_MHz:
 					base.Caption = A.JEK.ZZ(13482);
 					return;
-				case Com.ValmeRix.Timing.Device.Misc.PhaseNoiseSimulator.InputPNMode.Use_CSV:
+				case Com.ValmeRix.Timing.Device.Misc.PhaseNoiseSimulator.InputPNMode.File:
 					base.Caption = A.JEK.ZZ(13543);
 					if (string.IsNullOrWhiteSpace(this.prefs.Input_Phase_Noise_CSV_Filename))
 					{

@@ -42,8 +42,8 @@ namespace A
 
             // The three radios share one mode property, each standing for one ThetaJAMode value.
             this.Radio_EVB_Values.Bind(this.Prefs, Strings.EstimatedPowerPrefs_ThetaJA_Mode, ThetaJAMode.EVB);
-            this.Radio_JEDEC_Values.Bind(this.Prefs, Strings.EstimatedPowerPrefs_ThetaJA_Mode, ThetaJAMode.JEDEC_JESD51_2);
-            this.Radio_User_Value.Bind(this.Prefs, Strings.EstimatedPowerPrefs_ThetaJA_Mode, ThetaJAMode.USER);
+            this.Radio_JEDEC_Values.Bind(this.Prefs, Strings.EstimatedPowerPrefs_ThetaJA_Mode, ThetaJAMode.JEDEC);
+            this.Radio_User_Value.Bind(this.Prefs, Strings.EstimatedPowerPrefs_ThetaJA_Mode, ThetaJAMode.Custom);
             this.Combo_Airflow.Bind(design);
             this.Spin_ThetaJA.Bind(this.Prefs, Strings.EstimatedPowerPrefs_ThetaJA_Value);
 
@@ -77,8 +77,8 @@ namespace A
         /// </summary>
         private void Update_Enabled_States()
         {
-            this.Combo_Airflow.IsEnabled = this.Prefs.ThetaJA_Mode == ThetaJAMode.JEDEC_JESD51_2;
-            this.Spin_ThetaJA.IsEnabled = this.Prefs.ThetaJA_Mode == ThetaJAMode.USER;
+            this.Combo_Airflow.IsEnabled = this.Prefs.ThetaJA_Mode == ThetaJAMode.JEDEC;
+            this.Spin_ThetaJA.IsEnabled = this.Prefs.ThetaJA_Mode == ThetaJAMode.Custom;
         }
     }
 }

@@ -19,8 +19,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
         public CBProStandardPartWizardPageControl()
             : base()
         {
-            Size_Mode_Width = WizardPageSizeMode.Auto_Grow_To_Fill_Host;
-            Size_Mode_Height = WizardPageSizeMode.Auto_Grow_To_Fill_Host;
+            Size_Mode_Width = WizardPageSizeMode.SizeToParent;
+            Size_Mode_Height = WizardPageSizeMode.SizeToParent;
         }
 
         protected TControl Control { get; private set; }
@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
         {
             base.Show(mode);
 
-            if (mode == WizardShowPageMode.Append)
+            if (mode == WizardShowPageMode.FirstTime)
             {
                 // The control is created only on Append; on other show modes the instance from the
                 // first Append is rebound, so a non-Append show before any Append passes null to

@@ -151,7 +151,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
         public static void Show_No_DRCs_Window(ISingleDeviceDesignWithPlan design)
         {
             var part = design.Meta.Type_Label;
-            var result = Com.ValmeRix.Timing.WPF.Windows.MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Checkmark, $"Congratulations, your {part.ToLower()} has no design rule check (DRC) issues to report!", $"{part} DRCs", "");
+            var result = Com.ValmeRix.Timing.WPF.Windows.MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Complete, $"Congratulations, your {part.ToLower()} has no design rule check (DRC) issues to report!", $"{part} DRCs", "");
         }
 
         public static void Show_DRCs(ISingleDeviceDesignWithPlan design, Window owner = null)

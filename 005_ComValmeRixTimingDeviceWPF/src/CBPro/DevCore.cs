@@ -35,13 +35,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
   /// DontCareNoDesign is kept apart from NoEVB so board state can be reported without an open
   /// design.
   /// </summary>
-  public enum DeviceStateID { MultipleCompatibleEVBs, SingleCompatibleEVB, NoEVB, IncompatibleEVB, Error, DontCareNoDesign,
-    // 022's name: the board is gone
-    Disconnected = NoEVB,
-    // The app's dashboard's names (030): no board; one compatible board (its API known); several (the user picks);
-    // a board of another type; a connection not identified.
-    Offline = NoEVB, Online_Device_Detected = SingleCompatibleEVB, Online = MultipleCompatibleEVBs,
-    Online_EVB_Type_Not_Detected = IncompatibleEVB, Online_Device_Not_Identified = Error }
+  public enum DeviceStateID { MultipleCompatibleEVBs, SingleCompatibleEVB, NoEVB, IncompatibleEVB, Error, DontCareNoDesign }
 
   public interface IPartFamilyWizardHelper
   {
@@ -65,19 +59,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 
   public enum UpdateType { CalcPlanAndForceSave, CalcPlan, RunDRC, RefreshDRC }
 
-  public enum WizardActionMode { DesignOpened, EditFinished,
-    // The app's dashboard's name (030)
-    Open = DesignOpened }
+  public enum WizardActionMode { DesignOpened, EditFinished }
 
-  public enum WizardDesignMode { NewDesign, Import, EditExisting, EVB, Sample,
-    // 022's name: a new design, free to change
-    Flexible = NewDesign, New_Design = NewDesign,
-    // The app's names (030): its start, generic wizard, welcome page and dashboard. A blank design is new, a template
-    // one a sample; an imported configuration (a chosen example too) is imported.
-    New = NewDesign, Custom = NewDesign, CreateNewPart = NewDesign, Blank = NewDesign, NORMAL = NewDesign,
-    Edit = EditExisting, Existing = EditExisting, OpenProbject = EditExisting,
-    ImportDesign = Import, ImportExistingConfiguration = Import,
-    SampleDesign = Sample, ExampleProject = Sample, Template = Sample }
+  public enum WizardDesignMode { NewDesign, Import, EditExisting, EVB, Sample }
 
   public interface IPartWizardEngineBaggage
   {

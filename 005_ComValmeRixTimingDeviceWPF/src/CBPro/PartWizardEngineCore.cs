@@ -208,7 +208,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 			WizardDirection? direction = Goto_Direction;
 			if(direction == WizardDirection.Forward)
 				Wizard_Helper.Next(page_id);
-			else if(direction == WizardDirection.Backward)
+			else if(direction == WizardDirection.Back)
                 Wizard_Helper.Prev(page_id);
 			else
 				base.Goto(page_id);
@@ -394,7 +394,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 				{
 					var device = Device;
 					// Field programmers get their own label so the button names the target device.
-					bool is_programmer = device != null && ((IDeviceAPI) device.API)?.Board_Type == BoardTypeID.FieldProgrammer;
+					bool is_programmer = device != null && ((IDeviceAPI) device.API)?.Board_Type == BoardTypeID.Programming;
 					string label = is_programmer ? "Write Design to Programmer" : "Write Design to EVB";
 					Set_Custom_Button(Write_To_EVB_Button_ID, label, double.NaN, state, "");
 					return;
@@ -617,14 +617,14 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 		{
 			base.Set_Default_Button_States();
 			this[WizardButtonID.Next] = WizardButtonState.Enabled;
-			this[WizardButtonID.Back] = WizardButtonState.Enabled;
+			this[WizardButtonID.Previous] = WizardButtonState.Enabled;
 			if(Embedded.Enabled)
 			{
 				if(opts.Wizard_Design_Mode == WizardDesignMode.NewDesign)
 				{
 					var first_page = Get_Page_Flow(false).First();
 					if(first_page.Equals(Current_Page_ID))
-						this[WizardButtonID.Back] = WizardButtonState.Disabled;
+						this[WizardButtonID.Previous] = WizardButtonState.Disabled;
 				}
 				if(!Embedded.Opts.Allow_Cancel)
 					this[WizardButtonID.Cancel] = WizardButtonState.Hidden;
@@ -641,7 +641,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 			bool handled = false;
 			switch(transition_type)
 			{
-				case WizardTransitionType.Back:
+				case WizardTransitionType.Previous:
 					// Back on the first flow page leaves the flow. Existing designs return to the
 					// dashboard, and the rest try to return to the intro, which may prompt to
 					// save.
@@ -650,7 +650,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 						if(opts.Wizard_Design_Mode == WizardDesignMode.EditExisting)
 							Show_Dashboard(WizardActionMode.DesignOpened);
 						else
-							Attempt_Return_To_Intro(WizardExitHint.None);
+							Attempt_Return_To_Intro(WizardExitHint.Abandon);
 						handled = true;
 					}
 					break;
@@ -666,7 +666,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 					handled = true;
 					break;
 				case WizardTransitionType.Cancel:
-					Close_Host_Window(WizardExitHint.None);
+					Close_Host_Window(WizardExitHint.Abandon);
 					handled = true;
 					break;
 			}
@@ -1232,7 +1232,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
                 {
                     Set_Title("New Design");
                     MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK
-                        , DialogPictureID.Accept
+                        , DialogPictureID.Complete
                         , "Your design has been saved so that our plan update can be accepted."
                         , "Frequency Plan Migrated"
                         , "");

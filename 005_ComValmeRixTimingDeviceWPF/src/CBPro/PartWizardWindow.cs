@@ -46,16 +46,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
   {
     NotHandled,
     Success, // successfully wrote custom design, so skip regular writing step
-    Failure, // either a failure, or the user cancelled
-    // 022's names
-    Completed = Success,
-    Canceled = Failure,
-    // the Si512x helper's names
-    Design_Written = Success,
-    Design_Not_Written = Failure,
-    // the app's bridge's names (030)
-    Not_Implemented = NotHandled,
-    OK = Success,
+    Failure // either a failure, or the user cancelled
   }
 }
 

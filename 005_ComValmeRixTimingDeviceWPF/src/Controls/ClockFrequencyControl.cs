@@ -82,8 +82,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             !IsEnabled  && !string.IsNullOrEmpty(Caption_Disabled) ? EditMode.SpecialDisabled :            
             ((IClockFrequency)Clock).Edit_Mode switch
             {
-                ClockEditMode.EditValue         => EditMode.AnyPopupEdit,
-                ClockEditMode.FixedListOfValues => EditMode.FixedCombo,
+                ClockEditMode.Expression         => EditMode.AnyPopupEdit,
+                ClockEditMode.FixedList => EditMode.FixedCombo,
                 ClockEditMode.Constant          => EditMode.ShowFrequencyDisabled,
                 _                               => throw new Exception("unsupported")
             };

@@ -79,7 +79,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls {
         this.Text_Results.Text = frac.As_String(Timing.Misc.RationalFraction.Notation.Decimal) + "  =  "
           + frac.As_String(Timing.Misc.RationalFraction.Notation.Fraction) + "  =  "
           + frac.As_String(Timing.Misc.RationalFraction.Notation.Scientific) + Environment.NewLine
-          + frac.As_String(Timing.Misc.RationalFraction.FormatMode.Plain, Timing.Misc.Units.UnitID.Hz, Timing.Misc.RationalFraction.Notation.Engineering, Timing.Misc.RationalFraction.Grouping.Thousands, 50, "");
+          + frac.As_String(Timing.Misc.RationalFraction.FormatMode.Plain, Timing.Misc.Units.UnitID.Hertz, Timing.Misc.RationalFraction.Notation.Engineering, Timing.Misc.RationalFraction.Grouping.Thousands, 50, "");
       } catch (Exception ex) {
         this.Text_Results.Foreground = new SolidColorBrush(Colors.Red);
         // The error message is kept on a single line by removing CRLF pairs.

@@ -30,25 +30,25 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             this.config = config;
             IDesignMeta meta = config.Design.Meta;
 
-            this.x_None.Bind(config, "Mode", ClockPairMode.NONE);
-            this.x_DedicatedJ.Bind(config, "Mode", ClockPairMode.DEDICATED_J);
+            this.x_None.Bind(config, "Mode", ClockPairMode.None);
+            this.x_DedicatedJ.Bind(config, "Mode", ClockPairMode.DCLK);
 
             // The dedicated modes are shown only when the part supports that kind of pairing and
             // the config mode allows it. They stay disabled when the clock itself lacks support.
-            x_DedicatedJ.SetVisible(meta.Supports_JESD204_Output_Pairing && config.Config_Mode != ClockPairConfigMode.ONLY_1PPS);
+            x_DedicatedJ.SetVisible(meta.Supports_JESD204_Output_Pairing && config.Config_Mode != ClockPairConfigMode.One_PPS_Only);
             x_DedicatedJ.IsEnabled = config.Supports_JESD;
 
-            x_Dedicated1PPS.Bind(config, "Mode", ClockPairMode.DEDICATED_1PPS);
-            x_Dedicated1PPS.SetVisible(meta.Supports_1PPS_Output_Pairing && config.Config_Mode != ClockPairConfigMode.ONLY_JESD204);
+            x_Dedicated1PPS.Bind(config, "Mode", ClockPairMode.SYSCLK);
+            x_Dedicated1PPS.SetVisible(meta.Supports_1PPS_Output_Pairing && config.Config_Mode != ClockPairConfigMode.JESD204_Only);
             x_Dedicated1PPS.IsEnabled = config.Supports_SYSCLK_1PPS;
 
             // Any combination of part support and config mode not listed here throws, so a new
             // ClockPairConfigMode needs its own branch.
-            if (meta.Supports_JESD204_Output_Pairing && meta.Supports_1PPS_Output_Pairing && config.Config_Mode == ClockPairConfigMode.BOTH_AVAIL)
+            if (meta.Supports_JESD204_Output_Pairing && meta.Supports_1PPS_Output_Pairing && config.Config_Mode == ClockPairConfigMode.Both)
                 x_SharedText.Text = "Pair DCLK with any other DCLK or share SYSCLK (or another selected clock) with another SYSCLK (or another selected clock).";
-            else if (meta.Supports_JESD204_Output_Pairing && config.Config_Mode == ClockPairConfigMode.ONLY_JESD204)
+            else if (meta.Supports_JESD204_Output_Pairing && config.Config_Mode == ClockPairConfigMode.JESD204_Only)
                 x_SharedText.Text = "Pair DCLK with any other DCLK.";
-            else if (meta.Supports_1PPS_Output_Pairing && config.Config_Mode == ClockPairConfigMode.ONLY_1PPS)
+            else if (meta.Supports_1PPS_Output_Pairing && config.Config_Mode == ClockPairConfigMode.One_PPS_Only)
                 x_SharedText.Text = "Share SYSCLK (or any other selected clock) with another SYSCLK (or another selected clock).";
             else
                 throw new Exception("Unexpected condition A");
@@ -68,17 +68,17 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
                     bool other = config.Parent_Supported(clock);
 
                     if (clock.JESD204?.Is_DCLK ?? false)
-                        if (this.config.Config_Mode != ClockPairConfigMode.ONLY_1PPS)
+                        if (this.config.Config_Mode != ClockPairConfigMode.One_PPS_Only)
                         {
                             button = new RadioButtonWithTextWrap() { Text1 = "Pair with DCLK " + clock.Name };
                             button.IsEnabled = this.config.Supports_JESD && other;
                             // Checks the button only for the DCLK already chosen, so exactly one
                             // partner shows as selected.
-                            if (this.config.Mode == ClockPairMode.SHARE_J && this.config.DCLK_Name == clock.Name)
+                            if (this.config.Mode == ClockPairMode.SYSREF && this.config.DCLK_Name == clock.Name)
                                 button.IsChecked = true;
                             // The lambda captures the loop variable. C# 5 and later give each
                             // foreach iteration its own clock, so each button sets its own name.
-                            button.Checked += (s, e) => { this.config.Mode = ClockPairMode.SHARE_J; this.config.DCLK_Name = clock.Name; };
+                            button.Checked += (s, e) => { this.config.Mode = ClockPairMode.SYSREF; this.config.DCLK_Name = clock.Name; };
                             x_PartnersPanel.Children.Add(button);
                         }
 
@@ -86,14 +86,14 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
                     // single "any other 1PPS" button below is used.
                     if (!this.config.One_PPS_Is_Single_Group)
                         if (clock.One_PPS?.Is_SYSCLK ?? false)
-                            if (this.config.Config_Mode != ClockPairConfigMode.ONLY_JESD204)
+                            if (this.config.Config_Mode != ClockPairConfigMode.JESD204_Only)
                             {
                                 button = new RadioButtonWithTextWrap() { Text1 = "Share 1PPS with SYSCLK " + clock.Name };
                                 button.IsEnabled = this.config.Supports_SYSCLK_1PPS && other;
-                                if (this.config.Mode == ClockPairMode.SHARE_SYSCLK)
+                                if (this.config.Mode == ClockPairMode.OnePPS)
                                     if (this.config.SYSCLK_Name == clock.Name)
                                         button.IsChecked = true;
-                                button.Checked += (s, e) => { this.config.Mode = ClockPairMode.SHARE_SYSCLK; this.config.SYSCLK_Name = clock.Name; };
+                                button.Checked += (s, e) => { this.config.Mode = ClockPairMode.OnePPS; this.config.SYSCLK_Name = clock.Name; };
                                 x_PartnersPanel.Children.Add(button);
                             }
                 }
@@ -101,13 +101,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             // In single-group mode there is no SYSCLK_Name to set, so checking this button changes
             // only Mode.
             if (this.config.One_PPS_Is_Single_Group)
-                if (this.config.Config_Mode != ClockPairConfigMode.ONLY_JESD204)
+                if (this.config.Config_Mode != ClockPairConfigMode.JESD204_Only)
                 {
                     RadioButtonWithTextWrap button = new RadioButtonWithTextWrap() { Text1 = "Share 1PPS with any other 1PPS" };
                     button.IsEnabled = this.config.Supports_SYSCLK_1PPS;
-                    if (this.config.Mode == ClockPairMode.SHARE_SYSCLK)
+                    if (this.config.Mode == ClockPairMode.OnePPS)
                         button.IsChecked = true;
-                    button.Checked += (s, e) => { this.config.Mode = ClockPairMode.SHARE_SYSCLK; };
+                    button.Checked += (s, e) => { this.config.Mode = ClockPairMode.OnePPS; };
                     x_PartnersPanel.Children.Add(button);
                 }
         }

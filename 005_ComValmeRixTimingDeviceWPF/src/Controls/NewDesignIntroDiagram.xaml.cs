@@ -52,8 +52,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls {
             this.Text.Mask = @"(A|0|\d){0," + data.User_Scratch_Length.ToString () + @"}";
             // Both radio buttons bind to the same padding key, one per StringPadding value, so
             // choosing one clears the other.
-            this.Right.Bind ( data , SingleDeviceDesign.User_Scratch_Padding_Key , StringPadding.Right );
-            this.Left.Bind ( data , SingleDeviceDesign.User_Scratch_Padding_Key , StringPadding.Left );
+            this.Right.Bind ( data , SingleDeviceDesign.User_Scratch_Padding_Key , StringPadding.Space );
+            this.Left.Bind ( data , SingleDeviceDesign.User_Scratch_Padding_Key , StringPadding.Null );
         }
     }
 

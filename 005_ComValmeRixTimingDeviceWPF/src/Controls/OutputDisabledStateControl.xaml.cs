@@ -45,7 +45,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             // state.
             HI.Visibility = Visibility.Collapsed;
 
-            HZ.Bind(disabled_state_member.Object, disabled_state_member.Property, OutputDisabledStateID.HighZ);
+            HZ.Bind(disabled_state_member.Object, disabled_state_member.Property, OutputDisabledStateID.HiZ);
             LL.Bind(disabled_state_member.Object, disabled_state_member.Property, OutputDisabledStateID.FullLowLow);
             LC.Bind(disabled_state_member.Object, disabled_state_member.Property, OutputDisabledStateID.LowLowWhenDisabledSet);
 

@@ -120,7 +120,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 			var result = await TimingUIUtils.Open_Project(Restore_Project_On_Load_Or_Select);
 			// On any result other than SUCCESS the displayed path, bound property and Project_Info
 			// are left unchanged and no event is raised.
-			if (result.Result == Com.ValmeRix.Timing.WPF.Misc.OpenFileResultID.SUCCESS)
+			if (result.Result == Com.ValmeRix.Timing.WPF.Misc.OpenFileResultID.Opened)
 			{
 				Set_Filename(result.Filename);
 				if (mBound != null)

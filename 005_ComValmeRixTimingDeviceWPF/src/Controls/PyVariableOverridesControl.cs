@@ -200,12 +200,12 @@ Do you want to proceed?
                 {
                     // With no warnings, the question icon still appears if nothing was added or
                     // updated.
-                    picture = import_result.Num_Added_Or_Updated == 0 ? DialogPictureID.Question : DialogPictureID.Info;
+                    picture = import_result.Num_Added_Or_Updated == 0 ? DialogPictureID.Help : DialogPictureID.Info;
                     sb.AppendLine("<p>Import completed without warnings.</p>");
                 }
                 else
                 {
-                    picture = DialogPictureID.Question;
+                    picture = DialogPictureID.Help;
 
                     sb.AppendLine($"<p>Import completed with {import_result.Num_Warnings} warnings:<ul>");
                     foreach(string w in import_result.Warnings)
@@ -251,7 +251,7 @@ Do you want to proceed?
                         Custom1_Caption = "No",
                         Picture = DialogPictureID.Info,
                         Owner = this.Parent_Window(),
-                        Markup_Mode = DynamicFlowDocument.ContentMode.Markup,
+                        Markup_Mode = DynamicFlowDocument.ContentMode.HTML,
                         Markup = "<p>Finished exporting to " + dialog.FileName + "</p><p>Would you like to open that file?</p>",
                         Header = "Export overrides",
                     };

@@ -404,7 +404,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             var name_type = default(NameType);
             int column;
 
-            using (var i = new LineInputFormat(LineOutputFormat.TAB_SEP, infile))
+            using (var i = new LineInputFormat(LineOutputFormat.Tab, infile))
             {
                 LineInputFormat.ILine row;
 

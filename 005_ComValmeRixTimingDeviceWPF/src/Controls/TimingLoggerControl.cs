@@ -126,7 +126,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 					// Log_Sources.
 					msg.Tag = e.Source;
 					msg.Message = e.Message;
-					msg.Level = e.Is_Error ? Com.ValmeRix.Timing.Logging.LogLevel.Error : Com.ValmeRix.Timing.Logging.LogLevel.Normal;
+					msg.Level = e.Is_Error ? Com.ValmeRix.Timing.Logging.LogLevel.Error : Com.ValmeRix.Timing.Logging.LogLevel.Info;
 
 					Add (msg);
 				}

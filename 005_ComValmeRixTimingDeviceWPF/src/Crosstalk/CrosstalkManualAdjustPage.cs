@@ -131,7 +131,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
       {
       base.Leaving_Page ( );
       // ----------------------------------------
-      if (Wizard.Goto_Direction == WizardDirection.Next)
+      if (Wizard.Goto_Direction == WizardDirection.Forward)
         {
         CrosstalkWizardEngine engine = Wizard as CrosstalkWizardEngine;
         if (engine != null)

@@ -151,12 +151,12 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc {
             // Only the two standard intro IDs have text here; any other ID throws unless a derived
             // class handles it.
             switch (export_id) {
-                case StandardExportID.Intro_Register:
+                case StandardExportID.Registers:
                     return "Click Export below to save the " + design.Part_Name + " design as a device-level " +
                            "register script file (.txt). The register script also includes the EVB TICS " +
                            "register preamble and settings (if applicable). This format is supported in TICS Pro, and it can also " +
                            "be converted to SiXG via SiXG Pro's Register Import command.";
-                case StandardExportID.Intro_ValmeRix_Settings:
+                case StandardExportID.Settings:
                     return "Click Export below to save " + design.Part_Name + " design as a TICS Pro " +
                            "readable settings file (.silabsettings). " +
                            "This file can be loaded with the Import command.";

@@ -89,12 +89,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
     {
         Saved,
         Cancelled,
-        Error,
-        // The app's PTP stack GUI's names (030).
-        Success = Saved,
-        Failure = Error,
-        // The Si538x UI's name (028).
-        OK = Saved
+        Error
     }
     /// <summary>
     /// Outcome of Handle_Plan_Recalc_Via_Project_Open.
@@ -104,18 +99,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
         ContinueOpen,
         ShowPlanChangedNoticeAndForceSave,
         CancelOpen,
-        PromptToSave,
-        // The Si538x Rev B divider bug window's names (028): cancel, or the chosen workaround plan kept and the design saved
-        Cancel = CancelOpen,
-        Execute_DivBug_Plan = PromptToSave
+        PromptToSave
     }
 
     public enum CrosstalkIndicatorVisibility
     {
         Always,
         CollapseIfOK,
-        HideIfOK,
-        // The Si538x UI's name (028): no hollow cross, the place kept (as HideIfOK).
-        Never = HideIfOK
+        HideIfOK
     }
 }

@@ -42,14 +42,14 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc {
           design.Part_Name, design.Device_Revision_For_Write);
         // Summary rows are asked for twice, once for the top and once for the bottom position, so
         // each simulator chooses where its rows go.
-        Generate_Summary_Table(result.Simulator, sb, PhaseNoiseSimulator.ReportSummaryTablePosition.Top);
+        Generate_Summary_Table(result.Simulator, sb, PhaseNoiseSimulator.ReportSummaryTablePosition.BeforeInput);
         if (result.Uses_Input)
           sb.AppendLine("<h3 style=\"text-align: center;\">Input: {0} at {1}</h3>", result.Config.Input.Name, result.Simulator.Format_Input_Frequency(result.Config.Input));
         // The input phase-noise source is shown only when the simulator says this output needs it;
         // any mode other than CSV or HighSpeedIODefaults is reported as the low-speed CMOS
         // defaults.
         if (result.Simulator.Requires_Input_Phase_Noise_CSV(result.Config.Output)) {
-          if (result.Config.Input_PN_Mode == PhaseNoiseSimulator.InputPNMode.CSV) {
+          if (result.Config.Input_PN_Mode == PhaseNoiseSimulator.InputPNMode.File) {
             sb.AppendLine("<h3 style=\"text-align: center;\">Input Phase Noise: <span style=\"font-family: 'Courier new', Courier, monospace;\">{0}</span></h3>", result.Config.Input_PN_CSV_Filename);
           } else {
             string what = result.Config.Input_PN_Mode == PhaseNoiseSimulator.InputPNMode.HighSpeedIODefaults ?
@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc {
           }
         }
         sb.AppendLine("<h3 style=\"text-align: center;\">Output: {0} at {1}</h3>", result.Config.Output.Name, result.Simulator.Format_Output_Frequency(result.Config.Output));
-        Generate_Summary_Table(result.Simulator, sb, PhaseNoiseSimulator.ReportSummaryTablePosition.Bottom);
+        Generate_Summary_Table(result.Simulator, sb, PhaseNoiseSimulator.ReportSummaryTablePosition.AfterOutput);
         sb.AppendLine("<div style=\"margin-top: 20px;\">");
         sb.AppendLine("<p>");
         // The image source is a bare file name, so it resolves relative to index.html in the same

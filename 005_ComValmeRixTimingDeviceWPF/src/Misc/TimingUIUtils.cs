@@ -201,7 +201,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
                     }
                     result.Filename = OFD.FileName;
 
-                    result.Result = OpenFileResultID.File_Selected;
+                    result.Result = OpenFileResultID.Opened;
                     return result;
                 }
                 catch (Exception e)
@@ -293,7 +293,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
             Action<ISingleDeviceDesign> run_after_write = null)
         {
             var r = await TimingUIUtils.Open_Project();
-            if (r.Result == OpenFileResultID.File_Selected)
+            if (r.Result == OpenFileResultID.Opened)
             {
                 // Open_Project was called with deserialization on, so a File_Selected result
                 // already guarantees that Devices[0] is a single-device design.
@@ -356,7 +356,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
                             // through the whole API and writing through the DUT alone; the two
                             // overloads take target and validation mode in different orders.
                             if (design.Meta.Timing_UI_Utils_Write_Scheme ==
-                                TimingUIUtilsWriteTarget.Device)
+                                TimingUIUtilsWriteTarget.DeviceAPI)
                             {
                                 design.Write(api, validation_mode, target);
                             }
@@ -404,7 +404,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
                 {
                     result.Script = TimingUtils.Parse_Settings_File(part_id, reg_map, OFD.FileName);
                     result.Filename = OFD.FileName;
-                    result.Result = OpenFileResultID.File_Selected;
+                    result.Result = OpenFileResultID.Opened;
                     return result;
                 }
                 catch (Exception e)
@@ -433,7 +433,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
             var result = TimingUIUtils.Open_Settings_File(api.DUT.Part_ID, api.DUT.Reg_Map);
             // A cancel or parse error returns at once, before a progress window is opened or the
             // device is locked.
-            if (result.Result != OpenFileResultID.File_Selected)
+            if (result.Result != OpenFileResultID.Opened)
             {
                 return result;
             }
@@ -497,7 +497,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
                     result.Script =
                         TimingUtils.Parse_Registers_File(part_family_id, OFD.FileName, true);
                     result.Filename = OFD.FileName;
-                    result.Result = OpenFileResultID.File_Selected;
+                    result.Result = OpenFileResultID.Opened;
                     return result;
                 }
                 catch (Exception e)
@@ -524,7 +524,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
             // Register files are parsed for the connected DUT's part family, not for a single part
             // ID as settings files are.
             var result = TimingUIUtils.Open_Register_Script(api.DUT.Part_Family.ID);
-            if (result.Result != OpenFileResultID.File_Selected)
+            if (result.Result != OpenFileResultID.Opened)
             {
                 return result;
             }
@@ -767,25 +767,25 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
             {
                 var d = new MessageWindow();
                 d.Width = 500;
-                d.Picture = DialogPictureID.Information;
-                d.Buttons = MessageWindow.MessageButtons.Ok_Cancel;
+                d.Picture = DialogPictureID.Info;
+                d.Buttons = MessageWindow.MessageButtons.OKCancel;
                 d.Display_Dont_Show_Next_Time_Checkbox = true;
                 d.Dont_Show_Next_Time_Text = "Don't show this message again.";
                 d.Header = "Overwrite Project Construction Block";
                 d.Markup = "All unsaved changes you have made to the project contruction block " +
                            "will be lost. To continue importing design from <b>another standalone project " +
                            "file</b>, press <b>OK<b/>, otherwise press Cancel.";
-                d.Markup_Mode = DynamicFlowDocument.ContentMode.Custom_Mode_1;
+                d.Markup_Mode = DynamicFlowDocument.ContentMode.HTML;
                 var r = d.Show_Dialog();
                 prefs.Dont_Show_Profile_Project_Import_Warning = d.Dont_Show_Next_Time;
-                if (r != MessageWindow.ResultID.Ok)
+                if (r != MessageWindow.ResultID.OK)
                 {
                     return;
                 }
             }
 
             var result = await Open_Project();
-            if (result.Result != OpenFileResultID.File_Selected)
+            if (result.Result != OpenFileResultID.Opened)
             {
                 return;
             }

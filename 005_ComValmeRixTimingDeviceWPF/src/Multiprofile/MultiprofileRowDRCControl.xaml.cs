@@ -40,8 +40,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Multiprofile
       ISingleDeviceDesignWithPlan design = profile.Design;
       DesignCheckResult checkResult = design.Check(DeviceTarget.MII, true);
       DesignCheckResultSaved check_Result = design.Check_Result;
-      int num1 = check_Result.Num_Issues(DesignCheckCategory.Train, DesignCheckIgnoreFilter.Ignore_Off);
-      int num2 = check_Result.Num_Issues(DesignCheckCategory.Errata, DesignCheckIgnoreFilter.Ignore_On_And_Off);
+      int num1 = check_Result.Num_Issues(DesignCheckCategory.Train, DesignCheckIgnoreFilter.ExcludeIgnored);
+      int num2 = check_Result.Num_Issues(DesignCheckCategory.Errata, DesignCheckIgnoreFilter.IncludeIgnored);
       this.SetVisible(design.Plan != null || num1 > 0 || num2 > 0);
       this.Main_Text.Text = string.Format(Strings._31994, (object) num1);
       this.Panel_Sub_Issues.Text = string.Format(Strings._32015, (object) num2);

@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Multiprofile
     {
       this.InitializeComponent();
       this.Widget_Shim_Radio_Global.Bind((object) this.data, Strings._31717, (object) MultiprofileFunctionScope.Global);
-      this.Widget_Shim_Radio_Local.Bind((object) this.data, Strings._31717, (object) MultiprofileFunctionScope.Local);
+      this.Widget_Shim_Radio_Local.Bind((object) this.data, Strings._31717, (object) MultiprofileFunctionScope.Profile);
       this.data.PropertyChanged += new PropertyChangedEventHandler(this.Shim_Data_PropertyChanged);
     }
 

@@ -314,7 +314,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN
                 break;
 
                 case ServiceWizardEngine<OPNWizardPageID,OPNWizardStepID>.VersionCheckResult.Error:
-                case ServiceWizardEngine<OPNWizardPageID,OPNWizardStepID>.VersionCheckResult.Unchecked:
+                case ServiceWizardEngine<OPNWizardPageID,OPNWizardStepID>.VersionCheckResult.NotRun:
                 ret.Add( OPNWizardStepID.CheckToolVersion );
                 break;
             }
@@ -331,7 +331,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN
             this.Step_Before_Login = ret.Last();
 
             if( !this.Use_Advanced_Prevs
-                || Prefs.Advanced.Mode == ServicePrefs.AdvancedPrefs.ModeID.Normal )
+                || Prefs.Advanced.Mode == ServicePrefs.AdvancedPrefs.ModeID.Standard )
             {
                 ret.Add( OPNWizardStepID.ClassifyRequest );
                 // After a successful login or account confirmation the wizard resumes at this
@@ -408,7 +408,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN
             // everything else is left to the base transition.
             if ( this.Use_Advanced_Prevs )
             {
-                if ( Prefs.Advanced.Mode != ServicePrefs.AdvancedPrefs.ModeID.Normal )
+                if ( Prefs.Advanced.Mode != ServicePrefs.AdvancedPrefs.ModeID.Standard )
                 {
                     if ( this.Step == OPNWizardStepID.CheckToolVersion && Version_Check_Result == VersionCheckResult.UpToDate )
                     {
@@ -542,7 +542,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN
                 handled = Try_Goto_Next_Step();
                 break;
                 
-                case WizardTransitionType.Prev:
+                case WizardTransitionType.Previous:
                 switch( this.Step )
                 {
                     case OPNWizardStepID.EnterCredentials:
@@ -599,7 +599,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN
                     {
                         var result = MessageWindow.Do_Show_Dialog(
                             MessageWindow.MessageButtons.OK,
-                            DialogPictureID.OPN_Generation_Completed,
+                            DialogPictureID.Complete,
                             StringsWPF.SUCCESS_Off_Net_Processed_Completed,
                             StringsWPF.Misc_Continue,
                             ""
@@ -615,7 +615,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN
                         // of files being sent because this will cause the client to be destroyed while
                         // the send operation is still in progress.
                         Client.Upload_Started = true;
-                        this[ WizardButtonID.Prev ] = WizardButtonState.Disabled;
+                        this[ WizardButtonID.Previous ] = WizardButtonState.Disabled;
                     }
                 }
                 break;
@@ -672,7 +672,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN
                 case OPNWizardStepID.SubmitOPN:
                 // The archiving message shows only for advanced normal mode; every other case
                 // shows the generating message.
-                this.Set_Busy_Message( this.Use_Advanced_Prevs && Prefs.Advanced.Mode == ServicePrefs.AdvancedPrefs.ModeID.Normal ? StringsWPF.Service_Wizard_Archiving_OPN : StringsWPF.Service_Wizard_Generating_OPN );
+                this.Set_Busy_Message( this.Use_Advanced_Prevs && Prefs.Advanced.Mode == ServicePrefs.AdvancedPrefs.ModeID.Standard ? StringsWPF.Service_Wizard_Archiving_OPN : StringsWPF.Service_Wizard_Generating_OPN );
                 break;
             }
         }
@@ -806,7 +806,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN
             try
             {
                 if ( this.Use_Advanced_Prevs
-                    && Prefs.Advanced.Mode != ServicePrefs.AdvancedPrefs.ModeID.Normal )
+                    && Prefs.Advanced.Mode != ServicePrefs.AdvancedPrefs.ModeID.Standard )
                 {
                     await this.Step_Archive_Without_Server_Async();
                 }

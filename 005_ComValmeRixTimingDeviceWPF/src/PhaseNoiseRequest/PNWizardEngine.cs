@@ -157,7 +157,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.PhaseNoiseRequest
 			Com.ValmeRix.Timing.Device.WPF.Services.Common.ServiceWizardEngine<PNWizardPageID, PNWizardStepID>.VersionCheckResult result = base.Version_Check_Result;
 			if (result != Com.ValmeRix.Timing.Device.WPF.Services.Common.ServiceWizardEngine<PNWizardPageID, PNWizardStepID>.VersionCheckResult.OutOfDate)
 			{
-				if (result == Com.ValmeRix.Timing.Device.WPF.Services.Common.ServiceWizardEngine<PNWizardPageID, PNWizardStepID>.VersionCheckResult.Unknown || result == Com.ValmeRix.Timing.Device.WPF.Services.Common.ServiceWizardEngine<PNWizardPageID, PNWizardStepID>.VersionCheckResult.Ahead_Of_Release)
+				if (result == Com.ValmeRix.Timing.Device.WPF.Services.Common.ServiceWizardEngine<PNWizardPageID, PNWizardStepID>.VersionCheckResult.NotRun || result == Com.ValmeRix.Timing.Device.WPF.Services.Common.ServiceWizardEngine<PNWizardPageID, PNWizardStepID>.VersionCheckResult.Error)
 				{
 					list.Add(PNWizardStepID.CheckToolVersion);
 				}
@@ -303,7 +303,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.PhaseNoiseRequest
 						// set, so the base class does not close the wizard.
 						if (base.Client.Step_Num == base.Client.Num_Steps)
 						{
-							MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.Ok, Com.ValmeRix.Timing.WPF.Controls.DialogPictureID.Warning, JEK.ZZ(13797), JEK.ZZ(13963), "");
+							MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, Com.ValmeRix.Timing.WPF.Controls.DialogPictureID.Warning, JEK.ZZ(13797), JEK.ZZ(13963), "");
 							flag = true;
 						}
 						else

@@ -68,7 +68,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
                 Registers_Tab.SetVisible(false);
             }
            
-            if ((design as ISingleDeviceDesign).Meta.Supports_Export(IO.StandardExportID.Multi_Project))
+            if ((design as ISingleDeviceDesign).Meta.Supports_Export(IO.StandardExportID.MultiProject))
             {
                 Multi_Project.Bind(this, prefs.Multi_Project);
             }
@@ -77,7 +77,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
                 Multi_Project_Tab.SetVisible(false);
             }
 
-            if ((design as ISingleDeviceDesign).Meta.Supports_Export(IO.StandardExportID.Register_Map))
+            if ((design as ISingleDeviceDesign).Meta.Supports_Export(IO.StandardExportID.Regmap))
             {
                 Register_Map.Bind(this, design, prefs.Regmap);
             }
@@ -135,13 +135,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
                     "This button allows you to export both a .rsk settings file in XML format for your part and a Python script that you can execute in your python environment to recreate this design.");
             }
 
-            if ((design as ISingleDeviceDesign).Meta.Supports_Export(IO.StandardExportID.Multi_Project))
+            if ((design as ISingleDeviceDesign).Meta.Supports_Export(IO.StandardExportID.MultiProject))
             {
                 sb.Append("<p<h3 style=\"padding-top: 8pt; margin: 0pt; padding-bottom: 0pt;\">Multi-Project</h3>" +
                     "If your DUT includes a memory section that can store more than one project then this tool allows you to compare two projects or export all projects in your DUT memory section into one or more .rsk files.");
             }
 
-            if ((design as ISingleDeviceDesign).Meta.Supports_Export(IO.StandardExportID.Register_Map))
+            if ((design as ISingleDeviceDesign).Meta.Supports_Export(IO.StandardExportID.Regmap))
             {
                 sb.Append("<p<h3 style=\"padding-top: 8pt; margin: 0pt; padding-bottom: 0pt;\">Register Map</h3>" +
                     "This feature exports an Excel file that shows the difference between the features of (1) your product, (2) your design, and (3) the CBPro evaluation board on which you are testing your product.");
@@ -151,7 +151,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
                 "<p><h3 style=\"padding-top: 8pt; margin: 0pt; padding-bottom: 0pt;\">Command Line Interface (CLI)</h3>" +
                 "<p>The <a href='about:blank-CLI-Intro'>CLI Intro Presentation</a> shows you how to use the CLI to control your device from Python. The CLI Programmer's Guide provides <a href='about:blank-CLI-User-Guide'>complete documentation for all API elements</a> of the CLI.");
 
-            if ((design as ISingleDeviceDesign).Meta.Supports_Export(IO.StandardExportID.Multi_Project))
+            if ((design as ISingleDeviceDesign).Meta.Supports_Export(IO.StandardExportID.MultiProject))
             {
                 sb.Append("<p><h3 style=\"padding-top: 8pt; margin: 0pt; padding-bottom: 0pt;\">Multi-Project Export Tool</h3>" +
                     "<p>You can export multiple projects from the DUT to individual .rsk files from the clock or compare them to your current design to see the multiple projects differ.");
@@ -187,9 +187,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
         public enum ExportTarget
         {
             File,
-            Folder,
-            // The firmware export view's name for a file path target: the same as File
-            Path = File
+            Folder
         }
 
         public class ExportSuccessMessageOpts
@@ -256,10 +254,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
                 Markup_Mode = DynamicFlowDocument.ContentMode.HTML,
                 Markup = opts.Success_Msg,
                 Header = opts.Header,
-                Buttons = MessageWindow.MessageButtons.OK_Custom1
+                Buttons = MessageWindow.MessageButtons.OKCustom1
             };
 
-            if (dlg.Show_Dialog() == MessageWindow.ResultID.Custom1_Button)
+            if (dlg.Show_Dialog() == MessageWindow.ResultID.Custom1)
             {
                 try
                 {

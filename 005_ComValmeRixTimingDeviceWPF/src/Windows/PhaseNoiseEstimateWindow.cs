@@ -367,7 +367,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
 		{
 			// Nothing to estimate without a usable output. In CSV mode, an output that needs input
 			// phase noise also needs a file name first.
-			if (Output == null || (_simulator.Requires_Input_Phase_Noise_CSV(Output) && string.IsNullOrEmpty(Prefs.Input_Phase_Noise_CSV_Filename) && Prefs.Input_Phase_Noise_Mode == PhaseNoiseSimulator.InputPNMode.CSV_File))
+			if (Output == null || (_simulator.Requires_Input_Phase_Noise_CSV(Output) && string.IsNullOrEmpty(Prefs.Input_Phase_Noise_CSV_Filename) && Prefs.Input_Phase_Noise_Mode == PhaseNoiseSimulator.InputPNMode.File))
 			{
 				Clear_Estimate();
 				return;
@@ -403,7 +403,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
 				Chart.Update_Data(_result, Prefs.Plot_Input);
 				Error_Border.Visibility = Visibility.Collapsed;
 				UIUtils.Clear_Children(Notes_Panel);
-				PhaseNoiseSimulator.Note[] array = _result.Notes.Filter(PhaseNoiseSimulator.NoteTarget.ClockEstimationForm);
+				PhaseNoiseSimulator.Note[] array = _result.Notes.Filter(PhaseNoiseSimulator.NoteTarget.GUI);
 				foreach (PhaseNoiseSimulator.Note phaseNoiseSimulator_Note in array)
 				{
 					TextBlock val = new TextBlock
@@ -484,9 +484,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
 			{
 				Buttons = MessageWindow.MessageButtons.YesNo,
 				Custom1_Caption = open_caption,
-				Picture = Com.ValmeRix.Timing.WPF.Controls.DialogPictureID.Question,
+				Picture = Com.ValmeRix.Timing.WPF.Controls.DialogPictureID.Help,
 				Owner = this,
-				Markup_Mode = Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument.ContentMode.RedXml,
+				Markup_Mode = Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument.ContentMode.XAML,
 				Markup = message,
 				Header = StringTable.Get(8609)
 			}.Show_Dialog() == MessageWindow.ResultID.Custom1)

@@ -14,25 +14,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
     {
         public event EventHandler<HyperlinkClickedEventArgs> HyperlinkClicked;
 
-        public enum ContentMode { XAML, HTML, Text, Custom_Mode_1 = HTML, Markup = HTML,
-            // The names the request pages give them.
-            PlainText = Text, MARKUP = HTML, Arbitrary = Text, ByModifyCode = Text, Basic = HTML,
-            // The phase-noise window's name for the XAML fragment mode.
-            RedXml = XAML,
-            // The Si5332 burn tool's result modes: its results are plain text.
-            Good = Text, Bad = Text,
-            // The Si55xx input-selection text (036).
-            TEXT = Text,
-            // The app's about window (an engine's environment info as XAML blocks) and its message windows' markup (030).
-            XML = XAML, SimpleMarkup = HTML,
-            // The Si538x DUT dump report's name.
-            Html = HTML,
-            // The Si538x NVM burn tool's result modes: plain text, as the Si5332 tool's.
-            Success = Text, Error = Text,
-            // The Si538x input selection notes (MarkupBuilder's text).
-            Simple = Text,
-            // The Si538x names: the DUT tester's results are plain text, the message windows' text carries tags.
-            String = Text, Tagged = HTML }
+        public enum ContentMode { XAML, HTML, Text }
 
         public static DependencyProperty Markup_Property = DependencyProperty.Register("Markup", typeof(string), typeof(DynamicFlowDocument),
             new FrameworkPropertyMetadata("",

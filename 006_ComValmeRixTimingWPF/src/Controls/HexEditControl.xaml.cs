@@ -64,7 +64,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         public HexFormat Hex_Display_Format { get { return (HexFormat)GetValue(Hex_Display_Format_Property); } set { SetValue(Hex_Display_Format_Property, value); } }
 
         public static DependencyProperty Hex_Edit_Format_Property = DependencyProperty.Register("Hex_Edit_Format", typeof(HexFormat), typeof(HexEditControl),
-            new FrameworkPropertyMetadata(HexFormat.Hex,
+            new FrameworkPropertyMetadata(HexFormat.Compact,
                 FrameworkPropertyMetadataOptions.None,
                 new PropertyChangedCallback((attached_dobj, e) => ((HexEditControl)attached_dobj).On_Hex_Edit_Format_Changed(e))));
         [Category("ValmeRix"), Description("The edit format for the hex bytes.")]

@@ -11,13 +11,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
     public enum ComboEditCaptionMode
     {
         Inline,
-        Popup,
-        // the collapsed combo's caption (038's name)
-        COLLAPSED = Inline,
-        // the same caption under 035's name (the output source combo's)
-        Normal = Inline,
-        // the drop-down list's captions (028's PLL bandwidth combo)
-        List = Popup
+        Popup
     }
 
     /// <summary>

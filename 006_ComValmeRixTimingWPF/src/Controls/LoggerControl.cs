@@ -372,7 +372,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         }
         public LogMessage Add(string format, params object[] args)
         {
-            return Add_Real(LogLevel.INFO, string.Format(format, args));
+            return Add_Real(LogLevel.Info, string.Format(format, args));
         }
 
         [SuppressMessage("Microsoft.Globalization", "CA1303:Do not pass literals as localized parameters", MessageId = "Com.ValmeRix.Timing.Util.PrintUtils.PrintObject(System.Object,System.Boolean,System.Int32,System.String)", Justification = "Not localized since debug only anyway.")]
@@ -383,12 +383,12 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         public LogMessage Add(Exception ex)
         {
-            return Add_Real(LogLevel.ERROR, PrintUtils.PrintException(ex));
+            return Add_Real(LogLevel.Error, PrintUtils.PrintException(ex));
         }
 
         public LogMessage Add_Stacktrace(Exception ex)
         {
-            return Add_Real(LogLevel.ERROR, PrintUtils.PrintStackTrace(ex));
+            return Add_Real(LogLevel.Error, PrintUtils.PrintStackTrace(ex));
         }
 
         // Adds a message that is just a plain old line
@@ -404,7 +404,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             {
                 // The empty message also makes Timestamp_Formatted return an empty string, so a
                 // break row shows no time.
-                var msg = Add_Real(LogLevel.INFO, String.Empty);
+                var msg = Add_Real(LogLevel.Info, String.Empty);
                 msg.Is_Break = true;
                 return msg;
             }
@@ -438,7 +438,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
                 if (num < 0) num = 0;
                 text = "-[ " + text + " ]" + new string('-', num);
             }
-            var msg = Add_Real(LogLevel.INFO, text);
+            var msg = Add_Real(LogLevel.Info, text);
             msg.Is_Marker = true;
             return msg;
         }
@@ -490,7 +490,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 		{
             // Only the tab-separated format is written. Any other format throws before the file is
             // opened.
-            if (format != LineOutputFormat.Tab_Separated)
+            if (format != LineOutputFormat.Tab)
             {
                 throw new NotImplementedException();
             }

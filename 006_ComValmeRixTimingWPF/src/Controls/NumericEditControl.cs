@@ -262,11 +262,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls {
 
         public enum DisplayEditFormat {
             Numeric,
-            Scientific,
-            // The override rows' name for plain decimal digits.
-            Decimal = Numeric,
-            // The Si55xx ramp rate's name.
-            ScientificNotation = Scientific
+            Scientific
         }
 
 

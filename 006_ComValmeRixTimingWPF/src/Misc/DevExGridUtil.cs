@@ -76,12 +76,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         {
             // Get text version 
             string simple = DevExGridUtil.Export_To_String ( grid , 
-                                                             LineOutputFormat.Simple ,
+                                                             LineOutputFormat.Text ,
                                                              visible_rows_only ) ;
 
             // Get HTML version
             string html  = DevExGridUtil.Export_To_String ( grid , 
-                                                             LineOutputFormat.Html ,
+                                                             LineOutputFormat.HTML ,
                                                              visible_rows_only ) ;
 
             // Save
@@ -101,7 +101,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         {
             // Get text version 
             string simple = DevExGridUtil.Export_To_String ( grid ,
-                                                             LineOutputFormat.Simple ,
+                                                             LineOutputFormat.Text ,
                                                              visible_rows_only ) ;
 
             // Only plain text is placed on the clipboard, with no HTML form.

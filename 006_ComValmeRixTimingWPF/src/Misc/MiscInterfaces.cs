@@ -121,20 +121,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         Opened,
         Cancelled,
         Error,
-        SUCCESS = Opened,
-        File_Selected = Opened,
-        Success = Opened,
-        // The Si5332 burn tool's names.
-        OK = Opened,
-        Cancel = Cancelled,
-        // The app's EVB GUI's and PTP stack GUI's names (030).
-        ok = Opened,
-        Okay = Opened,
-        Failure = Error,
-        // The Si538x burn tool's and firmware selector's names: an aborted open is an error; Clear (the
-        // project taken away) is a value of its own.
-        Open = Opened,
-        Aborted = Error,
+        // The Si538x burn tool's and firmware selector's name: Clear (the project taken away), a value of its own.
         Clear
     }
 }

@@ -53,12 +53,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             /// </summary>
             Bold = 16,
             // The Si538x regulators panel's option (028): a value of its own, not read by the adorner.
-            RemoveBackgroundDimming = 32,
-            /// <summary>
-            /// The regulators panel's name: the parent window is covered (blurred and disabled), as Standard
-            /// </summary>
-            Parent_Window = Standard,
-            Cover_Window = Standard
+            RemoveBackgroundDimming = 32
         }
 
 

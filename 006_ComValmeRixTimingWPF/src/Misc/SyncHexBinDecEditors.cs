@@ -57,7 +57,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 		byte[] _old_value_bytes;
 		#endregion
 
-		public enum NumericEncoding { SignedInteger, UnsignedInteger, UNSIGNED = UnsignedInteger }
+		public enum NumericEncoding { SignedInteger, UnsignedInteger }
 
 
 

@@ -18,8 +18,6 @@ namespace Com.ValmeRix.Timing.WPF.Misc {
       SizeOnly,
       LocationOnly,
       SizeAndLocation,
-      // The app's EVB window's name (030): its size and place restored.
-      Normal = SizeAndLocation,
     }
 
     /// <summary>

@@ -12,8 +12,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
     {
         Cancel,
         Shutdown,
-        NoShutdown,
-        Dont_Run = Cancel
+        NoShutdown
     }
 
     /// <summary>
@@ -22,10 +21,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
     public enum UpdateCheckMode
     {
         Foreground,
-        Background,
-        /// <summary>The updater's names: a check the user asked for, and one made on its own.</summary>
-        Interactive = Foreground,
-        Silent = Background
+        Background
     }
 
     /// <summary>
@@ -55,14 +51,8 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
         /// Some kind of error while checking for version
         /// </summary>
         Error,
-        // Members the Lab's update check names (the same value where only the spelling differs).
-        BadYaml,
-        UpdateNeeded = NewVersionAvailable,
-        // The service wizards' names.
-        Update_Available = NewVersionAvailable,
-        CloudError = Error,
-        NoUpdateNeeded = HaveLatest,
-        RemoteUpDownErr = HaveNewer
+        // A member the Lab's update check names (a value of its own).
+        BadYaml
     }
 
     /// <summary>

@@ -20,9 +20,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
         public event EventHandler<BeforeRunInstallerEventArgs> BeforeRunInstaller;
         private enum PageID { Available, Downloading, Downloaded }
 
-        public enum ModeID { ShowSkipAndRemind, ShowCancel,
-            // The app's names (030): an update its background check found (skip or remind), and one the dashboard's check found.
-            Reactive = ShowSkipAndRemind, IC_Publisher_Update = ShowSkipAndRemind }
+        public enum ModeID { ShowSkipAndRemind, ShowCancel }
 
         private Dictionary<PageID, FrameworkElement> pages = new Dictionary<PageID, FrameworkElement>();
 

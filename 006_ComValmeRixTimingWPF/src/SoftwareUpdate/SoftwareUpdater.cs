@@ -316,7 +316,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
                 var args = new UpdateAvailableEventArgs()
                 {
                     Info = pr,
-                    Check_Mode = (m_Call_OnUpdateAvailable_Counter > 0 ? UpdateCheckMode.Interactive : UpdateCheckMode.Silent)
+                    Check_Mode = (m_Call_OnUpdateAvailable_Counter > 0 ? UpdateCheckMode.Foreground : UpdateCheckMode.Background)
                 };
                 OnUpdateAvailable(args);
             });
@@ -384,9 +384,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
         public enum UpdateType
         {
             File_Download,          
-            URL_Redirect,
-            // The app's name (030): it only tells the user of the release, whose page the download button opens.
-            Check_And_Inform_User_Only = URL_Redirect
+            URL_Redirect
         }
 
         public class Options

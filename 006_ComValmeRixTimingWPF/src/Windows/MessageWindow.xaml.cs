@@ -58,28 +58,15 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 		public enum MessageButtons
 		{
 			OK, Custom1Cancel, Custom1And2Cancel, OKCancel, OKCustom1, OKCustom1And2, AbortRetryIgnore, YesNoCancel, YesNo, RetryCancel, SaveDontSaveCancel,
-			YesCancel,
-			YES_NO = YesNo, Continue_Or_Cancel = OKCancel, OK_Custom1 = OKCustom1, Ok_Cancel = OKCancel, Ok = OK, OK_Only = OK,
-			// The app's names (030)
-			CB_Custom = Custom1Cancel, OK_Cancel = OKCancel, Yes_No = YesNo, SaveDiscardCancel = SaveDontSaveCancel,
-			// The Si538x DUT dump report's names (its cancel button reads Close).
-			Custom1_Close = Custom1Cancel, Custom1_Custom2_Close = Custom1And2Cancel,
-			// The Si538x free-run warning's names, joined as YES | NO: the Yes and No buttons
-			YES = YesNo, NO = YesNo,
-			// The base-part creator's name (030).
-			yes_no = YesNo
+			YesCancel
 		}
 
 		public enum ResultID
 		{
 			Cancel, OK, Abort, Retry, Ignore, Yes, No, Save, DontSave, Custom1, Custom2,
-			NONE = -1, YES = Yes, NO = No, Custom1_Button = Custom1, Ok = OK,
-			// The app's name (030)
-			Discard = DontSave,
+			NONE = -1,
 			// The Si538x test control's name (028): no button chosen
-			NotDefined = NONE,
-			// The base-part creator's name (030).
-			no = No
+			NotDefined = NONE
 		}
 
 		//-------------

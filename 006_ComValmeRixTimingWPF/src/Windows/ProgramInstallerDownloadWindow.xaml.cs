@@ -173,7 +173,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows {
 			};
 
 			OnBeforeRunInstaller( args );
-			if( args.Action == BeforeRunInstallerAction.Dont_Run ) {
+			if( args.Action == BeforeRunInstallerAction.Cancel ) {
 				return;
 			}
 

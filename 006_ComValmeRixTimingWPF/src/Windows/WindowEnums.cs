@@ -38,11 +38,6 @@ namespace Com.ValmeRix.Timing.WPF.Windows
         Close,
         Finish,
         /// <summary>The OPN wizard's step load (its submit step's start).</summary>
-        Load,
-        Back = Previous,
-        Prev = Previous,
-        ForwardEnter = Next,
-        // The app's device page's name for the transition its Next makes (030).
-        OK = Next
+        Load
     }
 }

@@ -119,8 +119,6 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Cancel,
         Close,
         CopyToClipboard,
-        /// <summary>The app's generic wizard's name for the button that ends the wizard (030).</summary>
-        Ok = Finish,
 
         /// <summary>The bit every custom button's ID carries.</summary>
         Custom = 0x10000,
@@ -146,34 +144,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         CustomRightB1 = 0x10000 | 0x100,
         CustomRightB2 = 0x10000 | 0x200,
         CustomRightB3 = 0x10000 | 0x400,
-        CustomRightB4 = 0x10000 | 0x800,
-
-        // the pages' other names for the same buttons
-        Back = Previous,
-        Prev = Previous,
-        Goto_Previous = Previous,
-        Goto_Next = Next,
-        Copy_To_Clipboard = CopyToClipboard,
-        Custom0 = CustomLeft1,
-        Custom_0 = CustomLeft1,
-        Custom_1 = CustomLeft2,
-        Custom1 = CustomLeft2,
-        // 022's names
-        BACK = Previous,
-        NEXT = Next,
-        Previous_Page = Previous,
-        Next_Page = Next,
-        // 038's name
-        Custom2 = CustomLeft3,
-        // the Si55xx pages' names
-        Right = Next,
-        Left = Previous,
-        // 013's names (the second Si512x page set): Generate is the button that ends the wizard with the design
-        NavNext = Next,
-        Generate = Finish,
-        // the Si538x pages' names (028)
-        Btn_Next = Next,
-        Btn_Back = Previous,
+        CustomRightB4 = 0x10000 | 0x800
     }
 
     /// <summary>
@@ -198,20 +169,10 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Enabled,
         Disabled,
         Hidden,
-        // 022's names: an enabled button that is not shown is hidden
-        DISABLED = Disabled,
-        ENABLED_INVISIBLE = Hidden,
         // Enabled, and the button that Enter presses.
         Is_Default,
         // Next turned into Finish: the Next button reads Finish and stays enabled.
-        Finish,
-        Normal = Enabled,
-        Invisible = Hidden,
-        // the families' pages' other names
-        Optional = Enabled,
-        NotAvailable = Disabled,
-        Visible_And_Enabled = Enabled,
-        Show = Enabled,
+        Finish
     }
 
     /// <summary>

@@ -73,7 +73,7 @@ namespace Com.ValmeRix.Timing.Device.API
             var reg_map = Reg_Map(regmap_version);
             switch (location)
             {
-                case RegmapReportLocation.Rego:
+                case RegmapReportLocation.Server:
                     {
                         // Rego writes two trees: the customer directory gets only the regmap
                         // reports, the internal directory also gets customer-name reports.

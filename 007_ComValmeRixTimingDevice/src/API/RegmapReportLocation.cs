@@ -5,8 +5,5 @@ namespace Com.ValmeRix.Timing.Device.API;
 /// </summary>
 public enum RegmapReportLocation
 {
-  Server, Repo,
-  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  Rego = Server
-
+  Server, Repo
 }

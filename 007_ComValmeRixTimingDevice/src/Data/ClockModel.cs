@@ -123,16 +123,10 @@ public enum ClockConfigMode
   // The names the clock-mode checks use (ClockMode).
   PRI_ALT,
   Source,
-  DISABLED = Disabled,
   // The Si538x output views' name for a mode not known yet.
   Null = Unknown,
-  NotUsed = Unused,
-  Enable = Enabled,
-  Disable = Disabled,
-  // ZDM is written to XML as "ZDB".
+  // Kept as the one alias: the first commit's [XmlEnum] spells ZDM as "ZDB".
   ZDB = ZDM,
-  ZeroDelay = ZDM,
-  Si55x_Zero_Delay = ZDM,
   OFF = Off,
   ON = On,
   Read_Only = Readonly,
@@ -149,7 +143,7 @@ public enum ClockConfigMode
 public enum ClockType
 {
   Input, Output, Other,
-  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  // Members the callers name that the first commit lacks (values of their own).
   CRAM = 3,
   Clock_Source,
   Clock_Source_LOS,
@@ -162,11 +156,6 @@ public enum ClockType
   Specified_Phase,
   SyncE,
   Unknown,
-  INPUT = Input,
-  OUTPUT = Output,
-  ClockInput = Input,
-  CKOUT = Output,
-  Clock_Out = Output
 
 }
 
@@ -180,34 +169,22 @@ public enum ClockPairMode
   [XmlEnum ("DCLCK")] DCLK,
   SYSREF, SYSCLK
   , OnePPS,
-  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  // Members the callers name that the first commit lacks (values of their own).
   DIFFERENTIAL = 5,
   Disabled,
   Pair,
   Split,
   Subclass1,
-  NONE = None,
-  One_PPS = OnePPS,
-  // The pairing radios (JESD204ClockControl): a dedicated DCLK or SYSCLK, or a SYSREF or 1PPS that names its partner.
-  DEDICATED_J = DCLK,
-  DEDICATED_1PPS = SYSCLK,
-  SHARE_J = SYSREF,
-  SHARE_SYSCLK = OnePPS,
-  Sysref_to_DCLK = SYSREF
 
 }
 
 public enum ClockPairConfigMode
 {
   JESD204_Only, One_PPS_Only, Both,
-  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  // Members the callers name that the first commit lacks (values of their own).
   Default,
   IntGroup,
   NonIntGroup,
-  BOTH_AVAIL = Both,
-  ONLY_1PPS = One_PPS_Only,
-  ONLY_JESD204 = JESD204_Only,
-  SYSREF_Only = JESD204_Only
 
 }
 
@@ -235,11 +212,9 @@ public enum CrosstalkState
   /// Matches any harmonic but never the fundamental alone.
   /// </summary>
   Harmonic_Any = Harmonic_Second | Harmonic_Third | Harmonic_Fourth,
-  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  // Members the callers name that the first commit lacks (values of their own).
   PROBABLE = 16,
   Present,
   Undefined,
-  NONE = None,
-  No_Crosstalk = None
 
 }

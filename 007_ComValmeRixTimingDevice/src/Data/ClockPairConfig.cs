@@ -74,7 +74,7 @@ public abstract class ClockPairConfig<TDesign,TOutput>:NotifyPropertyChanged,ICl
                // When 1PPS outputs are one group, they are not tied to a named SYSCLK, so they are
                // kept when this clock stops being a SYSCLK.
                if(   (value !=ClockPairMode.SYSCLK)
-                  && (Config_Mode!=ClockPairConfigMode.SYSREF_Only)
+                  && (Config_Mode!=ClockPairConfigMode.JESD204_Only)
                   &&(One_PPS_Is_Single_Group==false)
                   ){
                   Remove_1PPSs();
@@ -118,7 +118,7 @@ public abstract class ClockPairConfig<TDesign,TOutput>:NotifyPropertyChanged,ICl
       get {
          // SYSREF-only configurations make every SYSCLK and 1PPS test false, even if Mode holds
          // one of those values.
-         return Config_Mode != ClockPairConfigMode.SYSREF_Only;
+         return Config_Mode != ClockPairConfigMode.JESD204_Only;
       }
    }
 

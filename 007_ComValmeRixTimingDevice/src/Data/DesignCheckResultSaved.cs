@@ -171,11 +171,7 @@ namespace Com.ValmeRix.Timing.Device.Data
             OK,
             Info,
             Warning,
-            Error,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            // Summarize sets OK; the status strip shows its pass image for Pass.
-            Pass = OK
-
+            Error
         }
 
         public ResultSummary Summarize(ISingleDeviceDesign design)

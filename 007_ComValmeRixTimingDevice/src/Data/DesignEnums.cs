@@ -4,7 +4,7 @@ namespace Com.ValmeRix.Timing.Device.Data;
 public enum DescriptionMode
 {
   Wizard, Verbose,
-  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  // Members the callers name that the first commit lacks (values of their own).
   Default,
   Full,
   MetaPart
@@ -15,28 +15,18 @@ public enum DescriptionMode
 public enum DesignCheckCategory
 {
   Error, Warning, Note,
-  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  // Members the callers name that the first commit lacks (values of their own).
   Design,
   Errata,
   Rules,
-  Train,
-  Warnings = Warning,
-  // The Si535x checks' names of warnings by use (the same value as Warning).
-  Warning_OEM_Or_Final_Act = Warning,
-  Warning_Prototyping_Or_Eval = Warning
+  Train
 
 }
 
 [Serializable]
 public enum DesignCheckIgnoreFilter
 {
-  ExcludeIgnored, IncludeIgnored, IgnoredOnly,
-  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-  // Filter_Saved_Issues: ExcludeIgnored keeps the issues whose Ignore is off, IncludeIgnored those with it on and off.
-  Ignore_Off = ExcludeIgnored,
-  No_Ignored = ExcludeIgnored,
-  Ignore_On_And_Off = IncludeIgnored
-
+  ExcludeIgnored, IncludeIgnored, IgnoredOnly
 }
 
 public enum DesignProfileAdjustmentType
@@ -50,7 +40,7 @@ public enum DesignReportUse
   PublicOPNDataSheetAddendum,
   BasePartDataSheetAddendum,
   PlanWidgetAndDashboard,
-  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  // Members the callers name that the first commit lacks (values of their own).
   Customer,
   Datasheet,
   Release
@@ -66,7 +56,7 @@ public enum DesignWriteOrder
   /// Names the two possible sequences.
   /// </summary>
   ConfigThenPlan, PlanThenConfig,
-  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  // Members the callers name that the first commit lacks (values of their own).
   B_First_A_Second,
   MCU_After
 

@@ -64,7 +64,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 			/// Checks access to read protected info.
 			/// </summary>
 			EngineeringIfAllowedElseCustomer,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			// Members the callers name that the first commit lacks (values of their own).
 			AllActiveSettings,
 			COMPLETE_OP,
 			CSharpSetup,
@@ -84,15 +84,13 @@ namespace Com.ValmeRix.Timing.Device.Data {
 			BasePart,
 			OPN,
 			APITest,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			// Members the callers name that the first commit lacks (values of their own).
 			Customer,
 			Customer_Distribution,
 			Designer,
 			EVB,
 			Production,
-			Submit_to_Tech_Support,
-			// Si538x passes Report_Use == External as ToGradeString's for_base_part; Si538xSummaryExport sets BasePart.
-			External = BasePart
+			Submit_to_Tech_Support
 
 		}
 	}

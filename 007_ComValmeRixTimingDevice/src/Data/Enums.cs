@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
    public enum IntegrationBandwidthMode {
       Manual,
       Automatic,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Ultra_Low_band
 
    }
@@ -35,11 +35,8 @@ namespace Com.ValmeRix.Timing.Device.Data {
       None,
       Profile,
       Global,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Undefined,
-      // The Si5332 profiles' and the scope radios' names for a per-profile scope (Is_Profiled tests Profile).
-      Individual = Profile,
-      Local = Profile
 
    }
 
@@ -50,7 +47,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
       Off  = 0,
       Master,
       Profile,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Enabled,
       GPIO_Mode,
       Grid_Simple,
@@ -58,9 +55,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
       Not_Supported,
       PARALLEL,
       Pin_Controlled,
-      Worst_Case_CBPro,
-      // Is_Master_And_Outputs_In_Profile: "a master design", Multiprofile_Mode == Master.
-      Master_Design = Master
+      Worst_Case_CBPro
 
    }
 
@@ -150,7 +145,6 @@ namespace Com.ValmeRix.Timing.Device.Data {
 
       // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
       FINAL_WORD,
-      Allowed = Allow,
       CALC = Calc,
       DESIGN = Design,
       NO = No,
@@ -241,10 +235,6 @@ namespace Com.ValmeRix.Timing.Device.Data {
       SSTL_2_5V,
       Sine_Wave,
       Unknown,
-      LVCMOS_Complementary = LVCMOSComplementary,
-      LVCMOS_In_Phase = LVCMOSInPhase,
-      LVDS_FAST = LVDSFast,
-      High_Speed_Diff = HSDiff,
       MODE_CMOS = CMOS,
       MODE_LVCMOS = LVCMOS,
       OFF = Off,
@@ -271,24 +261,6 @@ namespace Com.ValmeRix.Timing.Device.Data {
       Retain,
       Synchronous,
       Tristate,
-      Hi_Z = HiZ,
-      HighZ = HiZ,
-      HIGH_Z = HiZ,
-      HighImpedance = HiZ,
-      High_Impedance = HiZ,
-      // Si535x's CLKx_DIS_STATE table: "1 for high impedance".
-      Z = HiZ,
-      // Si5332: the list offers LOW, HIGH and HIGH_Z; the writer tests StopLowDefault, StopHigh and HiZ.
-      Low = StopLow,
-      LOW = StopLow,
-      StopLowDefault = StopLow,
-      High = StopHigh,
-      HIGH = StopHigh,
-      // Si535x sets Driven_Low, its table holds Low; Si538x sets Low, its writer tests Logic_Low.
-      Driven_Low = StopLow,
-      Logic_Low = StopLow,
-      Disable_Low = StopLow,
-      Disable_High = StopHigh,
       TRISTATE = Tristate,
       ThreeState = Tristate
 
@@ -297,10 +269,8 @@ namespace Com.ValmeRix.Timing.Device.Data {
    public enum TimingUIUtilsWriteTarget {
       DUT,
       DeviceAPI,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      Si5500X,
-      // TimingUIUtils writes through the device API when the scheme is Device.
-      Device = DeviceAPI
+      // Members the callers name that the first commit lacks (values of their own).
+      Si5500X
 
    }
 }

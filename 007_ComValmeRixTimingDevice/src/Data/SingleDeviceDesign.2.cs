@@ -1601,7 +1601,7 @@ namespace Com.ValmeRix.Timing.Device.Data
         {
             ExportSettingsOptions opts = new ExportSettingsOptions
             {
-                Setting_Name = AppGlobals.Is_Log_Level(LogLevel.Swinfo) ? SettingNameMode.FirmwareName : SettingNameMode.EngineeringName,
+                Setting_Name = AppGlobals.Is_Log_Level(LogLevel.Swinfo) ? SettingNameMode.FirmwareName : SettingNameMode.Engineering,
                 Include_Internal = true,
                 Exclude_Settings_Not_Written_And_Marked_Hide_From_Customer = true,
                 Always_Include_Internal_Baseline_Patch_Writes = prefs.Mode != ExportRegistersModeID.DesignManagedOnly && prefs.Include_Pre_Production_Baseline_Patch,
@@ -1690,16 +1690,11 @@ namespace Com.ValmeRix.Timing.Device.Data
         {
             SingleVersionPerPart,
             SinglePartMultiVersion,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            // Members the callers name that the first commit lacks (values of their own).
             Completely_Embed_Driver,
             Part_And_Version,
             Per_Revision,
-            Standard,
-            // Designs that give only the single-part archive (XML_Stream_For_Baseline_Via_Single_Part_Archive) that Baseline() reads for SinglePartMultiVersion.
-            AclassArchive = SinglePartMultiVersion,
-            B_During_Config_C_After_Config_And_Calibration = SinglePartMultiVersion,
-            PER_PART_REV = SinglePartMultiVersion,
-            XML_Stream = SinglePartMultiVersion
+            Standard
 
         }
         protected abstract BaselineScheme Baseline_Method { get; }

@@ -1308,7 +1308,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 		#region Add_Setting_Overrides_To_Detailed_String
 		protected virtual void Add_Setting_Overrides_To_Detailed_String(ManagedStringBuilder sb, DesignTextReportOpts opts)
 		{
-			var tl = new TextListing(TextListing.Mode.Normal, LineOutputFormat.TabDelim);
+			var tl = new TextListing(TextListing.Mode.Normal, LineOutputFormat.Tab);
 			if (opts.Is_Engineering_Mode)
 			{
 				tl.AddHeader("Setting Name", "(HBL)", "(LBL)", "(Reg) Addr", "(Reg) Bit Mask", "Hex Value", "LockType");
@@ -1472,7 +1472,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 				{
 					var opts2 = new ExportSettingsOptions
 					{
-						Format = LineOutputFormat.TabDelim,
+						Format = LineOutputFormat.Tab,
 						Setting_Name = SettingNameMode.Customer,
 						Settings_Order = DUTSettingOrder.ByAddress,
 						Mode = ExportRegistersModeID.AllNonSpecialUserRegisters,
@@ -1506,7 +1506,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 				{
 					var opts2 = new ExportSettingsOptions
 					{
-						Format = LineOutputFormat.TabDelim,
+						Format = LineOutputFormat.Tab,
 						Setting_Name = SettingNameMode.CustomerAndEngineering,
 						Settings_Order = DUTSettingOrder.ByAddress,
 						Mode = ExportRegistersModeID.DesignManagedOnly,
@@ -1533,7 +1533,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 					// This works well for engineers to see whats different.  Customers, you should be doing this for baseline only.
 						var opts2 = new ExportSettingsOptions
 						{
-							Format = LineOutputFormat.TabDelim,
+							Format = LineOutputFormat.Tab,
 							Setting_Name = SettingNameMode.CustomerAndEngineering,
 							Settings_Order = DUTSettingOrder.ByAddress,
 							Mode = ExportRegistersModeID.AllNonSpecialUserRegisters,

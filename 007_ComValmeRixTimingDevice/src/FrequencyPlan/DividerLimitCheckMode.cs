@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    public enum DividerLimitCheckMode {
       RangeOnly,
       RangeAndBitDepth,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Allow_Fractional,
       CanStore,
       Check_For_Next_Larger_By_Continuing_Division,
@@ -20,10 +20,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
       OR,
       Resolved,
       StepBit1,
-      ValueMustBeW,
-      Both_Min_Max = RangeOnly,
-      MIN_AND_MAX_LIMITS = RangeOnly,
-      Range = RangeOnly
+      ValueMustBeW
 
    }
 }

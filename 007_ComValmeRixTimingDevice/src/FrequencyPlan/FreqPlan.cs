@@ -15,16 +15,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    public enum FreqPlanState {
       NoPlan,
       PlanError,
-      PlanComplete,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      Invalid = PlanError,
-      Unknown = NoPlan,
-      Valid = PlanComplete,
-      eHasPlan = PlanComplete,
-      // The status bar's name for a design without a plan yet (before or while it is calculated).
-      eInPlanCalculation = NoPlan,
-      eNotSolvablePlan = PlanError
-
+      PlanComplete
    }
    /// <summary>
    /// Result of one plan calculation, with its versions, timing and error. Design has to be

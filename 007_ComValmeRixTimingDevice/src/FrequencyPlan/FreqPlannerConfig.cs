@@ -148,7 +148,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 						}
 						else
 						{
-							if (po.Data_Type == FreqPlannerPropertyDataType.Clock_Frequency)
+							if (po.Data_Type == FreqPlannerPropertyDataType.Frequency)
 							{
 								var result = solver.Get_Frac(po.ID.ToString());
 								Update_Default(po.ID, new ClockFrequency(result));
@@ -295,7 +295,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 			{
 				// Clock frequency values deserialize directly. Other types arrive as raw XML text
 				// and are parsed here, and a parse failure is logged without stopping the load.
-				if ((po.Value == null) && (po.Data_Type != FreqPlannerPropertyDataType.Clock_Frequency))
+				if ((po.Value == null) && (po.Data_Type != FreqPlannerPropertyDataType.Frequency))
 				{
 					try
 					{

@@ -12,7 +12,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
       AlwaysCalculate,
       CalculateIfNotInDesign,
       CalculateIfOutOfDateOrNotInDesign,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       ACTIVE_FIELDS,
       As_Fallback_If_Present,
       If_Valid,

@@ -21,16 +21,13 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
 
       Si538xMinNDivider,
       Si538xMinFracNDivider,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Double,
       FreqDouble,
       Int64,
       Integer,
       String,
-      UnsignedInteger,
-      Boolean = Bool,
-      ClockFrequency = Frequency,
-      Clock_Frequency = Frequency
+      UnsignedInteger
 
    }
 

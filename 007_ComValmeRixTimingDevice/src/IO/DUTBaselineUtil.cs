@@ -63,15 +63,13 @@ namespace Com.ValmeRix.Timing.Device.IO
         {
             XLS,
             CSV,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            // Members the callers name that the first commit lacks (values of their own).
             DUT_Baseline_3,
             HEX8,
             PSNV,
             Project_File,
             WorkingFolder,
             XML,
-            XLS_A = XLS,
-            XLS_B = XLS
 
         }
 

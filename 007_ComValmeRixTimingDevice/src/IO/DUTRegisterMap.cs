@@ -149,7 +149,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		/// <summary>
 		/// Gets the report formats.
 		/// </summary>
-		public LineOutputFormat[] Report_Formats => new[] { LineOutputFormat.HTML, LineOutputFormat.CSV, LineOutputFormat.TXT };
+		public LineOutputFormat[] Report_Formats => new[] { LineOutputFormat.HTML, LineOutputFormat.CSV, LineOutputFormat.Text };
 
 		/// <summary>
 		/// Results in the setting information for the setting the customer would name <paramref name="cust_setting_name" />.

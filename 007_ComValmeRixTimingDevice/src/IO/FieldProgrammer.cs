@@ -583,7 +583,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			/// </summary>
 			NotSafe = 0,
 			Safe    = 1,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			// Members the callers name that the first commit lacks (values of their own).
 			Empty,
 			Not_In_Socket,
 			SOCKETED,
@@ -595,20 +595,15 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		public enum LED {
 			ReadyBusy = 0,
 			PassFail  = 1,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			PASS_FAIL = PassFail,
-			OTHER = ReadyBusy
-
 		} // FieldProgrammer.LED
 
 		public enum LEDState {
 			Green = 0,
 			Red   = 1,
 			Off   = 2,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			// Members the callers name that the first commit lacks (values of their own).
 			FLASH = 3,
-			ON,
-			OFF = Off
+			ON
 
 		} // FieldProgrammer.LEDState
 
@@ -628,18 +623,13 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			VDDA_VDDS_33VB  = 11,
 			VDDA_VDDS_25VB  = 12,
 			ADC_IN          = 13,
-			// Members the field programmer board names (added by the framework); spelling variants
-			// take the existing value.
-			VDD_S           = VDD_SENSE,
+			// Members the field programmer board names (added by the framework).
 			RESISTORS       = 14,
 		} // FieldProgrammer.MCUSignalID
 
 		public enum RegulatorControlMode {
 			EnabledHigh = 0,
 			EnabledLow  = 1,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			HI = EnabledHigh
-
 		} // FieldProgrammer.RegulatorControlMode
 
 		[Serializable]
@@ -647,12 +637,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			VDDIO     = 0,
 			VDD       = 1,
 			VDDA_VDDS = 2,
-			// Members the field programmer board names (added by the framework); spelling variants
-			// take the existing value. REG_5V0 is the one regulator of the board's three (the
-			// regulator table, the power order) that VDD and VDDIO are not.
-			REG_5V0   = VDDA_VDDS,
-			DUT_VDD   = VDD,
-			DUT_VIO   = VDDIO,
 		} // FieldProgrammer.RegulatorID
 
 		[Serializable]
@@ -668,7 +652,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			QFN48        = 5,
 			QFN40        = 6,
 			QFN32        = 7,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			// Members the callers name that the first commit lacks (values of their own).
 			I2C_QFN,
 			SPI_QFN20,
 			SPI_RJ10

@@ -17,15 +17,14 @@ namespace Com.ValmeRix.Timing.Device.IO {
       None,
       PartialReadback,
       FullReadback,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Bench = 3,
       FailWithInvalidWrite,
       Full,
       Independent,
       Optional_Warn,
       Quick,
-      Spot_Check,
-      Full_Readback = FullReadback
+      Spot_Check
 
    }
 
@@ -45,7 +44,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       MCU_SPI,
       MCU_I2C,
       None,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Burst_Read_Write = 10,
       C1M2,
       Comm_Only,
@@ -63,14 +62,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
       UART,
       Unconfigured,
       VALMERIX_USB_DEVICE,
-      NONE = None,
-      SPI_3WIRE = SPI3Wire,
-      SPI_4WIRE = SPI4Wire,
-      C2I2C = C2OverI2C,
-      I2C_Bridge = I2CBridged,
-      I2C_MCU = MCU_I2C,
-      SPI_Bridge = SPIBridged,
-      SPI_MCU = MCU_SPI
 
    }
    public enum C1Target {
@@ -194,16 +185,11 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Program = 1,
       Config  = 2,
       Both    = Program | Config,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       FROM_DESIGN,
       FROM_DEVICE,
       Regs_Only,
       Regs_Then_Input_Clocks,
-      All = Both,
-      FIRMWARE_ONLY = Program,
-      Firmware = Program,
-      Flash_Config = Config,
-      Settings = Config
 
    }
 
@@ -211,13 +197,11 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum GPOMode {
       OpenDrain,
       PushPull,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       CMOS = 2,
       Open_Drain_Pull_Low,
       QuasiBidirectional,
       Totem_Pole,
-      Push_Pull = PushPull,
-      Pushpull = PushPull
 
    }
 
@@ -243,7 +227,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Main,
       Primary,
       SMBus,
-      DUT_I2C = DUT,
       MAIN = Main
 
    }
@@ -265,7 +248,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Socket,
       Wire,
       Auto_Detect,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       NVM = 3,
       OP_V2,
       Readonly,
@@ -273,8 +256,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Si538xEclipseCapBank,
       UI,
       Undetermined,
-      SOCKET = Socket,
-      WIRED = Wire
 
    }
 
@@ -285,7 +266,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       NVM_Burn_Tool,
       DUT_Tester,
       CLI_Read_Write,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Command_Line,
       Device_Selection,
       Engineering,
@@ -307,7 +288,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       SPI3Wire,
       SPI4Wire,
       I2C,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Direct,
       FROM_EEPROM,
       Full_Indirect_Decorator_I2C,
@@ -388,16 +369,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Target_Unknown,
       TimingCardOrEVB,
       USBiO_1a,
-      // The callers' other names for the first commit's boards.
-      FP                   = Programming,
-      EFM32FieldProgrammer = Programming,
-      FieldProgrammer      = Programming,
-      USBFP                = Programming,
-      CEVB                 = Customer,
-      Clockbuilder_EVB     = Customer,
-      EEVB                 = Engineering,
-      Timing_EEVB          = Engineering,
-      Si538x_Clock_Stick   = ClockStick
    }
 
    /// <summary>
@@ -412,15 +383,14 @@ namespace Com.ValmeRix.Timing.Device.IO {
 
       I2C_Bus_Speed,
       SPI_Bus_Speed,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Comms_Mode,
       Family_Edit,
       I2C,
       I2CSideAddress,
       I2C_Stretch_Time,
       SPI,
-      VDD_Selection,
-      SPI_Speed = SPI_Bus_Speed
+      VDD_Selection
 
    }
 
@@ -430,16 +400,10 @@ namespace Com.ValmeRix.Timing.Device.IO {
       V1P80,
       V2P50,
       V3P30,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       NONE,
       UP3,
       Undefined,
-      UP1 = V1P80,
-      UP2 = V3P30,
-      V2P5 = V2P50,
-      V3P3 = V3P30,
-      V3_30 = V3P30,
-      V_33 = V3P30
 
    }
 
@@ -461,7 +425,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Si533x,
       Si535x,
       Si55xx,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Auto,
       Fixed_BSPI_Only,
       GENERIC_WITH_I2C_SCAN,
@@ -469,16 +433,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
       SI50x,
       SI510,
       Si5380_Series,
-      NVM_Programming = Si538xStandard,
-      P238X = Si538xStandard,
-      P239X = Si5383Firmware,
-      P3431 = Si5388Firmware,
-      SI538x = Si538xStandard,
-      Si534x39x = Si538xStandard,
-      Si538x = Si538xStandard,
-      Si53xx = Si5332,
-      Undefined = None,
-      Unknown = None
 
    }
 
@@ -523,7 +477,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       CSV,
       CCode,
       NVM_Export,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       C_Header,
       Defaults_OFF,
       Field_Programming_File,
@@ -544,7 +498,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       AllRegisters,
       [System.Obsolete]
       SettingBySetting,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       NVM_ONLY,
       Partial,
       Safe
@@ -554,26 +508,14 @@ namespace Com.ValmeRix.Timing.Device.IO {
    [System.Serializable]
    public enum F32xGPIOMode {
       InputOrOpenDrainOutput,
-      PushPullOutput,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs:
-      // CommonMCU1.Configure_GPIO sends every mode but the first as push-pull).
-      DigitalInput = InputOrOpenDrainOutput,
-      GPIOInput = InputOrOpenDrainOutput,
-      HighImpedance = InputOrOpenDrainOutput,
-      Input = InputOrOpenDrainOutput,
-      OpenDrain = InputOrOpenDrainOutput,
-      OpenDrainOutput = InputOrOpenDrainOutput,
-      PushPull = PushPullOutput,
-      PushPullDigital = PushPullOutput,
-      Push_Pull = PushPullOutput
-
+      PushPullOutput
    }
 
    [System.Serializable]
    public enum FirmwareExportType {
       StandAloneFirmware,
       BootRecord,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       FLASH = 2,
       Firmware,
       Firmware_And_Boot_Record,
@@ -585,15 +527,13 @@ namespace Com.ValmeRix.Timing.Device.IO {
       VALMERIX_DEVICE_SETTING_HEADER,
       Valmerix_Boot_Record,
       Valmerix_Hex,
-      StandaloneFirmware = StandAloneFirmware,
-      StandAlone = StandAloneFirmware
 
    }
 
    public enum DUTCommandMode {
       RegisterCommands,
       LowLevelCommands,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       API,
       Basic,
       Hardware_Command,
@@ -603,8 +543,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
       SPEC,
       Using_I2C_API,
       ViaRegisterPageCommand,
-      Low_Level = LowLevelCommands,
-      Register = RegisterCommands
 
    }
 
@@ -613,14 +551,13 @@ namespace Com.ValmeRix.Timing.Device.IO {
       ByOrderDefined,
       ByAddress,
       BySettingName,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Adhere_To_Usage,
       ByDutOrder,
       INTERNAL_ORDER,
       Ordered,
       Register,
-      SORTED,
-      Address = ByAddress
+      SORTED
 
    }
 
@@ -629,7 +566,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Customer,
       EVB,
       Both,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Device_Part_Select,
       MCH,
       Output_Overrides,
@@ -717,7 +654,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
       VALMERIX_INTERNAL,
       Version_A10,
       Volatile,
-      TargetDeviceInEVB = EVB,
       HARDWARE = Hardware
 
    }
@@ -731,7 +667,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       AllUserRegisters,
       AllNonSpecialUserRegisters,
       DesignManagedOnly,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       All,
       AllRegistersRequiredAndNeeded,
       CEVB_Ctrl,

@@ -23,13 +23,11 @@ namespace Com.ValmeRix.Timing.Device.IO
         {
             ByOrderDefined,
             ByAddress,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            // Members the callers name that the first commit lacks (values of their own).
             NotWorseThan,
             Outputs_First,
             Register_Map,
             SORTED,
-            Address = ByAddress,
-            ByRegisterAddress = ByAddress
 
         }
 
@@ -473,11 +471,11 @@ namespace Com.ValmeRix.Timing.Device.IO
                 throw new ArgumentException("is too long for the USER_SCRATCH storage area");
             }
 
-            // Left padding mode uses NUL characters and any other mode uses spaces, yet both are
+            // Null padding mode uses NUL characters and any other mode uses spaces, yet both are
             // appended on the right.
-            char padding_char = padding_mode == Com.ValmeRix.Timing.Misc.StringPadding.Left ? (char)0x00 : ' ';
+            char padding_char = padding_mode == Com.ValmeRix.Timing.Misc.StringPadding.Null ? (char)0x00 : ' ';
 
-            // Example: "AB" with length 4 and a non-Left mode gives "AB  ", written as four
+            // Example: "AB" with length 4 and a non-Null mode gives "AB  ", written as four
             // settings.
             design_id = design_id.PadRight(length, padding_char);
 

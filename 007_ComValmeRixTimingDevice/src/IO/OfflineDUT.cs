@@ -859,7 +859,7 @@ namespace Com.ValmeRix.Timing.Device.IO
                 var report = new Report();
 
                 // Report register diffs
-                var register_output = new LineOutput(LineOutput.TLineOutputStyle.EmbedValueInFormatString, LineOutputFormat.Screen);
+                var register_output = new LineOutput(LineOutput.TLineOutputStyle.EmbedValueInFormatString, LineOutputFormat.Text);
                 register_output.Add_Header("Address", value1_label, value2_label);
                 foreach (CompareRegisterResult res in this.Registers.Where(r => !r.Same))
                 {
@@ -874,7 +874,7 @@ namespace Com.ValmeRix.Timing.Device.IO
                 report.AppendLine();
 
                 // Report setting diffs
-                var settings_output = new LineOutput(LineOutput.TLineOutputStyle.EmbedValueInFormatString, LineOutputFormat.Screen);
+                var settings_output = new LineOutput(LineOutput.TLineOutputStyle.EmbedValueInFormatString, LineOutputFormat.Text);
                 settings_output.Add_Header("Perm Addr", "Peripheral", "Setting name", "Customer name", value1_label, value2_label);
                 foreach (CompareSettingResult cr in this.Settings.Where(h => !h.Same).OrderBy(x => x.Setting.Info.Start_Addr).ThenByDescending(s => s.Setting.Info.Registers.First().Start_Bit))
                 {
@@ -1197,7 +1197,7 @@ namespace Com.ValmeRix.Timing.Device.IO
         {
             VB,
             CSharp,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            // Members the callers name that the first commit lacks (values of their own).
             App_Oscillator,
             App_Sample,
             App_Title,

@@ -485,8 +485,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
         Volatile_Only,
         Volatile_User,
         ZALVOLIX,
-        NONE = None,
-        USER = User,
         Flash = FLASH,
         VOLATILE = Volatile,
         VolatileOnly = Volatile_Only
@@ -819,7 +817,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         CustomerAndEngineering, // 	"Customer (Engineering)"
         EngineeringAndCustomer, //   "Engineering (Customer)" - used in Multiprofile Utility
         Engineering, //  the only setting name options are "Engineering"
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         CustomerLabel,
         CustomerLabelAndName,
         English,
@@ -828,8 +826,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         Name_Only,
         RadCOS,
         RegisterName,
-        Verbose,
-        EngineeringName = Engineering
+        Verbose
 
     }
 
@@ -848,7 +845,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         None, // don't scan the device before commands are run on it (the default behavior)
         ScanAndThrowExIfError, // throws exception if the app_readyForProgramming byte is not zero
         ScanAndIgnoreError, // pop a message, but process continues normally
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Dual_DUT_EEPROM_Dual_I2C = 3,
         Fail,
         Full_Search,
@@ -861,17 +858,15 @@ namespace Com.ValmeRix.Timing.Device.IO {
         Skip,
         Skip_Until_Elapsed_Time_Up,
         Use_Prefs,
-        Yes,
-        NONE = None
+        Yes
 
     }
 
     public enum RegulatorEditType {
         Voltage,
         Enable,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Level_Only,
-        Voltage_Level = Voltage
+        // Members the callers name that the first commit lacks (values of their own).
+        Level_Only
 
     }
 
@@ -879,7 +874,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         Ignore,
         ReadOrWriteVolatile,
         Exception,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         CausesExceptions,
         Error,
         NoCopy,
@@ -902,16 +897,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
         Mode1,
         Slave,
         Supports_HIRZ,
-        SPI_3WIRE = SPI3Wire,
-        SPI_4WIRE = SPI4Wire,
-        FourWire = SPI4Wire,
-        Four_Wire = SPI4Wire,
-        _4Wire_SPI = SPI4Wire,
-        SPI4_Write_X2_Read = SPI4Wire,
-        ThreeWire = SPI3Wire,
-        Three_Wire = SPI3Wire,
-        _3Wire_SPI = SPI3Wire,
-        SPI3_Write_X3_Read = SPI3Wire,
         Master = MASTER
 
     }
@@ -931,15 +916,14 @@ namespace Com.ValmeRix.Timing.Device.IO {
     public enum SPIPolarity {
         Low_When_Idle,
         High_When_Idle,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         ActiveHigh,
-        Normal,
-        IdleLow = Low_When_Idle
+        Normal
 
     }
 
     public enum StandardExportID { Settings, Registers, Regmap, MultiProject, Firmware, Bootfiles, Burnfiles,
-    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+    // Members the callers name that the first commit lacks (values of their own).
     BIN = 7,
     CBP,
     CSV,
@@ -951,14 +935,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
     RAW,
     RegBurstSi55xx,
     Register_List,
-    Multi_Project = MultiProject,
-    Bootfile = Bootfiles,
-    Burnfile = Burnfiles,
-    Intro_Register = Registers,
-    Register_Dump = Registers,
-    Intro_ValmeRix_Settings = Settings,
-    Setting_File_For_Production = Settings,
-    Register_Map = Regmap
 
  }
 }
@@ -1014,7 +990,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         PTPModule,
         SiMock1,
         SiMock2,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         FP = 14,
         Generic,
         Jade,
@@ -1029,18 +1005,6 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Si549,
         Si55x,
         W,
-        PTP_MODULE = PTPModule,
-        SI533X = Si533x,
-        SI535X = Si535x,
-        SI538x = Si538x_4x,
-        SI55xx = Si55xx,
-        Si538x = Si538x_4x,
-        NONE = None,
-        SI538X = Si538x_4x,
-        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
-        _5388 = Si538x_4x,
-        _538x = Si538x_4x,
-        _8X = Si538x_4x,
     };
 
     public interface IClockEdit : IDesignEdit {
@@ -1074,7 +1038,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// No grade letter for this part.
         /// </summary>
         NoGrade,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Automotive_Commercial,
         BasedOnPlanResult,
         Custom,
@@ -1148,19 +1112,11 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         None,
         OneMeterPerSecond,
         TwoMetersPerSecond,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Option_1 = 4,
         Option_2,
         Option_3,
         low_250_LFPM,
-        NONE = None,
-        Airflow_1_m_s = OneMeterPerSecond,
-        Airflow_1mps = OneMeterPerSecond,
-        Airflow_2_m_s = TwoMetersPerSecond,
-        Airflow_2mps = TwoMetersPerSecond,
-        JEDEC__EIA_7000___Still_Air = None,
-        STILL_AIR = None,
-        Still_Air = None
 
     }
 
@@ -1183,7 +1139,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Constant,
         FixedList,
         Expression,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         AlwaysFixed,
         Editable,
         Freq_Advisory,
@@ -1195,8 +1151,6 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Standalone,
         Virtual,
         XO,
-        FixedListOfValues = FixedList,
-        EditValue = Expression
 
     }
 
@@ -1209,7 +1163,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Separate,
 
         Combo,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Partial_HTML,
         VddoVddVddxoOutputCurrentPower,
         Worst_Case_Core_And_Stages
@@ -1238,13 +1192,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// At least one temperature based estimate is at or above the maximum supported temperature.
         /// Windows should indicate FAIL.
         /// </summary>
-        OverMaxTemp,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Ok = OK,
-        Error = OverMaxTemp,
-        Failure = OverMaxTemp,
-        Warning = CloseToMaxTemp
-
+        OverMaxTemp
     }
 
     public interface IEstimatedPowerSet {
@@ -1287,21 +1235,18 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     }
 
     public enum InternetDocumentType { FamilyReferenceManual, Datasheet, Datashort, EVBUserGuide, AppNote, Other,
-    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+    // Members the callers name that the first commit lacks (values of their own).
     DCO,
     Errata,
     Features,
     Programmer,
     Reference_Manual,
     Schematic,
-    User_Guide,
-    Application_Note = AppNote
+    User_Guide
 
  }
 
-    public enum InternetDocumentAccess { Public, Login,
-        // The names the Si538x document lists use for the same two kinds.
-        Web = Public, Restricted = Login }
+    public enum InternetDocumentAccess { Public, Login }
 }
 
 namespace Com.ValmeRix.Timing.Device.Logging {
@@ -1311,7 +1256,7 @@ namespace Com.ValmeRix.Timing.Device.Logging {
     /// </summary>
     [Serializable][Flags]
     public enum LogSource:int{ None=0x00, USB=0x01, MCU=0x02, EVB=0x04, DUT = 0x08, FreqPlan = 0x10, Other = 0x20, All = 0x3F, Standard = MCU|EVB|DUT|Other,
-    // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+    // Members the callers name that the first commit lacks (values of their own).
     API = 64,
     APP,
     Algorithm,
@@ -1342,8 +1287,6 @@ namespace Com.ValmeRix.Timing.Device.Logging {
     StatusControlHelper,
     USBXpressPolling,
     WPF,
-    FrequencyPlan = FreqPlan,
-    Frequency_Plan = FreqPlan
 
  }
     public enum MessageType { RequestStart, RequestEnd, Misc, Pausing, Paused }

@@ -14,10 +14,6 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		public enum StatusLevel {
 			Primary,
 			Secondary,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			PRIMARY = Primary,
-			SECONDARY = Secondary
-
 		}
 
 		public enum WhenCondition {
@@ -28,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		public enum ValueBreakoutScheme {
 			IdentiferOutsideStatusWidget,
 			IdentiferInsideStatusWidget,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			// Members the callers name that the first commit lacks (values of their own).
 			Single_Widget
 
 		}
@@ -36,10 +32,9 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		public enum ValueMode {
 			Discrete,
 			Bits,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			// Members the callers name that the first commit lacks (values of their own).
 			Multi_Value,
-			Simple,
-			Encoded = Discrete
+			Simple
 
 		}
 
@@ -47,7 +42,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			None,
 			Bits,
 			Settings,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			// Members the callers name that the first commit lacks (values of their own).
 			Everything_At_Once
 
 		}
@@ -70,7 +65,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
             Valid,
             Warn,
             Error,
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+            // Members the callers name that the first commit lacks (values of their own).
             Bad,
             Good,
             NA,

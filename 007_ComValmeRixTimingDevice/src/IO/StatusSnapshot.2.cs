@@ -532,7 +532,7 @@ namespace Com.ValmeRix.Timing.Device.IO
           // Encoded mode gives at most one label for the whole value; any other mode treats each
           // listed entry as a bit index and gives one label per set bit, e.g. value 5 with entries
           // for bits 0, 1 and 2 gives the labels of bits 0 and 2.
-          case StatusMap.ValueMode.Encoded:
+          case StatusMap.ValueMode.Discrete:
             StatusMap.ValueInfoBase value_info = this.Snapshot.Value_Info(this.Group_Info, value.Value);
             // An empty label means the value has nothing worth showing, so no bracketed label list
             // is added.

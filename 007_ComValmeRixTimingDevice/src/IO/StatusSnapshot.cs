@@ -25,9 +25,6 @@ namespace Com.ValmeRix.Timing.Device.IO
             /// Flag shows a latched event.
             /// </summary>
             Flag,      // e.g. LOL, LOS
-            // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-            Sticky = Flag
-
         }
 
         public enum StatusValue

@@ -7,13 +7,6 @@ public abstract class DesignImporter {
   public enum SchemeID {
     CBProProjectFile,
     CBDesktopNVMFile,
-    // Members the callers name that the first commit lacks (the same value where only the spelling differs):
-    // Si538x's importer opens a project file (Import_Project), Si533x's reads its CSV export as an NVM file (Import_NVM).
-    BulkOpDevice = CBProProjectFile,
-    Si5338_Si534x_Si535x = CBDesktopNVMFile,
-    // The app's import page's names (030): a project file opened as a project, an NVM file opened as one.
-    ClockBuilder = CBProProjectFile,
-    NVM = CBDesktopNVMFile,
   }
   public abstract SchemeID Scheme { get; }
   public abstract string Intro_Text ();

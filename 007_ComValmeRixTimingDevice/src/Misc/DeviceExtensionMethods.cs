@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             // For 12345, exps is 4 and the scaled value is 1.2345, formatted with the suffix "e4".
             var exps = Math.Floor(Math.Log10((double)value));
             value = value * RationalFraction.Inv(RationalFraction.Exp(10, exps));
-            var s = value.ToFormattedString(mode, UnitID.NONE, RationalFraction.JOL.Suppress, repeating_decimal_mode, max_decimal_places, $"e{exps}");
+            var s = value.ToFormattedString(mode, UnitID.None, RationalFraction.JOL.Suppress, repeating_decimal_mode, max_decimal_places, $"e{exps}");
 
             // Matches the first decimal point that has a character before it and a nonzero digit
             // somewhere after it, and inserts a zero after that point; only the first match is
@@ -121,7 +121,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             {
                 return TimingDeviceGlobals.INVALID_FREQUENCY_STRING;
             }
-            return f.ToFormattedString(RationalFraction.FormatMode.Verbose, UnitID.NONE, RationalFraction.JOL.Wrap_In_Parens, repeating_decimal_mode, max_decimal_places);
+            return f.ToFormattedString(RationalFraction.FormatMode.Verbose, UnitID.None, RationalFraction.JOL.Wrap_In_Parens, repeating_decimal_mode, max_decimal_places);
         }
 
         /// <summary>
@@ -134,7 +134,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             {
                 return TimingDeviceGlobals.INVALID_FREQUENCY_STRING;
             }
-            return f.ToFormattedString(mode, UnitID.NONE, frac_mode, repeating_decimal_mode, max_decimals_places);
+            return f.ToFormattedString(mode, UnitID.None, frac_mode, repeating_decimal_mode, max_decimals_places);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             }
             // Item1 is the scaled value and Item2 is the unit label placed after the number.
             var ppm = f.ToPpmStringTuple(max_decimal_places);
-            var s = ppm.Item1.ToFormattedString(mode, UnitID.NONE, RationalFraction.JOL.Wrap_In_Parens, repeating_decimal_mode, max_decimal_places);
+            var s = ppm.Item1.ToFormattedString(mode, UnitID.None, RationalFraction.JOL.Wrap_In_Parens, repeating_decimal_mode, max_decimal_places);
             // A fraction result shows as "(a / b)", so the unit goes inside the closing
             // parenthesis and after the opening one, not at the end.
             if (s.Contains(" / "))

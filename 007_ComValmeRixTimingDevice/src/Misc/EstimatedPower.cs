@@ -602,10 +602,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
     {
       TextBullets,
       HTMLBullets,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members the callers name that the first commit lacks (values of their own).
       Full,
-      Multi_Line,
-      Html = HTMLBullets
+      Multi_Line
 
     }
 

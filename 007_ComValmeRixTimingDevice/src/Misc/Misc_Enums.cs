@@ -17,15 +17,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
     {
         Fractional,
         Integer,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Frac_N_M,
         INTEGER_ONLY,
         Int_N_M,
         NON_INTEGER_AVOIDANCE,
         StandardSynthesisMode,
-        Frac = Fractional,
-        FractionalSynthesisMode = Fractional,
-        Integr = Integer
 
     }
 
@@ -692,38 +689,6 @@ namespace Com.ValmeRix.Timing.Device.Misc
         Si5380xB,
         Si5380xC,
         Si5384D,
-        NONE = None,
-        SI5335 = Si5335,
-        SI5338 = Si5338,
-        SI5339 = Si5339,
-        SI5344 = Si5344,
-        SI5345 = Si5345,
-        SI5346 = Si5346,
-        SI5347 = Si5347,
-        SI5348 = Si5348,
-        SI5349 = Si5349,
-        SI5350A = Si5350A,
-        SI5350B = Si5350B,
-        SI5350C = Si5350C,
-        SI5351C = Si5351C,
-        SI5370_A = Si5370A,
-        SI5370_B = Si5370B,
-        SI5380 = Si5380,
-        SI5381 = Si5381,
-        SI5382 = Si5382,
-        SI5383 = Si5383,
-        SI5386 = Si5386,
-        SI5388 = Si5388,
-        SI5389 = Si5389,
-        SI5391 = Si5391,
-        SI5392 = Si5392,
-        SI5394 = Si5394,
-        SI5395 = Si5395,
-        SI5396 = Si5396,
-        SI5397 = Si5397,
-        UNKNOWN = Unknown,
-        si5334 = Si5334,
-        si5342 = Si5342,
         Invalid = INVALID,
         PART_Si5341_A = Si5341A,
         PART_Si5341_B = Si5341B,
@@ -739,8 +704,6 @@ namespace Com.ValmeRix.Timing.Device.Misc
         PART_Si5380_B = Si5380B,
         Part_5350 = Si5350,
         Part_5352 = Si5352,
-        Part_5355 = Si5355,
-        Part_5356 = Si5356,
         SI5120 = Si5120,
         SI5121 = Si5121,
         SI5122 = Si5122,
@@ -801,10 +764,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
         Si5384__PROTO = Si5384_PROTO,
         Undefined = UNDEFINED,
         _5332D = Si5332D,
-        _5348 = Si5348,
         _5350 = Si5350,
         _5351 = Si5351,
-        _5380 = Si5380,
         si5330 = Si5330,
         si5332 = Si5332,
         SI5332B = Si5332B,
@@ -823,13 +784,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         DUT_INPUT_OUTPUT,
         DUT_OUTPUT,
         Bidirection = Bidi,
-        Board2DUT = Input,
-        BoardInput = Output,
         Input_Output = Bidi,
-        INPUT = Input,
-        In = Input,
-        OUTPUT = Output,
-        Out = Output
 
     }
 
@@ -843,7 +798,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         NetworkSynchronizer,
         Buffers,
         PTPModule,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Clock,
         Clock_Conditioning,
         Frequency_Translation_With_Phase_Alignment,
@@ -851,8 +806,6 @@ namespace Com.ValmeRix.Timing.Device.Misc
         GenericClock,
         Miscellaneous,
         Timing_Card,
-        Clock_Generation = ClockGenerator,
-        Jitter_Attenuation = JitterAttenuator
 
     }
 
@@ -877,7 +830,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         AudioVideoImaging,
         /// <summary> Automotive </summary>        
         Automotive,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Asynchronous_Ethernet_Fiber_Cards,
         Asynchronous_Ethernet_Fiber_Line_Cards,
         Broadcast_And_Ethernet_3G,
@@ -888,8 +841,6 @@ namespace Com.ValmeRix.Timing.Device.Misc
         LowPhaseJitter,
         Networking,
         WiredNetworking,
-        Wireless_Infrastructure = WirelessInfrastructure,
-        Synchronous_Ethernet = SyncE
 
     }    
 
@@ -903,13 +854,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
         JEDEC,
         EVB,
         Custom,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         PerPackage,
         PerPackage_ByAirflow,
-        CustomThetaJA = Custom,
-        EvaluationBoard = EVB,
-        JEDEC_JESD51_2 = JEDEC,
-        USER = Custom
 
     }
 

@@ -24,16 +24,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
 			File,
 			Ideal,
 			HighJitter,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+			// Members the callers name that the first commit lacks (values of their own).
 			Flat_Noise_0_Hz,
 			Flat_Noise_10_MHz,
 			HighSpeedIODefaults,
 			None,
-			Use_Output_Config,
-			CSV = File,
-			CSV_File = File,
-			From_CSV = File,
-			Use_CSV = File
+			Use_Output_Config
 
 		}
 
@@ -42,10 +38,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 		{
 			GUI = 0x01,
 			Report = 0x02,
-			Both = GUI | Report,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			ClockEstimationForm = GUI
-
+			Both = GUI | Report
 		}
 
 		public class Note
@@ -185,12 +178,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 		public enum ReportSummaryTablePosition
 		{
 			BeforeInput,
-			AfterOutput,
-			// Members the callers name that the first commit lacks (the same value where only the spelling differs).
-			Bottom = AfterOutput,
-			Top = BeforeInput,
-			after_clock_output = AfterOutput
-
+			AfterOutput
 		}
 
 		public PhaseNoiseSimulator()

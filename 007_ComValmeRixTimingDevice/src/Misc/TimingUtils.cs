@@ -134,12 +134,14 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     public static string ToString(DUTCommunicationMode dut_comm_mode) {
       switch (dut_comm_mode) {
       case DUTCommunicationMode.I2C:
+      case DUTCommunicationMode.NVMUnit8BitI2C:
         return "I2C";
       case DUTCommunicationMode.I2CBridged:
         return "I2C BRIDGED";
       case DUTCommunicationMode.SPIBridged:
         return "SPI BRIDGED";
       case DUTCommunicationMode.SPI3Wire:
+      case DUTCommunicationMode.SPI_MCU_ThreeWire:
         return "SPI 3-WIRE";
       case DUTCommunicationMode.SPI4Wire:
         return "SPI 4-WIRE";

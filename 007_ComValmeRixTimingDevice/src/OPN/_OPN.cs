@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.OPN
     {
         Production,
         Sample,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Device,
         EngineeringDevelopment
 
@@ -31,11 +31,10 @@ namespace Com.ValmeRix.Timing.Device.OPN
         /// </summary>
         BrowserLoginRequiredDueToTermsOfServiceUpdate,
         BrowserLoginRequired,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Password_Change_Required,
         Password_Reset_Required,
-        UnknownEmail,
-        Successful = Valid
+        UnknownEmail
 
     }
 
@@ -46,7 +45,7 @@ namespace Com.ValmeRix.Timing.Device.OPN
         Project,
         PrivateAddendum,
         PublicAddendum,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         PTE,
         Report,
         SingleDeviceDesign,
@@ -59,12 +58,11 @@ namespace Com.ValmeRix.Timing.Device.OPN
     {
         Development,
         Production,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         SPR,
         SWD,
         Stage,
-        TEST,
-        PROD = Production
+        TEST
 
     }
 
@@ -75,7 +73,7 @@ namespace Com.ValmeRix.Timing.Device.OPN
         Nobody,
         AuthorizedCustomersOnly,
         AuthorizedEmployeesOnly,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         No,
         Obsoleted,
         OutOfProductionToplineRange,

@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         SourceOriginalCopy,
         Custom,
         CustomCBProCopy,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Crystal,
         Development,
         EmberZnet,

@@ -20,7 +20,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// that format.
         /// </summary>
         All = Binary | HexOneBytePerLine | HexDump,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         JSON,
         Python,
         RawIdx,

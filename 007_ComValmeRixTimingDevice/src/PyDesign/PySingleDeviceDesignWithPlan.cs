@@ -218,7 +218,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
             {
                 switch (or.Category)
                 {
-                    case PyOverrideCategory.CBPro:
+                    case PyOverrideCategory.DUTSetting:
                         // CBPro overrides go to every bank except ZalvoLix; PyVariable overrides
                         // go only to the bank they name.
                         if (bank == PyBank.ZalvoLix) continue;

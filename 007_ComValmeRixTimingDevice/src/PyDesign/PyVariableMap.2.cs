@@ -43,9 +43,6 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         [IFL(@"Creates an image that can be used on a real part and is intended for use by PTE: mcu_pram.data. Does not include the valmerix NVM settings. The base firmware is a custom image.")]
         [DFL("pte")]
         PTE,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Simulation = Sim_Firmware
-
     }
 
     /// <summary>
@@ -60,15 +57,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// Burn is zero and therefore the default category.
         /// </summary>
         Burn,
-        Boot,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        Bootfiles = Boot,
-        Burnfiles = Burn,
-        NVM = Burn,
-        OTP = Boot,
-        BOOT = Boot,
-        BURN = Burn
-
+        Boot
     }
 
     /// <summary>
@@ -92,13 +81,6 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         String,
         Float,
         Fraction,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        BOOLEAN = Bool,
-        FRACT = Fraction,
-        INTEGER = Int,
-        NUMERIC = Float,
-        STRING = String
-
     }
 
     /// <summary>
@@ -110,9 +92,6 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
     {
         DUTSetting,
         PyVariable,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        CBPro = DUTSetting
-
     }
 
     /// <summary>
@@ -123,15 +102,11 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
     {
         User,
         ZalvoLix,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         A,
         B,
         NONE,
         NVM,
-        Factory = ZalvoLix,
-        LIVE = User,
-        Ram = User,
-        ZALVOLIX = ZalvoLix
 
     }
 }

@@ -153,7 +153,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Data
         protected override SingleDeviceDesign<SiMock1PartFamilyService, SiMock1Design, SiMock1Config, SiMock1DesignMeta, SiMock1RegisterMap, SiMock1RegmapRevision, SiMock1DeviceRevision, SiMock1Field, SiMock1Part, SiMock1RegmapSetting, SiMock1RegmapRegister>.BaselineScheme
             Baseline_Method
         {
-            get { return BaselineScheme.AclassArchive; }
+            get { return BaselineScheme.SinglePartMultiVersion; }
         }
 
         /// <summary>

@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Data
         /// </summary>
         public SiMock1MiscConfig(SiMock1Design design) : base(design)
         {
-            this.User_Scratch_Padding = StringPadding.Right;
+            this.User_Scratch_Padding = StringPadding.Space;
             this.Fd_Design(design);
         }
 

@@ -574,7 +574,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
         }
         protected static void Log_Plan(string msg_fmt, params object[] msg_fmt_args)
         {
-            Logging.TimingLogger.OnMiscMessage(Logging.LogSource.FrequencyPlan, null, msg_fmt, msg_fmt_args);
+            Logging.TimingLogger.OnMiscMessage(Logging.LogSource.FreqPlan, null, msg_fmt, msg_fmt_args);
         }
 
         protected void Estimate_Tone_Nx(OutputToneResults result)

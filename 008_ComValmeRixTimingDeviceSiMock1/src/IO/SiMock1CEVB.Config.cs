@@ -53,9 +53,9 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 			/// </summary>
 			public override IEnumerable<CEVBRegulatorVoltageID> Levels()
 			{
-				yield return CEVBRegulatorVoltageID.Level1;
-				yield return CEVBRegulatorVoltageID.Level2;
-				yield return CEVBRegulatorVoltageID.Level3;
+				yield return CEVBRegulatorVoltageID.V1P80;
+				yield return CEVBRegulatorVoltageID.V2P50;
+				yield return CEVBRegulatorVoltageID.V3P30;
 			}
 		}
 
@@ -209,20 +209,20 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 			_DUT_Communication_Mode = DUTCommunicationMode.NVMUnit8BitI2C;
 			_DUT_Command_Mode = DUTCommandMode.Basic;
 			this.Supports_DUT_Mode_Config = false;
-			this.Set_I2C_Speed(I2CSpeed.S100Khz);
+			this.Set_I2C_Speed(I2CSpeed.Speed100k);
 
-			this.MCU.Configure_GPIO(2, 0, F32xGPIOMode.PushPull);
-			this.MCU.Configure_GPIO(2, 1, F32xGPIOMode.PushPull);
-			this.MCU.Configure_GPIO(2, 2, F32xGPIOMode.PushPull);
-			this.MCU.Configure_GPIO(2, 5, F32xGPIOMode.PushPull);
-			this.MCU.Configure_GPIO(2, 6, F32xGPIOMode.OpenDrain);
+			this.MCU.Configure_GPIO(2, 0, F32xGPIOMode.PushPullOutput);
+			this.MCU.Configure_GPIO(2, 1, F32xGPIOMode.PushPullOutput);
+			this.MCU.Configure_GPIO(2, 2, F32xGPIOMode.PushPullOutput);
+			this.MCU.Configure_GPIO(2, 5, F32xGPIOMode.PushPullOutput);
+			this.MCU.Configure_GPIO(2, 6, F32xGPIOMode.InputOrOpenDrainOutput);
 
-			this.MCU.Configure_GPIO(3, 0, F32xGPIOMode.PushPull);
-			this.MCU.Configure_GPIO(3, 1, F32xGPIOMode.OpenDrain);
-			this.MCU.Configure_GPIO(3, 2, F32xGPIOMode.PushPull);
-			this.MCU.Configure_GPIO(3, 3, F32xGPIOMode.PushPull);
-			this.MCU.Configure_GPIO(3, 4, F32xGPIOMode.OpenDrain);
-			this.MCU.Configure_GPIO(3, 5, F32xGPIOMode.OpenDrain);
+			this.MCU.Configure_GPIO(3, 0, F32xGPIOMode.PushPullOutput);
+			this.MCU.Configure_GPIO(3, 1, F32xGPIOMode.InputOrOpenDrainOutput);
+			this.MCU.Configure_GPIO(3, 2, F32xGPIOMode.PushPullOutput);
+			this.MCU.Configure_GPIO(3, 3, F32xGPIOMode.PushPullOutput);
+			this.MCU.Configure_GPIO(3, 4, F32xGPIOMode.InputOrOpenDrainOutput);
+			this.MCU.Configure_GPIO(3, 5, F32xGPIOMode.InputOrOpenDrainOutput);
 
 			// Must come after the GPIO setup above, since the board is told apart by the ID pins;
 			// the regulator table and voltage setting below depend on the board found here.
@@ -234,8 +234,8 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 			this.Tables.Regulators = new RegulatorInfoDictionary(this);
 			// Both rails start at Level3 with the last two flags true and false; VDD is set before
 			// VDDO to match the power-on order.
-			this.Set_Voltage_Regulator_Level(SiMock1CEVB.RegulatorID.VDD, CEVBRegulatorVoltageID.Level3, true, false);
-			this.Set_Voltage_Regulator_Level(SiMock1CEVB.RegulatorID.VDDO, CEVBRegulatorVoltageID.Level3, true, false);
+			this.Set_Voltage_Regulator_Level(SiMock1CEVB.RegulatorID.VDD, CEVBRegulatorVoltageID.V3P30, true, false);
+			this.Set_Voltage_Regulator_Level(SiMock1CEVB.RegulatorID.VDDO, CEVBRegulatorVoltageID.V3P30, true, false);
 			
 			this.Configure_DUT_Signals();
 		}

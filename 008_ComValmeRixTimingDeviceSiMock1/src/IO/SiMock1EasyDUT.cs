@@ -69,7 +69,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.IO
 				Set(name, 0uL);
 				Set(name2, 1uL);
 				break;
-			case ClockConfigMode.DISABLED:
+			case ClockConfigMode.Disabled:
 				Set(name, 0uL);
 				Set(name2, 0uL);
 				break;

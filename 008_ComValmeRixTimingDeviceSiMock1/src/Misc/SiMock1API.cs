@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Misc
             Init_Board(null);
         }
 
-        public SiMock1API(PartID part_id, BoardTypeID board_type = BoardTypeID.CEVB)
+        public SiMock1API(PartID part_id, BoardTypeID board_type = BoardTypeID.Customer)
         {
             Construct(true, SiMock1Utils.Is_EVB);
             _Part_ID = part_id;
@@ -71,7 +71,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Misc
 
         public override string Board_Label_Short
         {
-            get { return (Board_Type == BoardTypeID.EEVB ? "SiMock1 EEVB " : "SiMock1 EVB ") + Part_ID.ToString(); }
+            get { return (Board_Type == BoardTypeID.Engineering ? "SiMock1 EEVB " : "SiMock1 EVB ") + Part_ID.ToString(); }
         }
 
         public override string Board_Label_Long
@@ -87,16 +87,16 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Misc
         private void Init_Board(BoardTypeID? board_type)
         {
             MCU = Is_Offline ? new SiMock1CEVBMCU(true) : new SiMock1CEVBMCU(USB);
-            Board_Type = board_type ?? BoardTypeID.CEVB;
+            Board_Type = board_type ?? BoardTypeID.Customer;
 
             switch (Board_Type)
             {
-                case BoardTypeID.CEVB:
+                case BoardTypeID.Customer:
                     CEVB = new SiMock1CEVB(MCU);
                     EVB = CEVB;
                     break;
 
-                case BoardTypeID.EEVB:
+                case BoardTypeID.Engineering:
                     EEVB = new SiMock1EEVB(MCU);
                     EVB = EEVB;
                     break;

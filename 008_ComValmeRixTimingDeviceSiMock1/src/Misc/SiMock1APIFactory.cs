@@ -36,7 +36,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Misc
 
         protected override IEnumerable<SiMock1API> Create_Simulate_Devices()
         {
-            return new SiMock1API[] { new SiMock1API(PartID.Si5386, BoardTypeID.CEVB) };
+            return new SiMock1API[] { new SiMock1API(PartID.Si5386, BoardTypeID.Customer) };
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Misc
                 Supports_OPN = SupportsOPN.No, // The PDF's 'Ordering Guide' refers back to the 'Product Selection Guide' and suggest there is no OPN assigned to this part.
                 Supports_Phase_Noise_Measurement_Service = false,
                 Supports_In_System_Programming = true,
-                Application_Ids = new TimingApplicationIDList(TimingApplicationID.Networking, TimingApplicationID.Wireless_Infrastructure),
+                Application_Ids = new TimingApplicationIDList(TimingApplicationID.Networking, TimingApplicationID.WirelessInfrastructure),
                 Function_Ids = new TimingFunctionIDList(TimingFunctionID.Frequency_Translation_Without_Phase_Alignment, TimingFunctionID.Frequency_Translation_With_Phase_Alignment),
                 Documents = new InternetDocumentList(),
             });

@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         public void Open(bool connected)
         {
             // 5338 register addresses cover all parts.  Make the reg map all inclusive via 5338 name
-            _chipType = ChipTypeOption.Si5338all;
+            _chipType = ChipTypeOption.Si533xall;
 
             // Without an explicit chip type, the map is opened under the all-inclusive Si5338all
             // name with address 112.
@@ -101,7 +101,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         public void Open(bool connected, string evbSerialNumber, int i2cAddress)
         {
             // 5338 register addresses cover all parts.  Make the reg map all inclusive via 5338 name
-            _chipType = ChipTypeOption.Si5338all;
+            _chipType = ChipTypeOption.Si533xall;
 
             Open(connected, _chipType.ToString(), evbSerialNumber, i2cAddress);
         }
@@ -517,7 +517,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
             {
                 WriteSetting(FCSettingType.XO_RATE, byteVal);
             }
-            else if (ChipType == ChipTypeOption.Si5338)
+            else if (ChipType == ChipTypeOption.Si533x)
             {
                 // Same as previous bit field, different name
                 WriteSetting(FCSettingType.XTAL_FREQ, byteVal);

@@ -70,7 +70,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
             // Chip type zero and Si5338 are rejected here, so every later branch only has to tell
             // Si5330 from Si5334; any other enum value gets past this check and makes the Make
             // methods return null.
-            if (chipType == ChipTypeOption.Si5338 || chipType == 0)
+            if (chipType == ChipTypeOption.Si533x || chipType == 0)
             {
                 // If chip type is Si5338, may need to distinguish between Si5332 and Si5338, and potentially
                 // a new enumeration may need to be added.

@@ -33,7 +33,7 @@ namespace A {
       protected override bool On_Transition( WizardTransitionType transition_type ) {
          bool result = base.On_Transition( transition_type );
 
-         if( transition_type == WizardTransitionType.ForwardEnter ) {
+         if( transition_type == WizardTransitionType.Next ) {
             try {
                Update_Firmware( );
             }
@@ -44,7 +44,7 @@ namespace A {
                if( e.Error_Code == 250 ) {
                   var dlg = new MessageWindow {
                      Header = XUZ.ZZ(11175),
-                     Markup_Mode = Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument.ContentMode.Basic,
+                     Markup_Mode = Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument.ContentMode.HTML,
                      Markup = XUZ.ZZ(11246),
                      Buttons = MessageWindow.MessageButtons.YesNo
                   };

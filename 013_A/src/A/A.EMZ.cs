@@ -57,7 +57,7 @@ namespace A
         /// Ends the wizard with no exit hint and leaves Result false.
         /// </summary>
         public void Abort() {
-            Signal_Complete(WizardExitHint.None);
+            Signal_Complete(WizardExitHint.Abandon);
         }
 
         /// <summary>

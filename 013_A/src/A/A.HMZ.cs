@@ -17,13 +17,13 @@ namespace A {
 
          // Previous stays enabled so the user can go back and retry after a failure.
          this.Wizard.Set_Header( string.Empty, null );
-         this.Wizard[ WizardButtonID.Next ] = WizardButtonState.Normal;
-         this.Wizard[ WizardButtonID.Previous ] = WizardButtonState.Normal;
+         this.Wizard[ WizardButtonID.Next ] = WizardButtonState.Enabled;
+         this.Wizard[ WizardButtonID.Previous ] = WizardButtonState.Enabled;
          this.Wizard[ WizardButtonID.Cancel ] = WizardButtonState.Hidden;
          this.Wizard[ WizardButtonID.Finish ] = WizardButtonState.Disabled;
 
          // Adds the help-link button; its click opens the URL below.
-         this.Wizard.Set_Custom_Button( WizardButtonID.Custom1, XUZ.ZZ(10933), double.NaN, WizardButtonState.Disabled, "" );
+         this.Wizard.Set_Custom_Button( WizardButtonID.CustomLeft2, XUZ.ZZ(10933), double.NaN, WizardButtonState.Disabled, "" );
 
          Error_Hdr.Text = Wizard_Engine.Error_Title;
          Error_Desc.Text = Wizard_Engine.Error_Description;

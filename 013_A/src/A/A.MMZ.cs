@@ -41,7 +41,7 @@ namespace A {
          base.Show( mode );
 
          this.Wizard.Set_Header( "", null );
-         this.Wizard[ WizardButtonID.Next ] = WizardButtonState.Normal;
+         this.Wizard[ WizardButtonID.Next ] = WizardButtonState.Enabled;
          this.Wizard[ WizardButtonID.Previous ] = WizardButtonState.Disabled;
 
       }
@@ -51,7 +51,7 @@ namespace A {
 
          // Moving forward always goes to the firmware page, whatever default order the base would
          // use.
-         if( transition_type == WizardTransitionType.ForwardEnter ) {
+         if( transition_type == WizardTransitionType.Next ) {
             this.Wizard.Goto( Board_New_Wizard.PageID.Update_Firmware ); // Update Firmware
             result = true;
          }

@@ -30,7 +30,7 @@ namespace A {
       protected override bool On_Transition( WizardTransitionType transition_type ) {
          bool result = base.On_Transition( transition_type );
 
-         if( transition_type == WizardTransitionType.ForwardEnter ) {
+         if( transition_type == WizardTransitionType.Next ) {
             this.Wizard.Goto( Board_New_Wizard.PageID.Written ); // Written
             result = true;
          }

@@ -31,9 +31,9 @@ namespace A
 		public Si512xClockModeEdit()
 		{
 			InitializeComponent();
-			Binder.Add(Cmos_Button, Si512xClockInputConfig.Si512xClockInputMode.Cmos);
-			Binder.Add(Differential_Button, Si512xClockInputConfig.Si512xClockInputMode.Differential);
-			Binder.Add(External_Reference_Button, Si512xClockInputConfig.Si512xClockInputMode.External_Reference);
+			Binder.Add(Cmos_Button, Si512xClockInputConfig.Si512xClockInputMode.Unused);
+			Binder.Add(Differential_Button, Si512xClockInputConfig.Si512xClockInputMode.X_In);
+			Binder.Add(External_Reference_Button, Si512xClockInputConfig.Si512xClockInputMode.CLK_In);
 			Cmos_Button.Text1 = XUZ.ZZ(7311);
 			Differential_Button.Text1 = XUZ.ZZ(8440);
 			External_Reference_Button.Text1 = XUZ.ZZ(8455);

@@ -87,13 +87,13 @@ namespace A
             }
             switch (input_config.Input_Mode)
             {
-                case Si512xClockInputConfig.Si512xClockInputMode.Cmos:
+                case Si512xClockInputConfig.Si512xClockInputMode.Unused:
                     base.Caption = XUZ.ZZ(7311);
                     break;
-                case Si512xClockInputConfig.Si512xClockInputMode.External_Reference:
+                case Si512xClockInputConfig.Si512xClockInputMode.CLK_In:
                     base.Caption = XUZ.ZZ(8455);
                     break;
-                case Si512xClockInputConfig.Si512xClockInputMode.Differential:
+                case Si512xClockInputConfig.Si512xClockInputMode.X_In:
                     base.Caption = XUZ.ZZ(8440);
                     break;
                 default:

@@ -36,13 +36,13 @@ namespace A
         public Si512xIOPinEdit()
         {
             InitializeComponent();
-            Binder.Add(Input_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Input);
-            Binder.Add(OE_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.OE);
+            Binder.Add(Input_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Unused);
+            Binder.Add(OE_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Out_Enable);
             Binder.Add(Power_Down_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Power_Down);
-            Binder.Add(FSEL_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.FSEL);
-            Binder.Add(Output_Clock_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Output_Clock);
-            Binder.Add(FDC_Pos_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.FDC_Pos);
-            Binder.Add(FDC_Neg_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.FDC_Neg);
+            Binder.Add(FSEL_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Freq_Select);
+            Binder.Add(Output_Clock_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.SS_On);
+            Binder.Add(FDC_Pos_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Out_Clk);
+            Binder.Add(FDC_Neg_Button, Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Ref_Clk);
             Input_Button.Text1 = XUZ.ZZ(7311);
             OE_Button.Text1 = XUZ.ZZ(7324);
             Power_Down_Button.Text1 = XUZ.ZZ(7329);
@@ -96,7 +96,7 @@ namespace A
                     // Looks up the partner pad 9. A null result would throw here, so both pads
                     // must exist in the config.
                     Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPin si512xIOPin = (Pin.Design as Com.ValmeRix.Timing.Device.Si512x.Data.Si512xDesign).Config.IO_Pins.Find_By_Pad_Number(9);
-                    if (si512xIOPin.Pin_Mode == Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.FDC_Pos)
+                    if (si512xIOPin.Pin_Mode == Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Out_Clk)
                     {
                         FDC_Neg_Button.IsEnabled = false;
                         // The description is rebuilt from a format string, filled with the normal
@@ -115,7 +115,7 @@ namespace A
                 {
                     // Looks up the partner pad 2, with the same rule that it must exist.
                     Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPin si512xIOPin2 = (Pin.Design as Com.ValmeRix.Timing.Device.Si512x.Data.Si512xDesign).Config.IO_Pins.Find_By_Pad_Number(2);
-                    if (si512xIOPin2.Pin_Mode == Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.FDC_Neg)
+                    if (si512xIOPin2.Pin_Mode == Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Ref_Clk)
                     {
                         FDC_Pos_Button.IsEnabled = false;
                         FDC_Pos_Button.Text2 = HYL.BZ(XUZ.ZZ(6468), new object[] { XUZ.ZZ(6731), si512xIOPin2.Pin_Number });

@@ -126,25 +126,25 @@ namespace A
             }
             switch (io_pin.Pin_Mode)
             {
-                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Input:
+                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Unused:
                     base.Caption = XUZ.ZZ(7311);
                     break;
-                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.FSEL:
+                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Freq_Select:
                     base.Caption = XUZ.ZZ(7350);
                     break;
-                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.OE:
+                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Out_Enable:
                     base.Caption = XUZ.ZZ(7324);
                     break;
-                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Output_Clock:
+                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.SS_On:
                     base.Caption = XUZ.ZZ(8207);
                     break;
                 case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Power_Down:
                     base.Caption = XUZ.ZZ(7329);
                     break;
-                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.FDC_Pos:
+                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Out_Clk:
                     base.Caption = XUZ.ZZ(7404);
                     break;
-                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.FDC_Neg:
+                case Com.ValmeRix.Timing.Device.Si512x.Data.Si512xIOPinMode.Ref_Clk:
                     base.Caption = XUZ.ZZ(8218);
                     break;
             }

@@ -122,7 +122,7 @@ namespace A {
                 // On entering the reference-divider input mode, when WA holds for the stored
                 // divider against 2.0, the pin and the control are both set to 2. Setting both
                 // keeps the model and the display the same.
-                if (pin.Pin_Mode == Si512xIOPinMode.Input_FF_Detect_Reference_Divider_SingleEnded && Com.ValmeRix.Timing.Misc.RationalFraction.WA(pin.Reference_Divider, 2.0))
+                if (pin.Pin_Mode == Si512xIOPinMode.Ref_Clk && Com.ValmeRix.Timing.Misc.RationalFraction.WA(pin.Reference_Divider, 2.0))
                 {
                     pin.Reference_Divider = Com.ValmeRix.Timing.Misc.RationalFraction.OA(2);
                     ReferenceDivider.Value = 2.0;
@@ -137,7 +137,7 @@ namespace A {
         {
             // The first branch depends on every pin in the design, not just this one. That is why
             // a change to any item in the pin collection also triggers this method.
-            if (Enumerable.Any((this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>).Config.IO_Pins, ioPin => ioPin.Pin_Mode == FrequencySelectMode) && pin.Pin_Mode == Si512xIOPinMode.Output_Clock3)
+            if (Enumerable.Any((this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>).Config.IO_Pins, ioPin => ioPin.Pin_Mode == FrequencySelectMode) && pin.Pin_Mode == Si512xIOPinMode.Out_Clk)
             {
                 OutputClock2Grid.Visibility = Visibility.Visible;
                 OutputClock1Grid.Visibility = Visibility.Visible;
@@ -151,7 +151,7 @@ namespace A {
                 ReferenceDividerColumn.Width = new GridLength(1.0, GridUnitType.Auto);
                 PinSettingsColumn.Width = new GridLength(1.0, GridUnitType.Auto);
             }
-            else if (pin.Pin_Mode == Si512xIOPinMode.Input_FF_Detect_Reference_Divider_SingleEnded)
+            else if (pin.Pin_Mode == Si512xIOPinMode.Ref_Clk)
             {
                 OutputClock1Grid.Visibility = Visibility.Collapsed;
                 OutputClock2Grid.Visibility = Visibility.Collapsed;
@@ -184,7 +184,7 @@ namespace A {
                     DividedFrequencyColumn.Width = new GridLength(1.0, GridUnitType.Star);
                 }
             }
-            else if (pin.Pin_Mode == Si512xIOPinMode.Output_Clock3)
+            else if (pin.Pin_Mode == Si512xIOPinMode.Out_Clk)
             {
                 // With no pin in FrequencySelectMode, only one output clock is shown, and without
                 // its label.
@@ -229,7 +229,7 @@ namespace A {
 
         private void UpdateGridEnabled()
         {
-            MainGrid.IsEnabled = (pin.Pin_Mode == Si512xIOPinMode.Disabled);
+            MainGrid.IsEnabled = (pin.Pin_Mode == Si512xIOPinMode.Unused);
         }
 
         private void UpdateInputFrequencyLabels()

@@ -166,7 +166,7 @@ namespace A
                 await Run_Action_Async(Clone_Firmware);
                 // Shown after Run_Action_Async returns, even when the clone threw and was already
                 // reported as an error.
-                MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Checkmark, JWZ.ZZ(4025) + Controller_Data.Clone_File_Path, JWZ.ZZ(4072), "");
+                MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Complete, JWZ.ZZ(4025) + Controller_Data.Clone_File_Path, JWZ.ZZ(4072), "");
 
             }
         }
@@ -239,7 +239,7 @@ namespace A
             // line before the dialog.
             UIUtils.Run_On_UI_Thread_Sync(Reset_Status_On_Error);
 
-            MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Caution, IBL.WA(ex), JWZ.ZZ(3202), "");
+            MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Warning, IBL.WA(ex), JWZ.ZZ(3202), "");
         }
 
         private void On_Status_Update(object sender, MN.MessageArgs args)

@@ -98,7 +98,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Data
             BaselineScheme
             Baseline_Method
         {
-            get { return BaselineScheme.XML_Stream; }
+            get { return BaselineScheme.SinglePartMultiVersion; }
         }
 
         /// <summary>

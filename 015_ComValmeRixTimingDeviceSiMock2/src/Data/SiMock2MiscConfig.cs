@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Data
         {
             // Padding is set before Construct2, so a new design starts with no padding as well as
             // an empty scratch string.
-            User_Scratch_Padding = StringPadding.None;
+            User_Scratch_Padding = StringPadding.Null;
             Construct2(design);
         }
 

@@ -79,7 +79,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.IO
                     Set(config_name, 0);
                     Set(enable_name, 1);
                     break;
-                case Device.Data.ClockConfigMode.Disable:
+                case Device.Data.ClockConfigMode.Disabled:
                     Set(config_name, 0);
                     Set(enable_name, 0);
                     break;

@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
             Init_Board();
         }
 
-        public SiMock2API(PartID part_id, BoardTypeID board_type = BoardTypeID.EEVB)
+        public SiMock2API(PartID part_id, BoardTypeID board_type = BoardTypeID.Engineering)
         {
             Construct(true, SiMock2Utils.Is_EVB);
             _Part_ID = part_id;
@@ -85,7 +85,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
         private void Init_Board()
         {
             MCU = Is_Offline ? new CommonMCU1(true) : new CommonMCU1(USB);
-            Board_Type = BoardTypeID.EEVB;
+            Board_Type = BoardTypeID.Engineering;
             EEVB = new SiMock2EEVB(MCU);
             EVB = EEVB;
             DUT = new SiMock2DUT(EVB);

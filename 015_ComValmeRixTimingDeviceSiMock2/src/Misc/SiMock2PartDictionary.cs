@@ -73,7 +73,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
 			);
 
 			p.Function_Ids = new TimingFunctionIDList(
-                         TimingFunctionID.Clock_Generation
+                         TimingFunctionID.ClockGenerator
 					   , TimingFunctionID.Clock_Conditioning
 			);
 

@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
         {
             Caption_None = "<off>";
             if(include_off)
-                Add(CommonEEVB1.CurrentMuxChannel.OFF);
+                Add(CommonEEVB1.CurrentMuxChannel.Off);
             // Entries follow the order in which the table's Values are enumerated.
             foreach (CommonEEVB1.CurrentMuxInfo mux_info in eevb.Tables.Current_Muxes.Values)
                 Add(mux_info.ID);

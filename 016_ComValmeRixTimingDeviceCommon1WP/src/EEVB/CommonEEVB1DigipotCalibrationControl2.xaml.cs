@@ -290,7 +290,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 				new MessageWindow
 				{
 					Width = 600.0,
-					Picture = DialogPictureID.Error,
+					Picture = DialogPictureID.Critical,
 					Header = TQZ.ZZ(16356),
 					Markup = TQZ.ZZ(16411) + _errors.AZ(TQZ.ZZ(16520)) + TQZ.ZZ(16529)
 				}.Show_Dialog();

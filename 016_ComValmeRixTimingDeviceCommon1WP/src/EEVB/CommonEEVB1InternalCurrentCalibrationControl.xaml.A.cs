@@ -22,7 +22,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
         /// </summary>
         public override void Bind(Com.ValmeRix.Timing.Device.IO.IEVB evb) {
             base.Bind(evb);
-            CalibrationParameterTable.Bind(evb,CommonEEVB1.ADCGainOffsetEepromLoc.GainOffsetsInternalCurrentMonitor);
+            CalibrationParameterTable.Bind(evb,CommonEEVB1.ADCGainOffsetEepromLoc.InternalCurrent);
         }
     }
 }

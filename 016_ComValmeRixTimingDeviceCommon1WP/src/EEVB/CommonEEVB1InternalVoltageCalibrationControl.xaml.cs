@@ -22,7 +22,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB {
             base.Bind(evb);
             // The base Bind must run first so the base control holds the board. The editor is tied
             // to the Vcc gain and offset location only.
-            internalVoltageGainOffsetEditor.Bind(evb, CommonEEVB1.ADCGainOffsetEepromLoc.Vcc);
+            internalVoltageGainOffsetEditor.Bind(evb, CommonEEVB1.ADCGainOffsetEepromLoc.InternalVoltage);
         } // Bind()
         #endregion // ---------- public/internal methods ----------
 

@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB {
             if (UIUtils.Is_Design_Time(this)) {
                 // Only in the designer, where Bind is never called, a single sample item is added
                 // so the combo shows content. This is done on Loaded.
-                this.Add(CommonEEVB1.RegulatorID.VDD1, "VDD1");
+                this.Add(CommonEEVB1.RegulatorID.VDD_1, "VDD1");
             }
         }
         #endregion ---------- private/public methods ----------

@@ -68,7 +68,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
       public override IndeterminateProgressOverlay Create_Progress()
       {
          var   pi_Progress    = base.Create_Progress();
-         pi_Progress.Overlay_Options = OverlayAdorner.Option.Cover_Window;
+         pi_Progress.Overlay_Options = OverlayAdorner.Option.Standard;
          return pi_Progress;
       }
 
@@ -264,7 +264,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
          // before Bind runs.
          if ( this.Is_Design_Time() )
          {
-            Add( CommonEEVB1.RegulatorVoltageID.REG_3_3V , "3.3 V" );
+            Add( CommonEEVB1.RegulatorVoltageID.V3P30 , "3.3 V" );
          }
       }
       #endregion private functions

@@ -27,11 +27,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 
             // Each row gets its own EEPROM location, a range label and a last number of 3, 4 or 6,
             // which grows with the wider ranges.
-            ADC1_EEVB_25.Bind(evb, CommonEEVB1.ADCVoltageDividerEepromLoc.ADC1_EEVB_2_5V, "-5 to 5V (EEVB 2.5V)", 3);
-            ADC1_EEVB_33.Bind(evb, CommonEEVB1.ADCVoltageDividerEepromLoc.ADC1_EEVB_3_3V, "-5 to 5V (EEVB 3.3V)", 3);
-            ADC1_EEVB_50.Bind(evb, CommonEEVB1.ADCVoltageDividerEepromLoc.ADC1_EEVB_5_0V, "-5 to 5V (EEVB 5.0V)", 3);
-            ADC1_OUT_1.Bind(evb, CommonEEVB1.ADCVoltageDividerEepromLoc.EEVB_Out1_under15V, "-15 to 15V ", 4);
-            ADC1_OUT_2.Bind(evb, CommonEEVB1.ADCVoltageDividerEepromLoc.EEVB_Out2_under50V, "-50 to 50V ", 6);
+            ADC1_EEVB_25.Bind(evb, CommonEEVB1.ADCVoltageDividerEepromLoc.InternalVoltageDivideByTwoMux1, "-5 to 5V (EEVB 2.5V)", 3);
+            ADC1_EEVB_33.Bind(evb, CommonEEVB1.ADCVoltageDividerEepromLoc.InternalVoltageDivideByTwoMux2, "-5 to 5V (EEVB 3.3V)", 3);
+            ADC1_EEVB_50.Bind(evb, CommonEEVB1.ADCVoltageDividerEepromLoc.InternalVoltageDivideByTwoMux3, "-5 to 5V (EEVB 5.0V)", 3);
+            ADC1_OUT_1.Bind(evb, CommonEEVB1.ADCVoltageDividerEepromLoc.InternalVoltageDivideByThree, "-15 to 15V ", 4);
+            ADC1_OUT_2.Bind(evb, CommonEEVB1.ADCVoltageDividerEepromLoc.ExternalVoltageDivideByFive, "-50 to 50V ", 6);
 
         }
     }

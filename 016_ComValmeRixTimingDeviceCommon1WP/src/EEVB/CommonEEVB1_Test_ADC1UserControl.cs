@@ -19,7 +19,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
             typeof(VoltageMuxChannel),
             typeof(CommonEEVB1_Test_ADC1UserControl),
             new FrameworkPropertyMetadata(
-                VoltageMuxChannel.Voltage_1_8v,
+                VoltageMuxChannel.RAIL_1P8V,
                 FrameworkPropertyMetadataOptions.None,
                 (o, args) => ((CommonEEVB1_Test_ADC1UserControl)o).OnChannelPropertyChange(args)
                 ));

@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 			this.Radio_I2C.IsChecked = ( EVB.DUT_Communication_Mode == DUTCommunicationMode.I2C ) ;
 
 			this.Radio_Command_Mode_High_Level.IsChecked = ( EVB.DUT_Command_Mode == DUTCommandMode.High_Level );
-			this.Radio_Command_Mode_Low_Level.IsChecked = ( EVB.DUT_Command_Mode == DUTCommandMode.Low_Level );
+			this.Radio_Command_Mode_Low_Level.IsChecked = ( EVB.DUT_Command_Mode == DUTCommandMode.LowLevelCommands );
 			
 			if( EVB.Supports_DUT_I2C )
 			{
@@ -71,8 +71,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 				{
 					try
 					{
-						this.Check_A0.IsChecked = ( EVB.DUT_I2C.A0 == SignalState.One );
-						this.Check_A1.IsChecked = ( EVB.DUT_I2C.A1 == SignalState.One );
+						this.Check_A0.IsChecked = ( EVB.DUT_I2C.A0 == SignalState.Logic1 );
+						this.Check_A1.IsChecked = ( EVB.DUT_I2C.A1 == SignalState.Logic1 );
 					}
 					catch(Exception ex_)
 					{
@@ -101,12 +101,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 
 		async private void Radio_SPI4_Checked( object sender, System.Windows.RoutedEventArgs e )
 		{
-			await this.Do_Set_DUT_To_SPI_Mode( SPIMode.SPI4_Write_X2_Read);
+			await this.Do_Set_DUT_To_SPI_Mode( SPIMode.SPI4Wire);
 		}
 
 		async private void Radio_SPI3_Checked( object sender, System.Windows.RoutedEventArgs e )
 		{
-			await this.Do_Set_DUT_To_SPI_Mode( SPIMode.SPI3_Write_X3_Read);
+			await this.Do_Set_DUT_To_SPI_Mode( SPIMode.SPI3Wire);
 		}
 
 		private void Check_SPI_Burst_EditValueChanged( object sender, DevExpress.Xpf.Editors.EditValueChangedEventArgs e )
@@ -151,7 +151,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 			if(this.event_Suppression_Count > 0)
 				return ;
 
-			this.EVB.DUT_Command_Mode = DUTCommandMode.Low_Level ;
+			this.EVB.DUT_Command_Mode = DUTCommandMode.LowLevelCommands ;
 		}
 
 		private void Check_Auto_Set_I2C_Address_EditValueChanged( object sender, DevExpress.Xpf.Editors.EditValueChangedEventArgs e )
@@ -215,7 +215,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 		{
 			get
 			{
-				return this.Check_A0.IsChecked ? SignalState.One : SignalState.Zero ;
+				return this.Check_A0.IsChecked ? SignalState.Logic1 : SignalState.Logic0 ;
 			}
 		}
 
@@ -223,7 +223,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 		{
 			get
 			{
-				return this.Check_A1.IsChecked ? SignalState.One : SignalState.Zero ;
+				return this.Check_A1.IsChecked ? SignalState.Logic1 : SignalState.Logic0 ;
 			}
 		}
 

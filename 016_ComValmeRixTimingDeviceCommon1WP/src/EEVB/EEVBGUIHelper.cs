@@ -71,18 +71,18 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 		private IEnumerable<EVBGUIStandardPanelID> Standard_Panel_Order()
 		{
 			yield return EVBGUIStandardPanelID.Board_Info;
-			yield return EVBGUIStandardPanelID.DUT_I2C;
+			yield return EVBGUIStandardPanelID.I2C;
 			yield return EVBGUIStandardPanelID.DUT_Mode;
 			yield return EVBGUIStandardPanelID.DUT_SPI;
 			yield return EVBGUIStandardPanelID.DUT_C1;
-			yield return EVBGUIStandardPanelID.Settings_Editor;
-			yield return EVBGUIStandardPanelID.Register_Editor;
+			yield return EVBGUIStandardPanelID.DUT_Settings_Editor;
+			yield return EVBGUIStandardPanelID.DUT_Register_Editor;
 			yield return EVBGUIStandardPanelID.Regulators;
 			yield return EVBGUIStandardPanelID.Measurements;
-			yield return EVBGUIStandardPanelID.DUT_GPIO;
-			yield return EVBGUIStandardPanelID.DUT_PullUpDown;
+			yield return EVBGUIStandardPanelID.GPIO;
+			yield return EVBGUIStandardPanelID.Pull_Up_Down;
 			yield return EVBGUIStandardPanelID.FGTM;
-			yield return EVBGUIStandardPanelID.Reference_Clocks;
+			yield return EVBGUIStandardPanelID.Ref_Clock;
 			yield return EVBGUIStandardPanelID.Plotting;
 			yield return EVBGUIStandardPanelID.Calibration;
 		}
@@ -105,7 +105,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 						Allow_DUT_Polling_When_Active = true,
 						Caption = EVBStrings.Mode_Pin_Control,
 					};
-				case EVBGUIStandardPanelID.DUT_I2C:
+				case EVBGUIStandardPanelID.I2C:
 					return new EVBGUIPanel
 					{
 						Control = new I2CReadWriteControl(EEVB.MCU, Prefs.I2C),
@@ -126,7 +126,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 						Allow_DUT_Polling_When_Active = false,
 						Caption = EVBStrings.C1_pin_and_DUT,
 					};
-				case EVBGUIStandardPanelID.Settings_Editor:
+				case EVBGUIStandardPanelID.DUT_Settings_Editor:
 					return new EVBGUIPanel
 					{
 						Control = new SettingsEditor(this, Prefs.Settings_Editor),
@@ -134,7 +134,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 						HAlignment = HorizontalAlignment.Stretch,
 						Caption = EVBStrings.Settings_Edit,
 					};
-				case EVBGUIStandardPanelID.Register_Editor:
+				case EVBGUIStandardPanelID.DUT_Register_Editor:
 					return new EVBGUIPanel
 					{
 						Control = new SimpleRegistorEditor(this, (IRegisterProgrammerMultiByte)EEVB),
@@ -155,14 +155,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 						Allow_DUT_Polling_When_Active = true,
 						Caption = EVBStrings.Measurements,
 					};
-				case EVBGUIStandardPanelID.DUT_GPIO:
+				case EVBGUIStandardPanelID.GPIO:
 					return new EVBGUIPanel
 					{
 						Control = new CommonEEVB1GPIOControl(API, Prefs.Spare_GPIO),
 						Allow_DUT_Polling_When_Active = true,
 						Caption = EEVBStrings.MCU_Spare_GPIO,
 					};
-				case EVBGUIStandardPanelID.DUT_PullUpDown:
+				case EVBGUIStandardPanelID.Pull_Up_Down:
 					return new EVBGUIPanel
 					{
 						Control = new CommonEEVB1PullUpDownControl(API),
@@ -176,7 +176,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 						Allow_DUT_Polling_When_Active = true,
 						Caption = EEVBStrings.Frequency_Generation_and_Timer_Measurement,
 					};
-				case EVBGUIStandardPanelID.Reference_Clocks:
+				case EVBGUIStandardPanelID.Ref_Clock:
 					return new EVBGUIPanel
 					{
 						Control = new CommonEEVB1ReferenceClockControl(API),
@@ -211,12 +211,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 				case EVBGUIStandardPanelID.DUT_SPI: return EEVB.Supports_DUT_SPI;
 				case EVBGUIStandardPanelID.DUT_C1: return EEVB.Supports_DUT_C1;
 				case EVBGUIStandardPanelID.DUT_Mode: return EEVB.Supports_DUT_Mode_Config;
-				case EVBGUIStandardPanelID.DUT_GPIO: return EEVB.Supports_DUT_GPIO;
+				case EVBGUIStandardPanelID.GPIO: return EEVB.Supports_DUT_GPIO;
 				// Reference clocks, FGTM and pull-up/down all require board revision 3 or later.
 				// Pull-up/down additionally needs the MAX14661 mux.
-				case EVBGUIStandardPanelID.Reference_Clocks: return EEVB.Board_Revision >= 3;
+				case EVBGUIStandardPanelID.Ref_Clock: return EEVB.Board_Revision >= 3;
 				case EVBGUIStandardPanelID.FGTM: return EEVB.Board_Revision >= 3;
-				case EVBGUIStandardPanelID.DUT_PullUpDown: return EEVB.Board_Revision >= 3 && EEVB.Has_MAX14661_Mux;
+				case EVBGUIStandardPanelID.Pull_Up_Down: return EEVB.Board_Revision >= 3 && EEVB.Has_MAX14661_Mux;
 				case EVBGUIStandardPanelID.Plotting: return true;
 				default: return true;
 			}
@@ -230,7 +230,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 			{
 				string text = EEVBStrings.Bad_Part_Ini_Text;
 				MessageWindow.ResultID result = MessageWindow.Do_Show_Html_Dialog(
-					MessageWindow.MessageButtons.OK_Only, DialogPictureID.Caution, text,
+					MessageWindow.MessageButtons.OK, DialogPictureID.Warning, text,
 					EEVBStrings.Bad_Part_Ini_Title, "");
 			}
 		}

@@ -93,7 +93,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
       
       private async void Button_Refresh_Click(object sender, RoutedEventArgs e)
       {
-         await Refresh(EVBControlRefreshReason.UserRefresh);
+         await Refresh(EVBControlRefreshReason.UserInitiated);
       }
 
       private void Button_Refresh_DUT_Board_ID_Click(object sender, RoutedEventArgs e)
@@ -126,12 +126,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
          // both fields as they were.
          switch(this.EVB.Board_Identification_Type)
          {
-            case CommonEEVBBoardIdentificationType.None:
+            case CommonEEVBBoardIdentificationType.Voltage:
                this.Text_DUT_Box_ID.Text = MISC.ToStringExOrNullOpt(this.EVB.DUT_Board.Actual_ID_Voltage);
             break;
 
-            case CommonEEVBBoardIdentificationType.Raw_ID_Number:
-            case CommonEEVBBoardIdentificationType.EEPROM_Index:
+            case CommonEEVBBoardIdentificationType.MCUSignal:
+            case CommonEEVBBoardIdentificationType.EEPROM:
                this.TextBlock_DUT_Providence_Suffix.Text = "/" + this.EVB.Board_Identification_Type;
 
                this.Text_DUT_Box_ID.Text = this.EVB.DUT_Board.ID.ToString();

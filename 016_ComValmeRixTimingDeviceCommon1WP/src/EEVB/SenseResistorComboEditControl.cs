@@ -6,7 +6,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 		{
 			System.Collections.Generic.IEnumerable<Com.ValmeRix.Timing.Misc.SenseResistor> resistors = System.Linq.Enumerable.Cast<Com.ValmeRix.Timing.Misc.SenseResistor>((System.Collections.IEnumerable)System.Enum.GetValues(typeof(Com.ValmeRix.Timing.Misc.SenseResistor)));
 			// The 10K choice is the starting selection.
-			base.Init(resistors, false, false, (object)Com.ValmeRix.Timing.Misc.SenseResistor._10K);
+			base.Init(resistors, false, false, (object)Com.ValmeRix.Timing.Misc.SenseResistor.Ohm_10k);
 		}
 
 		protected override string Caption_Fixed(Com.ValmeRix.Timing.WPF.Controls.ComboEditCaptionMode mode, Com.ValmeRix.Timing.Misc.SenseResistor item)
@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 			{
 				return A.TQZ.ZZ(14955);
 			}
-			else if (item == Com.ValmeRix.Timing.Misc.SenseResistor._10K)
+			else if (item == Com.ValmeRix.Timing.Misc.SenseResistor.Ohm_10k)
 			{
 				return A.TQZ.ZZ(14960);
 			}

@@ -47,7 +47,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
         calls_capture++;
         try
         {
-            check_state.IsChecked = this.EVB.Read_Spare_GPIO(measurement_index) == SignalState.HIGH;
+            check_state.IsChecked = this.EVB.Read_Spare_GPIO(measurement_index) == SignalState.Logic1;
             // The checkbox stays disabled until one read succeeds, so the user cannot drive a pin
             // whose state was never shown.
             check_state.IsEnabled = true;
@@ -67,7 +67,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
         calls_capture++;
         try
         {
-            this.EVB.Set_Spare_GPIO(measurement_index, check_state.IsChecked ? SignalState.HIGH : SignalState.LOW);
+            this.EVB.Set_Spare_GPIO(measurement_index, check_state.IsChecked ? SignalState.Logic1 : SignalState.Logic0);
         }
         catch (Exception ex)
         {
@@ -94,7 +94,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
             {
                 this.EVB.Configure_Spare_GPIO(measurement_index, 
                                               (combo_edit_type.Selection.Item == COMBO_EDIT_INPUT) 
-                                              ? SignalDirection.INPUT : SignalDirection.OUTPUT);
+                                              ? SignalDirection.Input : SignalDirection.Output);
 
                 // The shared array is updated only after the board accepted the direction, so it
                 // always holds the last direction applied.

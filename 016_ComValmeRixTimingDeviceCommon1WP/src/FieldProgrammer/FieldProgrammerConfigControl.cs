@@ -104,7 +104,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
             Normal.SetVisible(options.Prefs.Family?.Supports_Mode(FieldProgrammerCommMode.Normal) ?? false);
             Manual.SetVisible(options.Prefs.Family?.Supports_Mode(FieldProgrammerCommMode.Manual) ?? false);
 
-            SPI_Speed.SetVisible(Interface_Property_Visible(FieldProgrammerInterfacePropertyID.SPI_Speed) && options.Prefs.Is_SPI);
+            SPI_Speed.SetVisible(Interface_Property_Visible(FieldProgrammerInterfacePropertyID.SPI_Bus_Speed) && options.Prefs.Is_SPI);
 
             IO_Voltage_Level.SetVisible(Interface_Property_Visible(FieldProgrammerInterfacePropertyID.VDD_Selection));
             Comms_Mode_Grid.SetVisible(Interface_Property_Visible(FieldProgrammerInterfacePropertyID.Family_Edit));

@@ -16,9 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
         /// ShowInCaptionButNotEditor puts the family in the caption but hides it in the editor;
         /// HideAways leaves it out of both.
         /// </summary>
-        public enum FamilyVisibility { ShowInCaptionButNotEditor, HideAways, ShowAlways, Hidden = HideAways, Hide = HideAways,
-            // The Si538x tools' names (028): the forced family shown but not edited (LOCKED), or shown in the editor too
-            LOCKED = ShowInCaptionButNotEditor, Force_Family_Visibile = ShowAlways }
+        public enum FamilyVisibility { ShowInCaptionButNotEditor, HideAways, ShowAlways }
 
         public class Options
         {
@@ -55,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
             Unbind();
             options = opts;
             // A forced family overrides whatever family the stored preferences hold.
-            if (options.Forced_Family != FieldProgrammerDeviceFamilyID.Unknown)
+            if (options.Forced_Family != FieldProgrammerDeviceFamilyID.None)
                 options.Prefs.Family_ID = options.Forced_Family;
 
             // Each bind makes a new inner editor, so no state is carried over from an earlier

@@ -168,7 +168,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
         bool is_not_SiLF574 = ( m_api.DUT != null && m_api.DUT.Part_ID != PartID.SiLF574 );
 
         await m_evb_gui_helper.Set_DUT_Identification_State(
-          is_not_SiLF574 ? DUTIdentificationState.Identified : DUTIdentificationState.Identified_And_CONFIG_Common_to_All );
+          is_not_SiLF574 ? DUTIdentificationState.Known : DUTIdentificationState.Identified_And_CONFIG_Common_to_All );
       }
 
       m_ext_hlpr.Update();

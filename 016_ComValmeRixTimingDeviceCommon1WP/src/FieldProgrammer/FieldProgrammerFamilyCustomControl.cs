@@ -44,7 +44,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer {
 
 		private void Update_State() {
 			switch (Helper.DUT_Identification_State) {
-				case DUTIdentificationState.Identified_Supported:
+				case DUTIdentificationState.Known:
 					Show_Part_Control();
 					break;
 
@@ -66,7 +66,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer {
 			}
 
 			// The control is enabled only when the DUT is identified and supported.
-			IsEnabled = Helper.DUT_Identification_State == DUTIdentificationState.Identified_Supported;
+			IsEnabled = Helper.DUT_Identification_State == DUTIdentificationState.Known;
 		}
 
 		private void Show_Part_Control() {

@@ -65,7 +65,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
         public void Set_Result(DynamicFlowDocument.ContentMode markup_mode, bool success, string msg)
         {
             this.Title = success ? "NVM Burn Status: SUCCESS" : "NVM Burn Status: FAILURE";
-            this.img_result.Picture = success ? DialogPictureID.SUCCESS : DialogPictureID.FAILURE;
+            this.img_result.Picture = success ? DialogPictureID.Complete : DialogPictureID.Critical;
             this.markup_msg.Mode = markup_mode;
             this.markup_msg.Markup = msg;
             this.Grid_Status.Visibility = Visibility.Hidden;
@@ -109,7 +109,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
                 e.Cancel = true;
                 string title = "Cannot Close Now: NVM Burn";
                 string msg = "NVM burn is currently in progress.";
-                var result = MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.CAUTION, title, msg, "");
+                var result = MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Warning, title, msg, "");
             }
         }
 

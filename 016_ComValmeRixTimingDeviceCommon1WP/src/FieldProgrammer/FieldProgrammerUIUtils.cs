@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
         {
             // The choice is read into result but not returned, so the caller cannot tell Continue
             // from Cancel.
-            var result = MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.Continue_Or_Cancel, DialogPictureID.Warning,
+            var result = MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OKCancel, DialogPictureID.Warning,
                                                       "The socketed board is connected to this field programmer via a wire." 
                                                       + System.Environment.NewLine
                                                       + System.Environment.NewLine

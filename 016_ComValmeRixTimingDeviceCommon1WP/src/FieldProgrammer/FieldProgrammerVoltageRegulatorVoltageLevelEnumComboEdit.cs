@@ -19,8 +19,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
         public FieldProgrammerVoltageRegulatorVoltageLevelEnumComboEdit()
             : base()
         {
-            Add(FieldProgrammerRegulatorVoltageID.UP1, "1.8V");
-            Add(FieldProgrammerRegulatorVoltageID.UP2, "3.3V");
+            Add(FieldProgrammerRegulatorVoltageID.V1P80, "1.8V");
+            Add(FieldProgrammerRegulatorVoltageID.V3P30, "3.3V");
             Add(FieldProgrammerRegulatorVoltageID.UP3, "5.0V");
             // Called once after the last Add so the list is closed; entries added later go through
             // no such call.

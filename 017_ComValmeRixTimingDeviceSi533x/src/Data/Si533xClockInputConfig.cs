@@ -199,7 +199,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
                         var inp = Si533xUtils.Get_Pin_Name(Input_Pin, Design.Part_ID);
                         var iss = new DesignCheckIssue
                         {
-                            Category = DesignCheckCategory.Warnings,
+                            Category = DesignCheckCategory.Warning,
                             Plan_Calc = PlanCalc.Calc,
                             Message = inp + KSA.ZZ(73250),
                             Footnote = KSA.ZZ(73361)

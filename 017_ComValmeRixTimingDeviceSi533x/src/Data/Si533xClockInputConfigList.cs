@@ -59,7 +59,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         protected override Si533xClockInputConfig Default(int index, string name)
         {
             Si533xClockInputConfig config = new Si533xClockInputConfig(base.Design, index, name);
-            if ((base.Design.Part_ID == PartID.SI5338) || (base.Design.Part_ID == PartID.SI5339))
+            if ((base.Design.Part_ID == PartID.Si5338) || (base.Design.Part_ID == PartID.Si5339))
             {
                 // On SI5338 and SI5339 the profile comes from the name, so "Profile3" gives "3"; a
                 // name without a match falls back to "0".

@@ -15,16 +15,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         Enable_AB,
         Enable_A,
         Enable_B,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Normal,
         Dis_w_PDN_KPDN,
         Dis_w_PDN_HZ,
         Dis_w_PDN_LZ,
-        // The output-enable popup's names (clocks on CKA and CKB, CKA only, CKB only, both off).
-        Both = Enable_AB,
-        CKA_Only = Enable_A,
-        CKB_Only = Enable_B,
-        Off = Unused,
     }
 
     [Serializable]
@@ -48,11 +43,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         StopHigh,
         HiZ,
         AlwaysOn,
-        // The disabled-state combo's names: one line of the differential pair high, the other low,
-        // has a value of its own; Low and High are the stopped lines.
+        // The disabled-state combo's name for one line of the differential pair high, the other low
+        // (a value of its own).
         Both,
-        Low = StopLow,
-        High = StopHigh,
     }
 
     [Serializable]
@@ -62,10 +55,6 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         Center,
         // Up spread, named by the output frequency view: a value of its own.
         Up,
-        // The spread-direction combo's names.
-        Down_Spread = Down,
-        Center_Spread = Center,
-        DownSpread = Down,
     }
 
     /// <summary>

@@ -321,7 +321,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
 
         public override CrosstalkRollup Compute_Crosstalk(List<CrosstalkDescriptor> caller_collector, bool persist)
         {
-            return new CrosstalkRollup(this, CrosstalkState.No_Crosstalk, 0);
+            return new CrosstalkRollup(this, CrosstalkState.None, 0);
         }
 
         public override DesignCheckResult Check(bool ignore_incomplete_data_entry)

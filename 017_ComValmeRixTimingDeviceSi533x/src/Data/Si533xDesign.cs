@@ -271,7 +271,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         {
             get
             {
-                return (BaselineScheme.PER_PART_REV);
+                return (BaselineScheme.SinglePartMultiVersion);
             }
         }
 

@@ -32,10 +32,6 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         Voltage_1p8,
         // The supply page's I2C bus choice of 1.0 V (UII2CBusVoltage), a value of its own.
         OneZeroEightV,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-        _2_5_3_3V = Voltage_2p5,
-        _1_8V = Voltage_1p8,
-        OneEightV = Voltage_1p8,
     }
 
     [Serializable]
@@ -46,10 +42,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         /// </summary>
         MHz_1_6,
         kHz_475,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members the callers name that the first commit lacks (values of their own).
         Hz_18_5,
-        // The loop-bandwidth combo's names: its 0.2x choice a value of its own, DEFAULT the value new profiles get.
+        // The loop-bandwidth combo's 0.2x choice, a value of its own.
         x0p2,
-        DEFAULT = MHz_1_6,
     }
 }

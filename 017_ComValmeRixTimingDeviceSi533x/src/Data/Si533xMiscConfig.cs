@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         public Si533xMiscConfig(Si533xDesign design)
             : base(design)
         {
-            User_Scratch_Padding = StringPadding.LEFT;
+            User_Scratch_Padding = StringPadding.Null;
             Number_Of_Profiles = 1;
 
             Pins = new Si533xPinConfigList(design, this);

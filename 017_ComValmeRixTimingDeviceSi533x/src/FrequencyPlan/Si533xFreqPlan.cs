@@ -392,7 +392,7 @@ if(o.Format.Mode == OutputModeID.LVDS) {
 // LVDS outputs use inversion code 2. All other formats keep 0.
 drvInversionCode=2;
 }
-outDrivers[i]=new OutputDriverComponents() {isEnabled=o.Mode == ClockConfigMode.Enable,isPowered=o.Mode != ClockConfigMode.PowerDown,drvConfig=Si533xLegacyUtils.Get_Legacy_OutputType(o.Format.Mode,o.Format.IO_Voltage),drvStateCode=(byte)Si533xLegacyUtils.Get_Legacy_Driver_Disabled_State(o.Format.Disabled_State),drvInversionCode=drvInversionCode,};
+outDrivers[i]=new OutputDriverComponents() {isEnabled=o.Mode == ClockConfigMode.Enabled,isPowered=o.Mode != ClockConfigMode.PowerDown,drvConfig=Si533xLegacyUtils.Get_Legacy_OutputType(o.Format.Mode,o.Format.IO_Voltage),drvStateCode=(byte)Si533xLegacyUtils.Get_Legacy_Driver_Disabled_State(o.Format.Disabled_State),drvInversionCode=drvInversionCode,};
 // With ZDM enabled, the fourth driver's disabled-state code is forced to 3, whatever its
 // configured disabled state.
 if(is_zdm && i == 3) {
@@ -408,7 +408,7 @@ helper.SetOutputDrivers(outDrivers);
 return msg.FormatFileComment(76);
         }
         protected static void Log_Plan(string msg_fmt,params object[] msg_fmt_args) {
-TimingLogger.OnMiscMessage(LogSource.Frequency_Plan,null,msg_fmt,msg_fmt_args);
+TimingLogger.OnMiscMessage(LogSource.FreqPlan,null,msg_fmt,msg_fmt_args);
         }
         protected override Si533xEasyDUT Create_Offline_DUT() {
 return new Si533xEasyDUT(Design.Part_ID);

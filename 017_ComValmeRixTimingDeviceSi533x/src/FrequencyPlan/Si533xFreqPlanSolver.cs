@@ -186,8 +186,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
             {
             // Both branches require only that the mode is not Disable; the source does not change
             // the outcome.
-            if ((config.Mode != ClockConfigMode.Disable && config.Source != Si533xClockOutputSource.Input)
-                || (config.Mode != ClockConfigMode.Disable && config.Source == Si533xClockOutputSource.Input))
+            if ((config.Mode != ClockConfigMode.Disabled && config.Source != Si533xClockOutputSource.Input)
+                || (config.Mode != ClockConfigMode.Disabled && config.Source == Si533xClockOutputSource.Input))
                {
                outfreqs.Add((LegacyRationalFraction)config.Frequency);
                }
@@ -277,8 +277,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
 
          if (config != null)
             {
-            if (config.Mode != ClockConfigMode.Disable && config.Source != Si533xClockOutputSource.Input
-                || config.Mode != ClockConfigMode.Disable && config.Source == Si533xClockOutputSource.Input)
+            if (config.Mode != ClockConfigMode.Disabled && config.Source != Si533xClockOutputSource.Input
+                || config.Mode != ClockConfigMode.Disabled && config.Source == Si533xClockOutputSource.Input)
                {
                components2.SetOutputChannel(i, components.GetOutputChannel(j));
                j++;
@@ -295,7 +295,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
          // Only PLL-sourced, enabled outputs keep their intermediate divider powered. Every other
          // output is marked as having no clock here; input-sourced outputs are given their real
          // source further down.
-         if (config.Mode != ClockConfigMode.Disable && config.Source == Si533xClockOutputSource.PLL)
+         if (config.Mode != ClockConfigMode.Disabled && config.Source == Si533xClockOutputSource.PLL)
             {
             components2.outClks[i].isIDPoweredOn = true;
             }
@@ -372,7 +372,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
 
             // Input-sourced outputs take whatever clock the reference mux carries. A NoClk mux
             // falls back to CLKIN, so the output still has a source selected.
-            if (config.Mode != ClockConfigMode.Disable && config.Source == Si533xClockOutputSource.Input)
+            if (config.Mode != ClockConfigMode.Disabled && config.Source == Si533xClockOutputSource.Input)
                {
                if (components2.muxOutRef == MuxOutType.NoClk || components2.muxOutRef == MuxOutType.DivRefClk)
                   {
@@ -489,7 +489,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
    protected override void Do_Validate(Error_List errors)
       {
       // A plan that drives no output from the PLL has nothing to check, so validation stops early.
-      if (Outputs.All(output => output.Mode == ClockConfigMode.Disable || output.Source == Si533xClockOutputSource.Input))
+      if (Outputs.All(output => output.Mode == ClockConfigMode.Disabled || output.Source == Si533xClockOutputSource.Input))
          return;
 
       var fvco_as_fvcod = RationalFraction.HZ(Solution.Fvco, Solution.Fpfd);

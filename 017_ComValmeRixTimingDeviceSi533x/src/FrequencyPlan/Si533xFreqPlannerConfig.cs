@@ -32,13 +32,13 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
 
     protected override void Define_Properties()
     {
-      this.Define_Property(FreqPlannerPropertyDataType.ClockFrequency, Si533x_FreqPlannerPropertyID.Fout_LVCMOS_Max, KSA.ZZ(21935));
+      this.Define_Property(FreqPlannerPropertyDataType.Frequency, Si533x_FreqPlannerPropertyID.Fout_LVCMOS_Max, KSA.ZZ(21935));
       // Parts other than Si5338 and Si5338_R1 stop here, so they get no Fvco_Min or Fvco_Max
       // property.
       if (this.Design.Part_ID != PartID.Si5338 && this.Design.Part_ID != PartID.Si5338_R1)
         return;
-      this.Define_Property(FreqPlannerPropertyDataType.ClockFrequency, Si533x_FreqPlannerPropertyID.Fvco_Min, KSA.ZZ(21984));
-      this.Define_Property(FreqPlannerPropertyDataType.ClockFrequency, Si533x_FreqPlannerPropertyID.Fvco_Max, KSA.ZZ(22027));
+      this.Define_Property(FreqPlannerPropertyDataType.Frequency, Si533x_FreqPlannerPropertyID.Fvco_Min, KSA.ZZ(21984));
+      this.Define_Property(FreqPlannerPropertyDataType.Frequency, Si533x_FreqPlannerPropertyID.Fvco_Max, KSA.ZZ(22027));
     }
 
     /// <summary>

@@ -122,13 +122,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
             P1V8,
             P2V5,
             P3V3,
-            // The supply panel's voltage combo names: VCAP is a choice of its own, the others are the
-            // same levels (Invalid is the unset one).
+            // The supply panel's voltage combo names VCAP, a choice of its own.
             VCAP,
-            VIO_33 = P3V3,
-            VIO_25 = P2V5,
-            VIO_18 = P1V8,
-            Invalid = None,
         }
 
         /// <summary>

@@ -37,21 +37,21 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
 		}
 
 		public Si533xDUT(ICommonEVB1 evb)
-			: base(PartFamilyID.SI533X, evb)
+			: base(PartFamilyID.Si533x, evb)
 		{
 			base.Part_ID = evb.Part_ID_Or_Fallback;
 			InitializeMasks();
 		}
 
 		public Si533xDUT(IRegisterProgrammer reg_programmer, PartID part_id)
-			: base(PartFamilyID.SI533X, reg_programmer)
+			: base(PartFamilyID.Si533x, reg_programmer)
 		{
 			base.Part_ID = part_id;
 			InitializeMasks();
 		}
 
 		public Si533xDUT(IRegisterProgrammer programmer)
-			: base(PartFamilyID.SI533X, programmer)
+			: base(PartFamilyID.Si533x, programmer)
 		{
 			InitializeMasks();
 			// Detection failure is not fatal; the part is left as UNDEFINED, so the masks set

@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
         /// Null is passed to the base alongside the SI533X family ID.
         /// </summary>
         public Si533xDUTBaselineUtil()
-            : base(PartFamilyID.SI533X, null)
+            : base(PartFamilyID.Si533x, null)
         {
         }
 

@@ -7,7 +7,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
 {
 	public class Si533xRegisterMap : DUTRegisterMapWithCustomerNameMap<Si533xRegmapRevision, Si533xField, Si533xRegmapSetting, Si533xRegmapRegister>
 	{
-		public override PartFamilyID Part_Family_ID => PartFamilyID.SI533X;
+		public override PartFamilyID Part_Family_ID => PartFamilyID.Si533x;
 
 		public Si533xRegisterMap()
 			: base(Si533xRegmapRevision.A)

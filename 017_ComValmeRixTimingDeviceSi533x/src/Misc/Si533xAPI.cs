@@ -23,7 +23,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
 
         public Si533xAPI(PartID part_id)
         {
-            if ((part_id == PartID.DEFAULT) || (part_id == PartID.UNKNOWN))
+            if ((part_id == PartID.DEFAULT) || (part_id == PartID.Unknown))
                 throw new ArgumentException("Not a part: " + part_id);
             Construct(true, Si533xUtils.Is_EVB);
             _part_id = part_id;
@@ -84,7 +84,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
         /// </summary>
         private void Initialize_Board()
         {
-            Board_Type = BoardTypeID.CEVB;
+            Board_Type = BoardTypeID.Customer;
             MCU = Is_Offline ? new Si533xCEVBMCU(true) : new Si533xCEVBMCU(USB);
             if (Is_Offline)
                 return;

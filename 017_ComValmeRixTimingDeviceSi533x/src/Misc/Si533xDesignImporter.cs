@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
             yield return PartID.Si533x_533x;
         } }
         public override SchemeID Scheme { get {
-            return SchemeID.Si5338_Si534x_Si535x;
+            return SchemeID.CBDesktopNVMFile;
         } }
 
         public override string Intro_Text()
@@ -108,7 +108,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
             var mz = Regex.Match(text, @"I2C_BUS_VOLTAGE:,Channel \d", RegexOptions.Singleline);
             // A channel number after I2C_BUS_VOLTAGE selects 2.5/3.3 V. Without it the 1.8 V
             // setting is used.
-            design.Config.Misc.Profiles[0].I2C_Bus_Voltage = mz.Success ? Si533xI2CBusVoltage._2_5_3_3V : Si533xI2CBusVoltage._1_8V;
+            design.Config.Misc.Profiles[0].I2C_Bus_Voltage = mz.Success ? Si533xI2CBusVoltage.Voltage_2p5 : Si533xI2CBusVoltage.Voltage_1p8;
         }
 
         private void Import_Output_Formats(string text, Si533xDesign design, int bank)

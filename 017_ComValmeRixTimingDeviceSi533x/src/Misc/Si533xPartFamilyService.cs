@@ -140,11 +140,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
         {
             switch (clock_type)
             {
-                case ClockType.CKOUT:
+                case ClockType.Output:
                     return new[] { "19.44 MHz", "644.53125 MHz", "644531250 Hz", "644531250 Hz ± 0.0ppm", "644531250 Hz ± 10ppm", "10000.001 ps -> Hz" };
                 case ClockType.SyncE:
                     return new[] { "19.44 MHz", "644.53125 MHz", "644531250 Hz ± 0.0ppm", "156.25 MHz", "125MHz ± 20ppm", "125.000100 Mhz", "10000.001 ps -> Hz" };
-                case ClockType.ClockInput:
+                case ClockType.Input:
                     return new[] { "19.44 MHz", "644.53125 MHz", "644531250 Hz", "644531250 Hz ± 0.0ppm", "644531250 Hz ± 10ppm", "10000.001 ps -> Hz" };
                 default:
                     // Clock types with no sample list throw instead of returning an empty

@@ -101,13 +101,13 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
                         case 1:
                             // Both pin 1 and pin 2 wording depend on the type of input "IN1". The
                             // input collection must contain that key for these rows to be built.
-                            if (((Si533xDesign)design).Config.Inputs["IN1"].Input_Type == SignalType.Crystal)
+                            if (((Si533xDesign)design).Config.Inputs["IN1"].Input_Type == SignalType.Xtal)
                                 description = "52: IN2 (Crystal] or Clock Input";
                             else
                                 description = "52: IN2 (Clock Input]";
                             break;
                         case 2:
-                            if (((Si533xDesign)design).Config.Inputs["IN1"].Input_Type == SignalType.Crystal)
+                            if (((Si533xDesign)design).Config.Inputs["IN1"].Input_Type == SignalType.Xtal)
                                 description = "50: IN3 (Crystal] or Clock Input";
                             else
                                 description = "50: IN3 (Clock Input]";

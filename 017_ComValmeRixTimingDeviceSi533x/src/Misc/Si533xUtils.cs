@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc {
             string str;
             // TryGetValue leaves str null when the product string is missing, and the null check
             // below treats that as "not an evaluation board".
-            usb_device.USB_Strings.TryGetValue(USBXpressDevice.USBStringID.StringGetProductString, out str);
+            usb_device.USB_Strings.TryGetValue(USBXpressDevice.USBStringID.BusReportedDeviceDesc, out str);
             if (str != null) {
                 if (str.Contains(S0.L(12170)) || str.Contains(S0.L(12179)))
                     return true;

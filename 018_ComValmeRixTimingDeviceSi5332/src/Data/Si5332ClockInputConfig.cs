@@ -186,7 +186,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
             // The input index comes from the Identifier order, so XAXB=0, IBUF0=1 and IBUF1=2.
             edut.CA(
                 (int)input,
-                this.Mode == Device.Data.ClockConfigMode.Disabled ? Si5332EasyDUT.InputClockState.CK_UNUSED_Disable : Si5332EasyDUT.InputClockState.CK_0C_XTAL_Crystal
+                this.Mode == Device.Data.ClockConfigMode.Disabled ? Si5332EasyDUT.InputClockState.Unused : Si5332EasyDUT.InputClockState.Enabled
                 );
 
             if (input == Identifier.XAXB)
@@ -322,7 +322,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
 
             switch (Clock_Input_Type)
             {
-                case Si5332ClockInputType.Disabled:
+                case Si5332ClockInputType.Unused:
                     Mode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode.Disabled;
                     Input_Use = Si5332UseType.None;
                     break;

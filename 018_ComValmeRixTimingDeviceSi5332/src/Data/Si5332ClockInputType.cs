@@ -12,21 +12,14 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Enabled_Osc = 3,
         Enabled_Differential = 4,
         Enabled_LVCMOS = 5,
-        // The name the input checks use: the same value as Unused.
-        Disabled = Unused,
         // Older designs' input type, read from their files and migrated to Enabled_Differential.
         Native = 6,
-        // The input type editor's names: single-ended is LVCMOS, differential is Differential; an
-        // invalid input is a value of its own.
-        INPUT_SE = Enabled_LVCMOS,
-        INPUT_DIFF = Enabled_Differential,
+        // The input type editor's invalid input (a value of its own).
         INVALID_INPUT = 7,
         // The input type radio's types (values of their own).
         Crystal = 8,
         JitterAttenuator_Enabled_Default = 9,
         IsolatedDividerMode = 10,
         JitterAttenuator_Disabled = 11,
-        // The input panel's name for the crystal input type.
-        XTAL = Enabled_Xtal,
     }
 }

@@ -46,7 +46,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
                 // walks a fixed six banks.
                 for(int voltage_group_index=0; voltage_group_index<Si5332Globals.Num_Of_Output_Muxes; voltage_group_index++)
                 {
-                    bool all = this.Items.Any(x => x.Bank == voltage_group_index && x.Mode != ClockConfigMode.NotUsed);
+                    bool all = this.Items.Any(x => x.Bank == voltage_group_index && x.Mode != ClockConfigMode.Unused);
 
                     // A bank with no used output gets true and a bank with at least one used
                     // output gets false.
@@ -61,7 +61,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
             {
                 // NotUsed outputs are left out, so an unused output never makes a bank's voltage
                 // count as mixed.
-                var items_for_voltage_group = this.Items.Where(x => x.Bank== voltage_group_index && x.Mode!=ClockConfigMode.NotUsed).ToList();
+                var items_for_voltage_group = this.Items.Where(x => x.Bank== voltage_group_index && x.Mode!=ClockConfigMode.Unused).ToList();
 
                 var max = items_for_voltage_group.Select(x => x.Format.IO_Voltage).Distinct().Count();
 
@@ -129,7 +129,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
             {
                 // Outputs are grouped whether used or not, but only used outputs count toward the
                 // single-source rule.
-                if (it1.Value.Where(x => x.Mode != ClockConfigMode.NotUsed).Select(x => x.Input_Source).Distinct().Count() > 1)
+                if (it1.Value.Where(x => x.Mode != ClockConfigMode.Unused).Select(x => x.Input_Source).Distinct().Count() > 1)
                 {
                     // This error is raised with PlanCalc.YES, while the control-pin and voltage
                     // errors use PlanCalc.NO.

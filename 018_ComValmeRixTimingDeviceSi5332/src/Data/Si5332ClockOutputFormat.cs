@@ -170,11 +170,11 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
 		{
 			switch (Disabled_State)
 			{
-				case OutputDisabledStateID.Low:
+				case OutputDisabledStateID.StopLow:
 					return A.GFA.ZZ(74390);
-				case OutputDisabledStateID.HighImpedance:
+				case OutputDisabledStateID.HiZ:
 					return A.GFA.ZZ(74407);
-				case OutputDisabledStateID.High:
+				case OutputDisabledStateID.StopHigh:
 					return A.GFA.ZZ(74426);
 				default:
 					throw new Exception(string.Format(A.GFA.ZZ(74435), Disabled_State));

@@ -426,7 +426,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         {
             get
             {
-                if (this.Meta.Multiprofile_Mode == MultiprofileMode.Master_Design)
+                if (this.Meta.Multiprofile_Mode == MultiprofileMode.Master)
                     return this.Config.Profiles.Is_Profiled(Si5332MultiprofileFunction.Output_Frequencies);
                 else
                     return false;
@@ -728,7 +728,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         {
             TextReportBuilder sb = new TextReportBuilder();
 
-            if (this.Meta.Multiprofile_Mode == MultiprofileMode.Master_Design)
+            if (this.Meta.Multiprofile_Mode == MultiprofileMode.Master)
                 Print_Profiles_To_String(sb);
 
             else
@@ -748,7 +748,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         /// <include file="../Docs/refdoc.xml" path="//member[@name='M:ToDetailedString(Com.ValmeRix.Timing.Device.Data.DesignTextReportOpts)']/*" />
         public override String ToDetailedString(DesignTextReportOpts opts)
         {
-            if (this.Meta.Multiprofile_Mode == MultiprofileMode.Master_Design)
+            if (this.Meta.Multiprofile_Mode == MultiprofileMode.Master)
             {
                 // Hide
                 opts.Include_Settings = false;
@@ -856,7 +856,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
 
                 sb.AppendLine(Strings.Get(80362));
 
-                TextTable t = new TextTable(TextTable.TableStyle.Underlined, LineOutputFormat.Fixed);
+                TextTable t = new TextTable(TextTable.TableStyle.Underlined, LineOutputFormat.Text);
                 t.Heading(Strings.Get(80407), Strings.Get(80432), Strings.Get(80457));
                 t.Row(Strings.Get(80476), Strings.Get(80476), Strings.Get(80483));
                 t.Row(Strings.Get(80476), Strings.Get(80500), Strings.Get(48604));
@@ -1361,7 +1361,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
                 // The pin enum name is built from the pin index, so the config index must have a
                 // matching Si5332PinID member or the parse fails.
                 Si5332PinID pin_id = ReflectionUtils.Parse_Enum<Si5332PinID>(string.Format(Strings.Get(82034), p.Index));
-                if (cevb.Read_DUT_Signal(pin_id) == SignalState.High)
+                if (cevb.Read_DUT_Signal(pin_id) == SignalState.Logic1)
                 {
                     cevb.Tables.Devices[Si5332CEVB.I2CDevice.DUT].Address = 0x6B;
                 }
@@ -1727,7 +1727,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         {
             // A master's own plan state is ignored during checks, because its plans live in the
             // profiles.
-            if (this.Meta.Multiprofile_Mode == MultiprofileMode.Master_Design)
+            if (this.Meta.Multiprofile_Mode == MultiprofileMode.Master)
                 ignore_plan_state = true;
 
             return base.Do_Check(ignore_incomplete_data_entry, ignore_plan_state);
@@ -2256,7 +2256,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
                 if (!String.IsNullOrEmpty(single))
                     return new String[] { single };
 
-                else if (this.Meta.Multiprofile_Mode == MultiprofileMode.Master_Design)
+                else if (this.Meta.Multiprofile_Mode == MultiprofileMode.Master)
                     return Part_Grades_For_Multiprofile();
 
                 else if (this.Plan != null && !this.Plan.Has_Error)

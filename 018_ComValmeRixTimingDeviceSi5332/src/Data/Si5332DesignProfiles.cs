@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
 			base.Num_Profiles = 0;
 			base.Scope = new Com.ValmeRix.Timing.Device.Misc.MultiprofileScopeDictionary<Si5332MultiprofileFunction>();
 			base.Scope[Si5332MultiprofileFunction.Inputs] = Com.ValmeRix.Timing.Device.Data.MultiprofileFunctionScope.Global;
-			base.Scope[Si5332MultiprofileFunction.Output_Frequencies] = Com.ValmeRix.Timing.Device.Data.MultiprofileFunctionScope.Individual;
+			base.Scope[Si5332MultiprofileFunction.Output_Frequencies] = Com.ValmeRix.Timing.Device.Data.MultiprofileFunctionScope.Profile;
 			base.Scope[Si5332MultiprofileFunction.Output_Drivers] = Com.ValmeRix.Timing.Device.Data.MultiprofileFunctionScope.Global;
 			base.Scope[Si5332MultiprofileFunction.Output_Enable] = Com.ValmeRix.Timing.Device.Data.MultiprofileFunctionScope.Global;
 			base.Scope[Si5332MultiprofileFunction.Output_Skew] = Com.ValmeRix.Timing.Device.Data.MultiprofileFunctionScope.Global;

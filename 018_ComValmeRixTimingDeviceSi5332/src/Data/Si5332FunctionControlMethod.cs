@@ -12,10 +12,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Disabled = 0,
         Register_Controlled = 1,
         Input_Pin_Controlled = 2,
-        // The output selection control's names: I2C is Register_Controlled, Controlled_By_Pins is
-        // Input_Pin_Controlled; Controlled_By_IDIV is a value of its own.
-        I2C = Register_Controlled,
-        Controlled_By_Pins = Input_Pin_Controlled,
+        // The output selection control's Controlled_By_IDIV (a value of its own).
         Controlled_By_IDIV = 3,
     }
 }

@@ -29,14 +29,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         // The sources the output input selection names (values of their own).
         In,
         Xo,
-        // The sources the output frequency control names: an output fed by the MultiSynth is fed by
-        // the PLL; one whose input the input select pin chooses is a value of its own.
-        MultiSynth = PLL,
+        // The source the output frequency control names for an output whose input the input select
+        // pin chooses (a value of its own).
         Input_Sel_0 = 17,
         // The source the divider popup blocks an output on (a value of its own).
         Crystal = 18,
-        // The pickers' In1 and In2: the same value where only the spelling differs.
-        In1 = IN1,
-        In2 = IN2,
     }
 }

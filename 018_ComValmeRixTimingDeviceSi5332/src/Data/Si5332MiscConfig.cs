@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
 			Set_Defaults();
 			// Only designs built from scratch set left padding; a parameterless construction keeps
 			// whatever the store returns.
-			User_Scratch_Padding = StringPadding.Left;
+			User_Scratch_Padding = StringPadding.Null;
 
 			// Start from None so only buffer parts and the crystal part below get a package
 			// selection; other parts are left for the user and later flagged by Check.

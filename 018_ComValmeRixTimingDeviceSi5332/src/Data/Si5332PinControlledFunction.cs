@@ -58,9 +58,6 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Multiprofile_Sel_5 = 0x20000000,
         Multiprofile_Sel_6 = 0x40000000,
         #endregion
-        // The spread spectrum panel's names for the N dividers' frequency select pins.
-        FSel0 = Frequency_Select_N0,
-        FSel1 = Frequency_Select_N1,
         // The clock input pins the input panel names (values of their own).
         CKIN1P = 0x200000000,
         CKIN2P = 0x400000000,

@@ -32,9 +32,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Multiprofile_Sel_3 = 0x0200,
         Multiprofile_Sel_4 = 0x0400,
         Multiprofile_Sel_5 = 0x0800,
-        // Members the views name that the first commit lacks: the pin's output-enable function is OEB;
-        // the DOA pin function is a value of its own.
-        Output_Enable = OEB,
+        // Members the views name that the first commit lacks: the DOA pin function, a value of its own.
         DOA = 0x4000,
         // The pin modes the pin pickers name (values of their own): a pin free for a controlled
         // function (GPIOpin), one that carries the spread spectrum function (Alias), one selectable
@@ -42,14 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         GPIOpin = 0x8000,
         Alias = 0x10000,
         Enabled = 0x20000,
-        // The pin I/O mode selector's modes: its profile groups are the multiprofile select pins; the
-        // others are values of their own.
-        Profile_Group_0 = Multiprofile_Sel_0,
-        Profile_Group_1 = Multiprofile_Sel_1,
-        Profile_Group_2 = Multiprofile_Sel_2,
-        Profile_Group_3 = Multiprofile_Sel_3,
-        Profile_Group_4 = Multiprofile_Sel_4,
-        Profile_Group_5 = Multiprofile_Sel_5,
+        // The pin I/O mode selector's modes (values of their own).
         SelectConditionally = 0x40000,
         AlwaysDevice0 = 0x80000,
         AlwaysDevice1 = 0x100000,

@@ -68,7 +68,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
                 x => x.Include_In_Freq_Plan && x.Frequency <= 200.MHz() || 
                      (x.Include_In_Freq_Plan && x.Is_FSel_Enabled &&  x.FSel_Clock.Frequency <= 200.MHz()));
 
-            var isFractionalSynthesis = Synthesis_Mode == SynthesisMode.FractionalSynthesisMode;
+            var isFractionalSynthesis = Synthesis_Mode == SynthesisMode.Fractional;
 
             // Output at or below 200 MHz plus fractional synthesis leaves only grade A; each
             // condition alone removes B or C and D.
@@ -97,7 +97,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
                 // Fractional mode as soon as any used N divider's value is beyond the valid
                 // integer limit; unused dividers are ignored.
                 return plan.N.Any(x => x.Is_Used && x.Value.Exceeds_Valid_Integer_Limit())
-                    ? SynthesisMode.FractionalSynthesisMode
+                    ? SynthesisMode.Fractional
                     : SynthesisMode.StandardSynthesisMode;
             }
         }

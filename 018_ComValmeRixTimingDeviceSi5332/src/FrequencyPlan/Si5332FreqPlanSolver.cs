@@ -462,7 +462,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
                 foreach (var fpfd in Fpfd_Quotients.OZ(0).Take(1000))
                 {
                     var m           = RationalFraction.HZ(Solution.Fvco, fpfd);
-                    if (M_Limits.Can_Store(m, DividerLimitCheckMode.Range))
+                    if (M_Limits.Can_Store(m, DividerLimitCheckMode.RangeOnly))
                     {
                         // The stored M may differ from Fvco/fPFD; Do_Validate compares against
                         // M_Desired, not against M.

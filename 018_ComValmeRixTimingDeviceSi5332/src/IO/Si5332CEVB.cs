@@ -707,37 +707,37 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
                 case BoardType.Si5332_QFN_48:
                 case BoardType.Si5332_Encapsulated_QFN_48:
                 case BoardType.Si5332_Automotive_QFN_48:
-                    signals.Add(Si5332PinID.INPUT1, "Input1", "", 2, 2, 36, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT2, "Input2", "", 2, 3, 35, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT3, "Input3", "", 2, 4, 34, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT4, "Input4", "", 2, 5, 33, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT5, "Input5", "", 2, 6, 32, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT6, "Input6", "", 2, 7, 31, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT7, "Input7", "", 3, 0, 30, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
+                    signals.Add(Si5332PinID.INPUT1, "Input1", "", 2, 2, 36, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT2, "Input2", "", 2, 3, 35, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT3, "Input3", "", 2, 4, 34, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT4, "Input4", "", 2, 5, 33, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT5, "Input5", "", 2, 6, 32, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT6, "Input6", "", 2, 7, 31, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT7, "Input7", "", 3, 0, 30, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
                     break;
 
                 case BoardType.Si5332_QFN_40:
                 case BoardType.Si5331_QFN_40:
                 case BoardType.Si5332_Encapsulated_QFN_40:
                 case BoardType.Si5332_Automotive_QFN_40:
-                    signals.Add(Si5332PinID.INPUT1, "Input1", "", 2, 2, 36, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT2, "Input2", "", 3, 1, 29, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT3, "Input3", "", 2, 5, 33, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT4, "Input4", "", 2, 6, 32, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT5, "Input5", "", 3, 2, 28, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT6, "Input6", "", 2, 7, 31, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT7, "Input7", "", 3, 0, 30, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
+                    signals.Add(Si5332PinID.INPUT1, "Input1", "", 2, 2, 36, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT2, "Input2", "", 3, 1, 29, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT3, "Input3", "", 2, 5, 33, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT4, "Input4", "", 2, 6, 32, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT5, "Input5", "", 3, 2, 28, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT6, "Input6", "", 2, 7, 31, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT7, "Input7", "", 3, 0, 30, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
                     break;
 
                 case BoardType.Si5332_QFN_32:
                 case BoardType.Si5332_Encapsulated_QFN_32:
                 case BoardType.Si5357_QFN_32:
                 case BoardType.Si5332_Automotive_QFN_32:
-                    signals.Add(Si5332PinID.INPUT1, "Input1", "", 2, 2, 36, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT2, "Input2", "", 2, 5, 33, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT3, "Input3", "", 2, 6, 32, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT4, "Input4", "", 2, 7, 31, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
-                    signals.Add(Si5332PinID.INPUT5, "Input5", "", 3, 0, 30, 0, SignalDirection.Input, LogicMode.PECL, GPOMode.Push_Pull);
+                    signals.Add(Si5332PinID.INPUT1, "Input1", "", 2, 2, 36, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT2, "Input2", "", 2, 5, 33, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT3, "Input3", "", 2, 6, 32, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT4, "Input4", "", 2, 7, 31, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                    signals.Add(Si5332PinID.INPUT5, "Input5", "", 3, 0, 30, 0, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
                     break;
             }
         }

@@ -81,7 +81,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
         /// The board type is read from resistor-coded ID inputs, which are the Board_ID_0 to
         /// Board_ID_3 signals.
         /// </summary>
-        public override CommonEEVBBoardIdentificationType Board_Identification_Type { get { return CommonEEVBBoardIdentificationType.Resistor; } }
+        public override CommonEEVBBoardIdentificationType Board_Identification_Type { get { return CommonEEVBBoardIdentificationType.MCUSignal; } }
 
         /// <summary>
         /// A new helper is created on every call. When the board is online it is bound to the
@@ -174,10 +174,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
                 Set_Voltage_Regulator_Enable(RegulatorID.VDD_9, false, false);
                 Set_Voltage_Regulator_Enable(RegulatorID.VDD_REFCLK, true, false);
                 // All four enabled rails are driven at the 3.3 V level.
-                Set_Voltage_Regulator_Level(RegulatorID.VDD_DUT_3P3V, CommonEEVB1.RegulatorVoltageID.Level_3P3V, true, false);
-                Set_Voltage_Regulator_Level(RegulatorID.VDD_DUT_CORE, CommonEEVB1.RegulatorVoltageID.Level_3P3V, true, false);
-                Set_Voltage_Regulator_Level(RegulatorID.VDD_AUX, CommonEEVB1.RegulatorVoltageID.Level_3P3V, true, false);
-                Set_Voltage_Regulator_Level(RegulatorID.VDD_REFCLK, CommonEEVB1.RegulatorVoltageID.Level_3P3V, true, false);
+                Set_Voltage_Regulator_Level(RegulatorID.VDD_DUT_3P3V, CommonEEVB1.RegulatorVoltageID.V3P30, true, false);
+                Set_Voltage_Regulator_Level(RegulatorID.VDD_DUT_CORE, CommonEEVB1.RegulatorVoltageID.V3P30, true, false);
+                Set_Voltage_Regulator_Level(RegulatorID.VDD_AUX, CommonEEVB1.RegulatorVoltageID.V3P30, true, false);
+                Set_Voltage_Regulator_Level(RegulatorID.VDD_REFCLK, CommonEEVB1.RegulatorVoltageID.V3P30, true, false);
                 // This waits for the regulators to settle before the mode switch below talks to
                 // the chip. Without it, the first I2C traffic could reach an unpowered part.
                 int time_to_wait = Regulator_Settle_Time(true);

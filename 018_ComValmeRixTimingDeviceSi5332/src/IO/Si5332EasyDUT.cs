@@ -263,7 +263,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
             string dtype_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_Name);
             // In LVDS, LVPECL and HCSL modes, stop-high is selected through the DTYPE field, while
             // the other formats use MN.
-            if ((state == OutputDisabledStateID.StopLowDefault)) {
+            if ((state == OutputDisabledStateID.StopLow)) {
                 this.Set(p_n_setting, ((ulong)(0)));
                 this.Set(m_n_setting, ((ulong)(0)));
                 this.Set(dtype_setting, ((ulong)(0)));
@@ -291,7 +291,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
             string p_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_PN_Name);
             string m_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_MN_Name);
             string dtype_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_Name);
-            if ((state == OutputDisabledStateID.StopLowDefault)) {
+            if ((state == OutputDisabledStateID.StopLow)) {
                 this.Set(p_n_setting, ((ulong)(0)));
                 this.Set(m_n_setting, ((ulong)(0)));
                 this.Set(dtype_setting, ((ulong)(0)));
@@ -322,7 +322,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
             string dtype_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_Name);
             // In dual CMOS the outputs are complementary, so stop-low uses MN = 2 and stop-high
             // uses MN = 1.
-            if ((state == OutputDisabledStateID.StopLowDefault)) {
+            if ((state == OutputDisabledStateID.StopLow)) {
                 this.Set(p_n_setting, ((ulong)(0)));
                 this.Set(m_n_setting, ((ulong)(2)));
                 this.Set(dtype_setting, ((ulong)(0)));
@@ -352,7 +352,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
             string p_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_PN_Name);
             string m_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_MN_Name);
             string dtype_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_Name);
-            if ((state == OutputDisabledStateID.StopLowDefault)) {
+            if ((state == OutputDisabledStateID.StopLow)) {
                 this.Set(p_n_setting, ((ulong)(0)));
                 this.Set(m_n_setting, ((ulong)(0)));
                 this.Set(dtype_setting, ((ulong)(0)));
@@ -381,7 +381,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
             string p_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_PN_Name);
             string m_n_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_MN_Name);
             string dtype_setting = (output_name_driver + Si5332FieldPiece.OUT0_DRV_DTYPE_Name);
-            if ((state == OutputDisabledStateID.StopLowDefault)) {
+            if ((state == OutputDisabledStateID.StopLow)) {
                 this.Set(p_n_setting, ((ulong)(0)));
                 this.Set(m_n_setting, ((ulong)(0)));
                 this.Set(dtype_setting, ((ulong)(0)));
@@ -894,9 +894,6 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         public enum InputClockState {
             Enabled = 0,
             Unused = 1,
-            // The names the input configuration writes them by.
-            CK_0C_XTAL_Crystal = Enabled,
-            CK_UNUSED_Disable = Unused,
         }
         
         [Serializable]

@@ -99,7 +99,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
 
             // A failed junction status is an error and any other status that is not OK is a
             // warning; both carry the same footnote listing the assumptions behind the estimate.
-            if (Temp_Status == EstimatedTemperatureStatus.Failure)
+            if (Temp_Status == EstimatedTemperatureStatus.OverMaxTemp)
             {
                 // The footnote contains no format placeholders, so string.Format hands it back as
                 // it is; a brace added to the text would make it throw.
@@ -136,9 +136,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
         public override string Format_Tj_Html()
         {
             string s = Celcius_Local(Tjunction, html: true);
-            if (this.Temp_Status == EstimatedTemperatureStatus.Failure)
+            if (this.Temp_Status == EstimatedTemperatureStatus.OverMaxTemp)
             { s = "<u><font color='red'>" + s + "</font></u>"; }
-            if (this.Temp_Status == EstimatedTemperatureStatus.Warning)
+            if (this.Temp_Status == EstimatedTemperatureStatus.CloseToMaxTemp)
             { s = "<u><font color='orange'>" + s + "</font></u>"; }
             return s;
         }

@@ -797,7 +797,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
 
             // Burning is refused unless the IO voltage preference is 3.3 V. Any other setting
             // fails before any scan or power-up.
-            if (this.APIW.FP_Prefs.IO_Voltage != FieldProgrammerRegulatorVoltageID.V3_30)
+            if (this.APIW.FP_Prefs.IO_Voltage != FieldProgrammerRegulatorVoltageID.V3P30)
             {
                 throw new Exception("Unable to burn. Please rescan the DUT.");
             }

@@ -99,7 +99,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
                 OPN_ID = "";
                 OPN_REVISION = "";
                 TOOL_VERSION = null;
-                Part_ID = PartID.UNKNOWN;
+                Part_ID = PartID.Unknown;
                 Part_Number = "";
                 Part_Type = PartType.Unknown;
                 Part_Number_With_Revision = "";

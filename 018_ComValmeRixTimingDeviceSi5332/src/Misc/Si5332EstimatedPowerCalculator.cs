@@ -194,7 +194,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
 
             // A disabled output keeps udiv, modulation_coef and frequency at 0, so its current
             // comes out as exactly 0 and it adds no off-chip power.
-            if (est_out.Output.Mode != ClockConfigMode.DISABLED)
+            if (est_out.Output.Mode != ClockConfigMode.Disabled)
             {
                 switch (format.Mode)
                 {
@@ -208,7 +208,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                         modulation_coef = 0.012;
                         break;
                     case OutputModeID.LVDS:
-                    case OutputModeID.LVDS_FAST:
+                    case OutputModeID.LVDSFast:
                         udiv = 1.2;
                         modulation_coef = 0.035;
                         doubleOnDiff = true;
@@ -380,7 +380,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             // a bank with no enabled output adds nothing.
             for (int i = 0; i < 6; i++)
             {
-                Si5332ClockOutputConfig out_clk = design.Config.Outputs.Items.FirstOrDefault(cts => cts.Mode != ClockConfigMode.DISABLED && cts.Bank == i);
+                Si5332ClockOutputConfig out_clk = design.Config.Outputs.Items.FirstOrDefault(cts => cts.Mode != ClockConfigMode.Disabled && cts.Bank == i);
                 if (out_clk != null)
                 {
                     double freqvalue;

@@ -433,7 +433,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                 Literals.B7545,
                 Literals.B7482
             });
-            Sample_Expressions[ClockType.Clock_Out] = new YYL(new string[]
+            Sample_Expressions[ClockType.Output] = new YYL(new string[]
             {
                 Literals.B7588,
                 Literals.B7595,
@@ -551,7 +551,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             {
                 return new double[] { 50.0, 42.5 };
             }
-            if (format.Mode == OutputModeID.LVCMOS_A_Only || format.Mode == OutputModeID.LVCMOS_B_Only || format.Mode == OutputModeID.LVCMOS_In_Phase || format.Mode == OutputModeID.LVCMOS_Complementary)
+            if (format.Mode == OutputModeID.LVCMOS_A_Only || format.Mode == OutputModeID.LVCMOS_B_Only || format.Mode == OutputModeID.LVCMOSInPhase || format.Mode == OutputModeID.LVCMOSComplementary)
             {
                 return new double[] { 50.0, 25.0 };
             }
@@ -1649,68 +1649,68 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                 // Each part and package selection has three rows: still air, 1 m/s and 2 m/s, with
                 // resistance falling as airflow rises. For example, Si5332D External_Crystal goes
                 // 28.4, 24.0, 23.0.
-                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Still_Air, 28.4);
-                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Airflow_1mps, 24.0);
-                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Airflow_2mps, 23.0);
-                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 28.4);
-                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 24.0);
-                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 23.0);
-                Add(PartID.Si5332I, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 28.4);
-                Add(PartID.Si5332I, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 24.0);
-                Add(PartID.Si5332I, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 23.0);
-                Add(PartID.Si5332_NQFP32, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 28.4);
-                Add(PartID.Si5332_NQFP32, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 24.0);
-                Add(PartID.Si5332_NQFP32, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 23.0);
-                Add(PartID.Si5324, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 28.4);
-                Add(PartID.Si5324, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 24.0);
-                Add(PartID.Si5324, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 23.0);
-                Add(PartID.Si5322, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 23.1);
-                Add(PartID.Si5322, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 17.5);
-                Add(PartID.Si5322, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 16.5);
-                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Still_Air, 23.1);
-                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Airflow_1mps, 17.5);
-                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Airflow_2mps, 16.5);
-                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 23.1);
-                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 17.5);
-                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 16.5);
-                Add(PartID.Si5332B, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Still_Air, 23.1);
-                Add(PartID.Si5332B, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Airflow_1mps, 17.5);
-                Add(PartID.Si5332B, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Airflow_2mps, 16.5);
-                Add(PartID.Si5332J, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 23.1);
-                Add(PartID.Si5332J, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 17.5);
-                Add(PartID.Si5332J, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 16.5);
-                Add(PartID.Si5332A, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 23.1);
-                Add(PartID.Si5332A, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 17.5);
-                Add(PartID.Si5332A, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 16.5);
-                Add(PartID.Si5320, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 23.1);
-                Add(PartID.Si5320, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 17.5);
-                Add(PartID.Si5320, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 16.5);
-                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Still_Air, 27.2);
-                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Airflow_1mps, 22.7);
-                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Airflow_2mps, 21.8);
-                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 27.2);
-                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 22.7);
-                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 21.8);
-                Add(PartID.Si5321, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 27.2);
-                Add(PartID.Si5321, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 22.7);
-                Add(PartID.Si5321, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 21.8);
-                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Still_Air, 28.4);
-                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Airflow_1mps, 24.0);
-                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.Airflow_2mps, 23.0);
-                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Still_Air, 28.4);
-                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_1mps, 24.0);
-                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.Airflow_2mps, 23.0);
+                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.None, 28.4);
+                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.OneMeterPerSecond, 24.0);
+                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.TwoMetersPerSecond, 23.0);
+                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 28.4);
+                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 24.0);
+                Add(PartID.Si5332D, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 23.0);
+                Add(PartID.Si5332I, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 28.4);
+                Add(PartID.Si5332I, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 24.0);
+                Add(PartID.Si5332I, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 23.0);
+                Add(PartID.Si5332_NQFP32, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 28.4);
+                Add(PartID.Si5332_NQFP32, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 24.0);
+                Add(PartID.Si5332_NQFP32, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 23.0);
+                Add(PartID.Si5324, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 28.4);
+                Add(PartID.Si5324, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 24.0);
+                Add(PartID.Si5324, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 23.0);
+                Add(PartID.Si5322, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 23.1);
+                Add(PartID.Si5322, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 17.5);
+                Add(PartID.Si5322, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 16.5);
+                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.None, 23.1);
+                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.OneMeterPerSecond, 17.5);
+                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.TwoMetersPerSecond, 16.5);
+                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 23.1);
+                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 17.5);
+                Add(PartID.Si5332E, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 16.5);
+                Add(PartID.Si5332B, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.None, 23.1);
+                Add(PartID.Si5332B, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.OneMeterPerSecond, 17.5);
+                Add(PartID.Si5332B, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.TwoMetersPerSecond, 16.5);
+                Add(PartID.Si5332J, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 23.1);
+                Add(PartID.Si5332J, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 17.5);
+                Add(PartID.Si5332J, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 16.5);
+                Add(PartID.Si5332A, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 23.1);
+                Add(PartID.Si5332A, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 17.5);
+                Add(PartID.Si5332A, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 16.5);
+                Add(PartID.Si5320, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 23.1);
+                Add(PartID.Si5320, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 17.5);
+                Add(PartID.Si5320, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 16.5);
+                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.None, 27.2);
+                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.OneMeterPerSecond, 22.7);
+                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.TwoMetersPerSecond, 21.8);
+                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 27.2);
+                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 22.7);
+                Add(PartID.Si5332F, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 21.8);
+                Add(PartID.Si5321, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 27.2);
+                Add(PartID.Si5321, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 22.7);
+                Add(PartID.Si5321, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 21.8);
+                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.None, 28.4);
+                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.OneMeterPerSecond, 24.0);
+                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal, EstimatedPowerAirflow.TwoMetersPerSecond, 23.0);
+                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.None, 28.4);
+                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.OneMeterPerSecond, 24.0);
+                Add(PartID.Si5332H, Si5332PackageSelection.External_Crystal_Automotive, EstimatedPowerAirflow.TwoMetersPerSecond, 23.0);
                 // Only Si5332D, Si5332E and Si5332F have Internal_50M_Crystal figures. Lookups for
                 // that selection on other parts find no row.
-                Add(PartID.Si5332D, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.Still_Air, 35.21);
-                Add(PartID.Si5332D, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.Airflow_1mps, 32.9);
-                Add(PartID.Si5332D, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.Airflow_2mps, 31.7);
-                Add(PartID.Si5332E, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.Still_Air, 29.9);
-                Add(PartID.Si5332E, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.Airflow_1mps, 26.5);
-                Add(PartID.Si5332E, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.Airflow_2mps, 25.3);
-                Add(PartID.Si5332F, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.Still_Air, 31.5);
-                Add(PartID.Si5332F, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.Airflow_1mps, 28.5);
-                Add(PartID.Si5332F, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.Airflow_2mps, 27.4);
+                Add(PartID.Si5332D, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.None, 35.21);
+                Add(PartID.Si5332D, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.OneMeterPerSecond, 32.9);
+                Add(PartID.Si5332D, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.TwoMetersPerSecond, 31.7);
+                Add(PartID.Si5332E, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.None, 29.9);
+                Add(PartID.Si5332E, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.OneMeterPerSecond, 26.5);
+                Add(PartID.Si5332E, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.TwoMetersPerSecond, 25.3);
+                Add(PartID.Si5332F, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.None, 31.5);
+                Add(PartID.Si5332F, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.OneMeterPerSecond, 28.5);
+                Add(PartID.Si5332F, Si5332PackageSelection.Internal_50M_Crystal, EstimatedPowerAirflow.TwoMetersPerSecond, 27.4);
             }
             /// <summary>
             /// Appends without checking for an existing row with the same package and airflow.

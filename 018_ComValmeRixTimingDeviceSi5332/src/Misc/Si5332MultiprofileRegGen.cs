@@ -151,7 +151,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                 dut.Set(setting.Key, setting.Value);
             design.Write(dut, DeviceTarget.Configuration);
             var ret = new Dictionary<uint, byte>();
-            foreach (var r in dut.Registers(OfflineDUT.DUTRegisterOrder.Address))
+            foreach (var r in dut.Registers(OfflineDUT.DUTRegisterOrder.ByAddress))
                 ret[r.WZ] = r.ZZ;
             return ret;
         }

@@ -332,7 +332,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
 
             this.design.Write(Offline_DUT, DeviceTarget.Configuration);
 
-            return Offline_DUT.Registers(OfflineDUT.DUTRegisterOrder.Address).Select(r => new A.WFL(r.Address, r.Value)).ToList();
+            return Offline_DUT.Registers(OfflineDUT.DUTRegisterOrder.ByAddress).Select(r => new A.WFL(r.Address, r.Value)).ToList();
         }
 
         private void Generate_Config_Full()

@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc {
 		public Si5332Part()
 		{
 			this.Family_ID = PartFamilyID.Si5332;
-			this.FP_Family_ID = FieldProgrammerDeviceFamilyID.Si53xx;
+			this.FP_Family_ID = FieldProgrammerDeviceFamilyID.Si5332;
 			// Every new part starts with I2C enabled.
 			this.Supports_I2C = true;
 		}

@@ -161,7 +161,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
         {
             // The encapsulated QFN-32 CEVB gets no sample projects. The family cast runs only when
             // the board type is CEVB, so non-CEVB APIs never hit it.
-            if (api.Board_Type == BoardTypeID.CEVB && ((Si5332API)api).CEVB.Board.Board_Type == Si5332CEVB.BoardType.Si5332_Encapsulated_QFN_32)
+            if (api.Board_Type == BoardTypeID.Customer && ((Si5332API)api).CEVB.Board.Board_Type == Si5332CEVB.BoardType.Si5332_Encapsulated_QFN_32)
             {
                 return new BundledProject[0];
             }

@@ -41,9 +41,9 @@ namespace Com.ValmeRix.Timing.Device.Si52200.FrequencyPlan
             // Any used divider whose value fails IZ makes the whole plan fractional; unused
             // dividers never count.
             if (plan.N.Count(n => (n.Is_Used && !n.Value.IZ())) > 0)
-               return SynthesisMode.Frac;
+               return SynthesisMode.Fractional;
             else
-               return SynthesisMode.Integr;
+               return SynthesisMode.Integer;
          }
       }
    }

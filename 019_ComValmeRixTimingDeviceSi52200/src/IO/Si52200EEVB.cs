@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.Device.Si52200.IO
       public override PartID Board_ID { get { return PartID.Si52200; } }
 
       public override CommonEEVBBoardIdentificationType Board_Identification_Type
-                   { get { return CommonEEVBBoardIdentificationType.Read_EEPROM; } }
+                   { get { return CommonEEVBBoardIdentificationType.EEPROM; } }
 
 
       /// <summary>
@@ -208,7 +208,7 @@ namespace Com.ValmeRix.Timing.Device.Si52200.IO
          const CommonEEVB1.I2CDevice VCO_PLL1 = 0;
          var device = new I2CDeviceInfo() { Address = 0x6A, Bus = I2CBus.Bridge, ID = VCO_PLL1 };
          Tables.Devices[VCO_PLL1] = device;
-         Set_I2C_Speed(I2CSpeed._100kHz);    // Fast mode is failing for some reason
+         Set_I2C_Speed(I2CSpeed.Speed100k);    // Fast mode is failing for some reason
       }
 
 
@@ -217,48 +217,48 @@ namespace Com.ValmeRix.Timing.Device.Si52200.IO
 
          // The four Board_ID inputs are wired in reverse, with ID bit 0 on port bit 3 and ID bit 3
          // on port bit 0.
-         table.Add(Si52200PinID.Board_ID_0, "Header J15-3", 0, 3, pin: 3, gpio_bit: 7, direction: SignalDirection.In,
-                   event_logic_mode: LogicMode.positive);
-         table.Add(Si52200PinID.Board_ID_1, "Header J15-5", 0, 2, pin: 4, gpio_bit: 5, direction: SignalDirection.In,
-                   event_logic_mode: LogicMode.positive);
-         table.Add(Si52200PinID.Board_ID_2, "Header J15-7", 0, 1, pin: 5, gpio_bit: 3, direction: SignalDirection.In,
-                   event_logic_mode: LogicMode.positive);
-         table.Add(Si52200PinID.Board_ID_3, "Header J15-9", 0, 0, pin: 6, gpio_bit: 1, direction: SignalDirection.In,
-                   event_logic_mode: LogicMode.positive);
+         table.Add(Si52200PinID.Board_ID_0, "Header J15-3", 0, 3, pin: 3, gpio_bit: 7, direction: SignalDirection.Input,
+                   event_logic_mode: LogicMode.Active_High);
+         table.Add(Si52200PinID.Board_ID_1, "Header J15-5", 0, 2, pin: 4, gpio_bit: 5, direction: SignalDirection.Input,
+                   event_logic_mode: LogicMode.Active_High);
+         table.Add(Si52200PinID.Board_ID_2, "Header J15-7", 0, 1, pin: 5, gpio_bit: 3, direction: SignalDirection.Input,
+                   event_logic_mode: LogicMode.Active_High);
+         table.Add(Si52200PinID.Board_ID_3, "Header J15-9", 0, 0, pin: 6, gpio_bit: 1, direction: SignalDirection.Input,
+                   event_logic_mode: LogicMode.Active_High);
 
          // The OEnB outputs are active low and idle in the negative logic state. OE8B onward moves
          // from port 2 to port 3.
-         table.Add(Si52200PinID.OE0B, "Header P1-2", 2, 0, pin: 38, gpio_bit: 9, direction: SignalDirection.Out, 
-                   idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
-         table.Add(Si52200PinID.OE1B, "Header P2-2", 2, 1, pin: 37, gpio_bit: 11, direction: SignalDirection.Out,
-                   idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
-         table.Add(Si52200PinID.OE2B, "Header P3-2", 2, 2, pin: 36, gpio_bit: 13, direction: SignalDirection.Out,
-                   idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
-         table.Add(Si52200PinID.OE3B, "Header P4-2", 2, 3, pin: 35, gpio_bit: 15, direction: SignalDirection.Out, 
-                  idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
-         table.Add(Si52200PinID.OE4B, "Header P10-2", 2, 4, pin: 34, gpio_bit: 17, direction: SignalDirection.Out,
-                  idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
-         table.Add(Si52200PinID.OE5B, "Header P11-2", 2, 5, pin: 33, gpio_bit: 19, direction: SignalDirection.Out,
-                   idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
-         table.Add(Si52200PinID.OE6B, "Header P12-2", 2, 6, pin: 32, gpio_bit: 21, direction: SignalDirection.Out,
-                  idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
-         table.Add(Si52200PinID.OE7B, "Header P13-2", 2, 7, pin: 31, gpio_bit: 23, direction: SignalDirection.Out,
-                  idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
-         table.Add(Si52200PinID.OE8B, "Header P16-2", 3, 0, pin: 30, gpio_bit: 25, direction: SignalDirection.Out,
-                  idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
-         table.Add(Si52200PinID.OE9B, "Header P17-2", 3, 1, pin: 29, gpio_bit: 27, direction: SignalDirection.Out,
-                  idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
-         table.Add(Si52200PinID.OE10B, "Header P18-2", 3, 2, pin: 28, gpio_bit: 29, direction: SignalDirection.Out,
-                  idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
-         table.Add(Si52200PinID.OE11B, "Header P19-2", 3, 3, pin: 27, gpio_bit: 31, direction: SignalDirection.Out,
-                  idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE0B, "Header P1-2", 2, 0, pin: 38, gpio_bit: 9, direction: SignalDirection.Output, 
+                   idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE1B, "Header P2-2", 2, 1, pin: 37, gpio_bit: 11, direction: SignalDirection.Output,
+                   idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE2B, "Header P3-2", 2, 2, pin: 36, gpio_bit: 13, direction: SignalDirection.Output,
+                   idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE3B, "Header P4-2", 2, 3, pin: 35, gpio_bit: 15, direction: SignalDirection.Output, 
+                  idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE4B, "Header P10-2", 2, 4, pin: 34, gpio_bit: 17, direction: SignalDirection.Output,
+                  idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE5B, "Header P11-2", 2, 5, pin: 33, gpio_bit: 19, direction: SignalDirection.Output,
+                   idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE6B, "Header P12-2", 2, 6, pin: 32, gpio_bit: 21, direction: SignalDirection.Output,
+                  idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE7B, "Header P13-2", 2, 7, pin: 31, gpio_bit: 23, direction: SignalDirection.Output,
+                  idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE8B, "Header P16-2", 3, 0, pin: 30, gpio_bit: 25, direction: SignalDirection.Output,
+                  idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE9B, "Header P17-2", 3, 1, pin: 29, gpio_bit: 27, direction: SignalDirection.Output,
+                  idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE10B, "Header P18-2", 3, 2, pin: 28, gpio_bit: 29, direction: SignalDirection.Output,
+                  idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.OE11B, "Header P19-2", 3, 3, pin: 27, gpio_bit: 31, direction: SignalDirection.Output,
+                  idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
 
 
-         table.Add(Si52200PinID.PWRDNB, "Header P15-2", 3, 4, pin: 26, gpio_bit: 33, direction: SignalDirection.Out,
-                  idle_mode: LogicMode.negative, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.PWRDNB, "Header P15-2", 3, 4, pin: 26, gpio_bit: 33, direction: SignalDirection.Output,
+                  idle_mode: LogicMode.Active_Low, gpio_mode: GPOMode.PushPull);
          // SA is the only output that idles in the positive logic state.
-         table.Add(Si52200PinID.SA, "Header P20-2", 3, 5, pin: 25, gpio_bit: 35, direction: SignalDirection.Out,
-                  idle_mode: LogicMode.positive, gpio_mode: GPOMode.PushPull);
+         table.Add(Si52200PinID.SA, "Header P20-2", 3, 5, pin: 25, gpio_bit: 35, direction: SignalDirection.Output,
+                  idle_mode: LogicMode.Active_High, gpio_mode: GPOMode.PushPull);
       }
    }
 }

@@ -56,7 +56,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 					r.Add_Error( Frequency_Plan, No_Inputs_Has_Outputs_Error );
 				}
 				else {
-					DesignCheckCategory c = Design.Part.Supports_In_System_Programming ? Warning_OEM_Or_Final_Act : Warning_Prototyping_Or_Eval;
+					DesignCheckCategory c = Design.Part.Supports_In_System_Programming ? Warning : Warning;
 					r.Add( c, Frequency_Plan, No_Inputs_Warning );
 				}
 			}

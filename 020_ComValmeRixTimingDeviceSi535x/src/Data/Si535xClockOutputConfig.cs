@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
             Clock_Config_FS = new Si535xFSelClockOutputConfig(this, design, index, name);
             this.Format = new ClockOutputFormat { Mode = OutputModeID.LVCMOS, IO_Voltage = 1.8 };
             Drive_Strength = 8;
-            Disabled_State = OutputDisabledStateID.Driven_Low;
+            Disabled_State = OutputDisabledStateID.StopLow;
             this.Features = ClockOutputFeature.None;
             Phase_Delay = new Si535xPhaseDelayForOutput(this) {
                 Design = design,
@@ -292,7 +292,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
                 edut.Set_Multisynth_Offset((uint)this.Driver_Index, 0);
             }
 
-            edut.SetOutputDisabledState(this.Driver_Index, OutputDisabledStateID.Driven_Low);
+            edut.SetOutputDisabledState(this.Driver_Index, OutputDisabledStateID.StopLow);
 
             edut.Set_OE_Mask(Si535xEasyDUT.OePin.OE2, this.Driver_Index, false);
             edut.SetInvertedFlagByIndex(this.Driver_Index, false);

@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
             // Only outputs that are not disabled and exist on the selected package are checked:
             // all indexes for DNE, 0 to 3 for QFN-16, 0 to 2 for MSOP-10. Outputs beyond the
             // package are ignored, not reported.
-            Si535xClockOutputConfig[] clocks = Items.Where(item => ((item.Mode != ClockConfigMode.DISABLED) &&   //  output is used
+            Si535xClockOutputConfig[] clocks = Items.Where(item => ((item.Mode != ClockConfigMode.Disabled) &&   //  output is used
                                                             ((package_type == Si535xPackageType.DNE) ||
                                                              ((package_type == Si535xPackageType.QFN_16) && (item.Index < 4)) ||       //  QFN-16 set to < 4
                                                              ((package_type == Si535xPackageType.MSOP_10) && (item.Index < 3)))        //  MSOP-10 set to < 3

@@ -526,7 +526,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
         {
             // Feature sources are checked only for Part_5355 and Part_5356, and only when at least
             // two inputs are automatic.
-            if (Design.Part_ID != PartID.Part_5355 && Design.Part_ID != PartID.Part_5356)
+            if (Design.Part_ID != PartID.Si5355 && Design.Part_ID != PartID.Si5356)
                 return;
             if (Design.Config.Inputs.Items.Count(x => x.Mode == ClockConfigMode.Automatic) < 2)
                 return;
@@ -684,7 +684,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 
         private void Pin_Config_Write_MSOP_10(Si535xEasyDUT edut)
         {
-            if (Design.Part_ID == PartID.Part_5355)
+            if (Design.Part_ID == PartID.Si5355)
             {
                 if (Package_Type == Si535xPackageType.MSOP_10)
                 {
@@ -769,7 +769,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
                 return;
             }
 
-            if (Design.Part_ID == PartID.Part_5355)
+            if (Design.Part_ID == PartID.Si5355)
             {
                 edut.Set_Pin_Mux(4, Get_PDN_Function());
             }

@@ -736,7 +736,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 
                 // Validation runs only after every script item has been sent. A failure here
                 // leaves the device holding the new registers.
-                if (validation_mode == DUTWriteValidationMode.Full_Readback)
+                if (validation_mode == DUTWriteValidationMode.FullReadback)
                 {
                     TimingLogger.OnProgressBarStart(LogSource.DUT_Specific, dut.USB, 0, export.Settings.Count, "Verifying Registers...");
                     for (int j = 0; j < export.Settings.Count; j++)

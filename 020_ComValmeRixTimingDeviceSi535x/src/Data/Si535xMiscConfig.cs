@@ -32,7 +32,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 		{
 			// Padding is set before InitializeDesign, so a new config starts right-zero padded
 			// with an empty scratch string.
-			User_Scratch_Padding = StringPadding.RightZero;
+			User_Scratch_Padding = StringPadding.Null;
 			InitializeDesign( design );
 		}
 

@@ -282,8 +282,8 @@ namespace Com.ValmeRix.Timing.Device.Si535x.IO {
         /// high, and 3 for never disabled.
         /// </summary>
         private static readonly Dictionary<OutputDisabledStateID, Byte> s_Output_Disabled_State = new Dictionary<OutputDisabledStateID, Byte>() {
-            {OutputDisabledStateID.Low, 0x0}, {OutputDisabledStateID.Z, 0x1},
-            {OutputDisabledStateID.High, 0x2}, {OutputDisabledStateID.Never_Disabled, 0x3}
+            {OutputDisabledStateID.StopLow, 0x0}, {OutputDisabledStateID.HiZ, 0x1},
+            {OutputDisabledStateID.StopHigh, 0x2}, {OutputDisabledStateID.Never_Disabled, 0x3}
         };
 
         internal void SetInvertedFlagByIndex(Int32 output_index, Boolean invert) {

@@ -229,13 +229,13 @@ namespace Com.ValmeRix.Timing.Device.Si535x.IO
         {
             switch (outputPinout.Disabled_State)
             {
-                case OutputDisabledStateID.High_Impedance:
+                case OutputDisabledStateID.HiZ:
                     return StringTable.GetString(7776);
 
-                case OutputDisabledStateID.Disable_Low:
+                case OutputDisabledStateID.StopLow:
                     return StringTable.GetString(7783);
 
-                case OutputDisabledStateID.Disable_High:
+                case OutputDisabledStateID.StopHigh:
                     return StringTable.GetString(7792);
 
                 case OutputDisabledStateID.Disable_Low_Centered_SSC:

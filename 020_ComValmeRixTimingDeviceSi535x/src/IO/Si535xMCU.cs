@@ -78,7 +78,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.IO
 			DUT_I2C = new DUTI2CConfig
 			{
 				A0 = SignalState.NC,
-				A1 = SignalState.High,
+				A1 = SignalState.Logic1,
 				Address = 96
 			};
 

@@ -27,9 +27,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
       /// <summary>
       /// DEFAULT and UNKNOWN are rejected because the part ID must name a real part.
       /// </summary>
-      public Si535xAPI(PartID part_id, BoardTypeID board_type = BoardTypeID.CEVB)
+      public Si535xAPI(PartID part_id, BoardTypeID board_type = BoardTypeID.Customer)
       {
-         if ((part_id == PartID.DEFAULT) || (part_id == PartID.UNKNOWN))
+         if ((part_id == PartID.DEFAULT) || (part_id == PartID.Unknown))
             throw new ArgumentException(NativeInterop.StringTable.GetString(844) + part_id);
          
          // _part_id is stored only after Construct, so the base setup cannot overwrite it.
@@ -142,7 +142,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
       /// </summary>
       private void Initialize_Board(BoardTypeID? board_type)
       {
-         Board_Type = BoardTypeID.CEVB;
+         Board_Type = BoardTypeID.Customer;
 
          if (Is_Offline)
             MCU = new Si535xMCU(true);

@@ -268,7 +268,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
             RationalFraction upP1 = RationalFraction.OA(0);
             RationalFraction upP2 = RationalFraction.OA(0);
             RationalFraction upP3 = RationalFraction.OA(0);
-            if (mode != SpreadSpectrumMode.Disabled && RationalFraction.LA(frequency, null) && RationalFraction.LA(reference, null) && !Double.IsNaN(percent) && RationalFraction.FA(frequency, 0.0) && RationalFraction.FA(reference, 0.0) && percent > 0.0)
+            if (mode != SpreadSpectrumMode.None && RationalFraction.LA(frequency, null) && RationalFraction.LA(reference, null) && !Double.IsNaN(percent) && RationalFraction.FA(frequency, 0.0) && RationalFraction.FA(reference, 0.0) && percent > 0.0)
             {
                 // The step count is the frequency divided by 126000, passed through QZ. It is
                 // reused as a divisor in both the down ratio and the up ratio.
@@ -298,7 +298,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
             }
             // SSC_EN depends only on the mode and the disabled flag. It can therefore be 1 even
             // when invalid frequency, reference or percent left every parameter at 0.
-            yield return new Tuple<Si535xField, UInt64>(Si535xField.SSC_EN, (UInt64)((mode != SpreadSpectrumMode.Disabled && disabled == false) ? 1 : 0));
+            yield return new Tuple<Si535xField, UInt64>(Si535xField.SSC_EN, (UInt64)((mode != SpreadSpectrumMode.None && disabled == false) ? 1 : 0));
             yield return new Tuple<Si535xField, UInt64>(Si535xField.SSC_MODE, (UInt64)ssMode);
             // Exactly nine tuples are always yielded in this fixed field order. They are produced
             // lazily, so the computation runs again on each enumeration.
@@ -503,7 +503,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
             // A missing product string leaves product_string null, and the device is then not
             // recognised. String.Contains is case-sensitive, so the substrings must match their
             // case exactly.
-            usb_device.USB_Strings.TryGetValue(USBXpressDevice.USBStringID.Product_String, out String product_string);
+            usb_device.USB_Strings.TryGetValue(USBXpressDevice.USBStringID.BusReportedDeviceDesc, out String product_string);
             if (product_string != null && (product_string.Contains(@"Si56xx") || product_string.Contains(@"Si5355") || product_string.Contains(@"535x")))
             {
                 return true;

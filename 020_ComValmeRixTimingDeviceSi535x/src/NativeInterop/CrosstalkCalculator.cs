@@ -24,7 +24,7 @@ namespace NativeInterop
       {
          var list = new List<CrosstalkDescriptor>();
 
-         var state = CrosstalkState.NONE;
+         var state = CrosstalkState.None;
          var score = 0d;
 
          if ((outputs != null) && (aggressor != null))
@@ -76,7 +76,7 @@ namespace NativeInterop
       /// </summary>
       private static CrosstalkDescriptor ModellingDesc(Si535xClockOutputConfig aggressor, Si535xClockOutputConfig victim)
       {
-         var state = CrosstalkState.NONE;
+         var state = CrosstalkState.None;
          var profile = CrosstalkProfile.None;
          var score = 0.0;
 

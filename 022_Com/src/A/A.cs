@@ -115,7 +115,7 @@ namespace A
             var pages = new HashSet<XAF>();
 
             // The intro page joins the flow only in Flexible design mode.
-            if (Wizard.Wizard_Data.Design_Mode == WizardDesignMode.Flexible)
+            if (Wizard.Wizard_Data.Design_Mode == WizardDesignMode.NewDesign)
                 pages.Add(XAF.Intro);
             pages.Add(XAF.Notes);
             pages.Add(XAF.PackageType);
@@ -155,7 +155,7 @@ namespace A
                     engine.Show(parent_window, true);
                     // The wizard's Result maps to Completed when true and Canceled when false, so
                     // closing the window counts as a cancel.
-                    return engine.Result ? PartWizardCustomDesignWriteResult.Completed : PartWizardCustomDesignWriteResult.Canceled;
+                    return engine.Result ? PartWizardCustomDesignWriteResult.Success : PartWizardCustomDesignWriteResult.Failure;
                 }
             }
 

@@ -116,7 +116,7 @@ namespace A
 			crystalSelectionControl.FZ(design, PFF.ZZ(1579));
 			vcxoControl.ZZ(design);
 			spreadSpectrumControl.ZZ(design);
-			if (design.Part_ID == PartID.SI5345 || design.Part_ID == PartID.SI5348)
+			if (design.Part_ID == PartID.Si5345 || design.Part_ID == PartID.Si5348)
 			{
 				vcxoControl.Visibility = System.Windows.Visibility.Visible;
 			}
@@ -137,9 +137,9 @@ namespace A
 			}
 			UpdateInputVisibility();
 			partNoteText.Text = partNoteText.Text.Replace(PFF.ZZ(1618), design.Part_ID.ToString());
-			partGroup1Control.Visibility = ((design.Part_ID == PartID.SI5347 || design.Part_ID == PartID.SI5344) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
-			partGroup2Control.Visibility = ((design.Part_ID != PartID.SI5348 && design.Part_ID != PartID.SI5345) ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
-			partGroup3Control.Visibility = ((design.Part_ID != PartID.SI5349 && design.Part_ID != PartID.SI5346) ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+			partGroup1Control.Visibility = ((design.Part_ID == PartID.Si5347 || design.Part_ID == PartID.Si5344) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
+			partGroup2Control.Visibility = ((design.Part_ID != PartID.Si5348 && design.Part_ID != PartID.Si5345) ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+			partGroup3Control.Visibility = ((design.Part_ID != PartID.Si5349 && design.Part_ID != PartID.Si5346) ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
 		}
 
 		private void Input_PropertyChanged(object sender, PropertyChangedEventArgs args)

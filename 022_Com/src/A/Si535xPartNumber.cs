@@ -38,7 +38,7 @@ namespace A
             // This runs before the description checks because they return early. Nothing in this
             // control re-enables Radio_24, so it stays disabled if BindElements is called again
             // with another part.
-            if ((si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.SI5350C ) | (si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.SI5351C) )
+            if ((si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.Si5350C ) | (si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.Si5351C) )
             {
                 Radio_24.IsEnabled = false;
             }
@@ -55,22 +55,22 @@ namespace A
                 L_Description_3.Text = "Si5349B , 10 CLKs";
                 return;
             }
-            if (si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.SI5350A)
+            if (si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.Si5350A)
             {
                 L_Description_3.Text = "Si5350A , 8 CLKs ";
                 return;
             }
-            if (si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.SI5350B)
+            if (si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.Si5350B)
             {
                 L_Description_3.Text = "Si5350B , 8 CLKs ";
                 return;
             }
-            if (si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.SI5350C)
+            if (si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.Si5350C)
             {
                 L_Description_3.Text = "Si5350C , 6 CLKs";
                 return;
             }
-            if (si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.SI5351C)
+            if (si535xDesign.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.Si5351C)
             {
                 L_Description_3.Text = "Si5350C , 10 CLKs";
                 return;

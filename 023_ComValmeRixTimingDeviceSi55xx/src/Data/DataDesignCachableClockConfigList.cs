@@ -55,7 +55,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 		}
 
 		public IEnumerable<Si55xxInputConfig> Find_By_PLL(Si55xxPLLID pll_id)
-			{ return Items.Where(a => a.Is_Assigned_To_PLL(pll_id) && a.Mode != ClockConfigMode.NotUsed); }
+			{ return Items.Where(a => a.Is_Assigned_To_PLL(pll_id) && a.Mode != ClockConfigMode.Unused); }
 
 		public void Write(PyCBProDictionary vars) {
 			foreach (var config in Items)
@@ -115,7 +115,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 		}
 
 		public IEnumerable<Si55xxOutputConfig> Find_By_PLL(Si55xxPLLID pll_id, bool include_zdb) {
-			var ary = Items.Where(a => a.PLL == pll_id && a.Mode != ClockConfigMode.NotUsed);
+			var ary = Items.Where(a => a.PLL == pll_id && a.Mode != ClockConfigMode.Unused);
 			if (!include_zdb)
 				ary = ary.Where(a => !a.Is_ZDB);
 

@@ -53,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 
 		public RationalFraction Sysref_Offset_From_DCLK {
 			get {
-				if (Mode != ClockPairMode.Sysref_to_DCLK)
+				if (Mode != ClockPairMode.SYSREF)
 					return null;
 				if (DCLK == null)
 					return null;
@@ -69,7 +69,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 
 		public string Sysref_Offset_From_DCLK_Formatted {
 			get {
-				if (!Is_JESD || Mode != ClockPairMode.Sysref_to_DCLK)
+				if (!Is_JESD || Mode != ClockPairMode.SYSREF)
 					return "";
 				var val = Sysref_Offset_From_DCLK;
 				if (val == null)

@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// Same naming scheme as the burn files, but under the Bootfiles category.
         /// </summary>
         public override String Filename(Si55xxProgrammingFileID file_id, PyProgrammingFileSaveFormat file_format) {
-            return Si55xxUtils.Export_Filename(PyProgrammingFileCategory.Bootfiles, file_id, file_format);
+            return Si55xxUtils.Export_Filename(PyProgrammingFileCategory.Boot, file_id, file_format);
         }
     }
 }

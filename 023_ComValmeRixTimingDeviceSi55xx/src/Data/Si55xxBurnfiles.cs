@@ -11,7 +11,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
     /// </summary>
     public class Si55xxBurnfiles : PyProgrammingData<Si55xxProgrammingFileID> {
         public override string Filename(Si55xxProgrammingFileID file_id, PyProgrammingFileSaveFormat file_format) {
-            return Si55xxUtils.Export_Filename(PyProgrammingFileCategory.Burnfiles, file_id, file_format);
+            return Si55xxUtils.Export_Filename(PyProgrammingFileCategory.Burn, file_id, file_format);
         }
     }
 }

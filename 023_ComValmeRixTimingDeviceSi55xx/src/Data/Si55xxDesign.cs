@@ -830,7 +830,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
         public override Si55xxBootfiles Export_Bootfiles(bool include_factory_only)
         {
-            var ids = Meta.Progfile_ID(PyProgrammingFileCategory.BOOT, include_factory_only);
+            var ids = Meta.Progfile_ID(PyProgrammingFileCategory.Boot, include_factory_only);
             return Export_Bootfiles(ids);
         }
 
@@ -843,12 +843,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             var result = new Si55xxBootfiles();
             Set_Py_User_Design();
             Compute_Freq_Plan();
-            result.Plans[PyBank.LIVE] = Plan.Py;
+            result.Plans[PyBank.User] = Plan.Py;
             Validate_Ready_For_DUT_Write(DeviceTarget.BOOT);
 
             if (bootfile_types.HasFlag(Si55xxProgrammingFileID.UserPlan))
             {
-                result.Data[Si55xxProgrammingFileID.UserPlan] = Py.Create_EVB_Boot_File(PyBank.LIVE).ToArray();
+                result.Data[Si55xxProgrammingFileID.UserPlan] = Py.Create_EVB_Boot_File(PyBank.User).ToArray();
             }
 
             // The ZALVOLIX bank is computed separately with Zalvolix defaults after the user bank, so
@@ -856,8 +856,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             if (bootfile_types.HasFlag(Si55xxProgrammingFileID.ZalvolixPlan))
             {
                 Set_Py_ZalvoLix_Design();
-                result.Plans[PyBank.ZALVOLIX] = Py.Calc_Plan(Py_Var_Map, Reg_Map, PyBank.ZALVOLIX);
-                result.Data[Si55xxProgrammingFileID.ZalvolixPlan] = Py.Create_EVB_Boot_File(PyBank.ZALVOLIX).ToArray();
+                result.Plans[PyBank.ZalvoLix] = Py.Calc_Plan(Py_Var_Map, Reg_Map, PyBank.ZalvoLix);
+                result.Data[Si55xxProgrammingFileID.ZalvolixPlan] = Py.Create_EVB_Boot_File(PyBank.ZalvoLix).ToArray();
             }
 
             foreach (var id in Si55xxGlobals.Progfiles.Where(x=>x.Embedded && x.Supported(this)).Select(x=>x.ID))
@@ -885,7 +885,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
         public override Si55xxBurnfiles Export_Burnfiles(bool include_factory_only)
         {
-            var ids = Meta.Progfile_ID(PyProgrammingFileCategory.BURN, include_factory_only);
+            var ids = Meta.Progfile_ID(PyProgrammingFileCategory.Burn, include_factory_only);
             return Export_Burnfiles(ids);
         }
 
@@ -902,15 +902,15 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
             if (burnfile_types.HasFlag(Si55xxProgrammingFileID.UserPlan))
             {
-                result.Data[Si55xxProgrammingFileID.UserPlan] = Py.Create_PTE_Burn_File(PyBank.LIVE).ToArray();
-                result.Plans[PyBank.LIVE] = Plan.Py;
+                result.Data[Si55xxProgrammingFileID.UserPlan] = Py.Create_PTE_Burn_File(PyBank.User).ToArray();
+                result.Plans[PyBank.User] = Plan.Py;
             }
 
             if (burnfile_types.HasFlag(Si55xxProgrammingFileID.ZalvolixPlan))
             {
                 Set_Py_ZalvoLix_Design();
-                result.Plans[PyBank.ZALVOLIX] = Py.Calc_Plan(Py_Var_Map, Reg_Map, PyBank.ZALVOLIX);
-                result.Data[Si55xxProgrammingFileID.ZalvolixPlan] = Py.Create_PTE_Burn_File(PyBank.ZALVOLIX).ToArray();
+                result.Plans[PyBank.ZalvoLix] = Py.Calc_Plan(Py_Var_Map, Reg_Map, PyBank.ZalvoLix);
+                result.Data[Si55xxProgrammingFileID.ZalvolixPlan] = Py.Create_PTE_Burn_File(PyBank.ZalvoLix).ToArray();
             }
 
             foreach (var id in Si55xxGlobals.Progfiles.Where(x=>x.Embedded && x.Supported(this)).Select(x=>x.ID))
@@ -1183,8 +1183,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         {
                             var mode =
                                 function.Direction == IODirection.Input
-                                    ? MCUGPIOConfiguredMode.Input
-                                    : MCUGPIOConfiguredMode.Output;
+                                    ? MCUGPIOConfiguredMode.MCUInput
+                                    : MCUGPIOConfiguredMode.MCUOutput;
                             cevb.Tables.DUT_Signals2.Set_GPIO_Mode(gpio.CEVB_Pin_ID.Value, mode, function.Label);
                         }
                         else
@@ -1257,7 +1257,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             vars.Set("DEVICE_REVISION", device_revision);
 
             Config.Write(vars);
-            Write_Overrides(vars, PyBank.LIVE);
+            Write_Overrides(vars, PyBank.User);
         }
 
         public override void Write_Zalvolix(PyCBProDictionary vars)
@@ -1292,7 +1292,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 vars.Set("mfg_base_cfg_code", int.Parse(OPN_ID));
                 vars.Set("material", this.OPN_Revision);
             }
-            Write_Overrides(vars, PyBank.ZALVOLIX);
+            Write_Overrides(vars, PyBank.ZalvoLix);
         }
 
         public override PyCBProDictionary Create_Part_Metadata_Hash()

@@ -80,10 +80,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 		public HexImage Gen_Custom_Firmware( FlashContents contents )
 		{
 			HexImage result;
-			if ((contents == FlashContents.Both) || (contents == FlashContents.Firmware))
+			if ((contents == FlashContents.Both) || (contents == FlashContents.Program))
 				result = Firmware();
 			else result = new HexImage();
-			if ((contents == FlashContents.Both) || (contents == FlashContents.Settings))
+			if ((contents == FlashContents.Both) || (contents == FlashContents.Config))
 			{
 				var config_script = Gen_Flash_Config_Script();
 				Add_Config_Script_To_Flash( result, config_script );
@@ -102,7 +102,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 		{
 			switch (type)
 			{
-				case FirmwareExportType.StandaloneFirmware:
+				case FirmwareExportType.StandAloneFirmware:
 					Save_Custom_Firmware_Stand_Alone( contents, format, outfile );
 					break;
 				case FirmwareExportType.BootRecord:

@@ -243,7 +243,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 yield return new Si55xxGPIOFunction()
                 {
-                    Direction         = IODirection.OUT,
+                    Direction         = IODirection.Output,
                     Group             = Si55xxGPIOFunctionGroup.INTR,
                     Design_ID         = "INTR",
                     Cust_ID           = "INTR",
@@ -257,7 +257,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 yield return new Si55xxGPIOFunction()
                 {
-                    Direction         = IODirection.OUT,
+                    Direction         = IODirection.Output,
                     Group             = Si55xxGPIOFunctionGroup.LOL,
                     Design_ID         = string.Format("LOL{0}",pll.ID),
                     Cust_ID           = string.Format("PLL{0}_LOL",pll.ID),
@@ -272,7 +272,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 yield return new Si55xxGPIOFunction()
                 {
-                    Direction         = IODirection.OUT,
+                    Direction         = IODirection.Output,
                     Group             = Si55xxGPIOFunctionGroup.HOFR,
                     Design_ID         = string.Format("HOFR{0}",pll.ID),
                     Cust_ID           = string.Format("PLL{0}_HOFR",pll.ID),
@@ -287,7 +287,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 yield return new Si55xxGPIOFunction()
                 {
-                    Direction         = IODirection.OUT,
+                    Direction         = IODirection.Output,
                     Group             = Si55xxGPIOFunctionGroup.LOS,
                     Design_ID         = string.Format("LOS{0}",cfg.Channel),
                     Cust_ID           = cfg.Name + "_LOS",
@@ -301,7 +301,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 yield return new Si55xxGPIOFunction()
                 {
-                    Direction         = IODirection.OUT,
+                    Direction         = IODirection.Output,
                     Group             = Si55xxGPIOFunctionGroup.OOF,
                     Design_ID         = string.Format("OOF{0}",cfg.Channel),
                     Cust_ID           = cfg.Name + "_OOF",
@@ -313,7 +313,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
             yield return new Si55xxGPIOFunction()
             {
-                Direction         = IODirection.IN,
+                Direction         = IODirection.Input,
                 Group             = Si55xxGPIOFunctionGroup.DCO,
                 Cust_ID           = "FRST",
                 Descr_Short       = "DCO Reset",
@@ -322,7 +322,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
             yield return new Si55xxGPIOFunction()
             {
-                Direction         = IODirection.IN,
+                Direction         = IODirection.Input,
                 Group             = Si55xxGPIOFunctionGroup.DCO,
                 Cust_ID           = "FINC",
                 Descr_Short       = "DCO Frequncy increment",
@@ -338,7 +338,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 yield return new Si55xxGPIOFunction()
                 {
-                    Direction         = IODirection.IN,
+                    Direction         = IODirection.Input,
                     Group             = Si55xxGPIOFunctionGroup.SYNC,
                     Cust_ID           = "SMS_ALIGN_NOW",
                     Descr_Short       = "SMS: Aling Now. (SMS PPS Reset)",
@@ -346,7 +346,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 };
                 yield return new Si55xxGPIOFunction()
                 {
-                    Direction         = IODirection.IN,
+                    Direction         = IODirection.Input,
                     Group             = Si55xxGPIOFunctionGroup.SYNC,
                     Cust_ID           = "SMS_ALIGN_NOW2",
                     Descr_Short       = "SMS: Aling Now. duplicate",
@@ -359,7 +359,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
             yield return new Si55xxGPIOFunction()
             {
-                Direction         = IODirection.IN,
+                Direction         = IODirection.Input,
                 Group             = Si55xxGPIOFunctionGroup.PHASE,
                 Cust_ID           = "PHINC",
                 Descr_Short       = "Inc electrical phase of all outputs",
@@ -372,7 +372,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 yield return new Si55xxGPIOFunction()
                 {
-                    Direction         = IODirection.IN,
+                    Direction         = IODirection.Input,
                     Group             = Si55xxGPIOFunctionGroup.FORCE_HOFR,
                     Cust_ID           = string.Format("PLL{0}_FORCE_HOFR",pll.ID),
                     PLL               =  pll,
@@ -390,7 +390,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 {
                     yield return new Si55xxGPIOFunction()
                     {
-                        Direction         = IODirection.IN,
+                        Direction         = IODirection.Input,
                         Group             = Si55xxGPIOFunctionGroup.INSEL,
                         Cust_ID           = string.Format("PLL{0}_INSEL", pll.ID),
                         Index             = i,
@@ -408,7 +408,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 yield return new Si55xxGPIOFunction()
                 {
-                    Direction         = IODirection.IN,
+                    Direction         = IODirection.Input,
                     Group             = Si55xxGPIOFunctionGroup.IN_FAIL,
                     Cust_ID           = "FAIL",
                     Index             = i,
@@ -422,7 +422,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 yield return new Si55xxGPIOFunction()
                 {
-                    Direction         = IODirection.IN,
+                    Direction         = IODirection.Input,
                     Group             = Si55xxGPIOFunctionGroup.OE,
                     Cust_ID           = string.Format("OE{0}",i),
                     Descr_Short       = string.Format("Output Enable {0}",i),
@@ -729,12 +729,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             // Outputs and inputs on open-drain pins are limited separately, 8 each. Exceeding
             // either limit blocks saving.
             int max_od_outputs = 8;
-            if (assigned.Count(P => P.Pin.Is_OD && P.Function.Direction == IODirection.OUT) > max_od_outputs)
+            if (assigned.Count(P => P.Pin.Is_OD && P.Function.Direction == IODirection.Output) > max_od_outputs)
             {
                 res.Add_Error(PlanCalc.SAVE_DISABLE, string.Format("No more than {0} open drain pins can be assigned to output functions", max_od_outputs));
             }
             int max_od_inputs = 8;
-            if (assigned.Count(P => P.Pin.Is_OD && P.Function.Direction == IODirection.IN) > max_od_inputs)
+            if (assigned.Count(P => P.Pin.Is_OD && P.Function.Direction == IODirection.Input) > max_od_inputs)
             {
                 res.Add_Error(PlanCalc.SAVE_DISABLE, string.Format("No more than {0} open drain pins can be assigned to input functions", max_od_inputs));
             }

@@ -11,9 +11,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         [A.DFL("I2C")]  I2C,
         [A.DFL("SPI 3-Wire")] SPI3Wire,
         [A.DFL("SPI 4-Wire")]SPI4Wire,
-        // The host-interface view's names: SPI is the 4-wire bus (the view's SDO driver setting is
-        // 4-wire only); Use_Registers, the interface taken from the registers, is a value of its own.
-        SPI = SPI4Wire,
+        // The host-interface view's Use_Registers, the interface taken from the registers (a value of
+        // its own).
         Use_Registers
     }
 }

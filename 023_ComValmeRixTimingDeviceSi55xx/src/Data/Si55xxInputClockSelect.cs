@@ -21,13 +21,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
       [Serializable]
       [VT]
       [XmlType(Namespace = "http://www.vendor.example/timing/Si55xx")]
-      public enum SelectMode { Manual, Automatic,
-         // The input-selection view's names.
-         MANUAL = Manual, AUTOMATIC = Automatic }
+      public enum SelectMode { Manual, Automatic }
       
-      public enum ManualMode { Register, Pin,
-         // The input-selection view's names: software selection is through the registers.
-         SOFTWARE = Register, PIN = Pin }
+      public enum ManualMode { Register, Pin }
 
       public static string Manual_Mode_Key = FNF.ZZ(40629);
 

@@ -405,7 +405,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
         public Boolean Is_ZDB
         {
-            get { return this.Mode == ClockConfigMode.ZeroDelay; }
+            get { return this.Mode == ClockConfigMode.ZDM; }
         }
 
         public Si55xxOutputConfig ZDB_Output
@@ -910,7 +910,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 // Switching into PLL or ZeroDelay turns on all four monitors. Switching to other
                 // modes leaves their Enable flags as they were.
-                if (this.Mode == ClockConfigMode.PLL || this.Mode == ClockConfigMode.ZeroDelay)
+                if (this.Mode == ClockConfigMode.PLL || this.Mode == ClockConfigMode.ZDM)
                 {
                     this.LOS.Enable = true;
                     this.STHO.Enable = true;
@@ -954,7 +954,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                                     var h1f = h1.FirstOrDefault();
                                     if (h1f != null)
                                     {
-                                        h1f.Mode = ClockConfigMode.ZeroDelay;
+                                        h1f.Mode = ClockConfigMode.ZDM;
                                         // The new output copies the input's buffer type: CMOS
                                         // input gives an LVCMOS output, and any other value,
                                         // including null, gives differential LVDS.

@@ -30,7 +30,7 @@ public class Si55xxMiscConfig : Si55xxNotifyPropertyChanged , IDesignCheck, IUse
     public Si55xxMiscConfig(Si55xxDesign design) : base(design)
     {
         OOF_Reference_Name = Si55xxDesign.Ref_Input_Name;
-        User_Scratch_Padding = StringPadding.Left;
+        User_Scratch_Padding = StringPadding.Null;
 
         Set_Parent(design);
     }

@@ -540,7 +540,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 				value = 1;
 				value2 = 0;
 				break;
-			case OutputDisabledStateID.Low:
+			case OutputDisabledStateID.StopLow:
 				value = 0;
 				value2 = 1;
 				break;
@@ -645,7 +645,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 				// FOTF designs.
 				if (property == ClockFrequency.Frequency_Key && (RationalFraction.KA(((ClockFrequency)this).Frequency, RationalFraction.OA(0.5)) || RationalFraction.KA(((ClockFrequency)this).Frequency, RationalFraction.OA(1))))
 				{
-					One_PPS.Mode = ClockPairMode.One_PPS;
+					One_PPS.Mode = ClockPairMode.OnePPS;
 				}
 			}
 		}

@@ -22,8 +22,5 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         [A.DFL("None"), A.IFL("None")]
         None,
         NONE = None,
-        // The output views' names for the first divider.
-        DIV0 = Q_Div,
-        First = Q_Div,
     }
 }

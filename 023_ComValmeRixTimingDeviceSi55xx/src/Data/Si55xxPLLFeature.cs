@@ -13,11 +13,5 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         PhaseLOL,
         // The input-selection view's priority order (a feature of its own).
         INPUT_CLK_SEL_ORDER,
-        // The Si55xx views' names for the same features.
-        Input_Clock_Assignment = InputClockAssignment,
-        Input_Selector = InputClockAssignment,
-        Phase = PLLConfigure,
-        Phase_LOL = PhaseLOL,
-        INPUT_SELECT_PINS = PinBasedInputSelect,
     }
 }

@@ -17,12 +17,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         [A.DFL("DSPLL B")]
         B,
 
-        // The config views' names: PLL0 (the holdover PLL) is R, PLL_1 (the second PLL of the triple
-        // loop) is A. A value's name (ToString) is one of its names, picked by a binary search over
-        // them; the planner's, register and GPIO names are built from it, so R and A must stay the
-        // names found: PLL_0 is a value of its own, as a third name for R would be the one found.
-        PLL0 = R,
-        PLL_1 = A,
+        // The config views' PLL_0 is a value of its own: the planner's, register and GPIO names are
+        // built from a value's name (ToString), which a second name for R could replace.
         PLL_0 = 3,
     }
 }

@@ -120,8 +120,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             Either,
             // The dynamic-direction view's names (catch-up and back-off are values of their own).
             DelayCatchUp,
-            DelayBackoff,
-            Indeterminate = Either
+            DelayBackoff
         }
 
         #endregion

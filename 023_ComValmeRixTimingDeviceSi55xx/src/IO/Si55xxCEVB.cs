@@ -50,7 +50,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
 
             // VDDHV is set to 3.3V here and Allow_Edit refuses level edits for it, so this is the
             // only place its level is chosen.
-            Set_Voltage_Regulator_Level(RegulatorID.VDDHV, CEVBRegulatorVoltageID.v3v3, true, false);
+            Set_Voltage_Regulator_Level(RegulatorID.VDDHV, CEVBRegulatorVoltageID.V3P30, true, false);
             Set_Voltage_Regulator_Enable(RegulatorID.VDD18, true, false);
             Set_Voltage_Regulator_Enable(RegulatorID.VDDREF_ADP, true, false);
         }
@@ -163,9 +163,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
                 // VDDREF_TPS also has a null enable, so it cannot be switched from here.
                 Add(RegulatorID.VDDREF_ADP, VoltageMuxChannel.VDDREF_ADP_PIN, VoltageMuxChannel.VDDREF_ADP_REG,
                     new RegulatorEnableExpanderInfo() { Number = 1, Port = 1, Pin = 0, Active_High = true }, null,
-                    CEVBRegulatorVoltageID.v3v3);
+                    CEVBRegulatorVoltageID.V3P30);
 
-                Add(RegulatorID.VDDREF_TPS, VoltageMuxChannel.VDDREF_TPS_PIN, VoltageMuxChannel.VDDREF_TPS_REG, null, null, CEVBRegulatorVoltageID.v3v3);
+                Add(RegulatorID.VDDREF_TPS, VoltageMuxChannel.VDDREF_TPS_PIN, VoltageMuxChannel.VDDREF_TPS_REG, null, null, CEVBRegulatorVoltageID.V3P30);
 
                 Add(RegulatorID.VDDHV, VoltageMuxChannel.VDDHV_PIN, VoltageMuxChannel.VDDHV_REG,
                     new RegulatorEnableExpanderInfo() { Number = 1, Port = 1, Pin = 7, Active_High = true },
@@ -173,7 +173,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
 
                 Add(RegulatorID.VDD18, VoltageMuxChannel.VDD18_PIN, VoltageMuxChannel.VDD18_REG,
                     new RegulatorEnableExpanderInfo() { Number = 1, Port = 0, Pin = 5, Active_High = true }, null,
-                    CEVBRegulatorVoltageID.v1v8);
+                    CEVBRegulatorVoltageID.V1P80);
             }
         }
 
@@ -383,11 +383,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
                         // Bias grows with output level: 534 uA at 1.8V, 908 uA at 2.5V and 1.20 mA
                         // at 3.3V. Keep these in step with the levels that Levels() offers for
                         // these regulators.
-                        if (voltage == CEVBRegulatorVoltageID.v1v8)
+                        if (voltage == CEVBRegulatorVoltageID.V1P80)
                             Ibias = 534.0 / 1e6;
-                        else if (voltage == CEVBRegulatorVoltageID.v2v5)
+                        else if (voltage == CEVBRegulatorVoltageID.V2P50)
                             Ibias = 908.0 / 1e6;
-                        else if (voltage == CEVBRegulatorVoltageID.v3v3)
+                        else if (voltage == CEVBRegulatorVoltageID.V3P30)
                             Ibias = 1.20 / 1e3;
                         else
                             throw new NotSupportedException();
@@ -398,11 +398,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
                     {
                         Divide = 3.3;
 
-                        if (voltage == CEVBRegulatorVoltageID.v1v8)
+                        if (voltage == CEVBRegulatorVoltageID.V1P80)
                             Ibias = 534.0 / 1e6;
-                        else if (voltage == CEVBRegulatorVoltageID.v2v5)
+                        else if (voltage == CEVBRegulatorVoltageID.V2P50)
                             Ibias = 908.0 / 1e6;
-                        else if (voltage == CEVBRegulatorVoltageID.v3v3)
+                        else if (voltage == CEVBRegulatorVoltageID.V3P30)
                             Ibias = 1.34 / 1e3;
                         else
                             throw new NotSupportedException();
@@ -483,7 +483,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
             /// </summary>
             public override bool Allow_Edit(RegulatorEditType edit_type)
             {
-                if(edit_type == RegulatorEditType.Voltage_Level)
+                if(edit_type == RegulatorEditType.Voltage)
                 {
                     if(ID == RegulatorID.VDDHV) return false;
                 }
@@ -507,17 +507,17 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
                 {
                     case RegulatorID.VDDREF_ADP:
                     case RegulatorID.VDDREF_TPS:
-                        yield return CEVBRegulatorVoltageID.v3v3;
+                        yield return CEVBRegulatorVoltageID.V3P30;
                         yield break;
 
                     case RegulatorID.VDD18:
-                        yield return CEVBRegulatorVoltageID.v1v8;
+                        yield return CEVBRegulatorVoltageID.V1P80;
                         yield break;
 
                     default:
-                        yield return CEVBRegulatorVoltageID.v1v8;
-                        yield return CEVBRegulatorVoltageID.v2v5;
-                        yield return CEVBRegulatorVoltageID.v3v3;
+                        yield return CEVBRegulatorVoltageID.V1P80;
+                        yield return CEVBRegulatorVoltageID.V2P50;
+                        yield return CEVBRegulatorVoltageID.V3P30;
                         yield break;
                 }
             }

@@ -117,7 +117,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
         {
             get
             {
-                return CommonEEVBBoardIdentificationType.I2C;
+                return CommonEEVBBoardIdentificationType.EEPROM;
             }
         }
 
@@ -225,41 +225,41 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
             if (DUT_Board.ID == 2)
             {
                 // 120 -
-                table.Add(Si55xxPinID.DIGPAD0, A.FNF.ZZ(468), (byte)(2), (byte)(0), (byte)38, (byte)9, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD0, A.FNF.ZZ(468), (byte)(2), (byte)(0), (byte)38, (byte)9, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
                 // This pin is mapped as an ordinary push-pull output even though
                 // DUT_Board_Has_I2C_SEL reports false.
-                table.Add(Si55xxPinID.DIGPAD3_I2C_SEL, A.FNF.ZZ(489), (byte)(2), (byte)(1), (byte)37, (byte)11, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD3_I2C_SEL, A.FNF.ZZ(489), (byte)(2), (byte)(1), (byte)37, (byte)11, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
 
-                table.Add(Si55xxPinID.DIGPAD4, A.FNF.ZZ(510), (byte)(2), (byte)(2), (byte)36, (byte)13, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.DIGPAD5, A.FNF.ZZ(531), (byte)(2), (byte)(3), (byte)35, (byte)15, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.DIGPAD6, A.FNF.ZZ(552), (byte)(2), (byte)(4), (byte)34, (byte)17, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.DIGPAD7, A.FNF.ZZ(573), (byte)(2), (byte)(5), (byte)33, (byte)19, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.DIGPAD10, A.FNF.ZZ(594), (byte)(2), (byte)(6), (byte)32, (byte)21, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.DIGPAD11, A.FNF.ZZ(615), (byte)(2), (byte)(7), (byte)31, (byte)23, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD4, A.FNF.ZZ(510), (byte)(2), (byte)(2), (byte)36, (byte)13, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD5, A.FNF.ZZ(531), (byte)(2), (byte)(3), (byte)35, (byte)15, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD6, A.FNF.ZZ(552), (byte)(2), (byte)(4), (byte)34, (byte)17, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD7, A.FNF.ZZ(573), (byte)(2), (byte)(5), (byte)33, (byte)19, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD10, A.FNF.ZZ(594), (byte)(2), (byte)(6), (byte)32, (byte)21, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD11, A.FNF.ZZ(615), (byte)(2), (byte)(7), (byte)31, (byte)23, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
 
-                table.Add(Si55xxPinID.DIGPAD12, A.FNF.ZZ(636), (byte)(3), (byte)(0), (byte)30, (byte)25, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.DIGPAD13, A.FNF.ZZ(657), (byte)(3), (byte)(1), (byte)29, (byte)27, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.DIGPAD16_RSTB, A.FNF.ZZ(678), (byte)(3), (byte)(2), (byte)28, (byte)29, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.DIGPAD17, A.FNF.ZZ(701), (byte)(3), (byte)(3), (byte)27, (byte)31, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD12, A.FNF.ZZ(636), (byte)(3), (byte)(0), (byte)30, (byte)25, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD13, A.FNF.ZZ(657), (byte)(3), (byte)(1), (byte)29, (byte)27, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD16_RSTB, A.FNF.ZZ(678), (byte)(3), (byte)(2), (byte)28, (byte)29, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.DIGPAD17, A.FNF.ZZ(701), (byte)(3), (byte)(3), (byte)27, (byte)31, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
             }
             else
             {   // 72.
                 // Names shared between packages use the same port, bit and connector values as the
                 // 120 table, so one board wiring serves both. On the 72 package, port 2 bit 3 and
                 // port 3 bits 0, 1 and 3 carry no signal.
-                table.Add(Si55xxPinID.GPIO0,      A.FNF.ZZ(468), (byte)(2), (byte)(0), (byte)38, (byte)9, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.GPIO1,      A.FNF.ZZ(489), (byte)(2), (byte)(1), (byte)37, (byte)11, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.GPIO2,      A.FNF.ZZ(510), (byte)(2), (byte)(2), (byte)36, (byte)13, SignalDirection.OUTPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
+                table.Add(Si55xxPinID.GPIO0,      A.FNF.ZZ(468), (byte)(2), (byte)(0), (byte)38, (byte)9, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.GPIO1,      A.FNF.ZZ(489), (byte)(2), (byte)(1), (byte)37, (byte)11, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.GPIO2,      A.FNF.ZZ(510), (byte)(2), (byte)(2), (byte)36, (byte)13, SignalDirection.Output, LogicMode.Active_High, GPOMode.PushPull);
 
                 // These output-capable pins act as general-purpose inputs on this package, so the
                 // board reads them and never drives them.
-                table.Add(Si55xxPinID.OUT6b_GPI,  A.FNF.ZZ(552), (byte)(2), (byte)(4), (byte)34, (byte)17, SignalDirection.INPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.OUT6_GPI,   A.FNF.ZZ(573), (byte)(2), (byte)(5), (byte)33, (byte)19, SignalDirection.INPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.OUT11b_GPI, A.FNF.ZZ(594), (byte)(2), (byte)(6), (byte)32, (byte)21, SignalDirection.INPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
-                table.Add(Si55xxPinID.OUT11_GPI,  A.FNF.ZZ(615), (byte)(2), (byte)(7), (byte)31, (byte)23, SignalDirection.INPUT, LogicMode.BIDIRECTIONAL, GPOMode.PushPull);
+                table.Add(Si55xxPinID.OUT6b_GPI,  A.FNF.ZZ(552), (byte)(2), (byte)(4), (byte)34, (byte)17, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.OUT6_GPI,   A.FNF.ZZ(573), (byte)(2), (byte)(5), (byte)33, (byte)19, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.OUT11b_GPI, A.FNF.ZZ(594), (byte)(2), (byte)(6), (byte)32, (byte)21, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
+                table.Add(Si55xxPinID.OUT11_GPI,  A.FNF.ZZ(615), (byte)(2), (byte)(7), (byte)31, (byte)23, SignalDirection.Input, LogicMode.Active_High, GPOMode.PushPull);
                 // Reset uses the same board line as DIGPAD16_RSTB on the 120 package, but here it
                 // is an inverted input rather than a bidirectional output.
-                table.Add(Si55xxPinID.RSTB,       A.FNF.ZZ(678), (byte)(3), (byte)(2), (byte)28, (byte)29, SignalDirection.INPUT, LogicMode.INVERTED,      GPOMode.PushPull);
+                table.Add(Si55xxPinID.RSTB,       A.FNF.ZZ(678), (byte)(3), (byte)(2), (byte)28, (byte)29, SignalDirection.Input, LogicMode.Active_Low,      GPOMode.PushPull);
             }
         }
 
@@ -357,7 +357,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
             // VDDA current is measured with a gain of 10. Every other channel uses the base class
             // gain.
             if (current_mux_channel == CommonEEVB1.CurrentMuxChannel.VDDA) // VDDA is measured with a gain of 10
-                return CommonEEVB1.InstrumentAmplifierGain.X10;
+                return CommonEEVB1.InstrumentAmplifierGain.Gain10;
             else
                 return base.Amp_Gain_For_Internal_Current_Measurement(current_mux_channel);
         }

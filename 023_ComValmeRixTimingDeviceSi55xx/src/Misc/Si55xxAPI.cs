@@ -46,7 +46,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         /// Builds a board of the given part and board type without reading USB strings to decide
         /// the board type.
         /// </summary>
-        public Si55xxAPI(PartID part_id, BoardTypeID board_type = BoardTypeID.EEVB) : base()
+        public Si55xxAPI(PartID part_id, BoardTypeID board_type = BoardTypeID.Engineering) : base()
         {
             // The two simulate placeholders carry no real part, so they are rejected before any
             // construction work.
@@ -98,8 +98,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
                 {
                     // The CEVB label takes the part from the DUT, while the EEVB label uses this
                     // API's Part_ID.
-                    case BoardTypeID.CEVB: return DUT.Part_ID + A.FNF._2017_09_12_1247;
-                    case BoardTypeID.EEVB: return A.FNF._2017_09_12_1246 + Part_ID;
+                    case BoardTypeID.Customer: return DUT.Part_ID + A.FNF._2017_09_12_1247;
+                    case BoardTypeID.Engineering: return A.FNF._2017_09_12_1246 + Part_ID;
                     default: throw new Exception(A.FNF._2017_09_12_1245);
                 }
             }
@@ -136,12 +136,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
 
             switch (Board_Type)
             {
-                case BoardTypeID.CEVB:
+                case BoardTypeID.Customer:
                     this.CEVB.Set_Voltage_Regulator_Enable(Si55xxCEVB.RegulatorID.VDD18, true, false);
                     this.CEVB.Set_Voltage_Regulator_Enable(Si55xxCEVB.RegulatorID.VDDHV, true, false);
                     this.CEVB.Set_Voltage_Regulator_Enable(Si55xxCEVB.RegulatorID.VDDREF_ADP, true, false);
                     break;
-                case BoardTypeID.EEVB:
+                case BoardTypeID.Engineering:
                     // With the flag set, the regulators are enabled at whatever level they already
                     // hold; otherwise they are forced to 1.8 V and 3.3 V.
                     if (EEVB.Maintain_Current_Voltage_When_Powering_On_DUT_During_Programming)
@@ -177,9 +177,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
                 // The CEVB marker is tested first, so a device whose strings match both markers is
                 // treated as a CEVB.
                 if (transcribed_USB_strings.Contains(A.FNF._2017_08_21_1222))
-                    board_type_to_reinterpret_usb_as = BoardTypeID.CEVB;
+                    board_type_to_reinterpret_usb_as = BoardTypeID.Customer;
                 else if (transcribed_USB_strings.Contains(A.FNF._2017_08_21_1227) || CommonEEVB1.Is_Universal_EEVB(USB))
-                    board_type_to_reinterpret_usb_as = BoardTypeID.EEVB;
+                    board_type_to_reinterpret_usb_as = BoardTypeID.Engineering;
                 else
                     throw new A.AssertException(A.FNF._2017_08_28_1621, USB.Strings);
             }
@@ -189,19 +189,19 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
             Board_Type = board_type_to_reinterpret_usb_as.Value;
             switch (board_type_to_reinterpret_usb_as)
             {
-                case BoardTypeID.EEVB:
+                case BoardTypeID.Engineering:
                     {
                         var mcu = new CommonMCU1(USB);
                         MCU = mcu;
-                        _Unique_ID = MCU.Read_Motherboard_Serial_Number(HexFormat.Hex);
+                        _Unique_ID = MCU.Read_Motherboard_Serial_Number(HexFormat.Compact);
                         base.EVB = EEVB = new Si55xxEEVB(mcu);
                         break;
                     }
-                case BoardTypeID.CEVB:
+                case BoardTypeID.Customer:
                     {
                         var mcu = new Si55xxCEVBMCU(USB);
                         MCU = mcu;
-                        _Unique_ID = MCU.Read_Motherboard_Serial_Number(HexFormat.Hex);
+                        _Unique_ID = MCU.Read_Motherboard_Serial_Number(HexFormat.Compact);
                         base.EVB = CEVB = new Si55xxCEVB(mcu);
                         break;
                     }
@@ -212,7 +212,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
             DUT = new Si55xxDUT(EVB);
 
             // Only the CEVB gets this register write, done once the DUT exists.
-            if (board_type_to_reinterpret_usb_as == BoardTypeID.CEVB)
+            if (board_type_to_reinterpret_usb_as == BoardTypeID.Customer)
                 DUT.Write_Register(0xEE1u, 0x01);
         }
 

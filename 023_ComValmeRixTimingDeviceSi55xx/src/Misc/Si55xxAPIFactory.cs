@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
 		/// </summary>
 		protected override IEnumerable<Si55xxAPI> Create_Simulate_Devices()
 		{
-			return new Si55xxAPI[] { new Si55xxAPI(PartID.Si5509_C_GM, BoardTypeID.EEVB) };
+			return new Si55xxAPI[] { new Si55xxAPI(PartID.Si5509_C_GM, BoardTypeID.Engineering) };
 		}
     }
 }

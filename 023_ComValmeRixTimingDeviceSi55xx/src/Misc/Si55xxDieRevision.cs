@@ -30,7 +30,5 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         E = 3,
         Revision_E3 = 4,
         N = 5,
-        // The phase-delay view's name: the second engineering-sample die (A1).
-        ESii = A1,
     }
 }

@@ -117,7 +117,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
 			{
 				return new YYL(new String[]
 				{
-					OtherText.OtherText_18 + EstimatedPower.Celcius(85, format == FootnoteFormat.Html) + OtherText.OtherText_17,
+					OtherText.OtherText_18 + EstimatedPower.Celcius(85, format == FootnoteFormat.HTMLBullets) + OtherText.OtherText_17,
 				});
 			}
 

@@ -243,7 +243,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         public static string Export_Filename(PyProgrammingFileCategory cat, Si55xxProgrammingFileID bootfile_type, PyProgrammingFileSaveFormat format)
         {
             var ext = PyDesignUtils.Programming_File_Extension(format);
-            var catstr = cat == PyProgrammingFileCategory.BOOT ? "BootFile" : "BurnFile";
+            var catstr = cat == PyProgrammingFileCategory.Boot ? "BootFile" : "BurnFile";
             return $"{Si55xxGlobals.Progfile(bootfile_type).Basename}.{catstr}.{ext}";
         }
 

@@ -22,14 +22,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         GainCal = default(int),
         PiCal,
-        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        // Names the Si538x code uses: values of their own
         Disabled,
         Cal_BW,
         NonVolatile,
         // The internal XA/XB view's calibrations of its grades: values of their own
         FAST_WC_HI_BW,
         SLOW_WC_LOOPFILTERTHEN1MHZLSB,
-        GAIN = GainCal,
     }
 
     #region Part
@@ -77,9 +76,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         None = default(int),
         Sysclock,
         OnePPS,
-        // Names the PTP function editor uses: the same where only the spelling differs, else a value of its own
-        Off = None,
-        One_Pulse_Every_Second = OnePPS,
+        // Names the PTP function editor uses: a value of its own
         One_Pulse_Every_Millisecond,
     }
 
@@ -89,7 +86,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         None = default(int),
         General_Purpose,
         SerDes_56G,
-        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        // Names the Si538x code uses: values of their own
         SerDes_30G,
         WAN_10GbE,
         SDH_OC192,
@@ -97,7 +94,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Low_Use_Clock_Extension,
         OTN,
         WAN_ACCESS,
-        NONE = None,
     }
     #endregion
 
@@ -128,8 +124,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         XA_XB = -2,
 
         REF = -3,
-        // Names the Si538x views use: the same value where only the spelling differs, else a value of its own
-        In0 = IN0,
+        // Names the Si538x views use: values of their own
         Manual = -4,
         A = -5
     }
@@ -235,6 +230,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Lvds,
         Lvpecl,
         Cml,
+        // Kept as the one alias: the first commit's [XmlEnum] spells it ("CMOS").
         CMOS = Pulsed_CMOS,
     }
 
@@ -252,8 +248,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         InputSwitchAndHOExit = default(int),
         HOExitOnly,
         Disabled,
-        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
-        Off = Disabled,
+        // Names the Si538x code uses: a value of its own
         Smooth,
         // The phase-delay ramp's kinds (the ramp mode editor): values of their own
         REGULATED,
@@ -261,8 +256,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         UNREGULATED_EXTERNAL,
         // The PLL view's name: a value of its own
         Ramp_Valid,
-        // The hitless switching helper's mode for a PLL whose ramp is not enabled (its Ramped is false)
-        Abrupt = Disabled,
     }
 
     /// <summary>
@@ -274,9 +267,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         FactoryWithoutWarning,
         FactoryWithWarning,
         Always,
-        // Names the enhanced phase delay view uses: the same value where only the spelling differs, else a value of its own
+        // Names the enhanced phase delay view uses: a value of its own
         NOT_USED_TO_SET_STATIC_DELAY,
-        NOT_SUPPORTED = Never,
     }
 
     #endregion
@@ -302,21 +294,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         PinBasedInputSelect,
         IODelay,
         FreeRun,
-        // The LOL text's name for the PLLs that monitor loss of lock: the same feature as LOL
-        LOL_MON = LOL,
-        // Names the Si538x views use: the same feature under another spelling
-        LOL_Enable = LOL,
-        Free_Run_Enable = FreeRun,
-        External_Input_Select_Pins = PinBasedInputSelect,
-        Input_Sel = InputClockAssignment,
-        PHASE_LOCK = LOL,
-        HOLDOVER_FREQ_ERROR = Holdover,
         // The output jitter and crosstalk entries' feature: a value of its own
         OutputFrequency_GTE_50Megahertz = FreeRun + 1,
-        // The Si538x UI's name (028): the input clock selection page's feature is the input assignment (a guess)
-        Clock_Selection = InputClockAssignment,
-        // The output PLL choice's name for a PLL that has a DSPLL to drive outputs (a judgement)
-        Has_DSPLL = OutputClockAssignment,
         // The input selection view's XA/XB or crystal input: a value of its own
         Xaxb_or_XTAL = OutputFrequency_GTE_50Megahertz + 1,
     }
@@ -344,7 +323,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Allow_Main_NCO_To_Run_Free,
         Force_Freeze,
         Enable_External_NCO_Control,
-        Disabled = Off,
     }
 
     /// <summary>
@@ -365,8 +343,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         IfAllAvailablePLLsAreFreeRun = default(int),
         IfAllAssignedPLLsAreFreeRun,
-        // The Si538x UI's name (028): every available PLL (a guess)
-        All = IfAllAvailablePLLsAreFreeRun,
     }
 
     #region Calibration
@@ -379,11 +355,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         FincFdec = default(int),
 
-        DirectWrite,
-
-        // The DCO views' names: the FEC digits of SS_CFG are written directly; the FINC/FDEC pins are the other way.
-        SS_CFG_FEC_digits = DirectWrite,
-        DCO_FINC_FDEC_req = FincFdec
+        DirectWrite
     }
 
     /// <summary>
@@ -405,9 +377,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         ByWord = default(int),
 
         ByExact,
-
-        // The 1 PPS DCO view's name: the step by word
-        Normal = ByWord,
     }
 
     /// <summary>
@@ -448,11 +417,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         B = 1,
         C = 2,
         D = 3,
-        // Names the Si538x views use: the PLL of the same index
-        PLL0 = A,
-        PLL1 = B,
-        PLL2 = C,
-        PLL3 = D,
     }
 
     /// <summary>
@@ -482,14 +446,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// </summary>
         VddCore = default(int),
         V3P3,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs):
-        // the pad-power combo's 1.8 V (the core supply) and 3.3 V.
-        _1_8V = VddCore,
-        _3_3V = V3P3,
-        // Names the Si538x communication views use: the same 1.8 V and 3.3 V; the pad power editors'
-        // other choices are values of their own.
-        _1P8 = VddCore,
-        _3P3 = V3P3,
+        // Members the callers name that the first commit lacks (values of their own):
+        // the pad power editors' choices.
         PowerDown,
         PowerUp,
         Pad_Power_Is_IOVDD,

@@ -177,13 +177,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 }
 
                 input.Frequency_User = "";
-                input.Mode = ClockConfigMode.NotUsed;
+                input.Mode = ClockConfigMode.Unused;
             }
 
             foreach (Si538xClockOutputConfig output in Design.Config.Outputs)
             {
                 output.Frequency_User = "";
-                output.Mode = ClockConfigMode.NotUsed;
+                output.Mode = ClockConfigMode.Unused;
                 output.PLL_Index = null;
             }
 

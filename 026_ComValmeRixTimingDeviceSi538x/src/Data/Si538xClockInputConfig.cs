@@ -460,7 +460,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		/// </summary>
 		public void Write(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xEasyDUT edut)
 		{
-			edut.Set_Input_Clock_State(base.Index, (base.Mode == ClockConfigMode.Disabled) ? Com.ValmeRix.Timing.Device.Si538x.IO.Si538xEasyDUT.InputClockState.Powerdown : Com.ValmeRix.Timing.Device.Si538x.IO.Si538xEasyDUT.InputClockState.Normal);
+			edut.Set_Input_Clock_State(base.Index, (base.Mode == ClockConfigMode.Disabled) ? Com.ValmeRix.Timing.Device.Si538x.IO.Si538xEasyDUT.InputClockState.Unused : Com.ValmeRix.Timing.Device.Si538x.IO.Si538xEasyDUT.InputClockState.Enabled);
 			if (base.Design.Arch_ID == Si538xArchID.Si5341)
 			{
 				edut.Set_Input_Buffer_Mode(base.Index, Si538xInputBufferMode.Differential);

@@ -53,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 this.Format = new  Si538xClockOutputFormat(this);
                 this.Format.Mode = OutputModeID.LVPECL;
                 this.Format.IO_Voltage = 2.5;
-                this.Disabled_State = OutputDisabledStateID.Low;
+                this.Disabled_State = OutputDisabledStateID.StopLow;
                 // Si5380 D grade is fixed to PLL D. Multi-PLL parts start with no PLL so that the
                 // user must pick one, and that choice gates frequency entry.
                 if (design.Part_ID == PartID.Si5380_D_GM)
@@ -391,10 +391,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 {
                     case OutputModeID.HCSL:
                     case OutputModeID.LVCMOS:
-                        return this.Disabled_State != OutputDisabledStateID.Tristate && this.Disabled_State != OutputDisabledStateID.Hi_Z;
+                        return this.Disabled_State != OutputDisabledStateID.Tristate && this.Disabled_State != OutputDisabledStateID.HiZ;
                 }
 
-                return this.Disabled_State != OutputDisabledStateID.Hi_Z;
+                return this.Disabled_State != OutputDisabledStateID.HiZ;
             }
         }
 

@@ -125,7 +125,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     case OutputModeID.CustomDifferential:
                         // In Hi_Z disabled state the swing doubles. Example: AMPL 3 gives
                         // (3+1)*0.1*2 = 0.8, against 0.4 in other states.
-                        int div_by_2 = (Output.Disabled_State == OutputDisabledStateID.Hi_Z) ? 1 : 0;
+                        int div_by_2 = (Output.Disabled_State == OutputDisabledStateID.HiZ) ? 1 : 0;
                         // Never true inside the CustomDifferential case, so the else branch here
                         // is not reached.
                         if (!Is_LVCMOS)
@@ -596,9 +596,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // Hi_Z and Synchronous share register value 2. Any unlisted state throws.
             switch (disabled_state)
             {
-                case OutputDisabledStateID.Logic_Low: driver_config.DIS_ST = 0; break;
+                case OutputDisabledStateID.StopLow: driver_config.DIS_ST = 0; break;
                 case OutputDisabledStateID.Fast: driver_config.DIS_ST = 1; break;
-                case OutputDisabledStateID.Hi_Z:
+                case OutputDisabledStateID.HiZ:
                 case OutputDisabledStateID.Synchronous:
                     driver_config.DIS_ST = 2; break;
                 default:

@@ -60,7 +60,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     if (!Meta.Is_Firmware_Based)
                     {
                         s.Line("SPI Mode: {0}",
-                            Config.Misc.SPI_Mode == SPIMode.FourWire
+                            Config.Misc.SPI_Mode == SPIMode.SPI4Wire
                             ? "4-Wire" : "3-Wire"
                         );
                         if (Meta.Supports_I2C)

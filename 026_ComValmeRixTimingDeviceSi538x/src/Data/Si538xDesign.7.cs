@@ -73,7 +73,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
                             // A grade qualifies only if it is available, supports every assigned
                             // output and input frequency (approximate match), and has no output
                             // gap errors.
-                            if (dat.Cal == InnerLoopCalibration.PiCal && dat.Availability == AvailabilityStatus.Available) {
+                            if (dat.Cal == InnerLoopCalibration.PiCal && dat.Availability == AvailabilityStatus.Anyone) {
                                 if (Meta.Assigned_Outputs().Any(d => !dat.Output_Frequencies_PICAL().Any(f => d.Configured_Frequency.Value.EqApprox(f)))) continue;
                                 if (Meta.Assigned_Inputs().Any(d => !dat.Input_Frequencies_PICAL.Any(f => d.Freq_Setting_Frequency.EqApprox(f)))) continue;
                                 if (dat.Check_For_PICAL_Output_Gap_Violation(this).Num_Errors == 0) {

@@ -332,7 +332,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 else
                 {
                     // External reports receive a reduced grade string.
-                    sb.Append(Plan.ToGradeString(Design_Text_Report_Opts.Report_Use == DesignTextReportOpts.ReportUse.External));
+                    sb.Append(Plan.ToGradeString(Design_Text_Report_Opts.Report_Use == DesignTextReportOpts.ReportUse.BasePart));
                 }
 
                 sb.AppendLine();
@@ -441,7 +441,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 if (!Plan.Has_Error)
                 {
                     // Power estimates are kept out of external reports.
-                    if (Plan.Power != null && Design_Text_Report_Opts.Report_Use != DesignTextReportOpts.ReportUse.External)
+                    if (Plan.Power != null && Design_Text_Report_Opts.Report_Use != DesignTextReportOpts.ReportUse.BasePart)
                     {
                         sb.AppendLine(Utils.Certe(285594));
                         sb.AppendLine(Utils.Certe(285671));

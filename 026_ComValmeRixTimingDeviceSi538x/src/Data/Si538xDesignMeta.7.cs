@@ -155,11 +155,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             {
                 if (s.Fvco_Set != null)
                 {
-                    return new RangeDouble(UnitID.Frequency, -1, (double)s.Fvco_Set, (double)s.Fvco_Set);
+                    return new RangeDouble(UnitID.J, -1, (double)s.Fvco_Set, (double)s.Fvco_Set);
                 }
             }
 
-            return new RangeDouble(UnitID.Frequency, -1, (double)solver.Fvco_Min, (double)solver.Fvco_Max);
+            return new RangeDouble(UnitID.J, -1, (double)solver.Fvco_Min, (double)solver.Fvco_Max);
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 return null;
             }
 
-            return new RangeDouble(UnitID.Frequency, -1, (double)s.Fvco_Min_For_N_Equals_5, (double)s.Fvco_Max_For_N_Equals_5);
+            return new RangeDouble(UnitID.J, -1, (double)s.Fvco_Min_For_N_Equals_5, (double)s.Fvco_Max_For_N_Equals_5);
         }
 
         /// <summary>

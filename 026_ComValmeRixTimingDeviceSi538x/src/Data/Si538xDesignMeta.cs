@@ -439,8 +439,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             {
                 // Inputs and outputs are released before the Enable flag is cleared, because
                 // ZDB_Input and ZDB_Output return null once ZDB is disabled.
-                if (this.ZDB_Input != null) this.ZDB_Input.Mode = ClockConfigMode.NotUsed;
-                if (this.ZDB_Output != null) this.ZDB_Output.Mode = ClockConfigMode.NotUsed;
+                if (this.ZDB_Input != null) this.ZDB_Input.Mode = ClockConfigMode.Unused;
+                if (this.ZDB_Output != null) this.ZDB_Output.Mode = ClockConfigMode.Unused;
                 this.Design.Config.ZDB.Enable = false;
             }
         }

@@ -391,9 +391,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		} // StaticDelayRegisterValues
 
 		[Serializable]
-		public enum DelayType { Static, Dynamic,
-			// Names the divider delay editor uses: the same values
-			STATIC = Static, DYNAMIC = Dynamic };
+		public enum DelayType { Static, Dynamic };
 
 		[Serializable]
 		public abstract class DelayTime : NotifyPropertyChanged
@@ -705,9 +703,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		} // StaticDelayTime
 
 		[Serializable]
-		public enum DynamicDirection { NotApplicable, IncOnly, DecOnly, Either,
-			// Names the direction editor uses: the same values
-			MonotonicallyIncreasing = IncOnly, MonotonicallyDecreasing = DecOnly, BiDirectional = Either };
+		public enum DynamicDirection { NotApplicable, IncOnly, DecOnly, Either };
 
 		[Serializable]
 		public class DynamicDelayTime : DelayTime

@@ -236,11 +236,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             HexFile fw;
             // Without the Firmware flag the config script is added to an empty image, giving a
             // config-only flash file.
-            if (contents.HasFlag(FlashContents.Firmware))
+            if (contents.HasFlag(FlashContents.Program))
                 fw = Firmware();
             else
                 fw = new HexFile();
-            if (contents.HasFlag(FlashContents.Flash_Config))
+            if (contents.HasFlag(FlashContents.Config))
             {
                 IList<WriteCommand> script = Gen_Flash_Config_Script();
                 // The subtype decides where the script lands in the image; this call modifies fw
@@ -292,7 +292,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                         Save_Custom_Firmware_Boot_Record(contents, format, outfile);
                         break;
                     }
-                case FirmwareExportType.StandAlone:
+                case FirmwareExportType.StandAloneFirmware:
                     {
                         Save_Custom_Firmware_Stand_Alone(contents, format, outfile);
                         break;

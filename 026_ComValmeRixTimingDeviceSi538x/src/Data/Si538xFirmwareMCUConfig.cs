@@ -14,9 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
         public static string Firmware_Select_Mode_Key = "Firmware_Select_Mode";
         [Serializable]
-        public enum FirmwareSelectMode { Embedded, Custom,
-            // The design detail view's names: the embedded firmware, and the reset to all-program-all-zero that takes the custom file
-            EMBEDDED = Embedded, ALL_PROGRAM_ALL_ZERO = Custom }
+        public enum FirmwareSelectMode { Embedded, Custom }
         public FirmwareSelectMode Firmware_Select_Mode
         {
             get => GetVal<FirmwareSelectMode>("Firmware_Select_Mode");
@@ -63,9 +61,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         public static string I2C_Address_Mode_Key = "I2C_Address_Mode";
         [Serializable]
-        public enum I2CAddressMode { Fixed, LowerBitsConfigurable,
-            // Names the Si5383 communication view uses: a fixed 7-bit address, a 5-bit base address with the lower bits configurable
-            S7Bit = Fixed, S5Bit = LowerBitsConfigurable }
+        public enum I2CAddressMode { Fixed, LowerBitsConfigurable }
         public I2CAddressMode I2C_Address_Mode
         {
             get => GetVal<I2CAddressMode>("I2C_Address_Mode");

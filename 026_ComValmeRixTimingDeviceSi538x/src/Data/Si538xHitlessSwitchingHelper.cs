@@ -19,9 +19,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
             ITUT_G812_Type_II_IV = 1 << 2,
             ITUT_G813_Opt_1 = 1 << 3,
             Telcordia_GR253_1244_Stratum3 = 1 << 4,
-            Telcordia_GR253_1244_Stratum4 = 1 << 5,
-            // The standards popup's name of the custom range's bit
-            Meta_Custom = Custom
+            Telcordia_GR253_1244_Stratum4 = 1 << 5
         };
 
         public class Standard {
@@ -170,9 +168,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 
         public enum LOSOOFEffect { None, Tighten }
         public enum Bandwidth { High, Low }
-        public enum StandardLabel { Short, Long, LongWithRange,
-            // The hitless switching view's name of the short label
-            Meta = Short }
+        public enum StandardLabel { Short, Long, LongWithRange }
         [Serializable]
         public enum SwitchType { External, Internal, Unknown }
 
@@ -259,7 +255,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
                 HelperEntry entry = Table_Match( pllc );    // This will throw if no match found.
                 Si538xPLLConfig PLL = pllc.PLL;
                 PLL.Hitless_Switching = entry.Result.HSW;
-                PLL.Ramp_Mode = entry.Result.Ramped ? Si538xRampMode.Smooth : Si538xRampMode.Abrupt;
+                PLL.Ramp_Mode = entry.Result.Ramped ? Si538xRampMode.Smooth : Si538xRampMode.Disabled;
                 PLL.Holdover_Preserve_History = entry.Result.Preserve_HO_Hist;
                 // Every table entry has Fastlock false, so in practice the bandwidth threshold
                 // decides. Fastlock is turned on when the actual bandwidth is at or below the

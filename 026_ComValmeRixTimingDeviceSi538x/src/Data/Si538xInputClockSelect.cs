@@ -11,9 +11,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     [Serializable]
     public class Si538xInputClockSelect : Si538xNotifyPropertyChanged, IDesignCheck
     {
-        public enum SelectMode { None, ManualViaRegister, ManualViaPins, Automatic,
-            // The input selection view's names: automatic (hitless), pins, register, and undecided
-            HITLESSRESET = Automatic, Manual_Mode = ManualViaPins, Timing_Mode = ManualViaRegister, AUTO = None }
+        public enum SelectMode { None, ManualViaRegister, ManualViaPins, Automatic }
 
         public static readonly string Reference_Clock_Select_Key = "Reference_Clock_Select";
         public SelectMode Reference_Clock_Select { get { return GetValue<SelectMode>(Reference_Clock_Select_Key); } set { SetValue(Reference_Clock_Select_Key, value); } }
@@ -110,8 +108,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             {
                 case SelectMode.Automatic:
                     input_clock_switch_mode = Auto_Revert ? 
-                        Si538xEasyDUT.InputClockSwitchMode.Automatic_Revertive : 
-                        Si538xEasyDUT.InputClockSwitchMode.Automatic_NonRevertive;
+                        Si538xEasyDUT.InputClockSwitchMode.AutomaticRevertive : 
+                        Si538xEasyDUT.InputClockSwitchMode.AutomaticNonRevertive;
                     break;
 
                 case SelectMode.ManualViaRegister:
@@ -156,7 +154,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 // "PLL1"; other PLLs in manual mode skip this step.
                 if(pll.Name == "PLL1")
                 {
-                    var manual_select_mode = mode == SelectMode.ManualViaPins ? Si538xEasyDUT.ManualInputSelectMode.PinBased : Si538xEasyDUT.ManualInputSelectMode.RegisterBased;
+                    var manual_select_mode = mode == SelectMode.ManualViaPins ? Si538xEasyDUT.ManualInputSelectMode.Pin : Si538xEasyDUT.ManualInputSelectMode.Register;
                     edut.Set_Input_Switch_Manual_Mode(manual_select_mode);
                 }
             }

@@ -230,10 +230,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         public enum ThresholdType
         {
             Trigger_Or_Max,
-            Clear_Or_Min,
-            // The LOS row's names
-            Trigger = Trigger_Or_Max,
-            Clear = Clear_Or_Min
+            Clear_Or_Min
         }
 
         public double Validation_Time_In_Seconds() => Validation_Time_In_Seconds(Validation_Time);

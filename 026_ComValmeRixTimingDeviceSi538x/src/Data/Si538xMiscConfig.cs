@@ -18,7 +18,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         public Si538xMiscConfig() : base() { }
         public Si538xMiscConfig(Si538xDesign design) : base(design)
         {
-            User_Scratch_Padding = StringPadding.Left;
+            User_Scratch_Padding = StringPadding.Null;
             // This is set before Post_Construct, so it is true for new designs whatever the device
             // version.
             Avoid_RevB_Px_Mx_Bug = true;
@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 // The enum's integer value is written as the register value, so the
                 // Si538xPadPowerIO values must match the PADPIO_PWR_SEL encoding.
                 if (Pad_Power_IO != null) edut.Set(Si5380Field.PADPIO_PWR_SEL, (ulong)(byte)(int)Pad_Power_IO.Value);
-                if (SPI_Mode != null) edut.Set(Si5380Field.SPI_3WIRE, SPI_Mode == SPIMode.Three_Wire);
+                if (SPI_Mode != null) edut.Set(Si5380Field.SPI_3WIRE, SPI_Mode == SPIMode.SPI3Wire);
                 // The address is only written when the device supports I2C, even if a value is
                 // set.
                 if (I2C_Base_Address != null && Design.Meta.Supports_I2C) edut.Set(Si5380Field.I2C_DEVADDR_REG, (ulong)I2C_Base_Address.Value);
@@ -124,7 +124,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             #region SPI Mode
             var spi_3wire = nvm.Find_Setting(Si5380Field.SPI_3WIRE);
             // Any value other than 1 is read as four-wire.
-            SPI_Mode = spi_3wire.Value == 1 ? SPIMode.Three_Wire : SPIMode.Four_Wire;
+            SPI_Mode = spi_3wire.Value == 1 ? SPIMode.SPI3Wire : SPIMode.SPI4Wire;
             #endregion
             #region I2C Address
             var i2c_devaddr = nvm.Find_Setting(Si5380Field.I2C_DEVADDR_REG);
@@ -146,7 +146,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             if (Pad_Power_IO == null) Pad_Power_IO = Si538xPadPowerIO.VddCore;
 
             #region SPI_Mode
-            if (SPI_Mode == null) SPI_Mode = SPIMode.Four_Wire;
+            if (SPI_Mode == null) SPI_Mode = SPIMode.SPI4Wire;
             #endregion
             #region Set Default I2C Address
             if (I2C_Base_Address == null)

@@ -249,8 +249,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             /// Prioritize minimizing the spur level of the specified priority output
             /// </summary>
             LowestSpurOutput = 3,
-            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
-            Default = MaxIntegerNOutputs,
             // The planner priority view's modes: values of their own
             PrioritizeBothAffinityAndHitlessSwitch = 4,
             PrioritizeAffinity,

@@ -303,7 +303,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
         }
         else if(Design.Arch_ID!=Si538xArchID.Si5341) {
             if(!ignore_incomplete_data_entry) {
-                rv.Add_Error(PlanCalc.Allowed, XDF.ZZ (257957));
+                rv.Add_Error(PlanCalc.Allow, XDF.ZZ (257957));
             }
         }
 
@@ -313,7 +313,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
             if(Design.Meta.Inner_Loop_Cal == InnerLoopCalibration.PiCal) {
                 if(!Is_Wireless_Allowed_Frequency) {
                     var xtal_freqs = QGL.LZ(Wireless_Allowed_Frequencies.Select(freq => freq.ToFreqString()), XDF.ZZ (121655));
-                    rv.Add_Warning(PlanCalc.Allowed, XDF.ZZ (258004), xtal_freqs);
+                    rv.Add_Warning(PlanCalc.Allow, XDF.ZZ (258004), xtal_freqs);
                 }
             }
         }
@@ -328,7 +328,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
                         if(!Design.Planner_Config.Has(Si538xFreqPlannerPropertyID.XAXB_Min)) {
                             if(Mode == ModeID.XTAL) {
                                 var xox_type = Mode==ModeID.XTAL ? XDF.ZZ (151091) : XDF.ZZ (151100);
-                                rv.Add_Warning(PlanCalc.Allowed, XDF.ZZ (258202), xox_type, Frequency.ToFreqString()
+                                rv.Add_Warning(PlanCalc.Allow, XDF.ZZ (258202), xox_type, Frequency.ToFreqString()
                                                 ).Footnote = XDF.ZZ (258259)+xox_type+XDF.ZZ (258449)+xox_type+XDF.ZZ (258647);
                             }
                         }
@@ -343,7 +343,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
                 // 48e6 but a value a fraction of a hertz away does not.
                 if(!ifs.Contains((Double)RationalFraction.GA(Frequency))) {
                     var str = ifs.Count()==1 ? XDF.ZZ (258998) : XDF.ZZ (258991);
-                    var dci= rv.Add_Warning(PlanCalc.Allowed, XDF.ZZ (259003)+Frequency.ToFreqString()+XDF.ZZ (259034)+Ideal_Frequencies_String(false)+XDF.ZZ (113876)+str+XDF.ZZ (259127)
+                    var dci= rv.Add_Warning(PlanCalc.Allow, XDF.ZZ (259003)+Frequency.ToFreqString()+XDF.ZZ (259034)+Ideal_Frequencies_String(false)+XDF.ZZ (113876)+str+XDF.ZZ (259127)
                     );
                 }
             }
@@ -512,21 +512,21 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
     }
 
     [Serializable]
-    public enum ModeID { None=0, XTAL, ExtClock, /* Names the Si538x code uses: the same value where only the spelling differs, else a value of its own */ Crystal = XTAL, XO = ExtClock,
-        // The external reference views' names: XA/XB taking the crystal, REFCLK the clock; the Si5341 views' modes are values of their own
-        XAXB = XTAL, RefCLK = ExtClock, ClockBuffer = 3, VCXO, Internal, External, States }
+    public enum ModeID { None=0, XTAL, ExtClock,
+        // The Si5341 views' modes: values of their own
+        ClockBuffer = 3, VCXO, Internal, External, States }
 
     [Serializable]
     public enum ReferenceID { NoSelection, Custom,
         [XmlEnum("E")] Fixed_48P0231MHz,
         Fixed_48MHz,
         Fixed_54MHz,
-        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        // Names the Si538x code uses: values of their own
         XAXB,
         Buffered,
         Disabled,
         External_Clock, XO_External, IO, Hand_YOKE,
-        FREE_RUNNING_100M, FREE_RUNNING_195M, LO_BW_PLL_BASED_CLOCK, None = NoSelection, NONE = NoSelection,
+        FREE_RUNNING_100M, FREE_RUNNING_195M, LO_BW_PLL_BASED_CLOCK,
         // The AGile XA/XB view's names: the crystal (as the reference panel's crystal radio takes it) and the external clock
         XTAL = XO_External, External = External_Clock, }
 

@@ -162,7 +162,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                                 {
                                     var config = Design.Config;
                                     var XA_XB = config.XA_XB; // so "config.XA_XB" doesn't appear again...
-                                    if (XA_XB.Mode != Si538xXAXBConfig.ModeID.Crystal)
+                                    if (XA_XB.Mode != Si538xXAXBConfig.ModeID.XTAL)
                                         result.Add_Error(PlanCalc.WillNotBeApplied, "Selected ZDB reference clock is not enabled."); // DO NOT LOCALIZE!
                                 }
                                 break;

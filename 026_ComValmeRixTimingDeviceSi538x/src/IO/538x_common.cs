@@ -331,7 +331,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
     }
     public class Si538xDUTBaselineUtil : DUTBaselineUtil
     {
-        public Si538xDUTBaselineUtil(object regmap_version) : base(PartFamilyID.Si538x, regmap_version)
+        public Si538xDUTBaselineUtil(object regmap_version) : base(PartFamilyID.Si538x_4x, regmap_version)
         {
         }
         public Si538xRegmapRevision Regmap_Version{get{return (Si538xRegmapRevision)base.Regmap_Version;}}
@@ -341,16 +341,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         /// Revisions before Device_Configuration use spreadsheet format A, and later ones use
         /// format B.
         /// </summary>
-        public override FormatID Source_Format { get { return Regmap_Version < Si538xRegmapRevision.Device_Configuration ? FormatID.XLS_A : FormatID.XLS_B; } }
+        public override FormatID Source_Format { get { return Regmap_Version < Si538xRegmapRevision.Device_Configuration ? FormatID.XLS : FormatID.XLS; } }
 
         /// <summary>
         /// The Initial revision's sheet has a fixed layout: data starts at row 10 and part columns
         /// end at 21. Later revisions start at row 1, and part columns run up to 1000.
         /// </summary>
-        protected override int XLS_Start_Row { get { return Regmap_Version == Si538xRegmapRevision.Initial ? 10 : 1; } }
+        protected override int XLS_Start_Row { get { return Regmap_Version == Si538xRegmapRevision.A ? 10 : 1; } }
         protected override int XLS_Setting_ID_Col { get { return 1; } }
         protected override int XLS_Part_Start_Col { get { return 7; } }
-        protected override int XLS_Part_End_Col { get { return Regmap_Version == Si538xRegmapRevision.Initial ? 21 : 1000; } }
+        protected override int XLS_Part_End_Col { get { return Regmap_Version == Si538xRegmapRevision.A ? 21 : 1000; } }
         protected override int Min_Baseline_ID_To_Process { get { return Si538xGlobals.Min_Baseline_ID_For_Project_Write(this.Regmap_Version); } }
         /// <summary>
         /// Targets for the device-configuration pseudo part are never processed.

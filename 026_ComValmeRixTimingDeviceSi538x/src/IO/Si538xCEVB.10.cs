@@ -64,21 +64,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         public enum RegulatorID
         {
             VDD_DUT_CORE, VDD_DUT_3P3V, VDD_S, VDD_0, VDD_1, VDD_2, VDD_3, VDD_4, VDD_5, VDD_6, VDD_7, VDD_8, VDD_9,
-            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+            // Names the Si538x code uses: a value of its own
             None,
-            // The Si538x UI's names (028): the output supplies VDDO0/VDDO1 are VDD_0/VDD_1 (a guess); the isolator and
-            // LDO inputs values of their own
+            // The Si538x UI's names (028): the isolator and LDO inputs, values of their own
             Isolator_Analog, Linear_Div_Analog_Vin, Linear_Div_Dig_Vin,
-            VDDO0 = VDD_0, VDDO1 = VDD_1,
             // The timing card's two regulators (the PIO power fix window): values of their own
             R0 = Linear_Div_Dig_Vin + 1, R1,
         }
         [Serializable]
-        public enum RegulatorVoltageID { V1P80, V2P50, V3P30, /* Names the Si538x code uses: the same value where only the spelling differs, else a value of its own */ Min = V1P80, Max = V3P30,
-            // The names the four-state regulator boards' voltage table (RegulatorVoltageDictionary) looks the levels up by
-            FIXED_1p8_V = V1P80, FIXED_2p5_V = V2P50, FIXED_3p3_V = V3P30,
-            // The Si538x UI's name (028)
-            V3P3 = V3P30 }
+        public enum RegulatorVoltageID { V1P80, V2P50, V3P30,
+            // Kept aliases: the four-state regulator boards' voltage table parses these names (V("FIXED_1p8_V")).
+            FIXED_1p8_V = V1P80, FIXED_2p5_V = V2P50, FIXED_3p3_V = V3P30 }
         [Serializable]
         public enum MCUSignalID : int
         {

@@ -35,18 +35,18 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A0_CS, Q.FL.HWWV, 0, 3, 3, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input_Output);
                     // Inputs pass null for the output drive, since a pin that is only read has
                     // nothing to drive.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     // I2C_SEL and the IN_SEL pins are set to TTL level, while most other control
                     // pins here are CMOS. Keep each level with its pin when rows are copied
                     // between variants.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.PDN, Q.FL.HWXA, 2, 7, 31, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL1, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.SYNC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.PDN, Q.FL.HWXA, 2, 7, 31, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL1, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.SYNC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     break;
                 // Same as the Si5380/Si5383 layout except that LOL (port 2 bit 3) and SYNC (port 3
                 // bit 3) are not registered. Those two bits are left free for this variant.
@@ -56,13 +56,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A1_SDO, Q.FL.HWWT, 0, 1, 5, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input);
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.SDA_SDIO, Q.FL.HWWU, 0, 2, 4, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output);
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A0_CS, Q.FL.HWWV, 0, 3, 3, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input_Output);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.PDN, Q.FL.HWXA, 2, 7, 31, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL1, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.PDN, Q.FL.HWXA, 2, 7, 31, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL1, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     break;
                 // Uses the same pins as the Si5380/Si5383 layout but without PDN and SYNC. I2C_SEL
                 // is registered as an output with a null drive mode, unlike the push-pull used by
@@ -72,14 +72,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A1_SDO, Q.FL.HWWT, 0, 1, 5, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input);
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.SDA_SDIO, Q.FL.HWWU, 0, 2, 4, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output);
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A0_CS, Q.FL.HWWV, 0, 3, 3, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input_Output);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     // The drive mode is null here even though the direction is Output.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL1, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL1, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     break;
                 // Adds FDEC on port 2 bit 0 and FINC on port 3 bit 3. SYNC moves to port 2 bit 7
                 // and uses the name key that PDN uses in other variants, so name keys follow the
@@ -92,16 +92,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A0_CS, Q.FL.HWWV, 0, 3, 3, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input_Output);
                     // FDEC and FINC are push-pull TTL outputs in every variant that registers
                     // them.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HWXG, 2, 0, 38, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.SYNC, Q.FL.HWXA, 2, 7, 31, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL1, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HWXG, 2, 0, 38, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.SYNC, Q.FL.HWXA, 2, 7, 31, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL1, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     break;
                 // Same pins as the Si5395/Si538A case except that SYNC is not registered. I2C_SEL
                 // is an output with a null drive mode, as in Si5342.
@@ -114,15 +114,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A1_SDO, Q.FL.HWWT, 0, 1, 5, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input);
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.SDA_SDIO, Q.FL.HWWU, 0, 2, 4, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output);
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A0_CS, Q.FL.HWWV, 0, 3, 3, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input_Output);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HWXG, 2, 0, 38, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL1, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HWXG, 2, 0, 38, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.IN_SEL1, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     break;
                 // Multi-PLL layout. There are four loss-of-lock inputs (LOL_A to LOL_D), the DSPLL
                 // select outputs on port 2 bits 1 and 2, and two output enables, OE_0 and OE_1.
@@ -138,23 +138,23 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A0_CS, Q.FL.HWWV, 0, 3, 3, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input_Output);
                     // LOS_XAXB takes port 2 bit 0, which FDEC uses in other variants. FDEC
                     // therefore moves to port 3 bit 7 at the end of this case.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOS_XAXB, Q.FL.HWXG, 2, 0, 38, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.DSPLL_SEL0, Q.FL.HWXH, 2, 1, 37, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.DSPLL_SEL1, Q.FL.HWXI, 2, 2, 36, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOS_XAXB, Q.FL.HWXG, 2, 0, 38, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.DSPLL_SEL0, Q.FL.HWXH, 2, 1, 37, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.DSPLL_SEL1, Q.FL.HWXI, 2, 2, 36, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     // LOL_D reuses the bit and name key of the single LOL pin in other variants.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_D, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_C, Q.FL.HWXA, 2, 7, 31, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_0, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_A, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_B, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_D, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_C, Q.FL.HWXA, 2, 7, 31, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_0, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_A, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_B, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     // OE_1 and FDEC sit on port 3 bits 6 and 7. Their third numbers are 24 and 23,
                     // which keeps the descending sequence of that value along the port.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_1, Q.FL.HXAK, 3, 6, 24, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HXAL, 3, 7, 23, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_1, Q.FL.HXAK, 3, 6, 24, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HXAL, 3, 7, 23, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     break;
                 // Registers the most pins of any variant. It has three output enables, three LOS
                 // inputs and three loss-of-lock inputs (LOL_T0, LOL_T4 and LOL_A), and uses every
@@ -164,43 +164,43 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A1_SDO, Q.FL.HWWT, 0, 1, 5, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input);
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.SDA_SDIO, Q.FL.HWWU, 0, 2, 4, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output);
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A0_CS, Q.FL.HWWV, 0, 3, 3, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input_Output);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HWXG, 2, 0, 38, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HWXG, 2, 0, 38, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     // OE_1 and OE_2 take port 2 bits 1 and 2, where the multi-PLL layout puts the
                     // DSPLL selects.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_1, Q.FL.HWXH, 2, 1, 37, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_2, Q.FL.HWXI, 2, 2, 36, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOS_1, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_1, Q.FL.HWXH, 2, 1, 37, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_2, Q.FL.HWXI, 2, 2, 36, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOS_1, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     // I2C_SEL is an output with a null drive mode, as in Si5342.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOS_2, Q.FL.HWXA, 2, 7, 31, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_0, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_T0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_T4, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOS_2, Q.FL.HWXA, 2, 7, 31, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_0, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_T0, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_T4, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     // Port 3 bits 4 and 5 are used only by this variant and by the variants that
                     // have no serial-bus pins.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_A, Q.FL.HXAN, 3, 4, 26, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOS_0, Q.FL.HXAO, 3, 5, 25, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_A, Q.FL.HXAN, 3, 4, 26, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOS_0, Q.FL.HXAO, 3, 5, 25, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
                     break;
                 // No serial-bus or RST/I2C_SEL pins are registered for this variant. Only
                 // frequency step, loss-of-lock, interrupt and output-enable lines are mapped, and
                 // SPI access is turned off below.
                 case Com.ValmeRix.Timing.Device.Misc.PartID.Si5397:
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HXAL, 3, 7, 23, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_A, Q.FL.HXAO, 3, 5, 25, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HXAL, 3, 7, 23, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_A, Q.FL.HXAO, 3, 5, 25, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
                     // This row passes two name keys before the port, so it calls a different Add
                     // overload from the other rows. Its port, bit and third number (3, 6, 24)
                     // still match the same bit in the other variants.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_B, Q.FL.HZSF, Q.FL.HXAK, 3, 6, 24, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_B, Q.FL.HZSF, Q.FL.HXAK, 3, 6, 24, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
                     // LOL_C takes port 2 bit 3, which holds LOL or LOL_D in other variants. The
                     // order of the LOL rows here does not follow the bit order.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_C, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_D, Q.FL.HXAN, 3, 4, 26, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_C, Q.FL.HWWW, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_D, Q.FL.HXAN, 3, 4, 26, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     // Cleared after the pins are added, so callers see SPI as unsupported for this
                     // variant. It is never set back to true here, so this relies on the flag's
                     // earlier value for every other variant.
@@ -211,11 +211,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 // Supports_DUT_SPI.
                 case Com.ValmeRix.Timing.Device.Misc.PartID.Si5380A:
                 case Com.ValmeRix.Timing.Device.Misc.PartID.Si5383A:
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HXAL, 3, 7, 23, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL, Q.FL.HXAK, 3, 6, 24, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FINC, Q.FL.HWXE, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.FDEC, Q.FL.HXAL, 3, 7, 23, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL, Q.FL.HXAK, 3, 6, 24, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     break;
                 // The serial-bus pins match the other layouts. LOS_XAXB uses the name key that
                 // FDEC and LOS_XAXB use on port 2 bit 0 elsewhere, but it is placed on port 2 bit
@@ -225,16 +225,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A1_SDO, Q.FL.HWWT, 0, 1, 5, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input);
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.SDA_SDIO, Q.FL.HWWU, 0, 2, 4, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output);
                     dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.A0_CS, Q.FL.HWWV, 0, 3, 3, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input_Output);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOS_XAXB, Q.FL.HWXG, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.TTL, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_0, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_A, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_B, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOS_XAXB, Q.FL.HWXG, 2, 3, 35, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.RST, Q.FL.HWWX, 2, 4, 34, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.I2C_SEL, Q.FL.HWWY, 2, 5, 33, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.INTR, Q.FL.HWWZ, 2, 6, 32, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_0, Q.FL.HWXB, 3, 0, 30, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_A, Q.FL.HWXC, 3, 1, 29, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.LOL_B, Q.FL.HWXD, 3, 2, 28, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Input, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, null);
                     // OE_1 is on port 3 bit 3 here, which is the bit used for FINC or SYNC in
                     // other variants. FINC and FDEC are not registered for this variant.
-                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_1, Q.FL.HXAK, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.CMOS, Com.ValmeRix.Timing.Device.IO.GPOMode.Pushpull);
+                    dutSignals.Add(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPinID.OE_1, Q.FL.HXAK, 3, 3, 27, 0, Com.ValmeRix.Timing.Device.Misc.SignalDirection.Output, Com.ValmeRix.Timing.Misc.LogicMode.Active_High, Com.ValmeRix.Timing.Device.IO.GPOMode.PushPull);
                     break;
                 // Any part ID without a case throws, with the part ID passed to the exception.
                 // This includes fallback values, and no pins are registered for them. Adding a new

@@ -365,7 +365,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             // triggered by a floating or high level.
             if(signal_id == Si538xPinID.FINC || signal_id == Si538xPinID.FDEC)
             {
-                Set_DUT_Signal(signal_id,SignalState.Low);
+                Set_DUT_Signal(signal_id,SignalState.Logic0);
             }
         }
 
@@ -389,7 +389,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             /// </summary>
             public override IEnumerable<RegulatorVoltageID> Levels()
             {
-                for (RegulatorVoltageID voltage_id = RegulatorVoltageID.Min; voltage_id <= RegulatorVoltageID.Max; voltage_id++)
+                for (RegulatorVoltageID voltage_id = RegulatorVoltageID.V1P80; voltage_id <= RegulatorVoltageID.V3P30; voltage_id++)
                 {
                     switch (ID)
                     {

@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         }
 
         public override PartFamilyID Part_Family_ID =>
-            PartFamilyID.Si538x;
+            PartFamilyID.Si538x_4x;
 
         /// <summary>
         /// Power-on brings up VDD_DUT_3P3V, then VDD_DUT_CORE, then the output rails; the OneOutput

@@ -12,8 +12,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         {
 			// Port 3 pin 0 is made push-pull and driven low at construction, before any DUT
 			// traffic.
-			MCU.Configure_GPIO (3, 0, F32xGPIOMode.Push_Pull);
-			MCU.Set_GPO ((byte)(3), (byte)(0), SignalState.Low);
+			MCU.Configure_GPIO (3, 0, F32xGPIOMode.PushPullOutput);
+			MCU.Set_GPO ((byte)(3), (byte)(0), SignalState.Logic0);
         }
 		/// <summary>
 		/// Register addresses on this stick are sent as two bytes.

@@ -41,10 +41,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         readonly Si538xDUTDump JG;
 
         public Si538xDUT(Si538xAPI api)
-            : base(PartFamilyID.@_5388, api.RP)
+            : base(PartFamilyID.Si538x_4x, api.RP)
         {
             this.API = api;
-            Memory_Target = MemoryType.@volatile;
+            Memory_Target = MemoryType.Volatile;
             // On the online-programming board the part is not probed here; Part_ID comes from the
             // clock stick or the EVB fallback, either of which overrides any ID just read.
             if (api.Board_Type != BoardTypeID.BGA6_ONLINE_PROGRAMMING)
@@ -65,34 +65,34 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         }
 
         public Si538xDUT(Si538xAPI api, PartID part_id)
-            : base(PartFamilyID.@_5388, api.EVB)
+            : base(PartFamilyID.Si538x_4x, api.EVB)
         {
             this.API = api;
-            Memory_Target = MemoryType.@volatile;
+            Memory_Target = MemoryType.Volatile;
             Si538xDieRevision die_rev = Refresh_Die_Revision();
             Part_ID = part_id;
             Variant_ID = Si538xUtils.Architecture(part_id);
 
         }
         public Si538xDUT(IRegisterProgrammer reg_programmer, PartID part_id)
-            : base(PartFamilyID.@_5388, reg_programmer)
+            : base(PartFamilyID.Si538x_4x, reg_programmer)
         {
             this.Part_ID = part_id;
             this.Variant_ID = Si538xUtils.Architecture(part_id);
-            Memory_Target = MemoryType.@volatile;
+            Memory_Target = MemoryType.Volatile;
             Refresh_Die_Revision();
         }
 
         internal Si538xDUT(IRegisterProgrammer programmer)
-            : base(PartFamilyID.@_5388, programmer)
+            : base(PartFamilyID.Si538x_4x, programmer)
         {
             Part_ID = PartID.OFFLINE;
             Variant_ID = Si538xArchID.Unknown;
-            Memory_Target = MemoryType.@volatile;
+            Memory_Target = MemoryType.Volatile;
         }
 
         public Si538xDUT(Si538xDUTDump dump)
-            : base(PartFamilyID.@_5388, null)
+            : base(PartFamilyID.Si538x_4x, null)
         {
             this.JG = dump;
             Part_ID = PartID.OFFLINE;
@@ -339,7 +339,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             }
             NVM_User_Bank = user_bank;
             NVM_Internal_Bank = internal_bank;
-            Memory_Target = MemoryType.@nvm;
+            Memory_Target = MemoryType.NonVolatile;
             NVM_Write_Of_Volatile_Only_Register_Action = nvm_write_of_volatile_only_register_action;
             TimingUtils.Log(LogSource.ProgrammingDevice, USB, "Enabling NVM writing.  User Bank = '{0}', ZalvoLix Bank = '{1}'", user_bank, internal_bank);
         }
@@ -357,7 +357,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
         public void Disable_NVM_Writing()
         {
-            Memory_Target = MemoryType.@volatile;
+            Memory_Target = MemoryType.Volatile;
             TimingUtils.Log(LogSource.ProgrammingDevice, USB, "Disabling NVM writing.  Setting and reading go to/from registers");
         }
 
@@ -861,7 +861,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             // Control registers 0x1019..0x101F always go straight to the chip, even in NVM mode,
             // because the NVM access sequence itself is driven through them; routing them to NVM
             // would recurse.
-            if ((Memory_Target == MemoryType.@volatile) || Field_Is_Control_Register_Address(address))
+            if ((Memory_Target == MemoryType.Volatile) || Field_Is_Control_Register_Address(address))
             {
                 base.Write_DUT_Byte(address, data);
                 return;
@@ -903,7 +903,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     throw new Exception("Address is missing at '" + address + "'");
                 return (byte)val;
             }
-            if ((Memory_Target == MemoryType.@volatile) || Field_Is_Control_Register_Address(address))
+            if ((Memory_Target == MemoryType.Volatile) || Field_Is_Control_Register_Address(address))
             {
                 return base.Read_DUT_Byte(address);
             }
@@ -999,7 +999,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
         protected override void Do_Write_Setting(Si538xRegmapSetting setting, ulong setting_value)
         {
-            if (Memory_Target == MemoryType.@volatile)
+            if (Memory_Target == MemoryType.Volatile)
             {
                 // Part-number base settings are written through a simulated device so the whole
                 // byte image at the setting's start address is sent in one multi-byte write, then

@@ -30,7 +30,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         public class SettingsReportOptions
         {
             public bool Customer_Documented_Only;
-            public LineOutputFormat Format = LineOutputFormat.Padded;
+            public LineOutputFormat Format = LineOutputFormat.Text;
             public bool Current_NVM_Bank_Only = true;
             public bool Summarize_Different_Setting_Names;
             public SettingNameMode Setting_Name_Mode = SettingNameMode.English;
@@ -90,8 +90,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         {
             Skip,
             Include,
-            // The dump window's name: the volatile (shadow) registers are read.
-            SHADOW = Include,
         }
 
         [Serializable]
@@ -105,10 +103,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             BANK,
             FIXED,
             TEST_AREA,
-            // The dump window's default: every bank read in one pass.
-            Bulk = AllBanks,
-            // The dump report window's name for a dump of the current bank (with the volatile registers).
-            Read_Current_Bank_And_Shadow = CurrentBankOnly,
         }
 
         [Serializable]
@@ -655,7 +649,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             }
             table.PADONLY(); 
             // Tabbed and CSV output never include the difference summary.
-            if (opts.Format == LineOutputFormat.Tabbed || opts.Format == LineOutputFormat.CSV)
+            if (opts.Format == LineOutputFormat.Tab || opts.Format == LineOutputFormat.CSV)
                 return table.String_Builder.ToString(); 
             string final_diff; 
             if (opts.Summarize_Different_Setting_Names == true && mlo_differences.Count != 0)

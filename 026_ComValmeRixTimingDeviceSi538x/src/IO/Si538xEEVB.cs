@@ -89,7 +89,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         /// <summary>
         /// Returns part family supported by this instance
         /// </summary>
-        public override PartFamilyID Part_Family_ID { get { return PartFamilyID.Si538x; } }
+        public override PartFamilyID Part_Family_ID { get { return PartFamilyID.Si538x_4x; } }
 
         /// <summary>
         /// The USBHID helper to manage bridging, GPIO port extender etc.
@@ -319,78 +319,78 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 case PartID.Si5356:
                     // The four serial pins sit on byte 0, bits 0 to 3, in every case except the
                     // Si5328_Alm/Si5338_Alm group, which has none.
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 3, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 5, SignalDirection.Bidirection);
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output);
 
                     // Byte 2 bit 3 and onward are the control and status pins. NegativeLogic
                     // entries are active low, and Board2DUT entries are outputs of the DUT that
                     // the board reads.
-                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.PDN, CRB.Format(187239), 2 /*byte o*/, 7, 31, 0x17, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.SYNC, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.PDN, CRB.Format(187239), 2 /*byte o*/, 7, 31, 0x17, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.SYNC, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
 
                     break;
 
                 case PartID.Si5341:
                 case PartID.Si5344:
                 case PartID.Si5392:
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/ , 0, 6, 0x01, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/ , 0, 6, 0x01, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 0x03, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 0x05, SignalDirection.Bidirection);
                     // Only this group gives A0_CS an explicit push-pull output mode. The null
                     // logic mode passes no logic sense, as the other groups do by omission.
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput, default(Com.ValmeRix.Timing.Misc.LogicMode?), GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output, default(Com.ValmeRix.Timing.Misc.LogicMode?), GPOMode.PushPull);
 
                     // FDEC and FINC take bits 0 and 2 of byte 2. Bit 1 is left unassigned in this
                     // group.
-                    table.Add(Si538xPinID.FDEC, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.FINC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.FDEC, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.FINC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
 
                     // The S0 to S3 status pins occupy byte 3, bits 4 to 7, in order.
-                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S3, CRB.Format(187434), 3 /*byte o*/, 7, 23, 0x27, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S3, CRB.Format(187434), 3 /*byte o*/, 7, 23, 0x27, SignalDirection.Input, LogicMode.NegativeLogic);
 
                     break;
 
                 case PartID.Si5340:
                 case PartID.Si5349:
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 3, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 5, SignalDirection.Bidirection);
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output);
 
-                    table.Add(Si538xPinID.FDEC, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.FINC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.SYNC, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.FDEC, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.FINC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.SYNC, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
 
                     // This group has only S0 to S2, so byte 3 bit 7 stays unassigned.
-                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Input, LogicMode.NegativeLogic);
 
                     break;
 
@@ -398,201 +398,201 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 case PartID.Si5343:
                 case PartID.Si5395:
                 case PartID.Si5398:
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 0x01, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 0x01, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 0x03, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 0x05, SignalDirection.Bidirection);
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output);
 
-                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
 
-                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Input, LogicMode.NegativeLogic);
 
                     break;
 
                 case PartID.Si5347:
                 case PartID.Si5397:
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 3, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 5, SignalDirection.Bidirection);
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output);
 
                     // This part exposes two LOL outputs and two OE inputs. They reuse the
                     // positions that other groups give to LOL, PDN, OE and SYNC.
-                    table.Add(Si538xPinID.LOL_A, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.LOL_B, CRB.Format(187239), 2 /*byte o*/, 7, 31, 0x17, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.OE_0, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.OE_1, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.LOL_A, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.LOL_B, CRB.Format(187239), 2 /*byte o*/, 7, 31, 0x17, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.OE_0, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.OE_1, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
 
-                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Input, LogicMode.NegativeLogic);
                     break;
 
                 case PartID.Si5345:
                 case PartID.Si5394:
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 3, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 5, SignalDirection.Bidirection);
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output);
 
                     // In this group, byte 2 bit 0 is a status input (S4), not FDEC.
-                    table.Add(Si538xPinID.S4, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.OE_3, CRB.Format(187369), 2 /*byte o*/, 1, 37, 0x0b, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.S4, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.OE_3, CRB.Format(187369), 2 /*byte o*/, 1, 37, 0x0b, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
                     // FINC and FDEC are both mapped to byte 2 bit 2 with the same code, so driving
                     // either one drives the same line.
-                    table.Add(Si538xPinID.FINC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.FDEC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.LOL_A, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.FINC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.FDEC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.LOL_A, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
                     // OE_2 occupies the position that other groups use for I2C_SEL. Because of
                     // that, DUT_Board_Has_I2C_SEL is false for this group.
-                    table.Add(Si538xPinID.OE_2, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.LOL_B, CRB.Format(187239), 2 /*byte o*/, 7, 31, 0x17, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.OE_0, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.OE_2, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.LOL_B, CRB.Format(187239), 2 /*byte o*/, 7, 31, 0x17, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.OE_0, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
                     // LOL_C and LOL_D take the byte 3 bits that other groups use for IN_SEL0 and
                     // IN_SEL1.
-                    table.Add(Si538xPinID.LOL_C, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.LOL_D, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.OE_1, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.LOL_C, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.LOL_D, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.OE_1, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
 
-                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S3, CRB.Format(187434), 3 /*byte o*/, 7, 23, 0x27, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S3, CRB.Format(187434), 3 /*byte o*/, 7, 23, 0x27, SignalDirection.Input, LogicMode.NegativeLogic);
                     break;
 
                 case PartID.Si5324:
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 3, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 5, SignalDirection.Bidirection);
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output);
 
-                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
 
-                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Input, LogicMode.NegativeLogic);
                     break;
 
                 case PartID.Si5316:
                 case PartID.Si5315:
                 case PartID.Si5328:
                 case PartID.Si5396:
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 3, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 5, SignalDirection.Bidirection);
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output);
 
-                    table.Add(Si538xPinID.S4, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S5, CRB.Format(187369), 2 /*byte o*/, 1, 37, 0x0b, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.S4, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S5, CRB.Format(187369), 2 /*byte o*/, 1, 37, 0x0b, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.I2C_SEL, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.OE, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL0, CRB.Format(187281), 3 /*byte o*/, 1, 29, 0x1b, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.IN_SEL1, CRB.Format(187302), 3 /*byte o*/, 2, 28, 0x1d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
 
-                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S3, CRB.Format(187434), 3 /*byte o*/, 7, 23, 0x27, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S3, CRB.Format(187434), 3 /*byte o*/, 7, 23, 0x27, SignalDirection.Input, LogicMode.NegativeLogic);
                     break;
 
                 case PartID.Si5346:
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 3, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 5, SignalDirection.Bidirection);
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output);
 
-                    table.Add(Si538xPinID.FDEC, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.S5, CRB.Format(187369), 2 /*byte o*/, 1, 37, 0x0b, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.FINC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.FDEC, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.S5, CRB.Format(187369), 2 /*byte o*/, 1, 37, 0x0b, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.FINC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
                     // LOL_T0 and LOL_T4 are the only status pins on the LOL positions for this
                     // part.
-                    table.Add(Si538xPinID.LOL_T0, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.OE_2, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.LOL_T4, CRB.Format(187239), 2 /*byte o*/, 7, 31, 0x17, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.OE_0, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.OE_1, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.LOL_T0, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.OE_2, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.LOL_T4, CRB.Format(187239), 2 /*byte o*/, 7, 31, 0x17, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.OE_0, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.OE_1, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
 
-                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S3, CRB.Format(187434), 3 /*byte o*/, 7, 23, 0x27, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S3, CRB.Format(187434), 3 /*byte o*/, 7, 23, 0x27, SignalDirection.Input, LogicMode.NegativeLogic);
                     break;
 
                 case PartID.Si5348:
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 1, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 3, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 5, SignalDirection.Bidirection);
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output);
 
-                    table.Add(Si538xPinID.S4, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S5, CRB.Format(187369), 2 /*byte o*/, 1, 37, 0x0b, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.FINC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.S4, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S5, CRB.Format(187369), 2 /*byte o*/, 1, 37, 0x0b, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.FINC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
                     // As in the Si5345 group, FDEC shares FINC's byte 2 bit 2.
-                    table.Add(Si538xPinID.FDEC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.OE_2, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.OE_0, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.OE_1, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.FDEC, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.LOL, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.RST, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.OE_2, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.INTR, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.OE_0, CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.OE_1, CRB.Format(187325), 3 /*byte o*/, 3, 27, 0x1f, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
 
-                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
-                    table.Add(Si538xPinID.S3, CRB.Format(187434), 3 /*byte o*/, 7, 23, 0x27, SignalDirection.Board2DUT, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S0, CRB.Format(187457), 3 /*byte o*/, 4, 26, 0x21, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S1, CRB.Format(187480), 3 /*byte o*/, 5, 25, 0x23, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S2, CRB.Format(187411), 3 /*byte o*/, 6, 24, 0x25, SignalDirection.Input, LogicMode.NegativeLogic);
+                    table.Add(Si538xPinID.S3, CRB.Format(187434), 3 /*byte o*/, 7, 23, 0x27, SignalDirection.Input, LogicMode.NegativeLogic);
                     break;
 
                 case PartID.Si5358_Alm:
                 case PartID.Si5359_Alm:
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 0x01, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 0x01, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 0x03, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 0x05, SignalDirection.Bidirection);
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output);
 
-                    table.Add(Si538xPinID.FDEC, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.FDEC, CRB.Format(187348), 2 /*byte o*/, 0, 38, 0x09, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
                     // In this group, byte 2 bits 1 to 4 carry FINC, RST, INTR and OE. Those are
                     // positions that other groups use for different signals, so the layout must
                     // not be merged with theirs.
-                    table.Add(Si538xPinID.FINC, CRB.Format(187369), 2 /*byte o*/, 1, 37, 0x0b, SignalDirection.BoardInput, LogicMode.NegativeLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.RST, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.INTR, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.OE, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.FINC, CRB.Format(187369), 2 /*byte o*/, 1, 37, 0x0b, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.RST, CRB.Format(187390), 2 /*byte o*/, 2, 36, 0x0d, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.INTR, CRB.Format(187155), 2 /*byte o*/, 3, 35, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.OE, CRB.Format(187176), 2 /*byte o*/, 4, 34, 0x11, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
 
                     // Only Si5358_Alm gets LOL_A. On Si5359_Alm, byte 2 bit 7 stays unassigned.
                     if (this.Part_ID_Or_Fallback == PartID.Si5358_Alm)
                     {
-                        table.Add(Si538xPinID.LOL_A, CRB.Format(187239), 2 /*byte o*/, 7, 31, 0x17, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
+                        table.Add(Si538xPinID.LOL_A, CRB.Format(187239), 2 /*byte o*/, 7, 31, 0x17, SignalDirection.Input, LogicMode.PositiveLogic);
                     }
 
                     // This Add call takes an extra leading string compared to the others in this
                     // group.
-                    table.Add(Si538xPinID.LOL_B, CRB.Format(187503), CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.LOL_B, CRB.Format(187503), CRB.Format(187260), 3 /*byte o*/, 0, 30, 0x19, SignalDirection.Input, LogicMode.PositiveLogic);
 
                     // LOL_C is also Si5358_Alm only. On Si5359_Alm, byte 2 bit 5 stays unassigned.
                     if (this.Part_ID_Or_Fallback == PartID.Si5358_Alm)
                     {
-                        table.Add(Si538xPinID.LOL_C, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
+                        table.Add(Si538xPinID.LOL_C, CRB.Format(187197), 2 /*byte o*/, 5, 33, 0x13, SignalDirection.Input, LogicMode.PositiveLogic);
                     }
 
-                    table.Add(Si538xPinID.LOL_D, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.LOL_D, CRB.Format(187218), 2 /*byte o*/, 6, 32, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
 
                     // Both flags are cleared for this group. Mode configuration and SPI to the DUT
                     // are not offered for these parts.
@@ -605,15 +605,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     // This group uses empty names and a different connector numbering in the third
                     // numeric column, e.g. RST is 4 here versus 34 elsewhere. Byte, bit and code
                     // still follow the common scheme.
-                    table.Add(Si538xPinID.RST, "", 2 /*byte o*/, 4, 4, 17, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
+                    table.Add(Si538xPinID.RST, "", 2 /*byte o*/, 4, 4, 17, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
                     // BOOTLOADER exists only in this group, at byte 3 bit 7.
-                    table.Add(Si538xPinID.BOOTLOADER, "", 3 /*byte o*/, 7, 15, 0x27, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.OE, "", 3 /*byte o*/, 0, 8, 0x19, SignalDirection.BoardInput, LogicMode.PositiveLogic, GPOMode.Push_Pull);
-                    table.Add(Si538xPinID.LOL_A, "", 3 /*byte o*/, 1, 9, 0x1b, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.LOL_B, "", 3 /*byte o*/, 2, 10, 0x1d, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.LOL_C, "", 2 /*byte o*/, 7, 7, 0x17, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.LOL_D, "", 2 /*byte o*/, 3, 3, 0x0f, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
-                    table.Add(Si538xPinID.INTR, "", 2 /*byte o*/, 6, 6, 0x15, SignalDirection.Board2DUT, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.BOOTLOADER, "", 3 /*byte o*/, 7, 15, 0x27, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.OE, "", 3 /*byte o*/, 0, 8, 0x19, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.PushPull);
+                    table.Add(Si538xPinID.LOL_A, "", 3 /*byte o*/, 1, 9, 0x1b, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.LOL_B, "", 3 /*byte o*/, 2, 10, 0x1d, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.LOL_C, "", 2 /*byte o*/, 7, 7, 0x17, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.LOL_D, "", 2 /*byte o*/, 3, 3, 0x0f, SignalDirection.Input, LogicMode.PositiveLogic);
+                    table.Add(Si538xPinID.INTR, "", 2 /*byte o*/, 6, 6, 0x15, SignalDirection.Input, LogicMode.PositiveLogic);
 
                     // SPI is explicitly enabled and I2C disabled for this group.
                     // DUT_Board_Has_I2C_SEL is also false here.
@@ -625,10 +625,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 // Si5338 defines only the serial pins. It is also the Board_ID reported when no
                 // board is identified.
                 case PartID.Si5338:
-                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 0x01, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.SCLK, CRB.Format(187123), 0 /*byte o*/, 0, 6, 0x01, SignalDirection.Output);
                     table.Add(Si538xPinID.A1_SDO, CRB.Format(187132), 0 /*byte o*/, 1, 5, 0x03, SignalDirection.Bidirection);
                     table.Add(Si538xPinID.SDA_SDIO, CRB.Format(187141), 0 /*byte o*/, 2, 4, 0x05, SignalDirection.Bidirection);
-                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.BoardInput);
+                    table.Add(Si538xPinID.A0_CS, CRB.Format(187150), 0 /*byte o*/, 3, 3, 7, SignalDirection.Output);
 
                     break;
 

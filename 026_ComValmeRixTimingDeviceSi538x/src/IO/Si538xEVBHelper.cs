@@ -86,7 +86,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 			{
 				// Indirect I2C boards must address the DUT at 108 and use MCU command mode.
 				EVB.Forced_DUT_I2C_Address = (byte)108; // Some MCUs are addressing the DUT and not the Output Buffer for Indirect. 
-				EVB.Set_DUT_To_I2C_Mode(SignalState.Low, SignalState.Low);
+				EVB.Set_DUT_To_I2C_Mode(SignalState.Logic0, SignalState.Logic0);
 				EVB.DUT_Command_Mode = DUTCommandMode.MCU;
 			}
 			else

@@ -28,20 +28,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         public enum InputClockState
         {
             Enabled,
-            Unused,
-            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
-            Normal = Enabled,
-            Powerdown = Unused,
+            Unused
         };
 
         public enum InputClockSwitchMode
         {
             Manual = 0,
             AutomaticNonRevertive,
-            AutomaticRevertive,
-            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
-            Automatic_NonRevertive = AutomaticNonRevertive,
-            Automatic_Revertive = AutomaticRevertive,
+            AutomaticRevertive
         }
 
         public enum FastLockMode
@@ -82,10 +76,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         public enum ManualInputSelectMode
         {
             Pin,
-            Register,
-            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
-            PinBased = Pin,
-            RegisterBased = Register,
+            Register
         }
 
         #endregion

@@ -34,8 +34,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             Normal,
             ForceValid,
             ForceInvalid,
-            // The field programmer's options window: its default, and the skipped and complete validations (values of their own).
-            Auto = Normal,
+            // The field programmer's options window: the skipped and complete validations (values of their own).
             Skip = 3,
             Complete = 4
         }

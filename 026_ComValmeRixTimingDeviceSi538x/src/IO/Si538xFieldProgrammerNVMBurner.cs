@@ -101,9 +101,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
         public override void Power_Up_And_Configure()
         {
-            FP_Prefs.Family_ID = FieldProgrammerDeviceFamilyID.SI538x;
+            FP_Prefs.Family_ID = FieldProgrammerDeviceFamilyID.Si538xStandard;
             APIW.FP.Set_Comms_And_Power_Up(FP_Prefs, Force_SPI_If_Socketed);
-            APIW.Ready_For_Programming(ReadyForProgrammingScan.NONE);
+            APIW.Ready_For_Programming(ReadyForProgrammingScan.None);
         }
 
         /// <summary>

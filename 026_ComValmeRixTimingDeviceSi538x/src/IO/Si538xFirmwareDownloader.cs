@@ -110,7 +110,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
           if (!dut_board_type.HasValue) throw new Exception("Unable to determine board type for:" + opts.USB);
 
-          if (dut_board_type == BoardTypeID.USBFP)
+          if (dut_board_type == BoardTypeID.Programming)
           {
             if ((opts.FP_Prefs.Comms_Mode == FieldProgrammerCommMode.Full_Indirect_Decorator_I2C) &&
                 (opts.FP_Prefs.Family_ID == FieldProgrammerDeviceFamilyID.Si5380_Series))
@@ -140,8 +140,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             {
               switch (dut_board_type.Value)
               {
-                case BoardTypeID.CEVB: Board = new Si538xCEVB(mcu); break;
-                case BoardTypeID.EEVB: Board = new Si538xEEVB(mcu); break;
+                case BoardTypeID.Customer: Board = new Si538xCEVB(mcu); break;
+                case BoardTypeID.Engineering: Board = new Si538xEEVB(mcu); break;
                 default: throw new AGLException("Unable to determine board type for:{0}", opts.USB);
               }
             }

@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
         #region Misc Overrides
 
-        public override PartFamilyID Part_Family_ID { get => PartFamilyID.Si538x; }
+        public override PartFamilyID Part_Family_ID { get => PartFamilyID.Si538x_4x; }
 
         /// <summary>
         /// The base rule is checked for the whole setting first, with bit_index -1. A hidden
@@ -382,7 +382,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
         public static void Create_Customer_Name_Revision_Comparison_Reports(string output_dir)
         {
-            Create_Customer_Name_Revision_Comparison_Reports(output_dir, LineOutputFormat.Csv);
+            Create_Customer_Name_Revision_Comparison_Reports(output_dir, LineOutputFormat.CSV);
             Create_Customer_Name_Revision_Comparison_Reports(output_dir, LineOutputFormat.Xlsx);
             Create_Customer_Name_Revision_Comparison_Reports(output_dir, LineOutputFormat.Xls);
         }

@@ -201,7 +201,7 @@ vertical-align: top;
             });
             #endregion
 
-            this.Table = new A.ELL(default(A.ELL.TLL), LineOutputFormat.Html);
+            this.Table = new A.ELL(default(A.ELL.TLL), LineOutputFormat.HTML);
             // Header row: the first cell is blank above the row labels, and the Replace calls
             // shorten the plan names for the column headings, which fixes the column order used by
             // every Add_Row call below.

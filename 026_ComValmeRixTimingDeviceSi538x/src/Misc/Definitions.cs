@@ -106,12 +106,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         RevD = D,
         D_0 = D,
         Si5341D = D,
-        // The Si538x UI's name (028): revision C is its first die, C0
-        C = C0,
         // The interrupt-mask host's die revision (028): a value of its own (the code does not place it)
         C5 = Rev15 + 1,
-        A = A0,
-        B = B0,
     }
 
     /// <summary>
@@ -175,8 +171,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         C = Gen3,
         Gen30 = Gen3,
         Series5,
-        Series2 = Second,
-        Gen_2 = Second,
     }
 
     /// <summary>
@@ -188,12 +182,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Anyone = default(int),
         Engineering,
         AdvancedCustomer,
-        None,
-        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
-        Public = Anyone,
-        Available = Anyone,
-        AVAILABLE = Anyone,
-        UNAVAILABLE = None,
+        None
     }
 
     /// <summary>
@@ -246,13 +235,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         A = default(int),
         B,
         C,
-        // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+        // Names the Si538x code uses: values of their own
         D,
         E,
         B3,
         Rev1b,
         Device_Configuration,
-        Initial = A,
     }
 
     /// <summary>
@@ -263,12 +251,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Original = default(int),
         DitherFixOnly,
         FullFixRevB,
-        FullFixRevD,
-        // The plan upgrade window's names (028): the plan of the older software, the Rev B workaround, Rev B without it, Rev D
-        OldSoftwarePlan = Original,
-        RevBDividerBugAvoided = FullFixRevB,
-        RevB = DitherFixOnly,
-        RevD = FullFixRevD
+        FullFixRevD
     }
 
     /// <summary>

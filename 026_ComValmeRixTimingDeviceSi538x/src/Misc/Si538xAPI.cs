@@ -38,7 +38,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
       Init_Board(null);
     }
 
-    public Si538xAPI(PartID part_id, BoardTypeID board_type = BoardTypeID.Timing_EEVB)
+    public Si538xAPI(PartID part_id, BoardTypeID board_type = BoardTypeID.Engineering)
     {
       // Placeholder part IDs are refused here because an offline board is built from this part ID
       // alone.
@@ -111,7 +111,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
     public override PartFamilyID Part_Family_ID
     {
-      get { return PartFamilyID.Si538x; }
+      get { return PartFamilyID.Si538x_4x; }
     }
 
     public Si538xArchID Arch_ID_Or_Fallback
@@ -140,16 +140,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
       {
         switch (Board_Type)
         {
-          case BoardTypeID.Timing_EEVB:
+          case BoardTypeID.Engineering:
             return XDF.ZZ(150197) + Part_ID.ToString();
 
-          case BoardTypeID.Clockbuilder_EVB:
+          case BoardTypeID.Customer:
             return DUT.Part_Name_With_Grade + XDF.ZZ(150214) + Device_Revision.ToString() + XDF.ZZ(150225);
 
           case BoardTypeID.Clock_Control_Module:
             return XDF.ZZ(150234);
 
-          case BoardTypeID.Si538x_Clock_Stick:
+          case BoardTypeID.ClockStick:
             return Part_ID.ToString() + XDF.ZZ(150267);
 
           default:
@@ -162,11 +162,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
     {
       get
       {
-        if (Board_Type == BoardTypeID.Timing_EEVB)
+        if (Board_Type == BoardTypeID.Engineering)
           return XDF.ZZ(150197) + Part_ID.ToString() + " (" + EEVB.MCU_Board_Serial_Number + ") with "
                  + EEVB.DUT_Board.Part_ID.ToString() + " (" + EEVB.DUT_Board_Serial_Number;
 
-        if (Board_Type != BoardTypeID.Clockbuilder_EVB)
+        if (Board_Type != BoardTypeID.Customer)
           return Board_Label_Short;
 
         // The long label for this board type adds only firmware details to the short label.
@@ -225,7 +225,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
       // skip regulator setup during design sync.
       base.Ready_For_Programming(scan);
 
-      if (Board_Type == BoardTypeID.Clockbuilder_EVB)
+      if (Board_Type == BoardTypeID.Customer)
       {
         if (!CEVB.Skip_Regulator_Setup_In_Design_Sync)
         {
@@ -233,11 +233,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
           CEVB.Set_Voltage_Regulator_Enable(Si538xCEVB.RegulatorID.VDD_DUT_3P3V, true, false);
         }
       }
-      else if (Board_Type == BoardTypeID.Timing_EEVB)
+      else if (Board_Type == BoardTypeID.Engineering)
       {
         if (!EEVB.Skip_Regulator_Setup_In_Design_Sync)
         {
-          EEVB.Set_Voltage_Regulator_Level(CommonEEVB1.RegulatorID.VDD0, 3.3, true, false);
+          EEVB.Set_Voltage_Regulator_Level(CommonEEVB1.RegulatorID.VDD_0, 3.3, true, false);
           EEVB.Set_Voltage_Regulator_Level(CommonEEVB1.RegulatorID.VDD12, 3.3, true, false);
         }
       }
@@ -275,7 +275,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
         MCU = new Si538xMCU(USB);
 
-        _Unique_ID = MCU.Read_Motherboard_Serial_Number(HexFormat.C);
+        _Unique_ID = MCU.Read_Motherboard_Serial_Number(HexFormat.Coder);
       }
 
       // Board_Type must be set before the switch, because the labels and Ready_For_Programming
@@ -284,7 +284,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
       switch (board_type.Value)
       {
-        case BoardTypeID.Timing_EEVB:
+        case BoardTypeID.Engineering:
           if (Is_Offline)
             EEVB = new Si538xEEVB(MCU, _Part_ID);
           else
@@ -294,7 +294,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
           break;
 
-        case BoardTypeID.Clockbuilder_EVB:
+        case BoardTypeID.Customer:
           if (Is_Offline)
             CEVB = new Si538xCEVB(MCU, _Part_ID);
           else
@@ -304,7 +304,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
           break;
 
-        case BoardTypeID.Si538x_Clock_Stick:
+        case BoardTypeID.ClockStick:
           Clock_Stick = new Si538xClockStickEVB(MCU);
 
           break;
@@ -320,7 +320,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
       {
         // Non-firmware parts on this board get the PADPIO power select set; a failure here is only
         // logged so discovery still succeeds.
-        if ((Board_Type == BoardTypeID.Clockbuilder_EVB) && !Si538xUtils.Is_Firmware_Based(Part_ID))
+        if ((Board_Type == BoardTypeID.Customer) && !Si538xUtils.Is_Firmware_Based(Part_ID))
         {
           try
           {

@@ -37,11 +37,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             /// <summary>
             /// From the a saved dump file
             /// </summary>
-            DumpFile = 1,
-
-            // The tester window's names: the live device is read through the field programmer
-            FIELD_PROGRAMMER = Device,
-            FILE = DumpFile
+            DumpFile = 1
         }
 
         /// <summary>

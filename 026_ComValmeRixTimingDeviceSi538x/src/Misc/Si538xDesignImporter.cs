@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc {
             new PartInfo(PartID.Si538x_Uninit,PartID.Si538x_Blank),
         };
 
-        public override SchemeID Scheme { get { return SchemeID.BulkOpDevice; } }
+        public override SchemeID Scheme { get { return SchemeID.CBProProjectFile; } }
 
         public override string Intro_Text() {
             return "Importing " + To_Part.ID.ToString() + " from a " + Part_Info.From_Part_ID.ToString() + " " + Scheme_Source_Label + " project file.";

@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 		/// </summary>
 		public bool Show_Grade { get {
 			if (Availability == Si538xGradeAvailability.None) return false;
-			if(	Availability == Si538xGradeAvailability.Public ||
+			if(	Availability == Si538xGradeAvailability.Anyone ||
 				(Availability == Si538xGradeAvailability.AdvancedCustomer && SemiUtils.Is_Unlocked(SemiKeyFlags.SemigeekLabs)) ||
 				(Availability == Si538xGradeAvailability.Engineering && SemiUtils.Is_Unlocked(SemiKeyFlags.Engineering))) return true;
 

@@ -28,17 +28,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 			// source of the thermal resistance.
 			switch (Theta_JA_Mode)
 			{
-				case ThetaJAMode.CustomThetaJA:
+				case ThetaJAMode.Custom:
 					// A custom Theta JA has no airflow of its own, so airflow reads as none.
-					Theta_JA = opts.Custom_ThetaJA; Airflow = EstimatedPowerAirflow.NONE;
+					Theta_JA = opts.Custom_ThetaJA; Airflow = EstimatedPowerAirflow.None;
 					break;
 				case ThetaJAMode.JEDEC:
 					Theta_JA = design.Power_Helper.Theta_JA_JEDEC(airflow: opts.Airflow); Airflow = opts.Airflow;
 					break;
-				case ThetaJAMode.EvaluationBoard:
+				case ThetaJAMode.EVB:
 					// The evaluation-board figure is taken in still air, whatever airflow the
 					// options ask for.
-					Theta_JA = design.Power_Helper.Theta_JA_EVB(); Airflow = EstimatedPowerAirflow.STILL_AIR;
+					Theta_JA = design.Power_Helper.Theta_JA_EVB(); Airflow = EstimatedPowerAirflow.None;
 					break;
 				default:
 					// Any mode not listed here fails construction instead of leaving Theta JA
@@ -97,7 +97,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 			{
 				// The 85 C ambient here is fixed text, not the Ta of this estimate; the HTML flag
 				// only changes how the degree figure is written.
-				return new StringsVB("All general assumptions are same as worst-case as above and ambient temperature is " + Celcius(85.0, format == EstimatedPower.FootnoteFormat.Html) + ".");
+				return new StringsVB("All general assumptions are same as worst-case as above and ambient temperature is " + Celcius(85.0, format == EstimatedPower.FootnoteFormat.HTMLBullets) + ".");
 			}
 			else
 			{

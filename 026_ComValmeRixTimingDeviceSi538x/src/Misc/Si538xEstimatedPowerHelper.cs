@@ -56,8 +56,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 				switch (airflow)
 				{
 					case EstimatedPowerAirflow.None: return 22;
-					case EstimatedPowerAirflow.Airflow_1_m_s: return 19.4;
-					case EstimatedPowerAirflow.Airflow_2_m_s: return 18.3;
+					case EstimatedPowerAirflow.OneMeterPerSecond: return 19.4;
+					case EstimatedPowerAirflow.TwoMetersPerSecond: return 18.3;
 
 				}
 			}
@@ -66,8 +66,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 				switch (airflow)
 				{
 					case EstimatedPowerAirflow.None: return 22.3;
-					case EstimatedPowerAirflow.Airflow_1_m_s: return 19.4;
-					case EstimatedPowerAirflow.Airflow_2_m_s: return 18.4;
+					case EstimatedPowerAirflow.OneMeterPerSecond: return 19.4;
+					case EstimatedPowerAirflow.TwoMetersPerSecond: return 18.4;
 				}
 			}
 			else if (Design.Variant_ID == Si538xVariantID.Si5383 && airflow == EstimatedPowerAirflow.None)
@@ -94,7 +94,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 					break;
 
 				default:
-					ez.Airflow = EstimatedPowerAirflow.Airflow_2_m_s;
+					ez.Airflow = EstimatedPowerAirflow.TwoMetersPerSecond;
 					break;
 			}
 

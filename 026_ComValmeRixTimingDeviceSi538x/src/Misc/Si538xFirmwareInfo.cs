@@ -68,7 +68,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
 			switch (processor)
 			{
-				case ProcessorID.C8051F38x_USB:
+				case ProcessorID.F380:
 				case ProcessorID.C8051F70x_USB:
 					start_address = 0xDB00;
 					break;
@@ -215,7 +215,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 			int type, major, minor, build;
 			switch (processor)
 			{
-				case ProcessorID.C8051F38x_USB:
+				case ProcessorID.F380:
 				case ProcessorID.C8051F70x_USB:
 					type = fw_info[0] >> 4;
 					major = fw_info[0] & 0xF;

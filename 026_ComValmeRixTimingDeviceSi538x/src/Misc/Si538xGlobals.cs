@@ -179,7 +179,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
          // The shared service registry returns the service for the Si538x family, and the cast
          // requires it to be a Si538xPartFamilyService. Any other registered type throws
          // InvalidCastException.
-         get { return (Si538xPartFamilyService)PartFamilyServices.Service(PartFamilyID.Si538x); }
+         get { return (Si538xPartFamilyService)PartFamilyServices.Service(PartFamilyID.Si538x_4x); }
       }
 
       /// <summary>

@@ -224,7 +224,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                     EpromImage bootloader_eprom = Create_Custom_Si5383_Bootloader(design);
                     Write_Simple_Data_Block(data_sb, "BootloaderEPROM", bootloader_eprom);
                     data_blocks.Add("BootloaderEPROM");
-                    Write_Simple_Data_Block(data_sb, "FirmwareEPROM", design.FW.Gen_Custom_Firmware(FlashContents.FIRMWARE_ONLY));
+                    Write_Simple_Data_Block(data_sb, "FirmwareEPROM", design.FW.Gen_Custom_Firmware(FlashContents.Program));
                     data_blocks.Add("FirmwareEPROM");
                 }
             }
@@ -237,7 +237,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                     // in both Intel HEX and comma hex form.
                     EpromImage joined_eprom = new EpromImage();
                     joined_eprom.AddRange(Create_Custom_Si5388_Bootloader(design));
-                    joined_eprom.AddRange(design.FW.Gen_Custom_Firmware(FlashContents.FIRMWARE_ONLY));
+                    joined_eprom.AddRange(design.FW.Gen_Custom_Firmware(FlashContents.Program));
                     Write_Intel_Hex_And_Hex_Dump_Data_Block(data_sb, "CustomEPROM", "HexDumpEPROM", joined_eprom);
                     data_blocks.Add("CustomEPROM");
                     data_blocks.Add("HexDumpEPROM");

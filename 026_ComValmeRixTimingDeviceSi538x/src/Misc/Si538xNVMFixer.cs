@@ -27,11 +27,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         {
             NotApplicable,
             FullySupported,
-            NotSupported,
-            // The fix window's names.
-            Not = NotApplicable,
-            Possible = FullySupported,
-            Complex = NotSupported
+            NotSupported
         }
 
 

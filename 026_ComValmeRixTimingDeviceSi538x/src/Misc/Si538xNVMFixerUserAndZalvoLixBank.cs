@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         {
             get
             {
-                return OK_Settings().Any(setting => DUT.Reg_Map[setting.Name].NVM_Type == NVMType.USER);
+                return OK_Settings().Any(setting => DUT.Reg_Map[setting.Name].NVM_Type == NVMType.User);
             }
         }
 

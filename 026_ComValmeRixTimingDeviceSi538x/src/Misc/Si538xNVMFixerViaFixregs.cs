@@ -81,14 +81,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                 {
                     free_fixregs.Enqueue(i);
                 }
-                else if (offline_dut.Addresses(OfflineDUT.DUTRegisterOrder.ByRegisterAddress).Any(delegate(uint w) { return w == fixreg_addr; }))
+                else if (offline_dut.Addresses(OfflineDUT.DUTRegisterOrder.ByAddress).Any(delegate(uint w) { return w == fixreg_addr; }))
                 {
                     fixreg_from_addr[(uint)fixreg_addr] = i;
                 }
             }
 
             var offline_dut_2 = new Si538xEasyDUT(DUT.Part_ID, DUT.Reg_Map);
-            foreach (var wanted_addr in offline_dut.Addresses(OfflineDUT.DUTRegisterOrder.ByRegisterAddress))
+            foreach (var wanted_addr in offline_dut.Addresses(OfflineDUT.DUTRegisterOrder.ByAddress))
             {
                 var addr = wanted_addr;
                 int fixreg_index;

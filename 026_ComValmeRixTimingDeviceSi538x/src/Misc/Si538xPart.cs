@@ -16,8 +16,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
         public Si538xPart()
         {
-            Family_ID = PartFamilyID.Si538x;
-            FP_Family_ID = FieldProgrammerDeviceFamilyID.Si538x;
+            Family_ID = PartFamilyID.Si538x_4x;
+            FP_Family_ID = FieldProgrammerDeviceFamilyID.Si538xStandard;
             // Both arrays start empty rather than null, so Clone_Part and the Contains lookups
             // work on a part that never had variants assigned.
             Supported_Die_Variants = new Si538xDieVariant[] { };

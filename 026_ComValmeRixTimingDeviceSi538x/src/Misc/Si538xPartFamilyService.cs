@@ -86,7 +86,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
         public override PartFamilyID Part_Family_ID
         {
-            get { return PartFamilyID.Si538x; }
+            get { return PartFamilyID.Si538x_4x; }
         }
 
         public override string Lead_Part_Name
@@ -424,7 +424,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                         // Die revisions up to and including A_Through_F get XO mode, and later
                         // dies get XTAL. In both cases the frequency is then pinned to 54 MHz,
                         // whatever it was before.
-                        si538x_design.Config.XA_XB.Mode = si538x_api.Die_Revision <= Si538xDieRevision.A_Through_F ? Si538xXAXBConfig.ModeID.XO : Si538xXAXBConfig.ModeID.XTAL;
+                        si538x_design.Config.XA_XB.Mode = si538x_api.Die_Revision <= Si538xDieRevision.A_Through_F ? Si538xXAXBConfig.ModeID.ExtClock : Si538xXAXBConfig.ModeID.XTAL;
 
                         //per errata, must use 54MHz for Rev D 
                         si538x_design.Config.XA_XB.Frequency = RationalFraction.From_Double(54e6);

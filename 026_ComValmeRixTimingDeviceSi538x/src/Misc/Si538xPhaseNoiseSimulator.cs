@@ -154,7 +154,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc {
 			}
 		}
 		public override IEnumerable<NNK> Define_Extra_Report_Summary_Rows(ReportSummaryTablePosition pos) {
-			if (pos == ReportSummaryTablePosition.after_clock_output) {
+			if (pos == ReportSummaryTablePosition.AfterOutput) {
 				yield return Design.VN();
 			}
 		}

@@ -520,7 +520,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                           "Freq Ranges"
                           );
 
-            var parts = TimingDeviceGlobals.Parts.Values.Where(x => x.Family_ID == PartFamilyID.Si538x && x.Show_In_Wizard == true).OrderBy(x => x.Name);
+            var parts = TimingDeviceGlobals.Parts.Values.Where(x => x.Family_ID == PartFamilyID.Si538x_4x && x.Show_In_Wizard == true).OrderBy(x => x.Name);
             foreach (Part part in parts)
             {
                 Si538xDesign design = new Si538xDesign(part.ID);
@@ -611,7 +611,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             // 3000 is decimal, not hex.
             if (nvmc_addr - HIGHBYTE < USERBYTE)
             {
-                return NVMType.USER;
+                return NVMType.User;
             }
             return NVMType.FACTORY;
         }

@@ -4,9 +4,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
     /// Members take implicit values from zero in declaration order, so inserting or reordering
     /// shifts every later value; append new variants before Custom with care.
     /// </summary>
-    public enum Si538xVariantID { Unknown, Si5341, Si5345, Si5349, Si5380, Si5347, Si5348, Si5383, Si5388, Si5381, Custom, /* Names the Si538x code uses: the same value where only the spelling differs, else a value of its own */ Si5382,
+    public enum Si538xVariantID { Unknown, Si5341, Si5345, Si5349, Si5380, Si5347, Si5348, Si5383, Si5388, Si5381, Custom, /* Names the Si538x code uses: values of their own */ Si5382,
         A, B,
-        // The Si5388 mode view's replacement variant: a value of its own; the lock view's names of the Si5383 and Si5388 (their LOL diagrams)
-        A8_ReplaceB, Variant_Si538x_B_lyraQ0 = Si5383, Variant_Si538x_B_orionQ2 = Si5388,
+        // The Si5388 mode view's replacement variant: a value of its own
+        A8_ReplaceB,
         /* The Si538x wizard helper's and communication page's variants (028): values of their own */ Si5384_NonADPLL = A8_ReplaceB + 1, Si5389 };
 }

@@ -51,7 +51,7 @@ namespace A
 			oscillator.WriteSettingDecimalFormat(rfreqSetting, rfreq);
 			Com.ValmeRix.Timing.ProgOsc.LowLevelControl control = new Com.ValmeRix.Timing.ProgOsc.LowLevelControl();
 			control.Open(deviceId, slaveAddress);
-			control.CommunicationMode = Com.ValmeRix.Timing.ProgOsc.MCUInterface.F32xMCUCommunication.CommunicationModeType.CommunicationModeType_SoftwareI2C;
+			control.CommunicationMode = Com.ValmeRix.Timing.ProgOsc.MCUInterface.F32xMCUCommunication.CommunicationModeType.I2C;
 			control.SetI2CSlaveAddress(slaveAddress);
 			// Unfreezing and recalibrating goes through a separate low-level connection, which is
 			// opened on the same device and address and closed straight after.

@@ -33,12 +33,12 @@ namespace A
 				case MessageSeverity.Information:
 				case MessageSeverity.Warning:
 				{
-					picture = DialogPictureID.WARNING;
+					picture = DialogPictureID.Warning;
 					break;
 				}
 				case MessageSeverity.Error:
 				{
-					picture = DialogPictureID.ERROR;
+					picture = DialogPictureID.Critical;
 					break;
 				}
 				default:
@@ -170,7 +170,7 @@ namespace A
 		{
 			UMK.DZ(DUK.ZZ(9318), designPath, device);
 			Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesign design = Com.ValmeRix.Timing.Device.Misc.TimingUtils.Restore_Design(designPath);
-			design.Write(device, Com.ValmeRix.Timing.Device.IO.DUTWriteValidationMode.FailWithInvalidWrite, Com.ValmeRix.Timing.Device.IO.DeviceTarget.TargetDeviceInEVB);
+			design.Write(device, Com.ValmeRix.Timing.Device.IO.DUTWriteValidationMode.FailWithInvalidWrite, Com.ValmeRix.Timing.Device.IO.DeviceTarget.EVB);
 			UMK.DZ(DUK.ZZ(9375));
 		}
 

@@ -127,10 +127,10 @@ namespace A {
 
             OpenDesignResult R = await TimingUIUtils.Open_Project(false);
             switch (R.Result) {
-                case OpenFileResultID.OK: Prefs.Project_File = R.Filename; break;
+                case OpenFileResultID.Opened: Prefs.Project_File = R.Filename; break;
                 case OpenFileResultID.Cancelled: break;
                 // Aborted clears the path, while Cancelled keeps the previous choice.
-                case OpenFileResultID.Aborted: Prefs.Project_File = ""; break;
+                case OpenFileResultID.Error: Prefs.Project_File = ""; break;
                 default: throw new Exception(YUF.ZZ(143444));
             }
         }
@@ -224,7 +224,7 @@ namespace A {
                         // A failed rule check leaves Script null, so IsSelected stays false and
                         // nothing can be programmed from a design that fails its checks.
                         if (!await DRC.Update_With_DRC(D, true)) { break; }
-                        Selection.Script = await Task.Run<NWL>(() => D.FW.Gen_Custom_Firmware(FlashContents.All));
+                        Selection.Script = await Task.Run<NWL>(() => D.FW.Gen_Custom_Firmware(FlashContents.Both));
                     } catch (Exception ex) { DRC.Update_With_Error(IBL.XZ(ex)); }
                     break;
 

@@ -66,7 +66,7 @@ namespace A
                 // The PLL page needs an assignment only when free run only does not hold; output
                 // clocks and zero delay mode always need one, and Show_Page still decides whether
                 // they appear.
-                if (!Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.All))
+                if (!Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.IfAllAvailablePLLsAreFreeRun))
                 {
                     yield return Si538xWizardPageID.PLL;
                 }
@@ -169,7 +169,7 @@ namespace A
             }
             if (page_id == Si538xWizardPageID.InputClockSelection)
             {
-                return pll.Is_Feature_Available(Si538xPLLFeature.Clock_Selection);
+                return pll.Is_Feature_Available(Si538xPLLFeature.InputClockAssignment);
             }
             return pll.Is_Available;
         }
@@ -187,7 +187,7 @@ namespace A
                         // For arch 2, PLL-dependent shortcuts stay enabled only when some PLL is
                         // used or the design is free run only; the other arches in this group
                         // always enable them.
-                        bool pll_pages_enabled = Design.Arch_ID != (Si538xArchID)2 || has_plls || Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.All);
+                        bool pll_pages_enabled = Design.Arch_ID != (Si538xArchID)2 || has_plls || Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.IfAllAvailablePLLsAreFreeRun);
 
                         yield return Make_Shortcut(Si538xWizardPageID.UserScratchAndNotes, "User Scratch Pad and Project Notes", true);
                         yield return Make_Shortcut(Si538xWizardPageID.Revision, "Device Revision", true);
@@ -247,7 +247,7 @@ namespace A
                     {
                         // Unlike the arch 1/2/5/6 group, GAPLL always applies the used-PLL or
                         // free-run-only test.
-                        bool pll_pages_enabled = has_plls || Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.All);
+                        bool pll_pages_enabled = has_plls || Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.IfAllAvailablePLLsAreFreeRun);
 
                         yield return Make_Shortcut(Si538xWizardPageID.UserScratchAndNotes, "User Scratch Pad and Project Notes", true);
                         yield return Make_Shortcut(Si538xWizardPageID.Revision, "Device Revision", true);
@@ -450,7 +450,7 @@ namespace A
                 case Si538xWizardPageID.NewDesignIntro:
                     // The intro page appears only for new designs; it is also exempt from the
                     // frequency plan.
-                    return Wizard.Wizard_Data.Design_Mode == WizardDesignMode.New;
+                    return Wizard.Wizard_Data.Design_Mode == WizardDesignMode.NewDesign;
                 case Si538xWizardPageID.UserScratchAndNotes:
                     {
                         return true;
@@ -479,7 +479,7 @@ namespace A
                     {
                         if (Design.Arch_ID != Si538xArchID.PILL)
                         {
-                            return !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.All);
+                            return !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.IfAllAvailablePLLsAreFreeRun);
                         }
                         return false;
                     }
@@ -492,7 +492,7 @@ namespace A
                         {
                             return Design.Meta.Inner_Loop_Cal != (InnerLoopCalibration)1;
                         }
-                        return !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.All);
+                        return !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.IfAllAvailablePLLsAreFreeRun);
                     }
                 case Si538xWizardPageID.ExternalReference:
                     // PILL parts normally have no external reference page; Gen2 mixed
@@ -508,7 +508,7 @@ namespace A
                     {
                         if (Design.Arch_ID != Si538xArchID.PILL)
                         {
-                            return Design.Meta.Supports_ZDB && !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.All);
+                            return Design.Meta.Supports_ZDB && !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.IfAllAvailablePLLsAreFreeRun);
                         }
                         return false;
                     }
@@ -532,7 +532,7 @@ namespace A
                         }
                         // With more than one PLL available, the DCO page is hidden when the design
                         // is free run only; with zero or one PLL it depends only on DCO support.
-                        return Design.Meta.Supports_DCO && (Design.Meta.Num_PLLs_Avail <= 1 || !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.All));
+                        return Design.Meta.Supports_DCO && (Design.Meta.Num_PLLs_Avail <= 1 || !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.IfAllAvailablePLLsAreFreeRun));
                     }
                 case Si538xWizardPageID.DCO1pps:
                     {
@@ -551,14 +551,14 @@ namespace A
                 case Si538xWizardPageID.HSWHelper:
                     return Design.Meta.Show_HSW_Helper;
                 case Si538xWizardPageID.PLL:
-                    return Design.Meta.Supports_PLL && !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.All);
+                    return Design.Meta.Supports_PLL && !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.IfAllAvailablePLLsAreFreeRun);
                 case Si538xWizardPageID.MonitorLOS:
                     return !(Design.Variant_ID == Si538xVariantID.Si5384_NonADPLL && Design.Meta.Inner_Loop_Cal == (InnerLoopCalibration)1);
                 case Si538xWizardPageID.MonitorOOF:
                 case Si538xWizardPageID.MonitorLOL:
                     if (Design.Arch_ID != Si538xArchID.PILL)
                     {
-                        return !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.All);
+                        return !Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.IfAllAvailablePLLsAreFreeRun);
                     }
                     return false;
                 case Si538xWizardPageID.MonitorINTR:

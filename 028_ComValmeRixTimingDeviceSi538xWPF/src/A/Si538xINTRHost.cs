@@ -87,20 +87,20 @@ namespace A
 
             switch (design.Part_ID)
             {
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5380:
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5382:
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5386:
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5388:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5380:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5382:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5386:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5388:
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5390:
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5392:
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5394:
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5396:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5392:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5394:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5396:
                     return typeof(Si538xINTRQuadUserControl);
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5375:
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5383:
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5389:
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5395:
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5397:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5383:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5389:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5395:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5397:
                     return typeof(MHF);
 
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5368:
@@ -108,7 +108,7 @@ namespace A
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5394S:
                     return typeof(HHF);
 
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5381:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5381:
                     // For SI5381 the write revision decides the editor: C5 or later gets GHF and
                     // earlier revisions get YHF.
                     if(design.Die_Revision_For_Write >= Com.ValmeRix.Timing.Device.Misc.Revision.C5)
@@ -123,7 +123,7 @@ namespace A
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5393:
                     return typeof(OHF);
 
-                case Com.ValmeRix.Timing.Device.Misc.PartID.SI5391:
+                case Com.ValmeRix.Timing.Device.Misc.PartID.Si5391:
                     return typeof(VEF);
 
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5385:

@@ -97,7 +97,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
         {
             var refClk = mDesign.Config.XA_XB;
             // Both radios are flagged as needing input only while no reference has been chosen.
-            XtalRadio.Input_Needed = ExternalClockRadio.Input_Needed = refClk.Reference_ID == ReferenceID.None;
+            XtalRadio.Input_Needed = ExternalClockRadio.Input_Needed = refClk.Reference_ID == ReferenceID.NoSelection;
 
             XtalGrid.SetVisible(refClk.Reference_ID == ReferenceID.XO_External);
             // Both flags are constant, so the driver text and combo editor stay hidden and the

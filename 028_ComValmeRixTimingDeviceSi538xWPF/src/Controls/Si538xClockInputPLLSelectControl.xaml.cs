@@ -53,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
                 SiCheckEdit check_pll = check_edits_[pll_index];
                 // A checkbox is editable only if the PLL supports input selection and is not
                 // free-running.
-                bool enabled = design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.Input_Sel, pll_index) && !design.Meta.Is_Free_Run_PLL(pll_index);
+                bool enabled = design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.InputClockAssignment, pll_index) && !design.Meta.Is_Free_Run_PLL(pll_index);
 
                 // The counter keeps the programmatic updates below from being written back to the
                 // design as user edits.
@@ -85,7 +85,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
         {
             // Only these two generations can be picked, in this display order.
             Add(Si538xGenerationID.Series5);
-            Add(Si538xGenerationID.Series2);
+            Add(Si538xGenerationID.Second);
         }
     }
 

@@ -69,7 +69,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
                 RefreshButtonCaption();
                 // Moving an output off PLL2 invalidates the open N Divider list, so the popup is
                 // closed rather than left showing stale choices.
-                if (e.PropertyName == Si538xClockOutputConfig.PLL_Key && changed_output.PLL != Si538xPLLID.PLL2)
+                if (e.PropertyName == Si538xClockOutputConfig.PLL_Key && changed_output.PLL != Si538xPLLID.C)
                 {
                     Manager.Hide();
                 }
@@ -98,7 +98,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
             // ZDB applies only if the part enables it and an output is either assigned to ZDB or
             // already on the ZDB N Divider.
             bool is_ZDB_Capable = Design.Meta.Is_ZDB_Enabled && (is_assigned_to_ZDB || uses_ZDB_N_Divider);
-            bool have_child_using_gainCAL = Design.Meta.Is_Gen2_Mixed_PICAL_And_GAINCAL_Part && Design.Meta.Inner_Loop_Cal == InnerLoopCalibration.GAIN;
+            bool have_child_using_gainCAL = Design.Meta.Is_Gen2_Mixed_PICAL_And_GAINCAL_Part && Design.Meta.Inner_Loop_Cal == InnerLoopCalibration.GainCal;
             bool EditControl_Input_Needed = false;
             if (__Si538xClockOutputs__is_known == false)
             {

@@ -169,7 +169,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 				// identifier, e.g. index 0 gives the first identifier.
 				if (pll.Is_Used)
 				{
-					if (pll.Is_Feature_Available(Si538xPLLFeature.Has_DSPLL))
+					if (pll.Is_Feature_Available(Si538xPLLFeature.OutputClockAssignment))
 					{
 						Si538xPLLID pllid = (Si538xPLLID)index;
 						string display_name = Compact ? pll.Name : pll.User_Name;

@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
 					if (clock.Format.IO_Voltage != 2.5 && clock.Format.IO_Voltage != 3.3) {
 						clock.Format.IO_Voltage = 3.3;
 					}
-					clock.Format.Mode = OutputModeID.High_Speed_Diff;
+					clock.Format.Mode = OutputModeID.HSDiff;
 					MessageWindow.Do_Show_Dialog(clock.Name + " requires high speed output. Mode of the format will change to be high speed when applying the parameters." + Frequency_Formatter.To_Display_String(clock.Frequency_Requiring_High_Speed_Diff), clock.Name + " Frequency Change Results In A Format Change", "");
 				}
 				#endregion
@@ -76,7 +76,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
 					if (clock.Frequency != null)
 						if (clock.Frequency_Requiring_High_Speed_Diff != null)
 							if (clock.Frequency < (RationalFraction)clock.Frequency_Requiring_High_Speed_Diff)
-								if (clock.Format.Mode == OutputModeID.High_Speed_Diff)
+								if (clock.Format.Mode == OutputModeID.HSDiff)
 									clock.Format.Mode = OutputModeID.Differential;  // set back
 				}
 				#endregion

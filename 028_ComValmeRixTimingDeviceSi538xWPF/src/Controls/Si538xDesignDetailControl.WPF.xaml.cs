@@ -155,8 +155,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
                 {
                     this.mDesign.Config.FW.PropertyChanged += FW_PropertyChanged;
 
-                    this.Radio_Regmap_Has_External_Config_Storage.Bind(this.mDesign.Config.FW, Si538xFirmwareMCUConfig.Firmware_Select_Mode_Key, Si538xFirmwareMCUConfig.FirmwareSelectMode.EMBEDDED);
-                    this.Radio_Regmap_No_External_Config_Storage_Allowed.Bind(this.mDesign.Config.FW, Si538xFirmwareMCUConfig.Firmware_Select_Mode_Key, Si538xFirmwareMCUConfig.FirmwareSelectMode.ALL_PROGRAM_ALL_ZERO);
+                    this.Radio_Regmap_Has_External_Config_Storage.Bind(this.mDesign.Config.FW, Si538xFirmwareMCUConfig.Firmware_Select_Mode_Key, Si538xFirmwareMCUConfig.FirmwareSelectMode.Embedded);
+                    this.Radio_Regmap_No_External_Config_Storage_Allowed.Bind(this.mDesign.Config.FW, Si538xFirmwareMCUConfig.Firmware_Select_Mode_Key, Si538xFirmwareMCUConfig.FirmwareSelectMode.Custom);
                     // Only one firmware section is kept. A design that allows custom firmware
                     // hides the simple embedded combo, and an embedded-only design hides the
                     // storage choices.
@@ -191,8 +191,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 
                 // Each radio option enables only its own sub-controls, so exactly one of these two
                 // is enabled for these two modes.
-                this.DockPanel_Firmware_Version.IsEnabled = this.mDesign.Config.FW.Firmware_Select_Mode == Si538xFirmwareMCUConfig.FirmwareSelectMode.EMBEDDED;
-                this.StackPanel_Custom_Firmware_File.IsEnabled = this.mDesign.Config.FW.Firmware_Select_Mode == Si538xFirmwareMCUConfig.FirmwareSelectMode.ALL_PROGRAM_ALL_ZERO;
+                this.DockPanel_Firmware_Version.IsEnabled = this.mDesign.Config.FW.Firmware_Select_Mode == Si538xFirmwareMCUConfig.FirmwareSelectMode.Embedded;
+                this.StackPanel_Custom_Firmware_File.IsEnabled = this.mDesign.Config.FW.Firmware_Select_Mode == Si538xFirmwareMCUConfig.FirmwareSelectMode.Custom;
                 // Clear is enabled only when a custom file is set, and the label then shows its
                 // release instead of the placeholder.
                 this.Button_CLear_Custom_Firmware.IsEnabled = this.mDesign.Config.FW.Firmware_Custom != null;

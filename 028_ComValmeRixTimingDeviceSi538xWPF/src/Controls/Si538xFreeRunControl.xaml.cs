@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
                 var CBs = new[] { PLL0_Free_Run, PLL1_Free_Run, PLL2_Free_Run, PLL3_Free_Run };
                 for (int index = 0; index < CBs.Length; index++) {
                     var CB = CBs[index];
-                    if (design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.Free_Run_Enable, index)) {
+                    if (design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.FreeRun, index)) {
                         // Label
                         CB.CB.Content = design.Meta.PLL_User_Name(index);
                         // Visible
@@ -73,7 +73,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
                 }
             }
             else
-                UI(design.Config.PLLs[Si538xPLLID.PLL0], Free_Run_CB);
+                UI(design.Config.PLLs[Si538xPLLID.A], Free_Run_CB);
 
             // Single Frequency - vs Multi
 
@@ -145,7 +145,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
 
                 // Any result other than Ok, including closing the window or answering NO, leaves
                 // free-run disabled.
-                if (MessageWindow.Do_Show_Html_Dialog(MessageButtons.YES | MessageButtons.NO, msg.ToQSV(""), "Warning") is not ResultID.Yes) {
+                if (MessageWindow.Do_Show_Html_Dialog(MessageButtons.YesNo | MessageButtons.YesNo, msg.ToQSV(""), "Warning") is not ResultID.Yes) {
                     // Unchecking here raises Unchecked, which clears Free_Run_Enable, so the
                     // config stays off when the user declines.
                     cb.IsChecked = false;

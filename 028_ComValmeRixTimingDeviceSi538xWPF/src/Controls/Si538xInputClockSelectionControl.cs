@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 
     bool Show_Input_Select_Pins
     {
-      get => PLL_Config.Is_Feature_Available(Si538xPLLFeature.External_Input_Select_Pins);
+      get => PLL_Config.Is_Feature_Available(Si538xPLLFeature.PinBasedInputSelect);
     }
 
     public void Bind(Si538xDesign design, int dspll_index)
@@ -98,11 +98,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
           }
           else
           {
-            if (Design.Arch_ID == Si538xArchID.Si5387 && num_possible_inputs > 4 && Design.Die_Revision_For_Write >= Si538xDeviceRevision.B)
+            if (Design.Arch_ID == Si538xArchID.Si5387 && num_possible_inputs > 4 && Design.Die_Revision_For_Write >= Si538xDeviceRevision.B0)
             {
               Q.Add("@note2");
             }
-            else if (design.Part_ID == PartID.Si5389 && num_possible_inputs > 1 && Design.Die_Revision_For_Write < Si538xDeviceRevision.B)
+            else if (design.Part_ID == PartID.Si5389 && num_possible_inputs > 1 && Design.Die_Revision_For_Write < Si538xDeviceRevision.B0)
             {
               Q.Add("@note4");
             }
@@ -159,7 +159,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 
 
 
-      Notes_Document.Mode = DynamicFlowDocument.ContentMode.Simple;
+      Notes_Document.Mode = DynamicFlowDocument.ContentMode.Text;
       Notes_Document.Markup = Q.ToString();
 
       // The negative left margin of -10 is applied only in automatic-capable mode, where the notes
@@ -191,18 +191,18 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 
       switch (PLL_Config.Input_Clock_Select.Reference_Clock_Select)
       {
-        case Si538xInputClockSelect.SelectMode.HITLESSRESET:
+        case Si538xInputClockSelect.SelectMode.Automatic:
           Automatic_Radio.IsChecked = true;
           break;
-        case Si538xInputClockSelect.SelectMode.Manual_Mode:
+        case Si538xInputClockSelect.SelectMode.ManualViaPins:
           Manual_Radio.IsChecked = true;
           Pins_Radio.IsChecked = true;
           break;
-        case Si538xInputClockSelect.SelectMode.Timing_Mode:
+        case Si538xInputClockSelect.SelectMode.ManualViaRegister:
           Manual_Radio.IsChecked = true;
           Register_Radio.IsChecked = true;
           break;
-        case Si538xInputClockSelect.SelectMode.AUTO:
+        case Si538xInputClockSelect.SelectMode.None:
           // AUTO means undecided, so every radio is cleared rather than any one being picked.
           Automatic_Radio.IsChecked = null;
           Manual_Radio.IsChecked = null;
@@ -269,33 +269,33 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 
           if (Pins_Radio.GetChecked())
           {
-            sel = Si538xInputClockSelect.SelectMode.Manual_Mode;
+            sel = Si538xInputClockSelect.SelectMode.ManualViaPins;
           }
           else if (Register_Radio.GetChecked())
           {
-            sel = Si538xInputClockSelect.SelectMode.Timing_Mode;
+            sel = Si538xInputClockSelect.SelectMode.ManualViaRegister;
           }
           else
           {
             // Pins are available but neither manual radio is checked; AUTO records that no choice
             // has been made yet.
-            sel = Si538xInputClockSelect.SelectMode.AUTO;
+            sel = Si538xInputClockSelect.SelectMode.None;
           }
         }
         else
         {
           // Without input select pins, register selection is the only manual choice left.
-          sel = Si538xInputClockSelect.SelectMode.Timing_Mode;
+          sel = Si538xInputClockSelect.SelectMode.ManualViaRegister;
         }
       }
       else if (Automatic_Radio.GetChecked())
       {
-        sel = Si538xInputClockSelect.SelectMode.HITLESSRESET;
+        sel = Si538xInputClockSelect.SelectMode.Automatic;
       }
       else
       {
         // Neither mode radio is checked, as after Bind loads AUTO, so the mode stays undecided.
-        sel = Si538xInputClockSelect.SelectMode.AUTO;
+        sel = Si538xInputClockSelect.SelectMode.None;
       }
 
       PLL_Config.Input_Clock_Select.Reference_Clock_Select = sel;
@@ -306,7 +306,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
     {
       // Supports_Automatic_Mode is checked as well, so a stored HITLESSRESET on a manual-only PLL
       // still shows the manual controls.
-      bool auto_mode = PLL_Config.Input_Clock_Select.Supports_Automatic_Mode && PLL_Config.Input_Clock_Select.Reference_Clock_Select == Si538xInputClockSelect.SelectMode.HITLESSRESET;
+      bool auto_mode = PLL_Config.Input_Clock_Select.Supports_Automatic_Mode && PLL_Config.Input_Clock_Select.Reference_Clock_Select == Si538xInputClockSelect.SelectMode.Automatic;
 
       bool show_input_select_pins = Show_Input_Select_Pins;
 

@@ -71,7 +71,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 		}
 		private void Update_Controls() 
 		{
-			this.XTAL_Grid.SetVisible(this.m_device.Arch_ID == Si538xArchID.Si538xM && this.m_device.Die_Revision_For_Write < Si530XXDieRevAlpha.A);
+			this.XTAL_Grid.SetVisible(this.m_device.Arch_ID == Si538xArchID.Si538xM && this.m_device.Die_Revision_For_Write < Si530XXDieRevAlpha.A0);
 			this.m_rows.ForEach(row => row.Model_Updated());
 			this.Config_Grid.SetVisible(!this.m_device.Meta.Use_Enhanced_Clock_Validation);
 			this.BoundControl_Grid.SetVisible(this.m_device.Meta.Use_Enhanced_Clock_Validation);

@@ -208,7 +208,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 
         private void Combo_Bandwidth_CustomCaption(object sender, ComboEditControl<double>.CustomCaptionEventArgs e)
         {
-            if (e.Mode == ComboEditCaptionMode.List && _design != null)
+            if (e.Mode == ComboEditCaptionMode.Popup && _design != null)
             {
                 if (_design.Arch_ID == Si538xArchID.REF)
                 {
@@ -277,7 +277,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
             Panel_Fine_Hitless_Switching.SetVisible(PLL_Config.Supports_Fine_Hitless_Switching && (!PLL_Config.Fine_Hitless_Switching || _fine_hitless_switching_was_used_and_is_disabled || WPFGlobal.AppearanceLimit == true));
             // The Advanced Wireless group appears under the appearance limit, or when the part
             // offers the option and wireless unlock is not disabled.
-            groupBox_Gain.SetVisible(WPFGlobal.AppearanceLimit || (_design.Meta.Show_Advanced_Wireless_Option && _design.Config.Wireless_Unlock_Mode != Si538xWirelessUnlockMode.Disabled));
+            groupBox_Gain.SetVisible(WPFGlobal.AppearanceLimit || (_design.Meta.Show_Advanced_Wireless_Option && _design.Config.Wireless_Unlock_Mode != Si538xWirelessUnlockMode.Off));
 
             UIUtils.Set_Visible(PLL_Config.Is_Holdover_Bandwidth_Used, grid_Nom_Holdover, Panel_Nom_Holdover);
             UIUtils.Set_Visible(PLL_Config.Is_Ramp_Rate_Used, Panel_Average_Label, Panel_Average);

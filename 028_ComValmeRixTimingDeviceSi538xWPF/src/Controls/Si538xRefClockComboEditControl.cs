@@ -15,7 +15,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
 
         public Si538xRefClockComboEditControl() {
             if (UIUtils.Is_Design_Time(this)) {
-                Add(Si538xInputPortID.In0);
+                Add(Si538xInputPortID.IN0);
             }
         }
 

@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer {
       ScanReport Z_device_config = new ScanReport(Scan_Report_Labels);
       // An unknown part ID is reported as an error without reading the ID settings, so the chip is
       // only queried once its part is known.
-      if (WZ.DUT.Part_ID == PartID.UNKNOWN) {
+      if (WZ.DUT.Part_ID == PartID.Unknown) {
         Z_device_config.Set_Error(0, "Unknown");
       } else {
         try {
@@ -88,10 +88,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer {
       // P238X takes the standard NVM burn control, while P239X and P3431 share the firmware
       // download control, which receives the family ID.
       switch (fp_device_family.ID) {
-        case FieldProgrammerDeviceFamilyID.P238X:    // old style
+        case FieldProgrammerDeviceFamilyID.Si538xStandard:    // old style
           return new Si538xFieldProgrammerStandardNvmBurnControl(owner, api);
-        case FieldProgrammerDeviceFamilyID.P239X:
-        case FieldProgrammerDeviceFamilyID.P3431:    // new style
+        case FieldProgrammerDeviceFamilyID.Si5383Firmware:
+        case FieldProgrammerDeviceFamilyID.Si5388Firmware:    // new style
           return new Si538xFieldProgrammerFirmwareDownloadControl(owner, api, fp_device_family.ID);
       }
       // Any other programmer family reaches this point and gets NotSupportedException instead of a

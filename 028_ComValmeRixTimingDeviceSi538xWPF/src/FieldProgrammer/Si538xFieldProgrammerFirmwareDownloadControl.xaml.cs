@@ -59,7 +59,7 @@ public partial class Si538xFieldProgrammerFirmwareDownloadControl : UserControl,
 			FP				= api_wrapper.FP,
 			Prefs			= api_wrapper.FP_Prefs,
 			Use				= FieldProgrammerUse.Firmware_NVM_Burn,
-			Family_Visibility = FieldProgrammerConfigPopupEdit.FamilyVisibility.Force_Family_Visibile,
+			Family_Visibility = FieldProgrammerConfigPopupEdit.FamilyVisibility.ShowAlways,
 			});
 		Fixed_Bootloader_Address_Check.Bind(Prefs, nameof(Prefs.Has_Fixed_Bootloader_I2C_Address));
 
@@ -74,7 +74,7 @@ public partial class Si538xFieldProgrammerFirmwareDownloadControl : UserControl,
 
 		// The fixed bootloader address option is shown only to production users working with the
 		// Fixed_BSPI_Only family.
-		Fixed_Bootloader_Address_Panel.SetVisible(FeatureAvailablility.PRODUCTION_USERS.Is_Available()
+		Fixed_Bootloader_Address_Panel.SetVisible(FeatureAvailablility.EngineeringOnly.Is_Available()
 						&& api_wrapper.FP_Prefs.Family_ID == FieldProgrammerDeviceFamilyID.Fixed_BSPI_Only);
 		}
 

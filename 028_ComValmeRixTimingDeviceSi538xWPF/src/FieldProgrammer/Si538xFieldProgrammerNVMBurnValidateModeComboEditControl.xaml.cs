@@ -18,7 +18,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
         /// </summary>
         public Si538xFieldProgrammerNVMBurnValidateModeComboEditControl()
         {
-            Add(Si538xFieldProgrammerDebugOptions.NVMValidateMode.Auto, "Default" );
+            Add(Si538xFieldProgrammerDebugOptions.NVMValidateMode.Normal, "Default" );
             Add(Si538xFieldProgrammerDebugOptions.NVMValidateMode.Skip, "Skip" );
             Add(Si538xFieldProgrammerDebugOptions.NVMValidateMode.Complete, "Complete (like RefDesigner)" );
         }

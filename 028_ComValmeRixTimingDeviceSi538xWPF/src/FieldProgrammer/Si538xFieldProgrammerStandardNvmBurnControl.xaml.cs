@@ -61,7 +61,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
 			Burner = new Si538xFieldProgrammerNVMBurner (api);
 			Burner.FP_Prefs = api.FP_Prefs;
 			Burner.Debug = Prefs.Debug;
-			Burner.Data_Source = FieldProgrammerNVMDataSource.Project; // Only source for now
+			Burner.Data_Source = FieldProgrammerNVMDataSource.DesignObject; // Only source for now
 
 			Burner.ProgressBarStart += Burner_ProgressBarStart;
 			Burner.ProgressBarUpdate += Burner_ProgressBarUpdate;
@@ -272,7 +272,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
 			OpenDesignResult<Si538xDesign> od_result = await TimingUIUtils.Open_Project <Si538xDesign> ();
 			switch (od_result.Result)
 			{
-			case OpenFileResultID.Open:
+			case OpenFileResultID.Opened:
 				Burner.Design = od_result.Design;
 				Prefs.Project_File = od_result.Filename;
 				break;
@@ -283,7 +283,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
 				Prefs.Project_File = "";
 				break;
 			// Cancel leaves the design, prefs and display as they were.
-			case OpenFileResultID.Cancel:
+			case OpenFileResultID.Cancelled:
 				// No change
 				return;
 			default:
@@ -335,13 +335,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
 				await Burner.Burn_Async ();
 
 				string message = Prefs.Debug.Skip_Burn ? "NVM burn skipped" : "NVM burn complete";
-				Status_Window.Set_Result (ContentMode.Success, true, message);
+				Status_Window.Set_Result (ContentMode.Text, true, message);
 				// Counts are per session only. A skipped burn (debug) still counts as good.
 				Good++;
 			}
 			catch (Exception ex)
 			{
-				Status_Window.Set_Result (ContentMode.Error, false, ExceptionUtils.Get_Messages (ex));
+				Status_Window.Set_Result (ContentMode.Text, false, ExceptionUtils.Get_Messages (ex));
 				Bad++;
 			}
 
@@ -505,11 +505,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
 				Port.Bind (
 					new FieldProgrammerConfigPopupEdit.Options ()
 					{
-						Forced_Family = FieldProgrammerDeviceFamilyID.Si534x39x,
+						Forced_Family = FieldProgrammerDeviceFamilyID.Si538xStandard,
 						FP = API.FP,
 						Prefs = API.FP_Prefs,
 						Use = FieldProgrammerUse.Non_EVB,
-						Family_Visibility = FieldProgrammerConfigPopupEdit.FamilyVisibility.Hide,
+						Family_Visibility = FieldProgrammerConfigPopupEdit.FamilyVisibility.HideAways,
 					});
 				Socket.Visibility = Visibility.Visible;
 			}

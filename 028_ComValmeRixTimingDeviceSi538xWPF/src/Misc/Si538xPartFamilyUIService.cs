@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
         }
 
 
-        public override PartFamilyID Part_Family_ID => PartFamilyID._8X;
+        public override PartFamilyID Part_Family_ID => PartFamilyID.Si538x_4x;
 
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
             if (si538x_design.Meta.Is_P_Like_Grade)
                 return CrosstalkIndicatorVisibility.Always;
             else
-                return CrosstalkIndicatorVisibility.Never;
+                return CrosstalkIndicatorVisibility.HideIfOK;
         }
 
 

@@ -62,7 +62,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
         {
             get
             {
-                return (Si538xPartFamilyUIService)PartFamilyUIServices.Service(PartFamilyID.Si538x);
+                return (Si538xPartFamilyUIService)PartFamilyUIServices.Service(PartFamilyID.Si538x_4x);
             }
         }
 
@@ -118,7 +118,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
             Window parent_window, Si538xAPI api)
         {
             var result = MessageWindow.Do_Show_Dialog(
-                MessageWindow.MessageButtons.YesNoCancel, DialogPictureID.ASK,
+                MessageWindow.MessageButtons.YesNoCancel, DialogPictureID.Help,
                 "This operation will bypass standard Timing Explorer firmware and read/write settings to the device directly." + Environment.NewLine + Environment.NewLine +
                 "You should generally only proceed if you are instructed by an Applications Engineer because bypassing standard Timing Explorer firmware can lead to unpredictable failures" + Environment.NewLine + Environment.NewLine +
                 "Aborting a write operation will likely cause the device to least respond." + Environment.NewLine + Environment.NewLine +
@@ -217,7 +217,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                 if (result.Design == null)
                 {
                     var open_result = await TimingUIUtils.Open_Project<Si538xDesign>();
-                    if (open_result.Result != OpenFileResultID.OK)
+                    if (open_result.Result != OpenFileResultID.Opened)
                         return result;
                     result.Design = open_result.Design;
                 }
@@ -269,12 +269,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                     var dia = new MessageWindow()
                     {
                         Width = 500,
-                        Picture = DialogPictureID.ALERT,
+                        Picture = DialogPictureID.Alert,
                         Buttons = MessageWindow.MessageButtons.YesNo,
                         Custom1_Caption = "No",
                         Header = "Confirmation Required",
                         Markup = "<p>Device BASELINE_ID " + next_project_baseline_id + " is lower than the minimum BASELINE_ID (" + min_baseline_id + ") required to write this project.</p><p>Do you want to proceed with the write operation?</p>",
-                        Markup_Mode = DynamicFlowDocument.ContentMode.Tagged
+                        Markup_Mode = DynamicFlowDocument.ContentMode.HTML
                     };
                     // Custom1 is captioned "No" here, so only Cancel aborts and any other result
                     // continues the write.
@@ -349,7 +349,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                             var dia = new MessageWindow()
                             {
                                 Width = 500,
-                                Picture = DialogPictureID.ALERT,
+                                Picture = DialogPictureID.Alert,
                                 Buttons = MessageWindow.MessageButtons.OK,
                                 Display_Dont_Show_Next_Time_Checkbox = true,
                                 Dont_Show_Next_Time_Text = "Don't ask again for board " + board_serial_number,
@@ -361,7 +361,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                                         device_revision + " project files with this board.</p>" +
                                     "<p>Setting incorrect Device Revision in Timing Explorer(\"" + result.Design.Part_Name + "\")" +
                                     " will corrupt the EEPROMs. Please select the correct device according to the device revision (" + device_revision + ").</p>",
-                                Markup_Mode = DynamicFlowDocument.ContentMode.Tagged
+                                Markup_Mode = DynamicFlowDocument.ContentMode.HTML
                             };
                             dia.Show_Dialog();
                             if (opts.Prefs != null)
@@ -410,12 +410,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                                 if (res.GetValueOrDefault())
                                 {
                                     // Save
-                                    saved = TimingUIUtils.Save_Project(result.Design, result.Design.Filename, true).Result == SaveProjectResultID.OK;
+                                    saved = TimingUIUtils.Save_Project(result.Design, result.Design.Filename, true).Result == SaveProjectResultID.Saved;
                                 }
                                 if (!saved)
                                 {
                                     MessageWindow.Do_Show_Dialog(
-                                        MessageWindow.MessageButtons.OK, DialogPictureID.ALERT,
+                                        MessageWindow.MessageButtons.OK, DialogPictureID.Alert,
                                         "Aborting read/write", "", "");
                                     return result;
                                 }
@@ -428,7 +428,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
             /////////////////////////////////////////////////////////////
             // Part check
 
-            PartID part_id = PartID.UNKNOWN;
+            PartID part_id = PartID.Unknown;
             // A failed part read is swallowed and leaves part_id as UNKNOWN. That skips the
             // part-mismatch prompt rather than aborting.
             await Task.Run(() =>
@@ -440,17 +440,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                 catch { }
             });
 
-            if (part_id != PartID.UNKNOWN && result.Design != null && !result.Design.Is_Device_Compatible_For_DUT_Write(opts.API))
+            if (part_id != PartID.Unknown && result.Design != null && !result.Design.Is_Device_Compatible_For_DUT_Write(opts.API))
             {
                 var dia = new MessageWindow()
                 {
                     Width = 500,
-                    Picture = DialogPictureID.ALERT,
+                    Picture = DialogPictureID.Alert,
                     Buttons = MessageWindow.MessageButtons.YesNo,
                     Custom1_Caption = "No",
                     Header = "Confirmation Required",
                     Markup = "<p>The project you are writing was created for " + result.Design.Part_Name + ", but the board contains " + TimingDeviceGlobals.Parts[part_id].Name + ".  Do you want to proceed with the write operation?</p>",
-                    Markup_Mode = DynamicFlowDocument.ContentMode.Tagged
+                    Markup_Mode = DynamicFlowDocument.ContentMode.HTML
                 };
                 if (dia.Show_Dialog() == MessageWindow.ResultID.Cancel)
                 {
@@ -490,7 +490,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                         var dia = new MessageWindow()
                         {
                             Width = 500,
-                            Picture = DialogPictureID.ALERT,
+                            Picture = DialogPictureID.Alert,
                             Buttons = MessageWindow.MessageButtons.YesNo,
                             Custom1_Caption = "No",
                             Dont_Show_Next_Time_Text = "Don't ask again for board " + board_serial_number,
@@ -514,7 +514,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                             "                                              free+running" +
                                  "                             at+its+natural+frequency...</phrase>" +
                             "You should not validate, qualify, or use Pre-Production Silicon in customer systems. Do you want to proceed with the write operation?",
-                            Markup_Mode = DynamicFlowDocument.ContentMode.Tagged
+                            Markup_Mode = DynamicFlowDocument.ContentMode.HTML
                         };
                         if (dia.Show_Dialog() == MessageWindow.ResultID.Cancel)
                         {
@@ -547,17 +547,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                     {
                         // die_revision was assigned inside the BASELINE_ID try block. This code is
                         // only reached when that block completed without returning.
-                        if (has_zdb_in6 && die_revision < Si538xDieRevision.C)
+                        if (has_zdb_in6 && die_revision < Si538xDieRevision.C0)
                         {
                             var dia = new MessageWindow()
                             {
                                 Width = 500,
-                                Picture = DialogPictureID.ALERT,
+                                Picture = DialogPictureID.Alert,
                                 Buttons = MessageWindow.MessageButtons.YesNo,
                                 Custom1_Caption = "No",
                                 Header = "Confirmation Required",
                                 Markup = "The device on your board has not been configured " + "properly for ZDB " + @"mode on IN5 or IN6. Timing Explorer will configure the performance on your board to emulate IN5 ZDB, however, IN6 ZDB even after the configuration will not meet the performance specified. Do you want to proceed with the write operation?",
-                                Markup_Mode = DynamicFlowDocument.ContentMode.Tagged
+                                Markup_Mode = DynamicFlowDocument.ContentMode.HTML
                             };
 
                             if (dia.Show_Dialog() == MessageWindow.ResultID.Cancel)
@@ -611,13 +611,13 @@ This configuration is required in order to configure QFN parts in of IN5/IN6 inp
                             var markup = "The "  + opts.API.Board_Label_Short + " contains device support for pin compatibility with P306RC. To use P306RC compatible power levels, the outputs of the "  + opts.API.Part_ID_Or_Fallback.ToString() + " must be configured to have a true HCSL voltage swing.<br><br>To enable HCSL-compatible power levels, set the IO Standard of the output driver to HCSL.";
                             var dia = new MessageWindow()
                             {
-                                Picture = DialogPictureID.ALERT,
+                                Picture = DialogPictureID.Alert,
                                 Width = 500,
                                 Buttons = MessageWindow.MessageButtons.YesNo,
                                 Custom1_Caption = "No",
                                 Header = "HCSL Output Detected",
                                 Markup = markup,
-                                Markup_Mode = DynamicFlowDocument.ContentMode.Tagged,
+                                Markup_Mode = DynamicFlowDocument.ContentMode.HTML,
                                 Display_Dont_Show_Next_Time_Checkbox = (!(opts.API.Board_Type == BoardTypeID.SLAB_TEST_BOARD))
                             };
                             if (dia.Show_Dialog() == MessageWindow.ResultID.Cancel)
@@ -660,7 +660,7 @@ This configuration is required in order to configure QFN parts in of IN5/IN6 inp
                 {
                     var dia = new MessageWindow()
                     {
-                        Picture = DialogPictureID.ALERT,
+                        Picture = DialogPictureID.Alert,
                         Width = 550,
                         Buttons = MessageWindow.MessageButtons.OKCancel,
                         Custom1_Caption = "Write Without Updating",
@@ -672,7 +672,7 @@ This configuration is required in order to configure QFN parts in of IN5/IN6 inp
                         + ") and file (" + expected_version?.ToString()
                         + ").</p><p>Click \"" + dia.Custom2_Caption
                         + "\" to upgrade the firmware on the device before writing the project.</p>";
-                    dia.Markup_Mode = DynamicFlowDocument.ContentMode.Tagged;
+                    dia.Markup_Mode = DynamicFlowDocument.ContentMode.HTML;
                     dia.Dont_Show_Next_Time_Text = "Don't warn about firmware mismatches" + Environment.NewLine + "(can be re-enabled in the preferences)";
                     dia.Display_Dont_Show_Next_Time_Checkbox = ProgramFeatures.Is_Enabled(ProgramFeatureID.Firmware_Mismatch_Opt_Out);
                     var res = dia.Show_Dialog();

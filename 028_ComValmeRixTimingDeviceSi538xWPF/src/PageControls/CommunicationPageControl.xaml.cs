@@ -18,8 +18,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
         {
             this.InitializeComponent();
 
-            Size_Mode_Width = WizardPageSizeMode.Fixed;
-            Size_Mode_Height = WizardPageSizeMode.Fixed;
+            Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+            Size_Mode_Height = WizardPageSizeMode.SizeToContents;
         }
         /// <summary>
         /// Runs on every visit; controls are built only on the first one, while the change handler
@@ -31,10 +31,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 
             Wizard.Set_Header(string.Empty);
  
-            Wizard[WizardButtonID.Back] = WizardButtonState.Enabled;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
 
           // create the controls when first visited
-            if (mode == WizardShowPageMode.First)
+            if (mode == WizardShowPageMode.FirstTime)
             {
                 ISi538xBindDesign control;
 

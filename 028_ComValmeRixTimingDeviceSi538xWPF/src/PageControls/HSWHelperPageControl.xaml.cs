@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 
             // Next is hidden, yet its enable state is still updated from the helper error count
             // below.
-            Wizard[WizardButtonID.Btn_Next] = WizardButtonState.Hidden;
+            Wizard[WizardButtonID.Next] = WizardButtonState.Hidden;
 
             this.HSW_Helper_Control.Bind(this.Design);
 
@@ -47,7 +47,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
         private void Update_Next_Button()
         {
             // Next is enabled only when the helper check, run with false, reports zero errors.
-            this.Wizard.Set_Button_Enable(WizardButtonID.Btn_Next, this.Design.Config.HSW_Helper.Check(false).Num_Errors == 0);
+            this.Wizard.Set_Button_Enable(WizardButtonID.Next, this.Design.Config.HSW_Helper.Check(false).Num_Errors == 0);
         }
 	}
 }

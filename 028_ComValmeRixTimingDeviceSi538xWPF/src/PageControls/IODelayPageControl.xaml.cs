@@ -17,8 +17,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 		{
 			InitializeComponent();
             // This page keeps a fixed size instead of sizing to its parent.
-            Size_Mode_Width = WizardPageSizeMode.Fixed;
-            Size_Mode_Height = WizardPageSizeMode.Fixed;
+            Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+            Size_Mode_Height = WizardPageSizeMode.SizeToContents;
         }
 
         public override void Show(WizardShowPageMode mode)
@@ -27,7 +27,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 
             Wizard.Set_Header(string.Empty, null);
             // Back is hidden, so this page has no previous page to return to.
-            Wizard[WizardButtonID.Btn_Back] = WizardButtonState.Hidden;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Hidden;
 
             this.IO_Delay_Control.Bind(this.Design);
 
@@ -56,7 +56,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
             // Next requires every PLL's IO delay to be valid; with no PLLs All returns true and
             // Next is enabled.
             bool ret = this.Design.Config.PLLs.All(pll => pll.Is_IO_Delay_Valid);
-            this.Wizard.Set_Button_Enable(WizardButtonID.Btn_Next, ret);
+            this.Wizard.Set_Button_Enable(WizardButtonID.Next, ret);
         }
 	}
 }

@@ -71,7 +71,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
         void Update_Next_Button()
         {
             // Next is enabled only while the selected PLL's input clock choice is valid.
-            this.Wizard.Set_Button_Enable(WizardButtonID.Btn_Next, this.Config.PLLs[PLL_Index].Input_Clock_Select.Is_Valid);
+            this.Wizard.Set_Button_Enable(WizardButtonID.Next, this.Config.PLLs[PLL_Index].Input_Clock_Select.Is_Valid);
         }
 	}
 }

@@ -62,7 +62,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 
         void Update_Next_Button()
         {
-             this.Wizard.Set_Button_Enable(WizardButtonID.Btn_Next, this.Ready_For_Calculation);
+             this.Wizard.Set_Button_Enable(WizardButtonID.Next, this.Ready_For_Calculation);
 
         }
     }

@@ -24,8 +24,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 			this.InitializeComponent();
 
 			// Lets give the view some extra room to expand and show stuff
-			this.Size_Mode_Width = WizardPageSizeMode.Expand;
-			this.Size_Mode_Height = WizardPageSizeMode.Expand;			
+			this.Size_Mode_Width = WizardPageSizeMode.SizeToParent;
+			this.Size_Mode_Height = WizardPageSizeMode.SizeToParent;			
 		}
 
 
@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 			this.Wizard.Set_Header( string.Empty );
 
 			// Disable Prev, because the intro is the first page. Next stays as the wizard sets it.
-			this.Wizard[ WizardButtonID.Prev ] = WizardButtonState.Disabled;
+			this.Wizard[ WizardButtonID.Previous ] = WizardButtonState.Disabled;
 			// The write-to-EVB button is hidden, since there is no design to write yet.
 			this.Wizard[ this.Wizard2.Write_To_EVB_Button_ID ] = WizardButtonState.Hidden;
 

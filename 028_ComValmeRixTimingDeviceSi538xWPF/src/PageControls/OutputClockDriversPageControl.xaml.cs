@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 			base.Show(mode);
 
 			// Back is enabled explicitly on this page.
-			base.Wizard[WizardButtonID.Back] = WizardButtonState.Enabled;
+			base.Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
 
 			// Bind before subscribing and evaluating, so the control shows the current outputs.
 			this.Clock_Output_Drivers_Control.Bind(this.Design);

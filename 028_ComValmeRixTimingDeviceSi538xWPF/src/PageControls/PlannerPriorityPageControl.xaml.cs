@@ -16,8 +16,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 		{
 			InitializeComponent();
             // This page keeps a fixed size instead of sizing to its parent.
-            this.Size_Mode_Width = WizardPageSizeMode.Fixed;
-            this.Size_Mode_Height = WizardPageSizeMode.Fixed;
+            this.Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+            this.Size_Mode_Height = WizardPageSizeMode.SizeToContents;
 		}
 
         public override void Show(WizardShowPageMode mode)
@@ -26,7 +26,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 
             Wizard.Set_Header(string.Empty, null);
             // Back is hidden, so this page has no previous page to return to.
-            Wizard[WizardButtonID.Btn_Back] = WizardButtonState.Hidden;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Hidden;
 
             this.Planner_Priority_Control.Bind(this.Design);
 
@@ -51,7 +51,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
         {
             // Next depends only on whether a device revision is known, not on the planner priority
             // values.
-            this.Wizard.Set_Button_Enable(WizardButtonID.Btn_Next, this.Design.Device_Revision.HasValue);
+            this.Wizard.Set_Button_Enable(WizardButtonID.Next, this.Design.Device_Revision.HasValue);
         }
 	}
 }

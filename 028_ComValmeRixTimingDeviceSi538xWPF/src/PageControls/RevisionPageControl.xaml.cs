@@ -29,10 +29,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 			// ------------------------------------------------------------
 			// How the controls size & how they are sized
 		 
-			Size_Mode_Width = WizardPageSizeMode.Size_To_Content;
+			Size_Mode_Width = WizardPageSizeMode.SizeToContents;
 			// This page sizes to its content in both directions, unlike the other pages, which
 			// size to their parent.
-			Size_Mode_Height = WizardPageSizeMode.Size_To_Content;
+			Size_Mode_Height = WizardPageSizeMode.SizeToContents;
 
             #region Hook/Unhook events when Loaded/Unloaded
 
@@ -57,7 +57,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 			// The header is cleared with an empty title and no second argument; the other pages
 			// leave the header as the base sets it.
 			base.Wizard.Set_Header(string.Empty, null);
-			base.Wizard[WizardButtonID.Back] = WizardButtonState.Enabled;
+			base.Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
 
 			// Bind before Update so the revision control reflects the current design when Next is
 			// evaluated.

@@ -25,8 +25,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 			this.InitializeComponent();
 			
 			// Lets give the view some extra room to expand and show stuff
-			this.Size_Mode_Width = WizardPageSizeMode.Expand;
-			this.Size_Mode_Height = WizardPageSizeMode.Expand;
+			this.Size_Mode_Width = WizardPageSizeMode.SizeToParent;
+			this.Size_Mode_Height = WizardPageSizeMode.SizeToParent;
 		}
 
 
@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 
 			// The handler is attached only when arriving Forward, while Leaving_Page always
 			// detaches it, so a return by Prev runs without a live handler.
-			if( mode == WizardShowPageMode.Forward )
+			if( mode == WizardShowPageMode.FirstTime )
 				this.Design.Config.Si5388.PropertyChanged += Si5388_PropertyChanged;
 
 			this.ModeControl.Bind( this.Design.Config.Si5388 );

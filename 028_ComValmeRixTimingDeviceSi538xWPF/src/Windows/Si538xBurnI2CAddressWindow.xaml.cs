@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                 // address bits are added in.
                 Current_Base_I2C_Address = 0x6C;
                 New_Base_I2C_Address = 0x7C;
-                IO_Voltage = FieldProgrammerRegulatorVoltageID.V_33;
+                IO_Voltage = FieldProgrammerRegulatorVoltageID.V3P30;
                 A0 = false;
                 A1 = false;
             }
@@ -220,7 +220,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                 FPUDI.FP_Prefs = new FieldProgrammerInterfacePrefs
                                      {
                                          Comms_Mode = FieldProgrammerCommMode.UART_En_GPIO1__0_UART_Rctl__RFEE_Tctl__RFEF,
-                                         IO_Voltage = FieldProgrammerRegulatorVoltageID.V_33
+                                         IO_Voltage = FieldProgrammerRegulatorVoltageID.V3P30
                                      };
                 
             }
@@ -239,7 +239,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                                          Family_ID = FieldProgrammerDeviceFamilyID.I2C,
                                          Comms_Mode = FieldProgrammerCommMode.I2C_En_GPIO1__0_UART_Rctl__RFEE_Tctl__RFEF,
                                          I2C_Address = slave_addr,
-                                         I2C_Speed = I2CSpeed._100_kHz,
+                                         I2C_Speed = I2CSpeed.Speed100k,
                                          IO_Voltage = Prefs.IO_Voltage
                                      };
             }
@@ -367,7 +367,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             }
             else if (num_banks > 1)
             {
-                logger.Add(LogLevel.Warn, "Only 1 bank left for burning. Station should not have done this!");
+                logger.Add(LogLevel.Warning, "Only 1 bank left for burning. Station should not have done this!");
             }
             else
             {
@@ -473,7 +473,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                 }
                 catch (Exception E)
                 {
-                    LogMessage logMsg = logger.Add(LogLevel.Warn, "Error turning of DUT output power:  " + E);
+                    LogMessage logMsg = logger.Add(LogLevel.Warning, "Error turning of DUT output power:  " + E);
                 }
             }
         }

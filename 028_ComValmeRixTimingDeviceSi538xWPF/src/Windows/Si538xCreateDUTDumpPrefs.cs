@@ -13,7 +13,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             : base()
         {
             // Bulk is the default until a stored value replaces it.
-            this.NVM_Mode = Si538xDUTDump.NonVolatileReadMode.Bulk;
+            this.NVM_Mode = Si538xDUTDump.NonVolatileReadMode.AllBanks;
         }
 
         /// <summary>

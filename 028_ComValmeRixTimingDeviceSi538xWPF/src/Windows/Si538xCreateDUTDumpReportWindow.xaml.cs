@@ -79,7 +79,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                 }
                 // The prompt appears only when at least one output file already exists. Answering
                 // No returns before anything is written.
-                if (existingFiles.Count > 0 && MessageWindow.Do_Show_Html_Dialog(MessageWindow.MessageButtons.Yes_No, DialogPictureID.QUESTION_32x32,
+                if (existingFiles.Count > 0 && MessageWindow.Do_Show_Html_Dialog(MessageWindow.MessageButtons.YesNo, DialogPictureID.Help,
                      "<span class='mono'><i><b>" + directory + @"</b></i> already contains one or more output files from a prior analysis:</span><br />"
                         + "" + directory + @"<br />" + "&nbsp;&nbsp;&nbsp;&nbsp;" + existingFiles.Join("<br />&nbsp;&nbsp;&nbsp;&nbsp;") + @"<br />",
                                             "Replace these DUT Data Dump File Analysis Output files?") == MessageWindow.ResultID.No)
@@ -102,7 +102,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                     // between calls, so each Report call uses the format set just before it.
                     var options = new Si538xDUTDump.SettingsReportOptions()
                     {
-                        Current_NVM_Bank_Only = dump.Non_Volatile_Mode == Si538xDUTDump.NonVolatileReadMode.Read_Current_Bank_And_Shadow,
+                        Current_NVM_Bank_Only = dump.Non_Volatile_Mode == Si538xDUTDump.NonVolatileReadMode.CurrentBankOnly,
                         Customer_Documented_Only = false,
                         Format = LineOutputFormat.Mimi_Return_To_Mimi,
                         Setting_Name_Mode = SettingNameMode.Name_Only,
@@ -140,14 +140,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             // opens mimiFile, which may not exist if decryption failed.
             if (dump.Via_Encrypted_File)
             {
-                messageWindow.Buttons = MessageWindow.MessageButtons.Custom1_Custom2_Close;
+                messageWindow.Buttons = MessageWindow.MessageButtons.Custom1And2Cancel;
                 messageWindow.Custom2_Caption = "Open Decrypted<br/>Dump File";
             }
             else
-                messageWindow.Buttons = MessageWindow.MessageButtons.Custom1_Close;
-            messageWindow.Picture = DialogPictureID.INFO_32x32;
+                messageWindow.Buttons = MessageWindow.MessageButtons.Custom1Cancel;
+            messageWindow.Picture = DialogPictureID.Info;
             messageWindow.Owner = this;
-            messageWindow.Markup_Mode = DynamicFlowDocument.ContentMode.Html;
+            messageWindow.Markup_Mode = DynamicFlowDocument.ContentMode.HTML;
             messageWindow.Markup = @"<b><u>Output file paths are as follows:</u></b><br/>"
                 + directory + @"<br />" + directory + @"<br />";
             messageWindow.Header = "Create Mimi Script From DUT Data Dump";

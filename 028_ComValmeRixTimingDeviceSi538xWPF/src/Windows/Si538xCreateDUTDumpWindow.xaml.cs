@@ -175,7 +175,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             {
                 API = api,
                 Include_ZalvoLix_Registers = true,
-                Volatile_Mode = Si538xDUTDump.VolatileReadMode.SHADOW,
+                Volatile_Mode = Si538xDUTDump.VolatileReadMode.Include,
                 Non_Volatile_Mode = prefs.NVM_Mode
             };
 

@@ -69,8 +69,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             this._fp_prefs = fp_prefs;
 
             // Bind
-            RadioButton_Field_Programmer.Bind (prefs, nameof (Si538xDUTTesterPrefs.Source_Mode), Si538xDUTAnalyzer.DUTSourceMode.FIELD_PROGRAMMER);
-            RadioButton_File.Bind (prefs, nameof (Si538xDUTTesterPrefs.Source_Mode), Si538xDUTAnalyzer.DUTSourceMode.FILE);
+            RadioButton_Field_Programmer.Bind (prefs, nameof (Si538xDUTTesterPrefs.Source_Mode), Si538xDUTAnalyzer.DUTSourceMode.Device);
+            RadioButton_File.Bind (prefs, nameof (Si538xDUTTesterPrefs.Source_Mode), Si538xDUTAnalyzer.DUTSourceMode.DumpFile);
 
             DUT_Dump_File.Bind (prefs, nameof (Si538xDUTTesterPrefs.DUT_Dump_File));
             NVM_File.Bind (prefs, nameof (Si538xDUTTesterPrefs.NVM_File));
@@ -81,7 +81,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             this._fp_prefs.PropertyChanged += this.FP_Prefs_PropertyChanged;
 
             // Select Si538x devices and the supported board
-            API_Selector.Selector = (d) => d.Part_Family_ID == PartFamilyID.SI538x || d.Board_Type == BoardTypeID.EVB_Si5380_C__EVB_Si5383_C;
+            API_Selector.Selector = (d) => d.Part_Family_ID == PartFamilyID.Si538x_4x || d.Board_Type == BoardTypeID.EVB_Si5380_C__EVB_Si5383_C;
 
             // Device changed
             API_Selector.DeviceSelectionChanged += API_Selector_DeviceSelectionChanged;
@@ -229,7 +229,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 
                 // Programmer mode hands over the live API, burner and last ID read. File mode
                 // hands over only the dump path, so the other fields stay unset.
-                if (_prefs.Source_Mode == Si538xDUTAnalyzer.DUTSourceMode.FIELD_PROGRAMMER)
+                if (_prefs.Source_Mode == Si538xDUTAnalyzer.DUTSourceMode.Device)
                 {
                     opts.API        = _api.API;
                     opts.Burner     = _field_programmer;
@@ -360,11 +360,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                         new FieldProgrammerConfigPopupEdit.Options()
                         {
 
-                            Forced_Family = FieldProgrammerDeviceFamilyID.Si538x,
+                            Forced_Family = FieldProgrammerDeviceFamilyID.Si538xStandard,
                             FP = _api.FP,
                             Prefs = _api.FP_Prefs,
                             Use = FieldProgrammerUse.READ_AND_WRITE,
-                            Family_Visibility = FieldProgrammerConfigPopupEdit.FamilyVisibility.LOCKED,
+                            Family_Visibility = FieldProgrammerConfigPopupEdit.FamilyVisibility.ShowInCaptionButNotEditor,
 
                         }
                     );
@@ -434,7 +434,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                     // Setting the flag here keeps Start disabled after an OP_V2 socket scan, even
                     // though Executing_Status_UI_Update cleared it just before.
                     _ready_to_read_write = true;
-                    MessageWindow.ResultID result = MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.WARNING_ASTERISK,
+                    MessageWindow.ResultID result = MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Warning,
                                                     "The design in the field programmer for this device is different than the connected target." + Environment.NewLine + Environment.NewLine +
                                                     "The connected target will be used.", "Using Connected Target");
                 }
@@ -508,13 +508,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 
         private void UpdateUI()
         {
-            RadioButton_Group___Field_Programmer.SetVisible(_prefs.Source_Mode == Si538xDUTAnalyzer.DUTSourceMode.FIELD_PROGRAMMER);
-            RadioButton_Group___File.SetVisible(_prefs.Source_Mode == Si538xDUTAnalyzer.DUTSourceMode.FILE);
+            RadioButton_Group___Field_Programmer.SetVisible(_prefs.Source_Mode == Si538xDUTAnalyzer.DUTSourceMode.Device);
+            RadioButton_Group___File.SetVisible(_prefs.Source_Mode == Si538xDUTAnalyzer.DUTSourceMode.DumpFile);
             // Start is enabled in file mode only when a dump path is set. In field programmer mode
             // it needs a selected API, a successful ID read with a part other than UNKNOWN or
             // NONE, and _ready_to_read_write cleared. Any prefs change that sets that flag
             // disables Start until a scan finishes.
-            Start_Button.IsEnabled = _prefs.Source_Mode != Si538xDUTAnalyzer.DUTSourceMode.FIELD_PROGRAMMER ? !String.IsNullOrEmpty(_prefs.DUT_Dump_File) : (_api?.API != null && _id_settings != null && _id_settings.Part_ID != PartID.Unknown && _id_settings.Part_ID != PartID.None && !_ready_to_read_write);
+            Start_Button.IsEnabled = _prefs.Source_Mode != Si538xDUTAnalyzer.DUTSourceMode.Device ? !String.IsNullOrEmpty(_prefs.DUT_Dump_File) : (_api?.API != null && _id_settings != null && _id_settings.Part_ID != PartID.Unknown && _id_settings.Part_ID != PartID.None && !_ready_to_read_write);
             Select_NVM_File_Button.IsEnabled = NVM_File.IsEnabled = _prefs.Compare_To_NVM_File;
             // The copy link is hidden while the part number shows either placeholder, so only a
             // real part number can be copied.

@@ -270,7 +270,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 
                 // Only selectors whose file opened with OK count, so a failed or empty selection
                 // leaves no gap in the stored list.
-                if (proj_sel.Project_Info.Result == OpenFileResultID.OK)
+                if (proj_sel.Project_Info.Result == OpenFileResultID.Opened)
                 {
                     Project_Files.Add(proj_sel.Project_Info.Filename);
                 }

@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
         // error dialog.
         String rs = await Task.Run(() => Perform_Action());
 
-        MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Information, rs, "Changes");
+        MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Info, rs, "Changes");
       }
       catch (Exception ex)
       {

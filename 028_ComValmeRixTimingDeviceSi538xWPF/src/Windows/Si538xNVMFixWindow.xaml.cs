@@ -109,9 +109,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows {
 					Prefs= Prefs.FP,
 					Use  = FieldProgrammerUse.NVM_Programming, //Force this
 
-					Forced_Family = FieldProgrammerDeviceFamilyID.NVM_Programming, //Force this
+					Forced_Family = FieldProgrammerDeviceFamilyID.Si538xStandard, //Force this
 
-					Family_Visibility  = FieldProgrammerConfigPopupEdit.FamilyVisibility.Hidden,
+					Family_Visibility  = FieldProgrammerConfigPopupEdit.FamilyVisibility.HideAways,
 					Show_Socket_Wire_Mode = true
 				});
 			FPConfig.IsEnabled = !API.FP.Is_Socketed;
@@ -164,14 +164,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows {
 			LoggerControl.Add(k._5EF, id.Part_Number);
 
 			switch (Fixer.Support_Level()) {
-				case Si538xNVMFixer.Support.Not:     
+				case Si538xNVMFixer.Support.NotApplicable:     
 					LoggerControl.LogMessage msg1 = LoggerControl.Add(LogLevel.Warning, k._5FC);
 					return N.Fix_Not_Needed;
 
-				case Si538xNVMFixer.Support.Complex:
+				case Si538xNVMFixer.Support.NotSupported:
 					throw new Exception(k._E75);
 	
-				case Si538xNVMFixer.Support.Possible:
+				case Si538xNVMFixer.Support.FullySupported:
 					if (!Fixer.Update_Needed()) {
 						LoggerControl.Add(LogLevel.Info, k._616);
 						return N.Fix_Not_Needed;

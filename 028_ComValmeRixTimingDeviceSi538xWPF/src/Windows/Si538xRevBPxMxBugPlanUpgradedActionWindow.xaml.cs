@@ -30,8 +30,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             // The old plan and the current design plan are stored before the background
             // computation replaces design.Plan, so the workaround plan survives for the Rev B
             // workaround button and the report.
-            _plans[Si538xRevBDivBugPlanType.OldSoftwarePlan]          = old_plan;
-            _plans[Si538xRevBDivBugPlanType.RevBDividerBugAvoided]    = design.Plan;
+            _plans[Si538xRevBDivBugPlanType.Original]          = old_plan;
+            _plans[Si538xRevBDivBugPlanType.FullFixRevB]    = design.Plan;
 
             Label_Title.Content = Title = this._design.Part_Name + " Partial Workaround";
 
@@ -47,12 +47,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                 markup += "Even if output frequency of **Si538x** is greater than 5 MHz, it is recommended to set divide ratio less than 128.\n\n";
                 markup += "It is possible to automatically update the frequency plan: slightly suboptimal choice of dividers.";
 
-            Document_Description.Mode = DynamicFlowDocument.ContentMode.Markup;
+            Document_Description.Mode = DynamicFlowDocument.ContentMode.HTML;
             Document_Description.Markup = markup;
 
             // Cancel is the default result, so closing the window any other way (title bar,
             // Escape) reports Cancel to the caller.
-            Action = PlanRecalcAction.Cancel;
+            Action = PlanRecalcAction.CancelOpen;
             Loaded += Window_Loaded;
         }
         #endregion
@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             catch (Exception ex)
             {
                 MessageWindow.Do_Show_Ex_Messages_Dialog("A problem occured when attempting to recalculate " + _design.Part_Name + " frequency plan.", ex);
-                this.Close_With_Action(PlanRecalcAction.Cancel);
+                this.Close_With_Action(PlanRecalcAction.CancelOpen);
             }
         }
 
@@ -111,7 +111,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 
         private void Button_No_Fix_Click(Object sender, RoutedEventArgs e)
         {
-            var result = MessageWindow.Do_Show_Html_Dialog(  MessageWindow.MessageButtons.OK_Cancel, DialogPictureID.Question, 
+            var result = MessageWindow.Do_Show_Html_Dialog(  MessageWindow.MessageButtons.OKCancel, DialogPictureID.Help, 
                                                                         "No workaround", 
                                                                         "- continue with original plan using current revision, or<br/>" +
                                                                         "- cancel frequency plan calculation",
@@ -122,32 +122,32 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             // bug avoidance switched off, and clears the flag to match.
             if (result == MessageWindow.ResultID.OK)
             {
-                _design.Plan         = _plans[Si538xRevBDivBugPlanType.RevB];
+                _design.Plan         = _plans[Si538xRevBDivBugPlanType.DitherFixOnly];
                 _design.Device_Revision = Si538xDeviceRevision.B;
                 _design.Config.Misc.Avoid_RevB_Px_Mx_Bug = false ;
-                this.Close_With_Action(PlanRecalcAction.Execute_DivBug_Plan);
+                this.Close_With_Action(PlanRecalcAction.PromptToSave);
             }
         }
         private void Button_Fix_RevD_Click(Object sender, RoutedEventArgs e)
         {
             // Rev D does not change Avoid_RevB_Px_Mx_Bug; after Compute_Plans it remains false.
-            _design.Plan = _plans[Si538xRevBDivBugPlanType.RevD];
+            _design.Plan = _plans[Si538xRevBDivBugPlanType.FullFixRevD];
             _design.Device_Revision      = Si538xDeviceRevision.D;
-            this.Close_With_Action(PlanRecalcAction.Execute_DivBug_Plan);
+            this.Close_With_Action(PlanRecalcAction.PromptToSave);
         }
         private void Button_Fix_RevB_Click(Object sender, RoutedEventArgs e)
         {
             // The plan for this key was taken from design.Plan at construction, before
             // Compute_Plans replaced it.
-            _design.Plan                 = _plans[Si538xRevBDivBugPlanType.RevBDividerBugAvoided]; 
+            _design.Plan                 = _plans[Si538xRevBDivBugPlanType.FullFixRevB]; 
             _design.Device_Revision      = Si538xDeviceRevision.B;
             _design.Config.Misc.Avoid_RevB_Px_Mx_Bug = true;
-            this.Close_With_Action(PlanRecalcAction.Execute_DivBug_Plan);
+            this.Close_With_Action(PlanRecalcAction.PromptToSave);
         }
 
         private void Button_Cancel_Click(Object sender, RoutedEventArgs e)
         {
-		    this.Close_With_Action( PlanRecalcAction.Cancel );
+		    this.Close_With_Action( PlanRecalcAction.CancelOpen );
         }
 
         private void Close_With_Action( PlanRecalcAction action )
@@ -172,13 +172,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                 // plan is overwritten.
                 _design.Config.Misc.Avoid_RevB_Px_Mx_Bug = false;
                 _design.Compute_Freq_Plan();
-                _plans[Si538xRevBDivBugPlanType.RevB] = _design.Plan;
+                _plans[Si538xRevBDivBugPlanType.DitherFixOnly] = _design.Plan;
                 // From here on the design is left on Rev D with the Rev D plan; each button
                 // handler must set Plan and Device_Revision again, since the design no longer
                 // holds what the caller passed in.
                 _design.Device_Revision = Si538xDeviceRevision.D;
                 _design.Compute_Freq_Plan();
-                _plans[Si538xRevBDivBugPlanType.RevD] = _design.Plan;
+                _plans[Si538xRevBDivBugPlanType.FullFixRevD] = _design.Plan;
             }
         #endregion
 

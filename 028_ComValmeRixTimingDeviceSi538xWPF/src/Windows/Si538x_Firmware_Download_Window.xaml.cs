@@ -268,7 +268,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 
         private void Show_Result( DynamicFlowDocument.ContentMode mode, bool success, string markup )
         {
-            Image_Result.Picture = success ? DialogPictureID.Success : DialogPictureID.Error;
+            Image_Result.Picture = success ? DialogPictureID.Complete : DialogPictureID.Critical;
             Document_Result.Mode = mode;
             Document_Result.Markup = markup;
             Grid_Result_Page.Visibility = Visibility.Visible;
@@ -358,8 +358,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             Cancelled = 0,
             Completed = 1,
             Error = 2,
-            // The app's EVB GUI's name (030)
-            Success = Completed,
         }
 
         private enum DownloadPage

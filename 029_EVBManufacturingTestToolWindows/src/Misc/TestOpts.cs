@@ -13,7 +13,7 @@ namespace EVBManufacturingTestTool
 	/// </summary>
 	public class TestOpts : NotifyPropertyChanged
 	{
-		PartFamilyID _part_family = PartFamilyID.NONE;
+		PartFamilyID _part_family = PartFamilyID.None;
 		USBXpressDevice _usb;
 		IDUTEVBDeviceAPI _api;
 		IEnumerable<EVBTester.EVBOperation> _tests = new List<EVBTester.EVBOperation>();

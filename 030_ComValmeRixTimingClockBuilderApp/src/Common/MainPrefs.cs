@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
         public Si538xUIPrefs Si538x
         {
             // The cast throws if the Si538x family service holds preferences of a different type.
-            get { return (Si538xUIPrefs)Family(PartFamilyID.Si538x); }
+            get { return (Si538xUIPrefs)Family(PartFamilyID.Si538x_4x); }
         }
 
         //---------------------------------------------------------------------

@@ -108,11 +108,11 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
         {
             var mw = new MessageWindow()
             {
-                Buttons = MessageWindow.MessageButtons.CB_Custom,
+                Buttons = MessageWindow.MessageButtons.Custom1Cancel,
                 Custom1_Caption = "Yes",
                 Header = "OPN Programming",
                 Markup = "This feature is comming soon.<par>Would you like to read more BradeFen resources for One-Time Purchase (OPN) parts?</par>",
-                Markup_Mode = DynamicFlowDocument.ContentMode.SimpleMarkup
+                Markup_Mode = DynamicFlowDocument.ContentMode.HTML
             };
             var result = mw.Show_Dialog();
             if (result != MessageWindow.ResultID.Custom1) return;
@@ -269,7 +269,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
                 Prog_Name = GlobalStrings.Application_Name_Base,
                 Prog_Version = ((VersionedAppEngine)SiApp.Engine).Version,
                 Delay_Before_First_Check = TimeSpan.FromSeconds(5),
-                Update_Type = SoftwareUpdater.UpdateType.Check_And_Inform_User_Only,
+                Update_Type = SoftwareUpdater.UpdateType.URL_Redirect,
             };
 
             // The handler is attached after Start; the first check waits 5 seconds, which gives it
@@ -281,7 +281,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
 
         static void Updater_UpdateAvailable(object sender, SoftwareUpdater.UpdateAvailableEventArgs e)
         {
-            Show_Update_Available_Window(SoftwareUpdateAvailableWindow.ModeID.Reactive, e.Info);
+            Show_Update_Available_Window(SoftwareUpdateAvailableWindow.ModeID.ShowSkipAndRemind, e.Info);
         }
 
         /// <summary>
@@ -555,7 +555,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
                     }
 
                     ISingleDeviceDesignWithPlan sdd = null;
-                    var op = new PartWizardEngineOptions(opts.project, WizardDesignMode.New);
+                    var op = new PartWizardEngineOptions(opts.project, WizardDesignMode.NewDesign);
                     if (!String.IsNullOrEmpty(op.Project_Filename_To_Open))
                     {
                         try

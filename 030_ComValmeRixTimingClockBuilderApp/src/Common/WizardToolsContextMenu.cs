@@ -120,7 +120,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
             if (!MyApp.Prefs.Dont_Show_LabAPI_Installer_Explorer_Notice)
             {
                 var notice = new MessageWindow();
-                notice.Picture = DialogPictureID.Information;
+                notice.Picture = DialogPictureID.Info;
                 notice.Buttons = MessageWindow.MessageButtons.OK;
                 notice.Display_Dont_Show_Next_Time_Checkbox = true;
                 notice.Dont_Show_Next_Time_Text = GQ.ZZ(38462);

@@ -215,7 +215,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI {
    // Device change events may arrive off the UI thread, so the dialog is marshalled to it without
    // blocking the sender.
    if (e.Removed.Contains(API.USB)) {
-    UIUtils.Run_On_UI_Thread_Async(() => MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK_Only, DialogPictureID.Checkmark_48x48, "Disconnect",
+    UIUtils.Run_On_UI_Thread_Async(() => MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Complete, "Disconnect",
      "The EVB has been disconnected.  Make sure the USB and Power cables are correctly connected."));
    }
   }
@@ -264,7 +264,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI {
     return;
    }
    var res = await TimingUIUtils.Open_And_Write_Settings_File(API, Window);
-   Refresh_Panels(EVBControlRefreshReason.Chip_Changed);
+   Refresh_Panels(EVBControlRefreshReason.MajorDUTWriteFinished);
   }
 
   private async void On_File_Menu_Edit_Registers_File(object sender, ItemClickEventArgs e) {
@@ -277,12 +277,12 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI {
     return;
    }
    await TimingUIUtils.Open_And_Write_Registers_File(API, Window);
-   Refresh_Panels(EVBControlRefreshReason.Chip_Changed);
+   Refresh_Panels(EVBControlRefreshReason.MajorDUTWriteFinished);
   }
 
   private async void On_File_Menu_Write_PTE_NVM(object sender, ItemClickEventArgs e) {
    var res = await Si538xUIUtils.Open_And_Write_PTE_NVM_File(Window, API_8x);
-   Refresh_Panels(EVBControlRefreshReason.Chip_Changed);
+   Refresh_Panels(EVBControlRefreshReason.MajorDUTWriteFinished);
   }
 
   private async void On_File_Menu_Dump_Generic_Registers(object sender, ItemClickEventArgs e) {
@@ -318,8 +318,8 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI {
   }
 
   private void Firmware_Download_Complete(Si538xFirmwareDownloadWindow.DownloadResult result) {
-   if (result.State == Si538xFirmwareDownloadWindow.DownloadState.Success) {
-    Refresh_Panels(EVBControlRefreshReason.Part_Download);
+   if (result.State == Si538xFirmwareDownloadWindow.DownloadState.Completed) {
+    Refresh_Panels(EVBControlRefreshReason.FirmwareUpdated);
    }
   }
 
@@ -430,7 +430,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI {
 
    if (design == null) {
     var res = await TimingUIUtils.Open_Project(true);
-    if (res.Result != OpenFileResultID.ok) return false;
+    if (res.Result != OpenFileResultID.Opened) return false;
     if (!(res.Design is ISingleDeviceDesignWithPlan)) {
      MessageWindow.Do_Show_Error_Dialog("Getting silicon file for " + res.Design.Part_Name + " is not supported at this time", "Error");
      return false;
@@ -481,7 +481,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI {
      evb_gui.Last_Design_Written = design;
     });
    // Panels refresh even when the write failed, because the chip may have been partly changed.
-   evb_gui.Refresh_Panels(EVBControlRefreshReason.Chip_Changed);
+   evb_gui.Refresh_Panels(EVBControlRefreshReason.MajorDUTWriteFinished);
    if (ex == null) {
     evb_gui.Helper().Design_Written(design);
     try {
@@ -528,7 +528,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI {
   /// The reason argument is ignored; the refresh always uses Chip_Changed.
   /// </summary>
   public void Refresh_Panels(EVBControlRefreshReason reason) {
-   Helper().Refresh_Panels(EVBControlRefreshReason.Chip_Changed); 
+   Helper().Refresh_Panels(EVBControlRefreshReason.MajorDUTWriteFinished); 
   }
 
   public async Task Compare_Estimated_To_Actual_Power(EVBUserControl evb_parent_control) {

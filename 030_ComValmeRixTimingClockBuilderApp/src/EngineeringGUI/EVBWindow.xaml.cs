@@ -64,7 +64,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI
 				LockPort.IsVisible = false;
 			}
 
-			if (Helper.Show_Status_Bar_Panel(StatusBarPanelID.DUT))
+			if (Helper.Show_Status_Bar_Panel(StatusBarPanelID.DUT_Info))
 			{
 				ShowDUT();
 			}
@@ -86,7 +86,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI
 
 			// The programmer panel is bound only for this board type; the cast assumes that
 			// board's Helper is a FieldProgrammerEVBGUIHelper.
-			if (EVB_GUI.API.Board_Type == BoardTypeID.EFM32FieldProgrammer)
+			if (EVB_GUI.API.Board_Type == BoardTypeID.Programming)
 			{
 				FGTM_FP.Bind((FieldProgrammerEVBGUIHelper)Helper, EVB_GUI.API_FP, EVB_GUI.API_FP.FP_Prefs);
 				FGTM_FP_Container.ItemWidth = new GridLength(230);
@@ -282,7 +282,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI
 
 		private void Restore_Window_State()
 		{
-			EVB_GUI.Prefs.Bind(this, null, Com.ValmeRix.Timing.WPF.Misc.WindowPrefs.RestoreMode.Normal);
+			EVB_GUI.Prefs.Bind(this, null, Com.ValmeRix.Timing.WPF.Misc.WindowPrefs.RestoreMode.SizeAndLocation);
 
 			EVB_GUI.Prefs.Panel_Logger.Restore(System.Windows.Controls.Orientation.Vertical, RightPanel);
 			EVB_GUI.Prefs.Panel_Quick.Restore(System.Windows.Controls.Orientation.Horizontal, Control_Panel);
@@ -336,7 +336,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI
 
 		private void ShowDUT()
 		{
-			DUT.Content = Pad_Status_Text(Helper.Status_Bar_Panel_Content(StatusBarPanelID.DUT));
+			DUT.Content = Pad_Status_Text(Helper.Status_Bar_Panel_Content(StatusBarPanelID.DUT_Info));
 		}
 
 		private void ShowLockPort()

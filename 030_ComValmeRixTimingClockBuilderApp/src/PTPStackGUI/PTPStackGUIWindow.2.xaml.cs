@@ -101,12 +101,12 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI {
 
             if(Has_Unwritten_Changes) {
                 if(Mode==ModeID.Offline) {
-                    switch(MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.SaveDiscardCancel,DialogPictureID.Warning,"You have unsaved changes.","Save solution before closing?")) {
+                    switch(MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.SaveDontSaveCancel,DialogPictureID.Warning,"You have unsaved changes.","Save solution before closing?")) {
                         // Save_Solution runs synchronously here; closing goes ahead only if the
                         // file was actually saved, so cancelling the save dialog keeps the window
                         // open.
                         case MessageWindow.ResultID.Save: okay=Save_Solution().Result==SaveProjectResultID.Saved; break;
-                        case MessageWindow.ResultID.Discard: okay=true; break;
+                        case MessageWindow.ResultID.DontSave: okay=true; break;
                         case MessageWindow.ResultID.Cancel: okay=false; break;
                     }
                 } else {
@@ -288,7 +288,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI {
 
         private async Task Load_DUT_Design() {
             var result= await TimingUIUtils.Open_Project<Si538xDesign>();
-            if(result.Result==OpenFileResultID.Okay) {
+            if(result.Result==OpenFileResultID.Opened) {
                 Set_DUT_Design(result.Design);
                 Has_Unwritten_Changes=true;
             }

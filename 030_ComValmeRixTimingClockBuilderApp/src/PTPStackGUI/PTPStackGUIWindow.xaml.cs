@@ -109,14 +109,14 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI
                         if (result.Solution.Devices == null || result.Solution.Devices.Count == 0)
                         {
                             MessageWindow.Do_Show_Error_Dialog("This "+PTPApp.Solution_File_Filter+" has no devices in it.", "", "");
-                            result.Result = OpenFileResultID.Failure;
+                            result.Result = OpenFileResultID.Error;
                             return result;
                         }
                     }
                     // With deserialize false only the chosen filename is returned and Solution
                     // stays null.
                     result.Filename = o.FileName;
-                    result.Result = OpenFileResultID.Success;                    
+                    result.Result = OpenFileResultID.Opened;                    
                     return result;
                 }
                 catch (Exception ex)
@@ -124,7 +124,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI
                     msg.Error(ex, "Open PTP Solution file release failure.");
                     MessageWindow.Do_Show_Ex_Messages_Dialog("Failed to load the following " + PTPApp.Solution_File_Filter + ".\r\n\r\n" + o.FileName + ".", ex, "", "", "");
                     result.Exception = ex;
-                    result.Result = OpenFileResultID.Failure;
+                    result.Result = OpenFileResultID.Error;
                     return result;
                 }
             }
@@ -159,13 +159,13 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI
                 {
                     sln.Serialize_File(dlg.FileName);
                     result.Filename = dlg.FileName;
-                    result.Result = SaveProjectResultID.Success;
+                    result.Result = SaveProjectResultID.Saved;
                 }
                 catch (Exception ex)
                 {
                     msg.Error(ex, "Save PTP Solution file release failure.");
                     MessageWindow.Do_Show_Ex_Messages_Dialog("Failed to save the following solution file.\r\n\r\n" + dlg.FileName + ".", ex, "", "", "");
-                    result.Result = SaveProjectResultID.Failure;
+                    result.Result = SaveProjectResultID.Error;
                     result.Exception = ex;
                 }
 
@@ -226,7 +226,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI
             if (list_ok.Count > 0)
             {
                 var plural = HelperPluralize.To(list_ok.Count, "device", true);
-                MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Checkmark, Bullet_List(list_ok), "Register write to " + plural, "");
+                MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Complete, Bullet_List(list_ok), "Register write to " + plural, "");
             }
             EVBWriteResult result = new EVBWriteResult() { Num_Errors = list_bad.Count, Num_OK = list_ok.Count };
             return result;

@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
             new MessageWindow
             {
                 Markup = ((AppEngine)SiApp.Engine).Get_Environment_Info(),
-                Markup_Mode = DynamicFlowDocument.ContentMode.XML,
+                Markup_Mode = DynamicFlowDocument.ContentMode.XAML,
                 Header = "Wide Flasher Utility Environment Info",
                 Buttons = MessageWindow.MessageButtons.OK,
                 Picture = DialogPictureID.Info,

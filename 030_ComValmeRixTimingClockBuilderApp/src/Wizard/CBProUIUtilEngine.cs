@@ -62,7 +62,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
 		{
 			PartWizardEngineOptions engine_opts = new PartWizardEngineOptions()
 			{
-				Wizard_Design_Mode = string.IsNullOrEmpty(opts.Design.Wizard_Pages_Visited) ? WizardDesignMode.New : WizardDesignMode.Edit,
+				Wizard_Design_Mode = string.IsNullOrEmpty(opts.Design.Wizard_Pages_Visited) ? WizardDesignMode.NewDesign : WizardDesignMode.EditExisting,
 				Embedded = new CBProEmbeddedData() { Enabled = true, Opts = opts }
 			};
 

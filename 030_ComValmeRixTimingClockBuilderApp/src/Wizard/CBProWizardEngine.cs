@@ -188,35 +188,35 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
             // non-empty for First() in Set_Default_Button_States.
             yield return Create_PageFlowInfo(CBProWizardPageID.Welcome, has_banner: true, is_visible: true);
 
-            yield return Create_PageFlowInfo(CBProWizardPageID.NewDesignApplication, has_banner: true, is_visible: mode == WizardDesignMode.Custom);
+            yield return Create_PageFlowInfo(CBProWizardPageID.NewDesignApplication, has_banner: true, is_visible: mode == WizardDesignMode.NewDesign);
 
             // The custom path shows either the oscillator page or the PCIe page, never both,
             // depending on Custom_Create_Mode. With any other create mode it goes straight from
             // the application page to the device page.
             yield return Create_PageFlowInfo(CBProWizardPageID.Oscillators, has_banner: true,
-                                                 is_visible: mode == WizardDesignMode.Custom && Data.Custom_Create_Mode == WizardCustomCreatePageMode.OSC);
+                                                 is_visible: mode == WizardDesignMode.NewDesign && Data.Custom_Create_Mode == WizardCustomCreatePageMode.OSC);
 
             yield return Create_PageFlowInfo(CBProWizardPageID.PCIe, has_banner: true,
-                                                 is_visible: mode == WizardDesignMode.Custom && Data.Custom_Create_Mode == WizardCustomCreatePageMode.PCIe);
+                                                 is_visible: mode == WizardDesignMode.NewDesign && Data.Custom_Create_Mode == WizardCustomCreatePageMode.PCIe);
 
-            yield return Create_PageFlowInfo(CBProWizardPageID.NewDesignDevice, has_banner: true, is_visible: mode == WizardDesignMode.Custom);
+            yield return Create_PageFlowInfo(CBProWizardPageID.NewDesignDevice, has_banner: true, is_visible: mode == WizardDesignMode.NewDesign);
 
             yield return Create_PageFlowInfo(CBProWizardPageID.ImportDesignSelectDevice, has_banner: true, is_visible: mode == WizardDesignMode.Import);
 
             yield return Create_PageFlowInfo(CBProWizardPageID.ImportDesignSelectFile, has_banner: true, is_visible: mode == WizardDesignMode.Import);
 
-            yield return Create_PageFlowInfo(CBProWizardPageID.SelectSampleApplication, has_banner: true, is_visible: mode == WizardDesignMode.SampleDesign);
+            yield return Create_PageFlowInfo(CBProWizardPageID.SelectSampleApplication, has_banner: true, is_visible: mode == WizardDesignMode.Sample);
 
             // In sample mode the oscillator or PCIe page follows application selection and comes
             // before sample design selection, so the chosen create mode narrows the samples
             // offered.
             yield return Create_PageFlowInfo(CBProWizardPageID.Oscillators, has_banner: true,
-                                                 is_visible: mode == WizardDesignMode.SampleDesign && Data.Custom_Create_Mode == WizardCustomCreatePageMode.OSC);
+                                                 is_visible: mode == WizardDesignMode.Sample && Data.Custom_Create_Mode == WizardCustomCreatePageMode.OSC);
 
             yield return Create_PageFlowInfo(CBProWizardPageID.PCIe, has_banner: true,
-                                                 is_visible: mode == WizardDesignMode.SampleDesign && Data.Custom_Create_Mode == WizardCustomCreatePageMode.PCIe);
+                                                 is_visible: mode == WizardDesignMode.Sample && Data.Custom_Create_Mode == WizardCustomCreatePageMode.PCIe);
 
-            yield return Create_PageFlowInfo(CBProWizardPageID.SelectSampleDesign, has_banner: true, is_visible: mode == WizardDesignMode.SampleDesign);
+            yield return Create_PageFlowInfo(CBProWizardPageID.SelectSampleDesign, has_banner: true, is_visible: mode == WizardDesignMode.Sample);
         }
 
         protected override void Set_Default_Button_States()
@@ -225,7 +225,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
 
             // The base defaults are applied first and then overridden: this wizard never shows Ok,
             // and Previous is enabled everywhere except on the first visible page.
-            this[WizardButtonID.Ok] = WizardButtonState.Invisible;
+            this[WizardButtonID.Finish] = WizardButtonState.Hidden;
 
             WizardButtonState prev_state = WizardButtonState.Enabled;
             // Invisible pages are excluded, so the first page the user can reach determines

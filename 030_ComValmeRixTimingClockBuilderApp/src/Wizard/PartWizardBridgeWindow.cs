@@ -88,8 +88,8 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
 
                 // Not_Implemented means the helper chose not to handle the write, so the generic
                 // path below runs. Any other result is final, and only OK counts as success.
-                if (rslt != PartWizardCustomDesignWriteResult.Not_Implemented)
-                    return Task.FromResult(rslt == PartWizardCustomDesignWriteResult.OK);
+                if (rslt != PartWizardCustomDesignWriteResult.NotHandled)
+                    return Task.FromResult(rslt == PartWizardCustomDesignWriteResult.Success);
             }
 
             // The cast assumes the api given for the evaluation board write also implements

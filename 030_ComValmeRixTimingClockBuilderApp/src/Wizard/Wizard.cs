@@ -52,12 +52,6 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         None = 0x00,
         PlanOnly = 0x01,
         ErrorOnly = 0x02,
-        All = 0x03,
-        // The status control's names: the plan widget (its power shows with All alone), with the DRC widget
-        // when there are issues; a plan error shows in the plan widget.
-        PlanPower = PlanOnly,
-        PlanPowerDRC = All,
-        Error = PlanOnly,
-        ErrorDRC = All
+        All = 0x03
     }
 }

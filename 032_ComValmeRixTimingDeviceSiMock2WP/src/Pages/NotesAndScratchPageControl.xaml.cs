@@ -19,7 +19,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.WPF.CBPro.Pages
             base.Show(mode);
 
             // Next stays usable here whatever the ID or notes hold.
-            this.Wizard[WizardButtonID.Next] = WizardButtonState.Normal;
+            this.Wizard[WizardButtonID.Next] = WizardButtonState.Enabled;
             // The editor gets both the design and its Misc config section.
             this.DesignIDAndNotes.Bind(this.Design, this.Design.Config.Misc);
         }

@@ -36,10 +36,6 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
             Unused = 0,
             X_In = 1,
             CLK_In = 2,
-            // The clock-mode editor's names (013): its first button shares the unused pin's caption.
-            Cmos = Unused,
-            Differential = X_In,
-            External_Reference = CLK_In,
         }
 
         public static readonly string Input_Mode_Key = "Input_Mode";

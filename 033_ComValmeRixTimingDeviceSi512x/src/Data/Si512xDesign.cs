@@ -377,7 +377,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 				var options = new DUTRegisterExportOptions()
 				{
 					Target = target,
-					Settings_Order = DUTSettingOrder.Address,
+					Settings_Order = DUTSettingOrder.ByAddress,
 					Include_Internal = true,
 					Mode = ExportRegistersModeID.Full,
 					Exclude_Settings_Not_Written_And_Marked_Hide_From_Customer = false,
@@ -679,7 +679,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 			s.Tj = false;
 			// Power estimates cover total power in still air only. Ambient temperature and VDD
 			// cannot be configured.
-			s.JEDEC_Airflows = new EstimatedPowerAirflow[] { EstimatedPowerAirflow.JEDEC__EIA_7000___Still_Air };
+			s.JEDEC_Airflows = new EstimatedPowerAirflow[] { EstimatedPowerAirflow.None };
 			s.Configurable_Ta = false;
 			s.Configurable_VDD = EstimatedPowerConfigurability.IsNotConfigurable;
 

@@ -10,11 +10,6 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
     {
         Low,
         Mid,
-        High,
-        // The jitter editor's names (013): as the planner reads the modes, Low keeps only the fast (high)
-        // phase-detector plans, Mid adds the medium ones and High allows the slow ones too.
-        Fast = Low,
-        Medium = Mid,
-        Slow = High
+        High
     }
 }

@@ -11,10 +11,6 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
     {
         Center_Spread_Low, //00b = Power spectrum modulation. 
         Center_Spread_Mid, // 01b = Center spread
-        Center_Spread_High, // 10b = Down spread
-        // The spread-spectrum editor's names (013): center and down as the strings above; its third choice is the third type.
-        Center = Center_Spread_Mid,
-        Downspread = Center_Spread_High,
-        Upspread = Center_Spread_Low
+        Center_Spread_High // 10b = Down spread
     }
 }

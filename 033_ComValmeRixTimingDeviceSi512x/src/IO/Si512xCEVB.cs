@@ -34,9 +34,9 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 		/// </summary>
 		private readonly static List<PinModeSetting> sc_program_or_idle_to_in1_in2_mcu_gpio = new List<PinModeSetting>()
 		{
-			new PinModeSetting() { PinMode = ConfigurableDUTPinMode.I2C, DriveState = SignalState.LOW, EnableState = SignalState.HIGH },
-			new PinModeSetting() { PinMode = ConfigurableDUTPinMode.Input, DriveState = SignalState.HIGH, EnableState = SignalState.LOW },
-			new PinModeSetting() { PinMode = ConfigurableDUTPinMode.Output, DriveState = SignalState.HIGH, EnableState = SignalState.HIGH },
+			new PinModeSetting() { PinMode = ConfigurableDUTPinMode.I2C, DriveState = SignalState.Logic0, EnableState = SignalState.Logic1 },
+			new PinModeSetting() { PinMode = ConfigurableDUTPinMode.Input, DriveState = SignalState.Logic1, EnableState = SignalState.Logic0 },
+			new PinModeSetting() { PinMode = ConfigurableDUTPinMode.Output, DriveState = SignalState.Logic1, EnableState = SignalState.Logic1 },
 		};
 
 		#region Basic CEVB support
@@ -135,29 +135,29 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 			Set_MCU_Signal(MCUSignalID.IN2, false);
 
 			//Set the VDD power supply to the required volage and set power enable to high
-			CEVBRegulatorVoltageID vdd = CEVBRegulatorVoltageID.VDD_3p3V;
-			CEVBRegulatorVoltageID vddo = CEVBRegulatorVoltageID.VDD_3p3V;
+			CEVBRegulatorVoltageID vdd = CEVBRegulatorVoltageID.V3P30;
+			CEVBRegulatorVoltageID vddo = CEVBRegulatorVoltageID.V3P30;
 
 			// A NaN or any value at or below 2.5 V selects the 2.5 V level; values above 3.3 V
 			// fall through and keep the 3.3 V default.
 			if (double.IsNaN(design.Config.Misc.VDD) || design.Config.Misc.VDD <= 2.5)
 			{
-				vdd = CEVBRegulatorVoltageID.VDD_2p5V;
+				vdd = CEVBRegulatorVoltageID.V2P50;
 			}
 			else
 				if (design.Config.Misc.VDD <= 3.3)
 			{
-				vdd = CEVBRegulatorVoltageID.VDD_3p3V;
+				vdd = CEVBRegulatorVoltageID.V3P30;
 			}
 
 			if (double.IsNaN(design.Config.Misc.VDDO) || design.Config.Misc.VDDO <= 2.5)
 			{
-				vddo = CEVBRegulatorVoltageID.VDD_2p5V;
+				vddo = CEVBRegulatorVoltageID.V2P50;
 			}
 			else
 				if (design.Config.Misc.VDDO <= 3.3)
 			{
-				vddo = CEVBRegulatorVoltageID.VDD_3p3V;
+				vddo = CEVBRegulatorVoltageID.V3P30;
 			}
 			// Levels are set while both regulators are still disabled (when power cycling), so the
 			// DUT first sees power at the chosen voltage.
@@ -303,20 +303,20 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 
 			Supports_DUT_Mode_Config = false;
 
-			Set_I2C_Speed(I2CSpeed.Standard);
+			Set_I2C_Speed(I2CSpeed.Speed100k);
 
-			MCU.Configure_GPIO(2, 0, F32xGPIOMode.PushPull);
-			MCU.Configure_GPIO(2, 1, F32xGPIOMode.PushPull);
-			MCU.Configure_GPIO(2, 2, F32xGPIOMode.PushPull);
-			MCU.Configure_GPIO(2, 5, F32xGPIOMode.PushPull);
-			MCU.Configure_GPIO(2, 6, F32xGPIOMode.HighImpedance);
+			MCU.Configure_GPIO(2, 0, F32xGPIOMode.PushPullOutput);
+			MCU.Configure_GPIO(2, 1, F32xGPIOMode.PushPullOutput);
+			MCU.Configure_GPIO(2, 2, F32xGPIOMode.PushPullOutput);
+			MCU.Configure_GPIO(2, 5, F32xGPIOMode.PushPullOutput);
+			MCU.Configure_GPIO(2, 6, F32xGPIOMode.InputOrOpenDrainOutput);
 
-			MCU.Configure_GPIO(3, 0, F32xGPIOMode.PushPull);
-			MCU.Configure_GPIO(3, 1, F32xGPIOMode.HighImpedance);
-			MCU.Configure_GPIO(3, 2, F32xGPIOMode.PushPull);
-			MCU.Configure_GPIO(3, 3, F32xGPIOMode.PushPull);
-			MCU.Configure_GPIO(3, 4, F32xGPIOMode.HighImpedance);
-			MCU.Configure_GPIO(3, 5, F32xGPIOMode.HighImpedance);
+			MCU.Configure_GPIO(3, 0, F32xGPIOMode.PushPullOutput);
+			MCU.Configure_GPIO(3, 1, F32xGPIOMode.InputOrOpenDrainOutput);
+			MCU.Configure_GPIO(3, 2, F32xGPIOMode.PushPullOutput);
+			MCU.Configure_GPIO(3, 3, F32xGPIOMode.PushPullOutput);
+			MCU.Configure_GPIO(3, 4, F32xGPIOMode.InputOrOpenDrainOutput);
+			MCU.Configure_GPIO(3, 5, F32xGPIOMode.InputOrOpenDrainOutput);
 
 			Determine_Board(minutia_device_address);
 
@@ -330,8 +330,8 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 			// Both regulators are set to 3.3 V at construction, keeping the outputs below 3.6 V
 			// until a design chooses a level.
 			Tables.Regulators = new RegulatorInfoDictionary(this);
-			Set_Voltage_Regulator_Level(RegulatorID.VDD, CEVBRegulatorVoltageID.VDD_3p3V, true, false);
-			Set_Voltage_Regulator_Level(RegulatorID.VDDO, CEVBRegulatorVoltageID.VDD_3p3V, true, false);
+			Set_Voltage_Regulator_Level(RegulatorID.VDD, CEVBRegulatorVoltageID.V3P30, true, false);
+			Set_Voltage_Regulator_Level(RegulatorID.VDDO, CEVBRegulatorVoltageID.V3P30, true, false);
 			#endregion
 
 			// Configure_DUT_Signals runs last, after the board and regulator tables exist.
@@ -385,27 +385,27 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 			Set_MCU_Signal(MCUSignalID.IN2, false);
 
 			//Set the VDD power supply to the required volage and set power enable to high
-			CEVBRegulatorVoltageID vdd = CEVBRegulatorVoltageID.VDD_3p3V;
-			CEVBRegulatorVoltageID vddo = CEVBRegulatorVoltageID.VDD_3p3V;
+			CEVBRegulatorVoltageID vdd = CEVBRegulatorVoltageID.V3P30;
+			CEVBRegulatorVoltageID vddo = CEVBRegulatorVoltageID.V3P30;
 
 			if (double.IsNaN(design.Config.Misc.VDD) || design.Config.Misc.VDD <= 2.5)
 			{
-				vdd = CEVBRegulatorVoltageID.VDD_2p5V;
+				vdd = CEVBRegulatorVoltageID.V2P50;
 			}
 			else
 				if (design.Config.Misc.VDD <= 3.3)
 			{
-				vdd = CEVBRegulatorVoltageID.VDD_3p3V;
+				vdd = CEVBRegulatorVoltageID.V3P30;
 			}
 
 			if (double.IsNaN(design.Config.Misc.VDDO) || design.Config.Misc.VDDO <= 2.5)
 			{
-				vddo = CEVBRegulatorVoltageID.VDD_2p5V;
+				vddo = CEVBRegulatorVoltageID.V2P50;
 			}
 			else
 				if (design.Config.Misc.VDDO <= 3.3)
 			{
-				vddo = CEVBRegulatorVoltageID.VDD_3p3V;
+				vddo = CEVBRegulatorVoltageID.V3P30;
 			}
 			Set_Voltage_Regulator_Level(RegulatorID.VDD, vdd, true, false);
 			Set_Voltage_Regulator_Level(RegulatorID.VDDO, vddo, true, false);
@@ -537,8 +537,8 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 			public override IEnumerable<CEVBRegulatorVoltageID> Levels()
 			{
 				yield return CEVBRegulatorVoltageID.OFF;
-				yield return CEVBRegulatorVoltageID.VDD_2p5V;
-				yield return CEVBRegulatorVoltageID.VDD_3p3V;
+				yield return CEVBRegulatorVoltageID.V2P50;
+				yield return CEVBRegulatorVoltageID.V3P30;
 			}
 		}
 

@@ -76,7 +76,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
 		/// </summary>
 		private void Initialize_Board()
 		{
-			Board_Type = BoardTypeID.CEVB;
+			Board_Type = BoardTypeID.Customer;
 			MCU = new Si512xMCU(USB);
 			CEVB = new Si512xCEVB(MCU);
 			EVB = CEVB;

@@ -286,7 +286,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
                     str2 = "Down";
                 else
                     str2 = "Up";
-                builder.AppendLine("    '{0}' pin pull mode = {1}, Factory Force Logic {2}\n", str1, str2, pin.Active_Mode == LogicMode.High ? "High" : "Low");
+                builder.AppendLine("    '{0}' pin pull mode = {1}, Factory Force Logic {2}\n", str1, str2, pin.Active_Mode == LogicMode.Active_High ? "High" : "Low");
             }
             else if (pin.Pin_Mode == Si512xIOPinMode.Ref_Clk || pin.Pin_Mode == Si512xIOPinMode.Out_Clk)
             {

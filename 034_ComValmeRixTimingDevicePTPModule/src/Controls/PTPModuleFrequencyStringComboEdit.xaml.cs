@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.Controls
             switch (_type)
             {
                 // Input
-                case ClockType.INPUT:
+                case ClockType.Input:
                     {
                         // The pin index is zero-based here and must lie within Input_Pins, or
                         // indexing throws.
@@ -69,7 +69,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.Controls
                     }
                     break;
                 // Output
-                case ClockType.OUTPUT:
+                case ClockType.Output:
                     {
                         MxxOutputConfig output_pin = _config.Outputs_Config.Output_Pins[_pin_index];
 
@@ -95,12 +95,12 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.Controls
         {
             switch (_type)
             {
-                case ClockType.INPUT:
+                case ClockType.Input:
                     // The input frequency list is one-based, so the zero-based pin index is
                     // shifted by one.
                     return _config.Frequencies_Input(_pin_index + 1);
                    
-                case ClockType.OUTPUT:
+                case ClockType.Output:
                     MxxOutputConfig output_pin = _config.Outputs_Config.Output_Pins[_pin_index];
                     return _config.Frequencies_Output(output_pin.PLL);
                     

@@ -162,9 +162,9 @@ namespace A
                 // without a case fall back to the base caption.
                 case Si533xOutputDisabledStateID.HiZ: return "I/O 线路 处于 高 阻抗 状态";
 
-                case Si533xOutputDisabledStateID.Low: return "I/O 线路 保持 在 低电平";
+                case Si533xOutputDisabledStateID.StopLow: return "I/O 线路 保持 在 低电平";
 
-                case Si533xOutputDisabledStateID.High: return "I/O 线路 保持 在 高电平";
+                case Si533xOutputDisabledStateID.StopHigh: return "I/O 线路 保持 在 高电平";
 
                 case Si533xOutputDisabledStateID.Both: return "I/O 线路 差分 电平 结构 的 一条 状态   \r\n为 高电平 另一条 状态 为 低电平";
 

@@ -72,7 +72,7 @@ namespace A
         {
             // If every output is disabled, or there are none, the editor is disabled and shows
             // QVK.PL1.
-            if (!Outputs.Any(i => i.Mode != ClockConfigMode.Disable))
+            if (!Outputs.Any(i => i.Mode != ClockConfigMode.Disabled))
             {
                 Caption = QVK.PL1;
                 IsEnabled = false;

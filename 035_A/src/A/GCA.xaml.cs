@@ -67,7 +67,7 @@ namespace A
         /// </summary>
         private void Output_Enable_Updated(Si533xClockOutputConfig output)
         {
-            Get(output.Driver_Index).IsEnabled = output.Output_Mode != Si533xClockOutputEnabledMode.Off;
+            Get(output.Driver_Index).IsEnabled = output.Output_Mode != Si533xClockOutputEnabledMode.Unused;
         }
     }
 }

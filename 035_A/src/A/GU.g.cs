@@ -18,7 +18,7 @@ namespace A {
 		public StatusRegistersControl(IDUTEVBDeviceAPI deviceApi, IEVBGUIHelper guiHelper) : this() {
 			Device_API = deviceApi;
 			GUI_Helper = guiHelper;
-			if (Device_API.DUT.Part_ID != PartID.UNKNOWN) {
+			if (Device_API.DUT.Part_ID != PartID.Unknown) {
 				Bind_Status_Fields();
 			}
 		}

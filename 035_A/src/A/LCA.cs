@@ -59,20 +59,20 @@ namespace A
         /// </summary>
         protected override IEnumerable<Si533xClockOutputEnabledMode> Values()
         {
-            yield return Si533xClockOutputEnabledMode.Both;
-            yield return Si533xClockOutputEnabledMode.CKA_Only;
-            yield return Si533xClockOutputEnabledMode.CKB_Only;
-            yield return Si533xClockOutputEnabledMode.Off;
+            yield return Si533xClockOutputEnabledMode.Enable_AB;
+            yield return Si533xClockOutputEnabledMode.Enable_A;
+            yield return Si533xClockOutputEnabledMode.Enable_B;
+            yield return Si533xClockOutputEnabledMode.Unused;
         }
 
         protected override string Value_Label1(Si533xClockOutputEnabledMode mode)
         {
             switch (mode)
             {
-                case Si533xClockOutputEnabledMode.Both: return "(CKA" + Index_A + ",CKB" + Index_B + ")";
-                case Si533xClockOutputEnabledMode.CKA_Only: return "(CKB" + Index_A + ")";
-                case Si533xClockOutputEnabledMode.CKB_Only: return "(CKB" + Index_B + ")";
-                case Si533xClockOutputEnabledMode.Off: return "(All Off)";
+                case Si533xClockOutputEnabledMode.Enable_AB: return "(CKA" + Index_A + ",CKB" + Index_B + ")";
+                case Si533xClockOutputEnabledMode.Enable_A: return "(CKB" + Index_A + ")";
+                case Si533xClockOutputEnabledMode.Enable_B: return "(CKB" + Index_B + ")";
+                case Si533xClockOutputEnabledMode.Unused: return "(All Off)";
                 // Any mode outside the four listed values is not offered and is rejected.
                 default: throw new NotSupportedException();
             }
@@ -82,10 +82,10 @@ namespace A
         {
             switch (mode)
             {
-                case Si533xClockOutputEnabledMode.Both: return "Output clocks on both CKA and CKB.";
-                case Si533xClockOutputEnabledMode.CKA_Only: return "Output clocks on CKA" + Index_A + " only.";
-                case Si533xClockOutputEnabledMode.CKB_Only: return "Output clocks on CKB" + Index_B + " only.";
-                case Si533xClockOutputEnabledMode.Off: return "Turn off both CKA and CKB.";
+                case Si533xClockOutputEnabledMode.Enable_AB: return "Output clocks on both CKA and CKB.";
+                case Si533xClockOutputEnabledMode.Enable_A: return "Output clocks on CKA" + Index_A + " only.";
+                case Si533xClockOutputEnabledMode.Enable_B: return "Output clocks on CKB" + Index_B + " only.";
+                case Si533xClockOutputEnabledMode.Unused: return "Turn off both CKA and CKB.";
                 default: throw new NotSupportedException();
             }
         }
@@ -94,10 +94,10 @@ namespace A
         {
             switch (mode)
             {
-                case Si533xClockOutputEnabledMode.Both: return "On";
-                case Si533xClockOutputEnabledMode.CKA_Only: return "CKA" + Index_A;
-                case Si533xClockOutputEnabledMode.CKB_Only: return "CKB" + Index_B;
-                case Si533xClockOutputEnabledMode.Off: return "Off";
+                case Si533xClockOutputEnabledMode.Enable_AB: return "On";
+                case Si533xClockOutputEnabledMode.Enable_A: return "CKA" + Index_A;
+                case Si533xClockOutputEnabledMode.Enable_B: return "CKB" + Index_B;
+                case Si533xClockOutputEnabledMode.Unused: return "Off";
                 default: throw new NotSupportedException();
             }
         }

@@ -20,7 +20,7 @@ namespace A
         protected override IEnumerable<ClockConfigMode> Values()
         {
             {
-                yield return ClockConfigMode.Disable;
+                yield return ClockConfigMode.Disabled;
                 yield return ClockConfigMode.Normal;
                 if (Design != null && Design2.Meta.Supports_I2C)
                 {

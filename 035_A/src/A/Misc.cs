@@ -15,15 +15,15 @@ namespace A
       InitializeComponent();
       // Auto sizing in both directions lets the intro content set the page size, unlike the other
       // pages, which fill their parent.
-      Size_Mode_Width = WizardPageSizeMode.Auto;
-      Size_Mode_Height = WizardPageSizeMode.Auto;
+      Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+      Size_Mode_Height = WizardPageSizeMode.SizeToContents;
     }
 
     public override void Show (WizardShowPageMode mode)
     {
       base.Show (mode);
       Wizard.Set_Header (string.Empty, null);
-      Wizard[WizardButtonID.Back] = WizardButtonState.Enabled;
+      Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
       Wizard[WizardButtonID.Next] = WizardButtonState.Enabled;
       // This cast throws InvalidCastException if Wizard2 does not implement IPartWizardEngine. The
       // write-to-board button is hidden only on the overview page.
@@ -61,7 +61,7 @@ namespace A
       base.Show (mode);
       // First_Bind has to be set before the bind call so the control can tell a first visit from a
       // return visit.
-      pinsControl.First_Bind = mode == WizardShowPageMode.First;
+      pinsControl.First_Bind = mode == WizardShowPageMode.FirstTime;
       pinsControl.VF (Design);
       Update_Next_Button();
     }
@@ -113,7 +113,7 @@ namespace A
     public override void Show (WizardShowPageMode mode)
     {
       base.Show (mode);
-      inputsControl.First_Bind = mode == WizardShowPageMode.First;
+      inputsControl.First_Bind = mode == WizardShowPageMode.FirstTime;
       inputsControl.VF (Design);
       Update_Next_Button();
     }
@@ -232,7 +232,7 @@ namespace A
         }
       Wizard.Set_Button_Enable (WizardButtonID.Next, true);
       // First_Bind is set before binding so the control sees first-visit state for this profile.
-      profileControl.First_Bind = mode == WizardShowPageMode.First;
+      profileControl.First_Bind = mode == WizardShowPageMode.FirstTime;
       profileControl.FZ (Design, profile);
     }
   };

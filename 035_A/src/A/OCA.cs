@@ -42,8 +42,8 @@ namespace A
                 // Only down and center spread are offered.
                 Bind(Output, "SS_Direction", new[]
                 {
-                    Si533xSpreadSpectrumDirection.Down_Spread,
-                    Si533xSpreadSpectrumDirection.Center_Spread
+                    Si533xSpreadSpectrumDirection.Down,
+                    Si533xSpreadSpectrumDirection.Center
                 });
                 IsEnabled = true;
             }

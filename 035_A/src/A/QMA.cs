@@ -31,7 +31,7 @@ namespace A
         {
             get
             {
-                yield return TMA.WZ;
+                yield return TMA.Overview;
             }
         }
 
@@ -40,7 +40,7 @@ namespace A
         {
             get
             {
-                yield return TMA.WZ;
+                yield return TMA.Overview;
             }
         }
 
@@ -69,14 +69,14 @@ namespace A
 
             if(Wizard.Wizard_Data.Design_Mode == WizardDesignMode.NewDesign)
             {
-                e.Add(TMA.WZ);                    // device selection
+                e.Add(TMA.Overview);                    // device selection
             }
 
-            e.Add(TMA.ZZ);   // Design_Name
+            e.Add(TMA.Notes);   // Design_Name
 
             if(Design.Part_ID != PartID._3337)
             {
-                e.Add(TMA.AZ);                       // Output selection
+                e.Add(TMA.Universal_Pin_Config);                       // Output selection
             }
 
 
@@ -85,28 +85,28 @@ namespace A
             // output configuration, review or apply pages added in the else branch.
             if (Design.Part_ID == PartID._3335 || Design.Part_ID == PartID._3336)
             {
-                e.Add(TMA.YZ);   // Output Profile summary
-                // With one profile only the summary page shows; two profiles add IZ and three or
-                // more add DZ as well. Zero or a negative count adds neither.
+                e.Add(TMA.Profile_1);   // Output Profile summary
+                // With one profile only the summary page shows; two profiles add Profile_2 and three or
+                // more add Profile_3 as well. Zero or a negative count adds neither.
                 if (Design.Config.Misc.Number_Of_Profiles > 1)
-                    e.Add(TMA.IZ);
+                    e.Add(TMA.Profile_2);
                 if (Design.Config.Misc.Number_Of_Profiles > 2)
-                    e.Add(TMA.DZ);
+                    e.Add(TMA.Profile_3);
             }
             else
             {
                 if (Design.Part_ID != PartID._5341X)
-                    e.Add(TMA.FZ);
-                // Variant _3337 gets the single LZ page in place of the KZ and OZ pair, and it
+                    e.Add(TMA.Supply_Voltages);
+                // Variant _3337 gets the single Input_Output_Clocks page in place of the Input_Clocks and Output_Freqs pair, and it
                 // also skips output selection.
                 if (Design.Part_ID != PartID._3337)
                 { // Analog PLL Settings
-                    e.Add(TMA.KZ); e.Add(TMA.OZ); }
+                    e.Add(TMA.Input_Clocks); e.Add(TMA.Output_Freqs); }
                 else
-                    e.Add(TMA.LZ);   // Clock M divider
-                e.Add(TMA.GZ);   // Output configuration
-                e.Add(TMA.BZ);    // Design review
-                e.Add(TMA.RZ);    // Apply or save changes
+                    e.Add(TMA.Input_Output_Clocks);   // Clock M divider
+                e.Add(TMA.Output_Driver);   // Output configuration
+                e.Add(TMA.Freq_Phase_Offset);    // Design review
+                e.Add(TMA.Spread_Spectrum);    // Apply or save changes
             }
 
 
@@ -122,34 +122,34 @@ namespace A
         public override IEnumerable< WizardPageShortcut > Define_Dashboard_Shortcuts()
         {
             // The label text depends on whether the design supports a design ID.
-            yield return new WizardPageShortcut(TMA.ZZ, Design.Meta.Supports_Design_ID ? Enc_SiPartFamilyWizard.ZZ(17303) : Enc_SiPartFamilyWizard.ZZ(17278), true);
+            yield return new WizardPageShortcut(TMA.Notes, Design.Meta.Supports_Design_ID ? Enc_SiPartFamilyWizard.ZZ(17303) : Enc_SiPartFamilyWizard.ZZ(17278), true);
 
             if(Design.Part_ID != PartID._3337)
             {
-                yield return new WizardPageShortcut(TMA.AZ, Enc_SiPartFamilyWizard.ZZ(17338), true);                    // Output selection
+                yield return new WizardPageShortcut(TMA.Universal_Pin_Config, Enc_SiPartFamilyWizard.ZZ(17338), true);                    // Output selection
             }
 
             if (Design.Part_ID == PartID._3335 || Design.Part_ID == PartID._3336)
             {
-                yield return new WizardPageShortcut(TMA.YZ, Enc_SiPartFamilyWizard.ZZ(17385) , true);     // Output Profile summary
+                yield return new WizardPageShortcut(TMA.Profile_1, Enc_SiPartFamilyWizard.ZZ(17385) , true);     // Output Profile summary
                 if (Design.Config.Misc.Number_Of_Profiles > 1)
                 {
-                    yield return new WizardPageShortcut(TMA.IZ, Enc_SiPartFamilyWizard.ZZ(17404) , true);
+                    yield return new WizardPageShortcut(TMA.Profile_2, Enc_SiPartFamilyWizard.ZZ(17404) , true);
                 }
                 if (Design.Config.Misc.Number_Of_Profiles > 2)
                 {
-                    yield return new WizardPageShortcut(TMA.DZ, Enc_SiPartFamilyWizard.ZZ(17423) , true);
+                    yield return new WizardPageShortcut(TMA.Profile_3, Enc_SiPartFamilyWizard.ZZ(17423) , true);
                 }
             }
             else
             {
-                // Variant _5341X has no FZ shortcut, which matches its missing FZ page.
-                if (Design.Part_ID != PartID._5341X) yield return new WizardPageShortcut(TMA.FZ, Enc_SiPartFamilyWizard.ZZ(17442) , true);                      // XTAL/ Ref Clock Frequency + MHz
-                if (Design.Part_ID != PartID._3337) { yield return new WizardPageShortcut(TMA.KZ, Enc_SiPartFamilyWizard.ZZ(17471) , true); yield return new WizardPageShortcut(TMA.OZ, Enc_SiPartFamilyWizard.ZZ(17496) , true); }      // PLL configuration
-                else yield return new WizardPageShortcut(TMA.LZ, Enc_SiPartFamilyWizard.ZZ(17523) , true);                  // Clock M divider
-                yield return new WizardPageShortcut(TMA.GZ, Enc_SiPartFamilyWizard.ZZ(17570) , true);
-                yield return new WizardPageShortcut(TMA.BZ, Enc_SiPartFamilyWizard.ZZ(17613) , true);
-                yield return new WizardPageShortcut(TMA.RZ, Enc_SiPartFamilyWizard.ZZ(17666) , true);
+                // Variant _5341X has no Supply_Voltages shortcut, which matches its missing Supply_Voltages page.
+                if (Design.Part_ID != PartID._5341X) yield return new WizardPageShortcut(TMA.Supply_Voltages, Enc_SiPartFamilyWizard.ZZ(17442) , true);                      // XTAL/ Ref Clock Frequency + MHz
+                if (Design.Part_ID != PartID._3337) { yield return new WizardPageShortcut(TMA.Input_Clocks, Enc_SiPartFamilyWizard.ZZ(17471) , true); yield return new WizardPageShortcut(TMA.Output_Freqs, Enc_SiPartFamilyWizard.ZZ(17496) , true); }      // PLL configuration
+                else yield return new WizardPageShortcut(TMA.Input_Output_Clocks, Enc_SiPartFamilyWizard.ZZ(17523) , true);                  // Clock M divider
+                yield return new WizardPageShortcut(TMA.Output_Driver, Enc_SiPartFamilyWizard.ZZ(17570) , true);
+                yield return new WizardPageShortcut(TMA.Freq_Phase_Offset, Enc_SiPartFamilyWizard.ZZ(17613) , true);
+                yield return new WizardPageShortcut(TMA.Spread_Spectrum, Enc_SiPartFamilyWizard.ZZ(17666) , true);
             }
 
 

@@ -83,7 +83,7 @@ namespace A
 				this.SpreadPercentageUnit2.Value = null;
 			}
 			// Any direction other than DownSpread is labelled as centre spread.
-			if (this.output.SS_Direction == Si533xSpreadSpectrumDirection.DownSpread)
+			if (this.output.SS_Direction == Si533xSpreadSpectrumDirection.Down)
 			{
 				this.DirectionTextBlock.Text = "Down Spread:";
 				return;
@@ -148,7 +148,7 @@ namespace A
 			}
 			// Down spread shows the plain percentage; every other direction is prefixed with ±,
 			// for example "±0.5 %, 31.5 kHz".
-			string sp_caption = (this.output.SS_Direction == Si533xSpreadSpectrumDirection.DownSpread) ? $"{this.output.SS_Spread_Percentage} %" : $"±{this.output.SS_Spread_Percentage} %";
+			string sp_caption = (this.output.SS_Direction == Si533xSpreadSpectrumDirection.Down) ? $"{this.output.SS_Spread_Percentage} %" : $"±{this.output.SS_Spread_Percentage} %";
 			this.Caption = $"{sp_caption}, {this.output.SS_Modulation_Rate} kHz";
 		}
 	}

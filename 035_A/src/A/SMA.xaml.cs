@@ -30,7 +30,7 @@ namespace A
 
             base.Show(mode);
 
-            Wizard.Set_Button_Enable(WizardButtonID.Back, Config.Outputs.Is_Freqs_Valid);
+            Wizard.Set_Button_Enable(WizardButtonID.Previous, Config.Outputs.Is_Freqs_Valid);
 
             // The design view is refreshed after the base show, so it always reflects the current
             // design.

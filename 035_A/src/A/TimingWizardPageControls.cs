@@ -39,24 +39,6 @@ namespace A
         [V.PageControlClassName      (typeof (ProfilePage))]         [V.PageTitle ("Profile 1")]                       Profile_1,
         [V.PageControlClassName      (typeof (ProfilePage))]         [V.PageTitle ("Profile 2")]                       Profile_2,
         [V.PageControlClassName      (typeof (ProfilePage))]         [V.PageTitle ("Profile 3")]                       Profile_3,
-        /// <summary>
-        /// QMA's names of the same pages (TMA), in the obfuscator's name order WZ, ZZ, AZ, FZ, KZ, LZ, OZ,
-        /// GZ, BZ, RZ, YZ, IZ, DZ against the declaration order above. They carry the same attributes, as
-        /// the page factory and the titles look a member up by the name an ID prints as.
-        /// </summary>
-        [V.PageControlClassName      (typeof (OverviewPage))]        [V.PageTitle ("Wizard Overview")]                 WZ = Overview,
-        [V.PageControlClassName      (typeof (NotesPage))]           [V.PageTitle ("Notes")]                           ZZ = Notes,
-        [V.PageControlClassName      (typeof (UniversalPinsPage))]   [V.PageTitle ("Universal Pin Configuration")]     AZ = Universal_Pin_Config,
-        [V.PageControlClassName      (typeof (SupplyVoltagesPage))]  [V.PageTitle ("Supply Voltages and Host Interface")] FZ = Supply_Voltages,
-        [V.PageControlClassName      (typeof (InputClocksPage))]     [V.PageTitle ("Input Clocks")]                    KZ = Input_Clocks,
-        [V.PageControlClassName      (typeof (InputClocksPage))]     [V.PageTitle ("Input and Output Clocks")]         LZ = Input_Output_Clocks,
-        [V.PageControlClassName      (typeof (OutputFreqsPage))]     [V.PageTitle ("Output Frequencies")]              OZ = Output_Freqs,
-        [V.PageControlClassName      (typeof (OutputDriverPage))]    [V.PageTitle ("Output Driver")]                   GZ = Output_Driver,
-        [V.PageControlClassName      (typeof (FreqPhaseOffsetPage))] [V.PageTitle ("Frequency and Phase Offset")]      BZ = Freq_Phase_Offset,
-        [V.PageControlClassName      (typeof (SMA))]                 [V.PageTitle ("Spread Spectrum")]                 RZ = Spread_Spectrum,
-        [V.PageControlClassName      (typeof (ProfilePage))]         [V.PageTitle ("Profile 1")]                       YZ = Profile_1,
-        [V.PageControlClassName      (typeof (ProfilePage))]         [V.PageTitle ("Profile 2")]                       IZ = Profile_2,
-        [V.PageControlClassName      (typeof (ProfilePage))]         [V.PageTitle ("Profile 3")]                       DZ = Profile_3,
     };
 
     //------------------------------------------------------------------------------------------------------

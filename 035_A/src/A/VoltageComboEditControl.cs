@@ -33,19 +33,19 @@ namespace A
             // Set_EVB.
             if (UIUtils.Is_Design_Time(this))
             {
-                Add(Si533xCEVB.VoltageType.VIO_25, nameof(e));
-                Selection = Si533xCEVB.VoltageType.VIO_25;
+                Add(Si533xCEVB.VoltageType.P2V5, nameof(e));
+                Selection = Si533xCEVB.VoltageType.P2V5;
             }
         }
         public void Add_Voltages()
         {
             // The "N/A" entry maps to Invalid, so an unset voltage still has an item to show.
-            this.Add_None(Si533xCEVB.VoltageType.Invalid, "N/A");
+            this.Add_None(Si533xCEVB.VoltageType.None, "N/A");
             var e = new[]
             {
-                Si533xCEVB.VoltageType.VIO_33,
-                Si533xCEVB.VoltageType.VIO_25,
-                Si533xCEVB.VoltageType.VIO_18,
+                Si533xCEVB.VoltageType.P3V3,
+                Si533xCEVB.VoltageType.P2V5,
+                Si533xCEVB.VoltageType.P1V8,
                 Si533xCEVB.VoltageType.VCAP
             };
             foreach (var m in e)

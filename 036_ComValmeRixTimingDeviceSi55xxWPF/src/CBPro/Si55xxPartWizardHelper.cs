@@ -94,10 +94,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.CBPro
             switch (page_id)
             {
                 case Si55xxWizardPageID.InputClockSelection:
-                    return PLL_config.Is_Feature_Available(Si55xxPLLFeature.Input_Selector);
+                    return PLL_config.Is_Feature_Available(Si55xxPLLFeature.InputClockAssignment);
 
                 case Si55xxWizardPageID.PLL:
-                    return PLL_config.Is_Feature_Available(Si55xxPLLFeature.Phase);
+                    return PLL_config.Is_Feature_Available(Si55xxPLLFeature.PLLConfigure);
 
                 default:
                     return PLL_config.Is_Available;

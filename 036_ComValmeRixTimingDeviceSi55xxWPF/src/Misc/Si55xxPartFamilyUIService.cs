@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc
     {
         public Si55xxPartFamilyUIService() { }
 
-        public override PartFamilyID Part_Family_ID => PartFamilyID.SI55xx;
+        public override PartFamilyID Part_Family_ID => PartFamilyID.Si55xx;
 
         /// <summary>
         /// The design must be a Si55xxDesign; any other design type fails the cast here.
@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc
                 case Device.IO.BoardTypeID.CEVB1:
                     var api = (Si55xxAPI)device_api;
                     return new EngGUI.CEVB.Si55xxCEVBGUIHelper(api, api.EVB);
-                case Device.IO.BoardTypeID.EEVB:
+                case Device.IO.BoardTypeID.Engineering:
                     // For EEVB the EVB object must be a Si55xxEEVB, or this cast throws.
                     return new EngGUI.EEVB.Si55xxEEVBGUIHelper((Si55xxAPI)device_api, (IO.Si55xxEEVB)device_api.EVB);
                 default:
@@ -68,14 +68,14 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc
         /// here.
         /// </summary>
         public override IEnumerable<ExportWindowTabInfo> Create_Export_Window_Custom_Tabs(ExportWindow window, ISingleDeviceDesignWithPlan design) {
-            if (design.Meta.Supports_Export(StandardExportID.Bootfile)) {
+            if (design.Meta.Supports_Export(StandardExportID.Bootfiles)) {
                 var c = new ExportPythonDataControl();
-                c.Bind(window, (IPySingleDeviceDesignWithPlan)design, PyProgrammingFileCategory.OTP, window.Prefs.Py_Bootfile);
+                c.Bind(window, (IPySingleDeviceDesignWithPlan)design, PyProgrammingFileCategory.Boot, window.Prefs.Py_Bootfile);
                 yield return new ExportWindowTabInfo() { Caption = Strings.Ofb2doq80INW, Control = c, Order = -1 };
             }
-            if (design.Meta.Supports_Export(StandardExportID.Burnfile)) {
+            if (design.Meta.Supports_Export(StandardExportID.Burnfiles)) {
                 var c = new ExportPythonDataControl();
-                c.Bind(window, (IPySingleDeviceDesignWithPlan)design, PyProgrammingFileCategory.NVM, window.Prefs.Py_Burnfile);
+                c.Bind(window, (IPySingleDeviceDesignWithPlan)design, PyProgrammingFileCategory.Burn, window.Prefs.Py_Burnfile);
                 yield return new ExportWindowTabInfo() { Caption = Strings.Export_Burnfile_Caption, Control = c, Order = -1 };
             }
             // The factory-only and planner-compare tabs depend only on this global flag, not on

@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc
       Environment.NewLine + Environment.NewLine +
       Strings.Zycdj0h9He7Q + Environment.NewLine + Environment.NewLine + Strings.S8ghGwbbYYBJ;
 
-    public static Si55xxPartFamilyUIService Service => (Si55xxPartFamilyUIService)Device.WPF.Misc.PartFamilyUIServices.Service(Device.Misc.PartFamilyID.SI55xx);
+    public static Si55xxPartFamilyUIService Service => (Si55xxPartFamilyUIService)Device.WPF.Misc.PartFamilyUIServices.Service(Device.Misc.PartFamilyID.Si55xx);
 
     public static Si55xxUIPrefs Prefs => Service.Prefs;
 

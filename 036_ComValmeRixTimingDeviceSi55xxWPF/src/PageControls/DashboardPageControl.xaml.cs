@@ -21,8 +21,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
         public WizardPageBaseControl()
         {
 
-            this.Size_Mode_Width = WizardPageSizeMode.Autosize;
-            this.Size_Mode_Height = WizardPageSizeMode.Autosize;
+            this.Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+            this.Size_Mode_Height = WizardPageSizeMode.SizeToContents;
         }
 
         public Si55xxConfig Config

@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 
             // Subscribing only on Jump keeps one Topology handler per page instead of one per
             // Show.
-            if (mode == WizardShowPageMode.Jump)
+            if (mode == WizardShowPageMode.FirstTime)
             {
                 Design.Config.Topology.PropertyChanged += new PropertyChangedEventHandler(Topology_PropertyChanged);
             }

@@ -38,8 +38,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 
             // Both dimensions take the wizard's suggested size rather than filling the parent like
             // the other pages.
-            this.Size_Mode_Width = WizardPageSizeMode.Use_Suggested_Size;
-            this.Size_Mode_Height = WizardPageSizeMode.Use_Suggested_Size;
+            this.Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+            this.Size_Mode_Height = WizardPageSizeMode.SizeToContents;
         }
 
         #endregion
@@ -58,8 +58,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 
             // Back starts disabled here and Next stays as the wizard sets it; the evaluation-board
             // write button is enabled on this page.
-            this.Wizard[WizardButtonID.Left] = WizardButtonState.Disabled;
-            this.Wizard[this.Wizard2.Write_To_EVB_Button_ID] = WizardButtonState.Visible_And_Enabled;
+            this.Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
+            this.Wizard[this.Wizard2.Write_To_EVB_Button_ID] = WizardButtonState.Enabled;
 
             // Runs after base.Show, so Wizard and Design are available when the control is
             // initialised.

@@ -123,7 +123,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
         private void Set_Result_Enables_Based_On_Design_State()
         {
             bool freqs_are_valid = this.Config.Outputs.Is_Freqs_Valid;
-            this.Wizard.Set_Button_Enable(WizardButtonID.Right, freqs_are_valid);
+            this.Wizard.Set_Button_Enable(WizardButtonID.Next, freqs_are_valid);
         }
 
         #endregion

@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 
             this.OutDivCtl.Fill_Meta(this.Design);
             
-            if (mode == WizardShowPageMode.Jump)
+            if (mode == WizardShowPageMode.FirstTime)
             {
                 // PLL item changes are hooked only on a Jump show, which keeps repeated shows from
                 // adding duplicate handlers.

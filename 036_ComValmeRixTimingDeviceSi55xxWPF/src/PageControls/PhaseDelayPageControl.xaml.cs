@@ -53,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
             this.control_op_skew.Bind(this.Design);
 
             // Next is always enabled on this page, whatever the editor's contents.
-            this.Wizard.Set_Button_Enable(WizardButtonID.Right, true);
+            this.Wizard.Set_Button_Enable(WizardButtonID.Next, true);
         }
 
         #endregion

@@ -32,7 +32,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
             // Handlers are attached only on a Jump show; showing the page in another mode relies
             // on handlers already attached, and attaching them again would make each change update
             // the buttons more than once.
-            if (mode == WizardShowPageMode.Jump)
+            if (mode == WizardShowPageMode.FirstTime)
             {
                 Design.Config.Reference.PropertyChanged += new PropertyChangedEventHandler(Reference_PropertyChanged);
                 Design.Config.Topology.PropertyChanged += new PropertyChangedEventHandler(Topology_PropertyChanged);

@@ -25,8 +25,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 
             // Autosize on both axes lets the page take the size of the revisions control rather
             // than a fixed wizard page size.
-            this.Size_Mode_Width = WizardPageSizeMode.Autosize;
-            this.Size_Mode_Height = WizardPageSizeMode.Autosize;
+            this.Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+            this.Size_Mode_Height = WizardPageSizeMode.SizeToContents;
 
             // Handlers are attached on load and detached on unload, so the page does not keep
             // Design or TimingAPI referencing it after it leaves the visual tree.
@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 
             this.Wizard.Set_Header(string.Empty);
             // Back is disabled because this is the page where the wizard starts.
-            this.Wizard[WizardButtonID.Back] = WizardButtonState.Disabled;
+            this.Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
 
             // The control is refilled on every Show so it reflects the current Design, including a
             // revision or config changed elsewhere.

@@ -106,7 +106,7 @@ namespace A
         case Si5332InputSource.In0:
           this.Caption = SIA.ZZ(24613);
           break;
-        case Si5332InputSource.In1:
+        case Si5332InputSource.IN1:
           // For In1 the check uses the design's PLL input source, not a lookup in the inputs list.
           if (this.design.Meta.PLL_Input_Source.Mode == ClockConfigMode.Disabled)
           {
@@ -120,7 +120,7 @@ namespace A
             this.Caption = SIA.ZZ(24620);
           }
           break;
-        case Si5332InputSource.In2:
+        case Si5332InputSource.IN2:
           if (this.design.Config.Inputs.Find_By_Name(SIA.ZZ(24405)).Mode == ClockConfigMode.Disabled)
           {
             this.Caption = SIA.ZZ(23394);

@@ -140,7 +140,7 @@ namespace A
 
     private async void _Refresh()
     {
-      await Refresh(EVBControlRefreshReason.DeviceNVMReload);
+      await Refresh(EVBControlRefreshReason.NVMReload);
     }
 
     #endregion

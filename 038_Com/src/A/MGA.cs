@@ -59,7 +59,7 @@ namespace A
 
 		void UpdateBinding() {
 			// Editing is blocked when any output is off or fed from In0, In1 or the crystal.
-			if (_OCs.Any(oc => oc.Mode == Com.ValmeRix.Timing.Device.Data.ClockConfigMode.Off || oc.Input_Source == Si5332InputSource.In0 || oc.Input_Source == Si5332InputSource.Crystal) || _OCs.Any(oc => oc.Input_Source == Si5332InputSource.In1)) {
+			if (_OCs.Any(oc => oc.Mode == Com.ValmeRix.Timing.Device.Data.ClockConfigMode.Off || oc.Input_Source == Si5332InputSource.In0 || oc.Input_Source == Si5332InputSource.Crystal) || _OCs.Any(oc => oc.Input_Source == Si5332InputSource.IN1)) {
 				Caption = "Blocked.";
 				IsEnabled = false;
 				return;

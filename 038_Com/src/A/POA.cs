@@ -152,7 +152,7 @@ namespace A
 
       // Only one of the crystal and frequency controls is visible at a time, chosen by the input
       // type.
-      if (this.m_clockInputConfig.Clock_Input_Type == Si5332ClockInputType.XTAL)
+      if (this.m_clockInputConfig.Clock_Input_Type == Si5332ClockInputType.Enabled_Xtal)
       {
         this.xtalControl.Visibility = Visibility.Visible;
         this.inputFrequencyControl.Visibility = Visibility.Collapsed;

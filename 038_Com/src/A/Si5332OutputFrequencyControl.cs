@@ -94,7 +94,7 @@ namespace A
 		{
             // Only a MultiSynth-fed output has an editable frequency; any other source disables
             // the whole control.
-            if(Output_Clock.Input_Source==Si5332InputSource.MultiSynth)
+            if(Output_Clock.Input_Source==Si5332InputSource.PLL)
             {
 			    IsEnabled=true;
                 Adjust_Controls();

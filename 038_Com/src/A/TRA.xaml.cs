@@ -71,9 +71,9 @@ namespace A
       if (buttonWithTextWrap == this.In0Radio)
         inputSource = Si5332InputSource.In0;
       else if (buttonWithTextWrap == this.In1Radio)
-        inputSource = Si5332InputSource.In1;
+        inputSource = Si5332InputSource.IN1;
       else if (buttonWithTextWrap == this.In2Radio)
-        inputSource = Si5332InputSource.In2;
+        inputSource = Si5332InputSource.IN2;
       else if (buttonWithTextWrap == this.In3Radio)
         inputSource = Si5332InputSource.In3;
       this.SetInputSource(inputSource);
@@ -89,10 +89,10 @@ namespace A
         case Si5332InputSource.In0:
           this.In0Radio.IsChecked = new bool?(true);
           break;
-        case Si5332InputSource.In1:
+        case Si5332InputSource.IN1:
           this.In1Radio.IsChecked = new bool?(true);
           break;
-        case Si5332InputSource.In2:
+        case Si5332InputSource.IN2:
           this.In2Radio.IsChecked = new bool?(true);
           break;
         case Si5332InputSource.In3:

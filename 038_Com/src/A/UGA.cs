@@ -27,7 +27,7 @@ namespace A
 			Profile_2.XR(ss.Design, ss.Profile2);
 
 			// Divider index 0 is driven by the FSel0 pin, any other index by FSel1.
-			Si5332PinControlledFunction function = _SS.N_Divider_Index == 0 ? Si5332PinControlledFunction.FSel0 : Si5332PinControlledFunction.FSel1;
+			Si5332PinControlledFunction function = _SS.N_Divider_Index == 0 ? Si5332PinControlledFunction.Frequency_Select_N0 : Si5332PinControlledFunction.Frequency_Select_N1;
 			Pin_Function.XR(function, _SS);
 			Editing_Profile.OZ(_SS.Profile1);
 			Spread_Output.Bind(_SS.Profile1, nameof(Si5332SpreadSpectrumConfig.Profile1_Output));

@@ -89,7 +89,7 @@ namespace A
 
             // SI5335 parts hide the left bracket panel but keep a 6-unit column, so the bank
             // control keeps its horizontal position.
-            if (design.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.SI5335)
+            if (design.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.Si5335)
             {
                 bankBracketPanel.Visibility = Visibility.Collapsed;
                 bankBracketColumn.Width = new GridLength(6);

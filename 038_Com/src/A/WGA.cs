@@ -100,7 +100,7 @@ namespace A {
         protected override string Caption_For_None(ComboEditCaptionMode mode) {
             // Caption depends on Off only, while enabling depends on User, so any other non-User
             // state shows the second caption on a disabled control.
-            if (_spreadSpectrumConfig.Control_State == Si5332SpreadSpectrumControlState.Off) {
+            if (_spreadSpectrumConfig.Control_State == Si5332SpreadSpectrumControlState.Disabled) {
                 return SIA.ZZ(10501);
             }
 
@@ -113,7 +113,7 @@ namespace A {
         private void RefreshState() {
             // Any state other than User strips the function from the selected pin and disables the
             // control.
-            if (_spreadSpectrumConfig.Control_State != Si5332SpreadSpectrumControlState.User) {
+            if (_spreadSpectrumConfig.Control_State != Si5332SpreadSpectrumControlState.Pin_Controlled) {
                 if (!base.Selection.Is_None) {
                     base.Selection.Item.Control_Functions &= ~_controlledFunction;
                 }

@@ -57,12 +57,12 @@ namespace WPF {
                     ProfileGroupPanel.Visibility = Visibility.Visible;
                     // The profile radios join the binder only in pin-controlled mode, so the
                     // Profile_Group values can be chosen only there.
-                    this.modeBinder.Add(ProfileGroup0Radio, Si5332PinControlledSelection.Profile_Group_0);
-                    this.modeBinder.Add(ProfileGroup1Radio, Si5332PinControlledSelection.Profile_Group_1);
-                    this.modeBinder.Add(ProfileGroup2Radio, Si5332PinControlledSelection.Profile_Group_2);
-                    this.modeBinder.Add(ProfileGroup3Radio, Si5332PinControlledSelection.Profile_Group_3);
-                    this.modeBinder.Add(ProfileGroup4Radio, Si5332PinControlledSelection.Profile_Group_4);
-                    this.modeBinder.Add(ProfileGroup5Radio, Si5332PinControlledSelection.Profile_Group_5);
+                    this.modeBinder.Add(ProfileGroup0Radio, Si5332PinControlledSelection.Multiprofile_Sel_0);
+                    this.modeBinder.Add(ProfileGroup1Radio, Si5332PinControlledSelection.Multiprofile_Sel_1);
+                    this.modeBinder.Add(ProfileGroup2Radio, Si5332PinControlledSelection.Multiprofile_Sel_2);
+                    this.modeBinder.Add(ProfileGroup3Radio, Si5332PinControlledSelection.Multiprofile_Sel_3);
+                    this.modeBinder.Add(ProfileGroup4Radio, Si5332PinControlledSelection.Multiprofile_Sel_4);
+                    this.modeBinder.Add(ProfileGroup5Radio, Si5332PinControlledSelection.Multiprofile_Sel_5);
                     
                     // A change to Num_Config_GPIOs refreshes the label and which profile radios
                     // are shown.

@@ -127,7 +127,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.ImportExport {
                 Target_Path = dir,
                 Success_Msg = "Done. Exported simulation files to " + dir,
                 Error_Msg = "Export Failed: Please verify that no files are in use.",
-                Action = () => p_Design.Export_RAM_Files(PyRAMFileType.Simulation, dir, "")
+                Action = () => p_Design.Export_RAM_Files(PyRAMFileType.Sim_Firmware, dir, "")
             };
             // The export, error display and success message are handled by Run_Export. The Action
             // runs there with the dir captured from this handler.
@@ -136,11 +136,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.ImportExport {
         }
 
         private async void Button_Export_User_Summary_XLS_Click(object sender, RoutedEventArgs e) {
-            await Run_Export_Top_Summary(PyBank.Ram, "User");
+            await Run_Export_Top_Summary(PyBank.User, "User");
         }
 
         private async void Button_Export_Zalvolix_Summary_XLS_Click(object sender, RoutedEventArgs e) {
-            await Run_Export_Top_Summary(PyBank.Factory, "Zalvolix");
+            await Run_Export_Top_Summary(PyBank.ZalvoLix, "Zalvolix");
         }
 
         /// <summary>

@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.ImportExport
             this.default_filename_no_ext = default_filename_no_ext;
             var ui_service = PartFamilyUIServices.Service(design.Part_ID);
             string startup_markup = Markup_Utils.NoSkin_Section_Start;
-            startup_markup += ui_service.Create_Export_GUI_Intro(design, StandardExportID.Register_Dump);
+            startup_markup += ui_service.Create_Export_GUI_Intro(design, StandardExportID.Registers);
             startup_markup += Markup_Utils.NoSkin_Section_End;
             document.Markup = startup_markup;
             cbox_include_header.Bind(prefs, ExportRegistersPrefs.Include_Header_Key);

@@ -50,7 +50,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.ImportExport
             this.default_filename = default_filename;
             var ui_service = PartFamilyUIServices.Service(design.Part_ID);
             string startup_markup = Markup_Utils.NoSkin_Section_Start; 
-            startup_markup += ui_service.Create_Export_GUI_Intro(design, StandardExportID.Setting_File_For_Production);
+            startup_markup += ui_service.Create_Export_GUI_Intro(design, StandardExportID.Settings);
             startup_markup += Markup_Utils.NoSkin_Section_End;
             document.Markup = startup_markup;
             cbox_include_header.Bind(prefs, ExportSettingsPrefs.Include_Header_Key);

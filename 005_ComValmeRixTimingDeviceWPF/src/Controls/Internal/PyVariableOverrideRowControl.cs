@@ -244,7 +244,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.Internal
 
                 switch (regSetting.NVM_Type)
                 {
-                    case (NVMType.NONE):
+                    case (NVMType.None):
                         Text_Bank.Text = Strings.PyBank_None;
                         break;
 
@@ -276,31 +276,31 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.Internal
                 {
                     switch (pyVar.Type)
                     {
-                        case (PyVariableType.BOOLEAN):
+                        case (PyVariableType.Bool):
                             BooleanComboEditControl newCombo = new BooleanComboEditControl {Caption_True = Strings.HW_Bool_True, Caption_False = Strings.HW_Bool_False};
                             newCombo.Bind(this.Override, "DUT_Setting_Value");
                             settingControl = newCombo;
                             break;
 
-                        case (PyVariableType.FRACT):
+                        case (PyVariableType.Fraction):
                             RationalFractionControl newFraction = new RationalFractionControl();
                             newFraction.Bind(this.Override, "DUT_Setting_Value");
                             settingControl = newFraction;
                             break;
 
-                        case (PyVariableType.INTEGER):
+                        case (PyVariableType.Int):
                             SpinEditControl newSpin = new SpinEditControl() {Increment = 1.0, Round_When_Value_Set = true, Decimal_Places = 0};
                             newSpin.Bind(this.Override, "DUT_Setting_Value");
                             settingControl = newSpin;
                             break;
 
-                        case (PyVariableType.NUMERIC):
-                            NumericEditControl newNum = new NumericEditControl() {Format = NumericEditControl.DisplayEditFormat.Decimal};
+                        case (PyVariableType.Float):
+                            NumericEditControl newNum = new NumericEditControl() {Format = NumericEditControl.DisplayEditFormat.Numeric};
                             newNum.Bind(this.Override, "DUT_Setting_Value");
                             settingControl = newNum;
                             break;
 
-                        case (PyVariableType.STRING):
+                        case (PyVariableType.String):
                             SiTextEdit newText = new SiTextEdit();
                             newText.Bind(this.Override, "DUT_Setting_Value");
                             settingControl = newText;

@@ -10,8 +10,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
     {
         public I2CSpeedEnumComboEdit() : base()
         {
-            this.Add(I2CSpeed.Normal, "Normal - 100khz");
-            this.Add(I2CSpeed.Fast,   "Fast - 400khz");
+            this.Add(I2CSpeed.Speed100k, "Normal - 100khz");
+            this.Add(I2CSpeed.Speed400k,   "Fast - 400khz");
 
             // Must come after every Add call. Items added later are not covered by this step.
             this.Finished_Adding();

@@ -53,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
             m_Syncer.Bit_Editor     = BitEditor;
             m_Syncer.Hex_Editor     = HexEditor;
             m_Syncer.Numeric_Editor = NumEditor;
-            m_Syncer.Numeric_Encoding = SyncHexBinDecEditors.NumericEncoding.UNSIGNED;
+            m_Syncer.Numeric_Encoding = SyncHexBinDecEditors.NumericEncoding.UnsignedInteger;
 
             TextBlock_Num_Bits_For_WidgetLabel.Visibility = Visibility.Collapsed;
         }

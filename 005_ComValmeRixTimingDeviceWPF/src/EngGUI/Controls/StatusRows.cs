@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 		public void Update(StatusSnapshotControl.GlobalOptions opts, StatusSnapshotControl.UserPrefs prefs, IStatusGroupSnapshot group_snapshot)
 		{
 			Live.Update(opts, prefs, group_snapshot, StatusType.Live);
-			Sticky.Update(opts, prefs, group_snapshot, StatusType.Sticky);
+			Sticky.Update(opts, prefs, group_snapshot, StatusType.Flag);
 		}
 	}
 }

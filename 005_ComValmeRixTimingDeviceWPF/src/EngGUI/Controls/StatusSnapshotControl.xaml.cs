@@ -30,10 +30,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 
         public class GlobalOptions
         {
-            public FeatureAvailablility When_Tooltips = FeatureAvailablility.ENABLED;
-            public FeatureAvailablility Status_Tooltips = FeatureAvailablility.ENABLED;
-            public FeatureAvailablility Options_Bar = FeatureAvailablility.ENABLED;
-            public FeatureAvailablility Pattern_Prefix_Option = FeatureAvailablility.ENABLED;
+            public FeatureAvailablility When_Tooltips = FeatureAvailablility.Everyone;
+            public FeatureAvailablility Status_Tooltips = FeatureAvailablility.Everyone;
+            public FeatureAvailablility Options_Bar = FeatureAvailablility.Everyone;
+            public FeatureAvailablility Pattern_Prefix_Option = FeatureAvailablility.Everyone;
 
             /// <summary>
             /// Each flag turns into a bool through whenFA, so the ENABLED defaults mean everything
@@ -268,7 +268,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 
                 if (Prefs.Level_Filter == LevelFilter.PrimaryOnly)
                 {
-                    if (ginfo.Level == StatusMap.StatusLevel.SECONDARY)
+                    if (ginfo.Level == StatusMap.StatusLevel.Secondary)
                     {
                         return false;
                     }
@@ -276,7 +276,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 
                 if (Prefs.Level_Filter == LevelFilter.SecondaryOnly)
                 {
-                    if (ginfo.Level == StatusMap.StatusLevel.PRIMARY)
+                    if (ginfo.Level == StatusMap.StatusLevel.Primary)
                     {
                         return false;
                     }

@@ -173,7 +173,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
                 // factory-only; VInfo stays null when no status was read.
                 widget_info.Widget.Enginerring_Only = group_snapshot.Group_Info.Factory_Only || (VInfo?.Factory_Only ?? false);
 
-                widget_info.Widget.Is_Sticky = status_type == Com.ValmeRix.Timing.Device.IO.StatusSnapshot.StatusType.Sticky;
+                widget_info.Widget.Is_Sticky = status_type == Com.ValmeRix.Timing.Device.IO.StatusSnapshot.StatusType.Flag;
 
                 widget_info.Widget.Value = value;
 

@@ -89,7 +89,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 		{
 			IndeterminateProgressOverlay win = base.Create_Progress ();
 			// Covers the whole parent window rather than just this control.
-			win.Overlay_Options = OverlayAdorner.Option.Parent_Window;
+			win.Overlay_Options = OverlayAdorner.Option.Standard;
 			return win;
 		}
 	}

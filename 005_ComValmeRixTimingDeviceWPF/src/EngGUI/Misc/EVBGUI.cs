@@ -46,15 +46,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 		Standard,
 		// 036's EEVB helper leaves these out (Should_Create_Panel)
 		SPREAD,
-		DCO,
-		DUT_I2C = I2C,
-		Settings_Editor = DUT_Settings_Editor,
-		Register_Editor = DUT_Register_Editor,
-		DUT_GPIO = GPIO,
-		DUT_PullUpDown = Pull_Up_Down,
-		Reference_Clocks = Ref_Clock,
-		// 028's name
-		StatusRegisters = Status_Registers
+		DCO
 	}
 
 	public interface IEVBGUI
@@ -101,11 +93,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 	/// first scan.
 	/// </summary>
 	public enum DUTIdentificationState { Scan_Needed, Rescan_Needed, Known, Unknown, Unverified, Verified,
-		// The field programmer's states (an identified DUT is a known one).
+		// The field programmer's states.
 		Identifying, Not_Identified, Identified_Unsupported, Identified_And_CONFIG_Common_to_All,
-		Identified = Known, Identified_Supported = Known,
-		// The Si538x EVB views' names.
-		NOT_IDENTIFIED = Not_Identified, IDENTIFIED_OK = Known }
+		// The Si538x EVB views' name.
+		NOT_IDENTIFIED = Not_Identified }
 
 	public interface ICEVBGUIHelper : IEVBGUIHelperWithPrefs, IEVBGUIHelper
 	{

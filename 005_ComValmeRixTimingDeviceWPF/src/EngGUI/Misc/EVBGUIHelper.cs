@@ -85,7 +85,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
             if (API.Part_ID_Or_Fallback == Com.ValmeRix.Timing.Device.Misc.PartID.None && API.Board_Type != BoardTypeID.OTPSAMPLE)
             {
                 var message = EngLang.DUT_DONT_KNOW_ID;
-                var dialog_result = MessageWindow.Do_Show_Html_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.WARNING, message, EngLang.HEADING_DUT_DONT_KNOW_ID, "");
+                var dialog_result = MessageWindow.Do_Show_Html_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Warning, message, EngLang.HEADING_DUT_DONT_KNOW_ID, "");
             }
         }
 

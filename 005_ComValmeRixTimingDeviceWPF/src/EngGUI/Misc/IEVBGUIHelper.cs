@@ -72,12 +72,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
         SPARE_2,
         // 036's CEVB helper hides it on USBiO_1a boards
         MCU_VELOCITY,
-        // 022's name: the second panel
-        PANEL_B = DUT_Info,
-        // 028's name: the MCU (and communication) info panel
-        MCUAndOrCommInfo = EVB_MCU_Info,
-        // The app's EVB window's status items (030): the part, and two of their own (activity, the port lock)
-        DUT = DUT_Info,
+        // The app's EVB window's status items (030): two of their own (activity, the port lock)
         Activity = MCU_VELOCITY + 1,
         LockPort
     }

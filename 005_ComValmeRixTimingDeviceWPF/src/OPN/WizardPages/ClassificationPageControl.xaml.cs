@@ -32,7 +32,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
             // cannot move past this page.
             Wizard.Set_Button_Enable(WizardButtonID.Next, OPNFeatures.Is_Enabled(OPNFeature.Classification));
             // Prev stays disabled here, so this page cannot be left backwards.
-            Wizard[WizardButtonID.Prev] = WizardButtonState.Disabled;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
 
             // Binds after the buttons are set, so the control always starts from the current
             // preferences each time the page is shown.

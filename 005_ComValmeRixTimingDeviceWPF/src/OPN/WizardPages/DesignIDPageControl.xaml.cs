@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
           // Both Next and Prev are disabled, so the wizard cannot move on from this page with
           // these buttons.
           Wizard[WizardButtonID.Next] = WizardButtonState.Disabled;
-          Wizard[WizardButtonID.Prev] = WizardButtonState.Disabled;
+          Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
       }
     }
 }

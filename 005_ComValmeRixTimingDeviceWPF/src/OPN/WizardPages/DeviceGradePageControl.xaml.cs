@@ -26,10 +26,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
 
       // Everything below runs only when arriving via Next; other show modes keep the existing
       // combo, handler and text.
-      if (mode == WizardShowPageMode.Next)
+      if (mode == WizardShowPageMode.FirstTime)
       {
         Wizard[WizardButtonID.Next] = WizardButtonState.Disabled;
-        Wizard[WizardButtonID.Prev] = WizardButtonState.Enabled;
+        Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
 
         Combo_Grade.Init(Wizard2.Design);
         // The handler is added on each forward show and removed in Leaving_Page; the two must stay
@@ -55,7 +55,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
         else
           Combo_Grade.Selection = Wizard2.Device_Grade;
 
-        FlowDoc.Mode = DynamicFlowDocument.ContentMode.PlainText;
+        FlowDoc.Mode = DynamicFlowDocument.ContentMode.Text;
 
         FontFamily doc_sans = new FontFamily("Segoe UI");
         FontFamily doc_sans_italic = new FontFamily("Segoe UI Italic");
@@ -101,7 +101,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
     private void Update_State()
     {
       // The Prev button, not Next, is enabled once a grade is chosen.
-      Wizard.Set_Button_Enable(WizardButtonID.Prev, Combo_Grade.Selection != null);
+      Wizard.Set_Button_Enable(WizardButtonID.Previous, Combo_Grade.Selection != null);
     }
   }
 }

@@ -36,7 +36,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
       Wizard.Set_Header("Device Revision", null);
 
       Wizard[WizardButtonID.Next] = WizardButtonState.Disabled;
-      Wizard[WizardButtonID.Prev] = WizardButtonState.Enabled;
+      Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
 
       // Exactly one filtered revision is chosen automatically and shown as text; zero or several
       // show the combo instead.
@@ -86,7 +86,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
     {
       // Prev is enabled only once a revision is stored, whether chosen automatically or from the
       // combo.
-      Wizard.Set_Button_Enable(WizardButtonID.Prev, Wizard2.Device_Revision != null);
+      Wizard.Set_Button_Enable(WizardButtonID.Previous, Wizard2.Device_Revision != null);
     }
   }
 }

@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
 
             Wizard.Set_Header("ITAR");
 
-            Wizard[WizardButtonID.Back] = WizardButtonState.Normal;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
 
             Update_Next();
         }

@@ -27,7 +27,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
         );
 
       // Prev is disabled because this is the opening page.
-      Wizard[WizardButtonID.Prev] = WizardButtonState.Disabled;
+      Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
 
       StringBuilder s = new StringBuilder(
             "There are many variations of the family " + Wizard2.Design.Part_Name + ".\n" +
@@ -59,7 +59,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
 
       // The markup is interpreted in ByModifyCode mode rather than as plain text, so the appended
       // intro text is processed by that mode.
-      FlowDoc.Mode = DynamicFlowDocument.ContentMode.ByModifyCode;
+      FlowDoc.Mode = DynamicFlowDocument.ContentMode.Text;
       FlowDoc.Markup = s.ToString();
     }
 

@@ -32,7 +32,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages {
             base.Show(mode);
 
             Wizard.Set_Header("Protected Options");
-            Wizard[WizardButtonID.Back] = WizardButtonState.Is_Default;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Is_Default;
 
             // Bind
             Radio_Server_Type_SPR.Bind(Adv_Prefs, AdvancedPrefs.Server_Type_Key, ServerType.SPR);
@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages {
             Text_OPN_ID.EditValue = Wizard2.OPN_ID;
             Spin_OPN_REV.Value = Wizard2.OPN_Revision;
 
-            if (mode == WizardShowPageMode.EnterByNext) {
+            if (mode == WizardShowPageMode.FirstTime) {
                 // Evaluated more than once below; the picker shows only when the design has at
                 // least one derivative part.
                 System.Collections.Generic.IEnumerable<PartID> parts = Wizard2.Design.OPN_Only_Derivative_Part_IDs();

@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages {
         public override void Show(WizardShowPageMode mode) {
             base.Show(mode);
             Wizard.Set_Header("Request Info");
-            Wizard[WizardButtonID.Back] = WizardButtonState.Is_Default;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Is_Default;
             Wizard.Set_Custom_Button((WizardButtonID)CUSTOM_NEW_REQUEST, "New Request");
 
             // All four request forms share one grid, so every one is hidden before the one

@@ -32,8 +32,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
 
             // Ignored issues are left out of the counts, so a design whose only issues are ignored
             // skips acknowledgement.
-            int num_warnings = drc.Num_Issues(DesignCheckCategory.Warning, DesignCheckIgnoreFilter.No_Ignored);
-            int num_errors = drc.Num_Issues(DesignCheckCategory.Error, DesignCheckIgnoreFilter.No_Ignored);
+            int num_warnings = drc.Num_Issues(DesignCheckCategory.Warning, DesignCheckIgnoreFilter.ExcludeIgnored);
+            int num_errors = drc.Num_Issues(DesignCheckCategory.Error, DesignCheckIgnoreFilter.ExcludeIgnored);
 
             bool is_some_issues = num_warnings > 0 || num_errors > 0;
             
@@ -100,11 +100,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
 
                 RA_TB.Text = b.ToString().Trim();
 
-                Wizard[WizardButtonID.Copy_To_Clipboard] = WizardButtonState.Normal;
+                Wizard[WizardButtonID.CopyToClipboard] = WizardButtonState.Enabled;
 
                 // The acknowledgement is cleared only on first display, so going back and forward
                 // keeps a tick already given.
-                if (mode == WizardShowPageMode.First)
+                if (mode == WizardShowPageMode.FirstTime)
                 {
                     Ack_Check.IsChecked = false;
                 }
@@ -114,12 +114,12 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
             }
             else
             {
-                Wizard[WizardButtonID.Copy_To_Clipboard] = WizardButtonState.Invisible;
+                Wizard[WizardButtonID.CopyToClipboard] = WizardButtonState.Hidden;
                 // With no counted issues, Next is allowed without acknowledgement.
-                Wizard[WizardButtonID.Next] = WizardButtonState.Normal;
+                Wizard[WizardButtonID.Next] = WizardButtonState.Enabled;
             }
 
-            Wizard[WizardButtonID.Back] = WizardButtonState.Normal;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
         }
 
 

@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages {
         public override void Show(WizardShowPageMode mode) {
             base.Show(mode);
             Wizard.Set_Header("");
-            Wizard[WizardButtonID.Back] = WizardButtonState.Hidden;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Hidden;
             Wizard[WizardButtonID.Next] = WizardButtonState.Hidden;
             Wizard[WizardButtonID.Cancel] = WizardButtonState.Hidden;
             Wizard[WizardButtonID.Finish] = WizardButtonState.Is_Default;

@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.PhaseNoiseRequest.WizardPages
 		{
 			base.Show(mode);
 			base.Wizard.Set_Header(string.Empty, null);
-			base.Wizard.Set_Button_Enable(Com.ValmeRix.Timing.WPF.Wizard.WizardButtonID.Back, ZRL.CZ(WXK.Unlocked));
+			base.Wizard.Set_Button_Enable(Com.ValmeRix.Timing.WPF.Wizard.WizardButtonID.Previous, ZRL.CZ(WXK.Unlocked));
 			base.Wizard[Com.ValmeRix.Timing.WPF.Wizard.WizardButtonID.Next] = WizardButtonState.Disabled;
 			// Binding on every Show picks up the current prefs when the page is shown again after
 			// Back.

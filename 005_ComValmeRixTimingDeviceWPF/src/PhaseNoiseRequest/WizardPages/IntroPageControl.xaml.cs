@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.PhaseNoiseRequest.WizardPages
 			x.Append(JEK.ZZ(14914));
 			x.Append(JEK.ZZ(15136));
 			x.Append(JEK.ZZ(15282));
-			this.flow_document.Mode = Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument.ContentMode.Arbitrary;
+			this.flow_document.Mode = Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument.ContentMode.Text;
 			this.flow_document.Markup = x.ToString();
 		}
 	}

@@ -17,10 +17,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.PhaseNoiseRequest.WizardPages {
             base.Show(mode);
 
             Wizard.Set_Header("Report is always generated w/o custom classification.  If you need more details please enable 'project-decoupling'.", null);
-            Wizard[WizardButtonID.Back] = WizardButtonState.Enabled;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
 
             // Both radio buttons bind the same server type key, so choosing one clears the other.
-            RadioButton_Production.Bind(Adv_Prefs, ServicePrefs.AdvancedPrefs.Server_Type_Key, ServerType.PROD);
+            RadioButton_Production.Bind(Adv_Prefs, ServicePrefs.AdvancedPrefs.Server_Type_Key, ServerType.Production);
             RadioButton_Test.Bind(Adv_Prefs, ServicePrefs.AdvancedPrefs.Server_Type_Key, ServerType.TEST);
             Enable.Bind(Adv_Prefs, ServicePrefs.AdvancedPrefs.Enable_Key);
 

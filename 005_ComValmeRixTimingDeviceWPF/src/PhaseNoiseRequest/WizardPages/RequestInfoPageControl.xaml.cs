@@ -16,8 +16,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.PhaseNoiseRequest.WizardPages {
             base.Show(mode);
 
             Wizard.Set_Header("Provide your name and company information.", null);
-            Wizard[WizardButtonID.Back] = WizardButtonState.Enabled;
-            Wizard.Set_Custom_Button(WizardButtonID.Custom0, "Clear Form", Double.NaN, WizardButtonState.Enabled, "");
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
+            Wizard.Set_Custom_Button(WizardButtonID.CustomLeft1, "Clear Form", Double.NaN, WizardButtonState.Enabled, "");
 
             // Both info controls share one Grid cell, so both are hidden first and then only the
             // bound one is shown.

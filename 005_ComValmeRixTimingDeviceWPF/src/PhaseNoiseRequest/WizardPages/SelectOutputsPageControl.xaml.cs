@@ -21,12 +21,12 @@ namespace Com.ValmeRix.Timing.Device.WPF.PhaseNoiseRequest.WizardPages {
             // The header is set on every Show, so it is restored whenever this page is returned
             // to, not only on first entry.
             Wizard.Set_Header("Select which output(s) require independent phase noise. Consumer Grade 100-Hz to 20-MHz RMS Jitter (ps) are included.", null);
-            Wizard[WizardButtonID.Back] = WizardButtonState.Enabled;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
 
             // Checkboxes are built only on a fresh Show; re-entering through another mode reuses
             // the existing ones so earlier ticks survive. Another Show in Show mode would append a
             // second set.
-            if (mode == WizardShowPageMode.Show) {
+            if (mode == WizardShowPageMode.FirstTime) {
                 foreach (var output in Wizard2.Design.Config.Outputs) {
                     string text;
                     bool disable;

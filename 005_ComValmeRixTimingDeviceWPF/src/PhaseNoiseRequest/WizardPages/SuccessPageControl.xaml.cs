@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.PhaseNoiseRequest.WizardPages {
             Wizard.Set_Header(String.Empty, null);
             // This is the end page: going back, going on or cancelling no longer apply, so only
             // Close is left.
-            Wizard[WizardButtonID.Back]    = WizardButtonState.Hidden;
+            Wizard[WizardButtonID.Previous]    = WizardButtonState.Hidden;
             Wizard[WizardButtonID.Next]    = WizardButtonState.Hidden;
             Wizard[WizardButtonID.Cancel]  = WizardButtonState.Hidden;
             Wizard[WizardButtonID.Close]   = WizardButtonState.Enabled;
@@ -30,13 +30,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.PhaseNoiseRequest.WizardPages {
             // The red notice appears only when advanced preferences are in use and the server type
             // is PROD.
             if (Wizard2.Use_Advanced_Prevs) {
-                if (Prefs.Advanced.Server_Type == ServerType.PROD) {
+                if (Prefs.Advanced.Server_Type == ServerType.Production) {
                     html.Append("<font color='red' size='4'>In the near future an error dialog will be shown during phase noise request submitting.  This is normal and the request should be submitted successfully.");
                 }
             }
 
             // The mode is set before the markup so that the string is read as markup.
-            DynamicFlowDocument.Mode = DynamicFlowDocument.ContentMode.MARKUP;
+            DynamicFlowDocument.Mode = DynamicFlowDocument.ContentMode.HTML;
             DynamicFlowDocument.Markup = html.ToString();
         }
     }

@@ -53,9 +53,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common {
 
 		//////////////////////////////////////////////////////////////////////////////
 		//
-		protected enum VersionCheckResult { UpToDate, OutOfDate, NotRun, Error,
-			// The engines' names: not checked yet, or checked without an answer (the check is run again).
-			Unchecked = NotRun, Unknown = NotRun, Ahead_Of_Release = Error }
+		protected enum VersionCheckResult { UpToDate, OutOfDate, NotRun, Error }
 		protected VersionCheckResult Version_Check_Result = VersionCheckResult.NotRun;
 
 		//////////////////////////////////////////////////////////////////////////////
@@ -177,7 +175,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common {
 				this[WizardButtonID.Cancel] = WizardButtonState.Disabled;
 				var result_code = await Client.Login_Async(Prefs.User_Login,Prefs.User_Password);
 
-				if (result_code == LoginResultCode.Successful) {
+				if (result_code == LoginResultCode.Valid) {
 					if (Had_Saved_Credentials) {
 						// Saved credentials may belong to someone else, so the user is asked to
 						// confirm the account first.
@@ -224,15 +222,15 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common {
 			try {
 				Update_Check_Result = await Software_Updater.Check_For_Update_Only_Async();
 				// A cloud error is rethrown so it takes the same Error path as any other failure.
-				if (Update_Check_Result.Code == UpdateCheckResultCode.CloudError)
+				if (Update_Check_Result.Code == UpdateCheckResultCode.Error)
 					throw Update_Check_Result.Exception;
 
-				if (Update_Check_Result.Code == UpdateCheckResultCode.Update_Available) {
+				if (Update_Check_Result.Code == UpdateCheckResultCode.NewVersionAvailable) {
 					Version_Check_Result = VersionCheckResult.OutOfDate;
 					Set_Step(Step_CheckToolVersionOutOfDate);
 				}
 				else {
-					// Any code other than Update_Available and CloudError counts as up to date.
+					// Any code other than NewVersionAvailable and Error counts as up to date.
 					Version_Check_Result = VersionCheckResult.UpToDate;
 					Goto_Next();
 				}
@@ -377,9 +375,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common {
 			/// </summary>
 			[Serializable]
 			[System.Xml.Serialization.XmlType("ServicePrefsAdvancedModeID")]
-			public enum ModeID { Standard, NoUpload, NoServer,
-				// The OPN wizard's name for the standard (server) mode.
-				Normal = Standard, }
+			public enum ModeID { Standard, NoUpload, NoServer, }
 		}
 	}
 }

@@ -39,12 +39,12 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows.Internal
 			this.ComboBox_Enum.Visibility = Visibility.Collapsed;
 			switch (overr.Data_Type)
 			{
-				case FreqPlannerPropertyDataType.ClockFrequency: TextEntryPopup_Frequency.Bind(overr.Value as Data.IClockFrequency); TextEntryPopup_Frequency.Visibility = Visibility.Visible; break;
+				case FreqPlannerPropertyDataType.Frequency: TextEntryPopup_Frequency.Bind(overr.Value as Data.IClockFrequency); TextEntryPopup_Frequency.Visibility = Visibility.Visible; break;
 				// Fixed choices offered by the combo, listed high to low: 13.0 down to 5.0 in
 				// steps of 1.
 				case FreqPlannerPropertyDataType.FreqDouble: ComboBox_FreqDouble.Bind(overr, FreqPlannerPropertyOverride.Value_Key, new double[] { 13.0, 12.0, 11.0, 10.0, 9.0, 8.0, 7.0, 6.0, 5.0 }); ComboBox_FreqDouble.Visibility = Visibility.Visible; break;
 				case FreqPlannerPropertyDataType.Double: Spin_FractionalLong.Bind(overr, FreqPlannerPropertyOverride.Value_Key); Spin_FractionalLong.Visibility = Visibility.Visible; break;
-				case FreqPlannerPropertyDataType.Boolean: CheckBox_Boolean.Bind(overr, FreqPlannerPropertyOverride.Value_Key); CheckBox_Boolean.Visibility = Visibility.Visible; break;
+				case FreqPlannerPropertyDataType.Bool: CheckBox_Boolean.Bind(overr, FreqPlannerPropertyOverride.Value_Key); CheckBox_Boolean.Visibility = Visibility.Visible; break;
 				case FreqPlannerPropertyDataType.Integer: Spin_FractionalShort.Bind(overr, FreqPlannerPropertyOverride.Value_Key); Spin_FractionalShort.Visibility = Visibility.Visible; break;
 				case FreqPlannerPropertyDataType.Enum: ComboBox_Enum.Bind(overr, FreqPlannerPropertyOverride.Value_Key, false); ComboBox_Enum.Visibility = Visibility.Visible; break;
 				// Any data type without an editor fails construction rather than showing a row
@@ -105,7 +105,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows.Internal
 		{
 			// Clock frequencies are reset in place on the existing value object rather than
 			// replaced, so the bound frequency editor keeps its instance.
-			if (m_overr.Data_Type == FreqPlannerPropertyDataType.ClockFrequency)
+			if (m_overr.Data_Type == FreqPlannerPropertyDataType.Frequency)
 			{
 				Data.ClockFrequency val = m_overr.Value as Data.ClockFrequency;
 				Data.ClockFrequency def = m_overr.Default as Data.ClockFrequency;
@@ -130,7 +130,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows.Internal
 		private bool ValueMatchesDefault()
 		{
 			// Both values must be ClockFrequency here; a null cast throws on the property access.
-			if (m_overr.Data_Type == FreqPlannerPropertyDataType.ClockFrequency)
+			if (m_overr.Data_Type == FreqPlannerPropertyDataType.Frequency)
 			{
 				// Treat null values as the same (i.e. if both are user-reset)
 				return Timing.Misc.RationalFraction.Eq((m_overr.Value as Data.ClockFrequency).Frequency, (m_overr.Default as Data.ClockFrequency).Frequency);

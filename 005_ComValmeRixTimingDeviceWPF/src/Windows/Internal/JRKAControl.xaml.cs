@@ -32,7 +32,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows.Internal
 			// they act as one exclusive group.
 			this.RadioButton_Input_PN_Mode_None.Bind(prefs, PhaseNoiseEstimatePrefs.Input_Phase_Noise_Mode_Key, PhaseNoiseSimulator.InputPNMode.None);
 			this.RadioButton_Input_PN_Mode_Output_Config.Bind(prefs, PhaseNoiseEstimatePrefs.Input_Phase_Noise_Mode_Key, PhaseNoiseSimulator.InputPNMode.Use_Output_Config);
-			this.RadioButton_Input_PN_Mode_CSV.Bind(prefs, PhaseNoiseEstimatePrefs.Input_Phase_Noise_Mode_Key, PhaseNoiseSimulator.InputPNMode.From_CSV);
+			this.RadioButton_Input_PN_Mode_CSV.Bind(prefs, PhaseNoiseEstimatePrefs.Input_Phase_Noise_Mode_Key, PhaseNoiseSimulator.InputPNMode.File);
 			this.CheckBox_Add_Good_Secs.Bind(this.m_prefs, PhaseNoiseEstimatePrefs.Add_Good_Secs_Key);
 
 			// Writes the stored name back to prefs as well, which can raise PropertyChanged before
@@ -82,10 +82,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows.Internal
 		private void Update_Input_PN_File_Control()
 		{
 			// CSV mode with no file marks the select button as required input.
-			UIUtils.Set_Input_Needed(this.Button_Select_CSV, this.m_prefs.Input_Phase_Noise_Mode == PhaseNoiseSimulator.InputPNMode.From_CSV && string.IsNullOrEmpty(this.m_prefs.Input_Phase_Noise_CSV_Filename));
+			UIUtils.Set_Input_Needed(this.Button_Select_CSV, this.m_prefs.Input_Phase_Noise_Mode == PhaseNoiseSimulator.InputPNMode.File && string.IsNullOrEmpty(this.m_prefs.Input_Phase_Noise_CSV_Filename));
 			// The file row is usable only in CSV mode; the chosen name is kept when another mode
 			// is picked.
-			this.Grid_Input_PN_File.IsEnabled = this.m_prefs.Input_Phase_Noise_Mode == PhaseNoiseSimulator.InputPNMode.From_CSV;
+			this.Grid_Input_PN_File.IsEnabled = this.m_prefs.Input_Phase_Noise_Mode == PhaseNoiseSimulator.InputPNMode.File;
 		}
 	}
 }

@@ -27,11 +27,7 @@ public static class EVBTestUtils
   {
     public enum Buttons
     {
-      OK, YesNo,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
-      NONE = OK,
-      Yes_No = YesNo
-
+      OK, YesNo
     }
 
     public Buttons Prompt_Buttons {get; set;}

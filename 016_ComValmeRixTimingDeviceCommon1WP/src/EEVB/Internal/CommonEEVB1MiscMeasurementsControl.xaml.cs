@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal
         /// with MODE_CURRENT.
         /// </summary>
         private double Read_DCB_Voltage() {
-            return this.EVB.Measure_DC_TestBus(CommonEEVB1.MeasureMode.MODE_VOLTAGE);
+            return this.EVB.Measure_DC_TestBus(CommonEEVB1.MeasureMode.Voltage);
         }
 
         private async void Button_Read_DCB_Current_Click(object sender, RoutedEventArgs e)
@@ -93,7 +93,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal
 
         private double Read_DCB_Current()
         {
-            return this.EVB.Measure_DC_TestBus(CommonEEVB1.MeasureMode.MODE_CURRENT);
+            return this.EVB.Measure_DC_TestBus(CommonEEVB1.MeasureMode.Current);
         }
 
         private async void Button_Read_DCB_Voltage_Click(object sender, RoutedEventArgs e)

@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal
         {
             // Programming is allowed only when the selected project file opened successfully, and
             // each new selection clears the previous result text.
-            this.Button_Program.IsEnabled = this.Project_File_Select.Project_Info.Result == OpenFileResultID.Success;
+            this.Button_Program.IsEnabled = this.Project_File_Select.Project_Info.Result == OpenFileResultID.Opened;
             this.Status_Display.Text = string.Empty;
         }
 
@@ -95,7 +95,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal
 
         private async void Button_Soft_Reset_OnClick(object sender, RoutedEventArgs e)
         {
-            var dut = this.API.EEVB.Embedded_DUT_Driver(Device.Common1.IO.CommonEEVB1.EmbeddedDUT.Ref_Clock_5346);
+            var dut = this.API.EEVB.Embedded_DUT_Driver(Device.Common1.IO.CommonEEVB1.EmbeddedDUT.Si5346);
 
             await TaskHelper.Run_Task("EEVB Soft_Reset() Error", () => dut.DUT.Soft_Reset());
         }
@@ -104,7 +104,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal
         {
             // A new helper is created on each bind, and it reads from the DUT of the embedded 5346
             // driver.
-            this.Status_Helper = new Device.WPF.Misc.StatusRegisterFieldControlHelper(this.API.EEVB.Embedded_DUT_Driver(Device.Common1.IO.CommonEEVB1.EmbeddedDUT.Ref_Clock_5346).DUT, null);
+            this.Status_Helper = new Device.WPF.Misc.StatusRegisterFieldControlHelper(this.API.EEVB.Embedded_DUT_Driver(Device.Common1.IO.CommonEEVB1.EmbeddedDUT.Si5346).DUT, null);
             this.Status_Helper.Bind(this.Panel_Status);
             this.Status_Helper.Bind_Read(this.Button_Read);
             await this.Status_Helper.Read();

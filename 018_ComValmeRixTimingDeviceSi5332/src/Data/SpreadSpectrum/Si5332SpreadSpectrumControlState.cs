@@ -16,9 +16,6 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum
         Native,
         // Members the callers name that the first commit lacks (values of their own).
         Static,
-        // The spread spectrum views' names: Off is Disabled, User (a pin the user picks) is Pin_Controlled.
-        Off = Disabled,
-        User = Pin_Controlled,
         // The spread spectrum panel's modes (values of their own).
         Combined = 5,
         Manual = 6,

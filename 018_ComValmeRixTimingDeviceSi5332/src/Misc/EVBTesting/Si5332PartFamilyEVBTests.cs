@@ -120,7 +120,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc.EVBTesting
 
             // All DUT signals are driven low first, so pin states do not shift the supply currents
             // being measured.
-            api.CEVB.Tables.DUT_Signals.ForEach(i => api.CEVB.Set_DUT_Signal(i.Key, SignalState.Low));
+            api.CEVB.Tables.DUT_Signals.ForEach(i => api.CEVB.Set_DUT_Signal(i.Key, SignalState.Logic0));
             foreach (RegulatorInfo reg_info in api.CEVB.Tables.Regulators.Values.Where(info => info.Compatible_Boards.Contains(api.CEVB.Board_Version)))
             {
                 Si5332CEVB.RegulatorID reg_id = reg_info.ID;
@@ -277,7 +277,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc.EVBTesting
             foreach (var item in api.CEVB.Tables.DUT_Signals)
             {
                 _Log_Message(LogLevel.Debug, string.Format("Testing Pin {0}", item.Key));
-                if (api.CEVB.Read_DUT_Signal(item.Value) != SignalState.Low) { return (false); }
+                if (api.CEVB.Read_DUT_Signal(item.Value) != SignalState.Logic0) { return (false); }
             }
 
             message2 = "Are all other inputs at an idle high state?";
@@ -286,7 +286,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc.EVBTesting
             foreach (var item in api.CEVB.Tables.DUT_Signals)
             {
                 _Log_Message(LogLevel.Debug, string.Format("Testing Pin {0}", item.Key));
-                if (api.CEVB.Read_DUT_Signal(item.Value) != SignalState.High) { return (false); }
+                if (api.CEVB.Read_DUT_Signal(item.Value) != SignalState.Logic1) { return (false); }
             }
             return (success);
         }

@@ -18,12 +18,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
             // dividers never hit this limit.
             Min_Frac                    = min_frac;
         }
-        public override string          Error( RationalFraction fraction, DividerLimitCheckMode mode = DividerLimitCheckMode.Both_Min_Max )
+        public override string          Error( RationalFraction fraction, DividerLimitCheckMode mode = DividerLimitCheckMode.RangeOnly )
         {
             //  A divider of 15/2 skips the minimum fraction check.
             //
             if (fraction.N == 15 && fraction.D == 2)
-                return base.Error(fraction, DividerLimitCheckMode.Both_Min_Max);
+                return base.Error(fraction, DividerLimitCheckMode.RangeOnly);
 
             //  If just 1, no need to check the minimum fraction.
             //
@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
                 if (RationalFraction.WA(fraction, Min_Frac))
                     return "Fractional divider fractional part is less than allowed: " + Min_Frac.ToString();
 
-            return base.Error(fraction, DividerLimitCheckMode.Both_Min_Max);
+            return base.Error(fraction, DividerLimitCheckMode.RangeOnly);
         }
 
 

@@ -23,10 +23,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
             /// doesn't change it.
             /// </summary>
             UseBiggestTone = 0,
-            RSSAllTones = 1,
-            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
-            MAX = UseBiggestTone,
-            RSS = RSSAllTones,
+            RSSAllTones = 1
         }
 
         [Serializable]
@@ -42,9 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
             OneHertzHasCascadeOut,
 
             [XmlEnum("OneHertzNoOut5")]
-            OneHertzNoCascadeOut,
-            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
-            None = Standard,
+            OneHertzNoCascadeOut
         };
 
         #region Tone Search

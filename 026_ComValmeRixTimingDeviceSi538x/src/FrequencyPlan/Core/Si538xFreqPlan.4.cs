@@ -48,8 +48,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
         Frac_Exact_Is_Tone = dco_peak_pct > 0,
         Source = ToneSource.Nx,
         Multiple_Tone_Scheme = (dco_peak_pct > 0)
-            ? MultipleToneScoringScheme.MAX
-            : MultipleToneScoringScheme.RSS,
+            ? MultipleToneScoringScheme.UseBiggestTone
+            : MultipleToneScoringScheme.RSSAllTones,
         Version = tone_score_ver,
         Logger = logger
       });
@@ -139,7 +139,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
             opts.Logger?.GZ("    HAS    final_bw: {0}   new score: {1}", HKL.CZ(final_bw, 0, 5), score);
           }
 
-          if (opts.Multiple_Tone_Scheme == MultipleToneScoringScheme.MAX) {
+          if (opts.Multiple_Tone_Scheme == MultipleToneScoringScheme.UseBiggestTone) {
             if (score > max_score) {
               max_score = score;
             }
@@ -151,7 +151,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
       }
 
       // MAX keeps the single largest score; RSS gives, for example, scores 3 and 4 combining to 5.
-      result = (opts.Multiple_Tone_Scheme == MultipleToneScoringScheme.MAX)
+      result = (opts.Multiple_Tone_Scheme == MultipleToneScoringScheme.UseBiggestTone)
         ? max_score : Math.Sqrt(sum_square);
 
       opts.Logger?.GZ("  => Final_Score{0}", result);

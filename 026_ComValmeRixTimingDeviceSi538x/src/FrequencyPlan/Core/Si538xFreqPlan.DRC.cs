@@ -148,7 +148,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
                 // RampUp and down only supported for multiple input Si53xx
                 if (pc.Assigned_Inputs.Count() > 1)
                 {
-                    if (pc.Ramp_Mode != Si538xRampMode.Off)
+                    if (pc.Ramp_Mode != Si538xRampMode.Disabled)
                     {
                         if (Fpfd[pc.Index] < ramp_freqlimit)
                         {

@@ -273,7 +273,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
          }
       }
 
-		public override string ToString() { return ToString(LogLevel.Normal); }
+		public override string ToString() { return ToString(LogLevel.Info); }
       /// <summary>
       /// Kept only to forward to ToString.
       /// </summary>
@@ -296,7 +296,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 
          // OLPD gain is printed when verbose logging is on, advanced wireless is enabled, or a
          // gain was set explicitly.
-         if (LogSettings.Is_Enabled(LogLevel.Verbose) || Design.Meta.Enable_Advanced_Wireless || pllc.OLPD_Gain != null)
+         if (LogSettings.Is_Enabled(LogLevel.Debug) || Design.Meta.Enable_Advanced_Wireless || pllc.OLPD_Gain != null)
          {
             sb.AppendLine("{0}OLPD_Gain: {1}", indent, pllc.OLPD_Gain_Actual);
          }

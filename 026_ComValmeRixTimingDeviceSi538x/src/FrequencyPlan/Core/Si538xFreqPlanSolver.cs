@@ -590,7 +590,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 
             // The quotient ratio must fit the pseudo-divider limits built from 56 and 48. If it
             // does not, N and D cannot be taken from it.
-            if (!GCD_Psuedo_Divider_Limits.Can_Store(fm_over_divider_gcd_quotient, DividerLimitCheckMode.MIN_AND_MAX_LIMITS))
+            if (!GCD_Psuedo_Divider_Limits.Can_Store(fm_over_divider_gcd_quotient, DividerLimitCheckMode.RangeOnly))
             {
                 throw new FrequencyPlanUnrealizableException("Could not find 2 small enough integers for M and Fpfd that are harmonics of the input frequencies, but within the limits of the device");
             }
@@ -733,7 +733,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
         protected bool Is_Px_Valid(ISi538xRefOrInputConfig input, RationalFraction fpfd)
         {
             var px = RationalFraction.HZ(input.Frequency, fpfd);
-            if (!P_Limits.Can_Store(px, DividerLimitCheckMode.MIN_AND_MAX_LIMITS)
+            if (!P_Limits.Can_Store(px, DividerLimitCheckMode.RangeOnly)
                 || Skip_Px_Mx_Due_To_Bug(px)) return false;
 
             // On Si5380 solvers other than the Si5380_B part, inputs assigned to PLL 1 are subject
@@ -765,7 +765,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
         //-------------------------------------------------------------------------------------------------------------------
         protected bool Is_Mx_Valid(RationalFraction mx)
         {
-            if (!M_Outer_Limits.Can_Store(mx, DividerLimitCheckMode.MIN_AND_MAX_LIMITS)
+            if (!M_Outer_Limits.Can_Store(mx, DividerLimitCheckMode.RangeOnly)
                 || Skip_Px_Mx_Due_To_Bug(mx)) return false;
             return true;
         }

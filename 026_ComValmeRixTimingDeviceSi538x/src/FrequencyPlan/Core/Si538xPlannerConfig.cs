@@ -447,7 +447,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 				"",
 				Si538xArchID.Si5341, Si538xArchID.Si5345
 			);
-			Update_For_Archs( FreqPlannerPropertyDataType.Boolean,
+			Update_For_Archs( FreqPlannerPropertyDataType.Bool,
 				Si538xFreqPlannerPropertyID.Allow_R_Equals_1,
 				"",
 				Si538xArchID.Si5341, Si538xArchID.Si5345

@@ -115,7 +115,7 @@ public class Si5348FreqPlan : Si538xFreqPlan
       }
     }
 
-    if (this.One_Hertz_Output_Mode != LowFreqOutputMode.None)
+    if (this.One_Hertz_Output_Mode != LowFreqOutputMode.Standard)
       sb.AppendFormat(XDF.ZZ(205534), this.Design.Meta.One_Hertz_Fanout_Output.Index);
 
     return sb.ToString();
@@ -207,7 +207,7 @@ public class Si5348FreqPlan : Si538xFreqPlan
     {
       // The 1 Hz fanout output gets an R divider whenever a 1 Hz mode is active, even outside the
       // plan.
-      if (outi.Include_In_Freq_Plan || outi == this.Design.Meta.One_Hertz_Fanout_Output && this.One_Hertz_Output_Mode != LowFreqOutputMode.None)
+      if (outi.Include_In_Freq_Plan || outi == this.Design.Meta.One_Hertz_Fanout_Output && this.One_Hertz_Output_Mode != LowFreqOutputMode.Standard)
       {
         edut.Set_R_Divider(outi.Index, (uint)R[outi.Index].N);
       }
@@ -253,7 +253,7 @@ public class Si5348FreqPlan : Si538xFreqPlan
     }
 
     // Setup 1PPS output polarity
-    if (this.One_Hertz_Output_Mode != LowFreqOutputMode.None)
+    if (this.One_Hertz_Output_Mode != LowFreqOutputMode.Standard)
     {
       string key_clk_pol = XDF.ZZ(106631) + this.Design.Meta.One_Hertz_Fanout_Output.Driver_Index.ToString() + XDF.ZZ(205659);
       edut.Set(key_clk_pol, 1);

@@ -424,7 +424,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
             {
                 N0_Offsets = PA;
             }
-            else if (Planner_Priority.Mode == Si538xPlannerPriority.ModeID.Default || Planner_Priority.Mode == Si538xPlannerPriority.ModeID.LowestJitterOutput)
+            else if (Planner_Priority.Mode == Si538xPlannerPriority.ModeID.MaxIntegerNOutputs || Planner_Priority.Mode == Si538xPlannerPriority.ModeID.LowestJitterOutput)
             {
                 N0_Offsets = new RationalFraction[] { 0 };
             }

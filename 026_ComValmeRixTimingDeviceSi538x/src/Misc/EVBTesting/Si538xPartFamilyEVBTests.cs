@@ -93,7 +93,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
         // Answering Yes ("XTAL based") selects ExtClock and No selects XTAL; the mapping is
         // inverted against the wording of the question, so keep the two together if either
         // changes.
-        var mode_id = SPrompt(PromptMessageEventArgs.Buttons.Yes_No, "Is this EVB XTAL Based?")
+        var mode_id = SPrompt(PromptMessageEventArgs.Buttons.YesNo, "Is this EVB XTAL Based?")
           ? Si538xXAXBConfig.ModeID.ExtClock
           : Si538xXAXBConfig.ModeID.XTAL;
         Set_EVB_XA_XB_Mode(api, mode_id);
@@ -114,7 +114,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
       // board before comparing against the legend.
       foreach (var cnx in api.CEVB.Tables.DUT_Signals.Values) {
         if (cnx.ToString().Contains("LED")) {
-          api.CEVB.Set_DUT_Signal(cnx, SignalState.Low);
+          api.CEVB.Set_DUT_Signal(cnx, SignalState.Logic0);
         }
       }
 
@@ -132,7 +132,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
       }
       string message = "Please verify LEDs of outputs are enabled/disabled as legend below" + Environment.NewLine + ": " + Environment.NewLine + ": " +
                             om.ToString();
-      return SPrompt(PromptMessageEventArgs.Buttons.Yes_No, message);
+      return SPrompt(PromptMessageEventArgs.Buttons.YesNo, message);
     
     }
 
@@ -329,7 +329,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
       // its firmware-specific fields can be written.
       if (api.DUT.Part_ID == PartID.Si5391A) {
         api.MCU.I2C_Write(I2CBus.External, 0x6C, new byte[] { 255, 0xA5 });
-        api.CEVB.Set_DUT_To_I2C_Mode(SignalState.Low, SignalState.High);
+        api.CEVB.Set_DUT_To_I2C_Mode(SignalState.Logic0, SignalState.Logic1);
         #region Si5391A Unlock Registers
         // These are the current unlock registers. These can be read to see if the unlock succeeded.
         api.DUT.Write_Setting(Si5380Field.FW83_PPS_EN, 0);
@@ -494,11 +494,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
         }
 
 
-        if (SPrompt(PromptMessageEventArgs.Buttons.Yes_No, "Are Digital IO Test LEDs Blinking On The EVB?")) {
+        if (SPrompt(PromptMessageEventArgs.Buttons.YesNo, "Are Digital IO Test LEDs Blinking On The EVB?")) {
           Log("Digital IO LED Visual: Confirmed");
           loopCheck = false;
         }
-        else if (SPrompt(PromptMessageEventArgs.Buttons.Yes_No,
+        else if (SPrompt(PromptMessageEventArgs.Buttons.YesNo,
           "Digital IO Test LEDs Not Blinking On EVB. Retry?")) {
           // A retry runs the whole 8-cycle blink again.
           loopCheck = true;
@@ -556,7 +556,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
 
       Log("Verify LEDs: Prompting for LED Verification");
       if (SPF2643_SKIP.Contains(curEVBID)) {
-        if (!SPrompt(PromptMessageEventArgs.Buttons.Yes_No, "LED 3-4 with Si5391A+ can give an indeterminate response for LED3 and LED4 and cannot be tested")) {
+        if (!SPrompt(PromptMessageEventArgs.Buttons.YesNo, "LED 3-4 with Si5391A+ can give an indeterminate response for LED3 and LED4 and cannot be tested")) {
           Log(LogLevel.Error, "E_LED-1-101 EVB LED test failed, could not confirm LED legend for this EVB");
           return false;
         }
@@ -564,7 +564,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
         return true;
       }
       else if (SPF2681_1161_SKIP.Contains(curEVBID)) {
-        if (!SPrompt(PromptMessageEventArgs.Buttons.Yes_No, "E_LED-1-172 LED 3 functionality cannot be tested with specified DUT")) {
+        if (!SPrompt(PromptMessageEventArgs.Buttons.YesNo, "E_LED-1-172 LED 3 functionality cannot be tested with specified DUT")) {
           Log(LogLevel.Error, "E_LED-1-101 EVB LED test failed, could not confirm LED legend for this EVB");
           return false;
         }
@@ -572,7 +572,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
         return true;
       }
       else if (SPF3961_SKIP.Contains(curEVBID)) {
-        if (!SPrompt(PromptMessageEventArgs.Buttons.Yes_No, "E_LED-1-172 LED 1-0 have indeterminate indications from unmodified firmware and cannot be tested")) {
+        if (!SPrompt(PromptMessageEventArgs.Buttons.YesNo, "E_LED-1-172 LED 1-0 have indeterminate indications from unmodified firmware and cannot be tested")) {
           Log(LogLevel.Error, "E_LED-1-101 EVB LED test failed, could not confirm LED legend for this EVB");
           return false;
         }

@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.AGile
             var xaxb = Design.Config.XA_XB;
 
             // Both radios are flagged as needing input while no reference is chosen.
-            Radio_XTAL.Input_Needed = Radio_External.Input_Needed = (xaxb.Reference_ID == Si538xXAXBConfig.ReferenceID.None);
+            Radio_XTAL.Input_Needed = Radio_External.Input_Needed = (xaxb.Reference_ID == Si538xXAXBConfig.ReferenceID.NoSelection);
 
             LB_XAXB.SetVisible(xaxb.Reference_ID == Si538xXAXBConfig.ReferenceID.XTAL);
 

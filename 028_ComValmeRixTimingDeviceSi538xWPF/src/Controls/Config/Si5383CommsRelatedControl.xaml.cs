@@ -54,10 +54,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
             boundDesign.Config.Misc.PropertyChanged += Misc_PropertyChanged;
             
             I2C7BitRadioButton.Bind(design.Config.FW, nameof(Si538xFirmwareMCUConfig.I2C_Address_Mode),
-                Si538xFirmwareMCUConfig.I2CAddressMode.S7Bit);
+                Si538xFirmwareMCUConfig.I2CAddressMode.Fixed);
 
             I2C5BitRadioButton.Bind(design.Config.FW, nameof(Si538xFirmwareMCUConfig.I2C_Address_Mode),
-                Si538xFirmwareMCUConfig.I2CAddressMode.S5Bit);
+                Si538xFirmwareMCUConfig.I2CAddressMode.LowerBitsConfigurable);
             I2CAddressHexEdit.Bind(design.Config.FW, nameof(Si538xFirmwareMCUConfig.I2C_Address));
 
             I2CAddressSpinEdit.Bind(design.Config.FW, nameof(Si538xFirmwareMCUConfig.I2C_Address));
@@ -76,7 +76,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
         private void FW_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             UIUtils.Run_On_UI_Thread_Sync(UpdateMisc);
-            if (boundDesign.Config.FW.I2C_Address_Mode == Si538xFirmwareMCUConfig.I2CAddressMode.S7Bit)
+            if (boundDesign.Config.FW.I2C_Address_Mode == Si538xFirmwareMCUConfig.I2CAddressMode.Fixed)
             {
                 if (e.PropertyName == nameof(Si538xFirmwareMCUConfig.I2C_Address))
                 {
@@ -93,7 +93,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
         /// </summary>
         private void Misc_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (boundDesign.Config.FW.I2C_Address_Mode == Si538xFirmwareMCUConfig.I2CAddressMode.S5Bit)
+            if (boundDesign.Config.FW.I2C_Address_Mode == Si538xFirmwareMCUConfig.I2CAddressMode.LowerBitsConfigurable)
             {
                 if (e.PropertyName == Si538xMiscConfig.I2C_Base_Address_Key)
                 {
@@ -109,8 +109,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
         /// </summary>
         private void UpdateMisc()
         {
-            I2CAddressGrid.IsEnabled = boundDesign.Config.FW.I2C_Address_Mode == Si538xFirmwareMCUConfig.I2CAddressMode.S7Bit;
-            BaseAddressControl.IsEnabled = boundDesign.Config.FW.I2C_Address_Mode == Si538xFirmwareMCUConfig.I2CAddressMode.S5Bit;
+            I2CAddressGrid.IsEnabled = boundDesign.Config.FW.I2C_Address_Mode == Si538xFirmwareMCUConfig.I2CAddressMode.Fixed;
+            BaseAddressControl.IsEnabled = boundDesign.Config.FW.I2C_Address_Mode == Si538xFirmwareMCUConfig.I2CAddressMode.LowerBitsConfigurable;
         }
 
         #endregion

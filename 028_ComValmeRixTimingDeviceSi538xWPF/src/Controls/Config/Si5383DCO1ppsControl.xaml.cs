@@ -130,12 +130,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
             Add_Row(ResourceStrings.Get(97825), _divider.Step_Word.ToString());
             foreach (Si538xClockOutputConfig output in _divider.Outputs)
             {
-                RationalFraction baseFrequency = _divider.Calc_To_Step(output, BigInteger.Zero, Si538xDCOStepMode.Normal).New_Frequency;
+                RationalFraction baseFrequency = _divider.Calc_To_Step(output, BigInteger.Zero, Si538xDCOStepMode.ByWord).New_Frequency;
                 // Step size is the frequency at step word 1 minus the frequency at step word 0, so
                 // it is the change one unit of the step word makes on this output. For example,
                 // 100000001 Hz minus 100000000 Hz gives a 1 Hz step.
-                RationalFraction stepSize = _divider.Calc_To_Step(output, BigInteger.One, Si538xDCOStepMode.Normal).New_Frequency - baseFrequency;
-                Si538xDCOSteppedRange range = _divider.Calc_Range(output, Si538xDCOStepMode.Normal);
+                RationalFraction stepSize = _divider.Calc_To_Step(output, BigInteger.One, Si538xDCOStepMode.ByWord).New_Frequency - baseFrequency;
+                Si538xDCOSteppedRange range = _divider.Calc_Range(output, Si538xDCOStepMode.ByWord);
                 Add_Row();
                 Add_Cell(0, "");
                 Add_Row();

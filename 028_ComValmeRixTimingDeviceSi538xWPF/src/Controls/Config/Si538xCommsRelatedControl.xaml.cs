@@ -37,8 +37,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
             // checking one selects that value.
             rdoPadPowerI.Bind(Misc, Si538xMiscConfig.Pad_Power_IO_Key, Si538xPadPowerIO.Pad_Power_Is_IOVDD);
             rdoPadPowerIO.Bind(Misc, Si538xMiscConfig.Pad_Power_IO_Key, Si538xPadPowerIO.Pad_Power_Is_IOVDD_or_VD);
-            rdo4WireSPI.Bind(Misc, Si538xMiscConfig.SPI_Mode_Key, SPIMode._4Wire_SPI);
-            rdo3WireSPI.Bind(Misc, Si538xMiscConfig.SPI_Mode_Key, SPIMode._3Wire_SPI);
+            rdo4WireSPI.Bind(Misc, Si538xMiscConfig.SPI_Mode_Key, SPIMode.SPI4Wire);
+            rdo3WireSPI.Bind(Misc, Si538xMiscConfig.SPI_Mode_Key, SPIMode.SPI3Wire);
 
 
             // The placeholder text is replaced in place, so a second Bind finds no placeholder and

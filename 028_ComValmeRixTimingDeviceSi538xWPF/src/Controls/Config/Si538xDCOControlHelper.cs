@@ -56,8 +56,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
       Si538xDCOConfig cfg = Design.Config.DCO;
       // Each radio is bound to the same Mode property with its own value, so picking one sets Mode
       // to that value.
-      radio_FEC_Digits.Bind(cfg, nameof(cfg.Mode), Si538xDCOMode.SS_CFG_FEC_digits);
-      radio_FINC_FDEC.Bind(cfg, nameof(cfg.Mode), Si538xDCOMode.DCO_FINC_FDEC_req);
+      radio_FEC_Digits.Bind(cfg, nameof(cfg.Mode), Si538xDCOMode.DirectWrite);
+      radio_FINC_FDEC.Bind(cfg, nameof(cfg.Mode), Si538xDCOMode.FincFdec);
     }
 
     internal void Update_App_Note_Link(TextBlock TextBlockWithLink, Span hyperlink)

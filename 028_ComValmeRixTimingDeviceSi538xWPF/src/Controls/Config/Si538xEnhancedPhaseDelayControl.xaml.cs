@@ -149,7 +149,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config {
 			// for parts whose support level allows static delay.
 			this.myStaticPanel.SetVisible((TimingAPI.Is_Feature_Unlocked(TimingAPI.UnlockedFeature.ENHANCED_DELAY, FeatureUnlockQuery.CHECK_ONLY) || design.Config.Enhanced_Phase_Delay.Static_Enable == true)
 				&& design.Meta.Static_Phase_Delay_Support != Si538xStaticPhaseDelaySupport.NOT_USED_TO_SET_STATIC_DELAY
-				&& design.Meta.Static_Phase_Delay_Support != Si538xStaticPhaseDelaySupport.NOT_SUPPORTED);
+				&& design.Meta.Static_Phase_Delay_Support != Si538xStaticPhaseDelaySupport.Never);
 
 			Update_Column_Visibility(myGridSizer);
 			foreach (Si538xEnhancedPhaseDelayDividerControl ec in fControls) {

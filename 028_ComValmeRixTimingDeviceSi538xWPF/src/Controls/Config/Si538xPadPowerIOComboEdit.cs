@@ -8,8 +8,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config {
     /// </summary>
     public class Si538xPadPowerIOComboEdit : EnumComboEditControl<Si538xPadPowerIO?>  {
         public Si538xPadPowerIOComboEdit() {
-            Add((Si538xPadPowerIO?)Si538xPadPowerIO._1_8V, "1.8V");
-            Add((Si538xPadPowerIO?)Si538xPadPowerIO._3_3V, "3.3V");
+            Add((Si538xPadPowerIO?)Si538xPadPowerIO.VddCore, "1.8V");
+            Add((Si538xPadPowerIO?)Si538xPadPowerIO.V3P3, "3.3V");
         }
     }
 }

@@ -37,10 +37,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
 
             // Each pair of radio buttons shares one key, and each button stands for a single value
             // of it.
-            PGPadPowerIO.Bind(Misc, Si538xMiscConfig.Pad_Power_IO_Key, Si538xPadPowerIO._1P8);
-            XGPadPowerIO.Bind(Misc, Si538xMiscConfig.Pad_Power_IO_Key, Si538xPadPowerIO._3P3);
-            SPIFourWire.Bind(Misc, Si538xMiscConfig.SPI_Mode_Key, SPIMode.SPI_4WIRE);
-            SPIThreeWire.Bind(Misc, Si538xMiscConfig.SPI_Mode_Key, SPIMode.SPI_3WIRE);
+            PGPadPowerIO.Bind(Misc, Si538xMiscConfig.Pad_Power_IO_Key, Si538xPadPowerIO.VddCore);
+            XGPadPowerIO.Bind(Misc, Si538xMiscConfig.Pad_Power_IO_Key, Si538xPadPowerIO.V3P3);
+            SPIFourWire.Bind(Misc, Si538xMiscConfig.SPI_Mode_Key, SPIMode.SPI4Wire);
+            SPIThreeWire.Bind(Misc, Si538xMiscConfig.SPI_Mode_Key, SPIMode.SPI3Wire);
 
             // Only NoteTitle is passed; the text is rewritten in place, so a second Bind finds no
             // "Si5380" left and keeps the first part name.

@@ -87,10 +87,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
 		        case Com.ValmeRix.Timing.Device.Misc.PartID.SI5344A_PROD:
 		        case Com.ValmeRix.Timing.Device.Misc.PartID.SI5344R_PROD:
 			        return new Si5344ZDBDiagram();
-		        case Com.ValmeRix.Timing.Device.Misc.PartID.SI5370_A:
+		        case Com.ValmeRix.Timing.Device.Misc.PartID.Si5370A:
 		        case Com.ValmeRix.Timing.Device.Misc.PartID.SI5370_PROD:
 			        return new Si5370AZDBDiagram();
-		        case Com.ValmeRix.Timing.Device.Misc.PartID.SI5370_B:
+		        case Com.ValmeRix.Timing.Device.Misc.PartID.Si5370B:
 			        return new Si5370BZDBDiagram();
 		        case Com.ValmeRix.Timing.Device.Misc.PartID.SI5345_B:
 		        case Com.ValmeRix.Timing.Device.Misc.PartID.SI5345_REV_D_PROD:

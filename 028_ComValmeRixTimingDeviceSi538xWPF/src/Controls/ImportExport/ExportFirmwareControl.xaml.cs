@@ -113,7 +113,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.ImportExport
             ExportWindow.ExportSuccessMessageOpts opts = new ExportWindow.ExportSuccessMessageOpts()
             {
                 Success_Msg = "Export operation succeeded to\n\"" + filename + "\".",
-                Target_Type = ExportWindow.ExportTarget.Path,
+                Target_Type = ExportWindow.ExportTarget.File,
                 Target_Path = filename
             };
             this.window.Show_Success_Message(opts);

@@ -20,7 +20,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal
         {
             InitializeComponent();
 
-            Binder.Add(RadioButtonModeXO, Si538xXAXBConfig.ModeID.XO);
+            Binder.Add(RadioButtonModeXO, Si538xXAXBConfig.ModeID.ExtClock);
             Binder.Add(RadioButtonModeCLKIN, Si538xXAXBConfig.ModeID.ClockBuffer);
             Binder.Add(RadioButtonModeVCXO, Si538xXAXBConfig.ModeID.VCXO);
 

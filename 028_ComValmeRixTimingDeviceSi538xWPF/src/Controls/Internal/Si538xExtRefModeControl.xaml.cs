@@ -50,8 +50,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal
         {
             D = design;
 
-            Button_XAXB.Bind(Ext_Ref, Si538xXAXBConfig.Mode_Key, Si538xXAXBConfig.ModeID.XAXB);
-            Button_RefCLK.Bind(Ext_Ref, Si538xXAXBConfig.Mode_Key, Si538xXAXBConfig.ModeID.RefCLK);
+            Button_XAXB.Bind(Ext_Ref, Si538xXAXBConfig.Mode_Key, Si538xXAXBConfig.ModeID.XTAL);
+            Button_RefCLK.Bind(Ext_Ref, Si538xXAXBConfig.Mode_Key, Si538xXAXBConfig.ModeID.ExtClock);
             // Subscribes weakly, so the config object doesn't keep this control alive.
             Ext_Ref.Add_PropertyChanged_Weak_Handler(Ext_Ref_PropertyChanged);
 

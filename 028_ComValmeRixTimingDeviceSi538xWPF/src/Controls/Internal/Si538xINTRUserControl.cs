@@ -156,7 +156,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal
         protected void Bind_LOL(CheckEditCaptionOnLeft control, int design_pll_index, int real_pll_index, bool? enable = null)
         {
             // A missing phase-lock feature overrides any enable the caller passed in.
-            if (false == Design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.PHASE_LOCK, design_pll_index))
+            if (false == Design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.LOL, design_pll_index))
             {
                 enable = false;
             }
@@ -168,7 +168,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal
         {
             // A missing holdover feature forces enable to false, but the used and holdover checks
             // below can still disable the box on their own.
-            if (false == Design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.HOLDOVER_FREQ_ERROR, design_pll_index))
+            if (false == Design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.Holdover, design_pll_index))
             {
                 enable = false;
             }

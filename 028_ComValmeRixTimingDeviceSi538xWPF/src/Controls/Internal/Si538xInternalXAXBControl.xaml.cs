@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal {
 				return design.Part.Grades.FirstOrDefault(GradeInfoMatches);
 			}
 			public bool IsAvailable(Si538xDesign design) {
-				return GetGradeInfo(design).Availability == Si538xGradeAvailability.AVAILABLE;
+				return GetGradeInfo(design).Availability == Si538xGradeAvailability.Anyone;
 			}
 			private bool GradeInfoMatches(Si538xDeviceGradeInfo info) {
 				return info.App_ID == AppId
@@ -191,7 +191,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal {
 			// With the TestSIDriver feature unlocked, no selection is forced and every
 			// non-UNAVAILABLE grade radio is shown.
 			bool fastMode = TimingAPI.UnlockedFeatures.HasFlag(TimingAPILocker.TestSIDriver);
-			if (design.Config.Application_ID != Si538xApplicationID.NONE && !fastMode) {
+			if (design.Config.Application_ID != Si538xApplicationID.None && !fastMode) {
 				var RadioApps = GradeInfos.Where(f => f.IsAvailable(design) && f.AppId == design.Config.Application_ID);
 				var anyGradeMatchesRefAndLoc = GradeInfos
 					.Where(f => f.AppId == design.Config.Application_ID)
@@ -223,7 +223,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal {
 				// A radio stays visible for a checked but otherwise unavailable grade so the
 				// current selection is never hidden; grades marked UNAVAILABLE are hidden even
 				// when checked or in fast mode.
-				gradeInfo.RadioButton.SetVisible(gradeInfo.GetGradeInfo(design).Availability != Si538xGradeAvailability.UNAVAILABLE && (gradeInfo.IsAvailable(design) || isChecked || fastMode));
+				gradeInfo.RadioButton.SetVisible(gradeInfo.GetGradeInfo(design).Availability != Si538xGradeAvailability.None && (gradeInfo.IsAvailable(design) || isChecked || fastMode));
 				
 				gradeInfo.Control?.SetVisible(isChecked);
 			}

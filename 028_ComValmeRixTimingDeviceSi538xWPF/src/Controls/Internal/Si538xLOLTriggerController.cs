@@ -118,7 +118,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal
 
             // The row is hidden when the part lacks the LOL feature or the PLL has a 1 Hz input.
             // An unused PLL keeps the controls visible but disabled.
-            if (Design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.LOL_Enable, Config_PLL.Index))
+            if (Design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.LOL, Config_PLL.Index))
             {
                 if (Config_PLL.Has_1Hz_Input)
                     state = StateID.Hidden;

@@ -66,7 +66,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal
                     {
                         // The lambda reads pll when it runs; if RemoveHandler clears it within the
                         // delay, this line sees null.
-                        MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK,DialogPictureID.WARNING,
+                        MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK,DialogPictureID.Warning,
                             "Warning: '" + pll.User_Name + @"', FC-MOVE ability has been revoked. The calibrated IO Delay value has caused a larger than allowed of output clock frequencies deviation.","You won't be able to use Hitless switching feature as long as an IO delay has been requested.","");
                     });
                 }

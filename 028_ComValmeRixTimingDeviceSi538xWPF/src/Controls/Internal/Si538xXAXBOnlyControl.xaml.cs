@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal
                   (design.Part.Supports_Embedded_XAXB &&
                   !TimingAPI.Is_Locked_Feature_Enabled(LockedFeature.Extended_XTAL_Features_KiT)
                   &&
-                  design.Part.Gen_ID == Si538xGenerationID.Gen_2)
+                  design.Part.Gen_ID == Si538xGenerationID.Second)
                  );
             externalReferenceControl.IsEnabled = supports_ext_ref;
 

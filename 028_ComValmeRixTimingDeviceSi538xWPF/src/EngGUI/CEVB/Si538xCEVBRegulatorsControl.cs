@@ -203,8 +203,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB {
         
         private System.Collections.Generic.IEnumerable<RegulatorControl> Visible_Other_RegCont() {
             return this.regControls.Where(x => ((x.Visibility == Visibility.Visible) 
-                            && ((x.Regulator_ID != Si538xCEVB.RegulatorID.VDDO1) 
-                            && (x.Regulator_ID != Si538xCEVB.RegulatorID.VDDO0))));
+                            && ((x.Regulator_ID != Si538xCEVB.RegulatorID.VDD_1) 
+                            && (x.Regulator_ID != Si538xCEVB.RegulatorID.VDD_0))));
         }
         
         private void Update_Lock_State() {            

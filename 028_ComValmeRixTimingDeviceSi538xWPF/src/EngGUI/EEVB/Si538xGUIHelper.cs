@@ -89,7 +89,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.EEVB {
         /// AOX boards.
         /// </summary>
         public override bool Show_Status_Bar_Panel (StatusBarPanelID panel_id) {
-            if (panel_id == StatusBarPanelID.MCUAndOrCommInfo &&
+            if (panel_id == StatusBarPanelID.EVB_MCU_Info &&
                 API.Board_Type == BoardTypeID.AOX)
                 return false;
             return true;
@@ -247,7 +247,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.EEVB {
 
             switch (panel_id) {
                 // We define our own for this instead of default
-                case EVBGUIStandardPanelID.StatusRegisters:
+                case EVBGUIStandardPanelID.Status_Registers:
                     return Si538xEVBGUI.Create_Status_Register_Panel (
                         API, this);
 
@@ -273,7 +273,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.EEVB {
                 // names that assumed part.
                 MessageWindow.Do_Show_Dialog (
                     MessageWindow.MessageButtons.OK,
-                    DialogPictureID.Stop,
+                    DialogPictureID.Critical,
                     "The EEVB was unable to autodetect the connected DUT " +
                     "board type.  The GUI is currently showing the EVB " +
                     "as a " + this.API.Part_ID_Or_Fallback.ToString() + ".",

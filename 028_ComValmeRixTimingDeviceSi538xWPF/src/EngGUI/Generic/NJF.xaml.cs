@@ -38,7 +38,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic {
       Update_UI();
     }
     private void Update_UI() {
-      var enabled = _helperWithPrefs.DUT_Identification_State == DUTIdentificationState.IDENTIFIED_OK;
+      var enabled = _helperWithPrefs.DUT_Identification_State == DUTIdentificationState.Known;
       this.IsEnabled = enabled;
       int[] indecies_to_bind = null;
       if( enabled ) {

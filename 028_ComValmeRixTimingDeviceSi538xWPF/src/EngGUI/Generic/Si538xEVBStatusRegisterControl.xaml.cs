@@ -74,7 +74,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic {
       }
       // The initial update is skipped because Fill_Out_Part_Specific_Panel already performs the
       // first read.
-      if( reason!= EVBControlRefreshReason.INITIAL_UPDATE ) {
+      if( reason!= EVBControlRefreshReason.InitialLoad ) {
         Update_Firmware_Defaulted_Controls();
         await Status_Helper.Read( false );
       }
@@ -88,7 +88,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic {
     /// is only disabled, not removed.
     /// </summary>
     private async Task Fill_Out_Part_Specific_Panel() {
-      var enabled = _helperWithPrefs.DUT_Identification_State == DUTIdentificationState.IDENTIFIED_OK;
+      var enabled = _helperWithPrefs.DUT_Identification_State == DUTIdentificationState.Known;
       this._masterControl.IsEnabled = enabled;
       if( enabled ) {
         try {

@@ -43,7 +43,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic
         {
             // Runs on every bind and every identification change; the button setup below happens
             // only while the chip is identified, and the panel stays disabled otherwise.
-            if (Helper.DUT_Identification_State == DUTIdentificationState.Identified)
+            if (Helper.DUT_Identification_State == DUTIdentificationState.Known)
             {
                 // Bind all buttons to the API
                 foreach (var f in this.Find_Logical_Children<IDUTDeviceAPIControl>())
@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic
 
             // Set after the binding so the buttons are enabled only once they hold the current
             // API.
-            IsEnabled = Helper.DUT_Identification_State == DUTIdentificationState.Identified;
+            IsEnabled = Helper.DUT_Identification_State == DUTIdentificationState.Known;
         }
     }
 }

@@ -144,7 +144,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic
         {
             // The NVM reload event may be raised off the UI thread, so the refresh is marshalled
             // onto it before the text boxes are touched.
-            UIUtils.Run_On_UI_Thread_Async(async () => await Refresh(EVBControlRefreshReason.NVM_Reload));
+            UIUtils.Run_On_UI_Thread_Async(async () => await Refresh(EVBControlRefreshReason.NVMReload));
         }
 
         private void Update_UI()

@@ -86,7 +86,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows.Internal
                 // failed one.
                 if (result == null)
                 {
-                    Show_Result(  DynamicFlowDocument.ContentMode.String, false, "Cancelled by operator.");
+                    Show_Result(  DynamicFlowDocument.ContentMode.Text, false, "Cancelled by operator.");
                 }
                 else
                 {
@@ -112,12 +112,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows.Internal
                         msg = $@"<h2 style=""color: red; text-align: center;"">FAILED! </h2>
                                  <p style=""text-align: center;"">{msg}</p>";
                     }
-                    Show_Result(DynamicFlowDocument.ContentMode.Html, result.Pass, msg);
+                    Show_Result(DynamicFlowDocument.ContentMode.HTML, result.Pass, msg);
                 }
             }
             catch (Exception ex)
             {
-                Show_Result( DynamicFlowDocument.ContentMode.String, false, ex.Full_Message());
+                Show_Result( DynamicFlowDocument.ContentMode.Text, false, ex.Full_Message());
             }
             // Show_Result already sets Done, but this also covers the path where Show_Result
             // itself throws.
@@ -179,7 +179,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows.Internal
                     return;
                 
                 case TesterState.Running:
-                    var r = MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OKCancel, DialogPictureID.NotOK,
+                    var r = MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OKCancel, DialogPictureID.Critical,
                                       $"{Environment.NewLine}This operation will cancel the current testing process.{Environment.NewLine}Are you sure you want to do this?", "Cancel Tester Operation", "");
                     if (r == MessageWindow.ResultID.OK)
                     {
@@ -212,7 +212,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows.Internal
         /// </summary>
         private void Show_Result(  DynamicFlowDocument.ContentMode mode, bool pass, string markup)
         {
-            Result_Image.Picture = pass ? DialogPictureID.Yes : DialogPictureID.NotOK;
+            Result_Image.Picture = pass ? DialogPictureID.Complete : DialogPictureID.Critical;
             Result_Document.Mode = mode;
             Result_Document.Markup = markup;
             Progress_Grid.Visibility = Visibility.Collapsed;

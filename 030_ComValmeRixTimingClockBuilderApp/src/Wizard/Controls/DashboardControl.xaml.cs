@@ -536,7 +536,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
                 "for subsequent saves and new designs. This option should only be used in support of kernel development." +
                 "<br/><br/>" +
                 "This setting will reset to enable encryption when the <i>discovery application</i> is launched anew.",
-                Buttons = MessageWindow.MessageButtons.OK_Cancel
+                Buttons = MessageWindow.MessageButtons.OKCancel
             }.ShowDialog();
 
             // ShowDialog returns a nullable bool. Only an explicit OK (true) saves. Cancel or
@@ -592,20 +592,20 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
 
             switch (state.State)
             {
-                case DeviceStateID.Offline:
+                case DeviceStateID.NoEVB:
 
                     Run_Design_Status.Text   = "Status: Identifying Device...";
                     TB_Status_Detail.Visibility = Visibility.Visible;
 
                     break;
 
-                case DeviceStateID.Online_Device_Detected:
+                case DeviceStateID.SingleCompatibleEVB:
 
                     Online_Device_Detected();
 
                     break;
 
-                case DeviceStateID.Online:
+                case DeviceStateID.MultipleCompatibleEVBs:
 
                     // When Online has no API chosen yet, the user must pick among the compatible
                     // APIs in the combo.
@@ -623,7 +623,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
 
                     break;
 
-                case DeviceStateID.Online_EVB_Type_Not_Detected:
+                case DeviceStateID.IncompatibleEVB:
 
                     Run_Design_Status.Text                                    = "Design Library Accessible";
 
@@ -634,7 +634,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
 
                     break;
 
-                case DeviceStateID.Online_Device_Not_Identified:
+                case DeviceStateID.Error:
 
                     Run_Design_Status.Text                          = "Detected: Unknown Connection";
                     TB_Detected_Board.Visibility = Visibility.Visible;
@@ -760,7 +760,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
 
             // An opened file with no unsaved changes gets a "Baseline" message keyed by design
             // mode. Import designs come next, and all other cases are keyed by Needs_Save.
-            if (Part_Wizard.Wizard_Data.Action_Mode == WizardActionMode.Open && Part_Wizard.Wizard_Data.Needs_Save == false)
+            if (Part_Wizard.Wizard_Data.Action_Mode == WizardActionMode.DesignOpened && Part_Wizard.Wizard_Data.Needs_Save == false)
             {
                 if (Part_Wizard.Embedded.Enabled)
                 {
@@ -770,12 +770,12 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
                 {
                     switch(Part_Wizard.Wizard_Data.Design_Mode)
                     {
-                        case WizardDesignMode.Blank:
+                        case WizardDesignMode.NewDesign:
 
                             design_status_text = "Baseline Design for EVB " + Part_Wizard.Device.EVB_Part_ID.ToString() + ".";
 
                             break;
-                        case WizardDesignMode.Template:
+                        case WizardDesignMode.Sample:
 
                             design_status_text = "Baseline Design by Pattern " + Part_Wizard.Design_Common.Design_ID + ".";
 
@@ -792,7 +792,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
             }
             else if (Part_Wizard.Wizard_Data.Design_Mode == WizardDesignMode.Import)
             {
-                if (Part_Wizard.Wizard_Data.Action_Mode == WizardActionMode.Open)
+                if (Part_Wizard.Wizard_Data.Action_Mode == WizardActionMode.DesignOpened)
                 {
                     design_status_text =
                         "Imported Design from <i>" + Part_Wizard.Design_Common.Imported_From + "</i> Temporary Design (Configuration Unsaved)";
@@ -808,7 +808,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
             }
             else
             {
-                if (Part_Wizard.Wizard_Data.Design_Mode == WizardDesignMode.New && Part_Wizard.Wizard_Data.Needs_Save)
+                if (Part_Wizard.Wizard_Data.Design_Mode == WizardDesignMode.NewDesign && Part_Wizard.Wizard_Data.Needs_Save)
                 {
                     // A new design that still needs saving reads "Evaluation Mode" once every
                     // configuration page has been visited, and "Configuration Unsaved" before
@@ -839,7 +839,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
                                 Part_Wizard.Embedded.Opts.Parent_Activity +
                                 ".";
                         }
-                        else if (Part_Wizard.Wizard_Data.Design_Mode == WizardDesignMode.Blank)
+                        else if (Part_Wizard.Wizard_Data.Design_Mode == WizardDesignMode.NewDesign)
                         {
                             design_status_text = "Staged Template";
                         }
@@ -853,7 +853,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
                     }
                     else
                     {
-                        if (Part_Wizard.Wizard_Data.Design_Mode == WizardDesignMode.Blank)
+                        if (Part_Wizard.Wizard_Data.Design_Mode == WizardDesignMode.NewDesign)
                         {
                             design_status_text = "Stock Pattern Design of " + Part_Wizard.Design_Common.Part_Name + " (Evaluation Mode)";
                         }
@@ -895,7 +895,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
             // this line relies on an Online_Device_Detected state always carrying a non-null API.
             if (Button_Write_To_EVB.IsEnabled &&
                 Part_Wizard.Device != null &&
-                Part_Wizard.Device.State == DeviceStateID.Online_Device_Detected &&
+                Part_Wizard.Device.State == DeviceStateID.SingleCompatibleEVB &&
                 Part_Wizard.Device.API.Board_Type != BoardTypeID.Architect)
             {
                 // The first prompt happens when either timestamp is still missing. After that, a
@@ -1002,8 +1002,8 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
                 var again = again_prompt ? " again" : "";
 
                 var result_id = MessageWindow.Do_Show_Html_Dialog (
-                    MessageWindow.MessageButtons.Yes_No,
-                    DialogPictureID.Lightbulb,
+                    MessageWindow.MessageButtons.YesNo,
+                    DialogPictureID.Info,
                     "Would you like to write your design changes to the EVB" +
                     again + "?",
                     "Although you can write your design changes to hardware at any time, " +
@@ -1128,7 +1128,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
         {
             MessageWindow.Do_Show_Dialog (
                 MessageWindow.MessageButtons.OK,
-                DialogPictureID.Information,
+                DialogPictureID.Info,
                 "Additional Design Needed to Write Device/Resource Configuration to " +
                 Part_Wizard.Design_Common.Part_Name + ".",
                 "One button in the Outputs row must be set to <b>as-is</b>. " +
@@ -1152,7 +1152,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
                 var result_id =
                     MessageWindow.Do_Show_Dialog(
                         MessageWindow.MessageButtons.OK,
-                        DialogPictureID.Information,
+                        DialogPictureID.Info,
                         "ClockBuilder Pro is in Diagnostic Mode. The plugins are disabled since they may fetch online information.",
                         "Disable Diagnostic Mode if you would like to explore (and fully patch in the case of the OPN Wizard) the plugins.");
 
@@ -1187,7 +1187,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
 
             if (service.Show_Software_Update_Window_On_Close)   
                 MyApp.Show_Update_Available_Window( 
-                    SoftwareUpdateAvailableWindow.ModeID.IC_Publisher_Update, 
+                    SoftwareUpdateAvailableWindow.ModeID.ShowSkipAndRemind, 
                     service.Update_Check_Result.Info );
         }
 

@@ -306,23 +306,23 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
                 if (this.Plan_Exception != null) { state = WizardWidgetState.PlanOnly; }
                 else if (this.Design.Plan_Summary == null)
                 {
-                    state = (this.Design.Wizard_Dashboard_Visited ? WizardWidgetState.PlanPowerDRC : WizardWidgetState.PlanPower);
+                    state = (this.Design.Wizard_Dashboard_Visited ? WizardWidgetState.All : WizardWidgetState.PlanOnly);
                     Logs.Log.Error("Unexpected case in DesignStatusControl.Update_Design_State");
                 }
                 else
                 {
                     switch (this.Design.Plan_Summary.State)
                     {
-                        case Com.ValmeRix.Timing.Device.FrequencyPlan.FreqPlanState.eHasPlan:
+                        case Com.ValmeRix.Timing.Device.FrequencyPlan.FreqPlanState.PlanComplete:
                             // Once the dashboard has been visited every widget is shown; before
                             // that, the DRC widget appears only when at least one saved issue is
                             // not ignored.
-                            state = this.Design.Wizard_Dashboard_Visited ? WizardWidgetState.All : (drc_issues ? WizardWidgetState.PlanPowerDRC : WizardWidgetState.PlanPower);
+                            state = this.Design.Wizard_Dashboard_Visited ? WizardWidgetState.All : (drc_issues ? WizardWidgetState.All : WizardWidgetState.PlanOnly);
                             break;
-                        case Com.ValmeRix.Timing.Device.FrequencyPlan.FreqPlanState.eNotSolvablePlan:
-                            state = this.Design.Wizard_Dashboard_Visited ? WizardWidgetState.All : (drc_issues ? WizardWidgetState.ErrorDRC : WizardWidgetState.Error);
+                        case Com.ValmeRix.Timing.Device.FrequencyPlan.FreqPlanState.PlanError:
+                            state = this.Design.Wizard_Dashboard_Visited ? WizardWidgetState.All : (drc_issues ? WizardWidgetState.All : WizardWidgetState.PlanOnly);
                             break;
-                        case Com.ValmeRix.Timing.Device.FrequencyPlan.FreqPlanState.eInPlanCalculation:
+                        case Com.ValmeRix.Timing.Device.FrequencyPlan.FreqPlanState.NoPlan:
                             state = WizardWidgetState.All;
                             break;
                         default:

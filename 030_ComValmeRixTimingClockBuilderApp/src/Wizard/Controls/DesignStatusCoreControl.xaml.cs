@@ -74,7 +74,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls {
             // multiprofile master.
             if (state == WizardWidgetState.All
                 && Design.Plan != null
-                && Design.Plan_Summary.State == FreqPlanState.Valid
+                && Design.Plan_Summary.State == FreqPlanState.PlanComplete
                 && Design.Plan.Power != null
                 && Design.Meta.Multiprofile_Mode != MultiprofileMode.Master) {
                 Grid_Power.Visibility = Visibility.Visible;
@@ -121,13 +121,13 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls {
             // States other than Unknown, Invalid and Valid leave all three flags false, so no
             // state image is shown.
             switch (Design.Plan_Summary.State) {
-                case FreqPlanState.Unknown:
+                case FreqPlanState.NoPlan:
                     unknown = true;
                     break;
-                case FreqPlanState.Invalid:
+                case FreqPlanState.PlanError:
                     error = true;
                     break;
-                case FreqPlanState.Valid:
+                case FreqPlanState.PlanComplete:
                     ok = true;
                     break;
             }
@@ -150,7 +150,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls {
             DesignCheckResultSaved.ResultSummary summary = Design.Check_Result.Summarize(Design);
             DRC_Text.Text = summary.Label;
             Grid_DRC.ToolTip = summary.Tooltip;
-            DRC_Pass_Image.SetVisible(summary.Icon == DesignCheckResultSaved.ResultSummaryIcon.Pass);
+            DRC_Pass_Image.SetVisible(summary.Icon == DesignCheckResultSaved.ResultSummaryIcon.OK);
             DRC_Info_Image.SetVisible(summary.Icon == DesignCheckResultSaved.ResultSummaryIcon.Info);
             DRC_Warning_Image.SetVisible(summary.Icon == DesignCheckResultSaved.ResultSummaryIcon.Warning);
             DRC_Error_Image.SetVisible(summary.Icon == DesignCheckResultSaved.ResultSummaryIcon.Error);
@@ -158,9 +158,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls {
 
         private void Update_Power() {
             EstimatedTemperatureStatus temp_status = Design.Plan.Power.Temp_Status;
-            Temp_OK_Image.SetVisible(temp_status == EstimatedTemperatureStatus.Ok);
-            Temp_Error_Image.SetVisible(temp_status == EstimatedTemperatureStatus.Error);
-            Temp_Warning_Image.SetVisible(temp_status == EstimatedTemperatureStatus.Warning);
+            Temp_OK_Image.SetVisible(temp_status == EstimatedTemperatureStatus.OK);
+            Temp_Error_Image.SetVisible(temp_status == EstimatedTemperatureStatus.OverMaxTemp);
+            Temp_Warning_Image.SetVisible(temp_status == EstimatedTemperatureStatus.CloseToMaxTemp);
             Power_Text.Text = string.Join(Environment.NewLine, Design.Plan.Power.Estimates.Select(estimate => estimate.ToCompactString()));
             // A single estimate uses a larger font; two or more lines at 12 keep the strip
             // compact.

@@ -45,14 +45,14 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
             this.InitializeComponent();            
 
             // The page sizes to its buttons rather than filling the host window.
-            Size_Mode_Width = WizardPageSizeMode.FitContent;
-            Size_Mode_Height = WizardPageSizeMode.FitContent;
+            Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+            Size_Mode_Height = WizardPageSizeMode.SizeToContents;
 
             Map_Function(TimingFunctionID.Clock, NBar1);
             Map_Function(TimingFunctionID.GenericClock, NBar2);
             Map_Function(TimingFunctionID.Timing_Card, NBar3);
             Map_Function(TimingFunctionID.Miscellaneous, NBar4);
-            Map_Function(TimingFunctionID.Jitter_Attenuation, NBar5);
+            Map_Function(TimingFunctionID.JitterAttenuator, NBar5);
 
             Map_Application(TimingApplicationID.Asynchronous_Ethernet_Fiber_Cards, Item_Asynchronous_Ethernet_Fiber_Cards);
             Map_Application(TimingApplicationID.Asynchronous_Ethernet_Fiber_Line_Cards, Item_Asynchronous_Ethernet_Fiber_Line_Cards);
@@ -61,7 +61,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
             Map_Application(TimingApplicationID.Broadcast_Video_Multiz, Item_Broadcast_Video_Multiz);
             Map_Application(TimingApplicationID.DOCSIS_3_1_CTM, Item_DOCSIS_3_1_CTM);
             Map_Application(TimingApplicationID.DTV, Item_DTV);
-            Map_Application(TimingApplicationID.Synchronous_Ethernet, Item_Synchronous_Ethernet);
+            Map_Application(TimingApplicationID.SyncE, Item_Synchronous_Ethernet);
 
         }
         #endregion
@@ -107,7 +107,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
 
             // Import mode only changes the wording of the page. Show does not put the default text
             // back, so switching modes on the same instance keeps the import text.
-            if (((CBProWizardEngine)this.Wizard).Data.Design_Mode == WizardDesignMode.ImportExistingConfiguration)
+            if (((CBProWizardEngine)this.Wizard).Data.Design_Mode == WizardDesignMode.Import)
             {
                 Text1.Text = "Select Configuration Mode";
                 TextBlock12.Text = "Select the function or family of parts that best matches the Si534x/Si535x device being imported.";

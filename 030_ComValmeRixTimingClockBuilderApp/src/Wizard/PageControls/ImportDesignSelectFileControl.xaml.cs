@@ -77,12 +77,12 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
         {
             switch (this.Design_Importer.Scheme)
             {
-                case DesignImporter.SchemeID.ClockBuilder:
+                case DesignImporter.SchemeID.CBProProjectFile:
                     OpenDesignResult result = await TimingUIUtils.Open_Project(false);
-                    if (result.Result == OpenFileResultID.Success)
+                    if (result.Result == OpenFileResultID.Opened)
                         this.Go_To_Next_Page(result.Filename);
                     break;
-                case DesignImporter.SchemeID.NVM:
+                case DesignImporter.SchemeID.CBDesktopNVMFile:
                     // An empty or null filename means the user cancelled the file dialog, so
                     // nothing is imported.
                     string filename = TimingUIUtils.Open_NVM_File("   Select a " + this.Design_Importer.To_Part.Import_Source_Long);
@@ -107,10 +107,10 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
             ISingleDeviceDesignWithPlan import_design;
             switch (this.Design_Importer.Scheme)
             {
-                case DesignImporter.SchemeID.ClockBuilder:
+                case DesignImporter.SchemeID.CBProProjectFile:
                     import_design = this.Do_Project_Import(filename);
                     break;
-                case DesignImporter.SchemeID.NVM:
+                case DesignImporter.SchemeID.CBDesktopNVMFile:
                     import_design = this.Do_NVM_Import(filename);
                     break;
                 default:
@@ -122,7 +122,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
             if (import_design != null)
             {
                 var part_wizard_bridge_core = new PartWizardBridge(this.Wizard.Host_Window as PartWizardWindow);
-                PartWizardEngineOptions wizard_options = new PartWizardEngineOptions(string.Empty, WizardDesignMode.Existing);
+                PartWizardEngineOptions wizard_options = new PartWizardEngineOptions(string.Empty, WizardDesignMode.EditExisting);
 
                 // The part wizard is created before the error check, so the warning dialog appears
                 // over the imported design's wizard and the user can still continue.

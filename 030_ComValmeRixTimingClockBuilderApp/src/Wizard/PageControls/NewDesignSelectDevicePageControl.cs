@@ -54,7 +54,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
 			base.Show (mode);
 
 			Wizard.Wizard_Control.Title = Engine.Wizard_Title;
-			Update_UI (mode != WizardShowPageMode.Back_To);
+			Update_UI (mode != WizardShowPageMode.SecondTimeViaPrev);
 
 			// Hook up to locked feature enable changed event
 			Com.ValmeRix.Timing.API.TimingAPI.LockedFeatureEnableChanged += TimingAPI_LockedFeatureEnableChanged;
@@ -85,7 +85,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
 			// Unsupported parts only get the notice; the method returns without creating a design.
 			if (!part.Supported_By_Wizard)
 			{
-				MessageWindow.Do_Show_Dialog (MessageWindow.MessageButtons.OK, DialogPictureID.Attention,
+				MessageWindow.Do_Show_Dialog (MessageWindow.MessageButtons.OK, DialogPictureID.Warning,
 					part.ID.ToString () + " is not supported in this software. Please call "
 					+ Com.ValmeRix.Timing.WPF.Misc.SiApp.Engine.NC_Sales_Phone + " for more information on this part.", "New Design", "");
 				return;
@@ -107,7 +107,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
 			}
 
 			var bridge = new Si538x_WPF_PartWizardToCBProEngineBridge ((PartWizardWindow) Wizard.Host_Window);
-			var         options = new PartWizardEngineOptions ("", WizardDesignMode.New_Design);
+			var         options = new PartWizardEngineOptions ("", WizardDesignMode.NewDesign);
 			var progressWindow = PartFamilyUIServices.Create_Wizard (Wizard.Wizard_Control, design, bridge, options, true);
 		}
 
@@ -121,7 +121,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
 			bool result = base.On_Transition (transition_type);
 			// On OK the design is always started here and the result forced to true, whatever the
 			// base returned.
-			if (transition_type == WizardTransitionType.OK) { OutputPageControl_Goto_Next (); result = true; }
+			if (transition_type == WizardTransitionType.Next) { OutputPageControl_Goto_Next (); result = true; }
 			return result;
 		}
 

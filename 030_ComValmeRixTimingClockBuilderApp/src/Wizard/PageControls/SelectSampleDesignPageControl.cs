@@ -114,7 +114,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls
                 var bridge = new PartWizardBridge((PartWizardWindow)Wizard.Host_Window);
                 // A chosen example always opens in ImportExistingConfiguration mode, with an empty
                 // string as the first option.
-                var options = new PartWizardEngineOptions(string.Empty, WizardDesignMode.ImportExistingConfiguration);
+                var options = new PartWizardEngineOptions(string.Empty, WizardDesignMode.Import);
                 PartFamilyUIServices.Create_Wizard(Wizard.Wizard_Control, design, bridge, options, true);
 
                 retval = true;

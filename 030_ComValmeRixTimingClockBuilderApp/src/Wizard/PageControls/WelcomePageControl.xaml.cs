@@ -23,8 +23,8 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls {
 		public WelcomePageControl() {
 			InitializeComponent();
 			UIUtils.Tweak_Fonts_For_XP(this);
-			Size_Mode_Width = WizardPageSizeMode.Natural;
-			Size_Mode_Height = WizardPageSizeMode.Natural;
+			Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+			Size_Mode_Height = WizardPageSizeMode.SizeToContents;
 			// The XAML labels hold "{type1}" and "{type2}" placeholders that are filled from the
 			// engine once at construction.
 			Label_Date.Content = Label_Date.Content.ToString().Replace("{type1}", ((ClockBuilderEngine)SiApp.Engine).Release_Date.ToShortDateString());
@@ -78,12 +78,12 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls {
 			UIUtils.Run_On_UI_Thread_Async( () => Show_Part_Information());
 		}
 		void Link_New_Design_BeforeNavigate (object sender , HyperlinkControl.BeforeNavigateEventArgs e) {
-			Set_Design_Mode(WizardDesignMode.CreateNewPart);
+			Set_Design_Mode(WizardDesignMode.NewDesign);
 			Wizard.Goto<CBProWizardPageID>(CBProWizardPageID.NewDesignApplication);
 		}
 		async void Link_Open_Project_BeforeNavigate (object sender , HyperlinkControl.BeforeNavigateEventArgs e) {
 			var open_design = await TimingUIUtils.Open_Project(true);
-			if (open_design.Result == OpenFileResultID.Success) {
+			if (open_design.Result == OpenFileResultID.Opened) {
 				// Only the first device of the project is used; a project whose first device lacks
 				// a plan cannot open the wizard and gets the error dialog instead.
 				var device_design = open_design.Project.Devices[0] as ISingleDeviceDesignWithPlan;
@@ -95,18 +95,18 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls {
 						"");
 					return;
 				}
-				Set_Design_Mode(WizardDesignMode.OpenProbject);
+				Set_Design_Mode(WizardDesignMode.EditExisting);
 				var services = new CBProWizardHostBridge((PartWizardWindow)Wizard.Host_Window);
-				var engine_options = new PartWizardEngineOptions(open_design.Filename, WizardDesignMode.OpenProbject);
+				var engine_options = new PartWizardEngineOptions(open_design.Filename, WizardDesignMode.EditExisting);
 				PartFamilyUIServices.Create_Wizard(Wizard.Wizard_Control, device_design, services, engine_options, true);
 			}
 		}
 		void Link_Import_BeforeNavigate (object sender , HyperlinkControl.BeforeNavigateEventArgs e) {
-			Set_Design_Mode(WizardDesignMode.ImportDesign);
+			Set_Design_Mode(WizardDesignMode.Import);
 			Wizard.Goto<CBProWizardPageID>(CBProWizardPageID.ImportDesignSelectDevice);
 		}
 		void Link_Open_Sample_BeforeNavigate (object sender , HyperlinkControl.BeforeNavigateEventArgs e) {
-			Set_Design_Mode(WizardDesignMode.ExampleProject);
+			Set_Design_Mode(WizardDesignMode.Sample);
 			Wizard.Goto<CBProWizardPageID>(CBProWizardPageID.SelectSampleApplication);
 		}
 		void Text_Preferences_MouseEnter (object sender , System.Windows.Input.MouseEventArgs e) {

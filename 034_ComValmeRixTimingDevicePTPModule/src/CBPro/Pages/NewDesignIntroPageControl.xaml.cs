@@ -19,8 +19,8 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.Pages
         {
             InitializeComponent();
 
-            this.Size_Mode_Width = WizardPageSizeMode.Fill_Parent;
-            this.Size_Mode_Height = WizardPageSizeMode.Fill_Parent;
+            this.Size_Mode_Width = WizardPageSizeMode.SizeToParent;
+            this.Size_Mode_Height = WizardPageSizeMode.SizeToParent;
         }
 
 
@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.Pages
             base.Show(mode);
 
             Wizard.Set_Header("", null);
-            Wizard[WizardButtonID.Previous_Page] = WizardButtonState.Disabled;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
             Wizard[(Wizard2 as IPartWizardEngine).Write_To_EVB_Button_ID] = WizardButtonState.Enabled;
 
             // Called on each Show so the intro content reflects the current design.

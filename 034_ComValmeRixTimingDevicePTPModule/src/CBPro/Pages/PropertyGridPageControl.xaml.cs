@@ -104,8 +104,8 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.Pages
             base.Show(mode);
 
             Wizard.Set_Header("", null);
-            Wizard[WizardButtonID.Previous_Page] = WizardButtonState.Disabled;
-            Wizard[WizardButtonID.Next_Page] = WizardButtonState.Disabled;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
+            Wizard[WizardButtonID.Next] = WizardButtonState.Disabled;
             Wizard[(Wizard2 as IPartWizardEngine).Write_To_EVB_Button_ID] = WizardButtonState.Enabled;
 
 
@@ -313,7 +313,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.Pages
         {
             // Next is enabled only when the grid's data object and everything below it pass
             // validation.
-            Wizard.Set_Button_Enable(WizardButtonID.Next_Page,
+            Wizard.Set_Button_Enable(WizardButtonID.Next,
                                           Design.Is_Valid_At_Or_Below(Property_Grid_Data));
 
         }

@@ -84,12 +84,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.Generic
         /// </summary>
         private void Enable_Devices()
         {
-            if (m_GUIHelper.DUT_Identification_State == DUTIdentificationState.Identified)
+            if (m_GUIHelper.DUT_Identification_State == DUTIdentificationState.Known)
             {
                 Pulse_Box.Bind(FWAPI());
             }
 
-            this.IsEnabled = (m_GUIHelper.DUT_Identification_State == DUTIdentificationState.Identified);
+            this.IsEnabled = (m_GUIHelper.DUT_Identification_State == DUTIdentificationState.Known);
         }
 
         /// <summary>

@@ -136,7 +136,7 @@ namespace Si5332_PSU_GUI.WPF {
         }
 
         public void Init(Si5332ClockOutputFormat format) {
-            Bind(format, ClockOutputFormat.Disabled_State_Key, new[] { OutputDisabledStateID.HIGH_Z, OutputDisabledStateID.LOW, OutputDisabledStateID.HIGH });
+            Bind(format, ClockOutputFormat.Disabled_State_Key, new[] { OutputDisabledStateID.HiZ, OutputDisabledStateID.StopLow, OutputDisabledStateID.StopHigh });
         }
 
         void Clock_PropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs) {
@@ -169,11 +169,11 @@ namespace Si5332_PSU_GUI.WPF {
 
         protected override string Caption_Fixed(ComboEditCaptionMode mode, OutputDisabledStateID item) {
             switch (item) {
-                case OutputDisabledStateID.LOW:
+                case OutputDisabledStateID.StopLow:
                     return UI_SPECIFIC.DISABLED_LOW;
-                case OutputDisabledStateID.HIGH_Z:
+                case OutputDisabledStateID.HiZ:
                     return UI_SPECIFIC.DISABLED_HIGH_Z;
-                case OutputDisabledStateID.HIGH:
+                case OutputDisabledStateID.StopHigh:
                     return UI_SPECIFIC.DISABLED_HIGH;
                 default:
                     return base.Caption_Fixed(mode, item);

@@ -14,8 +14,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common.WizardPages {
 		public override void Show(WizardShowPageMode mode) {
 			base.Show(mode);
 			Wizard.Set_Header(string.Empty,null);
-			Wizard[WizardButtonID.Goto_Next] = WizardButtonState.Disabled;
-			Wizard[WizardButtonID.Goto_Previous] = WizardButtonState.Disabled;
+			Wizard[WizardButtonID.Next] = WizardButtonState.Disabled;
+			Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
 		}
 	}
 }

@@ -25,10 +25,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common.WizardPages
 
             Wizard.Set_Header( string.Empty, null );
 
-            Wizard[ WizardButtonID.Back ] = WizardButtonState.Enabled;
+            Wizard[ WizardButtonID.Previous ] = WizardButtonState.Enabled;
             Wizard[ WizardButtonID.Next ] = WizardButtonState.Enabled;
 
-            Wizard.Set_Custom_Button( WizardButtonID.Custom_0, "Confirm account", double.NaN, WizardButtonState.Enabled );
+            Wizard.Set_Custom_Button( WizardButtonID.CustomLeft1, "Confirm account", double.NaN, WizardButtonState.Enabled );
 
             // Shown as "Name <email> " with a trailing space; both parts come from the account
             // info the wizard already fetched.

@@ -25,14 +25,14 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common.WizardPages
 
             Wizard.Set_Header( string.Empty, null );
 
-            Wizard[ WizardButtonID.Back ]   = WizardButtonState.Enabled;
+            Wizard[ WizardButtonID.Previous ]   = WizardButtonState.Enabled;
             Wizard[ WizardButtonID.Next ]   = WizardButtonState.Disabled;
             // Cancel is hidden here even though the base Show enables it, so this assignment has
             // to come after base.Show.
             Wizard[ WizardButtonID.Cancel ] = WizardButtonState.Hidden;
             Wizard[ WizardButtonID.Close ]  = WizardButtonState.Enabled;
 
-            Wizard.Set_Custom_Button( WizardButtonID.Custom_0, "Go to Designer Kits", double.NaN, WizardButtonState.Enabled );
+            Wizard.Set_Custom_Button( WizardButtonID.CustomLeft1, "Go to Designer Kits", double.NaN, WizardButtonState.Enabled );
 
             Text_Error_Title.Text = Wizard2.Error_Title;
             Doc_Error.Markup = Wizard2.Error_Html;

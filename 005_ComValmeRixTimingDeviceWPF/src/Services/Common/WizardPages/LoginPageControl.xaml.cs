@@ -29,11 +29,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common.WizardPages
 
             Wizard.Set_Header("Log-In", null);
 
-            Wizard[WizardButtonID.Back] = WizardButtonState.Enabled;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
             Wizard[WizardButtonID.Next] = WizardButtonState.Enabled;
 
-            Wizard.Set_Custom_Button( WizardButtonID.Custom_0, "Forgot password?", double.NaN, WizardButtonState.Enabled );
-            Wizard.Set_Custom_Button( WizardButtonID.Custom_1, "Create Account", double.NaN, WizardButtonState.Enabled );
+            Wizard.Set_Custom_Button( WizardButtonID.CustomLeft1, "Forgot password?", double.NaN, WizardButtonState.Enabled );
+            Wizard.Set_Custom_Button( WizardButtonID.CustomLeft2, "Create Account", double.NaN, WizardButtonState.Enabled );
 
             CR_Label_Function.Text = Wizard2.Label_Function1;
 
@@ -65,11 +65,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common.WizardPages
         {
             switch ( id )
             {
-                case WizardButtonID.Custom_0:
+                case WizardButtonID.CustomLeft1:
                     UIUtils.Launch_URL( "https://help.example/wiki/Timing_OPN_Splashscreen_TO00068", "" );
                     return true;
 
-                case WizardButtonID.Custom_1:
+                case WizardButtonID.CustomLeft2:
                     UIUtils.Launch_URL( "https://accounts.example/login/#create", "" );
                     return true;
             }

@@ -17,8 +17,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common.WizardPages
         /// </summary>
         public ServiceWizardPageControl()
         {
-            Size_Mode_Height = WizardPageSizeMode.Content;
-            Size_Mode_Width  = WizardPageSizeMode.Content;
+            Size_Mode_Height = WizardPageSizeMode.SizeToContents;
+            Size_Mode_Width  = WizardPageSizeMode.SizeToContents;
         }
 
         /// <summary>

@@ -36,7 +36,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common.WizardPages
 
             Wizard.Set_Header( ((DeviceAppEngine) SiApp.Engine).Tool_Name + " Update Required", null );
 
-            Wizard[ WizardButtonID.Back ] = WizardButtonState.Enabled;
+            Wizard[ WizardButtonID.Previous ] = WizardButtonState.Enabled;
             Wizard[ WizardButtonID.Next ] = WizardButtonState.Disabled;
 
             CR_Client_0.Text = CR_Client_1.Text = CR_Client_2.Text = ((DeviceAppEngine) SiApp.Engine).Tool_Name;

@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal.FGTM
             public ComboType() 
             {
                 var choices = Enum.GetValues(typeof(FGTMController.Edge)).Cast<FGTMController.Edge>();
-                this.Init(choices, false, false, FGTMController.Edge.POSITIVE);
+                this.Init(choices, false, false, FGTMController.Edge.Positive);
             }
 
             protected override string Caption_Fixed(ComboEditCaptionMode mode, FGTMController.Edge item)
@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal.FGTM
                 {
                     return "CONST PEAK";
                 }
-                if (item == FGTMController.Edge.POSITIVE)
+                if (item == FGTMController.Edge.Positive)
                 {
                     return "POSITIVE";
                 }
@@ -111,20 +111,20 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal.FGTM
             {
                 var choices = Enum.GetValues(typeof(FGTMController.NumberOfSamples)).Cast<FGTMController.NumberOfSamples>();
                 // Eight samples is the starting choice, not a value read from the board.
-                this.Init(choices, false, false, FGTMController.NumberOfSamples._8_SAMPLES);
+                this.Init(choices, false, false, FGTMController.NumberOfSamples.Samples_8);
             }
 
             protected override string Caption_Fixed(ComboEditCaptionMode mode, FGTMController.NumberOfSamples item)
             {
-                if (item == FGTMController.NumberOfSamples._8_SAMPLES)
+                if (item == FGTMController.NumberOfSamples.Samples_8)
                 {
                     return "8 SAMPLES";
                 }
-                if (item == FGTMController.NumberOfSamples._32_SAMPLES)
+                if (item == FGTMController.NumberOfSamples.Samples_32)
                 {
                     return "32 SAMPLES";
                 }
-                if (item == FGTMController.NumberOfSamples._64_SAMPLES)
+                if (item == FGTMController.NumberOfSamples.Samples_64)
                 {
                     return "64 SAMPLES";
                 }

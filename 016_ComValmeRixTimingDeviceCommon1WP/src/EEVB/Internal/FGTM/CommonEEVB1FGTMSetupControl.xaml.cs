@@ -35,7 +35,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal.FGTM
         void Connect_FGTM_Button_OnClock(object sender, EventArgs e)
         {
             // Setup runs only after the user confirms, since it changes board clocking.
-            var res = MessageWindow.Do_Show_OK_Cancel_Dialog(Com.ValmeRix.Timing.WPF.Controls.DialogPictureID.INFORMATION, "FGTM CONNECTION", "Are you sure you want to connect the FGTM to EFR?", "Yes", "", "");
+            var res = MessageWindow.Do_Show_OK_Cancel_Dialog(Com.ValmeRix.Timing.WPF.Controls.DialogPictureID.Info, "FGTM CONNECTION", "Are you sure you want to connect the FGTM to EFR?", "Yes", "", "");
             if(res == MessageWindow.ResultID.OK)
             {
                 try

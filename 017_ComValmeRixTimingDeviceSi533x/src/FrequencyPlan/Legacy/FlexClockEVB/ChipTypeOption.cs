@@ -20,10 +20,5 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         Si5335,
         SI5332,
         SI5333,
-        /// <summary>
-        /// The older names of the two group entries, as the legacy helper code names them.
-        /// </summary>
-        Si5338all = Si533xall,
-        Si5338 = Si533x
     }
 }

@@ -64,7 +64,7 @@ namespace Si535xCBPro.WizardPages.PR535x
         /// </summary>
         private void Update_Ui()
         {
-            this.Wizard.Set_Button_Enable(WizardButtonID.NEXT, this.Ready_For_Calculation);
+            this.Wizard.Set_Button_Enable(WizardButtonID.Next, this.Ready_For_Calculation);
         }
 
     }

@@ -16,8 +16,8 @@ namespace Si535xCBPro.WizardPages.PR535x
         public IntroPage()
         {
             InitializeComponent();
-            Size_Mode_Width = WizardPageSizeMode.FIXED;
-            Size_Mode_Height = WizardPageSizeMode.FIXED;
+            Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+            Size_Mode_Height = WizardPageSizeMode.SizeToContents;
         }
 
         /// <summary>
@@ -30,8 +30,8 @@ namespace Si535xCBPro.WizardPages.PR535x
 
             base.Wizard.Set_Header(String.Empty, null);
 
-            this.Wizard[WizardButtonID.BACK] = WizardButtonState.DISABLED;
-            this.Wizard[Wizard2.Write_To_EVB_Button_ID] = WizardButtonState.ENABLED_INVISIBLE;
+            this.Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
+            this.Wizard[Wizard2.Write_To_EVB_Button_ID] = WizardButtonState.Hidden;
 
             // Initialized after the buttons are set, so the control works with the current design.
             this._newDesign.Init(base.Design);

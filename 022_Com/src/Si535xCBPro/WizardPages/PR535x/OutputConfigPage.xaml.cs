@@ -76,7 +76,7 @@ namespace Si535xCBPro.WizardPages.PR535x
         /// </summary>
         private void Update_Ui()
         {
-            this.Wizard.Set_Button_Enable(WizardButtonID.NEXT, this.Config.Outputs.Is_Freqs_Valid);
+            this.Wizard.Set_Button_Enable(WizardButtonID.Next, this.Config.Outputs.Is_Freqs_Valid);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Si535xCBPro.WizardPages.PR535x
 
         private void Update_Ui()
         {
-            this.Wizard.Set_Button_Enable(WizardButtonID.NEXT, true);
+            this.Wizard.Set_Button_Enable(WizardButtonID.Next, true);
         }
     }
 }

@@ -45,10 +45,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
                 // then stays null.
                 switch (design.Variant_ID)
                 {
-                    case Si538xVariantID.Variant_Si538x_B_lyraQ0:
+                    case Si538xVariantID.Si5383:
                         content = new Si5383LOLDiagram();
                         break;
-                    case Si538xVariantID.Variant_Si538x_B_orionQ2:
+                    case Si538xVariantID.Si5388:
                         content = new Si5388LOLDiagram();
                         break;
                     default:

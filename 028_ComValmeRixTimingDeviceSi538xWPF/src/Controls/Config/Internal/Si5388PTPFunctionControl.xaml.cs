@@ -29,8 +29,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
 
 		public Si5388PTPFunctionControl()
 		{
-			Add(Si5388PTPFunctionID.Off, "Off");
-			Add(Si5388PTPFunctionID.One_Pulse_Every_Second, "1 Pulse Every Second");
+			Add(Si5388PTPFunctionID.None, "Off");
+			Add(Si5388PTPFunctionID.OnePPS, "1 Pulse Every Second");
 			Add(Si5388PTPFunctionID.One_Pulse_Every_Millisecond, "1 Pulse Every Millisecond");
 			base.Use_Caption_Disabled = true;
 			base.Caption_Disabled = "<Unavailable>";

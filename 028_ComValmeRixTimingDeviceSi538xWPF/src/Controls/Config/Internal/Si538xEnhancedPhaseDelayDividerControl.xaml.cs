@@ -22,8 +22,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
             InitializeComponent();
             // Only the static row shows SYSREF offsets and only the dynamic row has a direction
             // popup; the nulls passed here mark which of the two a helper lacks.
-            Static_Helper = new DelayControlHelper(Si538xEnhancedPhaseDelayForDivider.DelayType.STATIC, Static_Spin_Edit, Static_TB_Actual, Static_Error_Control, null, Static_TB_Sysref_Offset);
-            Dynamic_Helper = new DelayControlHelper(Si538xEnhancedPhaseDelayForDivider.DelayType.DYNAMIC, Dynamic_Spin_Edit, Dynamic_TB_Actual, Dynamic_Error_Control, Dynamic_Direction_Popup_Edit, null);
+            Static_Helper = new DelayControlHelper(Si538xEnhancedPhaseDelayForDivider.DelayType.Static, Static_Spin_Edit, Static_TB_Actual, Static_Error_Control, null, Static_TB_Sysref_Offset);
+            Dynamic_Helper = new DelayControlHelper(Si538xEnhancedPhaseDelayForDivider.DelayType.Dynamic, Dynamic_Spin_Edit, Dynamic_TB_Actual, Dynamic_Error_Control, Dynamic_Direction_Popup_Edit, null);
             Grid_Sizer = new GridRowColResizer(Main_Grid);
         }
         private Si538xDesign Design => Phase_Delay_Divider.Design;
@@ -119,7 +119,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
                 Delay = dt;
                 // High-resolution dividers get 1 ps steps (0.001 ns) on the static goal;
                 // everything else uses 10 ps (0.01 ns).
-                if (Divider.High_Resolution_Delay && Type == Si538xEnhancedPhaseDelayForDivider.DelayType.STATIC)
+                if (Divider.High_Resolution_Delay && Type == Si538xEnhancedPhaseDelayForDivider.DelayType.Static)
                 {
                     Spin_Edit.Decimal_Places = 3;
                     Spin_Edit.Increment = 0.001;
@@ -154,7 +154,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
                 {
                     // The dynamic goal is limited below at zero and left open above; static bounds
                     // are not set here.
-                    if (Type == Si538xEnhancedPhaseDelayForDivider.DelayType.DYNAMIC)
+                    if (Type == Si538xEnhancedPhaseDelayForDivider.DelayType.Dynamic)
                     {
                         Spin_Edit.Minimum = 0;
                         Spin_Edit.Maximum = double.MaxValue;

@@ -21,9 +21,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
 
             // Options appear in the order added, so reordering these calls reorders the popup
             // list.
-            this.Add(Si538xEnhancedPhaseDelayForDivider.DynamicDirection.MonotonicallyIncreasing, AMF_Resources.Common.PhaseShifting__EnhancedMode.Dynamic_AdvanceOnly, AMF_Resources.Common.PhaseShifting__EnhancedMode.DevelopmentModeOnly, null);
-            this.Add(Si538xEnhancedPhaseDelayForDivider.DynamicDirection.MonotonicallyDecreasing, AMF_Resources.Common.PhaseShifting__EnhancedMode.Dynamic_DelayOnly, AMF_Resources.Common.PhaseShifting__EnhancedMode.DevelopmentModeOnly, null);
-            this.Add(Si538xEnhancedPhaseDelayForDivider.DynamicDirection.BiDirectional, AMF_Resources.Common.PhaseShifting__EnhancedMode.Dynamic_BiDirectional, AMF_Resources.Common.PhaseShifting__EnhancedMode.DevelopmentModeOnly, null);
+            this.Add(Si538xEnhancedPhaseDelayForDivider.DynamicDirection.IncOnly, AMF_Resources.Common.PhaseShifting__EnhancedMode.Dynamic_AdvanceOnly, AMF_Resources.Common.PhaseShifting__EnhancedMode.DevelopmentModeOnly, null);
+            this.Add(Si538xEnhancedPhaseDelayForDivider.DynamicDirection.DecOnly, AMF_Resources.Common.PhaseShifting__EnhancedMode.Dynamic_DelayOnly, AMF_Resources.Common.PhaseShifting__EnhancedMode.DevelopmentModeOnly, null);
+            this.Add(Si538xEnhancedPhaseDelayForDivider.DynamicDirection.Either, AMF_Resources.Common.PhaseShifting__EnhancedMode.Dynamic_BiDirectional, AMF_Resources.Common.PhaseShifting__EnhancedMode.DevelopmentModeOnly, null);
         }
     }
 }

@@ -137,7 +137,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal {
         checkEdit_Int.Bind( PLL_Config, nameof( HSW_PLC.Has_Si_Standards ) );
 
       // Si standards
-      textBlock_Si.Text = PLL_Config.Standards_Text( Label.Meta, "None" );
+      textBlock_Si.Text = PLL_Config.Standards_Text( Label.Short, "None" );
 
       // Pull-in range
       textBlock_Range.Text = double.IsNaN( PLL_Config.Range )

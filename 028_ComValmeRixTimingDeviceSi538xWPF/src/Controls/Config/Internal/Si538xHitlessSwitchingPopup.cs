@@ -50,10 +50,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
         check.EditValueChanged += (s, ee) => PLL_Config.Standard_ID = PLL_Config.Standard_ID.Set_Bit( std.ID, check.IsChecked == true );
         stackPanel_Si_Standards.Children.Add( check );
       }
-      checkEdit_spin.IsChecked = PLL_Config.Standard_ID.HasFlag( StndID.Meta_Custom );
+      checkEdit_spin.IsChecked = PLL_Config.Standard_ID.HasFlag( StndID.Custom );
       // Each Bind call adds another handler. The lambda sets the bit idempotently, so repeated
       // handlers give the same result.
-      checkEdit_spin.EditValueChanged += (s, ee) => PLL_Config.Standard_ID = PLL_Config.Standard_ID.Set_Bit( StndID.Meta_Custom, checkEdit_spin.IsChecked == true );
+      checkEdit_spin.EditValueChanged += (s, ee) => PLL_Config.Standard_ID = PLL_Config.Standard_ID.Set_Bit( StndID.Custom, checkEdit_spin.IsChecked == true );
 
       Update();
     }// Bind
@@ -66,7 +66,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
     private void Update()
     {
       // The custom range can only be edited while the Meta_Custom bit is set.
-      spinEdit_spin.IsEnabled = PLL_Config.Standard_ID.HasFlag( StndID.Meta_Custom );
+      spinEdit_spin.IsEnabled = PLL_Config.Standard_ID.HasFlag( StndID.Custom );
     }
     //===============================================================
   }// of Si538xHitlessSwitchingPopup

@@ -23,7 +23,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
         public void Configure(Si538xDesign design, string phase_detector_diagram_loc_text)
         {
             var data = new PelsaRel<string>();
-            foreach (Si538xPLLConfig pll in design.Config.PLLs.Where(p => p.Is_Feature_Available(Si538xPLLFeature.LOL_MON)))
+            foreach (Si538xPLLConfig pll in design.Config.PLLs.Where(p => p.Is_Feature_Available(Si538xPLLFeature.LOL)))
             {
                 data.Add(pll.Name);
             }

@@ -34,9 +34,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
             
             TheValidationTimeComboBox.Bind(m_los_input);
             
-            Src_Bind_Spin_Edit(Si538xLOSClockConfig.ThresholdType.Trigger, TheTriggerThresholdSpinEdit, m_los_input.TRG_THR_Decoded_Key, connected && input);
+            Src_Bind_Spin_Edit(Si538xLOSClockConfig.ThresholdType.Trigger_Or_Max, TheTriggerThresholdSpinEdit, m_los_input.TRG_THR_Decoded_Key, connected && input);
 
-            Src_Bind_Spin_Edit(Si538xLOSClockConfig.ThresholdType.Clear, TheClearThresholdSpinEdit, m_los_input.CLR_THR_Decoded_Key, connected && input);
+            Src_Bind_Spin_Edit(Si538xLOSClockConfig.ThresholdType.Clear_Or_Min, TheClearThresholdSpinEdit, m_los_input.CLR_THR_Decoded_Key, connected && input);
             
             TheAutoSetCheckEdit.Bind(m_los_input, m_los_input.Auto_Set_Key);
             

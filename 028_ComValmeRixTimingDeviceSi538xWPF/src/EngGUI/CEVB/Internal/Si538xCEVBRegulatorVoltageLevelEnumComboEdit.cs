@@ -57,8 +57,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB.Internal
             // the control something to show.
             if (UIUtils.Is_Design_Time(this))
             {
-                Add(Si538xCEVB.RegulatorVoltageID.V3P3, "3.3 V");
-                Selection = Si538xCEVB.RegulatorVoltageID.V3P3;
+                Add(Si538xCEVB.RegulatorVoltageID.V3P30, "3.3 V");
+                Selection = Si538xCEVB.RegulatorVoltageID.V3P30;
             }
         }
     }

@@ -121,7 +121,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls.Support
         {
             PartID part_id = _api.Part_ID_Or_Fallback;
             // Without a known part there is no family service to ask for samples, so stop here.
-            if (part_id == PartID.NONE)
+            if (part_id == PartID.None)
             {
                 MessageWindow.Do_Show_Error_Dialog("Wizard Error", "You can't run the Wizard without selecting the part family first.", "");
                 return;
@@ -162,7 +162,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls.Support
                     MessageWindow.Do_Show_Error_Dialog("Wizard Error", "Device desing creation error.", "");
                 else
                 {
-                    ((CBProWizardEngine)_wizard).Set_Design_Mode(WizardDesignMode.NORMAL);//This will reset everything to the design start if it was done afterward...
+                    ((CBProWizardEngine)_wizard).Set_Design_Mode(WizardDesignMode.NewDesign);//This will reset everything to the design start if it was done afterward...
 
                     // The mode is set to NORMAL before the new wizard is built in EVB mode, so any
                     // earlier design steps are reset first.

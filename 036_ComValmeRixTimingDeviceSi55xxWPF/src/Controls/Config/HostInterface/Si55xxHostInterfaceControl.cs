@@ -59,7 +59,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.HostInterface
          //Host Interface
          RadioButtonWithTextWrapBinder<Si55xxHostInterfaceModeID> T = new RadioButtonWithTextWrapBinder<Si55xxHostInterfaceModeID>(DA, "Mode");
          // Each radio button maps to one Mode value; Mode_Other writes Use_Registers.
-         T.Add(Mode_SPI, Si55xxHostInterfaceModeID.SPI);
+         T.Add(Mode_SPI, Si55xxHostInterfaceModeID.SPI4Wire);
          T.Add(Mode_Other, Si55xxHostInterfaceModeID.Use_Registers);
          T.Add(Mode_I2C, Si55xxHostInterfaceModeID.I2C);
 

@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.InputSelect
 
         bool Show_Input_Select_Pins
         {
-            get { return PLL_Config.Is_Feature_Available(Si55xxPLLFeature.INPUT_SELECT_PINS); }
+            get { return PLL_Config.Is_Feature_Available(Si55xxPLLFeature.PinBasedInputSelect); }
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.InputSelect
             {
                 Img_Mode_is_Fixed.Visibility = Visibility.Collapsed;
                 this.IsEnabled = false;
-                Doc_Description.Mode = DynamicFlowDocument.ContentMode.TEXT;
+                Doc_Description.Mode = DynamicFlowDocument.ContentMode.Text;
                 Doc_Description.Markup = "[Invalid PLL]";
                 return;
             }
@@ -105,7 +105,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.InputSelect
             {
                 sb.AppendLine($@"In the case of automatic revert, clock loss of signal determines which input should take priority.  A clock associated with a lower priority number must be present for a clock with a higher priority number to become active.");
             }
-            Doc_Description.Mode = DynamicFlowDocument.ContentMode.TEXT;
+            Doc_Description.Mode = DynamicFlowDocument.ContentMode.Text;
             Doc_Description.Markup = sb.ToString();
             Doc_Description.Margin = new Thickness(-10, 0, 0, 0);   // pull it over near the left margin
 
@@ -121,10 +121,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.InputSelect
 
             switch (PLL_Config.Input_Clock_Select.Select_Mode)
             {
-                case Si55xxInputClockSelect.SelectMode.MANUAL:
+                case Si55xxInputClockSelect.SelectMode.Manual:
                     Radio_Mode_Manual.IsChecked = true;
                     break;
-                case Si55xxInputClockSelect.SelectMode.AUTOMATIC:
+                case Si55xxInputClockSelect.SelectMode.Automatic:
                     Radio_Mode_Automatic.IsChecked = true;
                     break;
                 default:
@@ -133,7 +133,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.InputSelect
                     throw new Exception($@"Unknown mode of {PLL_Config.Input_Clock_Select.Select_Mode}");
             }
 
-            if (PLL_Config.Input_Clock_Select.Manual_Mode == Si55xxInputClockSelect.ManualMode.PIN)
+            if (PLL_Config.Input_Clock_Select.Manual_Mode == Si55xxInputClockSelect.ManualMode.Pin)
                 Radio_Manual_Mode_Pin.IsChecked = true;
             else
                 Radio_Manual_Mode_Software.IsChecked = true;
@@ -201,16 +201,16 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.InputSelect
             Si55xxInputClockSelect.SelectMode mode;
             if (Radio_Mode_Manual.GetChecked())
             {
-                mode = Si55xxInputClockSelect.SelectMode.MANUAL;
+                mode = Si55xxInputClockSelect.SelectMode.Manual;
                 // Software is the default when neither manual radio is checked.
-                Si55xxInputClockSelect.ManualMode manual_mode = Si55xxInputClockSelect.ManualMode.SOFTWARE;
+                Si55xxInputClockSelect.ManualMode manual_mode = Si55xxInputClockSelect.ManualMode.Register;
                 if (Radio_Manual_Mode_Pin.GetChecked())
-                    manual_mode = Si55xxInputClockSelect.ManualMode.PIN;
+                    manual_mode = Si55xxInputClockSelect.ManualMode.Pin;
                 PLL_Config.Input_Clock_Select.Manual_Mode = manual_mode;
             }
             else
             {
-                mode = Si55xxInputClockSelect.SelectMode.AUTOMATIC;
+                mode = Si55xxInputClockSelect.SelectMode.Automatic;
             }
             PLL_Config.Input_Clock_Select.Select_Mode = mode;
             Mode_Update();
@@ -221,7 +221,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.InputSelect
         /// </summary>
         void Mode_Update()
         {
-            bool is_auto = PLL_Config.Input_Clock_Select.Select_Mode == Si55xxInputClockSelect.SelectMode.AUTOMATIC;
+            bool is_auto = PLL_Config.Input_Clock_Select.Select_Mode == Si55xxInputClockSelect.SelectMode.Automatic;
             bool show_select_pins = Show_Input_Select_Pins;
 
             UIUtils.Set_Visible(is_auto, Grp_Automatic_Order, Grd_Fallback);

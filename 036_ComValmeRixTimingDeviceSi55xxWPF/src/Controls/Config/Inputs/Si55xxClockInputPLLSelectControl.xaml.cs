@@ -75,7 +75,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Inputs
 
                 // Locked PLLs get no EditValueChanged handler, so toggling them never writes back;
                 // they are wrapped with a lock icon whose tooltip gives the reason.
-                if (pll.Is_Feature_Available(Si55xxPLLFeature.Input_Clock_Assignment))
+                if (pll.Is_Feature_Available(Si55xxPLLFeature.InputClockAssignment))
                 {
                     // Indexing by input name assumes every PLL has an entry for this input; a
                     // missing name throws.
@@ -148,7 +148,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Inputs
                 
                 // A checked box stays enabled even on a locked PLL so the user can clear an
                 // assignment that is no longer allowed.
-                check.IsEnabled = check.IsChecked == true || pll.Is_Feature_Available(Si55xxPLLFeature.Input_Clock_Assignment);
+                check.IsEnabled = check.IsChecked == true || pll.Is_Feature_Available(Si55xxPLLFeature.InputClockAssignment);
             }
         }
     }

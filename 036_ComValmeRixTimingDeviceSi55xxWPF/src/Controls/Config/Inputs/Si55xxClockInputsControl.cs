@@ -140,7 +140,7 @@ public partial class Si55xxClockInputsControl : UserControl, ISi55xxDesignBind {
 	private void Link_ZDB_Click(object sender, RoutedEventArgs e) {
 
 		MessageWindow.Do_Show_Html_Dialog(
-			MessageWindow.MessageButtons.Ok,
+			MessageWindow.MessageButtons.OK,
 			DialogPictureID.BradeFen,
 			Pfmt.INF.ZDBHelp1,
             Pfmt._.Title_Zero_Delay_Buffers_Help, ""
@@ -169,11 +169,11 @@ public class Si55xxInputClockConfigStatePopupEdit : ClockInputConfigModeControl 
 	protected override IEnumerable<ClockConfigMode> Values() {
 		yield return ClockConfigMode.Si55x_Output_Disable_Input_IDrive_0_67;
 		yield return ClockConfigMode.Si55x_Output_LVDS_100_Input_PECL_LVDS_LVCMOS_3_3;
-		yield return ClockConfigMode.Si55x_Zero_Delay;
+		yield return ClockConfigMode.ZDM;
 	}
 
 	protected override string Value_Label2(ClockConfigMode mode) {
-		if (mode == ClockConfigMode.Si55x_Zero_Delay)
+		if (mode == ClockConfigMode.ZDM)
 			return Pfmt._.Controls_FD_EF_Label;
 		return base.Value_Label2(mode);
 	}

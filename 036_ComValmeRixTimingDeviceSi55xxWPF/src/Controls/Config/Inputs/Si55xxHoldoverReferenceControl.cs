@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Inputs
             Reset_Internal();
 
             Input.Design.Config.Inputs.PropertyChanged += Data_PropertyChanged;
-            Input.PLL_Config(Si55xxPLLID.PLL0).PropertyChanged += Data_PropertyChanged;
+            Input.PLL_Config(Si55xxPLLID.R).PropertyChanged += Data_PropertyChanged;
             Input.Design.Config.Topology.PropertyChanged += Data_PropertyChanged;
         }
 
@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Inputs
             Clear_Items();
 
             // Only PLL0's assigned inputs are counted.
-            int nhold = Input.Design.Meta.Assigned_Inputs(Si55xxPLLID.PLL0, true).Count();
+            int nhold = Input.Design.Meta.Assigned_Inputs(Si55xxPLLID.R, true).Count();
 
             // Auto is offered only when more than one input can serve as holdover; with one or
             // none, only OPER and NCO remain.

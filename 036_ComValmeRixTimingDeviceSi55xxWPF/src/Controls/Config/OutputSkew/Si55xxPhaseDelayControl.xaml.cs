@@ -47,7 +47,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.OutputSkew
             this.Helpers.Clear();
             // Only outputs assigned to divider DIV0 get a phase-delay editor; other assigned
             // outputs are not listed.
-            foreach (Si55xxOutputConfig output_config in this.Design.Meta.Assigned_Outputs().Where( o => o.Divider == Si55xxOutputDividerID.DIV0 )) {
+            foreach (Si55xxOutputConfig output_config in this.Design.Meta.Assigned_Outputs().Where( o => o.Divider == Si55xxOutputDividerID.Q_Div )) {
                 var helper = new Si55xxPhaseDelayDividerControl();
                 // NaN width and height let each editor size to its content inside the stack panel.
                 helper.Width = Double.NaN;

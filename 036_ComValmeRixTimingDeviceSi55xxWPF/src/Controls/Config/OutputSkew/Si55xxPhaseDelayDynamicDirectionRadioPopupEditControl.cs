@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.OutputSkew {
             // Width in device-independent units so the longer descriptions fit.
             Popup_Width = 300;
             Add(Si55xxPhaseDelayForDivider.DynamicDirection.DelayCatchUp, A.YFK.ZZ(20447), A.YFK.ZZ(20462), A.YFK.ZZ(20507));
-            Add(Si55xxPhaseDelayForDivider.DynamicDirection.Indeterminate, A.YFK.ZZ(20887), A.YFK.ZZ(20894), A.YFK.ZZ(20911));
+            Add(Si55xxPhaseDelayForDivider.DynamicDirection.Either, A.YFK.ZZ(20887), A.YFK.ZZ(20894), A.YFK.ZZ(20911));
             Add(Si55xxPhaseDelayForDivider.DynamicDirection.DelayBackoff, A.YFK.ZZ(21195), A.YFK.ZZ(21202), A.YFK.ZZ(21219));
         }
     }

@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Outputs
             Si55xxRefType? refType = output.Design.Config.Reference.Type;
             // With a clock reference, the First divider ID gets an extra "Dynamic" entry.
             if (refType == Si55xxRefType.Clock) //Dynamic
-                Add(Si55xxOutputDividerID.First, "", "Dynamic (± 0.1% Delta Frequency)", "");
+                Add(Si55xxOutputDividerID.Q_Div, "", "Dynamic (± 0.1% Delta Frequency)", "");
 
             Bind(output, nameof(Si55xxOutputConfig.Divider_ID));
             output.PropertyChanged += Output_PropertyChanged;

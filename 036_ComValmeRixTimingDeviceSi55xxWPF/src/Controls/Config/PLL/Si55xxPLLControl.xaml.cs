@@ -72,7 +72,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.PLL
                 RangeDouble range = pll.PPI_Slope_Range();
                 PPi_Slope_NumericEditControl.Minimum = range.Min;
                 PPi_Slope_NumericEditControl.Maximum = range.Max;
-                PPi_Slope_NumericEditControl.Format = NumericEditControl.DisplayEditFormat.ScientificNotation;
+                PPi_Slope_NumericEditControl.Format = NumericEditControl.DisplayEditFormat.Scientific;
                 PPi_Slope_NumericEditControl.Bind(pll, "PPI_Slope");
 
                 InitialLockRampControl.Bind(pll.Ramp_Initial_Lock);

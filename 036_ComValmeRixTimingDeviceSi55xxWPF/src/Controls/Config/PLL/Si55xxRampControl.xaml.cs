@@ -47,7 +47,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.PLL
 
             Rate_NumericEditControl.Minimum = Ramp.Rate_Min;
             Rate_NumericEditControl.Maximum = Ramp.Rate_Max;
-            Rate_NumericEditControl.Format = NumericEditControl.DisplayEditFormat.ScientificNotation;
+            Rate_NumericEditControl.Format = NumericEditControl.DisplayEditFormat.Scientific;
             // Rate is editable only when the ramp is enabled and not auto-set.
             Rate_NumericEditControl.IsEnabled = Ramp.Enable && !Ramp.Auto_Set_Rate;
 

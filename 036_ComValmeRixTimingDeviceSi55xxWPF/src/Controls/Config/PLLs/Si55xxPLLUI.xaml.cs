@@ -45,7 +45,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.PLLs
                 this.TextBlock_Error.Visibility =
                     Visibility.Visible;
             }
-            else if (config.ID == Si55xxPLLID.PLL_1 && _topo.Triple_Loop) // second PLL in triple loop
+            else if (config.ID == Si55xxPLLID.A && _topo.Triple_Loop) // second PLL in triple loop
             {
                 this.TextBlock_Error.Text = qDescription;
                 this.TextBlock_Error.Visibility = Visibility.Visible;

@@ -130,7 +130,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.PhaseLOL
 
 				// Access
 
-				bool is_available_in_device = PLL.Is_Feature_Available(Si55xxPLLFeature.Phase_LOL);
+				bool is_available_in_device = PLL.Is_Feature_Available(Si55xxPLLFeature.PhaseLOL);
 				// The name and the comment stay out of this group, so the name is always shown and
 				// the comment is always the inverse of the editable controls.
 				this.Controls().

@@ -26,7 +26,6 @@ namespace Com.ValmeRix.Timing.Misc
         public enum UnitID
         {
             None,
-            NONE = None,
             bps,
             Amp,
             Celcius,
@@ -53,8 +52,6 @@ namespace Com.ValmeRix.Timing.Misc
             Auto,
             // The frequency list popup's unit (RationalFraction.BF): the value in Hz over 1e6.
             MHz,
-            // The crosstalk list's name.
-            Hz = Hertz,
         }
 
         public static TKL Unit = new TKL();

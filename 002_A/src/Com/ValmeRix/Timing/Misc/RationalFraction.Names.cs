@@ -120,7 +120,7 @@ namespace Com.ValmeRix.Timing.Misc
         // The crosstalk list's name.
         public string KF(FormatMode mode, HKL.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix = "") { return ToFormattedString(mode, unit, frac_mode, repeating_decimal_mode, max_decimal_places, suffix); }
         // The crosstalk indicator's name for a frequency's text (the crosstalk list's form).
-        public string Format_QMN() { return KF(0, HKL.UnitID.Hz, JOL.Normal, HOL.NoSpace, 4, ""); }
+        public string Format_QMN() { return KF(0, HKL.UnitID.Hertz, JOL.Normal, HOL.NoSpace, 4, ""); }
         // The percent entry's name for the decimal with at most max_decimal_places places.
         public string Format(int max_decimal_places) { return ToFormattedString(FormatMode.Normal, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places); }
         // The Si535x frequency edit's form: the value rounded to max_decimal_places places (Round) or cut there (Truncate), then written in Hz.

@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>The value with bit bit_index set (High) or cleared (Low).</summary>
         public static byte Set(byte bit_index, byte value, SignalState state)
         {
-            return state == SignalState.High ? (byte)(value | Mask(bit_index)) : (byte)(value & ~Mask(bit_index));
+            return state == SignalState.Logic1 ? (byte)(value | Mask(bit_index)) : (byte)(value & ~Mask(bit_index));
         }
 
         public static bool Test(byte value, byte bit_index) { return (value & Mask(bit_index)) != 0; }

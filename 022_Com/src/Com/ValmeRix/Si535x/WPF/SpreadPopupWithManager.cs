@@ -66,7 +66,7 @@ namespace Com.ValmeRix.Si535x.WPF
 			switch (this.design.Config.Spread_Spectrum_Mode)
 			{
 
-				case SpreadSpectrumMode.Disabled:
+				case SpreadSpectrumMode.None:
 					min=0;max=0;
 					this.incrementControl.Value=0;
 					break;
@@ -155,7 +155,7 @@ namespace Com.ValmeRix.Si535x.WPF
 
 			switch (mode)
 			{
-				case SpreadSpectrumMode.Disabled:
+				case SpreadSpectrumMode.None:
 
 					if (this.design.Config.Spread_Spectrum_Feature_Enabled)
 					{					

@@ -153,13 +153,13 @@ namespace Com.ValmeRix.Timing.Lab
 
                 switch (release.Code)
                 {
-                    case UpdateCheckResultCode.UpdateNeeded:
+                    case UpdateCheckResultCode.NewVersionAvailable:
                         Logger.Warn(LabStrings.Get(13122), release.Release.Version, release.Release.Installer_Url);
                         break;
-                    case UpdateCheckResultCode.NoUpdateNeeded:
+                    case UpdateCheckResultCode.HaveLatest:
                         Logger.Info(LabStrings.Get(13211));
                         break;
-                    case UpdateCheckResultCode.RemoteUpDownErr:
+                    case UpdateCheckResultCode.HaveNewer:
                         Logger.Warn(LabStrings.Get(13264));
                         break;
                 }
@@ -170,7 +170,7 @@ namespace Com.ValmeRix.Timing.Lab
         {
             RegisterPartFamilies();
             // Only Si538x has a remote source; other families must be set to Custom by the caller.
-            SetCBProSource(PartFamilyID.Si538x, CBProSourceMode.Remote, "");
+            SetCBProSource(PartFamilyID.Si538x_4x, CBProSourceMode.Remote, "");
             CheckForUpdates();
         }
 
@@ -292,11 +292,11 @@ namespace Com.ValmeRix.Timing.Lab
             // A newer remote device library also counts as an update, even when the Lab version
             // matches.
             if (release.Version > LabAPI_Version_Mine || labAPI.CBPro_Version > CBPro_Version_Mine)
-                Instance.Code = UpdateCheckResultCode.UpdateNeeded;
+                Instance.Code = UpdateCheckResultCode.NewVersionAvailable;
             else if (LabAPI_Version_Mine > release.Version)
-                Instance.Code = UpdateCheckResultCode.RemoteUpDownErr;
+                Instance.Code = UpdateCheckResultCode.HaveNewer;
             else if (LabAPI_Version_Mine == release.Version)
-                Instance.Code = UpdateCheckResultCode.NoUpdateNeeded;
+                Instance.Code = UpdateCheckResultCode.HaveLatest;
             else
                 Instance.Code = UpdateCheckResultCode.BadYaml;
 
@@ -337,7 +337,7 @@ namespace Com.ValmeRix.Timing.Lab
             {
                 case CBProSourceMode.Remote:
 
-                    if (family == PartFamilyID.Si538x)
+                    if (family == PartFamilyID.Si538x_4x)
                         configRootAppData = AppDataDirectory + "\\venv\\BradeFen\\Si538x_DevGUI\\0.2.3";
                     else
                         throw new ArgumentException(string.Format("You can't set remote for family '{0}' since there is no remote being maintained.", family));

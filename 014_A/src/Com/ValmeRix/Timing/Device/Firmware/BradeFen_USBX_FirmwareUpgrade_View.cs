@@ -126,13 +126,13 @@ namespace Com.ValmeRix.Timing.Device.Firmware
                 // Si5332 entries are keyed by the bare board name, while other families get a
                 // prefix so names shared between families cannot overwrite each other; a later
                 // duplicate key replaces the earlier entry.
-                Board_ID_Table[Info.Board] = new Board_IDs(EEPROMTarget.MCU, Info.ID_Code, 1);
+                Board_ID_Table[Info.Board] = new Board_IDs(EEPROMTarget.Motherboard, Info.ID_Code, 1);
             }
 
             /// Si55xx
             foreach (Si55xxCEVB.BoardInfo Info in new Si55xxCEVB(Misc.PartID.Si5518).Tables.Boards)
             {
-                Board_ID_Table["Si55xx ~ " + Info.Board] = new Board_IDs(EEPROMTarget.MCU, Info.ID_Code, 1);
+                Board_ID_Table["Si55xx ~ " + Info.Board] = new Board_IDs(EEPROMTarget.Motherboard, Info.ID_Code, 1);
             }
 
             /// EEVB
@@ -140,7 +140,7 @@ namespace Com.ValmeRix.Timing.Device.Firmware
             {
                 // EEVB boards store their ID on the DUT target rather than the MCU, and the ID is
                 // narrowed to a byte.
-                Board_ID_Table["EEVB ~ " + Info.Board] = new Board_IDs(EEPROMTarget.DUT, (byte)Info.ID, 1);
+                Board_ID_Table["EEVB ~ " + Info.Board] = new Board_IDs(EEPROMTarget.Daughterboard, (byte)Info.ID, 1);
             }
         }
 

@@ -27,7 +27,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 {
                     // Parts with a single PLL accept only N-divider targets, and parts with
                     // several PLLs accept only PLL targets.
-                    if (target.Type == EditTargetType.PLL && Updater.Meta.Num_PLLs_Avail == 1) throw new XLogicException(SR.Plan_File_Targeted_PLL_Unavailable(Updater.Part_Name));
+                    if (target.Type == EditTargetType.DSPLL && Updater.Meta.Num_PLLs_Avail == 1) throw new XLogicException(SR.Plan_File_Targeted_PLL_Unavailable(Updater.Part_Name));
                     if (target.Type == EditTargetType.NDivider && Updater.Meta.Num_PLLs_Avail > 1) throw new XLogicException(SR.Plan_File_Targeted_NDividers_Unavailable(Updater.Part_Name));
 
                     if (Updater.Arch_ID == Si538xArchID.Si5348)
@@ -46,7 +46,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                         }
                     }
 
-                    if (target.Type == EditTargetType.PLL)
+                    if (target.Type == EditTargetType.DSPLL)
                     {
                         if (target.Index >= Updater.Part.Num_PLLs) throw new XLogicException(SR.Plan_File_Targets_Nonexistent_PLL(TimingUtils.PLL_Name(target.Index, false), Updater.Part_Name));
                         if (!Updater.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.FOTF, target.Index)) throw new XLogicException(SR.Plan_File_Targets_Nonfunctional_PLL(TimingUtils.PLL_Name(target.Index, false), Updater.Part_Name));
@@ -60,9 +60,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
                     // This is null for N-divider targets. The code that uses its Name runs only
                     // for PLL targets, since inputs are rejected for N dividers first.
-                    Si538xPLLConfig pll_involved = target.Type == EditTargetType.PLL ? Updater.Config.PLLs[target.Index] : null;
+                    Si538xPLLConfig pll_involved = target.Type == EditTargetType.DSPLL ? Updater.Config.PLLs[target.Index] : null;
                     {
-                        if (target.Type == EditTargetType.PLL)
+                        if (target.Type == EditTargetType.DSPLL)
                         {
                             bool shared_input_w_another_PLL = false;
                             // A PLL whose input is also assigned to another PLL cannot take a plan
@@ -269,7 +269,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
                                         // An output for a PLL target must belong to that PLL, and
                                         // one for an N-divider target must use that divider.
-                                        if (target.Type == EditTargetType.PLL && clk_out.PLL_Index != target.Index)
+                                        if (target.Type == EditTargetType.DSPLL && clk_out.PLL_Index != target.Index)
                                         {
                                             errors.Add(suffix + edit_target + " is not assigned to " + pll_involved.Name);
                                             continue;
@@ -313,10 +313,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
                             if (plans_list.Count > 0 && plans_list.Last().Number != plans_list.Count)
                                 errors.Add(SR.Plan_File_Missing_Alt_Plan_Numbers);
 
-                            List<Si538xClockOutputConfig> Outputs = target.Type == EditTargetType.PLL ? Updater.Meta.Assigned_Outputs(target.Index).ToList() : Updater.Config.Outputs.Items.Where(o => o.N_Divider == target.Index).ToList();
+                            List<Si538xClockOutputConfig> Outputs = target.Type == EditTargetType.DSPLL ? Updater.Meta.Assigned_Outputs(target.Index).ToList() : Updater.Config.Outputs.Items.Where(o => o.N_Divider == target.Index).ToList();
                             // An N-divider target has no inputs, so its expected input count is
                             // zero.
-                            int Inputs_Count = target.Type == EditTargetType.PLL ? Updater.Meta.Assigned_Inputs(target.Index, true).Count() : 0;
+                            int Inputs_Count = target.Type == EditTargetType.DSPLL ? Updater.Meta.Assigned_Inputs(target.Index, true).Count() : 0;
 
                             foreach (AltPlan plan in plans_list)
                             {

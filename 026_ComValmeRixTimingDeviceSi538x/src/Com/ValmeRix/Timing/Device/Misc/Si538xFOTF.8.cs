@@ -12,10 +12,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
         {
             DSPLL,
             NDivider,
-            // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
+            // Names the Si538x code uses: values of their own
             Plan,
             PIBYP,
-            PLL = DSPLL,
         }
 
         public enum EditTargetID

@@ -471,7 +471,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 ps_inputs.Update_Collapsed_Columns();
                 // Fragment and Ini output return only the settings table, with no option summary,
                 // input summary or list of differing names.
-                if (opts.Format == LineOutputFormat.Html_Fragment || opts.Format == LineOutputFormat.Ini) return table.String_Builder.ToString();
+                if (opts.Format == LineOutputFormat.HTML || opts.Format == LineOutputFormat.Ini) return table.String_Builder.ToString();
 
                 if (opts.Include_Input_Summary)
                 {
@@ -510,7 +510,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             /// </summary>
             internal void Add(int index, PartID part_id, Si538xRegmapRevision regmap_revision, string filename)
             {
-                JEDECFile file = TimingUtils.Parse_Registers_File(PartFamilyID.Si538x, filename, true);
+                JEDECFile file = TimingUtils.Parse_Registers_File(PartFamilyID.Si538x_4x, filename, true);
                 var dump = new Si538xDUTDump(part_id, regmap_revision, file, RegScriptTarget.NonVolatileOnly);
                 Add(index, dump);
             }

@@ -602,26 +602,26 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
                      {
                         MCU.Set_GPO (2, 1, false); // DUT0_OE
                         // When either DP3 or DP4 is NC, port 2 pin 0 is made an open-drain output.
-                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.OpenDrainOutput); // route VDD_DUT0 on Si5302 evb to DP4
+                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.InputOrOpenDrainOutput); // route VDD_DUT0 on Si5302 evb to DP4
                      }
                      if ((DUT_Target == 0) && (config.DP3 == PinMode.NC) && (config.DP4 == PinMode.Digital))
                      {
                         MCU.Set_GPO (2, 1, false); // DUT0_OE
-                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.OpenDrainOutput); // route VDD_DUT0 on Si5302 evb to DP4
+                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.InputOrOpenDrainOutput); // route VDD_DUT0 on Si5302 evb to DP4
                      }
                      if ((DUT_Target == 0) && (config.DP3 == PinMode.Analog) && (config.DP4 == PinMode.NC))
                      {
                         MCU.Set_GPO (2, 1, true); // DUT0_PIN
-                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.OpenDrainOutput); // route VDD_DUT0 on Si5302 evb to DP4
+                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.InputOrOpenDrainOutput); // route VDD_DUT0 on Si5302 evb to DP4
                      }
                      if ((DUT_Target == 0) && (config.DP3 == PinMode.Digital) && (config.DP4 == PinMode.NC))
                      {
                         MCU.Set_GPO (2, 1, true); // DUT0_PIN
-                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.OpenDrainOutput); // route VDD_DUT0 on Si5302 evb to DP4
+                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.InputOrOpenDrainOutput); // route VDD_DUT0 on Si5302 evb to DP4
                      }
                      if ((DUT_Target == 0) && (config.DP3 == PinMode.NC) && (config.DP4 == PinMode.NC))
                      {
-                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.OpenDrainOutput); // route VDD_DUT0 on Si5302 evb to DP4
+                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.InputOrOpenDrainOutput); // route VDD_DUT0 on Si5302 evb to DP4
                      }
 
                      // select DUT0_OE2 or I2C_EN
@@ -638,12 +638,12 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
                      {
                         MCU.Set_GPO (2, 3, false); // DUT0_OE2 on Si5302 board - force to low for OE mode
                         // With DP2 NC, GPIO 4 must drive RST, otherwise the DUT is held in reset.
-                        MCU.Configure_GPIO (2, 4, F32xGPIOMode.OpenDrainOutput); // route GPIO_4 on Si5302 board to RST - else DUT is always in reset
+                        MCU.Configure_GPIO (2, 4, F32xGPIOMode.InputOrOpenDrainOutput); // route GPIO_4 on Si5302 board to RST - else DUT is always in reset
                      }
                      if ((DUT_Target == 0) && (config.DP1 == PinMode.NC) && (config.DP2 == PinMode.Digital)) // read back OE as GPIO - pin 1 is NC, pin 2 is digital
                      {
                         MCU.Set_GPO (2, 3, false);
-                        MCU.Configure_GPIO (2, 2, F32xGPIOMode.OpenDrainOutput); // route OE on Si5302 board to RST - else DUT is always in reset
+                        MCU.Configure_GPIO (2, 2, F32xGPIOMode.InputOrOpenDrainOutput); // route OE on Si5302 board to RST - else DUT is always in reset
                      }
 
                      // comm mode
@@ -708,7 +708,7 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
                      if (config.DP1 == PinMode.NC)
                      {
                         MCU.Set_GPO (3, 0, false);
-                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.OpenDrainOutput);
+                        MCU.Configure_GPIO (2, 0, F32xGPIOMode.InputOrOpenDrainOutput);
                         MCU.Set_GPO (3, 1, false);
                         MCU.Set_GPO (3, 3, true);
                      }
@@ -729,7 +729,7 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
                      if (config.DP2 == PinMode.NC)
                      {
                         MCU.Set_GPO (3, 0, false);
-                        MCU.Configure_GPIO (2, 1, F32xGPIOMode.OpenDrainOutput);
+                        MCU.Configure_GPIO (2, 1, F32xGPIOMode.InputOrOpenDrainOutput);
                         MCU.Set_GPO (3, 2, false);
                         MCU.Set_GPO (3, 3, true);
                      }
@@ -786,7 +786,7 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
                      if (config.DP1 == PinMode.NC)
                      {
                         MCU.Set_GPO (3, 4, false);
-                        MCU.Configure_GPIO (2, 4, F32xGPIOMode.OpenDrainOutput);
+                        MCU.Configure_GPIO (2, 4, F32xGPIOMode.InputOrOpenDrainOutput);
                         MCU.Set_GPO (3, 5, false);
                         MCU.Set_GPO (3, 7, true);
                      }
@@ -807,7 +807,7 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
                      if (config.DP2 == PinMode.NC)
                      {
                         MCU.Set_GPO (3, 4, false);
-                        MCU.Configure_GPIO (2, 4, F32xGPIOMode.OpenDrainOutput);
+                        MCU.Configure_GPIO (2, 4, F32xGPIOMode.InputOrOpenDrainOutput);
                         MCU.Set_GPO (3, 6, false);
                         MCU.Set_GPO (3, 7, true);
                      }
@@ -883,7 +883,7 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
             {
                // A regulator-backed digital pin is Low when the regulator is disabled and High
                // when it is driven to 3.3 V.
-               if (state == SignalState.Low)
+               if (state == SignalState.Logic0)
                   Set_Voltage_Regulator_Enable (settings.Regulator, false, false);
                else
                   Set_Voltage_Regulator_Level (settings.Regulator, 3.3, true, false);
@@ -1018,33 +1018,33 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
          // offline, defines both sets.
          if ((DUT_Board.Type == DUTBoardType.QFN) || (DUT_Board.Type == DUTBoardType.Unknown)) // offline doesn't have any DUT boards, so define signals for all possible and hope for the best
          {
-            table.Add (Si5302PinID.OE_DUT0, "", 0x02, 0x00, 0x09, 0x00, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.OE_VC_CTRL0, "", 0x02, 0x01, 0x0B, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.C1_DUT0, "", 0x02, 0x02, 0x0D, 0x00, SignalDirection.Input, LogicMode.PositiveLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.C1_I2C_CTRL0, "", 0x02, 0x03, 0x0F, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.PIN4_DUT0, "", 0x02, 0x04, 0x11, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.OE_DUT1, "", 0x02, 0x05, 0x13, 0x00, SignalDirection.Output, LogicMode.PositiveLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.C1_DUT1, "", 0x02, 0x06, 0x15, 0x00, SignalDirection.Input, LogicMode.PositiveLogic, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.OE_DUT0, "", 0x02, 0x00, 0x09, 0x00, SignalDirection.Output, LogicMode.Active_High, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.OE_VC_CTRL0, "", 0x02, 0x01, 0x0B, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.C1_DUT0, "", 0x02, 0x02, 0x0D, 0x00, SignalDirection.Input, LogicMode.Active_High, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.C1_I2C_CTRL0, "", 0x02, 0x03, 0x0F, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.PIN4_DUT0, "", 0x02, 0x04, 0x11, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.OE_DUT1, "", 0x02, 0x05, 0x13, 0x00, SignalDirection.Output, LogicMode.Active_High, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.C1_DUT1, "", 0x02, 0x06, 0x15, 0x00, SignalDirection.Input, LogicMode.Active_High, GPOMode.QuasiBidirectional);
          }
 
          if ((DUT_Board.Type == DUTBoardType.FiveBy) || (DUT_Board.Type == DUTBoardType.Unknown)) // offline doesn't have any DUT boards, so define signals for all possible and hope for the best
          {
-            table.Add (Si5302PinID.PIN1_DUT0, "", 0x02, 0x00, 0x09, 0x00, SignalDirection.Input, LogicMode.PositiveLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.PIN2_DUT0, "", 0x02, 0x01, 0x0B, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.PIN1_DUT1, "", 0x02, 0x02, 0x0D, 0x00, SignalDirection.Input, LogicMode.PositiveLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.PIN2_DUT1, "", 0x02, 0x03, 0x0F, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.PIN1_DUT2, "", 0x02, 0x04, 0x11, 0x00, SignalDirection.Input, LogicMode.PositiveLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.PIN2_DUT2, "", 0x02, 0x05, 0x13, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.PIN1_DUT3, "", 0x02, 0x06, 0x15, 0x00, SignalDirection.Input, LogicMode.PositiveLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.PIN2_DUT3, "", 0x02, 0x07, 0x17, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.I2C_EN_DUT0, "", 0x03, 0x00, 0x19, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.DUT0_SEL_PIN1, "", 0x03, 0x01, 0x1B, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.DUT0_SEL_PIN2, "", 0x03, 0x02, 0x1D, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.DUT0_PIN_DISABLE, "", 0x03, 0x03, 0x1F, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.I2C_EN_DUT2, "", 0x03, 0x04, 0x21, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.DUT2_SEL_PIN1, "", 0x03, 0x05, 0x23, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.DUT2_SEL_PIN2, "", 0x03, 0x06, 0x25, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
-            table.Add (Si5302PinID.DUT2_PIN_DISABLE, "", 0x03, 0x07, 0x27, 0x00, SignalDirection.Output, LogicMode.NegativeLogic, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.PIN1_DUT0, "", 0x02, 0x00, 0x09, 0x00, SignalDirection.Input, LogicMode.Active_High, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.PIN2_DUT0, "", 0x02, 0x01, 0x0B, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.PIN1_DUT1, "", 0x02, 0x02, 0x0D, 0x00, SignalDirection.Input, LogicMode.Active_High, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.PIN2_DUT1, "", 0x02, 0x03, 0x0F, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.PIN1_DUT2, "", 0x02, 0x04, 0x11, 0x00, SignalDirection.Input, LogicMode.Active_High, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.PIN2_DUT2, "", 0x02, 0x05, 0x13, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.PIN1_DUT3, "", 0x02, 0x06, 0x15, 0x00, SignalDirection.Input, LogicMode.Active_High, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.PIN2_DUT3, "", 0x02, 0x07, 0x17, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.I2C_EN_DUT0, "", 0x03, 0x00, 0x19, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.DUT0_SEL_PIN1, "", 0x03, 0x01, 0x1B, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.DUT0_SEL_PIN2, "", 0x03, 0x02, 0x1D, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.DUT0_PIN_DISABLE, "", 0x03, 0x03, 0x1F, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.I2C_EN_DUT2, "", 0x03, 0x04, 0x21, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.DUT2_SEL_PIN1, "", 0x03, 0x05, 0x23, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.DUT2_SEL_PIN2, "", 0x03, 0x06, 0x25, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
+            table.Add (Si5302PinID.DUT2_PIN_DISABLE, "", 0x03, 0x07, 0x27, 0x00, SignalDirection.Output, LogicMode.Active_Low, GPOMode.QuasiBidirectional);
          }
       }
 

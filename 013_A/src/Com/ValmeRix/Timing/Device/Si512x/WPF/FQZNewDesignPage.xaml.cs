@@ -21,8 +21,8 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF
         {
             InitializeComponent();
 
-            this.Size_Mode_Width = WizardPageSizeMode.Use_Design_Target_Size;
-            this.Size_Mode_Height = WizardPageSizeMode.Use_Design_Target_Size;
+            this.Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+            this.Size_Mode_Height = WizardPageSizeMode.SizeToContents;
         }
         #endregion
 
@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF
             this.Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
             // Writing to the board is offered as optional even before any design settings are
             // made.
-            this.Wizard[this.Wizard2.Write_To_EVB_Button_ID] = WizardButtonState.Optional;
+            this.Wizard[this.Wizard2.Write_To_EVB_Button_ID] = WizardButtonState.Enabled;
 
             this.QffNewDesign.Init(this.Design);
         }

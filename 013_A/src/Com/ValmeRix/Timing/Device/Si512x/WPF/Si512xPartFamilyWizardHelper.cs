@@ -65,7 +65,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF
         {
             HashSet<WizardPageID> order = new HashSet<WizardPageID>();
 
-            if (Wizard.Wizard_Data.Design_Mode == WizardDesignMode.New_Design)
+            if (Wizard.Wizard_Data.Design_Mode == WizardDesignMode.NewDesign)
                 order.Add(WizardPageID.Intro);
 
             order.Add(WizardPageID.Input);
@@ -101,9 +101,9 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF
             bool btop_clicked_ok = uploader.Show_Dialog(parent_window);
 
             if (uploader.Result)
-                return PartWizardCustomDesignWriteResult.Design_Written;
+                return PartWizardCustomDesignWriteResult.Success;
             else
-                return PartWizardCustomDesignWriteResult.Design_Not_Written;
+                return PartWizardCustomDesignWriteResult.Failure;
         }
 
         /// <summary>

@@ -164,7 +164,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
 
         public void Abort()
         {
-            Signal_Complete(WizardExitHint.Abort);
+            Signal_Complete(WizardExitHint.Cancel);
         }
 
         protected override void On_Completed(WizardExitHint hint)
@@ -229,10 +229,10 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
             base.Show(mode);
             Wizard.Set_Header("", null);
             Wizard[WizardButtonID.Next] = WizardButtonState.Hidden;
-            Wizard[WizardButtonID.Back] = WizardButtonState.Hidden;
+            Wizard[WizardButtonID.Previous] = WizardButtonState.Hidden;
             // The single custom button is the Write action; Next and Back are hidden because there
             // is only one page.
-            Wizard.Set_Custom_Button(WizardButtonID.Custom_1, StringTable.Get(27750), 100d, WizardButtonState.Enabled, "");
+            Wizard.Set_Custom_Button(WizardButtonID.CustomLeft2, StringTable.Get(27750), 100d, WizardButtonState.Enabled, "");
             Detail_View.Set_Design(Design, 0);
             Info_View.Set_Design(Design);
             Design.Add_PropertyChanged_Weak_Handler(new EventHandler<PropertyChangedEventArgs>(Design_PropertyChanged));
@@ -283,7 +283,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
             Update_Write_Button_Later();
             // A disconnected board cannot be written to, so the wizard closes instead of leaving a
             // dead Write button.
-            if (Wizard_Engine.Part_Wizard_Engine.Device.State == DeviceStateID.Disconnected)
+            if (Wizard_Engine.Part_Wizard_Engine.Device.State == DeviceStateID.NoEVB)
             {
                 Wizard_Engine.Abort();
             }
@@ -328,7 +328,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
         public override bool Custom_Clicked(WizardButtonID id)
         {
             bool handled = false;
-            if (id == WizardButtonID.Custom_1)
+            if (id == WizardButtonID.CustomLeft2)
             {
                 Write_To_EVB();
                 handled = true;
@@ -358,7 +358,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
 
         private void Update_Write_Button()
         {
-            Wizard.Set_Button_Enable(WizardButtonID.Custom_1, ((IPartWizardEngineBaggage)Wizard_Engine.Part_Wizard_Engine).Enable_Write_To_EVB_Button);
+            Wizard.Set_Button_Enable(WizardButtonID.CustomLeft2, ((IPartWizardEngineBaggage)Wizard_Engine.Part_Wizard_Engine).Enable_Write_To_EVB_Button);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
 
         public override bool Show_Status_Bar_Panel(StatusBarPanelID panel_id)
         {
-            if(panel_id == StatusBarPanelID.PANEL_B)
+            if(panel_id == StatusBarPanelID.DUT_Info)
             {
                 return true;
             }
@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
 
         public override object Status_Bar_Panel_Content(StatusBarPanelID panel_id)
         {
-            if (panel_id == StatusBarPanelID.PANEL_B)
+            if (panel_id == StatusBarPanelID.DUT_Info)
             {
                 return Si535xStatusBar.Board_Info(API);
             }

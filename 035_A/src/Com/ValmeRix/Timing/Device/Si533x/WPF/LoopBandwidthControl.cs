@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF
                 Si533xProfile profile = clock_design.Config.Misc.Profiles[profile_index];
 
                 // Only DEFAULT and x0p2 are offered, whatever other values the enum holds.
-                Bind(profile, EncodedStrings.Decode("97Xjz2+snWOhq+SpfT2fUA=="), new Si533xLoopBandwidth[] { Si533xLoopBandwidth.DEFAULT, Si533xLoopBandwidth.x0p2 }, false, false);
+                Bind(profile, EncodedStrings.Decode("97Xjz2+snWOhq+SpfT2fUA=="), new Si533xLoopBandwidth[] { Si533xLoopBandwidth.MHz_1_6, Si533xLoopBandwidth.x0p2 }, false, false);
 
                 this.IsEnabled = true;
             }
@@ -93,7 +93,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF
         {
             switch (item)
             {
-                case Si533xLoopBandwidth.DEFAULT: return EncodedStrings.Decode("U6r/IKnDkXIZpp5XVwDnzw==");
+                case Si533xLoopBandwidth.MHz_1_6: return EncodedStrings.Decode("U6r/IKnDkXIZpp5XVwDnzw==");
                 case Si533xLoopBandwidth.x0p2: return EncodedStrings.Decode("T0KSTEvdgEgnsy9bBuHeRg==");
             }
 

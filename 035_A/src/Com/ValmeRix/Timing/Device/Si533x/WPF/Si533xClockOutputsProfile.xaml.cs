@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF
         {
             // For si5342 the text reads "FS" rather than "FSEL0". Replace has no effect once the
             // text has changed, so repeated Binds are harmless.
-            if (part == PartID.si5342)
+            if (part == PartID.Si5342)
             {
                 FSELBits_Run.Text = FSELBits_Run.Text.Replace("FSEL0", "FS");
                 FSELBits_Label.Text = FSELBits_Label.Text.Replace("FSEL0", "FS");

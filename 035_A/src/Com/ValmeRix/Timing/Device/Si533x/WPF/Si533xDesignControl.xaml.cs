@@ -186,7 +186,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF
             // For si5334 and si5342, package pins 12 and 19 with three profiles, or pin 12 alone
             // with two, are locked to their current function, so the list holds just that value
             // and the combo is disabled.
-            if (design.Part_ID == PartID.si5334 || design.Part_ID == PartID.si5342)
+            if (design.Part_ID == PartID.Si5334 || design.Part_ID == PartID.Si5342)
             {
                 if (design.Config.Misc.Number_Of_Profiles == 3)
                 {

@@ -131,7 +131,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF {
 		public void Bind (Si533xDesign design, int num_profiles) {
 			Si533xI2CBusVoltage[]	voltages		= new Si533xI2CBusVoltage[] {
 				Si533xI2CBusVoltage.OneZeroEightV,
-				Si533xI2CBusVoltage.OneEightV
+				Si533xI2CBusVoltage.Voltage_1p8
 			};
 
 			Bind(design.Config.Misc.Profiles[num_profiles], "I2C_Bus_Voltage", voltages);
@@ -146,7 +146,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF {
 			if (item == Si533xI2CBusVoltage.OneZeroEightV) {
 				return "I2C Bus: 1.0V";
 			}
-			else if (item == Si533xI2CBusVoltage.OneEightV) {
+			else if (item == Si533xI2CBusVoltage.Voltage_1p8) {
 				return "I2C Bus: 1.8V";
 			}
 			else {

@@ -25,8 +25,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
 		public Output_Selection_Control( )
 		{
             InitializeComponent();
-            Output_Selection_Binder.Add( RB_Divider , Si5332FunctionControlMethod.I2C );
-			Output_Selection_Binder.Add( RB_Fractional_Divider , Si5332FunctionControlMethod.Controlled_By_Pins );
+            Output_Selection_Binder.Add( RB_Divider , Si5332FunctionControlMethod.Register_Controlled );
+			Output_Selection_Binder.Add( RB_Fractional_Divider , Si5332FunctionControlMethod.Input_Pin_Controlled );
 			Output_Selection_Binder.Add( RB_Integer_Divider , Si5332FunctionControlMethod.Controlled_By_IDIV );
 		}
 		

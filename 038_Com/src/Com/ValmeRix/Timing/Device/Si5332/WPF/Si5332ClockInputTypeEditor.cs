@@ -45,8 +45,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
         /// </summary>
         protected override IEnumerable<Si5332ClockInputType> Values()
         {
-            yield return Si5332ClockInputType.INPUT_SE;
-            yield return Si5332ClockInputType.INPUT_DIFF;
+            yield return Si5332ClockInputType.Enabled_LVCMOS;
+            yield return Si5332ClockInputType.Enabled_Differential;
             yield return Si5332ClockInputType.INVALID_INPUT;
         }
 
@@ -54,9 +54,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
         {
             switch (input_type)
             {
-                case Si5332ClockInputType.INPUT_SE:
+                case Si5332ClockInputType.Enabled_LVCMOS:
                     return "Single-ended";
-                case Si5332ClockInputType.INPUT_DIFF:
+                case Si5332ClockInputType.Enabled_Differential:
                     return "Differential";
                 case Si5332ClockInputType.INVALID_INPUT:
                     return "Invalid";
@@ -74,8 +74,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
         {
             switch (input_type)
             {
-                case Si5332ClockInputType.INPUT_SE: return "Common";
-                case Si5332ClockInputType.INPUT_DIFF: return "P-side";
+                case Si5332ClockInputType.Enabled_LVCMOS: return "Common";
+                case Si5332ClockInputType.Enabled_Differential: return "P-side";
                 case Si5332ClockInputType.INVALID_INPUT: return "Invalid";
             }
 
@@ -89,8 +89,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
         {
             switch (input_type)
             {
-                case Si5332ClockInputType.INPUT_SE: return "Voltage";
-                case Si5332ClockInputType.INPUT_DIFF: return "N-side";
+                case Si5332ClockInputType.Enabled_LVCMOS: return "Voltage";
+                case Si5332ClockInputType.Enabled_Differential: return "N-side";
                 case Si5332ClockInputType.INVALID_INPUT: return "Invalid";
             }
 

@@ -36,7 +36,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
         /// </summary>
         protected override string Caption_Fixed(ComboEditCaptionMode mode, int item)
         {
-            if (mode == ComboEditCaptionMode.COLLAPSED)
+            if (mode == ComboEditCaptionMode.Inline)
             {
                 return $"{item}";
             }

@@ -32,9 +32,9 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Controls
             this.InitializeComponent();
             // Each radio button maps to one jitter mode; the binder keeps the checked button and
             // Pll_Jitter_Mode in step once Bind is called.
-            _radioBinder.Add(this.FastJitter,                 Si512xJitterMode.Fast);
-            _radioBinder.Add(this.MediumJitter,               Si512xJitterMode.Medium);
-            _radioBinder.Add(this.SlowJitter,                 Si512xJitterMode.Slow);
+            _radioBinder.Add(this.FastJitter,                 Si512xJitterMode.Low);
+            _radioBinder.Add(this.MediumJitter,               Si512xJitterMode.Mid);
+            _radioBinder.Add(this.SlowJitter,                 Si512xJitterMode.High);
         }
 
         private Si512xConfig Config

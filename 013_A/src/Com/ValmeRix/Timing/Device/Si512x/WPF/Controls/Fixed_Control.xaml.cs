@@ -66,7 +66,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Controls
                 checkBox.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
                 this.NonEssentialSettingsPanel.IsEnabled =
                    this.SpreadSpectrumCheckbox.IsChecked.Value ||
-                   this.Design.Config.IO_Pins.Any(pin => pin.Pin_Mode == Si512xIOPinMode.SSCLK);
+                   this.Design.Config.IO_Pins.Any(pin => pin.Pin_Mode == Si512xIOPinMode.SS_On);
             }
         }
 
@@ -101,7 +101,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Controls
             {
                 Si512xIOPin pin = sender as Si512xIOPin;
                 this.NonEssentialSettingsPanel.IsEnabled = this.SpreadSpectrumCheckbox.IsChecked.Value ||
-                                                           pin.Pin_Mode == Si512xIOPinMode.SSCLK;
+                                                           pin.Pin_Mode == Si512xIOPinMode.SS_On;
             }
         }
     }

@@ -21,9 +21,9 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Controls
         public SpreadSpectrumSettingsControl()
         {
             this.InitializeComponent();
-            _radioBinder.Add(this.CenterSSModulationRadio, Si512xSpreadSpectrumModulationType.Center);
-            _radioBinder.Add(this.DownSSModulationRadio, Si512xSpreadSpectrumModulationType.Downspread);
-            _radioBinder.Add(this.UpSSModulationRadio, Si512xSpreadSpectrumModulationType.Upspread);
+            _radioBinder.Add(this.CenterSSModulationRadio, Si512xSpreadSpectrumModulationType.Center_Spread_Mid);
+            _radioBinder.Add(this.DownSSModulationRadio, Si512xSpreadSpectrumModulationType.Center_Spread_High);
+            _radioBinder.Add(this.UpSSModulationRadio, Si512xSpreadSpectrumModulationType.Center_Spread_Low);
         }
 
         /// <summary>

@@ -59,13 +59,13 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Controls
         {
             switch (this._design.Config.Misc.Spread_Spectrum_Modulation_Type)
             {
-                case Si512xSpreadSpectrumModulationType.Center:
+                case Si512xSpreadSpectrumModulationType.Center_Spread_Mid:
                     this.Caption = "CENTER";
                     break;
-                case Si512xSpreadSpectrumModulationType.Downspread:
+                case Si512xSpreadSpectrumModulationType.Center_Spread_High:
                     this.Caption = "DOWN";
                     break;
-                case Si512xSpreadSpectrumModulationType.Upspread:
+                case Si512xSpreadSpectrumModulationType.Center_Spread_Low:
                     this.Caption = "UP";
                     break;
             }

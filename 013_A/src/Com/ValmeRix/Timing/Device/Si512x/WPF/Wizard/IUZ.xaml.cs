@@ -23,8 +23,8 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Wizard
             // An empty header clears any text left by the previous page.
             this.Wizard.Set_Header("");
 
-            this.Wizard[Com.ValmeRix.Timing.WPF.Wizard.WizardButtonID.NavNext] = Com.ValmeRix.Timing.WPF.Wizard.WizardButtonState.Show;
-            this.Wizard[Com.ValmeRix.Timing.WPF.Wizard.WizardButtonID.Generate] = Com.ValmeRix.Timing.WPF.Wizard.WizardButtonState.Show;
+            this.Wizard[Com.ValmeRix.Timing.WPF.Wizard.WizardButtonID.Next] = Com.ValmeRix.Timing.WPF.Wizard.WizardButtonState.Enabled;
+            this.Wizard[Com.ValmeRix.Timing.WPF.Wizard.WizardButtonID.Finish] = Com.ValmeRix.Timing.WPF.Wizard.WizardButtonState.Enabled;
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Widgets
 		internal ConfigureOutputDialog(PartID part_id)
 		{
 			this.InitializeComponent();
-			if (part_id == PartID._5348)
+			if (part_id == PartID.Si5348)
 			{
 				this.Diagram_5348.Visibility = Visibility.Visible;
 				this.Diagram_5350.Visibility = Visibility.Collapsed;

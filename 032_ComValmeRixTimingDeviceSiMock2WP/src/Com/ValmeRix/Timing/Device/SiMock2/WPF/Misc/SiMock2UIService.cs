@@ -55,7 +55,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.WPF.Misc
         protected override IEnumerable<WizardPageFlowInfo<SiMock2WizardPageID>> Peek_Page_Order()
         {
             var pages = new HashSet<SiMock2WizardPageID>();
-            if (Wizard.Wizard_Data.Design_Mode == WizardDesignMode.New_Design)
+            if (Wizard.Wizard_Data.Design_Mode == WizardDesignMode.NewDesign)
                 pages.Add(SiMock2WizardPageID.NewDesignIntro);
             pages.Add(SiMock2WizardPageID.UserScratchAndNotes);
             pages.Add(SiMock2WizardPageID.InputClocks);

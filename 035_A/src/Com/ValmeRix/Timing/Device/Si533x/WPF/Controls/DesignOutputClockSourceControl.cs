@@ -98,7 +98,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF.Controls
             {
                 // Clock gets a different caption outside Normal mode, for example in the dropdown
                 // versus the closed combo.
-                if (mode != ComboEditCaptionMode.Normal)
+                if (mode != ComboEditCaptionMode.Inline)
                 {
                     return EncryptedStrings.Get(5483);
                 }

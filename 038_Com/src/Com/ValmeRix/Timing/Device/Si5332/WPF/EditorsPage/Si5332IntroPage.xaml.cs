@@ -16,8 +16,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.EditorsPage
         {
             InitializeComponent();
 
-            this.Size_Mode_Width = WizardPageSizeMode.Auto;
-            this.Size_Mode_Height = WizardPageSizeMode.Auto;
+            this.Size_Mode_Width = WizardPageSizeMode.SizeToContents;
+            this.Size_Mode_Height = WizardPageSizeMode.SizeToContents;
         }
 
 
@@ -34,7 +34,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.EditorsPage
             this.Wizard.Set_Header(string.Empty);
 
             // This is the first page, so Back has nowhere to go; Next stays as the wizard sets it.
-            this.Wizard[WizardButtonID.Back] = WizardButtonState.Disabled;
+            this.Wizard[WizardButtonID.Previous] = WizardButtonState.Disabled;
 
             // The EVB write button is hidden here; its identifier comes from the engine, not a
             // fixed button ID.

@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.EditorsPage
             this.Design_Summary.Bind(Design);
 
             Wizard.Set_Button_Enable(WizardButtonID.Next, true);
-            Wizard.Set_Button_Enable(WizardButtonID.Custom2, true);
+            Wizard.Set_Button_Enable(WizardButtonID.CustomLeft3, true);
         }
 
     }// end class

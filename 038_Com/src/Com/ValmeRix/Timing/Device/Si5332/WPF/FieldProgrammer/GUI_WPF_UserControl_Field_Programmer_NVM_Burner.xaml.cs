@@ -177,12 +177,12 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.FieldProgrammer
             // prefs untouched, and any other result is treated as a programming error.
             switch (result.Result)
             {
-                case OpenFileResultID.OK:
+                case OpenFileResultID.Opened:
                     IO_Device.Design        = result.Design;
                     Prefs.Project_File      = result.Filename;
                     break;
 
-                case OpenFileResultID.Cancel:
+                case OpenFileResultID.Cancelled:
                     return;
 
                 case OpenFileResultID.Error:
@@ -354,7 +354,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.FieldProgrammer
                     FP                  = IO_API.FP,
                     Prefs               = IO_API.FP_Prefs,
                     Use                 = FieldProgrammerUse.NVM_Burner,
-                    Family_Visibility   = FieldProgrammerConfigPopupEdit.FamilyVisibility.Hidden
+                    Family_Visibility   = FieldProgrammerConfigPopupEdit.FamilyVisibility.HideAways
                 }
             );
 
@@ -529,7 +529,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.FieldProgrammer
             {
                 await IO_Device.Burn_NVM_File_Async(NVM_File_Name);
 
-                Burn_Window.Set_Result(ContentMode.Good, true, "NVM File Burned");
+                Burn_Window.Set_Result(ContentMode.Text, true, "NVM File Burned");
 
                 // Counts go up only after Set_Result, so a failure in the burn call lands in the
                 // catch block and is counted as a failure.
@@ -537,7 +537,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.FieldProgrammer
             }
             catch (Exception x)
             {
-                Burn_Window.Set_Result(ContentMode.Bad, false, x.Explain_Exception());
+                Burn_Window.Set_Result(ContentMode.Text, false, x.Explain_Exception());
                 NVM_Burned_Fail_Count++;
             }
 
@@ -663,11 +663,11 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.FieldProgrammer
             {
                 await IO_Device.Update_Firmware_Async();
 
-                Burn_Window.Set_Result(ContentMode.Good, true, "Firmware Updated");
+                Burn_Window.Set_Result(ContentMode.Text, true, "Firmware Updated");
             }
             catch (Exception)
             {
-                Burn_Window.Set_Result(ContentMode.Bad, false, "Unhandled Error");
+                Burn_Window.Set_Result(ContentMode.Text, false, "Unhandled Error");
             }
             finally
             {
@@ -684,13 +684,13 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.FieldProgrammer
                 await IO_Device.Burn_Async();
 
                 result = "Burn OK";
-                Burn_Window.Set_Result(ContentMode.Good, true, result);
+                Burn_Window.Set_Result(ContentMode.Text, true, result);
                 NVM_Burned_Pass_Count++;
             }
             catch (Exception x)
             {
                 result = x.Explain_Exception();
-                Burn_Window.Set_Result(ContentMode.Bad, false, result);
+                Burn_Window.Set_Result(ContentMode.Text, false, result);
                 NVM_Burned_Fail_Count++;
             }
 

@@ -92,7 +92,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.TableForms
             Si5332InputSource InputSource = Si5332InputSource.In;
 
             if (radioButtonWithTextWrap == IN1)
-                InputSource = Si5332InputSource.In1;
+                InputSource = Si5332InputSource.IN1;
             else if (radioButtonWithTextWrap == Xo)
                 InputSource = Si5332InputSource.Xo;
             else if (radioButtonWithTextWrap == IN0)
@@ -131,7 +131,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.TableForms
             _Guard++;
 
             // A source of None unchecks every button, so none of them shows as selected.
-            if (_Outputs[0].Input_Source == Si5332InputSource.In1)
+            if (_Outputs[0].Input_Source == Si5332InputSource.IN1)
                 IN1.IsChecked = true;
             else if (_Outputs[0].Input_Source == Si5332InputSource.Xo)
                 Xo.IsChecked = true;

@@ -97,7 +97,7 @@ namespace Com.ValmeRix.Timing.WPF.OS.Device.Si5338_Si5332{
     /// </summary>
     private string Get_Current_Communication_Mode_String(ICommonEVB1 cevb){
       var mode = cevb.DUT_Communication_Mode;
-      if(mode == DUTCommunicationMode.C2I2C){
+      if(mode == DUTCommunicationMode.C2OverI2C){
         return C2_OVER_I2C_STRING;        
       }
       return I2C_STRING;
@@ -107,7 +107,7 @@ namespace Com.ValmeRix.Timing.WPF.OS.Device.Si5338_Si5332{
     private void Bind_Signal_Control(){
       // Controls are bound only for an identified DUT, and the whole panel stays disabled
       // otherwise.
-      if(this.Helper.DUT_Identification_State == DUTIdentificationState.Identified){
+      if(this.Helper.DUT_Identification_State == DUTIdentificationState.Known){
         foreach(IDUTDeviceAPIControl control in UIUtils.Find_Logical_Children<IDUTDeviceAPIControl>(this)){
           // The C2 unlock button is left unbound on boards other than Si5332, because its click
           // handler casts the API to Si5332API.
@@ -117,7 +117,7 @@ namespace Com.ValmeRix.Timing.WPF.OS.Device.Si5338_Si5332{
           control.Bind(this.API);
         }
       }
-      this.IsEnabled = this.Helper.DUT_Identification_State == DUTIdentificationState.Identified;
+      this.IsEnabled = this.Helper.DUT_Identification_State == DUTIdentificationState.Known;
     }
 
     private void Run_Debug_OnClick(object sender, EventArgs e){

@@ -213,7 +213,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls.Feature
 
             // Amplitude is editable only when the feature is on and a direction other than OFF is
             // chosen.
-            var enable_ssc = (Design.Config.Spread_Spectrum_Feature_Enabled || Design.Meta.Is_SS_Pin_Enabled) && Design.Config.Spread_Spectrum_Mode != SpreadSpectrumMode.OFF;
+            var enable_ssc = (Design.Config.Spread_Spectrum_Feature_Enabled || Design.Meta.Is_SS_Pin_Enabled) && Design.Config.Spread_Spectrum_Mode != SpreadSpectrumMode.None;
             SS_Amplitud_Combo_Edit.IsEnabled = enable_ssc;
 
             var min = 0.0;
@@ -222,12 +222,12 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls.Feature
             // Any other mode, including OFF, leaves the range at 0 to 0.
             switch (Design.Config.Spread_Spectrum_Mode)
             {
-                case SpreadSpectrumMode.CentreSpread:
+                case SpreadSpectrumMode.Center:
                     min = 0.001;
                     max = 0.015;
 
                     break;
-                case SpreadSpectrumMode.DownSpread:
+                case SpreadSpectrumMode.Down:
                     min = 0.001;
                     max = 0.025;
 
@@ -260,7 +260,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls.Feature
             var enable_ssc = (Design.Config.Spread_Spectrum_Feature_Enabled || Design.Meta.Is_SS_Pin_Enabled);
             // Flags the direction combo as needing input when the feature is on but no direction
             // has been picked.
-            SS_Direction_Combo_Edit.Input_Needed = (Design.Config.Spread_Spectrum_Mode == SpreadSpectrumMode.OFF) && enable_ssc;
+            SS_Direction_Combo_Edit.Input_Needed = (Design.Config.Spread_Spectrum_Mode == SpreadSpectrumMode.None) && enable_ssc;
         }
         #endregion
 

@@ -123,8 +123,8 @@ namespace Com.ValmeRix.Timing.WPF.Device.Si535x.CMU.Output
         {
             // Items are cleared first so binding again does not add the three states twice.
             base.Clear_Items();
-            Add(OutputDisabledStateID.Low, "Low");
-            Add(OutputDisabledStateID.High, "High");
+            Add(OutputDisabledStateID.StopLow, "Low");
+            Add(OutputDisabledStateID.StopHigh, "High");
             Add(OutputDisabledStateID.HiZ, "Hi-Z");
             Bind(config, "Disabled_State");
         }

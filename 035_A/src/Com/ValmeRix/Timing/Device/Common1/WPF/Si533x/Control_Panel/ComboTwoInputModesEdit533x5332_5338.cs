@@ -68,14 +68,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.Si533x.Control_Panel
             {
                 case Si533xClockInputModeID.NA: return "N/A";
                 case Si533xClockInputModeID.na: return "n/a";
-                case Si533xClockInputModeID.Differential:
+                case Si533xClockInputModeID.DifferentialClock:
                     // The longer caption is used only when Include_Single_Ended_Type is set.
                     if (this.Include_Single_Ended_Type == false)
                     {
                         return "Differential";
                     }
                     else return "Differential (DIFF)";
-                case Si533xClockInputModeID.Crystal: return "Xtal";
+                case Si533xClockInputModeID.Xtal: return "Xtal";
                 default: return base.Caption_Fixed(mode, item);
             }
         }

@@ -130,7 +130,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.UI.WPF.Output
             continue;
         }
         // A pin label is shown only when that pin's selection includes Output_Enable.
-        if (Enum_Methods.Is_Flag_Set (input_pin.Control_Function_Selection, Si5332PinControlledSelection.Output_Enable))
+        if (Enum_Methods.Is_Flag_Set (input_pin.Control_Function_Selection, Si5332PinControlledSelection.OEB))
         {
           label.Visibility = Visibility.Visible;
         }

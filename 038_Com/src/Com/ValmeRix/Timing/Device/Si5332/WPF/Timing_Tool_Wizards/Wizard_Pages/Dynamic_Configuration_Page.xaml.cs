@@ -26,7 +26,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.Timing_Tool_Wizards.Wizard_Pages
         {
             base.Show(mode);
             this.Profiles.Display(Design);
-            if (mode == WizardShowPageMode.Forward)
+            if (mode == WizardShowPageMode.FirstTime)
             {
                 Config.PropertyChanged += Config_PropertyChanged;
                 Config.Profiles.PropertyChanged += Config_PropertyChanged;

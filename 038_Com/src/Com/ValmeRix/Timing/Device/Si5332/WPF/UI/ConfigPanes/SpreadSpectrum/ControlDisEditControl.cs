@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.UI.ConfigPanes.SpreadSpectrum
         {
             // When spreading is off the field is disabled, so the popup cannot be opened for that
             // profile.
-            if (_profile.Direction == Si5332SpreadSpectrumDirection.OFF)
+            if (_profile.Direction == Si5332SpreadSpectrumDirection.None)
             {
                 Caption = "Control Not Enabled";
                 IsEnabled = false;
@@ -45,7 +45,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.UI.ConfigPanes.SpreadSpectrum
             string format = "{0} {1}";
             // Any direction other than INT9143_C is shown as INT9143_D; OFF has already returned
             // above.
-            string dir_mode = _profile.Direction == Si5332SpreadSpectrumDirection.INT9143_C ? "INT9143_C" : "INT9143_D";
+            string dir_mode = _profile.Direction == Si5332SpreadSpectrumDirection.Center_Spread ? "INT9143_C" : "INT9143_D";
 
             Caption = string.Format(
                 format,

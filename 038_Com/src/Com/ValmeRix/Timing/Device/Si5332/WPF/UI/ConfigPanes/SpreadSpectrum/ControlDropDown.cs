@@ -14,20 +14,20 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.UI.ConfigPanes.SpreadSpectrum
         {
             // The order here is the order the choices appear in the combo, with OFF listed last.
             Bind(profile, property_name, new Si5332SpreadSpectrumDirection[]{ 
-                Si5332SpreadSpectrumDirection.INT9143_C, 
-                Si5332SpreadSpectrumDirection.INT9143_D, 
-                Si5332SpreadSpectrumDirection.OFF });
+                Si5332SpreadSpectrumDirection.Center_Spread, 
+                Si5332SpreadSpectrumDirection.Down_Spread, 
+                Si5332SpreadSpectrumDirection.None });
         }
 
         protected override string Caption_Fixed(ComboEditCaptionMode mode, Si5332SpreadSpectrumDirection item)
         {
             switch (item)
             {
-                case Si5332SpreadSpectrumDirection.OFF:
+                case Si5332SpreadSpectrumDirection.None:
                     return "OFF";
-                case Si5332SpreadSpectrumDirection.INT9143_C:
+                case Si5332SpreadSpectrumDirection.Center_Spread:
                     return "INT9143_C";
-                case Si5332SpreadSpectrumDirection.INT9143_D:
+                case Si5332SpreadSpectrumDirection.Down_Spread:
                     return "INT9143_D";
                 // Unlisted values get an empty caption instead of an error; the Bind call offers
                 // only the three handled values.

@@ -72,7 +72,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.UI.ConfigPanes.SpreadSpectrum
         void Update_Grid_Visibility()
         {
             // Mode
-            if (_profile.Direction == Si5332SpreadSpectrumDirection.OFF)
+            if (_profile.Direction == Si5332SpreadSpectrumDirection.None)
             {
                 UIUtils.Set_Grid_Row_Visibility(
                    this.Config_Grid,

@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.UI.ConfigPanes.SpreadSpectrum
         void Update_Grid_Visibility()
         {
             // Row 2 holds the spreading amount, which means nothing while the direction is OFF.
-            if (_profile.Direction == Si5332SpreadSpectrumDirection.OFF)
+            if (_profile.Direction == Si5332SpreadSpectrumDirection.None)
             {
                 UIUtils.Set_Grid_Row_Visibility(
                     this.Config_Grid, 

@@ -95,8 +95,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.UI.ConfigPanes.SpreadSpectrum
                 {
                     // With FSEL enabled the panel stays visible when either profile spreads, since
                     // the other frequency selection may use Profile2.
-                    if( _ss_config.Profile1.Direction != Si5332SpreadSpectrumDirection.OFF ||
-                        _ss_config.Profile2.Direction != Si5332SpreadSpectrumDirection.OFF)
+                    if( _ss_config.Profile1.Direction != Si5332SpreadSpectrumDirection.None ||
+                        _ss_config.Profile2.Direction != Si5332SpreadSpectrumDirection.None)
                     {
                         this.FSel_Profile_Panel.Visibility = Visibility.Visible;
                         return;
@@ -104,7 +104,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.UI.ConfigPanes.SpreadSpectrum
                 }
             }
             // Default behavior
-            if (_ss_config.Profile1.Direction != Si5332SpreadSpectrumDirection.OFF)
+            if (_ss_config.Profile1.Direction != Si5332SpreadSpectrumDirection.None)
             {
                 this.FSel_Profile_Panel.Visibility = Visibility.Visible;
             }
