@@ -239,6 +239,7 @@ namespace App.Crystal
 			//TabControl
 			//
 			this.TabControl.Anchor = (System.Windows.Forms.AnchorStyles.Left | (System.Windows.Forms.AnchorStyles.Right | (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Top)));
+			this.TabControl.Controls.Add(this.tpResults);
 			this.TabControl.Controls.Add(this.tpProcedure);
 			this.TabControl.Controls.Add(this.tpCombos);
 			this.TabControl.Location = new System.Drawing.Point(16, 176);

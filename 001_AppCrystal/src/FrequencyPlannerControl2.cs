@@ -74,7 +74,6 @@ namespace App.Crystal
 			LB_dividerCombinations.Visible = false;
 			Lbl_DivCombosHeading.Visible = false;
 			
-			// The Procedure tab is selected because tpResults is never added to TabControl.
 			TabControl.SelectedTab = tpProcedure;
 			
 			SetSmallChangeEnabled(true);
