@@ -177,6 +177,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void A3_si514_ppm_total_starts_again_after_another_combination()
+		{
+			using (var planner = new FrequencyPlannerControl2())
+			{
+				planner.SetDeviceInfo(I2cAddressDialog.DeviceSeries.Si514);
+				planner.OpenDevice();
+				F<NumericUpDown>(planner, "nudFout1").Value = 156.25m;
+				Click(planner, "btnGo_Click");
+				F<NumericUpDown>(planner, "nudppm").Value = 50m;
+				Click(planner, "btnAdd_Click");
+				var list = F<ListBox>(planner, "LB_dividerCombinations");
+				list.BindingContext = new BindingContext();
+				list.SelectedIndex = ((IList)list.DataSource).Count - 1;
+				Click(planner, "Btn_ApplyCombination_Click");
+				F<NumericUpDown>(planner, "nudppm").Value = 10m;
+				Click(planner, "btnAdd_Click");
+				Assert.Equal("10.000000", F<TextBox>(planner, "tbxTotalPPM").Text);
+			}
+		}
+
+		[Fact]
 		public void A4_si549_planner_loads_the_lowest_vco_plan()
 		{
 			using (var planner = new FrequencyPlannerControl())

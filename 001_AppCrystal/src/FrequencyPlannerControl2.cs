@@ -597,8 +597,9 @@ namespace App.Crystal
 				regs.LS_DIV_Read = checked((byte)System.Convert.ToInt64(PO.ReadSetting(Com.ValmeRix.Timing.ProgOsc.Si514Settings.Si514SettingType.XA24_5bits)));
 				freqTarget = regs.FMHZ;
 				// The read-back word resets the small-change baseline to the new plan; ppmTotal is
-				// not reset here, so the next change adds to the earlier total.
+				// reset as well, so the next change starts from the new plan.
 				m_ppm = new decimal(freqTarget);
+				ppmTotal = 0;
 				
 				//--- Read the first 8 Si514 registers
 				var w = 5;
