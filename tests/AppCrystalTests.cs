@@ -126,6 +126,35 @@ namespace Tests
 		}
 
 		[Fact]
+		public void A2_tuner_keeps_its_start_frequency_when_a_new_one_is_refused()
+		{
+			using (var tuner = new FrequencyTunerControl())
+			{
+				tuner.SetPackage(I2cAddressDialog.DeviceSeries.Si57x);
+				tuner.OpenDevice();
+				F<NumericUpDown>(tuner, "nudFout0").Value = 100m;
+				Click(tuner, "btnApply_Click");
+				// the refusal's message is closed by a timer
+				var closer = new Timer() { Interval = 200 };
+				closer.Tick += (s, e) =>
+				{
+					foreach (Form open in Application.OpenForms)
+					{
+						open.Close();
+						return;
+					}
+				};
+				closer.Start();
+				F<NumericUpDown>(tuner, "nudFout0").Value = 3m;
+				Click(tuner, "btnApply_Click");
+				closer.Dispose();
+				F<NumericUpDown>(tuner, "nudppm").Value = 100m;
+				Click(tuner, "btnAdd_Click");
+				Assert.Contains("~100.010000000 MHz", F<RichTextBox>(tuner, "rtbSmallFreqResults").Text);
+			}
+		}
+
+		[Fact]
 		public void A2_out_of_range_frequencies_are_refused_with_their_message()
 		{
 			string refusal = FrequencyValidator.AX(1500000000L, false, 4850000000L, 5670000000L);

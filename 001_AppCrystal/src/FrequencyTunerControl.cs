@@ -1062,15 +1062,14 @@ namespace App.Crystal
 			// MHz from the control is converted to whole Hz. For example, 19.44 MHz becomes
 			// 19,440,000 Hz. Convert.ToInt64 rounds to even, so the sub-Hz part of the 9 decimal
 			// places is lost.
-			targetFrequencyHz = Convert.ToInt64(Decimal.Multiply(nudFout0.Value, 1000000m));
-			startFrequencyHz = targetFrequencyHz;
+			long newTargetHz = Convert.ToInt64(Decimal.Multiply(nudFout0.Value, 1000000m));
 			if ((deviceSeries == I2cAddressDialog.DeviceSeries.Si57x))
 			{
-				validationError = FrequencyValidator.AX(targetFrequencyHz, true, frequencyPlan.FoscMinHz, frequencyPlan.FoscMaxHz);
+				validationError = FrequencyValidator.AX(newTargetHz, true, frequencyPlan.FoscMinHz, frequencyPlan.FoscMaxHz);
 			}
 			else
 			{
-				validationError = FrequencyValidator.HX(targetFrequencyHz, true);
+				validationError = FrequencyValidator.HX(newTargetHz, true);
 			}
 			if ((validationError.Length > 0))
 			{
@@ -1079,6 +1078,8 @@ namespace App.Crystal
 				SetSmallChangeEnabled(true);
 				return;
 			}
+			targetFrequencyHz = newTargetHz;
+			startFrequencyHz = targetFrequencyHz;
 			
 			try
 			{
@@ -1484,6 +1485,7 @@ namespace App.Crystal
 				record.LX = device.ReadSetting(RfreqSetting);
 				baseRfreq = Convert.ToInt64(device.ReadSetting(RfreqSetting));
 				lastRfreq = baseRfreq;
+				totalPpm = 0;
 				if ((IsLowPpmDevice))
 				{
 					registerAddress = 13;
