@@ -1115,7 +1115,7 @@ namespace App.Crystal
 		/// </summary>
 		private void UpdateVDD(Com.ValmeRix.Timing.ProgOsc.UniOscEVB.VDDOptions vddOption)
 		{
-			bool someDeviceRunning = true;
+			bool someDeviceRunning = false;
 			if (Eval1 != null)
 			{
 				if (Eval1.IsConnected)
