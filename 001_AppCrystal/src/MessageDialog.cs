@@ -23,6 +23,11 @@ namespace App.Crystal
 		/// </summary>
 		private bool detailsExpanded;
 
+		/// <summary>
+		/// Last value given to DetailsVisible; Load applies it to the button and the box.
+		/// </summary>
+		private bool detailsVisible = true;
+
 		private IContainer components;
 
 		[AccessedThroughProperty("btnOk")]
@@ -238,6 +243,7 @@ namespace App.Crystal
 			}
 			set
 			{
+				detailsVisible = value;
 				btnDetails.Visible = value;
 				rtbDetails.Visible = value;
 			}
@@ -245,10 +251,10 @@ namespace App.Crystal
 
 		private void MessageDialog_Load(object sender, EventArgs e)
 		{
-			// Runs on every Load, so both controls end up visible whatever DetailsVisible was set
-			// to beforehand.
-			btnDetails.Visible = true;
-			rtbDetails.Visible = true;
+			// Runs on every Load, so both controls follow whatever DetailsVisible was set to
+			// beforehand.
+			btnDetails.Visible = detailsVisible;
+			rtbDetails.Visible = detailsVisible;
 		}
 
 		private void btnOk_Click(object sender, EventArgs e)
