@@ -582,21 +582,24 @@ namespace A {
 		public static string QX( Stream input, Encoding encoding, bool leaveOpen ) {
 			try {
 				if ( encoding == null ) {
-					// ASCII is the default, so bytes above 127 decode as '?'. Each chunk is
-					// decoded on its own.
+					// ASCII is the default, so bytes above 127 decode as '?'. Characters split
+					// across chunks are joined by the decoder.
 					encoding = Encoding.ASCII;
 				}
 
 				StringBuilder text = new StringBuilder();
 				int read = 2048;
 				byte[] buffer = new byte[2049];
+				Decoder decoder = encoding.GetDecoder();
+				char[] chars = new char[encoding.GetMaxCharCount( buffer.Length )];
 				for ( ; ; ) {
 					read = input.Read( buffer, 0, read );
 					if ( read <= 0 ) {
 						break;
 					}
-					text.Append( encoding.GetString( buffer, 0, read ) );
+					text.Append( chars, 0, decoder.GetChars( buffer, 0, read, chars, 0 ) );
 				}
+				text.Append( chars, 0, decoder.GetChars( buffer, 0, 0, chars, 0, true ) );
 				return text.ToString();
 			} finally {
 				if ( !leaveOpen ) {
@@ -886,6 +889,8 @@ namespace A {
 				try {
 					if ( System.IO.File.Exists( this.Filename ) ) {
 						if ( !this.fileExists ) {
+							this.lastWriteTime = System.IO.File.GetLastWriteTime( this.Filename );
+							this.lastHash = DT.SX( this.Filename );
 							this.fileExists = true;
 							this.J( IT.E );
 						} else {
