@@ -77,9 +77,10 @@ namespace A
 								// out the instance.
 								Call_Setup( New_Channel_Id(), true );
 
-								Inst	= Create_Instance();
+								var inst	= Create_Instance();
 
-								Inst.P( Source_Dir );
+								inst.P( Source_Dir );
+								Inst	= inst;
 
 								On_Ready?.Invoke();
 
@@ -165,13 +166,13 @@ namespace A
 															{
 																if (e?.Data?.Contains(LN.H(14482)) ?? false)
 																{
-																	Call_Setup(channel,false);
-
-																	Inst		= Create_Instance();
-																	if ( !Is_Connected() ) throw new Exception(LN.H(14519));
-
 																	try
 																	{
+																		Call_Setup(channel,false);
+
+																		Inst		= Create_Instance();
+																		if ( !Is_Connected() ) throw new Exception(LN.H(14519));
+
 																		Inst.P(Source_Dir);
 																		Is_Ready= true;
 																	}
