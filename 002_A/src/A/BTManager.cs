@@ -172,6 +172,7 @@ namespace A {
                         BTask first = tasks.First;
                         if(first.State == TaskState.Waiting&&first.IsDue) {
                             first.WorkerThread = new Thread(() => Execute(first));
+                            first.State = TaskState.Running;
                             first.WorkerThread.Start();
                         }
                     } else if(StopWhenIdle) {
