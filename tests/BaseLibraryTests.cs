@@ -256,6 +256,14 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Signed_fields_read_back_and_a_full_mask_keeps_every_bit()
+		{
+			Assert.Equal(1, BasicTypeEx.ReadSigned(1UL, 4));
+			Assert.Equal(-3, BasicTypeEx.ReadSigned(BasicTypeEx.ToUnsigned(-3, 4), 4));
+			Assert.Equal(ulong.MaxValue, BasicTypeEx.BitMask64(63, 0));
+		}
+
+		[Fact]
 		public void Factor_gives_prime_factors_in_order_with_repeats()
 		{
 			Assert.Equal(new List<int> { 2, 2, 3 }, SmallPrimeUtility.Factor(12));

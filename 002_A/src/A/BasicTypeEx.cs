@@ -255,22 +255,22 @@ namespace A
         {
             //byte
             if (o is byte || o is sbyte)
-                return new byte[] { (byte)(o) };
+                return new byte[] { o is sbyte ? unchecked((byte)(sbyte)o) : (byte)(o) };
 
             //uint16
             if (o is ushort || o is short)
             {
                 // The unboxing cast must match the boxed type exactly. A boxed short or int does
-                // not unbox to ushort or uint, so only the unsigned types convert through these
-                // branches.
-                ushort temp = (ushort)(o);
+                // not unbox to ushort or uint, so signed values are unboxed as their own type
+                // first and then reinterpreted.
+                ushort temp = o is short ? unchecked((ushort)(short)o) : (ushort)(o);
                 return BasicTypeEx.UInt16ToBytes(temp);
             }
 
             //uint32
             if (o is uint || o is int)
             {
-                uint temp = (uint)(o);
+                uint temp = o is int ? unchecked((uint)(int)o) : (uint)(o);
                 return BasicTypeEx.UInt32ToBytes(temp);
             }
 
@@ -278,7 +278,7 @@ namespace A
             //uint64
             if (o is ulong || o is long)
             {
-                ulong temp = (ulong)(o);
+                ulong temp = o is long ? unchecked((ulong)(long)o) : (ulong)(o);
                 return BasicTypeEx.UInt64ToBytes(temp);
             }
 
@@ -713,7 +713,7 @@ namespace A
             else if (endPosition < startPosition)
                 throw new ArgumentException(LN.H(5404));
             else
-                return ((UInt64)(Math.Pow(2, (endPosition) - startPosition + 1) - 1.0) << startPosition);
+                return (BasicTypeEx.MaxUnsigned((endPosition) - startPosition + 1) << startPosition);
         }
 
         /// <summary> Returns a UInt64 mask with just one bit set</summary>
@@ -1315,8 +1315,8 @@ namespace A
         /// <summary> Converts a bitwidth wide two's complement value into a signed number </summary>
         public static Int64 ReadSigned(UInt64 value, int bitwidth)
         {
-            // UInt64ToBytes yields little endian bytes, and ReadSigned goes through TA bit
-            // resolution on that array. The field is read from bits bitwidth-1..0 of that layout.
+            // UInt64ToBytes puts the most significant byte first, the layout that TA bit
+            // resolution expects. The field is read from bits bitwidth-1..0 of that layout.
             return ReadSigned(BasicTypeEx.UInt64ToBytes(value), bitwidth - 1, 0);
         }
 
@@ -1493,8 +1493,8 @@ namespace A
 
             foreach (var v in sizes)
             {
-                // Only an upper bound is tested. Negative values therefore always report 1 byte.
-                if (ui64value <= BasicTypeEx.MaxSigned((int)v * 8))
+                // Both bounds are tested, so negative values report the size that holds them.
+                if (ui64value <= BasicTypeEx.MaxSigned((int)v * 8) && ui64value >= BasicTypeEx.MinSigned((int)v * 8))
                     return (int)v;
             }
 

@@ -162,7 +162,7 @@ namespace A
 namespace A
 {
 	/// <summary>
-	/// Finds a bit of a little-endian buffer: E is the byte index and H the bit within that byte.
+	/// Finds a bit of a buffer whose byte 0 is most significant: E is the byte index and H the bit within that byte.
 	/// </summary>
 	public class TA
 	{
@@ -173,7 +173,7 @@ namespace A
 		{
 			if (bitoffset < 0 || bitoffset / 8 >= length)
 				throw new ArgumentOutOfRangeException("bitoffset", bitoffset, "bit offset outside the buffer");
-			E = bitoffset / 8;
+			E = length - 1 - bitoffset / 8;
 			H = bitoffset % 8;
 		}
 	}
