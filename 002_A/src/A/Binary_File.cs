@@ -509,7 +509,7 @@ namespace A
                     ImageFile.Convert(Binary_File.Format.Cosmac, tempfile2, format, tempfile1);
                     // Checks that the converter produced output before the destination file is
                     // replaced.
-                    if (!File.Exists(tempfile1)) throw new GeneralException("Creation of temporary file failed.");
+                    if (!File.Exists(tempfile1) || new FileInfo(tempfile1).Length == 0) throw new GeneralException("Creation of temporary file failed.");
 
                     // The old destination is removed first because File.Move fails if the target
                     // exists.
@@ -732,9 +732,9 @@ namespace A
             foreach (Block data in Block_List)
             {
                 uint address = data.Starting_Address;
-                // The loop stops before Ending_Address, so the last byte of each block is not
-                // hashed, and a one-byte block contributes nothing.
-                while (address < data.Ending_Address)
+                // The loop visits every byte of the block, from Starting_Address through
+                // Ending_Address.
+                while (address - data.Starting_Address < (uint)data.Length)
                 {
                     byte? this_byte = data.Get_Byte(address);
                     if (this_byte != null)
@@ -1110,7 +1110,7 @@ namespace A
         [Serializable] public enum Format { IntelHex, SRecord, Binary, HexDump, Cosmac }
         public enum ToStr { Full = 0, Data = 1, HexDump = 2, Summary = 3 }
 
-        private const string Intel_Hex_Line_Pattern = "^:[02468ACEace]{2}[0-9a-fA-F]+$";
+        private const string Intel_Hex_Line_Pattern = "^:[0-9a-fA-F][02468ACEace][0-9a-fA-F]+$";
         private const string Address_Data_Line_Pattern = "\"?(?<address>[0-9a-fA-F]{6,12}) (?<data>[0-9a-fA-F]{1,})\"";
         private const string Zero_Line_Pattern = "\"?" + "0[xX]([0-9A-Fa-f][0-9A-Fa-f])" + "[^] \\r\\n]*" + "\"?";
         private const string Data_Line_Pattern = "\"?([0-9a-fA-F]+) \"?((?:[0-9a-fA-F]{2}[^0-9a-fA-F]?)+)(?: #[^0-9a-fA-F]*)?\"?,?";
