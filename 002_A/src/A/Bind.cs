@@ -134,7 +134,7 @@ namespace A {
         }
 
         /// <summary>
-        /// Reset is not handled, so after Clear the old items keep their handlers.
+        /// Reset is not handled here; ClearItems detaches the old items before clearing.
         /// </summary>
         private void TrackCollectionChanges(object sender, NotifyCollectionChangedEventArgs args) {
             if (args.Action == NotifyCollectionChangedAction.Remove) {
@@ -145,6 +145,11 @@ namespace A {
                 DetachItems(args.OldItems);
                 AttachItems(args.NewItems);
             }
+        }
+
+        protected override void ClearItems() {
+            DetachItems(this);
+            base.ClearItems();
         }
 
         public void Q(object sender, PropertyChangedEventArgs args) {
