@@ -255,7 +255,7 @@ namespace A
     }
 
 
-    public class QPK : TPK
+    public class QPK : TPK, IDisposable
     {
        
       bool            messageOnly = false;
@@ -312,6 +312,14 @@ namespace A
             lock (this)
             {
                 writer.Flush();
+            }
+        }
+
+        void IDisposable.Dispose()
+        {
+            lock (this)
+            {
+                writer.Dispose();
             }
         }
     }
@@ -545,7 +553,10 @@ namespace A
 
         static public void JZ(string fileName, bool append, bool? autoFlush = false)
         {
-            // Opening a new file replaces the previous writer without flushing or closing it.
+            // Opening a new file flushes and closes the previous writer before replacing it.
+            var previous = EPK.AZ[JPK.AZ];
+            EPK.AZ[JPK.AZ] = null;
+            (previous as IDisposable)?.Dispose();
             EPK.AZ[JPK.AZ] = new QPK(fileName, append, autoFlush);
         }
 
