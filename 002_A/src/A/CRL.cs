@@ -53,7 +53,7 @@ namespace A
             Stream stream;
             if (mode == CryptMode.Encrypt)
             {
-                stream = new FileStream(targetFile, FileMode.OpenOrCreate, FileAccess.Write);
+                stream = new FileStream(targetFile, FileMode.Create, FileAccess.Write);
             }
             else
             {
@@ -203,6 +203,14 @@ namespace A
         }
         public void Dispose()
         {
+            if (Mode == CryptMode.Encrypt)
+            {
+                if (UseZip)
+                {
+                    zipStream.Dispose();
+                }
+                cryptoStream.Dispose();
+            }
             baseStream.Dispose();
             cryptoStream.Dispose();
             if (UseZip)
