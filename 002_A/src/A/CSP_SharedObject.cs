@@ -25,10 +25,10 @@ namespace A
 		{
             
             Global_Map_Name = mapName;
+            Serializer_Mode = serializerMode;
             if (dataToBeShared == null) throw new ArgumentNullException(IIL.ZZ(35018) /* "data_to_be_shared" */);
             Byte[] data_array = Serialize(dataToBeShared);
             Max_Size = data_array.Length * sizeFactor;
-            Serializer_Mode = serializerMode;
         }
         
         public void Write(T data)
