@@ -63,9 +63,9 @@ namespace A
                 {
                     List<T> iSeqDistinct = i_iSeq.Distinct().ToList();
                     List<T> eSeqDistinct = i_pEnum.Distinct().ToList();
-                    // This compares distinct sets only, so multiplicities are ignored once the
-                    // counts agree: {a,a,b} and {a,b,b} count as equal.
-                    areEqual = (iSeqDistinct.Count() == eSeqDistinct.Count() && iSeqDistinct.Count() == iSeqDistinct.Intersect(eSeqDistinct).Count()); //the number of equal elements within each collection need to 1) be the same of both collections and 2) the same as the number of elements of the intersecting set of each collection, i.e. all elements of each of the collections are distinct and can be found within the other collection
+                    // Each distinct value must occur equally often in both collections:
+                    // {a,a,b} and {a,b,b} do not count as equal.
+                    areEqual = (iSeqDistinct.Count() == eSeqDistinct.Count() && iSeqDistinct.All(x => i_iSeq.Count(y => EqualityComparer<T>.Default.Equals(x, y)) == i_pEnum.Count(y => EqualityComparer<T>.Default.Equals(x, y)))); //the number of distinct elements within each collection need to 1) be the same of both collections and 2) each distinct element needs to occur the same number of times in both collections
                 }
             }
             return areEqual;
