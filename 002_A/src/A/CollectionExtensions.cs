@@ -73,8 +73,8 @@ namespace A
                 //ordering is not strict, and the check above for identical raw order failed. Since the count
                 //of items between the sequences is the same, we try to intersect them. If the counts are the
                 //same again, the sequences match, otherwise they don't.
-                var distinctLeftCollection = left.Distinct().ToList();
-                var distinctRightCollection = right.Distinct().ToList();
+                var distinctLeftCollection = left.GroupBy(x => x).Select(g => new { g.Key, Count = g.Count() }).ToList();
+                var distinctRightCollection = right.GroupBy(x => x).Select(g => new { g.Key, Count = g.Count() }).ToList();
                 equalRawWise = distinctLeftCollection.Count() == distinctRightCollection.Count() && distinctLeftCollection.Count() == distinctLeftCollection.Intersect(distinctRightCollection).Count();
             }
             return equalRawWise;
