@@ -153,8 +153,16 @@ namespace A
                         }
 
                         // Get the next item from the queue
-                        item = tasks.First.Value;
-                        tasks.RemoveFirst();
+                        if (Queue_Mode == QueueOrder.Lifo)
+                        {
+                            item = tasks.Last.Value;
+                            tasks.RemoveLast();
+                        }
+                        else
+                        {
+                            item = tasks.First.Value;
+                            tasks.RemoveFirst();
+                        }
                     }
 
                     // Execute the task we pulled out of the queue
