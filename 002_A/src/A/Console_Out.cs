@@ -20,22 +20,28 @@ namespace A
         public static void Write( string s )
         {
 			Queue.Add(s);
+			lock(Queue_Lock)
+				System.Threading.Monitor.Pulse(Queue_Lock);
         }
 
         public static void WriteLine( string s )
         {
             Queue.Add ( s + Environment.NewLine );
+			lock(Queue_Lock)
+				System.Threading.Monitor.Pulse(Queue_Lock);
         }
 
 		private static void Pump()
 		{
 			while(true)
 			{
-				var s = Queue.Take();
+				string s;
 				// Holding the same lock as Flush keeps one string from being written by both at
 				// once and so keeps lines in order.
 				lock(Queue_Lock)
 				{
+					while ( !Queue.TryTake(out s) )
+						System.Threading.Monitor.Wait(Queue_Lock);
 					Console.Write ( s );
 				}
 			}
