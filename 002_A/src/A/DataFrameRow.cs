@@ -48,9 +48,8 @@ namespace A
 			if (i==null)
 				return false;
 
-			// Equality compares hashes only, so two different rows whose hashes collide are
-			// reported as equal.
-			return i.GetHashCode() == GetHashCode();
+			// Equality compares the Key and the joined variable text.
+			return i.Key == Key && object.Equals(YV.J((IEnumerable)i.Variables,LN.H(5004)), YV.J((IEnumerable)Variables,LN.H(5004)));
 		}
 	}
 }
