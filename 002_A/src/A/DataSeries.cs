@@ -18,7 +18,7 @@ namespace A
         public Point this[int i] 
         {
             get { return Points[i]; }
-            set { Points[i] = value; }
+            set { Points[i] = value; rangeComputed = false; }
         }
 
         public DataSeries() { }
@@ -50,6 +50,7 @@ namespace A
             // Each Add appends a new Point, so a repeated key produces a second entry rather than
             // a replacement.
             this.Points.Add(new Point[] { point });
+            rangeComputed = false;
             return point;
         }
 
