@@ -2,6 +2,7 @@ namespace A {
 	using System;
 	using System.Data;
 	using System.Text.RegularExpressions;
+	using System.Globalization;
 
 public class DataTableHelper {
 
@@ -31,6 +32,8 @@ public class DataTableHelper {
 				column.AllowDBNull = sourceColumn.AllowDBNull;
 			if (HasFlag (include, ColumnProperties.AutoIncrementStep) && !HasFlag (exclude, ColumnProperties.AutoIncrementStep))
 				column.AutoIncrementStep = sourceColumn.AutoIncrementStep;
+			if (HasFlag (include, ColumnProperties.AutoIncrementSeed) && !HasFlag (exclude, ColumnProperties.AutoIncrementSeed))
+				column.AutoIncrementSeed = sourceColumn.AutoIncrementSeed;
 			if (HasFlag (include, ColumnProperties.Caption) && !HasFlag (exclude, ColumnProperties.Caption))
 				column.Caption = sourceColumn.Caption;
 			if (HasFlag (include, ColumnProperties.ColumnMapping) && !HasFlag (exclude, ColumnProperties.ColumnMapping))
@@ -39,6 +42,8 @@ public class DataTableHelper {
 				column.ColumnName = sourceColumn.ColumnName;
 			if (HasFlag (include, ColumnProperties.DataType) && !HasFlag (exclude, ColumnProperties.DataType))
 				column.DataType = sourceColumn.DataType;
+			if (HasFlag (include, ColumnProperties.AutoIncrementSeed) && !HasFlag (exclude, ColumnProperties.AutoIncrementSeed))
+				column.AutoIncrement = sourceColumn.AutoIncrement;
 			if (HasFlag (include, ColumnProperties.DefaultValue) && !HasFlag (exclude, ColumnProperties.DefaultValue))
 				column.DefaultValue = sourceColumn.DefaultValue;
 			if (HasFlag(include, ColumnProperties.Expression) && !HasFlag(exclude, ColumnProperties.Expression))
@@ -76,9 +81,9 @@ public class DataTableHelper {
 		} else if (value.GetType() == typeof (UInt64)) {
 			return value.ToString();
 		} else if (value.GetType() == typeof (decimal)) {
-			return value.ToString();
+			return ((decimal) value).ToString (CultureInfo.InvariantCulture);
 		} else if (value.GetType() == typeof (double)) {
-			return value.ToString();
+			return ((double) value).ToString (CultureInfo.InvariantCulture);
 		}
 		return "'" + EscapeSqlString (value.ToString()) + "'";
 	}
