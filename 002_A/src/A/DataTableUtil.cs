@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
@@ -44,6 +45,10 @@ namespace A {
 					copy.ColumnName = column.ColumnName;
 				if (Has_Flag(include, ColumnProperties.DataType) & !Has_Flag(exclude, ColumnProperties.DataType))
 					copy.DataType = column.DataType;
+				if (Has_Flag(include, ColumnProperties.AutoIncrementSeed) & !Has_Flag(exclude, ColumnProperties.AutoIncrementSeed)) {
+					copy.AutoIncrementSeed = column.AutoIncrementSeed;
+					copy.AutoIncrement = column.AutoIncrement;
+				}
 				if (Has_Flag(include, ColumnProperties.DefaultValue) & !Has_Flag(exclude, ColumnProperties.DefaultValue))
 					copy.DefaultValue = column.DefaultValue;
 				if (Has_Flag(include, ColumnProperties.Expression) & !Has_Flag(exclude, ColumnProperties.Expression))
@@ -98,9 +103,9 @@ namespace A {
 				return value.ToString();
 
 			if (value.GetType() == typeof(decimal))
-				return value.ToString();
+				return ((decimal)value).ToString(CultureInfo.InvariantCulture);
 			if (value.GetType() == typeof(double))
-				return value.ToString();
+				return ((double)value).ToString(CultureInfo.InvariantCulture);
 
 			return @"'" + Escape_Quotes(value.ToString()) + @"'";
 		}
