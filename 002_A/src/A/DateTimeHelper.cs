@@ -57,7 +57,7 @@ public class DateTimeHelper {
 		return FormatDuration (duration, DurationFormat.Natural);
 	}
 	public static string FormatTimeSpan (TimeSpan span, TimeSpanFormat format) {
-		string result = Regex.Replace (span.ToString(), "\\.[^.]+$", "");
+		string result = Regex.Replace (span.ToString(), "\\.\\d+$", "");
 		if ((format & TimeSpanFormat.KeepHours) == 0) {
 			result = Regex.Replace(result, "^00:", "");
 		}
