@@ -66,11 +66,11 @@ namespace A {
 		}
 
 		public static string Format(TimeSpan span, TimeSpanParts parts) {
-			string result = Regex.Replace(span.ToString(), @"(?:(.+)(\.\d+)|.+)", "$1$2");
+			string result = Regex.Replace(span.ToString(), @"^(.+?)(\.\d+)?$", "$1$2");
 			if ((parts & TimeSpanParts.Fraction) == 0)
 				result = Regex.Replace(result, @"\.\d+", "");
 			if ((parts & TimeSpanParts.Full) == 0)
-				result = Regex.Replace(result, @"(?:(.+)(\.\d+)|.+)", "$1");
+				result = Regex.Replace(result, @"^(.+?)(\.\d+)?$", "$1");
 			return result;
 		}
 		public static string Format(TimeSpan span) {
@@ -122,7 +122,7 @@ namespace A {
 
 		public static string Date_Format(CultureInfo culture) {
 
-			return Regex.Replace(culture.DateTimeFormat.LongDatePattern, @"(?:^|[^dMy])([dMy]+).*", "");
+			return Regex.Replace(culture.DateTimeFormat.LongDatePattern, @"^dddd[\s,]*|[\s,]*dddd$", "");
 		}
 
 		public static string Date_Format() {
