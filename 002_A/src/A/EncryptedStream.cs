@@ -27,7 +27,7 @@ namespace A {
 			
 			Stream stream;
 				if (mode == Stream_Mode.Write) {
-					stream = new FileStream (path, FileMode.OpenOrCreate, FileAccess.Write);
+					stream = new FileStream (path, FileMode.Create, FileAccess.Write);
 				} else {
 					stream = new FileStream (path, FileMode.Open, FileAccess.Read);
 				}
@@ -107,6 +107,10 @@ namespace A {
 		}
 
 		public void Dispose () {
+			if (this.Mode == Stream_Mode.Write) {
+				this.Close ();
+				return;
+			}
 			this.base_stream.Dispose ();
 			this.crypto_stream.Dispose ();
 			if (this.Is_Compressed) {
