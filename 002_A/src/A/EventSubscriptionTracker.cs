@@ -474,10 +474,15 @@ namespace A
                 mod_backup.Comparisons.Add(membersoror_byinst);
             }
 
-            // ivm is the snapshot with more members and ivm2 the one with fewer; the tail loop
-            // below walks the members only ivm has.
-            Snapshot ivm = before.Members.Length > after.Members.Length ? before : after;
+            // Instance members start at split_0 in before and at split_1 in after; shift maps a
+            // before index onto the matching after index.
+            int shift = split_1 - split_0;
+
+            // ivm is the snapshot with more instance members and ivm2 the one with fewer; the tail
+            // loop below walks the members only ivm has, starting at tailStart.
+            Snapshot ivm = before.Members.Length + shift > after.Members.Length ? before : after;
             Snapshot ivm2 = ivm == before ? after : before;
+            int tailStart = ivm == before ? after.Members.Length - shift : before.Members.Length + shift;
 
             // Instance members that appear in after's static range are matched with an empty
             // Before, so all their handlers read as added.
@@ -494,17 +499,17 @@ namespace A
                 mod_backup.Comparisons.Add(members_byinst);
             }
 
-            for (int dex = split_1; dex < ivm2.Members.Length; dex++)
+            for (int dex = split_1; dex < Math.Min(after.Members.Length, before.Members.Length + shift); dex++)
             {
                 MemberComparison members_byinst = new MemberComparison();
-                members_byinst.Before = before.Members[dex];
+                members_byinst.Before = before.Members[dex - shift];
                 members_byinst.After = after.Members[dex];
                 mod_backup.Comparisons.Add(members_byinst);
             }
 
-            // Members past the shorter snapshot's end get an empty partner. Taken from before,
+            // Members past the shorter instance range get an empty partner. Taken from before,
             // they read as all removed; taken from after, as all added.
-            for (int dex = ivm2.Members.Length; dex < ivm.Members.Length; dex++)
+            for (int dex = tailStart; dex < ivm.Members.Length; dex++)
             {
                 MemberComparison members_byinst = new MemberComparison();
                 MemberHandlers empty = new MemberHandlers
