@@ -46,6 +46,7 @@ public class FileMessageQueue <T> where T : class  {
 			serializer.IZ (message, file);
 		} catch {
 			WKL.GZ (file);
+			throw;
 		} finally {
 			ReleaseLockFile ();
 		}
@@ -88,13 +89,20 @@ public class FileMessageQueue <T> where T : class  {
 	private string lockFile;
 	private void AcquireLockFile () {
 		var start = DateTime.Now;
-		while (File.Exists (lockFile)) {
-			if (DateTime.Now.Subtract (start).TotalMilliseconds > LockTimeoutMilliseconds) {
-				throw new Exception ("Timeout waiting for lock file to go away");
+		while (true) {
+			try {
+				using (var fs = new FileStream (lockFile, FileMode.CreateNew, FileAccess.Write, FileShare.None))
+				using (var writer = new StreamWriter (fs)) {
+					writer.Write (HYL.GZ ("{0} {1}", DateTime.Now, Thread.CurrentThread.ManagedThreadId));
+				}
+				return;
+			} catch (IOException) {
+				if (DateTime.Now.Subtract (start).TotalMilliseconds > LockTimeoutMilliseconds) {
+					throw new Exception ("Timeout waiting for lock file to go away");
+				}
+				Thread.Sleep (100);
 			}
-			Thread.Sleep (100);
 		}
-		File.WriteAllText (lockFile, HYL.GZ ("{0} {1}", DateTime.Now, Thread.CurrentThread.ManagedThreadId));
 
 	}
 	private void ReleaseLockFile () {
