@@ -26,9 +26,8 @@ namespace A
 
     public void Write_Element(string Name, object Value)
       {
-      // Value.ToString() is used as a format string, so braces in it are read as placeholders by
-      // GZ.J.
-      Write_Element(Name, Value.ToString(), new object[0]);
+      // Value.ToString() is written as it is, so braces in it are kept as text.
+      WriteElementString(Name, Value.ToString());
       }
 
     public void Write_Element(string Name, string Format, params object[] Args)
