@@ -306,7 +306,7 @@ namespace A
             }
             else
             {
-                dictionary = new Dictionary<TKey, TValue>(items);
+                dictionary = new Dictionary<TKey, TValue>(items, ((Dictionary<TKey, TValue>) dictionary).Comparer);
             }
             RaiseCollectionChanged(NotifyCollectionChangedAction.Add, items.ToArray());
         }
