@@ -88,9 +88,9 @@ namespace A {
                 }
 
                 ulong value = OA.MX(Data);
-                // Because only one numeric bound may be set, a zero H with a nonzero E rejects any
-                // value above zero.
-                if(value > Ranges.H || value < Ranges.E) {
+                // Because only one numeric bound may be set, a zero H leaves the maximum
+                // unbounded.
+                if((Ranges.H != 0 && value > Ranges.H) || value < Ranges.E) {
                     return BJ.Q(LN.H(29099) + Ranges.E.ToString() + LN.H(24200) + Ranges.H.ToString());
                 }
             } // if
