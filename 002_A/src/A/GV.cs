@@ -53,7 +53,7 @@ namespace A
         public VV this[int E]
         {
             get { return this.E[E]; }
-            set { this.E[E] = value; }
+            set { this.E[E] = value; _rangeComputed = false; }
         }
         public int J { get { return E.Count; } }
         public T O { get { EnsureRange(); return _minimum; } }
@@ -72,6 +72,7 @@ namespace A
             item.E = E;
             item.H = H;
             this.E.Add(item);
+            _rangeComputed = false;
             return item;
         }
 
