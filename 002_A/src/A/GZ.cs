@@ -90,7 +90,7 @@ namespace A
 
 		public static string FormatInvariant(string format, ArrayList args)
 		{
-			return Format(CultureInfo.InvariantCulture, format, args);
+			return Format(CultureInfo.InvariantCulture, format, args.ToArray());
 		}
 
 		public static string Format(IFormatProvider provider, string format, params object[] args)
@@ -245,9 +245,11 @@ namespace A
 			string[] arrWords = text.Split(' ');
 			OV builder = new OV();
 			int count = 0;
+			int position = 0;
 
 			foreach(string s in arrWords)
 			{
+				position++;
 				int intLength = s.Length;
 				count += intLength;
 				if(count>width)
@@ -255,7 +257,7 @@ namespace A
 					count = 0;
 					builder.J(s);
 				}
-				else if(s != arrWords.Last())
+				else if(position != arrWords.Length)
 				{
 					builder.T(s + " ");
 				}
@@ -431,14 +433,17 @@ namespace A
 		public static string ComputeMd5(string text)
 		{
 			// One MD5 instance is created on first use and shared by every later call.
-			if(md5 == null)
-				md5 = new MD5CryptoServiceProvider();
+			lock(md5Lock)
+			{
+				if(md5 == null)
+					md5 = new MD5CryptoServiceProvider();
 
-			// The text is hashed as ASCII, so non-ASCII characters are replaced by '?' before
-			// hashing.
-			byte[] bytes = ToAsciiBytes(text);
+				// The text is hashed as ASCII, so non-ASCII characters are replaced by '?' before
+				// hashing.
+				byte[] bytes = ToAsciiBytes(text);
 
-			return OA.U(md5.ComputeHash(bytes));
+				return OA.U(md5.ComputeHash(bytes));
+			}
 		}
 
 		/// <summary>
@@ -720,7 +725,7 @@ namespace A
 		/// <date>2007年12月31日</date>
 		public static string EscapeQuotes(string text)
 		{
-			return Regex.Replace(text, @"(?!\\)'", match => match.Result("\\'").ToUpper());
+			return Regex.Replace(text, @"(?<!\\)'", match => match.Result("\\'").ToUpper());
 		}
 
 		#endregion
@@ -733,7 +738,7 @@ namespace A
 		/// <date>2008年1月10日</date>
 		public static string UpperCaseQuoted(string text)
 		{
-			return Regex.Replace(text, @"(?:""((?:\\""|[^""])*)"")|([a-z]+)", match => match.Result("$1").ToUpper());
+			return Regex.Replace(text, @"(?:""((?:\\""|[^""])*)"")|([a-z]+)", match => match.Result("$1$2").ToUpper());
 		}
 
 		#endregion
@@ -765,7 +770,10 @@ namespace A
 			string prefix = string.Empty;
 
 			if (!string.IsNullOrEmpty(text))
+			{
 				prefix = "@";
+				text = text.Replace("\"", "\"\"");
+			}
 
 			return string.Format(@"{1}""{0}""", text, prefix);
 		}
@@ -821,7 +829,7 @@ namespace A
 		/// </summary>
 		public static string UnescapeUnicodeSequences(string text)
 		{
-			return Regex.Replace(text, @"(?i:\\u[0-9A-Fa-f]{4})|[\x0-\xFF]*", match => HexToUtf32(match.Result(LN.H(4888))));
+			return Regex.Replace(text, @"(?i:\\u[0-9A-Fa-f]{4})|[\x00-\xFF]*", match => HexToUtf32(match.Result(LN.H(4888))));
 		}
 
 		#endregion
@@ -913,14 +921,14 @@ namespace A
 
 			bool space = (options & TruncateOptions.SpaceBeforeSuffix) == TruncateOptions.SpaceBeforeSuffix;
 
-			// Room for the suffix is reserved before cutting: Dots takes 1 off the length (2 with
+			// Room for the suffix is reserved before cutting: Dots takes 3 off the length (4 with
 			// a space) and Ellipsis takes 2 (3 with a space).
 			if (dots)
 			{
 				if (space)
-					length -= 2;
+					length = Math.Max(0, length - 4);
 				else
-					length--;
+					length = Math.Max(0, length - 3);
 			}
 
 			if (ellipsis)
@@ -936,7 +944,7 @@ namespace A
 
 			string result = text;
 			// LastIndexOf searches backwards starting at index "length". TruncateAtWord("hello
-			// world foo", 10) reduces the length to 8, finds the space at 5 and gives "hello ...".
+			// world foo", 10) reduces the length to 6, finds the space at 5 and gives "hello ...".
 			int lastSpace = result.LastIndexOf(" ", length, StringComparison.CurrentCultureIgnoreCase);
 
 			if (atWord == false)
@@ -1143,7 +1151,7 @@ namespace A
 		{
 			// Runs of three or more "\r\n" line breaks collapse to a single "\n".
 			text = Regex.Replace(text, @"(?:" + @"\r\n\r\n\r\n" + ")+", "\n", RegexOptions.Multiline);
-			text = Regex.Replace(text, @"(?s:" + "\\\"" + @"( |.)*?" + "\\\"" + ")", match => match.Result("$1") + "\n");
+			text = Regex.Replace(text, @"(?s:" + "\\\"" + @"((?: |.)*?)" + "\\\"" + ")", match => match.Result("$1") + "\n");
 			return text;
 		}
 
@@ -1538,6 +1546,8 @@ namespace A
 
 		private static MD5CryptoServiceProvider md5;
 
+		private static readonly object md5Lock = new object();
+
 		#endregion
 
 		#endregion
@@ -1597,7 +1607,7 @@ namespace A
 				match = Regex.Match(html, @"<([^(a-z)>]*?(!DOCTYPE|meta|br|img).*?)>([^$]*)");
 				if (match.Success)
 				{
-					html = match.Result("$2");
+					html = match.Result("$3");
 					result = result + match.Result("$1") + Lead;
 					lineLength = lineStart = Lead.Length;
 				}
@@ -1742,8 +1752,8 @@ namespace A
 		/// <param name="useEncoding">UseEncodeMode</param>
 		public QueryString(string url, bool useEncoding)
 		{
+			this.UseEncoding = useEncoding;
 			ScriptName = url;
-			this.UseEncoding = false;
 		}
 
 		#endregion
@@ -1869,7 +1879,7 @@ namespace A
 		/// <date>2010/1/21</date>
 		public static string UnescapeUnicode(string text)
 		{
-			return Regex.Replace(text, "(?i:" + @"\u([0-9A-Fa-f]{4})" + "|" + @"\x00-\xFF]*" + ")", match => TextFunctions.HexToUtf32(match.Result("$1")));
+			return Regex.Replace(text, "(?i:" + @"\\u([0-9A-Fa-f]{4})" + "|" + @"[\x00-\xFF]*" + ")", match => TextFunctions.HexToUtf32(match.Result("$1")));
 		}
 
 		#endregion
@@ -1896,9 +1906,9 @@ namespace A
 				value = Encode(value);
 
 				if (!String.IsNullOrEmpty(query))
-					query = @";";
+					query += @";";
 
-				query = key + @";" + value.ToString();
+				query += key + @"=" + value.ToString();
 
 				#endregion
 			}
@@ -2005,7 +2015,7 @@ namespace A
 				while (EnumMc.MoveNext())
 				{
 					Match Mc = (Match)EnumMc.Current;
-					int TempVar = Ray.Add(Decode(Mc.Result("$1")));
+					int TempVar = Ray.Add(Decode(Mc.Result("$2")));
 				}
 
 				return EE.E(Ray.ToArray());
