@@ -351,7 +351,7 @@ namespace A
                         foreach (Delegate subscriber in handler.GetInvocationList()) {
                             // Distinctness is decided by the hash code of each target, so two
                             // different targets with equal hash codes count once.
-                            targets[subscriber.Target.GetHashCode()] = null;
+                            targets[subscriber.Target != null ? subscriber.Target.GetHashCode() : subscriber.Method.GetHashCode()] = null;
                         }
                     }
                 }
@@ -565,7 +565,11 @@ namespace A
         #endregion
 
         public static String GetOrdinalSuffix(int number) {
-            switch (number) {
+            int lastTwo = Math.Abs(number % 100);
+            if (lastTwo >= 11 && lastTwo <= 13) {
+                return IIL.ZZ(38230);
+            }
+            switch (Math.Abs(number % 10)) {
             case 1:
                 return IIL.ZZ(38215);
             case 2:
