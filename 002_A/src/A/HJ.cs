@@ -14,7 +14,7 @@ namespace A
         public static HJ.EJ E(HJ.WT E)
         {
             HJ.EJ result = new HJ.EJ();
-            Free.BigRational candidate = new Free.BigRational((BigInteger)E.K.H);
+            Free.BigRational candidate = Free.BigRational.YM(E.K.H);
             Free.BigRational step = new Free.BigRational((BigInteger)1, (BigInteger)OA.W(8));
             int iterations = 0;
             int lowerRejects = 0;
