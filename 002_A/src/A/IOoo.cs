@@ -60,7 +60,13 @@ cachedEvents = null;
             }
 
             var
-              larger = before.Members.Length > after.Members.Length ? before : after;
+              instanceBefore = before.Members.Length - staticBefore;
+            var
+              instanceAfter = after.Members.Length - staticAfter;
+            var
+              shared = Math.Min(instanceBefore, instanceAfter);
+            var
+              larger = instanceBefore > instanceAfter ? before : after;
             var
               smaller = larger == before ? after : before;
 
@@ -81,19 +87,19 @@ cachedEvents = null;
                 comparison.Pairs.Add(pair);
             }
 
-            // Members past both static blocks but inside the shorter array are again paired by
-            // position.
-            for (int index = staticAfter; index < smaller.Members.Length; index++)
+            // Members past each snapshot's static block are paired by their position after that
+            // block.
+            for (int offset = 0; offset < shared; offset++)
             {
                 var pair = new MemberComparison();
-                pair.Before = before.Members[index];
-                pair.After = after.Members[index];
+                pair.Before = before.Members[staticBefore + offset];
+                pair.After = after.Members[staticAfter + offset];
                 comparison.Pairs.Add(pair);
             }
 
             // Members only present in the longer snapshot get an empty partner: on the "before"
             // side they read as removals, on the "after" side as additions.
-            for (int index = smaller.Members.Length; index < larger.Members.Length; index++)
+            for (int index = (larger == before ? staticBefore : staticAfter) + shared; index < larger.Members.Length; index++)
             {
                 var pair = new MemberComparison();
                 var empty = new MemberSnapshot
@@ -804,9 +810,12 @@ SnapshotComparison
             // are not atomic.
             if (Assemblies_Cached.Contains(assembly)) { return; }
             CacheAssembly(assembly);
-            // Unlike CacheLoadedEvents, a GetTypes failure here is not caught and leaves the
-            // assembly cached with only some of its events.
-            foreach (var type in args.LoadedAssembly.GetTypes())
+            // A GetTypes failure here keeps the types that did load, so their events are still
+            // cached.
+            System.Type[] loadedTypes;
+            try { loadedTypes = args.LoadedAssembly.GetTypes(); }
+            catch (System.Reflection.ReflectionTypeLoadException ex) { loadedTypes = ex.Types.Where(item => item != null).ToArray(); }
+            foreach (var type in loadedTypes)
             {
                 // FlattenHierarchy adds public and protected static events of base types, so one
                 // event can be found through several types; the set keeps it once.
