@@ -49,7 +49,7 @@ namespace A {
             System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(image.Width, image.Height, pixelFormat);
             using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap)) {
                 // The image is drawn at the origin with no scaling onto a bitmap of the same size.
-                graphics.DrawImage(image, 0, 0);
+                graphics.DrawImage(image, 0, 0, image.Width, image.Height);
             }
 
             return bitmap;
