@@ -12,8 +12,8 @@ namespace A {
         private const byte DefaultIndentSize = 3;
         public StringBuilder Q = new StringBuilder();
         /// <summary>
-        /// Indent strings are cached by width and shared by all instances; the dictionary has no
-        /// locking.
+        /// Indent strings are cached by width and shared by all instances; access to the dictionary
+        /// is locked.
         /// </summary>
         private static readonly Dictionary<int, string> indentCache = new Dictionary<int, string>();
         public OV()
@@ -124,9 +124,11 @@ namespace A {
             // Example: level 2 with the default size gives a 6-space prefix.
             int width = level * E;
             string value = null;
-            if (!indentCache.TryGetValue(width, out value)) {
-                value = new string(' ', width);
-                indentCache[width] = value;
+            lock (indentCache) {
+                if (!indentCache.TryGetValue(width, out value)) {
+                    value = new string(' ', width);
+                    indentCache[width] = value;
+                }
             }
 
             return value;
