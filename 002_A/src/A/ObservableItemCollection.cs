@@ -27,8 +27,8 @@ namespace A
         }
 
         public ObservableItemCollection() {
-            // Item subscriptions are kept only through CollectionChanged; Reset, as raised by
-            // Clear, is not handled, so items cleared that way stay subscribed.
+            // Item subscriptions are kept through CollectionChanged; Reset, as raised by
+            // Clear, is handled in ClearItems, which detaches the cleared items.
             CollectionChanged += OnCollectionChanged;
         }
         public ObservableItemCollection(int count) : this()
@@ -43,6 +43,12 @@ namespace A
 
         public ObservableCollection<T> Items {
             get { return this; }
+        }
+
+        protected override void ClearItems() {
+            List<T> old = new List<T>(this);
+            base.ClearItems();
+            RemoveItems(old);
         }
 
         void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e) {
