@@ -71,7 +71,7 @@ namespace A {
 
             } catch {
                 DT.J(path);
-                return;
+                throw;
             } finally {
                 Release_Mutex();
             }
@@ -122,6 +122,7 @@ namespace A {
         private void Acquire_Mutex() {
          DateTime dt = DateTime.Now;
 
+            while (true) {
             while (File.Exists(mutex_path)) {
                if ( DateTime.Now.Subtract(dt).TotalMilliseconds > Mutex_Timeout)
                     throw new Exception("Trouble acquiring mutex T0E");
@@ -129,7 +130,18 @@ namespace A {
                 System.Threading.Thread.Sleep(100);
             }
 
-            File.WriteAllText(mutex_path, GZ.J("QUEUED AT {0:s} by thread id {1}", DateTime.Now, System.Threading.Thread.CurrentThread.ManagedThreadId));
+            try {
+                using (FileStream fs = new FileStream(mutex_path, FileMode.CreateNew, FileAccess.Write, FileShare.None))
+                using (StreamWriter w = new StreamWriter(fs))
+                    w.Write(GZ.J("QUEUED AT {0:s} by thread id {1}", DateTime.Now, System.Threading.Thread.CurrentThread.ManagedThreadId));
+                return;
+            } catch (IOException) {
+               if ( DateTime.Now.Subtract(dt).TotalMilliseconds > Mutex_Timeout)
+                    throw new Exception("Trouble acquiring mutex T0E");
+
+                System.Threading.Thread.Sleep(100);
+            }
+            }
         }
 
         private void Release_Mutex() {
