@@ -31,19 +31,19 @@ namespace A
 
             if (inpc !=  null)
             {
-                ACL.GZ(inpc, new EventHandler<PropertyChangedEventArgs>(Object_Changed));
+                obj_event = ACL.GZ(inpc, new EventHandler<PropertyChangedEventArgs>(Object_Changed));
 
-                // Only this subscription is kept in inpc_event, so Dispose removes the caller's
-                // handler and leaves the Object_Changed subscription in place.
+                // This subscription is kept in inpc_event and the Object_Changed subscription in
+                // obj_event, so Dispose removes both.
                 if (OnObjChanged != null) 
                 {
                     inpc_event = ACL.GZ((INotifyPropertyChanged)this, OnObjChanged);
                 }
             }
 
-            if (Object is MAL) 
+            else if (Object is MAL) 
             {
-                ACL.GZ(inpc, new EventHandler<PropertyChangedEventArgs>(Object_Changed));
+                obj_event = ACL.GZ(inpc, new EventHandler<PropertyChangedEventArgs>(Object_Changed));
 
                 if (OnObjChanged != null) 
                 {
@@ -86,6 +86,7 @@ namespace A
         }
 
         private ACL inpc_event;
+        private ACL obj_event;
 
         public void OnValueChanged(EventHandler<PropertyChangedEventArgs> valueUpdated) 
         {
@@ -115,6 +116,11 @@ namespace A
             if (inpc_event != null) 
             {
                 ((HCL<INotifyPropertyChanged, PropertyChangedEventArgs>)inpc_event).Dispose();
+            }
+
+            if (obj_event != null) 
+            {
+                ((HCL<INotifyPropertyChanged, PropertyChangedEventArgs>)obj_event).Dispose();
             }
         }
     }
