@@ -202,6 +202,7 @@ namespace A
                         {
 
                             One_Task.WorkerThread = new Thread(() => RunTask(One_Task));
+                            One_Task.State = TaskState.Running;
                             One_Task.WorkerThread.Start();
                         }
                     }
