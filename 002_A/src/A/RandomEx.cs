@@ -32,12 +32,12 @@ namespace A
         }
 
         /// <summary>
-        /// The cast truncates toward zero, so maximum itself is never returned. For example,
+        /// The value is rounded down, so maximum itself is never returned. For example,
         /// NextInt(0, 10) gives 0 to 9.
         /// </summary>
         public int NextInt(int minimum, int maximum)
         {
-            return (int)NextInRange(minimum, maximum);
+            return (int)Math.Floor(NextInRange(minimum, maximum));
         }
 
         public uint NextUInt(uint minimum, uint maximum)
