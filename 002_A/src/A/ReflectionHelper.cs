@@ -445,7 +445,7 @@ namespace A
             ///    Locate and return if available the requested method.
             ///<summary>
 
-            return instance.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic);
+            return instance.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
         }
 
         public static MemberInfo FindMember(object instance, string name)
