@@ -114,6 +114,7 @@ namespace A {
                     // Publish that instance so that the clients can find it on the channel they already know about
                     var objref = RemotingServices.Marshal(obj, Info.L);
 
+                    Info.E = obj;
                     return obj;
 
                     //We were not the first. Others were already running
@@ -136,6 +137,7 @@ namespace A {
                     // Return a proxy that points to the server's channel and published object
                     var uri = (@"ipc://" + Info.U + "/" + Info.L);
                     var proxy = Activator.GetObject(typeof(T), uri);
+                    Info.E = (T)proxy;
                     return (T)proxy;
 
                 }
@@ -152,6 +154,8 @@ namespace A {
             var lock_ = Lock();
             try {
 
+                if (Info.J && Info.E != null)
+                    RemotingServices.Disconnect((MarshalByRefObject)Info.E);
                 Info.E = null;
                 if (Info.T != null) {
                     ChannelServices.UnregisterChannel((IChannel)Info.T);
