@@ -89,6 +89,8 @@ public class RemotingSingleton <T> : MarshalByRefObject where T : MarshalByRefOb
 	public static T Reset (params object[] ctor_args ) {
 		RemotingSingleton<T>.AcquireLock ();
 		try {
+			if (RemotingSingleton<T>.Configuration.GZ && RemotingSingleton<T>.Configuration.WZ != null)
+				RemotingServices.Disconnect ((MarshalByRefObject) RemotingSingleton<T>.Configuration.WZ);
 			RemotingSingleton<T>.Configuration.WZ = null;
 			if (RemotingSingleton<T>.Configuration.OZ != null)
 				ChannelServices.UnregisterChannel (RemotingSingleton<T>.Configuration.OZ);
