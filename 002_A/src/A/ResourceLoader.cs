@@ -112,8 +112,8 @@ namespace A {
 
         private string Qualify_Name(string name)
         {
-            name = Regex.Replace(name, "/", "/");
-            return this.Namespace_Name + "/" + name;
+            name = Regex.Replace(name, "/", ".");
+            return this.Namespace_Name + "." + name;
 
         }
 
