@@ -278,12 +278,11 @@ namespace A
 					stringBuilder.Append(Serial.ReadExisting());
 					// The final delimiter is used as a regex pattern; a GUID string has only hex
 					// digits and hyphens, so it matches literally.
-					Match match = Regex.Match(stringBuilder.ToString(), finalDelimiter);
+					Match match = Regex.Match(stringBuilder.ToString(), "([\\s\\S]*?)" + finalDelimiter);
 					if (match.Success)
 					{
-						// The pattern has no capture group, so "$1" expands to the literal text
-						// "$1" rather than to the captured output; the following replace then
-						// strips only lines starting with the start delimiter.
+						// Group 1 holds the text read before the final delimiter; the following
+						// replace then strips only lines starting with the start delimiter.
 						result = Regex.Replace(match.Result("$1"), initialDelimiter + "([\\s\\S]*?)\n", "");
 						break;
 					}
