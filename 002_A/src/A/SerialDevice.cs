@@ -240,7 +240,7 @@ namespace A {
                 StringBuilder buffer = new StringBuilder();
                 while (true) {
                     buffer.Append(this.Serial.ReadExisting());
-                    var match = Regex.Match(buffer.ToString(), endTag);
+                    var match = Regex.Match(buffer.ToString(), "(" + startTag + "[\r\n]+[\\s\\S]*?)" + endTag);
                     if (match.Success) {
                         var result = Regex.Replace(match.Result("$1"), startTag + "[\r\n]+", "");
                         return result;
