@@ -29,6 +29,8 @@ namespace A
 		private object					Result;
 		private bool					Done;
 		private string					Dir;
+		private readonly object			Sync	= new object();
+		private object					Current;
 
 		protected abstract void			Load();
 
@@ -105,14 +107,26 @@ namespace A
 					Time_Last_Used = DateTime.UtcNow;
 
 
+					var c = new object();
+					lock (Sync)
+					{
+						Current	= c;
 					Done		= false;
 					Error		= null;
 						Result	= default(E);
+					}
 
-					Pending		= () =>{try {Result = a();}
-									catch(Exception x){Error=x;}
+					Pending		= () =>{E r = default(E); Exception z = null;
+									try {r = a();}
+									catch(Exception x){z=x;}
+									lock (Sync)
+									{
+										if (Current != c) return;
+										Result	= r;
+										Error	= z;
 									Done	= true;
 									Pending	= null;
+									}
 								   };
 
 
@@ -178,14 +192,15 @@ namespace A
 		{
 			YH.O(LN.H(12921));
 
-			// The thread never ends and is not a background thread, so it can keep the process
+			// The thread never ends; it is a background thread, so it does not keep the process
 			// alive after work is finished.
 			while(true)
 			{
-				if (Pending!=null)
+				var p = Interlocked.Exchange(ref Pending, null);
+				if (p!=null)
 				{
 					YH.O(LN.H(12978));
-					Pending();
+					p();
 				}
 			
 				Thread.Sleep(1);
@@ -194,7 +209,9 @@ namespace A
 
 		private void Start_Worker()
 		{
-			Worker = new Thread(Worker_Loop);
+			if (Worker != null)
+				return;
+			Worker = new Thread(Worker_Loop) { IsBackground = true };
 			Worker.Start();
 
 		}
