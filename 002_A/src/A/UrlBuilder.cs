@@ -99,7 +99,7 @@ namespace A
 		public UrlBuilder(string url, bool rawQuery)
 		{
 			BaseUrl = url;
-			RawQuery = false;
+			RawQuery = rawQuery;
 		}
 
 		/// <summary>
@@ -150,9 +150,9 @@ namespace A
 				value = Encode(value);
 				if (!string.IsNullOrEmpty(query))
 				{
-					query = IIL.ZZ(984);
+					query += IIL.ZZ(984);
 				}
-				query = key + IIL.ZZ(984) + value;
+				query += HYL.GZ(IIL.ZZ(47630), new object[] { key, value });
 			}
 			else
 			{
