@@ -65,6 +65,13 @@ namespace Tests
 		}
 
 		[Fact]
+		public void D1_common_multiples_stay_inside_the_range_when_none_fits()
+		{
+			// 3 MHz and 2 MHz first meet at 6 MHz, and no multiple of 3 MHz lies in 4..5 MHz
+			Assert.Empty(MultipleFinder.Find_Range_Multiples(MHz(3), MHz(2), MHz(4), MHz(5), 1, -1, QFL.FindLeastCommonMultiple, null));
+		}
+
+		[Fact]
 		public void Protected_plan_content_stays_locked_without_an_unlocked_build()
 		{
 			FeatureLocker.ClearBuild();

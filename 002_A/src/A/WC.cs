@@ -86,7 +86,7 @@ namespace A {
         /// to limit. Returns null if no match is found within limit.
         /// </summary>
         public static RationalFraction Q(RationalFraction first, RationalFraction second, ulong limit = ulong.MaxValue) {
-            if (RationalFraction.VX(first, second)) return new RationalFraction(1L, 1L);
+            if (RationalFraction.VX(first, second)) return first;
             if (RationalFraction.TX(first, second)) {
                 var swap = first;
                 first = second;
@@ -183,6 +183,7 @@ namespace A {
                 J();
                 if (step != 1 && multiplier % step != 0) continue;
                 var product = RationalFraction.AX(first, RationalFraction.GX(multiplier));
+                if (RationalFraction.TX(product, min) || RationalFraction.OX(product, max)) continue;
                 var ratio = RationalFraction.EX(product, second);
                 // Only whole ratios give a valid second multiplier. When step is not 1, both
                 // multipliers must be multiples of step.
@@ -472,7 +473,7 @@ namespace A {
         public static double[] OX(double min, double max, double factor) {
             if (max == min) return new double[] { max };
             if (max < min) throw new ArgumentException(LN.H(32387));
-            if (factor <= 0) throw new ArgumentException(LN.H(32428));
+            if (factor <= 1) throw new ArgumentException(LN.H(32428));
             var l = new List<double>();
             var current = min;
             var nextDecade = BX(min);
