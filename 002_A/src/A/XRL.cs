@@ -46,7 +46,7 @@ namespace A
             }
             catch (AbandonedMutexException)
             {
-                return mutex.WaitOne(timeout, false);
+                return true;
             }
         }
 
