@@ -541,7 +541,7 @@ namespace A
 		}
 
 		/// <summary>
-		/// Needs a seekable stream. It reads up to 20 bytes, tests them in three encodings, and
+		/// Needs a seekable stream. It reads enough bytes to hold the marker in UTF-16, tests them in three encodings, and
 		/// always rewinds to 0 so the caller reads from the start.
 		/// </summary>
 		protected virtual bool HasEncryptHeader(Stream stream)
@@ -551,8 +551,8 @@ namespace A
 				throw new SerializationException("Cannot look for Encrypt header. Stream is not seekable");
 			}
 			string value = "<EncryptedAESKey xmlns=\"";
-			byte[] array = new byte[20];
-			int count = stream.Read(array, 0, 20);
+			byte[] array = new byte[Encoding.Unicode.GetPreamble().Length + Encoding.Unicode.GetByteCount(value)];
+			int count = stream.Read(array, 0, array.Length);
 			bool result = Encoding.ASCII.GetString(array).Contains(value) || Encoding.UTF8.GetString(array).Contains(value) || Encoding.Unicode.GetString(array).Contains(value);
 			stream.Position = 0L;
 			return result;
