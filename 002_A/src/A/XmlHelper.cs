@@ -338,7 +338,7 @@ namespace A
 
             using (Utf8StringWriter stringWriter = new Utf8StringWriter())
             {
-                Document_Source.Save(stringWriter, SaveOptions.None);
+                Document_Source.Save(stringWriter, SaveOptions.DisableFormatting);
 
                 return stringWriter.ToString();
             }
