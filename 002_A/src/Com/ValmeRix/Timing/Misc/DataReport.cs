@@ -89,7 +89,7 @@ namespace Com.ValmeRix.Timing.Misc
         }
 
         public ReadOnlyCollection<IList<RowItem>> Report => report.AsReadOnly();
-        public ReadOnlyCollection<string> ReportHeader => reportHeader.AsReadOnly();
+        public ReadOnlyCollection<string> ReportHeader => (reportHeader ?? new List<string>()).AsReadOnly();
 
         public DataReport()
         {
