@@ -212,19 +212,13 @@ namespace Com.ValmeRix.Timing.Misc
 				{
 					for (var i = 0; i < items.Count; i++)
 					{
-						// The pattern has no capture groups, so "$1" and "$2" add nothing and each
-						// run of two or more spaces becomes a single &nbsp;.
+						// Each run of two or more spaces becomes a single &nbsp;.
 						items[i] = Regex.Replace(items[i].ToString(), "[ ]{2,}", delegate (Match match)
 						{
-							return match.Result("$1") + "&nbsp;" + match.Result("$2");
+							return "&nbsp;";
 						});
 					}
 				}
-			}
-
-			if (Line_Format == LineOutputFormat.HTML)
-			{
-				Emit("<tr>");
 			}
 
 			if (Line_Format == LineOutputFormat.Text)
@@ -236,11 +230,6 @@ namespace Com.ValmeRix.Timing.Misc
 			else
 			{
 				Emit(items);
-			}
-
-			if (Line_Format == LineOutputFormat.HTML)
-			{
-				Emit("</tr>");
 			}
 
 			_headerDepth--;
