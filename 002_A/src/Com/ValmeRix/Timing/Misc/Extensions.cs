@@ -256,9 +256,11 @@ namespace Com.ValmeRix.Timing.Misc
 		{
 			HashSet<TKey> seen = new HashSet<TKey>();
 			// Keeps the first item per key and preserves source order.
-			return from e in source
-			where seen.Add(selector(e))
-			select e;
+			foreach (T e in source) {
+				if (seen.Add(selector(e))) {
+					yield return e;
+				}
+			}
 		}
 
 		public static void AddRegister(this IList<IL> list, RegisterData register)
