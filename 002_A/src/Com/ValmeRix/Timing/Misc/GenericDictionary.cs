@@ -28,6 +28,7 @@ namespace Com.ValmeRix.Timing.Misc
         public GenericDictionary(IDictionary<TKey, TValue> dictionary)
         {
             this.SetDictionaryAndNotificationSource(new Dictionary<TKey, TValue>(dictionary));
+            this.AddItemsToNotificationSource(this.Dictionary.ToArray());
         }
 
         public GenericDictionary(IEqualityComparer<TKey> comparer)
@@ -43,6 +44,7 @@ namespace Com.ValmeRix.Timing.Misc
         public GenericDictionary(IDictionary<TKey, TValue> dictionary, IEqualityComparer<TKey> comparer)
         {
             this.SetDictionaryAndNotificationSource(new Dictionary<TKey, TValue>(dictionary, comparer));
+            this.AddItemsToNotificationSource(this.Dictionary.ToArray());
         }
 
         public GenericDictionary(int capacity, IEqualityComparer<TKey> comparer)
@@ -206,6 +208,7 @@ namespace Com.ValmeRix.Timing.Misc
             bool result = this.Dictionary.Remove(key);
             if (result)
             {
+                this.RemoveItemsFromNotificationSource(new[] { new KeyValuePair<TKey, TValue>(key, value) });
                 this.OnCollectionChanged();
             }
 
@@ -250,6 +253,7 @@ namespace Com.ValmeRix.Timing.Misc
             // Clearing an empty dictionary raises no events.
             if (this.Count > 0)
             {
+                this.RemoveItemsFromNotificationSource(this.Dictionary.ToArray());
                 this.Dictionary.Clear();
                 this.OnCollectionChanged();
             }
@@ -283,7 +287,7 @@ namespace Com.ValmeRix.Timing.Misc
 
         public bool Remove(KeyValuePair<TKey, TValue> item)
         {
-            return this.Remove(item.Key);
+            return this.Contains(item) && this.Remove(item.Key);
         }
 
         public IEnumerator<KeyValuePair<TKey, TValue>> GetEnumerator()
@@ -400,7 +404,7 @@ namespace Com.ValmeRix.Timing.Misc
                 }
                 else
                 {
-                    this.Dictionary = new Dictionary<TKey, TValue>(items);
+                    this.Dictionary = new Dictionary<TKey, TValue>(items, ((Dictionary<TKey, TValue>)this.Dictionary).Comparer);
                 }
 
                 // One Add event carries every pair, so the self-handler hooks each value that
