@@ -110,14 +110,10 @@ namespace Com.ValmeRix.Timing.Misc
                         Tokens[ic] = Regex.Replace(Tokens[ic].ToString(), @"\{(.)\}", m=>m.Result("<b>$1</b>"));
                 }
             }
-            if (Line_Format == LineOutputFormat.HTML)
-                Write_Line("<tr>");
             if (Line_Format == LineOutputFormat.Text)
                 CH = new TextTable(Tokens);
             else
                 Write_Line(Tokens);
-            if (Line_Format == LineOutputFormat.HTML)
-                Write_Line("</tr>");
             In_Table--;
         }
         public virtual void Write_Row(params object[] Tokens) => Write_Row((IList)Tokens);
@@ -358,7 +354,7 @@ namespace Com.ValmeRix.Timing.Misc
                 if (CI != null)
                 {
                     if (CI.Back_Color.HasValue)
-                        SB.AA("width={0} ".i(CI.Back_Color.Value.TRcolor()));
+                        SB.AA("bgcolor='{0}' ".i(CI.Back_Color.Value.TRcolor()));
                 }
                 SB.AA(">");
                 if (CI != null && CI.Fore_Color.HasValue)
