@@ -295,5 +295,12 @@ namespace Tests
 			Assert.Same(pi, RationalFraction.Force_Within_Limit(pi, (n, d) => true));
 			Assert.Null(RationalFraction.Force_Within_Limit(pi, (n, d) => false));
 		}
+
+		[Fact]
+		public void Rational_fraction_json_reads_back_what_it_writes()
+		{
+			string json = Newtonsoft.Json.JsonConvert.SerializeObject(new RationalFraction(16, 19));
+			Assert.Equal(new RationalFraction(16, 19), Newtonsoft.Json.JsonConvert.DeserializeObject<RationalFraction>(json));
+		}
 	}
 }
