@@ -193,9 +193,9 @@ namespace Com.ValmeRix.Timing.Misc {
 
         public int SX(T0 item) {
             for (int i = 0; i < Count; i++) {
-                // Compares by reference only, so an equal but distinct item is not found; XX uses
-                // Equals instead.
-                if ((object)this[i] == (object)item) {
+                // Compares reference types by reference only, so an equal but distinct item is not
+                // found; value types, which have no identity, use Equals, as XX does for all.
+                if (typeof(T0).IsValueType ? Equals(this[i], item) : (object)this[i] == (object)item) {
                     return i;
                 }
             }
@@ -214,7 +214,7 @@ namespace Com.ValmeRix.Timing.Misc {
         }
 
         public bool MX(T0 oldItem, T0 newItem) {
-            // Only the first reference-equal occurrence is replaced.
+            // Only the first occurrence matched by SX is replaced.
             int index = SX(oldItem);
             if (index == -1) {
                 return false;
