@@ -125,7 +125,8 @@ namespace Com.ValmeRix.Timing.Misc
         }
 
         private static bool SameBounds(Range<TValue> range1, Range<TValue> range2) {
-            return range1.GetHashCode() == range2.GetHashCode();
+            return EqualityComparer<TValue>.Default.Equals(range1.Min, range2.Min)
+                && EqualityComparer<TValue>.Default.Equals(range1.Max, range2.Max);
         }
 
         // The Si55xx part's names: whether a value is in the range, and a value forced into it.
