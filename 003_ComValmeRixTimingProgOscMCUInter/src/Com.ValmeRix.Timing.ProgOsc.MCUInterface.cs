@@ -460,14 +460,12 @@ namespace Com.ValmeRix.Timing.ProgOsc.MCUInterface
 			packet[0] = cmd_I2C_Transaction;
 			packet[1] = slaveAddress;
 			packet[2] = numberOfBytesToSendToSlave;
-			// The reply length equals the requested read count with no extra status byte. So a
-			// read count of 0 makes the response[0] status check fail with an index error, and for
-			// n>0 the first data byte is taken as the status.
+			// The reply is a status byte followed by the requested read count of data bytes.
 			packet[3] = numberOfBytesToReceiveFromSlave;
 
 		    StatusLogFile.WriteLine("CommunicateWithSlaveDevice", packet);
 
-            return DoATransaction(ref packet, numberOfBytesToReceiveFromSlave, "CommunicateSlaveDevice()", timeout_ms);
+            return DoATransaction(ref packet, numberOfBytesToReceiveFromSlave + 1, "CommunicateSlaveDevice()", timeout_ms);
 		}
 	
 		/// <summary>
