@@ -221,7 +221,17 @@ public class USBXpressDevice {
 					// Building the object opens no transfer, but it queries product strings and
 					// Windows device properties for index i, so this runs once for every attached
 					// device, supported or not.
-					var temp = new { USBDevice = new USBXpressDevice(i) };
+					USBXpressDevice usb_device;
+					try {
+						usb_device = new USBXpressDevice(i);
+					}
+					catch (Exception ex) {
+						Log.P(ex, "Could not read product strings for USBXpress device index {0}", i);
+						// ask the poll loop to discover again on its next tick
+						last_num_devices = -1;
+						continue;
+					}
+					var temp = new { USBDevice = usb_device };
 
 					// if there is a quick way to check if a USB device is 
 					// supported, give caller a chance to check it;
