@@ -1218,15 +1218,15 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 
 			if(action != PlanRecalcAction.ContinueOpen)
 			{
-				// should_save ends up true when the plan change was accepted without a successful
-				// save (migration declined, or Save_Design did not return Saved). In that case the
-				// title is reset to "New Design" and the message box is shown.
-				bool should_save = !(action == PlanRecalcAction.PromptToSave);
+				// should_save ends up true only when a save was asked for (PromptToSave, or the
+				// plan change was accepted) and Save_Design returned Saved. In that case the title
+				// is reset to "New Design" and the message box is shown.
+				bool should_save = action == PlanRecalcAction.PromptToSave;
                 if(action == PlanRecalcAction.ShowPlanChangedNoticeAndForceSave)
-					should_save = !bridge.Prompt_To_Migrate_Plan(orig_debug_plan, Design.Plan, Design.Other_Filename);
+					should_save = bridge.Prompt_To_Migrate_Plan(orig_debug_plan, Design.Plan, Design.Other_Filename);
 
-                if(!should_save)
-					should_save = Save_Design(true).Result != SaveProjectResultID.Saved;
+                if(should_save)
+					should_save = Save_Design(true).Result == SaveProjectResultID.Saved;
 
                 if(should_save)
                 {
