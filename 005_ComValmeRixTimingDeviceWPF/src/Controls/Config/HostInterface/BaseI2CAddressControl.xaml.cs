@@ -74,9 +74,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.Config.HostInterface
 					return;
 				}
 
+				Suppress_Events++;
+
 				Load();
 
 				Show_Error();
+
+				Suppress_Events--;
 			}
 
 			/// <summary>
