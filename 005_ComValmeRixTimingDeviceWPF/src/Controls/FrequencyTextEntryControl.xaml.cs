@@ -63,6 +63,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 		protected virtual void Clock_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			// Flags the editor as needing input whenever the clock reports an invalid frequency.
+			if (Clock == null)
+				return;
+
 			Frequency_Edit.Input_Needed = !Clock.Is_Freq_Valid;
 		}
 
