@@ -205,7 +205,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.Internal
                 // stored into the objects that were current when the read began.
                 var reg_Setting = Setting_Row;
                 var value_Holder = read_Value;
+                var reg_ID = reg_Setting.ID;
                 var value = await Task.Run( () => Read_Setting_Value() );
+
+                if (reg_Setting.ID != reg_ID)
+                {
+                    return;
+                }
 
                 value_Holder.Value         = value;
                 reg_Setting.Read_Value     = value;
@@ -471,7 +477,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.Internal
             {
                 return null;
             }
-            return Reg_Map.Find_By_Engineering_Name( Setting_Row.ID );
+            return Reg_Map?.Find_By_Engineering_Name( Setting_Row.ID );
         }
 
         private void Sync_Location_And_Type_Labels_To_Reg_Info()
@@ -489,7 +495,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.Internal
                 return;
             }
 
-            Edit_Write.Bind( Setting_Row, nameof( Setting_Row.Read_Value ),reg.Num_Bits );
+            Edit_Write.Bind( Setting_Row, nameof( Setting_Row.Write_Value ),reg.Num_Bits );
             Edit_Read.Bind( read_Value, ReadValue.Value_Key, reg.Num_Bits );
 
             switch (reg.NVM_Type)
