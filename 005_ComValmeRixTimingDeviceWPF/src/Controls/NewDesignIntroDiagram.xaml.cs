@@ -126,7 +126,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls {
 
 
         public void Bind ( IDesignCrosstalkativeClockOutputConfig output ) {
+            this.Unload1 ();
             this.Output = output;
+            if ( this.IsLoaded ) {
+                this.Load1 ();
+            }
             // With no design, UIS stays null and the part family cannot decide the indicator's
             // visibility.
             this.UIS = this.Output?.Design == null ? null : PartFamilyUIServices.Service ( this.Output.Design.Part.ID );
@@ -340,10 +344,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls {
                 }
 
                 if ( this.Format_Mode == FormatMode.Percent ) {
-                    // Value is divided by 100 before formatting to 100 digits. The text has no "%"
-                    // sign, unlike Value_Formatted2.
-                    var vpc = this.Value / RationalFraction.FromUInt32 ( 100 );
-                    var v2 = vpc.Format ( 100 );
+                    // Value is multiplied by 100 before formatting to 100 digits. The text ends
+                    // with a "%" sign, like Value_Formatted2.
+                    var vpc = this.Value * RationalFraction.FromUInt32 ( 100 );
+                    var v2 = vpc.Format ( 100 ) + "%";
                     return v2;
                 } else {
                     return Human.Rationalfraction_To_Formatted_Percent ( this.Value );
@@ -451,7 +455,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls {
             if ( this.Format_Mode == FormatMode.Percent ) {
                 // This is the same scaling as Value_Formatted but adds "%", for use in error
                 // messages.
-                var vpc = rf / RationalFraction.FromUInt32 ( 100 );
+                var vpc = rf * RationalFraction.FromUInt32 ( 100 );
                 var v2 = vpc.Format ( 100 ) + "%";
                 return v2;
             } else {
