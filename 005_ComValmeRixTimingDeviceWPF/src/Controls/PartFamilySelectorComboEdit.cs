@@ -38,7 +38,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 			Finished_Adding();
 			// The items are replaced before binding so the bound value is matched against the new
 			// list.
-			Bind(obj, property);
+			base.Bind(obj, property);
 		}
 
 		/////////////////////////////////////////////////////////////////////////////
