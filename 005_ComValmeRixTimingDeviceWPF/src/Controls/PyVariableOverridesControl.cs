@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 
         public event EventHandler IsValidChanged;
         public IPySingleDeviceDesignWithPlan Design { get; private set; }
-        public bool Has_Edit { get { return Overrides.IsEqual(Design.Py_Overrides); } }
+        public bool Has_Edit { get { return !Overrides.IsEqual(Design.Py_Overrides); } }
         /// <summary>
         /// Invalid while the duplicate-name warning is visible or any single row reports itself
         /// invalid.
@@ -166,7 +166,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 
         private void Button_Import_Overrides_Click(object sender, RoutedEventArgs e)
         {
-            MessageWindow.ResultID result = MessageWindow.Do_Show_Html_Dialog(
+            MessageWindow.ResultID result = MessageWindow.Do_Show_Html_Dialog(MessageWindow.MessageButtons.YesNo,
 @"
 <p>
 This will overwrite your current PN overrides and erase any changes you've made.
@@ -177,6 +177,10 @@ This is not an abort-able operation. Use the Export function to make a backup of
 Do you want to proceed?
 </p>
 ", "Import Overrides", "");
+            if (result != MessageWindow.ResultID.Yes)
+            {
+                return;
+            }
 
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Filter = "CSV Files(*.csv)|*.csv|All files(*.*)|*.*";
