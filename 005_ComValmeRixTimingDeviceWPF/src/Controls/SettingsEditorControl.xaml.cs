@@ -215,7 +215,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 
                     // Names starting with "Reg_" are skipped so that they do not show up as
                     // customer-name choices.
-                    if (cust_name.StartsWith("Reg_"))
+                    if (cust_name != null && cust_name.StartsWith("Reg_"))
                     {
                         continue;
                     }
