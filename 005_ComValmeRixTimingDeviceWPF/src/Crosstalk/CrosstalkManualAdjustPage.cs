@@ -43,7 +43,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
       base.Show (mode);
 
       Wizard.Set_Header ("Relocatable output groups", null);
-      Wizard [WizardButtonID.Next]     = WizardButtonState.Hidden;
+      Wizard [WizardButtonID.Next]     = WizardButtonState.Enabled;
       Wizard [WizardButtonID.Finish]   = WizardButtonState.Hidden;
 
       List_Outputs.Items.Clear ( );
