@@ -115,7 +115,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 
         protected void On_Caption_Format_Changed(DependencyPropertyChangedEventArgs e)
         {
-            Update_Caption_And_Validation_Error();
+            if (eGUI_Link != null)
+            {
+                Update_Caption_And_Validation_Error();
+            }
         }
 
         private void Manager_PopupOpened(object sender, EventArgs e)
