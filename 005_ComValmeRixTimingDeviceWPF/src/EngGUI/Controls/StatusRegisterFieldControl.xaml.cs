@@ -377,7 +377,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 
    // Only a bit that reads as 1 is cleared. A null (not yet read) or 0 value ignores the click,
    // and so does an unbound control, because Setting is null.
-   if (Value == true)
+   if (Value == true && Is_Sticky)
    {
     if (Setting != null)
     {
@@ -416,9 +416,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
     // as soon as a DUT is present.
     if (Setting != null)
     {
-     // Shows the control when the part allows it for customers, or when this flag is set.
+     // Shows the control when the part allows it for customers, or when this flag is not set.
      bool people_are_watching = EngineeringFlags.HasFlag(EngineeringFlag._STOP_PUBLIC_ACCSESS_TO_ENGINEERNG_SETTINGS);
-     this.SetVisible(Show_To_Customer || people_are_watching);
+     this.SetVisible(Show_To_Customer || !people_are_watching);
     }
    }
   }
@@ -508,15 +508,15 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
    {
     caption = Custom_Engineering_Mode_Caption;
    }
-   else if (!string.IsNullOrWhiteSpace(Setting_Name))
+   else if (!string.IsNullOrWhiteSpace(Setting_Name) || Setting != null)
    {
-    caption = Setting_Name;
+    caption = string.IsNullOrWhiteSpace(Setting_Name) ? Setting.Name : Setting_Name;
     if (Setting != null)
     {
      try
      {
-      // When the display-name lookup fails, the error is logged and the raw Setting_Name is kept
-      // as the caption.
+      // When the display-name lookup fails, the error is logged and the raw Setting_Name (or the
+      // setting's name when Setting_Name is empty) is kept as the caption.
       caption = DUT.Reg_Map.Display_Name(DUT.Part_ID, Setting.Name);
       if (Setting.Num_Bits > 1)
       {
