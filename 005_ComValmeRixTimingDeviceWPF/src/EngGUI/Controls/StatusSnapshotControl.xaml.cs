@@ -127,18 +127,28 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
         public IStatusMap Status_Map { get; private set; }
 
         /// <summary>
-        /// Unbinding first detaches the editors from any earlier Prefs. Any Prefs subscription is
-        /// added only when the control loads.
+        /// Unbinding first detaches the editors from any earlier Prefs. The Prefs subscription is
+        /// added when the control loads, or here if it is already loaded.
         /// </summary>
         public void Bind(IDUT dut, IStatusMap status_map, GlobalOptions opts, UserPrefs prefs)
         {
             Unbind();
+
+            Row_Map.Clear();
+            Section_To_Section_Row_Map.Clear();
+            StackPanel_Status.Clear_Children();
+            Last_Snapshot = null;
 
             DUT = dut;
             Status_Map = status_map;
 
             Opts = opts;
             Prefs = prefs;
+
+            if (IsLoaded && Prefs != null)
+            {
+                Prefs.PropertyChanged += Prefs_PropertyChanged;
+            }
 
             Checkedit_ShowFactory.Bind(Prefs, UserPrefs.Show_Factory_Only_Key);
             Checkedit_ShowPrefix.Bind(Prefs, UserPrefs.Show_Pattern_Prefix_Key);
