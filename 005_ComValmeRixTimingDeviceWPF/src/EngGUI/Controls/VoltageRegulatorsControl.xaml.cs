@@ -18,6 +18,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 	public partial class VoltageRegulatorsControl : EVBUserControl, IRegulatorsControl
 	{
 		private VoltageRegulatorsControlHelper _helper;
+		private bool _set_all_running = false;
 
 		public VoltageRegulatorsControl ()
 		{
@@ -50,14 +51,19 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 			UIUtils.Cursor_Normal ();
 		}
 		/// <summary>
-		/// The async void Set_All returns at its first await, so a second click can start another
-		/// sequence before the first ends.
+		/// The async void Set_All returns at its first await; clicks made before the running
+		/// sequence ends are ignored.
 		/// </summary>
 		private void Button_All_On_Click (object sender, RoutedEventArgs e) { Set_All (true); }
 		private void Button_All_Off_Click (object sender, RoutedEventArgs e) { Set_All (false); }
 
 		private async void Set_All (bool on_or_off,bool refresh_readings=false)
 		{
+			if (_set_all_running)
+				return;
+			_set_all_running = true;
+			try
+			{
 			if (on_or_off)
 			{ // turn on in reverse order so sequencing is correct
 				// The order comes from the helper; the base helper returns the bound list
@@ -69,6 +75,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 			{
 				IEnumerable<IVoltageRegulator> order = _helper.Regulators_Off_Order ();
 				await Regulators_Basic.Set_Enable_All (order, on_or_off, refresh_readings);
+			}
+			}
+			finally
+			{
+				_set_all_running = false;
 			}
 		}
 		private async void Button_Set_Digipot_NVM_Click (object sender, RoutedEventArgs e)
