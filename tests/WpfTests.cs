@@ -93,5 +93,20 @@ namespace Tests
 			Assert.StartsWith("%PDF", pdf);
 			Assert.Contains("Si5386", pdf);
 		}
+
+		// The phase-noise report: an extra summary row shows its title once, and its description
+		// lines sit inside the row's cell.
+		[Fact]
+		public void Report_summary_row_keeps_its_description_in_the_cell()
+		{
+			var sb = new Com.ValmeRix.Timing.Device.StrBuilder();
+			var row = new Com.ValmeRix.Timing.Device.Misc.PhaseNoiseSimulator.ReportRow { Title = "Jitter", Description = { "a", "b" } };
+			typeof(Com.ValmeRix.Timing.Device.WPF.Misc.PhaseNoiseSimulationReportGenerator)
+				.GetMethod("Generate_Extra_Summary_Rows", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+				.Invoke(null, new object[] { sb, new[] { row } });
+			var html = System.Text.RegularExpressions.Regex.Replace(sb.ToString(), @"\s+", " ");
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(html, "Jitter"));
+			Assert.Contains(@"<td colspan=""3""> a <br/> b </td></tr></table>", html);
+		}
 	}
 }

@@ -204,7 +204,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc {
           if (row.Description.Any()) {
             sb.OAL(/*<a>*/@"<table style=""border-spacing: 0; border-collapse: collapse; background-color: #D0D0D0;"" class=""prettytable"">
             <tr> <th>{0}</th> <th colspan=""2""></th> </tr>
-            <tr> <td colspan=""3"">{0}</td> </tr>",
+            <tr> <td colspan=""3"">",
             row.Title);
             int seenAny = 0;
             foreach (string s in row.Description) {
@@ -214,7 +214,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc {
               }
               sb.AppendLine("{0}", s);
             }
-            sb.AppendLine(@"</tr></table>");
+            sb.AppendLine(@"</td></tr></table>");
           }
         }
       }
