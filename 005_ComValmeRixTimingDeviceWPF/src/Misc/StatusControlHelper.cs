@@ -26,6 +26,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
         private UIElement mRoot_Visibility_Check;
         private SiCheckEdit mCheckEdit_Poll;
         private Task mTask_Poll;
+        private readonly object mPoll_Lock = new object();
+        private bool mbLoop_Running;
         private readonly StatusRegisterFieldControlHelperUserPrefs mPrefs;
 
         public bool Show_Read_Errors_To_User = true;
@@ -128,7 +130,14 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
                 Is_Polling = false;
                 if (mTask_Poll != null)
                 {
-                    mTask_Poll.Wait();
+                    try
+                    {
+                        mTask_Poll.Wait();
+                    }
+                    catch (AggregateException e)
+                    {
+                        ExceptionHandler.Handle(e, "Externally triggered in " + this.GetType().FullName);
+                    }
                 }
 
                 foreach (StatusRegisterFieldControl control in Controls)
@@ -249,7 +258,15 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
                     TimingLogger.OnMiscMessage(LogSource.USBXpressPolling, USB, "Start");
                     // Stopping only clears the flag. The loop sees it on its next pass and exits
                     // by itself, so mTask_Poll can still be running for up to one sleep period.
-                    mTask_Poll = Task.Run(Do_Polling);
+                    // A loop that is still running sees the flag set again and keeps going.
+                    lock (mPoll_Lock)
+                    {
+                        if (!mbLoop_Running || mTask_Poll.IsCompleted)
+                        {
+                            mbLoop_Running = true;
+                            mTask_Poll = Task.Run(Do_Polling);
+                        }
+                    }
                 }
                 else
                 {
@@ -258,6 +275,19 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
             }
         }
 
+
+        private bool Polling_Stopped()
+        {
+            lock (mPoll_Lock)
+            {
+                if (Is_Polling)
+                {
+                    return false;
+                }
+                mbLoop_Running = false;
+                return true;
+            }
+        }
 
         private void Do_Polling()
         {
@@ -268,7 +298,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
                 // exit.
                 if (USB.Skip_Polling > 0 || USB.Is_Attached == false || mGUIHelper.DUT_Identification_State != DUTIdentificationState.Known)
                 {
-                    if (Is_Polling == false)
+                    if (Polling_Stopped())
                     {
                         break;
                     }
@@ -287,14 +317,17 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
                     {
                         Do_Poll();
                     }
+                    catch (Exception e)
+                    {
+                        TimingLogger.OnMiscMessage(LogSource.USBXpressPolling, USB, e.Message);
+                    }
                     finally
                     {
-                        // The finally restores the counter even when Do_Poll throws. The exception
-                        // still leaves the loop and ends the task, and OnEndBatchProcess is then
-                        // skipped.
+                        // The finally restores the counter and ends the log batch even when
+                        // Do_Poll throws.
                         USB.In_Polling_Activity--;
+                        TimingLogger.OnEndBatchProcess(USB);
                     }
-                    TimingLogger.OnEndBatchProcess(USB);
                 }
 
                 // The time the poll took is subtracted so polls start about one interval apart.
@@ -309,7 +342,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc
 
                 // The flag is checked after the sleep, so a stop takes effect within one sleep
                 // period.
-                if (Is_Polling == false)
+                if (Polling_Stopped())
                 {
                     break;
                 }
