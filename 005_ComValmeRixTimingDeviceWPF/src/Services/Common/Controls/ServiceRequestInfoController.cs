@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common.Controls
             {
                 text_edit.ValidateOnTextInput = false;
                 text_edit.AllowNullInput      = true;
-                text_edit.MaskType            = MaskType.Numeric;
+                text_edit.MaskType            = MaskType.RegEx;
                 text_edit.Mask                = property_name == $"Estimated_Quantity"  ? @"\d*" : @"\d";
                 text_edit.MaskUseAsDisplayFormat = true;
             }
