@@ -88,7 +88,7 @@ namespace Com.ValmeRix.Timing.Device.WPF
             Exception exp = await vec;
             Show_Enable(enable);
             // Runs after Show_Enable but before Control_Visibility, which sets the current label
-            // from Show_Current_Label and can make it visible again.
+            // from Show_Current_Label and keeps it hidden when current cannot be read.
             if (!Regulator.Supports_Current_Read)
             {
                 TextBlock_Current.Visibility = Visibility.Collapsed;
@@ -231,13 +231,13 @@ namespace Com.ValmeRix.Timing.Device.WPF
         private void Control_Visibility()
         {
             Button_Read.Visibility = Show_Read_Button ? Visibility.Visible : Visibility.Collapsed;
-            TextBlock_Current.Visibility = Show_Current_Label ? Visibility.Visible : Visibility.Collapsed;
+            TextBlock_Current.Visibility = Show_Current_Label && (Regulator == null || Regulator.Supports_Current_Read) ? Visibility.Visible : Visibility.Collapsed;
         }
         private void OnCustom_Name_Changed()
         {
-            // Custom_Name is never read here, so changing it only refreshes the regulator label,
+            // Shows Custom_Name when set, otherwise the regulator label,
             // or the placeholder text when Setup has not run.
-            TextBlock_Name.Text = Regulator != null ? Regulator.Label : "No Voltage Regulator";
+            TextBlock_Name.Text = !String.IsNullOrEmpty(Custom_Name) ? Custom_Name : Regulator != null ? Regulator.Label : "No Voltage Regulator";
         }
        
         private async Task Initialize_Combo()
