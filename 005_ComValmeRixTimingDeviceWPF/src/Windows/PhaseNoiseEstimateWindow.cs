@@ -93,7 +93,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
 			_simulator.Register_Recalc_Callback(On_Recalc_Requested);
 			Multi_PLL_Panel.SetVisible(design.Meta.Num_PLLs_Avail > 1);
 			IBW_Help.ToolTip = StringTable.Get(8820);
-			// Computed once, at construction. Some means only part of the outputs need an input
+			// Computed at construction and again when an output's mode changes. Some means only part of the outputs need an input
 			// phase noise CSV, so the CSV grid is shown per selected output in Update_Controls.
 			int num = Outputs.Count((IDesignClockOutputConfig output) => _simulator.Requires_Input_Phase_Noise_CSV(output));
 			if (num == 0)
@@ -193,6 +193,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
 			if (e.PropertyName == ClockConfig.Mode_Key)
 			{
 				Bind_Outputs();
+				int num = Outputs.Count((IDesignClockOutputConfig output) => _simulator.Requires_Input_Phase_Noise_CSV(output));
+				_csvRequirement = ((num == 0) ? CsvRequirement.None : ((num == Outputs.Count()) ? CsvRequirement.All : CsvRequirement.Some));
+				Schedule_Recalc();
 			}
 		}
 
@@ -489,7 +492,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
 				Markup_Mode = Com.ValmeRix.Timing.WPF.Controls.DynamicFlowDocument.ContentMode.XAML,
 				Markup = message,
 				Header = StringTable.Get(8609)
-			}.Show_Dialog() == MessageWindow.ResultID.Custom1)
+			}.Show_Dialog() == MessageWindow.ResultID.Yes)
 			{
 				try
 				{
