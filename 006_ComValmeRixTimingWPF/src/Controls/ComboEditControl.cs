@@ -114,7 +114,7 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
 
       Combo_Edit.ItemTemplate = UIUtils.Create_From_XAML_String(
 @"<DataTemplate xmlns=""http://schemas.microsoft.com/winfx/2006/xaml/presentation"" xmlns:x=""http://schemas.microsoft.com/winfx/2006/xaml"" >
-   <TextBlock Text=""{Binding Item.ToString()}""/>
+   <TextBlock Text=""{Binding Popup_Caption}""/>
 </DataTemplate>") as DataTemplate;
 
       // Text editing is off, so the user can only pick from the list and cannot type a value that
@@ -266,9 +266,10 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
    public virtual void Bind(object obj, string property, IEnumerable<TItem> fixed_items, bool allow_reset_to_none=false, bool allow_custom=false)
       {
       // Raised before the old entry is disposed and lowered only after Init's Select, so no popup
-      // write-back reaches the bound member mid-bind. An exception from Init leaves it raised.
+      // write-back reaches the bound member mid-bind. It is lowered even when Init throws.
       PMemRecursion++;
-
+      try
+         {
       if (Bound_Member != null)
          Bound_Member.Dispose();
 
@@ -278,8 +279,11 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
       // The member's current value becomes the initial selection. What happens if it is not in
       // fixed_items follows Action_When_Unknown_Item_Passed_To_Select.
       Init(fixed_items, allow_reset_to_none, allow_custom, Bound_Member.Value); // This calls Select().
-
-      PMemRecursion--;
+         }
+      finally
+         {
+         PMemRecursion--;
+         }
       }
 
    //---------------------------------------------------------------------
@@ -353,6 +357,8 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
          Combo_Edit.EditValue = no_items;
          Combo_Edit.SelectedIndex = -1;
          }
+      else if (items == ArtificialItems)
+         Combo_Edit.SelectedIndex = 0;
       else if (selection == null || (selection.Equals(No_Selection_Value) && !Fixed_Items.Contains(No_Selection_Value)))
          {
          Combo_Edit.EditValue = set_to_none;
@@ -366,7 +372,7 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
          // the one left selected.
          foreach (ComboItem i in items)
             if ((i.Category!=ComboEditControlSelectionCategory.SetToNone && i.Category != ComboEditControlSelectionCategory.NoItems) && // these two were already checked above
-                 (Value_Equals(i.Item, selection) || (object)i.Item==selection)) // (object)i.Item==selection tests for reference equality when neither is a struct.
+                 ((i.Item != null && Value_Equals(i.Item, selection)) || (object)i.Item==selection)) // (object)i.Item==selection tests for reference equality when neither is a struct.
                {
                Combo_Edit.SelectedItem = i;
                found = true;
