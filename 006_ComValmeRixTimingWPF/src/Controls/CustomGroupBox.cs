@@ -67,6 +67,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // Only these styles are registered, all without images; picking a style missing here
             // throws when the dictionary is read.
             Style_Helper.Add(StyleID.GrayWithOutline1);
+            Style_Helper.Add(StyleID.GrayWithShadow1);
+            Style_Helper.Add(StyleID.GrayWithShadow2);
+            Style_Helper.Add(StyleID.GrayWithShadow3);
             Style_Helper.Add(StyleID.WhiteWithOutline1);
             Style_Helper.Add(StyleID.WhiteWithShadow1);
             Style_Helper.Add(StyleID.WhiteWithShadow2);
