@@ -44,7 +44,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
   {
    // The file name is the enum name in lower case plus ".jpg". For example, Info loads "info.jpg"
    // from the pack resource folder.
-   Uri uri = new Uri( "/Com.ValmeRix.Timing.WPF;component/Resources/PictureControl/PictureResources/" + Picture.ToString().ToLower() + ".jpg" ,UriKind.Relative );
+   Uri uri = new Uri( "/Com.ValmeRix.Timing.WPF;component/Resources/PictureControl/PictureResources/" + Picture.ToString().ToLowerInvariant() + ".jpg" ,UriKind.Relative );
    Image1.Source = new BitmapImage( uri );
   }
  }
