@@ -73,7 +73,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         }
 
         /// <summary>
-        /// Default -1 gives format "F-1"; Format_Value only rounds when this is above zero.
+        /// Default -1 gives general format "G"; Format_Value only rounds when this is above zero.
         /// </summary>
         public static DependencyProperty Decimal_Places_Property = DependencyProperty.Register("Decimal_Places", typeof(int), typeof(DoubleUpDownControl), new FrameworkPropertyMetadata(-1, (FrameworkPropertyMetadataOptions.None), (d, e) => ((DoubleUpDownControl)d).On_Decimal_Places_Changed(e)));
         #endregion
@@ -278,9 +278,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         public void Set_Range_And_Resolution(Range range)
         {
-            // Range limits are assigned directly and are not divided by Scaler.
-            Minimum = (double)range.Min_Raw;
-            Maximum = (double)range.Max_Raw;
+            // Range limits are in native units, so they are divided by Scaler for display.
+            Minimum = (double)range.Min_Raw / Scaler;
+            Maximum = (double)range.Max_Raw / Scaler;
         }
 
         void Up_Down_ValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
@@ -291,7 +291,10 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
             // e.Value could be null with Int32_Allow_NaN_UpDown, so use as
             _Value = (e.NewValue as double?) * Scaler;
-            _Value = Format_Value(_Value);
+            if (Round_When_Value_Set)
+            {
+                _Value = Format_Value(_Value);
+            }
 
             if (_Property_Tracker != null)
             {
@@ -375,10 +378,10 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         void Setup_Format_String()
         {
-            // Both branches give "F" plus the place count; zero yields "F0".
-            if (Decimal_Places == 0)
+            // A negative count shows as many places as needed; otherwise "F" plus the place count.
+            if (Decimal_Places < 0)
             {
-                _InnerControl.FormatString = "F0";
+                _InnerControl.FormatString = "G";
             }
             else
             {
