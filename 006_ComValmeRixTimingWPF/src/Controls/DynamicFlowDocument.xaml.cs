@@ -72,7 +72,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             c_args.Uri = hyperlink.NavigateUri;
             OnHyperlinkClicked(c_args);
             // The browser is opened only when no HyperlinkClicked handler set Handled to true.
-            if (!c_args.Handled) { var was_launched = c_args.Url.Launch_URL(); }
+            if (!c_args.Handled && c_args.Uri != null) { var was_launched = c_args.Url.Launch_URL(); }
         }
 
         private void This_Loaded(object sender, RoutedEventArgs e) { Flow_Doc_Input_Update(); }
