@@ -308,9 +308,10 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         protected override void OnMouseUp(MouseButtonEventArgs e)
         {
             // Click fires only when the press started here and the pointer has not left since.
-            if (IsDown)
+            if (IsDown && e.ChangedButton == MouseButton.Left)
             {
                 IsDown = false;
+                Update_Hover_Down_Normal_Disabled_Image();
 
                 RaiseClickEvent();
             }
@@ -320,9 +321,10 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
-            if (State != CSL.Disabled)
+            if (State != CSL.Disabled && e.ChangedButton == MouseButton.Left)
             {
                 IsDown = true;
+                Update_Hover_Down_Normal_Disabled_Image();
             }
             base.OnMouseDown(e);
         }
@@ -363,11 +365,11 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             Label_Object.HorizontalContentAlignment = Text_Horizontal_Alignment;
         }
         /// <summary>
-        /// This only redraws; it never changes State, so the Disabled branch is reached only if
-        /// State is set elsewhere.
+        /// This moves State to Disabled, or back to Hover or Normal, and then redraws.
         /// </summary>
         private void ImagehButton_IsEnabledChanged(Object sender, DependencyPropertyChangedEventArgs e)
         {
+            State = IsEnabled ? (IsMouseOver ? CSL.Hover : CSL.Normal) : CSL.Disabled;
             Update_Hover_Down_Normal_Disabled_Image();
         }
         protected void On_Disabled_Opacity_Changed(DependencyPropertyChangedEventArgs e)
