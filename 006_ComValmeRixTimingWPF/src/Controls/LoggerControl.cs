@@ -499,6 +499,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 			writer.Write_Line("Timestamp", "Severity", "Message");
 			// walk all items in the grid. We write the *source* version, since that may not be displayed at all in grid.
             var lists = new LogMessageList[] { this.Messages, this._Messages_With_Update_Delay };
+            lock (this)
             foreach (var list in lists)
             {
                 foreach (var msg in list)
@@ -562,7 +563,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             {
                 // The timestamp from the log entry is kept, so the time column shows when the
                 // message was logged, not when it was captured.
-                var msg = new LogMessage() { Timestamp = e.Timestamp, Message = e.Message, Extra1 = e.Level.ToString() };
+                var msg = new LogMessage() { Timestamp = e.Timestamp, Message = e.Message, Extra1 = e.Level.ToString(), Level = e.Level };
                 Add(msg);
             }
         }
@@ -662,7 +663,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         protected virtual void Add_Real(LogMessage msg)
         {
             // Used by SiLog capture
-            if (this.Ignore_Adds > 0) return;
+            if (this.Ignore_Adds > 0) { this.Ignore_Adds--; return; }
 
             Wait_While_Display_Updating();
 
@@ -809,7 +810,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         // Blocks until the UI thread has finished moving pending messages into the grid
         private void Wait_While_Display_Updating()
         {
-            while (Display_Is_Updating)
+            while (Display_Is_Updating && !CheckAccess())
             {
                 System.Threading.Thread.Sleep(10);
             }
