@@ -51,8 +51,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         }
 
         /// <summary>
-        /// Nothing in the shown code ever sets this to Disabled, so the disabled image and cursor
-        /// apply only once that happens.
+        /// Set to Disabled when IsEnabled turns false, so the disabled image and cursor apply
+        /// from then on.
         /// </summary>
         private Button_State Button_State_;      // Including mouse state.
 
@@ -130,7 +130,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
             // Evaluate the current state.
             {
-                // Disabling never changes Current_State here; this handler only redraws the image
+                // This handler moves Current_State into or out of Disabled and redraws the image
                 // for the new IsEnabled value.
                 IsEnabledChanged += NinePatchButton_IsEnabledChanged;
             }
@@ -370,9 +370,10 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         protected override void OnMouseUp(MouseButtonEventArgs e)
         {
             // Only a release that follows a press on this button while enabled raises Click.
-            if (Pressed)
+            if (Pressed && e.ChangedButton == MouseButton.Left)
             {
                 Pressed = false;
+                Refresh_Image_Display();
                 // Pressed is cleared before the event is raised, so a handler that re-enters sees
                 // no pending press.
                 RaiseClickEvent();
@@ -383,8 +384,11 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
-            if (Current_State != Button_State.Disabled)
+            if (Current_State != Button_State.Disabled && e.ChangedButton == MouseButton.Left)
+            {
                 Pressed = true;
+                Refresh_Image_Display();
+            }
 
             base.OnMouseDown(e);
         }
@@ -437,6 +441,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         // Enable/Disable Callbacks
         private void NinePatchButton_IsEnabledChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            Current_State = IsEnabled ? (IsMouseOver ? Button_State.Hover : Button_State.Normal) : Button_State.Disabled;
             Refresh_Image_Display();
         }
 
@@ -481,8 +486,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // Handle special cases.
             if (! IsEnabled)
             {
-                // Opacity follows IsEnabled, not Current_State, so a disabled button fades even
-                // though its state may still be Normal or Hover.
+                // Opacity follows IsEnabled, not Current_State, so a disabled button without a
+                // disabled image fades.
                 if (Image_Disabled == null)
                     Image_Display.Opacity = Disabled_Opacity;
                 else
