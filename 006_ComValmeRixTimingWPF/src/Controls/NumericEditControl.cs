@@ -30,6 +30,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls {
 
 		double Value_Double_Internal;
         double? Value_Double_Storage = null;
+        bool Setting_Value_Text;
 
         private GenericMemberWrapper Bound_Item;
         TextEdit TB;
@@ -47,7 +48,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls {
 			TB = new TextEdit();
 			TB.ValidateOnTextInput = false;
 			TB.MaskType = DevExpress.Xpf.Editors.MaskType.RegEx;
-			TB.Mask = "[0-9E.-]";
+			TB.Mask = "[0-9E.-]*";
 			TB.MaskShowPlaceHolders = false;
 			TB.MaskAutoComplete = AutoCompleteType.None;
 			TB.ValidateOnTextInput = false;
@@ -122,10 +123,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls {
 		/// </summary>
 		public bool In_Bounds {
 			get {
-                // This checks Value_Double_Internal, which only TextEdit_Validate writes. A value
-                // set through Value is not reflected here until the user edits the text.
+                // This checks the stored value, so a value set through Value is reflected here.
                 if (Has_Bounds) {
-                    return Value_Double_Internal >= Minimum && Value_Double_Internal <= Maximum;
+                    return Value_Double_Storage >= Minimum && Value_Double_Storage <= Maximum;
                 } else {
                     return true;
                 }
@@ -153,7 +153,12 @@ namespace Com.ValmeRix.Timing.WPF.Controls {
                     TB.EditValue = "";
                 } else {
                     Value_Double_Storage = Apply_Round_When_Value_Set(value);
-                    TB.EditValue = Display_Value(Value_Double_Storage);  // TextValue asserts Value updated off UI thread if you don't do this.
+                    Setting_Value_Text = true;
+                    try {
+                        TB.EditValue = Display_Value(Value_Double_Storage);  // TextValue asserts Value updated off UI thread if you don't do this.
+                    } finally {
+                        Setting_Value_Text = false;
+                    }
                 }
                 Enable_Disable();
             }
@@ -314,7 +319,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls {
             // while the user types and Enable_Disable is not called. A parse failure leaves the
             // previous stored value in place.
             try {
-				Value_Double_Storage = Apply_Round_When_Value_Set(To_Value(e.NewValue));
+				if (!Setting_Value_Text) {
+					Value_Double_Storage = Apply_Round_When_Value_Set(To_Value(e.NewValue));
+				}
                 if (Bound_Item != null) {
                     try {
                         // The count is raised at this point, so the PropertyChanged that this
@@ -356,8 +363,13 @@ namespace Com.ValmeRix.Timing.WPF.Controls {
 
         void TextEdit_LostFocus(object sender, RoutedEventArgs e) {
 			// Rewriting the text from the stored value normalises it, for example rounding, after
-			// editing. This causes another EditValueChanged call.
-			TB.EditValue = Display_Value(Value);
+			// editing. This causes another EditValueChanged call, which keeps the stored value.
+			Setting_Value_Text = true;
+			try {
+				TB.EditValue = Display_Value(Value);
+			} finally {
+				Setting_Value_Text = false;
+			}
 		}
 		protected void On_Horizontal_Alignment_Changed(DependencyPropertyChangedEventArgs e) {
 			TB.HorizontalContentAlignment =(HorizontalAlignment) e.NewValue;
