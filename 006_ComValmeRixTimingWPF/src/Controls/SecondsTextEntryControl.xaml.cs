@@ -309,6 +309,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 					e.ErrorContent = error;
 					return;
 				}
+
+				e.IsValid = true;
+				return;
 			}
 
 			e.IsValid = true;
@@ -384,7 +387,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 					return new ValidationResult() { Invalid_Reason = "Enter a valid number followed by a valid prefix for " + Description + ", e.g. '" + Examples };
 				}
 
-				double value = double.Parse(m.Result("$1"));
+				double value = double.Parse(m.Result("$1"), System.Globalization.CultureInfo.InvariantCulture);
 				prefix_text = m.Result("$4");
 
 				// An empty group 4 must match some prefix entry to accept a bare number; otherwise
