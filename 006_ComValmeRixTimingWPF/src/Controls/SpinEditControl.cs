@@ -173,7 +173,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
                         // The stored value is in native units, while EditValue is in display
                         // units. The division goes through decimal to avoid binary artifacts, so
                         // 1234500 / 1e6 gives exactly 1.2345.
-                        SiSpinEdit.EditValue = (decimal)this.value / (decimal)Scaler;
+                        SiSpinEdit.EditValue = (double)((decimal)this.value / (decimal)Scaler);
                     }
                     // This runs on every set, so a control that was disabled while empty becomes
                     // enabled as soon as a non-null value arrives.
