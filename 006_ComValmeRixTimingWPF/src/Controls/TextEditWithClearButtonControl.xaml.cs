@@ -39,9 +39,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         public bool IsReadOnly
         {
             get => (bool)SiTextEdit.GetValue(DevExpress.Xpf.Editors.TextEditBase.IsReadOnlyProperty);
-            // Writes the read-only flag to this control, while the getter reads it from the inner
-            // editor.
-            set => this.SetValue(DevExpress.Xpf.Editors.TextEditBase.IsReadOnlyProperty, value);
+            // Writes the read-only flag to the inner editor, where the getter reads it from.
+            set => SiTextEdit.SetValue(DevExpress.Xpf.Editors.TextEditBase.IsReadOnlyProperty, value);
         }
 
         public event EventHandler TextCleared;
