@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.WPF.Inline
 		{
 			object result = null;
 			if (Data != null && member != null)
-				result = typeof(T).InvokeMember(member.Name, BindingFlags.Default, null, Data, null);
+				result = typeof(T).InvokeMember(member.Name, BindingFlags.GetProperty | BindingFlags.GetField | BindingFlags.Public | BindingFlags.Instance, null, Data, null);
 			return result;
 		}
 	}
