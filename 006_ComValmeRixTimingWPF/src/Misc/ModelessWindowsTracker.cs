@@ -58,6 +58,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 
                     // Every matching window is restored, not only the first one.
                     win_and_tag.Window.BringIntoView();
+                    win_and_tag.Window.Activate();
 
                     res = true;
                 }
@@ -72,8 +73,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         }
 
         /// <summary>
-        /// Registering the same window twice replaces its tag but also subscribes Closed again, so
-        /// its handler runs twice.
+        /// Registering the same window twice replaces its tag and keeps a single Closed
+        /// subscription, so its handler runs once.
         /// </summary>
         public void Register(Window window, object tag = null)
         {
@@ -84,6 +85,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             };
             Windows[window] = win_and_tag;
 
+            window.Closed -= window_closed;
             window.Closed += window_closed;
 
             On_State_Changed(State.Registered, win_and_tag);
