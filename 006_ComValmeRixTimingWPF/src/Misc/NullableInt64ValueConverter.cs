@@ -34,12 +34,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         public object ConvertBack ( object value , Type targetType , object parameter ,
                                    System.Globalization.CultureInfo culture )
         {
-            // Return null for a null value
-            if ( value == null ) return null ;
+            // Return null for a null or blank value
+            if ( value == null || String.IsNullOrWhiteSpace ( value.ToString () ) ) return null ;
 
             // Return our default conversion
             Int64 result ;
-            // A blank or non numeric entry fails the parse and falls through, so the raw value is
+            // A non numeric entry fails the parse and falls through, so the raw value is
             // returned unchanged.
             if ( Int64.TryParse ( value.ToString () , out result ) == true ) return result ;
 
