@@ -315,6 +315,9 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             // Enable
             Parent_Element.IsEnabled = true ;
 
+            // Detach the top element so a later Show can add it again
+            RemoveVisualChild ( Top_Element ) ;
+
             // Cleared after restore, so calling Show again sets the effect and state up fresh.
             Is_Showing = false ;
 
