@@ -35,6 +35,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 		/// </summary>
 		private static IPopupManager Global_Last_Showed;
 		private PopupNonTopmost Popup;
+		private PopupManagerWindow Dialog_Window;
 		private PopupManagerBorder M_Border;
 		private FrameworkElement Anchor_Element;
 		private bool M_Is_Shown;
@@ -195,6 +196,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 				{
 					//	show ourselves as a window
 					var window = new PopupManagerWindow();
+					this.Dialog_Window = window;
 					UIUtils.Clear_Children(window.Panel_Content);
 					window.Panel_Content.Children.Add(this.Control);
 					//	show
@@ -207,6 +209,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 						//	if we do not set the owner and make it a dialog then the wpf notifier does not show
 					window.Loaded += this.On_Control_Delayed_Loaded;
 					var result_ignored = window.ShowDialog();
+					this.Dialog_Window = null;
 					UIUtils.Clear_Children(window.Panel_Content);
 					this.M_Is_Shown = false;
 				}
@@ -351,6 +354,10 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 					if ( this.Window_Source != null) 	this.Window_Source.RemoveHook(this.On_Size_Changed);
 				}
 				this.OnPopupClosed();
+			}
+			else if (this.Dialog_Window != null)
+			{
+				this.Dialog_Window.Close();
 			}
 
 		}
