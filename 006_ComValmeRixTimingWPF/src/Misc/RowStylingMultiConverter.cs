@@ -11,6 +11,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 	{
 		public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
 		{
+			if (!(values[0] is bool) || !(values[1] is bool))
+				return false;
 			bool f = (bool)values[0];
 			bool snr = (bool)values[1];
 			return (f && !snr);
