@@ -73,6 +73,24 @@ namespace Tests
 			Assert.Equal(2, updates);
 		}
 
+		public class Bits : Com.ValmeRix.Timing.WPF.Controls.IBitEditor
+		{
+			public event EventHandler<Com.ValmeRix.Timing.WPF.Controls.ValueUpdatedEventArgs> ValueUpdated { add { } remove { } }
+			public ushort Value { get; set; }
+			public int Num_Bits { get; set; }
+			public bool IsEnabled { get; set; }
+		}
+
+		// An 8-byte unsigned register gets the full range 0 .. 2^64-1 for its editors.
+		[Fact]
+		public void Hex_bin_dec_sync_of_64_unsigned_bits_has_a_valid_range()
+		{
+			var sync = new SyncHexBinDecEditors { Num_Bytes = 8, Numeric_Encoding = SyncHexBinDecEditors.NumericEncoding.UnsignedInteger, Bit_Editor = new Bits() };
+			sync.Start();
+			Assert.Equal(0, sync.Minimum);
+			Assert.Equal((double)ulong.MaxValue, sync.Maximum);
+		}
+
 		// E1: the app reaches a family's wizard and EVB window through its registered UI service; a
 		// family that nothing registered is refused by name, never handed on as null.
 		[Fact]

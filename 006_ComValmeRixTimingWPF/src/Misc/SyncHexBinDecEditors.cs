@@ -399,7 +399,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 				if (Numeric_Encoding == NumericEncoding.UnsignedInteger)
 				{
 					_Min = 0;
-					_Max = (long)Num_Bits.Bits_Max_Unsigned();
+					_Max = (double)Num_Bits.Bits_Max_Unsigned();
 				}
 				else
 				{
@@ -418,7 +418,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 				}
 				else
 				{
-					_Num_Bytes = ((long)Maximum).Bytes_Count();
+					_Num_Bytes = Math.Max(((long)Maximum).Bytes_Count(), ((long)Minimum).Bytes_Count());
 				}
 				_Num_Bits = _Num_Bytes * 8;
 			}
@@ -441,7 +441,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 				else
 				{
 					Hex_Editor.Minimum = (ulong)Minimum;
-					Hex_Editor.Maximum = (ulong)Maximum;
+					// A 64-bit Maximum is 2^64 as a double, past what a ulong cast can hold.
+					Hex_Editor.Maximum = Maximum >= ulong.MaxValue ? ulong.MaxValue : (ulong)Maximum;
 				}
 				((IHexEditor)Hex_Editor).ValueUpdated += Hex_Editor_ValueUpdated;
 			}
