@@ -708,8 +708,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     public static FlowDocument Xaml2FlowDocument(this string xaml)
     {
       FlowDocument flowDocument = new FlowDocument();
-      // ASCII encoding turns non-ASCII characters into '?' before the XAML is loaded.
-      using (MemoryStream memoryStream = new MemoryStream(new ASCIIEncoding().GetBytes(xaml)))
+      // UTF-8 encoding keeps non-ASCII characters intact when the XAML is loaded.
+      using (MemoryStream memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(xaml)))
       {
         System.Windows.Documents.TextRange textRange = new System.Windows.Documents.TextRange(flowDocument.ContentStart, flowDocument.ContentEnd);
         MemoryStream stream = memoryStream;
@@ -735,6 +735,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     public static void Copy_To_Clipboard(FlowDocument flow_document)
     {
       System.Windows.Documents.TextRange textRange = new System.Windows.Documents.TextRange(flow_document.ContentStart, flow_document.ContentEnd);
+      System.Windows.DataObject data = new System.Windows.DataObject();
       using (Stream stream = (Stream) new MemoryStream())
       {
         textRange.Save(stream, System.Windows.DataFormats.Rtf);
@@ -742,7 +743,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         {
           // Clipboard failures are ignored, so RTF and plain text are each set on a best-effort
           // basis.
-          System.Windows.Clipboard.SetData(System.Windows.DataFormats.Rtf, (object) Encoding.UTF8.GetString(((MemoryStream) stream).ToArray()));
+          data.SetData(System.Windows.DataFormats.Rtf, (object) Encoding.UTF8.GetString(((MemoryStream) stream).ToArray()));
         }
         catch
         {
@@ -750,8 +751,9 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       }
       try
       {
-        // This second SetData replaces the clipboard contents set by the RTF call.
-        System.Windows.Clipboard.SetData(System.Windows.DataFormats.Text, (object) textRange.Text);
+        // Plain text is added beside the RTF, and both go onto the clipboard together.
+        data.SetData(System.Windows.DataFormats.Text, (object) textRange.Text);
+        System.Windows.Clipboard.SetDataObject((object) data, true);
       }
       catch
       {
@@ -872,9 +874,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       {
         Source = (object) element
       };
-      // Each call registers a new attached property, so registering the same name twice for the
-      // same owner type throws.
-      DependencyProperty dependencyProperty = DependencyProperty.RegisterAttached(A.HJL.ZZ(16174) + propertyName, typeof (object), element.GetType(), new PropertyMetadata(callback));
+      // Each call registers a new attached property under a unique name.
+      DependencyProperty dependencyProperty = DependencyProperty.RegisterAttached(A.HJL.ZZ(16174) + propertyName + Guid.NewGuid().ToString("N"), typeof (object), element.GetType(), new PropertyMetadata(callback));
       element.SetBinding(dependencyProperty, (BindingBase) binding);
     }
 
@@ -944,9 +945,10 @@ namespace Com.ValmeRix.Timing.WPF.Misc
           Storyboard.SetTarget((DependencyObject) child, (DependencyObject) image_control);
         if (begin_immediately)
         {
-          // The storyboard is frozen only when it is started here. A returned storyboard that was
-          // not started stays mutable.
-          storyboard.Freeze();
+          // The storyboard is frozen, when it can be, only when it is started here. A returned
+          // storyboard that was not started stays mutable.
+          if (storyboard.CanFreeze)
+            storyboard.Freeze();
           image_control.BeginStoryboard(storyboard);
         }
       }
