@@ -92,6 +92,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 		{
 			Log.Error(e.Exception, "Dispatcher Unhandled");
 			Handle_New_Error(e.Exception);
+			e.Handled = true;
 		}
 
 		private static void _Show_Fatal_Error_Dialog(Exception ex, bool auto_exit)
