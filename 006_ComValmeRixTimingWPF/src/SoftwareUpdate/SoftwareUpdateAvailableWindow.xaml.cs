@@ -223,6 +223,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
             {
                 MessageWindow.Do_Show_Ex_Messages_Dialog(A.HJL.ZZ(5025) + installer_path + A.HJL.ZZ(4699), ex, "",
                                                          A.HJL.ZZ(5126), "");
+                return;
             }
 
             if (args.Action == BeforeRunInstallerAction.Shutdown)
