@@ -182,7 +182,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 			// view. An empty match list leaves the view unchanged.
 			foreach (IHTMLElement element in (Web_Browser.Document as HTMLDocument).getElementsByTagName(HJL.ZZ(3996)))
 			{
-				if (element.getAttribute(HJL.ZZ(3999), 0) == Anchor_To_Scroll_To)
+				if (string.Equals(element.getAttribute(HJL.ZZ(3999), 0) as string, Anchor_To_Scroll_To))
 				{
 					element.scrollIntoView(true);
 					break;
