@@ -62,7 +62,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 		private void Button_OK_Click(object sender, RoutedEventArgs e)
 		{
             // Preferences are written only when the dialog was opened with a preferences object.
-            if (_prefs != null) _prefs.Protected_Features_Password = Passwd_Control.Password;
+            if (_prefs != null && Button_Remember_Password.IsChecked == true) _prefs.Protected_Features_Password = Passwd_Control.Password;
 			Passwd_Control.Set_In_API();
 			Close();
 		}
