@@ -180,7 +180,14 @@ namespace Com.ValmeRix.Timing.Device.API
 
             foreach (var callback in callbacks)
             {
-                callback();
+                try
+                {
+                    callback();
+                }
+                catch (Exception ex)
+                {
+                    ExceptionPreservingKeyboardKill.DoTryCatch(ex, "Exception while running poll callback: {0}", callback);
+                }
             }
 
             //start the polling timer again
