@@ -60,7 +60,7 @@ namespace Com.ValmeRix.Timing.Device.Build {
             outfile.WriteLine();
             outfile.WriteLine();
             outfile.WriteLine("namespace Com.ValmeRix.Timing.Device.API {");
-            outfile.WriteLine("public class " + createdName);
+            outfile.WriteLine("public enum " + createdName);
             outfile.WriteLine("{");
 
             foreach (var entry in regmaps) {
@@ -86,6 +86,7 @@ namespace Com.ValmeRix.Timing.Device.Build {
                outfile.WriteLine();
             }
 
+            outfile.WriteLine("}");
             outfile.WriteLine("}");
 
          }
