@@ -188,6 +188,19 @@ namespace Com.ValmeRix.Timing.Device.Build {
             currentFieldOffset++;
          }
 
+         if (currentField != null) {
+            currentField.Num_Bits = currentFieldOffset;
+            foreach (var reg in currentField.Registers) {
+               int lastRegOffset;
+               fieldRegisterOffsets.TryGetValue(reg, out lastRegOffset);
+               reg.LSB = Convert.ToByte(lastRegOffset == 0 ? 0 : currentFieldOffset - lastRegOffset);
+            }
+         }
+         if (currentRegister != null) {
+            currentRegister.Mask = Convert.ToByte(Math.Pow(2, currentRegisterMSB + 1) - Math.Pow(2, currentRegisterBit));
+            currentRegister.Start_Bit = Convert.ToByte(currentRegisterBit);
+         }
+
          return regmap;
       }
 
