@@ -145,9 +145,9 @@ namespace Com.ValmeRix.Timing.Device
         FileHeaderEntryList entries = new FileHeaderEntryList();
 
         entries.Add(LN._("Include Config Load Writes"), opts.Include_Config_Load_Writes.To_CB_Text());
-        // The header says 1-byte addressing, while the script formatting below uses the part's
-        // Num_Address_Bytes.
-        string header = this.Design.Gen_File_Header(StandardExportID.Registers, this.Design.Part.Family.Label + LN._(" registers with 1-byte addressing"), null, opts.Comment_Chars, false, entries);
+        // The header states the part's Num_Address_Bytes, the same width the script formatting
+        // below uses.
+        string header = this.Design.Gen_File_Header(StandardExportID.Registers, this.Design.Part.Family.Label + string.Format(LN._(" registers with {0}-byte addressing"), this.Design.Part.Num_Address_Bytes), null, opts.Comment_Chars, false, entries);
         text.Append_Line(header);
       }
 
