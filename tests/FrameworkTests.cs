@@ -91,6 +91,16 @@ namespace Tests
 			Assert.Equal(0.75, scores[Com.ValmeRix.Timing.Device.Data.CrosstalkState.Harmonic_Second]);
 		}
 
+		// Clearing a clock's frequency clears the text the user sees.
+		[Fact]
+		public void D1_clearing_a_clock_frequency_clears_its_text()
+		{
+			var clock = new Com.ValmeRix.Timing.Device.Data.ClockFrequency(MHz(25));
+			clock.Frequency_Double = double.NaN;
+			Assert.Null(clock.Frequency);
+			Assert.Equal("", clock.Frequency_User);
+		}
+
 		// D2 discover: with Simulate on, the master factory lists the registered families' simulated boards;
 		// with it off, only USB boards count, and the bridge stand-in attaches none.
 		[Fact]

@@ -180,7 +180,7 @@ namespace Com.ValmeRix.Timing.Device.Data
                         Setting_Frequency_User_From_Frequency = Setting_Frequency_User_From_Frequency + 1;
                         // A value that prints as a plain number keeps that form; one that prints
                         // with a '/' is written again in the exact fraction format.
-                        var s = value.ToFreqString();
+                        var s = value.Is_Nil() ? "" : value.ToFreqString();
                         if (s.Contains("/"))
                             s = value.ToFreqString(mode: RationalFraction.FormatMode.ExactTimingGuru);
                         Frequency_User = s;
