@@ -390,8 +390,8 @@ namespace Com.ValmeRix.Timing.Device.Data
                         label = "CLK{0} fundamentally violates CLK{1}";
                     }
                     
-                    // Victim fills the first slot and Aggressor the second.
-                    str = string.Format(label, Victim.Name, Aggressor.Name);
+                    // Aggressor fills the first slot and Victim the second.
+                    str = string.Format(label, Aggressor.Name, Victim.Name);
                 }
 
                 return str;
