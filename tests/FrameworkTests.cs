@@ -101,6 +101,15 @@ namespace Tests
 			Assert.Equal("", clock.Frequency_User);
 		}
 
+		// A ready-made message that holds a brace is kept as it is when results are merged.
+		[Fact]
+		public void D1_design_check_keeps_ready_made_messages_with_braces()
+		{
+			var result = new Com.ValmeRix.Timing.Device.Data.DesignCheckResult();
+			result.Add_Errors(Com.ValmeRix.Timing.Device.Data.PlanCalc.Disallow, new[] { "Clock set {CLK0} has no divider" });
+			Assert.Equal("Clock set {CLK0} has no divider", result.Issues.Single().Message);
+		}
+
 		// D2 discover: with Simulate on, the master factory lists the registered families' simulated boards;
 		// with it off, only USB boards count, and the bridge stand-in attaches none.
 		[Fact]

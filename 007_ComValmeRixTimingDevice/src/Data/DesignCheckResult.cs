@@ -120,7 +120,7 @@ namespace Com.ValmeRix.Timing.Device.Data
         public void Add_Range(DesignCheckCategory category, PlanCalc plan_calc, IEnumerable<string> issues)
         {
             foreach (var issue in issues)
-                Add(category, plan_calc, issue);
+                Add(category, plan_calc, "{0}", issue);
         }
 
         public DesignCheckIssue Add_Note(string fmt, params object[] args)
@@ -134,8 +134,8 @@ namespace Com.ValmeRix.Timing.Device.Data
             var issue       = new DesignCheckIssue();
             issue.Category  = category;
             issue.Plan_Calc = plan_calc;
-            // Every message is passed through string.Format, so a message holding literal braces,
-            // as in Add_Range or a prefixed message, can throw FormatException.
+            // Every message is passed through string.Format, so ready-made text, as in Add_Range
+            // or a prefixed message, is passed as the argument of "{0}".
             issue.Message   = string.Format(fmt, args);
             Issues.Add(issue);
             return issue;
@@ -168,7 +168,7 @@ namespace Com.ValmeRix.Timing.Device.Data
         {
             foreach (var result in results)
                 foreach (var issue in result.Issues)
-                    Add(issue.Category, issue.Plan_Calc, prefix + issue.Message).Footnote = issue.Footnote;
+                    Add(issue.Category, issue.Plan_Calc, "{0}", prefix + issue.Message).Footnote = issue.Footnote;
         }
 
         public void Add(params DesignCheckResult[] results)
@@ -190,7 +190,7 @@ namespace Com.ValmeRix.Timing.Device.Data
                 var result = item.Check(ignore_incomplete_data_entry);
 
                 foreach (var issue in result.Issues)
-                    Add(issue.Category, issue.Plan_Calc, prefix + issue.Message).Footnote = issue.Footnote;
+                    Add(issue.Category, issue.Plan_Calc, "{0}", prefix + issue.Message).Footnote = issue.Footnote;
             }
         }
 
@@ -201,7 +201,7 @@ namespace Com.ValmeRix.Timing.Device.Data
             var err = item[prop_name];
             if (!string.IsNullOrEmpty(err))
             {
-                var issue = Add_Error(plan_calc, prefix + err);
+                var issue = Add_Error(plan_calc, "{0}", prefix + err);
                 return true;
             }
             return false;
