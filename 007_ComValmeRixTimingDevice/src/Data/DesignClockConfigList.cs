@@ -95,9 +95,8 @@ namespace Com.ValmeRix.Timing.Device.Data
                     var f = cfg.Frequency_Double;
                     if (f < min_f || f > max_f)
                     {
-                        // Only two arguments are supplied, so the Fmin and Fmax placeholders
-                        // depend on how Append formats missing values.
-                        result.Append(@"{0} frequency of {1} does not support this plan and would be outside device limits (Fmin={2}, Fmax={3})", cfg.Name, cfg.Frequency.ToFreqString());
+                        // The Fmin and Fmax placeholders show the limits that were passed in.
+                        result.Append(@"{0} frequency of {1} does not support this plan and would be outside device limits (Fmin={2}, Fmax={3})", cfg.Name, cfg.Frequency.ToFreqString(), min_f, max_f);
                     }
                 }
             }
