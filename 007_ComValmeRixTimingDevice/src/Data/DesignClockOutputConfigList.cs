@@ -83,15 +83,15 @@ namespace Com.ValmeRix.Timing.Device.Data
 						if (string.IsNullOrEmpty(clock.Frequency_User) == false)
 						{
 							// Replaces only whole-word, case-insensitive matches, so a name that
-							// is a prefix of another name is not touched. The name goes into the
+							// is a prefix of another name is not touched. The names go into the
 							// pattern unescaped, so names are assumed to hold no regex
-							// metacharacters.
-							string freq_after = Regex.Replace(clock.Frequency_User, @"\b" + old_clock_name + @"\b", new_clock_name, RegexOptions.IgnoreCase);
+							// metacharacters. All changed names are replaced in a single pass.
+							string freq_after = Regex.Replace(clock.Frequency_User, @"\b(" + string.Join("|", changed.Keys) + @")\b", m => changed.First(p => string.Equals(p.Key, m.Value, StringComparison.OrdinalIgnoreCase)).Value, RegexOptions.IgnoreCase);
 							if (freq_after != clock.Frequency_User)
 							{
 								Trace.Log("reindexing clock {0} : user frequency '{1}' changes to '{2}'", clock.Name, clock.Frequency_User, freq_after);
 								((IClockFrequency)clock).Frequency_User = freq_after;
-								// Only the first name that matches is rewritten in each formula.
+								// Every matching name was rewritten in the single pass above.
 								// Replacing again would turn names already swapped back into other
 								// names, for example A->B followed by B->A.
 								break; // out of the inner foreach loop
