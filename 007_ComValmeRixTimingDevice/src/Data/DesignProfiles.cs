@@ -412,12 +412,10 @@ namespace Com.ValmeRix.Timing.Device.Data
         protected virtual void Define_Pin_Values()
         {
             int pin_value = 0;
-            int profile_i = 0;
-            // Reads keys 0 to Count-1, so keys must be contiguous from 0; a gap such as keys 0 and
-            // 2 makes _Profiles[1] fail.
-            for (; profile_i < _Profiles.Count; profile_i++)
+            // Walks the existing keys in ascending order, so keys need not be contiguous from 0.
+            foreach (var entry in _Profiles.OrderBy(p => p.Key))
             {
-                var profile = _Profiles[profile_i];
+                var profile = entry.Value;
                 // Enabled profiles get consecutive pins in index order and disabled ones get -1;
                 // with profiles 0..3 enabled as T,F,T,T the pins are 0,-1,1,2.
                 var pin = profile.Enable ? pin_value++ : -1;
