@@ -594,8 +594,8 @@ namespace Com.ValmeRix.Timing.Device.Data
                     string ungraded = Regex.Replace(Part_Name, @"[A-Z]+$", "");
                     // Part_Name with its trailing capital letters stripped is matched with up to
                     // two trailing characters and replaced by the full Part_Name. The separator
-                    // captured after it is dropped, not kept.
-                    filename = Regex.Replace(filename, ungraded + @"[a-zA-Z0-9]{0,2}([^a-zA-Z0-9])", Part_Name);
+                    // captured after it is kept.
+                    filename = Regex.Replace(filename, ungraded + @"[a-zA-Z0-9]{0,2}([^a-zA-Z0-9])", Part_Name.Replace("$", "$$") + "${1}");
 
                     if (!string.IsNullOrWhiteSpace(design_id))
                     {
