@@ -378,7 +378,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 			// Power is only estimated for a plan without errors, when the power helper has data,
 			// and when the design passes its check for the CustomerVolatile target. Otherwise the
 			// stale estimate is cleared to null instead of being kept.
-			if (this.Plan.Has_Error || !this.Power_Helper.Any || this.Check(DeviceTarget.CustomerVolatile, false).Has_Error)
+			if (this.Plan.Has_Error || this.Power_Helper == null || !this.Power_Helper.Any || this.Check(DeviceTarget.CustomerVolatile, false).Has_Error)
 			{
 				this.Plan.Power = null;
 			}
@@ -1311,11 +1311,11 @@ namespace Com.ValmeRix.Timing.Device.Data
 			var tl = new TextListing(TextListing.Mode.Normal, LineOutputFormat.Tab);
 			if (opts.Is_Engineering_Mode)
 			{
-				tl.AddHeader("Setting Name", "(HBL)", "(LBL)", "(Reg) Addr", "(Reg) Bit Mask", "Hex Value", "LockType");
+				tl.AddHeader("(Reg) Addr", "Customer Name", "Setting Name", "NVM Type", "LockType", "Dec Value", "Hex Value");
 			}
 			else
 			{
-				tl.AddHeader("Setting Name", "(Reg) Addr", "Hex Value", "LockType", "(Reg) Bit Mask");
+				tl.AddHeader("(Reg) Addr", "Setting Name", "Dec Value", "Hex Value", "LockType");
 			}
 
 
@@ -1359,7 +1359,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 					lock_str = "Locked";
 				}
 
-				// The engineering and customer column sets differ from the headers added above.
+				// The engineering and customer column sets differ from each other.
 				// Keep each AddLine call aligned with its own header row when changing either.
 				if (opts.Is_Engineering_Mode)
 					tl.AddLine(addr, this.Reg_Map.Customer_Name(this.Part_ID, over.Name), over.Name, type_str, lock_str, dec_value, hex_value);
