@@ -59,11 +59,11 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 
 		public string ToErrorString()
 		{
-			// Below 0.1 the percent is shown in scientific form; otherwise it is multiplied by 100
-			// before formatting.
+			// Below 0.1 the percent is shown in scientific form; otherwise it is shown
+			// in decimal form.
 			if (Error < 0.1)
 				return ((double?)Error).ToScientificString(0);
-			return ((double?)(Error * 100d)).ToDecimalString(2, 4);
+			return ((double?)Error).ToDecimalString(2, 4);
 		}
 	}
 }
