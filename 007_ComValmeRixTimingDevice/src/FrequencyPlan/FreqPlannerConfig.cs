@@ -225,14 +225,15 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 		public void Import_With_Mapping(FreqPlannerConfig<TDesign, TPropertyID, TOverride, TFreqPlannerConfig> source_config, TPropertyID source_id, TPropertyID dest_id)
 		{
 			// The value is taken only from an enabled override in the source and only when the
-			// destination supports it for its part. The value object is assigned directly, without
-			// a clone.
+			// destination supports it for its part. Cloneable values are copied so the two configs
+			// do not share a mutable value.
 			if (source_config.Has(source_id))
 			{
 				if (this.Supports(dest_id))
 				{
 					var this_match = this.Override(dest_id);
-					this_match.Value = source_config.Override(source_id).Value;
+					var source_value = source_config.Override(source_id).Value;
+					this_match.Value = (source_value is ICloneable) ? (source_value as ICloneable).Clone() : source_value;
 					this_match.Enabled = true;
 				}
 			}
