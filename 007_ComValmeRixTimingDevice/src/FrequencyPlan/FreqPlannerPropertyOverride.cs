@@ -169,17 +169,17 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 			switch (Data_Type)
 			{
 				case FreqPlannerPropertyDataType.Bool:
-					// Accepts the Yes/No form produced by Value_String.
-					if (value == "Yes")
+					// Accepts the Yes/No form produced by Value_String and the true/false form written by WriteXml.
+					if (value == "Yes" || value == "true")
 						return true;
-					if (value == "No")
+					if (value == "No" || value == "false")
 						return false;
 					break;
 
 				case FreqPlannerPropertyDataType.NonZeroCount:
 				case FreqPlannerPropertyDataType.Si538xMinNDivider:
 				case FreqPlannerPropertyDataType.Si538xMinFracNDivider:
-					if (Regex.IsMatch(value, @"^\d+\.?%$"))
+					if (Regex.IsMatch(value, @"^\d+\.?\d*$"))
 						return double.Parse(value);
 					break;
 
