@@ -60,7 +60,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 
 		public int Num_Used => this.Count(od => od != null && od.Is_Used);
 
-		public void Finish() => ForEach(od => od.Sort_Outputs());
+		public void Finish() => ForEach(od => od?.Sort_Outputs());
 
 		public void Post_Deserialize(TDesign design)
 		{
