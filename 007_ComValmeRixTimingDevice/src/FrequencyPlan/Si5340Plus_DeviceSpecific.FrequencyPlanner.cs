@@ -690,7 +690,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
                     }
                     // Splitting needs one more divider; if the manual and combination groups
                     // already use all dividers, there is none left.
-                    if (All_Dividers.Count(x => x.Is_Manually_Assigned) + divider_combo.Count
+                    if (divider_combo.Count
                         >= All_Dividers.Count)
                     {
                         string e = "Clock sets {0} vs. {1} require a common multiple unavailable with any remaining divider";
@@ -733,7 +733,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
                 IDividerLimits dl = Divider_Limits[divider.Base_Name];
                 if (dl.Integer_Only)
                 {
-                    if ((RationalFraction.Divide(Solution.Fvco, mg.Fid)).Is_iVal())
+                    if (!(RationalFraction.Divide(Solution.Fvco, mg.Fid)).Is_iVal())
                     {
                         const string fmt = "One or more outputs requires a divider value that equates to an integer but the Fvco calculated produces a non-integer (ie. a fraction) divider value. The clocks are : {0}.  The divider that does not work for these clocks is: {1}";
 
@@ -758,7 +758,8 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
                     div_value = Calc_Divider_Value(mg, divider_limits);
                     if (div_value != null)
                     {
-                        divider = Solution.Dividers.Find(x => x.Base_Name == divider_base_name);
+                        divider = Solution.Dividers.Find(x => x.Base_Name == divider_base_name && x.Outputs.Count == 0
+                            && !Result.Manually_Assigned_Dividers.Any(m => m.Base_Name == x.Base_Name && m.Index == x.Index));
                         if (divider != null)
                         {
                             break;
@@ -947,8 +948,9 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 
                 throw fpx;
             }
-            return fvco_min + (RationalFraction.Multiply(RationalFraction.Multiply(
-                                                (min_frac_divider), d_mod.toRatFrac()), maxf) - fvco_min);
+            RationalFraction frac_fvco_min = RationalFraction.Multiply(RationalFraction.Multiply(
+                                                (min_frac_divider), d_mod.toRatFrac()), maxf);
+            return frac_fvco_min > fvco_min ? frac_fvco_min : fvco_min;
         }
         protected void OnDebugMessage(string fmt, params object[] args)
         {
