@@ -625,8 +625,8 @@ namespace Com.ValmeRix.Timing.Device.IO
 
 				int numregs = setting.Registers.Count;
 
-                // Unlike Do_Read_Setting, this method never checks Is_Offline.
-                if (Supports_Easy_Muti_Byte_Programming && Programmer_Multibyte != null)
+                // Offline, each byte is read from the register image through Read_Register.
+                if (!Is_Offline && Supports_Easy_Muti_Byte_Programming && Programmer_Multibyte != null)
                 {
                     return Programmer_Multibyte.Read_DUT_Bytes(setting.Start_Addr, numregs);
                 }
