@@ -107,7 +107,7 @@ namespace Com.ValmeRix.Timing.Device.IO
                     // table.
                     baseline_by_version[version] = new DUTMultiPartBaselineArchive.PartDictionary();
 
-                    var baseline_src_file = Path.Combine( Baseline_Source_Folder, file );
+                    var baseline_src_file = file;
 
                     var baseline_by_target_for_version = Source_Format switch {
                         FormatID.XLS =>  Get_XLS_Baseline_For_Version( baseline_src_file ),
