@@ -497,6 +497,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			int num_customer_settings = 0;
 			int longest_cust_setting_name_len = 0;
 			int total_num_real = 0;
+			string first_macro_name = null;
 			// Queried once so the NVM line in each struct entry and the template's NVM macros
 			// agree.
 			bool has_NVM_type = Include_NVM_Type_In_Reports(opts.Part_ID);
@@ -516,6 +517,9 @@ namespace Com.ValmeRix.Timing.Device.IO {
 					longest_cust_setting_name_len = Math.Max(longest_cust_setting_name_len, cust_name.Length);
 
 					string c_macro_name = opts.C_Macro_Prefix + cust_name;
+					if (first_macro_name == null) {
+						first_macro_name = c_macro_name;
+					}
 
 					// The macro uses the customer name as is; names that are not valid C
 					// identifiers produce an invalid header.
@@ -577,10 +581,10 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			// macros.
 			full_regmap_contents = full_regmap_contents.Replace("<*RegmapCCH_Num_Settings_Macro*>", total_num_real.ToString()).
 																	Replace("<*RegmapCCH_End_Addr_Macro*>", string.Format("0x{0:X4}", End_Address)).
-																	Replace("<*RegmapCCH_Max_CustName_Len_Macro*>", Settings.Max(s => s.Registers.Count).ToString()).
+																	Replace("<*RegmapCCH_Max_CustName_Len_Macro*>", longest_cust_setting_name_len.ToString()).
 																	Replace("<*RegmapCCH_Bus_Unit_Prefix*>", opts.C_Macro_Prefix).
 																	Replace("<*RegmapCCH_Has_NVM_Type*>", has_NVM_type ? Gen_NVM_Type_C_Macros(opts.Part_ID) : "").
-																	Replace("<*RegmapCCH_First_Macro*>", opts.C_Macro_Prefix + Customer_Name(opts.Part_ID, Settings[0].Name)).
+																	Replace("<*RegmapCCH_First_Macro*>", first_macro_name ?? "").
 																	Replace("<*RegmapCCH_Identifier_Prefix*>", opts.C_Identifier_Prefix).
 																	Replace("<*RegmapCCH_StructType_Identifier*>", tool_info).
 																	Replace("<*RegmapCCH_Date*>", str).
