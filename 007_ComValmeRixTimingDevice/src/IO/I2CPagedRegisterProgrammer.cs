@@ -117,7 +117,7 @@ namespace Com.ValmeRix.Timing.Device.IO
 
     public void Release()
     {
-      USBXpressReleaser temp = this.USB.Lock();
+      this.USB.Release();
     }
 
     #endregion:    IOwnedLockable<USBXpressDevice> members:
