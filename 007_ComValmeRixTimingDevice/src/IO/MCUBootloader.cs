@@ -218,8 +218,15 @@ namespace Com.ValmeRix.Timing.Device.IO
 				throw new InvalidOperationException("A firmware update is already in progress");
 			}
 			Busy = true;
-			Load_Firmware_File(filename);
-			return await Task.Run(() => Flash_Firmware());
+			try
+			{
+				Load_Firmware_File(filename);
+				return await Task.Run(() => Flash_Firmware());
+			}
+			finally
+			{
+				Busy = false;
+			}
 		}
 
 		public FirmwareUpdateResult Perform_Firmware_Update(string filename)
@@ -235,8 +242,15 @@ namespace Com.ValmeRix.Timing.Device.IO
 				throw new InvalidOperationException("A firmware update is already in progress");
 			}
 			Busy = true;
-			Load_Firmware_File(reader);
-			return await Task.Run(() => Flash_Firmware());
+			try
+			{
+				Load_Firmware_File(reader);
+				return await Task.Run(() => Flash_Firmware());
+			}
+			finally
+			{
+				Busy = false;
+			}
 		}
 
 		public FirmwareUpdateResult Perform_Firmware_Update(StreamReader reader)
@@ -247,7 +261,11 @@ namespace Com.ValmeRix.Timing.Device.IO
 
 		private FirmwareUpdateResult Flash_Firmware()
 		{
-			Write_Flash_Memory();
+			FlashWriteResult flashResult = Write_Flash_Memory();
+			if (flashResult != FlashWriteResult.Success)
+			{
+				throw new Exception("Firmware flash failed: " + flashResult);
+			}
 			return FirmwareUpdateResult.Success;
 		}
 
@@ -465,11 +483,10 @@ namespace Com.ValmeRix.Timing.Device.IO
 			foreach (IntelHexFormatReader.Block block in hex_file.Blocks)
 			{
 				LoadNonNull(block.Data, Flash_Image, block.Starting_Address);
-				// Blocks must lie in pages 9 to 124; the end page is computed from the address one
-				// past the block, so a block ending exactly on a page boundary also marks the next
-				// page.
+				// Blocks must lie in pages 9 to 124; the end page is computed from the block's last
+				// byte.
 				int num = (int)(block.Starting_Address / 512);
-				int num2 = (int)((long)block.Starting_Address + block.Data.Length) / 512;
+				int num2 = (int)((long)block.Starting_Address + block.Data.Length - 1) / 512;
 				// Data is copied before the range check, so a rejected block may already have
 				// altered Flash_Image.
 				if (num < 9 || num2 > 124)

@@ -434,10 +434,16 @@ namespace Com.ValmeRix.Timing.Device.Firmware
             Do_Message_Event(Progress_Msg);
 
             // Apply the Standard MCU Firmware Upgrade Bundle ---
-            MCUBootloader.FirmwareUpdateResult Result = Boot_Dev.Perform_Firmware_Update(ImageFileToLoad);
-            // The device is reset whatever the update result, which returns the board to its
-            // normal firmware.
-            Boot_Dev.Reset_Device();
+            try
+            {
+                MCUBootloader.FirmwareUpdateResult Result = Boot_Dev.Perform_Firmware_Update(ImageFileToLoad);
+            }
+            finally
+            {
+                // The device is reset whatever the update result, a failed flash too, which
+                // returns the board to its normal firmware.
+                Boot_Dev.Reset_Device();
+            }
 
             // Done --------------
             Do_Message_Event("Update_in_Bootloader_Mode is complete.");
