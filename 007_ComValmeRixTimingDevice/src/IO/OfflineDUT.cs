@@ -1213,7 +1213,7 @@ namespace Com.ValmeRix.Timing.Device.IO
             return For_Each_Setting(order,
                 (sb, setting) =>
                 {
-                    sb.Append("DUT.Write_Setting( timing_common.ezl_settings_info.eput_{0}.{1}, {2} );" + Environment.NewLine,
+                    sb.Append("DUT.Write_Setting( timing_common.ezl_settings_info.eput_{0}.{1}, {2} )" + (lang == Language.VB ? "" : ";") + Environment.NewLine,
                               device_enum_name, setting.ID, setting.Value);
                 });
         }
