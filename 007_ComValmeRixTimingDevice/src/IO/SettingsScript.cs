@@ -99,7 +99,7 @@ namespace Com.ValmeRix.Timing.Device.IO
                         if (unquot_line.StartsWith("@"))
                         {
                             cols = new ZGL<string, int>();
-                            var splitted = Regex.Split(unquot_line, @"\s+");
+                            var splitted = Regex.Split(unquot_line.TrimEnd(), @"\s+");
                             for (int i = 0; i < splitted.Length; i++)
                             {
                                 cols[splitted[i]] = i;
@@ -141,7 +141,7 @@ namespace Com.ValmeRix.Timing.Device.IO
 
                             // A line with leading whitespace splits into an extra empty first
                             // token and fails the column count check.
-                            var splitted = Regex.Split(unquot_line, @"\s+");
+                            var splitted = Regex.Split(unquot_line.TrimEnd(), @"\s+");
 
                             if (splitted.Length != cols.Count)
                             {
