@@ -636,7 +636,7 @@ namespace Com.ValmeRix.Timing.Device.IO
                 ret.Meaning = Parse_Meaning( stuff[ 2 ] );
                 if ( stuff.Length == 4 )
                 {
-                    string s = stuff[ 3 ];
+                    string s = stuff[ 3 ].Trim();
                     if ( s.ToLowerInvariant() == "factory only" ) ret.Factory_Only = true;
                     else throw ( new Exception( "Unrecognized suffic note '" + s + "'" ) );
                 }
