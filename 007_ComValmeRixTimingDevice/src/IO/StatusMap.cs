@@ -180,14 +180,14 @@ namespace Com.ValmeRix.Timing.Device.IO {
                 // where the device has no value.
                 var X = new ulong?[Num_Values];
                 for (int i = 0; i < Num_Values; ++i) {
-                    X[i] = Value(edut, i);
+                    X[i] = Value(edut, Multi_Mode == MultiMode.Bits ? Multi_Bits[i] : i);
                 }
                 return X;
             }
             public string[] Labeled_Values (IOfflineDUT edut) {
                 var X = new string [Num_Values];
                 for (int i = 0; i < Num_Values; ++i) {
-                    X [ i ] = Labeled_Value ( edut , i );
+                    X [ i ] = Labeled_Value ( edut , Multi_Mode == MultiMode.Bits ? Multi_Bits [ i ] : i );
                 }
                 return X;
             }
