@@ -186,6 +186,7 @@ namespace Com.ValmeRix.Timing.Device.Logging
                     break;
                 }
                 key.Source = log_source;
+                key.Verbose = verbose;
                 key.LogFile = logfile;
                 // A new writer is created only when no registered target already uses this path.
                 // The append flag therefore applies only to the first Start call for a given file.
