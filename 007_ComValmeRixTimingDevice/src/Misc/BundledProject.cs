@@ -92,8 +92,8 @@ namespace Com.ValmeRix.Timing.Device.Misc {
           bundled_project.Part.Name,
           bundled_project.Board_Targets,
           bundled_project.Long_Descr,
-          bundled_project.Typical_Applications.As_Text(LineOutputFormat.HTML),
-          bundled_project.Sample_Frequencies.As_Text(LineOutputFormat.HTML),
+          bundled_project.Typical_Applications?.As_Text(LineOutputFormat.HTML) ?? "",
+          bundled_project.Sample_Frequencies?.As_Text(LineOutputFormat.HTML) ?? "",
           bundled_project.Package_Label
           );
       }
