@@ -53,8 +53,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
         }
 
         /// <summary>
-        /// Rescales the time by a power of ten so its mantissa lies in [1, 10), then passes the
-        /// exponent as a suffix only when it is below -9 or 6 and above; a null time returns the
+        /// Rescales the time by a power of ten so its mantissa lies in [1, 10) and passes the
+        /// exponent as a suffix, only when it is below -9 or 6 and above; a null time returns the
         /// invalid-frequency string.
         /// </summary>
         public static string ToSecondsString(this RationalFraction time, RationalFraction.FormatMode mode = RationalFraction.FormatMode.Verbose, RationalFraction.HOL repeating_decimal_mode = RationalFraction.HOL.Limit_To_Max_Decimal_Places, int max_decimal_places = 16)
@@ -64,9 +64,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 return TimingDeviceGlobals.INVALID_FREQUENCY_STRING;
             }
             // The exponent comes from a double conversion, so it is only as exact as the double;
-            // for 0.0025 s, d is -3 and the mantissa is 2.5.
-            var d = Math.Floor(Math.Log10((double)time));
-            time = time * RationalFraction.Exp10(-d);
+            // for 2.5e-12 s, d is -12 and the mantissa is 2.5.
+            var d = (double)time == 0 ? 0 : Math.Floor(Math.Log10((double)time));
+            if (d < -9 || d >= 6)
+            {
+                time = time * RationalFraction.Exp10(-d);
+            }
             // Fractions are suppressed here instead of wrapped, because a bracketed fraction
             // followed by an exponent would read ambiguously.
             return time.ToFormattedString(mode, UnitID.Seconds, RationalFraction.JOL.Suppress, repeating_decimal_mode, max_decimal_places, (d < -9 || d >= 6) ? " " + Math.Round(d) : "");
@@ -85,15 +88,15 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 throw new System.ArgumentException($"The RationalFraction has hit a limit. This can be caused by division by zero, or divisors too small to be represented accurately.");
             }
             // For 12345, exps is 4 and the scaled value is 1.2345, formatted with the suffix "e4".
-            var exps = Math.Floor(Math.Log10((double)value));
+            var exps = (double)value == 0 ? 0 : Math.Floor(Math.Log10((double)value));
             value = value * RationalFraction.Inv(RationalFraction.Exp(10, exps));
             var s = value.ToFormattedString(mode, UnitID.None, RationalFraction.JOL.Suppress, repeating_decimal_mode, max_decimal_places, $"e{exps}");
 
-            // Matches the first decimal point that has a character before it and a nonzero digit
-            // somewhere after it, and inserts a zero after that point; only the first match is
+            // Matches the first decimal point that has no digit before it and a nonzero digit
+            // somewhere after it, and inserts a zero before that point; only the first match is
             // replaced.
-            var wrn = new Regex(@"(?<=.)\.(?=\d*[1-9])");
-            s = wrn.Replace(s, ".0", 1);
+            var wrn = new Regex(@"(?<!\d)\.(?=\d*[1-9])");
+            s = wrn.Replace(s, "0.", 1);
             return s;
         }
 
