@@ -106,7 +106,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                                 mgl.GrowLive("<tr>{1}<td rowspan=\"{0}\" class=\"state\">{2}</td><td>{3}</td><td>{4}</td></tr>", presult.Issues.Count(), pbundle, state, duration, message);
                             }
                             else {
-                                mgl.GrowLive("<tr><td class=\"state\">{0}</td><td>{1}</td><td>{2}</td></tr>", state, duration, message);
+                                mgl.GrowLive("<tr><td>{0}</td><td>{1}</td></tr>", duration, message);
                             }
                         }
                     }
