@@ -197,7 +197,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                 }
                 //Get rid of all multiples with only one clock. 
                 foreach (MultipleGroup items in r.Values.ToList()) {
-                    if (items.Clocks.Count == 1)
+                    if (items.Clocks.Count <= 1)
                         r.Remove(items.Multiple);
                 }
             }
@@ -303,9 +303,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                         : results.Descending(multiple_modulo))
             ) {
                 MultipleFinder.Check_Abort();
-                // The search ran on the frequency scaled by clock_multiplier, but the group's
-                // multiple is taken from the unscaled frequency times each candidate.
-                RationalFraction multiple = clock.Frequency * (RationalFraction)not_yet_modulo_normalized_multiple;
+                // The search ran on the frequency scaled by clock_multiplier, and the group's
+                // multiple is taken from that scaled frequency times each candidate.
+                RationalFraction multiple = clock.Frequency * (RationalFraction)clock_multiplier * (RationalFraction)not_yet_modulo_normalized_multiple;
                 // Candidates outside the inclusive min and max bounds are skipped, not treated as
                 // the end of the sequence.
                 if (multiple < min_common_multiple) continue;
