@@ -138,9 +138,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         return double.NaN;
       }
       try {
-        // Parsed with the current culture; a value with a unit suffix fails and is reported as
+        // Parsed with the invariant culture; a value with a unit suffix fails and is reported as
         // such.
-        return double.Parse(text);
+        return double.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
       } catch {
         throw new Exception(LN.Automation_Misc_ImportMeasured_Invalid_Number + text + LN.Automation_Misc_ImportMeasured_Expecting_No_Unit);
       }
