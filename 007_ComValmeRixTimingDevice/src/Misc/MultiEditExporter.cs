@@ -72,13 +72,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
 			foreach (string edit_file in Edit_Files) 
 			{
-				// Edited projects are saved next to their edit file, not in the output folder.
+				// Edited projects are saved in the output folder, like the base project.
 				var inpath = Path.GetDirectoryName( edit_file );
 				var infile_basename = Path.GetFileNameWithoutExtension( edit_file );
 				var outfile_basename = Get_Unique_Project_Out_Filename();
-				// Only the bare name goes to the exporter below, so a project saved beside an edit
-				// file elsewhere is looked up by a name that is not its full path.
-				var outfile = Path.Combine( inpath, outfile_basename );
+				// The exporter below receives the same path that the project is saved to.
+				var outfile = outfile_basename;
 
 				TimingLogger.OnMiscMessage( null, "Processing '{0}'", edit_file );
 				// Each edit file works on a fresh clone, so edits never stack on top of each
