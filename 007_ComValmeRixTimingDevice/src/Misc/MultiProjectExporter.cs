@@ -260,7 +260,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             }
 
             // The post-write tasks are appended after the deltas.
-            list.AddRange(proj.Design.Create_Post_Project_Write_Tasks(export.EDUT_Full));
+            if (proj.Design.Meta.Has_Register_Export_Pre_Post_Write_Sequence) {
+                list.AddRange(proj.Design.Create_Post_Project_Write_Tasks(export.EDUT_Full));
+            }
 
             time_sequence.A(list.ToString());
 
