@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Numerics;
 using Free.Misc;
 using System.IO;
+using System.Globalization;
 using Com.ValmeRix.Timing.Device.Data;
 
 namespace Com.ValmeRix.Timing.Device.Misc
@@ -253,7 +254,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 				var right_fitted_point = fn( data.Freq.Last() ); // fitted line point at the end
 				var right_slope = 1 - right_fitted_point / right_origin_point;
 
-				for (int i = 0; i < look_behind_ahead_size; i++)
+				for (int i = 0; i < Math.Min( look_behind_ahead_size, averaged.Mag.Count ); i++)
 				{
 					// The correction fades linearly: full at the edge (i = 0) and 1/size of it at
 					// i = size-1. With fewer than size points the left and right corrections reach
@@ -286,10 +287,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
 				// and text rows.
 				if (line.Length == 2 && Regex.IsMatch( line[0], @"\s*[+\-0-9.][0-9.E+\-]+\s*" ))
 				{
-					// double.Parse uses the current culture, so a comma decimal setting can
-					// misread the file.
-					data.Freq.Add( double.Parse(line[0]) );
-					data.Mag.Add( double.Parse( line[1] ) );
+					// double.Parse uses the invariant culture, so a dot is always read as the
+					// decimal separator.
+					data.Freq.Add( double.Parse(line[0], CultureInfo.InvariantCulture) );
+					data.Mag.Add( double.Parse( line[1], CultureInfo.InvariantCulture ) );
 				}
 			}
 
