@@ -31,12 +31,12 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 				Timestamp_Long = project.Timestamp.ToLongDateString() + " " + project.Timestamp.ToLongTimeString();
 				Timestamp_Short = project.Timestamp.ToShortDateString() + " " + project.Timestamp.ToShortTimeString();
 				Filename = Path.GetFileName(project.Pathname);
-				// Devices[0] is read with no count check, so a project whose XML has no designs
-				// element throws ArgumentOutOfRangeException here; only the first design is shown
-				// in the flattened row.
-				Part_ID = project.Devices[0].Part_ID;
-				Notes = project.Devices[0].Notes;
-				Design_ID = project.Devices[0].Design_ID;
+				// A project whose XML has no designs element gets empty device fields; only the
+				// first design is shown in the flattened row.
+				DeviceInfo first_device = project.Devices.Count > 0 ? project.Devices[0] : new DeviceInfo { Part_ID = string.Empty, Notes = string.Empty, Design_ID = string.Empty };
+				Part_ID = first_device.Part_ID;
+				Notes = first_device.Notes;
+				Design_ID = first_device.Design_ID;
 				CBPro_Version = project.CBPro_Version == null ? string.Empty : project.CBPro_Version.ToString();
 				// When the creator string did not match the tool-version pattern, CBPro_Version
 				// stays null and the raw creator text is shown as the tool instead.
@@ -175,8 +175,8 @@ namespace Com.ValmeRix.Timing.Device.Misc {
 		}
 
 		public static String Create_Table_Report(IEnumerable<BasicProject> projects, LineOutputFormat format) {
-			// Each project is flattened lazily as the table is built, so an exception from a
-			// project with no devices surfaces during report creation.
+			// Each project is flattened lazily as the table is built; a project with no devices
+			// yields a row with empty device fields.
 			return Create_Table_Report(projects.Select(y => new FlatFormattedProject(y)), format);
 		}
 
