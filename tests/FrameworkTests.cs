@@ -84,6 +84,30 @@ namespace Tests
 
 		// D1 check: the crosstalk scores come from the states' attributes, which aliased states keep.
 		[Fact]
+		public void Burst_blocks_that_bridge_a_gap_stay_within_the_byte_limit()
+		{
+			var blocks = Com.ValmeRix.Timing.Device.Misc.TimingUtils.Make_Burst_Blocks(new uint[] { 0, 1, 3 }, 1, null, null, 3);
+			Assert.Equal(new[] { "0-1", "3-3" }, blocks.Select(b => b.Start + "-" + b.End));
+		}
+
+		[Fact]
+		public void Legacy_NVM_lines_write_the_address_field_with_the_value_field()
+		{
+			var path = System.IO.Path.GetTempFileName();
+			try
+			{
+				System.IO.File.WriteAllText(path, "5, 0x1C = 0x5A // = N3 - 0x00\n");
+				var write = Assert.Single(Com.ValmeRix.Timing.Device.Misc.TimingUtils.Parse_Legacy_NVM_File(path));
+				Assert.Equal(0x1Cu, write.Address);
+				Assert.Equal(0x5A, write.Value);
+			}
+			finally
+			{
+				System.IO.File.Delete(path);
+			}
+		}
+
+		[Fact]
 		public void D1_crosstalk_states_keep_their_scores()
 		{
 			var scores = Com.ValmeRix.Timing.Device.Data.Crosstalk.Crosstalk_State_To_Score;

@@ -280,10 +280,10 @@ namespace Com.ValmeRix.Timing.Device.Misc {
           }
           System.Text.RegularExpressions.Match match = write_register_regexp.Match(line);
           if(match.Success) {
-            // Group 1 is the decimal number at the start of the line and group 2 is the first hex
-            // field; the later hex fields are matched but not used.
-            uint addr = System.Convert.ToUInt32(match.Groups[1].Value);
-            byte value = Hex.To_Byte(match.Groups[2].Value);
+            // Group 2 is the address and group 3 the value; the decimal number at the start of the
+            // line and the trailing hex field are matched but not used.
+            uint addr = (uint)Hex.Parse_Int(match.Groups[2].Value);
+            byte value = Hex.To_Byte(match.Groups[3].Value);
             plan.Add(new WriteRegisterAddressAndValue {
               Address = addr,
               Value = value
@@ -1111,7 +1111,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
           // break here because it is not OK to include the next registers in the range
           if ((addr_queue.Peek() - last_addr - 1) > new_block_if_gap_greater_than_this
               || (force_new_block_test != null && force_new_block_test(last_addr, addr_queue.Peek()))
-              || (last_addr - first_addr + 2) > max_bytes_in_block) {
+              || (addr_queue.Peek() - first_addr + 1) > max_bytes_in_block) {
             Add_Range(first_addr, last_addr);
 
             // START A NEW BLOCK
