@@ -785,9 +785,13 @@ namespace Com.ValmeRix.Timing.Device.Misc
 			int num = 1;
 			string localDataDir = LN.ZZ(59479);
 			// The temporary folder is keyed only by the test's relative path, so it is reused
-			// between runs. Files left there from an earlier run stay and get compared as well.
+			// between runs. Files left at its top level from an earlier run are deleted first.
 			string text = System.IO.Path.Combine(System.IO.Path.GetTempPath(), localDataDir, test.Relative_Directory_Path);
 			Directory.CreateDirectory(text);
+			foreach (string staleFile in Directory.GetFiles(text))
+			{
+				File.Delete(staleFile);
+			}
 			test.Results_Tmp_Directory = text;
 			foreach (string command in test.Commands)
 			{
