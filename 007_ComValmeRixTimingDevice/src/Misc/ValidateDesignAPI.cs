@@ -445,7 +445,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
             string summary_html="All Projects";
             summary_html+=Summary_Link("", "Internal_Summary", int_diffs[OutputID.None], cust_diffs[""]);
-            foreach (OutputID id in int_diffs.Keys.Where(output_id => Opts.Compare[output_id] && output_id!=OutputID.None))
+            foreach (OutputID id in int_diffs.Keys.Where(output_id => output_id!=OutputID.None && Opts.Compare[output_id]))
             {
                 summary_html+=Summary_Link(id.GetDescription(), id.ToString(), int_diffs[id]);
             }
@@ -598,7 +598,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         }
         private string Strip_Banner(string text)
         {
-            return Regex.Replace(text, @"^(\s*)(\*\*\*.*\*\*\*)(\s*)$", "");
+            return Regex.Replace(text, @"^(\s*)(\*\*\*.*\*\*\*)(\s*)$", "", RegexOptions.Multiline);
         }
 
         private void Process_Project(ProjectInfo info)
@@ -872,8 +872,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                         string Result;
                         try
                         {
-                            test.Run(info.Design);
-                            Result=test.Result;
+                            Result=test.Test(info.Design);
                         }
                         catch (Exception e)
                         {
