@@ -102,9 +102,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
             VB_Sb.Append(@"    Public Shared _Logfile As String = """"""Output\{0}.csv""""""", runtime_logfile_name);
 
 
-            // Lines are split only on CRLF, so a file with bare LF endings arrives as one line and
-            // is converted as a single statement.
-            string[] lines = Regex.Split(buffer, @"\r\n");
+            // Lines are split on CRLF or bare LF endings.
+            string[] lines = Regex.Split(buffer, @"\r?\n");
             foreach (var raw_line in lines)
             {
                 if (String.IsNullOrWhiteSpace(raw_line))
@@ -165,7 +164,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
             // Bare 32-bit reg declarations and noprune attributes are consumed silently; returning
             // without Append still leaves them reported as unmatched.
-            if (Regex.IsMatch(raw_line, @"^reg\s*\[31\:0\]\s*(.*);$") || Regex.IsMatch(raw_line, @"\(\*\s*noprune\s*\*\)"))
+            if (Regex.IsMatch(raw_line, @"^reg\s*\[31\:0\]\s*([^=]*);$") || Regex.IsMatch(raw_line, @"\(\*\s*noprune\s*\*\)"))
             {
                 return;
             }
@@ -260,8 +259,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
             if (m.Success)
             {
                 string left = m.Result(@"$1");
-                // Both sides read capture group 1, so left and right always hold the same text.
-                string right = m.Result(@"$1");
+                // The right side is read from capture group 2.
+                string right = m.Result(@"$2");
                 Append(@"<line 1>", left, right);
                 return;
             }
