@@ -73,12 +73,11 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         }
 
         /// <summary>
-        /// Every instance compares equal to any object, null included, so equality never tells two
-        /// plans apart.
+        /// An instance compares equal only to itself; null and other objects are never equal.
         /// </summary>
         public override bool Equals(object obj)
         {
-            return true;
+            return ReferenceEquals(this, obj);
         }
     }
 
