@@ -154,9 +154,9 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
                     }
                     else
                     {
-                        // Throws when Value is null, because the null check above only covers
-                        // fractions.
-                        value_string = ovr.Value.ToString();
+                        // A null Value is shown as an empty string, because the null check above
+                        // only covers fractions.
+                        value_string = ovr.Value?.ToString() ?? "";
                     }
                 }
 
@@ -213,9 +213,8 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
                 case PyVariableType.Fraction:
                     return new RationalFraction(0L, 1L);
                 case PyVariableType.Int:
-                    // This is an int, but Convert for Int unboxes to long, so passing this default
-                    // back through Convert throws.
-                    return 0;
+                    // This is a long, because Convert for Int unboxes to long.
+                    return 0L;
                 case PyVariableType.String:
                     return "";
                 default:
