@@ -253,11 +253,18 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         public void Export(string csv_filename)
         {
             CSVDocumentWriter writer = CSVDocumentWriter.Create(csv_filename);
-            foreach (PyOverride po in this)
+            try
             {
-                writer.WriteItems(po.Name, po.Value.ToString());
+                foreach (PyOverride po in this)
+                {
+                    writer.WriteItems(po.Name, po.Value.ToString());
+                }
+                writer.Flush();
             }
-            writer.Flush();
+            finally
+            {
+                writer.Close();
+            }
         }
         /// <summary>
         /// Called after the PyDevice has been constructed from db
