@@ -33,9 +33,9 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
 		{
 			get
 			{
-				// True whenever any used N divider has a non-integer value, which then gives
+				// True whenever no used N divider has a non-integer value, which then gives
 				// INTEGER_ONLY.
-				bool int_only = plan.N.Count(m => (m.Is_Used && !m.Value.Is_Integer())) > 0;
+				bool int_only = plan.N.Count(m => (m.Is_Used && !m.Value.Is_Integer())) == 0;
 				return int_only ? SynthesisMode.INTEGER_ONLY : SynthesisMode.NON_INTEGER_AVOIDANCE;
 			}
 		}
