@@ -1438,7 +1438,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy
 				// channel's mux is switched.
 				if (outClk.odInputMode == OutputClockComponents.ODInputModeType.ID0)
 				{
-					FC.WriteSetting(FCSettingType.ID_EN_CLKOUT0, 1);
+					FC.WriteSetting(FCSettingType.ID_EN_CLKOUT0, 0);
 				}
 
 				FC.SetOutputChannelMux(channel, (byte)outClk.odInputMode);
