@@ -485,9 +485,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 			{
 				if (this.outClks[i] != null)
 				{
-					// The comment flag comes before the line break, so the "Channel" line itself
-					// has no comment prefix.
-					aString += commentFlag + "\r\nChannel " + i.ToString() + "\r\n" + this.outClks[i].ToRegMapFileString(commentFlag) + "\r\n";
+					// The comment flag comes after the line break, so the "Channel" line itself
+					// carries the comment prefix.
+					aString += "\r\n" + commentFlag + " Channel " + i.ToString() + "\r\n" + this.outClks[i].ToRegMapFileString(commentFlag) + "\r\n";
 				}
 			}
 			return aString;
