@@ -327,8 +327,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
         /// <returns>The value of found FVCO.</returns>
         public double GetHeaderFVCO(ArrayList headerLines)
         {
-            // The loop bound is Count - 1, so the last header line is never examined.
-            for (int i = 0; i < headerLines.Count - 1; i++)
+            // The loop examines every header line, including the last one.
+            for (int i = 0; i < headerLines.Count; i++)
             {
                 string currentLine = (string)headerLines[i];
                 if (currentLine.IndexOf("FVCO") > -1)
@@ -354,7 +354,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
         {
             string deviceType;
 
-            for (int i = 0; i < headerLines.Count - 1; i++)
+            for (int i = 0; i < headerLines.Count; i++)
             {
                 string currentLine = (string)headerLines[i];
                 if (currentLine.IndexOf("Device Type") > -1)
@@ -396,7 +396,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
         /// </summary>
         public string GetSoftwareVersion(ArrayList headerLines)
         {
-            for (int i = 0; i < headerLines.Count - 1; i++)
+            for (int i = 0; i < headerLines.Count; i++)
             {
                 string currentLine = (string)headerLines[i];
                 if (currentLine.IndexOf("SwVersion") > -1)
