@@ -88,7 +88,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
                 // the same on every machine.
                 file.WriteLine("Profile Date = " + date.ToString(shortDateFormat, CultureInfo.InvariantCulture) + " " + date.ToString(longDateFormat, CultureInfo.InvariantCulture));
                 file.WriteLine("Chip Options :");
-                file.WriteLine("\tI2C Slave Address = " + Identifier.GLOBAL_BUILD_DATE);
+                file.WriteLine("\tI2C Slave Address = " + (map.GetRegister(27) & 0x7F).ToString(CultureInfo.InvariantCulture));
                 file.WriteLine("\tI2C Slave Address + Control Bytes = " + ((int)3).ToString());
                 file.WriteLine("\tDevice Type = " + chipType.ToString());
 
