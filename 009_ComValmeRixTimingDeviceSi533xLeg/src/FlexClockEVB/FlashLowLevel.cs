@@ -127,9 +127,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
 
         public void SetRegConfig(int index, byte registerAddr, byte registerMask, byte registerVal, byte pageBit)
         {
-            // An index equal to registerCount passes this check, so the allowed range is 0 through
-            // registerCount inclusive.
-            if (index > registerCount || index < 0)
+            // An index equal to registerCount fails this check, so the allowed range is 0 through
+            // registerCount - 1.
+            if (index >= registerCount || index < 0)
                 throw new ArgumentOutOfRangeException("index", "Requested index must fall between 0 and " + registerCount.ToString() + ".  Got: " + index.ToString());
 
             byte[] ba = new byte[8];
@@ -152,7 +152,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
         }
         public RegisterConfiguration ReadRegConfig(int index)
         {
-            if (index > registerCount || index < 0)
+            if (index >= registerCount || index < 0)
                 throw new ArgumentOutOfRangeException("index", "Requested index must fall between 0 and " + registerCount.ToString() + ".  Got: " + index.ToString());
 
             byte[] ba = new byte[4];

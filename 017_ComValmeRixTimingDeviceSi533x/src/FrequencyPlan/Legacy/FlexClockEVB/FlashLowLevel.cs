@@ -188,10 +188,10 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         /// <param name="registerVal">The register value</param>
         public void SetRegConfig(int index, byte registerAddr, byte registerMask, byte registerVal, byte pageBit)
         {
-            // index equal to regConfigCount is accepted, so the highest valid index is one more
-            // than a zero-based range would allow. The check uses the last count set or read,
-            // which is 0 before either.
-            if (index > this.regConfigCount || index < 0)
+            // index equal to regConfigCount is refused, so the valid range is 0 through
+            // regConfigCount - 1. The check uses the last count set or read, which is 0 before
+            // either.
+            if (index >= this.regConfigCount || index < 0)
             {
                 throw new ArgumentOutOfRangeException("index", "Requested index is larger than the register configuration count (" + this.regConfigCount.ToString() + ") " + " or is negative.\r\n" + "Max Index accepted " + index.ToString());
             }
@@ -226,7 +226,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         /// </returns>
         public RegisterConfiguration ReadRegConfig(int index)
         {
-            if (index > this.regConfigCount || index < 0)
+            if (index >= this.regConfigCount || index < 0)
             {
                 throw new ArgumentOutOfRangeException("index","Requested index is larger than the register configuration count (" + this.regConfigCount.ToString() + ") " + " or is negative.\r\n" + "Max Index accepted " + index.ToString());
             }
