@@ -139,6 +139,12 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                     }
                 }
 
+                if (fouts[i].ConvertToDouble() == 0)
+                {
+                    plan.SetOutputChannel((byte)i, new OutputClockComponents(fouts[i], OutputClockComponents.ODInputModeType.IDn, 1, new RationalFraction(0)));
+                    continue;
+                }
+
                 ND = FrequencyPlanPLLScan.GetDivider(fouts[i]);
 
 
@@ -332,7 +338,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                 {
                     // Here the other channels get a plain fvco/fout ratio with no range check, so
                     // a ratio that is not an integer or that is very small is kept as it is.
-                    Nx = plan.fvcoFrac / fouts[i];
+                    Nx = fouts[i].ConvertToDouble() == 0 ? new RationalFraction(0) : plan.fvcoFrac / fouts[i];
 
                     plan.SetOutputChannel((byte)i, new OutputClockComponents(fouts[i], OutputClockComponents.ODInputModeType.IDn, Nx));
 
