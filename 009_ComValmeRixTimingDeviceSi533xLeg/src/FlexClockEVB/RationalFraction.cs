@@ -109,9 +109,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
             // After reduction n may still be an improper fraction (n >= d), as produced by the
             // operators; the quotient moves into w. Example: 7/2 reduces to 7/2, div = 3, w grows
             // by 3 and n becomes 1.
-            UInt64 div = (UInt64)Math.Floor((double)n / (double)d);
+            UInt64 div = n / d;
             w += div;
-            if(Math.Abs((double)n) > d)
+            if(n >= d)
                n = n - div * d;
          }
          else
@@ -136,9 +136,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
       // Computes the hashcode for this LegacyRationalFraction Number.  Used when working with Maps and sets.
       public override int GetHashCode()
       {
-         // The value is scaled by 2^30 before conversion; Convert.ToInt32 throws OverflowException
-         // once the value reaches about 2.
-         return (Convert.ToInt32(Math.Pow(2, 30) * ((w * d) + n) / (double)d));
+         // Combines the stored fields, matching Equals, which compares the same fields.
+         return (w.GetHashCode() ^ (n.GetHashCode() * 31) ^ (d.GetHashCode() * 17));
       }
 
       // Convert a decimal number to a LegacyRationalFraction.
