@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 
 
@@ -73,7 +74,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
 
             int divider = -1;
             // Tries divider values 4 to 1024, skipping 5 and 7, and takes the smallest one that
-            // puts the VCO in band. If none fits, divider stays -1 and the VCO ends up negative.
+            // puts the VCO in band. If none fits, an exception is thrown.
             for (int i = 4; i <= 1024; i++)
             {
 
@@ -88,6 +89,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
                     divider = i;
                     break;
                 }
+            }
+
+            if (divider == -1)
+            {
+                throw new ArgumentException("No output divider places the VCO within its allowed range.");
             }
 
             // This provisional VCO, scaled by the spur ratio, is used for the outputs ahead of the
