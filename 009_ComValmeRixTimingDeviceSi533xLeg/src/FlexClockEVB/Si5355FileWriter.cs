@@ -42,11 +42,12 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.FlexClockEVB
             int i = m_plans.Add(plan);
             int j = this.m_drivers.Add(driverConfig);
             int k = m_maps.Add(map);
+            m_bws.Add(FlexClkHelper.Si5335LoopBandwidthOption.DefaultBw);
         }
 
         /// <summary>
-        /// Mixing the two overloads leaves m_bws shorter than m_plans. Writing a Si5335 file with
-        /// the PLL on would then fail on the m_bws index.
+        /// The overload without a bandwidth stores DefaultBw, so m_bws stays aligned with m_plans
+        /// by index when writing a Si5335 file with the PLL on.
         /// </summary>
         public void AddProfile(FreqPlanComponents plan, OutputDriverComponents[] driverConfig,
             FlexClkHelper.Si5335LoopBandwidthOption loopBw, RegisterMap map)

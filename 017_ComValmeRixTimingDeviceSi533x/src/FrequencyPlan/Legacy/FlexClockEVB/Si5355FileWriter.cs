@@ -36,8 +36,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         }
 
         /// <summary>
-        /// Adds one profile. The plan, driver and map lists stay index-aligned, and this overload
-        /// adds no loop bandwidth entry.
+        /// Adds one profile. The plan, driver, map and loop bandwidth lists stay index-aligned;
+        /// this overload records Bw1M6, the bandwidth used when none is given.
         /// </summary>
         public void AddProfile(FreqPlanComponents plan, OutputDriverComponents[] driverConfig, RegisterMap map)
         {
@@ -50,6 +50,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
             int index = plans.Add(plan);
             index = outputDrivers.Add(driverConfig);
             index = maps.Add(map);
+            index = secondaryLoopBwList.Add(Si5335LoopBandwidthOption.Bw1M6);
         }
 
         /// <summary>
@@ -129,8 +130,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                         fileContents.Append("# " + (string)list[j] + "\r\n");
                     }
 
-                    // secondaryLoopBwList is read at the plan's index, so this needs profiles
-                    // added through the loop bandwidth overload whenever useSi5335 is set.
+                    // secondaryLoopBwList is read at the plan's index; both overloads add an entry.
                     if ((useSi5335)&&(((FreqPlanComponents)plans[i]).isPLLPoweredOn))
                     {
                         Si5335LoopBandwidthOption loopBw = (Si5335LoopBandwidthOption)secondaryLoopBwList[i];
