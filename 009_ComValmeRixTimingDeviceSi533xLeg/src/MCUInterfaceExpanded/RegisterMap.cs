@@ -188,7 +188,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Legacy.MCUInterfaceExpanded
         /// and extension to file that will be created.  If file exists, it will be replaced.</param>
         public virtual void WriteRegisterMapTextFile_FirstPageOnly(string registerMapTextFile)
         {
-            WriteRegisterMapTextFile_CommonImpl_(registerMapTextFile, 256);
+            WriteRegisterMapTextFile_CommonImpl_(registerMapTextFile, Math.Min(256, this.Count));
         }
 
 

@@ -262,10 +262,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface
 
 		public virtual void WriteRegisterMapTextFile_FirstPageOnly(string registerMapTextFile)
 		{
-			// The count is fixed at 256. If the map holds fewer entries, Address throws
-			// ArgumentOutOfRangeException before the file is opened, so no partial file is
-			// written.
-			WriteRegisterMapTextFile_worker(registerMapTextFile, 256);
+			// At most 256 entries are written; a map with fewer entries is written in full.
+			WriteRegisterMapTextFile_worker(registerMapTextFile, Math.Min(256, this.Count));
 		}
 
 		/// <summary>
