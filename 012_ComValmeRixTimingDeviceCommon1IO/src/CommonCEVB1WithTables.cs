@@ -1509,9 +1509,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO {
         /// <param name="channel_id"></param>
         /// <returns></returns>
         protected virtual bool Voltage_Channel_Is_Supported(TVoltageMuxChannelID channel_id) {
-            // Channels whose enum name contains "N/A" mark wiring that is absent. These channels
+            // Channels whose enum name contains "N_A" mark wiring that is absent. These channels
             // are reported as NaN instead of being measured.
-            return !channel_id.ToString().Contains("N/A");
+            return !channel_id.ToString().Contains("N_A");
         }
 
         /// <summary>
