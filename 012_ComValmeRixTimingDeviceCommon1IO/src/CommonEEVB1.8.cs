@@ -311,7 +311,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             float muxDivider = Read_Eeprom_ADC_Divide(Tables.Voltage_Muxes[regulator.Voltage_Sense_Channel_ID].Divider_Eeprom_Loc);
 
-            Log("Gain: {0}, Offset: {1}", gainOffset);
+            Log("Gain: {0}, Offset: {1}", gainOffset.Gain, gainOffset.Offset);
             double bestMesurement, allowableError, minError, minErrorVoltage;
             int bestIndex, bestOffset;
 
@@ -504,13 +504,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
             CommonEEVB1.RegulatorVoltageInfo voltageInfo = Tables.Regulator_Voltages.Find(Target_Voltage);
 
-            // VDD_AUX is enabled and set only when it was off. Its earlier enable state is put
-            // back at the end, but a level set here stays in place.
+            // VDD_AUX is enabled only when it was off, and is always set to the target level. Its
+            // earlier enable state is put back at the end, but a level set here stays in place.
             if (!enabled)
             {
                 Set_Voltage_Regulator_Enable(CommonEEVB1.RegulatorID.VDD_AUX, true, false);
-                Set_Voltage_Regulator_Level(CommonEEVB1.RegulatorID.VDD_AUX, Target_Voltage, true, true);
             }
+            Set_Voltage_Regulator_Level(CommonEEVB1.RegulatorID.VDD_AUX, Target_Voltage, true, true);
 
             Set_Expander_Signal(CommonEEVB1.ExpanderSignalID.PUPD_CTRL, SignalState.Logic0);
 
