@@ -60,7 +60,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             public override string ToString()
             {
                 // Part_ID is formatted as two-digit hex.
-                return string.Format("({0:X02},{1},{2}) - Nominal: {3}, Actual: {4} (Board ID: {5}))", Part_ID, Package, Board, ID_Voltage_Nominal, Actual_ID_Voltage, ID);
+                return string.Format("({0:X02},{1},{2}) - Nominal: {3}, Actual: {4} (Board ID: {5}))", (int)Part_ID, Package, Board, ID_Voltage_Nominal, Actual_ID_Voltage, ID);
             }
         }
 
@@ -1252,13 +1252,15 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             public int Digipot_Num { get; internal set; }
             public int Digipot_Bank { get; internal set; }
 
+            private static readonly List<RegulatorVoltageID> preset_voltage_ids_ = new RegulatorVoltageDictionary().Keys.OrderBy(k => k).ToList();
+
             public UInt16 R1R2_Offset_Eeprom_Address(ICommonEEVB1 eevb, RegulatorVoltageID voltage)
             {
                 // The address is the 1.62 V offset slot plus one block of Regulator_Voltages.Count
-                // entries per regulator, chosen by the RegulatorID ordinal, plus the voltage
-                // ordinal. Reordering RegulatorID, RegulatorVoltageID or the dictionary changes
+                // entries per regulator, chosen by the RegulatorID ordinal, plus the voltage's
+                // position among the presets. Reordering RegulatorID or RegulatorVoltageID changes
                 // the computed EEPROM addresses.
-                return (UInt16)(eevb.Tables.Eeprom[EepromLoc.VDD_DUT_Core_1P62V_R1_R2_Offset].StartAddress + eevb.Tables.Regulator_Voltages.Count * (int)ID + (int)voltage);
+                return (UInt16)(eevb.Tables.Eeprom[EepromLoc.VDD_DUT_Core_1P62V_R1_R2_Offset].StartAddress + eevb.Tables.Regulator_Voltages.Count * (int)ID + preset_voltage_ids_.IndexOf(voltage));
             }
         }
 
