@@ -282,7 +282,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 x => x.MCU_Direction).ThenBy(x => x.Report_Label))
             {
                 // Always report on GPIO pins.
-                if (ds.Is_Comm_Pin)
+                if (!include_comm_pins && ds.Is_Comm_Pin)
                     continue;
 
                 // Signals without a GPO mode, such as inputs, show "-" in the mode column.
