@@ -22,7 +22,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         #endregion
 
         #region Unavailable
-        public bool Unavailable { get { return _Unavailable; } set { _Unavailable = value; } }
+        public bool Unavailable { get { return _Unavailable; } set { _Unavailable = value; OnUnavailableSet(); } }
         private bool _Unavailable;
         #endregion
 
