@@ -241,10 +241,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             {
                 // Just try to talk to it, and see if the FGTM errors out.
                 bool prog_5338_worked = Setup_5338();
-                // Setup_5338 turns its own write failures into a false return. Its result is not
-                // checked, so FGTM_Present becomes true whenever Setup_5338 returns rather than
-                // throws.
-                FGTM_Present = true;
+                // Setup_5338 turns its own write failures into a false return, so its result
+                // decides whether the FGTM is present.
+                FGTM_Present = prog_5338_worked;
             }
             catch (Exception)
             {
@@ -456,6 +455,10 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 {
                     // Get the command bytes and send them out.
                     var bytes = BitConverter.GetBytes(0x2000000 + gate_time);
+                    if (BitConverter.IsLittleEndian)
+                    {
+                        Array.Reverse(bytes);
+                    }
                     m_i2c_controller.I2C_Write(m_i2c_bus_address, m_fpga_address, bytes);
                 }
                 catch (Exception)
