@@ -285,12 +285,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 					else
 					{
 						byte[] data = new byte[num_bytes];
-						// Each chunk is read with the unincremented burst, so every chunk reads
-						// from the address set above. For example, with a burst limit of 63, 100
+						// Each chunk is read with the incrementing burst, so every chunk continues
+						// where the previous one ended. For example, with a burst limit of 63, 100
 						// bytes are read as 63 bytes and then 37 bytes, copied to offsets 0 and
 						// 63.
 						foreach (var i in 0.Chunks(num_bytes, Max_Burst_Bytes))
-							RBURSTU(i.count).CopyTo(data, i.start);
+							RBURST(i.count).CopyTo(data, i.start);
 						return data;
 					}
 				}
@@ -306,14 +306,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 					SET_DUT_ADDR(addr);
 					// A single byte uses the one-byte write opcode. Longer data is split into
 					// chunks no larger than Max_Burst_Bytes, and each chunk is sent as an
-					// unincremented burst.
+					// incrementing burst.
 					if (data.Length == 1)
 						WDATA(data[0]);
 					else
 						foreach (var chunk in 0.Chunks(data.Length, Max_Burst_Bytes))
 						{
 							byte[] chunk_data = data.Sub_Array(chunk.start, chunk.count);
-							WBURSTU(chunk_data);
+							WBURST(chunk_data);
 						}
 				}
 			);
