@@ -53,10 +53,11 @@ namespace A {
                   // The result is read from the dialog itself; the value returned by Show_Dialog
                   // is not used.
                   if( dlg.Result == MessageWindow.ResultID.Yes ) {
-                     On_Transition( transition_type );
+                     return On_Transition( transition_type );
                   }
                   else {
                      this.Wizard_Engine.Abort();
+                     return true;
                   }
                }
                else {
@@ -75,8 +76,8 @@ namespace A {
                return true;
             }
 
-            // Also reached after the retry dialog returns, so the write page follows whether the
-            // user answered Yes or No.
+            // Reached only when the update completes in this call; the retry dialog paths return
+            // before this point.
             this.Wizard.Goto( Board_New_Wizard.PageID.Write ); // Write
             result = true;
          }
