@@ -42,11 +42,12 @@ namespace A
         /// </summary>
         public void Bind(Com.ValmeRix.Timing.Device.Data.ISingleDeviceDesign design, string pin_name)
         {
-            si512x_design = design as Si512xDesign;
-            if (si512x_design == null)
+            Si512xDesign new_design = design as Si512xDesign;
+            if (new_design == null)
             {
                 return;
             }
+            si512x_design = new_design;
             io_pin = (si512x_design as Com.ValmeRix.Timing.Device.Si512x.Data.Si512xDesign).Meta.IO_Pin(pin_name);
             WPFExtensionMethods.SetVisible(this, io_pin != null);
             if (io_pin == null)
