@@ -95,7 +95,7 @@ namespace A {
         {
             // An empty or invalid input frequency clears the divided clock and sets it to the
             // no-frequency mode, so a stale value is never left on screen.
-            if (((Com.ValmeRix.Timing.Device.Data.IClockFrequency)inputClock).Is_Frequency_Empty || !((Com.ValmeRix.Timing.Device.Data.IClockFrequency)inputClock).Is_Freq_Valid)
+            if (inputClock == null || ((Com.ValmeRix.Timing.Device.Data.IClockFrequency)inputClock).Is_Frequency_Empty || !((Com.ValmeRix.Timing.Device.Data.IClockFrequency)inputClock).Is_Freq_Valid)
             {
                 dividedClock.Frequency = null;
                 dividedClock.Mode = NoFrequencyMode;
