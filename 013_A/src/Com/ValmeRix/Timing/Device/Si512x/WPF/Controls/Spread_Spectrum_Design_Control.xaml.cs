@@ -48,6 +48,11 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Controls
         /// </summary>
         private void Manager_BeforePopup(object sender, EventArgs e)
         {
+            if (this._design == null)
+            {
+                return;
+            }
+
             this.Manager.Control.BindData(this._design.Config.Misc, Si512xMiscConfig.Spread_Spectrum_Modulation_Key);
         }
 
