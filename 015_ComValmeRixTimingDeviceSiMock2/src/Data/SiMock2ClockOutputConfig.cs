@@ -127,9 +127,10 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Data
                 {
                     // Find the root value (object) contained the clock output
                     var rtn = Design.Plan.Output_Frequencies.Find(Is_Match);
-                    // Find returns null when no planned output has this name, so the call on rtn
-                    // needs a matching name to be present.
-                    return rtn.ToString(true);
+                    // Find returns null when no planned output has this name; the default text
+                    // is used then.
+                    if (rtn != null)
+                        return rtn.ToString(true);
                 }
             }
             // Otherwise just return the default:

@@ -220,14 +220,19 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
                         // Multiprofile designs look up the matching profile config. If no profile
                         // matches, plain text is returned without the error detail.
                         var test = ((Si5335FreqPlan)Design.Plan).Configs.FirstOrDefault(Is_Same_Profile);
-                        if (test != null)
-                            return test.Output_Frequencies.Find(Is_Same_Output_In_Profile).ToString(true);
+                        var row = test?.Output_Frequencies.Find(Is_Same_Output_In_Profile);
+                        if (row != null)
+                            return row.ToString(true);
                         else
                             return ToString();
 
                     }
                     else
-                        return Design.Plan.Output_Frequencies.Find(Is_Same_Output).ToString(true);
+                    {
+                        var row = Design.Plan.Output_Frequencies.Find(Is_Same_Output);
+                        if (row != null)
+                            return row.ToString(true);
+                    }
                 }
 
             return base.ToStringWithError();
