@@ -280,8 +280,18 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 			// below reports it once the run ends.
 			_errors = new YYL();
 			progress.Show();
-			await Task.Run(action);
-			progress.Hide();
+			try
+			{
+				await Task.Run(action);
+			}
+			catch (Exception ex)
+			{
+				_errors.Add(new string[1] { ex.Message });
+			}
+			finally
+			{
+				progress.Hide();
+			}
 			// Offsets are read again after calibration because calibration may have written new
 			// values to EEPROM.
 			Read_Offsets();
