@@ -208,6 +208,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
             EVB.RegulatorLevelChanged += EVB_RegulatorLevelChanged;
             this.inBindApi++;
 
+            try
+            {
             SPI_Programs_Voltage_Level_Combo.Bind(EVB);
             On_Regulator_ID_Changed();
 
@@ -226,17 +228,25 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
             // the default RegulatorID.None.
             if (!EVB.Tables.Regulators[Regulator_ID].Has_Current_Sense)
             {
-                // This hides the current label without collapsing it, but the Refresh_Controls
-                // call below sets its visibility from Show_Current_Label again.
+                // This hides the current label, and clearing Show_Current_Label keeps the
+                // Refresh_Controls call below from showing it again.
+                this.Show_Current_Label = false;
                 spiPrograms_Voltage_Level_Current.Visibility = Visibility.Hidden;
             }
 
             await SPI_Programs_Read_Voltage_Level_And_Display();
 
             this.Refresh_Controls();
-            // If anything above throws, the counter is never lowered and every later user change
-            // on this control is ignored.
-            this.inBindApi--;
+            }
+            catch (Exception err)
+            {
+                this.Show_Error_Message(err, "Failed to bind regulator");
+            }
+            finally
+            {
+                // The counter is lowered whether or not anything above throws.
+                this.inBindApi--;
+            }
         }
 
         /// <summary>
