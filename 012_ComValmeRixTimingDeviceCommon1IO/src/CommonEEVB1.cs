@@ -1227,7 +1227,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             NC,
             VDD_P1V8,
             VDD_AUX1,
-            VDD_AUX2
+            VDD_AUX2,
+            // The EEVB's fixed 3.3 V regulator (CommonEEVB1RegulatorsControl).
+            REG_3_3
         }
 
         /// <summary>

@@ -43,13 +43,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
          Write_Log_Begin_Subentry( "Binding UI" );
          var children               = UIUtils.Find_Logical_Children<CommonEEVB1RegulatorControl>( this );
          Regulators                 = children.Where( reg => helper.Show_Regulator( reg.Regulator_ID ) ).ToList();
-         // Starting with board revision 3, the REG_9_6 and REG_1_8 regulators are dropped from the
+         // Starting with board revision 3, the REG_3_3 and REG_1_8 regulators are dropped from the
          // list, so they are hidden below and never bound, read or switched. This filter runs
          // lazily, so each pass over Regulators re-runs it.
          if ( this.API.EEVB.Board_Revision >= 3 )
          {
             // Can't control the 3.3 or 1.8 regulators, always on
-            Regulators                 = Regulators.Where( reg => reg.Regulator_ID != CommonEEVB1.RegulatorID.REG_9_6 && reg.Regulator_ID != CommonEEVB1.RegulatorID.REG_1_8 );
+            Regulators                 = Regulators.Where( reg => reg.Regulator_ID != CommonEEVB1.RegulatorID.REG_3_3 && reg.Regulator_ID != CommonEEVB1.RegulatorID.REG_1_8 );
          }
          // Every logical child is visited, not just the kept ones. Any control left out by the
          // helper or by the revision filter is collapsed.
