@@ -82,6 +82,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 
 	#endregion this.EVB.Communication_Mode == CommunicationMode.I2C
 
+				this.Update_Edit_Computed_I2C_Address_Read_Only();
+
 			}
 
 			this.Update_Enables() ;
