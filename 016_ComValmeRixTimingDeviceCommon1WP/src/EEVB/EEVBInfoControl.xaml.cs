@@ -46,6 +46,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
       public void Bind(IEEVBGUIHelper helper)
       {
          // Binding the API first is required, since every line below reads this.EVB or this.API.
+         this.EEVBGUIHelper = helper;
          this.Bind(helper.API);
 
          this.Text_MCU_Board_Serial_Number.Text = this.EVB.MCU_Board_Serial_Number;
