@@ -88,7 +88,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal
 
         private async void Button_Read_DCB_Current_Click(object sender, RoutedEventArgs e)
         {
-            await this.Set_Numeric(this.DCB_Current_Value, this.Read_DCB_Voltage);
+            await this.Set_Numeric(this.DCB_Current_Value, this.Read_DCB_Current);
         }
 
         private double Read_DCB_Current()
@@ -98,7 +98,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB.Internal
 
         private async void Button_Read_DCB_Voltage_Click(object sender, RoutedEventArgs e)
         {
-            await this.Set_Numeric(this.DCB_Voltage_Value, this.Read_DCB_Current);
+            await this.Set_Numeric(this.DCB_Voltage_Value, this.Read_DCB_Voltage);
         }
     }
 }
