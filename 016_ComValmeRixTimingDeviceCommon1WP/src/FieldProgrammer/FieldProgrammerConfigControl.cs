@@ -112,7 +112,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
             Family_Grid.SetVisible(options.Show_Family);
 
             // The family can only be changed while the programmer is wired to a target.
-            Family.IsEnabled = options.FP.Is_Wired;
+            Family.IsEnabled = options.FP?.Is_Wired ?? false;
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
             var family = options.Prefs?.Family;
             if (family == null)
                 return true;
-            return options.Prefs.Family.Show_Interface_Property(options.Use, options.FP.Target, property);
+            return options.Prefs.Family.Show_Interface_Property(options.Use, options.FP == null ? default : options.FP.Target, property);
         }
 
         public class Options
