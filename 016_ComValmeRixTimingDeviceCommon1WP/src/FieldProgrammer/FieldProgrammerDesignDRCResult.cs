@@ -68,7 +68,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
         {
             dialog_errors = dialog_error_msg;
             // The status text is only visible when there are no errors.
-            Status.Text = "Failed";
+            Status.Text = "Passed";
             bool have = !string.IsNullOrWhiteSpace(dialog_error_msg);
             Errors.SetVisible(have);
             Status.SetVisible(!have);
