@@ -196,9 +196,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
 
             // Kept disabled until its async Loaded finishes so the user cannot act on a
             // half-loaded panel.
-            Control.IsEnabled = false;
+            var control = Control;
+            control.IsEnabled = false;
 
-            await Control.Loaded();
+            await control.Loaded();
+
+            // A newer load has replaced this panel; it finishes the view itself.
+            if (control != Control) return;
 
             Control.IsEnabled = true;
 
