@@ -155,6 +155,10 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 				    if (lineReadFromFile.IndexOf(":RegMap") > -1)
 				    {
 					    copyToTempFile = true;
+					    if (writer != null)
+					    {
+						    writer.Close();
+					    }
 					    writer= new StreamWriter(tempPathName,false);
         				
 				    }
@@ -368,9 +372,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         /// <returns>Target FVCO. -1 if not found</returns>
         public double GetHeaderFVCO(ArrayList headerLines)
         {
-            // The loop bound is Count - 1, so the last header line is never examined; a key stored
-            // only on that line is not found.
-            for (int index = 0; index < headerLines.Count - 1; index++)
+            // Every header line, including the last, is examined.
+            for (int index = 0; index < headerLines.Count; index++)
             {
                 string line = (string)headerLines[index];
 
@@ -395,7 +398,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         /// <returns>ChipTypeOption. Can throw exception if not found</returns>
         public ChipTypeOption GetHeaderChipType(ArrayList headerLines)
         {
-            for (int index = 0; index < headerLines.Count - 1; index++)
+            for (int index = 0; index < headerLines.Count; index++)
             {
                 string line = (string)headerLines[index];
 
@@ -426,8 +429,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                     }
                 }
             }
-            // Also thrown when a chipType line exists but matches none of the four strings, or
-            // when it sits on the last header line that the loop skips.
+            // Also thrown when a chipType line exists but matches none of the four strings.
             throw new ArgumentOutOfRangeException("headerLines","'chipType' is not specified in NVM profile header");
         }
 
@@ -438,7 +440,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         /// <returns>Software Version</returns>
         public string GetSoftwareVersion(ArrayList headerLines)
         {
-            for (int index = 0; index < headerLines.Count - 1; index++)
+            for (int index = 0; index < headerLines.Count; index++)
             {
                 string line = (string)headerLines[index];
                 if (line.IndexOf("SOFTWARE_VERSION") > -1)
