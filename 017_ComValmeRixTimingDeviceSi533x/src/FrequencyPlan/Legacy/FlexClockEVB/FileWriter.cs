@@ -298,9 +298,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                     }
                 }
 
-                // Unlike WriteCustomerFile, sscConfig is not null-checked here, so passing null
-                // throws NullReferenceException.
-                for (byte outputDriverNum = 0; outputDriverNum < sscConfig.Length; outputDriverNum++)
+                // An ssc configuration may not be passed if the feature is not supported.
+                for (byte outputDriverNum = 0; sscConfig != null && outputDriverNum < sscConfig.Length; outputDriverNum++)
                 {
                     sw.Write("#sscConfig" + outputDriverNum.ToString() + "=" + sscConfig[outputDriverNum].ToRegMapFileString("#"));
                     
