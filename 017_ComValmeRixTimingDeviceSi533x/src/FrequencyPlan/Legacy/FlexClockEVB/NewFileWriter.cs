@@ -63,7 +63,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                 string verNum = Version.major.ToString(4);
                 string buildNum = Version.build.ToString("00");
                 this.WriteHeader(appName, verNum, buildNum, chipType.ToString(), false);
-                this.WriteFreqPlanInfo(plan, centerInfo);
+                if (plan != null)
+                    this.WriteFreqPlanInfo(plan, centerInfo);
                 if (chipType == ChipTypeOption.Si533x)
                 {
                     this.WriteOutputDriverConfig(driverConfig, false);
