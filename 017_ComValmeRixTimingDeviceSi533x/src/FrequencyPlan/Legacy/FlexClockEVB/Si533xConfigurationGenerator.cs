@@ -33,13 +33,18 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 
             for (int i = 0; i <= 3; i++)
             {
+                // An unused (zero) output has no divider and no error.
+                if (!(new LegacyRationalFraction(0) < this.outputFrequencies[i]))
+                {
+                    ppmOffsetErrors.Add(0m);
+                    continue;
+                }
                 LegacyRationalFraction temp = this.InputToOutputRatio(i);
                 // temp and tempErr are computed but never stored; only the decimal value below is
                 // kept.
                 LegacyRationalFraction tempErr = (this.InputToOutputRatio(i) * InputFreq - this.outputFrequencies[i]) / this.outputFrequencies[i];
 
-                // Relative error as a plain fraction (not scaled by 1e6): (ratio·input − f)/f. A
-                // zero output frequency would divide by zero.
+                // Relative error as a plain fraction (not scaled by 1e6): (ratio·input − f)/f.
                 int ctr = ppmOffsetErrors.Add(((this.InputToOutputRatio(i).ConvertToDecimal() * InputFreq.ConvertToDecimal()) - this.outputFrequencies[i].ConvertToDecimal()) / this.outputFrequencies[i].ConvertToDecimal());
 
             }

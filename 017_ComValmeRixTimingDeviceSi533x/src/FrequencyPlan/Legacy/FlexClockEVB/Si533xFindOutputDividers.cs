@@ -116,7 +116,14 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                 if (i != maxFreqIndex)
                 {
                     LegacyRationalFraction freq = _outputs[i];
-                    ratios.Add(this._fDesired / freq);
+                    if (new LegacyRationalFraction(0) < freq)
+                    {
+                        ratios.Add(this._fDesired / freq);
+                    }
+                    else
+                    {
+                        ratios.Add(new LegacyRationalFraction(0));
+                    }
                 }
                 else
                 {

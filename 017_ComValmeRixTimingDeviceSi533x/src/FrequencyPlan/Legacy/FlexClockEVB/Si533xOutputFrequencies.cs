@@ -93,9 +93,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                 for (int j = 0; j <= 3; j++)
                 {
                     // Entry [i,j] is true when output j is a whole multiple of output i; for
-                    // example 100 and 300 give [0,1] true. Any zero frequency makes the division
-                    // fail.
-                    _multOutputs[i, j] = LegacyRationalFraction.IsWhole(this[j] / this[i]);
+                    // example 100 and 300 give [0,1] true. An unused (zero) output i has no
+                    // multiples.
+                    _multOutputs[i, j] = (new LegacyRationalFraction(0) < this[i]) && LegacyRationalFraction.IsWhole(this[j] / this[i]);
                 }
             }
         }
