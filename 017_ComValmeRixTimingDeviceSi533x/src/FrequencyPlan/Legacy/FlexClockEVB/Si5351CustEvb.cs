@@ -486,9 +486,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
             {
                 byte portDat = MCUOperations.QueryDriveState(mcu, evbSerialNumStr, pinCtrl.port);
                 byte status = MCUOperations.ReadPinOnPort(mcu, evbSerialNumStr, pinCtrl.port, pinCtrl.pin);
-                // A set bit in the queried drive state is reported as HIGHZ only if the pin also
-                // reads 1. Any other reading with that bit set throws.
-                if ((portDat & (byte)Math.Pow(2, pinCtrl.pin)) > 0)
+                // A clear bit in the queried drive state is reported as HIGHZ only if the pin also
+                // reads 1. Any other reading with that bit clear throws.
+                if ((portDat & (byte)Math.Pow(2, pinCtrl.pin)) == 0)
                 {
                     if (status != 1)
                     {
