@@ -407,7 +407,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface
 			StatusLogFile.WriteLine("CommunicateWithSlaveDevice: ", packet);
 
 			// The reply length equals the number of bytes requested from the slave. A request of 0
-			// therefore reaches the zero-length read described in DoUSBTransaction_Worker.
+			// therefore skips the read in DoUSBTransaction_Worker.
 			return(this.DoUSBTransaction(ref packet, numberOfBytesToReceiveFromSlave, "(#CoM#,33828)Failed to communicate with slave device", timeout_ms) );
 		}
 		
@@ -795,7 +795,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface
 			}
 
 			// Now actually do the read
-			error = USBXpress.SI_Read(this.handle, ref returnData[0], returnData.Length, ref Convert_NumBytesToRead, 0);
+			if (returnData.Length > 0)
+				error = USBXpress.SI_Read(this.handle, ref returnData[0], returnData.Length, ref Convert_NumBytesToRead, 0);
 
 			if (error != 0)
 				throw new CommunicationException(error, callingMethod + "(#CoM#,36474)USBXpress failed to read data: " + numBytesToRead.ToString() + " byte(s) from the MCU (Actual bytes read: " +  Convert_NumBytesToRead.ToString() + "). USBXpress error code is " + USBXpress.GetUSBXpressError(error));
@@ -806,7 +807,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.MCUInterface
 				throw new CommunicationException(error, callingMethod + "(#CoM#,36616)Failed to flush TX/RX buffers after communication to MCU. USBXpress error: " + USBXpress.GetUSBXpressError(error));
 
 			// Check for errors on the Slave Device
-			if (returnData[0] != 0)
+			if ((returnData.Length > 0) && (returnData[0] != 0))
 				throw new CommunicationException((int) returnData[0], callingMethod + "(#CoM#,36717)USB communication yielded slave error code: 0x" + returnData[0].ToString("X") + ".");
 
 			return(returnData);
