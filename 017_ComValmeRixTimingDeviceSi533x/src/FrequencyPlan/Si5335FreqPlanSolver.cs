@@ -191,10 +191,10 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
 
 					for (int i = 0; i < sol.outClks.Length; i++)
 					{
-						// Outputs is indexed by its position, not by Driver_Index, so this needs
-						// at least as many profile outputs as sol.outClks holds.
-						var pclk = Outputs[i];
-						if (pclk.Mode != ClockConfigMode.IDLE)
+						// The profile output is looked up by Driver_Index; a missing output is
+						// treated as idle.
+						var pclk = Outputs.FirstOrDefault(o => o.Driver_Index == i);
+						if (pclk != null && pclk.Mode != ClockConfigMode.IDLE)
 						{
 							sol.outClks[i].isIDPoweredOn = true;
 						}
@@ -205,7 +205,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
 							sol.outClks[i].odInputMode = OutputClockComponents.ODInputModeType.NoClk;
 						}
 
-						if (pclk.Include_In_Freq_Plan)
+						if (pclk != null && pclk.Include_In_Freq_Plan)
 						{
 							fpSol.N[i].Outputs.Add(pclk);
 							fpSol.N[i].Value = (RationalFraction)sol.outClks[i].dividerID;

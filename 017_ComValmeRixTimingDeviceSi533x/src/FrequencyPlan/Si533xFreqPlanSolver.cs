@@ -286,16 +286,15 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
             }
          }
 
-      // This loop indexes Outputs by position and assumes the output list is ordered by driver
-      // index and has at least as many entries as outClks.
+      // The output is looked up by Driver_Index; a missing output is treated as disabled.
       for (int i = 0; i < components2.outClks.Length; i++)
          {
-         var config = Outputs[i];
+         var config = Outputs.FirstOrDefault(output => output.Driver_Index == i);
 
          // Only PLL-sourced, enabled outputs keep their intermediate divider powered. Every other
          // output is marked as having no clock here; input-sourced outputs are given their real
          // source further down.
-         if (config.Mode != ClockConfigMode.Disabled && config.Source == Si533xClockOutputSource.PLL)
+         if (config != null && config.Mode != ClockConfigMode.Disabled && config.Source == Si533xClockOutputSource.PLL)
             {
             components2.outClks[i].isIDPoweredOn = true;
             }
@@ -305,12 +304,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
             components2.outClks[i].odInputMode = OutputClockComponents.ODInputModeType.NoClk;
             }
 
-         if (config.Include_In_Freq_Plan && config.Source == Si533xClockOutputSource.PLL)
+         if (config != null && config.Include_In_Freq_Plan && config.Source == Si533xClockOutputSource.PLL)
             {
             Solution.N[i].Outputs.Add(config);
 
-            // N is indexed by position i but R by the output's driver index, so both rely on
-            // position and driver index matching.
+            // N is indexed by i, which is the output's driver index, as R is.
             Solution.N[i].Value = (RationalFraction)components2.outClks[i].dividerID;
             Solution.R[config.Driver_Index] = RationalFraction.OA(components2.outClks[i].dividerOD);
             }
@@ -368,11 +366,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
 
          for (int i = 0; i < components2.outClks.Length; i++)
             {
-            var config = Outputs[i];
+            var config = Outputs.FirstOrDefault(output => output.Driver_Index == i);
 
             // Input-sourced outputs take whatever clock the reference mux carries. A NoClk mux
             // falls back to CLKIN, so the output still has a source selected.
-            if (config.Mode != ClockConfigMode.Disabled && config.Source == Si533xClockOutputSource.Input)
+            if (config != null && config.Mode != ClockConfigMode.Disabled && config.Source == Si533xClockOutputSource.Input)
                {
                if (components2.muxOutRef == MuxOutType.NoClk || components2.muxOutRef == MuxOutType.DivRefClk)
                   {
