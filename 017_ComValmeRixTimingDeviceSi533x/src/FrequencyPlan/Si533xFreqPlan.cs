@@ -75,7 +75,7 @@ sb.AppendLine("// Band Friendly Max Frequency=>{0}",new object[] {Design.Config.
 if(!Design.Has_OPN)sb.AppendLine("// Device Grade={0}",new object[] {grade});
 if(Design.Has_OPN) {
 sb.AppendLine("// OPN={0} , OPN_CONTENT_STATUS=Unmodified , OPN_EXT={1}",new object[] {Design.Part_Name_Ungraded,grade});
-sb.AppendLine("// PN={0} , PN_CONTENT_STATUS=Modified , PN_EXT={1}",new object[] {Design.Part_Name_Graded});
+sb.AppendLine("// PN={0} , PN_CONTENT_STATUS=Modified , PN_EXT={1}",new object[] {Design.Part_Name_Graded,grade});
 } else {
 sb.AppendLine("// PN={0} , OPN_CONTENT_STATUS=Unmodified , PN_EXT={1}",new object[] {Design.Part_Name_Ungraded,grade});
 }
@@ -93,7 +93,7 @@ if(Design.Plan.Meta.Grade != 0) {
 string used="        ";
 sb.AppendLine(FormatFileComment(TextFormatting.Format("Device Grade={0}  \"OPN={1}\" requires a {2} PN configuration file.\r\nSee line {3} to obtain the correct end of line device grade string.",new object[] {Design.Part_Name_Ungraded,grade,used,Design.Part_Name_Ungraded,grades[0]})));
 } else {
-sb.AppendLine(FormatFileComment(TextFormatting.Format("Device Grade={1}  Use of \"OPN={2}\" requires a no \"{3}\" PN configuration file.\r\nSee line {4} to obtain the correct end of line device grade string.",new object[] {Design.Part_Name_Ungraded,grade})));
+sb.AppendLine(FormatFileComment(TextFormatting.Format("Device Grade={1}  Use of \"OPN={2}\" requires a no \"{3}\" PN configuration file.\r\nSee line {4} to obtain the correct end of line device grade string.",new object[] {Design.Part_Name_Ungraded,grade,Design.Part_Name_Ungraded,grade,grades[0]})));
 }
 }
 // Trailing blank lines are trimmed, and exactly one newline is appended.
@@ -139,7 +139,7 @@ return result;
         protected virtual void Do_Check(DesignCheckResult result,Si533xFreqPlanSolver solver,bool ignore_incomplete_data_entry) {
 foreach(FreqPlanOutputFrequency freq in Output_Frequencies) {
 if(freq.Has_Error) {
-DesignCheckIssue issue=result.Add_Warning(PlanCalc.Output_Frequency,"{0} {1} has an error of {2}: {3} actual vs. {4} desired.\n{5}",new object[] {freq.Name,freq.Desired.ToFreqString(RationalFraction.FormatMode.Default,RationalFraction.FreqUnit.Hz,16),freq.Actual.ToFreqString(RationalFraction.FormatMode.Default,RationalFraction.FreqUnit.Hz,16),freq.ToErrorString()});
+DesignCheckIssue issue=result.Add_Warning(PlanCalc.Output_Frequency,"{0} has an error of {3}: {2} actual vs. {1} desired.",new object[] {freq.Name,freq.Desired.ToFreqString(RationalFraction.FormatMode.Default,RationalFraction.FreqUnit.Hz,16),freq.Actual.ToFreqString(RationalFraction.FormatMode.Default,RationalFraction.FreqUnit.Hz,16),freq.ToErrorString()});
 }
 }
 // This is a reference comparison of the two fractions, so distinct objects with equal values still
