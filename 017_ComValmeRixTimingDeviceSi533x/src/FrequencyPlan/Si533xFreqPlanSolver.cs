@@ -372,7 +372,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
             // falls back to CLKIN, so the output still has a source selected.
             if (config != null && config.Mode != ClockConfigMode.Disabled && config.Source == Si533xClockOutputSource.Input)
                {
-               if (components2.muxOutRef == MuxOutType.NoClk || components2.muxOutRef == MuxOutType.DivRefClk)
+               if (components2.muxOutRef == MuxOutType.NoClk || components2.muxOutRef == MuxOutType.DivRefClk || components2.muxOutRef == MuxOutType.RefClk)
                   {
                   components2.outClks[i].odInputMode = OutputClockComponents.ODInputModeType.CLKIN;
                   }
