@@ -55,7 +55,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
 		{
 			InitializeMasks();
 			// Detection failure is not fatal; the part is left as UNDEFINED, so the masks set
-			// before it come from the SI5332 lists.
+			// after it come from the SI5332 lists.
 			try
 			{
 				DetectPartID();
@@ -64,6 +64,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
 			{
 				base.Part_ID = PartID.UNDEFINED;
 			}
+			InitializeMasks();
 		}
 
 		public override void Soft_Reset()
