@@ -51,7 +51,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
             if (!text.Contains("Part:,"))
                 throw new Exception("Part not specified.");
 
-            var match = Regex.Match(text, @"(?<=^REVISION:,).*?$");
+            var match = Regex.Match(text, @"(?<=^REVISION:,).*?$", RegexOptions.Multiline);
             if (!match.Success) throw new Exception("Revision not specified.");
             bool is_buffer;
             // Version throws on revision text that is not dotted numbers, such as "6.3".
@@ -80,19 +80,19 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
         }
         private void Import_Spread_Spectrum(string text, Si533xDesign design)
         {
-            if (text.Contains("Spread Spectrum Configuration"))
+            if (!text.Contains("Spread Spectrum Configuration"))
                 return;
 
-            var v = Regex.Matches(text, @"(?<=^Spread Spectrum Configuration).*?(?=^NUM OUTPUTS WITH SPREADING ENABLED)", RegexOptions.Singleline);
+            var v = Regex.Matches(text, @"(?<=^Spread Spectrum Configuration).*?(?=^NUM OUTPUTS WITH SPREADING ENABLED)", RegexOptions.Singleline | RegexOptions.Multiline);
 
             foreach (Match m in v)
             {
-                var anchor = Regex.Match(m.Value, @"(?<=^MAXIMUM DOWN SPREAD PERCENT,).*$", RegexOptions.IgnoreCase);
+                var anchor = Regex.Match(m.Value, @"(?<=^MAXIMUM DOWN SPREAD PERCENT,).*$", RegexOptions.IgnoreCase | RegexOptions.Multiline);
                 var down_spread = anchor.Result("$0");
                 design.Config.Misc.Profiles[0].SS_NVM_Spread_Percentage = Convert.ToDouble(down_spread);
 
 
-                foreach (Match m2 in Regex.Matches(m.Value, @"(?<=^PAGE.\s*?Enabled,)\d"))
+                foreach (Match m2 in Regex.Matches(m.Value, @"(?<=^PAGE.\s*?Enabled,)\d", RegexOptions.Multiline))
                 {
                     int index = Convert.ToInt32(m2.Result("$0"));
 
@@ -102,7 +102,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
         }
         private void Import_I2C(string text, Si533xDesign design)
         {
-            var m = Regex.Match(text, @"(?<=^PAGE0_PAGE1_VALUE.*?^0x0B,).*?$");
+            var m = Regex.Match(text, @"(?<=^PAGE0_PAGE1_VALUE.*?^0x0B,).*?$", RegexOptions.Singleline | RegexOptions.Multiline);
             design.Config.Misc.Profiles[0].Base_I2C_Address = Free.Misc.Conversion.MA(m.Result("$0").Trim());
 
             var mz = Regex.Match(text, @"I2C_BUS_VOLTAGE:,Channel \d", RegexOptions.Singleline);
@@ -113,7 +113,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
 
         private void Import_Output_Formats(string text, Si533xDesign design, int bank)
         {
-            var v = Regex.Matches(text, @"^Output.*?$", RegexOptions.Singleline);
+            var v = Regex.Matches(text, @"^Output.*?$", RegexOptions.Singleline | RegexOptions.Multiline);
             foreach (Match m in v)
                 Import_Output_Format(m.Value, design, bank);
         }
@@ -159,8 +159,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
             // HCSL33 must be tested before HCSL, because "HCSL33" also contains "HCSL" and would
             // be read as plain HCSL.
             if (text.Contains("HCSL33")) return OutputModeID.HCSL33;
-            if (text.Contains("HCSL")) return OutputModeID.HCSL;
             if (text.Contains("LP-HCSL")) return OutputModeID.LP_HCSL;
+            if (text.Contains("HCSL")) return OutputModeID.HCSL;
             // CMOS2 is likewise tested before CMOS, since "CMOS2" contains "CMOS".
             if (text.Contains("CMOS2")) return OutputModeID.CMOS2;
             if (text.Contains("CMOS")) return OutputModeID.CMOS;
@@ -170,7 +170,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
         }
         private void Import_Output_Frequencies(string text, Si533xDesign design, int bank)
         {
-            var v = Regex.Matches(text, @"^Output.*?$", RegexOptions.Singleline);
+            var v = Regex.Matches(text, @"^Output.*?$", RegexOptions.Singleline | RegexOptions.Multiline);
 
             foreach (Match m in v)
                 Import_Output_Frequency(m.Value, design, bank);
@@ -195,8 +195,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
         private Si533xClockInputConfig Import_Input(string text, Si533xDesign design, int input_number, out bool is_buffer)
         {
             is_buffer = false;
-            var mz = Regex.Match(text, @"(?<=^Input...,)[0-9.]+");
-            var ed1 = Regex.Match(text, @"(?<=^Input...,)\w[^,]+");
+            var mz = Regex.Match(text, @"(?<=^Input...,)[0-9.]+", RegexOptions.Multiline);
+            var ed1 = Regex.Match(text, @"(?<=^Input...,)\w[^,]+", RegexOptions.Multiline);
             // input_number is 1-based, while Inputs is indexed from 0.
             var clk = design.Config.Inputs[input_number-1];
 
@@ -226,7 +226,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
         }
         private void Import_Pins(string text, Si533xDesign design)
         {
-            var part_match = Regex.Match(text, @"(?<=^Part:,).*?(?=,)");
+            var part_match = Regex.Match(text, @"(?<=^Part:,).*?(?=,)", RegexOptions.Multiline);
             if (!part_match.Success)
                 throw new Exception("Part not specified in source file.");
             var grade = part_match.Result("$0");
