@@ -414,11 +414,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
                     Si533xClockInputModeID.SingleEndedClock_CMOS,
                     Si533xClockInputModeID.SingleEndedClock_SSTL_HSTL);
 
-                // This Si53336 input offers Xtal and single-ended CMOS modes, but no differential
+                // This Si53336 input offers Xtal and differential modes, but no single-ended
                 // mode.
                 Add(PartID.Si53336, "XO / MXO", "Differential Input",
                     Si533xClockInputModeID.Xtal,
-                    Si533xClockInputModeID.SingleEndedClock_CMOS);
+                    Si533xClockInputModeID.DifferentialClock);
 
                 // Si53332 and Si53334 each get three inputs. The second and third inputs have
                 // empty names but keep their mode lists.
