@@ -222,8 +222,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
                 Add(PartID.Si5340, 23, "SCL", "514299", false);
                 Add(PartID.Si5340, 24, "SDA", "508", false);
                 Add(PartID.Si5340, 0, "PAD", "513057", false);
-                Add(PartID.Si5355, 1, "CLK0A", "52: IN2 (Crystal] or Clock Input", false);
-                Add(PartID.Si5355, 2, "CLK0B", "50: IN3 (Crystal] or Clock Input", false);
+                Add(PartID.Si5355, 1, "CLK0A", "52: IN2 (Crystal] or Clock Input", true);
+                Add(PartID.Si5355, 2, "CLK0B", "50: IN3 (Crystal] or Clock Input", true);
                 Add(PartID.Si5355, 3, "VDD2", "515730", true);
                 Add(PartID.Si5355, 4, "CLK1A", "52: IN2 (Clock Input]", false);
                 Add(PartID.Si5355, 5, "CLK1B", "517480", true);
@@ -247,8 +247,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
                 Add(PartID.Si5355, 23, "SCL", "514299", false);
                 Add(PartID.Si5355, 24, "SDA", "508", false);
                 Add(PartID.Si5355, 0, "PAD", "513057", false);
-                Add(PartID.Si5351, 1, "CLK0A", "52: IN2 (Crystal] or Clock Input", false);
-                Add(PartID.Si5351, 2, "CLK0B", "50: IN3 (Crystal] or Clock Input", false);
+                Add(PartID.Si5351, 1, "CLK0A", "52: IN2 (Crystal] or Clock Input", true);
+                Add(PartID.Si5351, 2, "CLK0B", "50: IN3 (Crystal] or Clock Input", true);
                 Add(PartID.Si5351, 3, "VDD2", "10", true);
                 Add(PartID.Si5351, 4, "CLK1A", "514299", false);
                 Add(PartID.Si5351, 5, "CLK1B", "517483", true);
