@@ -318,8 +318,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data {
             if ( this.Design.Plan!=null ) {
                 if ( !this.Design.Plan.Has_Error ) {
                     // With an error-free plan, the text comes from the plan row with the same
-                    // name. If no row matches, Find returns null and the call throws.
-                    return this.Design.Plan.Output_Frequencies.Find(Row_Has_Same_Name).ToString(true);
+                    // name. If no row matches, the base text is used.
+                    var row = this.Design.Plan.Output_Frequencies.Find(Row_Has_Same_Name);
+                    if ( row!=null ) return row.ToString(true);
                 }
             }
             return base.ToStringWithError();
