@@ -255,10 +255,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         public String[] Get_Reference_Clock_String_With_INSEL(Si5332ClockOutputConfig clock_output)
         {
             // For a PLL_Input output this returns two entries, IN0 then IN1; for any other source
-            // it returns one, so reading index 1 fails there.
+            // it returns one, which is then used for both entries.
             RationalFraction[] reference_freqs = Get_Reference_Clocks_Freq_INSEL(clock_output);
             RationalFraction ref_freq0 = reference_freqs[0];
-            RationalFraction ref_freq1 = reference_freqs[1];
+            RationalFraction ref_freq1 = reference_freqs.Length > 1 ? reference_freqs[1] : reference_freqs[0];
 
             if (ref_freq0 != null)
             {
