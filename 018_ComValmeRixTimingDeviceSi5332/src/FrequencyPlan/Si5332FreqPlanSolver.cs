@@ -583,7 +583,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
                     {
                         if (RationalFraction.LA(o.Backup_Value, o.Value))
                         {
-                            o_error = N_Limits.Error(o.Backup_Value);
+                            o_error = O_Limits.Error(o.Backup_Value);
                             if (o_error != "")
                                 errors.WA("Output Error - N-divider {0} value {1} is outside of range - {2}", o.Index, o.Value, o_error);
                         }
