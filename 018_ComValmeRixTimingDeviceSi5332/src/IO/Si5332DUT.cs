@@ -150,10 +150,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
                 byte[] NVM_WRITE_ADDR = helper.I2EAR_Read_DUT_Bytes(4077, 2);
                 byte[] NVM_DATA_FRAMES = helper.I2EAR_Read_DUT_Bytes(4060, 1);
 
-                // multi_addr is taken from the write-address bytes and nvm_addr from the
-                // multi-address bytes, and the available space is their difference.
-                int multi_addr = XomLogic.Bytes_To_Int(NVM_WRITE_ADDR);
-                int nvm_addr = XomLogic.Bytes_To_Int(NVM_MULTI_ADDR);
+                // multi_addr is taken from the multi-address bytes and nvm_addr from the
+                // write-address bytes, and the available space is their difference.
+                int multi_addr = XomLogic.Bytes_To_Int(NVM_MULTI_ADDR);
+                int nvm_addr = XomLogic.Bytes_To_Int(NVM_WRITE_ADDR);
 
                 retval.NVM_Data_Frame_Count = NVM_DATA_FRAMES[0];
                 retval.NVM_Available_Space = multi_addr - nvm_addr; 
