@@ -227,6 +227,11 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
             {
                 case PartID.Si5332A:
                 case PartID.Si5332B:
+                    // Part_ID is Si5332A for every board, so the board's own part picks the set.
+                    if (Board_ID == PartID.Si5332B)
+                        Set_EVB_Specific_Signals_Si5332B(table);
+                    else
+                        Set_EVB_Specific_Signals_Si5332A(table);
                     break;
                 default:
                     Logger.Error("Not supported Part {0}, {1} ", Part_ID_Or_Fallback, DUT_Board.Package);
