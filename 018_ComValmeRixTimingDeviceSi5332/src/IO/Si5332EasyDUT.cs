@@ -524,11 +524,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         }
         
         internal void Set_Pin_Function(uint pin_number, Si5332PinControlledFunction pin_ctrl_func) {
-            // Pins 1 to 7 use the low select register and every other pin, including 0, uses the
-            // high one. The bit index is pin - 8 for pins above 7, so pin 0 maps to bit 0 of the
+            // Pins 0 to 7 use the low select register and every other pin uses the
+            // high one. The bit index is pin - 8 for pins above 7, so pin 8 maps to bit 0 of the
             // high register.
-            string id = String.Format("PMUX_SEL{0}", (((pin_number > 0) 
-                            && (pin_number < 8)) 
+            string id = String.Format("PMUX_SEL{0}", ((pin_number < 8) 
                             ? "L" : "H"));
             // The select bit is set only when no function is assigned to the pin.
             this.Set_Bit(id, ((int)(((pin_number > 7) ? (pin_number - 8) : pin_number))), (pin_ctrl_func == Si5332PinControlledFunction.None));
