@@ -34,7 +34,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
         public void I2C_Wait_Until_Value(byte i2c_slave_address, byte address, byte value, byte mask, string comment = "")
         {
             if (!string.IsNullOrEmpty(comment))
-                String_Builder.Append(Comment_String + " " + comment);
+                String_Builder.Append(Comment_String + " " + comment + "\r\n");
             // Value and mask are printed in decimal, addresses in hex. For example, slave 0x6A,
             // register 0x0C, value 1 and mask 1 give "while (((I2C_Receive_Single(0x6A, 0x0C)) &
             // 1) != 1);".
