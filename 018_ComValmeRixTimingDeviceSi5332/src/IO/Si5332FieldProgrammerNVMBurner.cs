@@ -389,7 +389,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
             {
                 // The tags must each stand on their own line. If no match is found, Result throws,
                 // and that failure is wrapped into a parse error.
-                cfgMatch = Regex.Match(file_contents, @"^[\W]*#Config start[\W]*$([\w\W]*?)^[\W]*#Config end[\W]*$", RegexOptions.Singleline);
+                cfgMatch = Regex.Match(file_contents, @"^[\W]*#Config start[\W]*$([\w\W]*?)^[\W]*#Config end[\W]*$", RegexOptions.Singleline | RegexOptions.Multiline);
                 burn_file_CFG_start = cfgMatch.Result("$1");
             }
             catch (Exception e)
@@ -400,7 +400,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
             bool inFrame = false;
             string startFrame = string.Empty;
 
-            foreach (Match frames in Regex.Matches(burn_file_CFG_start, "^(.+?):[\\W]*(.+)[\\W]*$"))
+            foreach (Match frames in Regex.Matches(burn_file_CFG_start, "^(.+?):[\\W]*(.+)[\\W]*$", RegexOptions.Multiline))
             {
                 // Only entries whose key, read as hex, is 0xA00 or higher are treated as frame
                 // data; lower keys are skipped.
