@@ -47,7 +47,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
 
             // Settings whose customer names start with "Dummy" are left out of customer full
             // reads, even when they are accessible.
-            if(customer_name.StartsWith("Dummy"))
+            if(customer_name != null && customer_name.StartsWith("Dummy"))
                 return false;
 
             // An empty or null customer name also leaves a setting out of full reads.
