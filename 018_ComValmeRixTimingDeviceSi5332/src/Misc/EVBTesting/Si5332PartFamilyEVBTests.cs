@@ -268,6 +268,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc.EVBTesting
             if (!_Prompt_Message(PromptMessageEventArgs.Buttons.YesNo, message)) { return (false); }
 
             _Log_Message(LogLevel.Debug, "Setting all other digital inputs to low...");
+            api.CEVB.Tables.DUT_Signals.ForEach(i => api.CEVB.Set_DUT_Signal(i.Value, false));
 
             string message2 = "Are all other inputs at an idle low state?";
             // These prompts use an OK button only, and the pin reads that follow decide the
@@ -280,6 +281,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc.EVBTesting
                 if (api.CEVB.Read_DUT_Signal(item.Value) != SignalState.Logic0) { return (false); }
             }
 
+            api.CEVB.Tables.DUT_Signals.ForEach(i => api.CEVB.Set_DUT_Signal(i.Value, true));
             message2 = "Are all other inputs at an idle high state?";
             bool success_assert2 = _Prompt_Message(PromptMessageEventArgs.Buttons.OK, message2);
             
