@@ -37,9 +37,13 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                 if (design.Meta.Profiles.Enabled().Count() < 2)
                 {
                     // Reassigning the parameter means only the clone of the first enabled
-                    // profile's design is exported. First() throws when no profile is enabled, and
-                    // that case also reaches this branch, because zero is less than two.
-                    design = design.Config.Profiles.Enabled().First().Design.Clone();
+                    // profile's design is exported. When no profile is enabled, the design is
+                    // exported as it is, because zero is less than two.
+                    Si5332DesignProfile first_enabled = design.Config.Profiles.Enabled().FirstOrDefault();
+                    if (first_enabled != null)
+                    {
+                        design = first_enabled.Design.Clone();
+                    }
                 }
             }
 
@@ -76,14 +80,13 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             NVM_burn_helper.Do_Burn_Export(new List<Si5332DUTHelper.ManualBurnSection>() { section });
 
             // Get manufacturing file once
-            MatchCollection manufacturing_files = Regex.Matches(NVM_burn_helper.Export_Log_To_String(), @"(\/\*.*?\*\/\s*?\{.*?\})", RegexOptions.Singleline);
+            MatchCollection manufacturing_files = Regex.Matches(NVM_burn_helper.Export_Log_To_String(), @"\/\*(.*?)\*\/\s*?(\{.*?\})", RegexOptions.Singleline);
             foreach (Match mf in manufacturing_files)
             {
-                String file_path = Path.Combine(output_path, "Si5332 Manufacturing File " + mf.Result("$1") + ".txt");
+                String file_path = Path.Combine(output_path, "Si5332 Manufacturing File " + mf.Result("$1").Trim() + ".txt");
                 String file_content = mf.Result("$2");
-                // The Regex has only one capture group, so "$2" is not a group reference;
-                // Match.Result leaves unknown group references as literal text. The file name
-                // built from "$1" holds the whole comment-and-brace block.
+                // The first capture group holds the comment text used in the file name, and the
+                // second holds the brace block written as the file content.
                 file_content = file_content.Trim().Replace("\\\\", string.Empty);
                 File.WriteAllText(file_path, file_content);
             }
