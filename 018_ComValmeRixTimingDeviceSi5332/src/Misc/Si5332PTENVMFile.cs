@@ -120,9 +120,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             section.PROT0_CTRL = 0b11000011;
             section.PROT1_CTRL = 0;
 
-            // Only the 0x4000 page is compared against current values here; the profile data is
-            // added by the call below.
-            var ram_data_noprofile = ram_data.Where(r => r.WZ >= 16384u && r.WZ < 16640u).ToList();
+            // Only the 0x4000 page is compared against current values here, and page 0x41 is
+            // taken as is; the profile data is added by the call below.
+            var ram_data_noprofile = ram_data.Where(r => r.WZ >= 16384u && r.WZ < 16896u).ToList();
 
             var data_new = this.Get_Changed_Registers(current_registers, ram_data_noprofile, this.design.Meta.Is_Embedded_Crystal);
             
@@ -376,7 +376,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
 
             int numRegisters = 0;
 
-            var lock_regs = registers.Where(r => Si5332Utils.Is_Lock_Register(r.WZ)).ToList();
+            var lock_regs = registers.Where(r => Si5332Utils.Is_Lock_Register(r.WZ) && r.ZZ != 0).ToList();
 
             foreach (var register in lock_regs)
             {
