@@ -242,9 +242,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                         int reg_msb = int.Parse(row[3]);
                         int num_bits_remaining = reg_msb;
                         int start_bit = int.Parse(row[2]);
-                        // The register count ignores start_bit, so bits pushed past the last
-                        // register by a nonzero start bit get no register.
-                        int num_registers = (int) Math.Ceiling(reg_msb / 8.0);
+                        // The register count includes start_bit, so bits pushed past a byte
+                        // boundary by a nonzero start bit still get a register.
+                        int num_registers = (int) Math.Ceiling((start_bit + reg_msb) / 8.0);
                         bool is_read_only = row[5].Trim() == "X";
                         bool is_self_clearing = row[6].Trim() == "X";
                         var newSetting = new Si5332RegmapSetting()
@@ -281,7 +281,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                             int temp2 = (int)Math.Pow(2, end_bit) - (int)Math.Pow(2, start_bit);
                             newRegister.Mask = (byte)temp2;
                             newSetting.Registers.Add(newRegister);
-                            num_bits_remaining -= 8;
+                            num_bits_remaining -= end_bit - start_bit;
                            
                             // Only the first register starts at the CSV start bit; each later one
                             // starts at bit 0.
