@@ -194,12 +194,17 @@ namespace Com.ValmeRix.Timing.Device.Si52200.Misc
 			uint potential_start_address = 0x0;
 			byte start_bit_for_setting = 0;
 
-			for (int i = 0; i < settings.Count; i++)
+			for (int i = 0; i <= settings.Count; i++)
 			{
-				Si52200RegmapSetting setting = settings[i];
+				Si52200RegmapSetting setting = i < settings.Count ? settings[i] : null;
 
 				if (string.IsNullOrEmpty(current_name))
 				{
+					if (setting == null)
+					{
+						break;
+					}
+
 					var generic_suffix_match = generic_suffix.Match(setting.Name);
 
 					if (setting.Name.StartsWith(Read_Only_Suffix) && generic_suffix_match.Success)
@@ -213,7 +218,7 @@ namespace Com.ValmeRix.Timing.Device.Si52200.Misc
 					}
 				}
 
-				if (setting.Name.Contains(current_name))
+				if (setting != null && setting.Name.Contains(current_name))
 				{
 					current_bitfields.Add(setting);
 					// The merged field is laid out from the last part's address and start bit,
@@ -264,7 +269,7 @@ namespace Com.ValmeRix.Timing.Device.Si52200.Misc
 								num_bits_from_previous_register = (byte)(num_bits_used + 1);
                             }
 
-							current_bit++; 
+							current_bit = (byte)((current_bit + 1) % 8);
 						}
 
 						if (combined.Name.EndsWith(Ti.xzLEk5YxOTk))
