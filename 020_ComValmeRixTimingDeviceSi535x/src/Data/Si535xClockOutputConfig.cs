@@ -43,9 +43,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
         {
             Frequency = source_xml_element.Obtain(Frequency_Key, (string s) => new RationalFraction(s));
             Mode = ClockConfigMode.Off;
-            // Mode is read from the XML only when the stored frequency is zero; a nonzero
+            // Mode is read from the XML only when the stored frequency is nonzero; a zero
             // frequency leaves the mode Off.
-            if(Frequency == 0.0)
+            if(Frequency != 0.0)
             {
                 Mode = source_xml_element.Obtain<ClockConfigMode>(Mode_Key);
             }
