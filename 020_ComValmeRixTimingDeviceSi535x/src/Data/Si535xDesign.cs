@@ -759,11 +759,11 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
                 }
                 else if (validation_mode == DUTWriteValidationMode.Spot_Check)
                 {
-                    // The step is Count / 10 in integer math. With fewer than 10 settings the step
-                    // is 0 and j never advances, so this loop only terminates for 10 or more
-                    // settings. At 25 settings the step is 2, which checks indexes 0, 2, 4 and so
+                    // The step is Count / 10 in integer math, but never less than 1. With fewer
+                    // than 10 settings every setting is checked. At 25 settings the step is 2,
+                    // which checks indexes 0, 2, 4 and so
                     // on.
-                    for (int j = 0; j < export.Settings.Count; j += export.Settings.Count / 10)
+                    for (int j = 0; j < export.Settings.Count; j += Math.Max(1, export.Settings.Count / 10))
                     {
                         DUTSetting setting = export.Settings[j];
 
@@ -1084,9 +1084,8 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
                 truth_lines = String.Empty;
                 String pattern = string.Empty;
                 int col = 0;
-                // col advances only for the pins that are printed, so the printed pins map to int
-                // keys 0, 1 and 2 in order. If OE0 is unbound, the OE1 column prints key 0, whose
-                // levels follow OE0's column of the truth table.
+                // col is set to each printed pin's own int key, so the OE0, OE1 and OE2 columns
+                // print keys 0, 1 and 2 whichever pins are bound.
                 if (OE_While_Low)
                 {
 
@@ -1095,11 +1094,13 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
                 }
                 if (OE_While_Mid)
                 {
+                    col = 1;
                     truth_lines += Pin_Voltage(OE_Truth_Table[i][col]).PadLeft(5) + " ";
                     pattern += OE_Truth_Table[i][col++].ToString();
                 }
                 if (OE_While_High)
                 {
+                    col = 2;
                     truth_lines += Pin_Voltage(OE_Truth_Table[i][col]).PadLeft(5) + " ";
                     pattern += OE_Truth_Table[i][col++].ToString();
                 }
