@@ -223,7 +223,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
         else if (Design.Part_ID == PartID.si535x_MSOP_10_Prototyping
                  || Design.Part_ID == PartID.si535x_MSOP_10_Prototyping_Special_Request)
         {
-          return "-PROTO-ESOP-10";
+          return "-PROTO-MSOP-10";
         }
         else if (Design.Part_ID == PartID.si535x_QFN_20_Prototyping
                  || Design.Part_ID == PartID.si535x_QFN_20_Prototyping_Special_Request)
