@@ -300,7 +300,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
         /// output frequency multiplied by that minimum divider.
         /// </summary>
         internal RationalFraction Planning_Frequency =>
-            RationalFraction.HZ(this.Frequency, this.Minimum_N_Divider);
+            RationalFraction.MZ(this.Frequency, this.Minimum_N_Divider);
 
         /// <summary>
         /// R = 2^Exponent_R; the solver keeps the exponent between 0 and 7, so R runs from 1 to
