@@ -150,7 +150,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan {
 			if (inputs.Count(X => X.Mode == ClockConfigMode.Enabled) > 1) {
 				inputFro = (EnumHelper.HasFlag(pllA.Enabled_Features, C_.SpreadSpectrum) || EnumHelper.HasFlag(pllA.Enabled_Features, C_.PLLA))
 					? Design.Config.Spread_Spectrum_Source : Design.Config.None_Feature_Source;
-				inputVcxo = (EnumHelper.HasFlag(pllA.Enabled_Features, C_.VCXO) || EnumHelper.HasFlag(pllA.Enabled_Features, C_.PLLB))
+				inputVcxo = (EnumHelper.HasFlag(pllB.Enabled_Features, C_.VCXO) || EnumHelper.HasFlag(pllB.Enabled_Features, C_.PLLB))
 					? Design.Config.Vcxo_Source : Design.Config.None_Feature_Source;
 			} else {
 				inputFro = inputs.FirstOrDefault(X => X.Mode == ClockConfigMode.Enabled);
