@@ -321,12 +321,11 @@ namespace Com.ValmeRix.Timing.Device.Si535x.IO {
             Set(MSx_INT, prefer_integer_mode);
 
             Run_With_Fixregs_Autocreate(() => {
-                // Both DIV4 fields are set only when n is exactly 4. No other value clears them,
-                // so a bit set by an earlier call remains.
-                if(n == 4) {
+                // Both DIV4 fields are set only when n is exactly 4. Any other value clears them.
+                {
                     foreach(String field_formatter in new String[] { "MS{0}_DIV4", "CLK{0}_DIV4" }) {
                         Si535xField field = AppHelpers.Parse<Si535xField>(false, String.Format(field_formatter, output_index));
-                        Set(field, true);
+                        Set(field, n == 4);
                     }
                 }
             });
