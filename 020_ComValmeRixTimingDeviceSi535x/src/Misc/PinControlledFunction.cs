@@ -27,7 +27,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 		/// Description text supplies the display name for each member.
 		/// </summary>
 		[Description("LOL")]
-		LOL = 0x030000,
+		LOL = 0x010000,
 		[Description("Power Down")]
 		PDN = 0x020000,
 		// Members the callers name that the first commit lacks (values of their own).
