@@ -64,9 +64,12 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
             // string constructor is never given empty input.
             if (!string.IsNullOrEmpty(divider_value))
             {
-                // The bool result of TryComputeSpreadParams is ignored, so the output is whatever
-                // the out parameters hold after the call.
-                Si535xUtils.TryComputeSpreadParams(new RationalFraction(divider_value), out n_num, out n_den, out p_one);
+                // A false result from TryComputeSpreadParams means the divider cannot be encoded,
+                // so it is refused rather than written as zero coefficients.
+                if (!Si535xUtils.TryComputeSpreadParams(new RationalFraction(divider_value), out n_num, out n_den, out p_one))
+                {
+                    throw new ArgumentException($"Divider value '{divider_value}' cannot be encoded.", nameof(divider_value));
+                }
             }
 
             XmlDocument doc = new XmlDocument();
