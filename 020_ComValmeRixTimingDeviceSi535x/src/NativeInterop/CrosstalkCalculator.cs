@@ -49,7 +49,7 @@ namespace NativeInterop
                      continue;
                   }
 
-                  var desc = ModellingDesc(victim, aggressor);
+                  var desc = ModellingDesc(aggressor, victim);
 
                   // Zero-score descriptors are dropped, so the caller's list and the rollup hold
                   // only probable hits. The descriptors argument may be null.
