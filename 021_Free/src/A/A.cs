@@ -560,7 +560,7 @@ namespace A {
         public static class ListFormatter {
             public static string Format<T>(IList<T> list, string format = "") {
                 StringBuilder builder = new StringBuilder();
-                string formatString = "{" + format + ",10:0.00}\t";
+                string formatString = "{0" + format + ",10:0.00}\t";
                 for (int i = 0; i < list.Count; i++) {
                     if (i < list.Count - 1) {
                         builder.AppendFormat(formatString + ",", list[i]);
@@ -695,7 +695,7 @@ namespace A {
             // Delegate Invoke and constructor bodies are supplied by the runtime, so they carry no
             // IL.
             invokeBuilder.SetImplementationFlags(MethodImplAttributes.Runtime | MethodImplAttributes.Managed);
-            ConstructorBuilder constructorBuilder = typeBuilder.DefineConstructor(MethodAttributes.Public | MethodAttributes.HideBySig | MethodAttributes.SpecialName | MethodAttributes.RTSpecialName, CallingConventions.Standard, Type.EmptyTypes);
+            ConstructorBuilder constructorBuilder = typeBuilder.DefineConstructor(MethodAttributes.Public | MethodAttributes.HideBySig | MethodAttributes.SpecialName | MethodAttributes.RTSpecialName, CallingConventions.Standard, new Type[] { typeof(object), typeof(IntPtr) });
             constructorBuilder.SetImplementationFlags(MethodImplAttributes.Runtime | MethodImplAttributes.Managed);
             return typeBuilder.CreateType();
         }
