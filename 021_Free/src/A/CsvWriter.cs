@@ -78,9 +78,9 @@ namespace A {
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < list.Count; i++) {
                 string tmp = (list[i] == null) ? "" : list[i].ToString();
-                // Only fields containing the separator or a double quote are wrapped and escaped,
+                // Only fields containing the separator, a double quote or a line break are wrapped and escaped,
                 // with the table strings that ParseField reverses; others are written verbatim.
-                if (tmp.IndexOfAny(new char[] { sep, '"' }) >= 0)
+                if (tmp.IndexOfAny(new char[] { sep, '"', '\r', '\n' }) >= 0)
                     tmp = StringTable.Get(3355) + tmp.Replace(StringTable.Get(3355), StringTable.Get(3358)) + StringTable.Get(3355);
 
                 sb.Append(tmp);
