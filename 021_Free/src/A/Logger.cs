@@ -62,7 +62,11 @@ namespace A
 
         public static void Configure(string path, LogLevel level, LogFilter logFilter, OverflowMode mode, SizeUnit unit)
         {
-            filePath = path;
+            lock (SyncRoot)
+            {
+                filePath = path;
+                OpenWriter();
+            }
             filter = logFilter;
             Mode = mode;
             Unit = unit;
