@@ -44,6 +44,7 @@ namespace Free {
             this.red = red;
             this.green = green;
             this.blue = blue;
+            RGBtoHLS();
         }
 
         public HLSRGB(byte red, byte green, byte blue, byte alpha) :
@@ -55,6 +56,7 @@ namespace Free {
             red = HLSRGB.Red;
             blue = HLSRGB.Blue;
             green = HLSRGB.Green;
+            alpha = HLSRGB.Alpha;
             luminance = HLSRGB.Luminance;
             hue = HLSRGB.Hue;
             saturation = HLSRGB.Saturation;
@@ -168,11 +170,11 @@ namespace Free {
 
         public static Color HLstoRGB(float hue, float luminance,
             float saturation) {
-            return new HLSRGB(hue, luminance, saturation).Color;
+            return new HLSRGB(hue, luminance, saturation, 255).Color;
         }
 
         public static Color HLStoRGB(int hue, int luminance, int saturation) {
-            return HLStoRGBObject(hue, luminance, saturation).Color;
+            return Color.FromArgb(255, HLStoRGBObject(hue, luminance, saturation).Color);
         }
 
         public static HLSRGB HLStoRGBObject(int hue, int luminance,
