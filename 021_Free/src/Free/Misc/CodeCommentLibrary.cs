@@ -213,7 +213,7 @@ namespace Free.Misc
                 for (int i = 0; i < parameters.Length; i++) 
                 {
                     Type type = parameters[i].ParameterType;
-                    string parameterName = type.FullName;
+                    string parameterName = type.FullName ?? type.Name;
                     // For arrays and nested and generic types replace characters.
                     parameterName = parameterName.Replace("+", ".");
                     // fix typed byref params: "&" => "@"
