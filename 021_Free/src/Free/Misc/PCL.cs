@@ -225,7 +225,14 @@ namespace Free.Misc {
 			if (my_uri.Port != -1)
 				port = my_uri.Port;
 			IPHostEntry hostAddresses = Dns.GetHostEntry(my_uri.Host);
-			destEndPoint = new IPEndPoint(hostAddresses.AddressList[0], port);
+			IPAddress destAddress = hostAddresses.AddressList[0];
+			foreach (IPAddress a in hostAddresses.AddressList) {
+				if (a.AddressFamily == AddressFamily.InterNetwork) {
+					destAddress = a;
+					break;
+				}
+			}
+			destEndPoint = new IPEndPoint(destAddress, port);
 
 			m_sock = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 		}
@@ -278,7 +285,15 @@ namespace Free.Misc {
 		private void ReceptionUmm(IAsyncResult ar) {
 			ReceptionUmmSocket rs = (ReceptionUmmSocket)ar.AsyncState;
 			EndPoint endpoint = new IPEndPoint(IPAddress.Any, 0);
-			int read = rs.m_sock.EndReceiveFrom(ar, ref endpoint);
+			int read;
+			try {
+				read = rs.m_sock.EndReceiveFrom(ar, ref endpoint);
+			}
+			catch (SocketException) {
+				rs.m_sock.Close();
+				rs.m_sinkStack.DispatchException(new Exception("No listener at the other end at " + destEndPoint.ToString()));
+				return;
+			}
 
 			if (read > 0) {
 				// Associate the reply stream as the response to the calling messgage
@@ -319,12 +334,16 @@ namespace Free.Misc {
 			EndPoint UmmEP = ep.Create(sa);
 			byte [] umm_buffer = new byte[65536];
 
+			Socket s = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 			try {
-				int bytes = m_sock.SendTo(data, destEndPoint);
-				bytes = m_sock.ReceiveFrom(umm_buffer, ref UmmEP);
+				int bytes = s.SendTo(data, destEndPoint);
+				bytes = s.ReceiveFrom(umm_buffer, ref UmmEP);
 			}
 			catch (SocketException) {
 				throw new Exception("No listener at the other end at " + destEndPoint.ToString());
+			}
+			finally {
+				s.Close();
 			}
 
 			UdpChannelHelper.UnmarshalArguments(umm_buffer, out ResponseHeaders, out ResponseStream);
@@ -413,7 +432,15 @@ namespace Free.Misc {
 
 		private void ReceptionUmm(IAsyncResult ar) {
 			MySocket ms = (MySocket)ar.AsyncState;
-            int bytes = ms.m_sock.EndReceiveFrom(ar, ref ms.m_ep);
+			int bytes;
+			try {
+				bytes = ms.m_sock.EndReceiveFrom(ar, ref ms.m_ep);
+			}
+			catch (SocketException) {
+				ms.m_sock.BeginReceiveFrom(ms.m_buffer, 0, ms.m_buffer.Length,
+					SocketFlags.None, ref ms.m_ep, new AsyncCallback(ReceptionUmm), ms);
+				return;
+			}
 
 			ITransportHeaders umh_headers = null;
 			Stream umh_stream = null;
