@@ -110,9 +110,8 @@ public class SettingsXmlBuilder {
         arguments.AddParam("ilSpyPath", string.Empty, (mode == VML.ZZ) ? "ILSpy.exe" : "No");
         arguments.AddParam("search", string.Empty, search);
         arguments.AddParam("nl", string.Empty, System.Environment.NewLine);
-        // The formatter gets maxWidth before the clamp below. Only -1 becomes 80 inside it; 0 and
-        // other negatives reach it unchanged.
-        arguments.AddExtensionObject("urn:EmbeddedXMLFile-Private", new TextFormatter(maxWidth));
+        // Zero and every negative width reach the formatter as -1, which becomes 80 inside it.
+        arguments.AddExtensionObject("urn:EmbeddedXMLFile-Private", new TextFormatter(maxWidth <= 0 ? -1 : maxWidth));
 
         // Zero and every negative width reach the stylesheet as -1.
         if(maxWidth <= 0)
