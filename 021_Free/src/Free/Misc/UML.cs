@@ -16,8 +16,8 @@ namespace Free.Misc
 		}
 
 		/// <summary>
-		/// The task completes from the Exited event. Lines still arriving after that are appended
-		/// to the same lists, so a caller may briefly see them grow.
+		/// The task completes from the Exited event once the redirected streams have drained, so
+		/// the lists are complete when the result is handed out.
 		/// </summary>
 		public static Task<ProcessResult> RunAsync(ProcessStartInfo startInfo, CancellationToken cancellationToken, GML outputCallback = null) {
 			// Redirection requires UseShellExecute to be false. The passed startInfo is changed in
@@ -49,17 +49,18 @@ namespace Free.Misc
 			// TrySetResult is ignored if cancellation already completed the task, so only the
 			// first outcome counts.
 			process.Exited += delegate {
+				process.WaitForExit();
 				taskCompletionSource.TrySetResult(new ProcessResult(process, stdOutBuff, stdErrBuff));
 			};
 			// Cancelling only asks the main window to close. A process without a window may keep
 			// running after the task reports cancelled.
+			// This throws before Start when the token is already cancelled, so no process is
+			// launched.
+			cancellationToken.ThrowIfCancellationRequested();
 			cancellationToken.Register(delegate {
 				_ = taskCompletionSource.TrySetCanceled();
 				process.CloseMainWindow();
 			});
-			// This throws before Start when the token is already cancelled, so no process is
-			// launched.
-			cancellationToken.ThrowIfCancellationRequested();
 			if (!process.Start()) {
 				_ = taskCompletionSource.TrySetException(new InvalidOperationException(UPL.ZZ(5950)));
 			}
