@@ -28,15 +28,16 @@ namespace Free.Misc
 		/// <param name="argument">Argument definition</param>
 		public ArgumentDefinition(String argument)
 		{
-			// Note that Split gives at least one element, so the following check never rejects
-			// anything. The Type group holds only the letter, so the length check below sees at
-			// most one character.
-			Match match = Regex.Match(argument, @"^(((?<Short>[a-zA-Z0-9])|((?<LongPrefix>--)(?<Long>.+?))|((?<KeyPrefix>-)(?<Key>.+?)))\|?)+(?<Modifier>[=:]{1}(?<Type>[sifd])(?<Cp2>[=:]{1}(?<Type2>[sifd]))*|\!)?(=(?<MarshalDirValue>.*))?$");
+			// The names are the whole text before the modifier, split at "|" with any leading
+			// dashes dropped; a specification that does not match gives no names and is rejected
+			// below. The Modifier group holds the prefix and type letter, or "!".
+			Match match = Regex.Match(argument, @"^(?<Names>(((?<Short>[a-zA-Z0-9])|((?<LongPrefix>--)(?<Long>.+?))|((?<KeyPrefix>-)(?<Key>.+?)))\|?)+)(?<Modifier>[=:]{1}(?<Type>[sifd])(?<Cp2>[=:]{1}(?<Type2>[sifd]))*|\!)?(=(?<MarshalDirValue>.*))?$");
 			string type;
 
 			//get grouped item
-			String[] LongOptions = match.Groups["Long"].Value.Split(new char[] { '|' });
-			type = match.Groups["Type"].Value;
+			String[] LongOptions = match.Success ? match.Groups["Names"].Value.Split(new char[] { '|' }) : new String[0];
+			for (int i = 0; i < LongOptions.Length; i++) LongOptions[i] = LongOptions[i].TrimStart('-');
+			type = match.Groups["Modifier"].Success ? match.Groups["Modifier"].Value : null;
 
 			if (LongOptions == null || LongOptions.Length == 0)
 			{
@@ -235,11 +236,11 @@ namespace Free.Misc
 		{
 			get
 			{
-				// Throws when _longOptionLs is null, which happens for options built from short
-				// keys only.
-				if (_longOptionLs.Length == 0)
+				// Falls back to KeyValue, or to the short names when it is null, when there are no
+				// long names, as for options built from short keys only.
+				if (_longOptionLs == null || _longOptionLs.Length == 0)
 				{
-					return KeyValue.ToString().Replace(Environment.NewLine, "");
+					return KeyValue == null ? new String(_shortOptionLs) : KeyValue.ToString().Replace(Environment.NewLine, "");
 				}
 				else
 				{
@@ -287,7 +288,7 @@ namespace Free.Misc
 			catch (Exception ex)
 			{
 				// Wraps any conversion failure in this namespace's ArgumentException.
-				throw new ArgumentException("Invalid value \"" + value + "\" supplied for argument \"" + _longOptionLs[0], ex);
+				throw new ArgumentException("Invalid value \"" + value + "\" supplied for argument \"" + (_longOptionLs != null && _longOptionLs.Length > 0 ? _longOptionLs[0] : new String(_shortOptionLs)), ex);
 			}
 		}
 
@@ -325,21 +326,22 @@ namespace Free.Misc
 			if (arg == null) { return false; }
 
 			// Equality and hashing use only KeyValue, so two definitions with equal keys collide
-			// as dictionary keys. A null key throws here.
-			return this._defaultValue.Equals(arg.KeyValue);
+			// as dictionary keys. A definition with a null key, as from a specification, equals
+			// only itself.
+			return this._defaultValue != null && this._defaultValue.Equals(arg.KeyValue);
 		}
 
 		public override int GetHashCode()
 		{
-			return this._defaultValue.GetHashCode();
+			return this._defaultValue == null ? base.GetHashCode() : this._defaultValue.GetHashCode();
 		}
 
 		public override String ToString()
 		{
 			System.Text.StringBuilder sb = new System.Text.StringBuilder();
-			// Long names come first, then short ones, joined by "|". Null lists throw.
-			sb.Append(String.Join("|", _longOptionLs));
-			foreach (Char option in _shortOptionLs)
+			// Long names come first, then short ones, joined by "|". Null lists are skipped.
+			sb.Append(String.Join("|", _longOptionLs ?? new String[0]));
+			foreach (Char option in _shortOptionLs ?? new char[0])
 			{
 				if (sb.Length > 0)
 				{
@@ -533,19 +535,22 @@ namespace Free.Misc
 		protected override void OnInsertComplete(object key, object value)
 		{
 			base.OnInsert(key, value);
-			// The lookup by KeyValue is kept in step with the dictionary. After a removal the
-			// entry still maps to the removed value.
-			this.shortDict[((ArgumentDefinition)key).KeyValue] = value;
+			// The lookup by KeyValue is kept in step with the dictionary. A removal drops the
+			// entry; a null KeyValue has no entry.
+			if (((ArgumentDefinition)key).KeyValue != null)
+				this.shortDict[((ArgumentDefinition)key).KeyValue] = value;
 		}
 		protected override void OnRemoveComplete(object key, object value)
 		{
 			base.OnRemoveComplete(key, value);
-			this.shortDict[((ArgumentDefinition)key).KeyValue] = value;
+			if (((ArgumentDefinition)key).KeyValue != null)
+				this.shortDict.Remove(((ArgumentDefinition)key).KeyValue);
 		}
 		protected override void OnSetComplete(object key, object oldValue, object new_value)
 		{
 			base.OnSetComplete(key, oldValue, new_value);
-			this.shortDict[((ArgumentDefinition)key).KeyValue] = new_value;
+			if (((ArgumentDefinition)key).KeyValue != null)
+				this.shortDict[((ArgumentDefinition)key).KeyValue] = new_value;
 		}
 	}
 
