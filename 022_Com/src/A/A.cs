@@ -40,10 +40,9 @@ namespace A
             FSel1_Checkbox.Bind(design.Config.Misc, PFF.ZZ(29135));
             SS_Pin_Checkbox.Bind(design.Config.Misc, PFF.ZZ(29164));
 
-            // Events are subscribed only for the first design bound. Later calls rebind the
-            // checkboxes but keep listening to the first design's config, and Bound_Design is
-            // never replaced.
-            if (Bound_Design == null)
+            // Events follow the most recently bound design. Binding a different design replaces
+            // Bound_Design and moves the subscription to its config.
+            if (Bound_Design != design)
             {
                 Bound_Design = design;
                 Config_Events.Wireup(Bound_Design.Config);
