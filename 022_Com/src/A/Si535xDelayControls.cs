@@ -57,7 +57,7 @@ namespace A
             else
             {
                 // These texts are overwritten at once by Update_Delay_Data below, and the
-                // IsEnabled set here is replaced a few lines later by the Unused-mode check.
+                // IsEnabled set here is replaced a few lines later by a check that keeps it.
                 if( !this.Device.Resolution_Delay)
                 {
                     this.Text_Actual_Value.Text = PFF.ZZ(17178);
@@ -70,9 +70,9 @@ namespace A
                 // in nanoseconds.
                 this.Spin_Delay_Time.Maximum = (double)RationalFraction.GA(RationalFraction.MZ(this.Device.Max_Delay, RationalFraction.OA(1e+09)));
                 this.Spin_Delay_Time.Minimum = (double)RationalFraction.GA(RationalFraction.MZ(this.Device.Min_Delay, RationalFraction.OA(1e+09)));
-                // This assignment wins over the one above, so only an Unused clock disables the
-                // spin on this path.
-                this.Spin_Delay_Time.IsEnabled = this.Device.Clock.Mode != ClockConfigMode.Unused;
+                // This assignment wins over the one above, so it keeps the spin disabled when the
+                // device has no delay resolution or the clock is Unused.
+                this.Spin_Delay_Time.IsEnabled = this.Device.Resolution_Delay && this.Device.Clock.Mode != ClockConfigMode.Unused;
 
                 this.Set_Controls((double?)(double)RationalFraction.GA(RationalFraction.MZ(this.Device.Delay_Time_Goal, RationalFraction.OA(1e+09))));
 
