@@ -74,9 +74,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
             {
                 pair.Value.Visibility = Visibility.Collapsed;
             }
-            // The chosen page copies this control's own Visibility rather than being forced
-            // Visible. While the view is collapsed, the page stays collapsed too.
-            page.Visibility = this.Visibility;
+            // The chosen page is set Visible. While the view is collapsed, the page is hidden
+            // with it and appears once the view is shown.
+            page.Visibility = Visibility.Visible;
         }
 
         private string Package_Suffix(Si535xPackageType package_type)
