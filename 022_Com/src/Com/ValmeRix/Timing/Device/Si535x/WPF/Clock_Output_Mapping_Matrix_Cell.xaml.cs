@@ -100,8 +100,8 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
     /// </summary>
     public void FSEL_Changed(bool fsel0, bool fsel1)
     {
-      // Collapsed cells may have no bound output, so they are skipped before oc_config is read.
-      if (Visibility == Visibility.Collapsed) return;
+      // Collapsed cells and cells with no bound output are skipped before oc_config is read.
+      if (Visibility == Visibility.Collapsed || oc_config == null) return;
 
       // Both texts are reset to normal black first, so an output that is not pin-selected shows no
       // leftover grey from an earlier call.
