@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls.Feature {
 			this.Apr_Spin_Edit.Bind(design.Config, PFF.ZZ(21056));
 			design.Config.Add_PropertyChanged_Weak_Handler(Config_PropertyChanged);
 			// Feature_On_Off runs first and Check_Source_Visibility second, so the active-input
-			// count has the last word on whether the source combo is shown.
+			// count can still hide the source combo.
 			Feature_On_Off();
 			Check_Source_Visibility();
 		}
@@ -76,7 +76,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls.Feature {
 				Feature_Source_TextBlock.Visibility = Visibility.Collapsed;
 			}
 			else {
-				Feature_Source_Combo_Edit.Visibility = Visibility.Visible;
+				Feature_Source_Combo_Edit.Visibility = Design.Config.Vcxo_Feature_Enabled ? Visibility.Visible : Visibility.Collapsed;
 				Feature_Source_TextBlock.Visibility = Visibility.Visible;
 			}
 		}
