@@ -27,6 +27,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
         private Si535xConfig _config;
 
         static string FSEL_Description_Str;
+        private string _pinMapTemplate;
         public OutputPinMapView ()
         {
             InitializeComponent();
@@ -180,9 +181,12 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
             string blurb = string.Format(blurbFormat, pinCountStr2, pinCountStr1);
             OutputProgrammingGuideLinkRun.Text = string.Concat(blurb, " See the ");
             OutputProgrammingGuidePinMapModified.Text = "The output board pin map of the {PartID}{PinMapModifier}.".Replace("{PartID}", _design.Part_ID.ToString()).Replace("{PinMapModifier}", mod);
-            // This replaces the placeholder inside the current text. Only the first call finds it,
-            // and later calls keep the part ID written then.
-            OutputProgrammingGuidePinMap.Text = OutputProgrammingGuidePinMap.Text.Replace("{PartID}", _design.Part_ID.ToString());
+            // This replaces the placeholder inside the original text, which is kept from the first call.
+            if (_pinMapTemplate == null)
+            {
+                _pinMapTemplate = OutputProgrammingGuidePinMap.Text;
+            }
+            OutputProgrammingGuidePinMap.Text = _pinMapTemplate.Replace("{PartID}", _design.Part_ID.ToString());
         }
 
         private void UpdateLinkText()
