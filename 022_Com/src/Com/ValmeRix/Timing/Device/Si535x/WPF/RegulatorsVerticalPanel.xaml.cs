@@ -54,6 +54,8 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
             c = await RegulatorC.Button_Read();
             d = await RegulatorD.Button_Read();
             e = await RegulatorE.Button_Read();
+            if (a == null || b == null || c == null || d == null || e == null)
+                return;
             NumericWithUnitsLabel_Total_Current.Value_Double = (a.Current + b.Current + c.Current + d.Current + e.Current);
             NumericWithUnitsLabel_Total_Power.Value_Double = (a.Power + b.Power + c.Power + d.Power + e.Power);
         }
