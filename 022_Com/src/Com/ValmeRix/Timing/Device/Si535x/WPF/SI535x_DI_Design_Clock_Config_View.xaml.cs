@@ -94,6 +94,8 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
           args.PropertyName == Si535xConfig.Outputs_Key)
       {
         Refresh_Outputs();
+
+        Refresh_Pin_Controlled_Functions();
       }
 
 
