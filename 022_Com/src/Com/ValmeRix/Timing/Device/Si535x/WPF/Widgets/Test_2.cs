@@ -182,10 +182,10 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Widgets
 		public override void Bind(ISingleDeviceDesign design, string clock_name)
 		{
 			// If the named output is missing or not an Si535xClockOutputConfig, Clock_Config
-			// becomes null; the check below relies on base.Output being null in that case and
-			// throws before binding.
+			// becomes null; the check below tests Clock_Config for null and throws before
+			// binding.
 			this.Clock_Config = (design.Config.Outputs[clock_name] as Si535xClockOutputConfig);
-			if (base.Output == null)
+			if (this.Clock_Config == null)
 			{
 				throw new ArgumentException(clock_name + " does not exist in the design.");
 			}
