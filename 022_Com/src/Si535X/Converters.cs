@@ -18,14 +18,14 @@ namespace Si535X
         public class ClockOutputConfigModeControl : Com.ValmeRix.Timing.Device.WPF.Controls.ClockOutputConfigModeControl
         {
             /// <summary>
-            /// Disabled is dropped only when the design is an Si535xDesign with Is_5350 set. A null
-            /// or foreign design gets all three modes. Enabled always comes first.
+            /// Disabled is offered only when the design is an Si535xDesign with Is_5350 set. A null
+            /// or foreign design gets the other two modes. Enabled always comes first.
             /// </summary>
             protected override IEnumerable<ClockConfigMode> Values()
             {
                 Si535xDesign design = Design as Si535xDesign;
                 yield return ClockConfigMode.Enabled;
-                if (design is null || !design.Is_5350)
+                if (design is not null && design.Is_5350)
                     yield return ClockConfigMode.Disabled;
                 yield return ClockConfigMode.Disabled_And_Stopped_Low;
             }
