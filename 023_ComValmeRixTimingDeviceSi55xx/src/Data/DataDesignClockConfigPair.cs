@@ -229,7 +229,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 			bool has_lol = PLL.Is_Feature_Available (Si55xxPLLFeature.PhaseLOL);
 			if (has_lol) {
 				vars.Set_Bit("LOL" + PLL.Py_ID + "_PH_ENB", Enable);
-				vars.Set_Bit ("LOL" + PLL.Py_ID + "_PH_CYCSLIP_DIS", Enable_Cycle_Slip_Detect);
+				vars.Set_Bit ("LOL" + PLL.Py_ID + "_PH_CYCSLIP_DIS", !Enable_Cycle_Slip_Detect);
 				if (has_lol) {
 					vars.Set_Rounded_Int(
 							"LOL" + PLL.Py_ID + "_PH_LOS_THR", (RationalFraction) (Clear_Threshold * 1e12));
