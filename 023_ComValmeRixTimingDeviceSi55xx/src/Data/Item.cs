@@ -56,7 +56,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             // deserializing. A non-Custom preset is cleared instead of recalculating, because the
             // preset's Dual_Reference no longer matches; clearing Mode_ID triggers the
             // recalculation itself.
-            set { Si55xxUtils.WZ(Design, () => { if (TLZ(Dual_Reference_Key, value)) { if (Design?.Is_Constructing_Or_Deserializing == false) { if (Mode_ID != Si55xxTopologyModeID.Custom) { Mode_ID = null; return; } Design.OnFreqPlanNeedsCalc(); } } }); }
+            set { Si55xxUtils.WZ(Design, () => { if (TLZ(Dual_Reference_Key, value)) { if (Design?.Is_Constructing_Or_Deserializing == false) { if (Mode_ID != null && Mode_ID != Si55xxTopologyModeID.Custom) { Mode_ID = null; return; } Design.OnFreqPlanNeedsCalc(); } } }); }
         }
         public bool Triple_Loop
         {
