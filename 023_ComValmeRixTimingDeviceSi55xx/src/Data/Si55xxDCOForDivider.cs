@@ -299,10 +299,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 Base_Frequency = output.Frequency,
                 Step_Count = step_count,
             };
-            // Each step multiplies the base frequency by 1 / (step_count * Step_Pct_Actual), so a
-            // step count of zero or a null Step_Pct_Actual cannot be computed here; the call needs
+            // Each step moves the base frequency by the fraction Step_Pct_Actual of it, so a null
+            // Step_Pct_Actual cannot be computed here; the call needs
             // a plan read by Set_From_Plan first.
-            sv.New_Frequency = sv.Base_Frequency * (RationalFraction.OA(1) / (RationalFraction.OA(step_count) * Step_Pct_Actual));
+            sv.New_Frequency = sv.Base_Frequency * (RationalFraction.OA(1) + RationalFraction.OA(step_count) * Step_Pct_Actual);
             return sv;
         }
 
