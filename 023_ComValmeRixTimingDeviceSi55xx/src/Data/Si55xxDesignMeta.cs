@@ -475,10 +475,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 		/// Returns the PLL that controls a DCO mapping (e.g. MA, MA_VCXO, or R_VCXO)
 		/// </summary>
 		public Si55xxPLLConfig DCO_Divider_PLL(Si55xxDCODividerID dco_div_id) {
-			// Names that start with Q_VCXO are mapped through the output divider and resolve to
-			// whichever PLL currently has that divider enabled. That PLL may be null when none has
-			// it enabled. Other IDs map straight to A, B or R, and anything else throws.
-			if (dco_div_id.ToString().StartsWith("Q_VCXO"))
+			// Names that start with Q_VCXO, and IDA and IDB, are mapped through the output divider and
+			// resolve to whichever PLL currently has that divider enabled. That PLL may be null when
+			// none has it enabled. Other IDs map straight to A, B or R, and anything else throws.
+			if (dco_div_id.ToString().StartsWith("Q_VCXO") || dco_div_id == Si55xxDCODividerID.IDA || dco_div_id == Si55xxDCODividerID.IDB)
 				return Output_Divider_PLL(Misc.Si55xxUtils.Output_Divider(dco_div_id));
 
 			switch (dco_div_id) {
