@@ -72,8 +72,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
       {
          vars.Set_Bit(string.Format("XO_OOF_CM{0}", this.Clock.Channel), Enable);
          vars.Set_Bit(string.Format("PLL{0}_XO_Channel_OOF_Enable", this.Clock.Channel), Enable);
-         vars.Set_Bit(string.Format("XO_OOF_CM{0}_Dis", this.Clock.Channel), Enable);
-         vars.Set_Bit(string.Format("PLL{0}_XO_Channel_OOF_Disable", this.Clock.Channel), Enable);
+         vars.Set_Bit(string.Format("XO_OOF_CM{0}_Dis", this.Clock.Channel), !Enable);
+         vars.Set_Bit(string.Format("PLL{0}_XO_Channel_OOF_Disable", this.Clock.Channel), !Enable);
          vars.Set_Bit(string.Format("PLL{0}_XO_Channel_OOF_To_PLL_Fast_OOFE", this.Clock.Channel), Enable && this.Clock.Is_ZDB == false);
          vars.Set_Bit(string.Format("PLL{0}_XO_Channel_OOF_To_PLL_Slow_OOFE", this.Clock.Channel), Enable == true && this.Clock.STHO.Enable == true);
 
