@@ -625,7 +625,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         var frdb_max_1 = 10e6;
                         // A holdover reference (OCXO or TCXO) above 10e6 Hz is an error. For
                         // example, 20 MHz fails and 10 MHz passes.
-                        if (this.Is_Holdover_Reference == true && RationalFraction.WA(this.Frequency, frdb_max_1) == true)
+                        if (this.Is_Holdover_Reference == true && RationalFraction.FA(this.Frequency, frdb_max_1) == true)
                         {
                             Vp pp3 = result.Add_Error(Vn.Plan, this.Name + A.FNF.ZZ(22874) + HKL.CZ(frdb_max_1) + A.FNF.ZZ(22937));
                         }
