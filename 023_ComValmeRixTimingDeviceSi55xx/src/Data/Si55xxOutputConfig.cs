@@ -582,12 +582,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 		}
 
 		/// <summary>
-		/// The last group, at index Num_OE_Groups - 1, is selected whenever PHC is supported,
+		/// The last group, at index Num_PHC_Groups - 1, is selected whenever PHC is supported,
 		/// whatever the PHCs entry says.
 		/// </summary>
 		public bool Set_PHC_Select(int phc_i)
 		{
-			if (Supports_PHC && (PHCs[phc_i] || phc_i == base.Design.Meta.Num_OE_Groups - 1))
+			if (Supports_PHC && (PHCs[phc_i] || phc_i == base.Design.Meta.Num_PHC_Groups - 1))
 			{
 				return true;
 			}
@@ -637,13 +637,13 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
 		public override void OnPropertyChanged(string property)
 		{
-			if (base.Design?.Is_Constructing_Or_Deserializing == false && !base.Design.Is_FOTF_Franken_Design)
+			if (base.Design?.Is_Constructing_Or_Deserializing == false)
 			{
 				base.OnPropertyChanged(property);
 				// Setting a frequency of exactly 0.5 Hz or 1 Hz switches the output into the
 				// One_PPS pair role. This happens only for user edits, not during loading or for
 				// FOTF designs.
-				if (property == ClockFrequency.Frequency_Key && (RationalFraction.KA(((ClockFrequency)this).Frequency, RationalFraction.OA(0.5)) || RationalFraction.KA(((ClockFrequency)this).Frequency, RationalFraction.OA(1))))
+				if (!base.Design.Is_FOTF_Franken_Design && property == ClockFrequency.Frequency_Key && (RationalFraction.KA(((ClockFrequency)this).Frequency, RationalFraction.OA(0.5)) || RationalFraction.KA(((ClockFrequency)this).Frequency, RationalFraction.OA(1))))
 				{
 					One_PPS.Mode = ClockPairMode.OnePPS;
 				}
