@@ -268,7 +268,7 @@ public class Si55xxOutputFormat : Si55xxNotifyPropertyChanged , ICloneable_T, ID
         // The LVCMOS define is the base name plus the pin-state tag, for example "CMOS" +
         // "_p_n_off" when only A drives.
         Write_Differential(vars, sysdef + info.Py_Tag);
-        vars.Set($"vin{Output.Index}_clkinv_cmos", info.CLKINV);
+        vars.Set($"output{Output.Index}_clkinv_cmos", info.CLKINV);
     }
 
     private void Write_Differential(PyCBProDictionary vars , string_T sysdef)
