@@ -176,10 +176,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
                             // MHz and 2.5 MHz give 2.5 MHz, an integer multiple.
                             var common_divider = RationalFraction.GCD(reference_fpfd, comparison_fpfd);
                             // Fssref is not an integer multiple of Fclk.
-                            if (common_divider.N != 1) {
-                                if (common_divider.D != 1) {
+                            if (common_divider.N * comparison_fpfd.D != comparison_fpfd.N * common_divider.D) {
                                     db.Add_Error(PlanCalc.FrequencyPlanning, $"{Label_Long} Reference Clock name '{Reference_Clock.Label(Si55xxInputConfig.LabelComponent.Name)}' ({reference_fpfd.ToFreqString()}) is not an integer multiple of Comparison Clock '{Comparison_Clock.Label(Si55xxInputConfig.LabelComponent.Name)}, {Comparison_Clock_Name}' ({comparison_fpfd.ToFreqString()}).");
-                                }
                             }
                         }
                     }
