@@ -136,12 +136,16 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 			}
 			set
 			{
-				SetPropertyValue(value);
+				bool changed = SetPropertyValue(value);
 
 				// Rate's getter depends on this flag, so bindings to Rate must refresh when it
 				// flips.
 				if(Design?.Is_Constructing_Or_Deserializing == false)
+				{
 					OnPropertyChanged(nameof(Rate));
+					if (changed)
+						Design.OnFreqPlanNeedsCalc();
+				}
 			}
 		}
 
@@ -407,9 +411,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 			if (Design?.Plan?.Has_Error != false || Design?.Plan?.Py == null)
 				return double.NaN;
 
-			// Scales the engine value by 1e-6 and rounds to 3 decimals, e.g. 1234567 becomes
-			// 1.235.
-			return Math.Round(Design.Plan.Py.Get_Var_Double_Or_Default(key, double.NaN) * 1e-6, 3);
+			// Rounds the engine value to 3 decimals and scales it by 1e-6, e.g. 1.2345678 becomes
+			// 1.235e-6.
+			return Math.Round(Design.Plan.Py.Get_Var_Double_Or_Default(key, double.NaN), 3) * 1e-6;
 		}
 
 		static string To_Rate_String(double value)
