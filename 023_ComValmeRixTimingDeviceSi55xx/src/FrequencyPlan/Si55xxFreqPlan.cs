@@ -123,7 +123,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.FrequencyPlan
                 sb.AppendFormat("  Comparison Frequency:  {0}\r\n", Fpfd[i.ID].ToFreqString(RationalFraction.FormatMode.SIgnificant_Digits));
                 if (i.Standard_Output_Divider != Si55xxOutputDividerID.None && Fn[i.Standard_Output_Divider] != null)
                 {
-                    sb.AppendFormat("  VCO:  wanted to set to {0} but no free phase detector - skipped\r\n", i.Name.ToLower(), Fn[i.Standard_Output_Divider].ToFreqString(RationalFraction.FormatMode.SIgnificant_Digits));
+                    sb.AppendFormat("  Standard Output Divider Frequency:  {1}\r\n", i.Name.ToLower(), Fn[i.Standard_Output_Divider].ToFreqString(RationalFraction.FormatMode.SIgnificant_Digits));
                 }
 
                 sb.AppendFormat("  Feedback Divider:  {1}\r\n", i.Name, M[i.ID].ToDividerString());
