@@ -203,7 +203,6 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
                         Write_Setting(Si5500Field.BUS_LOCK3_KEY, 1863951833ul);
                         break;
                 }
-                Write_Setting(Si5500Field.BUS_LOCK3_KEY, 1863951833ul);
                 Write_Setting(Si5500Field.BUS_UNLOCK, 1);
             }
             finally
