@@ -323,7 +323,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
             // the wrong name through unchanged would not find a signal.
             if (signal_id == Si55xxPinID.RSTB)
             {
-                if (Is_Package_120)
+                if (DUT_Board != null && Is_Package_120)
                 {
                     signal_id = Si55xxPinID.DIGPAD16_RSTB;
                 }
@@ -334,7 +334,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO
             // Each ID is remapped at most once. Both package checks read DUT_Board.ID.
             if (signal_id == Si55xxPinID.DIGPAD16_RSTB)
             {
-                if (Is_Package_72)
+                if (DUT_Board != null && Is_Package_72)
                 {
                     signal_id = Si55xxPinID.RSTB;
                 }
