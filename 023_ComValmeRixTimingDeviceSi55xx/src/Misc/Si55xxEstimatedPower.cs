@@ -294,7 +294,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
 			var sb									= new MGL();
 
 			sb.GZ(EstimatedPower_Strings.VDD,					this.Design.Power_Est_Assumptions.VDD);
-			sb.GZ(EstimatedPower_Strings.Estimated_Tj,			this.Design.Power_Est_Assumptions.Ta);
+			sb.GZ(EstimatedPower_Strings.Ta,					this.Design.Power_Est_Assumptions.Ta);
 			sb.GZ(EstimatedPower_Strings.ThetaJA_Common_Text,	this.Estimates.First().Theta_JA_String(false));
 
 			return sb.ToString();
