@@ -247,7 +247,7 @@ namespace Com.ValmeRix.Timing.Device.SwitchMatrix.IO
 
         bool ICommonEVB1.Supports_DUT_SPI { get { return false; } }
 
-        bool ICommonEVB1.Supports_DUT_I2C { get { return true; } }
+        bool ICommonEVB1.Supports_DUT_I2C { get { return false; } }
 
         bool ICommonEVB1.Supports_DUT_GPIO { get { return false; } }
 
