@@ -240,8 +240,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             //For all targets and all their plans
             foreach (var act_plans in this.All_Plans.Values) {
 
-                // Each list is assumed non-empty. The target of its first plan names the whole
+                // Empty lists are skipped. The target of its first plan names the whole
                 // list in progress messages and the performance report.
+                if (!act_plans.Any()) continue;
                 var tg = act_plans[0].Target;
 
                 //for each alternative plan, e.g. alternative output clock frequency, apply and re-solve for Fvco and N dividers
