@@ -369,8 +369,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
                         // Header labels are added per dump field and must match, in count and
                         // order, the cells that Include_Field lets through in the value loop
                         // below; otherwise columns shift.
-                        if (opts.DUT_Dump_Display_Field != DUTDumpField.NonVolatile) summary_header.Add(input.ID + " NV");
-                        if (opts.DUT_Dump_Display_Field !=       DUTDumpField.Volatile   ) summary_header.Add(input.ID + "  V");
+                        if (opts.DUT_Dump_Display_Field != DUTDumpField.NonVolatile) summary_header.Add(input.ID + "  V");
+                        if (opts.DUT_Dump_Display_Field !=       DUTDumpField.Volatile   ) summary_header.Add(input.ID + " NV");
                     }
                     else
                     {
