@@ -237,6 +237,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             output.PLL = Si538xPLLID.A;
             output.Frequency = 25e6;
             output.PTP_Function_ID = Si5388PTPFunctionID.None;
+
+            Default_Corresponding_Other_Outputs();
         }
 
         private void GM_Default_Design()
