@@ -461,9 +461,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
             if (Is_LVCMOS)
             {
-                if ((LVCMOS_Impedance <= 0) && !(ignore_incomplete_data_entry))
+                if (LVCMOS_Impedance <= 0)
                 {
-                    result.Add_Error(PlanCalc.Invalid, "LVCMOS Impedance is not set");
+                    if (!(ignore_incomplete_data_entry))
+                        result.Add_Error(PlanCalc.Invalid, "LVCMOS Impedance is not set");
                 }
                 else if (!(Legal_LVCMOS_Impedance_Values.Contains(LVCMOS_Impedance)))
                 {
