@@ -87,9 +87,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
             var flags = new System.Collections.Generic.List<string>();
 
             if (Has_Static_Delay_Error_Due_To_Format) flags.Add("f");
-            // Phase_Delay is dereferenced directly here, unlike in
+            // Phase_Delay is null-checked here, as in
             // Has_Static_Delay_Error_Due_To_Format.
-            if (Phase_Delay.Static.Has_Static_Delay_Error_Due_To_Out_of_Delay_Range) flags.Add("r");
+            if (Phase_Delay?.Static.Has_Static_Delay_Error_Due_To_Out_of_Delay_Range ?? false) flags.Add("r");
 
             if (!flags.Any()) return "";
             // For example, both errors give " *{ f, r }- ".
