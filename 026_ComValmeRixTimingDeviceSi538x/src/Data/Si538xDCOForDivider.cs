@@ -311,7 +311,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
             var f_VCO = Design.Plan.Find(output).Value;
 
             value.New_Num = step_value + div.N;
-            value.New_Frequency = freq_XOut * RationalFraction.OA(Pxo) * RationalFraction.OA(value.New_Num) * RationalFraction.OA(f_VCO.D) / (RationalFraction.OA(div.D * f_VCO.N) * R);
+            value.New_Frequency = freq_XOut / RationalFraction.OA(Pxo) * RationalFraction.OA(value.New_Num) * RationalFraction.OA(f_VCO.D) / (RationalFraction.OA(div.D * f_VCO.N) * R);
           }
           break;
         case Si538xDCOScheme.N: {
@@ -359,7 +359,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
             var f_VCO = Design.Plan.Find(output).Value;
             var freq_XOut = Design.Config.XA_XB.Frequency;
             int Pxo = Design.Plan.Pxo;
-            cf = freq_out * RationalFraction.OA(div.D) * RationalFraction.OA(f_VCO.N) * R / (freq_XOut * RationalFraction.OA(Pxo) * RationalFraction.OA(f_VCO.D)) - RationalFraction.OA(div.N);
+            cf = freq_out * RationalFraction.OA(div.D) * RationalFraction.OA(f_VCO.N) * R * RationalFraction.OA(Pxo) / (freq_XOut * RationalFraction.OA(f_VCO.D)) - RationalFraction.OA(div.N);
           }
           break;
         case Si538xDCOScheme.N: {
