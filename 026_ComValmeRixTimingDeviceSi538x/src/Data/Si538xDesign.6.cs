@@ -334,6 +334,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				else { Config.Si5383.Post_Deserialize(this); }
 				// Si5383 designs always use the low airflow power assumption, overriding any
 				// loaded value.
+				if (Power_Est_Assumptions == null) Power_Est_Assumptions = Power_Helper.Create_Default_Prefs();
 				Power_Est_Assumptions.Airflow = EstimatedPowerAirflow.low_250_LFPM;
 			}
 
@@ -345,8 +346,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			if (Config.Misc == null) {Config.Misc = new Si538xMiscConfig(this); }
 			Config.Misc.Post_Deserialize(this);
 
-			// Default power preferences are filled in only if none were loaded, so the Si5383
-			// airflow override above needs Power_Est_Assumptions to be already present.
+			// Default power preferences are filled in only if none were loaded; the Si5383
+			// block above fills them in itself before its airflow override.
 			if (Power_Est_Assumptions == null) Power_Est_Assumptions = Power_Helper.Create_Default_Prefs();
 			if (Plan != null) Plan.Post_Deserialize(this);
 
