@@ -427,7 +427,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     yield break;
                 }
 
-                if (Holdover_Bandwidth_Already_Defined(e))
+                if (e != null && Holdover_Bandwidth_Already_Defined(e))
                 {
                     yield return "PLL_HBW_Already_Defined";
                     yield break;
