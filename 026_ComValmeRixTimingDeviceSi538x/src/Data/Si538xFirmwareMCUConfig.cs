@@ -82,8 +82,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         }
 
         /// <summary>
-        /// Set_Defaults runs before Hook_Init, but Design is only assigned inside Hook_Init, so the
-        /// embedded-release default is skipped on this path.
+        /// Set_Defaults runs before Hook_Init, but base(WZ) has already assigned Design, so the
+        /// embedded-release default applies on this path.
         /// </summary>
         internal Si538xFirmwareMCUConfig(Si538xDesign WZ): base(WZ)
         {
