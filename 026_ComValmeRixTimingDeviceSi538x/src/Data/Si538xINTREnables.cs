@@ -245,7 +245,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // not free running. If any of these fails, all of its interrupts are masked.
             bool is_pll_used = Design.Meta.Is_PLL_Used(pll_index) && !PLLC.Has_1Hz_Input && !PLLC.Free_Run_Enable;
 
-            mask.INCAL[mask_index] = !is_pll_used;
+            mask.LOL_INT[mask_index] = !LOL_INT[mask_index] || !is_pll_used;
             mask.HOFR[mask_index] = !HOFR[mask_index] || !is_pll_used;
             mask.LOL[mask_index] = !LOL[mask_index] || !(is_pll_used);
             mask.INCAL[mask_index] = !INCAL[mask_index] || !is_pll_used;
