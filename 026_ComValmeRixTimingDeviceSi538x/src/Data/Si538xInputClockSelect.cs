@@ -306,7 +306,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             if (Design.Arch_ID != Si538xArchID.Si5341)
             {
                 // Not Si534x
-                LOS.Check_Master_Feature_Enables(design);
+                if(LOS == null)
+                {
+                    LOS = new Si538xLOSConfig(design);
+                }
+                else
+                {
+                    LOS.Check_Master_Feature_Enables(design);
+                }
                 OOF.Check_Master_Feature_Enables(design);
                 LOL.Check_Master_Feature_Enables(design);
             }
