@@ -336,11 +336,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 double fpfd_max = Design.Plan.M_Outer[Index].IZ() ? (double)Design.Plan.Fdco[Index] : Double.MaxValue;
                 // The smallest threshold not below a tenth of the larger oscillator-to-rate ratio.
                 // For example, a 1e8 rate gives 0.1 * 5 = 0.5, so clear becomes 1.
-                var max_update_rate = 0.1 * Math.Min(fosc / max_input_frequency, fosc / fpfd_max);
+                var max_update_rate = 0.1 * Math.Max(fosc / max_input_frequency, fosc / fpfd_max);
                 Clear_Threshold = Threshold_Values.Where(e => e >= max_update_rate).Min();
                 var index = Threshold_Index(Clear_Threshold);
                 int thresholds = Threshold_Values.Length;
-                if (Relaxed_Auto_Set_Thresholds && (index < thresholds))
+                if (Relaxed_Auto_Set_Thresholds && (index < thresholds - 1))
                 {
                     ++index;
                     Clear_Threshold = Threshold_Values[index];
