@@ -306,7 +306,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 {
                     // The window exponent is written with the thresholds because the min-period
                     // codes are scaled by 2 to that power.
-                    edut.Set("LOS" + Clock.OOF_Index + "_MIN_PER_VALCNT", Min_Period_Window_Log2());
+                    edut.Set("LOS" + Clock.LOS_Index + "_MIN_PER_VALCNT", Min_Period_Window_Log2());
                     trg = To_Min_Period_Threshold_Code(TRG_THR_Decoded);
                     clr = To_Min_Period_Threshold_Code(CLR_THR_Decoded);
 
@@ -342,7 +342,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         {
             // Smallest power-of-two exponent that brings the clock down to 2 MHz or less. Example:
             // 25 MHz / 2 MHz = 12.5, log2 is about 3.64, ceiling gives 4.
-            return (ulong)Math.Ceiling(Math.Log(Clock.Frequency_Double / 2e6, 2));
+            return (ulong)Math.Max(0.0, Math.Ceiling(Math.Log(Clock.Frequency_Double / 2e6, 2)));
         }
         private RationalFraction Reference_Frequency()
         {
