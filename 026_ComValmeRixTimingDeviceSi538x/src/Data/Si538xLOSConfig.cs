@@ -201,13 +201,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                                c.Clock.Name, c.Clear_Threshold, clear_threshold_range.Min, clear_threshold_range.Max);
                         }
 
-                        // For a 1 Hz input the validation time must be strictly less than the
+                        // For a 1 Hz input the validation time must be strictly greater than the
                         // clear threshold. For example, a 2 s validation time with a 2 s clear
                         // threshold fails.
                         if (!errored && c.Clock.Frequency_Double == 1 && c.Validation_Time_In_Seconds() <= c.Clear_Threshold)
                         {
                             errored = true;
-                            check_result.Add_Error(AbsPlanCalcNum.FINAL_WORD, "Error: {0} is 1Hz and its validation time ({1}) needs to be less than its clear threshold.",
+                            check_result.Add_Error(AbsPlanCalcNum.FINAL_WORD, "Error: {0} is 1Hz and its validation time ({1}) needs to be greater than its clear threshold.",
                                c.Clock.Name, c.Validation_Time_String());
                         }
                     }
