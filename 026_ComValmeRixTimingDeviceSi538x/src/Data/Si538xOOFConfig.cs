@@ -237,7 +237,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 				ISi538xInputPortClock port = (ISi538xInputPortClock)this[i];
 
 				// Skip inputs that aren't configured as differential inputs.
-				if (port.Mode != ClockConfigMode.External_Differential)
+				if (port == null || port.Mode != ClockConfigMode.External_Differential)
 				{
 					continue;
 				}
