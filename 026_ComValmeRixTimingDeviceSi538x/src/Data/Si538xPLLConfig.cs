@@ -1685,9 +1685,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
 			if (Free_Run_Enable == false)
 			{
-				var fpfd = Design.Plan.Fpfd[Index].GetDoubleFraction();
-				if (IO_Delay_Enable)
+				if (IO_Delay_Enable && Design.Plan != null)
 				{
+					var fpfd = Design.Plan.Fpfd[Index].GetDoubleFraction();
 					if (!double.IsNaN(IO_Delay_Untrimmed) && !RationalFraction.GreaterThan(fpfd, IO_Delay_Max_Fpfd))
 					{
 						// Converts an offset to a register count. Each step is scaled by 2^16 and
