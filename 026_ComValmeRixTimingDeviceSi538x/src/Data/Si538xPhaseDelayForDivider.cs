@@ -218,7 +218,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     }
                     // The cast reinterprets a negative result as its unsigned bit pattern, while
                     // Decimal keeps the signed count of 1/256 periods.
-                    Register = (ushort)(final_result);
+                    Register = (ushort)(int)(final_result);
                     Decimal = new RationalFraction(final_result, 256);
                 }
             }
