@@ -112,10 +112,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
 
 		public RationalFraction Effective_R( int output_index ) {
 				// An output enabled for 1 Hz is divided after the fanout output's R. Its effective
-				// divider is therefore the fanout R divided by its own R.
+				// divider is therefore the fanout R multiplied by its own R.
 				foreach ( var one_hertz_output in Design.Meta.One_Hertz_Enabled_Outputs ) {
 					if ( one_hertz_output.Index == output_index ) {
-						return R[Design.Meta.One_Hertz_Fanout_Output] / R[one_hertz_output];
+						return R[Design.Meta.One_Hertz_Fanout_Output] * R[one_hertz_output];
 					}
 				}
 			return R[output_index];
