@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
             }
 
             // Non-low-jitter outputs must have a delay greater than low jitter outputs
-            IEnumerable<Si538xEnhancedPhaseDelayForDivider> lowJitterOutputs = outputs.Where(o => !o.N_Divider(this).Is_Low_Jitter);
+            IEnumerable<Si538xEnhancedPhaseDelayForDivider> lowJitterOutputs = outputs.Where(o => o.N_Divider(this).Is_Low_Jitter);
             // If no output counts as low jitter, the maximum over all outputs is the starting
             // target; an empty sequence has no maximum to take.
             RationalFraction temptativeMinIODelayForLowJitterOutputs = lowJitterOutputs.Any()
