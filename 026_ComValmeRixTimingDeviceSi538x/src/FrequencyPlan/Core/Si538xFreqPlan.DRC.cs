@@ -154,7 +154,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
                         {
                             if ((Design.Device_Revision_For_Write >= Si538xDeviceRevision.Si538x_B2))
                             {
-                                result.Add_Warning(PlanCalc.General, "{0:Phase Ramping is enabled and Fpfd is below {1}.",
+                                result.Add_Warning(PlanCalc.General, "{0}: Phase Ramping is enabled and Fpfd is below {1}.",
                                     pc.User_Name,
                                     UIIMisc.Hz(ramp_freqlimit));
                             }
@@ -188,7 +188,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
                     }
                     else if (fpfdMHz <= 1_000_000.0)
                     {
-                        hz_lock_limit = fpfdMHz / (160 + 1.0*((fpfdMHz / 1_000_000.0) - 60.0));
+                        hz_lock_limit = fpfdMHz / (160 + 1.0*((fpfdMHz / 1_000.0) - 60.0));
                     }
                     else
                     {
@@ -285,9 +285,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 
                                 result.Add_Warning(PlanCalc.DRC, "{0} clock input operates below recommended {1} in Fractional DCO mode. {2} To get best performance at low input frequencies, it is recommended that Fpfd (now {3}) be greater than Input/16.",
                                     input.Name,
+                                    UIIMisc.Hz(ct.Min_Recommended_Frac_Freq, 3),
                                     errmsg,
-                                    UIIMisc.Hz(fpfdMHz, 3),
-                                    UIIMisc.Hz(ct.Min_Recommended_Frac_Freq, 3));
+                                    UIIMisc.Hz(fpfdMHz, 3));
                             }
                         }
                     }
