@@ -67,10 +67,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
          Design = design;
 
          // Divider lists are sized from the design: R per output, P per input, and Fpfd and
-         // M_Outer per PLL. Design must be set first because Num_PLLs reads from it.
+         // M_Outer per PLL. Design must be set first because the sizes are read from it.
          R = new DividerList(Design.Config.Outputs);
-         Fpfd = new RationalFractionList(Num_PLLs);
-         M_Outer = new RationalFractionList(Num_PLLs);
+         Fpfd = new RationalFractionList(Design.Config.PLLs?.Count ?? 0);
+         M_Outer = new RationalFractionList(Design.Config.PLLs?.Count ?? 0);
          P = new DividerList(Design.Config.Inputs);
          Meta = new Si538xFreqPlanMeta(this);
 
