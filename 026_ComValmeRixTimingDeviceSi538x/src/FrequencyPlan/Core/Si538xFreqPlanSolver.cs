@@ -787,7 +787,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
             // info nothing is reported.
             if (RationalFraction.LA(fm, Solution.M_Inner))
             {
-                if (RationalFraction.KA(Design.Part_Grade_Fixed_Info?.M_Inner, null))
+                if (RationalFraction.LA(Design.Part_Grade_Fixed_Info?.M_Inner, null))
                 {
                     errors.Add(String.Format("M_INNER value [{0}] required by tone exceeds the HEX value [{1}] in the register map.",
                                                   fm.ToDividerString(RationalFraction.HOL.kHz, 16),
@@ -807,7 +807,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
                 && RationalFraction.ZA(fpfd_min, 1e6)
                 && RationalFraction.AA(fpfd_max, 1e6))
                 ? new RationalFraction(1e6)
-                : (RationalFraction.ZA(fpfd_min, fastest_input_freq) && RationalFraction.AA(Fpfd_Max, fastest_input_freq) ? fastest_input_freq : fpfd_min));
+                : (RationalFraction.ZA(fpfd_min, fastest_input_freq) && RationalFraction.AA(fpfd_max, fastest_input_freq) ? fastest_input_freq : fpfd_min));
         }
 
         //-------------------------------------------------------------------------------------------------------------------
