@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 					return Device.Si538x.Si538xApp.NotIntegerPrefix + (fraction.N).ToString() + "/2";
 				}
 			}
-			return string.Empty;
+			return fraction == 1 ? string.Empty : base.Error( fraction, mode );
 		}
 		public string Error( Si538xFreqPlanSolver solver, Si538xClockOutputConfig output, RationalFraction r )
 		{
