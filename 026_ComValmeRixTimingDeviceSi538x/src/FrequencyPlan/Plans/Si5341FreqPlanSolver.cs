@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 					// Between XAXB and pxo quantization, there isn't a valid FPFD.  Stop trying.
 					if((Int64)unacceptable_Fpfds.Count == Fpfd_Quotients.Count) {
 						throw new FrequencyPlanUnrealizableException("Crystal Frequency {0} is incompatible with selected P_XO options {1}.",
-							Inputs.Select(ic => ic.Name).ToDelimitedString(","));
+							Design.Config.XA_XB.Frequency, Pxo_Values.ToDelimitedString(","));
 					}
 				}
 
