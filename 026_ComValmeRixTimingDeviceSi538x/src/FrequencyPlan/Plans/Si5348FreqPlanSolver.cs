@@ -116,15 +116,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
                 if (Design.Die_Revision_For_Write >= Si538xDieRevision.C0)
                 {
                     // On revision C and later, PLL groups fed by input 3, input 4 or a 1 Hz input
-                    // run their phase detector at exactly that input frequency. Only the first
-                    // matching input's frequency is used for every such group.
+                    // run their phase detector at exactly that input frequency. Each group takes
+                    // the frequency of the first of these inputs that feeds it.
                     var inputs = Inputs.Where(x => x.Index == 3 || x.Index == 4 || x.Frequency == 1).ToArray();
                     // PLLs of a group that uses one of these inputs get min and max F_pfd set to the input frequency
                     if (inputs.Any())
                     {
                         foreach (var pll_group in new Si5347FreqPlanSolver2.PLLGroupList(Design))
                         {
-                            var input_freq = inputs.First().Frequency;
+                            var input_freq = (inputs.FirstOrDefault(y => pll_group.Inputs.Any(x => ReferenceEquals(y, x))) ?? inputs.First()).Frequency;
                             foreach (var pll in pll_group.PLLs)
                             {
                                 var uses_input = pll_group.Inputs.Any(x => inputs.Any(y => ReferenceEquals(y, x)));
