@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 			Fpfd_PLL_Groups = new Si5347_Solver_47.FpfdPLLGroupList(Design);
 			Si5347_Solver_47.FpfdPLLGroup pll_group = Fpfd_PLL_Groups.Find(x => x.PLLs.Any(y => y.Index == 1));
 			// A missing group is allowed only when PLL B runs free. Note that the non-Si5349
-			// branch below still reads pll_group.Inputs.
+			// branch below reads pll_group.Inputs only when a group exists.
 			if (pll_group == null) { if (!Design.Config.PLLs[1].Free_Run_Enable) { throw new Exception (Strings.Freq_Planner_Error_All_Outputs_Assigned_To_PLLA); } }
 
 			Si538xDesign pllB_only_design;
@@ -117,7 +117,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 				Planner_PLL_B.Fvco_Min = Planner_PLL_B.Fvco_Max = Fvco_Set;
 				// Fpfd_Max is capped at the lowest input frequency in PLL B's group, because the
 				// phase detector cannot run faster than the slowest input feeding it.
-				Planner_PLL_B.Fpfd_Max = RationalFraction.CA(pll_group.Inputs.Min(x => x.Frequency), Planner_PLL_B.Fpfd_Max);
+				if (pll_group != null) { Planner_PLL_B.Fpfd_Max = RationalFraction.CA(pll_group.Inputs.Min(x => x.Frequency), Planner_PLL_B.Fpfd_Max); }
 			}
 			Planner_PLL_B.Device_Descr1 = Design.Part_Name + Strings.Freq_Planner_PLL_User_Name + Design.Meta.PLL_User_Name(1);
 			Planner_PLL_B.Fpfd_Min_With_ZDB = Planner_PLL_B.Fpfd_Min_IntP = Fpfd_Min_PLLB;
