@@ -161,11 +161,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
                     }
                 }
             }
-            // Only outputs tagged with ZDB_N_Index above go into this list. Every later grouping
+            // Every included output without a manually assigned N divider goes into this list, those found
+            // above to suit the N0 divider too, as nothing else places them. Every later grouping
             // and coverage check is measured against this set.
             var outputsForNDivider = new Com.ValmeRix.Timing.Device.Data.ClockConfigList( true,
                 Config.Outputs.Items.Where( ccfg =>
-                    n0nDividers[ccfg] == ZDB_N_Index
+                       ccfg.Include_In_Freq_Plan
+                    && ccfg.N_Divider == null
                 )
             );
 
