@@ -108,9 +108,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 			var max = cm_groups.Max( fg => fg.Count );
 
 			// Keeps every group whose count is within 1% of the largest count. For example, with a
-			// max of 100, a count of 101 passes because 0.99 * 101 = 99.99, while 99 fails because
-			// 98.01 < 100.
-			var possible = cm_groups.Where( fg => 0.99d * fg.Count >= max );
+			// max of 100, a count of 99 passes because 99 >= 0.99 * 100 = 99, while 98 fails
+			// because 98 < 99.
+			var possible = cm_groups.Where( fg => fg.Count >= 0.99d * max );
 
 			// Among the near-equal groups, ONLY_POLL takes the highest Fid and any other mode
 			// takes the lowest.
