@@ -316,7 +316,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
                 }
 
                 // Always ok if adjacent or same N in range
-                if (Bottom_N.Ceiling() >= Top_N.Floor())
+                if (Bottom_N.Ceiling() <= Top_N.Floor())
                 {
                     return true;
                 }
@@ -442,6 +442,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 
             Solve_For_Fvco_Range_Run_Number++;
             var L = new object();
+            // The searches (Find_Solutions, Apply) swap Solution under Search_Lock, so it is read
+            // under that lock too.
+            Func<bool> Is_Solved = () => { lock (Search_Lock) { return Solution.Is_Valid(); } };
             var Parallel_Loop = Parallel.For(0, N_Divider_Combinations.Count, (I) =>
             {
                 // Iteration 0 always takes the first combination, so it is tried at least once.
@@ -464,13 +467,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
                             }
                         }
                         // The iterations stop once any of them has made Solution valid. Other
-                        // iterations may still apply a combination before they see this.
-                        if (Solution.Is_Valid())
+                        // iterations may still apply a combination before they see this; every
+                        // applied combination is kept in Solutions and ranked afterwards.
+                        if (Is_Solved())
                         {
                             return;
                         }
                     }
-                    if (Solution.Is_Valid())
+                    if (Is_Solved())
                     {
                         return;
                     }
