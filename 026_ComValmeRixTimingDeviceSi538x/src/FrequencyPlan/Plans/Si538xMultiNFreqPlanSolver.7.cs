@@ -99,7 +99,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
                         // R fits, this candidate is skipped.
                         if (possibleNDivider.Clocks.Num_Unique_Frequencies() == 1) {
                             try {
-                                NAndR nAndR = Calc_N_And_R(fvco, possibleNDivider.Clocks.First(), 0);
+                                NAndR nAndR = Calc_N_And_R(fvco, possibleNDivider.Clocks.First(), groupIndex);
 
                                 nPossible.Add_N(
                                     new PossibleNDivider(false, nAndR.N,
