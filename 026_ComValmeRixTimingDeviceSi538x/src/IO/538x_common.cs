@@ -144,7 +144,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 ID = id;
                 // The name is read as a CLK or PIO prefix, then digits, then an optional trailing
                 // B that marks the complementary clock pad.
-                var m = Regex.Match(id.ToString(), @"(?<type>(CLK)|(PIO))(?<num>\d)(?<B>B)?");
+                var m = Regex.Match(id.ToString(), @"(?<type>(CLK)|(PIO))(?<num>\d+)(?<B>B)?");
                 if (!m.Success)
                     throw new InvalidEnumArgumentException("Regex match failed for padid: '" + id + "'");
 
@@ -241,7 +241,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                             // The cell text is rewritten before it is parsed as a PadID. Cells
                             // that still fail to parse leave no entry, so that register reads as
                             // unmapped for the part.
-                            if (Enum.TryParse(fields[col].Replace("a", "").Replace("B", "_B"), true, out pad_id))
+                            if (Enum.TryParse(fields[col].Replace("a", "").Replace("_B", "B"), true, out pad_id))
                                 Part_To_Pin_Mux_Mapping[part_id][mux_id] = pad_id;
                         }
                     }
