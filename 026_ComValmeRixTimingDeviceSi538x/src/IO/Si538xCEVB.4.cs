@@ -293,9 +293,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 switch (channel_id)
                 {
                     case VoltageMuxChannel.MSEL     :
-                    // MSEL and VDD_5_REG use a factor exactly 1.5 times the default. For example,
+                    // MSEL and RAIL_5V use a factor exactly 1.5 times the default. For example,
                     // a reading of 1000 gives ≈ 7.10 V.
-                    case VoltageMuxChannel.VDD_5_REG:
+                    case VoltageMuxChannel.RAIL_5V  :
                     {
                         result = 0.007096774193548387;
                         break;
