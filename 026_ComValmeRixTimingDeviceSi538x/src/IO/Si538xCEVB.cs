@@ -94,7 +94,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         /// </summary>
         public override System.Collections.Generic.IEnumerable<RegulatorID> VDDO_Regulators =>
             (from k in base.Tables.Regulators.Keys
-             where k.ToString().StartsWith("VDD_")
+             where k.ToString().StartsWith("VDD_") && !k.ToString().StartsWith("VDD_DUT_")
              select k);
 
         protected override int Num_Address_Bytes =>
