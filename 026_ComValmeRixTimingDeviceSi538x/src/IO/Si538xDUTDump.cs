@@ -415,9 +415,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             }
             catch { }
             if (Die_Rev == Si538xDieRevision.Unknown)
-                Die_Rev_Reg = (byte)Si538xGlobals.Revisions.Die_Rev(Part_ID, Regmap_Revision);
+                Die_Rev_Reg = (byte)Si538xGlobals.Revisions.Die_Rev(part_id, regmap_rev);
             if (Device_Revision == Si538xDeviceRevision.Unknown)
-                Device_Revision = Si538xGlobals.Revisions.Device_Rev(Part_ID, Regmap_Revision);
+                Device_Revision = Si538xGlobals.Revisions.Device_Rev(part_id, regmap_rev);
 
             Has_ZalvoLix_Registers = true;
             if (target != RegisterScriptTarget.NonVolatileOnly)
@@ -583,9 +583,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                         // Replaces the header line variable with a fresh row. The lambda above
                         // captures the variable, so it appends to this row.
                         line = new ExcelLineContent(); 
-                        // This added cell comes before the name columns. The header declares the
-                        // location column only inside the name-mode columns.
-                        line.Add(Reg_Map.Location(setting.Name));
+                        // This added cell comes before the name columns and fills the header's
+                        // setting name column.
+                        line.Add(setting.Name);
                         var vm_value = Value(setting.Name, ValueField.Volatile); 
                         var nvm_value = NVM(setting.Name);
                         // Only counts as different when both values exist. A missing NVM bank or
@@ -598,10 +598,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                             case SettingNameMode.English:
                                 {
                                     string english_name = !Reg_Map.Show_To_Customer(Part_ID, setting.Name) ? "" : Reg_Map.Customer_Display_Name(Part_ID, setting.Name);
-                                    line.Add(location, english_name, setting.Name);
+                                    line.Add(english_name, setting.Name, location);
                                     break;
                                 }
-                            case SettingNameMode.RadCOS: line.Add(location, setting.Name); break; 
+                            case SettingNameMode.RadCOS: line.Add(setting.Name, location); break; 
                             default: throw new Exception(@"Illegal settings name mode");
                         }
                         line.Add(ExcelRowElement.BOOLEAN(isDifferent)); 
@@ -855,6 +855,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 // NVM is unlocked for the bank reads. The token is handed back by Relock_NVM in
                 // the finally block below.
                 Si538xDUT.NVMRelock relock_token = dut.Unlock_NVM();
+                try
+                {
 
                 TimingLogger.OnProgressBarMessageUpdate(dut.USB, "Accessing Banks"); 
 
@@ -918,8 +920,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     }
                 }
 
-                try
-                {
                     for (byte n = 0; n <= 2; n++)
                     {
                         try
