@@ -425,10 +425,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                                         error_str =
                                                 @"Line " + source_regname_i + @" has no valid targets found";
                                 }
-                                else if (!Target_Reg_Map.Has_Setting(source_regname_i))
+                                else if (!Target_Reg_Map.Has_Setting(target_regname_i))
                                 {
                                     error_str =
-                                        @"Register " + source_regname_i + @" was not found";
+                                        @"Register " + target_regname_i + @" was not found";
                                 }
                                 else
                                 {
