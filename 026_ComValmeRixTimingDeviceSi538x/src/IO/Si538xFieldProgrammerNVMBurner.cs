@@ -254,7 +254,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     Num_User_NVM_Banks_Used = APIW.DUT.Read_Num_NVM_User_Banks_Used();
                     // Avail is derived from Used, which was just set, so both values are present
                     // here.
-                    NVM_Label = $"{Num_User_NVM_Banks_Used.Value.XUZ_ToStringAuto()} of {Num_User_NVM_Banks_Avail.Value.XUZ_ToStringAuto()} used";
+                    NVM_Label = $"{Num_User_NVM_Banks_Used.Value.XUZ_ToStringAuto()} of {(Num_User_NVM_Banks_Used.Value + Num_User_NVM_Banks_Avail.Value).XUZ_ToStringAuto()} used";
                 }
                 catch (Exception exc)
                 {
