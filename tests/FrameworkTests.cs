@@ -108,6 +108,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Verilog_with_LF_line_endings_converts_line_by_line()
+		{
+			var converter = new Verilog2VB { Family_Namespace = "Fam", Family_Setting_Name_Enum = "FamSetting" };
+			string vb = converter.Convert_Buffer("// first\n// second\n");
+			Assert.Contains("' first", vb);
+			Assert.Contains("' second", vb);
+		}
+
+		[Fact]
 		public void D1_crosstalk_states_keep_their_scores()
 		{
 			var scores = Com.ValmeRix.Timing.Device.Data.Crosstalk.Crosstalk_State_To_Score;

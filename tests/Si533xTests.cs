@@ -151,6 +151,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Register_map_first_page_of_a_short_map_writes_every_entry()
+		{
+			var text = "6-1D0x\n300-A50x\n";
+			var map = DUTBase.GenericReadRegisterMapTextFile(new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes(text))));
+			string file = Path.GetTempFileName();
+			try
+			{
+				map.WriteRegisterMapTextFile_FirstPageOnly(file);
+				Assert.Equal(new[] { "  6, 1D;", "300, A5;" }, File.ReadAllLines(file));
+			}
+			finally { File.Delete(file); }
+		}
+
+		[Fact]
 		public void Multisynth_register_form_is_128_times_the_ratio_less_512_and_decodes_back()
 		{
 			var ratio = new LegacyRationalFraction(100) / new LegacyRationalFraction(3);
@@ -162,6 +176,14 @@ namespace Tests
 			Assert.Equal(3UL, regs.nreg);
 			Assert.True(Multisynth.GetFractionalValue(regs) == ratio);
 			Assert.Equal(F(0), Multisynth.GetFractionalValue(new Multisynth.IDRegisters()));
+		}
+
+		[Fact]
+		public void Legacy_fractions_of_two_and_more_can_be_kept_in_a_set()
+		{
+			var set = new System.Collections.Generic.HashSet<LegacyRationalFraction> { F(5), new LegacyRationalFraction(100) / new LegacyRationalFraction(3) };
+			Assert.Contains(F(5), set);
+			Assert.Contains(new LegacyRationalFraction(100) / new LegacyRationalFraction(3), set);
 		}
 
 		[Fact]
