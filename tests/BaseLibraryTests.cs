@@ -256,6 +256,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Option_specification_gives_its_long_and_short_names_and_value_kind()
+		{
+			var arg = new ArgumentDefinition("--help|h:s");
+			Assert.Equal(new[] { "help" }, arg.LongOptionLs);
+			Assert.Equal(new[] { 'h' }, arg.ShortOptionLs);
+			Assert.Equal(OptionValueEnum.RequiredValue, arg.OptionValueType);
+			Assert.Equal(typeof(string), arg.Type);
+			Assert.Equal("help|h:s", arg.ToString());
+		}
+
+		[Fact]
 		public void Signed_fields_read_back_and_a_full_mask_keeps_every_bit()
 		{
 			Assert.Equal(1, BasicTypeEx.ReadSigned(1UL, 4));
@@ -301,6 +312,15 @@ namespace Tests
 		{
 			string json = Newtonsoft.Json.JsonConvert.SerializeObject(new RationalFraction(16, 19));
 			Assert.Equal(new RationalFraction(16, 19), Newtonsoft.Json.JsonConvert.DeserializeObject<RationalFraction>(json));
+		}
+
+		[Fact]
+		public void Colour_from_channels_has_its_hls_and_hls_helpers_give_opaque_colours()
+		{
+			var red = new Free.HLSRGB((byte)255, (byte)0, (byte)0);
+			Assert.Equal(0.5f, red.Luminance);
+			Assert.Equal(1f, red.Saturation);
+			Assert.Equal(255, Free.HLSRGB.HLstoRGB(0f, 0.5f, 1f).A);
 		}
 	}
 }
