@@ -1,5 +1,11 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Device.PyDesign;
+using Com.ValmeRix.Timing.Device.Si5332.IO;
+using Com.ValmeRix.Timing.Device.Si5332.Misc;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Xunit;
 
@@ -14,6 +20,41 @@ namespace Tests
 		public void Si55xx_planner_server_start_reports_the_planner_missing()
 		{
 			Assert.Throws<PlannerNotAvailableException>(() => new Si55xxPlannerServerStarter().Start());
+		}
+
+		// Si5332 MCU code export: a wait's comment ends its line, so the wait loop stays code.
+		[Fact]
+		public void Si5332_exported_wait_loop_is_not_inside_its_comment()
+		{
+			var mcu = new Si5332ExportMCU();
+			mcu.I2C_Wait_Until_Value(0x6A, 0x0C, 1, 1, "Wait for lock");
+			Assert.StartsWith("\twhile", mcu.String_Builder.ToString().Split(new[] { "\r\n" }, StringSplitOptions.None)[1]);
+		}
+
+		// Si5332 register map build: a CSV setting that starts mid-byte gets a register for every
+		// byte it touches, each masked to the bits it holds.
+		[Fact]
+		public void Si5332_regmap_csv_setting_starting_mid_byte_covers_every_byte_it_touches()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "FamiliesATests-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			try
+			{
+				var opts = new Si5332RegmapDataConverter.Options { Input_Xml_File_Path = Path.Combine(dir, "in.xml"), Output_Xml_File_Path = Path.Combine(dir, "out.xml"),
+					Input_Csv_File_Path = Path.Combine(dir, "add.csv"), Remove_Csv_File_Path = Path.Combine(dir, "remove.csv") };
+				var serializer = new XmlSerializer(typeof(Si5332RegmapData));
+				using (var fs = File.Create(opts.Input_Xml_File_Path))
+					serializer.Serialize(fs, new Si5332RegmapData { Settings = new List<Si5332RegmapSetting>() });
+				File.WriteAllText(opts.Remove_Csv_File_Path, "");
+				File.WriteAllText(opts.Input_Csv_File_Path, "Name,Address,Start,Bits,Description,RO,SC\nFIELD_A,0x20,6,12,,,\n");
+				Si5332RegmapDataConverter.Add_Settings_From_CSV(opts);
+				using (var fs = File.OpenRead(opts.Output_Xml_File_Path))
+				{
+					var setting = ((Si5332RegmapData)serializer.Deserialize(fs)).Settings.Single();
+					Assert.Equal(new byte[] { 0xC0, 0xFF, 0x03 }, setting.Registers.Select(r => r.Mask));
+				}
+			}
+			finally { Directory.Delete(dir, true); }
 		}
 
 		// Starts the part's planner server the way its engine does (CrossProcessSingleton.Initialize).
