@@ -6,7 +6,9 @@ using System.Xml.Serialization;
 using Com.ValmeRix.Timing.Device.PyDesign;
 using Com.ValmeRix.Timing.Device.Si5332.IO;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
+using Com.ValmeRix.Timing.Device.Si55xx.Data;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
+using Com.ValmeRix.Timing.Misc;
 using Xunit;
 
 namespace Tests
@@ -55,6 +57,18 @@ namespace Tests
 				}
 			}
 			finally { Directory.Delete(dir, true); }
+		}
+
+		// Si55xx DCO: a step moves the output by the divider's actual step, a fraction of the base
+		// frequency (1e-6 of 100 MHz is 100 Hz); step 0 leaves the base frequency.
+		[Fact]
+		public void Si55xx_DCO_step_moves_the_output_by_the_actual_step_fraction()
+		{
+			var divider = new Si55xxDCOForDivider(Si55xxDCODividerID.IDA) { Enable = true, Step_Pct_Actual = new RationalFraction(1, 1000000) };
+			var output = new Si55xxOutputConfig { Frequency = RationalFraction.OA(100e6) };
+
+			Assert.Equal(RationalFraction.OA(100000100), divider.Calc_To_Step(output, 1).New_Frequency);
+			Assert.Equal(RationalFraction.OA(100e6), divider.Calc_To_Step(output, 0).New_Frequency);
 		}
 
 		// Starts the part's planner server the way its engine does (CrossProcessSingleton.Initialize).
