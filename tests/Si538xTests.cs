@@ -23,6 +23,27 @@ namespace Tests
 			Assert.Equal("Part ID Si5345 is not supported by any part family service", stop.Message);
 		}
 
+		// An even R outside the R divider's range is refused by the range check (the limits of
+		// Si538xGlobals: 2 to 2^25); R = 1 stays allowed, as the device checks it apart.
+		[Fact]
+		public void Si538x_R_divider_limits_refuse_an_even_R_above_the_maximum()
+		{
+			var limits = new Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core.RDividerLimits(25, 1, 2, 1UL << 25);
+			Assert.False(limits.Can_Store(1UL << 26));
+			Assert.True(limits.Can_Store(1UL << 24));
+			Assert.Equal("", limits.Error(1));
+		}
+
+		// A pad numbered 10 or above keeps its whole number, and its trailing B marks the
+		// complementary clock pad (Si538xPad.DesignPin).
+		[Fact]
+		public void Si538x_design_pin_of_a_two_digit_complementary_clock_pad()
+		{
+			var pin = new Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPad.DesignPin(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPad.PadID.CLK10B);
+			Assert.Equal(Com.ValmeRix.Timing.Device.Si538x.IO.Si538xPad.PadType.ClockBar, pin.Type);
+			Assert.Equal(10, pin.Bit);
+		}
+
 		// The PTP module configuration disables a property while any of its conditions holds
 		// (AccuTimeConfigurableProperty, MxxInputPinPriorityList); the conditions are asked again
 		// at each query, and a property with none is not disabled.
