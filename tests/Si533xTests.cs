@@ -135,6 +135,27 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Configuration_gives_an_unused_zero_output_no_divider()
+		{
+			var cfg = new Si533xConfiguration(F(25), F(100), F(50), F(0), F(10), F(1));
+			Assert.Equal(F(2200), cfg.Fvco);
+			Assert.Equal(F(0), cfg.OutputDivider.Ratios(2));
+			Assert.Equal(F(220), cfg.OutputDivider.Ratios(3));
+			Assert.Equal(0m, cfg.PPMErrors(2));
+		}
+
+		[Fact]
+		public void Nvm_header_chip_type_is_found_on_the_last_header_line()
+		{
+			var text = ":RegMap.v10\n#SOFTWARE_VERSION = 4.1#\n#chipType = Si5356#\n:RegMap\n";
+			var reader = new FileReader();
+			var header = reader.ParseNVMProfileHeader(new StreamReader(new MemoryStream(Encoding.ASCII.GetBytes(text))));
+
+			Assert.Equal("4.1", reader.GetSoftwareVersion(header));
+			Assert.Equal(ChipTypeOption.Si5356, reader.GetHeaderChipType(header));
+		}
+
+		[Fact]
 		public void Register_map_text_reads_decimal_addresses_and_hex_values_and_refuses_a_line_without_0x()
 		{
 			var text = "// Si533x register map\n6-1D0x // page 0\n\n300-A50x\n";
