@@ -503,9 +503,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                         else
                         {
                             if (string.IsNullOrEmpty(part_row[0]) && string.IsNullOrEmpty(part_row[1]) == false)
-                                diff_str = "This setting is no longer supported in Rev D";
-                            else if (string.IsNullOrEmpty(part_row[0]) == false && string.IsNullOrEmpty(part_row[1]))
                                 diff_str = "Now supported in Rev D";
+                            else if (string.IsNullOrEmpty(part_row[0]) == false && string.IsNullOrEmpty(part_row[1]))
+                                diff_str = "This setting is no longer supported in Rev D";
                         }
 
                         this_row.Add(diff_str);
@@ -612,11 +612,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
                     foreach (Si538xRegmapRegister register in setting.Registers)
                     {
-                        register_lines[0].AppendFormat("   ,\r\n   [{2}].Addr = {1}\r\n", var_name, register_cnt, register.Addr, register_cnt);
+                        register_lines[0].AppendFormat("   ,\r\n   [{1}].Addr = {2}\r\n", var_name, register_cnt, register.Addr, register_cnt);
                         // RAM registers get -1 because they have no NVM controller address. Every
                         // other register reuses its own address as the NVM address.
-                        register_lines[1].AppendFormat("   ,\r\n   [{2}].NVM_Addr = {1}\r\n", var_name, register_cnt, register.NVM_Type == NVMType.RAM ? -1 : register.Addr_Int, register_cnt);
-                        register_lines[2].AppendFormat("   ,\r\n   [{2}].Mask = {1}\r\n", var_name, register_cnt, register.Mask, register_cnt);
+                        register_lines[1].AppendFormat("   ,\r\n   [{1}].NVM_Addr = {2}\r\n", var_name, register_cnt, register.NVM_Type == NVMType.RAM ? -1 : register.Addr_Int, register_cnt);
+                        register_lines[2].AppendFormat("   ,\r\n   [{1}].Mask = {2}\r\n", var_name, register_cnt, register.Mask, register_cnt);
 
                         register_cnt++;
                     }
@@ -682,7 +682,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
             header_content = header_content.Replace("<?setting_count_macro?>", setting_cnt_no_loc_only.ToString());
 
-            header_content = header_content.Replace("<?first_address_macro?>", string.Format("0x{0:X4}", this.End_Address));
+            header_content = header_content.Replace("<?first_address_macro?>", string.Format("0x{0:X4}", this.Start_Address));
             
             header_content = header_content.Replace("<?widest_setting_name_name_macro?>", Settings.Max(x => x.Name.Length).ToString());
 
@@ -861,7 +861,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
                 for (int s_index = 0; s_index < header_array.Length; s_index++)
                 {
-                    Match m = Regex.Match(header_array[s_index], "(Die School)|(Revision)[ ]+(.*[^\\/:*?\"<>|\r\n])", RegexOptions.IgnoreCase);
+                    Match m = Regex.Match(header_array[s_index], "(Die School|Revision)[ ]+(.*[^\\/:*?\"<>|\r\n])", RegexOptions.IgnoreCase);
 
                     if (m.Success)
                     {
