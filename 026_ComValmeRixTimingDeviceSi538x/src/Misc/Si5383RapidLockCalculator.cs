@@ -231,8 +231,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                 }
                 num45 += list2[num43][num47];
             }
-            // Only four register slots exist, so more than four nonzero stages throws.
-            if (num46 > 4)
+            // Only four register slots exist, so more than four stages throws.
+            if (num46 > 4 || list2[num43].Count > 4)
             {
                 throw new Exception(Fmt_XDF.ZZ(128078));
             }
@@ -270,7 +270,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             for (int num47 = 0; num47 < 4; num47++)
             {
                 // Counts are the stage time minus one, rounded up; e.g. 3.15 gives 3.
-                ret.RL_CNT[num47] = (ushort)Math.Ceiling(list2[num43][num47] - 1.0);
+                ret.RL_CNT[num47] = (ushort)Math.Max(0.0, Math.Ceiling(list2[num43][num47] - 1.0));
             }
 
             Logging.Log(Fmt_XDF.ZZ(128187), ret.RL_NF[0], ret.RL_NI[0], ret.RL_CNT[0]);
