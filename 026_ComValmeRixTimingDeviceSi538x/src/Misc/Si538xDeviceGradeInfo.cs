@@ -198,9 +198,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
 			// Only domains 1 to 3 are copied. A domain number above 3 in the dictionary is dropped
 			// from the clone.
-			z.Output_Frequencies_PICAL_Domain1 = this.Output_Frequencies_PICAL_By_Domain.Get_Value(1);
-			z.Output_Frequencies_PICAL_Domain2 = this.Output_Frequencies_PICAL_By_Domain.Get_Value(2);
-			z.Output_Frequencies_PICAL_Domain3 = this.Output_Frequencies_PICAL_By_Domain.Get_Value(3);
+			if(this.Output_Frequencies_PICAL_By_Domain.ContainsKey(1)) z.Output_Frequencies_PICAL_Domain1 = this.Output_Frequencies_PICAL_By_Domain.Get_Value(1);
+			if(this.Output_Frequencies_PICAL_By_Domain.ContainsKey(2)) z.Output_Frequencies_PICAL_Domain2 = this.Output_Frequencies_PICAL_By_Domain.Get_Value(2);
+			if(this.Output_Frequencies_PICAL_By_Domain.ContainsKey(3)) z.Output_Frequencies_PICAL_Domain3 = this.Output_Frequencies_PICAL_By_Domain.Get_Value(3);
 
 			z.Availability = this.Availability;
 			z.Pad_Power_IO = this.Pad_Power_IO;
