@@ -336,9 +336,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
 			bool include_check_bytes;
 
-			// Without Multiline, ^ and $ anchor to the whole text, so this only matches a text
-			// made of an optional line break and the version line.
-			if (Regex.IsMatch(before, @"^\r?\nRegister Map Version 4.0\s*$"))
+			// With Multiline, ^ and $ anchor to each line, so the version line may sit anywhere
+			// in the text.
+			if (Regex.IsMatch(before, @"^\s*Register Map Version 4.0\s*$", RegexOptions.Multiline))
 			{
 				include_check_bytes = true;
 			}
@@ -353,7 +353,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
 			if (include_check_bytes)
 			{
-				if (Regex.IsMatch(before, @"^\s*Register Map Version 4.0\s*$"))
+				if (Regex.IsMatch(before, @"^\s*Register Map Version 6.0\s*$", RegexOptions.Multiline))
 				{
 					throw new AlreadyUpgradedException();
 				}
@@ -422,7 +422,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 				// Only the check-byte format adds Mod5, placed at the F02D line; the other format
 				// just appends Mod4 after the rest of the text.
 				mm = Match_Or_Throw(pre_mod4_text, @".* F02D.*", RegexOptions.Multiline);
-				after += mm.Result(@"$`") + mod4_line + indent_end_hex + @" // Mod5" + mm.Result(@"$'");
+				after += mm.Result(@"$`") + mod4_line + indent_end_hex + @" // Mod5" + indent_end_hex + mm.Result(@"$&") + mm.Result(@"$'");
 			}
 			else
 			{
