@@ -35,14 +35,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
     }
 
     /// <summary>
-    /// Before each calculation every listed identifier is bound to the crystal frequency, so
-    /// expressions naming any of them see that value.
+    /// Before each calculation, when the design has a crystal, every listed identifier is bound
+    /// to the crystal frequency, so expressions naming any of them see that value.
     /// </summary>
     protected override void Before_Calculate()
     {
-      foreach (String id in new String[] { "F2p2", "F2p1", "XA_XB", "XA", "XB", "PD", "Pdivf", "CKUIISELECT" })
+      if (_Design.Config.XA_XB != null)
       {
-        Add_Constant(id, _Design.Config.XA_XB.Frequency);
+        foreach (String id in new String[] { "F2p2", "F2p1", "XA_XB", "XA", "XB", "PD", "Pdivf", "CKUIISELECT" })
+        {
+          Add_Constant(id, _Design.Config.XA_XB.Frequency);
+        }
       }
     }
   }
