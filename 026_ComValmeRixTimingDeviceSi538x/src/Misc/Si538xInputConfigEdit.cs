@@ -47,7 +47,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             // Invariant upper-casing keeps the matching below independent of the current culture.
             item = item.ToUpperInvariant();
 
-            Match m1 = Regex.Match(item, @"INPUT(?<index>\d+)_(?<stem>[a-z\d_\.]+)");
+            Match m1 = Regex.Match(item, @"INPUT(?<index>\d+)_(?<stem>[A-Za-z\d_\.]+)");
             if (!m1.Success) throw new AGL("Unrecognized input config item: {0}", item);
 
             String stem = m1.Result("${stem}");
@@ -85,7 +85,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                 if (!v.HasValue) throw new AGL("Invalid value {1} for input monitoring edit item {0}",
                                                item, value);
 
-                if      (stem == "OOF_SettingsPrecision.OOFTriggerThreshold")
+                if      (String.Equals(stem, "OOF_SettingsPrecision.OOFTriggerThreshold", StringComparison.OrdinalIgnoreCase))
                 {
                     // A threshold can only be edited while its own OOF mode (precision or fast) is
                     // enabled.
@@ -97,7 +97,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                                       item, v);
                     Precision_OOF_Trigger_Threshold = v;
                 }
-                else if (stem == "OOF_SettingsPrecision.OOFClearThreshold")
+                else if (String.Equals(stem, "OOF_SettingsPrecision.OOFClearThreshold", StringComparison.OrdinalIgnoreCase))
                 {
                     if (!input_item.OOF.Precision_OOF_Enable) throw new AGL("The input {0} does not have OOF enabled so you can not edit the OOF setting",
                                                                             Index);
@@ -107,7 +107,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                                       item, v);
                     Precision_OOF_Clear_Threshold = v;
                 }
-                else if (stem == "OOF_SettingsFast.OOFTriggerThreshold")
+                else if (String.Equals(stem, "OOF_SettingsFast.OOFTriggerThreshold", StringComparison.OrdinalIgnoreCase))
                 {
                     if (!input_item.OOF.Fast_OOF_Enable) throw new AGL("The input {0} does not have OOF enabled so you can not edit the OOF setting",
                                                                        Index);
@@ -120,7 +120,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                     // toward zero. For example, 7.9 is checked as 7.9 and stored as 7.
                     Fast_OOF_Trigger_Threshold = (Int32)v.Value;
                 }
-                else if (stem == "OOF_SettingsFast.OOFClearThreshold")
+                else if (String.Equals(stem, "OOF_SettingsFast.OOFClearThreshold", StringComparison.OrdinalIgnoreCase))
                 {
                     if (!input_item.OOF.Fast_OOF_Enable) throw new AGL("The input {0} does not have OOF enabled so you can not edit the OOF setting",
                                                                        Index);
