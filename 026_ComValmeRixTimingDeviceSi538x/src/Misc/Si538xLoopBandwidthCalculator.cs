@@ -93,7 +93,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                     }
                 }
 
-                if (lower_limit >= range1.Max)
+                if (range1 == null)
+                {
+                    if (range != null)
+                        pfd_check_failures.Add(clk.Name);
+                }
+                else if (lower_limit >= range1.Max)
                     lower_limit = range1.Max - 0.1;
                 else
                 {
