@@ -315,9 +315,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         {
             var f = new CSV_Output_File(outfile, format);
 
-            // Rows are written in a different order than these header cells, so columns do not
-            // line up with their labels.
-            f.Write_Line(new[] { "Minimum[Hz]", "Maximum[Hz]", "Fpfd_Min[Hz]", "Fpfd_Max[Hz]", "Integer", "Fractional", "NICP.NIFB", "NICP_ZDB.NIFB_ZDB", "ZDB Warn", "Min_Fractional_Freq[MHz]", "Min_Recommended_Frac_Freq[MHz]" });
+            // Rows are written in the same order as these header cells, so columns line up with
+            // their labels.
+            f.Write_Line(new[] { "Fpfd_Min[Hz]", "Fpfd_Max[Hz]", "Minimum[Hz]", "Maximum[Hz]", "Integer", "Fractional", "ZDB Warn", "Min_Fractional_Freq[MHz]", "Min_Recommended_Frac_Freq[MHz]", "NICP.NIFB", "NICP_ZDB.NIFB_ZDB" });
 
             foreach (var lb in Entries.OrderBy(a => a.Fpfd_Min).ThenBy(a => a.BW_Min))
             {
