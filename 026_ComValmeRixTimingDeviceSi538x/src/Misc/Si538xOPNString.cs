@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             // more capital letters.
             System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(
                 opn,
-                @"^(?<part><<PART>>)(?<grade>[A-Z])(?<revision>[A-Z]{1,2})(?<opnid>[0-9]{2})(?<package>[A-Z]+)$"
+                @"^(?<part><<PART>>)(?<grade>[A-Z])-?(?<revision>[A-Z]{1,2})(?<opnid>[0-9]{2})-?(?<package>[A-Z]+)$"
                  );
 
             if (!match.Success)
