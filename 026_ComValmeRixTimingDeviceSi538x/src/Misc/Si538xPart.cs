@@ -53,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         {
             get
             {
-                return Regex.Replace(Name, @"A\u00a9[ZA]$", "");
+                return Regex.Replace(Name, @"A[ZA]$", "");
             }
         }
 
