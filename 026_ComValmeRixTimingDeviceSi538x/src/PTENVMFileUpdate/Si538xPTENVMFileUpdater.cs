@@ -100,10 +100,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.PTENVMFileUpdate
 					{
 						if (Copy_If_No_Change)
 						{
-							// File.Copy does not overwrite. If Allow_Non_Empty_Dest_Dir lets a
-							// same-named file stay in the destination, this throws and ends the
-							// run.
-							System.IO.File.Copy(Full_Source_File, Dest_File);
+							// File.Copy overwrites here, so a same-named file left in the
+							// destination by Allow_Non_Empty_Dest_Dir is replaced.
+							System.IO.File.Copy(Full_Source_File, Dest_File, true);
 							Status = "No differences; file copied.";
 						}
 						else
@@ -123,9 +122,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.PTENVMFileUpdate
 						var NNVM_Text = new CSW();
 						//Adjust and add in report.
 						var Adjs_Str = Adjs.Cat(Environment.NewLine + Environment.NewLine);
-						// Without Singleline, '.' stops at newlines, so this matches within the
-						// first line holding "Version: n".
-						var Header_Match = Regex.Match(NVM.Header.Text, @"(?<PreVer>.*)Version\s*:\s*\d+(?<PostVer>.*)");
+						// With Singleline, '.' also matches newlines, so the text before and after
+						// the first "Version: n" is kept whole.
+						var Header_Match = Regex.Match(NVM.Header.Text, @"(?<PreVer>.*?)Version\s*:\s*\d+(?<PostVer>.*)", RegexOptions.Singleline);
 						// Unlike a load failure, a bad header throws out of Run and stops the
 						// whole batch.
 						if (!Header_Match.Success) { throw new Exception("NVM header doesn't end with following fmt: \"(**Header special chars**)(Version):(Ver_#s)(**EndHeader special chars**)\""); }
