@@ -57,6 +57,7 @@ namespace A
 			// opened on the same device and address and closed straight after.
 			control.UnfreezeAndIcal();
 			control.Close();
+			oscillator.Connected = false;
 		}
 
 
@@ -75,9 +76,9 @@ namespace A
 			while (stepCount > 0)
 			{
 				OscillatorControl.SetFrequency(deviceId, frequency, slaveAddress, startupFrequency);
-				// The counter is read right after programming, before the 5 s wait that follows.
-				double measured = counter.ReadFrequency(Com.ValmeRix.Timing.Instrument.FrequencyCounterChannelType.CHANNEL_2, -99.0, -99.0, DUK.ZZ(8999));
+				// The counter is read after the 5 s wait that follows programming.
 				Thread.Sleep(5000);
+				double measured = counter.ReadFrequency(Com.ValmeRix.Timing.Instrument.FrequencyCounterChannelType.CHANNEL_2, -99.0, -99.0, DUK.ZZ(8999));
 				log.XZ(measured, frequency);
 				Thread.Sleep(settleDelayMs);
 				stepCount -= 1;
