@@ -438,9 +438,9 @@ namespace A
 			// IndexOutOfRangeException.
 			for (int sample = 0; sample <= (voltages.Length - 1); sample++)
 			{
-				// The time column is sample*(interval+1). For interval 0.5, sample 2 is logged at
-				// 3.0, not at the sampling time of 1.0 s.
-				log.BA(DUK.ZZ(13023), (sample * (sampleInterval + 1)), frequencies[sample], voltages[sample]);
+				// The time column is sample*interval. For interval 0.5, sample 2 is logged at
+				// its sampling time of 1.0 s.
+				log.BA(DUK.ZZ(13023), (sample * sampleInterval), frequencies[sample], voltages[sample]);
 			}
 			log.NZ();
 		}
