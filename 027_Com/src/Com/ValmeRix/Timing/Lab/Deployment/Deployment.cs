@@ -319,10 +319,9 @@ namespace Com.ValmeRix.Timing.Lab.Deployment
                 else
                     firstAttr = element.FirstAttribute.Value;
 
-                // Takes the text before the first space and strips one relative prefix. For
-                // example, "Foo.Bar, Version=1.0" becomes "Foo.Bar," and then "Foo.Bar,.dll",
-                // which will not match an available file.
-                string pt = firstAttr.Split(' ')[0].Replace(@"..\..\", "");
+                // Takes the text before the first space or comma and strips one relative prefix.
+                // For example, "Foo.Bar, Version=1.0" becomes "Foo.Bar" and then "Foo.Bar.dll".
+                string pt = firstAttr.Split(' ', ',')[0].Replace(@"..\..\", "");
 
                 if (Path.GetExtension(pt) != ".dll")
                 {
