@@ -13,11 +13,11 @@ namespace Com.ValmeRix.Timing.Lab.Deployment
         public List<ReleaseInfo> Releases;
 
         /// <summary>
-        /// Read-only, so the date is written when serializing and is always the current time, not a
+        /// Has an empty setter, so the date is written when serializing and is always the current time, not a
         /// stored value.
         /// </summary>
         [XmlElement("Date")]
-        public string Date { get { return DateTime.Now.ToString(ARU.ZZ(0x163d)); } }
+        public string Date { get { return DateTime.Now.ToString(ARU.ZZ(0x163d)); } set { } }
 
         [XmlIgnore]
         public Version CBPro_Version { get; set; }
