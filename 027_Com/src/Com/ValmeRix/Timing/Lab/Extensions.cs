@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.Lab
                     // cannot land outside the target directory.
                     string destinationPath = Path.GetFullPath(Path.Combine(path, item.FullName));
 
-                    if (!destinationPath.StartsWith(path, StringComparison.OrdinalIgnoreCase))
+                    if (!destinationPath.StartsWith(path.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                         throw new IOException(ARU.ZZ(0x1364));
 
                     // An entry with an empty Name is a directory entry; only the folder is
