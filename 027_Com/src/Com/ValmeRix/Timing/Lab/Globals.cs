@@ -223,13 +223,13 @@ namespace Com.ValmeRix.Timing.Lab
                 throw new Exception("Could not get release notes from remote.", ex);
             }
 
-            // Find returns null when no entry has the type. A null r1 or r2 then throws in
+            // Find returns null when no entry has the type. A null r1 then throws in
             // Aggregate_Library_Startup_Releases on release.Version.
             ReleaseInfo r1 = LabAPI.Releases.Find(_ => _.Type == ProgramReleaseType.ManagedLibrary);
             CurrentRelease Official_Release = Aggregate_Library_Startup_Releases(r1, LabAPI);
 
             ReleaseInfo r2 = LabAPI.Releases.Find(_ => _.Type == ProgramReleaseType.UnmanagedLibrary);
-            CurrentRelease Unmanaged_Release = Aggregate_Library_Startup_Releases(r2, LabAPI);
+            CurrentRelease Unmanaged_Release = r2 == null ? null : Aggregate_Library_Startup_Releases(r2, LabAPI);
 
 
             // When the unmanaged release has no version, only the managed release counts.
