@@ -96,8 +96,8 @@ namespace Com.ValmeRix.Timing.Lab.Project.ProjectItems
         /// <returns> </returns>
         string Get_Format_String(object item)
         {
-            // The check is by exact boxed type; a long value fails the Int64 case and a ulong
-            // fails UInt64, because those cases test for int and uint.
+            // The check is by exact boxed type; the Int64 and UInt64 cases accept both the
+            // 32-bit and the 64-bit boxed forms.
             switch (Type)
             {
                 case TypeID.Boolean:
@@ -107,10 +107,10 @@ namespace Com.ValmeRix.Timing.Lab.Project.ProjectItems
                     if (!(item is double)) throw new LabException(ARU.ZZ(0x1265), item);
                     break;
                 case TypeID.Int64:
-                    if (!(item is int)) throw new LabException(ARU.ZZ(0x1296), item);
+                    if (!(item is long || item is int)) throw new LabException(ARU.ZZ(0x1296), item);
                     break;
                 case TypeID.UInt64:
-                    if (!(item is uint)) throw new LabException(ARU.ZZ(0x12c9), item);
+                    if (!(item is ulong || item is uint)) throw new LabException(ARU.ZZ(0x12c9), item);
                     break;
                 case TypeID.String:
                     if (!(item is string)) throw new LabException(ARU.ZZ(0x1310), item);
