@@ -101,9 +101,9 @@ namespace Com.ValmeRix.Timing.Lab.Scripting {
                 // enum must be reachable through the imports.
                 return value.GetType().Name + ".@" + value.ToString();
             } else if (value.GetType() == typeof(UInt32)) {
-                // The U suffix keeps a UInt32 literal typed as unsigned; other numeric types rely
+                // The UI suffix keeps a UInt32 literal typed as unsigned; other numeric types rely
                 // on their default ToString form.
-                return value.ToString() + "U";
+                return value.ToString() + "UI";
             } else {
                 return value.ToString();
             }
