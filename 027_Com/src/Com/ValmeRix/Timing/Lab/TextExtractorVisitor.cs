@@ -59,9 +59,10 @@ namespace Com.ValmeRix.Timing.Lab
 
         public override void VisitPara(Para para)
         {
-            // Only a line break is written; the paragraph's children are not visited, so its text
-            // is dropped.
+            // A line break is written, then the paragraph's children are visited so its text is
+            // kept.
             Out.AppendLine(ARU.ZZ(0x13eb));
+            base.VisitPara(para);
         }
     }
 
@@ -164,6 +165,8 @@ namespace Com.ValmeRix.Timing.Lab
 
         public override void VisitSee(See see)
         {
+            if (see.Cref == null)
+                return;
             string cref = Clean_Cref(see.Cref);
             // The cref is written twice: without its first two characters for display, and whole.
             Out.AppendFormat(ARU.ZZ(0x144d), cref.Substring(2), cref);
@@ -171,6 +174,8 @@ namespace Com.ValmeRix.Timing.Lab
 
         public override void VisitSeeAlso(SeeAlso seeAlso)
         {
+            if (seeAlso.Cref == null)
+                return;
             string cref = Clean_Cref(seeAlso.Cref);
             Out.AppendFormat(ARU.ZZ(0x1466), cref.Substring(2), cref);
         }
