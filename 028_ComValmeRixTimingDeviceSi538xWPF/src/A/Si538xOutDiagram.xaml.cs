@@ -81,8 +81,11 @@ namespace A {
                 default:
                     throw new NotImplementedException();
             }
-            // Inserted at index 0 so the diagram sits before existing children; each Bind call
-            // adds another diagram.
+            // Inserted at index 0 so the diagram sits before existing children; a diagram from an
+            // earlier Bind call is removed first.
+            if (this.BottomPanel.Children.Count > 0 && (this.BottomPanel.Children[0] is Si5388OutputsDiagram || this.BottomPanel.Children[0] is Si5389OutputsDiagram)) {
+                this.BottomPanel.Children.RemoveAt(0);
+            }
             this.BottomPanel.Children.Insert(0, userControl);
         }
         #endregion IBindable_Design

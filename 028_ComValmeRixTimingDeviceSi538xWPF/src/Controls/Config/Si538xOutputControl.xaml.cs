@@ -20,6 +20,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
 
 		private Si538xDesign design;
 		private Si538xAPI api;
+		private UserControl shown_diagram;
 		#endregion
 
 		public Si538xOutputControl()
@@ -67,7 +68,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
 				default:
 					throw new NotImplementedException();
 			}
-			// Inserting at index 0 puts the diagram ahead of any children already in the grid.
+			// Inserting at index 0 puts the diagram ahead of any children already in the grid; a
+			// diagram from an earlier Bind call is removed first.
+			if (shown_diagram != null)
+				OutputDiagrams.Children.Remove(shown_diagram);
+			shown_diagram = diagram;
 			OutputDiagrams.Children.Insert(0, diagram);
 		}
 

@@ -57,7 +57,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
 
 
 			// The diagram goes in at index 0 so it sits before any children the XAML already
-			// placed in Grid_Diagram.
+			// placed in Grid_Diagram; a diagram from an earlier Bind call is removed first.
+			if (this.Grid_Diagram.Children.Count > 0 && (this.Grid_Diagram.Children[0] is Controls.Config.Internal.Si5388OutputsDiagram || this.Grid_Diagram.Children[0] is Controls.Config.Internal.Si5389OutputsDiagram))
+				this.Grid_Diagram.Children.RemoveAt(0);
 			this.Grid_Diagram.Children.Insert(0, child);
 		}
 
