@@ -72,7 +72,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
 			// itself.
 			if (updating <= 0)
 			{
+				updating++;
 				Load_Address();
+				updating--;
 				Update_Bad_Address_Warning();
 			}
 		}
