@@ -32,10 +32,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal {
             // Output rows start at grid row 2, below the notice in row 0, so output i sits in row
             // i + 2; up to ten outputs are handled, in rows 2 to 11.
             for (i = 0; i <= 9; ++i) {
-                // Rows for outputs the part lacks are set to a fixed height of 27 so the layout
-                // keeps its shape.
+                // Rows for outputs the part lacks are collapsed to a height of 0 so no empty
+                // gaps remain.
                 if (i >= design.Config.Outputs.Count)
-                    UIUtils.Set_Grid_Row_Height(m_grid_op_ctrl, i + 2, "27");
+                    UIUtils.Set_Grid_Row_Height(m_grid_op_ctrl, i + 2, "0");
             }
             Control uc;
             // Only the two engineering-sample parts get a diagram; any other part leaves the
