@@ -514,7 +514,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
 			public RationalFraction Actual(Si538xClockOutputConfig output)
 			{
-				if (!Divider.Has_Plan)
+				if (!Divider.Has_Plan || output.JESD204 == null)
 					return null;
 				RationalFraction Tvco    = output.JESD204.OO_Delay_Reported_Tvco;
 				RationalFraction Fvco    = output.Design.Plan.Fvco;

@@ -209,13 +209,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
                     foreach (var output in Divider.N_Divider().Outputs)
                     {
                         string p1 = Delay_Static.Actual_Formatted(output);
-                        string errors = output.JESD204.Static_Delay_Error_Flags();
+                        string errors = output.JESD204?.Static_Delay_Error_Flags() ?? "";
                         // Error flags are placed in front of the achieved value so they can be
                         // read on the same line.
                         if (errors.Any())
                             p1 = errors + " - " + p1;
                         list1.Add(p1);
-                        list2.Add(output.JESD204.Sysref_Offset_From_DCLK_Formatted);
+                        list2.Add(output.JESD204?.Sysref_Offset_From_DCLK_Formatted ?? "");
                     }
                     TB_Actual.Text = list1.LZ(Environment.NewLine);
                     TB_Sysref_Offset.Text = list2.LZ(Environment.NewLine);
