@@ -77,6 +77,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal {
       this.PLL_Config = config;
       // Listen for events from the new one
       this.PLL_Config.PropertyChanged += PLL_Config_PropertyChanged;
+      // An already-created popup is rebound to the new config.
+      if( PM.Control != null )
+        PM.Control.Bind( this.PLL_Config );
 
       // Update grid-column width
       Update_Visibility( Design, gridSingle );

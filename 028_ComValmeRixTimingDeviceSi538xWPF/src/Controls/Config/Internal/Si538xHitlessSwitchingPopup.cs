@@ -51,9 +51,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
         stackPanel_Si_Standards.Children.Add( check );
       }
       checkEdit_spin.IsChecked = PLL_Config.Standard_ID.HasFlag( StndID.Custom );
-      // Each Bind call adds another handler. The lambda sets the bit idempotently, so repeated
-      // handlers give the same result.
-      checkEdit_spin.EditValueChanged += (s, ee) => PLL_Config.Standard_ID = PLL_Config.Standard_ID.Set_Bit( StndID.Custom, checkEdit_spin.IsChecked == true );
+      // Each Bind call adds another handler. The lambda sets the bit idempotently on the config
+      // bound now, so repeated handlers give the same result and never write to an earlier one.
+      checkEdit_spin.EditValueChanged += (s, ee) => this.PLL_Config.Standard_ID = this.PLL_Config.Standard_ID.Set_Bit( StndID.Custom, checkEdit_spin.IsChecked == true );
 
       Update();
     }// Bind
