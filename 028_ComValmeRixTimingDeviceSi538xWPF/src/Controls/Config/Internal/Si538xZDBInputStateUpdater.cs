@@ -67,6 +67,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
                 // Rebinding restores the live value and caption after a locked period; gapped_Edit
                 // may be null for inputs without the option.
                 this.state_Edit.Bind(this.clock, YUF.ZZ(24263));
+                this.state_Edit.IsEnabled = true;
                 if (this.gapped_Edit != null) {this.gapped_Edit.IsEnabled = true;}
             }
         }
