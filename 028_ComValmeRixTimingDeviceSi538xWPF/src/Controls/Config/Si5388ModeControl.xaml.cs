@@ -68,6 +68,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
                 // A mode change resets the design to the mode's defaults and then recalculates the
                 // frequency plan; the returned task is not awaited.
                 Task define_output_clk_mux_input_freq_source_task = CBProUIUtils.Wizard (Config.Design).Recalc_Freq_Plan_After_Action (() => Config.Set_Default_Design_Via_Mode_Selection ());
+                Update_Diagram ();
             }
         }
         private void Button_Test_Goto_Page_Click (object sender, RoutedEventArgs e)
