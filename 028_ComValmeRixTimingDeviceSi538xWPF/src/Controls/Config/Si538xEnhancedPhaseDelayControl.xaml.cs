@@ -289,16 +289,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config {
 			// These part IDs name a single fixed divider instead of a range.
 			if (design.Part_ID == PartID.Si5328_BroadPLL || design.Part_ID == PartID.Si5329_BootROM || design.Part_ID == PartID.Si5344_6Plus) {
 				s_dsmx = "DSM0";
-				s_n = s_start + "N0" + s_start + ", ";
+				s_n = s_start + "N0" + @"</ParagraphBlue>" + ", ";
 			} else if (design.Part_ID == PartID.Si5335_0_3Plus) {
 				s_dsmx = "DSM1";
-				s_n = s_start + "N1" + s_start + ", ";
+				s_n = s_start + "N1" + @"</ParagraphBlue>" + ", ";
 			} else {
 				// The last divider index is one less than the count. For example, 5 dividers give
 				// "DSM4" and "N0 to N4".
 				int num = design.Meta.Max_Num_N_Dividers - 1;
 				s_dsmx = "DSM" + num.ToString();
-				s_n = s_start + "N0" + s_start + " to N" + num.ToString();
+				s_n = s_start + "N0" + @"</ParagraphBlue>" + " to N" + num.ToString();
 			}
 			string s_pll = design.Meta.Num_Non_PLL_N_Dividers.ToString();
 			string s_out = design.Part.Num_Outputs.ToString();
