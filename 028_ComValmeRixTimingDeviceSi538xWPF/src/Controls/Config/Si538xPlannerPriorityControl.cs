@@ -95,9 +95,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
             }
             else
             {
-                // Custom and hitless-switch modes disable the whole mode list and show their
-                // banner.
-                if (design.Config.Planner_Priority.Mode == Si538xPlannerPriority.ModeID.Custom || design.Config.Planner_Priority.Mode == Si538xPlannerPriority.ModeID.PrioritizeHitlessSwitch)
+                // Custom mode disables the whole mode list and shows its banner.
+                if (design.Config.Planner_Priority.Mode == Si538xPlannerPriority.ModeID.Custom)
                 {
                     border_Disabled_Mode3.Visibility = Visibility.Visible;
                     stackPanel_Modes.IsEnabled = false;
