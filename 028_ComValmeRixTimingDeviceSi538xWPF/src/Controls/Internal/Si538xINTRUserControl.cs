@@ -73,10 +73,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Internal
         private void Bind_Mask(CheckEditCaptionOnLeft control, int mask_index, string intr_key, bool? enabled = null)
         {
             // A null enabled means the caller has no opinion, and the input's own mode decides:
-            // only CMOS inputs get the mask.
+            // only enabled inputs get the mask.
             if (null == enabled)
             {
-                enabled = Design.Config.Inputs[mask_index].Mode == ClockConfigMode.CMOS;
+                enabled = Design.Config.Inputs[mask_index].Is_Enabled;
             }
             if (true == enabled)
             {
