@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -19,6 +20,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
    public partial class Si5341ClockInputsControl
    {
       private Si538xDesign Design;
+
+      // Texts of the port diagram as they were before the ZDB keyword was first replaced.
+      private readonly Dictionary<DependencyObject, string> OriginalTexts = new Dictionary<DependencyObject, string>();
 
       public Si5341ClockInputsControl()
       {
@@ -65,15 +69,34 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
       /// </summary>
       private void Scale_ZDB_Text()
       {
+         // A TextBlock's text follows its runs, so its original is taken before any run changes.
+         var textBlocks = Com.ValmeRix.Timing.WPF.Misc.UIUtils.Find_Logical_Children<TextBlock>(PortDiagram).ToArray();
+         foreach (var textBlock in textBlocks)
+            Get_Original_Text(textBlock, textBlock.Text);
+
          // ToArray takes a snapshot of the runs before any text is changed.
          foreach (var run in Com.ValmeRix.Timing.WPF.Misc.UIUtils.Find_Logical_Children<Run>(PortDiagram)
             .ToArray())
          {
-            run.Text = Scale_ZDB_String(run.Text);
+            run.Text = Scale_ZDB_String(Get_Original_Text(run, run.Text));
          }
 
-         foreach (var textBlock in Com.ValmeRix.Timing.WPF.Misc.UIUtils.Find_Logical_Children<TextBlock>(PortDiagram).ToArray())
-            textBlock.Text = Scale_ZDB_String(textBlock.Text);
+         foreach (var textBlock in textBlocks)
+            textBlock.Text = Scale_ZDB_String(Get_Original_Text(textBlock, textBlock.Text));
+      }
+
+      /// <summary>
+      /// Returns the text of the element before any ZDB keyword replacement, storing it on first use
+      /// </summary>
+      private string Get_Original_Text(DependencyObject element, string currentText)
+      {
+         string original;
+         if (!OriginalTexts.TryGetValue(element, out original))
+         {
+            original = currentText;
+            OriginalTexts[element] = original;
+         }
+         return original;
       }
 
       /// <summary>
