@@ -69,8 +69,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
                 case Si538xXAXBConfig.ModeID.States:
                     Caption = "Clock Inputs";
                     break;
+                case Si538xXAXBConfig.ModeID.XTAL:
+                    Caption = "Crystal";
+                    break;
                 default:
-                    // Any mode outside the three handled ones throws rather than leaving a stale
+                    // Any mode outside the four handled ones throws rather than leaving a stale
                     // caption.
                     throw new Exception();
             }
