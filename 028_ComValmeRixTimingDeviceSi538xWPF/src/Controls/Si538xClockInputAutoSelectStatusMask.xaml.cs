@@ -91,7 +91,7 @@ public partial class Si538xClockInputAutoSelectStatusMask: UserControl {
                     // This runs after Bind_Or_Clear and overrides its enabled state and label
                     // colour from the design-wide OOF monitor settings.
                     Si538xOOFConfig.InputConfig oof_input = pll_config.Design.Config.Monitor.OOF.Inputs[input_index];
-                    bool enabled = oof_input.Fast_OOF_Enable || oof_input.Precision_OOF_Enable;
+                    bool enabled = has_OOF && clock_input.Clock.OOF.Is_OOF_Enabled && (oof_input.Fast_OOF_Enable || oof_input.Precision_OOF_Enable);
                     input.OOF.IsEnabled = enabled;
                     input.OOF_Label.Foreground = new SolidColorBrush(enabled ? Colors.Black : Colors.DarkGray);
                 }
