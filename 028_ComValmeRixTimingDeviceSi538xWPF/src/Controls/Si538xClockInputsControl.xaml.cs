@@ -13,6 +13,7 @@ using Com.ValmeRix.Timing.WPF.Misc;
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
     public partial class Si538xClockInputsControl : UserControl, ISi538xBindDesign {
         private Si538xDesign Design;
+        private UserControl Injected_Diagram;
         
         public Si538xClockInputsControl() {
             InitializeComponent();
@@ -45,10 +46,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
                 }
             }
 
+            if (Injected_Diagram != null) {
+                GRID_Diagram.Children.Remove(Injected_Diagram);
+                Injected_Diagram = null;
+            }
+
             switch (design.Part_ID) {
                 case PartID.Si5380A:
                 case PartID.Si5380B:
                 case PartID.Si5388A:
+                case PartID.Si5388B:
                 case PartID.Si5388C:
                 case PartID.Si5388D:
                 case PartID.Si5388K:
@@ -66,7 +73,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
                 case PartID.Si53897:
                 case PartID.Si53898:
                     // Parts without ZDB get a live diagram control in place of the bitmap. The
-                    // bitmap stays hidden from then on.
+                    // bitmap stays hidden while that control is shown.
                     if (!design.Part.Supports_ZDB) {
                         Inject_Design(new Si538xClockInputDiagram4InputsNoZDB());
                     } else {
@@ -94,11 +101,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
 
         private void Set_Unzoomed_Sized_Image(string name) {
             IMG_Clock_Input_Diagram.Source = UIUtils.Get_Bitmap_Source_From_Resource("Resources/Images/" + name);
+            IMG_Clock_Input_Diagram.Visibility = Visibility.Visible;
         }
 
         /// <summary>
         /// Design must already be set, because the part name written into the diagram comes from
-        /// it. Each call adds another child to the grid, so binding twice stacks diagrams.
+        /// it. Bind removes the previously injected diagram before a new one is added.
         /// </summary>
         private void Inject_Design(UserControl diagram) {
             IMG_Clock_Input_Diagram.Visibility = Visibility.Collapsed;
@@ -106,6 +114,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
             diagram.VerticalAlignment = VerticalAlignment.Top;
             TimingUIUtils.Replace_Part_Num(diagram, Design.Part_Name_Ungraded);
             GRID_Diagram.Children.Add(diagram);
+            Injected_Diagram = diagram;
         }
 
     }
