@@ -113,10 +113,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
             }
             else // has_PLL_parameter
             {
-                // Caption and N come from the first bound output only; the others are assumed to
-                // share its PLL. PLL is non-null here only for some output, so this relies on
-                // output 0 being one of them.
-                Si538xPLLID c0_PLL = __Si538xClockOutputs__[0].PLL.Value;
+                // The PLL comes from the first bound output that has one, and N from the first
+                // bound output; the others are assumed to share its PLL.
+                Si538xPLLID c0_PLL = __Si538xClockOutputs__.First(o => o.PLL != null).PLL.Value;
                 string pll_name = Design.Meta.PLL_Name((int)c0_PLL);
                 if ((int)c0_PLL != Design.Meta.PLL_Index_That_Multiple_N_Dividers_Are_On) // If this PLL is any one of the PLL that do not support multiple N Dividers.
                 {
