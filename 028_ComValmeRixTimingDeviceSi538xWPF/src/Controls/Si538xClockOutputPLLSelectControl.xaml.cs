@@ -107,6 +107,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 		{
 			Reload();
 
+			// The input-needed flag depends on the stored PLL, so it is refreshed on every clock change.
+			Update_Enablement();
+
 			if (e.PropertyName == Si538xClockOutputConfig.Mode_Key)
 			{
 				// A clock that is off shows no PLL selected, even if one is stored.
