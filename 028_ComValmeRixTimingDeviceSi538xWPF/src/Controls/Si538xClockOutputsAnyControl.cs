@@ -17,6 +17,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
 	/// Hosts the part-specific output panel; Bind replaces whatever panel was shown before.
 	/// </summary>
 	public class Si538xClockOutputsAnyControl : Grid {
+		private Action unsubscribe_outputs;
+
 		public Si538xClockOutputsAnyControl() {
 			if (UIUtils.Is_Design_Time(this))
 				Bind(Si538xDesign.Sample(), null);
@@ -47,9 +49,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
 			if (ibdk != null)
 				ibdk.Bind(api);
 
-			// Subscribes on every Bind, so binding the same design twice raises the handler twice
-			// per change.
-			design.Config.Outputs.ItemPropertyChanged += Outputs_ItemPropertyChanged;
+			// Drops the previous subscription so only the latest bound design raises the handler.
+			if (unsubscribe_outputs != null)
+				unsubscribe_outputs();
+			var outputs = design.Config.Outputs;
+			outputs.ItemPropertyChanged += Outputs_ItemPropertyChanged;
+			unsubscribe_outputs = () => outputs.ItemPropertyChanged -= Outputs_ItemPropertyChanged;
 		}
 
 		void Outputs_ItemPropertyChanged(object sender, Metadata.Events.ItemPropertyChangedEventArgs e) {
