@@ -78,8 +78,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
             }
             this.Combo_Device_Revision.Bind(this.mDesign, SingleDeviceDesign.Device_Revision_Key);
 
-            // This handler is added on every Bind call and never removed, so binding several times
-            // runs it more than once per change.
+            // Removed before it is added, so binding several times still runs it once per change.
+            this.Combo_Device_Revision.SelectedItemChanged -= Combo_Revision_SelectedItemChanged;
             this.Combo_Device_Revision.SelectedItemChanged += Combo_Revision_SelectedItemChanged;
 
             this.Popup_Wireless_Advanced_Modes_Edit.Bind(this.mDesign);
@@ -153,6 +153,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
             {
                 if (this.mDesign.Config.FW != null)
                 {
+                    this.mDesign.Config.FW.PropertyChanged -= FW_PropertyChanged;
                     this.mDesign.Config.FW.PropertyChanged += FW_PropertyChanged;
 
                     this.Radio_Regmap_Has_External_Config_Storage.Bind(this.mDesign.Config.FW, Si538xFirmwareMCUConfig.Firmware_Select_Mode_Key, Si538xFirmwareMCUConfig.FirmwareSelectMode.Embedded);
@@ -162,11 +163,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
                     // storage choices.
                     if (!this.mDesign.FW.Embedded_Firmware_Only)
                     {
+                        this.StackPanel_Custom_Firmware.Visibility = Visibility.Visible;
                         this.Dock_Panel_Embedded_Firmware.Visibility = Visibility.Collapsed;
                         this.Combo_Firmware_Version.Bind(this.mDesign.Config.FW);
                     }
                     else
                     {
+                        this.Dock_Panel_Embedded_Firmware.Visibility = Visibility.Visible;
                         this.StackPanel_Custom_Firmware.Visibility = Visibility.Collapsed;
                         this.Combo_Embedded_Firmware_Version.Bind(this.mDesign.Config.FW);
                     }
