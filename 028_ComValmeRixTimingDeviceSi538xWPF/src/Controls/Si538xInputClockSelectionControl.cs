@@ -129,11 +129,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
         Q.Add("There are @b ^0 inputs@/ available to @b ^1@/. To avoid confusion, please name your inputs as follows:\n", num_possible_inputs, inputs_text);
         if (Design.Part.Num_PLLs > 1)
         {
-          Q.Add("'s inputs are ^1\n" + pll_name);
+          Q.Add("^0's inputs are ^1\n", pll_name, inputs_text);
         }
         else
         {
-          Q.Add("This device has one PLL, with inputs ^1\n");
+          Q.Add("This device has one PLL, with inputs ^0\n", inputs_text);
         }
         Q.Add("@/t\n");
       }
