@@ -19,6 +19,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
       {
          InitializeComponent();
          Unloaded += Si538xZDBControl_Unloaded;
+         Loaded += Si538xZDBControl_Loaded;
       }
 
       public bool Is_Valid => Config.ZDB.Is_Valid;
@@ -50,6 +51,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
       {
          if (Config != null)
             Config.ZDB.PropertyChanged -= Config_PropertyChanged;
+      }
+
+      private void Si538xZDBControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
+      {
+         if (Config == null)
+            return;
+         Config.ZDB.PropertyChanged -= Config_PropertyChanged;
+         Config.ZDB.PropertyChanged += Config_PropertyChanged;
+         Update_UI_State();
       }
 
       private void Config_PropertyChanged(object sender, PropertyChangedEventArgs e)
