@@ -153,6 +153,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB {
                     break;
                 }
             }
+            overlay.Dispose();
         }
         
         private async void Button_Compare_Est_Power_To_Actual_Click(object sender, RoutedEventArgs e) {
@@ -193,6 +194,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.CEVB {
                     break;
                 }
             }
+            overlay.Dispose();
         }
         
         public override IndeterminateProgressOverlay Create_Progress() {
