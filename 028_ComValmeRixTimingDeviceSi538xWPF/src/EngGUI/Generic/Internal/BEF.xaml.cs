@@ -59,12 +59,18 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
                     break;
             }
 
-            // Enhanced JESD204 parts hide the standard clock output group and main grid column 1.
+            // Enhanced JESD204 parts hide the standard clock output group and main grid column 1;
+            // other parts show them again, the column at its XAML width (Auto).
             var isJESD = design.Meta.Supports_Enhanced_JESD204;
             if(isJESD)
             {
                 GroupBox_Clock_Outputs.Visibility = Visibility.Collapsed;
                 UIUtils.Set_Grid_Col_Visibility(Grid_Main, 1, false, "JESD Section");
+            }
+            else
+            {
+                GroupBox_Clock_Outputs.Visibility = Visibility.Visible;
+                UIUtils.Set_Grid_Col_Visibility(Grid_Main, 1, true, "Auto");
             }
             // Columns 7 and 8 of the output grid, the runt pulse fix sections, are shown only for
             // JESD parts and hidden for all others.
