@@ -313,7 +313,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                 if (is_incompatible)
                 {
                     string error_msg = string.Format(@"This project was created for {0}-{1} ({2}) and is invalid for loading onto {0}-{3}.  Please open a project that was created for {0}-{3}.",
-                        id_settings.Part_And_Grade.Part_Name_With_Grade, device_revision, result.Design.Part_Name_Graded, result.Design.Device_Revision);
+                        id_settings.Part_And_Grade.Part_Name_With_Grade, result.Design.Device_Revision, result.Design.Part_Name_Graded, device_revision);
 
                     if (opts.API.Board_Type == BoardTypeID.SLAB_EVB)
                     {
@@ -481,7 +481,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                             }
                             Si538xDesign default_design = Si538xDesign.CEVB_Default_Plan(result.Design.Part_ID);
                             // A part with no default design is always treated as pre-production.
-                            is_pre_production = default_design == null || !result.Design.Plan.Equals(default_design.Plan);
+                            is_pre_production = default_design == null || !object.Equals(result.Design.Plan, default_design.Plan);
                         }
                     });
 
