@@ -182,7 +182,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
         #region Private Methods
         /// <summary>
         /// Every button action runs here, so a failure is logged rather than thrown into the WPF
-        /// dispatcher. Cleanup_From_Run is skipped when the action throws.
+        /// dispatcher. Cleanup_From_Run also runs when the action throws after a device was found.
         /// </summary>
         void Run(Action action)
         {
@@ -193,6 +193,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             catch (Exception E)
             {
                 logger.Add(LogLevel.Error, E.Message);
+                if (FPUDI != null) Cleanup_From_Run();
             }
         }
 
