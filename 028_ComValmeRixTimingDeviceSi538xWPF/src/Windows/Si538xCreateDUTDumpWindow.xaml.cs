@@ -73,8 +73,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
         }
 
         /// <summary>
-        /// Direct mode: the read options are given, so the read panel is shown at once; the caller
-        /// must start the read, since only Button_Create_Click calls doCreateDump.
+        /// Direct mode: the read options are given, so the read panel is shown at once and the
+        /// read starts once the window has loaded.
         /// </summary>
         public Si538xCreateDUTDumpWindow( Si538xDUTDump.OnlineCreateOptions opts, bool prompt_to_save )
         {
@@ -89,6 +89,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             init();
 
             showPanel( PanelType.READ_IN_PROGRESS, false, true );
+
+            Loaded += async ( s, e ) =>
+            {
+                clean = false;
+                await doCreateDump();
+            };
         }
 
         public Si538xDUTDump Dump
