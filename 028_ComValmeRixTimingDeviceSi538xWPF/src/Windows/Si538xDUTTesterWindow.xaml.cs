@@ -417,7 +417,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                 // The catch powers the programmer down because the exception may come after
                 // Power_Up_And_Configure. The busy state is also cleared so the Scan and Start
                 // buttons become usable again.
-                _field_programmer.Power_Down ( );
+                _field_programmer?.Power_Down ( );
                 Executing_Status_UI_Update ( false );
 
                 MessageWindow.Do_Show_Ex_Messages_Dialog ( "ERROR: Cannot complete scan of the design in the field programmer socket.", e, "", "Scan Error" );
@@ -426,6 +426,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 
             // The mode label is shown in red only when the target is not OP_V2 and the socket is
             // not ready. The dashes placeholder is never coloured red.
+            if (_field_programmer == null)
+            {
+                return;
+            }
             Display_UI_Message(Mode_Text, _field_programmer.Mode_Label, _field_programmer.Target == FieldProgrammerTarget.OP_V2 || _field_programmer.Socket_State.Is_Ready);
             if (_field_programmer.Socket_State.Has_Socket == true)
             {
