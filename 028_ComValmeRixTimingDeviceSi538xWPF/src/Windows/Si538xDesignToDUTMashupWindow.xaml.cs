@@ -205,6 +205,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             log = LogString.Instance( log_path );
 
 
+            if (!Prefs.Device_Revision.HasValue)
+            {
+                logger.Add( LogLevel.Error, "Design to DUT Mashup Tool failed: no device revision selected." );
+                have_output = false;
+                return;
+            }
+
             Si538xDesignToDUTMashup creator = new Si538xDesignToDUTMashup(
                 new Si538xDesignToDUTMashup.Options()
                 {
