@@ -196,7 +196,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 
       SiLogger.Message("Setting Regulator 0,1 Voltage To {0} V", voltage);
 
-      this.TimingCardAPI.CEVB.Set_Voltage_Regulator_Enable(Si538xCEVB.RegulatorID.R1, true, false);
+      this.TimingCardAPI.CEVB.Set_Voltage_Regulator_Level(Si538xCEVB.RegulatorID.R1, voltage, true, false);
       this.TimingCardAPI.CEVB.Set_Voltage_Regulator_Level(Si538xCEVB.RegulatorID.R0, voltage, true, false);
 
       Thread.Sleep(250);
