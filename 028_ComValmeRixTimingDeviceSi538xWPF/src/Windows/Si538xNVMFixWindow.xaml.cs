@@ -212,7 +212,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows {
 		}
 
 		private void Release_FP() {
-			if (API.FP.Target != FieldProgrammerTarget.Undetermined) return;
+			if (API.FP.Target == FieldProgrammerTarget.Undetermined) return;
 
 			try {
 				API.FP.Set_DUT_Power(connect: false,release_final_reset: false);
@@ -231,7 +231,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows {
 				Fixer.Message -= Last_Fixer_Message;
 
 			// A new fixer is built on each run because the DUT can differ after every full search.
-			Fixer = Si538xNVMFixer.Create(default(Si538xNVMFixer.FixID), DUT);
+			Fixer = Si538xNVMFixer.Create(Prefs.Fix, DUT);
 			Fixer.Message += Last_Fixer_Message;
 		}
 
