@@ -108,7 +108,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 
    private void Button_Add_Click(object sender, RoutedEventArgs e)
     {
-                 Plans.Add (new PlanEntry(Current_Alt_Plan_Index+1));
+                 Plans.Add (new PlanEntry(Plans.Count-1));
       // Selects the entry just appended, which is always the last one.
       Combo_Plan.SelectedIndex = Plans.Count -1;
 
@@ -126,13 +126,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 
             MessageWindow.ResultID result =  MessageWindow.Do_Show_Dialog(mb,text,title,"");
 
-            // Returning only on NotDefined means any result the dialog does define carries on to
-            // the deletion.
-            if(result==MessageWindow.ResultID.NotDefined)
+            // Only a Yes answer carries on to the deletion.
+            if(result!=MessageWindow.ResultID.Yes)
                 return;
 
-            // Guards the RemoveAt below against no selection (-1) or a position beyond the list.
-            if (Combo_Plan.SelectedIndex < 0 || Combo_Plan.SelectedIndex >= Plans.Count)
+            // Guards the RemoveAt below against no selection (-1), the Current entry (0) or a position beyond the list.
+            if (Combo_Plan.SelectedIndex < 1 || Combo_Plan.SelectedIndex >= Plans.Count)
                 return;
 
            Int32 index = Combo_Plan.SelectedIndex-1;
