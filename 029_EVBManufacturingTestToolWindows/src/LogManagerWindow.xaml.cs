@@ -91,7 +91,14 @@ namespace EVBManufacturingTestTool.Windows
             }
 
             // The space is replaced so that a time of 14:05 gives "_14_05" in the file name.
-            var zipPath = Path.Combine(vistaFolderBrowserDialog.SelectedPath, "EVBManufacturingTestLog" + DateTime.Now.ToString("_yyyMMdd_HH mm").Replace(" ", "_") + ".zip");
+            var zipName = "EVBManufacturingTestLog" + DateTime.Now.ToString("_yyyMMdd_HH mm").Replace(" ", "_");
+            var zipPath = Path.Combine(vistaFolderBrowserDialog.SelectedPath, zipName + ".zip");
+            // A second compile in the same minute gets a numbered name, so the earlier archive
+            // (which may hold records cleared since) is kept.
+            for (int n = 2; File.Exists(zipPath); n++)
+            {
+                zipPath = Path.Combine(vistaFolderBrowserDialog.SelectedPath, zipName + "_" + n + ".zip");
+            }
             // The whole log folder is zipped, not the filtered list shown in the grid.
             ZipFile.CreateFromDirectory(EVBTestLogger.Log_Path, zipPath);
 
@@ -123,6 +130,7 @@ namespace EVBManufacturingTestTool.Windows
             // The grid keeps the collection it was given, so any new collection has to be passed
             // on through Set_Control.
             Logs = new ObservableCollection<TestLog>();
+            _unfiltered = new List<TestLog>();
             Set_Control();
         }
 
