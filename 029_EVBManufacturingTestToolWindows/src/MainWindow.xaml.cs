@@ -182,8 +182,11 @@ namespace EVBManufacturingTestTool.Windows
 			var content = (sender as RadioButton).Content.ToString();
 			// The radio content is the device's ToString, so two unknown devices with the same
 			// text would both resolve to the first one.
-			Opts.USB = Unknown_Devices.First(dev => dev.ToString() == content);
 			Opts.API = null;
+			Opts.PropertyChanged -= Opts_PropertyChanged;
+			Opts.USB = Unknown_Devices.First(dev => dev.ToString() == content);
+			Opts.PropertyChanged += Opts_PropertyChanged;
+			Test_Buttons_Checked_Changed();
 			var chks = UIUtils.Find_Controls<SiCheckEdit>(Panel_Tests);
 			var tests = from test in Opts.Tests
 						where test.Run_If_No_Firmware
@@ -741,8 +744,13 @@ namespace EVBManufacturingTestTool.Windows
 
 			Message_Log_Test_Information("Bootstrapping Generator Board...");
 
-			// Needs Opts.API to be set. In unknown mode, with no API, a test that requires the
-			// generator board fails here.
+			// Needs Opts.API to be set. In unknown mode, with no API, the run stops here.
+			if (Opts.API == null)
+			{
+				Message_Log_Test_Information("Tests ABORTED: Generator Board Requires A Known EVB", LogLevel.Fail);
+				USBXpressDevice.Start_Auto_Discover();
+				return false;
+			}
 			var expander = Opts.API.Family_Service.EVB_Test_Project(Opts.API);
 			Assembly asm = Assembly.GetAssembly(Opts.API.GetType());
 			// The generator firmware is an embedded resource in the assembly that defines the
