@@ -492,9 +492,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI {
      return false;
     }
    }
-   // A non-null exception from Write_Project still returns true here; only the early checks and
-   // the post-write hook return false.
-   return true;
+   // A non-null exception from Write_Project returns false here, as do the early checks and
+   // the post-write hook.
+   return ex == null;
   }
   public static void Close_All() {
    foreach (IEVBGUI gui in EVBGUIs.All.ToList()) {
