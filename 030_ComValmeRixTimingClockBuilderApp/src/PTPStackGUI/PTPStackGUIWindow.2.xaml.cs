@@ -295,7 +295,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI {
         }
 
         private void Show_Revision_Based_Study(bool initial) {
-            new RevisionBasedStudy(PTPDeviceAPI.Devices.All,initial) { Owner=this }.ShowDialog();
+            new RevisionBasedStudy(Devices.All,initial) { Owner=this }.ShowDialog();
         }
         
         private void Vendor_Property_Cleanup() {
