@@ -448,7 +448,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
         /// </summary>
         private async void Button_Recalc_Plan_Click(object sender, RoutedEventArgs e)
         {
-            Browser_Log.Browser.NavigateToString(string.Empty);
+            Browser_Log.Browser.NavigateToString("<p> </p>");
 
             UIUtils.Cursor_Busy( );
             await ((IPartWizardEngineBaggage)Wizard).Recalc_Freq_Plan( );
