@@ -891,11 +891,12 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
                 return;
             }
 
-            // Architect boards never get the write prompt. Device.API is dereferenced here, so
-            // this line relies on an Online_Device_Detected state always carrying a non-null API.
+            // Architect boards never get the write prompt. Nor does a device with no API yet,
+            // since there is no board to write to.
             if (Button_Write_To_EVB.IsEnabled &&
                 Part_Wizard.Device != null &&
                 Part_Wizard.Device.State == DeviceStateID.SingleCompatibleEVB &&
+                Part_Wizard.Device.API != null &&
                 Part_Wizard.Device.API.Board_Type != BoardTypeID.Architect)
             {
                 // The first prompt happens when either timestamp is still missing. After that, a
@@ -978,9 +979,11 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
             while (true)
             {
                 // Any busy poll restarts the stopwatch, so a plan computation that keeps running
-                // delays the prompt without limit. The cast yields null when Wizard_Control is not
-                // a PartWizardWindow, and reading Is_Freq_Plan_Calc_Busy then throws.
-                if (Part_Wizard.Wizard_Data.Design.Computing_Frequency_Plan || (Part_Wizard.Wizard_Control as PartWizardWindow).Is_Freq_Plan_Calc_Busy)
+                // delays the prompt without limit. The window's busy flag is a WPF element's
+                // visibility, so it is read on the UI thread.
+                bool window_busy = false;
+                UIUtils.Run_On_UI_Thread_Sync(() => window_busy = (Part_Wizard.Wizard_Control as PartWizardWindow).Is_Freq_Plan_Calc_Busy);
+                if (Part_Wizard.Wizard_Data.Design.Computing_Frequency_Plan || window_busy)
                 {
                     sc.Restart();
                 }
