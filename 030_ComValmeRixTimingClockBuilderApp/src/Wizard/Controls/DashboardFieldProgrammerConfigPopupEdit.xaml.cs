@@ -60,8 +60,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
                 Prefs = _host.Prefs,
                 Use = FieldProgrammerUse.Engineering
             });
-            // Design may be null here, but Refresh reads _host.Design.Part unguarded, so a null
-            // Design fails on the first refresh.
+            // Design may be null here; Refresh treats a null Design as programmable-compatible.
             if (_host.Design != null) 
                 _host.Prefs?.Family?.Fix_Prefs(_host.Design, _host.Prefs);
 
@@ -83,7 +82,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
             Target_Label.Text = _host.FP.Target_Label;
             // A socketed programmer whose socket ID differs from the design's part cannot write
             // this design, so editing is disabled and a message is shown instead.
-            bool programmable = _host.FP.Is_Socketed && (_host.FP.Socket.ID != _host.Design.Part.FP_Socket_ID);
+            bool programmable = _host.FP.Is_Socketed && _host.Design != null && (_host.FP.Socket.ID != _host.Design.Part.FP_Socket_ID);
             if (programmable)
                 Programmable_Label.Text = "The attached field programmer is a '" + _host.Design.Part_Name + "' programmer, which cannot be used to write configurations.";
             Field_Programmer.IsEnabled = !programmable;
