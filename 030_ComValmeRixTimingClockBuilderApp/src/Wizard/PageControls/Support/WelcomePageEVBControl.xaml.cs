@@ -80,7 +80,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls.Support
                     // Start Design is enabled only when at least one sample project exists for the
                     // part; Start_Design relies on this set not being empty.
                     this.Button_EVB1.IsEnabled = api.Family_Service.EVB_Sample_Projects(api, api.Part_ID_Or_Fallback).Any();
-                    this.Button_EVB1.ToolTip = GQ.ZZ(9864) + api.Board_Label_Short + GQ.ZZ(9975) + api.Part_ID.ToString() + GQ.ZZ(10155) + Environment.NewLine + Environment.NewLine + GQ.ZZ(10258);
+                    this.Button_EVB1.ToolTip = GQ.ZZ(9864) + board_id_short + GQ.ZZ(9975) + api.Part_ID.ToString() + GQ.ZZ(10155) + Environment.NewLine + Environment.NewLine + GQ.ZZ(10258);
                 }
                 else
                     this.Button_EVB1.Visibility = Visibility.Collapsed;
