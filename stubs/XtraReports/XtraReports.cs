@@ -25,6 +25,8 @@ namespace DevExpress.XtraPrinting
 
     public enum ImageSizeMode { ZoomImage }
 
+    public enum PageInfo { Number, DateTime }
+
     public struct PaddingInfo
     {
         public int Left, Right, Top, Bottom;
@@ -77,7 +79,8 @@ namespace DevExpress.XtraReports.UI
     public class XRPageInfo : XRControl
     {
         public string Format = "{0}";
-        internal override IEnumerable<string> PrintedLines() { return new[] { string.Format(Format, DateTime.Now) }; }
+        public PageInfo PageInfo = PageInfo.Number;
+        internal override IEnumerable<string> PrintedLines() { return new[] { string.Format(Format, PageInfo == PageInfo.DateTime ? DateTime.Now : (object)1) }; }
     }
 
     public class XRLine : XRControl

@@ -72,6 +72,7 @@ namespace A {
             this.createdDate.Format = "{0:dd MMM yyyy}";
             this.createdDate.LocationFloat = new DevExpress.Utils.PointFloat(469.7918F, 64.79165F);
             this.createdDate.Name = "CreatedDate";
+            this.createdDate.PageInfo = DevExpress.XtraPrinting.PageInfo.DateTime;
             this.createdDate.Padding = new DevExpress.XtraPrinting.PaddingInfo(2, 2, 0, 0, 100F);
             this.createdDate.SizeF = new System.Drawing.SizeF(230.2083F, 23F);
             this.createdDate.StylePriority.UseTextAlignment = false;
