@@ -199,6 +199,7 @@ namespace ESX.OPN
         /// <returns></returns>
         public async Task SubmitOPNOrderAsync(SubmitOPNOrderResults requestParams)
         {
+            IPlan = null;
             try
             {
                 await SubmitOPNOrderInnerAsync(requestParams);
