@@ -84,9 +84,8 @@ namespace Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan
         {
             if (Error < 0.1)
             {
-                // Below 0.1 the ratio is formatted as it stands with a PPM suffix; it is not
-                // scaled by one million first.
-                return String.Format("{0} PPM", Error.Format(0));
+                // Below 0.1 the ratio is scaled by one million and formatted with a PPM suffix.
+                return String.Format("{0} PPM", (Error * 1000000).Format(0));
             }
             else
             {
