@@ -649,7 +649,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan
             con.Add(constraint);
 
             clocks.Vco = clocks.Vco_Dictionary[Si512xFreqPlan.OperationalPfd.Mid];
-            constraint = calc_m_and_n_constraints(input_freq, clocks, _Range_Min_Mid, _Range_Max_Mid);
+            constraint = calc_m_and_n_constraints(input_freq, clocks, Si512xFreqPlan.OperationalPfd.Mid);
             con.Add(constraint);
 
             // The High band is only tried with spread spectrum fully off, because the VCO search
@@ -1078,7 +1078,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan
                 }
                 // The plan's band is decided by the Fpfd actually reached for this M, and this can
                 // differ from the band the pair was searched under. A band whose key is already in
-                // Solution.Plans would make Add throw.
+                // Solution.Plans keeps the plan that was added first.
                 RationalFraction tmpPfd = input_freq / constraint.MDivider;
                 Si512xFreqPlan.OperationalPfd pfd_selection;
                 if (tmpPfd >= _Range_Min && tmpPfd < _Range_Max)
@@ -1100,7 +1100,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan
                     throw new FrequencyPlanUnrealizableException(DEFAULT_ERROR_MESSAGE_FROM_SOLVER);
                 }
 
-                if (!clocks.Vco_Dictionary.ContainsKey(pfd_selection))
+                if (!clocks.Vco_Dictionary.ContainsKey(pfd_selection) || Solution.Plans.ContainsKey(pfd_selection))
                 {
                     continue;
                 }
