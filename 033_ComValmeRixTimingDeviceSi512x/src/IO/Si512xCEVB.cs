@@ -258,8 +258,8 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 
 		public byte Read_514_Register(byte address)
 		{
-			// The address argument is not used; this returns one byte from wherever the device's
-			// register pointer currently points.
+			// The register pointer is set to the address first, then one byte is read from it.
+			I2C_Write(I2CDevice.Si514, address);
 			return I2C_Read(I2CDevice.Si514, 1)[0];
 		}
 
