@@ -49,10 +49,9 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Misc
             sb.Append("@\n");
             sb.AppendLine();
             sb.Append("Posted settings, not additional byte writes\n");
-            // Each FIELD entry is appended with no separator or newline, so all fields run
-            // together on one line.
+            // Each FIELD entry is written on its own line.
             foreach (var settingsCacheEntry in edut.Settings.Values)
-                sb.Append("FIELD[" + settingsCacheEntry.Name + "] = " + settingsCacheEntry.Value.ToString());
+                sb.Append("FIELD[" + settingsCacheEntry.Name + "] = " + settingsCacheEntry.Value.ToString() + "\n");
             sb.Append("@\n");
             File.WriteAllText(outfile, ((Object)sb).ToString());
         }
