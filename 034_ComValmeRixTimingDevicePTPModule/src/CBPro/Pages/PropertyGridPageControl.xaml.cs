@@ -115,14 +115,24 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro.Pages
                 Show_Jumper_Settings_Control.Visibility = Visibility.Hidden;
 
             Refresh();
-            // Handlers are added on every Show and never removed in this class, so showing the
-            // page again adds another Refresh for each change.
+            // Handlers are removed before being added and again in Leaving_Page, so showing the
+            // page again keeps a single Refresh for each change.
+            Config.PropertyChanged -= Config_PropertyChanged;
+            Config.Validator.Errors.PropertyChanged -= Config_PropertyChanged;
             Config.PropertyChanged += Config_PropertyChanged;
             Config.Validator.Errors.PropertyChanged += Config_PropertyChanged;
 
             // Cleared on each Show so every row is expanded again the first time it appears after
             // the page is reshown.
             Initial_Property_Expand_States.Clear();
+        }
+
+        protected override void Leaving_Page()
+        {
+            base.Leaving_Page();
+
+            Config.PropertyChanged -= Config_PropertyChanged;
+            Config.Validator.Errors.PropertyChanged -= Config_PropertyChanged;
         }
 
 
