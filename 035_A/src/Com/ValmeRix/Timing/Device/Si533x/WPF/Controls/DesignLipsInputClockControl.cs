@@ -52,8 +52,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF.Controls
             // Un Handler per a cada sortida. Aixi capturem els canvis el entrar en mode REG
             foreach (var o in design.Config.Outputs)
             {
-                // Every output is watched, not just the ones on this profile, because a Mode
-                // change on any output can add it to or drop it from the list.
+                // Every output is watched, not just the ones on this profile, because a Mode or
+                // profile index change on any output can add it to or drop it from the list.
                 o.Add_PropertyChanged_Weak_Handler(this.Output_PropertyChanged);
             }
 
@@ -67,8 +67,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF.Controls
          */
         private void Output_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            // Only Mode changes matter here: a Disabled output is filtered out of the list.
-            if (e.PropertyName == ClockConfig.Mode_Key)
+            // Mode and profile index changes matter here: a Disabled output is filtered out of the
+            // list, and the profile index decides which profile an output belongs to.
+            if (e.PropertyName == ClockConfig.Mode_Key || e.PropertyName == Si533xClockOutputConfig.Profile_Index_Key)
             {
                 this.UpdateView();
             }
