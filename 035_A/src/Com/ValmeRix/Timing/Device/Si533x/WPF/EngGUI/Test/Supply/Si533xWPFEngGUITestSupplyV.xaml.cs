@@ -86,22 +86,32 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF.EngGUI.Test.Supply
             // Held for the whole of Setup, including the awaits, so filling the combo and setting
             // the checkbox from the board state do not trigger writes.
             Inhibit_Eventing++;
-            Fill_Voltage_Combo();
-            bool Is_Enabled = false;
-            var Regulator = Regulator_ID;
-
-            if (!this.Is_Design_Time())
+            try
             {
-                // Regulator is copied into a local before the lambda so the dependency property is
-                // read on the UI thread only.
-                await LXK.Execute_Async_Context("Read the regulator enable" + Regulator.ToString(), () => {
-                    Is_Enabled = this.Si533x.CEVB.Read_Voltage_Regulator_Enable(Regulator);
-                });
-                Enable_Checkbox.IsChecked = Is_Enabled;
-                await Read_Voltage();
+                Fill_Voltage_Combo();
+                bool Is_Enabled = false;
+                var Regulator = Regulator_ID;
+
+                if (!this.Is_Design_Time())
+                {
+                    // Regulator is copied into a local before the lambda so the dependency property is
+                    // read on the UI thread only.
+                    await LXK.Execute_Async_Context("Read the regulator enable" + Regulator.ToString(), () => {
+                        Is_Enabled = this.Si533x.CEVB.Read_Voltage_Regulator_Enable(Regulator);
+                    });
+                    Enable_Checkbox.IsChecked = Is_Enabled;
+                    await Read_Voltage();
+                }
+                Update_UI();
             }
-            Update_UI();
-            Inhibit_Eventing--;
+            catch (Exception exc)
+            {
+                Show_Error_Message(exc, "Could not read the regulator state");
+            }
+            finally
+            {
+                Inhibit_Eventing--;
+            }
         }
 
         public async Task<RegulatorMeasurement> Update_Measurement(bool Do_Settle_Time)  
@@ -304,8 +314,14 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF.EngGUI.Test.Supply
         {
             var Regulator = Regulator_ID;
             Inhibit_Eventing++;
-            Voltage_Combo.Selection = Si533x.CEVB.Read_Voltage(Regulator);
-            Inhibit_Eventing--;
+            try
+            {
+                Voltage_Combo.Selection = Si533x.CEVB.Read_Voltage(Regulator);
+            }
+            finally
+            {
+                Inhibit_Eventing--;
+            }
         }
 
         protected void Regulator_ID_Changed(DependencyPropertyChangedEventArgs e)
