@@ -44,10 +44,10 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF
 				"Output_Current"
 				);
 
-			// Both editors are bound to the same "Output_Current" property of profile 0.
+			// The slew rate editor is bound to the "Slew_Rate" property of profile 0.
 			SlewRateEdit.Bind(
 				design.Config.Misc.Profiles[0],
-				"Output_Current"
+				"Slew_Rate"
 				);
 		}
 
