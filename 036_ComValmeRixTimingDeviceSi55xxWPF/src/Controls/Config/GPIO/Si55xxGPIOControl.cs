@@ -23,9 +23,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.GPIO
 
       public void Bind(Si55xxDesign design)
          {
-         // The first Bind builds the grid for this design's pins. Later calls only refresh the
-         // existing rows, so a design with a different pin list would keep the old rows.
-         if (DA == null)
+         // A Bind with a new design builds the grid for that design's pins. Later calls with the
+         // same design only refresh the existing rows.
+         if (DA != design)
             {
             DA = design;
 
