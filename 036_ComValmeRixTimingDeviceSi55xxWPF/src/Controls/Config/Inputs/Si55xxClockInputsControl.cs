@@ -120,8 +120,8 @@ public partial class Si55xxClockInputsControl : UserControl, ISi55xxDesignBind {
 				row.m_label1,
 				row.m_stateControl,
 				row.m_bufferControl1,
-				row.m_pllSelectControl, row.m_holdoverControl,
-				row.m_frequencyControl
+				row.m_pllSelectControl, row.m_frequencyControl,
+				row.m_holdoverControl
 			);
 			helper.Add_Row(row);
 		}
