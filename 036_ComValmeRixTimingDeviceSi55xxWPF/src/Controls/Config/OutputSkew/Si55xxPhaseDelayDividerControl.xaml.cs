@@ -75,7 +75,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.OutputSkew {
         /// </summary>
         public void Enable_Disable() {
             bool enable_dynamic = Design.Die_Revision_For_Write > Si55xxDieRevision.A1;
-            Static_Helper.Spin_Edit.IsEnabled = Static_Helper.TB_Actual.IsEnabled && enable_dynamic ? true : false;
+            Dynamic_Helper.Spin_Edit.IsEnabled = Dynamic_Helper.TB_Actual.IsEnabled && enable_dynamic ? true : false;
         }
 
         /// <summary>
