@@ -18,14 +18,16 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Outputs
         }        
         public void Bind(Si55xxOutputFormat format)
         {
-            // Unhook both the output and its supply group from the old format, matching the two
+            // Unhook the format, its output and its supply group from the old format, matching the
             // subscriptions made below.
             if (this.format != null)
             {
+                this.format.PropertyChanged -= Format_PropertyChanged;
                 this.format.Output.PropertyChanged -= Output_PropertyChanged;
                 this.format.Output.Supply_Group.PropertyChanged -= Group_PropertyChanged;
             }
             this.format = format;
+            this.format.PropertyChanged += Format_PropertyChanged;
             this.format.Output.PropertyChanged += Output_PropertyChanged;
             this.format.Output.Supply_Group.PropertyChanged += Group_PropertyChanged;
             Update_States();
