@@ -20,10 +20,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Outputs
         Si55xxDesign Design => output?.Design;
         public override void Bind(IClockConfig output)
         {
-            // Only the first bound output subscribes to its supply group; later binds keep the
-            // earlier output and its handler.
-            if (this.output == null)
+            // A newly bound output replaces the earlier one and its supply group handler.
+            if (this.output != output)
             {
+                if (this.output != null)
+                    this.output.Supply_Group.PropertyChanged -= Group_PropertyChanged;
                 this.output = output as Si55xxOutputConfig;
                 this.output.Supply_Group.PropertyChanged += Group_PropertyChanged;
             }
