@@ -22,9 +22,13 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.PLLs
 
         public void Bind(Si55xxDesign design)
         {
-            // attach item value changed event when design is loaded initially
-            if (this.design == null)
+            // attach item value changed event when a different design is loaded
+            if (this.design != design)
             {
+                if (this.design != null)
+                {
+                    this.design.Config.PLLs.ItemPropertyChanged -= this.PLLs_ItemPropertyChanged;
+                }
                 design.Config.PLLs.ItemPropertyChanged += this.PLLs_ItemPropertyChanged;
             }
 
