@@ -113,11 +113,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.Generic.Internal
 					{
 						Si55xxFWAPI.PhaseReadoutResult rez = FW_API.PHASE_READOUT(i);
 
-						// Passing the negated flag as bad_if marks the level the flag currently
-						// has as Bad on the HIGH/LOW lines.
-						Add_High_Low_Display(rez.ERR_CYC, !rez.ERR_CYC, ref html_sb);
-						Add_High_Low_Display(rez.ERR_TSP, !rez.ERR_TSP, ref html_sb);
-						Add_High_Low_Display(rez.ERR_LOS, !rez.ERR_LOS, ref html_sb);
+						// For the error flags HIGH is the Bad level, so bad_if is true on the
+						// HIGH/LOW lines.
+						Add_High_Low_Display(rez.ERR_CYC, true, ref html_sb);
+						Add_High_Low_Display(rez.ERR_TSP, true, ref html_sb);
+						Add_High_Low_Display(rez.ERR_LOS, true, ref html_sb);
 
 						// The readout is scaled by 1e-12 and shown in seconds; for example 250
 						// becomes 2.5e-10 s.
@@ -129,7 +129,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.Generic.Internal
 
 						// For the valid flag HIGH is the Good level, the opposite of the error
 						// flags.
-						Add_High_Low_Display(rez.PHRDG_VALID, rez.PHRDG_VALID, ref html_sb);
+						Add_High_Low_Display(rez.PHRDG_VALID, false, ref html_sb);
 					}
 				}
 				catch (Exception ex)
