@@ -49,14 +49,16 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 
         void PLLs_ItemPropertyChanged(object sender, CollectionItemChangedEventArgs e)
         {
+            if (!this.Is_Current_Page)
+                return;
             this.Update_Buttons();
         }
 
 
         void Update_Buttons()
         {
-            // This update has no current-page guard, so a PLL change made while another page is
-            // showing also sets this page's Next state.
+            // This update has no current-page guard; the PLL handler only calls it while this
+            // page is current.
             bool b = !this.Design.Meta.Check_Output_Divider_Topology().Has_Error;
             this.Wizard.Set_Button_Enable(WizardButtonID.Next, b);
         }
