@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
 		{
 			get
 			{
-				return this.list.GetType();
+				return this.list[this.index].GetType();
 			}
 		}
 
