@@ -127,7 +127,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
             if (!string.IsNullOrWhiteSpace(val))
             {
                 if (!System.Text.RegularExpressions.Regex.IsMatch(val,
-                    @"\b\d{1,3}\.\d{1,3}\.\d{1,3}\.\d{1,3}\b"))
+                    @"\A(?:(?:25[0-5]|2[0-4]\d|[01]?\d?\d)\.){3}(?:25[0-5]|2[0-4]\d|[01]?\d?\d)\z"))
                 {
                     Add_Error(prop_name, "Invalid IP Address!");
                     return;
@@ -147,7 +147,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
             if (!string.IsNullOrWhiteSpace(val))
             {
                 if (!System.Text.RegularExpressions.
-                    Regex.IsMatch(val, @"\b\d{1,3}\.\d{1,3}\.\d{1,3}\.\d{1,3}\b"))
+                    Regex.IsMatch(val, @"\A(?:(?:25[0-5]|2[0-4]\d|[01]?\d?\d)\.){3}(?:25[0-5]|2[0-4]\d|[01]?\d?\d)\z"))
                 {
                     Add_Error(prop_name, err_msg);
                     return;
