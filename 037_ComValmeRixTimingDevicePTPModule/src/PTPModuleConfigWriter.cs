@@ -592,7 +592,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
             foreach (var p in c.Ports.Where(l => !c.Ports.Port_Disabled(l.ID, l.Port)))
             {
                 int x = p.ID;
-                string cmd = O_Cmd("PTPPTMO" + x.ToString() + ",");
+                string cmd = O_Cmd("PTPPTMO" + x.ToString());
                 // On the M64 board the port ID is left out of the command name.
                 if (c.Module.Board_Type == MxxBoardType.M64) { cmd = O_Cmd("PTPPTMO"); }
 
