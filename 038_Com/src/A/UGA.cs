@@ -30,7 +30,7 @@ namespace A
 			Si5332PinControlledFunction function = _SS.N_Divider_Index == 0 ? Si5332PinControlledFunction.Frequency_Select_N0 : Si5332PinControlledFunction.Frequency_Select_N1;
 			Pin_Function.XR(function, _SS);
 			Editing_Profile.OZ(_SS.Profile1);
-			Spread_Output.Bind(_SS.Profile1, nameof(Si5332SpreadSpectrumConfig.Profile1_Output));
+			Spread_Output.Bind(_SS, nameof(Si5332SpreadSpectrumConfig.Profile1_Output));
 
 			// Weak handlers let this control be collected without unsubscribing from the
 			// longer-lived config objects.
