@@ -185,11 +185,11 @@ namespace Com.ValmeRix.Timing.Device.Si5332.UI.WPF.Output
       Si5332PinControlledFunction control_function = Get_My_Control_Function ();
       bool input_needed = true;
 
-      // Scans all input pins, not only those relevant to the package or selection, and takes the
-      // first pin with the flag.
-      foreach (Si5332PinConfig pin in Design.Config.Misc.Input_Pins)
+      // Scans the input pins relevant to the package and selection, and takes the first pin with
+      // the flag.
+      foreach (Si5332PinConfig pin in Get_Input_Pins ())
       {
-        if (Enum_Methods.Is_Flag_Set (pin.Control_Functions, control_function))
+        if (control_function != 0 && Enum_Methods.Is_Flag_Set (pin.Control_Functions, control_function))
         {
           Select (pin);
           input_needed = false;
