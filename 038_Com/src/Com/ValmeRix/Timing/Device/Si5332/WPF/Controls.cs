@@ -126,7 +126,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
 
         void Clock_PropertyChanged(Object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == ClockConfig.Mode_Key)
+            if (e.PropertyName == ClockConfig.Mode_Key || e.PropertyName == "Input_Use")
                 Update_Version();
         }
 
