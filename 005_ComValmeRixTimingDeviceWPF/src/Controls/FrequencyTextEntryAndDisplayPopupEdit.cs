@@ -93,9 +93,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 			// A null clock is accepted; the caption then goes empty and the combo is disabled.
 			Clock = clock;
 
+			Event_Subscription_Helper.Wireup(Clock);
 			if (Clock != null)
 			{
-				Event_Subscription_Helper.Wireup(Clock);
 				Validation_Error = Clock.Error_For_Frequency_Editor();
 			}
 

@@ -84,8 +84,9 @@ public class OutputClockPopupEdit : PopupEditControlWithManager<OutputClockEdito
     {
         Clock = clock ;
 
+        // Wireup drops the earlier clock's handler, also when the new clock is null.
+        Sub_Helper.Wireup(Clock) ;
         if ( Clock != null ) {
-            Sub_Helper.Wireup(Clock) ;
             Validation_Error =  Clock.Error_For_Frequency_Editor() ;
         }
 
@@ -237,7 +238,9 @@ public class OutputClockPopupEdit : PopupEditControlWithManager<OutputClockEdito
     void UI_Validate()
     {
         Fit_Caption() ;
-        Validation_Error = Clock.Error_For_Frequency_Editor() ;
+        if ( Clock != null ) {
+            Validation_Error = Clock.Error_For_Frequency_Editor() ;
+        }
     }
 }
 }
