@@ -224,7 +224,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.Controls.Si5332
             var count = 0;
             // These packages have no inputs 6 and 7, so those radios are hidden whatever their pin
             // setting says.
-            if (Design.Config.Misc.Package_Type==Si5332PackageType.Type_3x3 || Design.Config.Misc.Package_Type == Si5332PackageType.Type_4x4_QFN20)
+            var smallPackage = Design.Config.Misc.Package_Type==Si5332PackageType.Type_3x3 || Design.Config.Misc.Package_Type == Si5332PackageType.Type_4x4_QFN20;
+            if (smallPackage)
             {
                 Control_Radio_In6.Visibility = Visibility.Collapsed;
                 Control_Radio_In7.Visibility = Visibility.Collapsed;
@@ -232,7 +233,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.Controls.Si5332
             foreach (var pinConfig in Design.Config.Misc.Input_Pins)
             {
                 var radio = Get_Radio_For_Input_Index(pinConfig.Index);
-                if (radio != null)
+                if (radio != null && !(smallPackage && (pinConfig.Index == 6 || pinConfig.Index == 7)))
                 {
                     if (pinConfig.Control_Function_Selection == Si5332PinControlledSelection.Enabled)
                     {
