@@ -45,7 +45,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
         if (!cdc_usage_bullet_list.ListItems.Contains(_ClockSynthesizer))
         {
           // Must run before _RollOffLimit can be removed below, since it is the insertion anchor.
-          cdc_usage_bullet_list.ListItems.InsertBefore(_RollOffLimit, _ClockSynthesizer);
+          if (cdc_usage_bullet_list.ListItems.Contains(_RollOffLimit))
+            cdc_usage_bullet_list.ListItems.InsertBefore(_RollOffLimit, _ClockSynthesizer);
+          else
+            cdc_usage_bullet_list.ListItems.Add(_ClockSynthesizer);
         }
       }
       else
