@@ -81,7 +81,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF
         }
         show_pin_errors = true;
       }
-      else if (design.Config.Outputs.Items.All(o => o.Mode == ClockConfigMode.Frequency) || !are_pins_checked)
+      else if (!design.Config.Outputs.Items.All(o => o.Mode == ClockConfigMode.Frequency) && are_pins_checked)
       {
         inputPinErrorTextBlock.Text = "This setting is only available when all outputs are in Frequency mode";
         show_pin_errors = true;
