@@ -62,6 +62,33 @@ namespace Tests
 			Assert.Equal(new[] { 32, 2047, 8 }, new[] { top.Divider_1, top.Divider_2, top.Divider_3 });
 		}
 
+		// Si512x plan: an output one part in ten thousand off its wanted frequency shows its
+		// error in parts per million, not as the bare ratio rounded to 0.
+		[Fact]
+		public void Si512x_small_output_error_is_shown_in_parts_per_million()
+		{
+			var output = new Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan.Si512xFreqPlanOutputFrequency { Wanted_Frequency = 10000000, Calculated_Frequency = 10001000 };
+			Assert.Equal("100 PPM", output.ToErrorString());
+		}
+
+		// Si514 NVM export: each posted setting is written on a line of its own, so the file
+		// reads back field by field.
+		[Fact]
+		public void Si514_nvm_export_writes_each_field_on_its_own_line()
+		{
+			var edut = new Com.ValmeRix.Timing.Device.Si514.IO.Si514EasyDUT();
+			edut.Set_Frequency(100000000);
+			string file = System.IO.Path.GetTempFileName();
+			try
+			{
+				Si512xImportExportUtils.Export_514_NVM(edut, file);
+				var fields = System.IO.File.ReadAllLines(file).Where(line => line.StartsWith("FIELD[")).ToList();
+				Assert.True(fields.Count > 1);
+				Assert.All(fields, line => Assert.Matches(@"^FIELD\[\w+\] = \d+$", line));
+			}
+			finally { System.IO.File.Delete(file); }
+		}
+
 		// D1 new design: the simulated families make a design with their part's clocks.
 		[Fact]
 		public void SiMock_new_designs_carry_their_parts_clocks()

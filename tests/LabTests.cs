@@ -5,6 +5,7 @@ using System.ServiceModel;
 using Com.ValmeRix.Timing.Device.OPN;
 using Com.ValmeRix.Timing.Device.OPNServiceAndReport.StandIn;
 using ESX.OPN;
+using LabVariable = Com.ValmeRix.Timing.Lab.Project.ProjectItems.LabProjectVariable;
 using Xunit;
 
 namespace Tests
@@ -36,6 +37,17 @@ namespace Tests
                 Assert.Equal(project.Save_To_String(), back.Save_To_String());
             }
             finally { System.IO.File.Delete(file); }
+        }
+
+        // D3 Timing Lab: an Int64 array variable holding 64-bit numbers, and a UInt64 one holding
+        // unsigned 64-bit numbers, write into the generated script instead of being refused.
+        [Fact]
+        public void Lab_64_bit_array_variables_write_into_the_script()
+        {
+            var project = new Com.ValmeRix.Timing.Lab.Project.LabProject();
+            project.Variables.Add(new LabVariable { Dimension = LabVariable.DimensionID.Array, Type = LabVariable.TypeID.Int64, Name = "counts", Value = new A.THK(new long[] { 5000000000L, -7L }) });
+            project.Variables.Add(new LabVariable { Dimension = LabVariable.DimensionID.Array, Type = LabVariable.TypeID.UInt64, Name = "codes", Value = new A.THK(new ulong[] { 6000000000UL }) });
+            Assert.Null(Record.Exception(() => project.GenerateCode("Sweep")));
         }
 
         // OPN: the client reaches the service named by the endpoint setting; a login is answered,
