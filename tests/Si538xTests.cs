@@ -61,6 +61,23 @@ namespace Tests
 			Assert.Null(conditions.Eval_If_Present("Holdover_Period"));
 		}
 
+		// A port's static IP address and subnet mask must be whole dotted quads of octets 0 to 255
+		// (PTPModuleConfigDynamicPropertyValidator); an octet above 255 or text around the quad
+		// is an error, as the writer puts the text as it stands into the PTPORT command.
+		[Fact]
+		public void PTP_module_validator_refuses_a_malformed_ip_address_and_subnet_mask()
+		{
+			var design = (PTPModuleDesign)new PTPModulePartFamilyService().Create_New_Design(PartID.M88);
+			var validator = new PTPModuleConfigDynamicPropertyValidator(design.Config);
+
+			validator.Validate_IP_Address("192.168.1.300", design.Config.Ports[0]);
+			Assert.NotNull(validator["IP_Address"]);
+			validator.Validate_IP_Address("192.168.1.30", design.Config.Ports[0]);
+			Assert.Null(validator["IP_Address"]);
+			validator.Validate_Subnet_Mask("255.255.255.0/24");
+			Assert.NotNull(validator["Subnet_Mask"]);
+		}
+
 		// D3: a new M88 design made by its family service, given the three required choices, and
 		// written by the config writer; with SyncE on, DSPLL A takes the SyncE commands (PLLCFG1).
 		[Fact]
