@@ -23,7 +23,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy
 			public enum Si5335LoopBandwidthOption
 			{
 				Bw1M6, Bw475k,
-				// Members the callers name that the first commit lacks (values of their own).
+				// Members that callers name, with values of their own.
 				Bw65k, PllBypass
 			}
 

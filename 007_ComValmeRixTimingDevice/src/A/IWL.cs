@@ -23,7 +23,7 @@ namespace A
 			FormattedText = Fixed_Width,
 			DelimitedText = Tab,
 			Text = Fixed_Width,
-			// The Python debug window's form (030): an HTML table, to be placed in a page's body.
+			// The ClockBuilder app's Python debug window's form: an HTML table, to be placed in a page's body.
 			HTML_Body = 5
 		}
 
@@ -52,7 +52,7 @@ namespace A
 		/// Fixed_Width (and FPB, ZZ) pads every column to its widest cell and underlines the
 		/// header; Tab and CSV separate the cells, CSV quoting cells that hold a comma or quote.
 		/// </summary>
-		/// <summary>The text table's plain form (the Si5332 settings compare, 018) is the fixed-width form.</summary>
+		/// <summary>The text table's plain form (the Si5332 settings compare) is the fixed-width form.</summary>
 		public string To_String(Com.ValmeRix.Timing.Misc.TextTable.OutputFormat format)
 		{
 			return To_String(format == Com.ValmeRix.Timing.Misc.TextTable.OutputFormat.Tab ? OutputFormat.Tab

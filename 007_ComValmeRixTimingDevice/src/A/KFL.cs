@@ -100,7 +100,7 @@ namespace A
 			ZZ = value;
 		}
 
-		// The Si5332 NVM export's names for the address and data (018).
+		// The Si5332 NVM export's names for the address and data.
 		public uint Register_Address { get { return WZ; } }
 		public byte Data { get { return ZZ; } }
 
@@ -137,7 +137,7 @@ namespace A
 			Add(new WFL(register.Address, register.Value));
 		}
 
-		// The Si538x write tasks' names (026).
+		// The Si538x write tasks' names.
 		public string Desc;
 
 		/// <summary>The writes of the task: the script itself.</summary>
@@ -193,7 +193,7 @@ namespace A
 			return sb.ToString();
 		}
 
-		// The Si5332 design's pre- and post-write tasks (018) build their scripts with these.
+		// The Si5332 design's pre- and post-write tasks build their scripts with these.
 		// A comment and a blank line are annotations; a page step writes its value to the page
 		// register with the mask given. The section markers (Begin, End, Exit; Finish above) and the
 		// wait have no form stated in the code (no text, no wait length), so they add no step.

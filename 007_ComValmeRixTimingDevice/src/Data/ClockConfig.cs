@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 	{
 		public static readonly string Name_Key;
 		public static readonly string Mode_Key;
-		/// <summary>The placeholder that 028's port diagrams replace with the ZDB output (not stated in the code: worded from its name).</summary>
+		/// <summary>The placeholder that the Si538x WPF port diagrams replace with the ZDB output (not stated in the code: worded from its name).</summary>
 		public const string kZDBKeyword = "ZDB_KEYWORD";
 
 		public ClockConfig()

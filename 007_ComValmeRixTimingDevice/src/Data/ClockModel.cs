@@ -30,7 +30,7 @@ public enum ClockConfigMode
   /// Written to XML as "ZDB" rather than by its member name.
   /// </summary>
   [XmlEnum ("ZDB")] ZDM,
-  // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+  // Members that callers name, with the same value where only the spelling differs.
   Accept = 4,
   Active,
   Auto,
@@ -125,7 +125,7 @@ public enum ClockConfigMode
   Source,
   // The Si538x output views' name for a mode not known yet.
   Null = Unknown,
-  // Kept as the one alias: the first commit's [XmlEnum] spells ZDM as "ZDB".
+  // Kept as the one alias: the [XmlEnum] on ZDM spells it "ZDB".
   ZDB = ZDM,
   OFF = Off,
   ON = On,
@@ -143,7 +143,7 @@ public enum ClockConfigMode
 public enum ClockType
 {
   Input, Output, Other,
-  // Members the callers name that the first commit lacks (values of their own).
+  // Members that callers name, with values of their own.
   CRAM = 3,
   Clock_Source,
   Clock_Source_LOS,
@@ -169,7 +169,7 @@ public enum ClockPairMode
   [XmlEnum ("DCLCK")] DCLK,
   SYSREF, SYSCLK
   , OnePPS,
-  // Members the callers name that the first commit lacks (values of their own).
+  // Members that callers name, with values of their own.
   DIFFERENTIAL = 5,
   Disabled,
   Pair,
@@ -181,7 +181,7 @@ public enum ClockPairMode
 public enum ClockPairConfigMode
 {
   JESD204_Only, One_PPS_Only, Both,
-  // Members the callers name that the first commit lacks (values of their own).
+  // Members that callers name, with values of their own.
   Default,
   IntGroup,
   NonIntGroup,
@@ -212,7 +212,7 @@ public enum CrosstalkState
   /// Matches any harmonic but never the fundamental alone.
   /// </summary>
   Harmonic_Any = Harmonic_Second | Harmonic_Third | Harmonic_Fourth,
-  // Members the callers name that the first commit lacks (values of their own).
+  // Members that callers name, with values of their own.
   PROBABLE = 16,
   Present,
   Undefined,

@@ -4,7 +4,7 @@ namespace Com.ValmeRix.Timing.Device.Data;
 public enum DescriptionMode
 {
   Wizard, Verbose,
-  // Members the callers name that the first commit lacks (values of their own).
+  // Members that callers name, with values of their own.
   Default,
   Full,
   MetaPart
@@ -15,7 +15,7 @@ public enum DescriptionMode
 public enum DesignCheckCategory
 {
   Error, Warning, Note,
-  // Members the callers name that the first commit lacks (values of their own).
+  // Members that callers name, with values of their own.
   Design,
   Errata,
   Rules,
@@ -40,7 +40,7 @@ public enum DesignReportUse
   PublicOPNDataSheetAddendum,
   BasePartDataSheetAddendum,
   PlanWidgetAndDashboard,
-  // Members the callers name that the first commit lacks (values of their own).
+  // Members that callers name, with values of their own.
   Customer,
   Datasheet,
   Release
@@ -56,7 +56,7 @@ public enum DesignWriteOrder
   /// Names the two possible sequences.
   /// </summary>
   ConfigThenPlan, PlanThenConfig,
-  // Members the callers name that the first commit lacks (values of their own).
+  // Members that callers name, with values of their own.
   B_First_A_Second,
   MCU_After
 

@@ -64,7 +64,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 			/// Checks access to read protected info.
 			/// </summary>
 			EngineeringIfAllowedElseCustomer,
-			// Members the callers name that the first commit lacks (values of their own).
+			// Members that callers name, with values of their own.
 			AllActiveSettings,
 			COMPLETE_OP,
 			CSharpSetup,
@@ -84,7 +84,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 			BasePart,
 			OPN,
 			APITest,
-			// Members the callers name that the first commit lacks (values of their own).
+			// Members that callers name, with values of their own.
 			Customer,
 			Customer_Distribution,
 			Designer,

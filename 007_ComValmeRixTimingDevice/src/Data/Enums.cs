@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
    public enum IntegrationBandwidthMode {
       Manual,
       Automatic,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Ultra_Low_band
 
    }
@@ -35,7 +35,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
       None,
       Profile,
       Global,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Undefined,
 
    }
@@ -47,7 +47,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
       Off  = 0,
       Master,
       Profile,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Enabled,
       GPIO_Mode,
       Grid_Simple,
@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
       Allow,
       Disallow,
       NotApplicable,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members that callers name, with the same value where only the spelling differs.
       After,
       Automatic,
       BackToFront,
@@ -175,7 +175,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
       HSTL,
       SSTL,
       Custom,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members that callers name, with the same value where only the spelling differs.
       Analog_Reference = 14,
       Bypass,
       Bypass_With_Pre_Divider,
@@ -251,7 +251,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
       StopMid,
       StopHigh,
       HiZ,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members that callers name, with the same value where only the spelling differs.
       DISABLED_LO = 4,
       Disable_Low_Centered_SSC,
       Fast,
@@ -269,7 +269,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
    public enum TimingUIUtilsWriteTarget {
       DUT,
       DeviceAPI,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Si5500X
 
    }

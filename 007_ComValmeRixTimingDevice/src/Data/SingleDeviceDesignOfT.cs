@@ -1690,7 +1690,7 @@ namespace Com.ValmeRix.Timing.Device.Data
         {
             SingleVersionPerPart,
             SinglePartMultiVersion,
-            // Members the callers name that the first commit lacks (values of their own).
+            // Members that callers name, with values of their own.
             Completely_Embed_Driver,
             Part_And_Version,
             Per_Revision,

@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.EC
         {
             public int Start;
             public int Stop;
-            // The Si5332 burner's names for the range (018).
+            // The Si5332 burner's names for the range.
             public int Minimum { get { return Start; } }
             public int Maximum { get { return Stop; } }
         }
@@ -71,7 +71,7 @@ namespace Com.ValmeRix.Timing.Device.EC
         public class FirmwareProgressEventArgs : EventArgs
         {
             public int CurrentProgress;
-            // The Si5332 burner's name (018).
+            // The Si5332 burner's name.
             public int Percentage { get { return CurrentProgress; } }
         }
 

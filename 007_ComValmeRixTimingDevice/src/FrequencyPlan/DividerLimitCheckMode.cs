@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
    public enum DividerLimitCheckMode {
       RangeOnly,
       RangeAndBitDepth,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Allow_Fractional,
       CanStore,
       Check_For_Next_Larger_By_Continuing_Division,

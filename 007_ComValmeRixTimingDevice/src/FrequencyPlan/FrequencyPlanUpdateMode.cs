@@ -12,7 +12,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
       AlwaysCalculate,
       CalculateIfNotInDesign,
       CalculateIfOutOfDateOrNotInDesign,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       ACTIVE_FIELDS,
       As_Fallback_If_Present,
       If_Valid,

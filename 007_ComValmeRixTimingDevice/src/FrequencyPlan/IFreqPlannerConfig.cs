@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
 
       Si538xMinNDivider,
       Si538xMinFracNDivider,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Double,
       FreqDouble,
       Int64,

@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.IO
         {
             XLS,
             CSV,
-            // Members the callers name that the first commit lacks (values of their own).
+            // Members that callers name, with values of their own.
             DUT_Baseline_3,
             HEX8,
             PSNV,

@@ -583,7 +583,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			/// </summary>
 			NotSafe = 0,
 			Safe    = 1,
-			// Members the callers name that the first commit lacks (values of their own).
+			// Members that callers name, with values of their own.
 			Empty,
 			Not_In_Socket,
 			SOCKETED,
@@ -601,7 +601,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			Green = 0,
 			Red   = 1,
 			Off   = 2,
-			// Members the callers name that the first commit lacks (values of their own).
+			// Members that callers name, with values of their own.
 			FLASH = 3,
 			ON
 
@@ -652,7 +652,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			QFN48        = 5,
 			QFN40        = 6,
 			QFN32        = 7,
-			// Members the callers name that the first commit lacks (values of their own).
+			// Members that callers name, with values of their own.
 			I2C_QFN,
 			SPI_QFN20,
 			SPI_RJ10

@@ -103,7 +103,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			None   = 0x0,
 			Family = 0x1,
 			All    = Family,
-			// Members the callers name that the first commit lacks (values of their own).
+			// Members that callers name, with values of their own.
 			Comms_Plus_Part_Number_Note
 
 		} // ToStringExtra

@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       None,
       PartialReadback,
       FullReadback,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Bench = 3,
       FailWithInvalidWrite,
       Full,
@@ -44,7 +44,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       MCU_SPI,
       MCU_I2C,
       None,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Burst_Read_Write = 10,
       C1M2,
       Comm_Only,
@@ -185,7 +185,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Program = 1,
       Config  = 2,
       Both    = Program | Config,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       FROM_DESIGN,
       FROM_DEVICE,
       Regs_Only,
@@ -197,7 +197,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum GPOMode {
       OpenDrain,
       PushPull,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       CMOS = 2,
       Open_Drain_Pull_Low,
       QuasiBidirectional,
@@ -208,7 +208,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum I2CBus {
       Peripheral,
       DUT,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members that callers name, with the same value where only the spelling differs.
       Bit_Bang,
       Bridge,
       Bus1,
@@ -248,7 +248,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Socket,
       Wire,
       Auto_Detect,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       NVM = 3,
       OP_V2,
       Readonly,
@@ -266,7 +266,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       NVM_Burn_Tool,
       DUT_Tester,
       CLI_Read_Write,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Command_Line,
       Device_Selection,
       Engineering,
@@ -288,7 +288,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       SPI3Wire,
       SPI4Wire,
       I2C,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Direct,
       FROM_EEPROM,
       Full_Indirect_Decorator_I2C,
@@ -318,7 +318,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Programming       = 1 << 3,
       Legacy_Programming= 1 << 4,
       Instrument        = 1 << 5,
-      // Members the callers name that the first commit lacks; none of them is combined with another, so they
+      // Members that callers name; none of them is combined with another, so they
       // number on from the first free bit.
       AOX = 1 << 6,
       Architect,
@@ -383,7 +383,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 
       I2C_Bus_Speed,
       SPI_Bus_Speed,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Comms_Mode,
       Family_Edit,
       I2C,
@@ -400,7 +400,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       V1P80,
       V2P50,
       V3P30,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       NONE,
       UP3,
       Undefined,
@@ -425,7 +425,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Si533x,
       Si535x,
       Si55xx,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Auto,
       Fixed_BSPI_Only,
       GENERIC_WITH_I2C_SCAN,
@@ -477,7 +477,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       CSV,
       CCode,
       NVM_Export,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       C_Header,
       Defaults_OFF,
       Field_Programming_File,
@@ -498,7 +498,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       AllRegisters,
       [System.Obsolete]
       SettingBySetting,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       NVM_ONLY,
       Partial,
       Safe
@@ -515,7 +515,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum FirmwareExportType {
       StandAloneFirmware,
       BootRecord,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       FLASH = 2,
       Firmware,
       Firmware_And_Boot_Record,
@@ -533,7 +533,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
    public enum DUTCommandMode {
       RegisterCommands,
       LowLevelCommands,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       API,
       Basic,
       Hardware_Command,
@@ -551,7 +551,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       ByOrderDefined,
       ByAddress,
       BySettingName,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Adhere_To_Usage,
       ByDutOrder,
       INTERNAL_ORDER,
@@ -566,7 +566,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       Customer,
       EVB,
       Both,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Device_Part_Select,
       MCH,
       Output_Overrides,
@@ -593,7 +593,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       CustomerVolatile,
       CustomerNonVolatile,
       CustomerFlash,
-      // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+      // Members that callers name, with the same value where only the spelling differs.
       A10_Or_B,
       ALL,
       Autoprogrammer,
@@ -667,7 +667,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       AllUserRegisters,
       AllNonSpecialUserRegisters,
       DesignManagedOnly,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       All,
       AllRegistersRequiredAndNeeded,
       CEVB_Ctrl,

@@ -23,7 +23,7 @@ namespace Com.ValmeRix.Timing.Device.IO
         {
             ByOrderDefined,
             ByAddress,
-            // Members the callers name that the first commit lacks (values of their own).
+            // Members that callers name, with values of their own.
             NotWorseThan,
             Outputs_First,
             Register_Map,

@@ -147,7 +147,7 @@ namespace Com.ValmeRix.Timing.Device.IO
             return this.Get(this.Setting_ID(setting_id));
         }
 
-        // The Si538x plans' reads (026): a setting's value (0 when it has none), and one bit of it.
+        // The Si538x plans' reads: a setting's value (0 when it has none), and one bit of it.
         public UInt64 Reg(String setting_id) { return Get(setting_id) ?? 0; }
         public Boolean Field(TSetting setting_id, Int32 bit_index) { return (((Get(setting_id) ?? 0) >> bit_index) & 1) == 1; }
 
@@ -1197,7 +1197,7 @@ namespace Com.ValmeRix.Timing.Device.IO
         {
             VB,
             CSharp,
-            // Members the callers name that the first commit lacks (values of their own).
+            // Members that callers name, with values of their own.
             App_Oscillator,
             App_Sample,
             App_Title,

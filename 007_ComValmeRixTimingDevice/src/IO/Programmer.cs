@@ -441,7 +441,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         /// locations, or burnable (when profiles are not loading).
         /// </summary>
         Special,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members that callers name, with the same value where only the spelling differs.
         ACCESS = 5,
         ALL,
         Complete_NVM,
@@ -817,7 +817,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         CustomerAndEngineering, // 	"Customer (Engineering)"
         EngineeringAndCustomer, //   "Engineering (Customer)" - used in Multiprofile Utility
         Engineering, //  the only setting name options are "Engineering"
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         CustomerLabel,
         CustomerLabelAndName,
         English,
@@ -845,7 +845,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         None, // don't scan the device before commands are run on it (the default behavior)
         ScanAndThrowExIfError, // throws exception if the app_readyForProgramming byte is not zero
         ScanAndIgnoreError, // pop a message, but process continues normally
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Dual_DUT_EEPROM_Dual_I2C = 3,
         Fail,
         Full_Search,
@@ -865,7 +865,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
     public enum RegulatorEditType {
         Voltage,
         Enable,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Level_Only
 
     }
@@ -874,7 +874,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         Ignore,
         ReadOrWriteVolatile,
         Exception,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         CausesExceptions,
         Error,
         NoCopy,
@@ -890,7 +890,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
     public enum SPIMode {
         SPI3Wire,
         SPI4Wire,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members that callers name, with the same value where only the spelling differs.
         AceFast = 2,
         DIRECT,
         MASTER,
@@ -905,7 +905,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
     public enum SPIPhase {
         First_Edge,
         Second_Edge,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members that callers name, with the same value where only the spelling differs.
         LeadingEdge,
         Rising_Trailing,
         Leading = LeadingEdge
@@ -916,14 +916,14 @@ namespace Com.ValmeRix.Timing.Device.IO {
     public enum SPIPolarity {
         Low_When_Idle,
         High_When_Idle,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         ActiveHigh,
         Normal
 
     }
 
     public enum StandardExportID { Settings, Registers, Regmap, MultiProject, Firmware, Bootfiles, Burnfiles,
-    // Members the callers name that the first commit lacks (values of their own).
+    // Members that callers name, with values of their own.
     BIN = 7,
     CBP,
     CSV,
@@ -990,7 +990,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         PTPModule,
         SiMock1,
         SiMock2,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         FP = 14,
         Generic,
         Jade,
@@ -1038,7 +1038,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// No grade letter for this part.
         /// </summary>
         NoGrade,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Automotive_Commercial,
         BasedOnPlanResult,
         Custom,
@@ -1112,7 +1112,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         None,
         OneMeterPerSecond,
         TwoMetersPerSecond,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Option_1 = 4,
         Option_2,
         Option_3,
@@ -1124,7 +1124,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Never,
         Always,
         WithPassword,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members that callers name, with the same value where only the spelling differs.
         CONFIGURABLE,
         Conditional,
         NOT_CONFIGURABLE,
@@ -1139,7 +1139,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Constant,
         FixedList,
         Expression,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         AlwaysFixed,
         Editable,
         Freq_Advisory,
@@ -1163,7 +1163,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         Separate,
 
         Combo,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Partial_HTML,
         VddoVddVddxoOutputCurrentPower,
         Worst_Case_Core_And_Stages
@@ -1235,7 +1235,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     }
 
     public enum InternetDocumentType { FamilyReferenceManual, Datasheet, Datashort, EVBUserGuide, AppNote, Other,
-    // Members the callers name that the first commit lacks (values of their own).
+    // Members that callers name, with values of their own.
     DCO,
     Errata,
     Features,
@@ -1256,7 +1256,7 @@ namespace Com.ValmeRix.Timing.Device.Logging {
     /// </summary>
     [Serializable][Flags]
     public enum LogSource:int{ None=0x00, USB=0x01, MCU=0x02, EVB=0x04, DUT = 0x08, FreqPlan = 0x10, Other = 0x20, All = 0x3F, Standard = MCU|EVB|DUT|Other,
-    // Members the callers name that the first commit lacks (values of their own).
+    // Members that callers name, with values of their own.
     API = 64,
     APP,
     Algorithm,

@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		public enum ValueBreakoutScheme {
 			IdentiferOutsideStatusWidget,
 			IdentiferInsideStatusWidget,
-			// Members the callers name that the first commit lacks (values of their own).
+			// Members that callers name, with values of their own.
 			Single_Widget
 
 		}
@@ -32,7 +32,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		public enum ValueMode {
 			Discrete,
 			Bits,
-			// Members the callers name that the first commit lacks (values of their own).
+			// Members that callers name, with values of their own.
 			Multi_Value,
 			Simple
 
@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 			None,
 			Bits,
 			Settings,
-			// Members the callers name that the first commit lacks (values of their own).
+			// Members that callers name, with values of their own.
 			Everything_At_Once
 
 		}
@@ -65,7 +65,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
             Valid,
             Warn,
             Error,
-            // Members the callers name that the first commit lacks (values of their own).
+            // Members that callers name, with values of their own.
             Bad,
             Good,
             NA,

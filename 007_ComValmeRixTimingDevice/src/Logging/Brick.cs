@@ -15,7 +15,7 @@ namespace Com.ValmeRix.Timing.Device.Logging
 			public int Minimum { get; set; }
 			public int Maximum { get; set; }
 			public string Title { get; set; }
-			// The Si538x DUT analyzer's name (026).
+			// The Si538x DUT analyzer's name.
 			public string Description => Title;
 		}
 
@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Logging
 		public class ProgressBarValueUpdateEventArgs : EventArgs
 		{
 			public int Value { get; set; }
-			// The Si538x DUT analyzer's name (026).
+			// The Si538x DUT analyzer's name.
 			public int Progress_Now => Value;
 		}
 

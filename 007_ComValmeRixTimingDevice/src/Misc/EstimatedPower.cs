@@ -602,7 +602,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
     {
       TextBullets,
       HTMLBullets,
-      // Members the callers name that the first commit lacks (values of their own).
+      // Members that callers name, with values of their own.
       Full,
       Multi_Line
 

@@ -34,7 +34,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             /// and may have no impact whatsoever on the frequency plans of most of the supplied clocks)
             /// </summary>
             MaySatisfyOnlyOneClock,
-            // Members the callers name that the first commit lacks (values of their own).
+            // Members that callers name, with values of their own.
             Fvco,
             GCD,
             HalfPlusDecimal,

@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     public enum I2CSpeed {
         Speed100k,
         Speed400k,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Highest
 
     }
@@ -35,7 +35,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// The always-resident 33 registers, resides address space 0x00-0x20, 0x11D-0x21D.  size = 34 bytes
         /// </summary>
         Volatile,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Memory
     };
 

@@ -30,7 +30,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
 		public static Stream Open_Embedded_File(Assembly assembly, string path) { return Get_Resource_Stream(assembly, path); }
 
-		// The Si538x firmware download window's names (028): the nearest whole number, and the exception's messages.
+		// The Si538x firmware download window's names: the nearest whole number, and the exception's messages.
 		public static double Round(double value) { return Math.Round(value); }
 
 		public static string Exception_To_String(Exception ex) { return Exception_Messages(ex); }

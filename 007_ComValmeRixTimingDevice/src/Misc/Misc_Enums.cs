@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
     {
         Fractional,
         Integer,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Frac_N_M,
         INTEGER_ONLY,
         Int_N_M,
@@ -127,7 +127,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         Si9992,
         Si9993,
         Si9994,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members that callers name, with the same value where only the spelling differs.
         Ambiguous_Si5518 = 88,
         Any,
         Any_Good,
@@ -778,7 +778,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         Input,
         Output,
         Both,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members that callers name, with the same value where only the spelling differs.
         Bidi = 3,
         DUT_INPUT,
         DUT_INPUT_OUTPUT,
@@ -798,7 +798,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         NetworkSynchronizer,
         Buffers,
         PTPModule,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Clock,
         Clock_Conditioning,
         Frequency_Translation_With_Phase_Alignment,
@@ -830,7 +830,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         AudioVideoImaging,
         /// <summary> Automotive </summary>        
         Automotive,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Asynchronous_Ethernet_Fiber_Cards,
         Asynchronous_Ethernet_Fiber_Line_Cards,
         Broadcast_And_Ethernet_3G,
@@ -854,7 +854,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         JEDEC,
         EVB,
         Custom,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         PerPackage,
         PerPackage_ByAirflow,
 
@@ -872,7 +872,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         FracLowFreq,
         IntHighFreq,
         IntLowFreq,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members that callers name, with the same value where only the spelling differs.
         A,
         Advanced,
         B,
@@ -902,7 +902,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         Never,
         Always,
         FactoryOnly,
-        // Members the callers name that the first commit lacks (the same value where only the spelling differs).
+        // Members that callers name, with the same value where only the spelling differs.
         No,
         Yes,
         Yes_Private,

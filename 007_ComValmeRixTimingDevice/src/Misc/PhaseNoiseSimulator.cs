@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 			File,
 			Ideal,
 			HighJitter,
-			// Members the callers name that the first commit lacks (values of their own).
+			// Members that callers name, with values of their own.
 			Flat_Noise_0_Hz,
 			Flat_Noise_10_MHz,
 			HighSpeedIODefaults,

@@ -1211,7 +1211,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
       options.Freq_Plan_Update_Mode = FrequencyPlanUpdateMode.CalculateIfOutOfDateOrNotInDesign;
     }
 
-    // The Si538x DCO report's form (026): the PLL's name in full ("PLL A").
+    // The Si538x DCO report's form: the PLL's name in full ("PLL A").
     public static string? PLL_Name(int pll_index) => PLL_Name(pll_index, true);
   }
 }

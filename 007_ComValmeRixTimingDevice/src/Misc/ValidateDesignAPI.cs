@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         public static readonly List<OutputID> Output_IDs;
 
         public enum OutputID { None, Report, CustomerSettingsExport, CustomerRegistersExport, PTE_NVM, ProjectXML, CustomerRegisterExportDuplicate,
-    // Members the callers name that the first commit lacks (values of their own).
+    // Members that callers name, with values of their own.
     JSONFile,
     SourceCode
 

@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.OPN
     {
         Production,
         Sample,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Device,
         EngineeringDevelopment
 
@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.OPN
         /// </summary>
         BrowserLoginRequiredDueToTermsOfServiceUpdate,
         BrowserLoginRequired,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Password_Change_Required,
         Password_Reset_Required,
         UnknownEmail
@@ -45,7 +45,7 @@ namespace Com.ValmeRix.Timing.Device.OPN
         Project,
         PrivateAddendum,
         PublicAddendum,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         PTE,
         Report,
         SingleDeviceDesign,
@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.Device.OPN
     {
         Development,
         Production,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         SPR,
         SWD,
         Stage,
@@ -73,7 +73,7 @@ namespace Com.ValmeRix.Timing.Device.OPN
         Nobody,
         AuthorizedCustomersOnly,
         AuthorizedEmployeesOnly,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         No,
         Obsoleted,
         OutOfProductionToplineRange,

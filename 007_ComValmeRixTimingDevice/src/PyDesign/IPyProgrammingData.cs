@@ -20,7 +20,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// that format.
         /// </summary>
         All = Binary | HexOneBytePerLine | HexDump,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         JSON,
         Python,
         RawIdx,

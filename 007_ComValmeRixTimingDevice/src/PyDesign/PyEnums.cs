@@ -102,7 +102,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
     {
         User,
         ZalvoLix,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         A,
         B,
         NONE,

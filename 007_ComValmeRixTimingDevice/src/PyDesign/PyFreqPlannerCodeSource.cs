@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         SourceOriginalCopy,
         Custom,
         CustomCBProCopy,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Crystal,
         Development,
         EmberZnet,
