@@ -345,11 +345,11 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 				base.OnPropertyChanged(property);
 			}
 
-			public override A.NAL Frequency_Ranges()
+			public override A.FrequencyRangeList Frequency_Ranges()
 			{
 				// The allowed range comes straight from SimpleBindingInfo. Its default of 0 to 0
 				// applies when the caller sets no range.
-				return A.NAL.Create(Data_Info.Min, Data_Info.Max);
+				return A.FrequencyRangeList.Create(Data_Info.Min, Data_Info.Max);
 			}
 
 			private void Member_Changed(object sender, PropertyChangedEventArgs e)

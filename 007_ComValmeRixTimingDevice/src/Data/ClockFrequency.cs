@@ -1,4 +1,4 @@
-using DoubleRangeCollection = A.NAL;
+using DoubleRangeCollection = A.FrequencyRangeList;
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;

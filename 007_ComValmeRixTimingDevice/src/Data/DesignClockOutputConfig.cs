@@ -160,7 +160,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 
         public
         override
-        A.NAL
+        A.FrequencyRangeList
         Frequency_Ranges()
         {
             // The part's output frequency ranges take priority over the base ranges whenever a

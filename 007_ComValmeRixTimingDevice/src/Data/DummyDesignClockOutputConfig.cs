@@ -69,7 +69,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 		DesignCheckResult IDesignCheck.Check (bool includeVDDInChecks) { throw new System.NotImplementedException(); }
 		DesignCheckResult IClockConfig.Check_Frequency (bool includeParentChildChecks) { throw new System.NotImplementedException(); }
 		string IClockFrequency.Error_For_Frequency_Editor () { throw new System.NotImplementedException(); }
-		NAL IClockFrequency.Frequency_Ranges () { throw new System.NotImplementedException(); }
+		FrequencyRangeList IClockFrequency.Frequency_Ranges () { throw new System.NotImplementedException(); }
 		void MAL.OnPropertyChanged (string propert) { throw new System.NotImplementedException(); }
 		/// <summary>
 		/// This throws on deserialize, so a saved design must never contain an instance that would
@@ -133,7 +133,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
 		DesignCheckResult IDesignCheck.Check (bool includeVDDInChecks) { throw new System.NotImplementedException(); }
 		DesignCheckResult IClockConfig.Check_Frequency (bool includeParentChildChecks) { throw new System.NotImplementedException(); }
 		string IClockFrequency.Error_For_Frequency_Editor () { throw new System.NotImplementedException(); }
-		NAL IClockFrequency.Frequency_Ranges () { throw new System.NotImplementedException(); }
+		FrequencyRangeList IClockFrequency.Frequency_Ranges () { throw new System.NotImplementedException(); }
 		void MAL.OnPropertyChanged (string propert) { throw new System.NotImplementedException(); }
 		/// <summary>
 		/// Restoring from saved data throws, so this type must not appear in serialized designs.

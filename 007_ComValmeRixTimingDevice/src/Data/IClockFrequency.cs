@@ -23,7 +23,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
       /// </summary>
       Com.ValmeRix.Timing.Misc.RationalFraction Frequency { get; set; }
       double Frequency_Double { get; set; }
-      NAL Frequency_Ranges();
+      FrequencyRangeList Frequency_Ranges();
       string Frequency_Error { get; }
       string Frequency_User_Error { get; set; }
       /// <summary>

@@ -1,4 +1,4 @@
-using Rule_Ranges = A.NAL;
+using Rule_Ranges = A.FrequencyRangeList;
 using System;
 
 using A;

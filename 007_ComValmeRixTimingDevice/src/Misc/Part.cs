@@ -75,8 +75,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
         public bool Has_Shared_Output_Drivers { get; set; }
 
-        public A.NAL Freq_In_Ranges { get; set; }
-        public A.NAL Freq_Out_Ranges { get; set; }
+        public A.FrequencyRangeList Freq_In_Ranges { get; set; }
+        public A.FrequencyRangeList Freq_Out_Ranges { get; set; }
 
         public double RMS_Integer_Phase_Jitter { get; set; }
         public double RMS_Fractional_Phase_Jitter { get; set; }

@@ -1,4 +1,4 @@
-using RangeListDouble = A.NAL;
+using RangeListDouble = A.FrequencyRangeList;
 using Com.ValmeRix.Timing.Core;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;

@@ -31,8 +31,8 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Misc
                 Grading_Scheme = DeviceGradeScheme.Automotive_Commercial,
                 Num_PLLs = 1,
                 Num_User_PLLs = 1,
-                Freq_In_Ranges = new A.NAL(new List<RangeDouble> { new HertzRangeDouble(10e6, 750e6) }),
-                Freq_Out_Ranges = new A.NAL(new List<RangeDouble> { new HertzRangeDouble(100, 710e6) }),
+                Freq_In_Ranges = new A.FrequencyRangeList(new List<RangeDouble> { new HertzRangeDouble(10e6, 750e6) }),
+                Freq_Out_Ranges = new A.FrequencyRangeList(new List<RangeDouble> { new HertzRangeDouble(100, 710e6) }),
                 RMS_Integer_Phase_Jitter = 0.25e-9, // From PDF with minimal loop BW.
                 RMS_Fractional_Phase_Jitter = 0.4e-9, // From PDF with minimal loop BW.
                 PLL_Bandwidth_Range = new HertzRangeDouble(0.1, 4e3),

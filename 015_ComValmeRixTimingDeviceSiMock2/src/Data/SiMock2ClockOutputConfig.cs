@@ -16,7 +16,7 @@ using MSC = System.Int64;
 using MSU = System.UInt64;
 using BOL = System.Boolean;
 using STR = System.String;
-using NAL = A.NAL;
+using FrequencyRangeList = A.FrequencyRangeList;
 
 using The = Com.ValmeRix.Timing.ApiDef.ConstructionHelpers;
 using The_Attr = Com.ValmeRix.Timing.ApiDef.ConstructionHelpers_Attribution;
@@ -78,7 +78,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Data
         /// The ranges are recalculated from the design only when a VCO minimum or maximum is set in
         /// the planner config. Otherwise the base ranges are used.
         /// </summary>
-        public override NAL Frequency_Ranges()
+        public override FrequencyRangeList Frequency_Ranges()
         {
             if (Design != null)
             {
@@ -90,7 +90,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Data
                         // If either of these are set, we need to calculate the new
                         // frequency ranges based on their values.
 
-                        NAL rtn = SiMock2Utils.Calc_Output_Freq_Ranges(Design);
+                        FrequencyRangeList rtn = SiMock2Utils.Calc_Output_Freq_Ranges(Design);
 
                         return rtn;
                     }

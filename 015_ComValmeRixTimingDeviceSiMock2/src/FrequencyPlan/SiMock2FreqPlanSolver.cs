@@ -88,9 +88,9 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
         /// dividers 8, 9 and 10 give one range each, and the fractional N limits give one more.
         /// Overlapping ranges are merged after rounding.
         /// </summary>
-        public NAL Calc_Output_Freq_Ranges(SiMock2Design design)
+        public FrequencyRangeList Calc_Output_Freq_Ranges(SiMock2Design design)
         {
-            var list = new NAL();
+            var list = new FrequencyRangeList();
 
             foreach (int OD in new int[] { 8, 9, 10 })
             {

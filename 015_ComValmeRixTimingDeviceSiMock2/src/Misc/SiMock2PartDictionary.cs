@@ -23,8 +23,8 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
             p.Num_PLLs = 1;
             p.Num_User_PLLs = 1;
 			// Range bounds in Hz: 10 MHz to 250 MHz in, 1 MHz to 328.125 MHz out.
-			p.Freq_In_Ranges = NAL.OZ( new double[] { 1.000E+7, 250.000E+6 } );
-			p.Freq_Out_Ranges = NAL.OZ( new double[] { 1.000E+6, 328.125E+6 } );
+			p.Freq_In_Ranges = FrequencyRangeList.OZ( new double[] { 1.000E+7, 250.000E+6 } );
+			p.Freq_Out_Ranges = FrequencyRangeList.OZ( new double[] { 1.000E+6, 328.125E+6 } );
 			// Jitter in seconds: 250 ps integer mode, 400 ps fractional mode.
 			p.RMS_Integer_Phase_Jitter = 250.000E-12;
 			p.RMS_Fractional_Phase_Jitter = 400.000E-12;

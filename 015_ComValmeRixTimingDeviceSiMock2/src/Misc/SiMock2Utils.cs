@@ -19,7 +19,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
         /// Builds a solver for this design and asks it for the output frequency ranges of that same
         /// design.
         /// </summary>
-        public static NAL Calc_Output_Freq_Ranges(SiMock2Design design)
+        public static FrequencyRangeList Calc_Output_Freq_Ranges(SiMock2Design design)
         {
             var solver = SiMock2FreqPlanSolver.Create_Solver(design);
             return solver.Calc_Output_Freq_Ranges(design);

@@ -96,7 +96,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         /// </summary>
         public DividerName? Divider { get { return SLZ<DividerName?>(Divider_Key); } set { if (TLZ(Divider_Key, value)) if (Design != null) Design.Clear_Plan(KSA.ZZ(75233)); } }
 
-        public override NAL Frequency_Ranges()
+        public override FrequencyRangeList Frequency_Ranges()
         {
             var planner_config = Design?.Planner_Config;
             if (planner_config == null)
@@ -113,7 +113,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
                 if (max_override!=null && max_override.Enabled && Format.Is_LVCMOS)
                 {
                     var result = (ClockFrequency)max_override.Value;
-                    var ranges = new NAL();
+                    var ranges = new FrequencyRangeList();
                     ranges.Add(new RangeDouble(not_overridden_ranges[0].Min, result.Frequency_Double));
                     return ranges;
                 }

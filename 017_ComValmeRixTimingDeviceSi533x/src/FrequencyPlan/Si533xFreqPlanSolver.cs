@@ -1,4 +1,4 @@
-using FrequencyRangeList = A.NAL;
+using FrequencyRangeList = A.FrequencyRangeList;
 using Error_List = A.YYL;
 using System;
 using System.Collections.Generic;

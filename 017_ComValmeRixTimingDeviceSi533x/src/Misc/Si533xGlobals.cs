@@ -1,4 +1,4 @@
-using RangeDoubleList = A.NAL;
+using RangeDoubleList = A.FrequencyRangeList;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-using FrequencyRangeList = A.NAL;
+using FrequencyRangeList = A.FrequencyRangeList;
 using System;
 using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Device.Si533x.Data;

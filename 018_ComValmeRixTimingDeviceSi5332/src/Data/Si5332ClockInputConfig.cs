@@ -231,7 +231,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
             }
         }
 
-        public override A.NAL Frequency_Ranges()
+        public override A.FrequencyRangeList Frequency_Ranges()
         {
             // With no part, or on a clock buffer, the base ranges are used.
             if (Design?.Part == null || Design.Meta.Is_Clock_Buffer)
@@ -253,7 +253,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
                         Design.Part.Freq_In_Ranges[1]
                     };
 
-            return new A.NAL(ranges);
+            return new A.FrequencyRangeList(ranges);
         }
 
         public override DesignCheckResult Check(bool ignore_incomplete_data_entry)

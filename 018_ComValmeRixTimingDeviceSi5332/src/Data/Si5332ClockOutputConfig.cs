@@ -13,7 +13,7 @@ using Com.ValmeRix.Timing.Device.Si5332.Misc;
 using static Com.ValmeRix.Timing.Device.Data.Crosstalk;
 using Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Misc;
-using RangesDouble = A.NAL;
+using RangesDouble = A.FrequencyRangeList;
 using VTAttribute = global::A.VTAttribute;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.Data {

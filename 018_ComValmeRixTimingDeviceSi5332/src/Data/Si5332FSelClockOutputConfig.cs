@@ -4,7 +4,7 @@ using Com.ValmeRix.Timing.Misc;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml.Serialization;
-using RangeDoubleList = A.NAL;
+using RangeDoubleList = A.FrequencyRangeList;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.Data
 {

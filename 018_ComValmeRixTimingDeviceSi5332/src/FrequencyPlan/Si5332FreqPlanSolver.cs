@@ -88,9 +88,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
         #region ===== Ranges
 
 
-        public NAL Calc_Output_Freq_Ranges(Si5332Design design)
+        public FrequencyRangeList Calc_Output_Freq_Ranges(Si5332Design design)
         {
-            var rv                  = new NAL();
+            var rv                  = new FrequencyRangeList();
 
             foreach (var r_int in new[] { 8, 9, 10 })
             {

@@ -17,7 +17,7 @@ using Com.ValmeRix.Timing.USBXp;
 using Free.Misc;
 using ArgumentException = System.ArgumentException;
 using static Com.ValmeRix.Timing.Misc.Extensions;
-using RangeDoubleCollection = A.NAL;
+using RangeDoubleCollection = A.FrequencyRangeList;
 using OutputTerminationMode = Com.ValmeRix.Timing.Device.Si5332.Data.Si5332ClockTerminationType;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.Misc

@@ -9,7 +9,7 @@ using static Com.ValmeRix.Timing.Device.Si535x.Misc.InputClockType;
 using Com.ValmeRix.Timing.Misc;
 using System.Collections.Generic;
 using NativeInterop;
-using RangeList = A.NAL;
+using RangeList = A.FrequencyRangeList;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.Data
 {

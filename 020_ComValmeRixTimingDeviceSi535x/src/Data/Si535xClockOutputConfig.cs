@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using RangeList = A.NAL;
+using RangeList = A.FrequencyRangeList;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.Data
 {

@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
 using System.Text;
-using RangeList = A.NAL;
+using RangeList = A.FrequencyRangeList;
 using ErrorCollector = A.YYL;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.Misc

@@ -38,8 +38,8 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
                 // detector of 10 to 40 MHz behind a prescaler of up to 8 (Frequency10MHz to
                 // DefaultScaledReference), outputs from LowFrequencyLimit to Frequency200MHz. Written
                 // as numbers: the part list is built before those globals are set.
-                Freq_In_Ranges = A.NAL.OZ(10.0E6, 320.0E6),
-                Freq_Out_Ranges = A.NAL.OZ(2500.0, 200.0E6),
+                Freq_In_Ranges = A.FrequencyRangeList.OZ(10.0E6, 320.0E6),
+                Freq_Out_Ranges = A.FrequencyRangeList.OZ(2500.0, 200.0E6),
             };
         }
     }

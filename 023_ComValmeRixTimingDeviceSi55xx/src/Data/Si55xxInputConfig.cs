@@ -668,7 +668,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// Returns pairs of min and max in Hz. Non-CMOS (including null) allows up to 1 GHz, and
         /// CMOS up to 250 MHz. REF is limited to 30.72 MHz and up in both cases.
         /// </summary>
-        public override A.NAL Frequency_Ranges()
+        public override A.FrequencyRangeList Frequency_Ranges()
         {
             var fMin = 8000.0;
             var list = new List<Double>();
@@ -706,7 +706,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     list.InsertRange(0, new[] { 0.5, 0.5, 1.0, 1.0 });
                 }
             }
-            return A.NAL.OZ(list.ToArray());
+            return A.FrequencyRangeList.OZ(list.ToArray());
         }
 
         public void Write(PyCBProDictionary vars)

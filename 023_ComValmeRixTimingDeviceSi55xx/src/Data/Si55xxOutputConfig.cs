@@ -554,7 +554,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 			Format.Write(vars);
 		}
 
-		public override NAL Frequency_Ranges()
+		public override FrequencyRangeList Frequency_Ranges()
 		{
 			double num = 0.5;
 			double item;
@@ -569,7 +569,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 			{
 				item = base.Design.Meta.Max_CMOS_Fout;
 			}
-			return NAL.OZ(new double[] { num, item });
+			return FrequencyRangeList.OZ(new double[] { num, item });
 		}
 
 		public bool Set_OE_Select(int oe_i)

@@ -39,11 +39,11 @@ namespace A
 		public static string SZ(string text) { return OZ(text); }
 	}
 
-	public partial class NAL
+	public partial class FrequencyRangeList
 	{
 		public double Chip_Maximum { get { return Highest; } }
 		/// <summary>The ranges from the value up.</summary>
-		public NAL KZ(double min) { return new NAL(TrimBelow(min)); }
+		public FrequencyRangeList KZ(double min) { return new FrequencyRangeList(TrimBelow(min)); }
 	}
 }
 

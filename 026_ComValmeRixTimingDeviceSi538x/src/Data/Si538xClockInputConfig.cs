@@ -497,16 +497,16 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 		/// outright, then the ZDB minimum is applied, then the 1 Hz band is dropped, then the top
 		/// limit is capped, then the bottom limit is raised.
 		/// </summary>
-		public override NAL Frequency_Ranges()
+		public override FrequencyRangeList Frequency_Ranges()
 		{
-			NAL rangeDoubleList = base.Frequency_Ranges();
+			FrequencyRangeList rangeDoubleList = base.Frequency_Ranges();
 			if (base.Design == null)
 			{
 				return rangeDoubleList;
 			}
 			if (Fixed_Frequencies.Any())
 			{
-				return NAL.GZ(Fixed_Frequencies);
+				return FrequencyRangeList.GZ(Fixed_Frequencies);
 			}
 			if (base.Design.Meta.Is_ZDB_Enabled && base.Design.Arch_ID == Si538xArchID.Si5345)
 			{

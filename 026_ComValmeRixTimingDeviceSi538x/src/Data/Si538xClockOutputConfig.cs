@@ -1,5 +1,5 @@
 using A;
-using HzRangesDouble = A.NAL;
+using HzRangesDouble = A.FrequencyRangeList;
 using Com.ValmeRix.Timing.Core.MathEx;
 using Com.ValmeRix.Timing.Device.Data;
 using static Com.ValmeRix.Timing.Device.Data.Crosstalk;

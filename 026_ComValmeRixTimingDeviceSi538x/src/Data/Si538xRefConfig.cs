@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     using System.ComponentModel.DataAnnotations;
     using System.Xml.Serialization;
     using ClockHelpers = global::A.ClockInputHelper;
-    using NAL = global::A.NAL;
+    using FrequencyRangeList = global::A.FrequencyRangeList;
     using YYL = global::A.YYL;
 
     /// <summary>
@@ -215,10 +215,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// <summary>
         /// Gets the in-spec and out-of-spec frequency ranges for the reference clock.
         /// </summary>
-        public override NAL Frequency_Ranges()
+        public override FrequencyRangeList Frequency_Ranges()
         {
             // REF is accepted from 5 MHz to 250 MHz.
-            return NAL.Create(5e6, 250.0e6);
+            return FrequencyRangeList.Create(5e6, 250.0e6);
         }
 
         /// <summary>

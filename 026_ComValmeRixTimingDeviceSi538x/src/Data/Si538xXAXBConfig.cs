@@ -217,8 +217,8 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
 		}
     }
 
-    public override NAL Frequency_Ranges() {
-        return NAL.OZ(Frequency_Min(), Frequency_Max());
+    public override FrequencyRangeList Frequency_Ranges() {
+        return FrequencyRangeList.OZ(Frequency_Min(), Frequency_Max());
     }
 
     public IEnumerable<FixedReference> Fixed_References() {

@@ -7,7 +7,7 @@ using Com.ValmeRix.Timing.Device.Si512x.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Si512x.IO;
-using RangeDoubleList = A.NAL;
+using RangeDoubleList = A.FrequencyRangeList;
 
 namespace Com.ValmeRix.Timing.Device.Si512x.Data
 {

@@ -6,7 +6,7 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Helper;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si512x.Misc;
-using RangeDoubleList = A.NAL;
+using RangeDoubleList = A.FrequencyRangeList;
 namespace Com.ValmeRix.Timing.Device.Si512x.Data
 {
     /// <summary>

@@ -4,38 +4,38 @@ using Com.ValmeRix.Timing.Misc;
 namespace A
 {
 	/// <summary>
-	/// The frequency ranges a clock or part accepts (FrequencyRangeList): a list of ranges in Hz,
+	/// The frequency ranges a clock or part accepts: a list of ranges in Hz,
 	/// built from bound pairs (OZ, Create) or from fixed frequencies (GZ).
 	/// </summary>
-	public partial class NAL : RangeDoubleList
+	public partial class FrequencyRangeList : RangeDoubleList
 	{
-		public NAL() { }
+		public FrequencyRangeList() { }
 
-		public NAL(IEnumerable<RangeDouble> ranges) : base(ranges) { }
+		public FrequencyRangeList(IEnumerable<RangeDouble> ranges) : base(ranges) { }
 
 		/// <summary>
 		/// Bounds come in min, max pairs.
 		/// </summary>
-		public static NAL OZ(params double[] bounds) { return new NAL(FromBounds(bounds)); }
+		public static FrequencyRangeList OZ(params double[] bounds) { return new FrequencyRangeList(FromBounds(bounds)); }
 
-		public static NAL Create(double min, double max) { return OZ(min, max); }
+		public static FrequencyRangeList Create(double min, double max) { return OZ(min, max); }
 
 		/// <summary>
 		/// One single-point range per fixed frequency.
 		/// </summary>
-		public static NAL GZ(IEnumerable<RationalFraction> frequencies) { return new NAL(FromFrequencies(frequencies)); }
+		public static FrequencyRangeList GZ(IEnumerable<RationalFraction> frequencies) { return new FrequencyRangeList(FromFrequencies(frequencies)); }
 
 		/// <summary>
 		/// Deep copy, so the caller may trim the ranges without changing the part's own list.
 		/// </summary>
-		public new NAL Clone() { return new NAL(base.Clone()); }
+		public new FrequencyRangeList Clone() { return new FrequencyRangeList(base.Clone()); }
 
-		public NAL BZ() { return Clone(); }
+		public FrequencyRangeList BZ() { return Clone(); }
 
 		public bool Is_In_Ranges(double value) { return Contains(value); }
 		public bool FZ(double value) { return Contains(value); }
 
-		public new NAL Merge_Overlapping() { return new NAL(base.Merge_Overlapping()); }
+		public new FrequencyRangeList Merge_Overlapping() { return new FrequencyRangeList(base.Merge_Overlapping()); }
 
 		public double Min { get { return Lowest; } }
 		public double Max { get { return Highest; } }
