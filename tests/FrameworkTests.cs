@@ -43,24 +43,24 @@ namespace Tests
 			// 25 MHz and 10 MHz share 5 MHz, and every 5 MHz / k inside 1..6 MHz
 			var q = MultipleFinder.Find_Common_Quotients(new List<RationalFraction> { MHz(25), MHz(10) }, MHz(1), MHz(6));
 			Assert.Equal(5, q.Count);
-			Assert.Equal(new[] { MHz(1), MHz(5, 4), MHz(5, 3), MHz(5, 2), MHz(5) }, q.Enumerate(QFL.Increasing).ToArray());
-			Assert.Equal(MHz(5), q.OZ(QFL.Descending).First());
+			Assert.Equal(new[] { MHz(1), MHz(5, 4), MHz(5, 3), MHz(5, 2), MHz(5) }, q.Enumerate(FidSolveOrder.Increasing).ToArray());
+			Assert.Equal(MHz(5), q.OZ(FidSolveOrder.Descending).First());
 
 			// no common quotient inside the range: the planners refuse the inputs on WZ == 0
 			var none = MultipleFinder.Find_Common_Quotients(new List<RationalFraction> { MHz(25), MHz(10) }, MHz(6), MHz(7));
 			Assert.Equal(0, none.WZ);
-			Assert.Empty(none.At(QFL.Increasing));
+			Assert.Empty(none.At(FidSolveOrder.Increasing));
 		}
 
 		[Fact]
 		public void D1_common_multiples_of_two_outputs_follow_the_solve_order_and_test()
 		{
 			// 100 MHz and 125 MHz meet every 500 MHz; between 1 and 2 GHz at 1, 1.5 and 2 GHz
-			var lowest_first = MultipleFinder.Find_Range_Multiples(MHz(100), MHz(125), MHz(1000), MHz(2000), 1, -1, QFL.FindLeastCommonMultiple, null).Select(m => m.Multiple).ToArray();
+			var lowest_first = MultipleFinder.Find_Range_Multiples(MHz(100), MHz(125), MHz(1000), MHz(2000), 1, -1, FidSolveOrder.FindLeastCommonMultiple, null).Select(m => m.Multiple).ToArray();
 			Assert.Equal(new[] { MHz(1000), MHz(1500), MHz(2000) }, lowest_first);
-			var highest_first = MultipleFinder.Find_Range_Multiples(MHz(100), MHz(125), MHz(1000), MHz(2000), 1, 1, QFL.Max, null).Single();
+			var highest_first = MultipleFinder.Find_Range_Multiples(MHz(100), MHz(125), MHz(1000), MHz(2000), 1, 1, FidSolveOrder.Max, null).Single();
 			Assert.Equal(MHz(2000), highest_first.Multiple);
-			var tested = MultipleFinder.Find_Range_Multiples(MHz(100), MHz(125), MHz(1000), MHz(2000), 1, -1, QFL.Min, m => m != MHz(1500)).Select(m => m.Multiple).ToArray();
+			var tested = MultipleFinder.Find_Range_Multiples(MHz(100), MHz(125), MHz(1000), MHz(2000), 1, -1, FidSolveOrder.Min, m => m != MHz(1500)).Select(m => m.Multiple).ToArray();
 			Assert.Equal(new[] { MHz(1000), MHz(2000) }, tested);
 		}
 
@@ -68,7 +68,7 @@ namespace Tests
 		public void D1_common_multiples_stay_inside_the_range_when_none_fits()
 		{
 			// 3 MHz and 2 MHz first meet at 6 MHz, and no multiple of 3 MHz lies in 4..5 MHz
-			Assert.Empty(MultipleFinder.Find_Range_Multiples(MHz(3), MHz(2), MHz(4), MHz(5), 1, -1, QFL.FindLeastCommonMultiple, null));
+			Assert.Empty(MultipleFinder.Find_Range_Multiples(MHz(3), MHz(2), MHz(4), MHz(5), 1, -1, FidSolveOrder.FindLeastCommonMultiple, null));
 		}
 
 		[Fact]

@@ -12,11 +12,11 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 namespace A
 {
     /// <summary>
-    /// Order in which the planner takes candidate multiples and quotients (FidSolveOrder): when
+    /// Order in which the planner takes candidate multiples and quotients: when
     /// groups tie on clock count, Descending (Max) tries the highest multiple first, any other
     /// order the lowest. IGNORE leaves quotients in the order they were found.
     /// </summary>
-    public enum QFL
+    public enum FidSolveOrder
     {
         Increasing,
         Descending,

@@ -89,7 +89,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan {
       /// explain_fmt with explain_args follows the format-string pattern and describes the dump
       /// that follows.
       /// </summary>
-      void Debug_Quotients(ClockCommonQuotients quotients, QFL order, bool list_clocks, string explain_fmt, params object[] explain_args);
+      void Debug_Quotients(ClockCommonQuotients quotients, FidSolveOrder order, bool list_clocks, string explain_fmt, params object[] explain_args);
       void Debug_Multiples(MultipleGroupList multiple_groups, bool list_clocks, string explain_fmt, params object[] explain_args);
    }
 }

@@ -1,4 +1,4 @@
-using QuotientFilter = A.QFL;
+using QuotientFilter = A.FidSolveOrder;
 using static Com.ValmeRix.Timing.StringFormat;
 using System;
 using System.Diagnostics;

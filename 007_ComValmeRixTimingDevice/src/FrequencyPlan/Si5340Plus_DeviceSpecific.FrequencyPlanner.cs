@@ -1,4 +1,4 @@
-using FidSolveOrder = A.QFL;
+using FidSolveOrder = A.FidSolveOrder;
 using CloneMode = Com.ValmeRix.Timing.Device.Misc.CloneDepth;
 using System;
 using System.Collections.Generic;

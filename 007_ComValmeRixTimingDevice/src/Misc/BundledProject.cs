@@ -201,9 +201,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     public long Number_of_Quotients => Count;
 
     // The index-th quotient in the given order.
-    public RationalFraction Get_Quotient(A.QFL order, long index) => Enumerate(order).ElementAt((int)index);
+    public RationalFraction Get_Quotient(A.FidSolveOrder order, long index) => Enumerate(order).ElementAt((int)index);
     // The quotients in the order.
-    public IEnumerable<RationalFraction> this[A.QFL order] => Enumerate(order);
+    public IEnumerable<RationalFraction> this[A.FidSolveOrder order] => Enumerate(order);
 
   } //ClockCommonQuotients
 

@@ -105,7 +105,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             ulong clock_multiplier = 1,
             ulong multiple_modulo = 1,
             int max_num_multiples = -1,
-            QFL filter_and_sort_mode = QFL.FindLeastCommonMultiple,
+            FidSolveOrder filter_and_sort_mode = FidSolveOrder.FindLeastCommonMultiple,
             DevDsg_MultipleOKTestDelegate multiple_ok_test = null)
         {
             if (clocks == null) throw new ArgumentNullException("clocks");
@@ -242,7 +242,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                     : r.Values;
             // Least-common-multiple searches sort ascending, all others descending; this reorders
             // whatever order the merge produced.
-            satisified_multiples = filter_and_sort_mode == QFL.FindLeastCommonMultiple
+            satisified_multiples = filter_and_sort_mode == FidSolveOrder.FindLeastCommonMultiple
                 ? satisified_multiples.OrderBy(items => items.Multiple)
                 : satisified_multiples.OrderByDescending(items => items.Multiple);
             return new MultipleGroupList(satisified_multiples);
@@ -251,7 +251,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// <summary>
         /// A convenience wrapper to <see cref="FreqUtils.Find_Common_Multiple_Groups(
         /// FreqUtils.CommonMode, IEnumerable{IClockConfig}, RationalFraction, RationalFraction, ulong, ulong, int, 
-        /// QFL, DevDsg_MultipleOKTestDelegate)" /> that takes a single clock instead of a clock list.
+        /// FidSolveOrder, DevDsg_MultipleOKTestDelegate)" /> that takes a single clock instead of a clock list.
         /// </summary>
         /// <param name="clock">Above.</param>
         /// <param name="min_common_multiple">Above.</param>
@@ -268,7 +268,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             RationalFraction min_common_multiple,
             RationalFraction max_common_multiple,
             int max_groups,
-            QFL preferred_mult)
+            FidSolveOrder preferred_mult)
         {
             return Find_Common_Multiple_Groups(mode, clocks, min_common_multiple, max_common_multiple, 1, 1, max_groups, preferred_mult);
         }
@@ -276,8 +276,8 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         // The quotient orders by the bound taken first.
         public static class Bound
         {
-            public const QFL Min = QFL.Min;
-            public const QFL Max = QFL.Max;
+            public const FidSolveOrder Min = FidSolveOrder.Min;
+            public const FidSolveOrder Max = FidSolveOrder.Max;
         }
 
         public static MultipleGroupList Find_Common_Multiple_Groups(
@@ -287,7 +287,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             ulong clock_multiplier = 1, 
             ulong multiple_modulo = 1, 
             int max_num_multiples = -1,
-            QFL filter_and_sort_mode = QFL.FindLeastCommonMultiple)
+            FidSolveOrder filter_and_sort_mode = FidSolveOrder.FindLeastCommonMultiple)
         {
             var r = new MultipleGroupList();
             var results = MultipleFinder.Find_Multiples(
@@ -298,7 +298,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             // Zero, negative or Int32.MaxValue mean no limit on the number of groups returned.
             bool have_max_count = max_num_multiples > 0 && max_num_multiples != Int32.MaxValue;
             foreach (BigInteger not_yet_modulo_normalized_multiple in (
-                    filter_and_sort_mode == QFL.FindLeastCommonMultiple
+                    filter_and_sort_mode == FidSolveOrder.FindLeastCommonMultiple
                         ? results.Ascending(multiple_modulo)
                         : results.Descending(multiple_modulo))
             ) {

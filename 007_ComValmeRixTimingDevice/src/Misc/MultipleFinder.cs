@@ -51,14 +51,14 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// of modulo, lowest first for FindLeastCommonMultiple, else highest first; at most
         /// max_num_multiples of them (none or below zero: all).
         /// </summary>
-        public static IEnumerable<RangeMultiple> Find_Range_Multiples(RationalFraction first, RationalFraction second, RationalFraction min, RationalFraction max, ulong modulo, int max_num_multiples, QFL order, DevDsg_MultipleOKTestDelegate multiple_ok_test)
+        public static IEnumerable<RangeMultiple> Find_Range_Multiples(RationalFraction first, RationalFraction second, RationalFraction min, RationalFraction max, ulong modulo, int max_num_multiples, FidSolveOrder order, DevDsg_MultipleOKTestDelegate multiple_ok_test)
         {
             WC.NC filter = null;
             if (multiple_ok_test != null)
             {
                 filter = (value, product, multiplier) => multiple_ok_test(product);
             }
-            return WC.F(first, second, min, max, modulo, max_num_multiples, order == QFL.FindLeastCommonMultiple ? YT.H : YT.E, filter)
+            return WC.F(first, second, min, max, modulo, max_num_multiples, order == FidSolveOrder.FindLeastCommonMultiple ? YT.H : YT.E, filter)
                 .Select(pair => new RangeMultiple { First_Multiplier = pair.E, Second_Multiplier = pair.H, Multiple = pair.K });
         }
 
@@ -126,10 +126,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// The quotients, lowest first for Increasing, highest first for Descending, and in the
         /// order the dividers are found (highest quotient first) for the other orders.
         /// </summary>
-        public IEnumerable<RationalFraction> Enumerate(QFL order)
+        public IEnumerable<RationalFraction> Enumerate(FidSolveOrder order)
         {
             if (Count == 0) { yield break; }
-            if (order == QFL.Increasing)
+            if (order == FidSolveOrder.Increasing)
             {
                 for (BigInteger k = last_divider; k >= first_divider; k--)
                 {
@@ -145,8 +145,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
             }
         }
 
-        public IEnumerable<RationalFraction> OZ(QFL order) { return Enumerate(order); }
-        public IEnumerable<RationalFraction> At(QFL order) { return Enumerate(order); }
+        public IEnumerable<RationalFraction> OZ(FidSolveOrder order) { return Enumerate(order); }
+        public IEnumerable<RationalFraction> At(FidSolveOrder order) { return Enumerate(order); }
 
         public override string ToString()
         {

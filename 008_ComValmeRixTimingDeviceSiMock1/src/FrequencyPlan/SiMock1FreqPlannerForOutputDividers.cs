@@ -5,7 +5,7 @@ using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.SiMock1.Data;
 using Com.ValmeRix.Timing.Core.Extensions;
 using Com.ValmeRix.Timing.Misc;
-using FidSolveOrder = A.QFL;
+using FidSolveOrder = A.FidSolveOrder;
 
 namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using MUL = System.Numerics.BigInteger;
-using STROPT = A.QFL;
+using STROPT = A.FidSolveOrder;
 using Com.ValmeRix.Timing.Device.SiMock2.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Misc;

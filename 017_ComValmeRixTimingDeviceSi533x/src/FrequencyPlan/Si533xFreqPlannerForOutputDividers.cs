@@ -54,9 +54,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
       throw new ArgumentException(KSA.ZZ(22293));
     }
 
-    protected override QFL Fid_Solve_Order()
+    protected override FidSolveOrder Fid_Solve_Order()
     {
-      return QFL.AZ;
+      return FidSolveOrder.AZ;
     }
 
     /// <summary>

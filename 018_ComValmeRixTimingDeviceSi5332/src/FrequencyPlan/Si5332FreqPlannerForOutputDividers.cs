@@ -7,7 +7,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si5332.Data;
 using Com.ValmeRix.Timing.Device.Si5332.Misc;
 using Com.ValmeRix.Timing.Misc;
-using FidSolveOrder = A.QFL;
+using FidSolveOrder = A.FidSolveOrder;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
 {

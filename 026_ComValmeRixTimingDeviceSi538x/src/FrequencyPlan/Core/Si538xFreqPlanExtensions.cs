@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x
         public static bool NE(this int value, RationalFraction fraction) { return fraction != null && fraction == value; }
 
         /// <summary>The quotient at the index in the order.</summary>
-        public static RationalFraction Get(this ClockCommonQuotients quotients, A.QFL order, long index) { return quotients.Get_Quotient(order, index); }
+        public static RationalFraction Get(this ClockCommonQuotients quotients, A.FidSolveOrder order, long index) { return quotients.Get_Quotient(order, index); }
 
         /// <summary>The average of the values that are set (null when none is).</summary>
         public static RationalFraction BZ(this RationalFractionList values)

@@ -1,4 +1,4 @@
-using SortOrder = A.QFL;
+using SortOrder = A.FidSolveOrder;
 using DeviceRevision = Com.ValmeRix.Timing.Device.Si538x.Misc.Si538xDieRevision;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using InternalException = Com.ValmeRix.Timing.Misc.InternalErrorException;
-using QuotientOrder = A.QFL;
+using QuotientOrder = A.FidSolveOrder;
 using System;
 using System.Collections.Generic;
 using System.Linq;

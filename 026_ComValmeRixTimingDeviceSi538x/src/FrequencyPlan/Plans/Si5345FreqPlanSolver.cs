@@ -1,4 +1,4 @@
-using QuotientOrder = A.QFL;
+using QuotientOrder = A.FidSolveOrder;
 using System;
 using System.Linq;
 using System.Numerics;

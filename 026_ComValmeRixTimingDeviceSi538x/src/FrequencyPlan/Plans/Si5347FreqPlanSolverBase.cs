@@ -497,7 +497,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 	IEnumerable<RationalFraction> 
 		Fpfds()
 	{
-		return CQs.OZ(QFL.Increasing);
+		return CQs.OZ(FidSolveOrder.Increasing);
 	}
 	
 	public 
@@ -725,7 +725,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 					
 					solver.Debug_Quotients(
 						group.CQs, 
-						QFL.Increasing, 
+						FidSolveOrder.Increasing, 
 						false,
 						XDF.ZZ(206533), 
 						HKL.CZ((double)RationalFraction.GA(group.Fpfd_Min), 3), 
@@ -789,7 +789,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 		double 
 			best_score = int.MaxValue;
 			
-		QFL 
+		FidSolveOrder 
 			order = 
 				Fdco_Solve_Order(pll.Index);
 			
@@ -868,7 +868,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 			// becomes 0 straight away, that order tests only i = 1.
 			if (do_multiple)
 			{
-				if (order == QFL.Descending)
+				if (order == FidSolveOrder.Descending)
 				{
 					i++;
 				}
@@ -883,7 +883,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 			}
 			else
 			{
-				if (order == QFL.Descending)
+				if (order == FidSolveOrder.Descending)
 				{
 					f = RationalFraction.UZ(f, RationalFraction.OA(2));
 				}

@@ -1,4 +1,4 @@
-using SolveOrder = A.QFL;
+using SolveOrder = A.FidSolveOrder;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

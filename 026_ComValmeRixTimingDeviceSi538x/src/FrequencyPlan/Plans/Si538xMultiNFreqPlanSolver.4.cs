@@ -1,4 +1,4 @@
-using QueryMode = A.QFL;
+using QueryMode = A.FidSolveOrder;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using MultipleGroupFilterMode = A.QFL;
+using MultipleGroupFilterMode = A.FidSolveOrder;
 using A;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;

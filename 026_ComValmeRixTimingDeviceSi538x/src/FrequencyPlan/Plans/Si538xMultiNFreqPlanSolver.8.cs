@@ -1,4 +1,4 @@
-using SolveOrder = A.QFL;
+using SolveOrder = A.FidSolveOrder;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
