@@ -1,5 +1,5 @@
-using HexFileScript = A.KFL;
-using HexFileScriptCommand = A.FFL;
+using HexFileScript = A.RegisterScript;
+using HexFileScriptCommand = A.RegisterScriptItem;
 using System;
 using System.Collections.Generic;
 using System.Linq;

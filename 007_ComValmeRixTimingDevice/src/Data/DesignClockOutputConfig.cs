@@ -394,7 +394,7 @@ namespace Com.ValmeRix.Timing.Device.Data
             Initialize(export.Register_Script);
         }
 
-        public DesignConfigHash(A.KFL register_script)
+        public DesignConfigHash(A.RegisterScript register_script)
         {
             Initialize(register_script);
         }
@@ -433,11 +433,11 @@ namespace Com.ValmeRix.Timing.Device.Data
         /// (machine) byte order, then ZZ. With 3 Execute words, 15 bytes are hashed.
         /// </summary>
         void
-        Initialize(List<A.FFL> words)
+        Initialize(List<A.RegisterScriptItem> words)
         {
             // Filtering comes first so that words of other kinds never shift the byte layout of
             // the Execute words.
-            words               = words.Where(word => word.AZ == A.FFL.ZFL.Execute).ToList();
+            words               = words.Where(word => word.AZ == A.RegisterScriptItem.ItemKind.Execute).ToList();
 
             const int b_len     = 4;
             const int total     = 1 + b_len;
@@ -445,7 +445,7 @@ namespace Com.ValmeRix.Timing.Device.Data
             var bytes           = new byte[words.Count*total];
             for(int i = 0; i < words.Count; ++i)
             {
-                var word    = (A.WFL)words[i];
+                var word    = (A.RegisterScriptWrite)words[i];
                 var reg     = BitConverter.GetBytes(word.WZ);
 
                 var ix      = i*total;

@@ -140,7 +140,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
       /// <summary>
       /// Maps one setting value to the register writes that carry it.
       /// </summary>
-      List<WFL> Registers_For_Setting(string setting_name, ulong value);
+      List<RegisterScriptWrite> Registers_For_Setting(string setting_name, ulong value);
 
       SettingNameMode Real_Settings_Name_Mode(SettingNameMode name_mode);
       
@@ -242,8 +242,8 @@ namespace Com.ValmeRix.Timing.Device.Data {
       /// <summary>
       /// Tasks run before and after the project writes when writing through an offline DUT.
       /// </summary>
-      KFL Create_Pre_Project_Write_Tasks(IOfflineDUT odut);
-      KFL Create_Post_Project_Write_Tasks(IOfflineDUT odut);
+      RegisterScript Create_Pre_Project_Write_Tasks(IOfflineDUT odut);
+      RegisterScript Create_Post_Project_Write_Tasks(IOfflineDUT odut);
 
       IEnumerable<PartID> OPN_Only_Derivative_Part_IDs();
       /// <summary>

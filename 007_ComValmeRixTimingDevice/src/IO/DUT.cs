@@ -1,6 +1,6 @@
-using RegisterScriptItem = A.FFL;
-using Register = A.WFL;
-using RegisterList = A.KFL;
+using RegisterScriptItem = A.RegisterScriptItem;
+using Register = A.RegisterScriptWrite;
+using RegisterList = A.RegisterScript;
 using System;
 using System.Collections.Generic;
 using System.Linq;

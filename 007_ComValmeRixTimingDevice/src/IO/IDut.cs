@@ -131,8 +131,8 @@ namespace Com.ValmeRix.Timing.Device.IO {
       /// soft_reset_on_success defaults to false here, unlike the file and settings forms above,
       /// where it must be given.
       /// </summary>
-      void Write_Registers(IEnumerable<WFL> registers , bool soft_reset_on_success = false, bool validate = false);
-      void Write_Script(IEnumerable<FFL> script, bool soft_reset_on_success = false, bool validate = false);
+      void Write_Registers(IEnumerable<RegisterScriptWrite> registers , bool soft_reset_on_success = false, bool validate = false);
+      void Write_Script(IEnumerable<RegisterScriptItem> script, bool soft_reset_on_success = false, bool validate = false);
 
       void Soft_Reset();
 
@@ -143,7 +143,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       byte Read_Register(UInt32 address);
       void Write_Register(UInt32 address, byte data);
 
-      void Process_Register_Script_Item(FFL item);
+      void Process_Register_Script_Item(RegisterScriptItem item);
 
       /// <summary>
       /// Reads a setting by engineering name as an unsigned value of up to 64 bits.

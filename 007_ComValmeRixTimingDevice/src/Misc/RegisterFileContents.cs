@@ -7,7 +7,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
     /// One register line of a register file: address, value and, when given, the mask of the bits
     /// it writes (a masked line keeps the register's other bits).
     /// </summary>
-    public class RegisterFileRecord : WFL
+    public class RegisterFileRecord : RegisterScriptWrite
     {
         public enum WriteRegisterTypeID { Normal }
 
@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
     /// A register file as read by TimingUtils.Parse_Registers_File: its register writes in file
     /// order, the import counters and the register pages it says it uses.
     /// </summary>
-    public class RegisterFileContents : List<WFL>
+    public class RegisterFileContents : List<RegisterScriptWrite>
     {
         public readonly List<int> Imports = new List<int>();
         public readonly List<string> Used_Register_Pages = new List<string>();

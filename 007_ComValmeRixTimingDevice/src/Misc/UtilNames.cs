@@ -49,13 +49,13 @@ namespace Com.ValmeRix.Timing.Device.Misc
         public void A(string text) { Append_Line(text); }
     }
 
-    /// <summary>A register script (KFL) that register writes are added to; ToString gives one step a line.</summary>
-    public class EUT_RAccessList : KFL
+    /// <summary>A register script (RegisterScript) that register writes are added to; ToString gives one step a line.</summary>
+    public class EUT_RAccessList : RegisterScript
     {
         /// <summary>Adds the write of value to the register at address, of the bits in mask (0xFF the whole byte).</summary>
-        public FFL A_R(uint address, byte value, byte mask)
+        public RegisterScriptItem A_R(uint address, byte value, byte mask)
         {
-            var write = new WFL(address, value) { Mask = mask, Op = mask == 0xFF ? FFL.RegWriteOperation.DIRECT_WRITE : FFL.RegWriteOperation.MASKED_WRITE };
+            var write = new RegisterScriptWrite(address, value) { Mask = mask, Op = mask == 0xFF ? RegisterScriptItem.RegWriteOperation.DIRECT_WRITE : RegisterScriptItem.RegWriteOperation.MASKED_WRITE };
             Add(write);
             return write;
         }
@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         public override string ToString()
         {
             var sb = new StringBuilder();
-            foreach (FFL step in this)
+            foreach (RegisterScriptItem step in this)
                 sb.AppendLine(step.ToString());
             return sb.ToString();
         }

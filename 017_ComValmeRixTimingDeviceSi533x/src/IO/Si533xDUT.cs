@@ -71,13 +71,13 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
 		{
 		}
 
-		public List<A.WFL> Dump_Registers()
+		public List<A.RegisterScriptWrite> Dump_Registers()
 		{
-			List<A.WFL> list = new List<A.WFL>();
+			List<A.RegisterScriptWrite> list = new List<A.RegisterScriptWrite>();
 			// Registers 0 through 350 are dumped, one read per address, giving 351 entries.
 			for (uint num = 0u; num < 351; num++)
 			{
-				list.Add(new A.WFL
+				list.Add(new A.RegisterScriptWrite
 				{
 					WZ = num,
 					ZZ = Read_Register(num)

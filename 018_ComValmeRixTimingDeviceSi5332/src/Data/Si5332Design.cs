@@ -22,9 +22,9 @@ using TextReportBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 
 
 using Si5332PartGrade = Com.ValmeRix.Timing.Device.Misc.DeviceGradeLetter;
-using RegisterScript = A.KFL;
-using RegisterExportStep = A.FFL;
-using RegisterWriteStep = A.WFL;
+using RegisterScript = A.RegisterScript;
+using RegisterExportStep = A.RegisterScriptItem;
+using RegisterWriteStep = A.RegisterScriptWrite;
 namespace Com.ValmeRix.Timing.Device.Si5332.Data
 {
 

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using RegisterWrite = A.WFL;
+using RegisterWrite = A.RegisterScriptWrite;
 
 namespace Com.ValmeRix.Timing.Device.Si5332.Misc
 {

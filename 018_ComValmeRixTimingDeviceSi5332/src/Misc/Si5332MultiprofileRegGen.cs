@@ -94,7 +94,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             // The power-up configuration: the first profile's registers from page 0x40 up.
             Profile first = profiles[0];
             foreach (var r in first.Registers.Where(r => r.Key >= Profile_Area_End).OrderBy(r => r.Key))
-                result.Data_RAM.Add(new A.WFL() { WZ = r.Key, ZZ = r.Value });
+                result.Data_RAM.Add(new A.RegisterScriptWrite() { WZ = r.Key, ZZ = r.Value });
 
             // The profile area: each further profile as the registers that differ from the first.
             uint addr = Profile_Area_Start;
@@ -119,8 +119,8 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                         result.Errors.Add("The profiles do not fit in the profile area.");
                         break;
                     }
-                    result.DPRAM.Add(new A.WFL() { WZ = addr, ZZ = b });
-                    result.Data_RAM.Add(new A.WFL() { WZ = addr, ZZ = b });
+                    result.DPRAM.Add(new A.RegisterScriptWrite() { WZ = addr, ZZ = b });
+                    result.Data_RAM.Add(new A.RegisterScriptWrite() { WZ = addr, ZZ = b });
                     addr++;
                 }
                 result.Profile_Deltas[p.Pin_Value] = deltas.Count;
@@ -193,10 +193,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
         public class RegGenResult : IMultiprofileNVMUsage
         {
             /// <summary>Every register of the image: the configuration page and the profile area.</summary>
-            public List<A.WFL> Data_RAM = new List<A.WFL>();
+            public List<A.RegisterScriptWrite> Data_RAM = new List<A.RegisterScriptWrite>();
 
             /// <summary>The profile area alone.</summary>
-            public List<A.WFL> DPRAM = new List<A.WFL>();
+            public List<A.RegisterScriptWrite> DPRAM = new List<A.RegisterScriptWrite>();
 
             public int Number_Of_Profiles;
             public GPIOCtrlOpts Options;

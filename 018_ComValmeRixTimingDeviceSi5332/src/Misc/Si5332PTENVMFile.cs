@@ -45,7 +45,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
         /// <param name="include_all_sections">If this is true, all profiles will be included in the returned sections,
         /// otherwise they will not be included. Useful for generating preview.</param>
         /// <returns>Resulting information such as total space used.</returns>
-        public MultiprofileNVMResult Generate_Multiprofile_Sections(List<A.WFL> ram_data, int num_profiles,
+        public MultiprofileNVMResult Generate_Multiprofile_Sections(List<A.RegisterScriptWrite> ram_data, int num_profiles,
                                                                     bool ignore_max_size = false, bool include_all_sections = true)
         {
             if (include_all_sections)
@@ -113,7 +113,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
         /// <param name="num_profiles">The number of profiles that exist in the intended NVM burn.</param>
         /// <returns>Resulting information such as total space used.</returns>
         public MultiprofileNVMResult Generate_Multiprofile_NVM_Burn_Sections(
-            Dictionary<uint, byte> current_registers, List<A.WFL> ram_data, int num_profiles)
+            Dictionary<uint, byte> current_registers, List<A.RegisterScriptWrite> ram_data, int num_profiles)
         {
             var section = new Si5332PTENVMFileConfigSection(this.design);
             section.Name = "NVM";
@@ -216,12 +216,12 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             // the design does not write.
             var data_burn = this.Generate_Registers().Where(r => r.WZ >= 0x4013 && r.WZ <= 0x40E1).OrderBy(r => r.WZ).ToList();
 
-            Dictionary<uint, A.WFL> data_export = new Dictionary<uint, A.WFL>();
+            Dictionary<uint, A.RegisterScriptWrite> data_export = new Dictionary<uint, A.RegisterScriptWrite>();
 
             // Prepopulate.
             for (uint i = 0x4013; i <= 0x40E1; i++)
             {
-                data_export[i] = new A.WFL(i, 0);
+                data_export[i] = new A.RegisterScriptWrite(i, 0);
             }
 
             foreach (var register in data_burn)
@@ -258,7 +258,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             return result;
         }
 
-        private List<A.WFL> Get_Changed_Registers(Dictionary<uint, byte> current_registers, List<A.WFL> ram_data, bool exclude_trim)
+        private List<A.RegisterScriptWrite> Get_Changed_Registers(Dictionary<uint, byte> current_registers, List<A.RegisterScriptWrite> ram_data, bool exclude_trim)
         {
             var new_dict = new Dictionary<uint, byte>();
 
@@ -266,7 +266,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             ram_data.ForEach(r => new_dict.Add(r.WZ, r.ZZ));
 
             // Add data.
-            List<A.WFL> updated_data = new List<A.WFL>();
+            List<A.RegisterScriptWrite> updated_data = new List<A.RegisterScriptWrite>();
 
             for (uint i = 0x4000; i < 0x4100; i++)
             {
@@ -293,7 +293,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                             if (current_value != new_value)
                             {
                                 // Update this register with new data.
-                                updated_data.Add(new A.WFL() { WZ = i, ZZ = new_value });
+                                updated_data.Add(new A.RegisterScriptWrite() { WZ = i, ZZ = new_value });
                             }
                         }
                         else
@@ -301,7 +301,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                             if (current_value != 0)
                             {
                                 // Update this register with default data
-                                updated_data.Add(new A.WFL() { WZ = i, ZZ = 0 });
+                                updated_data.Add(new A.RegisterScriptWrite() { WZ = i, ZZ = 0 });
                             }
                         }
                     }
@@ -311,13 +311,13 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             // Now add the new registers of page 0x41.
             foreach (var register in new_dict.Where(r => r.Key >= 0x4100 && r.Key <= 0x41FF))
             {
-                updated_data.Add(new A.WFL() { WZ = register.Key, ZZ = register.Value });
+                updated_data.Add(new A.RegisterScriptWrite() { WZ = register.Key, ZZ = register.Value });
             }
 
             return updated_data;
         }
 
-        private List<A.WFL> Generate_Registers()
+        private List<A.RegisterScriptWrite> Generate_Registers()
         {
             // A new offline device is created for each call, so settings from an earlier
             // generation do not carry over; the object stays readable afterwards through
@@ -332,7 +332,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
 
             this.design.Write(Offline_DUT, DeviceTarget.Configuration);
 
-            return Offline_DUT.Registers(OfflineDUT.DUTRegisterOrder.ByAddress).Select(r => new A.WFL(r.Address, r.Value)).ToList();
+            return Offline_DUT.Registers(OfflineDUT.DUTRegisterOrder.ByAddress).Select(r => new A.RegisterScriptWrite(r.Address, r.Value)).ToList();
         }
 
         private void Generate_Config_Full()
@@ -342,7 +342,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             this.Generate_Config_Full(regs);
         }
 
-        private void Generate_Config_Full(List<A.WFL> registers)
+        private void Generate_Config_Full(List<A.RegisterScriptWrite> registers)
         {
             var config_full = new Si5332PTENVMFileConfigSection(this.design);
             config_full.Name = "NVM";
@@ -426,13 +426,13 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
         /// <param name="section">The section the frames are added to.</param>
         /// <param name="registers">The profile registers.</param>
         /// <param name="max_frame_registers">The maximum number of register values in one frame.</param>
-        private void Generate_Profile_Frames(Si5332PTENVMFileConfigSection section, List<A.WFL> registers, int max_frame_registers = 92)
+        private void Generate_Profile_Frames(Si5332PTENVMFileConfigSection section, List<A.RegisterScriptWrite> registers, int max_frame_registers = 92)
         {
             Si5332PTENVMFileConfigSection.Frame frame = null;
             int registerCounter = 0;
 
             // Generate HEX groupings.
-            Dictionary<uint, IEnumerable<A.WFL>> profs = new Dictionary<uint, IEnumerable<A.WFL>>()
+            Dictionary<uint, IEnumerable<A.RegisterScriptWrite>> profs = new Dictionary<uint, IEnumerable<A.RegisterScriptWrite>>()
             {
                 [0x0400] = registers.Where(r => r.WZ >= 0x0400 && r.WZ < 0x4000)
             };
@@ -486,7 +486,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
         /// <param name="frame_length">The frame length.</param>
         /// <param name="ignore_registers">Registers that are left out of the packet.</param>
         /// <returns>The bytes of the burn packet.</returns>
-        private List<byte> Generate_Burn_Packet(List<A.WFL> registers, int frame_length, HashSet<uint> ignore_registers = null)
+        private List<byte> Generate_Burn_Packet(List<A.RegisterScriptWrite> registers, int frame_length, HashSet<uint> ignore_registers = null)
         {
             var data = new List<byte>();
 
@@ -571,13 +571,13 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             return data;
         }
 
-        private void Generate_Config_Frames(Si5332PTENVMFileConfigSection section, List<A.WFL> registers, bool include_zero = false)
+        private void Generate_Config_Frames(Si5332PTENVMFileConfigSection section, List<A.RegisterScriptWrite> registers, bool include_zero = false)
         {
             Si5332PTENVMFileConfigSection.Frame frame = null;
             int iCounter = 0;
 
             // Generate page groupings.
-            var profs = new Dictionary<uint, IEnumerable<A.WFL>>()
+            var profs = new Dictionary<uint, IEnumerable<A.RegisterScriptWrite>>()
             {
                 [0x4000] = registers.Where(r => r.WZ >= 0x4000 && r.WZ < 0x4100),
                 [0x4100] = registers.Where(r => r.WZ >= 0x4100 && r.WZ < 0x4200),
@@ -774,7 +774,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             /// <summary>
             /// Registers for export.
             /// </summary>
-            private List<A.WFL> exportRegisters;
+            private List<A.RegisterScriptWrite> exportRegisters;
 
             public NVMClientExportResult()
             {
@@ -792,7 +792,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                 }
             }
 
-            public List<A.WFL> Export_Registers
+            public List<A.RegisterScriptWrite> Export_Registers
             {
                 get
                 {

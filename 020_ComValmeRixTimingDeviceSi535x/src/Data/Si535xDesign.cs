@@ -18,7 +18,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Si535x.IO;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
-using ScriptItemKind = A.FFL.ScriptCommandType;
+using ScriptItemKind = A.RegisterScriptItem.ScriptCommandType;
 
 // a Si535x "design" encloses everything from a requirements point of view.
 // it includes outputs the user cares about, inputs, and some configuration settings

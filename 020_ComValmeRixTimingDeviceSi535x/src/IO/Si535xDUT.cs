@@ -8,7 +8,7 @@ using Free.Misc;
 using NativeInterop;
 using static Com.ValmeRix.Timing.Device.Si535x.Misc.Si535xGlobals;
 
-using RegisterAddressed = A.WFL;
+using RegisterAddressed = A.RegisterScriptWrite;
 namespace Com.ValmeRix.Timing.Device.Si535x.IO
 {
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Si538xFlashBuilder = A.NWL;
-using WriteCommand = A.WFL;
+using WriteCommand = A.RegisterScriptWrite;
 
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data

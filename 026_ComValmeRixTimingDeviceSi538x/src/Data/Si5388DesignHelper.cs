@@ -6,7 +6,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Si538xFlashBuilder = A.NWL;
-using WriteCommand = A.WFL;
+using WriteCommand = A.RegisterScriptWrite;
 
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data

@@ -1,6 +1,6 @@
-using RegisterValue = A.WFL;
-using TaskList = A.KFL;
-using DeviceTask = A.FFL;
+using RegisterValue = A.RegisterScriptWrite;
+using TaskList = A.RegisterScript;
+using DeviceTask = A.RegisterScriptItem;
 using ReportBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;

@@ -24,7 +24,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using FeatureUnlock = A.ZRL;
-using OfflineTask = A.KFL;
+using OfflineTask = A.RegisterScript;
 using FWMode = Com.ValmeRix.Timing.Device.Si538x.Data.Si538xFirmwareMCUConfig.FirmwareSelectMode;
 using PLLAssignmentChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 

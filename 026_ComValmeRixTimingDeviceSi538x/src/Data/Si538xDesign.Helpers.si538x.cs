@@ -22,11 +22,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     /// A register script in named pages (Si538xDesign.Include_IR_Patch): a page opens with its
     /// name, its writes follow.
     /// </summary>
-    internal class SciPageScript : global::A.KFL
+    internal class SciPageScript : global::A.RegisterScript
     {
         public SciPage Begin_SciPage(string name)
         {
-            Add(global::A.FFL.Annotation(name));
+            Add(global::A.RegisterScriptItem.Annotation(name));
             return new SciPage { Name = name };
         }
     }
@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         public static void Write_SCI_Fields(SciPageScript script, IEnumerable<WriteRegisterAddressAndValue> writes)
         {
             foreach (var w in writes)
-                script.Add(new global::A.WFL(w.Address, w.Value));
+                script.Add(new global::A.RegisterScriptWrite(w.Address, w.Value));
         }
     }
 }

@@ -485,11 +485,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// <summary>
         /// A wait of the given time after a step of the write.
         /// </summary>
-        void WAIT_POLL_TIME(A.KFL tasks, int milliseconds) => tasks.Add(A.FFL.Wait(milliseconds));
+        void WAIT_POLL_TIME(A.RegisterScript tasks, int milliseconds) => tasks.Add(A.RegisterScriptItem.Wait(milliseconds));
 
         // The register sequences that the pre-write tasks name: the code does not state their registers.
-        void Add_Preamble_Tasks(A.KFL tasks) { }
-        void Add_Recal_Group_Tasks(A.KFL tasks, int group) { }
+        void Add_Preamble_Tasks(A.RegisterScript tasks) { }
+        void Add_Recal_Group_Tasks(A.RegisterScript tasks, int group) { }
 
         /// <summary>
         /// An output-supply regulator of the EVB, and whether it supplies an output.

@@ -1,6 +1,6 @@
 using HexFile = A.NWL;
-using WriteCommand = A.WFL;
-using ScriptCommand = A.FFL;
+using WriteCommand = A.RegisterScriptWrite;
+using ScriptCommand = A.RegisterScriptItem;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
@@ -100,7 +100,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         protected abstract String DSR_Resource_Filename { get; }
 
         /// <summary>
-        /// True if should include config load WFL commands in the Flash Config script.
+        /// True if should include config load RegisterScriptWrite commands in the Flash Config script.
         /// </summary>
         protected abstract bool Include_Config_Load_Writes_In_Flash_Config_Script { get; }
 

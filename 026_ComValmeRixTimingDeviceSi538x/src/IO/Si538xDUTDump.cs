@@ -1,7 +1,7 @@
-using RegisterScript = A.KFL;
-using RegisterScriptCommand = A.FFL;
-using RegisterScriptCommandWrite = A.WFL;
-using RegisterScriptCommandType = A.FFL.RegisterScriptItemType;
+using RegisterScript = A.RegisterScript;
+using RegisterScriptCommand = A.RegisterScriptItem;
+using RegisterScriptCommandWrite = A.RegisterScriptWrite;
+using RegisterScriptCommandType = A.RegisterScriptItem.RegisterScriptItemType;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Logging;

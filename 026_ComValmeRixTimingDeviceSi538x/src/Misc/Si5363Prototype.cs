@@ -11,7 +11,7 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Services;
 using Fmt_XDF = A.XDF;
 
-using RegisterAddress = A.FFL;
+using RegisterAddress = A.RegisterScriptItem;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {

@@ -20,9 +20,9 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 	using System.Reflection;
 	using System.Xml.Serialization;
 	using ReportBuilder = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
-	using RegisterScriptItem = A.FFL;
-	using RegisterEntry = A.WFL;
-	using RegisterScriptItemKind = A.FFL.ScriptCommandType;
+	using RegisterScriptItem = A.RegisterScriptItem;
+	using RegisterEntry = A.RegisterScriptWrite;
+	using RegisterScriptItemKind = A.RegisterScriptItem.ScriptCommandType;
 
 	[Serializable, Design] public class Si512xDesign : SingleDeviceDesignWithPlanAndNoPlannerOverrides<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, SimpleEstimatedPowerHelper, Si512xEstimatedPowerSet, Si512xFreqPlan, Si512xEasyDUT, Si512xPart, StandardRegmapSetting, StandardRegmapRegister>, ICloneable
 	{

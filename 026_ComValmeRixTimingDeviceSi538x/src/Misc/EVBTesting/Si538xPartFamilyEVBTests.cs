@@ -1,4 +1,4 @@
-using RegisterValue = A.WFL;
+using RegisterValue = A.RegisterScriptWrite;
 using OutputMessage = Com.ValmeRix.Timing.Misc.StringList;
 using System;
 using System.Linq;

@@ -6,7 +6,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
     /// A register file (as TimingUtils.Parse_Registers_File reads it) taken as a register script,
     /// as the settings comparer loads one into a DUT dump.
     /// </summary>
-    public class JEDECFile : KFL
+    public class JEDECFile : RegisterScript
     {
         public JEDECFile(RegisterFileContents contents) : base(contents) { }
 

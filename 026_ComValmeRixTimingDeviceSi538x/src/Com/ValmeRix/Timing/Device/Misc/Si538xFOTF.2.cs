@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// Builds the writes issued before a frequency plan change on one PLL: its outputs are
         /// disabled and, unless the PLL free-runs, the PLL and its input monitors are paused.
         /// </summary>
-        private List<A.WFL> Build_Pre_Update_Registers(Si538xDesign design, int pll_index, IEnumerable<DesignComparer.SettingInfo> changed_settings)
+        private List<A.RegisterScriptWrite> Build_Pre_Update_Registers(Si538xDesign design, int pll_index, IEnumerable<DesignComparer.SettingInfo> changed_settings)
         {
             var dut = OZ();
             var pll_name = design.Meta.PLL_Name(pll_index);
@@ -59,7 +59,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// re-enable, monitor restore, calibration start, then calibration clear and output
         /// re-enable.
         /// </summary>
-        private List<A.WFL> Build_Post_Update_Registers(Si538xDesign design, int pll_index, IEnumerable<DesignComparer.SettingInfo> changed_settings)
+        private List<A.RegisterScriptWrite> Build_Post_Update_Registers(Si538xDesign design, int pll_index, IEnumerable<DesignComparer.SettingInfo> changed_settings)
         {
             var dut = OZ();
             var pll_name = design.Meta.PLL_Name(pll_index);
@@ -71,7 +71,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             }
 
             dut.Set("SR_OL" + pll_index + "_DIG_RST_MSK", 1);
-            List<A.WFL> result;
+            List<A.RegisterScriptWrite> result;
 
             if (!PLLConfig.Free_Run_Enable)
             {
@@ -125,7 +125,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             {
                 // A free-running PLL gets no calibration pulse, so only the output writes are
                 // returned.
-                result = new List<A.WFL>();
+                result = new List<A.RegisterScriptWrite>();
             }
 
             foreach (var output in design.Meta.Assigned_Outputs(pll_index))
@@ -170,7 +170,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             }
         }
 
-        private List<A.WFL> Build_Soft_Reset_Registers(Si538xDesign design, int pll_index, IEnumerable<DesignComparer.SettingInfo> changed_settings)
+        private List<A.RegisterScriptWrite> Build_Soft_Reset_Registers(Si538xDesign design, int pll_index, IEnumerable<DesignComparer.SettingInfo> changed_settings)
         {
             var dut = new Si538xEasyDUT(design);
             dut.Set("SR_OL" + pll_index + "_DIG_RST_MSK", 1);

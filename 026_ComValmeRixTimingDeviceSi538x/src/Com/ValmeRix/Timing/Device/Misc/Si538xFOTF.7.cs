@@ -178,8 +178,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 registerTable.Add(new string[] { str2 });
                 settingTable.Add(new string[] { str2 });
             }
-            List<WFL> list1 = this.KZ(this.FZ, ZZ, compareResult.Settings);
-            List<WFL> registerOnlySettings = this.LZ(this.FZ, ZZ, compareResult.Settings);
+            List<RegisterScriptWrite> list1 = this.KZ(this.FZ, ZZ, compareResult.Settings);
+            List<RegisterScriptWrite> registerOnlySettings = this.LZ(this.FZ, ZZ, compareResult.Settings);
             // DSPLL targets skip the combined summary sheet built in the else branch.
             if (ZZ.Type == Si538xFOTF.EditTargetType.DSPLL)
             {
@@ -192,10 +192,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 eLL.BA(A.XDF.ZZ(112473), new object[0]);
                 this.WA(eLL, WZ);
                 eLL.UZ(registerTable);
-                if (Enumerable.Any<WFL>(list1))
+                if (Enumerable.Any<RegisterScriptWrite>(list1))
                 {
                     eLL.BA(A.XDF.ZZ(112476), new object[0]);
-                    foreach (WFL list11 in list1)
+                    foreach (RegisterScriptWrite list11 in list1)
                     {
                         YYL yYL = new YYL();
                         yYL.WA(A.XDF.ZZ(108674), new object[] { list11.WZ });
@@ -218,7 +218,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                     eLL.UZ(yYL1);
                 }
                 eLL.BA(A.XDF.ZZ(112568), new object[0]);
-                foreach (WFL registerOnlySetting in this.LZ(this.FZ, ZZ, compareResult.Settings))
+                foreach (RegisterScriptWrite registerOnlySetting in this.LZ(this.FZ, ZZ, compareResult.Settings))
                 {
                     YYL yYL2 = new YYL();
                     yYL2.WA(A.XDF.ZZ(108674), new object[] { registerOnlySetting.WZ });
@@ -256,7 +256,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 {
                     eLL.XZ(new object[] { A.XDF.ZZ(112309), A.XDF.ZZ(112719) });
                 }
-                if (Enumerable.Any<WFL>(list1))
+                if (Enumerable.Any<RegisterScriptWrite>(list1))
                 {
                     eLL.BA(A.XDF.ZZ(112476), new object[0]);
                     this.OA(eLL, list1);

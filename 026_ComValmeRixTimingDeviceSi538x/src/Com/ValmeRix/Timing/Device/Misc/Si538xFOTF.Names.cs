@@ -37,9 +37,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
         private string DZ(EditTarget target, IList<AltPlan> plans) => Build_Target_Report(target, plans);
 
-        private List<WFL> KZ(Si538xDesign design, EditTarget target, IEnumerable<DesignComparer.SettingInfo> settings) => Get_Fixed_Settings(design, target, settings);
+        private List<RegisterScriptWrite> KZ(Si538xDesign design, EditTarget target, IEnumerable<DesignComparer.SettingInfo> settings) => Get_Fixed_Settings(design, target, settings);
 
-        private List<WFL> LZ(Si538xDesign design, EditTarget target, IEnumerable<DesignComparer.SettingInfo> settings) => Get_Variable_Settings(design, target, settings);
+        private List<RegisterScriptWrite> LZ(Si538xDesign design, EditTarget target, IEnumerable<DesignComparer.SettingInfo> settings) => Get_Variable_Settings(design, target, settings);
 
         private void Compute_Max_Nx(AltPlan plan) => RA(plan);
 
@@ -96,30 +96,30 @@ namespace Com.ValmeRix.Timing.Device.Misc
         }
 
         /// <summary>Register writes into a sheet, one address and value a row.</summary>
-        private void OA(ELL sheet, IEnumerable<WFL> writes)
+        private void OA(ELL sheet, IEnumerable<RegisterScriptWrite> writes)
         {
             foreach (var write in writes) sheet.XZ(write.WZ, write.ZZ);
         }
 
-        private static List<WFL> Writes(List<Com.ValmeRix.Timing.Device.IO.RegisterAddrValuePair> registers)
+        private static List<RegisterScriptWrite> Writes(List<Com.ValmeRix.Timing.Device.IO.RegisterAddrValuePair> registers)
         {
-            return registers.Select(r => new WFL(r.Address, r.Value)).ToList();
+            return registers.Select(r => new RegisterScriptWrite(r.Address, r.Value)).ToList();
         }
 
         /// <summary>
         /// An N divider target has no settings of its own that stay the same over its plans: the
         /// code states none.
         /// </summary>
-        private List<WFL> Get_Fixed_N_Divider_Settings(Si538xDesign design, int n_index, IEnumerable<DesignComparer.SettingInfo> settings)
+        private List<RegisterScriptWrite> Get_Fixed_N_Divider_Settings(Si538xDesign design, int n_index, IEnumerable<DesignComparer.SettingInfo> settings)
         {
-            return new List<WFL>();
+            return new List<RegisterScriptWrite>();
         }
 
         /// <summary>
         /// The writes of the settings that differ between the plans of an N divider target, at the
         /// base design's values.
         /// </summary>
-        private List<WFL> Get_Variable_N_Divider_Settings(Si538xDesign design, int n_index, IEnumerable<DesignComparer.SettingInfo> settings)
+        private List<RegisterScriptWrite> Get_Variable_N_Divider_Settings(Si538xDesign design, int n_index, IEnumerable<DesignComparer.SettingInfo> settings)
         {
             return Setting_Writes(design, settings.Where(s => s.Varies));
         }
@@ -128,12 +128,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// The writes of the settings that differ between the plans of a PLL target and belong to
         /// that PLL or to none, at the base design's values.
         /// </summary>
-        private List<WFL> Get_Variable_PLL_Settings(Si538xDesign design, int pll_index, IEnumerable<DesignComparer.SettingInfo> settings)
+        private List<RegisterScriptWrite> Get_Variable_PLL_Settings(Si538xDesign design, int pll_index, IEnumerable<DesignComparer.SettingInfo> settings)
         {
             return Setting_Writes(design, settings.Where(s => s.Varies && (Si538xUtils.PLL_Index_For_Setting_Name(s.Name) ?? pll_index) == pll_index));
         }
 
-        private static List<WFL> Setting_Writes(Si538xDesign design, IEnumerable<DesignComparer.SettingInfo> settings)
+        private static List<RegisterScriptWrite> Setting_Writes(Si538xDesign design, IEnumerable<DesignComparer.SettingInfo> settings)
         {
             return settings.SelectMany(s => design.Registers_For_Setting(s.Name, s.Values[0] ?? 0)).ToList();
         }

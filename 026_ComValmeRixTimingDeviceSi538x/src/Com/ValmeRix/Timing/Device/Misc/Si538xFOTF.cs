@@ -12,7 +12,7 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using System.Text.RegularExpressions;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;
-using SettingChange = global::A.WFL;
+using SettingChange = global::A.RegisterScriptWrite;
 using RestoreOptions = Com.ValmeRix.Timing.Misc.EncryptionMode;
 using AdvReporterException = System.Exception;
 

@@ -8,29 +8,29 @@ using Com.ValmeRix.Timing.Misc;
 namespace A
 {
 	/// <summary>
-	/// One step of a register script (RegisterScriptItem, DUTRegisterScriptComponent,
+	/// One step of a register script (DUTRegisterScriptComponent,
 	/// HexFileScriptCommand): a register write, a comment, a setting label or a wait. The kind is
 	/// AZ; Type and Script_Command_Type are its other names, and the nested RScriptType,
 	/// RegisterScriptItemType and ScriptCommandType name its values as each caller does.
 	/// </summary>
 	[Serializable]
-	public class FFL
+	public class RegisterScriptItem
 	{
-		public enum ZFL { Execute, Annotation, Plan_Setting, Wait }
+		public enum ItemKind { Execute, Annotation, Plan_Setting, Wait }
 
 		public static class RScriptType
 		{
-			public const ZFL Register = ZFL.Execute, Annotation = ZFL.Annotation, Plan_Setting = ZFL.Plan_Setting, Wait = ZFL.Wait;
+			public const ItemKind Register = ItemKind.Execute, Annotation = ItemKind.Annotation, Plan_Setting = ItemKind.Plan_Setting, Wait = ItemKind.Wait;
 		}
 
 		public static class RegisterScriptItemType
 		{
-			public const ZFL WRITE_REG = ZFL.Execute, COMMENT = ZFL.Annotation, SETTING = ZFL.Plan_Setting, WAIT = ZFL.Wait;
+			public const ItemKind WRITE_REG = ItemKind.Execute, COMMENT = ItemKind.Annotation, SETTING = ItemKind.Plan_Setting, WAIT = ItemKind.Wait;
 		}
 
 		public static class ScriptCommandType
 		{
-			public const ZFL Write = ZFL.Execute, Comment = ZFL.Annotation, Setting = ZFL.Plan_Setting, Wait = ZFL.Wait;
+			public const ItemKind Write = ItemKind.Execute, Comment = ItemKind.Annotation, Setting = ItemKind.Plan_Setting, Wait = ItemKind.Wait;
 		}
 
 		/// <summary>
@@ -38,10 +38,10 @@ namespace A
 		/// </summary>
 		public enum RegWriteOperation { DIRECT_WRITE, MASKED_WRITE, NO_OPERATION }
 
-		public ZFL AZ;
-		public ZFL Type { get { return AZ; } set { AZ = value; } }
-		public ZFL Script_Command_Type { get { return AZ; } }
-		public ZFL Kind { get { return AZ; } }
+		public ItemKind AZ;
+		public ItemKind Type { get { return AZ; } set { AZ = value; } }
+		public ItemKind Script_Command_Type { get { return AZ; } }
+		public ItemKind Kind { get { return AZ; } }
 
 		/// <summary>
 		/// Register address (32 bits, as the design hash stores it) and value of a write.
@@ -51,10 +51,10 @@ namespace A
 		public uint Address { get { return WZ; } set { WZ = value; } }
 		public uint Start_Addr { get { return WZ; } }
 		// The kind under the Si5363 prototype export's names.
-		public ZFL Item { get { return AZ; } }
+		public ItemKind Item { get { return AZ; } }
 		public static class ItemID
 		{
-			public const ZFL Write = ZFL.Execute, Annotation = ZFL.Annotation, Setting = ZFL.Plan_Setting, Wait = ZFL.Wait;
+			public const ItemKind Write = ItemKind.Execute, Annotation = ItemKind.Annotation, Setting = ItemKind.Plan_Setting, Wait = ItemKind.Wait;
 		}
 		public byte Value { get { return ZZ; } set { ZZ = value; } }
 		public byte Data_Value { get { return ZZ; } }
@@ -69,18 +69,18 @@ namespace A
 		/// </summary>
 		public int WaitTime;
 
-		public static FFL Annotation(string text) { return new FFL { AZ = ZFL.Annotation, Comment = text }; }
-		public static FFL Setting(string name) { return new FFL { AZ = ZFL.Plan_Setting, Setting_Name = name }; }
-		public static FFL Wait(int milliseconds) { return new FFL { AZ = ZFL.Wait, WaitTime = milliseconds }; }
-		public static FFL Delay(int milliseconds) { return Wait(milliseconds); }
+		public static RegisterScriptItem Annotation(string text) { return new RegisterScriptItem { AZ = ItemKind.Annotation, Comment = text }; }
+		public static RegisterScriptItem Setting(string name) { return new RegisterScriptItem { AZ = ItemKind.Plan_Setting, Setting_Name = name }; }
+		public static RegisterScriptItem Wait(int milliseconds) { return new RegisterScriptItem { AZ = ItemKind.Wait, WaitTime = milliseconds }; }
+		public static RegisterScriptItem Delay(int milliseconds) { return Wait(milliseconds); }
 
 		public override string ToString()
 		{
 			switch (AZ)
 			{
-				case ZFL.Execute: return string.Format(CultureInfo.InvariantCulture, "0x{0:X4} = 0x{1:X2}", WZ, ZZ);
-				case ZFL.Wait: return "Wait " + WaitTime + " ms";
-				case ZFL.Plan_Setting: return Setting_Name;
+				case ItemKind.Execute: return string.Format(CultureInfo.InvariantCulture, "0x{0:X4} = 0x{1:X2}", WZ, ZZ);
+				case ItemKind.Wait: return "Wait " + WaitTime + " ms";
+				case ItemKind.Plan_Setting: return Setting_Name;
 				default: return Comment;
 			}
 		}
@@ -90,11 +90,11 @@ namespace A
 	/// A register write step (DUTRegisterScriptRegister, Register).
 	/// </summary>
 	[Serializable]
-	public class WFL : FFL
+	public class RegisterScriptWrite : RegisterScriptItem
 	{
-		public WFL() { AZ = ZFL.Execute; }
+		public RegisterScriptWrite() { AZ = ItemKind.Execute; }
 
-		public WFL(uint address, byte value) : this()
+		public RegisterScriptWrite(uint address, byte value) : this()
 		{
 			WZ = address;
 			ZZ = value;
@@ -107,7 +107,7 @@ namespace A
 		/// <summary>
 		/// A write read back as a register of an image (Fill_From_Register_Script).
 		/// </summary>
-		public static explicit operator RegisterAddrValuePair(WFL write)
+		public static explicit operator RegisterAddrValuePair(RegisterScriptWrite write)
 		{
 			return new RegisterAddrValuePair { Address = write.WZ, Value = write.ZZ };
 		}
@@ -118,13 +118,13 @@ namespace A
 	/// design into a device, in order.
 	/// </summary>
 	[Serializable]
-	public class KFL : List<FFL>
+	public class RegisterScript : List<RegisterScriptItem>
 	{
-		public KFL() { }
+		public RegisterScript() { }
 
-		public KFL(IEnumerable<FFL> steps) : base(steps) { }
+		public RegisterScript(IEnumerable<RegisterScriptItem> steps) : base(steps) { }
 
-		public KFL(IEnumerable<WFL> registers)
+		public RegisterScript(IEnumerable<RegisterScriptWrite> registers)
 		{
 			foreach (var r in registers) Add(r);
 		}
@@ -134,23 +134,23 @@ namespace A
 		/// </summary>
 		public void Grow(RegisterAddrValuePair register)
 		{
-			Add(new WFL(register.Address, register.Value));
+			Add(new RegisterScriptWrite(register.Address, register.Value));
 		}
 
 		// The Si538x write tasks' names.
 		public string Desc;
 
 		/// <summary>The writes of the task: the script itself.</summary>
-		public KFL Registers_Set_To_Write_Level { get { return this; } }
+		public RegisterScript Registers_Set_To_Write_Level { get { return this; } }
 
 		public void Add(RegisterAddrValuePair register) { Grow(register); }
 
 		public void AddRange(RegisterAddrValuePair register) { Grow(register); }
 
 		/// <summary>Adds a text line (a comment step) and returns it.</summary>
-		public FFL Add_Text(string text)
+		public RegisterScriptItem Add_Text(string text)
 		{
-			var step = FFL.Annotation(text);
+			var step = RegisterScriptItem.Annotation(text);
 			Add(step);
 			return step;
 		}
@@ -174,15 +174,15 @@ namespace A
 			{
 				switch (step.AZ)
 				{
-					case FFL.ZFL.Execute:
+					case RegisterScriptItem.ItemKind.Execute:
 						sb.Append(string.Format(CultureInfo.InvariantCulture, address_fmt, step.WZ));
 						sb.Append(string.Format(CultureInfo.InvariantCulture, ",0x{0:X2}", step.ZZ));
 						sb.AppendLine();
 						break;
-					case FFL.ZFL.Wait:
+					case RegisterScriptItem.ItemKind.Wait:
 						if (include_comments) sb.AppendLine(comment_chars + "Wait " + step.WaitTime + " ms");
 						break;
-					case FFL.ZFL.Plan_Setting:
+					case RegisterScriptItem.ItemKind.Plan_Setting:
 						if (include_comments) sb.AppendLine(comment_chars + step.Setting_Name);
 						break;
 					default:
@@ -197,18 +197,18 @@ namespace A
 		// A comment and a blank line are annotations; a page step writes its value to the page
 		// register with the mask given. The section markers (Begin, End, Exit; Finish above) and the
 		// wait have no form stated in the code (no text, no wait length), so they add no step.
-		public FFL Comment(string text)
+		public RegisterScriptItem Comment(string text)
 		{
-			FFL step = FFL.Annotation(text);
+			RegisterScriptItem step = RegisterScriptItem.Annotation(text);
 			Add(step);
 			return step;
 		}
 
-		public FFL Blank() { return Comment(string.Empty); }
+		public RegisterScriptItem Blank() { return Comment(string.Empty); }
 
-		public FFL Page(uint address, byte value, byte mask)
+		public RegisterScriptItem Page(uint address, byte value, byte mask)
 		{
-			WFL step = new WFL(address, value) { Mask = mask };
+			RegisterScriptWrite step = new RegisterScriptWrite(address, value) { Mask = mask };
 			Add(step);
 			return step;
 		}
