@@ -17,7 +17,7 @@ namespace Tests
 		[Fact]
 		public void D1_input_frequency_expressions_evaluate_exactly_with_references()
 		{
-			var apr = new APR(false);
+			var apr = new FrequencyExpressionEvaluator(false);
 			apr.Set_Reference_Value("FIN", MHz(25));
 			apr.Expression = "<FIN> * 3 / 2 + 10^6";
 			Assert.Equal(MHz(77, 2), apr.Calculate());

@@ -7,11 +7,11 @@ using Com.ValmeRix.Timing.Misc;
 namespace Com.ValmeRix.Timing.Device.Misc
 {
     /// <summary>
-    /// Exact evaluation of a frequency expression (APR): numbers with decimals, + - * / ^ and
+    /// Exact evaluation of a frequency expression: numbers with decimals, + - * / ^ and
     /// parentheses, and references &lt;NAME&gt; to values set beforehand. The arithmetic is in
     /// rational numbers, so 100/3*3 gives exactly 100; an exponent must be whole.
     /// </summary>
-    public class APR
+    public class FrequencyExpressionEvaluator
     {
         private readonly Dictionary<string, RationalFraction> references = new Dictionary<string, RationalFraction>(StringComparer.OrdinalIgnoreCase);
         private string text;
@@ -20,7 +20,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         public bool Case_Sensitive { get; private set; }
         public string Expression { get; set; }
 
-        public APR(bool case_sensitive)
+        public FrequencyExpressionEvaluator(bool case_sensitive)
         {
             Case_Sensitive = case_sensitive;
         }
@@ -152,7 +152,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
     }
 
     /// <summary>The expression evaluator's log: L notes, E errors.</summary>
-    internal static class EC
+    internal static class ExpressionEvaluatorLog
     {
         internal static void L(string format, params object[] args) { Log.Debug(format, args); }
         internal static void E(string format, params object[] args) { Log.Error(format, args); }

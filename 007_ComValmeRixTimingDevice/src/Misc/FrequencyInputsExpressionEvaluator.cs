@@ -46,7 +46,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             private set { map_milli_to_mega = value; }
         }
 
-        private List<FE> fes = new List<FE>();
+        private List<FrequencyEntry> fes = new List<FrequencyEntry>();
         private static Regex special_frequency_name_Regex = new Regex(@"[pmAB]mhz", RegexOptions.IgnoreCase);
         private static Regex percentage_units_Regex = new Regex(@"(\d+(\.\d+)?)\s*([pPmM%])", RegexOptions.IgnoreCase);
 
@@ -65,7 +65,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// clock instance. With a null name, the clock's own name is used.
         /// </summary>
         public void Add(string name, IClockFrequency clock) {
-            FE fe = new FE(name, clock);
+            FrequencyEntry fe = new FrequencyEntry(name, clock);
             if (fes.Any(f => f.Normalized_Name == fe.Normalized_Name)) throw new ApplicationException(string.Format("Name '{0}' is alread registered.", fe.Normalized_Name));
             if(fes.Any(f => ReferenceEquals(f.Clock, clock))) throw new ApplicationException("A name has already been registered for the referenced configuration");
 
@@ -113,7 +113,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             try {
                 this.Calculate();
             } catch(Exception ee) {
-                EC.E("{0}: Error: ${1}", reason, ee.XX());
+                ExpressionEvaluatorLog.E("{0}: Error: ${1}", reason, ee.XX());
             }
         }
 
@@ -136,7 +136,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         protected virtual bool Skip_Reference_Verification(string ref_name) { return false; }
 
 		private void InnerCalculate() {
-            APR apr = new APR(false);
+            FrequencyExpressionEvaluator apr = new FrequencyExpressionEvaluator(false);
 
             this.fes.ForEach(fe => fe.Calculate_Initialize(apr, this.Map_Milli_to_Mega));
 
@@ -228,7 +228,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// Auto-mode clocks are never evaluated here and are left out of the dependency error
         /// report.
         /// </summary>
-        private bool Is_Auto_Frequency_Mode(FE fe) {
+        private bool Is_Auto_Frequency_Mode(FrequencyEntry fe) {
             if (fe.Raw_Mode != null && fe.Raw_Mode.Mode == ClockMode.Auto) return true;
             return false;
         }
@@ -287,7 +287,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         }
         #endregion Calculate Exceptions
 
-        private class FE {
+        private class FrequencyEntry {
             public string Name;
             public string Raw_Expression;
             public IClockFrequency Clock;
@@ -296,7 +296,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             public bool Resolved;
             
 
-            public FE(string name, IClockFrequency clock) {
+            public FrequencyEntry(string name, IClockFrequency clock) {
                 this.Name = name;
                 this.Clock = clock;
             }
@@ -350,10 +350,10 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                 this.Raw_Expression = tmp;
 
                 if (map_milli_to_mega_encountered) {
-                    EC.L("0{{P}} to 0{{M}}: {0}", this.Raw_Expression);
+                    ExpressionEvaluatorLog.L("0{{P}} to 0{{M}}: {0}", this.Raw_Expression);
                 }
             }
-            public void Calculate_Initialize(APR apr, bool map_milli_to_mega) {
+            public void Calculate_Initialize(FrequencyExpressionEvaluator apr, bool map_milli_to_mega) {
 
                 // Only clocks in expression edit mode, or with user text, are computed. All other
                 // clocks start out resolved and are never evaluated.
