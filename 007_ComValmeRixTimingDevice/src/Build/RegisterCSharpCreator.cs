@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.Build {
          var createdName = (opts.Created_Type_Prefix + "Filed");
 
          // Load all xmls
-         var regmaps = new Dictionary<string, Dictionary<string, YV>>();
+         var regmaps = new Dictionary<string, Dictionary<string, TypeAndDescription>>();
          var serRegmap = new SerializableStructCache<StandardRegmapData>(false);
 
          foreach (var xmlPath in opts.Xml_Regmap_Infiles) {
@@ -48,9 +48,9 @@ namespace Com.ValmeRix.Timing.Device.Build {
 
             foreach (var setting in serRegmap.Serialize(xmlPath).Settings) {
                if (!regmaps.ContainsKey(setting.Name))
-                  regmaps[setting.Name] = new Dictionary<string, YV>();
+                  regmaps[setting.Name] = new Dictionary<string, TypeAndDescription>();
                // A setting name repeated in one file overwrites the earlier entry for that file.
-               regmaps[setting.Name][createdTypeSansFirmware] = new YV(setting);
+               regmaps[setting.Name][createdTypeSansFirmware] = new TypeAndDescription(setting);
             }
          }
 
@@ -65,7 +65,7 @@ namespace Com.ValmeRix.Timing.Device.Build {
 
             foreach (var entry in regmaps) {
                string name = entry.Key;
-               Dictionary<string,YV> dict = entry.Value;
+               Dictionary<string,TypeAndDescription> dict = entry.Value;
       
                outfile.WriteLine("\n        #region");
                if (opts.Xml_Regmap_Infiles.Count() > 1) {
@@ -92,7 +92,7 @@ namespace Com.ValmeRix.Timing.Device.Build {
          }
       }
 
-      private static string Summary(Dictionary<string, YV> tags, Func<YV, string> type) {
+      private static string Summary(Dictionary<string, TypeAndDescription> tags, Func<TypeAndDescription, string> type) {
          var types = tags.Values.Select(type).Distinct();
          // When the files disagree, one line is written per distinct value, listing the files that
          // have it.
@@ -110,10 +110,10 @@ namespace Com.ValmeRix.Timing.Device.Build {
          }
       }
 
-      private struct YV {
+      private struct TypeAndDescription {
          public string Type, Desc;
 
-         public YV(StandardRegmapSetting setting) {
+         public TypeAndDescription(StandardRegmapSetting setting) {
             Type = string.Format("{0}, {1}, {2}, num_bytes = {3} {4},",
                setting.Type_Label(false), setting.Location_Label(), setting.Num_Bits,
                setting.Num_Bits.Plural("bit", false), setting.Num_Bytes.Plural("byte", true),

@@ -145,7 +145,7 @@ public class EstimatedPowerBatchComparer {
     Regulator_Names = new[] { "10V", "3.3VL", "3.3VU", "2.8V", "2.6V", "2.5V", "2.4V", "2.0V", "1.9V", "1.8V", "1.5L", "1.5U" };
   }
   //
-  private void Avg (string title, ref TM tm) {
+  private void Avg (string title, ref SheetCursor tm) {
     // Each block is three data columns plus a narrow spacer, so blocks start four columns apart.
     var width = 1886;
     tm.Excel.SetColWidth(tm.Top, tm.Top, width);
@@ -190,7 +190,7 @@ public class EstimatedPowerBatchComparer {
   /// <summary>
   /// Inputs are in amps and are written as mA, e.g. 0.0125 becomes 12.50.
   /// </summary>
-  private void Cell (double dir_calc_ma, double dir_meas_ma, ref TM tm) {
+  private void Cell (double dir_calc_ma, double dir_meas_ma, ref SheetCursor tm) {
     tm.Format = tm.Excel.GetStyle(/*idx*/tm.Excel.GetBuiltInStyleName(TBuiltInStyle.Comma, 0), /*fromxf*/true);
     tm.Format.Format = "0.00";
     tm.Excel.SetCellFormat(tm.Row, tm.Top, tm.Excel.AddFormat(tm.Format));
@@ -214,7 +214,7 @@ public class EstimatedPowerBatchComparer {
   public void Save_XLSX_Summary (string xlsx_filename) {
     Console.WriteLine($"Saving summary to Excel file...");
     //
-    var tm = new TM();
+    var tm = new SheetCursor();
     //
     tm.Excel = new XlsFile(true);
     tm.Excel.NewFile(1, TExcelFileFormat.v2013);
@@ -307,7 +307,7 @@ public class EstimatedPowerBatchComparer {
   /// <summary>
   /// Passed by ref so the column and row cursors advance across helper calls.
   /// </summary>
-  private struct TM {
+  private struct SheetCursor {
     public XlsFile Excel;
     public int Top;
     public TFlxFormat Format;

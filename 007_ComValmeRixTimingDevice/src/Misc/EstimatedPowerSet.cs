@@ -151,7 +151,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             return report.Live_Join(Environment.NewLine);
         }
 
-        private struct HM {
+        private struct ColumnWidths {
             public string Ind;
             public int Hz_Max;
             public int Vpp_Max;
@@ -174,7 +174,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// Hz_Max, Vpp_Max and Vcm_Max are column widths; the voltage swing and common-mode values
         /// are scaled to millivolts, so 0.8 V prints as 800.0.
         /// </summary>
-        private static string Column_DATA(double data_V, double data_Vpp, double data_Vcm, ref HM width_max) {
+        private static string Column_DATA(double data_V, double data_Vpp, double data_Vcm, ref ColumnWidths width_max) {
             return width_max.Ind
             + (data_V).ToString("0.000").PadLeft(width_max.Hz_Max)
             + width_max.Ind
