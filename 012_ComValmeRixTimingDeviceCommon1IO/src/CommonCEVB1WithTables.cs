@@ -1,4 +1,4 @@
-using PowerBase = A.IWL;
+using PowerBase = A.SiTable;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-using ITable = A.IWL;
+using ITable = A.SiTable;
 using CaseInsensitiveTable = A.CaseInsensitiveTable;
 namespace Com.ValmeRix.Timing.Device.Common1.IO
 {

@@ -108,8 +108,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static void Add_Info(string text) { Log.Info("{0}", text); }
     }
 
-    /// <summary>A text table of the design report (the base library's table A.IWL).</summary>
-    public class SimpleTable : IWL
+    /// <summary>A text table of the design report (the base library's table A.SiTable).</summary>
+    public class SimpleTable : SiTable
     {
     }
 }

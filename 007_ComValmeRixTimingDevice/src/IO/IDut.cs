@@ -469,7 +469,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       // Measures all output frequencies and compares to design's expected vales. Outputs GRADE (perfect, failing, etc.) and reason
       string Measure_And_Compare_Power(ISingleDeviceDesignWithPlan design);
       string Measure_And_Compare_Power(ISingleDeviceDesignWithPlan design, MeasureAndComparePowerOptions opts);
-      IWL Measure_Power(ISingleDeviceDesign design);
+      SiTable Measure_Power(ISingleDeviceDesign design);
    }
 
    [System.Serializable]

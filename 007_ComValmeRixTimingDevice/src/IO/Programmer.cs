@@ -684,7 +684,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         /// <summary>
         /// A null include_group_test applies no group filter.
         /// </summary>
-        A.IWL As_Table(bool compact = true, StatusSnapshot.GroupSnapshotTestDelegate include_group_test = null);
+        A.SiTable As_Table(bool compact = true, StatusSnapshot.GroupSnapshotTestDelegate include_group_test = null);
         string ToString();
         string Gen_Report(StatusSnapshot.ReportOptions opts = null);
         void Save_Report(string text_filename, StatusSnapshot.ReportOptions opts = null);
@@ -963,7 +963,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
     public interface IMultiprofileNVMUsage {
         int Bytes_Needed { get; }
         int Max_Bytes_Avail { get; }
-        A.IWL Settings_Compare { get; }
+        A.SiTable Settings_Compare { get; }
     }
 
     public delegate bool IncludeSettingDelegate(Com.ValmeRix.Timing.Device.IO.IRegmapSetting setting);

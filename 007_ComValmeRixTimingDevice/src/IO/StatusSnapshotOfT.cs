@@ -1,4 +1,4 @@
-using IWorkSheet = A.IWL;
+using IWorkSheet = A.SiTable;
 using Com.ValmeRix.Timing.Device.Misc;
 using Free.Misc;
 using System;

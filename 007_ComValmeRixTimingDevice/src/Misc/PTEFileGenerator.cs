@@ -1,4 +1,4 @@
-using ITable = A.IWL;
+using ITable = A.SiTable;
 using LineBuilder = Com.ValmeRix.Timing.Misc.LineBuilder;
 using System;
 using System.Collections.Generic;

@@ -24,6 +24,6 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// single key space.
         /// </summary>
         object Value(string var_or_setting_name);
-        IWL Settings_As_Table();
+        SiTable Settings_As_Table();
     }
 }

@@ -1,4 +1,4 @@
-using ConsoleTablePrinter = A.IWL;
+using ConsoleTablePrinter = A.SiTable;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -259,11 +259,11 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// item:CalcPlanVars
         /// item:CalcPlanOverrides
         /// </summary>
-        public A.IWL Create_Hash_Debug_Table()
+        public A.SiTable Create_Hash_Debug_Table()
         {
             // The header row has six columns: the name, the diff flag, and the four dictionary
             // values.
-            var wl = new A.IWL();
+            var wl = new A.SiTable();
             wl.BZ(new object[] { A.LN.ZZ(2054), A.LN.ZZ(2063), A.LN.ZZ(2078), A.LN.ZZ(2091), A.LN.ZZ(2108), A.LN.ZZ(2117) });
 
             // Variables are listed first, then register settings. A name present in both lists

@@ -54,7 +54,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
             return PyDesignUtils.Settings_Table(Py.Settings, Design.Reg_Map);
         }
 
-        A.IWL IPyFreqPlan.Settings_As_Table()
+        A.SiTable IPyFreqPlan.Settings_As_Table()
         {
             return Settings_As_Table();
         }

@@ -1,4 +1,4 @@
-using ConsoleTablePrinter = A.IWL;
+using ConsoleTablePrinter = A.SiTable;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;

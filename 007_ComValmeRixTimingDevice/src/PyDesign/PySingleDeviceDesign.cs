@@ -74,6 +74,6 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// An empty plan_name_for_spreadsheet lets the implementation choose the sheet's plan name.
         /// </summary>
         void Export_XLS_Plan_Summary(PyBank bank, string filename, string plan_name_for_spreadsheet = "");
-        A.IWL Export_Variable_State();
+        A.SiTable Export_Variable_State();
     }
 }

@@ -1,6 +1,6 @@
 using NoteList = A.YYL;
 using GlobalUtils = A.GeneralUtils;
-using SiTable = A.IWL;
+using SiTable = A.SiTable;
 using MemoG = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;
 using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;

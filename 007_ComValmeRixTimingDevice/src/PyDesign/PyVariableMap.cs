@@ -73,9 +73,9 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// <summary>
         /// The first row is a header, then one row per variable in list order, not sorted.
         /// </summary>
-        public A.IWL As_Table()
+        public A.SiTable As_Table()
         {
-            var rows = new A.IWL();
+            var rows = new A.SiTable();
             rows.BZ(A.LN.ZZ(3703),A.LN.ZZ(2054),A.LN.ZZ(4242)); // header
             foreach (var vi in Variables)
                 rows.YZ(vi.Bank,vi.Name,vi.Type);

@@ -3,12 +3,12 @@ using System;
 namespace Com.ValmeRix.Timing.Device.PyDesign
 {
     /// <summary>
-    /// The planner's tables for the table editor: Table is a text table (A.IWL) of settings or
+    /// The planner's tables for the table editor: Table is a text table (A.SiTable) of settings or
     /// overrides; [TableEditor.Table] marks a plan whose settings the editor shows as one.
     /// </summary>
     public static class TableEditor
     {
-        public class Table : A.IWL
+        public class Table : A.SiTable
         {
         }
 

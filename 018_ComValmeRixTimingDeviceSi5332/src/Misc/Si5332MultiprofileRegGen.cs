@@ -159,9 +159,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
         /// <summary>
         /// One row per setting whose value differs between the profiles, one column per profile.
         /// </summary>
-        private A.IWL Compare_Settings()
+        private A.SiTable Compare_Settings()
         {
-            var table = new A.IWL();
+            var table = new A.SiTable();
             table.BZ(new object[] { "Setting" }.Concat(profiles.Select(p => (object)("Profile " + p.Pin_Value))).ToArray());
             foreach (var setting in Si5332Globals.Reg_Map.Settings)
             {
@@ -215,7 +215,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
 
             public int Max_Bytes_Avail { get; set; }
 
-            public A.IWL Settings_Compare { get; set; }
+            public A.SiTable Settings_Compare { get; set; }
 
             /// <summary>The profile area, one register a line.</summary>
             public string ToString_DPRAM_Verbose()

@@ -490,7 +490,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
             sb.DZ("Phase Readback (PHRD)");
             sb.GZ();
-            var d = new IWL();
+            var d = new SiTable();
             d.BZ("Pair", "Enabled", "Reference Clock", "Comparison Clock");
             foreach (var pair in Config.PHRD.Pairs)
             {
@@ -499,12 +499,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     pair.Enable ? pair.Reference_Clock.Label() : N_A,
                     pair.Enable ? pair.Comparison_Clock.Label() : N_A);
             }
-            sb.OZ(d.HZ(IWL.OutputFormat.Fixed_Width));
+            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("PLL Inputs");
             sb.GZ();
-            d = new IWL();
+            d = new SiTable();
             d.BZ("PLL", "Mode", "Enabled Inputs");
             foreach (var pll in Config.PLLs.Values)
             {
@@ -533,12 +533,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     d.YZ(pll.User_Name, "(disabled pll)", "");
                 }
             }
-            sb.OZ(d.HZ(IWL.OutputFormat.Fixed_Width));
+            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("PLL Outputs");
             sb.GZ();
-            d = new IWL();
+            d = new SiTable();
             d.BZ("PLL", "Enabled Outputs");
             foreach (var pll in Config.PLLs.Values)
             {
@@ -554,7 +554,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         label.Add(die.Divider_ID.OA());
                 d.YZ(pll.User_Name, label.LZ(", "));
             }
-            sb.OZ(d.HZ(IWL.OutputFormat.Fixed_Width));
+            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Output Groups");
@@ -636,7 +636,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
             sb.DZ("Loss-of-signal (LOS)");
             sb.GZ();
-            d = new IWL();
+            d = new SiTable();
             d.BZ("Input Clock", "Enabled", "Short (Integer)", "Long (Integer)", "Clears", "Auto-Set");
             foreach (Si55xxInputConfig input in Config.Inputs)
             {
@@ -655,12 +655,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         config.Enable ? config.Auto_Set.VK() : N_A);
                 }
             }
-            sb.OZ(d.HZ(IWL.OutputFormat.Fixed_Width));
+            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Post Iir Phase MONitor");
             sb.GZ();
-            d = new IWL();
+            d = new SiTable();
             d.BZ("Input Clock", "Enabled", "Threshold", "Auto-Set");
             foreach (Si55xxInputConfig input in Config.Inputs)
             {
@@ -677,14 +677,14 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                        config.Enable ? config.Auto_Set.VK() : N_A);
                 }
             }
-            sb.OZ(d.HZ(IWL.OutputFormat.Fixed_Width));
+            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Out-of-frequency (OOF) Monitor");
             sb.GZ();
             sb.GZ("Measurement Clock Frequency: {0}", Config.Misc.OOF_Reference_Label);
             sb.GZ();
-            d = new IWL();
+            d = new SiTable();
             d.BZ("Input Clock", "Enabled", "Clears", "Sets", "Auto-Set");
             foreach (Si55xxInputConfig input in Config.Inputs)
             {
@@ -702,12 +702,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         config.Enable ? config.Auto_Set.VK() : N_A);
                 }
             }
-            sb.OZ(d.HZ(IWL.OutputFormat.Fixed_Width));
+            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Stuck Here Timer");
             sb.GZ();            
-            d = new IWL();
+            d = new SiTable();
             d.BZ("Input Clock", "Enabled", "Time (ms)");
             foreach (Si55xxInputConfig input in Config.Inputs)
             {
@@ -723,12 +723,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         config.Enable ? config.Time.OA(-1) : N_A);
                 }            
             }
-            sb.OZ(d.HZ(IWL.OutputFormat.Fixed_Width));
+            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Frequency Lock Loss (LOL)");
             sb.GZ();
-            d = new IWL();
+            d = new SiTable();
             d.BZ("PLL", "Clears", "Sets", "Auto-Set", "Leaky Integrator Enable", "STB3", "STB2", "STB1", "STB0");
             foreach (Si55xxPLLConfig pll in Config.PLLs.Values)
             {
@@ -740,12 +740,12 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     d.YZ(pll.User_Name, f.Clear_Threshold.FA(-1), f.Set_Threshold.FA(-1), f.Auto_Set_Thresholds.VK(), f.STB_Enable.AL(), f.STB_Enable ? f.STB3.FA(-1) : N_A, f.STB_Enable ? f.STB2.FA(-1) : N_A, f.STB_Enable ? f.STB1.FA(-1) : N_A, f.STB_Enable ? f.STB0.FA(-1) : N_A);
                 }
             }
-            sb.OZ(d.HZ(IWL.OutputFormat.Fixed_Width));
+            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Time Error (TAF) Lock Loss");
             sb.GZ();
-            d = new IWL();
+            d = new SiTable();
             d.BZ("PLL", "Enable", "Clears", "Sets", "Auto-Set", "Enable Cycle Slip Detect");
             foreach (Si55xxPLLConfig pll in Config.PLLs.Values)
             {
@@ -757,7 +757,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     d.YZ(pll.User_Name, f.Enable.AL(), f.Enable ? f.Clear_Threshold.OA(-1) : N_A, f.Enable ? f.Set_Threshold.OA(-1) : N_A, f.Enable ? f.Auto_Set_Thresholds.VK() : N_A, f.Enable ? f.Enable_Cycle_Slip_Detect.AL() : N_A);
                 }
             }
-            sb.OZ(d.HZ(IWL.OutputFormat.Fixed_Width));
+            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("GPIO Settings");
@@ -775,7 +775,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             }
             sb.GZ();
 
-            d = new IWL();
+            d = new SiTable();
             List<string> header = new List<string> { "Output" };
             for (int i = 0; i < Meta.Num_OE_Groups; i++)
                 header.Add($"Oe{i}");
@@ -809,7 +809,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 
                 d.YZ(row);
             }
-            sb.OZ(d.HZ(IWL.OutputFormat.Fixed_Width));
+            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             return sb.ToString();

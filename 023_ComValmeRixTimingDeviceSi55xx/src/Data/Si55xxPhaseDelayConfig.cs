@@ -88,7 +88,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             // Without a plan, a fixed message is returned in place of the table.
             if (!Design.Has_Plan) { return FNF.ZZ(28138); }
 
-            IWL table = new IWL();
+            SiTable table = new SiTable();
             table.BZ(FNF.ZZ(34425), FNF.ZZ(42361), FNF.ZZ(42374), FNF.ZZ(42395), FNF.ZZ(42416), FNF.ZZ(42433));
             foreach (Si55xxPhaseDelayForDivider item in this.Delays_Used)
             {
@@ -97,7 +97,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             }
 
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine(table.HZ(IWL.OutputFormat.ZZ));
+            sb.AppendLine(table.HZ(SiTable.OutputFormat.ZZ));
             sb.AppendLine();
             sb.AppendLine(HYL.PA(FNF.ZZ(42460), 90));
             return sb.ToString();

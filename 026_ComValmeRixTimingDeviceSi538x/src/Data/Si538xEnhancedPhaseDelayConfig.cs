@@ -187,9 +187,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
       return R;
     }
 
-    public string To_Calc_Detail_Table (IWL.OutputFormat format) {
+    public string To_Calc_Detail_Table (SiTable.OutputFormat format) {
       var fvco = Design.Plan.Fvco;
-      var LZ = new IWL();
+      var LZ = new SiTable();
       // The header has ten columns. Each divider row and each output row also fills ten cells, so
       // the cells stay aligned with the header.
       LZ.BZ(new object[] {

@@ -30,7 +30,7 @@ using MessageBoxImage = Com.ValmeRix.Timing.WPF.Misc.MessageBoxImage;
 using MessageBoxResult = Com.ValmeRix.Timing.WPF.Misc.MessageBoxResult;
 
 using MessageBox = System.Windows.MessageBox;
-using Table = A.IWL;
+using Table = A.SiTable;
 
 namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
 {

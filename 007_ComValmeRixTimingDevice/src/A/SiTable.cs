@@ -7,11 +7,11 @@ using System.Text;
 namespace A
 {
 	/// <summary>
-	/// A text table for reports and debug output (ITable, SiTable, ConsoleTablePrinter): a header
+	/// A text table for reports and debug output (ITable, ConsoleTablePrinter): a header
 	/// row and data rows, written out as padded columns (Fixed_Width, FormattedText), tab- or
 	/// comma-separated text. The short names BZ, YZ and HZ are the header, row and format calls.
 	/// </summary>
-	public class IWL : Com.ValmeRix.Timing.ISimpleTable
+	public class SiTable : Com.ValmeRix.Timing.ISimpleTable
 	{
 		public enum OutputFormat
 		{
@@ -103,7 +103,7 @@ namespace A
 		// The Si55xx part's names: its report tables and its PTE file's variable table as text.
 		public void Set_Header(params object[] cells) { Add_Header(cells); }
 		public string Format(OutputFormat format) { return To_String(format); }
-		public static implicit operator string(IWL table) { return table == null ? null : table.ToString(); }
+		public static implicit operator string(SiTable table) { return table == null ? null : table.ToString(); }
 
 		/// <summary>The table as the table window shows and saves it: the same cells as an HTMLTableBuilder.</summary>
 		public string GenerateOutput(Com.ValmeRix.Timing.TableUtils.TableWriter2.OutputFormat format)
@@ -119,7 +119,7 @@ namespace A
 	/// <summary>
 	/// A table whose rows a caller finds by a first cell in any letter case.
 	/// </summary>
-	public class CaseInsensitiveTable : IWL
+	public class CaseInsensitiveTable : SiTable
 	{
 		public List<string> Find_Row(string first_cell)
 		{
