@@ -155,7 +155,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 		{
 			get
 			{
-				return new OSA();
+				return new IntIDCounterDescendingComparer();
 			}
 		}
 
@@ -208,7 +208,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 
 			get
 			{
-				return new GSA();
+				return new DividerCountAndAbsFvcoTo2G5AscendingComparer();
 			}
 		}
 
@@ -220,7 +220,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 
 			get
 			{
-				return new BSA();
+				return new AbsFvcoTo2G5AscendingComparer();
 			}
 		}
 
@@ -494,7 +494,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 		}
 		#region IIinqrarw to sort 
 
-		private class OSA : System.Collections.IComparer
+		private class IntIDCounterDescendingComparer : System.Collections.IComparer
 		{
 			public int Compare(System.Object first, System.Object second)
 			{
@@ -513,7 +513,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 				return -1;
 			}
 		}
-		private class GSA : System.Collections.IComparer
+		private class DividerCountAndAbsFvcoTo2G5AscendingComparer : System.Collections.IComparer
 		{
 			public int Compare(System.Object first, System.Object second)
 			{
@@ -573,7 +573,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 				}
 			}
 		}
-		private class BSA : System.Collections.IComparer
+		private class AbsFvcoTo2G5AscendingComparer : System.Collections.IComparer
 		{
 			public int Compare(System.Object first, System.Object second)
 			{

@@ -556,9 +556,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
       }
 
       // Comparing class that sorts lists of these.
-      private class RSA : IComparer
+      private class AscendingComparer : IComparer
       {
-         public RSA()
+         public AscendingComparer()
          {
          }
 
@@ -591,13 +591,13 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 
       public static IComparer AscendingSorter
       {
-         get { return new RSA(); }
+         get { return new AscendingComparer(); }
       }
 
       // Comparing class that sorts lists of these.
-      private class YSA : IComparer
+      private class DescendingComparer : IComparer
       {
-         public YSA()
+         public DescendingComparer()
          {
          }
 
@@ -630,7 +630,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 
       public static IComparer DescendingSorter
       {
-         get { return new YSA(); }
+         get { return new DescendingComparer(); }
       }
    }
 }
