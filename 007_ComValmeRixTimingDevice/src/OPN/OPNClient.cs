@@ -36,7 +36,7 @@ namespace Com.ValmeRix.Timing.Device.OPN
         }
 
         /// <summary>A phase-noise (no OPN) request: AZ the user's information, WZ the design, KZ for a third party, ZZ the device revision, IZ the outputs.</summary>
-        public class ITZ : SubmitNoOPNOrderResults
+        public class SubmitNoOPNCallParams : SubmitNoOPNOrderResults
         {
             public OPNUserEnteredInformation AZ { get { return UserEnteredInfo; } set { UserEnteredInfo = value; } }
             public ISingleDeviceDesignWithPlan WZ { get { return DesignFile; } set { DesignFile = value; } }
@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.Device.OPN
         }
 
         /// <summary>Sends a phase-noise (no OPN) request.</summary>
-        public Task JZ(ITZ request)
+        public Task JZ(SubmitNoOPNCallParams request)
         {
             return SubmitNoOPNCustomOrderAsync(request);
         }
