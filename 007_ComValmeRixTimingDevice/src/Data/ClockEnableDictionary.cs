@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 {
 	[Serializable]
 	[VT]
-	public class ClockEnableDictionary : MBL<string, bool>, IXmlSerializable
+	public class ClockEnableDictionary : NotifyingDictionary<string, bool>, IXmlSerializable
 	{
 		public ClockEnableDictionary() { }
 

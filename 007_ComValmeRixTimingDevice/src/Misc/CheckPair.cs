@@ -55,7 +55,7 @@ namespace A
     /// The dictionary under a design's clock enable map (ClockEnableDictionary), which writes its
     /// own XML.
     /// </summary>
-    public class MBL<TKey, TValue> : Dictionary<TKey, TValue>
+    public class NotifyingDictionary<TKey, TValue> : Dictionary<TKey, TValue>
     {
         /// <summary>Raised when an entry is set (the enables' popup editor shows the change).</summary>
         [field: NonSerialized]
