@@ -1227,7 +1227,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         string Format_Input_Frequency(IDesignClockInputConfig input);
         string Format_Output_Frequency(IDesignClockOutputConfig output);
 
-        IEnumerable<A.NNK> Define_Extra_Report_Summary_Rows(PhaseNoiseSimulator.ReportSummaryTablePosition pos);
+        IEnumerable<A.ExtraReportSummaryRow> Define_Extra_Report_Summary_Rows(PhaseNoiseSimulator.ReportSummaryTablePosition pos);
 
         void Register_Recalc_Callback(Action recalc);
 

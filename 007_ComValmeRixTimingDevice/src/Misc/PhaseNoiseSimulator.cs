@@ -1,5 +1,4 @@
 using FloatRange = Com.ValmeRix.Timing.Device.Misc.MinMaxDoubleRange;
-using RGB = A.NNK;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -310,9 +309,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
 		/// This function is declared virtual to enable specific devices to overwrite it and 
 		/// insert additional details that may be pertinent to the specific device.
 		/// </summary>
-		public virtual IEnumerable<RGB> Define_Extra_Report_Summary_Rows( ReportSummaryTablePosition pos )
+		public virtual IEnumerable<A.ExtraReportSummaryRow> Define_Extra_Report_Summary_Rows( ReportSummaryTablePosition pos )
 		{ 
-			return Enumerable.Empty<RGB>(); 
+			return Enumerable.Empty<A.ExtraReportSummaryRow>(); 
 		}
 		#endregion
 	}

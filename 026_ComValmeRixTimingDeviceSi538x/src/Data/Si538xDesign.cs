@@ -503,9 +503,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// <summary>
         /// The phase noise report's summary row of the XA/XB reference: its kind and frequency.
         /// </summary>
-        internal A.NNK VN()
+        internal A.ExtraReportSummaryRow VN()
         {
-            return new A.NNK
+            return new A.ExtraReportSummaryRow
             {
                 WZ = Config.XA_XB.Name,
                 ZZ = new List<string> { Config.XA_XB.Reference_ID.ToString(), Config.XA_XB.Frequency.ToFreqString() },

@@ -153,7 +153,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc {
 				});
 			}
 		}
-		public override IEnumerable<NNK> Define_Extra_Report_Summary_Rows(ReportSummaryTablePosition pos) {
+		public override IEnumerable<ExtraReportSummaryRow> Define_Extra_Report_Summary_Rows(ReportSummaryTablePosition pos) {
 			if (pos == ReportSummaryTablePosition.AfterOutput) {
 				yield return Design.VN();
 			}
