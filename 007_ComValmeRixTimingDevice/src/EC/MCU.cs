@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.EC
         /// <summary>
         /// information saved from last_transaction if Record_Transactions is true
         /// </summary>
-        public class Transaction : FLL
+        public class Transaction : TransactionLogRecord
         {
             public DateTime Timestamp;
             public string Description;

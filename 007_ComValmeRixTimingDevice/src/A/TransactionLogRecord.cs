@@ -3,7 +3,7 @@ namespace A
 	/// <summary>
 	/// A record of the MCU's transaction log (MCU.Transaction).
 	/// </summary>
-	public class FLL
+	public class TransactionLogRecord
 	{
 	}
 }
