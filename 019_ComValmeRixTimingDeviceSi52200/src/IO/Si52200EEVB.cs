@@ -14,7 +14,7 @@ using Com.ValmeRix.Timing.Device.Si52200.Data;
 
 namespace Com.ValmeRix.Timing.Device.Si52200.IO
 {
-   // The members stand in Si52200EEVB.2.cs; this part adds the base interface.
+   // The members stand in ISi52200EEVB.cs; this part adds the base interface.
    public partial interface ISi52200EEVB : ICommonEEVB1<Si52200DUTSignal, Si52200DUTSignalDictionary>
    {   
    }

@@ -152,7 +152,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         #region Adc
 
-#if false // repeated: built from CommonEEVB1.5.cs (the signature the families' EEVB interfaces name)
+#if false // repeated: built from CommonEEVB1.MeasurementsAndRegulatorIDs.cs (the signature the families' EEVB interfaces name)
         public Int16 Read_ADC(CommonEEVB1.ADCChannel ADC_Channel)
         {
             // The unchecked cast keeps the low 16 bits of the raw reading as a signed value, so a
@@ -164,7 +164,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         #endregion
 
         #region MCU
-#if false // repeated: built from CommonEEVB1.5.cs
+#if false // repeated: built from CommonEEVB1.MeasurementsAndRegulatorIDs.cs
         public UInt32 Read_ADC(byte Uc_Port_Index, byte MCU_Pin, byte Uc_Channel_Number)
         {
             return MCU.Read_ADC(Uc_Port_Index, MCU_Pin, Uc_Channel_Number);
@@ -249,7 +249,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             return Measure_Internal_Current(currentChannel.Value);
         }
 
-#if false // repeated: built from CommonEEVB1.5.cs (the families' interfaces name its default argument)
+#if false // repeated: built from CommonEEVB1.MeasurementsAndRegulatorIDs.cs (the families' interfaces name its default argument)
         public double Measure_External_Current(bool High_Gain)
         {
             var parameters = new CurrentMuxMeasurement

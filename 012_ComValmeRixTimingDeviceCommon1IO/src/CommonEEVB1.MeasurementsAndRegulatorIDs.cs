@@ -149,7 +149,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 });
         }
 
-#if false // repeated: built from CommonEEVB1.8.cs (its sense channel; this one went round through Measure_Regulator_Voltage back to itself)
+#if false // repeated: built from CommonEEVB1.DigipotsMuxesAndCalibration.cs (its sense channel; this one went round through Measure_Regulator_Voltage back to itself)
         /// <summary>
         /// Measures internal voltage of EVB
         /// </summary>
@@ -215,7 +215,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             });
         }
 
-#if false // repeated: built from CommonEEVB1.8.cs (its sense channel; this one went round through Measure_Regulator_Current back to itself)
+#if false // repeated: built from CommonEEVB1.DigipotsMuxesAndCalibration.cs (its sense channel; this one went round through Measure_Regulator_Current back to itself)
         public double Measure_Internal_Current(CommonEEVB1.RegulatorID regulator_id)
         {
             return Measure_Regulator_Current(regulator_id);
@@ -262,7 +262,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         #region setup
 
-#if false // repeated: built from CommonEEVB1.8.cs (over the board's I2C muxes; the MCU command this one sends is not in the code)
+#if false // repeated: built from CommonEEVB1.DigipotsMuxesAndCalibration.cs (over the board's I2C muxes; the MCU command this one sends is not in the code)
         public void Set_Voltage_Mux(CommonEEVB1.VoltageMuxChannel channel)
         {
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString();
@@ -270,14 +270,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 
         }
 #endif
-#if false // repeated: built from CommonEEVB1.8.cs (over the board's I2C muxes; the MCU command this one sends is not in the code)
+#if false // repeated: built from CommonEEVB1.DigipotsMuxesAndCalibration.cs (over the board's I2C muxes; the MCU command this one sends is not in the code)
         public void Set_Current_Mux(CommonEEVB1.CurrentMuxChannel channel)
         {
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString();
             Run_And_Log_Void(info, () => Device.Talk(new CommonEEVB1.M_Set_Current_Mux(channel)));
         }
 #endif
-#if false // repeated: built from CommonEEVB1.8.cs (over the board's I2C muxes; the MCU command this one sends is not in the code)
+#if false // repeated: built from CommonEEVB1.DigipotsMuxesAndCalibration.cs (over the board's I2C muxes; the MCU command this one sends is not in the code)
         public void Set_Instrument_Amplifier_Mux(CommonEEVB1.InstrumentAmplifierMuxChannel channel)
         {
             string info = Fast_Mode > 0 ? "" : "channel=" + channel.ToString();
@@ -337,7 +337,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             });
         }
 
-#if false // repeated: built from CommonEEVB1.8.cs (its body; this one is empty)
+#if false // repeated: built from CommonEEVB1.DigipotsMuxesAndCalibration.cs (its body; this one is empty)
         public void Calibrate_Regulator(CommonEEVB1.RegulatorID regulator_id, CommonEEVB1.RegulatorVoltageID voltage_id)
         {
             CommonEEVB1.RegulatorInfo r = Tables.Regulators[regulator_id];

@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		const byte MemoryMode_None   =    0;
 		const byte MemoryAddress_Memory = 8;
 
-#if false // repeated: built from CommonEEVB1.6.cs (the digipot numbering its callers use)
+#if false // repeated: built from CommonEEVB1.EmbeddedDUTsAndSetup.cs (the digipot numbering its callers use)
 		/// <summary>
 		/// Selects RAM or non-volatile memory mode for one digipot by writing its mode byte at
 		/// register 8 on I2C bus 0, then caches the choice in Digipot_Memory_Mode; the cache is

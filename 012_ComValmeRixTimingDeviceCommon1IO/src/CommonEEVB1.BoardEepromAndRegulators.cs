@@ -681,7 +681,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			return this.Run_And_Log_And_Return(log_msg, vars.AZ);
 		}//Read_Voltage_Regulator_Enable
 
-#if false // repeated: built from CommonEEVB1.8.cs (its body; RAZ, the closure this one logs through, is not in the code)
+#if false // repeated: built from CommonEEVB1.DigipotsMuxesAndCalibration.cs (its body; RAZ, the closure this one logs through, is not in the code)
 		public override void Set_Voltage_Regulator_Level(RegulatorID regulator, RegulatorVoltageID voltage, bool enable_after_set = true, bool pause_for_settle_time = false)
 		{
 			//copy the current argument values for limiting scope
@@ -778,7 +778,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			this.Run_And_Log_Void(log_msg, vars.KZ);
 		}//Set_Voltage_Regulator_Digipot
 
-#if false // repeated: built from CommonEEVB1.8.cs (its body; IAZ, the closure this one logs through, is not in the code)
+#if false // repeated: built from CommonEEVB1.DigipotsMuxesAndCalibration.cs (its body; IAZ, the closure this one logs through, is not in the code)
 		/// <summary>
 		/// Reads the two bytes inside the digipot latch for the desired regulator.
 		/// </summary>
