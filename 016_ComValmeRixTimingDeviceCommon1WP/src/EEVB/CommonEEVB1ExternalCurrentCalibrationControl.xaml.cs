@@ -15,7 +15,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 			base.Bind(evb);
 			// The shared ADC gain/offset editor is pointed at the external-current EEPROM location
 			// for this board.
-			ADC_Calibration.UQ(evb, ADCGainOffsetEepromLoc.ExternalCurrent);
+			ADC_Calibration.Bind(evb, ADCGainOffsetEepromLoc.ExternalCurrent);
 		}
 	}
 }
