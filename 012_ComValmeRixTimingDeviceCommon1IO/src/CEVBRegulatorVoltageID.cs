@@ -47,7 +47,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 	{
 		Motherboard,
 		Daughterboard,
-		// Members the callers name that the first commit lacks (values of their own).
+		// Members that callers name, with values of their own.
 		NonVolatile
 	}
 	#endregion EEPROMTarget

@@ -348,7 +348,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             V3P30,
             V3P46,
             V3P63,
-            // Members the callers name that the first commit lacks (values of their own).
+            // Members that callers name, with values of their own.
             VOUT300_6MHz_2300MHz = 25
         }
 
@@ -1133,7 +1133,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             USB_VOLTAGE,
             TRANSFORMER_VOLTAGE,
             VDD_PUPD,
-            // Members the callers name that the first commit lacks (values of their own).
+            // Members that callers name, with values of their own.
             MUX_CHAN_EXT,
             MUX_CHAN_ADC4
         }
@@ -1162,7 +1162,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             VDD_7,
             VDD_8,
             VDD_9,
-            // Members the callers name that the first commit lacks (values of their own).
+            // Members that callers name, with values of their own.
             OUT1 = 14,
             VDDA,
             VDDS,
@@ -1192,7 +1192,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
             /// None must stay last. It marks expander signals that drive no regulator.
             /// </summary>
             None,
-            // Members the callers name that the first commit lacks (values of their own).
+            // Members that callers name, with values of their own.
             VDD = 15,
             VDDR,
             VDDX,

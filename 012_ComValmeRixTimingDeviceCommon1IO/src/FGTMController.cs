@@ -1213,7 +1213,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         {
             Positive,
             Negative,
-            // Members the counter page's selectors name that the first commit lacks (values of their own).
+            // Members that the counter page's selectors name, with values of their own.
             CONSTANT_PEAK
         }
 
@@ -1224,7 +1224,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         {
             Internal_10MHz,
             External_100MHz,
-            // Members the counter page's selectors name that the first commit lacks (values of their own).
+            // Members that the counter page's selectors name, with values of their own.
             SYSCLK,
             SINGLE_ENDED
         }
@@ -1236,7 +1236,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         {
             Periods,    // whole signal
             Pulses,     // pulse length
-            // Members the counter page's selectors name that the first commit lacks (values of their own).
+            // Members that the counter page's selectors name, with values of their own.
             COUNTER,
             TIME_INTERVAL_ANALYZER
         }

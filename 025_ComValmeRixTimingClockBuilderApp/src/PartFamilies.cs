@@ -13,10 +13,10 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 {
     /// <summary>
     /// The part families and board factories the tools know, registered before a project is read
-    /// or a board is looked up, as the application registers them at its start (030's
+    /// or a board is looked up, as the application registers them at its start (the ClockBuilderApp's
     /// App.Register_Part_Families). Listed are those that build in Core: the field programmer
-    /// boards (012) and the Si512x, PTPModule, SiMock1, SiMock2, Si533x, Si52200, Si5302, Si535x and Si538x services. The
-    /// other families' services (Si5332, Si55xx) join this list as they build.
+    /// boards (Device.Common1) and the Si512x, PTPModule, SiMock1, SiMock2, Si533x, Si52200, Si5302, Si535x and Si538x services. The
+    /// other families' services (Si5332, Si55xx) are not registered here.
     /// </summary>
     public static class PartFamilies
     {

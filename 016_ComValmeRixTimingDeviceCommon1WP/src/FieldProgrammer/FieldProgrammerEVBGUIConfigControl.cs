@@ -373,7 +373,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
     EventSubscriptionHelper< FieldProgrammerInterfacePrefs > m_prefs_es_hlpr;
 
     const string socket_power_settle_and_progress_UI_time = Socket_Power_On_Control.socket_power_settle_and_progress_UI_time;
-    // Texts the first commit lacks: blank placeholders, and the separator ToString uses by default.
+    // Blank placeholder texts, and the separator ToString uses by default.
     const string no_scan_value_string = "";
     const string not_targetable_tb_string = "";
     const string part_number_note_string = "; ";

@@ -12,7 +12,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         DifferentialClock,
         SingleEndedClock_CMOS,
         SingleEndedClock_SSTL_HSTL,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         HzGenerator,
         // The input-mode combos' names: not applicable (NA, na), no input type (NONE), values of their own.
         NA,
@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         /// None comes last, so adding a pin before it shifts its numeric value.
         /// </summary>
         None,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Unknown,
         // The input-pin combos' pins (CKIN1/2, SDI, XA/XB; the P0..P3 pairs), values of their own.
         CKIN1,

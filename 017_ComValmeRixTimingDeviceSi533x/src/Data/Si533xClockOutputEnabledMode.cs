@@ -15,7 +15,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         Enable_AB,
         Enable_A,
         Enable_B,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Normal,
         Dis_w_PDN_KPDN,
         Dis_w_PDN_HZ,
@@ -86,7 +86,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         REFCLKSE,
         FDBKSE,
         GND,
-        // Members the callers name that the first commit lacks (values of their own): the output
+        // Members that callers name, with values of their own: the output
         // functions the pin-pair panels set on pins 3/4 and 4/5.
         CMOS,
         CMOSInverted,

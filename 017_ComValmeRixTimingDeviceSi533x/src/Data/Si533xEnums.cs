@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         PLL,
         Buffer,
         None,
-        // Members the callers name that the first commit lacks: the input used free-running, a value of its own.
+        // Members that callers name: the input used free-running, a value of its own.
         V7_1_80_0_Freerun,
     }
 
@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         /// </summary>
         MHz_1_6,
         kHz_475,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Hz_18_5,
         // The loop-bandwidth combo's 0.2x choice, a value of its own.
         x0p2,

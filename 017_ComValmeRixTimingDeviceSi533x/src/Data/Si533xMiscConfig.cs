@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         public int User_Scratch_Length { get { return 8; } }
 
         /// <summary>
-        /// The FSEL bits the outputs' profile page edits (a plain setting; the model of the first commit lacks it).
+        /// The FSEL bits the outputs' profile page edits (a plain setting of its own).
         /// </summary>
         public int FSEL_Bits
         {

@@ -117,7 +117,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
             Available_Functions = available_functions;
         }
 
-        // Members the callers name that the first commit lacks: the name a property change is raised under.
+        // Members that callers name: the name a property change is raised under.
         public static string NM(string property_name)
         {
             return property_name;

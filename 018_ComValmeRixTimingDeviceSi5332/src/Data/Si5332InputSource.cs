@@ -15,7 +15,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         PLL_Input,          // For 5339C Busy bit
         IN1,
         IN2,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Input,
         // The inputs the input source pickers name (In0, In3: values of their own).
         In0,

@@ -32,7 +32,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
         Multiprofile_Sel_3 = 0x0200,
         Multiprofile_Sel_4 = 0x0400,
         Multiprofile_Sel_5 = 0x0800,
-        // Members the views name that the first commit lacks: the DOA pin function, a value of its own.
+        // Members that the views name: the DOA pin function, a value of its own.
         DOA = 0x4000,
         // The pin modes the pin pickers name (values of their own): a pin free for a controlled
         // function (GPIOpin), one that carries the spread spectrum function (Alias), one selectable

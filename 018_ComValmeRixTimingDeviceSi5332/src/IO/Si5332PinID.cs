@@ -139,7 +139,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
         INPUT6 = 37,
         INPUT7 = 38,
 
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         C0C1_IN_SEL = 39,
         A2A3_IN_SEL = 40,
         A4A5_IN_SEL = 41,

@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
             X_Reg,
             SF_Reg,
             C2,
-            // Members the callers name that the first commit lacks (values of their own).
+            // Members that callers name, with values of their own.
             Standard,
         }
 

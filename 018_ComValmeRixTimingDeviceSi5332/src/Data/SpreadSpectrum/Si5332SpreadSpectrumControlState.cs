@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data.SpreadSpectrum
         Reg_Controlled,
         // Older designs' state, read from their files and migrated to Reg_Controlled.
         Native,
-        // Members the callers name that the first commit lacks (values of their own).
+        // Members that callers name, with values of their own.
         Static,
         // The spread spectrum panel's modes (values of their own).
         Combined = 5,
