@@ -68,11 +68,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		{
 			get
 			{
-				return WF;
+				return _Board_Revision;
 			}
 			private set
 			{
-				WF = value;
+				_Board_Revision = value;
 			}
 		}
 
@@ -97,11 +97,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		{
 			get
 			{
-				return ZF;
+				return _DUT_Board;
 			}
 			protected set
 			{
-				ZF = value;
+				_DUT_Board = value;
 			}
 		}
 		/// <summary>
@@ -159,7 +159,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			{
 				// The controller is built on first access and the same instance is returned
 				// afterwards. Its I2C addresses are taken from the device table at that moment.
-				if (AF == null)
+				if (_FGTM == null)
 				{
 					Init_objFGTM_Controller();
 					FGTMController.DeviceAddresses dev_addr = new FGTMController.DeviceAddresses()
@@ -170,9 +170,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 						Threshold_DAC = Tables.Devices[I2CDevice.FGTM_Threshold_DAC].Address,
 						Hysteresis_DAC = Tables.Devices[I2CDevice.FGTM_Hysteresis_DAC].Address
 					};
-					AF = new FGTMController(this.MCU.USB, this.MCU, I2CBus.FX2_EVB, dev_addr);
+					_FGTM = new FGTMController(this.MCU.USB, this.MCU, I2CBus.FX2_EVB, dev_addr);
 				}
-				return AF;
+				return _FGTM;
 			}//get
 		}//FGTM
 
@@ -319,12 +319,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 					// low addresses. For example, a start of 0xFFFE with 4 bytes checks 0xFFFE,
 					// 0xFFFF, 0x0000 and 0x0001.
 					UInt16 addr_i = (UInt16)(vars.WZ + i);
-					if (!KF.AZ.ContainsKey(addr_i))
+					if (!_Measurement_Cache.EEPROM_Lookup_List.ContainsKey(addr_i))
 					{
 						all_cache_hits = false;
 						break;
 					}
-					vars_try_cache.WZ[i] = KF.AZ[addr_i];
+					vars_try_cache.WZ[i] = _Measurement_Cache.EEPROM_Lookup_List[addr_i];
 				}//for
 
 				if (all_cache_hits)
@@ -559,19 +559,19 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		/// <remarks></remarks>
 		public void Save_Eeprom_Report(string outfile, LineOutputFormat format)
 		{
-			LF = new Misc2.EasyPrintLine(outfile, format);
-			LF.Print(LS.T("EEPROM Report for "), "CommonEEVB1");
-			LF.Print(LS.T("==================="));
+			_Eeprom_Report = new Misc2.EasyPrintLine(outfile, format);
+			_Eeprom_Report.Print(LS.T("EEPROM Report for "), "CommonEEVB1");
+			_Eeprom_Report.Print(LS.T("==================="));
 
 			//Global calibration values:
-			LF.Print(LS.T("Global ADC Gain and Offset Cals"));
+			_Eeprom_Report.Print(LS.T("Global ADC Gain and Offset Cals"));
 
 			Trace_ADC_Gain_Offset(LS.T("INT_VOLT Gain and Offset"), ADCGainOffsetEepromLoc.InternalVoltage);
 			Trace_ADC_Gain_Offset(LS.T("INT_CURRENT Gain and Offset"), ADCGainOffsetEepromLoc.InternalCurrent);
 			Trace_ADC_Gain_Offset(LS.T("EXT_VOLT Gain and Offset"), ADCGainOffsetEepromLoc.ExternalVoltage);
 			Trace_ADC_Gain_Offset(LS.T("EXT_CURR Gain and Offset"), ADCGainOffsetEepromLoc.ExternalCurrent);
 
-			LF.Print(LS.T("ADC Divide Factor Calibration"));
+			_Eeprom_Report.Print(LS.T("ADC Divide Factor Calibration"));
 			Trace_ADC_Divide(LS.T("Int VBUS/2 Div Factor (MUX1)"), ADCVoltageDividerEepromLoc.InternalVoltageDivideByTwoMux1);
 			Trace_ADC_Divide(LS.T("Int VBUS/2 Div Factor (MUX2)"), ADCVoltageDividerEepromLoc.InternalVoltageDivideByTwoMux2);
 			Trace_ADC_Divide(LS.T("Int VBUS/2 Div Factor (MUX3)"), ADCVoltageDividerEepromLoc.InternalVoltageDivideByTwoMux3);
@@ -582,21 +582,21 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			//Board level calibration values:
 			foreach (RegulatorID reg in this.Tables.Regulators.Keys)
 			{
-				LF.Print(reg.ToString() + LS.T(" Regulator Digipot Correction Factors"));
+				_Eeprom_Report.Print(reg.ToString() + LS.T(" Regulator Digipot Correction Factors"));
 
 				// One single-byte EEPROM read is made for every regulator and tabled voltage pair,
 				// so the report grows with both table sizes.
 				foreach (RegulatorVoltageInfo rsn in this.Tables.Regulator_Voltages.Values)
 				{
 					DigipotOffsets r1r2 = Read_Eeprom_Digipot_Offset(reg, rsn.ID);
-					LF.Print(rsn.Voltage.ToString("F2") + LS.T("V R1 corr"), r1r2.R1);
-					LF.Print(rsn.Voltage.ToString("F2") + LS.T("V R2 corr"), r1r2.R2);
+					_Eeprom_Report.Print(rsn.Voltage.ToString("F2") + LS.T("V R1 corr"), r1r2.R1);
+					_Eeprom_Report.Print(rsn.Voltage.ToString("F2") + LS.T("V R2 corr"), r1r2.R2);
 				}
 			}//foreach
 
-			LF.Flush();
+			_Eeprom_Report.Flush();
 			// The print helper only lives for one report and is dropped after the final flush.
-			LF = null;
+			_Eeprom_Report = null;
 		}//Save_Eeprom_Report
 
 		/// <summary>

@@ -45,7 +45,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         public bool Enable_Eeprom_Cache = true;
         private sbyte[] _LastEepromData = new sbyte[16] { 00, -01, 01, -02, 02, -03, 03, -04, 04, -05, 05, -06, 06, -07, 07, -08 };
         protected ZGL<int, MemoryType> Digipot_Memory_Mode = new ZGL<int, MemoryType>();
-        private XZZ _NonVolatileMemoryWriter = new XZZ();
+        private NonVolatileMemoryWriter _NonVolatileMemoryWriter = new NonVolatileMemoryWriter();
 
         /// <summary>
         /// Defaults to false, so the voltage mux is left as it is after a reading unless this is

@@ -164,14 +164,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		}
 		private byte[] Read_ADC_Raw(CommonEEVB1.ADCChannel channel)
 		{
-			// KF.ZZ caches the last ADC channel written. The channel select write and its 70 ms
+			// The cached ADC_Channel is the last ADC channel written. The channel select write and its 70 ms
 			// pause happen only when the channel changes, so back-to-back reads on one channel
 			// skip the delay.
-			if (KF.ZZ != channel)
+			if (_Measurement_Cache.ADC_Channel != channel)
 			{
 				I2C_Write(CommonEEVB1.I2CDevice.ADC, (byte)channel);
 				Pause(70, A.GRZ.ZZ(61264));
-				KF.ZZ = channel;
+				_Measurement_Cache.ADC_Channel = channel;
 			}
 			return I2C_Read(CommonEEVB1.I2CDevice.ADC, 2);
 		}
@@ -179,9 +179,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		                                     CommonEEVB1.ADCGainOffsetEepromLoc cal_location, CommonEEVB1.ADCVoltageDividerEepromLoc divider_location)
 		{
 			// An external voltage reading does not go through the internal voltage mux. The mux is
-			// only switched, with a 150 ms settle, when a different channel from the cached KF.WZ
+			// only switched, with a 150 ms settle, when a different channel from the cached Mux_Channel
 			// is needed.
-			if (adc_channel != CommonEEVB1.ADCChannel.ExternalVoltage && KF.WZ != mux_channel)
+			if (adc_channel != CommonEEVB1.ADCChannel.ExternalVoltage && _Measurement_Cache.Mux_Channel != mux_channel)
 			{
 				Set_Voltage_Mux(mux_channel);
 				Pause(150, A.GRZ.ZZ(61347));
@@ -195,11 +195,11 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 				if (Always_Open_Voltage_Mux_After_Reading_Completed)
 				{
 					Set_Voltage_Mux(CommonEEVB1.VoltageMuxChannel.Off);
-					KF.WZ = null;
+					_Measurement_Cache.Mux_Channel = null;
 				}
 				else
 				{
-					KF.WZ = mux_channel;
+					_Measurement_Cache.Mux_Channel = mux_channel;
 				}
 			}
 			Int16GainOffsetCalibration cal = Read_Eeprom_ADC_Gain_Offset(cal_location);
@@ -208,21 +208,21 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			// applied as a multiplier afterwards. The result is rounded to millivolts.
 			return Math.Round(Adc_Convert(raw_reading, cal.Offset, cal.Gain, 1d) * divider, 3);
 		}
-		private double Read_ADC_Measurement(VZZ measurement)
+		private double Read_ADC_Measurement(InternalCurrentMeasurementInfo measurement)
 		{
 			double amp_gain = 2d;
 			CommonEEVB1.InstrumentAmplifierMuxChannel amp_channel = CommonEEVB1.InstrumentAmplifierMuxChannel.Off;
 			int offset_reading = 0;
-			if (measurement.ZZ == CommonEEVB1.ADCChannel.InternalCurrent)
+			if (measurement.ADC_Channel == CommonEEVB1.ADCChannel.InternalCurrent)
 			{
-				if (!measurement.FZ.HasValue)
+				if (!measurement.Amplifier_Gain.HasValue)
 				{
 					// When the caller gave no gain, it is chosen per rail and written back into
 					// the measurement object, so a later call with the same object reuses that
 					// gain.
-					measurement.FZ = Amp_Gain_For_Internal_Current_Measurement(measurement.WZ);
+					measurement.Amplifier_Gain = Amp_Gain_For_Internal_Current_Measurement(measurement.Mux_Channel);
 				}
-				switch (measurement.FZ.Value)
+				switch (measurement.Amplifier_Gain.Value)
 				{
 					case CommonEEVB1.InstrumentAmplifierGain.Gain2:
 						amp_channel = CommonEEVB1.InstrumentAmplifierMuxChannel.Gain2;
@@ -253,22 +253,22 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 				// This is negated here so that line 243 can simply add it to the raw reading.
 				offset_reading = -Read_ADC(CommonEEVB1.ADCChannel.InternalCurrent);
 				Set_Instrument_Amplifier_Mux(amp_channel);
-				Set_Internal_Measurement_To_Switch_Mux(measurement.WZ);
+				Set_Internal_Measurement_To_Switch_Mux(measurement.Mux_Channel);
 				Pause(150, A.GRZ.ZZ(61473));
 			}
-			int raw_reading = Read_ADC(measurement.ZZ);
-			if (measurement.ZZ == CommonEEVB1.ADCChannel.InternalCurrent)
+			int raw_reading = Read_ADC(measurement.ADC_Channel);
+			if (measurement.ADC_Channel == CommonEEVB1.ADCChannel.InternalCurrent)
 			{
 				// Only current measurements leave the current mux connected, so only they open it
 				// again after reading.
 				Set_Current_Mux(CommonEEVB1.CurrentMuxChannel.Off);
 			}
-			Int16GainOffsetCalibration cal = Read_Eeprom_ADC_Gain_Offset(measurement.AZ);
+			Int16GainOffsetCalibration cal = Read_Eeprom_ADC_Gain_Offset(measurement.Gain_Offset_Eeprom_Location);
 			// The offset reading is stored negated at the offset step, so this sum subtracts the
 			// shorted-input zero error. Dividing by amp_gain undoes the amplifier, and dividing by
-			// KZ turns the voltage into the measured quantity. Example: 0.5 V after conversion at
-			// Gain5 with KZ 0.1 gives 1.0.
-			return Adc_Convert(raw_reading + offset_reading, cal.Offset, cal.Gain, 1d) / amp_gain / measurement.KZ;
+			// Scale turns the voltage into the measured quantity. Example: 0.5 V after conversion at
+			// Gain5 with Scale 0.1 gives 1.0.
+			return Adc_Convert(raw_reading + offset_reading, cal.Offset, cal.Gain, 1d) / amp_gain / measurement.Scale;
 		}
 		protected virtual CommonEEVB1.InstrumentAmplifierGain Amp_Gain_For_Internal_Current_Measurement(CommonEEVB1.CurrentMuxChannel current_mux_channel)
 		{
@@ -615,14 +615,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		private void Write_Eeprom_ADC_Divide(string log_name,  CommonEEVB1.ADCVoltageDividerEepromLoc location)
 		{
 			double divider = Read_Eeprom_ADC_Divide(location);
-			LF.XZ(log_name, divider);
+			_Eeprom_Report.XZ(log_name, divider);
 		}
 
 		private void Write_Eeprom_Cal(string log_name,  CommonEEVB1.ADCGainOffsetEepromLoc location)
 		{
 			var cal = Read_Eeprom_ADC_Gain_Offset(location);
-			LF.XZ(log_name + A.GRZ.ZZ(62736), cal.Gain);
-			LF.XZ(log_name + A.GRZ.ZZ(62747), cal.Offset);
+			_Eeprom_Report.XZ(log_name + A.GRZ.ZZ(62736), cal.Gain);
+			_Eeprom_Report.XZ(log_name + A.GRZ.ZZ(62747), cal.Offset);
 		}
 		// -Eeprom_Explicit
 		// +Private_Helpers

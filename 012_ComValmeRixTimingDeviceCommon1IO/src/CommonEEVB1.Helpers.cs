@@ -17,27 +17,20 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 	/// </summary>
 	public abstract partial class CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo>
 	{
-		private int WF;
-		private TDUTBoardActualInfo ZF;
-		private FGTMController AF;
-		private MeasurementState KF = new MeasurementState();
-		private Misc2.EasyPrintLine LF;
-
+		private int _Board_Revision;
+		private TDUTBoardActualInfo _DUT_Board;
+		private FGTMController _FGTM;
 		/// <summary>
-		/// The measurement path's cache under its short names: WZ the voltage mux last closed, ZZ
-		/// the ADC channel last selected, AZ the EEPROM bytes read or written so far.
+		/// The measurement path's cache: the voltage mux last closed, the ADC channel last
+		/// selected, and the EEPROM bytes read or written so far.
 		/// </summary>
-		private class MeasurementState : InternalVoltageMeasurementInfo
-		{
-			public CommonEEVB1.VoltageMuxChannel? WZ { get { return Mux_Channel; } set { Mux_Channel = value; } }
-			public CommonEEVB1.ADCChannel? ZZ { get { return ADC_Channel; } set { ADC_Channel = value; } }
-			public Dictionary<ushort, byte> AZ { get { return EEPROM_Lookup_List; } }
-		}
+		private InternalVoltageMeasurementInfo _Measurement_Cache = new InternalVoltageMeasurementInfo();
+		private Misc2.EasyPrintLine _Eeprom_Report;
 
 		/// <summary>
 		/// The internal current measurement under the names the I2C pieces give it.
 		/// </summary>
-		private class CurrentMuxMeasurement : VZZ
+		private class CurrentMuxMeasurement : InternalCurrentMeasurementInfo
 		{
 			public CommonEEVB1.CurrentMuxChannel Channel { get { return Mux_Channel; } set { Mux_Channel = value; } }
 			public CommonEEVB1.ADCGainOffsetEepromLoc Gain_Offset_Loc { get { return Gain_Offset_Eeprom_Location; } set { Gain_Offset_Eeprom_Location = value; } }
@@ -67,7 +60,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 					AZ.Pause(EEPROM_WRITE_HOLD_TIME);
 					for (int i = 0; i < count; i++)
 					{
-						AZ.KF.AZ[(ushort)(address + i)] = ZZ[done + i];
+						AZ._Measurement_Cache.EEPROM_Lookup_List[(ushort)(address + i)] = ZZ[done + i];
 					}
 					done += count;
 				}
@@ -94,7 +87,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 					for (int i = 0; i < count; i++)
 					{
 						result[done + i] = bytes[i];
-						AZ.KF.AZ[(ushort)(address + i)] = bytes[i];
+						AZ._Measurement_Cache.EEPROM_Lookup_List[(ushort)(address + i)] = bytes[i];
 					}
 					done += count;
 				}
