@@ -279,69 +279,69 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		public void Write_Eeprom(UInt16 address, Byte[] data)
 		{
 			//Copy the current argument values for limiting scope.
-			NZZ vars = new NZZ();
+			WriteEepromArgs vars = new WriteEepromArgs();
 			// The arguments are copied into a holder object and its delegate is handed to the
 			// logging wrapper. The work then runs inside Run_And_Log_Void on those copied values.
-			vars.WZ = address;
-			vars.ZZ = data;
-			vars.AZ = this;
+			vars.Address = address;
+			vars.Data = data;
+			vars.Board = this;
 
 			// In fast mode the message is left empty, so the hex dump of the data is never built.
 			string log_msg = Fast_Mode > 0 ? LS.EmptyString : LS.F(LS.T("Write to EEPROM location 0x{0,4:X4}: {1}"),
-				vars.WZ, vars.ZZ.ToHexString()); //Don't bother constructing the detailed message if not logging
+				vars.Address, vars.Data.ToHexString()); //Don't bother constructing the detailed message if not logging
 
-			this.Run_And_Log_Void(log_msg, vars.FZ);
+			this.Run_And_Log_Void(log_msg, vars.Run);
 		}//Write_Eeprom
 
 		public byte[] Read_Eeprom_Raw(UInt16 address, int num_bytes)
 		{
 			//Copy the current argument values for limiting scope.
-			WAZ vars = new WAZ();
-			vars.WZ = address;
-			vars.ZZ = num_bytes;
-			vars.AZ = this;
+			ReadEepromArgs vars = new ReadEepromArgs();
+			vars.Address = address;
+			vars.Count = num_bytes;
+			vars.Board = this;
 
 			// The cache is only consulted when Enable_Eeprom_Cache is set. Otherwise every call
 			// goes to the device.
 			if (this.Enable_Eeprom_Cache)
 			{
 				//First step: try skipping the actual read by checking if we've recently read the exact same bytes.
-				ZAZ vars_try_cache = new ZAZ();
+				CachedEepromBytes vars_try_cache = new CachedEepromBytes();
 
 				bool all_cache_hits = true;
-				vars_try_cache.WZ = new Byte[vars.ZZ];
+				vars_try_cache.Bytes = new Byte[vars.Count];
 				// A cached read needs every byte of the range in the cache. The first missing
 				// address stops the scan, and the whole range is then read from the device again,
 				// not just the missing part.
-				for (int i = 0; i < vars.ZZ; i++)
+				for (int i = 0; i < vars.Count; i++)
 				{
 					// The address is cast back to UInt16, so a range running past 0xFFFF wraps to
 					// low addresses. For example, a start of 0xFFFE with 4 bytes checks 0xFFFE,
 					// 0xFFFF, 0x0000 and 0x0001.
-					UInt16 addr_i = (UInt16)(vars.WZ + i);
+					UInt16 addr_i = (UInt16)(vars.Address + i);
 					if (!_Measurement_Cache.EEPROM_Lookup_List.ContainsKey(addr_i))
 					{
 						all_cache_hits = false;
 						break;
 					}
-					vars_try_cache.WZ[i] = _Measurement_Cache.EEPROM_Lookup_List[addr_i];
+					vars_try_cache.Bytes[i] = _Measurement_Cache.EEPROM_Lookup_List[addr_i];
 				}//for
 
 				if (all_cache_hits)
 				{
 					string log_msg_try_cache = string.Format
 					("Read {1} EEPROM bytes starting at location 0x{0:X4}, copying from memory",
-						vars.WZ, vars.ZZ);
+						vars.Address, vars.Count);
 					// Cache hits still go through Run_And_Log_And_Return, so they are logged the
 					// same way as device reads.
-					return this.Run_And_Log_And_Return(log_msg_try_cache, vars_try_cache.ZZ);
+					return this.Run_And_Log_And_Return(log_msg_try_cache, vars_try_cache.Get);
 				}
 			}
 
 			//Otherwise, just read the requested bytes.
 			string log_msg = string.Format(LS.T("Read {1} EEPROM bytes starting at location 0x{0:X4}"),
-				vars.WZ, vars.ZZ);
-			return this.Run_And_Log_And_Return(log_msg, vars.FZ);
+				vars.Address, vars.Count);
+			return this.Run_And_Log_And_Return(log_msg, vars.Run);
 		}//Read_Eeprom_Raw
 
 		/// <summary>
@@ -352,12 +352,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		protected Int16GainOffsetCalibration Read_Eeprom_Gain_Offset(UInt16 start_address)
 		{
 			//copy the current argument values for limiting scope
-			AAZ vars = new AAZ();
-			vars.WZ = this;
-			vars.ZZ = start_address;
+			ReadEepromGainOffsetArgs vars = new ReadEepromGainOffsetArgs();
+			vars.Board = this;
+			vars.Address = start_address;
 
-			string log_msg = Fast_Mode > 0 ? string.Empty : string.Format(LS.T("Read gain and offset calibration from EEPROM at address 0x{0:X4}"), vars.ZZ);
-			return this.Run_And_Log_And_Return(log_msg, vars.AZ);
+			string log_msg = Fast_Mode > 0 ? string.Empty : string.Format(LS.T("Read gain and offset calibration from EEPROM at address 0x{0:X4}"), vars.Address);
+			return this.Run_And_Log_And_Return(log_msg, vars.Run);
 		}
 
 		/// <summary>
@@ -422,24 +422,24 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			SByte r2_offset)
 		{
 			//copy the current argument values for limiting scope
-			FAZ vars = new FAZ();
-			vars.WZ = this;
-			vars.ZZ = regulator;
-			vars.AZ = voltage;
-			vars.FZ = r1_offset;
-			vars.KZ = r2_offset;
+			WriteEepromDigipotOffsetsArgs vars = new WriteEepromDigipotOffsetsArgs();
+			vars.Board = this;
+			vars.Regulator = regulator;
+			vars.Voltage = voltage;
+			vars.R1_Offset = r1_offset;
+			vars.R2_Offset = r2_offset;
 
 			// Both offsets are range-checked before the log message is built or anything is
 			// written. An out-of-range value therefore leaves the EEPROM untouched.
-			Assert_Si532x_Source_Single_Ended("r1_offset", vars.FZ);
-			Assert_Si532x_Source_Single_Ended("r2_offset", vars.KZ);
+			Assert_Si532x_Source_Single_Ended("r1_offset", vars.R1_Offset);
+			Assert_Si532x_Source_Single_Ended("r2_offset", vars.R2_Offset);
 
 			string log_msg = Fast_Mode > 0 ? LS.EmptyString : string.Format(
 				LS.T("Set {0} R1R2 Digipot offset for voltage {1} with R1 offset {2}, R2 offset {3}"),
-					Regulator_Label(vars.ZZ), vars.AZ,
-					vars.FZ, vars.KZ);
+					Regulator_Label(vars.Regulator), vars.Voltage,
+					vars.R1_Offset, vars.R2_Offset);
 
-			this.Run_And_Log_Void(log_msg, vars.LZ);
+			this.Run_And_Log_Void(log_msg, vars.Run);
 		}//Write_Eeprom_Digipot_Offsets
 
 		/// <summary>
@@ -526,12 +526,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		public float Read_Eeprom_ADC_Divide(ADCVoltageDividerEepromLoc loc)
 		{
 			//copy the current argument values for limiting scope
-			KAZ vars = new KAZ();
-			vars.WZ = this;
-			vars.ZZ = loc;
+			ReadEepromAdcDivideArgs vars = new ReadEepromAdcDivideArgs();
+			vars.Board = this;
+			vars.Location = loc;
 
-			string log_msg = Fast_Mode > 0 ? string.Empty : string.Format(LS.T("Read positive ADC divide ratio from EEPROM for {0}"), vars.ZZ);
-			return this.Run_And_Log_And_Return<float>(log_msg, vars.AZ);
+			string log_msg = Fast_Mode > 0 ? string.Empty : string.Format(LS.T("Read positive ADC divide ratio from EEPROM for {0}"), vars.Location);
+			return this.Run_And_Log_And_Return<float>(log_msg, vars.Run);
 		}//Read_Eeprom_ADC_Divide
 
 		/// <summary>
@@ -542,13 +542,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		public void Write_Eeprom_ADC_Divide(ADCVoltageDividerEepromLoc loc, float value)
 		{
 			//copy the current argument values for limiting scope
-			LAZ vars = new LAZ();
-			vars.WZ = value;
-			vars.ZZ = this;
-			vars.AZ = loc;
+			WriteEepromAdcDivideArgs vars = new WriteEepromAdcDivideArgs();
+			vars.Value = value;
+			vars.Board = this;
+			vars.Location = loc;
 
-			string log_msg = Fast_Mode > 0 ? LS.EmptyString : string.Format(LS.T("Write positive ADC divide ratio {1} to EEPROM for {0}"), vars.AZ, vars.WZ);
-			this.Run_And_Log_Void(log_msg, vars.FZ);
+			string log_msg = Fast_Mode > 0 ? LS.EmptyString : string.Format(LS.T("Write positive ADC divide ratio {1} to EEPROM for {0}"), vars.Location, vars.Value);
+			this.Run_And_Log_Void(log_msg, vars.Run);
 		}//Write_Eeprom_ADC_Divide
 
 		/// <summary>
@@ -617,13 +617,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		public void Set_Expander_Signal(ExpanderSignalID id, SignalState state)
 		{
 			//copy the current argument values for limiting scope
-			OAZ vars = new OAZ();
-			vars.WZ = this;
-			vars.ZZ = id;
-			vars.AZ = state;
+			SetExpanderSignalArgs vars = new SetExpanderSignalArgs();
+			vars.Board = this;
+			vars.Signal = id;
+			vars.State = state;
 
-			string log_msg = Fast_Mode > 0 ? string.Empty : string.Format(LS.T("Set {0} state in expander as {1}"), vars.ZZ, vars.AZ);
-			this.Run_And_Log_Void(log_msg, vars.FZ);
+			string log_msg = Fast_Mode > 0 ? string.Empty : string.Format(LS.T("Set {0} state in expander as {1}"), vars.Signal, vars.State);
+			this.Run_And_Log_Void(log_msg, vars.Run);
 		}//Set_Expander_Signal
 
 		/// <summary>
@@ -655,14 +655,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		public override void Set_Voltage_Regulator_Enable(RegulatorID regulator, bool enabled, bool pause_for_settle_time = false)
 		{
 			//copy the current argument values for limiting scope
-			GAZ vars = new GAZ();
-			vars.WZ = this;
-			vars.ZZ = regulator;
-			vars.AZ = enabled;
-			vars.FZ = pause_for_settle_time;
+			SetRegulatorEnableArgs vars = new SetRegulatorEnableArgs();
+			vars.Board = this;
+			vars.Regulator = regulator;
+			vars.Enabled = enabled;
+			vars.Pause_For_Settle = pause_for_settle_time;
 
-			string log_msg = Fast_Mode > 0 ? string.Empty : string.Format(LS.T("Set {0} regulator enabled to {1}"), Regulator_Label(vars.ZZ), vars.AZ);
-			this.Run_And_Log_Void(log_msg, vars.KZ);
+			string log_msg = Fast_Mode > 0 ? string.Empty : string.Format(LS.T("Set {0} regulator enabled to {1}"), Regulator_Label(vars.Regulator), vars.Enabled);
+			this.Run_And_Log_Void(log_msg, vars.Run);
 		}//Set_Voltage_Regulator_Enable
 
 		/// <summary>
@@ -673,12 +673,12 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		public override bool Read_Voltage_Regulator_Enable(RegulatorID regulator)
 		{
 			//copy the current argument values for limiting scope
-			BAZ vars = new BAZ();
-			vars.WZ = this;
-			vars.ZZ = regulator;
+			ReadRegulatorEnableArgs vars = new ReadRegulatorEnableArgs();
+			vars.Board = this;
+			vars.Regulator = regulator;
 
-			string log_msg = Fast_Mode > 0 ? string.Empty : string.Format(LS.T("Read {0} regulator enable status"), Regulator_Label(vars.ZZ));
-			return this.Run_And_Log_And_Return(log_msg, vars.AZ);
+			string log_msg = Fast_Mode > 0 ? string.Empty : string.Format(LS.T("Read {0} regulator enable status"), Regulator_Label(vars.Regulator));
+			return this.Run_And_Log_And_Return(log_msg, vars.Run);
 		}//Read_Voltage_Regulator_Enable
 
 #if false // repeated: built from CommonEEVB1.DigipotsMuxesAndCalibration.cs (its body; RAZ, the closure this one logs through, is not in the code)
@@ -768,14 +768,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			int delay_after_write = 0)
 		{
 			//copy the current argument values for limiting scope
-			YAZ vars = new YAZ();
-			vars.WZ = this;
-			vars.ZZ = regulator;
-			vars.AZ = r1;
-			vars.FZ = r2;
+			SetRegulatorDigipotArgs vars = new SetRegulatorDigipotArgs();
+			vars.Board = this;
+			vars.Regulator = regulator;
+			vars.R1 = r1;
+			vars.R2 = r2;
 
-			string log_msg = Fast_Mode > 0 ? LS.EmptyString : string.Format(LS.T("Write {0} regulator R1 as 0x{1:X} and R2 as 0x{2:X}"), Regulator_Label(vars.ZZ), vars.AZ, vars.FZ);
-			this.Run_And_Log_Void(log_msg, vars.KZ);
+			string log_msg = Fast_Mode > 0 ? LS.EmptyString : string.Format(LS.T("Write {0} regulator R1 as 0x{1:X} and R2 as 0x{2:X}"), Regulator_Label(vars.Regulator), vars.R1, vars.R2);
+			this.Run_And_Log_Void(log_msg, vars.Run);
 		}//Set_Voltage_Regulator_Digipot
 
 #if false // repeated: built from CommonEEVB1.DigipotsMuxesAndCalibration.cs (its body; IAZ, the closure this one logs through, is not in the code)
@@ -816,13 +816,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 		public void Write_Regulator_Level_And_Enable_To_Non_Volatile_Memory(RegulatorID regulator_id)
 		{
 			//copy the current argument values for limiting scope
-			DAZ vars = new DAZ();
-			vars.WZ = this;
-			vars.ZZ = regulator_id;
+			WriteRegulatorToNvmArgs vars = new WriteRegulatorToNvmArgs();
+			vars.Board = this;
+			vars.Regulator = regulator_id;
 
-			string log_msg = Fast_Mode > 0 ? LS.EmptyString : string.Format(LS.T("Store {0} regulator level and enable in non-volatile memory"), Regulator_Label(vars.ZZ));
+			string log_msg = Fast_Mode > 0 ? LS.EmptyString : string.Format(LS.T("Store {0} regulator level and enable in non-volatile memory"), Regulator_Label(vars.Regulator));
 			// This stores a single regulator. The method above stores them all.
-			this.Run_And_Log_Void(log_msg, vars.AZ);
+			this.Run_And_Log_Void(log_msg, vars.Run);
 		}//Write_Regulator_Level_And_Enable_To_Non_Volatile_Memory
 	}//CommonEEVB1
 }//namespace

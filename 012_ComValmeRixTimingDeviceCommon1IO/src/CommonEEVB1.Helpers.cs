@@ -8,7 +8,7 @@ using Com.ValmeRix.Timing.Device.IO;
 namespace Com.ValmeRix.Timing.Device.Common1.IO
 {
 	/// <summary>
-	/// The EEVB's backing fields, the argument holders its logged calls run through (NZZ ... YAZ:
+	/// The EEVB's backing fields, the argument holders its logged calls run through (the ...Args classes:
 	/// each copies the arguments and its method does the work over the board's own I2C devices),
 	/// and the short-named helpers the other pieces call.
 	/// Devices, from the I2C device table: the EEPROM is a 24LC128 (two address bytes, 64-byte
@@ -36,58 +36,58 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			public CommonEEVB1.ADCGainOffsetEepromLoc Gain_Offset_Loc { get { return Gain_Offset_Eeprom_Location; } set { Gain_Offset_Eeprom_Location = value; } }
 		}
 
-		/// <summary>Write_Eeprom: WZ the address, ZZ the bytes, AZ the board.</summary>
-		private class NZZ
+		/// <summary>The arguments of Write_Eeprom.</summary>
+		private class WriteEepromArgs
 		{
-			public ushort WZ;
-			public byte[] ZZ;
-			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> AZ;
+			public ushort Address;
+			public byte[] Data;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> Board;
 
-			public void FZ()
+			public void Run()
 			{
 				// A write may not cross a 64-byte page of the 24LC128, nor exceed what one MCU
 				// I2C packet carries after the two address bytes.
 				int done = 0;
-				while (done < ZZ.Length)
+				while (done < Data.Length)
 				{
-					ushort address = (ushort)(WZ + done);
-					int count = Math.Min(Math.Min(ZZ.Length - done, 64 - (address % 64)), AZ.MCU.Max_Num_Bytes_I2C_Write - 2);
+					ushort address = (ushort)(Address + done);
+					int count = Math.Min(Math.Min(Data.Length - done, 64 - (address % 64)), Board.MCU.Max_Num_Bytes_I2C_Write - 2);
 					byte[] packet = new byte[count + 2];
 					packet[0] = (byte)(address >> 8);
 					packet[1] = (byte)address;
-					Array.Copy(ZZ, done, packet, 2, count);
-					AZ.I2C_Write(CommonEEVB1.I2CDevice.MCUBoardEEPROM, packet);
-					AZ.Pause(EEPROM_WRITE_HOLD_TIME);
+					Array.Copy(Data, done, packet, 2, count);
+					Board.I2C_Write(CommonEEVB1.I2CDevice.MCUBoardEEPROM, packet);
+					Board.Pause(EEPROM_WRITE_HOLD_TIME);
 					for (int i = 0; i < count; i++)
 					{
-						AZ._Measurement_Cache.EEPROM_Lookup_List[(ushort)(address + i)] = ZZ[done + i];
+						Board._Measurement_Cache.EEPROM_Lookup_List[(ushort)(address + i)] = Data[done + i];
 					}
 					done += count;
 				}
 			}
 		}
 
-		/// <summary>Read_Eeprom_Raw: WZ the address, ZZ the byte count, AZ the board.</summary>
-		private class WAZ
+		/// <summary>The arguments of Read_Eeprom_Raw.</summary>
+		private class ReadEepromArgs
 		{
-			public ushort WZ;
-			public int ZZ;
-			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> AZ;
+			public ushort Address;
+			public int Count;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> Board;
 
-			public byte[] FZ()
+			public byte[] Run()
 			{
-				byte[] result = new byte[ZZ];
+				byte[] result = new byte[Count];
 				int done = 0;
-				while (done < ZZ)
+				while (done < Count)
 				{
-					ushort address = (ushort)(WZ + done);
-					int count = Math.Min(Math.Min(ZZ - done, AZ.MCU.Max_Num_Bytes_I2C_Read), 255);
-					AZ.I2C_Write(CommonEEVB1.I2CDevice.MCUBoardEEPROM, (byte)(address >> 8), (byte)address);
-					byte[] bytes = AZ.I2C_Read(CommonEEVB1.I2CDevice.MCUBoardEEPROM, (byte)count);
+					ushort address = (ushort)(Address + done);
+					int count = Math.Min(Math.Min(Count - done, Board.MCU.Max_Num_Bytes_I2C_Read), 255);
+					Board.I2C_Write(CommonEEVB1.I2CDevice.MCUBoardEEPROM, (byte)(address >> 8), (byte)address);
+					byte[] bytes = Board.I2C_Read(CommonEEVB1.I2CDevice.MCUBoardEEPROM, (byte)count);
 					for (int i = 0; i < count; i++)
 					{
 						result[done + i] = bytes[i];
-						AZ._Measurement_Cache.EEPROM_Lookup_List[(ushort)(address + i)] = bytes[i];
+						Board._Measurement_Cache.EEPROM_Lookup_List[(ushort)(address + i)] = bytes[i];
 					}
 					done += count;
 				}
@@ -95,156 +95,156 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			}
 		}
 
-		/// <summary>Read_Eeprom_Raw's cached answer: WZ the bytes.</summary>
-		private class ZAZ
+		/// <summary>Read_Eeprom_Raw's cached answer.</summary>
+		private class CachedEepromBytes
 		{
-			public byte[] WZ;
+			public byte[] Bytes;
 
-			public byte[] ZZ()
+			public byte[] Get()
 			{
-				return WZ;
+				return Bytes;
 			}
 		}
 
-		/// <summary>Read_Eeprom_Gain_Offset: WZ the board, ZZ the address.</summary>
-		private class AAZ
+		/// <summary>The arguments of Read_Eeprom_Gain_Offset.</summary>
+		private class ReadEepromGainOffsetArgs
 		{
-			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
-			public ushort ZZ;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> Board;
+			public ushort Address;
 
-			public Int16GainOffsetCalibration AZ()
+			public Int16GainOffsetCalibration Run()
 			{
 				// The EEPROM map's layout: the offset pair first, the gain pair 2 bytes on.
-				return new Int16GainOffsetCalibration { Offset = WZ.Read_Eeprom_Short(ZZ), Gain = WZ.Read_Eeprom_Short((ushort)(ZZ + 2)) };
+				return new Int16GainOffsetCalibration { Offset = Board.Read_Eeprom_Short(Address), Gain = Board.Read_Eeprom_Short((ushort)(Address + 2)) };
 			}
 		}
 
-		/// <summary>Write_Eeprom_Digipot_Offsets: WZ the board, ZZ the regulator, AZ the voltage, FZ and KZ the R1 and R2 offsets.</summary>
-		private class FAZ
+		/// <summary>The arguments of Write_Eeprom_Digipot_Offsets.</summary>
+		private class WriteEepromDigipotOffsetsArgs
 		{
-			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
-			public CommonEEVB1.RegulatorID ZZ;
-			public CommonEEVB1.RegulatorVoltageID AZ;
-			public sbyte FZ;
-			public sbyte KZ;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> Board;
+			public CommonEEVB1.RegulatorID Regulator;
+			public CommonEEVB1.RegulatorVoltageID Voltage;
+			public sbyte R1_Offset;
+			public sbyte R2_Offset;
 
-			public void LZ()
+			public void Run()
 			{
 				// One byte per regulator and voltage, R1 in bits 3..0 and R2 in bits 7..4, as
 				// Read_Eeprom_Digipot_Offset reads it.
-				ushort address = WZ.Tables.Regulators[ZZ].R1R2_Offset_Eeprom_Address(WZ, AZ);
-				WZ.Write_Eeprom(address, new byte[] { (byte)((FZ & 0x0F) | ((KZ & 0x0F) << 4)) });
+				ushort address = Board.Tables.Regulators[Regulator].R1R2_Offset_Eeprom_Address(Board, Voltage);
+				Board.Write_Eeprom(address, new byte[] { (byte)((R1_Offset & 0x0F) | ((R2_Offset & 0x0F) << 4)) });
 			}
 		}
 
-		/// <summary>Read_Eeprom_ADC_Divide: WZ the board, ZZ the location.</summary>
-		private class KAZ
+		/// <summary>The arguments of Read_Eeprom_ADC_Divide.</summary>
+		private class ReadEepromAdcDivideArgs
 		{
-			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
-			public CommonEEVB1.ADCVoltageDividerEepromLoc ZZ;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> Board;
+			public CommonEEVB1.ADCVoltageDividerEepromLoc Location;
 
-			public float AZ()
+			public float Run()
 			{
 				// A 4-byte entry, in the byte order the EEVB stores its other numbers.
-				return A.BasicTypeEx.ToSingle(WZ.Read_Eeprom_Raw((ushort)ZZ, 4));
+				return A.BasicTypeEx.ToSingle(Board.Read_Eeprom_Raw((ushort)Location, 4));
 			}
 		}
 
-		/// <summary>Write_Eeprom_ADC_Divide: WZ the value, ZZ the board, AZ the location.</summary>
-		private class LAZ
+		/// <summary>The arguments of Write_Eeprom_ADC_Divide.</summary>
+		private class WriteEepromAdcDivideArgs
 		{
-			public float WZ;
-			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> ZZ;
-			public CommonEEVB1.ADCVoltageDividerEepromLoc AZ;
+			public float Value;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> Board;
+			public CommonEEVB1.ADCVoltageDividerEepromLoc Location;
 
-			public void FZ()
+			public void Run()
 			{
-				ZZ.Write_Eeprom((ushort)AZ, A.BasicTypeEx.SingleToBytes(WZ));
+				Board.Write_Eeprom((ushort)Location, A.BasicTypeEx.SingleToBytes(Value));
 			}
 		}
 
-		/// <summary>Set_Expander_Signal: WZ the board, ZZ the signal, AZ the state.</summary>
-		private class OAZ
+		/// <summary>The arguments of Set_Expander_Signal.</summary>
+		private class SetExpanderSignalArgs
 		{
-			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
-			public CommonEEVB1.ExpanderSignalID ZZ;
-			public SignalState AZ;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> Board;
+			public CommonEEVB1.ExpanderSignalID Signal;
+			public SignalState State;
 
-			public void FZ()
+			public void Run()
 			{
-				CommonEEVB1.ExpanderSignalConnection signal = WZ.Tables.Expanders[ZZ];
-				byte latch = WZ.Expander_Pull_Bit_Changer_With_Rev3_Support(signal.Device, signal.Port);
-				latch = AZ == SignalState.Logic1 ? (byte)(latch | signal.Mask) : (byte)(latch & ~signal.Mask);
-				WZ.I2C_Write(signal.Device, (byte)(signal.Port + 2), latch);
+				CommonEEVB1.ExpanderSignalConnection signal = Board.Tables.Expanders[Signal];
+				byte latch = Board.Expander_Pull_Bit_Changer_With_Rev3_Support(signal.Device, signal.Port);
+				latch = State == SignalState.Logic1 ? (byte)(latch | signal.Mask) : (byte)(latch & ~signal.Mask);
+				Board.I2C_Write(signal.Device, (byte)(signal.Port + 2), latch);
 			}
 		}
 
-		/// <summary>Set_Voltage_Regulator_Enable: WZ the board, ZZ the regulator, AZ enabled, FZ whether to wait.</summary>
-		private class GAZ
+		/// <summary>The arguments of Set_Voltage_Regulator_Enable.</summary>
+		private class SetRegulatorEnableArgs
 		{
-			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
-			public CommonEEVB1.RegulatorID ZZ;
-			public bool AZ;
-			public bool FZ;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> Board;
+			public CommonEEVB1.RegulatorID Regulator;
+			public bool Enabled;
+			public bool Pause_For_Settle;
 
-			public void KZ()
+			public void Run()
 			{
 				// Each regulator's enable is its expander pin (VDD_x_EN), driven high to enable.
-				WZ.Set_Expander_Signal(WZ.Tables.Regulators[ZZ].Expander_ID, AZ ? SignalState.Logic1 : SignalState.Logic0);
-				WZ.OnRegulatorEnableChanged(new RegulatorEnableChangedEventArgs<CommonEEVB1.RegulatorID>() { Regulator_ID = ZZ, Is_Enabled = AZ });
-				if (FZ)
+				Board.Set_Expander_Signal(Board.Tables.Regulators[Regulator].Expander_ID, Enabled ? SignalState.Logic1 : SignalState.Logic0);
+				Board.OnRegulatorEnableChanged(new RegulatorEnableChangedEventArgs<CommonEEVB1.RegulatorID>() { Regulator_ID = Regulator, Is_Enabled = Enabled });
+				if (Pause_For_Settle)
 				{
-					WZ.Pause(WZ.Regulator_Settle_Time(AZ));
+					Board.Pause(Board.Regulator_Settle_Time(Enabled));
 				}
 			}
 		}
 
-		/// <summary>Read_Voltage_Regulator_Enable: WZ the board, ZZ the regulator.</summary>
-		private class BAZ
+		/// <summary>The arguments of Read_Voltage_Regulator_Enable.</summary>
+		private class ReadRegulatorEnableArgs
 		{
-			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
-			public CommonEEVB1.RegulatorID ZZ;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> Board;
+			public CommonEEVB1.RegulatorID Regulator;
 
-			public bool AZ()
+			public bool Run()
 			{
-				return WZ.Read_Expander_Signal(WZ.Tables.Regulators[ZZ].Expander_ID) == SignalState.Logic1;
+				return Board.Read_Expander_Signal(Board.Tables.Regulators[Regulator].Expander_ID) == SignalState.Logic1;
 			}
 		}
 
-		/// <summary>Set_Voltage_Regulator_Digipot: WZ the board, ZZ the regulator, AZ and FZ the R1 and R2 codes.</summary>
-		private class YAZ
+		/// <summary>The arguments of Set_Voltage_Regulator_Digipot.</summary>
+		private class SetRegulatorDigipotArgs
 		{
-			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
-			public CommonEEVB1.RegulatorID ZZ;
-			public byte AZ;
-			public byte FZ;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> Board;
+			public CommonEEVB1.RegulatorID Regulator;
+			public byte R1;
+			public byte R2;
 
-			public void KZ()
+			public void Run()
 			{
-				WZ.Set_Voltage_Regulator_Digipot(ZZ, AZ, FZ, (byte)0);
+				Board.Set_Voltage_Regulator_Digipot(Regulator, R1, R2, (byte)0);
 			}
 		}
 
-		/// <summary>Write_Regulator_Level_And_Enable_To_Non_Volatile_Memory: WZ the board, ZZ the regulator.</summary>
-		private class DAZ
+		/// <summary>The arguments of Write_Regulator_Level_And_Enable_To_Non_Volatile_Memory.</summary>
+		private class WriteRegulatorToNvmArgs
 		{
-			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> WZ;
-			public CommonEEVB1.RegulatorID ZZ;
+			public CommonEEVB1<TDesign, TRegulatorID, TDUTSignalID, TDUTSignal, TDUTSignalDictionary, TDUTBoardInfo, TDUTBoardList, TDUTBoardActualInfo> Board;
+			public CommonEEVB1.RegulatorID Regulator;
 
-			public void AZ()
+			public void Run()
 			{
 				// The codes the digipot holds now are written again with its memory in
 				// non-volatile mode, then the digipot goes back to RAM mode (as Construct2 leaves it).
-				CommonEEVB1.RegulatorInfo regulator = WZ.Tables.Regulators[ZZ];
-				CommonEEVB1.DigipotResistors r = WZ.Read_Voltage_Regulator_Digipot(ZZ);
-				WZ.Set_Digipot_Memory_Mode(regulator.Digipot_Num, MemoryType.NonVolatile);
+				CommonEEVB1.RegulatorInfo regulator = Board.Tables.Regulators[Regulator];
+				CommonEEVB1.DigipotResistors r = Board.Read_Voltage_Regulator_Digipot(Regulator);
+				Board.Set_Digipot_Memory_Mode(regulator.Digipot_Num, MemoryType.NonVolatile);
 				try
 				{
-					WZ.Set_Voltage_Regulator_Digipot(ZZ, r.R1, r.R2, (byte)0);
+					Board.Set_Voltage_Regulator_Digipot(Regulator, r.R1, r.R2, (byte)0);
 				}
 				finally
 				{
-					WZ.Set_Digipot_Memory_Mode(regulator.Digipot_Num, MemoryType.Volatile);
+					Board.Set_Digipot_Memory_Mode(regulator.Digipot_Num, MemoryType.Volatile);
 				}
 			}
 		}
