@@ -223,7 +223,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
 			if (voltage == 2.5) return 1;
 			if (voltage == 1.8) return 2;
 			if (voltage == 1.5) return 3;
-			throw new A.FUL(A.KSA.ZZ(8352));
+			throw new A.UnknownSettingValueException(A.KSA.ZZ(8352));
 		}
 		private uint Disabled_State_Code(Si533xOutputDisabledStateID state)
 		{

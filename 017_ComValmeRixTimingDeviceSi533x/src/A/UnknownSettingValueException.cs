@@ -5,9 +5,9 @@ namespace A
 	/// <summary>
 	/// The exception the Si533x register image throws for a setting value it has no code for.
 	/// </summary>
-	internal class FUL : ArgumentException
+	internal class UnknownSettingValueException : ArgumentException
 	{
-		internal FUL(string message) : base(message)
+		internal UnknownSettingValueException(string message) : base(message)
 		{
 		}
 	}
