@@ -53,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         /// Per-supply digipot routing: the MCU port value, the digipot read and write ports, a
         /// 1-based bit index into BitsArr, and the on/off array itself.
         /// </summary>
-        private struct HQA{
+        private struct PotValue{
             public byte PortValue;
             public MCUOperations.DigipotPort WritePort;
             public MCUOperations.DigipotPort ReadPort;
@@ -97,11 +97,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         /// Private struct class to hold the MSP430 Port, Pin combination that controls the output value
         /// at a pin
         /// </summary>
-        private class CQA
+        private class RegisterValue
         {
             public byte MSP430_PORT;
             public byte MSP430_PIN;
-            public CQA(byte PORT_ADDR, byte PIN_ADDR)
+            public RegisterValue(byte PORT_ADDR, byte PIN_ADDR)
             {
                 this.MSP430_PIN = PIN_ADDR;
                 this.MSP430_PORT = PORT_ADDR;
@@ -396,11 +396,11 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         /// </remarks>
         /// <param name="supply">Power supply to the query</param>
         /// <returns>MCU port, digipot port and appropriate 3-bit value as struct</returns>
-        private HQA GetPotValue(PowerSupply supply)
+        private PotValue GetPotValue(PowerSupply supply)
         {
             // For an unknown supply the struct stays zeroed and BitsArr is null, so later callers
             // would fail when they index it.
-            HQA struc = new HQA();
+            PotValue struc = new PotValue();
 
             switch (supply)
             {
@@ -438,7 +438,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                 throw new ArgumentOutOfRangeException("PinSet", "The PinOption state cannot be set to DISCONNECTED");
             }
 
-            CQA reg = GetRegisterValue(name);
+            RegisterValue reg = GetRegisterValue(name);
 
             try
             {
@@ -472,7 +472,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                 return PinOption.DISCONNECTED;
             }
 
-            CQA reg = GetRegisterValue(name);
+            RegisterValue reg = GetRegisterValue(name);
 
             try
             {
@@ -492,21 +492,21 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         /// Private function that will try and return a value for a specified PinName type
         /// </summary>
         /// <param name="name">Pin to read its port&pin configuration</param>
-        /// <returns>Register value which is a struct - named CQA - that holds ports that turn on/off
+        /// <returns>Register value which is a struct - named RegisterValue - that holds ports that turn on/off
         /// a TP or LED pin</returns>
         /// <exception cref="System.ArgumentOutOfRangeException">Thrown if unknown PinName with value: ' "+name.ToString()+"' </exception>
-        private CQA GetRegisterValue(PinName name)
+        private RegisterValue GetRegisterValue(PinName name)
         {
             // Each pin maps to an MSP430 (port, pin) pair: test points on port 2 pins 0 to 3, LEDs
             // on port 4 pins 1 and 3.
             switch (name)
             {
-                case PinName.TP17: return new CQA(2, 0);
-                case PinName.TP18: return new CQA(2, 1);
-                case PinName.TP19: return new CQA(2, 2);
-                case PinName.TP20: return new CQA(2, 3);
-                case PinName.FAIL_LED: return new CQA(4, 1);
-                case PinName.PASS_LED: return new CQA(4, 3);
+                case PinName.TP17: return new RegisterValue(2, 0);
+                case PinName.TP18: return new RegisterValue(2, 1);
+                case PinName.TP19: return new RegisterValue(2, 2);
+                case PinName.TP20: return new RegisterValue(2, 3);
+                case PinName.FAIL_LED: return new RegisterValue(4, 1);
+                case PinName.PASS_LED: return new RegisterValue(4, 3);
                 default: throw new System.ArgumentOutOfRangeException("PinSet value", "Invalid pin selection: '" + name.ToString());
             }
         } 

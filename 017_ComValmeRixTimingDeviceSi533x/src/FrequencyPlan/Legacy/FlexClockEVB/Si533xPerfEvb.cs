@@ -29,14 +29,14 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
         }
 
 
-        private class MQA
+        private class RegisterValue
         {
             public byte port;
             public byte bit;
             public byte headerPort;
             public byte headerBit;
 
-            public MQA(byte port, byte bit, byte headerPort, byte headerBit)
+            public RegisterValue(byte port, byte bit, byte headerPort, byte headerBit)
             {
                 this.bit = bit;
                 this.port = port;
@@ -100,7 +100,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                 throw new ArgumentOutOfRangeException("PinSet", "The PinOption state cannot be set to DISCONNECTED");
             }
 
-            MQA reg = GetRegisterValue(name);
+            RegisterValue reg = GetRegisterValue(name);
 
             try
             {
@@ -138,7 +138,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                 return PinOption.DISCONNECTED;
             }
 
-            MQA reg = GetRegisterValue(name);
+            RegisterValue reg = GetRegisterValue(name);
 
             try
             {
@@ -167,15 +167,15 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 
         #endregion
 
-        private MQA GetRegisterValue(Si533xPin name)
+        private RegisterValue GetRegisterValue(Si533xPin name)
         {
             switch (name)
             {
                 // Entries are drive port, drive bit, header port, header bit.
-                case Si533xPin.CMOS: return new MQA(2, 0, 3, 6);
-                case Si533xPin.CMOSFB: return new MQA(2, 1, 3, 7);
-                case Si533xPin.SCL: return new MQA(2, 4, 1, 4);
-                case Si533xPin.SDA: return new MQA(2, 5, 1, 6);
+                case Si533xPin.CMOS: return new RegisterValue(2, 0, 3, 6);
+                case Si533xPin.CMOSFB: return new RegisterValue(2, 1, 3, 7);
+                case Si533xPin.SCL: return new RegisterValue(2, 4, 1, 4);
+                case Si533xPin.SDA: return new RegisterValue(2, 5, 1, 6);
                 default: throw new System.ArgumentOutOfRangeException("PinSet value", "Invalid pin selection: '" + name.ToString());
             }
         }
