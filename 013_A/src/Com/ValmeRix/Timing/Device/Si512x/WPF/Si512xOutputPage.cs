@@ -5,7 +5,7 @@ using Com.ValmeRix.Timing.WPF.Wizard;
 namespace Com.ValmeRix.Timing.Device.Si512x.WPF
 {
     /// <summary>
-    /// Define Output Clock: one pin panel (A.ZMZ) per pin of the design, built once per design, as on the
+    /// Define Output Clock: one pin panel (A.Si512xPinPanel) per pin of the design, built once per design, as on the
     /// second page set's PinClockConfigurationPage.
     /// </summary>
     public class Si512xOutputPage : Si512xWizardPage

@@ -72,7 +72,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Wizard
     }
 
     /// <summary>
-    /// The pins and their clocks: one pin panel (A.ZMZ) per pin of the design, built once per design.
+    /// The pins and their clocks: one pin panel (A.Si512xPinPanel) per pin of the design, built once per design.
     /// </summary>
     public class PinClockConfigurationPage : Base_ucControl
     {
@@ -94,14 +94,14 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Wizard
             }
         }
 
-        /// <summary>Fills the panel with one pin panel (A.ZMZ) per pin of the design, in place of those it held.</summary>
+        /// <summary>Fills the panel with one pin panel (A.Si512xPinPanel) per pin of the design, in place of those it held.</summary>
         internal static void Show_Pins(StackPanel pins, Si512xDesign design)
         {
             pins.Children.Clear();
             foreach (Si512xIOPin pin in design.Config.IO_Pins)
             {
-                var row = new A.ZMZ();
-                row.BA(design, pin.Name);
+                var row = new A.Si512xPinPanel();
+                row.Bind(design, pin.Name);
                 pins.Children.Add(row);
             }
         }

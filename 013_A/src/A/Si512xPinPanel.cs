@@ -8,7 +8,7 @@ using System.Windows.Controls;
 
 
 namespace A {
-    public partial class ZMZ : UserControl, ICZ
+    public partial class Si512xPinPanel : UserControl, ICZ
     {
         private const Com.ValmeRix.Timing.Device.Misc.PartID ExtendedDividerPartId = (Com.ValmeRix.Timing.Device.Misc.PartID)71;
 
@@ -28,7 +28,7 @@ namespace A {
 
         private Com.ValmeRix.Timing.Device.Data.ClockConfig dividedClock;
 
-        public ZMZ()
+        public Si512xPinPanel()
         {
             InitializeComponent();
             // This clock belongs to the panel alone and is not part of the design. It only carries
@@ -36,7 +36,7 @@ namespace A {
             dividedClock = new Com.ValmeRix.Timing.Device.Data.ClockConfig(XUZ.ZZ(6406));
         }
 
-        public void BA(Si512xDesign design, string pinName)
+        public void Bind(Si512xDesign design, string pinName)
         {
             this.design = design;
             this.pin = (this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>).Meta.IO_Pin(pinName);
@@ -46,8 +46,8 @@ namespace A {
             {
                 return;
             }
-            PinSettings.XR(design, pinName);
-            PinModeSelector.XR(design, pinName);
+            PinSettings.Bind_Pull_Mode(design, pinName);
+            PinModeSelector.Bind(design, pinName);
             this.pin.Add_PropertyChanged_Weak_Handler(Pin_OnPropertyChanged);
             OutputClock1Frequency.Bind(this.pin.Output_Clock1);
             OutputClock2Frequency.Bind(this.pin.Output_Clock2);
@@ -68,7 +68,7 @@ namespace A {
             // The stored divider is loaded before the update handler is attached, so this initial
             // value is not written back to the pin.
             ReferenceDivider.Value = Com.ValmeRix.Timing.Misc.RationalFraction.GA(this.pin.Reference_Divider);
-            ReferenceDivider.XR(design, this.pin);
+            ReferenceDivider.Bind_OutputFrequencyDpEdits(design, this.pin);
             DividedFrequency.Bind(dividedClock);
             ReferenceDivider.ValueUpdated += Divider_Value_OnValueUpdated;
             // Labels come first, then the layout, then the divided clock, so every view reflects
