@@ -19,7 +19,6 @@ namespace Com.ValmeRix.Timing.Device.Firmware
         public class MessageArgs : EventArgs
         {
             public string msg;
-            public string WZ => msg;
         }
         public event EventHandler<MessageArgs> Message;
 
@@ -27,8 +26,6 @@ namespace Com.ValmeRix.Timing.Device.Firmware
         {
             public List<string> Matching = new List<string>();
             public List<string> Mismatching = new List<string>();
-            public List<string> WZ => Matching;
-            public List<string> ZZ => Mismatching;
         }
 
         public class Board_IDs
@@ -47,15 +44,6 @@ namespace Com.ValmeRix.Timing.Device.Firmware
 
         public enum Mode_Type { Bootloader, Normal, Unknown }
 
-        // The short names that the window (A.FWZ) uses for the members below.
-        public event EventHandler<MessageArgs> YA { add { Message += value; } remove { Message -= value; } }
-        public Dictionary<string, Board_IDs> CA => Board_ID_Table;
-        public string JA => Standard_Firmware_Image_Filenames_Folder;
-        public void OQ() => Discover();
-        public void GQ(Mode_Type Mode, string ImageFileToLoad, int device_index = 0, string eeprom_bnd_file = "") => Perform_Update(Mode, ImageFileToLoad, device_index, eeprom_bnd_file);
-        public byte BQ(Board_IDs ID, int device_index = 0) => Perform_Board_Ini(ID, device_index);
-        public void YQ(Mode_Type Mode, string filename, string sn = "") => Save_EEPROM_To_File(Mode, filename, sn);
-        public Compare_Results DQ(Mode_Type Mode, IEnumerable<string> filenames, string sn = "") => Compare_EEPROM_To_Files(Mode, filenames, sn);
 
         public static string Shared_Message_1;
         public static string Shared_Message_2;

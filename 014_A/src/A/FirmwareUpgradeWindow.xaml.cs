@@ -14,25 +14,25 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media;
-using MN = Com.ValmeRix.Timing.Device.Firmware.BradeFen_USBX_FirmwareUpgrade_View;
+using Com.ValmeRix.Timing.Device.Firmware;
 
 namespace A
 {
     /// <summary>
-    /// Interaction logic for FWZ.xaml
+    /// Interaction logic for FirmwareUpgradeWindow.xaml
     /// </summary>
-    public partial class FWZ : Window
+    public partial class FirmwareUpgradeWindow : Window
     {
 
-        public FWZ()
-            : this(new MN())
+        public FirmwareUpgradeWindow()
+            : this(new BradeFen_USBX_FirmwareUpgrade_View())
         {
         }
 
-        private MN                      Adapter_Local = new MN();  // adapter
-        private LWZ                     Controller_Data = new LWZ(); // controller's data
+        private BradeFen_USBX_FirmwareUpgrade_View Adapter_Local = new BradeFen_USBX_FirmwareUpgrade_View();  // adapter
+        private FirmwareUpgradeWindowData          Controller_Data = new FirmwareUpgradeWindowData(); // controller's data
 
-        public FWZ(MN adapter)
+        public FirmwareUpgradeWindow(BradeFen_USBX_FirmwareUpgrade_View adapter)
         {
             InitializeComponent();
 
@@ -54,7 +54,7 @@ namespace A
             Controller_Data.PropertyChanged                      += Controller_Data_PropertyChanged;
             this.Adapter_Local.PropertyChanged                   += Adapter_Local_PropertyChanged;
             Controller_Data.Compare_File_Names.CollectionChanged += Controller_Data_CompareFiles_CollectionChanged;
-            this.Adapter_Local.YA                                += On_Status_Update;
+            this.Adapter_Local.Message                           += On_Status_Update;
             // These bindings use the adapter parameter directly; it is the same object as
             // Adapter_Local from here on.
             Adapter_Text_1          .SetBinding(TextBlock.TextProperty            , new Binding(JWZ.ZZ(362)) { Source = adapter });
@@ -63,11 +63,11 @@ namespace A
             Standard_Build_ComboBox .SetBinding(Selector.SelectedItemProperty     , new Binding(JWZ.ZZ(3454)) { Source = Controller_Data });
             // Both radios bind the same property, each to its own enum value, so selecting one
             // clears the other.
-            File_Build_Radio.Bind(Controller_Data, JWZ.ZZ(3483), LWZ.KWZ.WZ);
-            Standard_Build_Radio.Bind(Controller_Data, JWZ.ZZ(3483), LWZ.KWZ.ZZ);
+            File_Build_Radio.Bind(Controller_Data, JWZ.ZZ(3483), FirmwareUpgradeWindowData.BuildFileType.WZ);
+            Standard_Build_Radio.Bind(Controller_Data, JWZ.ZZ(3483), FirmwareUpgradeWindowData.BuildFileType.ZZ);
             EEPROM_Board_ComboBox   .SetBinding(Selector.SelectedItemProperty     , new Binding(JWZ.ZZ(3514)) { Source = Controller_Data });
 
-            Standard_Build_Help.ToolTip = JWZ.ZZ(3545) + adapter.JA + JWZ.ZZ(3763);
+            Standard_Build_Help.ToolTip = JWZ.ZZ(3545) + adapter.Standard_Firmware_Image_Filenames_Folder + JWZ.ZZ(3763);
 
             // init. the std build list
             if (adapter.Standard_Firmware_Image_Filenames != null)
@@ -75,7 +75,7 @@ namespace A
                     Standard_Build_ComboBox.Items.Add(i);
 
             // init. the EEPROM build list
-            foreach (var i in adapter.CA)
+            foreach (var i in adapter.Board_ID_Table)
                 EEPROM_Board_ComboBox.Items.Add(i.Key);
         }
 
@@ -100,9 +100,9 @@ namespace A
             // radio, so downloading stays disabled until a source is picked again.
             Compare_Results_Text.Text = "";
             Controller_Data.Clone_File_Path = "";
-            Controller_Data.Build_File_Type = LWZ.KWZ.AZ;
-            Controller_Data.File_Compare_Results.WZ.Clear();
-            Controller_Data.File_Compare_Results.ZZ.Clear();
+            Controller_Data.Build_File_Type = FirmwareUpgradeWindowData.BuildFileType.AZ;
+            Controller_Data.File_Compare_Results.Matching.Clear();
+            Controller_Data.File_Compare_Results.Mismatching.Clear();
             await Run_Action_Async(Discover_Devices);
         }
 
@@ -128,10 +128,10 @@ namespace A
             // only if that guard is bypassed.
             switch (Controller_Data.Build_File_Type)
             {
-                case LWZ.KWZ.WZ     : filename = Controller_Data.File_Path         ; break;
+                case FirmwareUpgradeWindowData.BuildFileType.WZ     : filename = Controller_Data.File_Path         ; break;
                 // Standard_Build is non-null here because the Download button is enabled only when
                 // it is set for this build type.
-                case LWZ.KWZ.ZZ     : filename = Controller_Data.Standard_Build.FullName ; break;
+                case FirmwareUpgradeWindowData.BuildFileType.ZZ     : filename = Controller_Data.Standard_Build.FullName ; break;
                 default             : throw new Exception(JWZ.ZZ(3903));
             }
 
@@ -139,7 +139,7 @@ namespace A
             // the controls do not change it.
             await Run_Action_Async(() =>
             {
-                Adapter_Local.GQ(Adapter_Local.Mode, filename, 0, JWZ.ZZ(3916));
+                Adapter_Local.Perform_Update(Adapter_Local.Mode, filename, 0, JWZ.ZZ(3916));
             });
         }
 
@@ -178,8 +178,8 @@ namespace A
 
             // Results are read back only after the awaited compare finishes on the worker thread
             // and replaces File_Compare_Results.
-            Compare_Results_Text.Text = JWZ.ZZ(4101) + Controller_Data.File_Compare_Results.WZ.LZ(JWZ.ZZ(525)) + JWZ.ZZ(525);
-            Compare_Results_Text.Text += JWZ.ZZ(4120) + Controller_Data.File_Compare_Results.ZZ.LZ(JWZ.ZZ(525));
+            Compare_Results_Text.Text = JWZ.ZZ(4101) + Controller_Data.File_Compare_Results.Matching.LZ(JWZ.ZZ(525)) + JWZ.ZZ(525);
+            Compare_Results_Text.Text += JWZ.ZZ(4120) + Controller_Data.File_Compare_Results.Mismatching.LZ(JWZ.ZZ(525));
 
 
 
@@ -242,14 +242,14 @@ namespace A
             MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Warning, IBL.WA(ex), JWZ.ZZ(3202), "");
         }
 
-        private void On_Status_Update(object sender, MN.MessageArgs args)
+        private void On_Status_Update(object sender, BradeFen_USBX_FirmwareUpgrade_View.MessageArgs args)
         {
             // Status events may come from the worker thread inside Run_Action_Async, so the text
             // is set through the UI thread.
             UIUtils.Run_On_UI_Thread_Sync(() =>
             {
                 Status_Text.Foreground = Brushes.Black;
-                Status_Text.Text = args.WZ;
+                Status_Text.Text = args.msg;
             });
         }
 
@@ -262,24 +262,24 @@ namespace A
 
         private void Discover_Devices()
         {
-            Adapter_Local.OQ(); // this discovers available devices
+            Adapter_Local.Discover(); // this discovers available devices
         }
 
         private void Program_EEPROM()
         {
             // Throws if no board is selected or the ID is not a key of CA; the EEPROM button is
             // enabled only with a non-empty ID.
-            var j = Adapter_Local.BQ(Adapter_Local.CA[Controller_Data.EEPROM_Board_ID], 0);
+            var j = Adapter_Local.Perform_Board_Ini(Adapter_Local.Board_ID_Table[Controller_Data.EEPROM_Board_ID], 0);
         }
 
         private void Clone_Firmware()
         {
-            Adapter_Local.YQ(Adapter_Local.Mode, Controller_Data.Clone_File_Path, "");
+            Adapter_Local.Save_EEPROM_To_File(Adapter_Local.Mode, Controller_Data.Clone_File_Path, "");
         }
 
         private void Compare_Files()
         {
-            Controller_Data.File_Compare_Results = Adapter_Local.DQ(Adapter_Local.Mode, Controller_Data.Compare_File_Names, "");
+            Controller_Data.File_Compare_Results = Adapter_Local.Compare_EEPROM_To_Files(Adapter_Local.Mode, Controller_Data.Compare_File_Names, "");
         }
 
         private void Reset_Status_On_Error()
@@ -296,14 +296,14 @@ namespace A
             EEPROM_Board_ComboBox.IsEnabled = Adapter_Local.EEPROM_Write_Enable;
             // Non-short-circuit & is used; both sides are plain booleans, so the result equals &&.
             Compare_Button.IsEnabled = Controller_Data.Compare_File_Names.Any() & Adapter_Local.DA_Detected;
-            Choose_File_Button.IsEnabled = Controller_Data.Build_File_Type == LWZ.KWZ.WZ;
+            Choose_File_Button.IsEnabled = Controller_Data.Build_File_Type == FirmwareUpgradeWindowData.BuildFileType.WZ;
             EEPROM_Button.IsEnabled = Adapter_Local.EEPROM_Write_Enable && Controller_Data.EEPROM_Board_ID.OZ() > 0;
-            File_Path_TextBox.IsEnabled = Controller_Data.Build_File_Type == LWZ.KWZ.WZ;
-            Standard_Build_ComboBox.IsEnabled = Controller_Data.Build_File_Type == LWZ.KWZ.ZZ;
+            File_Path_TextBox.IsEnabled = Controller_Data.Build_File_Type == FirmwareUpgradeWindowData.BuildFileType.WZ;
+            Standard_Build_ComboBox.IsEnabled = Controller_Data.Build_File_Type == FirmwareUpgradeWindowData.BuildFileType.ZZ;
             // A file build needs a non-empty path, a standard build needs a selected item, and
             // both need a selected device.
-            Download_Button.IsEnabled = Adapter_Local.Selected_Device.OZ() > 0 && ((Controller_Data.Build_File_Type == LWZ.KWZ.WZ && Controller_Data.File_Path.OZ() > 0) ||
-                                                               (Controller_Data.Build_File_Type == LWZ.KWZ.ZZ && Controller_Data.Standard_Build != null));
+            Download_Button.IsEnabled = Adapter_Local.Selected_Device.OZ() > 0 && ((Controller_Data.Build_File_Type == FirmwareUpgradeWindowData.BuildFileType.WZ && Controller_Data.File_Path.OZ() > 0) ||
+                                                               (Controller_Data.Build_File_Type == FirmwareUpgradeWindowData.BuildFileType.ZZ && Controller_Data.Standard_Build != null));
         }
     }
 }

@@ -1,10 +1,10 @@
 using Com.ValmeRix.Timing.Misc;
 using System;
 using System.Collections.ObjectModel;
-using MN = Com.ValmeRix.Timing.Device.Firmware.BradeFen_USBX_FirmwareUpgrade_View;
+using Com.ValmeRix.Timing.Device.Firmware;
 namespace A
 {
-    public class LWZ : NotifyPropertyChanged
+    public class FirmwareUpgradeWindowData : NotifyPropertyChanged
     {
         public static string UA;
         public static string PA;
@@ -23,14 +23,14 @@ namespace A
         /// AZ is the "no source chosen" state: neither radio matches it and the download path
         /// rejects it.
         /// </summary>
-        public enum KWZ { WZ, ZZ, AZ }
+        public enum BuildFileType { WZ, ZZ, AZ }
 
         /// <summary>Build to download</summary>
-        public KWZ Build_File_Type
+        public BuildFileType Build_File_Type
         {
             get
             {
-                return SLZ<KWZ>(JWZ.ZZ(3483));
+                return SLZ<BuildFileType>(JWZ.ZZ(3483));
             }
             // The setter's boolean result is discarded; change notification is left to TLZ.
             set
@@ -78,7 +78,7 @@ namespace A
         /// A plain auto-property with no change notification; the window reads it only after an
         /// awaited compare, not through a binding.
         /// </summary>
-        public MN.Compare_Results File_Compare_Results { get; set; }
+        public BradeFen_USBX_FirmwareUpgrade_View.Compare_Results File_Compare_Results { get; set; }
 
         /// <summary>File path of firmware image file(s)</summary>
         public ObservableCollection<String> Compare_File_Names
@@ -91,13 +91,12 @@ namespace A
         /// Construction starts in AZ with an empty compare list, so the compare and download
         /// buttons start disabled.
         /// </summary>
-        public LWZ()
+        public FirmwareUpgradeWindowData()
         {
-            Build_File_Type = KWZ.AZ;
-            File_Compare_Results = new MN.Compare_Results();
-            // Set after construction wiring in FWZ? No: set here, before FWZ subscribes to its
-            // CollectionChanged, so replacing this collection later would silently drop that
-            // subscription.
+            Build_File_Type = BuildFileType.AZ;
+            File_Compare_Results = new BradeFen_USBX_FirmwareUpgrade_View.Compare_Results();
+            // Set here, before the window subscribes to its CollectionChanged, so replacing this
+            // collection later would silently drop that subscription.
             Compare_File_Names = new ObservableCollection<String>();
         }
     }
