@@ -45,8 +45,8 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                     throw new ArgumentException( method, "digipot_id : must be 1 .. " + 7.ToString() );
                 }
                 byte data = memory_type == MemoryType.Memory ? MemoryMode_Memory : MemoryMode_None;
-                // BQ maps the digipot id to its I2C device address.
-                byte register_address = BQ( digipot_id );
+                // The digipot id maps to its I2C device address.
+                byte register_address = Si532x_Si522x_I2C_7bit_Addressing( digipot_id );
                 I2C_Write(   I2CBus.I2C_0, register_address, MemoryAddress_Memory, data );
                 Digipot_Memory_Mode[digipot_id] = memory_type;
             } );
@@ -65,7 +65,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 {
                     throw new ArgumentException( method, "digipot_id : must be 1 .. " + 7.ToString() );
                 }
-                byte register_address = BQ( digipot_id );
+                byte register_address = Si532x_Si522x_I2C_7bit_Addressing( digipot_id );
                 // Reads 9 bytes from offset 0 so that index 8 is the mode byte written at
                 // MemoryAddress_Memory.
                 byte[] values = I2C_Read_Register( I2CBus.I2C_0, register_address, 0, 9);

@@ -329,11 +329,6 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
 			return (uint)((raw[0] << 8) | raw[1]);
 		}
 
-		private byte BQ(int digipot_id)
-		{
-			return Si532x_Si522x_I2C_7bit_Addressing(digipot_id);
-		}
-
 		private void Digipot_Delay()
 		{
 			Pause(DIGIPOT_NVM_WRITE_HOLD_TIME);
