@@ -206,7 +206,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         public void Write(Si533xEasyDUT edut)
         {
             // The mode is written before the driver mode.
-            edut.YA(Index, Mode);
+            edut.Set_Output_Config_Mode(Index, Mode);
             Write_Output_Driver_Mode(edut);
         }
 

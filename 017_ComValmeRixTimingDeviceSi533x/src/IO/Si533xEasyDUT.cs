@@ -148,8 +148,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
 		internal void Set_Output_Option(int output_index, Output_Option option)
 		{
 		}
-		// The short names the output configs call: YA sets an output's mode, RA logs a message.
-		internal void YA(int output_index, ClockConfigMode mode) { Set_Output_Config_Mode(output_index, mode); }
+		// The short name the output configs call: RA logs a message.
 		internal void RA(int message_id) { Log_Message(A.KSA.ZZ(message_id)); }
 		internal void Set_Output_Config_Mode(int output_index, ClockConfigMode mode)
 		{

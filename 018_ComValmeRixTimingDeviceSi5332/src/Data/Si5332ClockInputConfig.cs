@@ -184,7 +184,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
             Identifier input = Input_Identifier;
 
             // The input index comes from the Identifier order, so XAXB=0, IBUF0=1 and IBUF1=2.
-            edut.CA(
+            edut.Set_Input_Clock_State(
                 (int)input,
                 this.Mode == Device.Data.ClockConfigMode.Disabled ? Si5332EasyDUT.InputClockState.Unused : Si5332EasyDUT.InputClockState.Enabled
                 );
@@ -218,13 +218,13 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
                 // For IBUF inputs, any other type leaves the input type register unchanged.
                 if (Clock_Input_Type == Si5332ClockInputType.Enabled_Differential)
                 {
-                    edut.UA(
+                    edut.Set_Input_Clock_Type(
                         (int)input,
                         Com.ValmeRix.Timing.Device.Si5332.IO.Si5332EasyDUT.InputClockType.Differential);
                 }
                 else if(Clock_Input_Type == Si5332ClockInputType.Enabled_LVCMOS)
                 {
-                    edut.UA(
+                    edut.Set_Input_Clock_Type(
                         (int)input,
                         Com.ValmeRix.Timing.Device.Si5332.IO.Si5332EasyDUT.InputClockType.LVCMOS);
                 }

@@ -262,7 +262,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
 		public void Write(Si5332EasyDUT edut)
 		{
 			// Runs before the other settings are written so that they are applied after it.
-			edut.HA(this);
+			edut.Set_Design_Id(this);
 
 			// A null source leaves the device PLL input source as it is.
 			if (PLL_Source != null)

@@ -128,7 +128,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data {
             misc_config.Add_PropertyChanged_Weak_Handler(On_Misc_Config_Changed); }
 
         public void Write (Si5332EasyDUT edut) {
-            edut.IF(GPIO_Index, Control_Functions);
+            edut.Set_Pin_Function(GPIO_Index, Control_Functions);
             // In_Sel_0 on C or D parts also needs IMUX_DIS cleared after the pin register is
             // written; other parts and selections skip this.
             if (Control_Function_Selection == Si5332PinControlledSelection.In_Sel_0) {
@@ -136,7 +136,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data {
                     Com.ValmeRix.Timing.Device.Misc.PartID.Si5332D_Device ||
                     Design.Part_ID ==
                     Com.ValmeRix.Timing.Device.Misc.PartID.Si5332C_Device) {
-                    edut.DF();
+                    edut.Set_Gpio_Options();
                     edut.Set(Si5332Field.IMUX_DIS, 0); } } } // END Function (Write)
 
         #region PRIVATE IMPLEMENTATION

@@ -996,26 +996,6 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
         // setter above that writes the same thing; the few whose fields the code does not state
         // refuse.
         
-        internal void CA(int input_clock_index, InputClockState state) {
-            this.Set_Input_Clock_State(input_clock_index, state);
-        }
-        
-        internal void UA(int input_clock_index, InputClockType type) {
-            this.Set_Input_Clock_Type(input_clock_index, type);
-        }
-        
-        internal void HA(IUserScratchBasedDesignID design_id) {
-            this.Set_Design_Id(design_id);
-        }
-        
-        internal void IF(uint pin_number, Si5332PinControlledFunction pin_ctrl_func) {
-            this.Set_Pin_Function(pin_number, pin_ctrl_func);
-        }
-        
-        internal void DF() {
-            this.Set_Gpio_Options();
-        }
-        
         internal void Configure_Output(string output_name, ClockConfigMode mode) {
             this.Enable_Clock_Config_Mode(output_name, mode);
         }
