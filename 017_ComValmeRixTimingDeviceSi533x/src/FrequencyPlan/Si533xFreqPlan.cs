@@ -162,23 +162,23 @@ Legacy_Configure_Ouput_Drivers(helper);
 if(Design.Target == DeviceTarget.NVM) {
 Legacy_Apply_Pin_Configuration(helper,dut);
 if(Design.Part_ID != PartID.Si5338) {
-QC(helper);
+Legacy_Apply_I2C_Configuration(helper);
 }
 }
 bool spread_nvm=Design.Config.Outputs.Items.Any(a=>a.SS_NVM_Enabled);
-// NVM spread spectrum and RAM/File spread spectrum follow separate paths. Only one of SC or TC
-// runs for a given target.
+// NVM spread spectrum and RAM/File spread spectrum follow separate paths. Only one of
+// Legacy_Apply_NVM_Spread_Spectrum or Legacy_Apply_Spread_Spectrum runs for a given target.
 if(Design.Target == DeviceTarget.NVM && spread_nvm) {
-SC(helper,dut);
+Legacy_Apply_NVM_Spread_Spectrum(helper,dut);
 }
 bool spread=Design.Config.Outputs.Items.Any(a=>a.SS_Enabled);
 if(Design.Target != DeviceTarget.NVM && spread) {
-TC(helper,dut);
+Legacy_Apply_Spread_Spectrum(helper,dut);
 }
-// JC receives the NVM spread flag, not the general spread flag, so on NVM targets phase setup is
-// suppressed only when NVM spread is on.
-JC(helper,dut,spread_nvm);
-DC(edut);
+// Legacy_Apply_Phase_And_Frequency_Adjust receives the NVM spread flag, not the general spread
+// flag, so on NVM targets phase setup is suppressed only when NVM spread is on.
+Legacy_Apply_Phase_And_Frequency_Adjust(helper,dut,spread_nvm);
+Legacy_Apply_Final_NVM_Step(edut);
 ChipTypeOption t=ChipTypeOption.Si533x;
 if(Design.Part_ID == PartID.Si5356A) {
 t=ChipTypeOption.Si5356;
@@ -239,7 +239,7 @@ Meta=new Si533xFreqPlanMeta(this);
 N.Post_Deserialize(design);
 Extra_Post_Deserialize(design);
         }
-        private void DC(Si533xEasyDUT edut) {
+        private void Legacy_Apply_Final_NVM_Step(Si533xEasyDUT edut) {
 if(Design.Target != DeviceTarget.NVM) {
 return;
 }
@@ -251,13 +251,13 @@ dut.WriteRegister(24,230);
 dut.WriteRegister(25,dut.ReadRegister(230));
 }
         }
-        private void QC(FlexClkHelper helper) {
+        private void Legacy_Apply_I2C_Configuration(FlexClkHelper helper) {
 // The I2C address and bus voltage always come from the first profile.
 Si533xProfile profile=Design.Config.Misc.Profiles[0];
 int i2cAdd=profile.Base_I2C_Address;
 helper.SetI2CConfig(i2cAdd,profile.I2C_Bus_Voltage == Si533xI2CBusVoltage.Voltage_1p8);
         }
-        private void TC(FlexClkHelper helper,FlexClk dut) {
+        private void Legacy_Apply_Spread_Spectrum(FlexClkHelper helper,FlexClk dut) {
 // There are four slots, indexed by Driver_Index. A Driver_Index outside 0 to 3 throws an
 // exception.
 SSComponents[] spread_array=new SSComponents[4];
@@ -293,7 +293,7 @@ spread_array[cfg.Driver_Index]=sc;
 Legacy_Plan.Spread_Spectrum=spread_array;
 FlexClkHelper.SSC_CenterSpreadRevB ret=helper.SetSSProfile(spread_array,false);
         }
-        private void SC(FlexClkHelper helper,FlexClk dut) {
+        private void Legacy_Apply_NVM_Spread_Spectrum(FlexClkHelper helper,FlexClk dut) {
 FreqPlanComponents plan_comp=Legacy_Plan.Components;
 SSComponents[] spread_array=new SSComponents[4];
 foreach(Si533xClockOutputConfig cfg in Design.Config.Outputs) {
@@ -314,7 +314,7 @@ spread_array[cfg.Driver_Index]=sc;
 }
 Legacy_Plan.Spread_Spectrum=spread_array;
         }
-        private void JC(FlexClkHelper helper,FlexClk dut,bool spread) {
+        private void Legacy_Apply_Phase_And_Frequency_Adjust(FlexClkHelper helper,FlexClk dut,bool spread) {
 FreqPhaseAdjust[] phase_adjust=new FreqPhaseAdjust[4];
 Si533xPinConfigList pins=Design.Config.Misc.Pins;
 bool using_freq_adjust=pins.Any(a=>a.Control_Function == Si533xPinControlledFunction.Frequency_Increase || a.Control_Function == Si533xPinControlledFunction.Frequency_Decrease);
@@ -349,8 +349,9 @@ helper.SetFreqPhaseAdjustPinControl(phase_adjust);
 FreqPlanComponents plan_comp=Legacy_Plan.Components;
 phase.fvcoHz=plan_comp.fvcoFrac;
 phase.multsynth=plan_comp.GetOutputChannel((byte)cfg.Driver_Index).dividerID;
-// This overwrites isMSEnabled to track whether the initial offset is non-zero. JC sets it back to
-// true for any output that is not powered down.
+// This overwrites isMSEnabled to track whether the initial offset is non-zero.
+// Legacy_Apply_Phase_And_Frequency_Adjust sets it back to true for any output that is not powered
+// down.
 phase.isMSEnabled=!(cfg.Initial_Phase_Offset == 0d);
 phase.initialPhaseOffset_ns=Math.Round(cfg.Initial_Phase_Offset,3);
 phase.isFreqAdjustOn=false;
