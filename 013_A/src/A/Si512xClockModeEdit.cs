@@ -16,7 +16,7 @@ using System.Windows.Threading;
 namespace A
 {
 	/// <summary>
-	/// LMZ.xaml 的互動邏輯
+	/// Si512xClockModeEdit.xaml 的互動邏輯
 	/// </summary>
 	public partial class Si512xClockModeEdit : UserControl, IComponentConnector
 	{

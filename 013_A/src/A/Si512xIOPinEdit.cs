@@ -14,7 +14,7 @@ using System.Windows.Threading;
 namespace A
 {
 	/// <summary>
-	/// AMZ.xaml 的互動邏輯
+	/// Si512xIOPinEdit.xaml 的互動邏輯
 	/// </summary>
 	public partial class Si512xIOPinEdit : UserControl, IComponentConnector
 	{

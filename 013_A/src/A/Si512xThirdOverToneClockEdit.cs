@@ -4,7 +4,7 @@ using System.Windows.Controls;
 namespace A
 {
 	/// <summary>
-	/// GMZ.xaml 的互動邏輯
+	/// Si512xThirdOverToneClockEdit.xaml 的互動邏輯
 	/// </summary>
 	public partial class Si512xThirdOverToneClockEdit : UserControl
 	{

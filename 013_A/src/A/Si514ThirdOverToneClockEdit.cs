@@ -12,7 +12,7 @@ using System.Windows.Threading;
 namespace A
 {
 	/// <summary>
-	/// BMZ.xaml 的互動邏輯
+	/// Si514ThirdOverToneClockEdit.xaml 的互動邏輯
 	/// </summary>
 	public partial class Si514ThirdOverToneClockEdit : UserControl, IComponentConnector
 	{

@@ -15,7 +15,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Controls
     using Com.ValmeRix.Timing.Device.Si512x.IO;
 
     /// <summary>
-    /// Interaction logic for CCZ.xaml
+    /// Interaction logic for JitterControl.xaml
     /// </summary>
     public partial class JitterControl : UserControl
     {
