@@ -8,10 +8,6 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si512x.Data;
 using Com.ValmeRix.Timing.Device.Si512x.Misc;
 using Com.ValmeRix.Timing.WPF.Misc;
-// The pin panels under the names of their markup files (BMZ.xaml, GMZ.xaml, A.WZ_QMZ.cs).
-using BMZ = A.Si514ThirdOverToneClockEdit;
-using GMZ = A.Si512xThirdOverToneClockEdit;
-using QMZ = A.Board_Panel_4;
 
 namespace A
 {
@@ -51,7 +47,7 @@ namespace A
                 vddPinsText.Text = vddPinsText.Text.BZ(design.Config.IO_Pins.Find_By_Pad_Number(9).Pin_Number,
                     design.Config.IO_Pins.Find_By_Pad_Number(2).Pin_Number);
                 vddoPinsText.Text = vddoPinsText.Text.BZ(design.Config.IO_Pins.Find_By_Pad_Number(3).Pin_Number);
-                pinsGroupBox.Content = new BMZ();
+                pinsGroupBox.Content = new Si514ThirdOverToneClockEdit();
                 descriptionText.Text = XUZ.ZZ(1396);
             }
             else if (design.Part_ID == PartID.SI5187)
@@ -59,7 +55,7 @@ namespace A
                 vddPinsText.Text = XUZ.ZZ(2406).BZ(design.Config.IO_Pins.Find_By_Pad_Number(9).Pin_Number);
                 vddoPinsText.Text = XUZ.ZZ(2487).BZ(design.Config.IO_Pins.Find_By_Pad_Number(2).Pin_Number,
                     design.Config.IO_Pins.Find_By_Pad_Number(3).Pin_Number);
-                pinsGroupBox.Content = new QMZ();
+                pinsGroupBox.Content = new Board_Panel_4();
                 descriptionText.Text = XUZ.ZZ(2761);
             }
             else if (design.Part_ID == PartID.SI5125)
@@ -67,14 +63,14 @@ namespace A
                 vddPinsText.Text = vddPinsText.Text.BZ(design.Config.IO_Pins.Find_By_Pad_Number(9).Pin_Number,
                     design.Config.IO_Pins.Find_By_Pad_Number(2).Pin_Number);
                 descriptionText.Text = XUZ.ZZ(3709);
-                pinsGroupBox.Content = new GMZ();
+                pinsGroupBox.Content = new Si512xThirdOverToneClockEdit();
             }
             else if (design.Part_ID == PartID.SI5188)
             {
                 vddPinsText.Text = vddPinsText.Text.BZ(design.Config.IO_Pins.Find_By_Pad_Number(9).Pin_Number,
                     design.Config.IO_Pins.Find_By_Pad_Number(2).Pin_Number);
                 descriptionText.Text = XUZ.ZZ(4677);
-                pinsGroupBox.Content = new GMZ();
+                pinsGroupBox.Content = new Si512xThirdOverToneClockEdit();
             }
         }
 
