@@ -1,4 +1,4 @@
-using SmartWriter = System.IO.StringWriter;
+using System.IO;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
 {
@@ -79,7 +79,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
         private string _serialize_for_multi_profile()
         {
             // The summary is built line by line and returned as a single multi-line string.
-            var sb = new SmartWriter();
+            var sb = new StringWriter();
             // The multi-profile summary never prints "Unused", since this path is reached only for
             // a used divider.
             sb.WriteLine("{0}", Name);
@@ -100,7 +100,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan
         {
             // In single-profile mode an unused divider prints only its name and "Unused", with no
             // value or output lines.
-            var sb = new SmartWriter();
+            var sb = new StringWriter();
             sb.WriteLine("{0}", Name);
             if (!Is_Used)
                 sb.WriteLine("    Unused");

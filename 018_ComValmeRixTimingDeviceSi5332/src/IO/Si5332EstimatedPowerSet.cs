@@ -6,7 +6,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si5332.Data;
 using Com.ValmeRix.Timing.Device.Si5332.Properties;
 using Resources = Com.ValmeRix.Timing.Device.Si5332.Properties.Resources;
-using TextWriter = System.IO.StringWriter;
+using System.IO;
 
 
 namespace Com.ValmeRix.Timing.Device.Si5332.IO {
@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
 
 
       public override string Assumptions_Html() {
-         TextWriter html = new TextWriter();
+         StringWriter html = new StringWriter();
             
          html.WriteLine("Assumptions for Power Estimation:<br>");
          html.WriteLine("VDD: {0} V<br>", Design.Power_Est_Assumptions.VDD);
@@ -45,7 +45,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
       }
 
       public override string Assumptions_Text() {
-         TextWriter text = new TextWriter();
+         StringWriter text = new StringWriter();
 
          text.WriteLine("VDD: {0} V, ", Design.Power_Est_Assumptions.VDD);
          text.WriteLine("Ambient Operating Temperature: {0} C, ", Design.Power_Est_Assumptions.Ta);
@@ -67,7 +67,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
             }
          }
 
-         TextWriter text = new TextWriter();
+         StringWriter text = new StringWriter();
          // Index 1 is read without a count check, so this table needs at least two estimates and
          // shows only the first two.
          var est_1 = this.Estimates[0];
@@ -157,7 +157,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO {
       }
 
       protected override string Create_Combo_Html_VDD_Breakout_Table() {
-         var html = new TextWriter();
+         var html = new StringWriter();
          // The label cell spans three header rows, and each estimate adds three columns for
          // voltage, mA and mW.
          html.WriteLine("<table border=\"1\" cellspacing=\"0\"><tr><td rowspan=\"3\">Combo</td>");
