@@ -102,13 +102,13 @@ namespace Com.ValmeRix.Timing.Device.Si533x.IO
 			}
 			if (modifyMasks.ContainsKey((int)address))
 			{
-				byte num = (byte)modifyMasks[(int)address];
+				byte mask = (byte)modifyMasks[(int)address];
 				// Only bits set in the mask come from data; the rest keep their current value.
 				// Mask 0x0F, current 0xA5 and data 0x3C give 0xAC.
-				int num2 = Read_DUT_Byte(address) & ~num;
-				int num3 = data & num;
-				int num4 = num2 | num3;
-				base.Write_DUT_Byte(address, (byte)num4);
+				int keptBits = Read_DUT_Byte(address) & ~mask;
+				int newBits = data & mask;
+				int merged = keptBits | newBits;
+				base.Write_DUT_Byte(address, (byte)merged);
 			}
 			else
 			{
