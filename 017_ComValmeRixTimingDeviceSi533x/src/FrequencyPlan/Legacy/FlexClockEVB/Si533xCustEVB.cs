@@ -109,14 +109,14 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                     double num1 = (double)MCUOperations.ReadVoltage(this.myF32xMCU, this.evbSerialNumber);
                     if (signal != Si533xCustEvb.MeasVoltSignal.P5V)
                     {
-                        num = (num1 / 1024 * 2.5 * (double)2);
+                        num = (num1 / 1024 * 2.5 * 2.0);
                     }
                     else
                     {
                         // The 5 V input uses its own divider ratio. A count of 512 gives 1.25 *
                         // 2.4039 ≈ 3.005 V here, instead of the 2.5 V the other channels would
                         // give.
-                        num = (num1 / 1024 * 2.5 * (double)2.403921568627451);
+                        num = (num1 / 1024 * 2.5 * 2.403921568627451);
                     }
                 }
                 catch (CommunicationException communicationException)

@@ -539,7 +539,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
                     v = MCUOperations.ReadVoltage(_mcu, _sn);
 
                     // convert
-                    v = v / 1024 * (double)2.5 * 2; // already in volts for VCC,3.3,5.0 measurements
+                    v = v / 1024 * 2.5 * 2; // already in volts for VCC,3.3,5.0 measurements
                 }
                 catch (CommunicationException ce)
                 {
