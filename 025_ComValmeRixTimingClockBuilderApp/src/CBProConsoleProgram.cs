@@ -6,8 +6,8 @@ using Com.ValmeRix.Timing.Misc;
 namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 {
     /// <summary>
-    /// Base of the console tools: FA holds the parsed options, WL writes a line, Die ends the tool
-    /// with a message by throwing Die_Exception, and Execute does the tool's work.
+    /// Base of the console tools: Options holds the parsed options, Print_Line writes a line, Die
+    /// ends the tool with a message by throwing Die_Exception, and Execute does the tool's work.
     /// </summary>
     public abstract class CBProConsoleProgram<TOpt> : CommandLineProgram<TOpt>
         where TOpt : CommandLineProgramOptions, new()
@@ -25,12 +25,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
         public TextWriter Out = Console.Out;
         public TextWriter Err = Console.Error;
 
-        public TOpt FA
-        {
-            get { return this.Options; }
-        }
-
-        public void WL(string fmt, params object[] args)
+        public void Print_Line(string fmt, params object[] args)
         {
             this.Out.WriteLine(args == null || args.Length == 0 ? fmt : string.Format(fmt, args));
         }
@@ -114,12 +109,12 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 
         public override void Version()
         {
-            this.WL("{0} {1}", this.Program_Name, this.GetType().Assembly.GetName().Version);
+            this.Print_Line("{0} {1}", this.Program_Name, this.GetType().Assembly.GetName().Version);
         }
 
         public override void WriteLine(string format, params object[] args)
         {
-            this.WL(format, args);
+            this.Print_Line(format, args);
         }
 
         public override void WriteLine()

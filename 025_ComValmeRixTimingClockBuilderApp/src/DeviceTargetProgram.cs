@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
         {
             try
             {
-                IDeviceFamilyOpts fam_opts = this.FA as IDeviceFamilyOpts;
+                IDeviceFamilyOpts fam_opts = this.Options as IDeviceFamilyOpts;
                 FieldProgrammerDeviceAPI api1;
                 FieldProgrammerOptions opts;
 
@@ -91,13 +91,13 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
                 // given one ends the program before the boards are touched.
                 if (TimingUtils.Board_Type(api.USB) != BoardTypeID.Reference_Board)
                 {
-                    if (this.FA.i2c_address != null)
+                    if (this.Options.i2c_address != null)
                         FP_Option_Not_Allowed("--i2c-address");
-                    if (this.FA.speed != null)
+                    if (this.Options.speed != null)
                         FP_Option_Not_Allowed("--speed");
-                    if (this.FA.io_voltage != null)
+                    if (this.Options.io_voltage != null)
                         FP_Option_Not_Allowed("--io-voltage");
-                    if (!String.IsNullOrEmpty(this.FA.mode))
+                    if (!String.IsNullOrEmpty(this.Options.mode))
                         FP_Option_Not_Allowed("--mode");
                     if (fam_opts != null)
                     {
@@ -178,21 +178,21 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
                 fpp.IO_Voltage = FieldProgrammerRegulatorVoltageID.Undefined;
                 fpp.Fix_For_Family(FieldProgrammerUse.Command_Line);
 
-                if (!String.IsNullOrEmpty(this.FA.mode))
+                if (!String.IsNullOrEmpty(this.Options.mode))
                 {
                     try
                     {
-                        opts.Comms_Mode = EnumHelper.To_Enum<FieldProgrammerCommMode>(false, this.FA.mode);
+                        opts.Comms_Mode = EnumHelper.To_Enum<FieldProgrammerCommMode>(false, this.Options.mode);
                     }
                     catch
                     {
-                        this.Die("'{0}' is not a voltage that is valid for the selected field programmer.", this.FA.mode);
+                        this.Die("'{0}' is not a voltage that is valid for the selected field programmer.", this.Options.mode);
                     }
 
                     // When the family fixes a mode, the given mode must equal it.
                     if (fpp.Comms_Mode != FieldProgrammerCommMode.Undefined && opts.Comms_Mode != fpp.Comms_Mode)
                     {
-                        this.Die("'{0}' is not usable with this device.", this.FA.mode);
+                        this.Die("'{0}' is not usable with this device.", this.Options.mode);
                     }
                 }
                 else
@@ -203,18 +203,18 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
                         opts.Comms_Mode = fpp.Comms_Mode;
                 }
 
-                if (!String.IsNullOrEmpty(this.FA.speed))
+                if (!String.IsNullOrEmpty(this.Options.speed))
                 {
                     double speed = 0;
                     try
                     {
                         // The speed is parsed as a rational, so it is compared as an exact double
                         // below.
-                        speed = (double)RationalFraction.To_Scalar(new RationalFraction(this.FA.speed));
+                        speed = (double)RationalFraction.To_Scalar(new RationalFraction(this.Options.speed));
                     }
                     catch
                     {
-                        this.Die("'{0}' is not a valid I/O speed", this.FA.speed);
+                        this.Die("'{0}' is not a valid I/O speed", this.Options.speed);
                     }
                     if (opts.Comms_Mode == FieldProgrammerCommMode.I2C)
                     {
@@ -236,17 +236,17 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 
                 if (opts.Comms_Mode == FieldProgrammerCommMode.I2C)
                 {
-                    if (String.IsNullOrEmpty(this.FA.i2c_address))
+                    if (String.IsNullOrEmpty(this.Options.i2c_address))
                         this.Die("You must specify an I2C address if using I2C mode with the Clock Builder Pro Field Programmers.");
                     ulong addr = 0;
 
                     try
                     {
-                        addr = Value.To_UInt64(this.FA.i2c_address);
+                        addr = Value.To_UInt64(this.Options.i2c_address);
                     }
                     catch
                     {
-                        this.Die("'{0}' is not a valid I2C address", this.FA.i2c_address);
+                        this.Die("'{0}' is not a valid I2C address", this.Options.i2c_address);
                     }
                     // A 7-bit address must be 1 to 127; 0 is rejected, as is 128 or more.
                     if (addr < 1 || addr > 127)
@@ -258,21 +258,21 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
                 }
                 else
                 {
-                    if (!String.IsNullOrEmpty(this.FA.i2c_address))
+                    if (!String.IsNullOrEmpty(this.Options.i2c_address))
                         this.Die("To use --i2c-address, you must specify an I2C port with the --mode option.");
                 }
-                if (this.FA.io_voltage != null)
+                if (this.Options.io_voltage != null)
                 {
                     // A null result means the voltage has no matching regulator setting.
-                    var vv = TimingUtils.To_Field_Programmer_Voltage(this.FA.io_voltage.Value);
+                    var vv = TimingUtils.To_Field_Programmer_Voltage(this.Options.io_voltage.Value);
                     if (vv == null)
-                        this.Die("{0} (V) is not a voltage that is valid for the selected field programmer.", this.FA.io_voltage);
+                        this.Die("{0} (V) is not a voltage that is valid for the selected field programmer.", this.Options.io_voltage);
                     opts.IO_Voltage = vv.Value;
                     if (fpp.IO_Voltage != FieldProgrammerRegulatorVoltageID.Undefined)
                     {
                         if (opts.IO_Voltage != fpp.IO_Voltage)
                         {
-                            this.Die("{0} (V) is not usable with this device.  {1}'s I/O voltage is fixed to  {0} (V).", this.FA.io_voltage, fam.Label);
+                            this.Die("{0} (V) is not usable with this device.  {1}'s I/O voltage is fixed to  {0} (V).", this.Options.io_voltage, fam.Label);
                         }
                     }
                 }
@@ -300,7 +300,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
             {
                 // The finally block readies the board even after a Die or an exception above, and
                 // after the early return for other boards.
-                if (this.FA.noscan_in_fp_registers_mode)
+                if (this.Options.noscan_in_fp_registers_mode)
                 {
                     api.Ready_For_Programming(ReadyForProgrammingScan.Non_Scan);
                 }
@@ -317,7 +317,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
         /// </summary>
         protected void Check_Noscan_Option(IDeviceAPI api, bool is_registers_mode)
         {
-            if (this.FA.noscan_in_fp_registers_mode)
+            if (this.Options.noscan_in_fp_registers_mode)
             {
                 if (!is_registers_mode || api.Board_Type != BoardTypeID.Reference_Board)
                     this.Die("The --noscan-in-fp-registers-mode option is valid only when reading registers from a demoboard or custom EVB.");

@@ -43,17 +43,17 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
             }
             // With --list-devices the program prints the boards and exits with code 0, so no board
             // is ever returned.
-            if (this.FA.list_devices)
+            if (this.Options.list_devices)
             {
                 if (Device.API.MasterDeviceAPIFactory.APIs.Count == 0)
                 {
-                    this.WL("No devices found.");
+                    this.Print_Line("No devices found.");
                 }
                 else
                 {
                     foreach (var a in Device.API.MasterDeviceAPIFactory.APIs)
                     {
-                        this.WL(Format_EVB(a));
+                        this.Print_Line(Format_EVB(a));
                     }
                 }
                 Environment.Exit(0);
@@ -67,20 +67,20 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
             // --device names another.
             if (Device.API.MasterDeviceAPIFactory.APIs.Count > 1)
             {
-                if (String.IsNullOrEmpty(this.FA.device))
+                if (String.IsNullOrEmpty(this.Options.device))
                 {
-                    this.WL("You did not specify a --device, but more than one was found.");
+                    this.Print_Line("You did not specify a --device, but more than one was found.");
                     this.List_EVBs();
                     Environment.Exit(1);
                 }
             }
-            if (!String.IsNullOrEmpty(this.FA.device))
+            if (!String.IsNullOrEmpty(this.Options.device))
             {
                 // The match ignores case, so "ABC1" and "abc1" pick the same board.
-                api = Device.API.MasterDeviceAPIFactory.APIs.FirstOrDefault(d => d.Unique_ID.ToLower() == this.FA.device.ToLower());
+                api = Device.API.MasterDeviceAPIFactory.APIs.FirstOrDefault(d => d.Unique_ID.ToLower() == this.Options.device.ToLower());
                 if (api == null)
                 {
-                    this.WL("Cound not find device {0}.  Available devices are:", this.FA.device);
+                    this.Print_Line("Cound not find device {0}.  Available devices are:", this.Options.device);
                     this.List_EVBs();
                     Environment.Exit(1);
                 }
@@ -97,10 +97,10 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
 
         protected void List_EVBs()
         {
-            this.WL("Available devices:");
+            this.Print_Line("Available devices:");
             foreach (var a in Device.API.MasterDeviceAPIFactory.APIs)
             {
-                this.WL("    {0}", Format_EVB(a));
+                this.Print_Line("    {0}", Format_EVB(a));
             }
         }
 

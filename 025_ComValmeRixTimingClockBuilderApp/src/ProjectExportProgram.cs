@@ -22,9 +22,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
         /// </summary>
         public override void Execute()
         {
-            if (String.IsNullOrEmpty(this.FA.project))
+            if (String.IsNullOrEmpty(this.Options.project))
                 throw new Die_Exception("You must specify a --project.");
-            if (String.IsNullOrEmpty(this.FA.outfile))
+            if (String.IsNullOrEmpty(this.Options.outfile))
                 throw new Die_Exception("You must specify an --outfile");
         }
 

@@ -36,15 +36,15 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools
         public override void Execute()
         {
             IDeviceAPI api = this.Find_Device();
-            if (String.IsNullOrEmpty(this.FA.project))
+            if (String.IsNullOrEmpty(this.Options.project))
                 this.Die("You must specify a --project.");
-            ISingleDeviceDesign design = TimingUtils.Restore_Design(this.FA.project);
+            ISingleDeviceDesign design = TimingUtils.Restore_Design(this.Options.project);
             this.Configure_Board_And_FP(design, api, UseID.Write);
             IDUTEVBDeviceAPI evb = api as IDUTEVBDeviceAPI;
             if (evb == null)
                 this.Die("{0} cannot take a design.", this.Format_EVB(api));
             design.Write(evb, DUTWriteValidationMode.FailWithInvalidWrite);
-            this.WL("Wrote {0} to {1}", this.FA.project, this.Format_EVB(api));
+            this.Print_Line("Wrote {0} to {1}", this.Options.project, this.Format_EVB(api));
         }
 
         protected override string Create_Family_Opt_Description()

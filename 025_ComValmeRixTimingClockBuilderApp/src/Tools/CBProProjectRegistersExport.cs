@@ -20,9 +20,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools
         public override void Execute()
         {
             base.Execute();
-            ISingleDeviceDesign design = TimingUtils.Restore_Design(this.FA.project);
-            design.Export_Registers_File(new ExportRegistersOptions { Include_Header = !this.FA.no_header }, this.FA.outfile);
-            this.WL("Exported the registers of {0} to {1}.", this.FA.project, this.FA.outfile);
+            ISingleDeviceDesign design = TimingUtils.Restore_Design(this.Options.project);
+            design.Export_Registers_File(new ExportRegistersOptions { Include_Header = !this.Options.no_header }, this.Options.outfile);
+            this.Print_Line("Exported the registers of {0} to {1}.", this.Options.project, this.Options.outfile);
         }
 
         public static int Main(string[] args)
