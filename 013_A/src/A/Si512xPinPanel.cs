@@ -8,7 +8,7 @@ using System.Windows.Controls;
 
 
 namespace A {
-    public partial class Si512xPinPanel : UserControl, ICZ
+    public partial class Si512xPinPanel : UserControl, ITaggedControl
     {
         private const Com.ValmeRix.Timing.Device.Misc.PartID ExtendedDividerPartId = (Com.ValmeRix.Timing.Device.Misc.PartID)71;
 
@@ -263,7 +263,7 @@ namespace A {
         /// This explicit implementation forwards to the control's own Tag, so both routes read and
         /// write the same value.
         /// </summary>
-        object ICZ.Tag
+        object ITaggedControl.Tag
         {
             get
             {

@@ -7,7 +7,7 @@ namespace A
 	/// <summary>
 	/// A control that carries a tag of its own (Si512xPinPanel forwards it to its Tag).
 	/// </summary>
-	public interface ICZ
+	public interface ITaggedControl
 	{
 		object Tag { get; set; }
 	}
