@@ -400,7 +400,7 @@ namespace A {
             this.knotsY = y;
             int n = x.Count;
             IList<double> r = new double[n];
-            QCL m = new QCL(n);
+            TridiagonalMatrix m = new TridiagonalMatrix(n);
             double dx1;
             // NaN selects the default end. The coefficients 2/dx and 1/dx with r0 = 3·dy/dx²
             // express 2·k0 + k1 = 3·dy/dx, which gives zero second derivative at the first knot.
@@ -408,11 +408,11 @@ namespace A {
             // startSlope.
             if (double.IsNaN(startSlope)) {
                 dx1 = x[1] - x[0];
-                m.AZ[0] = 1.0 / dx1;
-                m.ZZ[0] = 2.0 * m.AZ[0];
+                m.Upper[0] = 1.0 / dx1;
+                m.Diagonal[0] = 2.0 * m.Upper[0];
                 r[0] = 3.0 * (y[1] - y[0]) / (dx1 * dx1);
             } else {
-                m.ZZ[0] = 1.0;
+                m.Diagonal[0] = 1.0;
                 r[0] = startSlope;
             }
             double dx2;
@@ -424,9 +424,9 @@ namespace A {
             for (int i = 1; i < n - 1; i++) {
                 dx1 = x[i] - x[i - 1];
                 dx2 = x[i + 1] - x[i];
-                m.WZ[i] = 1.0 / dx1;
-                m.AZ[i] = 1.0 / dx2;
-                m.ZZ[i] = 2 * (m.WZ[i] + m.AZ[i]);
+                m.Lower[i] = 1.0 / dx1;
+                m.Upper[i] = 1.0 / dx2;
+                m.Diagonal[i] = 2 * (m.Lower[i] + m.Upper[i]);
                 dy1 = y[i] - y[i - 1];
                 dy2 = y[i + 1] - y[i];
                 r[i] = 3 * (dy1 / (dx1 * dx1) + dy2 / (dx2 * dx2));
@@ -434,20 +434,20 @@ namespace A {
             if (double.IsNaN(endSlope)) {
                 dx1 = x[n - 1] - x[n - 2];
                 dy1 = y[n - 1] - y[n - 2];
-                m.WZ[n - 1] = 1.0 / dx1;
-                m.ZZ[n - 1] = 2.0 * m.WZ[n - 1];
+                m.Lower[n - 1] = 1.0 / dx1;
+                m.Diagonal[n - 1] = 2.0 * m.Lower[n - 1];
                 r[n - 1] = 3.0 * (dy1 / (dx1 * dx1));
             } else {
-                m.ZZ[n - 1] = 1.0;
+                m.Diagonal[n - 1] = 1.0;
                 r[n - 1] = endSlope;
             }
             if (debug) {
-                Console.WriteLine("Upper diagonal = " + m.LZ());
+                Console.WriteLine("Upper diagonal = " + m.Format());
             }
             if (debug) {
                 Console.WriteLine("Right-hand side = " + ListFormatter.Format(r));
             }
-            k = m.OZ(r);
+            k = m.Solve(r);
             if (debug) {
                 Console.WriteLine("The new b vector: " + ListFormatter.Format(k));
             }

@@ -154,17 +154,6 @@ namespace A
 
 namespace A
 {
-	/// <summary>TridiagonalMatrix under its short names: WZ lower, ZZ main and AZ upper diagonal; OZ solves, LZ formats.</summary>
-	public class QCL : TridiagonalMatrix
-	{
-		public QCL(int size) : base(size) { }
-		public double[] WZ { get { return Lower; } }
-		public double[] ZZ { get { return Diagonal; } }
-		public double[] AZ { get { return Upper; } }
-		public double[] OZ(System.Collections.Generic.IList<double> rightSide) { return Solve(rightSide); }
-		public string LZ() { return Format(); }
-	}
-
 	/// <summary>
 	/// The stylesheet resources of the XML converters; the resource is missing, so it stands as a
 	/// blank placeholder.
