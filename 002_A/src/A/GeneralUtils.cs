@@ -1007,7 +1007,7 @@ namespace A
             }
             arguments.AA(new object[] { IIL.ZZ(39419), outputPath });
             String commandLine = QuoteArguments(arguments.ToArray());
-            Task<BML> run = LML.WZ(tool, commandLine, (GML)null);
+            Task<BML> run = LML.WZ(tool, commandLine, (ProcessOutputCallback)null);
             run.Wait();
             // A non-zero exit code of the tool throws, with the tool's collected output as the
             // message.

@@ -115,12 +115,12 @@ namespace A
         {
             if (inpc_event != null) 
             {
-                ((HCL<INotifyPropertyChanged, PropertyChangedEventArgs>)inpc_event).Dispose();
+                ((WeakEventListenerBase<INotifyPropertyChanged, PropertyChangedEventArgs>)inpc_event).Dispose();
             }
 
             if (obj_event != null) 
             {
-                ((HCL<INotifyPropertyChanged, PropertyChangedEventArgs>)obj_event).Dispose();
+                ((WeakEventListenerBase<INotifyPropertyChanged, PropertyChangedEventArgs>)obj_event).Dispose();
             }
         }
     }

@@ -277,7 +277,7 @@ namespace A
 	/// <summary>ProcessRunner under the short name: WZ runs a tool with arguments and gives its result.</summary>
 	public static class LML
 	{
-		public static Task<BML> WZ(string fileName, string arguments, Free.Misc.GML outputCallback)
+		public static Task<BML> WZ(string fileName, string arguments, Free.Misc.ProcessOutputCallback outputCallback)
 		{
 			return Free.Misc.ProcessRunner.RunAsync(fileName, arguments, outputCallback).ContinueWith(t => new BML(t.Result));
 		}

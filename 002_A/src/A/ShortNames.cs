@@ -233,7 +233,7 @@ namespace A
 	/// <summary>ProcessRunner under its short name.</summary>
 	public static class MP
 	{
-		public static AP H(System.Diagnostics.ProcessStartInfo startInfo, Free.Misc.GML outputCallback) { return new AP(Free.Misc.ProcessRunner.Run(startInfo, outputCallback)); }
+		public static AP H(System.Diagnostics.ProcessStartInfo startInfo, Free.Misc.ProcessOutputCallback outputCallback) { return new AP(Free.Misc.ProcessRunner.Run(startInfo, outputCallback)); }
 	}
 
 	public static partial class QB

@@ -585,7 +585,7 @@ namespace A {
             source.LoadXml(xml);
             XmlDocument stylesheet = new XmlDocument();
             stylesheet.XmlResolver = null;
-            stylesheet.LoadXml(RML.Markdown);
+            stylesheet.LoadXml(XmlConverterStylesheets.Markdown);
             XslTransform transform = new XslTransform();
             transform.Load(stylesheet, null, null);
             StringWriter writer = new StringWriter();
@@ -596,7 +596,7 @@ namespace A {
         }
     }
 
-    public sealed class WeakCollectionChangedListener : HCL<INotifyCollectionChanged, NotifyCollectionChangedEventArgs>, IDisposable {
+    public sealed class WeakCollectionChangedListener : WeakEventListenerBase<INotifyCollectionChanged, NotifyCollectionChangedEventArgs>, IDisposable {
         /// <summary>
         /// The constructor is private, so instances come only from Create.
         /// </summary>
@@ -619,7 +619,7 @@ namespace A {
     public static class DynamicInvoker {
         private static AssemblyBuilder assemblyBuilder;
         private static ModuleBuilder moduleBuilder;
-        private static Dictionary<string, WCL> invokers = new Dictionary<string, WCL>();
+        private static Dictionary<string, IMethodInvoker> invokers = new Dictionary<string, IMethodInvoker>();
 
         public static object Invoke(MethodInfo method, object target, params object[] args) {
             if (method == null) {
@@ -648,15 +648,15 @@ namespace A {
             if (!invokers.ContainsKey(signature)) {
                 Type delegateType = CreateDelegateType(method, signature);
                 Type invokerType = CreateInvokerType(method, signature, delegateType);
-                invokers[signature] = (WCL)Activator.CreateInstance(invokerType);
+                invokers[signature] = (IMethodInvoker)Activator.CreateInstance(invokerType);
             }
             return invokers[signature].Invoke(target, args, method);
         }
 
         private static Type CreateInvokerType(MethodInfo method, string signature, Type delegateType) {
-            TypeBuilder typeBuilder = moduleBuilder.DefineType("Invoker_" + signature + "_Type", TypeAttributes.Public, typeof(object), new Type[] { typeof(WCL) });
+            TypeBuilder typeBuilder = moduleBuilder.DefineType("Invoker_" + signature + "_Type", TypeAttributes.Public, typeof(object), new Type[] { typeof(IMethodInvoker) });
             MethodBuilder invokeBuilder = typeBuilder.DefineMethod("Invoke", MethodAttributes.Public | MethodAttributes.Virtual, typeof(object), new Type[] { typeof(object), typeof(object[]), typeof(MethodInfo) });
-            typeBuilder.DefineMethodOverride(invokeBuilder, typeof(WCL).GetMethod("Invoke"));
+            typeBuilder.DefineMethodOverride(invokeBuilder, typeof(IMethodInvoker).GetMethod("Invoke"));
             ILGenerator il = invokeBuilder.GetILGenerator();
             // The stack holds the delegate Type, the target and the MethodInfo for
             // Delegate.CreateDelegate(Type, object, MethodInfo). A new bound delegate is built on

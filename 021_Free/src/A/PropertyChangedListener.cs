@@ -3,9 +3,9 @@ using System.ComponentModel;
 
 namespace A {
     /// <summary>
-    /// Attaches a handler to an INotifyPropertyChanged source through the LZ and OZ hooks of HCL.
+    /// Attaches a handler to an INotifyPropertyChanged source through the LZ and OZ hooks of WeakEventListenerBase.
     /// </summary>
-    public class PropertyChangedListener : HCL<INotifyPropertyChanged, PropertyChangedEventArgs>, IDisposable {
+    public class PropertyChangedListener : WeakEventListenerBase<INotifyPropertyChanged, PropertyChangedEventArgs>, IDisposable {
         static public PropertyChangedListener Create(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) {
             return new PropertyChangedListener(target, handler);
         }

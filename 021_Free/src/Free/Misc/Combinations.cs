@@ -9,7 +9,7 @@ namespace Free.Misc {
 /// one. The count equals the number of distinct masks.
 /// </summary>
 [Obsolete("Use Com.ValmeRix.Timing.Misc.Combinatronics instead")]
-public class Combinations<T0> : WPL<T0>, System.Collections.Generic.IEnumerable<IList<T0>>, IEnumerable
+public class Combinations<T0> : ISelectionCollection<T0>, System.Collections.Generic.IEnumerable<IList<T0>>, IEnumerable
 {
 	public class Enumerator : IEnumerator<IList<T0>>, System.IDisposable, IEnumerator
 	{
@@ -76,7 +76,7 @@ public class Combinations<T0> : WPL<T0>, System.Collections.Generic.IEnumerable<
 						current.Add(parent.items[index]);
 						// In other modes a false repeats the same item. For {a,b} with lowerIndex
 						// 2 this gives {a,a}, {a,b} and {b,b}.
-						if (parent.BZ == VUL.WZ)
+						if (parent.BZ == SelectionRepetition.WZ)
 						{
 							index++;
 						}
@@ -94,7 +94,7 @@ public class Combinations<T0> : WPL<T0>, System.Collections.Generic.IEnumerable<
 
 	private Permutations<bool> selector;
 
-	private VUL type;
+	private SelectionRepetition type;
 
 	private int lowerIndex;
 
@@ -106,7 +106,7 @@ public class Combinations<T0> : WPL<T0>, System.Collections.Generic.IEnumerable<
 		}
 	}
 
-	public VUL BZ
+	public SelectionRepetition BZ
 	{
 		get
 		{
@@ -136,10 +136,10 @@ public class Combinations<T0> : WPL<T0>, System.Collections.Generic.IEnumerable<
 
 	public Combinations(IList<T0> values, int lowerIndex)
 	{
-		Initialize(values, lowerIndex, VUL.WZ);
+		Initialize(values, lowerIndex, SelectionRepetition.WZ);
 	}
 
-	public Combinations(IList<T0> values, int lowerIndex, VUL type)
+	public Combinations(IList<T0> values, int lowerIndex, SelectionRepetition type)
 	{
 		Initialize(values, lowerIndex, type);
 	}
@@ -154,14 +154,14 @@ public class Combinations<T0> : WPL<T0>, System.Collections.Generic.IEnumerable<
 		return new Combinations<T0>.Enumerator(this);
 	}
 
-	private void Initialize(IList<T0> values, int lowerIndex, VUL type)
+	private void Initialize(IList<T0> values, int lowerIndex, SelectionRepetition type)
 	{
 		this.type = type;
 		this.lowerIndex = lowerIndex;
 		this.items = new List<T0>();
 		this.items.AddRange(values);
 		List<bool> list = new List<bool>();
-		if (type == VUL.WZ)
+		if (type == SelectionRepetition.WZ)
 		{
 			for (int i = 0; i < this.items.Count; i++)
 			{

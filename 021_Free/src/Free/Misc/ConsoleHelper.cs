@@ -23,7 +23,7 @@ public class ConsoleHelper {
     private static extern int GetStdHandle(int handleId);
 
     [DllImport("kernel32.dll", EntryPoint = "GetConsoleScreenBufferInfo", SetLastError = true, CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
-    private static extern int GetConsoleScreenBufferInfo(int handle, out MUL info);
+    private static extern int GetConsoleScreenBufferInfo(int handle, out ConsoleScreenBufferInfo info);
 
     [DllImport("kernel32.dll", EntryPoint = "SetConsoleCursorPosition", SetLastError = true, CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
     private static extern int SetConsoleCursorPosition(int handle, Coord position);
@@ -39,14 +39,14 @@ public class ConsoleHelper {
         SetConsoleCursorPosition(this.outputHandle, new Coord(x, y));
     }
 
-    public MUL GetScreenBufferInfo() {
-        MUL result;
+    public ConsoleScreenBufferInfo GetScreenBufferInfo() {
+        ConsoleScreenBufferInfo result;
         GetConsoleScreenBufferInfo(outputHandle, out result);
         return result;
     }
 
     public Coord GetCursorPosition() {
-        MUL info;
+        ConsoleScreenBufferInfo info;
         GetConsoleScreenBufferInfo(outputHandle, out info);
         return info.ZZ;
     }

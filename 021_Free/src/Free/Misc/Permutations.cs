@@ -5,11 +5,11 @@ using System.Collections.Generic;
 namespace Free.Misc {
 
 /// <summary>
-/// Yields each distinct arrangement once, in lexicographic order of rank. In VUL.ZZ mode, ranks
+/// Yields each distinct arrangement once, in lexicographic order of rank. In SelectionRepetition.ZZ mode, ranks
 /// follow input position, so all n! orders appear even for equal items.
 /// </summary>
 [Obsolete("Use Com.ValmeRix.Timing.Misc.Combinatronics instead")]
-public class Permutations<T0> : WPL<T0>, System.Collections.Generic.IEnumerable<IList<T0>>, IEnumerable
+public class Permutations<T0> : ISelectionCollection<T0>, System.Collections.Generic.IEnumerable<IList<T0>>, IEnumerable
 {
 	public class Enumerator : IEnumerator<IList<T0>>, System.IDisposable, IEnumerator
 	{
@@ -167,7 +167,7 @@ public class Permutations<T0> : WPL<T0>, System.Collections.Generic.IEnumerable<
 
 	private long count;
 
-	private VUL type;
+	private SelectionRepetition type;
 
 	public long GZ
 	{
@@ -177,7 +177,7 @@ public class Permutations<T0> : WPL<T0>, System.Collections.Generic.IEnumerable<
 		}
 	}
 
-	public VUL BZ
+	public SelectionRepetition BZ
 	{
 		get
 		{
@@ -207,17 +207,17 @@ public class Permutations<T0> : WPL<T0>, System.Collections.Generic.IEnumerable<
 
 	public Permutations(IList<T0> values)
 	{
-		Initialize(values, VUL.WZ, null);
+		Initialize(values, SelectionRepetition.WZ, null);
 	}
 
-	public Permutations(IList<T0> values, VUL type)
+	public Permutations(IList<T0> values, SelectionRepetition type)
 	{
 		Initialize(values, type, null);
 	}
 
 	public Permutations(IList<T0> values, IComparer<T0> comparer)
 	{
-		Initialize(values, VUL.WZ, comparer);
+		Initialize(values, SelectionRepetition.WZ, comparer);
 	}
 
 	public virtual IEnumerator GetEnumerator()
@@ -230,13 +230,13 @@ public class Permutations<T0> : WPL<T0>, System.Collections.Generic.IEnumerable<
 		return new Permutations<T0>.Enumerator(this);
 	}
 
-	private void Initialize(IList<T0> source, VUL generateType, IComparer<T0> comparer)
+	private void Initialize(IList<T0> source, SelectionRepetition generateType, IComparer<T0> comparer)
 	{
 		this.type = generateType;
 		this.values = new List<T0>(source.Count);
 		this.values.AddRange(source);
 		lexicographicOrders = new int[source.Count];
-		if (generateType == VUL.ZZ)
+		if (generateType == SelectionRepetition.ZZ)
 		{
 			for (int i = 0; i < lexicographicOrders.Length; i++)
 			{

@@ -1,14 +1,14 @@
 namespace Free.Misc
 {
 	/// <summary>The stream a process's line came from: WZ standard output, ZZ standard error.</summary>
-	public enum OML
+	public enum ProcessOutputStream
 	{
 		WZ,
 		ZZ,
 	}
 
 	/// <summary>Receives each line a process writes (ProcessRunner).</summary>
-	public delegate void GML(OML stream, string data);
+	public delegate void ProcessOutputCallback(ProcessOutputStream stream, string data);
 }
 
 namespace Free.Misc
@@ -27,7 +27,7 @@ namespace Free.Misc
 namespace Free.Misc
 {
 	/// <summary>Whether a selection may take an item more than once: WZ without repetition, ZZ with.</summary>
-	public enum VUL
+	public enum SelectionRepetition
 	{
 		WZ,
 		ZZ,
@@ -37,10 +37,10 @@ namespace Free.Misc
 	/// A collection of selections (combinations, permutations): GZ how many there are, BZ the kind,
 	/// RZ the number of items chosen from, YZ the number chosen.
 	/// </summary>
-	public interface WPL<T> : System.Collections.Generic.IEnumerable<System.Collections.Generic.IList<T>>
+	public interface ISelectionCollection<T> : System.Collections.Generic.IEnumerable<System.Collections.Generic.IList<T>>
 	{
 		long GZ { get; }
-		VUL BZ { get; }
+		SelectionRepetition BZ { get; }
 		int RZ { get; }
 		int YZ { get; }
 	}
@@ -56,7 +56,7 @@ namespace Free.Misc
 	}
 
 	/// <summary>Finds an argument's definition by its short or long name.</summary>
-	public interface LUL
+	public interface IArgumentDefinitionLookup
 	{
 		ArgumentDefinition getArgumentDefinition(char arg, bool match_case);
 		ArgumentDefinition getArgumentDefinition(string arg, bool match_case);
@@ -75,7 +75,7 @@ namespace Free.Misc
 	/// the buffer size, the cursor position ZZ, the text attributes, the window and its largest size.
 	/// </summary>
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
-	public struct MUL
+	public struct ConsoleScreenBufferInfo
 	{
 		public Coord Size;
 		public Coord ZZ;
@@ -95,14 +95,14 @@ namespace A
 	/// to the source, OZ detaches it. Once the handler's object is collected, or on Dispose, the
 	/// listener detaches itself.
 	/// </summary>
-	public abstract class HCL<TSource, TArgs> : System.IDisposable where TSource : class where TArgs : System.EventArgs
+	public abstract class WeakEventListenerBase<TSource, TArgs> : System.IDisposable where TSource : class where TArgs : System.EventArgs
 	{
 		TSource source;
 		readonly System.WeakReference handler_target;
 		readonly System.Reflection.MethodInfo handler_method;
 		readonly System.EventHandler<TArgs> static_handler;
 
-		protected HCL(TSource target, System.EventHandler<TArgs> handler)
+		protected WeakEventListenerBase(TSource target, System.EventHandler<TArgs> handler)
 		{
 			source = target;
 			if (handler.Target == null)
@@ -146,7 +146,7 @@ namespace A
 namespace A
 {
 	/// <summary>A generated invoker of one method signature (DynamicInvoker emits its classes).</summary>
-	public interface WCL
+	public interface IMethodInvoker
 	{
 		object Invoke(object target, object[] args, System.Reflection.MethodInfo method);
 	}
@@ -158,7 +158,7 @@ namespace A
 	/// The stylesheet resources of the XML converters; the resource is missing, so it stands as a
 	/// blank placeholder.
 	/// </summary>
-	public static class RML
+	public static class XmlConverterStylesheets
 	{
 		public static readonly string Markdown = "";
 	}

@@ -4,14 +4,14 @@ using System.Collections.Generic;
 namespace Free.Misc
 {
 	/// <summary>How SettingsXmlBuilder renders the settings: ZZ for the disassembler's own page (with its indicator), WZ plain.</summary>
-	public enum VML
+	public enum SettingsRenderMode
 	{
 		WZ,
 		ZZ,
 	}
 
 	/// <summary>A display style that a settings group offers as a choice (BeginOption).</summary>
-	public enum SUL
+	public enum SettingsDisplayStyle
 	{
 		Tree,
 		List,
@@ -19,7 +19,7 @@ namespace Free.Misc
 	}
 
 	/// <summary>What a switch takes: WZ nothing (a flag), ZZ free text, FZ on or off (shown as Un...able when off).</summary>
-	public enum WUL
+	public enum SwitchValueKind
 	{
 		WZ,
 		ZZ,
@@ -27,14 +27,14 @@ namespace Free.Misc
 	}
 
 	/// <summary>The settingswitch value that names a switch kind (WZ).</summary>
-	public static class ZUL
+	public static class SwitchValueKindNames
 	{
-		public static string WZ(WUL kind)
+		public static string WZ(SwitchValueKind kind)
 		{
 			switch (kind)
 			{
-				case WUL.WZ: return "flag";
-				case WUL.ZZ: return "text";
+				case SwitchValueKind.WZ: return "flag";
+				case SwitchValueKind.ZZ: return "text";
 				default: return "toggle";
 			}
 		}
@@ -45,10 +45,10 @@ namespace Free.Misc
 	/// HZ its long names, DZ the type of its value, YZ its default, MZ the description of its
 	/// value, EZ its label.
 	/// </summary>
-	public class GUL
+	public class SettingsSwitch
 	{
 		public string IZ;
-		public WUL QZ;
+		public SwitchValueKind QZ;
 		public char[] SZ = new char[0];
 		public string[] HZ = new string[0];
 		public Type DZ;
@@ -58,12 +58,12 @@ namespace Free.Misc
 	}
 
 	/// <summary>The switches of a settings group (EZ lists them).</summary>
-	public class KUL
+	public class SettingsSwitchGroup
 	{
-		private readonly List<GUL> switches = new List<GUL>();
+		private readonly List<SettingsSwitch> switches = new List<SettingsSwitch>();
 
-		public void Add(GUL option) { switches.Add(option); }
+		public void Add(SettingsSwitch option) { switches.Add(option); }
 
-		public GUL[] EZ() { return switches.ToArray(); }
+		public SettingsSwitch[] EZ() { return switches.ToArray(); }
 	}
 }

@@ -60,7 +60,7 @@ public class SettingsXmlBuilder {
         transform.Transform(Document, arguments, output, null);
     }
 
-    public string RenderWithFilter(VML mode, System.Uri filter, bool search, string manager) {
+    public string RenderWithFilter(SettingsRenderMode mode, System.Uri filter, bool search, string manager) {
         StringWriter writer = new StringWriter();
 
         XsltArgumentList arguments = new XsltArgumentList();
@@ -72,10 +72,10 @@ public class SettingsXmlBuilder {
 
             transform.Load(new XmlTextReader(stream), null, System.Reflection.Assembly.GetExecutingAssembly().Evidence);
         }
-        // Both this parameter and the next depend only on mode: VML.ZZ gives "Yes" and
+        // Both this parameter and the next depend only on mode: SettingsRenderMode.ZZ gives "Yes" and
         // "ILSpy.exe", and any other mode gives "No" for both.
-        arguments.AddParam("showIndicator", string.Empty, (mode == VML.ZZ) ? "Yes" : "No");
-        arguments.AddParam("ilSpyPath", string.Empty, (mode == VML.ZZ) ? "ILSpy.exe" : "No");
+        arguments.AddParam("showIndicator", string.Empty, (mode == SettingsRenderMode.ZZ) ? "Yes" : "No");
+        arguments.AddParam("ilSpyPath", string.Empty, (mode == SettingsRenderMode.ZZ) ? "ILSpy.exe" : "No");
         arguments.AddParam("search", string.Empty, search);
 
         // With no filter the parameter is not passed, so the stylesheet uses its own default for
@@ -90,11 +90,11 @@ public class SettingsXmlBuilder {
         return writer.ToString();
     }
 
-    public string Render(VML mode, bool search) {
+    public string Render(SettingsRenderMode mode, bool search) {
         return Render(mode, search, -1);
     }
 
-    public string Render(VML mode, bool search, int maxWidth) {
+    public string Render(SettingsRenderMode mode, bool search, int maxWidth) {
         StringWriter writer = new StringWriter();
 
         XsltArgumentList arguments = new XsltArgumentList();
@@ -106,8 +106,8 @@ public class SettingsXmlBuilder {
 
             transform.Load(new XmlTextReader(stream), null, System.Reflection.Assembly.GetExecutingAssembly().Evidence);
         }
-        arguments.AddParam("showIndicator", string.Empty, (mode == VML.ZZ) ? "Yes" : "No");
-        arguments.AddParam("ilSpyPath", string.Empty, (mode == VML.ZZ) ? "ILSpy.exe" : "No");
+        arguments.AddParam("showIndicator", string.Empty, (mode == SettingsRenderMode.ZZ) ? "Yes" : "No");
+        arguments.AddParam("ilSpyPath", string.Empty, (mode == SettingsRenderMode.ZZ) ? "ILSpy.exe" : "No");
         arguments.AddParam("search", string.Empty, search);
         arguments.AddParam("nl", string.Empty, System.Environment.NewLine);
         // Zero and every negative width reach the formatter as -1, which becomes 80 inside it.
@@ -214,7 +214,7 @@ public class SettingsXmlBuilder {
         currentNode = currentNode.ParentNode;
     }
 
-    public void BeginOption(SUL option) {
+    public void BeginOption(SettingsDisplayStyle option) {
         AssertCurrentElement(new string[] { "group", "display-style-choice", "option", "label" });
         currentNode = currentNode.AppendChild(document.CreateElement("option"));
         // Stores the lower-cased text of option as the value.
@@ -245,7 +245,7 @@ public class SettingsXmlBuilder {
     /// Leaves the cursor on the new switch's label element, so EndSwitch must follow. When grouping
     /// is on, switches with the same group path share one setgroup element.
     /// </summary>
-    public void BeginSwitch(GUL option) {
+    public void BeginSwitch(SettingsSwitch option) {
         AssertCurrentElement(new string[] { "switches", "setgroup" });
 
         if(groupSwitches) {
@@ -259,7 +259,7 @@ public class SettingsXmlBuilder {
         }
 
         currentNode = currentNode.AppendChild(document.CreateElement("settingswitch"));
-        currentNode.Attributes.Append(document.CreateAttribute("value")).Value = ZUL.WZ(option.QZ);
+        currentNode.Attributes.Append(document.CreateAttribute("value")).Value = SwitchValueKindNames.WZ(option.QZ);
 
         // The matches element gets one path per character of SZ, marked "false", and one path per
         // string of HZ, marked "true". The cursor then returns to settingswitch.
@@ -295,15 +295,15 @@ public class SettingsXmlBuilder {
         // With no description, and QZ neither WZ nor ZZ, the text is derived from DZ: System.Int32
         // becomes "int32". DZ must then be non-null.
         if(text == "" || text == null) {
-            if(option.QZ != WUL.WZ) {
-                if(option.QZ != WUL.ZZ)
+            if(option.QZ != SwitchValueKind.WZ) {
+                if(option.QZ != SwitchValueKind.ZZ)
                 text = option.DZ.ToString().ToLower().Replace("system.", "");
             }
 
         }
 
-        // For WUL.FZ a non-empty text is wrapped, so "x" becomes "Unxable".
-        if(text != "" && option.QZ == WUL.FZ) {
+        // For SwitchValueKind.FZ a non-empty text is wrapped, so "x" becomes "Unxable".
+        if(text != "" && option.QZ == SwitchValueKind.FZ) {
             text = "Un" + text + "able";
         }
 
@@ -329,25 +329,25 @@ public class SettingsXmlBuilder {
     }
 
 
-    public void AddSwitches(KUL options) {
+    public void AddSwitches(SettingsSwitchGroup options) {
         BeginSwitches();
-        foreach(GUL switch2 in options.EZ()) {
+        foreach(SettingsSwitch switch2 in options.EZ()) {
             AddSwitch(switch2);
         }
 
         EndSwitches();
     }
 
-    public void AddSwitches(GUL[] options) {
+    public void AddSwitches(SettingsSwitch[] options) {
         BeginSwitches();
-        foreach(GUL switch2 in options) {
+        foreach(SettingsSwitch switch2 in options) {
             AddSwitch(switch2);
         }
 
         EndSwitches();
     }
 
-    public void AddSwitch(GUL option) {
+    public void AddSwitch(SettingsSwitch option) {
         BeginSwitch(option);
         // The switch's label text is EZ.
         currentNode.InnerText = option.EZ;

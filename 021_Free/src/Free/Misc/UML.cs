@@ -11,7 +11,7 @@ namespace Free.Misc
 	/// an optional callback tagged by stream.
 	/// </summary>
 	public static class ProcessRunner {
-		public static Task<ProcessResult> RunAsync(ProcessStartInfo startInfo, GML outputCallback = null) {
+		public static Task<ProcessResult> RunAsync(ProcessStartInfo startInfo, ProcessOutputCallback outputCallback = null) {
 			return RunAsync(startInfo, CancellationToken.None, outputCallback);
 		}
 
@@ -19,7 +19,7 @@ namespace Free.Misc
 		/// The task completes from the Exited event once the redirected streams have drained, so
 		/// the lists are complete when the result is handed out.
 		/// </summary>
-		public static Task<ProcessResult> RunAsync(ProcessStartInfo startInfo, CancellationToken cancellationToken, GML outputCallback = null) {
+		public static Task<ProcessResult> RunAsync(ProcessStartInfo startInfo, CancellationToken cancellationToken, ProcessOutputCallback outputCallback = null) {
 			// Redirection requires UseShellExecute to be false. The passed startInfo is changed in
 			// place, so the caller's instance keeps these settings.
 			startInfo.UseShellExecute = false;
@@ -36,13 +36,13 @@ namespace Free.Misc
 			// A null Data signals the end of the stream and is never forwarded or stored.
 			process.OutputDataReceived += delegate(object sender, DataReceivedEventArgs e) {
 				if (e.Data != null) {
-					outputCallback?.Invoke(OML.WZ, e.Data);
+					outputCallback?.Invoke(ProcessOutputStream.WZ, e.Data);
 					stdOutBuff.Add(e.Data);
 				}
 			};
 			process.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e) {
 				if (e.Data != null) {
-					outputCallback?.Invoke(OML.ZZ, e.Data);
+					outputCallback?.Invoke(ProcessOutputStream.ZZ, e.Data);
 					stdErrBuff.Add(e.Data);
 				}
 			};
@@ -75,7 +75,7 @@ namespace Free.Misc
 		/// Blocks until the process exits. The parameterless WaitForExit also waits for the
 		/// redirected streams to drain, so the lists are complete on return.
 		/// </summary>
-		public static ProcessResult Run(ProcessStartInfo startInfo, GML outputCallback = null) {
+		public static ProcessResult Run(ProcessStartInfo startInfo, ProcessOutputCallback outputCallback = null) {
 			startInfo.UseShellExecute = false;
 			startInfo.RedirectStandardOutput = true;
 			startInfo.RedirectStandardError = true;
@@ -90,14 +90,14 @@ namespace Free.Misc
 			process.OutputDataReceived += delegate(object sender, DataReceivedEventArgs e) {
 				if (e.Data != null)
 				{
-					outputCallback?.Invoke(OML.WZ, e.Data);
+					outputCallback?.Invoke(ProcessOutputStream.WZ, e.Data);
 					stdOutBuff.Add(e.Data);
 				}
 			};
 			process.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e) {
 				if (e.Data != null)
 				{
-					outputCallback?.Invoke(OML.ZZ, e.Data);
+					outputCallback?.Invoke(ProcessOutputStream.ZZ, e.Data);
 					stdErrBuff.Add(e.Data);
 				}
 			};
@@ -115,7 +115,7 @@ namespace Free.Misc
 		/// Returns the running process without waiting or buffering. Output reaches only the
 		/// callback, and a null callback drops it.
 		/// </summary>
-		public static Process Start(ProcessStartInfo startInfo, GML outputCallback = null) {
+		public static Process Start(ProcessStartInfo startInfo, ProcessOutputCallback outputCallback = null) {
 			startInfo.UseShellExecute = false;
 			startInfo.RedirectStandardOutput = true;
 			startInfo.RedirectStandardError = true;
@@ -127,13 +127,13 @@ namespace Free.Misc
 			process.OutputDataReceived += delegate(object sender, DataReceivedEventArgs e) {
 				if (e.Data != null)
 				{
-					outputCallback?.Invoke(OML.WZ, e.Data);
+					outputCallback?.Invoke(ProcessOutputStream.WZ, e.Data);
 				}
 			};
 			process.ErrorDataReceived += delegate(object sender, DataReceivedEventArgs e) {
 				if (e.Data != null)
 				{
-					outputCallback?.Invoke(OML.ZZ, e.Data);
+					outputCallback?.Invoke(ProcessOutputStream.ZZ, e.Data);
 				}
 			};
 			if (!process.Start()) {
@@ -144,11 +144,11 @@ namespace Free.Misc
 			return process;
 		}
 
-		public static Task<ProcessResult> RunAsync(string fileName, GML outputCallback = null) {
+		public static Task<ProcessResult> RunAsync(string fileName, ProcessOutputCallback outputCallback = null) {
 			return ProcessRunner.RunAsync(new ProcessStartInfo(fileName), outputCallback);
 		}
 
-		public static Task<ProcessResult> RunAsync(string fileName, string arguments, GML outputCallback = null) {
+		public static Task<ProcessResult> RunAsync(string fileName, string arguments, ProcessOutputCallback outputCallback = null) {
 			return ProcessRunner.RunAsync(new ProcessStartInfo(fileName, arguments), outputCallback);
 		}
 
@@ -156,7 +156,7 @@ namespace Free.Misc
 		/// Supplies credentials for the process. UseShellExecute must be false for them, and
 		/// RunAsync sets it again anyway.
 		/// </summary>
-		public static Task<ProcessResult> RunAsync(string fileName, string userName, System.Security.SecureString password, string domain, GML outputCallback = null) {
+		public static Task<ProcessResult> RunAsync(string fileName, string userName, System.Security.SecureString password, string domain, ProcessOutputCallback outputCallback = null) {
 			ProcessStartInfo processStartInfo = new ProcessStartInfo(fileName)
 			{
 				UserName = userName,
@@ -168,7 +168,7 @@ namespace Free.Misc
 			return task;
 		}
 
-		public static Task<ProcessResult> RunAsync(string fileName, string arguments, string userName, System.Security.SecureString password, string domain, GML outputCallback = null) {
+		public static Task<ProcessResult> RunAsync(string fileName, string arguments, string userName, System.Security.SecureString password, string domain, ProcessOutputCallback outputCallback = null) {
 			return ProcessRunner.RunAsync(new ProcessStartInfo(fileName, arguments)
 			{
 				UserName = userName,

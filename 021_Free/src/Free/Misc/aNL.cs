@@ -554,7 +554,7 @@ namespace Free.Misc
 		}
 	}
 
-	public class ArgumentManager : LUL, IArgument
+	public class ArgumentManager : IArgumentDefinitionLookup, IArgument
 	{
 		private Hashtable arg_mappingLs;
 		private Hashtable lowerCaseArg_mappingLs ;

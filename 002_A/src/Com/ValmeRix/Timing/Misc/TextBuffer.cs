@@ -139,8 +139,8 @@ namespace Com.ValmeRix.Timing.Misc
     {
         public static Free.Misc.ProcessResult StartProcess(System.Diagnostics.ProcessStartInfo startInfo, ProcessNotifyHandler notify)
         {
-            return Free.Misc.ProcessRunner.Run(startInfo, notify == null ? (Free.Misc.GML)null :
-                (stream, data) => notify(stream == Free.Misc.OML.WZ ? ProcessNotifyEvent.Output : ProcessNotifyEvent.Error, data));
+            return Free.Misc.ProcessRunner.Run(startInfo, notify == null ? (Free.Misc.ProcessOutputCallback)null :
+                (stream, data) => notify(stream == Free.Misc.ProcessOutputStream.WZ ? ProcessNotifyEvent.Output : ProcessNotifyEvent.Error, data));
         }
     }
 }

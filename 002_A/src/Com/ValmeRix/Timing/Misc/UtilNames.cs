@@ -244,7 +244,7 @@ namespace Com.ValmeRix.Timing.Misc
     public static class ProcessUtils
     {
         /// <summary>Runs the program to its end, handing each line it writes to listener (when given).</summary>
-        public static PSOutput Start_And_Listen(ProcessStartInfo startInfo, Free.Misc.GML listener)
+        public static PSOutput Start_And_Listen(ProcessStartInfo startInfo, Free.Misc.ProcessOutputCallback listener)
         {
             return new PSOutput(Free.Misc.ProcessRunner.Run(startInfo, listener));
         }
