@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Printing;
 namespace A {
     /// <summary>
-    /// Page layout for the design reports. ASZ puts HTML into RZ and replaces the placeholders in
+    /// Page layout for the design reports. DesignReport puts HTML into RZ and replaces the placeholders in
     /// the text of GZ, YZ and BZ.
     /// </summary>
     public class VTZ : DevExpress.XtraReports.UI.XtraReport {
@@ -17,7 +17,7 @@ namespace A {
 		private XRLine divider;
         private XRLabel pageLabel;
         /// <summary>
-        /// Internal so ASZ can set these controls.
+        /// Internal so DesignReport can set these controls.
         /// </summary>
         internal XRLabel GZ;
         internal XRLabel BZ;

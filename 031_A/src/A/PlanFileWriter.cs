@@ -9,20 +9,20 @@ namespace A {
     /// Writes the production-test file, a saved copy of the design and two PDF reports for one part
     /// number, after stamping the part fields onto the design passed in through the options.
     /// </summary>
-    public class XTZ {
+    public class PlanFileWriter {
         /// <summary>
         /// WZ writes into a per-part folder under Options.OZ; ZZ writes to temporary files and
         /// ignores OZ.
         /// </summary>
-        public enum PTZ { WZ, ZZ }
-        private MTZ options;
-        public XTZ(XTZ.MTZ options) {
+        public enum FileDestination { WZ, ZZ }
+        private WriteRequest options;
+        public PlanFileWriter(PlanFileWriter.WriteRequest options) {
             Options = options;
         }
         public ISingleDeviceDesignWithPlan ZZ {
             get { return Options.WZ; }
         }
-        public MTZ Options {
+        public WriteRequest Options {
             get { return options; }
             private set { options = value; }
         }
@@ -30,8 +30,8 @@ namespace A {
         /// The folder is checked only in WZ mode. The stamps below change the caller's design
         /// itself, not a copy.
         /// </summary>
-        public UTZ AZ() {
-            if (Options.LZ == A.XTZ.PTZ.WZ) {
+        public WrittenPlan AZ() {
+            if (Options.LZ == A.PlanFileWriter.FileDestination.WZ) {
                 if (string.IsNullOrEmpty(Options.OZ))
                     throw new Exception(ESZ.ZZ(301));
                 if (!Directory.Exists(Options.OZ))
@@ -41,7 +41,7 @@ namespace A {
             ZZ.OPN_Grade = Options.ZZ;
             ZZ.OPN_ID = Options.AZ;
             ZZ.OPN_Revision = Options.FZ;
-            var result = new A.XTZ.UTZ {
+            var result = new A.PlanFileWriter.WrittenPlan {
                 WZ = ZZ.OPN,
             };
             // Every FileID gets a path before anything is written. In WZ mode an id without an
@@ -62,14 +62,14 @@ namespace A {
             string Filename = ZZ.Filename;
             ZZ.Save(result.ZZ[FileID.SingleDeviceDesign]);
             ZZ.Filename = Filename;
-            ExportReport(result.ZZ[FileID.Summary], ASZ.WSZ.WZ);
-            ExportReport(result.ZZ[FileID.Report], ASZ.WSZ.ZZ);
+            ExportReport(result.ZZ[FileID.Summary], DesignReport.ReportKind.WZ);
+            ExportReport(result.ZZ[FileID.Report], DesignReport.ReportKind.ZZ);
             return result;
         }
         private string GetFilePath(FileID fileId) {
             // Path.GetTempFileName creates an empty .tmp file on each call, so every FileID still
             // gets its own distinct file.
-            if (Options.LZ == PTZ.ZZ)
+            if (Options.LZ == FileDestination.ZZ)
                 return Path.GetTempFileName();
             string extension;
             switch (fileId) {
@@ -93,10 +93,10 @@ namespace A {
                 Directory.CreateDirectory(folder);
             return Path.Combine(folder, string.Concat(ZZ.OPN, ESZ.ZZ(619), Options.FZ.ToString(), ESZ.ZZ(622), fileId.ToString(), ESZ.ZZ(625), extension));
         }
-        private void ExportReport(string path, ASZ.WSZ kind) {
-            new ASZ(this.ZZ, kind).KZ(path);
+        private void ExportReport(string path, DesignReport.ReportKind kind) {
+            new DesignReport(this.ZZ, kind).KZ(path);
         }
-        public class MTZ {
+        public class WriteRequest {
             public ISingleDeviceDesignWithPlan WZ;
             public string ZZ;
             public string AZ;
@@ -105,10 +105,10 @@ namespace A {
             /// </summary>
             public byte FZ;
             public string KZ;
-            public XTZ.PTZ LZ;
+            public PlanFileWriter.FileDestination LZ;
             public string OZ;
             }
-        public class UTZ {
+        public class WrittenPlan {
             public string WZ;
             public Dictionary<FileID, string> ZZ = new Dictionary<FileID, string>();
             public string AZ {

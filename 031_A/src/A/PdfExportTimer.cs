@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 namespace A {
-    public  class KSZ {
-        public KSZ() {
+    public  class PdfExportTimer {
+        public PdfExportTimer() {
 
         }
         public static void WZ() {

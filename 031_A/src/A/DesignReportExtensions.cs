@@ -2,15 +2,15 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using System;
 namespace A {
-    public static class NTZ {
-        public static void WZ(this ISingleDeviceDesignWithPlan design, string path, ASZ.WSZ kind = ASZ.WSZ.WZ) {
+    public static class DesignReportExtensions {
+        public static void WZ(this ISingleDeviceDesignWithPlan design, string path, DesignReport.ReportKind kind = DesignReport.ReportKind.WZ) {
             // Works on a clone, so the caller's design keeps its own ID and grade. The cast throws
             // if the design is not ICloneable.
             ISingleDeviceDesignWithPlan copy = (ISingleDeviceDesignWithPlan)((ICloneable)design).Clone();
             copy.OPN_ID = ESZ.ZZ(1433);
             copy.OPN_Grade = null;
 
-            ASZ report = new ASZ(copy, kind);
+            DesignReport report = new DesignReport(copy, kind);
             report.KZ(path);
         }
     }

@@ -2,23 +2,23 @@ using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.IO;
 using System;
 namespace A {
-    public class ASZ {
+    public class DesignReport {
         /// <summary>
         /// WZ is the release report with customer-confidential details, ZZ is the customer report,
         /// and AZ is the datasheet with the base part name in the header.
         /// </summary>
-        public enum WSZ { WZ, ZZ, AZ }
+        public enum ReportKind { WZ, ZZ, AZ }
         public enum ZSZ { WZ, ZZ }
         protected VTZ WZ;
         protected ISingleDeviceDesignWithPlan ZZ;
-        private WSZ reportKind;
-        public ASZ(ISingleDeviceDesignWithPlan design, WSZ kind) {
+        private ReportKind reportKind;
+        public DesignReport(ISingleDeviceDesignWithPlan design, ReportKind kind) {
             LZ(design, kind);
         }
         /// <summary>
         /// A subclass must call LZ before KZ, or WZ is still null.
         /// </summary>
-        protected ASZ() {
+        protected DesignReport() {
 
         }
         public void KZ(string path) {
@@ -27,7 +27,7 @@ namespace A {
         public void KZ(string path, DevExpress.XtraPrinting.PdfExportOptions options) {
             this.WZ.ExportToPdf(path, options);
         }
-        protected void LZ(ISingleDeviceDesignWithPlan design, WSZ kind) {
+        protected void LZ(ISingleDeviceDesignWithPlan design, ReportKind kind) {
             try {
                 // ZRL.FZ is set only while the report is built. The finally block clears it even
                 // when a step throws.
@@ -38,19 +38,19 @@ namespace A {
                 MGL text = new MGL();
                 Boolean includeSettings;
                 switch (kind) {
-                    case WSZ.AZ: includeSettings = this.ZZ.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Datasheet); break;
-                    case WSZ.WZ: includeSettings = this.ZZ.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Release); break;
-                    case WSZ.ZZ: includeSettings = this.ZZ.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Customer); break;
+                    case ReportKind.AZ: includeSettings = this.ZZ.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Datasheet); break;
+                    case ReportKind.WZ: includeSettings = this.ZZ.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Release); break;
+                    case ReportKind.ZZ: includeSettings = this.ZZ.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Customer); break;
                     default: throw new ArgumentOutOfRangeException("kind");
                 }
                 DesignTextReportOpts options = new DesignTextReportOpts {
-                    Include_Customer_Confidential_Details = kind == WSZ.WZ,
+                    Include_Customer_Confidential_Details = kind == ReportKind.WZ,
                     Include_Summary = true,
                     Report_Mode = DesignTextReportOpts.ReportMode.Plain_Text,
                     Include_Settings = includeSettings,
                     Limit_Config_To_Plan_Related = false,
                     Target = DeviceTarget.Device,
-                    Report_Use = kind == WSZ.AZ ? DesignTextReportOpts.ReportUse.Designer : DesignTextReportOpts.ReportUse.Customer
+                    Report_Use = kind == ReportKind.AZ ? DesignTextReportOpts.ReportUse.Designer : DesignTextReportOpts.ReportUse.Customer
                 };
                 // The plain-text report is built first because its trimmed text is placed into the
                 // HTML body through XKL.YZ.
@@ -66,7 +66,7 @@ namespace A {
                 html.GZ(ESZ.ZZ(2693));
                 this.WZ.RZ.Html = html.ToString();
                 OZ(this.WZ.GZ, ESZ.ZZ(2997), design.Part_Name_Graded);
-                OZ(this.WZ.YZ, ESZ.ZZ(3016), reportKind == WSZ.AZ ? design.Part_Name_Base : design.OPN);
+                OZ(this.WZ.YZ, ESZ.ZZ(3016), reportKind == ReportKind.AZ ? design.Part_Name_Base : design.OPN);
                 // Year comes from the local clock at build time.
                 OZ(this.WZ.BZ, ESZ.ZZ(3023), DateTime.Now.Year);
 
