@@ -10,7 +10,7 @@ using A;
 namespace Com.ValmeRix.Timing.Device.Si55xx
 {
     /// <summary>
-    /// Names 023's files call that no file holds: second names of members the classes have under
+    /// Names the Si55xx files call that no other file declares: second names of members the classes have under
     /// their own names, the labels of enum values (their DFL, IFL and YT attributes), and numbers
     /// and dates as the design report writes them.
     /// </summary>

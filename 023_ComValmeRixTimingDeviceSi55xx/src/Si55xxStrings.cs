@@ -1,7 +1,7 @@
 namespace Com.ValmeRix.Timing.Device.Si55xx
 {
     /// <summary>
-    /// Blank placeholder for the part's texts (a string resource the first commit lacks): every entry reads
+    /// Blank placeholder for the part's texts (a string resource this code lacks): every entry reads
     /// as empty.
     /// </summary>
     public static class Si55xxStrings
@@ -23,7 +23,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     }
 
     /// <summary>
-    /// Blank placeholder for the power estimate report's texts (a string resource the first commit lacks): every entry reads
+    /// Blank placeholder for the power estimate report's texts (a string resource this code lacks): every entry reads
     /// as empty.
     /// </summary>
     public static class EstimatedPower_Strings
@@ -46,7 +46,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     }
 
     /// <summary>
-    /// Blank placeholder for the programming-file texts (a string resource the first commit lacks): every entry reads
+    /// Blank placeholder for the programming-file texts (a string resource this code lacks): every entry reads
     /// as empty.
     /// </summary>
     public static class In_Loc
@@ -55,7 +55,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     }
 
     /// <summary>
-    /// Blank placeholder for the firmware-type messages (a string resource the first commit lacks): every entry reads
+    /// Blank placeholder for the firmware-type messages (a string resource this code lacks): every entry reads
     /// as empty.
     /// </summary>
     public static class Si55xxFirmwareType_Strings
@@ -79,7 +79,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
 namespace Com.ValmeRix.Timing.Device.Si55xx.IO.Resources
 {
     /// <summary>
-    /// Blank placeholder for the part's report headings (a string resource the first commit lacks).
+    /// Blank placeholder for the part's report headings (a string resource this code lacks).
     /// </summary>
     public static class JSON
     {
@@ -90,7 +90,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.IO.Resources
 namespace Com.ValmeRix.Timing.Device.Si55xx
 {
     /// <summary>
-    /// Blank placeholder for the power estimate's other texts (a string resource the first commit lacks):
+    /// Blank placeholder for the power estimate's other texts (a string resource this code lacks):
     /// every entry reads as empty.
     /// </summary>
     public static class OtherText
@@ -115,7 +115,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
 namespace Com.ValmeRix.Timing.Device.Si55xx
 {
     /// <summary>
-    /// Blank placeholder for the DCO texts (a string resource the first commit lacks): every entry
+    /// Blank placeholder for the DCO texts (a string resource this code lacks): every entry
     /// reads as empty.
     /// </summary>
     public static class We
@@ -126,8 +126,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     }
 
     /// <summary>
-    /// Blank placeholder for the power estimate's thermal note (a string resource the first commit
-    /// lacks): every entry reads as empty.
+    /// Blank placeholder for the power estimate's thermal note (a string resource this
+    /// code lacks): every entry reads as empty.
     /// </summary>
     public static class Theta_JA_Text
     {

@@ -135,7 +135,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     }
 }
 
-// Namespaces that 023's files import and no part holds.
+// Namespaces that the Si55xx files import and no other file declares.
 namespace CoreSupport { }
 namespace CoreSupport.Data { }
 namespace DeviceSupportCommon.Data { }
@@ -216,7 +216,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     }
 }
 
-// Namespace that 023's files import and no part holds.
+// Namespace that the Si55xx files import and no other file declares.
 namespace SiUtility { }
 
 namespace Com.ValmeRix.Timing.Device.Si55xx

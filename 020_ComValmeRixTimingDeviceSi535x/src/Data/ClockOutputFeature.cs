@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 		VCXO			=	0x04,
 		PLLA			=	0x08,
 		PLLB			=	0x10,
-		// Members the callers name that the first commit lacks (the same value where only the spelling differs).
+		// Members that callers name (the same value where only the spelling differs).
 		Enabled			=	0x20,
 		Spread_Spectrum_Input	=	0x40,
 		Bypass			=	0x80,

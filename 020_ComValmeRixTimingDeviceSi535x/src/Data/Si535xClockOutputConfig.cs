@@ -124,8 +124,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
         }
 
         /// <summary>
-        /// The output driver's source setting that the clock output control (022) watches; the first commit does not
-        /// hold it.
+        /// The output driver's source setting that the Si535x clock output control watches.
         /// </summary>
         public int Si535x_Output_Driver_Source_AL { get; set; }
 

@@ -11,7 +11,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 		QFN_20,
 		QFN_16,
 		MSOP_10,
-		// Members the callers name that the first commit lacks (values of their own).
+		// Members that callers name, with values of their own.
 		QFN_24,
 		DNE,
 		QFN_32,
@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
 		Package10mm,
 		_20_QFN,
 		_28_QFN,
-		// The output pin map's package kinds (022's PJ), values of their own.
+		// The output pin map view's package kinds, values of their own.
 		Rev_G,
 		Standard
 	}

@@ -30,7 +30,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 		LOL = 0x010000,
 		[Description("Power Down")]
 		PDN = 0x020000,
-		// Members the callers name that the first commit lacks (values of their own).
+		// Members that callers name, with values of their own.
 		PIN_CONTROL_0 = 0x040000,
 		PIN_CONTROL_1 = 0x080000,
 		OE = 0x100000,
@@ -38,7 +38,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 		SEL = 0x400000,
 		Input_GPO_Readable = 0x800000,
 		Input_PDN = 0x1000000,
-		// The clock output control's frequency-switch functions (022), values of their own.
+		// The Si535x clock output control's frequency-switch functions, values of their own.
 		Frequency_Switch = 0x2000000,
 		Frequency_Switch_Input_Divider = 0x4000000
 	}

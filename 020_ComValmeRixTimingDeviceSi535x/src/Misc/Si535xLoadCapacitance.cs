@@ -12,7 +12,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 		Load_06pF,
 		Load_08pF,
 		Load_10pF,
-		// Members the callers name that the first commit lacks (values of their own).
+		// Members that callers name, with values of their own.
 		C3pF,
 		C4pF,
 		C9pF,

@@ -64,14 +64,14 @@ namespace A {
     }
 
     /// <summary>
-    /// The string table under the name 021's files use; StringTable reads it.
+    /// The string table under the name the Free library's files use; StringTable reads it.
     /// </summary>
     internal class UPL : StringTable {
     }
 }
 
 /// <summary>
-/// The same name for 021's files outside namespace A (Free.Misc);
+/// The same name for the Free library's files outside namespace A (Free.Misc);
 /// StringTable reads it.
 /// </summary>
 internal class UPL : A.StringTable {

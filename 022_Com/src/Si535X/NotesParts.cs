@@ -7,8 +7,8 @@ using Si535xCBPro.WizardPages.PR535x;
 namespace Si535X
 {
     /// <summary>
-    /// The drawing of the part on the notes page (Page_Notes), which the first commit does not
-    /// hold: a blank placeholder that keeps the design it shows.
+    /// The drawing of the part on the notes page (Page_Notes), which this code lacks: a blank
+    /// placeholder that keeps the design it shows.
     /// </summary>
     internal class NoteDiagram : UserControl
     {

@@ -182,7 +182,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
         }
 
         /// <summary>
-        /// The jitter editor's name for Jitter_Mode (013); not stored apart.
+        /// The Si512x jitter editor's name for Jitter_Mode; not stored apart.
         /// </summary>
         [System.Xml.Serialization.XmlIgnore]
         public Si512xJitterMode Pll_Jitter_Mode

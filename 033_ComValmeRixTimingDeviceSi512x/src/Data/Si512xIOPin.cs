@@ -142,8 +142,8 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
             Up = 0,
             Down = 1,
             None = 2,
-            // The input-pin panel's choices (013's InputPinsDesign): a strong and a weak pull-up, which the first
-            // commit does not name (values of their own).
+            // The input-pin panel's choices (InputPinsDesign in the Si512x WPF): a strong and a weak pull-up,
+            // with values of their own.
             STRONG_PULL_UP = 3,
             WEAK_PULL_UP = 4,
         }

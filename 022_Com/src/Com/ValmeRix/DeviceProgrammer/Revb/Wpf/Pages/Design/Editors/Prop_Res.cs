@@ -1,7 +1,7 @@
 namespace Com.ValmeRix.DeviceProgrammer.Revb.Wpf.Pages.Design.Editors
 {
-    // The editors' string resources (ENA, ESI, EUD), which the first commit does not hold:
-    // blank placeholders, every entry empty.
+    // The editors' string resources (ENA, ESI, EUD), which this code lacks: blank placeholders,
+    // every entry empty.
     internal static class ENA_Prop_Res
     {
         public static string Header_SupplyAndRef { get { return string.Empty; } }
