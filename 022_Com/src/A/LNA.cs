@@ -36,6 +36,7 @@ using Com.ValmeRix.Timing.Device.Si535x.WPF.Controls.Feature;
 using Com.ValmeRix.Timing.Device.WPF;
 using Com.ValmeRix.Timing.Device.WPF.Controls;
 using Com.ValmeRix.Timing.Device.WPF.Dialog;
+using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Control;
 using DevExpress.Xpf.Core;
@@ -112,7 +113,7 @@ namespace A
 		public void SetDesign(Si535xDesign design)
 		{
 			this.design = design;
-			JVA.AZ(design, rootGrid);
+			TimingUIUtils.Bind_Clock_Controls(design, rootGrid);
 			crystalSelectionControl.FZ(design, PFF.ZZ(1579));
 			vcxoControl.ZZ(design);
 			spreadSpectrumControl.ZZ(design);

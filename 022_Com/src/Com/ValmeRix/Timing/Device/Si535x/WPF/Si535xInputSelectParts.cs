@@ -1,18 +1,18 @@
 using System.Windows.Controls;
-using A;
 using Com.ValmeRix.Timing.Device.Si535x.Data;
+using Com.ValmeRix.Timing.Device.WPF.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.WPF
 {
 	/// <summary>
 	/// Binds the clock table of the input select control: every IBindClock control in the panel whose Tag names a
-	/// clock is bound to it (JVA.AZ, TimingUIUtils.Bind_Clock_Controls).
+	/// clock is bound to it (TimingUIUtils.Bind_Clock_Controls).
 	/// </summary>
 	internal static class Si535xClockGeneratorSREService
 	{
 		public static void SetClockTable(Si535xDesign design, Panel clock_table)
 		{
-			JVA.AZ(design, clock_table);
+			TimingUIUtils.Bind_Clock_Controls(design, clock_table);
 		}
 	}
 

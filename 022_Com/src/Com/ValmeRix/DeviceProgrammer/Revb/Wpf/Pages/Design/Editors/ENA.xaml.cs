@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Com.ValmeRix.Timing.Device.Si535x.Data;
 using Com.ValmeRix.Timing.Misc;
+using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Controls;
 
 namespace Com.ValmeRix.DeviceProgrammer.Revb.Wpf.Pages.Design.Editors
@@ -42,7 +43,7 @@ namespace Com.ValmeRix.DeviceProgrammer.Revb.Wpf.Pages.Design.Editors
 
             // Runs before Design is stored, so it cannot depend on the weak handler or on
             // Update_Package_Visibility.
-            JVA.AZ(session, GridMain);
+            TimingUIUtils.Bind_Clock_Controls(session, GridMain);
 
             //划分power width
             if (session != null)
