@@ -31,6 +31,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.Data;
 using Com.ValmeRix.Timing.Device.Si535x.IO;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
+using Com.ValmeRix.Timing.Device.Si535x.WPF;
 using Com.ValmeRix.Timing.Device.Si535x.WPF.Controls;
 using Com.ValmeRix.Timing.Device.Si535x.WPF.Controls.Feature;
 using Com.ValmeRix.Timing.Device.WPF;
@@ -67,25 +68,25 @@ namespace A
 
 		internal ColumnDefinition column6;
 
-		internal RNA inputHeader;
+		internal Si535xConfigHeader inputHeader;
 
-		internal YNA firstInputLabel;
+		internal Si535xSectionHeader firstInputLabel;
 
-		internal KZF loadCapacitanceControl;
+		internal ClockInputControl loadCapacitanceControl;
 
 		internal ComboBoxEdit firstInputComboBox;
 
 		internal Label secondInputLabel;
 
-		internal YNA secondInputHeader;
+		internal Si535xSectionHeader secondInputHeader;
 
 		internal ComboBoxEdit secondInputComboBox;
 
-		internal NZF partGroup1Control;
+		internal RefDoublerPropertyControl partGroup1Control;
 
-		internal WAF partGroup2Control;
+		internal RefFreqPropertyControl partGroup2Control;
 
-		internal ZAF partGroup3Control;
+		internal PhaseLockedLoopControl partGroup3Control;
 
 		internal TextBlock partNoteText;
 
@@ -95,7 +96,7 @@ namespace A
 
 		internal Si535xVCXOExpandedControl vcxoControl;
 
-		internal UWF crystalSelectionControl;
+		internal InputSelectControl crystalSelectionControl;
 
 		private bool contentLoaded;
 
@@ -114,7 +115,7 @@ namespace A
 		{
 			this.design = design;
 			TimingUIUtils.Bind_Clock_Controls(design, rootGrid);
-			crystalSelectionControl.FZ(design, PFF.ZZ(1579));
+			crystalSelectionControl.SetDesign(design, PFF.ZZ(1579));
 			vcxoControl.ZZ(design);
 			spreadSpectrumControl.ZZ(design);
 			if (design.Part_ID == PartID.Si5345 || design.Part_ID == PartID.Si5348)
@@ -131,7 +132,7 @@ namespace A
 				secondInputComboBox.Visibility = System.Windows.Visibility.Collapsed;
 				secondInputPanel.Visibility = System.Windows.Visibility.Collapsed;
 			}
-			loadCapacitanceControl.XR(design.Config.Inputs[0], Si535xClockInputConfig.Load_Capacitance_Key);
+			loadCapacitanceControl.R_Slider(design.Config.Inputs[0], Si535xClockInputConfig.Load_Capacitance_Key);
 			foreach (Si535xClockInputConfig input in design.Config.Inputs)
 			{
 				input.Add_PropertyChanged_Weak_Handler(Input_PropertyChanged);
@@ -219,13 +220,13 @@ namespace A
 				column6 = (ColumnDefinition)target;
 				break;
 			case 10:
-				inputHeader = (RNA)target;
+				inputHeader = (Si535xConfigHeader)target;
 				break;
 			case 11:
-				firstInputLabel = (YNA)target;
+				firstInputLabel = (Si535xSectionHeader)target;
 				break;
 			case 12:
-				loadCapacitanceControl = (KZF)target;
+				loadCapacitanceControl = (ClockInputControl)target;
 				break;
 			case 13:
 				firstInputComboBox = (ComboBoxEdit)target;
@@ -234,19 +235,19 @@ namespace A
 				secondInputLabel = (Label)target;
 				break;
 			case 15:
-				secondInputHeader = (YNA)target;
+				secondInputHeader = (Si535xSectionHeader)target;
 				break;
 			case 16:
 				secondInputComboBox = (ComboBoxEdit)target;
 				break;
 			case 17:
-				partGroup1Control = (NZF)target;
+				partGroup1Control = (RefDoublerPropertyControl)target;
 				break;
 			case 18:
-				partGroup2Control = (WAF)target;
+				partGroup2Control = (RefFreqPropertyControl)target;
 				break;
 			case 19:
-				partGroup3Control = (ZAF)target;
+				partGroup3Control = (PhaseLockedLoopControl)target;
 				break;
 			case 20:
 				partNoteText = (TextBlock)target;
@@ -261,7 +262,7 @@ namespace A
 				vcxoControl = (Si535xVCXOExpandedControl)target;
 				break;
 			case 24:
-				crystalSelectionControl = (UWF)target;
+				crystalSelectionControl = (InputSelectControl)target;
 				break;
 			default:
 				contentLoaded = true;
