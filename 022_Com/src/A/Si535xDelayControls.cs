@@ -36,7 +36,7 @@ namespace A
         public void Bind(Si535xPhaseDelayForOutput device, bool showIcon)
         {
             this.Device = device;
-            Clock_Output_Selector.OZ(device.Clock);
+            Clock_Output_Selector.Bind(device.Clock);
 
             this.Icon.SetVisible( showIcon);
 
