@@ -13,8 +13,8 @@ using Com.ValmeRix.Timing.Device.WPF.CBPro;
 using Com.ValmeRix.Timing.Device.Si535x.Misc;
 using Com.ValmeRix.Timing.Device.Si535x.Data;
 using Com.ValmeRix.Timing.WPF.Controls;
-using XAF = Si535xCBPro.WizardPages.PR535x.PR535xWizardPage;
-using RAF = Com.ValmeRix.Timing.Device.Si535x.WPF.Si535x_Part_Wizard;
+using Com.ValmeRix.Timing.Device.Si535x.WPF;
+using Si535xCBPro.WizardPages.PR535x;
 
 namespace A
 {
@@ -81,53 +81,53 @@ namespace A
         }
     }
     
-    public class Si535xWizardHelper : PartFamilyWizardHelper<Si535xDesign, Si535xAPI, XAF>
+    public class Si535xWizardHelper : PartFamilyWizardHelper<Si535xDesign, Si535xAPI, PR535xWizardPage>
     {
         public bool Custom_Write_Shown = false;
         public bool Page_Active;
-        internal Si535xWizardHelper(IPartWizardEngine<Si535xDesign, Si535xAPI, XAF> engine) : base(engine)
+        internal Si535xWizardHelper(IPartWizardEngine<Si535xDesign, Si535xAPI, PR535xWizardPage> engine) : base(engine)
         {
         }
 
-        protected override IEnumerable<XAF> Intro_Pages
+        protected override IEnumerable<PR535xWizardPage> Intro_Pages
         {
             get
             {
-                yield return XAF.Intro;
+                yield return PR535xWizardPage.Intro;
                 yield break;
             }
         }
 
-        protected override IEnumerable<XAF> Frequency_Plan_Exempt_Pages
+        protected override IEnumerable<PR535xWizardPage> Frequency_Plan_Exempt_Pages
         {
             get
             {
-                yield return XAF.Intro;
+                yield return PR535xWizardPage.Intro;
                 yield break;
             }
         }
 
-        protected override IEnumerable<WizardPageFlowInfo<XAF>> Peek_Page_Order()
+        protected override IEnumerable<WizardPageFlowInfo<PR535xWizardPage>> Peek_Page_Order()
         {
             // A set is used, so insertion order does not decide page order. The base helper orders
             // the pages it is given, and adding a page twice has no effect.
-            var pages = new HashSet<XAF>();
+            var pages = new HashSet<PR535xWizardPage>();
 
             // The intro page joins the flow only in Flexible design mode.
             if (Wizard.Wizard_Data.Design_Mode == WizardDesignMode.NewDesign)
-                pages.Add(XAF.Intro);
-            pages.Add(XAF.Notes);
-            pages.Add(XAF.PackageType);
+                pages.Add(PR535xWizardPage.Intro);
+            pages.Add(PR535xWizardPage.Notes);
+            pages.Add(PR535xWizardPage.PackageType);
             // The 5350 uses InputPins instead of HostInterface, drops OutputSkews and adds OEConfig. Define_Dashboard_Shortcuts
             // follows the same split, so the two must change together.
-            pages.Add(Design.Is_5350 ? XAF.InputPins : XAF.HostInterface);
-            pages.Add(XAF.Inputs);
-            pages.Add(XAF.OutputFrequencies);
+            pages.Add(Design.Is_5350 ? PR535xWizardPage.InputPins : PR535xWizardPage.HostInterface);
+            pages.Add(PR535xWizardPage.Inputs);
+            pages.Add(PR535xWizardPage.OutputFrequencies);
             if (!Design.Is_5350)
-                pages.Add(XAF.OutputSkews);
-            pages.Add(XAF.OutputDrivers);
+                pages.Add(PR535xWizardPage.OutputSkews);
+            pages.Add(PR535xWizardPage.OutputDrivers);
             if (Design.Is_5350)
-                pages.Add(XAF.OEConfig);
+                pages.Add(PR535xWizardPage.OEConfig);
 
             return Create_Peek_Page_Order_Via_Show_Page_Hashset(pages);
         }
@@ -147,7 +147,7 @@ namespace A
                     Custom_Write_Shown = true;
 
                     var window = new WizardWindow();
-                    var engine = new RAF(window, Wizard, si_design, si_api);
+                    var engine = new Si535x_Part_Wizard(window, Wizard, si_design, si_api);
                     window.Height = 450;
                     window.Width = 700;
                     window.ResizeMode = ResizeMode.NoResize;
@@ -166,31 +166,31 @@ namespace A
         /// </summary>
         public override IEnumerable<WizardPageShortcut> Define_Dashboard_Shortcuts()
         {
-            yield return new WizardPageShortcut(XAF.Notes, PFF.ZZ(31645), true);
-            yield return new WizardPageShortcut(XAF.PackageType, PFF.ZZ(31670), true);
+            yield return new WizardPageShortcut(PR535xWizardPage.Notes, PFF.ZZ(31645), true);
+            yield return new WizardPageShortcut(PR535xWizardPage.PackageType, PFF.ZZ(31670), true);
 
             if (!Design.Is_5350)
             {
-                yield return new WizardPageShortcut(XAF.HostInterface, PFF.ZZ(31695), true);
+                yield return new WizardPageShortcut(PR535xWizardPage.HostInterface, PFF.ZZ(31695), true);
             }
             else
             {
-                yield return new WizardPageShortcut(XAF.InputPins, PFF.ZZ(31724), true);
+                yield return new WizardPageShortcut(PR535xWizardPage.InputPins, PFF.ZZ(31724), true);
             }
 
-            yield return new WizardPageShortcut(XAF.Inputs, PFF.ZZ(31763), true);
-            yield return new WizardPageShortcut(XAF.OutputFrequencies, PFF.ZZ(31788), true);
+            yield return new WizardPageShortcut(PR535xWizardPage.Inputs, PFF.ZZ(31763), true);
+            yield return new WizardPageShortcut(PR535xWizardPage.OutputFrequencies, PFF.ZZ(31788), true);
 
             if (!Design.Is_5350)
             {
-                yield return new WizardPageShortcut(XAF.OutputSkews, PFF.ZZ(31815), true);
+                yield return new WizardPageShortcut(PR535xWizardPage.OutputSkews, PFF.ZZ(31815), true);
             }
 
-            yield return new WizardPageShortcut(XAF.OutputDrivers, PFF.ZZ(31838), true);
+            yield return new WizardPageShortcut(PR535xWizardPage.OutputDrivers, PFF.ZZ(31838), true);
 
             if (Design.Is_5350)
             {
-                yield return new WizardPageShortcut(XAF.OEConfig, PFF.ZZ(31865), true);
+                yield return new WizardPageShortcut(PR535xWizardPage.OEConfig, PFF.ZZ(31865), true);
             }
 
             yield break;
@@ -215,7 +215,7 @@ namespace A
         }
     }
     
-    public partial class Si535xSettingsPage : RFF
+    public partial class Si535xSettingsPage : PR535xCBProPartWizardPageControl
     {
         public Si535xSettingsPage()
         {
@@ -228,7 +228,7 @@ namespace A
             // Both navigation buttons are enabled unconditionally after the base Show.
             Wizard.Set_Button_Enable(WizardButtonID.Previous, true);
             Wizard.Set_Button_Enable(WizardButtonID.Next, true);
-            Settings_View.RZ(Design);
+            Settings_View.Bind_Design(Design);
         }
     }
 }
