@@ -18,7 +18,7 @@ namespace A
         /// </summary>
         public void Bind(Si535xDesign design, string clock_name)
         {
-            this.Clock_Pin.XR(design, clock_name);
+            this.Clock_Pin.Bind(design, clock_name);
         }
     }
 }

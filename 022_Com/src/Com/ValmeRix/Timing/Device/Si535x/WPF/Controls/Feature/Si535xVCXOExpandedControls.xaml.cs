@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls.Feature {
 
 			Apr_Spin_Edit.Disable_When_Value_Is_Null = true;
 			this.Always_Enabled_Checkbox.Bind(design.Config, PFF.ZZ(17905));
-			this.Feature_Source_Combo_Edit.XR(design, PFF.ZZ(21033));
+			this.Feature_Source_Combo_Edit.Bind(design, PFF.ZZ(21033));
 			this.Apr_Spin_Edit.Bind(design.Config, PFF.ZZ(21056));
 			design.Config.Add_PropertyChanged_Weak_Handler(Config_PropertyChanged);
 			// Feature_On_Off runs first and Check_Source_Visibility second, so the active-input

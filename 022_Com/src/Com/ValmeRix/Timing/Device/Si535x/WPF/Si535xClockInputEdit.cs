@@ -18,6 +18,15 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF
             this.Input_Needed = false;
         }
 
+        /// <summary>
+        /// The text the markup gives the combo, shown as its tooltip.
+        /// </summary>
+        public string Label_Text
+        {
+            get { return this.ToolTip as string; }
+            set { this.ToolTip = value; }
+        }
+
         #region Feature ClockOutputFeature
         private ClockOutputFeature feature;
 
