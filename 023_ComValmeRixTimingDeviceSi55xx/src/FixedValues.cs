@@ -4,9 +4,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     /// A setting's value forced by the rest of the design, with the reason shown to the user; a
     /// setting with no forced value has none (null).
     /// </summary>
-    public class GNK<T> : A.INK
+    public class FixedValue<T> : A.INK
     {
-        public GNK(T value, string reason)
+        public FixedValue(T value, string reason)
         {
             Value = value;
             Reason = reason;
@@ -18,17 +18,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     }
 
     /// <summary>
-    /// A forced setting value (GNK) under the name the PLL settings use.
+    /// A forced on/off value (FixedValue of bool) under the name the input monitors use.
     /// </summary>
-    public class FixedValue<T> : GNK<T>
-    {
-        public FixedValue(T value, string reason) : base(value, reason) { }
-    }
-
-    /// <summary>
-    /// A forced on/off value (GNK of bool) under the name the input monitors use.
-    /// </summary>
-    public class Bool3 : GNK<bool>
+    public class Bool3 : FixedValue<bool>
     {
         public Bool3(bool value, string reason) : base(value, reason) { }
     }

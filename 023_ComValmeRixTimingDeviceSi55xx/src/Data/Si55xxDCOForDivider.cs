@@ -129,7 +129,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             }
         }
 
-        public GNK<bool> Enable_Fixed_Value
+        public FixedValue<bool> Enable_Fixed_Value
         {
             get
             {
@@ -139,16 +139,16 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 {
                     // MRV divider is driven by MA divider in Triple-Loop mode
                     string reason = Topology.Anti_PTP_Enable ? We.p26_Accumulating_Frac_Divider_Must_Be_Used : "Driven by MA Divider";
-                    return new GNK<bool>(DCO.Divider(Si55xxDCODividerID.MA).Enable, reason);
+                    return new FixedValue<bool>(DCO.Divider(Si55xxDCODividerID.MA).Enable, reason);
                 }
                 // Anti-PTP forces MA and MB on, and the reason text is given to the user.
                 if (ID == Si55xxDCODividerID.MA && Topology.Anti_PTP_Enable)
                 {
-                    return new GNK<bool>(true, We.p26_Accumulating_Frac_Divider_Must_Be_Used);
+                    return new FixedValue<bool>(true, We.p26_Accumulating_Frac_Divider_Must_Be_Used);
                 }
                 if (ID == Si55xxDCODividerID.MB && Topology.Anti_PTP_Enable)
                 {
-                    return new GNK<bool>(true, We.p26_Divider_Must_Be_Enabled_Per_UG_DCO);
+                    return new FixedValue<bool>(true, We.p26_Divider_Must_Be_Enabled_Per_UG_DCO);
                 }
 
                 return null;

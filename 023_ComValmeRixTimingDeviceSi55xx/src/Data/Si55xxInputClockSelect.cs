@@ -38,13 +38,13 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
          Auto_Revert = true;
       }
 
-      public GNK<SelectMode> Select_Mode_Fixed_Value()
+      public FixedValue<SelectMode> Select_Mode_Fixed_Value()
       {
          // When a PLL has exactly one non-ZDB input, the mode is forced: Automatic if that input
          // has STHO enabled, Manual if not. With zero inputs or more than one, null is returned
          // and the stored value is used.
-         if (Has_STHO_On_Single_Non_ZDB_Input == true) { return new GNK<SelectMode>(SelectMode.Automatic, FNF.ZZ(39903) + Get_Single_Non_ZDB_Input().Name + FNF.ZZ(39960)); }
-         else if (Has_STHO_On_Single_Non_ZDB_Input == false) { return new GNK<SelectMode>(SelectMode.Manual, FNF.ZZ(40043) + Get_Single_Non_ZDB_Input().Name + FNF.ZZ(40102)); }
+         if (Has_STHO_On_Single_Non_ZDB_Input == true) { return new FixedValue<SelectMode>(SelectMode.Automatic, FNF.ZZ(39903) + Get_Single_Non_ZDB_Input().Name + FNF.ZZ(39960)); }
+         else if (Has_STHO_On_Single_Non_ZDB_Input == false) { return new FixedValue<SelectMode>(SelectMode.Manual, FNF.ZZ(40043) + Get_Single_Non_ZDB_Input().Name + FNF.ZZ(40102)); }
          else { return null; }
       }
 
@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
       {
          get
          {
-            GNK<SelectMode> fixed_value = Select_Mode_Fixed_Value();
+            FixedValue<SelectMode> fixed_value = Select_Mode_Fixed_Value();
             if (fixed_value != null) { return fixed_value.Value; }
             else { return SLZ<SelectMode>(Reference_Clock_Select_Key); }
          }
@@ -71,11 +71,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
       }
       public static string Reference_Clock_Select_Key { get { return FNF.ZZ(40214); } }
 
-      public GNK<bool> Auto_Revert_Fixed_Value()
+      public FixedValue<bool> Auto_Revert_Fixed_Value()
       {
          // Auto revert is forced on only for the single STHO input case; a single input without
          // STHO leaves the stored value in use.
-         if (Has_STHO_On_Single_Non_ZDB_Input == true) { return new GNK<bool>(true, FNF.ZZ(40237) + Get_Single_Non_ZDB_Input().Name + FNF.ZZ(40318)); }
+         if (Has_STHO_On_Single_Non_ZDB_Input == true) { return new FixedValue<bool>(true, FNF.ZZ(40237) + Get_Single_Non_ZDB_Input().Name + FNF.ZZ(40318)); }
          else { return null; }
       }
 
@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
       {
          get
          {
-            GNK<bool> fixed_value = Auto_Revert_Fixed_Value();
+            FixedValue<bool> fixed_value = Auto_Revert_Fixed_Value();
             if (fixed_value != null) { return fixed_value.Value; }
             else { return SLZ<bool>(Auto_Revert_Key); }
          }
@@ -116,10 +116,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
       public Si55xxInputConfig Manual_Default_Input { get { return Design.Config.Inputs[Manual_Default_Input_Name]; } }
 
-      public GNK<ManualMode> Manual_Mode_Fixed_Value()
+      public FixedValue<ManualMode> Manual_Mode_Fixed_Value()
       {
          // With one input or none there is nothing to switch between, so register mode is forced.
-         if (PLL.Assigned_Inputs(false).Count() <= 1) { return new GNK<ManualMode>(ManualMode.Register, FNF.ZZ(40453)); }
+         if (PLL.Assigned_Inputs(false).Count() <= 1) { return new FixedValue<ManualMode>(ManualMode.Register, FNF.ZZ(40453)); }
          else { return null; }
       }
 
@@ -127,7 +127,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
       {
          get
          {
-            GNK<ManualMode> fixed_value = Manual_Mode_Fixed_Value();
+            FixedValue<ManualMode> fixed_value = Manual_Mode_Fixed_Value();
             if (fixed_value != null) { return fixed_value.Value; }
             else { return SLZ<ManualMode>(Manual_Mode_Key); }
          }

@@ -76,7 +76,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Divider
       bool hasValidPlan = this.Design.Plan != null && !this.Design.Plan.Has_Error;
       bool hasOutputs = System.Linq.Enumerable.Any<Si55xxOutputConfig>((System.Collections.Generic.IEnumerable<Si55xxOutputConfig>) this.divider.Outputs);
       bool canStep = hasOutputs && this.divider.Enable && !this.divider.Use_MA_For_Step_Range;
-      GNK<bool> enableFixedValue = this.divider.Enable_Fixed_Value;
+      FixedValue<bool> enableFixedValue = this.divider.Enable_Fixed_Value;
       // The enable box stays editable unless a fixed value is forced. The second condition is true
       // when there are outputs or the divider is enabled.
       this.enableCheck.IsEnabled = enableFixedValue == (object) null && (hasOutputs || this.divider.Enable && !hasOutputs);

@@ -103,7 +103,7 @@ namespace Com.ValmeRix.Timing.Misc
 
 namespace A
 {
-    /// <summary>A forced setting value of any type (what A.GNK of T is to the lock display).</summary>
+    /// <summary>A forced setting value of any type (what the Si55xx FixedValue of T is to the lock display).</summary>
     public interface INK : Com.ValmeRix.Timing.Misc.IFixedValue
     {
     }
