@@ -1687,7 +1687,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             try
             {
                 var hash = this.Create_Part_Metadata_Hash();
-                using (var timers = new BFL(false, PyCBProEngine.Enable_Capture_In_Debug_Mode))
+                using (var timers = new PlannerInputCapture(false, PyCBProEngine.Enable_Capture_In_Debug_Mode))
                 {
                     var device_rev = Die_Revision_For_Write.ToString();
                     var text = timers.FZ();

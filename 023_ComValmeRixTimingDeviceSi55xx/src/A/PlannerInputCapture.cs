@@ -6,9 +6,9 @@ namespace A
 	/// The capture of the planner's input for the EVB's debug files (on while enabled): FZ gives
 	/// what was captured. Nothing in this code writes into it, so the capture is empty.
 	/// </summary>
-	public sealed class BFL : IDisposable
+	public sealed class PlannerInputCapture : IDisposable
 	{
-		public BFL(bool start, bool enabled)
+		public PlannerInputCapture(bool start, bool enabled)
 		{
 			Enabled = enabled;
 		}
