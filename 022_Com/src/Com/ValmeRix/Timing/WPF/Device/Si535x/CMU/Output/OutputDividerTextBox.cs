@@ -12,12 +12,12 @@ namespace Com.ValmeRix.Timing.WPF.Device.Si535x.CMU.Output
     /// read-only; blank while there is no plan or no profile. The plan is computed, not entered
     /// here, so the field follows the plan.
     /// </summary>
-    internal class FWF : TextBox
+    internal class OutputDividerTextBox : TextBox
     {
         private Si535xClockOutputConfig _Clock;
         private bool _FSel;
 
-        public FWF()
+        public OutputDividerTextBox()
         {
             this.IsReadOnly = true;
         }
