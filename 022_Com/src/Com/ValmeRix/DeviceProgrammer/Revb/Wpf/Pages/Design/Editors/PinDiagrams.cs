@@ -4,9 +4,9 @@ namespace Com.ValmeRix.DeviceProgrammer.Revb.Wpf.Pages.Design.Editors
 {
     // The pin-controlled-function drawings of the 64-QFP, 50-QFN and 40-QFN packages that the
     // supply editor (ENA) shows: blank placeholders, as this code lacks them.
-    public class ESBF : UserControl { }
+    public class PinDiagram64QFP : UserControl { }
 
-    public class EXB_ZA : UserControl { }
+    public class PinDiagram50QFN : UserControl { }
 
-    public class EXB_ZB : UserControl { }
+    public class PinDiagram40QFN : UserControl { }
 }
