@@ -607,12 +607,12 @@ namespace A {
             return new WeakCollectionChangedListener(source, handler);
         }
 
-        protected override void LZ(INotifyCollectionChanged source) {
-            source.CollectionChanged += this.BZ;
+        protected override void StartListening(INotifyCollectionChanged source) {
+            source.CollectionChanged += this.DeliverEvent;
         }
 
-        protected override void OZ(INotifyCollectionChanged source) {
-            source.CollectionChanged -= this.BZ;
+        protected override void StopListening(INotifyCollectionChanged source) {
+            source.CollectionChanged -= this.DeliverEvent;
         }
     }
 

@@ -3,7 +3,7 @@ using System.ComponentModel;
 
 namespace A {
     /// <summary>
-    /// Attaches a handler to an INotifyPropertyChanged source through the LZ and OZ hooks of WeakEventListenerBase.
+    /// Attaches a handler to an INotifyPropertyChanged source through the StartListening and StopListening hooks of WeakEventListenerBase.
     /// </summary>
     public class PropertyChangedListener : WeakEventListenerBase<INotifyPropertyChanged, PropertyChangedEventArgs>, IDisposable {
         static public PropertyChangedListener Create(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) {
@@ -20,14 +20,14 @@ namespace A {
             return Create(target, handler);
         }
 
-        protected override void LZ(INotifyPropertyChanged target) {
-            target.PropertyChanged += new PropertyChangedEventHandler(BZ);
+        protected override void StartListening(INotifyPropertyChanged target) {
+            target.PropertyChanged += new PropertyChangedEventHandler(DeliverEvent);
         }
 
-        protected override void OZ(INotifyPropertyChanged target) {
+        protected override void StopListening(INotifyPropertyChanged target) {
             // Removal works because a new delegate on the same method and target compares equal to
-            // the one added in LZ.
-            target.PropertyChanged -= new PropertyChangedEventHandler(BZ);
+            // the one added in StartListening.
+            target.PropertyChanged -= new PropertyChangedEventHandler(DeliverEvent);
         }
 
         protected PropertyChangedListener(INotifyPropertyChanged target, EventHandler<PropertyChangedEventArgs> handler) :

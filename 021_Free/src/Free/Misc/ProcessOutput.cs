@@ -91,8 +91,8 @@ namespace Free.Misc
 namespace A
 {
 	/// <summary>
-	/// Listens to an event of a source without keeping the handler's object alive: LZ attaches BZ
-	/// to the source, OZ detaches it. Once the handler's object is collected, or on Dispose, the
+	/// Listens to an event of a source without keeping the handler's object alive: StartListening attaches DeliverEvent
+	/// to the source, StopListening detaches it. Once the handler's object is collected, or on Dispose, the
 	/// listener detaches itself.
 	/// </summary>
 	public abstract class WeakEventListenerBase<TSource, TArgs> : System.IDisposable where TSource : class where TArgs : System.EventArgs
@@ -112,13 +112,13 @@ namespace A
 				handler_target = new System.WeakReference(handler.Target);
 				handler_method = handler.Method;
 			}
-			LZ(target);
+			StartListening(target);
 		}
 
-		protected abstract void LZ(TSource target);
-		protected abstract void OZ(TSource target);
+		protected abstract void StartListening(TSource target);
+		protected abstract void StopListening(TSource target);
 
-		protected void BZ(object sender, TArgs e)
+		protected void DeliverEvent(object sender, TArgs e)
 		{
 			if (static_handler != null)
 			{
@@ -136,7 +136,7 @@ namespace A
 		{
 			if (source != null)
 			{
-				OZ(source);
+				StopListening(source);
 				source = null;
 			}
 		}
