@@ -26,10 +26,10 @@ namespace Free.Misc
 		FZ,
 	}
 
-	/// <summary>The settingswitch value that names a switch kind (WZ).</summary>
+	/// <summary>The settingswitch value that names a switch kind (ValueName).</summary>
 	public static class SwitchValueKindNames
 	{
-		public static string WZ(SwitchValueKind kind)
+		public static string ValueName(SwitchValueKind kind)
 		{
 			switch (kind)
 			{
@@ -41,29 +41,28 @@ namespace Free.Misc
 	}
 
 	/// <summary>
-	/// One switch of the settings: IZ its group path, QZ what it takes, SZ its one-letter names,
-	/// HZ its long names, DZ the type of its value, YZ its default, MZ the description of its
-	/// value, EZ its label.
+	/// One switch of the settings: its group path, what it takes, its one-letter names, its long
+	/// names, the type of its value, its default, the description of its value and its label.
 	/// </summary>
 	public class SettingsSwitch
 	{
-		public string IZ;
-		public SwitchValueKind QZ;
-		public char[] SZ = new char[0];
-		public string[] HZ = new string[0];
-		public Type DZ;
-		public object YZ;
-		public string MZ;
-		public string EZ;
+		public string GroupPath;
+		public SwitchValueKind Kind;
+		public char[] ShortNames = new char[0];
+		public string[] LongNames = new string[0];
+		public Type DataType;
+		public object DefaultValue;
+		public string Description;
+		public string Label;
 	}
 
-	/// <summary>The switches of a settings group (EZ lists them).</summary>
+	/// <summary>The switches of a settings group (Switches lists them).</summary>
 	public class SettingsSwitchGroup
 	{
 		private readonly List<SettingsSwitch> switches = new List<SettingsSwitch>();
 
 		public void Add(SettingsSwitch option) { switches.Add(option); }
 
-		public SettingsSwitch[] EZ() { return switches.ToArray(); }
+		public SettingsSwitch[] Switches() { return switches.ToArray(); }
 	}
 }

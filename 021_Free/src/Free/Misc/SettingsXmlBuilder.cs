@@ -249,7 +249,7 @@ public class SettingsXmlBuilder {
         AssertCurrentElement(new string[] { "switches", "setgroup" });
 
         if(groupSwitches) {
-            string setgroup = option.IZ ?? defaultGroup;
+            string setgroup = option.GroupPath ?? defaultGroup;
             XmlNode xmlNode = currentNode.SelectSingleNode("setgroup[@path='" + setgroup + "']");
             if(xmlNode == null) {
                 currentNode = currentNode.AppendChild(document.CreateElement("setgroup"));
@@ -259,18 +259,18 @@ public class SettingsXmlBuilder {
         }
 
         currentNode = currentNode.AppendChild(document.CreateElement("settingswitch"));
-        currentNode.Attributes.Append(document.CreateAttribute("value")).Value = SwitchValueKindNames.WZ(option.QZ);
+        currentNode.Attributes.Append(document.CreateAttribute("value")).Value = SwitchValueKindNames.ValueName(option.Kind);
 
-        // The matches element gets one path per character of SZ, marked "false", and one path per
-        // string of HZ, marked "true". The cursor then returns to settingswitch.
+        // The matches element gets one path per character of ShortNames, marked "false", and one path per
+        // string of LongNames, marked "true". The cursor then returns to settingswitch.
         currentNode = currentNode.AppendChild(document.CreateElement("matches"));
-        foreach(char item in option.SZ) {
+        foreach(char item in option.ShortNames) {
             currentNode = currentNode.AppendChild(document.CreateElement("path"));
             currentNode.Attributes.Append(document.CreateAttribute("chr")).Value = item.ToString();
             currentNode.Attributes.Append(document.CreateAttribute("value")).Value = "false";
             currentNode = currentNode.ParentNode;
         }
-        foreach(string item2 in option.HZ) {
+        foreach(string item2 in option.LongNames) {
             currentNode = currentNode.AppendChild(document.CreateElement("path"));
             currentNode.Attributes.Append(document.CreateAttribute("chr")).Value = item2;
             currentNode.Attributes.Append(document.CreateAttribute("value")).Value = "true";
@@ -278,32 +278,32 @@ public class SettingsXmlBuilder {
         }
         currentNode = currentNode.ParentNode;
 
-        if(option.DZ != null) {
+        if(option.DataType != null) {
             // Value types and types in the System namespace are written by short name (e.g.
             // "Int32"); all other types use their full name.
-            if(typeof(ValueType).IsAssignableFrom(option.DZ) || option.DZ.Namespace == typeof(ValueType).Namespace)
-            currentNode.AppendChild(document.CreateElement("datatype")).InnerText = option.DZ.Name;
+            if(typeof(ValueType).IsAssignableFrom(option.DataType) || option.DataType.Namespace == typeof(ValueType).Namespace)
+            currentNode.AppendChild(document.CreateElement("datatype")).InnerText = option.DataType.Name;
             else
-                currentNode.AppendChild(document.CreateElement("datatype")).InnerText = option.DZ.ToString();
+                currentNode.AppendChild(document.CreateElement("datatype")).InnerText = option.DataType.ToString();
         }
 
-        if(option.YZ != null)
-        currentNode.AppendChild(document.CreateElement("default-value")).InnerText = option.YZ.ToString();
+        if(option.DefaultValue != null)
+        currentNode.AppendChild(document.CreateElement("default-value")).InnerText = option.DefaultValue.ToString();
 
-        string text = option.MZ;
+        string text = option.Description;
 
-        // With no description, and QZ neither WZ nor ZZ, the text is derived from DZ: System.Int32
-        // becomes "int32". DZ must then be non-null.
+        // With no description, and Kind neither WZ nor ZZ, the text is derived from DataType: System.Int32
+        // becomes "int32". DataType must then be non-null.
         if(text == "" || text == null) {
-            if(option.QZ != SwitchValueKind.WZ) {
-                if(option.QZ != SwitchValueKind.ZZ)
-                text = option.DZ.ToString().ToLower().Replace("system.", "");
+            if(option.Kind != SwitchValueKind.WZ) {
+                if(option.Kind != SwitchValueKind.ZZ)
+                text = option.DataType.ToString().ToLower().Replace("system.", "");
             }
 
         }
 
         // For SwitchValueKind.FZ a non-empty text is wrapped, so "x" becomes "Unxable".
-        if(text != "" && option.QZ == SwitchValueKind.FZ) {
+        if(text != "" && option.Kind == SwitchValueKind.FZ) {
             text = "Un" + text + "able";
         }
 
@@ -331,7 +331,7 @@ public class SettingsXmlBuilder {
 
     public void AddSwitches(SettingsSwitchGroup options) {
         BeginSwitches();
-        foreach(SettingsSwitch switch2 in options.EZ()) {
+        foreach(SettingsSwitch switch2 in options.Switches()) {
             AddSwitch(switch2);
         }
 
@@ -349,8 +349,8 @@ public class SettingsXmlBuilder {
 
     public void AddSwitch(SettingsSwitch option) {
         BeginSwitch(option);
-        // The switch's label text is EZ.
-        currentNode.InnerText = option.EZ;
+        // The switch's label text is Label.
+        currentNode.InnerText = option.Label;
         EndSwitch();
     }
 
