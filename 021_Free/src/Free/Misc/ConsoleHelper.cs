@@ -48,7 +48,7 @@ public class ConsoleHelper {
     public Coord GetCursorPosition() {
         ConsoleScreenBufferInfo info;
         GetConsoleScreenBufferInfo(outputHandle, out info);
-        return info.ZZ;
+        return info.Cursor_Position;
     }
 }
 

@@ -72,13 +72,13 @@ namespace Free.Misc
 {
 	/// <summary>
 	/// The console screen buffer's state as GetConsoleScreenBufferInfo fills it (Win32 layout):
-	/// the buffer size, the cursor position ZZ, the text attributes, the window and its largest size.
+	/// the buffer size, the cursor position, the text attributes, the window and its largest size.
 	/// </summary>
 	[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential)]
 	public struct ConsoleScreenBufferInfo
 	{
 		public Coord Size;
-		public Coord ZZ;
+		public Coord Cursor_Position;
 		public short Attributes;
 		public short Window_Left;
 		public short Window_Top;
