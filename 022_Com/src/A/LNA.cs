@@ -151,7 +151,7 @@ namespace A
 
 		private void UpdateInputVisibility()
 		{
-			if (design.Config.Inputs.Items.Count((Si535xClockInputConfig input) => ((ClockConfig)input).Mode == ClockConfigMode.FrequencyXtal) < 2)
+			if (design.Config.Inputs.Items.Count((Si535xClockInputConfig input) => input.Mode == ClockConfigMode.FrequencyXtal) < 2)
 			{
 				crystalSelectionControl.Visibility = System.Windows.Visibility.Collapsed;
 			}
@@ -159,8 +159,8 @@ namespace A
 			{
 				crystalSelectionControl.Visibility = System.Windows.Visibility.Visible;
 			}
-			((UIElement)firstInputComboBox).Visibility = ((((ClockConfig)design.Config.Inputs[0]).Mode == ClockConfigMode.CLKIn) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
-			((UIElement)loadCapacitanceControl).Visibility = ((((ClockConfig)design.Config.Inputs[0]).Mode == ClockConfigMode.CLKIn) ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
+			firstInputComboBox.Visibility = ((design.Config.Inputs[0].Mode == ClockConfigMode.CLKIn) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed);
+			loadCapacitanceControl.Visibility = ((design.Config.Inputs[0].Mode == ClockConfigMode.CLKIn) ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible);
 		}
 
 		//
