@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
 			// Null PLLs are dropped, so PLLs holds zero, one or two entries.
 			IEnumerable<Si535xFreqPlanPLL> seed = (new Si535xFreqPlanPLL[] { pll_a, pll_b }).Where((Si535xFreqPlanPLL Si535xFreqPlanPLL) => Si535xFreqPlanPLL != null);
 			PLLs = new List<Si535xFreqPlanPLL>(seed);
-			Error = TextJoiner.LZ(CollectionChecks.AZ(known_errors, false), StringTable.GetString(12028));
+			Error = TextJoiner.Join(CollectionChecks.OrEmpty(known_errors, false), StringTable.GetString(12028));
 		}
 
 		public override Int32 Planner_Version
@@ -64,7 +64,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
 				}
 				if (!base.Design.Is_5350)
 				{
-					edut.Set_Dis_Reset_LOL(Si535xFreqPlanPLL.Normalized_Identifier, CollectionChecks.ZZ(Si535xFreqPlanPLL.Outputs, false));
+					edut.Set_Dis_Reset_LOL(Si535xFreqPlanPLL.Normalized_Identifier, CollectionChecks.IsNullOrEmpty(Si535xFreqPlanPLL.Outputs, false));
 				}
 			}
 			// Pin control of spread spectrum programs it even when the feature itself is off.

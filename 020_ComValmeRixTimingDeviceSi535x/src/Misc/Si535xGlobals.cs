@@ -338,7 +338,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 			});
 
 			// This must stay last because it depends on IntegerFractions being set.
-			DefaultIntegerDivider = FractionHelper.KZ<RationalFraction> (Fraction15, IntegerFractions.First ());
+			DefaultIntegerDivider = FractionHelper.Lesser<RationalFraction> (Fraction15, IntegerFractions.First ());
 		}
 
 		/// <summary>

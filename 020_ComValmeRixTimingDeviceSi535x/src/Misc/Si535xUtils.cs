@@ -181,14 +181,14 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
         internal static Si535xClockInputConfig FindMatchingInputClock(IEnumerable<Si535xClockInputConfig> inputs, IEnumerable<RationalFraction> frequencies)
         {
             Si535xClockInputConfig result = null;
-            if (!CollectionChecks.ZZ(inputs, true))
+            if (!CollectionChecks.IsNullOrEmpty(inputs, true))
             {
                 // Falls back to the first input when no frequencies are given. GZ is then given
                 // the number of requested frequencies that each input matches.
                 result = inputs.First();
-                if (!CollectionChecks.ZZ(frequencies, true))
+                if (!CollectionChecks.IsNullOrEmpty(frequencies, true))
                 {
-                    CollectionChecks.GZ<Si535xClockInputConfig, Int32>(inputs, config => frequencies.Count(frequency => IsInputFrequencyMatch(config, frequency)), ref result);
+                    CollectionChecks.PickBest<Si535xClockInputConfig, Int32>(inputs, config => frequencies.Count(frequency => IsInputFrequencyMatch(config, frequency)), ref result);
                 }
             }
             return result;
@@ -314,7 +314,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
         internal static Boolean ValidateOutputConfig(Si535xClockOutputConfig output, ICollection<String> messages)
         {
             // Wraps a single output so it goes through the same checks as a collection of outputs.
-            return ValidateOutputConfigs(CollectionChecks.WZ<Si535xClockOutputConfig>(output), messages);
+            return ValidateOutputConfigs(CollectionChecks.AsSequence<Si535xClockOutputConfig>(output), messages);
         }
         internal static Boolean ValidateOutputConfigs(IEnumerable<Si535xClockOutputConfig> outputs, ICollection<String> messages)
         {
@@ -333,7 +333,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
             // Rejects indexes above 3.
             if (index > 3)
             {
-                CollectionChecks.FZ(list, @"The value exceeds the maximum value allowed of {0}.", new object[] { 8 });
+                CollectionChecks.AddFormatted(list, @"The value exceeds the maximum value allowed of {0}.", new object[] { 8 });
             }
             return CollectMessages(list, messages, false) == 0;
         }
@@ -360,7 +360,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
                         isValid = (RationalFraction.ZA(values.Last(), value) && RationalFraction.ZA(value, Si535xGlobals.Divider2048) || values.Contains(value));
                         if (!IsFractionInRange(value.N, value.D))
                         {
-                            CollectionChecks.FZ(list, @"Unable to represent the value of {0}kHz as frequency synthesizer multiplier.", new object[] { value.LF() });
+                            CollectionChecks.AddFormatted(list, @"Unable to represent the value of {0}kHz as frequency synthesizer multiplier.", new object[] { value.LF() });
                         }
                     }
                     catch (Exception)
@@ -374,12 +374,12 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
                 {
                     if (integerMode)
                     {
-                        CollectionChecks.FZ(list, @"Value of {0}kHz is not integer divisible by {1}kHz and resulting value {2}MHz outside of recommended range.", new object[] { Si535xGlobals.Fraction6.LF(), Si535xGlobals.Divider254.GF(), value.GF() });
+                        CollectionChecks.AddFormatted(list, @"Value of {0}kHz is not integer divisible by {1}kHz and resulting value {2}MHz outside of recommended range.", new object[] { Si535xGlobals.Fraction6.LF(), Si535xGlobals.Divider254.GF(), value.GF() });
                     }
                     else
                     {
                         String allowed = String.Join(@", ", Si535xGlobals.IntegerFractions.Select((fraction) => fraction.LF()));
-                        CollectionChecks.FZ(list, @"Value {2}kHz not among allowed frequency multipliers [{0}] or not exact ratio between {1}kHz and {2}kHz.", new object[] { allowed, Si535xGlobals.Divider2048, value.LF() });
+                        CollectionChecks.AddFormatted(list, @"Value {2}kHz not among allowed frequency multipliers [{0}] or not exact ratio between {1}kHz and {2}kHz.", new object[] { allowed, Si535xGlobals.Divider2048, value.LF() });
                     }
                 }
             }
@@ -407,19 +407,19 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
                     // both messages.
                     if (!IsFractionInRange(value.N, value.D))
                     {
-                        CollectionChecks.FZ(list, @"MD1 Value of {0}kHz results in resulting VCO frequency incompatible with device.", new object[] { value.LF() });
+                        CollectionChecks.AddFormatted(list, @"MD1 Value of {0}kHz results in resulting VCO frequency incompatible with device.", new object[] { value.LF() });
                     }
                 }
                 if (!isValid)
                 {
                     if (integerMode)
                     {
-                        CollectionChecks.FZ(list, @"Value of {0}kHz is not integer divisible by {1}kHz and resulting value {2}MHz outside of recommended range.", new object[] { Si535xGlobals.Fraction6.LF(), Si535xGlobals.Divider254.GF(), value.GF() });
+                        CollectionChecks.AddFormatted(list, @"Value of {0}kHz is not integer divisible by {1}kHz and resulting value {2}MHz outside of recommended range.", new object[] { Si535xGlobals.Fraction6.LF(), Si535xGlobals.Divider254.GF(), value.GF() });
                     }
                     else
                     {
                         String allowed = String.Join(@", ", Si535xGlobals.IntegerFractions.Select((fraction) => fraction.LF()));
-                        CollectionChecks.FZ(list, @"Value {2}kHz not among allowed frequency multipliers [{0}] or not exact ratio between {1}kHz and {2}kHz.", new object[] { allowed, Si535xGlobals.Divider2048, value.LF() });
+                        CollectionChecks.AddFormatted(list, @"Value {2}kHz not among allowed frequency multipliers [{0}] or not exact ratio between {1}kHz and {2}kHz.", new object[] { allowed, Si535xGlobals.Divider2048, value.LF() });
                     }
                 }
             }
@@ -435,7 +435,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
             // Rejects values above 7.
             if (value > 7)
             {
-                CollectionChecks.FZ(list, @"The value exceeds the maximum value allowed of {0}.", new object[] { 128 });
+                CollectionChecks.AddFormatted(list, @"The value exceeds the maximum value allowed of {0}.", new object[] { 128 });
             }
             return CollectMessages(list, messages, false) == 0;
         }
@@ -450,14 +450,14 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
             // IComparable<T>. A null value reports "not specified" instead of being compared.
             if ((object)value != null)
             {
-                if (value.CompareTo(FractionHelper.OZ<T>(minimum, value, maximum)) != 0)
+                if (value.CompareTo(FractionHelper.Clamp<T>(minimum, value, maximum)) != 0)
                 {
-                    CollectionChecks.FZ(list, @"{0} value {1} should be aligned with {2} and not overlap with {3}.", new object[] { name, minimum, maximum, value });
+                    CollectionChecks.AddFormatted(list, @"{0} value {1} should be aligned with {2} and not overlap with {3}.", new object[] { name, minimum, maximum, value });
                 }
             }
             else
             {
-                CollectionChecks.FZ(list, @"{0} value not specified.", new object[] { name });
+                CollectionChecks.AddFormatted(list, @"{0} value not specified.", new object[] { name });
             }
             return CollectMessages(list, messages, false) == 0;
         }
@@ -477,7 +477,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
             {
                 if (target != null)
                 {
-                    result = CollectionChecks.RZ<T>(source, target);
+                    result = CollectionChecks.AddAll<T>(source, target);
                 }
                 else
                 {

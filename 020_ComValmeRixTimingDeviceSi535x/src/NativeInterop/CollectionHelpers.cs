@@ -18,25 +18,15 @@ namespace NativeInterop
          return skip_nulls ? source.Where(item => item != null) : source;
       }
 
-      internal static IEnumerable<T> AZ<T>(IEnumerable<T> source, bool skip_nulls)
-      {
-         return OrEmpty(source, skip_nulls);
-      }
-
       internal static bool IsNullOrEmpty<T>(IEnumerable<T> source, bool skip_nulls)
       {
          return !OrEmpty(source, skip_nulls).Any();
       }
 
-      internal static bool ZZ<T>(IEnumerable<T> source, bool skip_nulls)
-      {
-         return IsNullOrEmpty(source, skip_nulls);
-      }
-
       /// <summary>
       /// The single item as a sequence.
       /// </summary>
-      internal static IEnumerable<T> WZ<T>(T item)
+      internal static IEnumerable<T> AsSequence<T>(T item)
       {
          return new T[] { item };
       }
@@ -44,7 +34,7 @@ namespace NativeInterop
       /// <summary>
       /// Adds the formatted message to the list.
       /// </summary>
-      internal static void FZ(ICollection<string> list, string format, object[] args)
+      internal static void AddFormatted(ICollection<string> list, string format, object[] args)
       {
          list.Add(Formatter.Format(format, args));
       }
@@ -52,7 +42,7 @@ namespace NativeInterop
       /// <summary>
       /// Adds every item of source to target; returns how many were added.
       /// </summary>
-      internal static int RZ<T>(IEnumerable<T> source, ICollection<T> target)
+      internal static int AddAll<T>(IEnumerable<T> source, ICollection<T> target)
       {
          int count = 0;
          foreach (T item in OrEmpty(source, false))
@@ -67,7 +57,7 @@ namespace NativeInterop
       /// Sets best to the item with the highest score; on a tie the earlier item stays. best is left
       /// as it is when there are no items.
       /// </summary>
-      internal static void GZ<T, TScore>(IEnumerable<T> items, Func<T, TScore> score, ref T best) where TScore : IComparable<TScore>
+      internal static void PickBest<T, TScore>(IEnumerable<T> items, Func<T, TScore> score, ref T best) where TScore : IComparable<TScore>
       {
          bool found = false;
          TScore best_score = default(TScore);
@@ -134,7 +124,7 @@ namespace NativeInterop
       /// <summary>
       /// The smaller of the two; the first on a tie.
       /// </summary>
-      internal static T KZ<T>(T first, T second) where T : IComparable<T>
+      internal static T Lesser<T>(T first, T second) where T : IComparable<T>
       {
          return (second.CompareTo(first) < 0) ? second : first;
       }
@@ -142,7 +132,7 @@ namespace NativeInterop
       /// <summary>
       /// value held within minimum and maximum.
       /// </summary>
-      internal static T OZ<T>(T minimum, T value, T maximum) where T : IComparable<T>
+      internal static T Clamp<T>(T minimum, T value, T maximum) where T : IComparable<T>
       {
          if (value.CompareTo(minimum) < 0)
             return minimum;
@@ -180,7 +170,7 @@ namespace NativeInterop
    /// </summary>
    internal static class TextJoiner
    {
-      internal static string LZ(IEnumerable<string> texts, string separator)
+      internal static string Join(IEnumerable<string> texts, string separator)
       {
          return string.Join(separator ?? string.Empty, CollectionChecks.OrEmpty(texts, true));
       }
@@ -197,11 +187,6 @@ namespace NativeInterop
       internal static IEnumerable<T> Except<T>(IEnumerable<T> items, T excluded) where T : class
       {
          return CollectionChecks.OrEmpty(items, false).Where(item => !ReferenceEquals(item, excluded));
-      }
-
-      internal static IEnumerable<T> KZ<T>(IEnumerable<T> items, T excluded) where T : class
-      {
-         return Except(items, excluded);
       }
    }
 }

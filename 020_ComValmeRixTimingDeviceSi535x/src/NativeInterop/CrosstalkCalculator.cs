@@ -31,7 +31,7 @@ namespace NativeInterop
          {
             if (aggressor.Include_In_Freq_Plan && aggressor.Is_Freq_Valid && aggressor.Is_Supported)
             {
-               var victims = ClockOutputSelector.KZ(outputs, aggressor);
+               var victims = ClockOutputSelector.Except(outputs, aggressor);
 
                foreach (var victim in victims)
                {
