@@ -161,11 +161,11 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
         private void ApplyFrequencySelectState(Si535xEasyDUT dut)
         {
             bool asserted = false;
-            if (EnumHelper.WZ(this.Design_Config.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_0))
+            if (EnumHelper.HasFlag(this.Design_Config.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_0))
             {
                 asserted = this.Plan.Design.Config.Misc.FSEL0_Asserted;
             }
-            else if (EnumHelper.WZ(this.Design_Config.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_1))
+            else if (EnumHelper.HasFlag(this.Design_Config.Pin_Controlled_Functions, PinControlledFunction.Frequency_Select_1))
             {
                 asserted = this.Plan.Design.Config.Misc.FSEL1_Asserted;
             }

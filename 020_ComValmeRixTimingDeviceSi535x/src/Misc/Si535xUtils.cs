@@ -30,13 +30,13 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 
             // An output's own SpreadSpectrum flag is enough. Otherwise only outputs on PLLA
             // inherit spread from the SS pin or from the design-wide feature.
-            if (EnumHelper.WZ(output.Features, ClockOutputFeature.SpreadSpectrum))
+            if (EnumHelper.HasFlag(output.Features, ClockOutputFeature.SpreadSpectrum))
             {
                 return true;
             }
             else
             {
-                if (EnumHelper.WZ(output.Features, ClockOutputFeature.PLLA))
+                if (EnumHelper.HasFlag(output.Features, ClockOutputFeature.PLLA))
                 {
                     if (design.Meta.Is_SS_Pin_Enabled)
                     {
@@ -59,11 +59,11 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
             // VCXO or PLLB both count.
             if (output.Design.Config.Vcxo_Feature_Enabled)
             {
-                if (EnumHelper.WZ(output.Features, ClockOutputFeature.VCXO))
+                if (EnumHelper.HasFlag(output.Features, ClockOutputFeature.VCXO))
                 {
                     return true;
                 }
-                else if (EnumHelper.WZ(output.Features, ClockOutputFeature.PLLB))
+                else if (EnumHelper.HasFlag(output.Features, ClockOutputFeature.PLLB))
                 {
                     return true;
                 }
@@ -174,7 +174,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
             ClockOutputFeature[] result = configs.Select((config) => config.Features).ToArray();
             for (Int32 index = 0; index < result.Length; index++)
             {
-                result[index] = EnumHelper.FZ<ClockOutputFeature>(result[index], ClockOutputFeature.Invert);
+                result[index] = EnumHelper.ClearFlag<ClockOutputFeature>(result[index], ClockOutputFeature.Invert);
             }
             return result;
         }

@@ -244,22 +244,22 @@ namespace NativeInterop
             var mvic = victim_fsel ? StringTable.GetString(21827) : string.Empty;
             var svic = victim_fsel ? StringTable.GetString(21854) : string.Empty;
 
-            if (EnumHelper.WZ(profile, CrosstalkProfile.Fractional))
+            if (EnumHelper.HasFlag(profile, CrosstalkProfile.Fractional))
             {
                builder.GZ(StringTable.GetString(21881), magg, aggressor_name, mvic, victim_name);
             }
 
-            if (EnumHelper.WZ(profile, CrosstalkProfile.VictimFsel))
+            if (EnumHelper.HasFlag(profile, CrosstalkProfile.VictimFsel))
             {
                builder.GZ(StringTable.GetString(21881), magg, aggressor_name, svic, victim_name);
             }
 
-            if (EnumHelper.WZ(profile, CrosstalkProfile.AggressorFsel))
+            if (EnumHelper.HasFlag(profile, CrosstalkProfile.AggressorFsel))
             {
                builder.GZ(StringTable.GetString(21881), saggg, aggressor_name, mvic, victim_name);
             }
 
-            if (EnumHelper.WZ(profile, CrosstalkProfile.BothFsel))
+            if (EnumHelper.HasFlag(profile, CrosstalkProfile.BothFsel))
             {
                builder.GZ(StringTable.GetString(21881), saggg, aggressor_name, svic, victim_name);
             }

@@ -14,15 +14,10 @@ namespace NativeInterop
          return ((Enum)(object)flags).HasFlag((Enum)(object)flag);
       }
 
-      internal static bool WZ<T>(T flags, T flag) where T : struct
-      {
-         return HasFlag(flags, flag);
-      }
-
       /// <summary>
       /// flags with the flag cleared.
       /// </summary>
-      internal static T FZ<T>(T flags, T flag) where T : struct
+      internal static T ClearFlag<T>(T flags, T flag) where T : struct
       {
          long value = Convert.ToInt64(flags) & ~Convert.ToInt64(flag);
          return (T)Enum.ToObject(typeof(T), value);
@@ -31,14 +26,14 @@ namespace NativeInterop
       // The flag tests and edits above under the names the Si535x design code calls them by.
       internal static bool Has<T>(this T flags, T flag) where T : struct, Enum { return HasFlag(flags, flag); }
       internal static bool Contains<T>(this T flags, T flag) where T : struct, Enum { return HasFlag(flags, flag); }
-      internal static T UNSET<T>(this T flags, T flag) where T : struct, Enum { return FZ(flags, flag); }
+      internal static T UNSET<T>(this T flags, T flag) where T : struct, Enum { return ClearFlag(flags, flag); }
       internal static T SET<T>(this T flags, T flag) where T : struct, Enum { return (T)Enum.ToObject(typeof(T), Convert.ToInt64(flags) | Convert.ToInt64(flag)); }
       internal static T Turn<T>(this T flags, T flag, bool on) where T : struct, Enum { return on ? SET(flags, flag) : UNSET(flags, flag); }
 
       /// <summary>
       /// The byte written in hexadecimal (with or without a leading 0x).
       /// </summary>
-      internal static byte WF(string hex)
+      internal static byte ParseHexByte(string hex)
       {
          string text = hex.Trim();
          if (text.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
@@ -49,7 +44,7 @@ namespace NativeInterop
       /// <summary>
       /// Whether bit number bit (0 the lowest) is set.
       /// </summary>
-      internal static bool DA(byte flags, int bit)
+      internal static bool IsBitSet(byte flags, int bit)
       {
          return ((flags >> bit) & 1) != 0;
       }

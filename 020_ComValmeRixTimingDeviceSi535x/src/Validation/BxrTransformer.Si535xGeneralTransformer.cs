@@ -164,9 +164,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
                   // Only the first line that matches the status pattern is used; the method
                   // returns after it, and a log with no status line leaves all status values as
                   // the transform produced them.
-                  byte _Flags = EnumHelper.WF(_StatusMatch.Groups[1].Value);
-                  bool _Flag2 = EnumHelper.DA(_Flags, 2);
-                  bool _Flag3 = EnumHelper.DA(_Flags, 3);
+                  byte _Flags = EnumHelper.ParseHexByte(_StatusMatch.Groups[1].Value);
+                  bool _Flag2 = EnumHelper.IsBitSet(_Flags, 2);
+                  bool _Flag3 = EnumHelper.IsBitSet(_Flags, 3);
                   XmlNodeList _Nodes = result.SelectNodes(StringTable.GetString(233));
                   if (_Nodes == null) {
                      break;
