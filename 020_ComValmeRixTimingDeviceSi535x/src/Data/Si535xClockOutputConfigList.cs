@@ -57,7 +57,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
                     string[] clock_names = clocks.Where(c => !c.Features.HasFlag(ClockOutputFeature.PLLA) && 
                                                              !c.Features.HasFlag(ClockOutputFeature.PLLB))
                                                              .Select(c => c.User_Name).ToArray();
-                    ret.Add_Error(PlanCalc.CLOCK, ERROR_UsesThree + clock_names.FA() + NEWLINE);
+                    ret.Add_Error(PlanCalc.CLOCK, ERROR_UsesThree + clock_names.ToCommaList() + NEWLINE);
                 }
                 else if (num_distinct_features == 2)
                 {
@@ -120,7 +120,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
                     string[] clock_names = clocks.Where(c => !c.Features.HasFlag(ClockOutputFeature.SpreadSpectrum) &&
                                                              !c.Features.HasFlag(ClockOutputFeature.VCXO))
                                                              .Select(c => c.User_Name).ToArray();
-                    DesignCheckIssue issue = ret.Add_Error(PlanCalc.CLOCK, "Too many distinct output features: " + clock_names.FA() + ".");
+                    DesignCheckIssue issue = ret.Add_Error(PlanCalc.CLOCK, "Too many distinct output features: " + clock_names.ToCommaList() + ".");
                 }
             }
 

@@ -234,11 +234,11 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
             XmlElement element = null;
             if (xmlDestination != null)
             {
-                XmlHelper.YZ(xmlDestination.SelectNodes("disoc_cfg"));
+                XmlHelper.RemoveAll(xmlDestination.SelectNodes("disoc_cfg"));
                 element = xmlDestination.OwnerDocument.CreateElement("disoc_cfg");
-                XmlHelper.GZ(element, "N", this.N.LF());
-                XmlHelper.GZ(element, "R", this.Exponent_R.ToString());
-                XmlHelper.GZ(element, "PLL_Source_Identifier", pll_source_identifier.ToString());
+                XmlHelper.SetAttribute(element, "N", this.N.LF());
+                XmlHelper.SetAttribute(element, "R", this.Exponent_R.ToString());
+                XmlHelper.SetAttribute(element, "PLL_Source_Identifier", pll_source_identifier.ToString());
                 xmlDestination.AppendChild(element);
             }
             return element;

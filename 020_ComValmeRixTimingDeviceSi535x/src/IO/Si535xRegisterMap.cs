@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.IO
 		public Si535xRegisterMap()
 			: base(Si535xRegmapRevision.A)
 		{
-			Load_From_XML_Stream<Si535xRegmapData>(AppHelpers.NL("Device_Register_Maps/si535x_registers.xml"));
+			Load_From_XML_Stream<Si535xRegmapData>(AppHelpers.OpenDataFile("Device_Register_Maps/si535x_registers.xml"));
 			foreach (Si535xRegmapSetting setting in base.Settings)
 			{
 				// Setting names are upper-cased so later lookups by name do not depend on the case
@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.IO
 			}
 			// The customer name map is built after the settings are normalized, so it matches
 			// against upper-case names.
-			Create_Name_Map_Via_Simple_CSV_Map(AppHelpers.NL("Device_Register_Maps/si535x_field_mapping.txt"));
+			Create_Name_Map_Via_Simple_CSV_Map(AppHelpers.OpenDataFile("Device_Register_Maps/si535x_field_mapping.txt"));
 		}
 
 		public override bool Include_NVM_Type_In_Reports(PartID part_id)

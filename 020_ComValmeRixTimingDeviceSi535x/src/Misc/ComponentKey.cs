@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 
       public override int GetHashCode()
       {
-         return NativeInterop.ValueComparer.KZ(Component_Type, Identifier);
+         return NativeInterop.ValueComparer.CombineHashCodes(Component_Type, Identifier);
       }
 
       /// <summary>
@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
       /// </summary>
       public override bool Equals(object obj)
       {
-         return NativeInterop.ValueComparer.FZ(this, obj, AreEqual);
+         return NativeInterop.ValueComparer.EqualsAs(this, obj, AreEqual);
       }
 
       /// <summary>

@@ -95,7 +95,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
       {  
          get
          {
-            return NativeInterop.Formatter.GZ(NativeInterop.StringTable.GetString(646), Board_Label_Short, EVB.MCU_Board_Serial_Number, Board_Form_Factor);
+            return NativeInterop.Formatter.Format(NativeInterop.StringTable.GetString(646), Board_Label_Short, EVB.MCU_Board_Serial_Number, Board_Form_Factor);
          }
       }
       #endregion

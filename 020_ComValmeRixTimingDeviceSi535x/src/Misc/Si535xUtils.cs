@@ -470,7 +470,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Misc
         {
             if (throwIfMissing && target == null)
             {
-                throw new ArgumentNullException(MessageText.WZ(@"buffer"), @"Switch.AC4");
+                throw new ArgumentNullException(MessageText.Format(@"buffer"), @"Switch.AC4");
             }
             Int32 result = 0;
             if (source != null)

@@ -45,7 +45,7 @@ namespace NativeInterop
       /// <summary>
       /// True for the texts that mean yes: "true", "yes", "on" or a non-zero number, in any case.
       /// </summary>
-      internal static bool PK(string value)
+      internal static bool IsTrueText(string value)
       {
          if (string.IsNullOrWhiteSpace(value))
             return false;
@@ -73,7 +73,7 @@ namespace NativeInterop
       /// "Device_Register_Maps/si535x_registers.xml": the file beside the program, else the
       /// resource of this assembly built from it.
       /// </summary>
-      internal static Stream NL(string relative_path)
+      internal static Stream OpenDataFile(string relative_path)
       {
          string path = Path.Combine(Repo_Top_Dir, relative_path.Replace('/', Path.DirectorySeparatorChar));
          if (File.Exists(path))
@@ -100,11 +100,6 @@ namespace NativeInterop
          return Format(format, args);
       }
 
-      internal static string GZ(string format, params object[] args)
-      {
-         return Format(format, args);
-      }
-
       /// <summary>
       /// The text repeated count times.
       /// </summary>
@@ -119,7 +114,7 @@ namespace NativeInterop
    /// </summary>
    internal static class ValueComparer
    {
-      internal static int KZ(object first, object second)
+      internal static int CombineHashCodes(object first, object second)
       {
          unchecked
          {
@@ -130,7 +125,7 @@ namespace NativeInterop
       /// <summary>
       /// Equal when other is the same object, or a T that the comparison finds equal.
       /// </summary>
-      internal static bool FZ<T>(T self, object other, Func<T, T, bool> are_equal) where T : class
+      internal static bool EqualsAs<T>(T self, object other, Func<T, T, bool> are_equal) where T : class
       {
          if (ReferenceEquals(self, other))
             return true;
@@ -144,11 +139,6 @@ namespace NativeInterop
    /// </summary>
    internal static class MessageText
    {
-      internal static string WZ(string text)
-      {
-         return text;
-      }
-
       internal static string Format(string text)
       {
          return text;

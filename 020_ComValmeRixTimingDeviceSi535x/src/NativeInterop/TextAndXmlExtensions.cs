@@ -18,7 +18,7 @@ namespace NativeInterop
       }
 
       /// <summary>The names as a comma-separated list (the check messages).</summary>
-      internal static string FA(this string[] names)
+      internal static string ToCommaList(this string[] names)
       {
          return string.Join(", ", names ?? new string[0]);
       }

@@ -9,36 +9,26 @@ namespace NativeInterop
    internal static class XmlHelper
    {
       /// <summary>The text that the path selects (an attribute or a text node), or null.</summary>
-      internal static string KZ(XmlNode node, string path)
+      internal static string GetText(XmlNode node, string path)
       {
          return A.XmlHelper.GetInnerText(node, path);
       }
 
       /// <summary>The element's own text.</summary>
-      internal static string KZ(XmlElement element)
+      internal static string GetText(XmlElement element)
       {
          return A.XmlHelper.InnerText(element);
       }
 
       /// <summary>The element at the path under the given one, created where missing.</summary>
-      internal static XmlElement RZ(XmlElement element, string path)
+      internal static XmlElement GetOrCreateElement(XmlElement element, string path)
       {
          return string.IsNullOrEmpty(path) ? element : A.XmlHelper.CreateNodeHierarchy(element, path);
-      }
-
-      internal static XmlAttribute GZ(XmlElement element, string attribute_name, string value)
-      {
-         return A.XmlHelper.SetOrCreateAttributeNode(element, attribute_name, value);
       }
 
       internal static XmlAttribute SetAttribute(XmlElement element, string attribute_name, string value)
       {
          return A.XmlHelper.SetOrCreateAttributeNode(element, attribute_name, value);
-      }
-
-      internal static uint YZ(XmlNodeList nodes)
-      {
-         return A.XmlHelper.RemoveNodes(nodes);
       }
 
       internal static uint RemoveAll(XmlNodeList nodes)
@@ -56,7 +46,7 @@ namespace NativeInterop
       /// The element part of a path that ends in an attribute ("a/b/@c" gives "a/b"); a path
       /// without an attribute is returned as it is.
       /// </summary>
-      internal static string IZ(string path)
+      internal static string ElementPathOf(string path)
       {
          int at = (path ?? "").LastIndexOf("@", StringComparison.Ordinal);
          if (at < 0)
@@ -68,7 +58,7 @@ namespace NativeInterop
       /// The attribute name a path ends in ("a/b/@c" gives "c"); the last segment when there is no
       /// attribute.
       /// </summary>
-      internal static string DZ(string path)
+      internal static string AttributeNameOf(string path)
       {
          path = path ?? "";
          int at = path.LastIndexOf("@", StringComparison.Ordinal);

@@ -43,9 +43,9 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
          // The path constructor passes null when the schema file does not exist, so a missing
          // schema file surfaces here as an argument error.
          if (transform_schema == null) {
-            throw new ArgumentNullException(MessageText.WZ(StringTable.GetString(301)));
+            throw new ArgumentNullException(MessageText.Format(StringTable.GetString(301)));
          }
-         RootElementName = XmlHelper.KZ(transform_schema, StringTable.GetString(334));
+         RootElementName = XmlHelper.GetText(transform_schema, StringTable.GetString(334));
 
          RootFieldRules = new List<FieldRule>();
          foreach (XmlElement _FieldSchema in transform_schema.SelectNodes(StringTable.GetString(385))) {
@@ -134,7 +134,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
                }
                // The element is attached before its fields are applied, so field rules can resolve
                // their parent paths and condition paths against the element in the tree.
-               XmlHelper.RZ(_Root, _Rule.ParentPath).AppendChild(_Element);
+               XmlHelper.GetOrCreateElement(_Root, _Rule.ParentPath).AppendChild(_Element);
                uint _FieldCount = _Rule.ApplyFieldValues(_Lines, _Element);
             }
 
@@ -230,8 +230,8 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
          /// <param name="schema">The schema element.</param>
          protected TransformRule(TransformEnvironment environment, XmlElement schema) {
             Environment = environment;
-            TargetPath = XmlHelper.KZ(schema, StringTable.GetString(21101));
-            ConditionPath = XmlHelper.KZ(schema, StringTable.GetString(21112));
+            TargetPath = XmlHelper.GetText(schema, StringTable.GetString(21101));
+            ConditionPath = XmlHelper.GetText(schema, StringTable.GetString(21112));
 
             Patterns = new List<Regex>();
             foreach (XmlElement _PatternSchema in schema.SelectNodes(StringTable.GetString(21139))) {
@@ -242,7 +242,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
             foreach (XmlElement _MappingSchema in schema.SelectNodes(StringTable.GetString(21152))) {
                // Adding a second mapping with the same key, ignoring case, throws while the schema
                // is loaded.
-               _Mappings.Add(XmlHelper.KZ(_MappingSchema, StringTable.GetString(21167)), XmlHelper.KZ(_MappingSchema));
+               _Mappings.Add(XmlHelper.GetText(_MappingSchema, StringTable.GetString(21167)), XmlHelper.GetText(_MappingSchema));
             }
             Replacements = new ReplacementMap(_Mappings);
 
@@ -250,7 +250,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
             foreach (XmlElement _RefinerSchema in schema.SelectNodes(StringTable.GetString(21174))) {
                // Refiner specifications are parsed eagerly with failures thrown, so an invalid
                // refiner in the schema fails the constructor rather than a later transform.
-               Refiners.Add(Refiner.Create(XmlHelper.KZ(_RefinerSchema, StringTable.GetString(21189)), true));
+               Refiners.Add(Refiner.Create(XmlHelper.GetText(_RefinerSchema, StringTable.GetString(21189)), true));
             }
          }
 
@@ -359,7 +359,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
 
             // The replacements run in this order because each one works on the output of the one
             // before; reordering them changes the resulting expression.
-            string _RegularExpression = XmlHelper.KZ(_XmlElement);
+            string _RegularExpression = XmlHelper.GetText(_XmlElement);
             _RegularExpression = _RegularExpression.Replace(StringTable.GetString(21042), StringTable.GetString(21045));
             _RegularExpression = _RegularExpression.Replace(StringTable.GetString(21050), StringTable.GetString(21053));
             _RegularExpression = _RegularExpression.Replace(StringTable.GetString(21058), string.Format(StringTable.GetString(21061), StringTable.GetString(21076)));
@@ -430,7 +430,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
                      // Field values found in the section lines are written after the
                      // header-derived values, so a line value replaces one set earlier under the
                      // same name.
-                     XmlHelper.GZ(XmlHelper.RZ(element, _AttributeComponent.ParentPath), _AttributeComponent.ElementName, _FileName);
+                     XmlHelper.SetAttribute(XmlHelper.GetOrCreateElement(element, _AttributeComponent.ParentPath), _AttributeComponent.ElementName, _FileName);
                      _ElementMappingCount++;
                   }
                }
@@ -447,7 +447,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
                   // text; patterns without that group leave it absent.
                   string _Path = match.Groups[StringTable.GetString(21076)].Value;
                   if (!string.IsNullOrEmpty(_Path)) {
-                     XmlHelper.GZ(_File, StringTable.GetString(12982), _Path);
+                     XmlHelper.SetAttribute(_File, StringTable.GetString(12982), _Path);
                   }
                   // Field rules with a fixed source value are applied to the new element before it
                   // is attached to the document.
@@ -470,7 +470,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
 
          {
             get {
-               return XmlHelper.IZ(base.ElementName);
+               return XmlHelper.ElementPathOf(base.ElementName);
             }
          }
 
@@ -478,7 +478,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
 
          {
             get {
-               return XmlHelper.DZ(base.ElementName);
+               return XmlHelper.AttributeNameOf(base.ElementName);
             }
          }
 
@@ -507,7 +507,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
          /// <param name="_Schema">The schema element.</param>
          internal FieldRule(TransformEnvironment _Environment, XmlElement _Schema)
             : base(_Environment, _Schema) {
-            SourceValue = XmlHelper.KZ(_Schema, StringTable.GetString(21223));
+            SourceValue = XmlHelper.GetText(_Schema, StringTable.GetString(21223));
          }
          #endregion
 
@@ -519,7 +519,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
                      // Only rules that declare a fixed source value are applied here; rules with
                      // an empty source value are left to match input lines.
                      if (!string.IsNullOrEmpty(_Cptt.SourceValue)) {
-                        XmlAttribute _XmlAttribute = XmlHelper.GZ(XmlHelper.RZ(element, _Cptt.ParentPath), _Cptt.AttributeName, _Cptt.MapAndRefine(_Cptt.SourceValue, false));
+                        XmlAttribute _XmlAttribute = XmlHelper.SetAttribute(XmlHelper.GetOrCreateElement(element, _Cptt.ParentPath), _Cptt.AttributeName, _Cptt.MapAndRefine(_Cptt.SourceValue, false));
                         ++_AttributeMappingCount;
                      }
                   }
@@ -585,7 +585,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
          /// <param name="match">Specifies the argument the child class is going to understand.</param>
          protected Refiner(Match match) {
             if (match == null || !match.Success) {
-               throw new ArgumentException(string.Format(StringTable.GetString(21395), MessageText.WZ(StringTable.GetString(21518))));
+               throw new ArgumentException(string.Format(StringTable.GetString(21395), MessageText.Format(StringTable.GetString(21518))));
             }
             this.Match = match;
          }
@@ -622,7 +622,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
          /// <param name="throwOnFailure">Specifies whether to throw an exception if the specification string cannot be parsed into a refiner.</param>
          internal static Refiner Create(string specification, bool throwOnFailure) {
             if (specification == null)
-               throw new ArgumentNullException(MessageText.WZ(StringTable.GetString(21240)));
+               throw new ArgumentNullException(MessageText.Format(StringTable.GetString(21240)));
 
             Refiner _Result = null;
             lock (Instances) {
@@ -673,7 +673,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
          internal override string Refine(string value, bool isFullPath) {
             // Any value the helper rejects maps to one fixed string and everything else maps to
             // the other, so the input text itself is never returned.
-            if (!AppHelpers.PK(value)) {
+            if (!AppHelpers.IsTrueText(value)) {
                return StringTable.GetString(21529);
             } else {
                return StringTable.GetString(21540);
