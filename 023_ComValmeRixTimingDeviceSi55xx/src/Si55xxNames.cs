@@ -17,16 +17,15 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     public static class Si55xxNames
     {
         // Enum labels: DFL is the label shown, IFL the short name, YT the mode's label.
-        public static string GD(this Si55xxDCODividerID id) { return ReflectionHelper.ValueLabel1(id); }
+        public static string Display(this Si55xxDCODividerID id) { return ReflectionHelper.ValueLabel1(id); }
         public static string Display(this Si55xxOutputDividerID id) { return ReflectionHelper.ValueLabel1(id); }
         public static string Display(this Si55xxPLLID id) { return ReflectionHelper.ValueLabel1(id); }
         public static string Description(this Si55xxPLLID id) { return ReflectionHelper.ValueLabel1(id); }
         public static string ToDescription(this Si55xxOutputDividerID id) { return ReflectionHelper.ValueLabel1(id); }
         public static string ToShortName(this Si55xxOutputDividerID id) { return ReflectionHelper.ValueLabel2(id); }
         public static string Py_Output_Divider_String(this Si55xxOutputDividerID id) { return ReflectionHelper.ValueLabel2(id); }
-        public static string BA(this Si55xxClockSwitchMode mode) { return ReflectionHelper.LabelText<YTAttribute>(mode); }
+        public static string ToStringLong(this Si55xxClockSwitchMode mode) { return ReflectionHelper.LabelText<YTAttribute>(mode); }
         // The config views' names for the same labels.
-        public static string ToStringLong(this Si55xxClockSwitchMode mode) { return BA(mode); }
         public static string ToDescription(this Si55xxHoldoverReferenceType type) { return ReflectionHelper.ValueLabel1(type); }
         public static string MappedString(this Si55xxOutputDividerID id) { return ReflectionHelper.ValueLabel1(id); }
         public static string Get_String_Magic_Version_Label(this Com.ValmeRix.Timing.Device.Si55xx.Misc.Si55xxDeviceRevision revision) { return ReflectionHelper.ValueLabel1(revision); }
@@ -68,16 +67,16 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static string ToMetric_Prefix(this double? value, int min_decimals, int max_decimals) { return ToFormattedString(value, min_decimals, max_decimals); }
         public static string To_String(this double value, int min_decimals, int max_decimals) { return ToFormattedString(value, min_decimals, max_decimals); }
         public static string RoundEng(this double value) { return ToFormattedString(value); }
-        public static string QZ(this double volts) { return HKL.GetVolt(volts); }
-        public static string GA(this double seconds_per_second) { return HKL.GetUnitValue(seconds_per_second, HKL.UnitID.SecondsPerSecond); }
-        public static string YZ(this DateTime date) { return date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
+        public static string ToVoltText(this double volts) { return HKL.GetVolt(volts); }
+        public static string ToSecondsPerSecondText(this double seconds_per_second) { return HKL.GetUnitValue(seconds_per_second, HKL.UnitID.SecondsPerSecond); }
+        public static string ToReportDate(this DateTime date) { return date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
 
         // Files and resources.
         public static string CombinePath(this string path, string name) { return Path.Combine(path, name); }
         /// <summary>The resource of that name beside the type (in its assembly).</summary>
         public static Stream LoadResource(this Type type, string name) { return type.Assembly.NL(name); }
         /// <summary>Writes the text to the file; a path that starts with $ is taken under the temp folder.</summary>
-        public static void WO(this string path, string text)
+        public static void Write_To_File(this string path, string text)
         {
             if (path.StartsWith("$"))
                 path = Path.Combine(Path.GetTempPath(), path.Substring(1));
@@ -86,9 +85,6 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         }
 
         // Second names of members.
-        public static void EFZ(this Si55xxReferenceConfig reference, MGL log) { reference.Write_Summary(log); }
-        public static void AAZ(this Si55xxInputConfig input, Si55xxDesign design, int index) { input.Attach_To_Design(design, index); }
-        public static TValue PKZ<TKey, TValue>(this IDictionary<TKey, TValue> dict, TKey key) { return ClassExtensions.GetValueOrDefault(dict, key); }
         public static void VY(this Si55xxPhaseDelayForDivider delay, Si55xxOutputConfig output) { delay.Attach(output); }
         /// <summary>An output is bound again to its supply group (the groups are made anew when the package changes).</summary>
         public static void _design_post_initialize(this Si55xxOutputConfig output, Si55xxDesign design) { output.Assign_Supply_Group(design); }

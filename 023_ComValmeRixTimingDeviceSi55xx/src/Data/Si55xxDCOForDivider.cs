@@ -51,7 +51,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         {
             get 
             {
-                string result = ID.GD();
+                string result = ID.Display();
                 Si55xxPLLConfig pll = Design.Meta.DCO_Divider_PLL(ID);
                 if (pll != null) result += " (" + pll.User_Name + " PLL)";
                 return result;
@@ -60,7 +60,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
         public string Label_Short
         {
-            get { return ID.GD(); }
+            get { return ID.Display(); }
         }
 
         public string Label_PLL

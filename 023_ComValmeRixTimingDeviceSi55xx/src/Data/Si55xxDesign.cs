@@ -360,7 +360,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     result = planner_version.ToString();
                     if (this.Planner_Date != null)
                     {
-                        result += " (SVN " + Planner_Date.Value.YZ() + ")";
+                        result += " (SVN " + Planner_Date.Value.ToReportDate() + ")";
                     }
                     else if (this.Py.Source_Type == PyFreqPlannerCodeSource.USB)
                     {
@@ -454,7 +454,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
             sb.DZ(Si55xx.IO.Resources.JSON.Report_Heading_Miscellaneous);
             sb.GZ();            
-            Config.Reference.EFZ(sb);   
+            Config.Reference.Write_Summary(sb);   
             sb.GZ();
             
             sb.DZ("Anti-Pulling");
@@ -565,7 +565,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 if (og.Mode == Si55xxOutputGroupModeID.Off)
                     sb.OZ("Disabled");
                 else
-                    sb.OZ(og.Voltage.QZ());
+                    sb.OZ(og.Voltage.ToVoltText());
                 sb.GZ();
                 sb.GZ();
                 foreach (var output in og.Outputs)
@@ -622,9 +622,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     sb.GZ("  Midlock Enable: {0}", pll.Midlock_Enable.WL());
                     sb.GZ("  Ramp on Initial Lock: {0}", pll.Ramp_Initial_Lock.ToDetailedString());
                     sb.GZ("Input Switching");
-                    sb.GZ("  Clock-to-Clock Switching: {0}", pll.Clock_Switch_Mode.BA());
+                    sb.GZ("  Clock-to-Clock Switching: {0}", pll.Clock_Switch_Mode.ToStringLong());
                     sb.GZ("  Ramping: {0}", pll.Ramp_Switching.ToDetailedString());
-                    sb.GZ("  PPI Slope: {0}", (pll.Supports_PPI_Slope ? pll.PPI_Slope.GA() : "(unsupported)"));
+                    sb.GZ("  PPI Slope: {0}", (pll.Supports_PPI_Slope ? pll.PPI_Slope.ToSecondsPerSecondText() : "(unsupported)"));
                     sb.GZ("Holdover");
                     sb.GZ("  Ramping on Holdover Exit: {0}", pll.Ramp_Holdover_Exit.ToDetailedString() );
                     sb.GZ("  Set on Exit: {0}", pll.Auto_Set_Holdover.WL());
@@ -1691,7 +1691,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 {
                     var device_rev = Die_Revision_For_Write.ToString();
                     var text = timers.FZ();
-                    ("$" + device_rev + "\\CBPro\\input.txt").WO(text);
+                    ("$" + device_rev + "\\CBPro\\input.txt").Write_To_File(text);
                     hash["CaptureChip"] = text;
                     this.Py.Set_Part_Metadata(hash);
                 }

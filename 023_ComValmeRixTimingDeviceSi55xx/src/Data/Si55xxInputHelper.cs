@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         {
             // Yields null when the design has no loop with this ID; the indexer on Inputs is
             // reached only when the loop exists.
-            return Design.Config.PLLs.PKZ(pll_id)?.Inputs[Clock.Name];
+            return A.ClassExtensions.GetValueOrDefault(Design.Config.PLLs, pll_id)?.Inputs[Clock.Name];
         }
 
         public A.YYL PLLs_Assigned_To_Names()

@@ -328,7 +328,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 		internal void Attach_Design(Si55xxDesign design)
 		{
 			base.Design = design;
-			this.Clock.AAZ(design, -1);
+			this.Clock.Attach_To_Design(design, -1);
 		}
 
 		internal void Write_Summary(A.MGL log)
