@@ -116,8 +116,8 @@ namespace A
 			this.design = design;
 			TimingUIUtils.Bind_Clock_Controls(design, rootGrid);
 			crystalSelectionControl.SetDesign(design, PFF.ZZ(1579));
-			vcxoControl.ZZ(design);
-			spreadSpectrumControl.ZZ(design);
+			vcxoControl.Initialize(design);
+			spreadSpectrumControl.Set_Design(design);
 			if (design.Part_ID == PartID.Si5345 || design.Part_ID == PartID.Si5348)
 			{
 				vcxoControl.Visibility = System.Windows.Visibility.Visible;

@@ -36,8 +36,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls.Feature
             Feature_Source_Combo_Edit.Feature = ClockOutputFeature.SpreadSpectrum;
         }
 
-        // The names the input select controls call Set_Design by (LNA's ZZ, Si535xInputSelectControl's SetDesign).
-        public void ZZ(Si535xDesign design) { Set_Design(design); }
+        // The name the input select control calls Set_Design by (Si535xInputSelectControl's SetDesign).
         public void SetDesign(Si535xDesign design) { Set_Design(design); }
 
         public void Set_Design(Si535xDesign design)

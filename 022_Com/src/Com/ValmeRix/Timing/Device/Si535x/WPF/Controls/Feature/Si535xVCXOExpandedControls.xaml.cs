@@ -29,8 +29,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.WPF.Controls.Feature {
 			this.Feature_Source_Combo_Edit.Feature = ClockOutputFeature.VCXO;
 		}
 
-		// The names the input select controls call Initialize by (LNA's ZZ, Si535xInputSelectControl's SetDesign).
-		public void ZZ(Si535xDesign design) { Initialize(design); }
+		// The name the input select control calls Initialize by (Si535xInputSelectControl's SetDesign).
 		public void SetDesign(Si535xDesign design) { Initialize(design); }
 
 		public void Initialize(Si535xDesign design) {
