@@ -9,38 +9,38 @@ namespace A {
         /// </summary>
         public enum ReportKind { WZ, ZZ, AZ }
         public enum ZSZ { WZ, ZZ }
-        protected VTZ WZ;
-        protected ISingleDeviceDesignWithPlan ZZ;
+        protected VTZ Report;
+        protected ISingleDeviceDesignWithPlan Design;
         private ReportKind reportKind;
         public DesignReport(ISingleDeviceDesignWithPlan design, ReportKind kind) {
-            LZ(design, kind);
+            Build(design, kind);
         }
         /// <summary>
-        /// A subclass must call LZ before KZ, or WZ is still null.
+        /// A subclass must call Build before Export_To_Pdf, or Report is still null.
         /// </summary>
         protected DesignReport() {
 
         }
-        public void KZ(string path) {
-            this.WZ.ExportToPdf(path);
+        public void Export_To_Pdf(string path) {
+            this.Report.ExportToPdf(path);
         }
-        public void KZ(string path, DevExpress.XtraPrinting.PdfExportOptions options) {
-            this.WZ.ExportToPdf(path, options);
+        public void Export_To_Pdf(string path, DevExpress.XtraPrinting.PdfExportOptions options) {
+            this.Report.ExportToPdf(path, options);
         }
-        protected void LZ(ISingleDeviceDesignWithPlan design, ReportKind kind) {
+        protected void Build(ISingleDeviceDesignWithPlan design, ReportKind kind) {
             try {
                 // ZRL.FZ is set only while the report is built. The finally block clears it even
                 // when a step throws.
                 ZRL.FZ = default(ZRL.UBL);
-                this.ZZ = design;
-                this.WZ = new VTZ();
+                this.Design = design;
+                this.Report = new VTZ();
                 this.reportKind = kind;
                 MGL text = new MGL();
                 Boolean includeSettings;
                 switch (kind) {
-                    case ReportKind.AZ: includeSettings = this.ZZ.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Datasheet); break;
-                    case ReportKind.WZ: includeSettings = this.ZZ.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Release); break;
-                    case ReportKind.ZZ: includeSettings = this.ZZ.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Customer); break;
+                    case ReportKind.AZ: includeSettings = this.Design.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Datasheet); break;
+                    case ReportKind.WZ: includeSettings = this.Design.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Release); break;
+                    case ReportKind.ZZ: includeSettings = this.Design.Include_Settings_In_CBPro_Design_Report(DesignReportUse.Customer); break;
                     default: throw new ArgumentOutOfRangeException("kind");
                 }
                 DesignTextReportOpts options = new DesignTextReportOpts {
@@ -54,7 +54,7 @@ namespace A {
                 };
                 // The plain-text report is built first because its trimmed text is placed into the
                 // HTML body through XKL.YZ.
-                text.OZ(FZ(options));
+                text.OZ(Body_Text(options));
                 MGL html = new MGL();
                 html.GZ(ESZ.ZZ(1444));
                 html.GZ(ESZ.ZZ(1491));
@@ -64,11 +64,11 @@ namespace A {
                 html.GZ(ESZ.ZZ(1886), XKL.YZ(text.ToString().Trim()));
                 html.GZ(ESZ.ZZ(1913), design.Part_Name_Graded);
                 html.GZ(ESZ.ZZ(2693));
-                this.WZ.RZ.Html = html.ToString();
-                OZ(this.WZ.GZ, ESZ.ZZ(2997), design.Part_Name_Graded);
-                OZ(this.WZ.YZ, ESZ.ZZ(3016), reportKind == ReportKind.AZ ? design.Part_Name_Base : design.OPN);
+                this.Report.RZ.Html = html.ToString();
+                Replace_Placeholder(this.Report.GZ, ESZ.ZZ(2997), design.Part_Name_Graded);
+                Replace_Placeholder(this.Report.YZ, ESZ.ZZ(3016), reportKind == ReportKind.AZ ? design.Part_Name_Base : design.OPN);
                 // Year comes from the local clock at build time.
-                OZ(this.WZ.BZ, ESZ.ZZ(3023), DateTime.Now.Year);
+                Replace_Placeholder(this.Report.BZ, ESZ.ZZ(3023), DateTime.Now.Year);
 
             } finally {
                 ZRL.FZ = null;
@@ -77,10 +77,10 @@ namespace A {
         /// <summary>
         /// Virtual so a subclass can supply different body text.
         /// </summary>
-        protected virtual String FZ(DesignTextReportOpts options) {
-            return ZZ.ToDetailedString(options);
+        protected virtual String Body_Text(DesignTextReportOpts options) {
+            return Design.ToDetailedString(options);
         }
-        protected void OZ(DevExpress.XtraReports.UI.XRLabel label, String key, Object value) {
+        protected void Replace_Placeholder(DevExpress.XtraReports.UI.XRLabel label, String key, Object value) {
             // Replaces every occurrence of the key wrapped in ESZ.ZZ(3032) on both sides. The text
             // is unchanged if none is found, and a null value throws.
             label.Text = label.Text.Replace(ESZ.ZZ(3032) + key + ESZ.ZZ(3032), value.ToString());

@@ -3,7 +3,7 @@ using Com.ValmeRix.Timing.Device.IO;
 using System;
 namespace A {
     public static class DesignReportExtensions {
-        public static void WZ(this ISingleDeviceDesignWithPlan design, string path, DesignReport.ReportKind kind = DesignReport.ReportKind.WZ) {
+        public static void Export_Design_Report(this ISingleDeviceDesignWithPlan design, string path, DesignReport.ReportKind kind = DesignReport.ReportKind.WZ) {
             // Works on a clone, so the caller's design keeps its own ID and grade. The cast throws
             // if the design is not ICloneable.
             ISingleDeviceDesignWithPlan copy = (ISingleDeviceDesignWithPlan)((ICloneable)design).Clone();
@@ -11,7 +11,7 @@ namespace A {
             copy.OPN_Grade = null;
 
             DesignReport report = new DesignReport(copy, kind);
-            report.KZ(path);
+            report.Export_To_Pdf(path);
         }
     }
 }

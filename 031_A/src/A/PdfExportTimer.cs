@@ -4,7 +4,7 @@ namespace A {
         public PdfExportTimer() {
 
         }
-        public static void WZ() {
+        public static void Time_Pdf_Export() {
             // Times one PDF export of FSZ with fixed HTML and logs the elapsed time.
             OYL stopwatch = new OYL(true);
             new A.FSZ { OZ = { Html = ESZ.ZZ(3205) } }.ExportToPdf(ESZ.ZZ(3519), null);

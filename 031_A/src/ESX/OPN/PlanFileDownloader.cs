@@ -14,22 +14,22 @@ namespace ESX.OPN
 
         public class RequestParams : PlanFileWriter.WriteRequest
         {
-            public ISingleDeviceDesignWithPlan DesignFile { get { return WZ; } set { WZ = value; } }
-            public string OPN_Grade { get { return ZZ; } set { ZZ = value; } }
-            public string OPN { get { return AZ; } set { AZ = value; } }
-            public byte OPN_Revision { get { return FZ; } set { FZ = value; } }
-            public string Device_Revision { get { return KZ; } set { KZ = value; } }
-            public RequestMode Mode { get { return (RequestMode)LZ; } set { LZ = (PlanFileWriter.FileDestination)value; } }
-            public string Dest_Dir { get { return OZ; } set { OZ = value; } }
+            public ISingleDeviceDesignWithPlan DesignFile { get { return Design; } set { Design = value; } }
+            public string OPN_Grade { get { return Grade; } set { Grade = value; } }
+            public string OPN { get { return Part_Number; } set { Part_Number = value; } }
+            public byte OPN_Revision { get { return Part_Revision; } set { Part_Revision = value; } }
+            public string Device_Revision { get { return Die_Revision; } set { Die_Revision = value; } }
+            public RequestMode Mode { get { return (RequestMode)Destination; } set { Destination = (PlanFileWriter.FileDestination)value; } }
+            public string Dest_Dir { get { return Folder; } set { Folder = value; } }
         }
 
         public class Results
         {
             public readonly PlanFileWriter.WrittenPlan Plan;
             public Results(PlanFileWriter.WrittenPlan plan) { Plan = plan; }
-            public string OPN { get { return Plan.WZ; } }
-            public Dictionary<FileID, string> Files { get { return Plan.ZZ; } }
-            public string Folder { get { return Plan.AZ; } }
+            public string OPN { get { return Plan.OPN; } }
+            public Dictionary<FileID, string> Files { get { return Plan.Paths; } }
+            public string Folder { get { return Plan.Folder; } }
         }
 
         public PlanFileDownloader(RequestParams options) : base(options)
@@ -38,7 +38,7 @@ namespace ESX.OPN
 
         public Results Download()
         {
-            return new Results(AZ());
+            return new Results(Write_Files());
         }
     }
 }
