@@ -76,7 +76,7 @@ public class Combinations<T0> : ISelectionCollection<T0>, System.Collections.Gen
 						current.Add(parent.items[index]);
 						// In other modes a false repeats the same item. For {a,b} with lowerIndex
 						// 2 this gives {a,a}, {a,b} and {b,b}.
-						if (parent.BZ == SelectionRepetition.WZ)
+						if (parent.Type == SelectionRepetition.WZ)
 						{
 							index++;
 						}
@@ -98,15 +98,15 @@ public class Combinations<T0> : ISelectionCollection<T0>, System.Collections.Gen
 
 	private int lowerIndex;
 
-	public long GZ
+	public long Count
 	{
 		get
 		{
-			return selector.GZ;
+			return selector.Count;
 		}
 	}
 
-	public SelectionRepetition BZ
+	public SelectionRepetition Type
 	{
 		get
 		{
@@ -114,7 +114,7 @@ public class Combinations<T0> : ISelectionCollection<T0>, System.Collections.Gen
 		}
 	}
 
-	public int RZ
+	public int UpperIndex
 	{
 		get
 		{
@@ -122,7 +122,7 @@ public class Combinations<T0> : ISelectionCollection<T0>, System.Collections.Gen
 		}
 	}
 
-	public int YZ
+	public int LowerIndex
 	{
 		get
 		{

@@ -169,7 +169,7 @@ public class Permutations<T0> : ISelectionCollection<T0>, System.Collections.Gen
 
 	private SelectionRepetition type;
 
-	public long GZ
+	public long Count
 	{
 		get
 		{
@@ -177,7 +177,7 @@ public class Permutations<T0> : ISelectionCollection<T0>, System.Collections.Gen
 		}
 	}
 
-	public SelectionRepetition BZ
+	public SelectionRepetition Type
 	{
 		get
 		{
@@ -185,7 +185,7 @@ public class Permutations<T0> : ISelectionCollection<T0>, System.Collections.Gen
 		}
 	}
 
-	public int RZ
+	public int UpperIndex
 	{
 		get
 		{
@@ -193,7 +193,7 @@ public class Permutations<T0> : ISelectionCollection<T0>, System.Collections.Gen
 		}
 	}
 
-	public int YZ
+	public int LowerIndex
 	{
 		get
 		{

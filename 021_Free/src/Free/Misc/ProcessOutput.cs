@@ -34,15 +34,15 @@ namespace Free.Misc
 	}
 
 	/// <summary>
-	/// A collection of selections (combinations, permutations): GZ how many there are, BZ the kind,
-	/// RZ the number of items chosen from, YZ the number chosen.
+	/// A collection of selections (combinations, permutations): how many there are, the kind, the
+	/// number of items chosen from and the number chosen.
 	/// </summary>
 	public interface ISelectionCollection<T> : System.Collections.Generic.IEnumerable<System.Collections.Generic.IList<T>>
 	{
-		long GZ { get; }
-		SelectionRepetition BZ { get; }
-		int RZ { get; }
-		int YZ { get; }
+		long Count { get; }
+		SelectionRepetition Type { get; }
+		int UpperIndex { get; }
+		int LowerIndex { get; }
 	}
 }
 
