@@ -16,12 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Data
             AppendLine(format, args);
         }
 
-        public void GZ(string format, params object[] args)
-        {
-            AppendLine(format, args);
-        }
-
-        public void GZ(int depth, string format, params object[] args)
+        public void Add(int depth, string format, params object[] args)
         {
             AppendLine(depth, format, args);
         }

@@ -57,17 +57,17 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
 		public override String ToString()
 		{
 			IReportWriter report = new IReportWriter();
-			report.GZ(StringTable.GetString(11871), new Object[] { Index });
+			report.Add(StringTable.GetString(11871), new Object[] { Index });
 			if (!Is_Used)
 			{
-				report.GZ(StringTable.GetString(11880));
+				report.Add(StringTable.GetString(11880));
 			}
 			else
 			{
-				report.GZ(StringTable.GetString(11899), new Object[] { RationalFraction.KA(Value, null) ? StringTable.GetString(11924) : Value.ToDividerString(RationalFraction.HOL.Integer_Output_Divider, 16) });
+				report.Add(StringTable.GetString(11899), new Object[] { RationalFraction.KA(Value, null) ? StringTable.GetString(11924) : Value.ToDividerString(RationalFraction.HOL.Integer_Output_Divider, 16) });
 				foreach (Si535xClockOutputConfig Si535xClockOutputConfig in Outputs)
 				{
-					report.GZ(StringTable.GetString(11939), new Object[] { Si535xClockOutputConfig.ToStringWithLabel(RationalFraction.FormatMode.Design_Specification_Verbose, RationalFraction.HOL.Integer_Output_Divider, 16) });
+					report.Add(StringTable.GetString(11939), new Object[] { Si535xClockOutputConfig.ToStringWithLabel(RationalFraction.FormatMode.Design_Specification_Verbose, RationalFraction.HOL.Integer_Output_Divider, 16) });
 				}
 			}
 			return report.ToString();

@@ -123,18 +123,18 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
 
         internal void WriteSummary(IReportWriter writer, int indent, IReportContext context)
         {
-            writer.GZ(indent++, "Input {0}:", new object[] { this.Index });
-            writer.GZ(indent, "  Clock type = {0}", new object[] { this.Input_Clock_Type });
-            writer.GZ(indent, "  Frequency  = {0}", new object[] { this.Frequency.ToFreqString(RationalFraction.FormatMode.AUTO, RationalFraction.HOL.Decimal, 0x10) });
+            writer.Add(indent++, "Input {0}:", new object[] { this.Index });
+            writer.Add(indent, "  Clock type = {0}", new object[] { this.Input_Clock_Type });
+            writer.Add(indent, "  Frequency  = {0}", new object[] { this.Frequency.ToFreqString(RationalFraction.FormatMode.AUTO, RationalFraction.HOL.Decimal, 0x10) });
             if (this.Input_Clock_Type == Com.ValmeRix.Timing.Device.Si535x.Misc.InputClockType.CLKIN)
             {
-                writer.GZ(indent, "  Prescaler  = {0} (P exponent = {1})", new object[] { this.PDivider, this.Exponent_P });
+                writer.Add(indent, "  Prescaler  = {0} (P exponent = {1})", new object[] { this.PDivider, this.Exponent_P });
             }
             // PhaseDetectorFrequency may be null here, and that makes this call throw.
-            writer.GZ(indent, "  Fpfd       = {0}", new object[] { this.PhaseDetectorFrequency.ToFreqString(RationalFraction.FormatMode.AUTO, RationalFraction.HOL.Decimal, 0x10) });
+            writer.Add(indent, "  Fpfd       = {0}", new object[] { this.PhaseDetectorFrequency.ToFreqString(RationalFraction.FormatMode.AUTO, RationalFraction.HOL.Decimal, 0x10) });
             if (this.Input_Clock_Type == Com.ValmeRix.Timing.Device.Si535x.Misc.InputClockType.Crystal)
             {
-                writer.GZ(indent, "  Load Cap   = {0}", new object[] { this.Load_Capacitance });
+                writer.Add(indent, "  Load Cap   = {0}", new object[] { this.Load_Capacitance });
             }
         }
 

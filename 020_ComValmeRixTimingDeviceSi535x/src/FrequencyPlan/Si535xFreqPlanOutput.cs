@@ -200,23 +200,23 @@ namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan
 
         internal void WriteSummary(IReportWriter writer, int indent, IReportContext context)
         {
-            writer.GZ(indent++, "Output {0}:", new object[] { this.Index });
-            writer.GZ(indent, "  Features        = {0}", new object[] { this.Features });
-            writer.GZ(indent, "  Disable Mode    = {0}", new object[] { this.Design_Config.Disabled_State });
-            writer.GZ(indent, "  R divider       = {0} (R exponent = {1})", new object[] { this.RDivider, this.Exponent_R });
+            writer.Add(indent++, "Output {0}:", new object[] { this.Index });
+            writer.Add(indent, "  Features        = {0}", new object[] { this.Features });
+            writer.Add(indent, "  Disable Mode    = {0}", new object[] { this.Design_Config.Disabled_State });
+            writer.Add(indent, "  R divider       = {0} (R exponent = {1})", new object[] { this.RDivider, this.Exponent_R });
             if (this.FSel_Enabled)
             {
                 // Indentation increases for the FSEL block and steps back one level for the
                 // alternate heading before stepping in again.
-                writer.GZ(indent++, "  --- FSEL pair ---", new object[0]);
+                writer.Add(indent++, "  --- FSEL pair ---", new object[0]);
             }
-            writer.GZ(indent, "  Frequency       = {0}", new object[] { this.Frequency.ToFreqString(RationalFraction.FormatMode.AUTO, RationalFraction.HOL.Decimal, 0x10) });
-            writer.GZ(indent, "  N Divider       = {0}", new object[] { this.N.ToDividerString(RationalFraction.HOL.Decimal, 0x10) });
+            writer.Add(indent, "  Frequency       = {0}", new object[] { this.Frequency.ToFreqString(RationalFraction.FormatMode.AUTO, RationalFraction.HOL.Decimal, 0x10) });
+            writer.Add(indent, "  N Divider       = {0}", new object[] { this.N.ToDividerString(RationalFraction.HOL.Decimal, 0x10) });
             if (this.FSel_Enabled)
             {
-                writer.GZ(--indent, "  --- FSEL Alternate ---", new object[0]);
-                writer.GZ(++indent, "  N Divider       = {0}", new object[] { this.FSel_N.ToDividerString(RationalFraction.HOL.Decimal, 0x10) });
-                writer.GZ(indent, "  Frequency       = {0}", new object[] { this.FSel_Frequency.ToFreqString(RationalFraction.FormatMode.AUTO, RationalFraction.HOL.Decimal, 0x10) });
+                writer.Add(--indent, "  --- FSEL Alternate ---", new object[0]);
+                writer.Add(++indent, "  N Divider       = {0}", new object[] { this.FSel_N.ToDividerString(RationalFraction.HOL.Decimal, 0x10) });
+                writer.Add(indent, "  Frequency       = {0}", new object[] { this.FSel_Frequency.ToFreqString(RationalFraction.FormatMode.AUTO, RationalFraction.HOL.Decimal, 0x10) });
             }
         }
 

@@ -246,22 +246,22 @@ namespace NativeInterop
 
             if (EnumHelper.HasFlag(profile, CrosstalkProfile.Fractional))
             {
-               builder.GZ(StringTable.GetString(21881), magg, aggressor_name, mvic, victim_name);
+               builder.Add(StringTable.GetString(21881), magg, aggressor_name, mvic, victim_name);
             }
 
             if (EnumHelper.HasFlag(profile, CrosstalkProfile.VictimFsel))
             {
-               builder.GZ(StringTable.GetString(21881), magg, aggressor_name, svic, victim_name);
+               builder.Add(StringTable.GetString(21881), magg, aggressor_name, svic, victim_name);
             }
 
             if (EnumHelper.HasFlag(profile, CrosstalkProfile.AggressorFsel))
             {
-               builder.GZ(StringTable.GetString(21881), saggg, aggressor_name, mvic, victim_name);
+               builder.Add(StringTable.GetString(21881), saggg, aggressor_name, mvic, victim_name);
             }
 
             if (EnumHelper.HasFlag(profile, CrosstalkProfile.BothFsel))
             {
-               builder.GZ(StringTable.GetString(21881), saggg, aggressor_name, svic, victim_name);
+               builder.Add(StringTable.GetString(21881), saggg, aggressor_name, svic, victim_name);
             }
 
             return builder.ToString();
