@@ -472,7 +472,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             {
                 // The base setters run through Si55xxUtils.WZ with this design for both
                 // Frequency_User and Mode.
-                Si55xxUtils.WZ(this.Design, () => base.Frequency_User = value);
+                Si55xxUtils.Run_Without_Resetting_Unadjustables(this.Design, () => base.Frequency_User = value);
             }
         }
         
@@ -485,7 +485,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             
             set 
             {
-                Si55xxUtils.WZ(this.Design, () => base.Mode = value);
+                Si55xxUtils.Run_Without_Resetting_Unadjustables(this.Design, () => base.Mode = value);
             }
         }
 

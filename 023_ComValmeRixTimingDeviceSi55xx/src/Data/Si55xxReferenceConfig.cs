@@ -46,7 +46,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 			}
 			set
 			{
-				Si55xxUtils.WZ(base.Design, delegate
+				Si55xxUtils.Run_Without_Resetting_Unadjustables(base.Design, delegate
 				{
 					// The new type is stored before the plan is flagged for recalculation, so the
 					// recalculation sees the new type.

@@ -56,7 +56,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             // deserializing. A non-Custom preset is cleared instead of recalculating, because the
             // preset's Dual_Reference no longer matches; clearing Mode_ID triggers the
             // recalculation itself.
-            set { Si55xxUtils.WZ(Design, () => { if (TLZ(Dual_Reference_Key, value)) { if (Design?.Is_Constructing_Or_Deserializing == false) { if (Mode_ID != null && Mode_ID != Si55xxTopologyModeID.Custom) { Mode_ID = null; return; } Design.OnFreqPlanNeedsCalc(); } } }); }
+            set { Si55xxUtils.Run_Without_Resetting_Unadjustables(Design, () => { if (TLZ(Dual_Reference_Key, value)) { if (Design?.Is_Constructing_Or_Deserializing == false) { if (Mode_ID != null && Mode_ID != Si55xxTopologyModeID.Custom) { Mode_ID = null; return; } Design.OnFreqPlanNeedsCalc(); } } }); }
         }
         public bool Triple_Loop
         {
@@ -67,7 +67,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         public Si55xxDualReferenceModeID Dual_Reference_Mode
         {
             get { return SLZ<Si55xxDualReferenceModeID>(Dual_Reference_Mode_Key); }
-            set { Si55xxUtils.WZ(Design, () => { TLZ(Dual_Reference_Mode_Key, value); }); }
+            set { Si55xxUtils.Run_Without_Resetting_Unadjustables(Design, () => { TLZ(Dual_Reference_Mode_Key, value); }); }
         }
         public string Triple_Loop_Label
         {
@@ -156,7 +156,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             // Enabling forces PLL A into phase buildout unless the design is loading; disabling
             // leaves PLL A as it is. The recalculation request runs even when the value did not
             // change.
-            set { Si55xxUtils.WZ(Design, () => { if (TLZ(Anti_PTP_Enable_Key, value)) { if (value) { if (Design?.Is_Constructing_Or_Deserializing == false) Design.Config.PLLs[Si55xxPLLID.A].Clock_Switch_Mode = Si55xxClockSwitchMode.PhaseBuildout; } } Design?.OnFreqPlanNeedsCalc(); }); }
+            set { Si55xxUtils.Run_Without_Resetting_Unadjustables(Design, () => { if (TLZ(Anti_PTP_Enable_Key, value)) { if (value) { if (Design?.Is_Constructing_Or_Deserializing == false) Design.Config.PLLs[Si55xxPLLID.A].Clock_Switch_Mode = Si55xxClockSwitchMode.PhaseBuildout; } } Design?.OnFreqPlanNeedsCalc(); }); }
         }
         /// <summary>
         /// Anti_PTP supported only if there is a triple loop (dual reference, JA mode)

@@ -506,8 +506,6 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         /// assigned input to two, and resets bandwidths only where the PLL's default bandwidth
         /// changed.
         /// </summary>
-        // The name the settings' setters call it by.
-        internal static void WZ(Si55xxDesign self, Action action) => Run_Without_Resetting_Unadjustables(self, action);
 
         internal static void Run_Without_Resetting_Unadjustables(Si55xxDesign self, Action action)
         {
