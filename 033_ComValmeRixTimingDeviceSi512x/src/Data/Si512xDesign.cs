@@ -400,7 +400,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 						// when that item is a write. The count still rises for read items and
 						// other kinds.
 						if (++count % 5 == 0 && item.AZ == RegisterScriptItemKind.Write)
-							TimingLogger.OnProgressBarUpdate(dut.USB, count, MessageFormatter.GZ(StringDecoder.GetString(17280), ((RegisterEntry)item).WZ));
+							TimingLogger.OnProgressBarUpdate(dut.USB, count, MessageFormatter.Format(StringDecoder.GetString(17280), ((RegisterEntry)item).WZ));
 						dut.Process_Register_Script_Item(item);
 					}
 				}
@@ -548,7 +548,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 				this.Plan = new Si512xFreqPlan(this);
 				Plan.Recommended_Crystal = null;
 				Plan.Recommend_Successful = false;
-				Plan.Error = MessageFormatter.GZ("No legal Frequency Plan");
+				Plan.Error = MessageFormatter.Format("No legal Frequency Plan");
 				return;
 			}
 
