@@ -340,7 +340,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
             // order, each on the previous result, so their order in the schema matters.
             string _RefinedName = _MappedName;
             if (Environment != null) {
-               _RefinedName = Environment.FZ(_RefinedName);
+               _RefinedName = Environment.Expand(_RefinedName);
             }
             foreach (Refiner refiner in Refiners) {
                _RefinedName = refiner.Refine(_RefinedName, _IsFullPath);
@@ -637,7 +637,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
                                      where match.Success
                                      select new { Type = kvp.Key, Match = match }).FirstOrDefault();
                   if (_FirstMatch != null) {
-                     _Result = RefinerFactory.WZ<Refiner, Match>(_FirstMatch.Type, _FirstMatch.Match);
+                     _Result = RefinerFactory.Create<Refiner, Match>(_FirstMatch.Type, _FirstMatch.Match);
                      Instances.Add(specification, _Result);
                   }
                }

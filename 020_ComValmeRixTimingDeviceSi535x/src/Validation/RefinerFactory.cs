@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
 
    /// <summary>Creates instances through their bound constructor, public or not, that takes one argument.</summary>
    internal static class RefinerFactory {
-      internal static T WZ<T, TArg>(Type type, TArg argument) where T : class {
+      internal static T Create<T, TArg>(Type type, TArg argument) where T : class {
          if (type == null) {
             throw new ArgumentNullException("type");
          }

@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Si535x.Validation {
       }
 
       /// <summary>The value with its %NAME% variables replaced.</summary>
-      internal string FZ(string value) {
+      internal string Expand(string value) {
          if (string.IsNullOrEmpty(value)) {
             return value;
          }
