@@ -3,7 +3,7 @@ using System;
 namespace A
 {
 	/// <summary>
-	/// The capture of the planner's input for the EVB's debug files (on while enabled): FZ gives
+	/// The capture of the planner's input for the EVB's debug files (on while enabled): Captured_Text gives
 	/// what was captured. Nothing in this code writes into it, so the capture is empty.
 	/// </summary>
 	public sealed class PlannerInputCapture : IDisposable
@@ -15,7 +15,7 @@ namespace A
 
 		public bool Enabled { get; private set; }
 
-		public string FZ()
+		public string Captured_Text()
 		{
 			return string.Empty;
 		}

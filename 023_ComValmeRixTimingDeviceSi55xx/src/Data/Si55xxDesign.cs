@@ -1690,7 +1690,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 using (var timers = new PlannerInputCapture(false, PyCBProEngine.Enable_Capture_In_Debug_Mode))
                 {
                     var device_rev = Die_Revision_For_Write.ToString();
-                    var text = timers.FZ();
+                    var text = timers.Captured_Text();
                     ("$" + device_rev + "\\CBPro\\input.txt").Write_To_File(text);
                     hash["CaptureChip"] = text;
                     this.Py.Set_Part_Metadata(hash);
