@@ -145,7 +145,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 
 		Si512xFreqPlan Clone_And_Set_Design(Si512xFreqPlan plan)
 		{
-			Si512xFreqPlan freqPlan = ObjectSerializer.OF<Si512xFreqPlan>(plan);
+			Si512xFreqPlan freqPlan = ObjectSerializer.Clone_By_Serializer<Si512xFreqPlan>(plan);
 			freqPlan.Post_Deserialize(this);
 			return freqPlan;
 		}
@@ -717,7 +717,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 			var referencedAssembly = Assembly.GetExecutingAssembly();
 			// Locked defaults load from an embedded resource named after the part ID. If the
 			// resource for a part is absent, this lookup fails.
-			return ObjectSerializer.NL(referencedAssembly, "Si512x" + @" Locked Defaults/" + idAsStr + ".xml");
+			return ObjectSerializer.Open_Resource(referencedAssembly, "Si512x" + @" Locked Defaults/" + idAsStr + ".xml");
 		}
 
 		#endregion

@@ -13,13 +13,13 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 	internal static class ObjectSerializer
 	{
 		/// <summary>A copy of the object, written out and read back by its XML serializer.</summary>
-		public static T OF<T>(T value)
+		public static T Clone_By_Serializer<T>(T value)
 		{
 			return A.GeneralUtils.CloneBySerializer(value);
 		}
 
 		/// <summary>A data file built into the assembly; a folder in the name is a dot in the resource name.</summary>
-		public static Stream NL(Assembly assembly, string filename)
+		public static Stream Open_Resource(Assembly assembly, string filename)
 		{
 			var wanted = filename.Replace('/', '.').Replace('\\', '.');
 			var name = assembly.GetManifestResourceNames().FirstOrDefault(n => n == wanted || n.EndsWith("." + wanted));
@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Si512x.IO
 		/// <summary>A data file built into this library (the register map Si512xRegisterMap loads).</summary>
 		public static Stream GetResourceStream(string filename)
 		{
-			return NL(typeof(ObjectSerializer).Assembly, filename);
+			return Open_Resource(typeof(ObjectSerializer).Assembly, filename);
 		}
 	}
 }
