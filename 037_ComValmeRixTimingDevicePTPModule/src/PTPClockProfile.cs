@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
         ITUT_G_8275_1,
         [Display(Name = "ITU-T G.8275.2")]
         ITUT_G_8275_2,
-        // Members the PTP module's profile page names that the first commit lacks.
+        // Members that the PTP module's profile page names, with values of their own.
         Owner_Master_only,
         Owner_Master_and_Slave,
         G8271d1_cc,

@@ -5,7 +5,7 @@ using Com.ValmeRix.Timing.Misc;
 
 namespace A
 {
-	// The short names under which the Si538x configurations (026) call the base library's helpers.
+	// The short names under which the Si538x configurations call the base library's helpers.
 	public static partial class IBL
 	{
 		/// <summary>Swaps the two values.</summary>

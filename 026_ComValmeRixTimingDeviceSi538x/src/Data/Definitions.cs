@@ -230,7 +230,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         Lvds,
         Lvpecl,
         Cml,
-        // Kept as the one alias: the first commit's [XmlEnum] spells it ("CMOS").
+        // Kept as the one alias: the [XmlEnum] spells it ("CMOS").
         CMOS = Pulsed_CMOS,
     }
 
@@ -397,7 +397,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         // The DCO control's name for the 1 PPS firmware's general-purpose DCO on each PLL: a value of its own.
         Per_PLL_General_Purpose,
 
-        // The Si538x UI's names (028): the DCO's control (pins, registers or both) values of their own
+        // The Si538x UI's names: the DCO's control (pins, registers or both) values of their own
         Pins,
         Registers,
         Pins_And_Registers,
@@ -446,7 +446,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// </summary>
         VddCore = default(int),
         V3P3,
-        // Members the callers name that the first commit lacks (values of their own):
+        // Members that callers name, with values of their own:
         // the pad power editors' choices.
         PowerDown,
         PowerUp,

@@ -1,8 +1,8 @@
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
     /// <summary>
-    /// The DCO settings' messages in the part's localized string resources, which the first commit
-    /// does not hold: every entry reads as empty.
+    /// The DCO settings' messages in the part's localized string resources, which are not
+    /// shipped: every entry reads as empty.
     /// </summary>
     internal static class LOC
     {

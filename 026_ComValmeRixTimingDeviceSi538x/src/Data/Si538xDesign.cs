@@ -434,7 +434,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         public bool Is_Gen2_Or_Higher() => Gen >= Si538xGenerationID.Second;
 
-        // The design's change handlers under the names the event wiring (Si538xDesign.9) uses.
+        // The design's change handlers under the names the event wiring (Si538xDesign.VersionsAndPatches) uses.
         void On_PLLConfig_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) { Handle_PLL_PropertyChanged(sender, e); }
 
         void On_ClockOutput_Format_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) { Handle_ClockOutputFormat_PropertyChanged(sender, e); }

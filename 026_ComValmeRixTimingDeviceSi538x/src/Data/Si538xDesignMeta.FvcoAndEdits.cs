@@ -246,7 +246,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             return new HertzRangeDouble(info.PTE_Fvco_Min, info.PTE_Fvco_Max);
         }
 
-        // Hardware_PLLs_Available_Indexes and Hardware_PLLs_Available_Names are built from Si538xDesignMeta.9.cs.
+        // Hardware_PLLs_Available_Indexes and Hardware_PLLs_Available_Names are built in Si538xDesignMeta.AvailablePLLs.cs.
 
         /// <summary>
         /// True if FOTF Tool is supported

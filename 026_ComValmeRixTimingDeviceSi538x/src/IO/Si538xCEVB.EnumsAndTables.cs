@@ -57,7 +57,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             RAIL_3P3V,
             // Names the Si538x code uses: the same value where only the spelling differs, else a value of its own
             MSEL,
-            // The Si538x UI's name (028): no channel, a value of its own
+            // The Si538x UI's name: no channel, a value of its own
             Invalid,
         }
         [Serializable]
@@ -66,7 +66,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             VDD_DUT_CORE, VDD_DUT_3P3V, VDD_S, VDD_0, VDD_1, VDD_2, VDD_3, VDD_4, VDD_5, VDD_6, VDD_7, VDD_8, VDD_9,
             // Names the Si538x code uses: a value of its own
             None,
-            // The Si538x UI's names (028): the isolator and LDO inputs, values of their own
+            // The Si538x UI's names: the isolator and LDO inputs, values of their own
             Isolator_Analog, Linear_Div_Analog_Vin, Linear_Div_Dig_Vin,
             // The timing card's two regulators (the PIO power fix window): values of their own
             R0 = Linear_Div_Dig_Vin + 1, R1,

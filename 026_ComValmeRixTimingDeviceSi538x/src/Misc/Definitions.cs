@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         Si5382,
         Si5387,
         Si538xM,
-        // The Si538x UI's architecture names (028): values of their own
+        // The Si538x UI's architecture names: values of their own
         PILL,
         GAPLL,
         G4,
@@ -106,7 +106,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         RevD = D,
         D_0 = D,
         Si5341D = D,
-        // The interrupt-mask host's die revision (028): a value of its own (the code does not place it)
+        // The interrupt-mask host's die revision: a value of its own (the code does not place it)
         C5 = Rev15 + 1,
     }
 

@@ -2,7 +2,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {
     /// <summary>
     /// The VCO calculator's messages in the part's string resources (SI538X.Resources and
-    /// MIS.Resources), which the first commit does not hold: every entry reads as empty.
+    /// MIS.Resources), which are not shipped: every entry reads as empty.
     /// </summary>
     internal static class SI538X
     {

@@ -8,5 +8,5 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         A, B,
         // The Si5388 mode view's replacement variant: a value of its own
         A8_ReplaceB,
-        /* The Si538x wizard helper's and communication page's variants (028): values of their own */ Si5384_NonADPLL = A8_ReplaceB + 1, Si5389 };
+        /* The Si538x wizard helper's and communication page's variants: values of their own */ Si5384_NonADPLL = A8_ReplaceB + 1, Si5389 };
 }

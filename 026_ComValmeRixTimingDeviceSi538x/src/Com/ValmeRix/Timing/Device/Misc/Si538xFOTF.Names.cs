@@ -11,8 +11,8 @@ using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;
 
 namespace Com.ValmeRix.Timing.Device.Misc
 {
-    // The names under which the FOTF pieces call each other: the obfuscated pieces (.2, .7) and
-    // the readable ones (.cs, .Code, .5) name the same members two ways.
+    // The names under which the FOTF pieces call each other: the obfuscated pieces (UpdateWrites,
+    // AltPlans) and the readable ones (Si538xFOTF.cs, NDividerFvco, PLLFvco) name the same members two ways.
     public partial class Si538xFOTF
     {
         // The file name prefix of the run's reports.
