@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             /// expander pin that enables it, and either the pins that select its level or a fixed
             /// level. Every rail except VDD_DUT_3P3V passes null for the fixed level.
             /// </summary>
-            void AZ()
+            void FiveOutputPartInfo()
             {
                 // Only some entries use this constant; others write Port as a literal 0 or 1.
                 // Changing it moves only the entries that reference it.

@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                               /// must be called for the entries to exist; the shown constructors do
                               /// not call it.
                               /// </summary>
-                              void KZ()
+                              void FourOutputPartInfo()
                                 {
                                 // Each regulator maps to two monitor channels, one at the pin and
                                 // one at the regulator. It also names an expander pin for enable

@@ -29,18 +29,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             this.Initialize_Board(board_id);
         }
 
-        // Initialize_Board's names for the setups: the DUT signal tables and the voltage-mux
-        // tables. The obfuscator's names run W, Z, A, F, K, L, O, G, B, R, Y, I, D, Q, S, J, E,
-        // H, C, M, U in declaration order (027's TMK); S to U are these seven, in the order the
-        // signal tables and then the mux tables stand in these files.
-        private void SJ() { AddDefaultDUT_Signals_Si5380(); }
-        private void JJ() { Initialize_DUT_Signals(); }
-        private void EJ() { Setup_Voltage_Muxes_EB4_To_EB7P(); }
-        private void HJ() { Setup_Voltage_Muxes_EB5P_1(); }
-        private void CJ() { Setup_Voltage_Muxes_EB5P_2(); }
-        private void MJ() { Setup_Voltage_Muxes_EB7_8(); }
-        private void UJ() { Setup_Voltage_Muxes_EB8_Rev_1_0(); }
-
         /// <summary>A filter of the addresses the DUT may be written at (LL).</summary>
         public interface IDUTWriteFilter
         {
@@ -51,15 +39,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         // every address may be written.
         private IDUTWriteFilter LL = null;
 
-        /// <summary>Measure_Regulator's measurement of one regulator (ZZ) on this board (WZ).</summary>
-        private sealed class LGF
+        /// <summary>Measure_Regulator's measurement of one regulator on this board.</summary>
+        private sealed class TwoPinRegulatorMeasurer
         {
-            public Si538xCEVB WZ;
-            public RegulatorID ZZ;
+            public Si538xCEVB Owner;
+            public RegulatorID Regulator;
 
-            public RegulatorMeasurement AZ()
+            public RegulatorMeasurement Measure()
             {
-                return WZ.Measure_Regulator_2pin_Scheme(ZZ);
+                return Owner.Measure_Regulator_2pin_Scheme(Regulator);
             }
         }
     }

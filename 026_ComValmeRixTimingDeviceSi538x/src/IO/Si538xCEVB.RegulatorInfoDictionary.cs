@@ -31,13 +31,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 else if (pid == PartID.Si5380B)
                 { FiveOutputPartInfo(); }
                 else if (pid == PartID.Si5382A || pid == PartID.Si5382D)
-                { Six_Or_EightOutputInfo(); }
+                { AddRegulators(); }
                 else
                 {
                     switch (variant)
                     {
                         case BoardVariantID.TenOutput:
-                            ZZ();
+                            TenOutputInfo();
                             break;
                         case BoardVariantID.FourOutput:
                             FourOutputInfo();
@@ -56,12 +56,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             /// </summary>
             public override RegulatorID? ID_VDD { get { return RegulatorID.VDD_DUT_CORE; } }
             public override RegulatorID? ID_VDDA { get { return RegulatorID.VDD_DUT_3P3V; } }
-
-            // The part-specific tables, under the names this constructor uses: ZZ is the ten-output
-            // table, KZ, AZ and AddRegulators the seven-, seven-plus-VDD_S and eight-plus-VDD_S ones.
-            private void FourOutputPartInfo() { KZ(); }
-            private void FiveOutputPartInfo() { AZ(); }
-            private void Six_Or_EightOutputInfo() { AddRegulators(); }
 
             /// <summary>
             /// All five supplies sit on expander 1; only VDD_DUT_3P3V is added with no level

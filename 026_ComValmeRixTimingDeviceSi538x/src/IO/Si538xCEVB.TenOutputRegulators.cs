@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
       /// channels, the expander output that enables it, and either its level-select pins or a fixed
       /// voltage. Each RegulatorID is added once here.
       /// </summary>
-      void ZZ()
+      void TenOutputInfo()
       {
         // This rail passes null for the level-select pins and gives RegulatorVoltageID.V3P30 as
         // its fixed voltage, so it has no 2.5 V / 3.3 V choice.

@@ -107,12 +107,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
         public override RegulatorMeasurement Measure_Regulator(RegulatorID regulator_id)
         {
-            LGF measurement = new LGF();
-            measurement.WZ = this;
-            measurement.ZZ = regulator_id;
+            TwoPinRegulatorMeasurer measurement = new TwoPinRegulatorMeasurer();
+            measurement.Owner = this;
+            measurement.Regulator = regulator_id;
             // In fast mode the message is left empty, which skips formatting it.
-            string message = base.Fast_Mode > 0 ? "" : HYL.GZ(XDF.ZZ(186794), new object[] { measurement.ZZ });
-            return this.Run_And_Log_And_Return<RegulatorMeasurement>(message, new Func<RegulatorMeasurement>(measurement.AZ));
+            string message = base.Fast_Mode > 0 ? "" : HYL.GZ(XDF.ZZ(186794), new object[] { measurement.Regulator });
+            return this.Run_And_Log_And_Return<RegulatorMeasurement>(message, new Func<RegulatorMeasurement>(measurement.Measure));
         }
 
         /// <summary>
@@ -157,31 +157,31 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             // to the OneOutput or FourOutput setup, and any other variant throws.
             if (this.Board_ID == (PartID)34 || this.Board_ID == (PartID)64)
             {
-                this.JJ();
-                this.MJ();
+                this.Initialize_DUT_Signals();
+                this.Setup_Voltage_Muxes_EB7_8();
             }
             else if (this.Board_ID == (PartID)36)
             {
-                this.JJ();
-                this.CJ();
+                this.Initialize_DUT_Signals();
+                this.Setup_Voltage_Muxes_EB5P_2();
             }
             else if (this.Board_ID == (PartID)54 || this.Board_ID == (PartID)50)
             {
-                this.JJ();
-                this.UJ();
+                this.Initialize_DUT_Signals();
+                this.Setup_Voltage_Muxes_EB8_Rev_1_0();
             }
             else
             {
                 BoardVariantID variant = base.Board.Variant_ID;
                 if (variant == BoardVariantID.OneOutput)
                 {
-                    this.JJ();
-                    this.HJ();
+                    this.Initialize_DUT_Signals();
+                    this.Setup_Voltage_Muxes_EB5P_1();
                 }
                 else if (variant == BoardVariantID.FourOutput)
                 {
-                    this.SJ();
-                    this.EJ();
+                    this.AddDefaultDUT_Signals_Si5380();
+                    this.Setup_Voltage_Muxes_EB4_To_EB7P();
                 }
                 else
                 {
