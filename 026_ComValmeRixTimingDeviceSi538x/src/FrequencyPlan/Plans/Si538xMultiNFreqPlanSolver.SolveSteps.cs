@@ -89,12 +89,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
             return Calculate_N_And_R_Dividers(design, fvco, m, outputs);
         }
 
-        // The FOTF tool's name for it.
-        internal NAndRDividers UL(Si538xDesign design, RationalFraction fvco, RationalFraction m, IEnumerable<Si538xClockOutputConfig> outputs)
-        {
-            return Calculate_N_And_R_Dividers(design, fvco, m, outputs);
-        }
-
         protected IEnumerable<uint> Candidate_Int_R(RationalFraction fvco, RationalFraction frequency)
         {
             return Allowable_R_Divider_Values(fvco, frequency);

@@ -72,8 +72,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
         }
 
         /// <summary>
-        /// Maps each edit target to its alternate plans. BA and VFF treat the list order as the
-        /// plan order, with the first and last entries handled specially by VFF.
+        /// Maps each edit target to its alternate plans. Generate_Performance_Report and VFF treat the
+        /// list order as the plan order, with the first and last entries handled specially by VFF.
         /// </summary>
         public class PlanDictionary : Dictionary<EditTargetID, List<Si538xFOTF.AltPlan>>
         {
@@ -151,19 +151,19 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// <summary>
         /// Writes the comparison outputs for one target: a summary sheet (or, for a DSPLL, the call
         /// on WKL instead), one sheet per design, a settings sheet, and a text file. All file names
-        /// start from the prefix in the WZ field plus the target name.
+        /// start from the run folder prefix plus the target name.
         /// </summary>
-        private void BA(IList<Si538xFOTF.AltPlan> WZ, Si538xFOTF.EditTarget ZZ)
+        private void Generate_Performance_Report(IList<Si538xFOTF.AltPlan> WZ, Si538xFOTF.EditTarget ZZ)
         {
             ELL eLL;
-            string ext = this.WZ + ZZ.Name + A.XDF.ZZ(105297);
+            string ext = this.Run_Folder_Prefix + ZZ.Name + A.XDF.ZZ(105297);
             string str = ext + A.XDF.ZZ(112357);
             // The base design goes at index 0 and the alternate plans follow in list order. The
             // Values arrays in compareResult are indexed in this same order, so Values[i] below
             // lines up with si538xDesigns[i].
             List<Si538xDesign> list = new List<Si538xDesign>()
 			{
-				this.FZ
+				this.Base_Design
 			};
             list.AddRange(Enumerable.Select<Si538xFOTF.AltPlan, Si538xDesign>(WZ, Si538xFOTF.c.PZ ?? (Si538xFOTF.c.PZ = new Func<Si538xFOTF.AltPlan, Si538xDesign>(Si538xFOTF.c.WZ.VA))));
             List<Si538xDesign> si538xDesigns = list;
@@ -178,8 +178,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 registerTable.Add(new string[] { str2 });
                 settingTable.Add(new string[] { str2 });
             }
-            List<RegisterScriptWrite> list1 = this.KZ(this.FZ, ZZ, compareResult.Settings);
-            List<RegisterScriptWrite> registerOnlySettings = this.LZ(this.FZ, ZZ, compareResult.Settings);
+            List<RegisterScriptWrite> list1 = this.Get_Fixed_Settings(this.Base_Design, ZZ, compareResult.Settings);
+            List<RegisterScriptWrite> registerOnlySettings = this.Get_Variable_Settings(this.Base_Design, ZZ, compareResult.Settings);
             // DSPLL targets skip the combined summary sheet built in the else branch.
             if (ZZ.Type == Si538xFOTF.EditTargetType.DSPLL)
             {
@@ -190,7 +190,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 eLL = ELL.AA(str);
                 eLL.BA(A.XDF.ZZ(107635) + ZZ.Name + A.XDF.ZZ(112416), new object[0]);
                 eLL.BA(A.XDF.ZZ(112473), new object[0]);
-                this.WA(eLL, WZ);
+                this.Write_Control_Explanation(eLL, WZ);
                 eLL.UZ(registerTable);
                 if (Enumerable.Any<RegisterScriptWrite>(list1))
                 {
@@ -218,7 +218,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                     eLL.UZ(yYL1);
                 }
                 eLL.BA(A.XDF.ZZ(112568), new object[0]);
-                foreach (RegisterScriptWrite registerOnlySetting in this.LZ(this.FZ, ZZ, compareResult.Settings))
+                foreach (RegisterScriptWrite registerOnlySetting in this.Get_Variable_Settings(this.Base_Design, ZZ, compareResult.Settings))
                 {
                     YYL yYL2 = new YYL();
                     yYL2.WA(A.XDF.ZZ(108674), new object[] { registerOnlySetting.WZ });
@@ -239,11 +239,11 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 eLL = ELL.AA(ext + A.XDF.ZZ(112638) + str3 + A.XDF.ZZ(112671));
                 eLL.BA(A.XDF.ZZ(107635) + ZZ.Name + A.XDF.ZZ(112680) + str3, new object[0]);
                 eLL.BA(A.XDF.ZZ(112473), new object[0]);
-                this.WA(eLL, WZ);
+                this.Write_Control_Explanation(eLL, WZ);
                 eLL.BA(A.XDF.ZZ(112473), new object[0]);
                 Si538xDesign item = si538xDesigns[i];
-                string str4 = this.SZ(item, ZZ, this.ZA(WZ));
-                this.NZ(eLL, Regex.Split(str4, Environment.NewLine));
+                string str4 = this.Describe_Target(item, ZZ, this.AnyAltRoutes(WZ));
+                this.Write_Lines(eLL, Regex.Split(str4, Environment.NewLine));
                 // DSPLL sheets carry an extra mask column and extra header lines, since a register
                 // can also hold bits that belong to other PLLs.
                 if (ZZ.Type == Si538xFOTF.EditTargetType.DSPLL)
@@ -259,7 +259,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 if (Enumerable.Any<RegisterScriptWrite>(list1))
                 {
                     eLL.BA(A.XDF.ZZ(112476), new object[0]);
-                    this.OA(eLL, list1);
+                    this.Write_Registers(eLL, list1);
                 }
                 eLL.BA(A.XDF.ZZ(112525), new object[0]);
                 foreach (DesignComparer.RegisterInfo registerInfo1 in Enumerable.Where<DesignComparer.RegisterInfo>(compareResult.Registers, Si538xFOTF.c.VZ ?? (Si538xFOTF.c.VZ = new Func<DesignComparer.RegisterInfo, bool>(Si538xFOTF.c.WZ.ZF))))
@@ -303,20 +303,20 @@ namespace Com.ValmeRix.Timing.Device.Misc
                     eLL.UZ(yYL3);
                 }
                 eLL.BA(A.XDF.ZZ(112568), new object[0]);
-                this.OA(eLL, registerOnlySettings);
+                this.Write_Registers(eLL, registerOnlySettings);
                 eLL.NZ();
             }
             eLL = ELL.AA(ext + A.XDF.ZZ(113001));
             eLL.BA(A.XDF.ZZ(107635) + ZZ.Name + A.XDF.ZZ(113056), new object[0]);
             eLL.BA(A.XDF.ZZ(112473), new object[0]);
-            this.WA(eLL, WZ);
+            this.Write_Control_Explanation(eLL, WZ);
             eLL.UZ(settingTable);
             // Setting names are shown in the customer form for the base design's part. Each value
             // column then follows the same base-then-plans order.
             foreach (DesignComparer.SettingInfo settingInfo in Enumerable.Where<DesignComparer.SettingInfo>(compareResult.Settings, Si538xFOTF.c.NZ ?? (Si538xFOTF.c.NZ = new Func<DesignComparer.SettingInfo, bool>(Si538xFOTF.c.WZ.AF))))
             {
                 YYL yYL4 = new YYL();
-                string str5 = this.FZ.Reg_Map.Customer_Display_Name(this.FZ.Part_ID, settingInfo.Name);
+                string str5 = this.Base_Design.Reg_Map.Customer_Display_Name(this.Base_Design.Part_ID, settingInfo.Name);
                 yYL4.Add(new string[] { str5 });
                 foreach (ulong? nullable1 in settingInfo.Values)
                 {
@@ -325,22 +325,22 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 eLL.UZ(yYL4);
             }
             eLL.NZ();
-            File.WriteAllText(ext + A.XDF.ZZ(113148), this.DZ(ZZ, WZ));
+            File.WriteAllText(ext + A.XDF.ZZ(113148), this.Build_Target_Report(ZZ, WZ));
         }
 
         /// <summary>
         /// Recomputes the N divider and its R dividers in an alternate plan, using the base
         /// design's VCO frequency.
         /// </summary>
-        private void RA(Si538xFOTF.AltPlan WZ)
+        private void Compute_Max_Nx(Si538xFOTF.AltPlan WZ)
         {
             int index = WZ.Target.Index;
             List<Si538xClockOutputConfig> outputs = WZ.Design.Plan.N[index].Outputs;
             // N is derived from the first output on this divider only. The solver then fits R
             // dividers for all of that divider's outputs around that N.
             Si538xClockOutputConfig item = outputs.First<Si538xClockOutputConfig>();
-            RationalFraction nDivider = this.AZ.Calc_N_And_R(this.FZ.Plan.Fvco, item, item.N_Divider, false).N;
-            Si538xMultiNFreqPlanSolver.NAndRDividers nAndRDivider = this.AZ.UL(this.FZ, this.FZ.Plan.Fvco, nDivider, outputs);
+            RationalFraction nDivider = this.Solver.Calc_N_And_R(this.Base_Design.Plan.Fvco, item, item.N_Divider, false).N;
+            Si538xMultiNFreqPlanSolver.NAndRDividers nAndRDivider = this.Solver.Calculate_N_And_R(this.Base_Design, this.Base_Design.Plan.Fvco, nDivider, outputs);
             Si538xFreqPlan plan = WZ.Design.Plan;
             NDivider item1 = plan.N[index];
             item1.Value = nAndRDivider.N;
@@ -361,10 +361,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// input with another PLL. The PLL index is cast straight to EditTargetID, which relies on
         /// PLL IDs being below 10.
         /// </summary>
-        private bool YA(Si538xPLLConfig WZ)
+        private bool PLL_Uses_FOTF(Si538xPLLConfig WZ)
         {
             bool flag;
-            flag = (this.Plan_Files.ContainsKey((Si538xFOTF.EditTargetID)WZ.Index) ? this.FZ.Meta.PLL_Shares_Input_With_Another_PLL(WZ.Index) : false);
+            flag = (this.Plan_Files.ContainsKey((Si538xFOTF.EditTargetID)WZ.Index) ? this.Base_Design.Meta.PLL_Shares_Input_With_Another_PLL(WZ.Index) : false);
             return flag;
         }
 
@@ -375,7 +375,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         private bool IA(Si538xPLLEdit WZ)
         {
             bool flag;
-            flag = (WZ.Holdover_Bandwidth.HasValue ? false : this.FZ.Config.PLLs[WZ.Index].Is_Holdover_Bandwidth_Used);
+            flag = (WZ.Holdover_Bandwidth.HasValue ? false : this.Base_Design.Config.PLLs[WZ.Index].Is_Holdover_Bandwidth_Used);
             return flag;
         }
 

@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         Log_Block("Setup_Design_With_FOTF");
         /* Work on a copy of the design.  Every verified alt plan adds its own output clocks and
          * N-divider to the copy, so that the planner can find one PLL frequency for all of them. */
-        Si538x.Data.Si538xDesign design = FZ.Clone();
+        Si538x.Data.Si538xDesign design = Base_Design.Clone();
         design.Config.Planner_Priority.Mode = Si538xPlannerPriority.ModeID.LowestMaxSpurs;
         design.Is_FOTF_Franken_Design = true;
         foreach (Si538xClockOutputConfig outcfg in design.Meta.Assigned_Outputs())
@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         }
         // New N-dividers are numbered from the first index past the device's maximum, so the base
         // design's dividers stay untouched.
-        int nx = (int)FZ.Meta.Max_Num_N_Dividers;
+        int nx = (int)Base_Design.Meta.Max_Num_N_Dividers;
         List<EditTarget> ID_or_RN_clk_list =
             this.All_Plans.Keys.Select(x => new EditTarget(x)).Where(x => x.Type != EditTargetType.PIBYP).ToList();
         VFF vff = new VFF(this, ID_or_RN_clk_list, Max_Plans_To_Determine_Nx_Fvco);
@@ -51,8 +51,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 {
                     Log.BREAKPOINT(string.Format("Acceptable combination found. {0}. Plan Number {1}", acceptable_alt_plan.Target.Name, acceptable_alt_plan.Number));
                     if (edit_just_target.Type == EditTargetType.NDivider)
-                        if (FZ.Meta.DCO_Scheme == Si538xDCOScheme.N ||
-                            (edit_just_target.Type == EditTargetType.NDivider && FZ.Meta.DCO_Scheme == Si538xDCOScheme.MOuter))
+                        if (Base_Design.Meta.DCO_Scheme == Si538xDCOScheme.N ||
+                            (edit_just_target.Type == EditTargetType.NDivider && Base_Design.Meta.DCO_Scheme == Si538xDCOScheme.MOuter))
                         {
                             this.New_Node_N_Divider(design, edit_just_target.Index);
                         }
@@ -94,17 +94,17 @@ namespace Com.ValmeRix.Timing.Device.Misc
         RationalFraction Realized_PLL_Freq = design.Plan.Fvco;
         // Setting the minimum and maximum to the same value forces the original design onto the
         // exact frequency found for the combined design.
-        FZ.Planner_Config.Set_Frac(Si538xFreqPlannerPropertyID.Fvco_Min, Realized_PLL_Freq);
-        FZ.Planner_Config.Set_Frac(Si538xFreqPlannerPropertyID.Fvco_Max, Realized_PLL_Freq);
+        Base_Design.Planner_Config.Set_Frac(Si538xFreqPlannerPropertyID.Fvco_Min, Realized_PLL_Freq);
+        Base_Design.Planner_Config.Set_Frac(Si538xFreqPlannerPropertyID.Fvco_Max, Realized_PLL_Freq);
         Log_Block("Recomputing Settings");
-        FZ.Compute_Freq_Plan();
-        Si538xEasyDUT test_dut = new Si538xEasyDUT(FZ);
-        for (int i = 0; i < FZ.Meta.Max_Num_N_Dividers; i++)
+        Base_Design.Compute_Freq_Plan();
+        Si538xEasyDUT test_dut = new Si538xEasyDUT(Base_Design);
+        for (int i = 0; i < Base_Design.Meta.Max_Num_N_Dividers; i++)
         {
-            NDivider N = FZ.Plan.N[i];
+            NDivider N = Base_Design.Plan.N[i];
             // Unused dividers are skipped, so only the dividers in the plan reach the test DUT.
             if (N.Is_Used)
-                test_dut.Set_N_Divider(i, N.Value,     FZ.Meta.Is_DCO_Enabled(i));
+                test_dut.Set_N_Divider(i, N.Value,     Base_Design.Meta.Is_DCO_Enabled(i));
         }
         foreach (EditTargetID edit_target_ in Plan_Files.Keys)
         {
@@ -113,7 +113,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         }
         // The cast keeps only the low eight bits of the field value.
         byte oidpibypbits = (byte)test_dut.Settings[global::Si5380Field.ID_OID_PIBYP].Value;
-        FZ.Setting_Overrides.Add(global::Si5380Field.ID_OID_PIBYP.ToString(), oidpibypbits, DUTSettingOverrideTarget.WRITE_ALL_PAGES);
+        Base_Design.Setting_Overrides.Add(global::Si5380Field.ID_OID_PIBYP.ToString(), oidpibypbits, DUTSettingOverrideTarget.WRITE_ALL_PAGES);
     }
 
     private string Freq_WS(RationalFraction Freq)
@@ -128,7 +128,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             R.Add_Cell("{0}", a.Name);
             R.Add_Cell("{0}", a.Value);
             // The PLL column is added only when the device has more than one PLL.
-            if (FZ.Meta.Num_PLLs_Avail > 1)
+            if (Base_Design.Meta.Num_PLLs_Avail > 1)
                 R.Add_Cell("P0");
             table.Add_Row(R);
         }

@@ -11,42 +11,10 @@ using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans;
 
 namespace Com.ValmeRix.Timing.Device.Misc
 {
-    // The names under which the FOTF pieces call each other: the obfuscated pieces (UpdateWrites,
-    // AltPlans) and the readable ones (Si538xFOTF.cs, NDividerFvco, PLLFvco) name the same members two ways.
+    // The other names under which the FOTF pieces call the same members, and the small helpers
+    // they share.
     public partial class Si538xFOTF
     {
-        // The file name prefix of the run's reports.
-        private string WZ => Run_Folder_Prefix;
-
-        // The solver re-used for the N divider plans.
-        private Si538xMultiNFreqPlanSolver AZ => Solver;
-
-        private Si538xEasyDUT OZ() => Create_Base_DUT();
-
-        private IEnumerable<string> AA(IEnumerable<AltPlan> plans) => Get_Control_Explanation(plans);
-
-        private bool ZA(IEnumerable<AltPlan> plans) => AnyAltRoutes(plans);
-
-        private string HZ(Si538xDesign design, int n) => BuildNDividerReport(design, n);
-
-        private string JZ(Si538xDesign design, int pll, string label, bool include_inputs) => BuildPllReport(design, pll, label, include_inputs);
-
-        private string LA(RationalFraction frequency) => Freq_WS(frequency);
-
-        private string SZ(Si538xDesign design, EditTarget target, bool show_details) => Describe_Target(design, target, show_details);
-
-        private string DZ(EditTarget target, IList<AltPlan> plans) => Build_Target_Report(target, plans);
-
-        private List<RegisterScriptWrite> KZ(Si538xDesign design, EditTarget target, IEnumerable<DesignComparer.SettingInfo> settings) => Get_Fixed_Settings(design, target, settings);
-
-        private List<RegisterScriptWrite> LZ(Si538xDesign design, EditTarget target, IEnumerable<DesignComparer.SettingInfo> settings) => Get_Variable_Settings(design, target, settings);
-
-        private void Compute_Max_Nx(AltPlan plan) => RA(plan);
-
-        private void Generate_Performance_Report(IList<AltPlan> plans, EditTarget target) => BA(plans, target);
-
-        private bool PLL_Uses_FOTF(Si538xPLLConfig pll) => YA(pll);
-
         private Si538xPLLConfig Create_PLL_Config_From_Design(Si538xDesign design) => AddPll(design);
 
         private Si538xClockOutputConfig Create_Config_From_Design(Si538xDesign design) => FindOutput(design);
@@ -84,19 +52,19 @@ namespace Com.ValmeRix.Timing.Device.Misc
         }
 
         /// <summary>The control explanation's lines at the top of a sheet.</summary>
-        private void WA(ELL sheet, IList<AltPlan> plans)
+        private void Write_Control_Explanation(ELL sheet, IList<AltPlan> plans)
         {
             foreach (var line in Get_Control_Explanation(plans)) sheet.BA("{0}", line);
         }
 
         /// <summary>Lines of text into a sheet.</summary>
-        private void NZ(ELL sheet, IEnumerable<string> lines)
+        private void Write_Lines(ELL sheet, IEnumerable<string> lines)
         {
             foreach (var line in lines) sheet.BA("{0}", line);
         }
 
         /// <summary>Register writes into a sheet, one address and value a row.</summary>
-        private void OA(ELL sheet, IEnumerable<RegisterScriptWrite> writes)
+        private void Write_Registers(ELL sheet, IEnumerable<RegisterScriptWrite> writes)
         {
             foreach (var write in writes) sheet.XZ(write.WZ, write.ZZ);
         }

@@ -27,9 +27,9 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         void Compute_Fvco() {
             // Only PLLs that use the alternate-plan option are named here; the planning below runs
             // on a clone so the main design stays untouched until Fvco and Fpfd are known.
-            Progress_Message(XDFStrings.Auto74, String.Join(",", from pll in FZ.Config.PLLs where PLL_Uses_FOTF(pll) select pll.Name), XDFStrings.Auto75);
+            Progress_Message(XDFStrings.Auto74, String.Join(",", from pll in Base_Design.Config.PLLs where PLL_Uses_FOTF(pll) select pll.Name), XDFStrings.Auto75);
             var
-                designCopy = FZ.Clone();
+                designCopy = Base_Design.Clone();
             designCopy.Is_FOTF_Franken_Design = true;
             // Reset every output and PLL in the copy to plan zero so that the base configuration
             // is what the alternate plans are added against.
@@ -64,7 +64,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                             inputPhysical = input;
                         altPLL.Inputs[inputPhysical.Index] .Assigned = true;
                     }
-                    altPLL.Free_Run_Enable = FZ.Config.PLLs[target_to_find] .Free_Run_Enable;
+                    altPLL.Free_Run_Enable = Base_Design.Config.PLLs[target_to_find] .Free_Run_Enable;
                     foreach (var clock_edit in alt_plan.Output_Clock_Edits) {
                         var
                             clockConfig = Create_Config_From_Design(designCopy);
@@ -91,8 +91,8 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             Progress_Message(XDFStrings.Auto80);
             // The array is rebuilt on each call, so entries for PLLs that are skipped below stay
             // null.
-            FZ.Fpfd_Set_By_PLL = new RationalFraction[FZ.Meta.Num_PLLs_Avail];
-            foreach ( var pll in FZ.Config.PLLs) {
+            Base_Design.Fpfd_Set_By_PLL = new RationalFraction[Base_Design.Meta.Num_PLLs_Avail];
+            foreach ( var pll in Base_Design.Config.PLLs) {
                 var
                     physical_pll = pll;
                 if (PLL_Set_For_Fvco_Determine(physical_pll.Index) is false) {
@@ -100,26 +100,26 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                 }
                 // Fpfd is fixed only for a PLL that shares an input with another PLL; any other
                 // PLL keeps no fixed value.
-                if (FZ.Meta.PLL_Shares_Input_With_Another_PLL(physical_pll.Index)) {
+                if (Base_Design.Meta.PLL_Shares_Input_With_Another_PLL(physical_pll.Index)) {
                     var
                         fpfd = designCopy.Plan.Fpfd[physical_pll.Index];
                     Progress_Message(XDFStrings.Auto81, physical_pll.Name, DeviceExtensionMethods.ToFreqString(fpfd, RationalFraction.FormatMode.Engineering, RationalFraction.HOL.HOL_Hertz, 16));
-                    FZ.Fpfd_Set_By_PLL[physical_pll.Index] = fpfd;
+                    Base_Design.Fpfd_Set_By_PLL[physical_pll.Index] = fpfd;
                 } else {
                     Progress_Message(XDFStrings.Auto82, physical_pll.Name);
                 }
             }
             // Fvco and the per-PLL Fpfd must both be set on the main design before it is planned
             // again, or the rerun would not match the copy.
-            FZ.Planner_Config.Set_Frac(Si538xFreqPlannerPropertyID.Fvco_Set, designCopy.Plan.Fvco);
+            Base_Design.Planner_Config.Set_Frac(Si538xFreqPlannerPropertyID.Fvco_Set, designCopy.Plan.Fvco);
             Progress_Message(XDFStrings.Auto83);
-            FZ.Compute_Freq_Plan();
+            Base_Design.Compute_Freq_Plan();
             
             // Setting overrides are added for every PLL, not just those that use alternate plans;
             // each PLL gets one setting forced to 1 and another to 0.
-            foreach ( var pll in FZ.Config.PLLs) {
-                FZ.Setting_Overrides.Add(XDFStrings.Auto84 + pll.Name + XDFStrings.Auto85, 1ul, DUTSettingOverrideTarget.VALUE);
-                FZ.Setting_Overrides.Add(XDFStrings.Auto84 + pll.Name + XDFStrings.Auto87, 0ul, DUTSettingOverrideTarget.VALUE);
+            foreach ( var pll in Base_Design.Config.PLLs) {
+                Base_Design.Setting_Overrides.Add(XDFStrings.Auto84 + pll.Name + XDFStrings.Auto85, 1ul, DUTSettingOverrideTarget.VALUE);
+                Base_Design.Setting_Overrides.Add(XDFStrings.Auto84 + pll.Name + XDFStrings.Auto87, 0ul, DUTSettingOverrideTarget.VALUE);
             }
         } //Compute_Fvco
 

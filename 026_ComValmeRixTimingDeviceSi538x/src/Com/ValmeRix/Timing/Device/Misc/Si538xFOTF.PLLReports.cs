@@ -41,12 +41,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
             if (includeInputs)
                 foreach (Si538xClockInputConfig l in inputs)
                 {
-                    report.AppendLine("{0,-12}: Fin = {1}", l.Name + ":", LA(l.Frequency));
+                    report.AppendLine("{0,-12}: Fin = {1}", l.Name + ":", Freq_WS(l.Frequency));
                     report.AppendLine("{0,-16}PLL{1}", "", l.PLLs_Assigned_To_Names().AZ(", "));
                 }
 
             foreach (Si538xClockOutputConfig l in outputs)
-                report.AppendLine("{0,-12}: Fout = {1}", l.Name + ":", LA(l.Frequency));
+                report.AppendLine("{0,-12}: Fout = {1}", l.Name + ":", Freq_WS(l.Frequency));
 
             report.AppendLine();
             report.AppendLine("{0,-18}: {1:R}", "FPFD", design.Plan.Fpfd[pllIndex].ToFreqString());
@@ -162,7 +162,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
             foreach (Si538xClockOutputConfig l in outputs)
             {
-                report.AppendLine("{0,-12}: Fout = {1}", l.Name + ":", LA(l.Frequency));
+                report.AppendLine("{0,-12}: Fout = {1}", l.Name + ":", Freq_WS(l.Frequency));
             }
 
             if (Si538xFreqPlan.DRC_Includes_Tone_Check)
@@ -225,9 +225,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// </summary>
         private bool IsFotfAvailable(int pll)
         {
-            if (FZ.Meta.Is_PLL_Used(pll))
+            if (Base_Design.Meta.Is_PLL_Used(pll))
             {
-                return FZ.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.FOTF, pll);
+                return Base_Design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.FOTF, pll);
             }
 
             return false;

@@ -27,47 +27,47 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 {
                     // Parts with a single PLL accept only N-divider targets, and parts with
                     // several PLLs accept only PLL targets.
-                    if (target.Type == EditTargetType.DSPLL && Updater.Meta.Num_PLLs_Avail == 1) throw new XLogicException(SR.Plan_File_Targeted_PLL_Unavailable(Updater.Part_Name));
-                    if (target.Type == EditTargetType.NDivider && Updater.Meta.Num_PLLs_Avail > 1) throw new XLogicException(SR.Plan_File_Targeted_NDividers_Unavailable(Updater.Part_Name));
+                    if (target.Type == EditTargetType.DSPLL && Base_Design.Meta.Num_PLLs_Avail == 1) throw new XLogicException(SR.Plan_File_Targeted_PLL_Unavailable(Base_Design.Part_Name));
+                    if (target.Type == EditTargetType.NDivider && Base_Design.Meta.Num_PLLs_Avail > 1) throw new XLogicException(SR.Plan_File_Targeted_NDividers_Unavailable(Base_Design.Part_Name));
 
-                    if (Updater.Arch_ID == Si538xArchID.Si5348)
+                    if (Base_Design.Arch_ID == Si538xArchID.Si5348)
                     {
-                        if (target.ID == EditTargetID.DSPLLB) throw new XLogicException(SR.Plan_File_Targeted_QUAD_PLL(Updater.Part_Name));
+                        if (target.ID == EditTargetID.DSPLLB) throw new XLogicException(SR.Plan_File_Targeted_QUAD_PLL(Base_Design.Part_Name));
 
                         if (target.ID == EditTargetID.DSPLLD)
                         {
                             // When FW1pps is absent, this is treated as not being in PPS mode.
-                            bool pps_mode = Updater.FW1pps == null ? false : Updater.FW1pps.PPS_Mode;
+                            bool pps_mode = Base_Design.FW1pps == null ? false : Base_Design.FW1pps.PPS_Mode;
                             if (pps_mode) throw new XLogicException(SR.Plan_File_Pertains_To_DSPLL_A_Source_Switching());
                         }
-                        if (target.ID == EditTargetID.DSPLLD && Updater.Config.Si5388 != null)
+                        if (target.ID == EditTargetID.DSPLLD && Base_Design.Config.Si5388 != null)
                         {
-                            if (Updater.Config.Si5388.Mode != Si5388ModeID.Generic) throw new XLogicException(SR.Plan_File_Pertains_To_DSPLL_A_Dual_Mode(Updater.Config.Si5388.Mode_String(false)));
+                            if (Base_Design.Config.Si5388.Mode != Si5388ModeID.Generic) throw new XLogicException(SR.Plan_File_Pertains_To_DSPLL_A_Dual_Mode(Base_Design.Config.Si5388.Mode_String(false)));
                         }
                     }
 
                     if (target.Type == EditTargetType.DSPLL)
                     {
-                        if (target.Index >= Updater.Part.Num_PLLs) throw new XLogicException(SR.Plan_File_Targets_Nonexistent_PLL(TimingUtils.PLL_Name(target.Index, false), Updater.Part_Name));
-                        if (!Updater.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.FOTF, target.Index)) throw new XLogicException(SR.Plan_File_Targets_Nonfunctional_PLL(TimingUtils.PLL_Name(target.Index, false), Updater.Part_Name));
+                        if (target.Index >= Base_Design.Part.Num_PLLs) throw new XLogicException(SR.Plan_File_Targets_Nonexistent_PLL(TimingUtils.PLL_Name(target.Index, false), Base_Design.Part_Name));
+                        if (!Base_Design.Meta.Is_PLL_Feature_Available(Si538xPLLFeature.FOTF, target.Index)) throw new XLogicException(SR.Plan_File_Targets_Nonfunctional_PLL(TimingUtils.PLL_Name(target.Index, false), Base_Design.Part_Name));
                     }
 
                     if (target.Type == EditTargetType.NDivider)
                     {
-                        if (target.Index >= Updater.Meta.Max_Num_N_Dividers) throw new XLogicException(SR.Plan_File_Targets_Nonexistent_NDivider(target.Index, Updater.Part_Name));
-                        if (Updater.Meta.N_Divider_Use(target.Index) != NDivider.UseID.Output) throw new XLogicException(SR.Plan_File_Targets_NonOutput_NDivider(target.Index, Updater.Part_Name));
+                        if (target.Index >= Base_Design.Meta.Max_Num_N_Dividers) throw new XLogicException(SR.Plan_File_Targets_Nonexistent_NDivider(target.Index, Base_Design.Part_Name));
+                        if (Base_Design.Meta.N_Divider_Use(target.Index) != NDivider.UseID.Output) throw new XLogicException(SR.Plan_File_Targets_NonOutput_NDivider(target.Index, Base_Design.Part_Name));
                     }
 
                     // This is null for N-divider targets. The code that uses its Name runs only
                     // for PLL targets, since inputs are rejected for N dividers first.
-                    Si538xPLLConfig pll_involved = target.Type == EditTargetType.DSPLL ? Updater.Config.PLLs[target.Index] : null;
+                    Si538xPLLConfig pll_involved = target.Type == EditTargetType.DSPLL ? Base_Design.Config.PLLs[target.Index] : null;
                     {
                         if (target.Type == EditTargetType.DSPLL)
                         {
                             bool shared_input_w_another_PLL = false;
                             // A PLL whose input is also assigned to another PLL cannot take a plan
                             // file, because changing that input would also affect the other PLL.
-                            foreach (Si538xPLLConfig pll in Updater.Meta.Assigned_PLLs(true, true))
+                            foreach (Si538xPLLConfig pll in Base_Design.Meta.Assigned_PLLs(true, true))
                             {
                                 Si538xPLLConfig pll_current = pll;
                                 if (pll_current != pll_involved && pll_current.Assigned_Inputs.Any(i => i.Is_Assigned_To_PLL(target.Index)))
@@ -165,7 +165,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                                     {
                                         try
                                         {
-                                            plan.Input_Config_Edits.Add(new Si538xInputConfigEdit(Updater, target.Index, edit_target, freq_expr));
+                                            plan.Input_Config_Edits.Add(new Si538xInputConfigEdit(Base_Design, target.Index, edit_target, freq_expr));
                                         }
                                         catch (Exception e)
                                         {
@@ -185,7 +185,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                                     {
                                         try
                                         {
-                                            plan.PLL_Edits.Add(new Si538xPLLEdit(Updater, target.Index, edit_target, freq_expr));
+                                            plan.PLL_Edits.Add(new Si538xPLLEdit(Base_Design, target.Index, edit_target, freq_expr));
                                         }
                                         catch (Exception e)
                                         {
@@ -196,7 +196,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                                 }
                                 else
                                 {
-                                    IClockIndexedConfig clock_target = Updater.Meta.Input_Or_Output(edit_target);
+                                    IClockIndexedConfig clock_target = Base_Design.Meta.Input_Or_Output(edit_target);
                                     if (clock_target == null)
                                     {
                                         errors.Add(suffix + SR.Plan_File_Unknown_Clock_Name(edit_target));
@@ -231,7 +231,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                                     {
                                         if (target.Type == EditTargetType.NDivider)
                                         {
-                                            errors.Add(suffix + SR.Frequency_Plans_Clock_Is_Input_For_NDivider_Edit, Updater.Part_Name);
+                                            errors.Add(suffix + SR.Frequency_Plans_Clock_Is_Input_For_NDivider_Edit, Base_Design.Part_Name);
                                             continue;
                                         }
 
@@ -241,7 +241,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                                             continue;
                                         }
 
-                                        if (Updater.Meta.PLL_Shares_Input_With_Another_PLL(target.Index))
+                                        if (Base_Design.Meta.PLL_Shares_Input_With_Another_PLL(target.Index))
                                         {
                                             errors.Add(suffix + SR.Frequency_Plans_PLL_Shares_Input(pll_involved.Name) + edit_target + "\".");
                                             continue;
@@ -313,10 +313,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
                             if (plans_list.Count > 0 && plans_list.Last().Number != plans_list.Count)
                                 errors.Add(SR.Plan_File_Missing_Alt_Plan_Numbers);
 
-                            List<Si538xClockOutputConfig> Outputs = target.Type == EditTargetType.DSPLL ? Updater.Meta.Assigned_Outputs(target.Index).ToList() : Updater.Config.Outputs.Items.Where(o => o.N_Divider == target.Index).ToList();
+                            List<Si538xClockOutputConfig> Outputs = target.Type == EditTargetType.DSPLL ? Base_Design.Meta.Assigned_Outputs(target.Index).ToList() : Base_Design.Config.Outputs.Items.Where(o => o.N_Divider == target.Index).ToList();
                             // An N-divider target has no inputs, so its expected input count is
                             // zero.
-                            int Inputs_Count = target.Type == EditTargetType.DSPLL ? Updater.Meta.Assigned_Inputs(target.Index, true).Count() : 0;
+                            int Inputs_Count = target.Type == EditTargetType.DSPLL ? Base_Design.Meta.Assigned_Inputs(target.Index, true).Count() : 0;
 
                             foreach (AltPlan plan in plans_list)
                             {

@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// </summary>
         private List<A.RegisterScriptWrite> Build_Pre_Update_Registers(Si538xDesign design, int pll_index, IEnumerable<DesignComparer.SettingInfo> changed_settings)
         {
-            var dut = OZ();
+            var dut = Create_Base_DUT();
             var pll_name = design.Meta.PLL_Name(pll_index);
             var PLLConfig = design.Config.PLLs[pll_index];
 
@@ -61,7 +61,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// </summary>
         private List<A.RegisterScriptWrite> Build_Post_Update_Registers(Si538xDesign design, int pll_index, IEnumerable<DesignComparer.SettingInfo> changed_settings)
         {
-            var dut = OZ();
+            var dut = Create_Base_DUT();
             var pll_name = design.Meta.PLL_Name(pll_index);
             var PLLConfig = design.Config.PLLs[pll_index];
 
@@ -117,7 +117,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
                 var first_registers = Writes(dut.Registers());
 
-                dut = OZ();
+                dut = Create_Base_DUT();
                 dut.Set(cal_setting, 0);
                 result = first_registers;
             }
@@ -185,7 +185,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             report.GZ("! {0}:", target.Name);
             report.GZ();
 
-            foreach (var line in AA(plans))
+            foreach (var line in Get_Control_Explanation(plans))
             {
                 report.GZ(line);
             }
@@ -193,9 +193,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
             report.GZ();
             // The same detail flag is used for the target section and every alternative plan, so
             // all sections line up.
-            var show_details = ZA(plans);
+            var show_details = AnyAltRoutes(plans);
 
-            Append_Design_Section(report, FZ, target, show_details, "Target Freq");
+            Append_Design_Section(report, Base_Design, target, show_details, "Target Freq");
 
             foreach (var plan in plans)
             {
@@ -218,8 +218,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
         private string Describe_Target(Si538xDesign design, EditTarget target, bool show_details)
         {
-            if (target.Type == EditTargetType.Plan) return HZ(design, target.Index);
-            else return JZ(design, target.Index, target.Index_String, show_details);
+            if (target.Type == EditTargetType.Plan) return BuildNDividerReport(design, target.Index);
+            else return BuildPllReport(design, target.Index, target.Index_String, show_details);
         }
         #endregion
     }

@@ -46,10 +46,6 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         /// Base design to use if Run_Mode is not InputAndOutputFiles
         /// </summary>
         public Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign Design;
-        // The base design (Base_Design: Design's copy or the restored Base_Project), under the
-        // names that other pieces of this class use.
-        private Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign Updater { get { return Base_Design; } }
-        private Com.ValmeRix.Timing.Device.Si538x.Data.Si538xDesign FZ { get { return Base_Design; } }
         /// <summary>
         /// Map of edit targets to the plan files that define their alternative configurations.
         /// </summary>
