@@ -38,8 +38,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             Bind(obj, property, items, false, false);
         }
 
-        /// <summary>The values of a setting's range (A.RXK) from its minimum to its maximum in steps of its resolution, as 028's OOF thresholds list them.</summary>
-        public void Bind(object obj, string property, global::A.RXK range, bool wrap_in_set = true)
+        /// <summary>The values of a setting's range (A.SettingRange) from its minimum to its maximum in steps of its resolution, as 028's OOF thresholds list them.</summary>
+        public void Bind(object obj, string property, global::A.SettingRange range, bool wrap_in_set = true)
         {
             var items = new List<double>();
             for (double v = range.Minimum; v <= range.Maximum; v += range.Resolution)

@@ -16,8 +16,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         public double Maximum { get; set; }
         public double Resolution { get; set; }
 
-        /// <summary>A setting's range as the device library gives it (A.RXK, 028's OOF thresholds).</summary>
-        public static implicit operator MinMaxRange(global::A.RXK range) { return new MinMaxRange(range.Minimum, range.Maximum, range.Resolution); }
+        /// <summary>A setting's range as the device library gives it (A.SettingRange, the Si538x OOF thresholds).</summary>
+        public static implicit operator MinMaxRange(global::A.SettingRange range) { return new MinMaxRange(range.Minimum, range.Maximum, range.Resolution); }
     }
 
     /// <summary>

@@ -411,7 +411,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			}
 
 			[XmlIgnore]
-			public RXK Precision_OOF_Trigger_Threshold_Range
+			public SettingRange Precision_OOF_Trigger_Threshold_Range
 			{
 				get
 				{
@@ -433,37 +433,37 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                         max = 16 * 32 - def;
 					}
 
-					return new RXK(def, max, res);
+					return new SettingRange(def, max, res);
 				}
 			}
 
 			[XmlIgnore]
-			public RXK Precision_OOF_Clear_Threshold_Range
+			public SettingRange Precision_OOF_Clear_Threshold_Range
 			{
 				get
 				{
 					// The clear range has the same minimum and step as the trigger range, but its
 					// maximum is the current trigger value, so it changes whenever the trigger is
 					// edited.
-					return new RXK(this.Precision_OOF_Trigger_Threshold_Range.WZ, this.Precision_OOF_Trigger_Threshold, this.Precision_OOF_Trigger_Threshold_Range.AZ);
+					return new SettingRange(this.Precision_OOF_Trigger_Threshold_Range.Minimum, this.Precision_OOF_Trigger_Threshold, this.Precision_OOF_Trigger_Threshold_Range.Resolution);
 				}
 			}
 
 			[XmlIgnore]
-			public RXK Fast_OOF_Trigger_Threshold_Range
+			public SettingRange Fast_OOF_Trigger_Threshold_Range
 			{
 				get
 				{
-					return new RXK(1000, 16000, 1000);
+					return new SettingRange(1000, 16000, 1000);
 				}
 			}
 
 			[XmlIgnore]
-			public RXK Fast_OOF_Clear_Threshold_Range
+			public SettingRange Fast_OOF_Clear_Threshold_Range
 			{
 				get
 				{
-					return new RXK(this.Fast_OOF_Trigger_Threshold_Range.WZ, this.Fast_OOF_Trigger_Threshold, this.Fast_OOF_Trigger_Threshold_Range.AZ);
+					return new SettingRange(this.Fast_OOF_Trigger_Threshold_Range.Minimum, this.Fast_OOF_Trigger_Threshold, this.Fast_OOF_Trigger_Threshold_Range.Resolution);
 				}
 			}
 

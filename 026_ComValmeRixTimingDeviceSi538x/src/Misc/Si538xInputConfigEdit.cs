@@ -92,7 +92,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                     if (!input_item.OOF.Precision_OOF_Enable) throw new AGL("The input {0} does not have OOF enabled so you can not edit the OOF setting",
                                                                             Index);
 
-                    if (!input_item.OOF.Precision_OOF_Trigger_Threshold_Range.FZ(v.Value))
+                    if (!input_item.OOF.Precision_OOF_Trigger_Threshold_Range.Contains(v.Value))
                         throw new AGL("Illegal value for input item {0} with value {1}",
                                       item, v);
                     Precision_OOF_Trigger_Threshold = v;
@@ -102,7 +102,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                     if (!input_item.OOF.Precision_OOF_Enable) throw new AGL("The input {0} does not have OOF enabled so you can not edit the OOF setting",
                                                                             Index);
 
-                    if (!input_item.OOF.Precision_OOF_Clear_Threshold_Range.FZ(v.Value))
+                    if (!input_item.OOF.Precision_OOF_Clear_Threshold_Range.Contains(v.Value))
                         throw new AGL("Illegal value for input item {0} with value {1}",
                                       item, v);
                     Precision_OOF_Clear_Threshold = v;
@@ -113,7 +113,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                                                                        Index);
 
 
-                    if (!input_item.OOF.Fast_OOF_Trigger_Threshold_Range.FZ(v.Value))
+                    if (!input_item.OOF.Fast_OOF_Trigger_Threshold_Range.Contains(v.Value))
                         throw new AGL("Illegal value for input item {0} with value {1}",
                                       item, v);
                     // The range check sees the unrounded double, and the cast then truncates
@@ -125,7 +125,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
                     if (!input_item.OOF.Fast_OOF_Enable) throw new AGL("The input {0} does not have OOF enabled so you can not edit the OOF setting",
                                                                        Index);
 
-                    if (!input_item.OOF.Fast_OOF_Clear_Threshold_Range.FZ(v.Value))
+                    if (!input_item.OOF.Fast_OOF_Clear_Threshold_Range.Contains(v.Value))
                         throw new AGL("Illegal value for input item {0} with value {1}",
                                       item, v);
                     Fast_OOF_Clear_Threshold = (Int32)v.Value;

@@ -3,12 +3,12 @@ using System;
 namespace A
 {
     /// <summary>
-    /// A setting's allowed range: from Minimum (WZ) to Maximum in steps of Resolution (AZ), as a
-    /// spin editor shows it.
+    /// A setting's allowed range: from Minimum to Maximum in steps of Resolution, as a spin editor
+    /// shows it.
     /// </summary>
-    public class RXK
+    public class SettingRange
     {
-        public RXK(double minimum, double maximum, double resolution)
+        public SettingRange(double minimum, double maximum, double resolution)
         {
             Minimum = minimum;
             Maximum = maximum;
@@ -19,13 +19,10 @@ namespace A
         public double Maximum { get; private set; }
         public double Resolution { get; private set; }
 
-        public double WZ { get { return Minimum; } }
-        public double AZ { get { return Resolution; } }
-
         /// <summary>
         /// True when the value lies within the range.
         /// </summary>
-        public bool FZ(double value)
+        public bool Contains(double value)
         {
             return value >= Minimum && value <= Maximum;
         }
