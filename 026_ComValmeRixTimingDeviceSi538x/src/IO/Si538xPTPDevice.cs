@@ -6,15 +6,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
 	public class Si538xPTPDevice
 	{
-		public readonly A.SWL Port;
+		public readonly A.PTPPort Port;
 		/// <summary>
 		/// The port is kept as given and cannot be replaced afterwards.
 		/// </summary>
-		public Si538xPTPDevice(A.SWL port)
+		public Si538xPTPDevice(A.PTPPort port)
 		{
 			Port = port;
 		}
-		public Si538xPTPDevice(int port_number) : this (new A.SWL (port_number))
+		public Si538xPTPDevice(int port_number) : this (new A.PTPPort (port_number))
 		{
 		}
 	}
