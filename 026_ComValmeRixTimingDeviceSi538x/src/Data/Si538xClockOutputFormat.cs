@@ -734,7 +734,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // dump reflects the given revision.
             var dl = new DriverDUTSettingList(plan);
 
-            var wr = new LOG(outfile, format);
+            var wr = new DriverTableWriter(outfile, format);
             var Out = plan.Config.Outputs[0];
 
             wr.WriteHeader("Mode", "VDD", "Min KHz", "Format", "CM", "AMPL");
