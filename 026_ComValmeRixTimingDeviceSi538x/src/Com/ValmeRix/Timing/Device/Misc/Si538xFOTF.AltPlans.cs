@@ -72,8 +72,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
         }
 
         /// <summary>
-        /// Maps each edit target to its alternate plans. Generate_Performance_Report and VFF treat the
-        /// list order as the plan order, with the first and last entries handled specially by VFF.
+        /// Maps each edit target to its alternate plans. Generate_Performance_Report and PlanSampler
+        /// treat the list order as the plan order, with the first and last entries handled specially
+        /// by PlanSampler.
         /// </summary>
         public class PlanDictionary : Dictionary<EditTargetID, List<Si538xFOTF.AltPlan>>
         {
@@ -112,14 +113,14 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// Thins out which plans get reported, so that roughly the requested number of steps
         /// appears across all targets.
         /// </summary>
-        private partial class VFF
+        private partial class PlanSampler
         {
             private readonly Si538xFOTF owner;
             private int interval;
 
             private int counter;
 
-            public VFF(Si538xFOTF owner, IEnumerable<Si538xFOTF.EditTarget> targets, int steps)
+            public PlanSampler(Si538xFOTF owner, IEnumerable<Si538xFOTF.EditTarget> targets, int steps)
             {
                 this.owner = owner;
                 // Counts the plans of every target together. Each target's ID must already be a
@@ -135,7 +136,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             /// The first and last plan of each target always pass and do not advance the counter. A
             /// middle plan passes only when the shared counter reaches a multiple of the interval.
             /// </summary>
-            public bool FZ(Si538xFOTF.AltPlan plan)
+            public bool Is_Sampled(Si538xFOTF.AltPlan plan)
             {
                 // Plans are compared by reference, so only the exact objects stored in All_Plans
                 // count as first or last.

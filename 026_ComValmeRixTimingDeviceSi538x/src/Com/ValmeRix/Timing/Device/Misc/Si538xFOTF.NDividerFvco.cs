@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
         int nx = (int)Base_Design.Meta.Max_Num_N_Dividers;
         List<EditTarget> ID_or_RN_clk_list =
             this.All_Plans.Keys.Select(x => new EditTarget(x)).Where(x => x.Type != EditTargetType.PIBYP).ToList();
-        VFF vff = new VFF(this, ID_or_RN_clk_list, Max_Plans_To_Determine_Nx_Fvco);
+        PlanSampler vff = new PlanSampler(this, ID_or_RN_clk_list, Max_Plans_To_Determine_Nx_Fvco);
         foreach (EditTarget edit_just_target in ID_or_RN_clk_list)
         {
             foreach (AltPlan acceptable_alt_plan in this.All_Plans[edit_just_target.ID])

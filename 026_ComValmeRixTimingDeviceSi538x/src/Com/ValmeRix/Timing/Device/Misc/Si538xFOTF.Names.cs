@@ -107,21 +107,21 @@ namespace Com.ValmeRix.Timing.Device.Misc
         }
 
         /// <summary>Changes the named settings, which a clock input's re-enable looks for.</summary>
-        private class NFF
+        private class InputSettingNames
         {
-            public string WZ;
-            public string ZZ;
-            public bool AZ(DesignComparer.SettingInfo setting) => setting.Name == WZ || setting.Name == ZZ;
+            public string Los_Disable_Name;
+            public string Enable_Name;
+            public bool Matches(DesignComparer.SettingInfo setting) => setting.Name == Los_Disable_Name || setting.Name == Enable_Name;
         }
 
-        private partial class VFF
+        private partial class PlanSampler
         {
-            public bool Verify_FOTF_Combination(AltPlan plan) => FZ(plan);
-            public bool Get_Fvco_From_Testing(AltPlan plan) => FZ(plan);
+            public bool Verify_FOTF_Combination(AltPlan plan) => Is_Sampled(plan);
+            public bool Get_Fvco_From_Testing(AltPlan plan) => Is_Sampled(plan);
         }
 
         /// <summary>The plans tried when the PLLs' shared Fvco is looked for.</summary>
-        private class FvcoTester : VFF
+        private class FvcoTester : PlanSampler
         {
             public FvcoTester(Si538xFOTF owner, IEnumerable<EditTarget> targets, int steps) : base(owner, targets, steps) { }
         }

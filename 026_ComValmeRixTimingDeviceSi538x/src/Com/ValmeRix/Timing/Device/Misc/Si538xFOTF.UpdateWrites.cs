@@ -80,13 +80,13 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 foreach (var input in design.Meta.Assigned_Inputs(pll_index, true))
                 {
                     var i = input;
-                    var setting_names = new NFF();
-                    setting_names.WZ = "CLK_" + i.Index + "_DIS_LOS";
-                    setting_names.ZZ = "CLK_" + i.Index + "_EN";
+                    var setting_names = new InputSettingNames();
+                    setting_names.Los_Disable_Name = "CLK_" + i.Index + "_DIS_LOS";
+                    setting_names.Enable_Name = "CLK_" + i.Index + "_EN";
 
                     // The clock input is only re-enabled when one of its LOS-disable or enable
                     // settings appears among the changed settings.
-                    if (changed_settings.Any(setting_names.AZ)) dut.Set("CLK_" + i.Index + "_EN", 1);
+                    if (changed_settings.Any(setting_names.Matches)) dut.Set("CLK_" + i.Index + "_EN", 1);
                 }
 
                 if (design.Device_Revision_For_Write >= Si538xDeviceRevision.Rev_D1) dut.Set("DSPLL" + pll_name + "_MANUAL_SMOOTH", 1);
