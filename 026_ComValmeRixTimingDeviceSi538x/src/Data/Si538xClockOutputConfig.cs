@@ -1254,7 +1254,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         private HzRangesDouble Find_Full_Range()
         {
-            var solver = this.Design.Meta.PZ();
+            var solver = this.Design.Meta.Multi_N_Solver();
             if (solver == null)
             {
                 throw new NotSupportedException();

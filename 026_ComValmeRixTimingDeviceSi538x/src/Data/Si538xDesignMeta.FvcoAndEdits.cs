@@ -446,17 +446,17 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         internal Si538xMultiNFreqPlanSolver Multi_N_Solver()
         {
             // Si5349 designs reuse one Si5381 solver built from an Si5381 design, created on first
-            // use and kept in FZ for later calls.
+            // use and kept in Si5349_Solver for later calls.
             if (Design.Variant_ID == Si538xVariantID.Si5349)
             {
-                if (FZ == null)
+                if (Si5349_Solver == null)
                 {
                     Si538xDesign d = new Si538xDesign(PartID.Si5381_BR_or_C_only);
 
-                    FZ = new Si5381FreqPlanSolver(Design).IL(d);
+                    Si5349_Solver = new Si5381FreqPlanSolver(Design).New_53x2_Solver(d);
                 }
 
-                return FZ;
+                return Si5349_Solver;
             }
 
             // Returns null when the design's solver is not a multi-N solver; callers treat null as
@@ -531,7 +531,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         }
 
         // The Si5349 designs' Si5381 solver, made on first use (Multi_N_Solver).
-        private Si538xMultiNFreqPlanSolver FZ;
+        private Si538xMultiNFreqPlanSolver Si5349_Solver;
 
         /// <summary>
         /// Each PLL's assigned input indexes as they were before its first bandwidth edit.
@@ -552,7 +552,5 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             foreach (var input in Config.Inputs.Items) yield return input;
             if (Config.Ref != null) yield return Config.Ref;
         }
-
-        internal Si538xMultiNFreqPlanSolver PZ() => Multi_N_Solver();
     }
 }

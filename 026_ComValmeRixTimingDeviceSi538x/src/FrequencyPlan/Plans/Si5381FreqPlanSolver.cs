@@ -195,8 +195,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 			Solution.Plan_Calc_Successful ();
 		}
 
-		internal Si5345FreqPlanSolver IL(Si538xDesign pe) => New_53x2_Solver(pe);
-
 		internal Si5345FreqPlanSolver New_53x2_Solver(Si538xDesign pe) {
 			var res = new Si5345FreqPlanSolver (pe);
 			res.Fvco_Min = Fvco_Min;
