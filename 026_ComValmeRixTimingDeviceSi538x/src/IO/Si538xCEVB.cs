@@ -150,22 +150,22 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             this.Determine_Board(board_index);
             base.Supports_DUT_Mode_Config = false;
             this.Helper.Configure_Comms();
-            base.Part_ID = Si538xUtils.WZ(this).Part_ID;
+            base.Part_ID = Si538xUtils.Read_Part_And_Grade(this).Part_ID;
             this.Adjust_Part_ID_And_Set_DUT_ID();
 
             // Board IDs checked here take precedence over the variant; only unlisted IDs fall back
             // to the OneOutput or FourOutput setup, and any other variant throws.
-            if (this.Board_ID == (PartID)34 || this.Board_ID == (PartID)64)
+            if (this.Board_ID == PartID.Si5347 || this.Board_ID == PartID.Si5397)
             {
                 this.Initialize_DUT_Signals();
                 this.Setup_Voltage_Muxes_EB7_8();
             }
-            else if (this.Board_ID == (PartID)36)
+            else if (this.Board_ID == PartID.Si5348)
             {
                 this.Initialize_DUT_Signals();
                 this.Setup_Voltage_Muxes_EB5P_2();
             }
-            else if (this.Board_ID == (PartID)54 || this.Board_ID == (PartID)50)
+            else if (this.Board_ID == PartID.Si5383 || this.Board_ID == PartID.Si5363)
             {
                 this.Initialize_DUT_Signals();
                 this.Setup_Voltage_Muxes_EB8_Rev_1_0();
@@ -230,7 +230,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
             // These board part IDs also get VDD_2 and VDD_3 raised to 3.3 V. That is logged
             // separately, so a failure here does not undo the default rails already set.
-            if (base.Board.Part_ID == (PartID)26 || base.Board.Part_ID == (PartID)60 || base.Board.Part_ID == (PartID)27 || base.Board.Part_ID == (PartID)41)
+            if (base.Board.Part_ID == PartID.Si5342 || base.Board.Part_ID == PartID.Si5392 || base.Board.Part_ID == PartID.Si5342H || base.Board.Part_ID == PartID.Si5371)
             {
                 try
                 {
@@ -244,7 +244,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             }
 
             // On these boards OE is driven to the default signal state once the rails are up.
-            if (this.Board_ID == (PartID)54 || this.Board_ID == (PartID)50)
+            if (this.Board_ID == PartID.Si5383 || this.Board_ID == PartID.Si5363)
             {
                 base.Set_DUT_Signal(Si538xPinID.OE, default(SignalState));
             }

@@ -18,7 +18,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 
         // The boards' names for it.
         public static PartAndGradeInfo Detect_Board(IRegisterProgrammer board) { return Read_Part_And_Grade(board); }
-        public static PartAndGradeInfo WZ(IRegisterProgrammer board) { return Read_Part_And_Grade(board); }
 
         /// <summary>Two bytes as a number, the first the high byte.</summary>
         internal static uint BYTES_2BE_TO_UINT(byte hi, byte lo) { return (uint)((hi << 8) | lo); }
