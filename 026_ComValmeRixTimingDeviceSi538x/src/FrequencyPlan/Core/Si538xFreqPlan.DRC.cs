@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 
                 // Any assigned input on the ZDB PLL is an error, because ZDB mode disables the PLL
                 // inputs.
-                if (Design.Meta.Assigned_Inputs(zdb.PLL.Index, false).Any(TX))
+                if (Design.Meta.Assigned_Inputs(zdb.PLL.Index, false).Any(Is_Assigned_Input))
                 {
                     ((DesignIssue)result.Add_Error(PlanCalc.DRC, "{0}PLL input cannot be assigned while ZDB mode is used.",
                         zdb_pll)).Footnote = "NOTE: PLL inputs are disabled when ZDB mode is used.";

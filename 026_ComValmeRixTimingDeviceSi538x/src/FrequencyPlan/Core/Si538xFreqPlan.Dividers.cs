@@ -23,10 +23,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
 		}
 
 		/// <summary>
-		/// A divider shows the erratum when dividing it by GK leaves a fractional result. This is a
+		/// A divider shows the erratum when dividing it by Px_Mx_Step leaves a fractional result. This is a
 		/// different test from plain Is_Frac on the divider itself.
 		/// </summary>
-		public static bool Has_Px_Mx_Bug( RationalFraction divider ) => ( divider / GK ).Is_Frac;
+		public static bool Has_Px_Mx_Bug( RationalFraction divider ) => ( divider / Px_Mx_Step ).Is_Frac;
 
 		public StringList Buggy_RevB_Dividers() {
 			var ret = new StringList();

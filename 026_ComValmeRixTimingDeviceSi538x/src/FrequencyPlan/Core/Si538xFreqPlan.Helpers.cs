@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
         /// The 31-bit resolution step of the fractional P and M dividers (1/2^31): a divider that is
         /// not a whole number of steps shows the Rev B erratum (the solver's Skip_Px_Mx_Due_To_Bug).
         /// </summary>
-        private static readonly RationalFraction GK = RationalFraction.HZ(RationalFraction.OA(1), RationalFraction.Pow(RationalFraction.OA(2), 31));
+        private static readonly RationalFraction Px_Mx_Step = RationalFraction.HZ(RationalFraction.OA(1), RationalFraction.Pow(RationalFraction.OA(2), 31));
 
         /// <summary>The plan as text at a log level: the text without protected content.</summary>
         public string ToString(Com.ValmeRix.Timing.Logging.LogLevel level) { return ToString(ProtectedContent.No); }
@@ -50,13 +50,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
         private void Absorb_Spur_Powers() { }
 
         // Any assigned input (the ZDB check counts them all).
-        private static bool TX(ISi538xRefOrInputConfig input) { return input != null; }
+        private static bool Is_Assigned_Input(ISi538xRefOrInputConfig input) { return input != null; }
 
         /// <summary>
         /// The fine hitless-switching step of a PLL: the rounded-up log2 of its PFD to nominal
         /// bandwidth ratio plus 2, limited to 10..31 (the coarse form's rule; the fine one is not stated).
         /// </summary>
-        private ulong DX(int pll_i)
+        private ulong Fine_Hitless_Switching_Step(int pll_i)
         {
             var bw = Bandwidth_Nominal[pll_i];
             if (Fpfd[pll_i] == null || bw == null || bw.Actual_Bandwidth <= 0) return 10ul;

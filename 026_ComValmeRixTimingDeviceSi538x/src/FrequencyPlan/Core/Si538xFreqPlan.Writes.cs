@@ -85,7 +85,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 						r = A.KOL.OZ(13d,r,4054d);
 						edut.Set(A.XDF.ZZ(106651)+p.Name+A.XDF.ZZ(237705),(ulong)r);
 						ulong e;
-						if(p.Use_Fine_Hitless_Switching)e = DX(p.Index);
+						if(p.Use_Fine_Hitless_Switching)e = Fine_Hitless_Switching_Step(p.Index);
 						else
 						{
 							// Takes the rounded-up log2 of the PFD-to-bandwidth ratio and adds 2.

@@ -118,7 +118,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
         }
 
         /// <summary>The offsets tried on the N0 divider: none beside zero is stated by the code.</summary>
-        protected static readonly RationalFraction[] PA = new RationalFraction[] { 0 };
+        protected static readonly RationalFraction[] Default_N0_Offsets = new RationalFraction[] { 0 };
 
         /// <summary>
         /// One combination of N divider groups, searched over an Fvco range (Find_Best_Solution):

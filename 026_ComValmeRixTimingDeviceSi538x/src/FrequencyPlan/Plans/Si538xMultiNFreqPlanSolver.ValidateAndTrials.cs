@@ -419,10 +419,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
             var Planner_Priority = Design.Config.Planner_Priority;
             IEnumerable<RationalFraction> N0_Offsets;
             // Default and LowestJitterOutput try only a zero offset. A missing priority or any
-            // other mode tries every offset in PA.
+            // other mode tries every offset in Default_N0_Offsets.
             if (Planner_Priority == null)
             {
-                N0_Offsets = PA;
+                N0_Offsets = Default_N0_Offsets;
             }
             else if (Planner_Priority.Mode == Si538xPlannerPriority.ModeID.MaxIntegerNOutputs || Planner_Priority.Mode == Si538xPlannerPriority.ModeID.LowestJitterOutput)
             {
@@ -430,7 +430,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
             }
             else
             {
-                N0_Offsets = PA;
+                N0_Offsets = Default_N0_Offsets;
             }
             Solve_For_Fvco_Range(Fvco_Min, Fvco_Max, N0_Offsets);
         }
