@@ -113,9 +113,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 		/// <summary>
 		/// This throws if Input_Frequencies_PICAL was never set, since there is no null check here.
 		/// </summary>
-		public string Input_Frequencies_PICAL_String { get { return Input_Frequencies_PICAL.Join(CK.CommaString); } }
+		public string Input_Frequencies_PICAL_String { get { return Input_Frequencies_PICAL.Join(GradeListSeparators.CommaString); } }
 
-		public string Output_Frequencies_PICAL_String(params int[] domains) { return Output_Frequencies_PICAL(domains).Join(CK.CommaString); }
+		public string Output_Frequencies_PICAL_String(params int[] domains) { return Output_Frequencies_PICAL(domains).Join(GradeListSeparators.CommaString); }
 		/// <summary>
 		/// Flattens every domain into one list sorted ascending. A frequency found in two domains
 		/// appears twice.

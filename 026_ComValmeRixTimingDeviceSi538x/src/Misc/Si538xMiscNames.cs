@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x
     /// <summary>
     /// Separators of the grade lists' text.
     /// </summary>
-    public static class CK
+    public static class GradeListSeparators
     {
         public const string CommaString = ", ";
     }
