@@ -240,7 +240,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 // This includes fallback values, and no pins are registered for them. Adding a new
                 // variant needs its own case here.
                 default:
-                    throw new Q.AGL(Q.FL.HWWR, Part_ID_Or_Fallback);
+                    throw new A.AGL(Q.FL.HWWR, Part_ID_Or_Fallback);
             }
             // This point is only reached after a known variant has been registered.
             return;

@@ -52,12 +52,3 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         }
     }
 }
-
-namespace Q
-{
-    /// <summary>A.AGL, the formatted exception, under the name the CEVB's signal table throws.</summary>
-    internal class AGL : A.AGL
-    {
-        public AGL(string format, params object[] args) : base(format, args) { }
-    }
-}
