@@ -30,7 +30,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
     public partial class Si538xDesignMeta
     {
-        public string CZ(int n_index) { return N_Divider_Name(n_index); }
         public string To_String(int n_index) { return N_Divider_Name(n_index); }
     }
 }

@@ -68,7 +68,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 			string text = ((Design == null || !Design.Meta.Is_ZDB_Enabled || Index != Design.Config.ZDB.N_Divider_Index) ? "" : " - ZDB");
 			mgl.GZ("N Divider [{0}]{1}: ", new object[2]
 			{
-				Design.Meta.CZ(Index),
+				Design.Meta.N_Divider_Name(Index),
 				text
 			});
 			if (!Is_Used)
