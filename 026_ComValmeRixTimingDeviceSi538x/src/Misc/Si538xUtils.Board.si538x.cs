@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             return new Si538xDUT(programmer).Read_Part_And_Grade();
         }
 
-        // The boards' names for it.
+        // The EEVB's name for it.
         public static PartAndGradeInfo Detect_Board(IRegisterProgrammer board) { return Read_Part_And_Grade(board); }
 
         /// <summary>Two bytes as a number, the first the high byte.</summary>
