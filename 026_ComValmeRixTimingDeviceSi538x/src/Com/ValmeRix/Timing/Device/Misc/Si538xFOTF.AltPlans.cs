@@ -154,10 +154,10 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// on WKL instead), one sheet per design, a settings sheet, and a text file. All file names
         /// start from the run folder prefix plus the target name.
         /// </summary>
-        private void Generate_Performance_Report(IList<Si538xFOTF.AltPlan> WZ, Si538xFOTF.EditTarget ZZ)
+        private void Generate_Performance_Report(IList<Si538xFOTF.AltPlan> plans, Si538xFOTF.EditTarget target)
         {
             ELL eLL;
-            string ext = this.Run_Folder_Prefix + ZZ.Name + A.XDF.ZZ(105297);
+            string ext = this.Run_Folder_Prefix + target.Name + A.XDF.ZZ(105297);
             string str = ext + A.XDF.ZZ(112357);
             // The base design goes at index 0 and the alternate plans follow in list order. The
             // Values arrays in compareResult are indexed in this same order, so Values[i] below
@@ -166,32 +166,32 @@ namespace Com.ValmeRix.Timing.Device.Misc
 			{
 				this.Base_Design
 			};
-            list.AddRange(Enumerable.Select<Si538xFOTF.AltPlan, Si538xDesign>(WZ, Si538xFOTF.c.PZ ?? (Si538xFOTF.c.PZ = new Func<Si538xFOTF.AltPlan, Si538xDesign>(Si538xFOTF.c.WZ.VA))));
+            list.AddRange(Enumerable.Select<Si538xFOTF.AltPlan, Si538xDesign>(plans, Si538xFOTF.c.PZ ?? (Si538xFOTF.c.PZ = new Func<Si538xFOTF.AltPlan, Si538xDesign>(Si538xFOTF.c.WZ.VA))));
             List<Si538xDesign> si538xDesigns = list;
             DesignComparer.CompareResult compareResult = DesignComparer.Compare(si538xDesigns);
             YYL registerTable = new YYL(new string[] { A.XDF.ZZ(112309), A.XDF.ZZ(112324) });
             YYL settingTable = new YYL(new string[] { A.XDF.ZZ(112333), A.XDF.ZZ(112324) });
             // Adds one header column per alternate plan after the two fixed columns, so the column
             // count matches the comparison values.
-            foreach (Si538xFOTF.AltPlan wZ in WZ)
+            foreach (Si538xFOTF.AltPlan plan in plans)
             {
-                string str2 = A.XDF.ZZ(112348) + wZ.Number.ToString();
+                string str2 = A.XDF.ZZ(112348) + plan.Number.ToString();
                 registerTable.Add(new string[] { str2 });
                 settingTable.Add(new string[] { str2 });
             }
-            List<RegisterScriptWrite> list1 = this.Get_Fixed_Settings(this.Base_Design, ZZ, compareResult.Settings);
-            List<RegisterScriptWrite> registerOnlySettings = this.Get_Variable_Settings(this.Base_Design, ZZ, compareResult.Settings);
+            List<RegisterScriptWrite> list1 = this.Get_Fixed_Settings(this.Base_Design, target, compareResult.Settings);
+            List<RegisterScriptWrite> registerOnlySettings = this.Get_Variable_Settings(this.Base_Design, target, compareResult.Settings);
             // DSPLL targets skip the combined summary sheet built in the else branch.
-            if (ZZ.Type == Si538xFOTF.EditTargetType.DSPLL)
+            if (target.Type == Si538xFOTF.EditTargetType.DSPLL)
             {
                 WKL.GZ(str);
             }
             else
             {
                 eLL = ELL.AA(str);
-                eLL.BA(A.XDF.ZZ(107635) + ZZ.Name + A.XDF.ZZ(112416), new object[0]);
+                eLL.BA(A.XDF.ZZ(107635) + target.Name + A.XDF.ZZ(112416), new object[0]);
                 eLL.BA(A.XDF.ZZ(112473), new object[0]);
-                this.Write_Control_Explanation(eLL, WZ);
+                this.Write_Control_Explanation(eLL, plans);
                 eLL.UZ(registerTable);
                 if (Enumerable.Any<RegisterScriptWrite>(list1))
                 {
@@ -219,7 +219,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                     eLL.UZ(yYL1);
                 }
                 eLL.BA(A.XDF.ZZ(112568), new object[0]);
-                foreach (RegisterScriptWrite registerOnlySetting in this.Get_Variable_Settings(this.Base_Design, ZZ, compareResult.Settings))
+                foreach (RegisterScriptWrite registerOnlySetting in this.Get_Variable_Settings(this.Base_Design, target, compareResult.Settings))
                 {
                     YYL yYL2 = new YYL();
                     yYL2.WA(A.XDF.ZZ(108674), new object[] { registerOnlySetting.WZ });
@@ -238,16 +238,16 @@ namespace Com.ValmeRix.Timing.Device.Misc
             {
                 string str3 = (i == 0 ? A.XDF.ZZ(112619) : A.XDF.ZZ(112348) + i.ToString());
                 eLL = ELL.AA(ext + A.XDF.ZZ(112638) + str3 + A.XDF.ZZ(112671));
-                eLL.BA(A.XDF.ZZ(107635) + ZZ.Name + A.XDF.ZZ(112680) + str3, new object[0]);
+                eLL.BA(A.XDF.ZZ(107635) + target.Name + A.XDF.ZZ(112680) + str3, new object[0]);
                 eLL.BA(A.XDF.ZZ(112473), new object[0]);
-                this.Write_Control_Explanation(eLL, WZ);
+                this.Write_Control_Explanation(eLL, plans);
                 eLL.BA(A.XDF.ZZ(112473), new object[0]);
                 Si538xDesign item = si538xDesigns[i];
-                string str4 = this.Describe_Target(item, ZZ, this.AnyAltRoutes(WZ));
+                string str4 = this.Describe_Target(item, target, this.AnyAltRoutes(plans));
                 this.Write_Lines(eLL, Regex.Split(str4, Environment.NewLine));
                 // DSPLL sheets carry an extra mask column and extra header lines, since a register
                 // can also hold bits that belong to other PLLs.
-                if (ZZ.Type == Si538xFOTF.EditTargetType.DSPLL)
+                if (target.Type == Si538xFOTF.EditTargetType.DSPLL)
                 {
                     eLL.XZ(new object[] { A.XDF.ZZ(112309), A.XDF.ZZ(112719), A.XDF.ZZ(112730) });
                     eLL.BA(A.XDF.ZZ(112739), new object[0]);
@@ -268,7 +268,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                     YYL yYL3 = new YYL();
                     yYL3.WA(A.XDF.ZZ(108674), new object[] { registerInfo1.Address });
                     yYL3.WA(A.XDF.ZZ(108689), new object[] { registerInfo1.Values[i] });
-                    if (ZZ.Type == Si538xFOTF.EditTargetType.DSPLL)
+                    if (target.Type == Si538xFOTF.EditTargetType.DSPLL)
                     {
                         // The mask starts with all 8 bits set. Bits of any setting tied to a
                         // different PLL are cleared, so only bits of this PLL or of settings with
@@ -281,7 +281,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                             if (pLLIndexForSettingName.HasValue)
                             {
                                 int? nullable = pLLIndexForSettingName;
-                                int zZ = ZZ.Index;
+                                int zZ = target.Index;
                                 // True whenever the setting's PLL index differs from the target
                                 // index. The HasValue test only matters if it is null, which the
                                 // outer check already rules out.
@@ -308,9 +308,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 eLL.NZ();
             }
             eLL = ELL.AA(ext + A.XDF.ZZ(113001));
-            eLL.BA(A.XDF.ZZ(107635) + ZZ.Name + A.XDF.ZZ(113056), new object[0]);
+            eLL.BA(A.XDF.ZZ(107635) + target.Name + A.XDF.ZZ(113056), new object[0]);
             eLL.BA(A.XDF.ZZ(112473), new object[0]);
-            this.Write_Control_Explanation(eLL, WZ);
+            this.Write_Control_Explanation(eLL, plans);
             eLL.UZ(settingTable);
             // Setting names are shown in the customer form for the base design's part. Each value
             // column then follows the same base-then-plans order.
@@ -326,23 +326,23 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 eLL.UZ(yYL4);
             }
             eLL.NZ();
-            File.WriteAllText(ext + A.XDF.ZZ(113148), this.Build_Target_Report(ZZ, WZ));
+            File.WriteAllText(ext + A.XDF.ZZ(113148), this.Build_Target_Report(target, plans));
         }
 
         /// <summary>
         /// Recomputes the N divider and its R dividers in an alternate plan, using the base
         /// design's VCO frequency.
         /// </summary>
-        private void Compute_Max_Nx(Si538xFOTF.AltPlan WZ)
+        private void Compute_Max_Nx(Si538xFOTF.AltPlan alt_plan)
         {
-            int index = WZ.Target.Index;
-            List<Si538xClockOutputConfig> outputs = WZ.Design.Plan.N[index].Outputs;
+            int index = alt_plan.Target.Index;
+            List<Si538xClockOutputConfig> outputs = alt_plan.Design.Plan.N[index].Outputs;
             // N is derived from the first output on this divider only. The solver then fits R
             // dividers for all of that divider's outputs around that N.
             Si538xClockOutputConfig item = outputs.First<Si538xClockOutputConfig>();
             RationalFraction nDivider = this.Solver.Calc_N_And_R(this.Base_Design.Plan.Fvco, item, item.N_Divider, false).N;
             Si538xMultiNFreqPlanSolver.NAndRDividers nAndRDivider = this.Solver.Calculate_N_And_R(this.Base_Design, this.Base_Design.Plan.Fvco, nDivider, outputs);
-            Si538xFreqPlan plan = WZ.Design.Plan;
+            Si538xFreqPlan plan = alt_plan.Design.Plan;
             NDivider item1 = plan.N[index];
             item1.Value = nAndRDivider.N;
             item1.Fid = nAndRDivider.Fid;
@@ -354,7 +354,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             }
             // Clearing the flag stops a later plan calculation from overwriting the divider values
             // that were just set.
-            WZ.Design.Plan_Needs_Calc_Due_To_Config_Change = false;
+            alt_plan.Design.Plan_Needs_Calc_Due_To_Config_Change = false;
         }
 
         /// <summary>
@@ -362,22 +362,18 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// input with another PLL. The PLL index is cast straight to EditTargetID, which relies on
         /// PLL IDs being below 10.
         /// </summary>
-        private bool PLL_Uses_FOTF(Si538xPLLConfig WZ)
+        private bool PLL_Uses_FOTF(Si538xPLLConfig pll)
         {
-            bool flag;
-            flag = (this.Plan_Files.ContainsKey((Si538xFOTF.EditTargetID)WZ.Index) ? this.Base_Design.Meta.PLL_Shares_Input_With_Another_PLL(WZ.Index) : false);
-            return flag;
+            return (this.Plan_Files.ContainsKey((Si538xFOTF.EditTargetID)pll.Index) ? this.Base_Design.Meta.PLL_Shares_Input_With_Another_PLL(pll.Index) : false);
         }
 
         /// <summary>
         /// True when the edit leaves the holdover bandwidth unset while the base design's PLL uses
         /// a holdover bandwidth. An explicitly set value always gives false.
         /// </summary>
-        private bool IA(Si538xPLLEdit WZ)
+        private bool IA(Si538xPLLEdit edit)
         {
-            bool flag;
-            flag = (WZ.Holdover_Bandwidth.HasValue ? false : this.Base_Design.Config.PLLs[WZ.Index].Is_Holdover_Bandwidth_Used);
-            return flag;
+            return (edit.Holdover_Bandwidth.HasValue ? false : this.Base_Design.Config.PLLs[edit.Index].Is_Holdover_Bandwidth_Used);
         }
 
         [Serializable]
