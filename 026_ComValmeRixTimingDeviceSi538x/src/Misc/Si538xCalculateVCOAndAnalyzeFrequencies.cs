@@ -69,7 +69,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             }
         }
 
-        private class QA {
+        private class OutputFrequencyRow {
             public int row1;
             public RationalFraction frequency = null;
             public bool use_to_calc_fvco_flag = true;
@@ -159,7 +159,7 @@ MIS.Resources.Si538xCalculateVCOAndAnalyzeFrequencies_UnassignedOutputsError
 
             int row_end = run_state.xlsx.RowCount;
             int col1 = run_state.opts.Col_Number_Output_Frequency;
-            List<QA> output_freqs = new List<QA>();
+            List<OutputFrequencyRow> output_freqs = new List<OutputFrequencyRow>();
             // Rows are scanned from 2 to RowCount. row_cur starts at 1 and is advanced before each
             // read, so row 1 is treated as the header and never parsed. RowInc first puts the
             // write cursor back at the output start column, so any error text for this row lands
@@ -191,7 +191,7 @@ MIS.Resources.Si538xCalculateVCOAndAnalyzeFrequencies_UnassignedOutputsError
                         WriteErr(SI538X.Resources.Misc_Si538xCalculateVCOAndAnalyzeFrequencies_InvalidFreq, ref run_state);
                         continue;
                     }
-                    QA append_item = new QA() {
+                    OutputFrequencyRow append_item = new OutputFrequencyRow() {
                         row1 = run_state.row_cur,
                         frequency = freq,
                     };
@@ -292,7 +292,7 @@ MIS.Resources.Si538xCalculateVCOAndAnalyzeFrequencies_UnassignedOutputsError
             double score_max = 0;
             double score_max_used_for_fvco = 0;
             Si538xEasyDUT dut = new Si538xEasyDUT(run_state.inst);
-            foreach (QA freq_item in output_freqs) {
+            foreach (OutputFrequencyRow freq_item in output_freqs) {
                 RowInc(ref run_state);
                 // Results are written on the row the frequency came from, not on a running row, so
                 // each answer sits beside its input. Rows that were skipped while reading get no
