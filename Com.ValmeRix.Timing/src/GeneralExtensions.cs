@@ -8,9 +8,9 @@ using System.Text;
 namespace Com.ValmeRix.Timing.Misc
 {
     /// <summary>
-    /// General helpers the SiMock2 design calls (helper famB).
+    /// General helpers the SiMock2 design calls.
     /// </summary>
-    public static class FamBExtensions
+    public static class GeneralExtensions
     {
         /// <summary>The formatted text and a line break.</summary>
         public static StringBuilder AppendFormatLine(this StringBuilder sb, string format, params object[] args)
@@ -71,7 +71,7 @@ namespace Com.ValmeRix.Timing.Misc
     }
 
     /// <summary>
-    /// Numbers as the Si512x solver's error texts write them (helper famB).
+    /// Numbers as the Si512x solver's error texts write them.
     /// </summary>
     public static partial class NumberFormatter
     {
