@@ -31,7 +31,6 @@ using Com.ValmeRix.Timing.WPF.Wizard;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
-using Si538xWizardHelper = A.PMF;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
 {
@@ -76,7 +75,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
         }
 
 
-        public override IPartFamilyWizardHelper Create_Wizard_Helper(IPartWizardEngine wizard) => new Si538xWizardHelper((IPartWizardEngine<Si538xDesign, Si538xAPI, Si538xWizardPageID>)wizard);
+        public override IPartFamilyWizardHelper Create_Wizard_Helper(IPartWizardEngine wizard) => new A.Si538xWizardHelper((IPartWizardEngine<Si538xDesign, Si538xAPI, Si538xWizardPageID>)wizard);
 
 
         /// <summary>

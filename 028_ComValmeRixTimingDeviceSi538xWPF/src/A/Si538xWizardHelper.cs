@@ -20,9 +20,9 @@ using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 //-------------------------------------------------------------------------------------
 namespace A
 {
-    class PMF : PartFamilyWizardHelper<Si538xDesign, Si538xAPI, Si538xWizardPageID>
+    class Si538xWizardHelper : PartFamilyWizardHelper<Si538xDesign, Si538xAPI, Si538xWizardPageID>
     {
-        internal PMF(IPartWizardEngine<Si538xDesign, Si538xAPI, Si538xWizardPageID> wizard) : base(wizard)
+        internal Si538xWizardHelper(IPartWizardEngine<Si538xDesign, Si538xAPI, Si538xWizardPageID> wizard) : base(wizard)
         {
         }
 
