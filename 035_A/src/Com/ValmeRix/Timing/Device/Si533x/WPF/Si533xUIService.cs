@@ -27,7 +27,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF
 
         public override IPartFamilyWizardHelper Create_Wizard_Helper(IPartWizardEngine wizard)
         {
-            return new QMA((IPartWizardEngine<Si533xDesign, Si533xAPI, Si533xWizardPageID>)wizard);
+            return new Si533xWizardHelper((IPartWizardEngine<Si533xDesign, Si533xAPI, Si533xWizardPageID>)wizard);
         }
 
         public override IEVBGUIHelperWithPrefs Create_EVB_GUI_Helper(Device.API.IDUTEVBDeviceAPI device_api)
