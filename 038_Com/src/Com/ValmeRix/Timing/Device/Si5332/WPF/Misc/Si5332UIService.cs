@@ -43,14 +43,14 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.Misc
         {
             // The design is cast without a check, so this throws if a design from another part
             // family is passed in.
-            return new PartWizardEngineCore<Si5332Design, Si5332API, AYA>(host, (Si5332Design)design, bridge, opts);
+            return new PartWizardEngineCore<Si5332Design, Si5332API, Si5332WizardPageID>(host, (Si5332Design)design, bridge, opts);
         }
 
         public override IPartFamilyWizardHelper Create_Wizard_Helper(IPartWizardEngine wizard)
         {
             // The wizard must be the engine built by Create_Wizard with the same type arguments,
             // or this cast throws.
-            return new YYA((IPartWizardEngine<Si5332Design, Si5332API, AYA>)wizard);
+            return new Si5332WizardHelper((IPartWizardEngine<Si5332Design, Si5332API, Si5332WizardPageID>)wizard);
         }
 
         public override IEVBGUIHelperWithPrefs Create_EVB_GUI_Helper(Device.API.IDUTEVBDeviceAPI device_api)

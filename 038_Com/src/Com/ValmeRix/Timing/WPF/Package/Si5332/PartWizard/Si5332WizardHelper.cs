@@ -15,22 +15,22 @@ using Com.ValmeRix.Timing.Device.WPF.CBPro;
 using Com.ValmeRix.Timing.WPF.Wizard;
 
 namespace Com.ValmeRix.Timing.WPF.Package.Si5332.PartWizard {
-    internal class YYA : PartFamilyWizardHelper<Si5332Design, Si5332API, AYA> {
-        internal YYA( IPartWizardEngine<Si5332Design, Si5332API, AYA> wizard ) : base( wizard ) {
+    internal class Si5332WizardHelper : PartFamilyWizardHelper<Si5332Design, Si5332API, Si5332WizardPageID> {
+        internal Si5332WizardHelper( IPartWizardEngine<Si5332Design, Si5332API, Si5332WizardPageID> wizard ) : base( wizard ) {
         }
-        protected override IEnumerable<AYA> Intro_Pages { get {
-            yield return AYA.AZ;
+        protected override IEnumerable<Si5332WizardPageID> Intro_Pages { get {
+            yield return Si5332WizardPageID.AZ;
         } }
-        protected override IEnumerable<AYA> Frequency_Plan_Exempt_Pages { get {
-            yield return AYA.AZ;
+        protected override IEnumerable<Si5332WizardPageID> Frequency_Plan_Exempt_Pages { get {
+            yield return Si5332WizardPageID.AZ;
         } }
         class PageInfo {
-            public AYA Page;
+            public Si5332WizardPageID Page;
             public Si5332MultiprofileFunction Function;
             public string Caption;
             public string Shortcut_Caption;
             public bool Clock_Buffer_Only;
-            public PageInfo( AYA page, Si5332MultiprofileFunction function, string caption, bool clock_buffer_only = false ) {
+            public PageInfo( Si5332WizardPageID page, Si5332MultiprofileFunction function, string caption, bool clock_buffer_only = false ) {
                 this.Page = page;
                 this.Function = function;
                 // The shortcut caption defaults to the step caption. The overload below replaces
@@ -38,7 +38,7 @@ namespace Com.ValmeRix.Timing.WPF.Package.Si5332.PartWizard {
                 this.Caption = this.Shortcut_Caption = caption;
                 this.Clock_Buffer_Only = clock_buffer_only;
             }
-            public PageInfo( AYA page, Si5332MultiprofileFunction function, string caption, string shortcut_caption, bool clock_buffer_only = false ) : this( page, function, caption, clock_buffer_only ) {
+            public PageInfo( Si5332WizardPageID page, Si5332MultiprofileFunction function, string caption, string shortcut_caption, bool clock_buffer_only = false ) : this( page, function, caption, clock_buffer_only ) {
                 this.Shortcut_Caption = shortcut_caption;
             }
         }
@@ -48,22 +48,22 @@ namespace Com.ValmeRix.Timing.WPF.Package.Si5332.PartWizard {
         /// flag.
         /// </summary>
         IEnumerable<PageInfo> All_Pages() {
-            yield return new PageInfo( AYA.AZ,                    0,  "YXA", false );
-            yield return new PageInfo( AYA.FZ,              0,  "XXA", false );
-            yield return new PageInfo( AYA.KZ,              0,  "WXA", false );
-            yield return new PageInfo( AYA.QZ,   0,  "VXA", "UXA", false );
-            yield return new PageInfo( AYA.ZZ,          0,  "TXA", false );
-            yield return new PageInfo( AYA.LZ,                   0,  "SXA", "RXA", false );
-            yield return new PageInfo( AYA.DZ,                   (Si5332MultiprofileFunction)6,  "9SS", false );
-            yield return new PageInfo( AYA.OZ,                   (Si5332MultiprofileFunction)1,  "Q", false );
-            yield return new PageInfo( AYA.SZ,                   0,  "Q", true );
-            yield return new PageInfo( AYA.GZ,                   (Si5332MultiprofileFunction)2,  "J", false );
-            yield return new PageInfo( AYA.JZ,                   (Si5332MultiprofileFunction)2,  "J", true );
-            yield return new PageInfo( AYA.BZ,                   (Si5332MultiprofileFunction)2,  "JSS", false );
-            yield return new PageInfo( AYA.RZ,                   (Si5332MultiprofileFunction)3,  "8SS", false );
-            yield return new PageInfo( AYA.YZ,                   (Si5332MultiprofileFunction)4,  "SZS", false );
-            yield return new PageInfo( AYA.IZ,                   (Si5332MultiprofileFunction)5,  "6SS", false );
-            yield return new PageInfo( AYA.WZ,                   0,  "USA", false );
+            yield return new PageInfo( Si5332WizardPageID.AZ,                    0,  "YXA", false );
+            yield return new PageInfo( Si5332WizardPageID.FZ,              0,  "XXA", false );
+            yield return new PageInfo( Si5332WizardPageID.KZ,              0,  "WXA", false );
+            yield return new PageInfo( Si5332WizardPageID.QZ,   0,  "VXA", "UXA", false );
+            yield return new PageInfo( Si5332WizardPageID.ZZ,          0,  "TXA", false );
+            yield return new PageInfo( Si5332WizardPageID.LZ,                   0,  "SXA", "RXA", false );
+            yield return new PageInfo( Si5332WizardPageID.DZ,                   (Si5332MultiprofileFunction)6,  "9SS", false );
+            yield return new PageInfo( Si5332WizardPageID.OZ,                   (Si5332MultiprofileFunction)1,  "Q", false );
+            yield return new PageInfo( Si5332WizardPageID.SZ,                   0,  "Q", true );
+            yield return new PageInfo( Si5332WizardPageID.GZ,                   (Si5332MultiprofileFunction)2,  "J", false );
+            yield return new PageInfo( Si5332WizardPageID.JZ,                   (Si5332MultiprofileFunction)2,  "J", true );
+            yield return new PageInfo( Si5332WizardPageID.BZ,                   (Si5332MultiprofileFunction)2,  "JSS", false );
+            yield return new PageInfo( Si5332WizardPageID.RZ,                   (Si5332MultiprofileFunction)3,  "8SS", false );
+            yield return new PageInfo( Si5332WizardPageID.YZ,                   (Si5332MultiprofileFunction)4,  "SZS", false );
+            yield return new PageInfo( Si5332WizardPageID.IZ,                   (Si5332MultiprofileFunction)5,  "6SS", false );
+            yield return new PageInfo( Si5332WizardPageID.WZ,                   0,  "USA", false );
         }
         IEnumerable<PageInfo> Visible_Pages() {
             return All_Pages().Where( Is_Page_Visible );
@@ -71,13 +71,13 @@ namespace Com.ValmeRix.Timing.WPF.Package.Si5332.PartWizard {
         bool Is_Page_Visible( PageInfo page ) {
             // This page is checked first, so it shows for every part type and mode, clock buffers
             // and profiles included.
-            if( page.Page==AYA.LZ ) {
+            if( page.Page==Si5332WizardPageID.LZ ) {
                 return true;
             } else if( Design.Meta.Is_Clock_Buffer ) {
                 return Is_Clock_Buffer_Page( page );
             } else if( page.Clock_Buffer_Only ) {
                 return false;
-            } else if( page.Page==AYA.QZ ) {
+            } else if( page.Page==Si5332WizardPageID.QZ ) {
                 // Package and multiprofile setup belong to the base design, so a profile never
                 // shows them.
                 if( Design.Is_Profile ) {
@@ -85,7 +85,7 @@ namespace Com.ValmeRix.Timing.WPF.Package.Si5332.PartWizard {
                 } else {
                     return Design.Meta.Show_Package_Page;
                 }
-            } else if( page.Page==AYA.ZZ ) {
+            } else if( page.Page==Si5332WizardPageID.ZZ ) {
                 if( Design.Is_Profile ) {
                     return false;
                 } else {
@@ -119,41 +119,41 @@ namespace Com.ValmeRix.Timing.WPF.Package.Si5332.PartWizard {
         /// </summary>
         bool Is_Clock_Buffer_Page( PageInfo page ) {
             switch( page.Page ) {
-                case AYA.AZ:
-                case AYA.FZ:
-                case AYA.RZ:
-                case AYA.YZ:
-                case AYA.IZ:
-                case AYA.SZ:
-                case AYA.JZ:
+                case Si5332WizardPageID.AZ:
+                case Si5332WizardPageID.FZ:
+                case Si5332WizardPageID.RZ:
+                case Si5332WizardPageID.YZ:
+                case Si5332WizardPageID.IZ:
+                case Si5332WizardPageID.SZ:
+                case Si5332WizardPageID.JZ:
                     return true;
-                case AYA.WZ:
-                case AYA.KZ:
-                case AYA.QZ:
-                case AYA.ZZ:
-                case AYA.OZ:
-                case AYA.GZ:
-                case AYA.BZ:
-                case AYA.DZ:
+                case Si5332WizardPageID.WZ:
+                case Si5332WizardPageID.KZ:
+                case Si5332WizardPageID.QZ:
+                case Si5332WizardPageID.ZZ:
+                case Si5332WizardPageID.OZ:
+                case Si5332WizardPageID.GZ:
+                case Si5332WizardPageID.BZ:
+                case Si5332WizardPageID.DZ:
                     return false;
                 default:
                     return false;
             }
         }
-        public override string Format_Step_Caption( AYA page_id, object pll_tag ) {
+        public override string Format_Step_Caption( Si5332WizardPageID page_id, object pll_tag ) {
             // Single throws if page_id is missing from All_Pages or listed twice, so each page
             // must appear exactly once. pll_tag is ignored.
             return All_Pages().Single( p => p.Page==page_id ).Caption;
         }
 
-        protected override IEnumerable<WizardPageFlowInfo<AYA>> Peek_Page_Order() {
+        protected override IEnumerable<WizardPageFlowInfo<Si5332WizardPageID>> Peek_Page_Order() {
             foreach( var page in Visible_Pages() ) {
-                yield return new WizardPageFlowInfo<AYA>( page.Page, true, true );
+                yield return new WizardPageFlowInfo<Si5332WizardPageID>( page.Page, true, true );
             }
         }
         public override IEnumerable<WizardPageShortcut> Define_Dashboard_Shortcuts() {
             // The intro page gets no dashboard shortcut, but other visible pages do.
-            foreach( var page in Visible_Pages().Where( p => p.Page!=AYA.AZ ) ) {
+            foreach( var page in Visible_Pages().Where( p => p.Page!=Si5332WizardPageID.AZ ) ) {
                 yield return new WizardPageShortcut( page.Page, page.Shortcut_Caption, true );
             }
         }
