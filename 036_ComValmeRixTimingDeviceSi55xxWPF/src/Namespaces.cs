@@ -1,4 +1,4 @@
-// Namespaces that 036's files import and no built type holds here; declared so that the imports resolve.
+// Namespaces that the Si55xx UI files import and no built type holds here; declared so that the imports resolve.
 // (Com.ValmeRix.TimingAPI is left undeclared: a namespace of that name would hide the TimingAPI class.)
 namespace Com.ValmeRix.Timing.Device.Data.Misc { }
 namespace Com.ValmeRix.Timing.Device.DeviceExportLanguage { }

@@ -1,4 +1,4 @@
-// Namespaces that 038's files import and no part holds; declared in this assembly only, so that the
+// Namespaces that the Si5332 UI files import and no type holds; declared in this assembly only, so that the
 // imports resolve (an empty namespace does not cross an assembly).
 namespace Com.ValmeRix.Timing.Device.Wizard.Page { }
 namespace Com.ValmeRix.Timing.WPF.DepProp.Element { }

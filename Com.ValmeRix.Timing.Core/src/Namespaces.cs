@@ -1,5 +1,5 @@
-// The namespaces below are imported by the parts' files; no part holds them, and the types their
-// files use stand in the parts' own namespaces. Declared here so that the imports resolve.
+// The namespaces below are imported by the program's files; no type is declared in them, and the
+// types those files use stand in their own namespaces. Declared here so that the imports resolve.
 namespace Com.ValmeRix.Timing.Core { }
 namespace Com.ValmeRix.Timing.Core.Application { }
 namespace Com.ValmeRix.Timing.Core.Attribute { }

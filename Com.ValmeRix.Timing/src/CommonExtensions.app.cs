@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Com.ValmeRix.Timing
 {
-    /// <summary>The general helpers the main application (030) calls as extension methods.</summary>
+    /// <summary>The general helpers the main application calls as extension methods.</summary>
     public static class AppCommonExtensions
     {
         public static string String_With_Delimiter(this IEnumerable<string> items, string delimiter) { return string.Join(delimiter, items); }

@@ -322,7 +322,7 @@ namespace Com.ValmeRix.Timing
             return Open_Resource_Stream(assembly, name ?? path);
         }
 
-        // The Si5332 family's names (018).
+        // The Si5332 family's names.
         public static ulong Set_Bits(this ulong value, int hi_bit_index, int lo_bit_index, ulong bits) { return SetBits(value, hi_bit_index, lo_bit_index, bits); }
         public static RationalFraction MHz(this int value) { return new RationalFraction(value) * 1000000; }
         public static T As<T>(this int value) where T : struct { return (T)Enum.ToObject(typeof(T), value); }

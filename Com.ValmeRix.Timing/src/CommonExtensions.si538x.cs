@@ -4,7 +4,7 @@ using System.Globalization;
 
 namespace Com.ValmeRix.Timing
 {
-    /// <summary>The general helpers the Si538x part (026) calls as extension methods.</summary>
+    /// <summary>The general helpers the Si538x device code calls as extension methods.</summary>
     public static class Si538xCommonExtensions
     {
         /// <summary>Whether bit index of the byte is set.</summary>

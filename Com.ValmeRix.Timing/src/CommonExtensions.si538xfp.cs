@@ -8,7 +8,7 @@ using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing
 {
-    /// <summary>The general helpers the Si538x frequency planners (026) call as extension methods.</summary>
+    /// <summary>The general helpers the Si538x frequency planners call as extension methods.</summary>
     public static class Si538xPlannerExtensions
     {
         public static bool IsTrue(this bool value) { return value; }

@@ -2,7 +2,7 @@ namespace System.Threading.Tasks
 {
 	/// <summary>
 	/// Stands in for TaskEx of Microsoft.Bcl.Async (the .NET 4.0 async pack, not served for net48): on
-	/// .NET 4.5 and later its Run is Task.Run. 028's DUT dump report window calls it.
+	/// .NET 4.5 and later its Run is Task.Run. The Si538x DUT dump report window calls it.
 	/// </summary>
 	internal static class TaskEx
 	{

@@ -1,3 +1,3 @@
-// A namespace that 016's EEVB measurements control imports and no part holds; declared so that the
+// A namespace that the EEVB measurements control imports and no type holds; declared so that the
 // import resolves (nothing of it is used).
 namespace Turandot.Channel { }

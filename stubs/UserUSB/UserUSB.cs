@@ -1,5 +1,5 @@
 // Stand-in for the maker's USB firmware-update library (UserUSB and its device record), which the
-// board firmware upgrade view (014) calls. No boards are attached on this machine: discovery finds
+// board firmware upgrade view calls. No boards are attached on this machine: discovery finds
 // no device, and reading or updating one fails with a USBXpressException, as for a missing device.
 using System.Collections.ObjectModel;
 

@@ -1,4 +1,4 @@
-// Namespaces that the Si538x controls import and no part of this assembly holds; declared here, as an empty
+// Namespaces that the Si538x controls import and no type of this assembly holds; declared here, as an empty
 // namespace does not cross an assembly. Device.Misc.Clock is the target of an alias that nothing uses.
 namespace Com.ValmeRix.Timing.Device.Service { }
 namespace Com.ValmeRix.Timing.Device.Si538x.Validation { }

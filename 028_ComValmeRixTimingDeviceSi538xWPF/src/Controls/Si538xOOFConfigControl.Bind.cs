@@ -3,7 +3,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 {
 	/// <summary>
-	/// The Bind that the OOF monitor page calls (no file holds it): binds the reference and each
+	/// The Bind that the OOF monitor page calls: binds the reference and each
 	/// monitorable input's precision and fast OOF editors to the design, and follows the inputs'
 	/// changes with the control's own handlers.
 	/// </summary>

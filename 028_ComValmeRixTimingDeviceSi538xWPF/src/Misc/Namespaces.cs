@@ -1,4 +1,4 @@
-// Namespaces that 028's (Si538x UI) files import and no part holds; declared in this assembly only, so that
+// Namespaces that the Si538x UI files import and no type holds; declared in this assembly only, so that
 // the imports resolve (an empty namespace does not cross an assembly).
 namespace Com.ValmeRix.Timing.Common { }
 namespace Com.ValmeRix.Timing.Device.CBPro { }

@@ -10,8 +10,8 @@ using Com.ValmeRix.Timing.Device.WPF.Misc;
 
 namespace A
 {
-    // The views of the Si533x wizard pages that the page files name by their short names and no file holds
-    // (written from their callers: each page shows one and binds it to the current design).
+    // The views of the Si533x wizard pages that the page files name by their short names
+    // (each page shows one and binds it to the current design).
 
     /// <summary>
     /// The spread-spectrum page's base (SMA): the Si533x page base.

@@ -7,7 +7,7 @@ using Com.ValmeRix.Timing.WPF.Misc;
 namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc
 {
   /// <summary>
-  /// Blank placeholder for the clock-inputs view's texts (a string table the first commit lacks):
+  /// Blank placeholder for the clock-inputs view's texts (a string table not in the source):
   /// every entry reads as empty.
   /// </summary>
   public static class Pfmt
@@ -77,7 +77,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Misc
     }
   }
 
-  /// <summary>The output views' name for a bound model member (006's GenericBinding).</summary>
+  /// <summary>The output views' name for a bound model member (the Timing WPF library's GenericBinding).</summary>
   public class WPFBindable : GenericBinding
   {
     public WPFBindable(object obj, string property, PropertyChangedEventHandler handler) : base(obj, property, handler) { }

@@ -1,7 +1,7 @@
 namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Properties
 {
   /// <summary>
-  /// Blank placeholder for the library's resources (a resource file the first commit lacks): the
+  /// Blank placeholder for the library's resources (a resource file not in the source): the
   /// reference help's text reads as empty.
   /// </summary>
   internal static class Resources

@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 
-// Controls that the config views' markup names and no file holds: each in its plainest working form,
+// Controls that the config views' markup names, each in its plainest working form,
 // with just what the views' code calls (the views' drawings and texts are not in the sources).
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
@@ -145,7 +145,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
 	}
 
 	/// <summary>
-	/// One PLL's line on the alternate PLL clock frequency view (no file holds it): the PLL's name and its
+	/// One PLL's line on the alternate PLL clock frequency view: the PLL's name and its
 	/// hitless switching standards. The header above the lines is blank (its captions are not in the sources).
 	/// </summary>
 	internal class AlternatePLLClockFrequencyItemControl : UserControl

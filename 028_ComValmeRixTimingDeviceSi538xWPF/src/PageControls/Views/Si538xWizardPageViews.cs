@@ -6,7 +6,7 @@ using Com.ValmeRix.Timing.WPF.Controls;
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
 {
     /// <summary>
-    /// The hitless switching page's editor (no file holds it): a row per PLL of the design's
+    /// The hitless switching page's editor: a row per PLL of the design's
     /// HSW_Helper with its enable and custom range; the page checks the helper itself.
     /// </summary>
     public class Si538xHSWHelperControl : UserControl
@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
     }
 
     /// <summary>
-    /// The IO delay page's editor (no file holds it): a row per PLL with its IO delay enable and
+    /// The IO delay page's editor: a row per PLL with its IO delay enable and
     /// desired delay; the page checks each PLL's Is_IO_Delay_Valid.
     /// </summary>
     public class Si538xIODelayControl : UserControl
@@ -69,7 +69,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
     }
 
     /// <summary>
-    /// The revision page's editor (no file holds it): the design's device revision and, where the
+    /// The revision page's editor: the design's device revision and, where the
     /// design has firmware, its firmware release; the page checks both before Next.
     /// </summary>
     public class Si538xRevisionControl : UserControl

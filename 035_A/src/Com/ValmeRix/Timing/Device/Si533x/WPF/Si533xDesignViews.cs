@@ -7,8 +7,8 @@ using Com.ValmeRix.Timing.Device.WPF.Misc;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.WPF
 {
-    // The views and helpers that the Si533x input, profile, output and design controls name and no file
-    // holds, written from their callers in their plainest working form.
+    // The views and helpers that the Si533x input, profile, output and design controls name, in their
+    // plainest working form.
 
     /// <summary>
     /// Binds the clock controls inside a panel (each names its clock in its Tag) to the design.

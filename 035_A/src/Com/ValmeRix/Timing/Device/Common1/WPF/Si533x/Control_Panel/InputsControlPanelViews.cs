@@ -6,8 +6,8 @@ using Com.ValmeRix.Timing.Device.Si533x.WPF;
 
 namespace Com.ValmeRix.Timing.Device.Common1.WPF.Si533x.Control_Panel
 {
-    // The parts of the Si5332/Si5338 inputs control panel that its markup names and no file holds, written
-    // from the panel's calls in their plainest working form.
+    // The parts of the Si5332/Si5338 inputs control panel that its markup names, in their plainest
+    // working form.
 
     /// <summary>
     /// The source of the input (its input pin): the input pin selector.
