@@ -9,8 +9,8 @@ using System.Windows.Media.Media3D;
 namespace A
 {
   /// <summary>
-  /// Creates its EGA child on the first VZ call and adds it once; later calls only reconfigure that
-  /// same child.
+  /// Creates its advanced clock panel child on the first VZ call and adds it once; later calls only
+  /// reconfigure that same child.
   /// </summary>
   public class HOA : Grid, SFA
   {
@@ -24,7 +24,7 @@ namespace A
     {
       if (TabC == null)
       {
-        TabC = new EGA();
+        TabC = new Si5332AdvancedClockPanel();
         TabC.VZ(design);
         // The cast to Control throws if the SFA instance is not a Control.
         this.Children.Add((Control)TabC);

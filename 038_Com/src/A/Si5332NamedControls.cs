@@ -17,13 +17,6 @@ namespace A
     }
 
     /// <summary>
-    /// The advanced clock panel under the name HOA creates it by.
-    /// </summary>
-    public class EGA : Si5332AdvancedClockPanel
-    {
-    }
-
-    /// <summary>
     /// One bank of outputs (ClockOutputBankControl) under the name the advanced clock panel binds
     /// it by: DA is its Bind.
     /// </summary>
