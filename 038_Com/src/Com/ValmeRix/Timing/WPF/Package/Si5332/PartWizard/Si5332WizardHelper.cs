@@ -54,15 +54,15 @@ namespace Com.ValmeRix.Timing.WPF.Package.Si5332.PartWizard {
             yield return new PageInfo( Si5332WizardPageID.QZ,   0,  "VXA", "UXA", false );
             yield return new PageInfo( Si5332WizardPageID.ZZ,          0,  "TXA", false );
             yield return new PageInfo( Si5332WizardPageID.LZ,                   0,  "SXA", "RXA", false );
-            yield return new PageInfo( Si5332WizardPageID.DZ,                   (Si5332MultiprofileFunction)6,  "9SS", false );
-            yield return new PageInfo( Si5332WizardPageID.OZ,                   (Si5332MultiprofileFunction)1,  "Q", false );
+            yield return new PageInfo( Si5332WizardPageID.DZ,                   Si5332MultiprofileFunction.Host_Interface,  "9SS", false );
+            yield return new PageInfo( Si5332WizardPageID.OZ,                   Si5332MultiprofileFunction.Inputs,  "Q", false );
             yield return new PageInfo( Si5332WizardPageID.SZ,                   0,  "Q", true );
-            yield return new PageInfo( Si5332WizardPageID.GZ,                   (Si5332MultiprofileFunction)2,  "J", false );
-            yield return new PageInfo( Si5332WizardPageID.JZ,                   (Si5332MultiprofileFunction)2,  "J", true );
-            yield return new PageInfo( Si5332WizardPageID.BZ,                   (Si5332MultiprofileFunction)2,  "JSS", false );
-            yield return new PageInfo( Si5332WizardPageID.RZ,                   (Si5332MultiprofileFunction)3,  "8SS", false );
-            yield return new PageInfo( Si5332WizardPageID.YZ,                   (Si5332MultiprofileFunction)4,  "SZS", false );
-            yield return new PageInfo( Si5332WizardPageID.IZ,                   (Si5332MultiprofileFunction)5,  "6SS", false );
+            yield return new PageInfo( Si5332WizardPageID.GZ,                   Si5332MultiprofileFunction.Output_Frequencies,  "J", false );
+            yield return new PageInfo( Si5332WizardPageID.JZ,                   Si5332MultiprofileFunction.Output_Frequencies,  "J", true );
+            yield return new PageInfo( Si5332WizardPageID.BZ,                   Si5332MultiprofileFunction.Output_Frequencies,  "JSS", false );
+            yield return new PageInfo( Si5332WizardPageID.RZ,                   Si5332MultiprofileFunction.Output_Drivers,  "8SS", false );
+            yield return new PageInfo( Si5332WizardPageID.YZ,                   Si5332MultiprofileFunction.Output_Skew,  "SZS", false );
+            yield return new PageInfo( Si5332WizardPageID.IZ,                   Si5332MultiprofileFunction.Output_Enable,  "6SS", false );
             yield return new PageInfo( Si5332WizardPageID.WZ,                   0,  "USA", false );
         }
         IEnumerable<PageInfo> Visible_Pages() {
