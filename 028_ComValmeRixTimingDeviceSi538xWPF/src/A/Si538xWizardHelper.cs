@@ -179,15 +179,15 @@ namespace A
             bool has_plls = Design.Meta.Num_PLLs_Used(true) > 0;
             switch (Design.Arch_ID)
             {
-                case (Si538xArchID)1:
-                case (Si538xArchID)2:
-                case (Si538xArchID)5:
-                case (Si538xArchID)6:
+                case Si538xArchID.Si5345:
+                case Si538xArchID.Si5347:
+                case Si538xArchID.Si5380:
+                case Si538xArchID.Si5381:
                     {
-                        // For arch 2, PLL-dependent shortcuts stay enabled only when some PLL is
+                        // For the Si5347 arch, PLL-dependent shortcuts stay enabled only when some PLL is
                         // used or the design is free run only; the other arches in this group
                         // always enable them.
-                        bool pll_pages_enabled = Design.Arch_ID != (Si538xArchID)2 || has_plls || Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.IfAllAvailablePLLsAreFreeRun);
+                        bool pll_pages_enabled = Design.Arch_ID != Si538xArchID.Si5347 || has_plls || Design.Meta.Is_Free_Run_Only(Si538xFreeRunOnlyTest.IfAllAvailablePLLsAreFreeRun);
 
                         yield return Make_Shortcut(Si538xWizardPageID.UserScratchAndNotes, "User Scratch Pad and Project Notes", true);
                         yield return Make_Shortcut(Si538xWizardPageID.Revision, "Device Revision", true);
@@ -378,7 +378,7 @@ namespace A
                 UFL.WZ<Si538xLOSClockConfig>(los.Clocks, X => X.Enable = true);
                 los.LOS_XAXB_Enable = true;
                 //--------------------------
-                MessageWindow.Do_Show_Html_Dialog(MessageWindow.MessageButtons.OK, (DialogPictureID)7,
+                MessageWindow.Do_Show_Html_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Warning,
                      "<p>Important Note for the following LOS related inputs of " + Design.Part_Name + ":</p>" +
                      QGL.LZ(names, ", ") +
                      "<p>These inputs are by default ignored by the software which may not reflect how you are assembling the part.</p>" +
@@ -411,7 +411,7 @@ namespace A
                             Markup_Mode = (DynamicFlowDocument.ContentMode)1,
                             Header = "Phase Jump Notice",
                             Buttons = MessageWindow.MessageButtons.OK,
-                            Picture = (DialogPictureID)7,
+                            Picture = DialogPictureID.Warning,
                             Show_Copy_To_Clipboard = true,
                         }.ShowDialog();
                     }

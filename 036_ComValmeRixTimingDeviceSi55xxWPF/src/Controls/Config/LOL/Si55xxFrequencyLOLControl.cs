@@ -129,7 +129,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.LOL
         this.ClearThresholdEntry.Max_Value = RationalFraction.OA(this.Pll.Frequency_LOL.Clear_Threshold_Range.Max);
         this.SetThresholdEntry.Min_Value = RationalFraction.OA(this.Pll.Frequency_LOL.Set_Threshold_Range.Min);
         this.SetThresholdEntry.Max_Value = RationalFraction.OA(this.Pll.Frequency_LOL.Set_Threshold_Range.Max);
-        bool available = this.Pll.Is_Feature_Available((Si55xxPLLFeature) 4);
+        bool available = this.Pll.Is_Feature_Available(Si55xxPLLFeature.FrequencyLOL);
         // Everything except the name and the not-available text follows feature availability.
         UFL.WZ<FrameworkElement>(
           this.Controls().Where(control => control != this.NotAvailableText && control != this.NameText),

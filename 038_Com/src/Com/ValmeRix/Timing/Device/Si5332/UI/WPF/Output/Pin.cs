@@ -138,7 +138,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.UI.WPF.Output
         Si5332PinControlledFunction my_control_function = (Si5332PinControlledFunction) Enum.Parse (typeof (Si5332PinControlledFunction), output_divider);
         return my_control_function;
       }
-      return (Si5332PinControlledFunction) 0;
+      return Si5332PinControlledFunction.None;
     }
 
     #endregion
@@ -240,7 +240,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.UI.WPF.Output
     {
       Si5332PinControlledFunction control_function = Get_My_Control_Function ();
       // A zero flag would match every pin as "set", so no pin is selected.
-      if (control_function == (Si5332PinControlledFunction) 0)
+      if (control_function == Si5332PinControlledFunction.None)
       {
         return null;
       }
