@@ -18,11 +18,11 @@ namespace A {
     /// <summary>
     /// Chooses the profile view type from the design's part ID and binds the design to it.
     /// </summary>
-    public class PEA : Grid, CJA {
+    public class PEA : Grid, ISi533xDesignControl {
         #region members
 
         private bool firstBind;
-        private CJA profileView;
+        private ISi533xDesignControl profileView;
         #endregion
 
         #region Properties

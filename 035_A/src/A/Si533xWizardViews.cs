@@ -88,7 +88,7 @@ namespace A
     /// A view of one row per clock of the design: the clock's name, then the controls that the row
     /// maker gives it. Each VF makes the rows again for the design given.
     /// </summary>
-    public abstract class Si533xClockRowsView : StackPanel, CJA
+    public abstract class Si533xClockRowsView : StackPanel, ISi533xDesignControl
     {
         protected abstract IEnumerable<ClockConfig> Clocks(Si533xDesign design);
 
@@ -192,7 +192,7 @@ namespace A
     /// <summary>
     /// The universal pins of Si5338 and Si5310: each pin's function.
     /// </summary>
-    internal class IHA : StackPanel, CJA
+    internal class IHA : StackPanel, ISi533xDesignControl
     {
         public void VF(Si533xDesign design)
         {

@@ -56,7 +56,7 @@ namespace A
     };
 
     //------------------------------------------------------------------------------------------------------
-    public interface ISi533xDesignControl : CJA
+    public interface ISi533xDesignControl
     {
         /// <summary>
         /// Page controls call this with the current design each time their page is shown.

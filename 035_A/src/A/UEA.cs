@@ -20,7 +20,7 @@ namespace A {
         /// exists.
         /// </summary>
         private bool firstBind;
-        private CJA profileView;
+        private ISi533xDesignControl profileView;
         private int profileIndex;
         #endregion
         #region Properties

@@ -6,7 +6,7 @@ using System.Windows.Threading;
 
 namespace A
 {
-    internal class VEA : Grid, CJA
+    internal class VEA : Grid, ISi533xDesignControl
     {
         public VEA()
         {
@@ -20,7 +20,7 @@ namespace A
             set { first_Bind = value; }
         }
 
-        private CJA control;
+        private ISi533xDesignControl control;
 
         /// <summary>
         /// Only the first call picks the panel, by that design's Part_ID; later calls reuse it and

@@ -6,14 +6,14 @@ using System.Windows.Threading;
 
 namespace A
 {
-    public class WHA : Grid, CJA
+    public class WHA : Grid, ISi533xDesignControl
     {
         public WHA()
         {
 
         }
 
-        private CJA control;
+        private ISi533xDesignControl control;
 
         /// <summary>
         /// The panel is chosen once from the first design's Part_ID. Si5340 shares the BHA panel

@@ -2,7 +2,7 @@ using Com.ValmeRix.Timing.Device.Si533x.Data;
 
 namespace A
 {
-    public partial class BHA : System.Windows.Controls.UserControl, CJA
+    public partial class BHA : System.Windows.Controls.UserControl, ISi533xDesignControl
     {
         public BHA()
         {
