@@ -12,9 +12,9 @@ namespace A
   /// Creates its advanced clock panel child on the first VZ call and adds it once; later calls only
   /// reconfigure that same child.
   /// </summary>
-  public class HOA : Grid, SFA
+  public class HOA : Grid, ISi5332DesignView
   {
-    SFA TabC;
+    ISi5332DesignView TabC;
 
     public HOA()
     {
@@ -26,7 +26,7 @@ namespace A
       {
         TabC = new Si5332AdvancedClockPanel();
         TabC.VZ(design);
-        // The cast to Control throws if the SFA instance is not a Control.
+        // The cast to Control throws if the ISi5332DesignView instance is not a Control.
         this.Children.Add((Control)TabC);
       }
       else

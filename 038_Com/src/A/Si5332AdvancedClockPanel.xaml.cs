@@ -8,7 +8,7 @@ using Com.ValmeRix.Timing.WPF.Controls;
 
 namespace A
 {
-    public partial class Si5332AdvancedClockPanel : UserControl,SFA
+    public partial class Si5332AdvancedClockPanel : UserControl,ISi5332DesignView
     {
         public Si5332AdvancedClockPanel()
         {

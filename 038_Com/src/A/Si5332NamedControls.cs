@@ -11,7 +11,7 @@ namespace A
     /// <summary>
     /// A design view that a tab shows (HOA, the advanced clock panel): VZ binds it to the design.
     /// </summary>
-    public interface SFA
+    public interface ISi5332DesignView
     {
         void VZ(Si5332Design design);
     }
