@@ -7,7 +7,7 @@ using Com.ValmeRix.Timing.Misc;
 
 namespace Com.ValmeRix.Timing
 {
-    /// <summary>The general helpers the device parts call as extension methods.</summary>
+    /// <summary>The general helpers the device code calls as extension methods.</summary>
     public static class CommonExtensions
     {
         public static void Do<T>(this IEnumerable<T> items, Action<T> action)
@@ -170,7 +170,7 @@ namespace Com.ValmeRix.Timing
         public static bool Is(this RationalFraction value, RationalFraction other) { return value == other; }
         public static bool IsNot(this RationalFraction value, RationalFraction other) { return value != other; }
 
-        // Text formatting under the other names the device parts call.
+        // Text formatting under the other names the device code calls.
         public static string Format(this string format, params object[] args) { return A.TextFunctions.Format(format, args); }
         public static string AFormat(this string format, params object[] args) { return A.TextFunctions.Format(format, args); }
         public static string FormatWith(this string format, params object[] args) { return A.TextFunctions.Format(format, args); }
@@ -365,7 +365,7 @@ namespace Com.ValmeRix.Timing
         public static void Append(this PelsaRel<string> items, string format, params object[] args) { items.Add(global::A.TextFunctions.Format(format, args)); }
     }
 
-    /// <summary>System.ApplicationException with the formatted message the parts pass it.</summary>
+    /// <summary>System.ApplicationException with the formatted message the device code passes it.</summary>
     public class ApplicationException : System.ApplicationException
     {
         public ApplicationException(string message) : base(message) { }
@@ -387,7 +387,7 @@ namespace Com.ValmeRix.Timing
         public static string Invariant(string format, params object[] args) { return string.Format(CultureInfo.InvariantCulture, format, args); }
     }
 
-    /// <summary>The exceptions the device parts throw: a formatted message, with or without an inner exception.</summary>
+    /// <summary>The exceptions the device code throws: a formatted message, with or without an inner exception.</summary>
     public class TimingException : FormattedException
     {
         public TimingException(string message) : base(message) { }
@@ -438,7 +438,7 @@ namespace Com.ValmeRix.Timing
         public BradeVanException(Exception innerException, string format, params object[] args) : base(innerException, format, args) { }
     }
 
-    /// <summary>The text builder under the name the device parts use.</summary>
+    /// <summary>The text builder under the name the device code uses.</summary>
     public class MyStringBuilder : A.TextBuilder
     {
     }

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 
 namespace Com.ValmeRix.Timing
 {
-    /// <summary>Text helpers of the device parts' reports and messages.</summary>
+    /// <summary>Text helpers of the device code's reports and messages.</summary>
     public static class StringUtils
     {
         public static string Repeat(string text, int count) { return A.TextFunctions.Repeat(text, count); }
