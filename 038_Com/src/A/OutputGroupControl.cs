@@ -10,7 +10,7 @@ using System.Windows.Controls;
 namespace A
 {
     /// <summary>
-    /// Interaction logic for QBA.xaml
+    /// Interaction logic for OutputGroupControl.xaml
     /// </summary>
     internal partial class OutputGroupControl : UserControl
     {
