@@ -6,7 +6,7 @@ using System.Windows.Media.Animation;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config {
     /// <summary>
-    /// Interaction logic for QCF.xaml
+    /// Interaction logic for StaticConfigView2.xaml
     /// </summary>
     internal partial class StaticConfigView2  {
         /// <summary>
