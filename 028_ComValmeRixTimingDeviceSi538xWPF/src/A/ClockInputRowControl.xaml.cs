@@ -11,7 +11,7 @@ namespace A
 	{
 		private Si538xDesign design;
 		private string input_Name;
-		private TMF state_Tracker;
+		private ClockInputRowStateTracker state_Tracker;
 
 		/// <summary>
 		/// The name selects this row's entry in design.Config.Inputs, so it must be a key there for
@@ -28,7 +28,7 @@ namespace A
 			Gapped_Clock_Edit.Bind(Clock_Config);
 			// The tracker is started on Loaded and stopped on Unloaded, so it only runs while the
 			// row is in the visual tree.
-			this.state_Tracker = new TMF(Clock_Config, Config_State_Edit, Gapped_Clock_Edit);
+			this.state_Tracker = new ClockInputRowStateTracker(Clock_Config, Config_State_Edit, Gapped_Clock_Edit);
 			this.Loaded += Si538xClockInputRowControl_Loaded;
 			this.Unloaded += Si538xClockInputRowControl_Unloaded;
 			// Column 3 is given an empty width when the part has no gapped clock support.

@@ -11,12 +11,12 @@ namespace A
 	/// input's mode; while started (KZ, on Loaded) the gapped clock editor is enabled only for an
 	/// input in use; LZ (on Unloaded) stops following the input.
 	/// </summary>
-	internal class TMF
+	internal class ClockInputRowStateTracker
 	{
 		private readonly Si538xClockInputConfig clock_Config;
 		private readonly Si538xGappedClockCheckEdit gapped_Clock_Edit;
 
-		public TMF(Si538xClockInputConfig clock_config, Si538xInputClockConfigStatePopupEdit config_state_edit, Si538xGappedClockCheckEdit gapped_clock_edit)
+		public ClockInputRowStateTracker(Si538xClockInputConfig clock_config, Si538xInputClockConfigStatePopupEdit config_state_edit, Si538xGappedClockCheckEdit gapped_clock_edit)
 		{
 			this.clock_Config = clock_config;
 			this.gapped_Clock_Edit = gapped_clock_edit;
