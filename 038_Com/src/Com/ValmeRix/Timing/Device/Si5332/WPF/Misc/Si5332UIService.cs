@@ -58,7 +58,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.Misc
             // A CEVB board gets its own helper; every other board is treated as an EEVB, and the
             // cast throws if it is neither.
             if(device_api.EVB is Si5332CEVB)
-                return new HFA((Si5332API)device_api, (Si5332CEVB)device_api.EVB);
+                return new Si5332CEVBGUIHelper((Si5332API)device_api, (Si5332CEVB)device_api.EVB);
 
             return new Si5332EEVBGUIHelper((Si5332API)device_api, (Si5332EEVB)device_api.EVB);
         }

@@ -10,9 +10,9 @@ namespace A
     /// The EVB GUI of a Si5332 part on a CEVB (Si5332UIService.Create_EVB_GUI_Helper): the
     /// settings editor and the register view of the DUT.
     /// </summary>
-    internal class HFA : CEVBGUIHelper<Si5332API, Si5332CEVB>
+    internal class Si5332CEVBGUIHelper : CEVBGUIHelper<Si5332API, Si5332CEVB>
     {
-        public HFA(Si5332API api, Si5332CEVB cevb) : base(api, cevb)
+        public Si5332CEVBGUIHelper(Si5332API api, Si5332CEVB cevb) : base(api, cevb)
         {
         }
 
