@@ -43,7 +43,7 @@ namespace A
         public override System.Windows.Controls.Control Create_Status_Registers_Panel_Control()
         {
             // Each call builds a new status register panel control.
-            return new HEA(API, EVB_GUI_Helper);
+            return new StatusRegistersControl(API, EVB_GUI_Helper);
         }
     }
 }
