@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.Misc
         {
             // The device family argument is not used; every Si5332 part gets the same burn
             // control.
-            return new CKA(owner, api);
+            return new Com.ValmeRix.Timing.Device.Si5332.WPF.FieldProgrammer.Si5332FieldProgrammerNVMBurnControl(owner, api);
         }
     }
 }
