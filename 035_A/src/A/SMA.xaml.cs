@@ -8,7 +8,7 @@ using Com.ValmeRix.Timing.Device.Si533x.Data;
 
 namespace A
 {
-    public partial class SMA : NMA
+    public partial class SMA : Si533xWizardPageControl
     {
         public SMA()
         {

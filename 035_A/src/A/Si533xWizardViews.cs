@@ -14,13 +14,6 @@ namespace A
     // (each page shows one and binds it to the current design).
 
     /// <summary>
-    /// The spread-spectrum page's base (SMA): the Si533x page base.
-    /// </summary>
-    public class NMA : Si533xWizardPageControl
-    {
-    }
-
-    /// <summary>
     /// Binds the clock controls inside a panel (each names its clock in its Tag) to the design.
     /// </summary>
     internal static class VJA
