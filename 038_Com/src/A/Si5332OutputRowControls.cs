@@ -53,13 +53,6 @@ namespace A
     }
 
     /// <summary>
-    /// The frequency of one output of the output bank panel (the Si5332 output frequency control).
-    /// </summary>
-    public class SGA : Si5332OutputFrequencyControl
-    {
-    }
-
-    /// <summary>
     /// The spread profile being edited: its spread direction.
     /// </summary>
     internal class NGA : ControlDropDown
