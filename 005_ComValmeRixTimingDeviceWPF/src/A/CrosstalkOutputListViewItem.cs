@@ -176,7 +176,7 @@ namespace A {
 
                 // Materialized once, so the key and the computation see the same set of outputs.
                 IDesignCrosstalkativeClockOutputConfig[] ctv_clk_designs_array = ctv_clk_designs.ToArray();
-                int eval_key = ST.KZ(ctv_clk_designs_array);
+                int eval_key = ctv_clk_designs_array.Length;
                 if(this.Number_Of_Items_In_List_View != eval_key) {
                     this.Crosstalk_Rollup = this.Data.Compute_Crosstalk(ctv_clk_designs_array, null);
                     this.Number_Of_Items_In_List_View = eval_key;

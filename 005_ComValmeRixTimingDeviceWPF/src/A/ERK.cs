@@ -12,7 +12,7 @@ namespace A
 {
 
 
-	internal class PhaseNoiseInputPNPopupEdit : Com.ValmeRix.Timing.WPF.Controls.PopupEditControlWithManager<JRK>
+	internal class PhaseNoiseInputPNPopupEdit : Com.ValmeRix.Timing.WPF.Controls.PopupEditControlWithManager<Com.ValmeRix.Timing.Device.WPF.Windows.Internal.PhaseNoiseInputControl>
 	{
 		private Com.ValmeRix.Timing.Device.Misc.IPhaseNoiseSimulator simulator;
 
@@ -28,15 +28,15 @@ namespace A
 			this.simulator = simulator;
 			this.prefs = prefs;
 			this.prefs.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.Prefs_PropertyChanged);
-			base.Manager.Control = new JRK();
-			base.Manager.Control.IZ(simulator, this.prefs);
+			base.Manager.Control = new Com.ValmeRix.Timing.Device.WPF.Windows.Internal.PhaseNoiseInputControl();
+			base.Manager.Control.Init(simulator, this.prefs);
 			this.Update_Caption();
 		}
 
 		private void PhaseNoiseInputPNPopupEdit_Unloaded(object sender, System.Windows.RoutedEventArgs e)
 		{
 			this.prefs.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.Prefs_PropertyChanged);
-			base.Manager.Control.DZ();
+			base.Manager.Control.Deinit();
 		}
 
 		private void Prefs_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -11,7 +11,6 @@ using Com.ValmeRix.Timing.WPF.Wizard;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.WPF.Misc;
 using A;
-using CIK = A.CrosstalkSetupModePage;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
   {
@@ -23,9 +22,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
     {
     public enum CrosstalkWizardPageID 
       {
-      [PT(typeof (CIK))]                          Introduction,
-      [PT(typeof (CrosstalkManualAdjustPage))]    AdjustManually,
-      [PT(typeof (CrosstalkApprovePage))]         Approve
+      [PageControl(typeof (CrosstalkSetupModePage))]       Introduction,
+      [PageControl(typeof (CrosstalkManualAdjustPage))]    AdjustManually,
+      [PageControl(typeof (CrosstalkApprovePage))]         Approve
       }
 
     public readonly ISingleDeviceDesignWithPlan Design;
@@ -62,7 +61,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
       {
       get
         {
-        CIK Introduction = Get_Page_Control <CIK> (CrosstalkWizardPageID.Introduction);
+        CrosstalkSetupModePage Introduction = Get_Page_Control <CrosstalkSetupModePage> (CrosstalkWizardPageID.Introduction);
         return (Introduction != null && Introduction.Manual_Mode);
         }
       }

@@ -157,7 +157,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc {
         public virtual IFieldProgrammerNVMBurnControl Create_NVM_Burn_Control(System.Windows.Window owner, FieldProgrammerDeviceAPI api, FieldProgrammerDeviceFamily fp_device_family) {
             // Unlike the panel hooks, this default builds a real control using the API passed in,
             // not this.API.
-            return new A.QYK(owner, api, fp_device_family);
+            return new Com.ValmeRix.Timing.Device.WPF.FieldProgrammer.Control_FP_NVM_Burn(owner, api, fp_device_family);
         }
 
         /// <summary> Device status summary line.</summary>

@@ -12,7 +12,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common
     /// Shared engine state for the online request wizards: account, server client, update check and
     /// the error currently shown.
     /// </summary>
-    public interface IServiceWizardEngine : IStepListWizardEngine, TZL<WindowAction>
+    public interface IServiceWizardEngine : IStepListWizardEngine, IActionHandler<WindowAction>
     {
         ServicePrefs Prefs { get; }
         ISingleDeviceDesignWithPlan Design { get; }
