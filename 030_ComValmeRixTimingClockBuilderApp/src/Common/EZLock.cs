@@ -4,7 +4,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
     /// The app's register of open wizards and tools, asked before an app-wide action; a poll that
     /// starts while another runs is refused.
     /// </summary>
-    public class EZLock<T> : A.EZL<T>
+    public class EZLock<T> : A.ActionHandlerList<T>
     {
         bool _entered;
 
@@ -12,7 +12,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
         {
             if (_entered) return false;
             _entered = true;
-            try { return FZ(action); }
+            try { return Poll(action); }
             finally { _entered = false; }
         }
     }

@@ -369,11 +369,10 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
         private static ModelessWindowsTracker _modeless_windows = new ModelessWindowsTracker();
 
         private static ClockBuilderAppLauncher _launcher;
-        internal static readonly EZLock<WindowAction> _wa_lock = new EZLock<WindowAction>();
         /// <summary>
         /// The open wizards register here, so that an app-wide action asks them first.
         /// </summary>
-        internal static EZLock<WindowAction> AZ { get { return _wa_lock; } }
+        internal static readonly EZLock<WindowAction> _wa_lock = new EZLock<WindowAction>();
 
         /// <summary>
         /// Runs before any member of MyApp is first used, so the library bootstraps and the

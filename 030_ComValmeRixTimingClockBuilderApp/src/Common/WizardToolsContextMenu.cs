@@ -159,20 +159,3 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
         }
     }
 }
-
-namespace A
-{
-    /// <summary>The wizard pages' tools menu under the name the wizard window gives it.</summary>
-    internal class CD : Com.ValmeRix.Timing.ClockBuilderApp.Common.WizardToolsContextMenu
-    {
-        internal CD(Com.ValmeRix.Timing.WPF.Wizard.IWizard wizard) : base(wizard)
-        {
-        }
-
-        /// <summary>Opens the design debugger for the wizard's design (Show_Design_Debugger).</summary>
-        internal static void AZ(Com.ValmeRix.Timing.Device.WPF.CBPro.IPartWizardEngine engine)
-        {
-            Show_Design_Debugger(engine);
-        }
-    }
-}

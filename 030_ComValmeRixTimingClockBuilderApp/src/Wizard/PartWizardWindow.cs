@@ -108,7 +108,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
                 if (in_stack && not_on_top) {
                     throw new A.AGL(A.GQ.ZZ(2673));
                 }
-                MyApp.AZ.ZZ(context.Wizard);
+                MyApp._wa_lock.Add(context.Wizard);
                 // Push only when not already on top, so reshowing the current wizard, as after a
                 // child completes, never adds a duplicate entry.
                 if (not_on_top) {
@@ -121,7 +121,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
                     context.Wizard.Completed += Wizard_Completed;
                 }
                 Show_Content(context, context.Start_Content, PageTransitionType.Fade);
-                Image_Preferences.ContextMenu = new A.CD(context.Wizard);
+                Image_Preferences.ContextMenu = new WizardToolsContextMenu(context.Wizard);
                 IPartWizardEngine engine = context.Wizard as IPartWizardEngine;
                 if (engine != null) {
                     Panel_Banner.SetVisible(true);
@@ -196,7 +196,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
             if (context.Wizard != wizard) {
                 throw new A.AGL(A.GQ.ZZ(2900));
             }
-            MyApp.AZ.AZ(context.Wizard);
+            MyApp._wa_lock.Remove(context.Wizard);
             (wizard as IDisposable)?.Dispose();
             WizardContext previous;
             if (A.ZVK.OZ(wizard_stack, out previous)) {
@@ -229,7 +229,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
             // The stack still holds every open wizard here; each is unregistered and disposed, top
             // first.
             foreach (WizardContext context in wizard_stack) {
-                MyApp.AZ.AZ(context.Wizard);
+                MyApp._wa_lock.Remove(context.Wizard);
                 (context.Wizard as IDisposable)?.Dispose();
             }
             (Design as IDisposable)?.Dispose();
@@ -246,10 +246,10 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
         }
 
         private void Host_Window_Closing(object sender, CancelEventArgs e) {
-            A.EZL<WindowAction> actions = new A.EZL<WindowAction>(wizard_stack.Select(c => c.Wizard));
+            A.ActionHandlerList<WindowAction> actions = new A.ActionHandlerList<WindowAction>(wizard_stack.Select(c => c.Wizard));
             // Closing is cancelled unless every stacked wizard agrees to the action, so any one of
             // them can hold the window open.
-            e.Cancel = !actions.FZ((WindowAction)0);
+            e.Cancel = !actions.Poll((WindowAction)0);
         }
 
         private void TimingAPI_ProtectedFeatureEnableChanged(object sender, A.ZRL.VBL e) {
@@ -336,7 +336,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
                 // the key passes on unhandled.
                 if (Design?.Meta.Supports_CBPro_Debugger ?? false) {
                     e.Handled = true;
-                    A.CD.AZ(Wizard as IPartWizardEngine);
+                    WizardToolsContextMenu.Show_Design_Debugger(Wizard as IPartWizardEngine);
                 }
             }
             base.OnPreviewKeyDown(e);

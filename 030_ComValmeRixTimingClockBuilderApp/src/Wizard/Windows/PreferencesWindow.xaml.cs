@@ -34,7 +34,7 @@ public partial class PreferencesWindow : Window
 		Passwd_Control.PasswordUpdated += new EventHandler<FeatureUnlockPasswordControl.PasswordUpdatedEventArgs>(Passwd_Control_PasswordUpdated);
 		Check_Enable_Advanced.IsChecked = Passwd_Control.Is_Password_Valid;
 		Check_Enable_Other_Polling.IsChecked = MyApp.Prefs.Enable_Other_Polling;
-		Show_Registers_Control.BZ(GQ.ZZ(4439), PartFamilyID.Si535x_536x_537x_Fixed_Freq_OPN);
+		Show_Registers_Control.Bind_Family_Pref(GQ.ZZ(4439), PartFamilyID.Si535x_536x_537x_Fixed_Freq_OPN);
 		base.Unloaded += PreferencesWindow_Unloaded;
 		Update_Controls();
 	}

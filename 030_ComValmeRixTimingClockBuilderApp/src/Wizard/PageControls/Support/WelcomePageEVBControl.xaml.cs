@@ -9,6 +9,7 @@ using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.WPF.CBPro;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
+using Com.ValmeRix.Timing.Logging;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
 using Com.ValmeRix.Timing.WPF.Wizard;
@@ -46,7 +47,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls.Support
             }
             catch (Exception ex)
             {
-                TRC.Exception(ex, GQ.ZZ(9751));
+                SimpleFileLog.Log_Error(ex, GQ.ZZ(9751));
                 board_id_short = api.Part_ID_Or_Fallback.ToString() + GQ.ZZ(9822);
             }
             // A programming board turns the first button into the burn action, and the label spans
@@ -64,7 +65,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls.Support
             }
             catch (Exception ex)
             {
-                TRC.Exception(ex, GQ.ZZ(9751));
+                SimpleFileLog.Log_Error(ex, GQ.ZZ(9751));
                 board_id_long = "";
             }
             // The tooltip only shows when the long label adds something: an empty label, or one
@@ -138,7 +139,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls.Support
                     sample_project = sample_projects[0];
                 else
                 {
-                    var w = new ER(sample_projects)
+                    var w = new SampleProjectSelectWindow(sample_projects)
                     {
                         Owner = _wizard.Host_Window,
                     };

@@ -8,13 +8,13 @@ namespace A
     /// The handlers that are asked before an action: the action may go ahead only if every one
     /// agrees.
     /// </summary>
-    public class EZL<T>
+    public class ActionHandlerList<T>
     {
         protected readonly List<IActionHandler<T>> Handlers = new List<IActionHandler<T>>();
 
-        public EZL() { }
+        public ActionHandlerList() { }
 
-        public EZL(IEnumerable<IActionHandler<T>> handlers)
+        public ActionHandlerList(IEnumerable<IActionHandler<T>> handlers)
         {
             Handlers.AddRange(handlers);
         }
@@ -22,7 +22,7 @@ namespace A
         /// <summary>
         /// Polls every handler; true if all allow the action.
         /// </summary>
-        public bool FZ(T proposal)
+        public bool Poll(T proposal)
         {
             return Handlers.ToList().All(h => h.Poll(proposal));
         }
@@ -30,7 +30,7 @@ namespace A
         /// <summary>
         /// Registers a handler.
         /// </summary>
-        public void ZZ(IActionHandler<T> handler)
+        public void Add(IActionHandler<T> handler)
         {
             if (!Handlers.Contains(handler)) Handlers.Add(handler);
         }
@@ -38,7 +38,7 @@ namespace A
         /// <summary>
         /// Unregisters a handler.
         /// </summary>
-        public void AZ(IActionHandler<T> handler)
+        public void Remove(IActionHandler<T> handler)
         {
             Handlers.Remove(handler);
         }
