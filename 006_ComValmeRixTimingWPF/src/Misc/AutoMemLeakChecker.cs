@@ -12,7 +12,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     {
         private readonly IAutoMemLeakHelper Helper;
         private bool force_gc = true;
-        private ONK.VVK last_snapshot;
+        private DelegateSnapshots.Snapshot last_snapshot;
 
         public AutoMemLeakChecker(IAutoMemLeakHelper helper)
         {
@@ -32,8 +32,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             }
 
             var old_snap = last_snapshot;
-            var snap_diff = ONK.LZ(old_snap, new_snap);
-            var delegates_with_bad_function_refs = snap_diff.LZ().Where(Is_Wanted_Delegate).ToList();
+            var snap_diff = DelegateSnapshots.Compare(old_snap, new_snap);
+            var delegates_with_bad_function_refs = snap_diff.Deltas().Where(Is_Wanted_Delegate).ToList();
 
             if (delegates_with_bad_function_refs.Count > 0)
             {
@@ -45,7 +45,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             last_snapshot = new_snap;
         }
 
-        private bool Is_Wanted_Delegate(ONK.KNK delegate_span)
+        private bool Is_Wanted_Delegate(DelegateSnapshots.Delta delegate_span)
         {
             return Helper.Unwanted_Delegates_Filter(delegate_span) == false;
         }

@@ -52,14 +52,14 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 
         #region Client Overridable
 
-        public A.ONK.VVK Take_Snapshot()
+        public A.DelegateSnapshots.Snapshot Take_Snapshot()
         {
             // Each snapshot walks the roots again, so the result reflects object state at call
             // time.
-            return new A.ONK.VVK(s => Include(s), Get_Deep_Objects_To_Work_With());
+            return new A.DelegateSnapshots.Snapshot(s => Include(s), Get_Deep_Objects_To_Work_With());
         }
 
-        public virtual bool Unwanted_Delegates_Filter(A.ONK.KNK delta)
+        public virtual bool Unwanted_Delegates_Filter(A.DelegateSnapshots.Delta delta)
         {
             return false;
         }

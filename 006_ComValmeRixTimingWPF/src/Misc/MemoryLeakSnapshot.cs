@@ -7,28 +7,28 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     using A;
 
     /// <summary>
-    /// The memory-leak window's views of delegate snapshots (<see cref="ONK"/>): as HTML, and the growth between two.
+    /// The memory-leak window's views of delegate snapshots (<see cref="DelegateSnapshots"/>): as HTML, and the growth between two.
     /// </summary>
     public static class MemoryLeakSnapshot
     {
-        public static IEnumerable<ONK.KNK> Delta_Attributes_Diff(ONK.VVK ss1, ONK.VVK ss2)
+        public static IEnumerable<DelegateSnapshots.Delta> Delta_Attributes_Diff(DelegateSnapshots.Snapshot ss1, DelegateSnapshots.Snapshot ss2)
         {
-            if (ss1 == null || ss2 == null) return Enumerable.Empty<ONK.KNK>();
-            return ONK.LZ(ss1, ss2).LZ();
+            if (ss1 == null || ss2 == null) return Enumerable.Empty<DelegateSnapshots.Delta>();
+            return DelegateSnapshots.Compare(ss1, ss2).Deltas();
         }
 
         /// <summary>A snapshot as a table of its delegate fields; null gives an empty page.</summary>
-        public static string Format_As_Html(ONK.VVK ss)
+        public static string Format_As_Html(DelegateSnapshots.Snapshot ss)
         {
             if (ss == null) return "<html><body></body></html>";
             return Format_As_Html(ss.Diff(), ss.Taken.ToString(), true);
         }
 
         /// <param name="show_all">Whether the rows list all handlers held (a snapshot) rather than the added ones.</param>
-        public static string Format_As_Html(IEnumerable<ONK.KNK> deltas, string title, bool show_all)
+        public static string Format_As_Html(IEnumerable<DelegateSnapshots.Delta> deltas, string title, bool show_all)
         {
             var html = new StringBuilder("<html><body><h3>" + WebUtility.HtmlEncode(title) + "</h3>");
-            var list = deltas?.Where(d => d != null).ToList() ?? new List<ONK.KNK>();
+            var list = deltas?.Where(d => d != null).ToList() ?? new List<DelegateSnapshots.Delta>();
             if (list.Count == 0)
             {
                 html.Append(show_all ? "<p>No delegates.</p>" : "<p>No delegates grew.</p>");

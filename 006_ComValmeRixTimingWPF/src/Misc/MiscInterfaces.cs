@@ -12,11 +12,11 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     public interface IAutoMemLeakHelper
     {
         /// <summary>
-        /// The snapshot and delta types come from ONK; the filter decides which
+        /// The snapshot and delta types come from DelegateSnapshots; the filter decides which
         /// delegate changes in a delta to count.
         /// </summary>
-        A.ONK.VVK Take_Snapshot();
-        bool Unwanted_Delegates_Filter(A.ONK.KNK delta);
+        A.DelegateSnapshots.Snapshot Take_Snapshot();
+        bool Unwanted_Delegates_Filter(A.DelegateSnapshots.Delta delta);
     }
 
     /// <summary>

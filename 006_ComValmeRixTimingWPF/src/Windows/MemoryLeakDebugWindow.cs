@@ -27,12 +27,12 @@ namespace Com.ValmeRix.Timing.WPF.Windows
       {
          public Controls.WebBrowserControl Browser;
          public string                     Html;
-         public A.ONK.VVK  Snapshot { get; private set; }
+         public A.DelegateSnapshots.Snapshot  Snapshot { get; private set; }
 
          /// <summary>
          /// Null is allowed and shows the empty formatting, which clears that tab.
          /// </summary>
-         public void Set_Snapshot(A.ONK.VVK ss = null)
+         public void Set_Snapshot(A.DelegateSnapshots.Snapshot ss = null)
          {
             Html = MemoryLeakSnapshot.Format_As_Html(ss);
             Browser.Browser.NavigateToString(Html);
@@ -40,16 +40,16 @@ namespace Com.ValmeRix.Timing.WPF.Windows
          }
       }
 
-      public Func<A.ONK.VVK>      Take_Snapshot_Callback;
+      public Func<A.DelegateSnapshots.Snapshot>      Take_Snapshot_Callback;
 
       private Snapshot_Info[] Snapshots;
       private Page_Mode       Mode;
       private string          Last_Delta_Html;
 
-      public MemoryLeakDebugWindow(A.ONK.VVK snapshot_1 = null, A.ONK.VVK snapshot_2 = null, List<A.ONK.KNK> deltas = null)
+      public MemoryLeakDebugWindow(A.DelegateSnapshots.Snapshot snapshot_1 = null, A.DelegateSnapshots.Snapshot snapshot_2 = null, List<A.DelegateSnapshots.Delta> deltas = null)
       {
          // Default produces an empty snapshot; callers replace it to capture real state.
-         Take_Snapshot_Callback       = () => new A.ONK.VVK();
+         Take_Snapshot_Callback       = () => new A.DelegateSnapshots.Snapshot();
 
          InitializeComponent();
 
@@ -75,11 +75,11 @@ namespace Com.ValmeRix.Timing.WPF.Windows
          }
       }
 
-      private List<A.ONK.KNK> Snapshot_Delta_Attributes { get; set; }
+      private List<A.DelegateSnapshots.Delta> Snapshot_Delta_Attributes { get; set; }
 
       private void Button_Take_Snapshot_Click(object sender, RoutedEventArgs e)
       {
-         A.ONK.VVK snapshot = Take_Snapshot_Callback();
+         A.DelegateSnapshots.Snapshot snapshot = Take_Snapshot_Callback();
 
          Store_Snapshot(snapshot);
       }
@@ -120,7 +120,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
          // The copied content depends on which tab is active.
          WebBrowser browser = UIUtils.Find_Child_Under_Active_Tab<WebBrowser>(Tabs);
 
-         List<A.ONK.KNK> deltas = new List<A.ONK.KNK>();
+         List<A.DelegateSnapshots.Delta> deltas = new List<A.DelegateSnapshots.Delta>();
 
          string html;
 
@@ -174,7 +174,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
       /// Take fills slot 1, then slot 2; once both are full each Take shifts 2 into 1 and puts the
       /// new snapshot in 2, e.g. taking A, B, C leaves B and C.
       /// </summary>
-      private void Store_Snapshot(A.ONK.VVK snapshot)
+      private void Store_Snapshot(A.DelegateSnapshots.Snapshot snapshot)
       {
          switch (Mode)
          {
@@ -260,14 +260,14 @@ namespace Com.ValmeRix.Timing.WPF.Windows
          }
       }
 
-      private void Show_Delta_Html(A.ONK.VVK ss1, A.ONK.VVK ss2)
+      private void Show_Delta_Html(A.DelegateSnapshots.Snapshot ss1, A.DelegateSnapshots.Snapshot ss2)
       {
-         List<A.ONK.KNK> deltas = MemoryLeakSnapshot.Delta_Attributes_Diff(ss1, ss2).ToList();
+         List<A.DelegateSnapshots.Delta> deltas = MemoryLeakSnapshot.Delta_Attributes_Diff(ss1, ss2).ToList();
 
          Show_Delta_Html(deltas);
       }
 
-      private void Show_Delta_Html(List<A.ONK.KNK> deltas)
+      private void Show_Delta_Html(List<A.DelegateSnapshots.Delta> deltas)
       {
          Last_Delta_Html               = MemoryLeakSnapshot.Format_As_Html(deltas, DateTime.Now.ToString(), false);
          Browser_Delta.Browser.NavigateToString(Last_Delta_Html);
@@ -279,7 +279,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
          if (Snapshot_Delta_Attributes != null)
          {
             // The cast picks the delta overload of Format_As_Html for a null argument.
-            string html = MemoryLeakSnapshot.Format_As_Html((IEnumerable<A.ONK.KNK>)null, DateTime.Now.ToString(), false);
+            string html = MemoryLeakSnapshot.Format_As_Html((IEnumerable<A.DelegateSnapshots.Delta>)null, DateTime.Now.ToString(), false);
             Snapshot_Delta_Attributes.Clear();
 
             Last_Delta_Html = html;

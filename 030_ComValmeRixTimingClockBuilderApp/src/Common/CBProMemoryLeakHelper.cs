@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
         /// <summary>
         /// Filters out the delegates whose targets are expected to stay alive.
         /// </summary>
-        public override bool Unwanted_Delegates_Filter(ONK.KNK delta)
+        public override bool Unwanted_Delegates_Filter(DelegateSnapshots.Delta delta)
         {
             // Matching entries are removed from four parallel lists at one index, so the lists
             // must keep the same order and length.

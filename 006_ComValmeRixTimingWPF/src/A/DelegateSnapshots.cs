@@ -10,30 +10,30 @@ namespace A
 	/// hold, and which of them grew between two snapshots (a handler that keeps being added keeps its
 	/// target alive).
 	/// </summary>
-	public static class ONK
+	public static class DelegateSnapshots
 	{
 		/// <summary>
 		/// A snapshot: for each delegate field ("Owner.Field"), how many times each target type and method is held.
 		/// </summary>
-		public class VVK
+		public class Snapshot
 		{
 			internal readonly Dictionary<string, Dictionary<Tuple<string, string>, int>> Fields = new Dictionary<string, Dictionary<Tuple<string, string>, int>>();
 
 			public DateTime Taken { get; } = DateTime.Now;
 
 			/// <summary>Every handler this snapshot holds, as growth from nothing.</summary>
-			public List<KNK> Diff()
+			public List<Delta> Diff()
 			{
-				return LZ(new VVK(), this).LZ().ToList();
+				return Compare(new Snapshot(), this).Deltas().ToList();
 			}
 
-			public VVK()
+			public Snapshot()
 			{
 			}
 
 			/// <param name="include">Given a target's type name, whether to count it.</param>
 			/// <param name="objects">The objects whose delegate fields are read.</param>
-			public VVK(Func<string, bool> include, IEnumerable<object> objects)
+			public Snapshot(Func<string, bool> include, IEnumerable<object> objects)
 			{
 				foreach (object o in objects)
 				{
@@ -64,7 +64,7 @@ namespace A
 		/// <summary>
 		/// One delegate field whose handlers grew: the targets and methods added, their counts now and the growth.
 		/// </summary>
-		public class KNK
+		public class Delta
 		{
 			public string Event { get; set; }
 			public List<string> Additional_Targets { get; } = new List<string>();
@@ -81,21 +81,21 @@ namespace A
 		/// <summary>The comparison of two snapshots.</summary>
 		public class SnapshotDiff
 		{
-			readonly VVK Before, After;
+			readonly Snapshot Before, After;
 
-			internal SnapshotDiff(VVK before, VVK after)
+			internal SnapshotDiff(Snapshot before, Snapshot after)
 			{
 				Before = before;
 				After = after;
 			}
 
 			/// <summary>The delegate fields whose handlers grew from the first snapshot to the second.</summary>
-			public IEnumerable<KNK> LZ()
+			public IEnumerable<Delta> Deltas()
 			{
 				foreach (var field in After.Fields)
 				{
 					Before.Fields.TryGetValue(field.Key, out var old_counts);
-					var delta = new KNK { Event = field.Key };
+					var delta = new Delta { Event = field.Key };
 					foreach (var tm in field.Value)
 					{
 						int old = 0;
@@ -111,7 +111,7 @@ namespace A
 			}
 		}
 
-		public static SnapshotDiff LZ(VVK before, VVK after)
+		public static SnapshotDiff Compare(Snapshot before, Snapshot after)
 		{
 			return new SnapshotDiff(before, after);
 		}
