@@ -55,7 +55,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             public int Left;
             public int Right;
         }
-        private EGL Frequency_Member;
+        private GenericBinding Frequency_Member;
         private int Suppress_Count;
         private List<RationalFractionFrequencyListControl.RowItem> Rows;
         private RationalFractionFrequencyListPopupEdit Parent_Edit;
@@ -78,7 +78,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
         public void Bind(RationalFractionFrequencyListPopupEdit parent, object obj, string property, IEnumerable<RationalFraction> frequencies)
         {
             this.Parent_Edit = parent;
-            this.Frequency_Member = new EGL(obj, property, new EventHandler<PropertyChangedEventArgs>(this.Frequency_PropertyChanged));
+            this.Frequency_Member = new GenericBinding(obj, property, new PropertyChangedEventHandler(this.Frequency_PropertyChanged));
             this.Fraction_Column.Visible = this.Parent_Edit.Do_Show_Fractions_In_Popup;
             this.Grid_View.ShowColumnHeaders = this.Fraction_Column.Visible;
             base.Width = (this.Fraction_Column.Visible ? this.Full_Width : (this.Full_Width / 2.0));
@@ -183,7 +183,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
     }
     public class RationalFractionFrequencyListPopupEdit : PopupEditControlWithManager<RationalFractionFrequencyListControl>
     {
-        private EGL Frequency_Member;
+        private GenericBinding Frequency_Member;
         private bool Suppress_Popup_Bind;
         private IEnumerable<RationalFraction> Frequencies;
         private bool do_Show_Fractions_In_Popup;
@@ -258,7 +258,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
         }
         public void Bind(object obj, string property, IEnumerable<RationalFraction> frequencies)
         {
-            this.Frequency_Member = new EGL(obj, property, new EventHandler<PropertyChangedEventArgs>(this.Frequency_PropertyChanged));
+            this.Frequency_Member = new GenericBinding(obj, property, new PropertyChangedEventHandler(this.Frequency_PropertyChanged));
             this.Frequencies = frequencies;
             this.Any_Repeating_Decimal = (frequencies.Count((RationalFraction frequency) => frequency.DZ()) > 0);
             switch (this.Show_Fractions_In_Popup)

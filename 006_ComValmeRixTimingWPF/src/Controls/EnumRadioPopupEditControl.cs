@@ -168,7 +168,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             Manager_Content_Set = false;
             Items.Clear();
         }
-        private A.EGL Bound_Member = null;
+        private GenericBinding Bound_Member = null;
         public virtual void Bind(object obj, string property)
         {
             if (obj == null) throw new ArgumentNullException(A.HJL.ZZ(18540));
@@ -176,7 +176,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // The previous bound member is disposed before replacing it, so its change handler
             // stops firing for the old source.
             if (Bound_Member != null) Bound_Member.Dispose();
-            Bound_Member = new A.EGL(obj, property, Bound_Member_PropertyChanged);
+            Bound_Member = new GenericBinding(obj, property, Bound_Member_PropertyChanged);
             // The check runs after the new member is built, so on a type mismatch the control is
             // left bound to the rejected property.
             if (Bound_Member.Property_Type != typeof(TEnum)) throw new ArgumentException(A.HJL.ZZ(18564));

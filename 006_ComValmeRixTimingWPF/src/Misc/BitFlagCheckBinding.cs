@@ -16,13 +16,13 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             public object Value;
         }
 
-        private EGL property_binding;
+        private GenericBinding property_binding;
         private PelsaRel<Item> items = new PelsaRel<Item>();
         private int updating = 0;
 
         public BitFlagCheckBinding(object obj, string property)
         {
-            property_binding = new EGL(obj, property, Property_Changed);
+            property_binding = new GenericBinding(obj, property, Property_Changed);
             if (HRL.CZ(property_binding.Property_Type) == false)
             {
                 throw new AGL(A.HJL.ZZ(7015), property_binding.Property_Type);

@@ -49,7 +49,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 		private bool _Limits_are_set;
 		private byte[] _Value_Bytes_Store;
 		private double _Value_Double;
-		EGL _Prop_Value_Bytes_EGL;
+		GenericBinding _Prop_Value_Bytes_Binding;
 		/// <summary>
 		/// The last value reported. Notify_ValueUpdated compares against it so the property
 		/// write-back and the event fire only on a real change.
@@ -217,7 +217,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 			// Prop_Value_Bytes_PropertyChanged re-reads the property on each change. Writes back
 			// to it happen only through Notify_ValueUpdated, and only when the bytes differ, which
 			// stops a feedback loop.
-			_Prop_Value_Bytes_EGL = new EGL(obj, property, Prop_Value_Bytes_PropertyChanged);
+			_Prop_Value_Bytes_Binding = new GenericBinding(obj, property, Prop_Value_Bytes_PropertyChanged);
 			Prop_Value_Bytes_Get();
 		}
 
@@ -476,25 +476,25 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 
 		private void Prop_Value_Bytes_Get()
 		{
-			if (_Prop_Value_Bytes_EGL.Property_Type == typeof(byte[]))
+			if (_Prop_Value_Bytes_Binding.Property_Type == typeof(byte[]))
 			{
-				try { Value_Bytes = (byte[])_Prop_Value_Bytes_EGL.Get(); } catch { Value_Bytes = null; }
+				try { Value_Bytes = (byte[])_Prop_Value_Bytes_Binding.Get(); } catch { Value_Bytes = null; }
 			}
 			else
 			{
-				try { Value_Double = _Prop_Value_Bytes_EGL.Get<double>(); } catch { Value_Bytes = null; }
+				try { Value_Double = _Prop_Value_Bytes_Binding.Get<double>(); } catch { Value_Bytes = null; }
 			}
 		}
 
 		private void Prop_Value_Bytes_Set()
 		{
-			if (_Prop_Value_Bytes_EGL.Property_Type == typeof(byte[]))
+			if (_Prop_Value_Bytes_Binding.Property_Type == typeof(byte[]))
 			{
-				_Prop_Value_Bytes_EGL.Set_With_Catch(Value_Bytes);
+				_Prop_Value_Bytes_Binding.Set_With_Catch(Value_Bytes);
 			}
 			else
 			{
-				_Prop_Value_Bytes_EGL.Set_With_Catch(Value_Double);
+				_Prop_Value_Bytes_Binding.Set_With_Catch(Value_Double);
 			}
 		}
 
@@ -504,7 +504,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 			_old_value_bytes = Value_Bytes;
 			if (!old_values.EqualBits(Value_Bytes))
 			{
-				if (_Prop_Value_Bytes_EGL != null)
+				if (_Prop_Value_Bytes_Binding != null)
 				{
 					Prop_Value_Bytes_Set();
 				}

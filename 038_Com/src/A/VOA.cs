@@ -15,7 +15,7 @@ namespace A {
     public class VOA : ComboEditControl<Si5332PinConfig> {
         private int _selectionChangeDepth;
         private Si5332PinControlledFunction _controlledFunction;
-        private EGL _pinWatcher;
+        private Com.ValmeRix.Timing.WPF.Misc.GenericBinding _pinWatcher;
         private Si5332Design _design;
 
         public VOA() {
@@ -71,7 +71,7 @@ namespace A {
             if (!base.Selection.Is_None) {
                 base.Selection.Item.Control_Functions |= function;
                 // The new watcher replaces the old reference without disposing it.
-                _pinWatcher = new EGL(base.Selection.Item, SIA.ZZ(10877), Pin_Function_PropertyChanged);
+                _pinWatcher = new Com.ValmeRix.Timing.WPF.Misc.GenericBinding(base.Selection.Item, SIA.ZZ(10877), Pin_Function_PropertyChanged);
             } else {
                 _pinWatcher?.Dispose();
                 _pinWatcher = null;
@@ -83,7 +83,7 @@ namespace A {
             IEnumerable<Si5332PinConfig> candidates = GetCandidatePins();
             Si5332PinConfig assignedPin = FindAssignedPin(candidates);
             if (assignedPin != null) {
-                _pinWatcher = new EGL(assignedPin, SIA.ZZ(10877), Pin_Function_PropertyChanged);
+                _pinWatcher = new Com.ValmeRix.Timing.WPF.Misc.GenericBinding(assignedPin, SIA.ZZ(10877), Pin_Function_PropertyChanged);
             }
             base.Init(candidates, false, false, assignedPin);
         }

@@ -15,7 +15,7 @@ namespace A {
     public class WGA : ComboEditControl<Si5332PinConfig> {
         private int _selectionChangeDepth;
         private Si5332PinControlledFunction _controlledFunction;
-        private EGL _pinWatcher;
+        private Com.ValmeRix.Timing.WPF.Misc.GenericBinding _pinWatcher;
         private Si5332SpreadSpectrumConfig _spreadSpectrumConfig;
 
         public WGA() {
@@ -64,7 +64,7 @@ namespace A {
             base.OnSelectedItemChanged();
             if (!base.Selection.Is_None) {
                 base.Selection.Item.Control_Functions |= function;
-                _pinWatcher = new EGL(base.Selection.Item, SIA.ZZ(10877), Pin_Function_PropertyChanged);
+                _pinWatcher = new Com.ValmeRix.Timing.WPF.Misc.GenericBinding(base.Selection.Item, SIA.ZZ(10877), Pin_Function_PropertyChanged);
                 // A chosen pin clears the needed-input flag raised by RefreshState.
                 base.Input_Needed = false;
             } else {
@@ -78,7 +78,7 @@ namespace A {
             IEnumerable<Si5332PinConfig> candidates = GetCandidatePins();
             Si5332PinConfig assignedPin = FindAssignedPin(candidates);
             if (assignedPin != null) {
-                _pinWatcher = new EGL(assignedPin, SIA.ZZ(10877), Pin_Function_PropertyChanged);
+                _pinWatcher = new Com.ValmeRix.Timing.WPF.Misc.GenericBinding(assignedPin, SIA.ZZ(10877), Pin_Function_PropertyChanged);
             }
 
             base.Init(candidates, false, false, assignedPin);

@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
         public bool IsReadOnly { get { return (bool)GetValue(IsReadOnly_Property); } set { SetValue(IsReadOnly_Property, value); } }
 
         private SyncHexBinDecEditors m_Syncer;
-        private EGL m_EGL = null;
+        private GenericBinding m_Binding = null;
         /// <summary>
         /// A counter rather than a flag, so nested sync calls stay suppressed until the outermost
         /// one finishes. This stops a change from echoing back and forth between the bound property
@@ -74,12 +74,12 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 
             // Releases the previous binding so changes on the old object no longer drive this
             // control.
-            if (m_EGL != null)
+            if (m_Binding != null)
             {
-                m_EGL.Dispose();
+                m_Binding.Dispose();
             }
 
-            m_EGL = new EGL(obj, property_name, Bound_Member_PropertyChanged);
+            m_Binding = new GenericBinding(obj, property_name, Bound_Member_PropertyChanged);
 
             // Bit editor and its label are shown only up to 16 bits, matching
             // Max_Num_Bits_In_Bit_Editor below.
@@ -159,22 +159,22 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 
             // Only byte, byte[] and ulong are handled. Any other property type throws here on the
             // first sync.
-            if(m_EGL.Property_Type == typeof(byte))
+            if(m_Binding.Property_Type == typeof(byte))
             {
-                m_Syncer.Value_Double = (double)(byte)m_EGL.Get();
+                m_Syncer.Value_Double = (double)(byte)m_Binding.Get();
             }
-            else if(m_EGL.Property_Type == typeof(byte[]))
+            else if(m_Binding.Property_Type == typeof(byte[]))
             {
-                m_Syncer.Value_Bytes = (byte[])m_EGL.Get();
+                m_Syncer.Value_Bytes = (byte[])m_Binding.Get();
             }
-            else if(m_EGL.Property_Type == typeof(ulong))
+            else if(m_Binding.Property_Type == typeof(ulong))
             {
                 // The value travels as a double, which holds integers exactly only up to 2^53.
-                m_Syncer.Value_Double = (double)(ulong)m_EGL.Get();
+                m_Syncer.Value_Double = (double)(ulong)m_Binding.Get();
             }
             else
             {
-                throw new BrokenScienceException("Type {0} is unsupported for use with this control.", m_EGL.Property_Type);
+                throw new BrokenScienceException("Type {0} is unsupported for use with this control.", m_Binding.Property_Type);
             }
 
             m_Ignore_Update--;
@@ -187,23 +187,23 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
         {
             m_Ignore_Update++;
 
-            if(m_EGL.Property_Type == typeof(byte))
+            if(m_Binding.Property_Type == typeof(byte))
             {
                 // The cast to byte drops any fractional part of the double.
-                WPFExtensionMethods.Set_With_Catch(m_EGL, (byte)Value_Double);
+                WPFExtensionMethods.Set_With_Catch(m_Binding, (byte)Value_Double);
             }
-            else if(m_EGL.Property_Type == typeof(byte[]))
+            else if(m_Binding.Property_Type == typeof(byte[]))
             {
-                WPFExtensionMethods.Set_With_Catch(m_EGL, Value_Bytes);
+                WPFExtensionMethods.Set_With_Catch(m_Binding, Value_Bytes);
             }
-            else if(m_EGL.Property_Type == typeof(ulong))
+            else if(m_Binding.Property_Type == typeof(ulong))
             {
                 // The cast to ulong drops any fractional part of the double.
-                WPFExtensionMethods.Set_With_Catch(m_EGL, (ulong)Value_Double);
+                WPFExtensionMethods.Set_With_Catch(m_Binding, (ulong)Value_Double);
             }
             else
             {
-                throw new BrokenScienceException("Type {0} is unsupported for use with this control.", m_EGL.Property_Type);
+                throw new BrokenScienceException("Type {0} is unsupported for use with this control.", m_Binding.Property_Type);
             }
 
             m_Ignore_Update--;
