@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Net;
 using Com.ValmeRix.Timing.Core;
 
 namespace A
@@ -36,22 +35,5 @@ namespace A
 
 		/// <summary>Opens a file or folder with the shell (runs a downloaded installer).</summary>
 		public static void IZ(string path) { Process.Start(path); }
-	}
-
-	/// <summary>The web client for downloads (XLoader).</summary>
-	internal static class DBL
-	{
-		public static WebClient AZ() { return XLoader.CreateWebClient(); }
-	}
-
-	/// <summary>The user's special folders (EnvironmentUtil).</summary>
-	internal static class HBL
-	{
-		public enum EBL
-		{
-			FZ = EnvironmentUtil.Folder_Type.Desktop,
-		}
-
-		public static string KZ(EBL folder) { return EnvironmentUtil.Special_Folder((EnvironmentUtil.Folder_Type)folder); }
 	}
 }

@@ -806,13 +806,13 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     {
       try
       {
-        IntPtr main_window_handle = A.ARL.WZ();
+        IntPtr main_window_handle = Process.GetCurrentProcess().MainWindowHandle;
         IEnumerable<Window> source = ((IEnumerable) System.Windows.Application.Current.Windows).OfType<Window>().Where<Window>(window => window.IsLoaded);
         if (!source.Any<Window>())
           return (Window) null;
         if (source.Count<Window>() == 1)
           return source.First<Window>();
-        // With several loaded windows, only the one whose handle equals A.ARL.WZ() is returned. If
+        // With several loaded windows, only the one whose handle equals the process's main window handle is returned. If
         // more than one matches, SingleOrDefault throws and the catch returns null.
         return source.SingleOrDefault<Window>(window => new WindowInteropHelper(window).Handle == main_window_handle);
       }

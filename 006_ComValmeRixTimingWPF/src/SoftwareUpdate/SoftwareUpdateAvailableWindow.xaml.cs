@@ -122,7 +122,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
 
             installer_path = Path.Combine(prefs.Save_To_Folder, Path.GetFileName(release.Installer_Url));
 
-            web_client = DBL.AZ();
+            web_client = Com.ValmeRix.Timing.Core.XLoader.CreateWebClient();
             web_client.DownloadProgressChanged += Web_Client_DownloadProgressChanged;
             web_client.DownloadFileCompleted += Web_Client_DownloadFileCompleted;
             progress_Download.Value = 0;
@@ -276,7 +276,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
         {
             if (string.IsNullOrEmpty(prefs.Save_To_Folder) || !Directory.Exists(prefs.Save_To_Folder))
             {
-                return HBL.KZ(HBL.EBL.FZ);
+                return Com.ValmeRix.Timing.Core.EnvironmentUtil.Special_Folder(Com.ValmeRix.Timing.Core.EnvironmentUtil.Folder_Type.Desktop);
             }
             else
             {
