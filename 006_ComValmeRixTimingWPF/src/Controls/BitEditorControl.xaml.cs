@@ -21,12 +21,12 @@ namespace Com.ValmeRix.Timing.WPF.Controls
     /// </summary>
     private BitCheckboxControl[] tblChecks = new BitCheckboxControl[16];
 
-    private class MSL
+    private class Divider
       {
       public int Index;
       public Rectangle Rectangle;
       }
-    private List<MSL> tblMSL = new List<MSL>();
+    private List<Divider> tblDividers = new List<Divider>();
 
     public event EventHandler<ValueUpdatedEventArgs> ValueUpdated;
     /// <summary>
@@ -64,8 +64,8 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
           if (e is Rectangle rect)
             {
-            MSL msl = new MSL() { Index = nBit, Rectangle = rect };
-            tblMSL.Add(msl);
+            Divider divider = new Divider() { Index = nBit, Rectangle = rect };
+            tblDividers.Add(divider);
             }
           }
         }
@@ -250,7 +250,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
       // A divider is shown only when its Index is below Num_Bits. The Max_Num_Dividers limit is
       // not checked here.
-      foreach (MSL obj in tblMSL)
+      foreach (Divider obj in tblDividers)
         {
         bool visible = (obj.Index < Num_Bits);
 

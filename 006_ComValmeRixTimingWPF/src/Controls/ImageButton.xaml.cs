@@ -211,7 +211,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         /// Pressed is not a state of its own; IsDown is layered on top of Hover when the image is
         /// chosen.
         /// </summary>
-        enum CSL { Normal, Disabled, Hover }
+        enum ImageState { Normal, Disabled, Hover }
 
         private static Cursor Default_Cursor_Disabled = Cursors.Arrow;
         private static Cursor Default_Cursor_Hover = Cursors.Hand;
@@ -229,7 +229,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         /// mouse enter, and IsEnable changed,
         /// we need to toggle the image related to that.
         /// 'state' is the current visible state.
-        private CSL State
+        private ImageState State
         {
             get { return State_Internal; }
             set
@@ -244,7 +244,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
                 Update_Cursor();
             }
         }
-        private CSL State_Internal;
+        private ImageState State_Internal;
         /// <summary>
         /// Set on mouse down while not disabled and cleared on mouse up or leave, so a click needs
         /// press and release both inside the button.
@@ -287,18 +287,18 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         protected override void OnMouseEnter(MouseEventArgs e)
         {
             // Disabled is never left here; only a change of IsEnabled could clear it.
-            if (State != CSL.Disabled)
+            if (State != ImageState.Disabled)
             {
-                State = CSL.Hover;
+                State = ImageState.Hover;
             }
             base.OnMouseEnter(e);
         }
 
         protected override void OnMouseLeave(MouseEventArgs e)
         {
-            if (State != CSL.Disabled)
+            if (State != ImageState.Disabled)
             {
-                State = CSL.Normal;
+                State = ImageState.Normal;
             }
             // Leaving while pressed cancels the press, so releasing outside raises no Click.
             IsDown = false;
@@ -321,7 +321,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
-            if (State != CSL.Disabled && e.ChangedButton == MouseButton.Left)
+            if (State != ImageState.Disabled && e.ChangedButton == MouseButton.Left)
             {
                 IsDown = true;
                 Update_Hover_Down_Normal_Disabled_Image();
@@ -369,7 +369,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         /// </summary>
         private void ImagehButton_IsEnabledChanged(Object sender, DependencyPropertyChangedEventArgs e)
         {
-            State = IsEnabled ? (IsMouseOver ? CSL.Hover : CSL.Normal) : CSL.Disabled;
+            State = IsEnabled ? (IsMouseOver ? ImageState.Hover : ImageState.Normal) : ImageState.Disabled;
             Update_Hover_Down_Normal_Disabled_Image();
         }
         protected void On_Disabled_Opacity_Changed(DependencyPropertyChangedEventArgs e)
@@ -396,11 +396,11 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         private void Update_Hover_Down_Normal_Disabled_Image()
         {
             BitmapSource Visible_Image;
-            if (State == CSL.Normal)
+            if (State == ImageState.Normal)
             {
                 Visible_Image = Image_Normal;
             }
-            else if (State == CSL.Disabled)
+            else if (State == ImageState.Disabled)
             {
                 Visible_Image = Get_Image_Or_Normal(Image_Disabled);
             }
@@ -408,7 +408,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             {
                 Visible_Image = Get_Image_Or_Normal(Image_Down);
             }
-            else if (State == CSL.Hover)
+            else if (State == ImageState.Hover)
             {
                 Visible_Image = Get_Image_Or_Normal(Image_Hover);
             }
@@ -441,7 +441,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         /// </summary>
         private void Update_Cursor()
         {
-            if (State == CSL.Disabled)
+            if (State == ImageState.Disabled)
             {
                 Cursor = Cursor_Disabled;
             }

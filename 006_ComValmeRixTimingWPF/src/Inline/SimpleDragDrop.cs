@@ -20,9 +20,9 @@ namespace Com.ValmeRix.Timing.WPF.Inline
   /// Only Inside_Element lets a mouse move start a drag. A left press sets it, and it stays set
   /// until a drag starts or is cancelled.
   /// </summary>
-  DSL drag_state_location = DSL.Outside_Element;
+  DragStateLocation drag_state_location = DragStateLocation.Outside_Element;
 
-  enum DSL
+  enum DragStateLocation
   {
    Outside_Element ,
    Inside_Element ,
@@ -147,7 +147,7 @@ namespace Com.ValmeRix.Timing.WPF.Inline
    IInputElement ie = sender as IInputElement;
    if( e.LeftButton == MouseButtonState.Pressed )
    {
-    drag_state_location = DSL.Inside_Element;
+    drag_state_location = DragStateLocation.Inside_Element;
     Drag_Start = e.GetPosition( ie );
    }
   }
@@ -155,7 +155,7 @@ namespace Com.ValmeRix.Timing.WPF.Inline
   void Drag_Move( object sender ,MouseEventArgs e )
   {
    IInputElement ie = sender as IInputElement;
-   if( drag_state_location == DSL.Inside_Element )
+   if( drag_state_location == DragStateLocation.Inside_Element )
    {
     if( e.LeftButton == MouseButtonState.Pressed )
     {
@@ -174,16 +174,16 @@ namespace Com.ValmeRix.Timing.WPF.Inline
       }
       if( !cancel )
       {
-       drag_state_location = DSL.In_Drag;
+       drag_state_location = DragStateLocation.In_Drag;
        // DoDragDrop blocks until the drop ends, so the state is reset to Outside_Element only
        // after the drag finishes.
        DragDrop.DoDragDrop( sender as DependencyObject ,drag_data ,drag_effect_mask );
-       drag_state_location = DSL.Outside_Element;
+       drag_state_location = DragStateLocation.Outside_Element;
       }
       else
       {
        // Drag_Cancelled blocks any more drags from this press until the next left button down.
-       drag_state_location = DSL.Drag_Cancelled;
+       drag_state_location = DragStateLocation.Drag_Cancelled;
       }
      }
     }
@@ -194,7 +194,7 @@ namespace Com.ValmeRix.Timing.WPF.Inline
   {
    if( e.EscapePressed )
    {
-    drag_state_location = DSL.Drag_Cancelled;
+    drag_state_location = DragStateLocation.Drag_Cancelled;
     // Escape cancels the drag, and marking the event handled stops WPF's default handling.
     e.Action = DragAction.Cancel;
     e.Handled = true;
