@@ -103,13 +103,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 		}
 
 		/// <summary>
-		/// Wraps a plain property in an FSK adapter so it can be edited like a clock. The
+		/// Wraps a plain property in a BoundClockFrequency adapter so it can be edited like a clock. The
 		/// property's type must be RationalFraction or double.
 		/// </summary>
 		public virtual void Bind(SimpleBindingInfo info)
 		{
-			FSK fsk = new FSK(info);
-			Bind(fsk);
+			BoundClockFrequency bound_clock = new BoundClockFrequency(info);
+			Bind(bound_clock);
 		}
 
 		#region Events
@@ -278,14 +278,14 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 		/// Adapter exposing a bound double or RationalFraction property as a ClockFrequency. Writes
 		/// to Frequency are pushed to the source, and source changes are pulled back in.
 		/// </summary>
-		private class FSK: ClockFrequency
+		private class BoundClockFrequency: ClockFrequency
 		{
 			private readonly SimpleBindingInfo Data_Info;
 			private readonly Frequency_Mode Data_Format_Enum;
 
 			private readonly BindingRecord Member;
 
-			public FSK(SimpleBindingInfo data)
+			public BoundClockFrequency(SimpleBindingInfo data)
 			{
 				Data_Info = data;
 				Member = new BindingRecord(data.Data, data.Property, Member_Changed);
