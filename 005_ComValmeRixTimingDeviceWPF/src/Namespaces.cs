@@ -1,4 +1,4 @@
-// The feature locks' readable name, which 005's files use with or without importing Com.ValmeRix.Timing.WPF.
+// The feature locks' readable name, which this assembly's files use with or without importing Com.ValmeRix.Timing.WPF.
 global using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 global using Privilege = Com.ValmeRix.Timing.WPF.Privilege;
 // The phase-noise wizard's name for the OPN client.
@@ -16,7 +16,7 @@ global using HKL = Com.ValmeRix.Timing.Misc.HKL;
 global using Access = Com.ValmeRix.Timing.WPF.TimingAPI;
 global using Access_Right = Com.ValmeRix.Timing.WPF.Privilege;
 
-// Namespaces that 005's files import and that hold no type of this assembly, of 006 or of Core (an empty
+// Namespaces that this assembly's files import and that hold no type of this assembly, of Com.ValmeRix.Timing.WPF or of Core (an empty
 // namespace of another assembly can't be imported). Declared here so that the imports resolve.
 namespace Com.ValmeRix.Timing.Common { }
 namespace Com.ValmeRix.Timing.Core.Chart { }

@@ -1,4 +1,4 @@
-// Namespaces that 006's files import and that hold no type of this assembly or of Core (an empty
+// Namespaces that this assembly's files import and that hold no type of this assembly or of Core (an empty
 // namespace of another assembly can't be imported). Declared here so that the imports resolve.
 namespace Com.ValmeRix.Timing.Core.DontRemapConstructors { }
 namespace Com.ValmeRix.Timing.Core.Hardware { }

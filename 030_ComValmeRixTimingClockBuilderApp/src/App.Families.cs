@@ -1,4 +1,4 @@
-// The registrations of Si538x (026, 028) and of the family UIs, kept apart from App.cs.
+// The registrations of Si538x (its device and WPF libraries) and of the family UIs, kept apart from App.cs.
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;

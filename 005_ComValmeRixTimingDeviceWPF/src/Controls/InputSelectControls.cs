@@ -8,7 +8,7 @@ using Com.ValmeRix.Timing.Device.Data;
 namespace Com.ValmeRix.Timing.Device.WPF.Controls
 {
 	/// <summary>
-	/// The input clock's load-capacitance choice (022's input select control names it): R_Slider binds a combo of
+	/// The input clock's load-capacitance choice (the Si535x input select control names it): R_Slider binds a combo of
 	/// the property's values to the object's property.
 	/// </summary>
 	public class ClockInputControl : UserControl
@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 	}
 
 	/// <summary>
-	/// The input selection of a design (022's input select control): SetDesign keeps the design and the name of
+	/// The input selection of a design (the Si535x input select control): SetDesign keeps the design and the name of
 	/// the setting that selects the input; the code states nothing further.
 	/// </summary>
 	public class InputSelectControl : UserControl
@@ -45,7 +45,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 	}
 
 	/// <summary>
-	/// The reference doubler's panel, shown for the parts that have one (022's input select control shows or
+	/// The reference doubler's panel, shown for the parts that have one (the Si535x input select control shows or
 	/// hides it; nothing in it is looked up).
 	/// </summary>
 	public class RefDoublerPropertyControl : UserControl
@@ -53,14 +53,14 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 	}
 
 	/// <summary>
-	/// The reference frequency's panel, shown for the parts that have one (022's input select control).
+	/// The reference frequency's panel, shown for the parts that have one (the Si535x input select control).
 	/// </summary>
 	public class RefFreqPropertyControl : UserControl
 	{
 	}
 
 	/// <summary>
-	/// The phase-locked loop's panel, shown for the parts that have one (022's input select control).
+	/// The phase-locked loop's panel, shown for the parts that have one (the Si535x input select control).
 	/// </summary>
 	public class PhaseLockedLoopControl : UserControl
 	{

@@ -14,9 +14,9 @@ namespace Com.ValmeRix.Timing.Device.WPF
     {
         public static Task Run_Task_On_ThreadPool(Action action) => Task.Run(action);
         public static Task<T> Run<T>(Func<T> function) => Task.Run(function);
-        // The Si538x firmware download window's name (028).
+        // The Si538x firmware download window's name.
         public static Task Run(Action action) => Task.Run(action);
-        // 016's name: runs the action on the thread pool and returns its exception (null when it ran through).
+        // The Common1 WPF library's name: runs the action on the thread pool and returns its exception (null when it ran through).
         public static async Task<Exception> Run_Exception_Aware(string what, Action action)
         {
             try { await Task.Run(action); return null; }
@@ -24,7 +24,7 @@ namespace Com.ValmeRix.Timing.Device.WPF
         }
     }
 
-    /// <summary>016's name for running device I/O on the thread pool, the exception returned and not raised.</summary>
+    /// <summary>The Common1 WPF library's name for running device I/O on the thread pool, the exception returned and not raised.</summary>
     public static class AsyncUtils
     {
         public static Task<Exception> Run_With_Catch(string what, Action action) => TaskUtils.Run_Exception_Aware(what, action);

@@ -16,9 +16,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         Help,
         Info,
         Warning,
-        // The Si55xx zero-delay help's picture (036), the maker's: a value of its own.
+        // The Si55xx zero-delay help's picture, the maker's: a value of its own.
         BradeFen,
-        // The app's picture (030): its "to do" notice, a picture of its own.
+        // The ClockBuilder app's picture: its "to do" notice, a picture of its own.
         Build_Dev = BradeFen + 1
     }
 }

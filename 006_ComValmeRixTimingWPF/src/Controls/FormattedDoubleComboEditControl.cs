@@ -38,7 +38,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             Bind(obj, property, items, false, false);
         }
 
-        /// <summary>The values of a setting's range (A.SettingRange) from its minimum to its maximum in steps of its resolution, as 028's OOF thresholds list them.</summary>
+        /// <summary>The values of a setting's range (A.SettingRange) from its minimum to its maximum in steps of its resolution, as the Si538x OOF thresholds list them.</summary>
         public void Bind(object obj, string property, global::A.SettingRange range, bool wrap_in_set = true)
         {
             var items = new List<double>();
@@ -53,13 +53,13 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             Bind(obj, property, items, wrap_in_set);
         }
 
-        /// <summary>The form 028's output format view fills a fixed list with: sorted or as given, the typed value allowed or not, and the item shown.</summary>
+        /// <summary>The form the Si538x output format view fills a fixed list with: sorted or as given, the typed value allowed or not, and the item shown.</summary>
         public void Init(IEnumerable<double> fixed_items, bool autosort, bool editable, double selected_item)
         {
             Init(autosort ? fixed_items.OrderBy(v => v) : fixed_items, false, editable, selected_item);
         }
 
-        // The names 028's LOL and MCU loop markup sets: a caption before the combo (Header is the
+        // The names the Si538x LOL and MCU loop markup sets: a caption before the combo (Header is the
         // same), a hint shown as its tooltip, and the chosen value's format ('@' a digit) and unit.
         private System.Windows.Controls.TextBlock Caption_Block;
         public string Caption

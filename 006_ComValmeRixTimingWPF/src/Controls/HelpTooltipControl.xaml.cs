@@ -77,7 +77,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             set { SetValue(Theme_Property, value); }
         }
 
-        // The name 028's LOL header sets: a caption shown before the question mark.
+        // The name the Si538x LOL header sets: a caption shown before the question mark.
         public string Text
         {
             get { return Caption_Part.Text; }

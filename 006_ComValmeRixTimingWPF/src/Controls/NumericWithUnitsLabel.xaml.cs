@@ -280,7 +280,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             }
         }
 
-        // The names 028's MCU loop panel sets in its markup: a text shown before the number, and
+        // The names the Si538x MCU loop panel sets in its markup: a text shown before the number, and
         // its number format, unit text, width behaviour and decimal hiding, kept as given.
         private string prefix;
         public string Prefix { get { return prefix; } set { prefix = value; } }

@@ -378,7 +378,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             OnlyIfText2NotEmpty,
             Never,
             /// <summary>
-            /// Bold while checked (028's N divider radios)
+            /// Bold while checked (the Si538x N divider radios)
             /// </summary>
             Selected
         }

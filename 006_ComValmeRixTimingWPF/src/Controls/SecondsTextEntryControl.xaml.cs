@@ -446,7 +446,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 		{
 			Short,
 			Long,
-			// 028's LOL clear timer: its own value, formatted as Short
+			// The Si538x LOL clear timer: its own value, formatted as Short
 			CommaSeparatedNoSpace,
 		}
 

@@ -242,7 +242,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             }
         }
 
-        // The names 022's pin-control editor (EUD) sets in its markup: a caption before the box,
+        // The names the Si535x pin-control editor (EUD) sets in its markup: a caption before the box,
         // and the box's own text (Content).
         private TextBlock Caption_Block;
 
@@ -265,7 +265,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             }
         }
 
-        // The names 028's LOL and LOS rows set: the caption's width, and where the box sits in
+        // The names the Si538x LOL and LOS rows set: the caption's width, and where the box sits in
         // its column.
         public double CaptionWidth
         {

@@ -630,7 +630,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             }
         }
 
-        // The names 028's MCU loop panel sets in its markup: the bounds (Minimum, Maximum), and a
+        // The names the Si538x MCU loop panel sets in its markup: the bounds (Minimum, Maximum), and a
         // caption before the box and a unit after it.
         public double Min { get { return Minimum; } set { Minimum = value; } }
         public double Max { get { return Maximum; } set { Maximum = value; } }

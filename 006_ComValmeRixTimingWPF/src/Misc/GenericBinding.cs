@@ -136,7 +136,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             return value;
         }
 
-        // The names 022's output feature editors read and write the member by.
+        // The names the Si535x output feature editors read and write the member by.
         public T Cast<T>() => OZ<T>();
         public void Set_Value(object value) => Set(value);
         public void LZ(object value) => Set(value);

@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             /// The overlay's message is drawn in bold
             /// </summary>
             Bold = 16,
-            // The Si538x regulators panel's option (028): a value of its own, not read by the adorner.
+            // The Si538x regulators panel's option: a value of its own, not read by the adorner.
             RemoveBackgroundDimming = 32
         }
 

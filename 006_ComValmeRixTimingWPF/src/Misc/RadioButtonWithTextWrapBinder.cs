@@ -87,7 +87,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 		}
 
 		/// <summary>
-		/// The one-argument form 022's part-number page calls: binds to the object's property of
+		/// The one-argument form the Si535x part-number page calls: binds to the object's property of
 		/// type TValue.
 		/// </summary>
 		public void Bind(object obj)

@@ -65,7 +65,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
 		{
 			Cancel, OK, Abort, Retry, Ignore, Yes, No, Save, DontSave, Custom1, Custom2,
 			NONE = -1,
-			// The Si538x test control's name (028): no button chosen
+			// The Si538x test control's name: no button chosen
 			NotDefined = NONE
 		}
 

@@ -102,7 +102,7 @@ namespace Com.ValmeRix.Timing.WPF.Wizard
         Always,
         Mimic,
         Never,
-        /// <summary>The app's application page's choice (030): a value of its own.</summary>
+        /// <summary>The ClockBuilder app's application page's choice: a value of its own.</summary>
         Top
     }
 

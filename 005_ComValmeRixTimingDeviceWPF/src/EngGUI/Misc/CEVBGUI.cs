@@ -380,7 +380,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc {
         /// </summary>
         public A.ZRL.UBL Lock_Level;
 
-        // The chained form 022 builds its panels with
+        // The chained form the Si535x WPF library builds its panels with
         public EVBGUIPanel() { }
 
         public EVBGUIPanel(IEVBGUIHelper helper) { }

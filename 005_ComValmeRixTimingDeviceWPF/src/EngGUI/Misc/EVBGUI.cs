@@ -38,13 +38,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
 		Ref_Clock,
 		Status_Registers,
 		Calibration,
-		// 016's names
+		// The Common1 WPF library's names
 		Board_Info,
 		DUT_Mode,
 		Plotting,
 		// The standard control panel that a family's own panel replaces (Si5332)
 		Standard,
-		// 036's EEVB helper leaves these out (Should_Create_Panel)
+		// The Si55xx EEVB helper leaves these out (Should_Create_Panel)
 		SPREAD,
 		DCO
 	}

@@ -70,9 +70,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
         DUT_Comms_Mode,
         DUT_Board,
         SPARE_2,
-        // 036's CEVB helper hides it on USBiO_1a boards
+        // The Si55xx CEVB helper hides it on USBiO_1a boards
         MCU_VELOCITY,
-        // The app's EVB window's status items (030): two of their own (activity, the port lock)
+        // The app's EVB window's status items (the ClockBuilder app): two of their own (activity, the port lock)
         Activity = MCU_VELOCITY + 1,
         LockPort
     }
