@@ -108,8 +108,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
 		/// </summary>
 		public virtual void Bind(SimpleBindingInfo info)
 		{
-			BoundClockFrequency bound_clock = new BoundClockFrequency(info);
-			Bind(bound_clock);
+			Bind(new BoundClockFrequency(info));
 		}
 
 		#region Events

@@ -279,7 +279,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
          if (Snapshot_Delta_Attributes != null)
          {
             // The cast picks the delta overload of Format_As_Html for a null argument.
-            string html = MemoryLeakSnapshot.Format_As_Html((IEnumerable<A.DelegateSnapshots.Delta>)null, DateTime.Now.ToString(), false);
+            string html = MemoryLeakSnapshot.Format_As_Html(null, DateTime.Now.ToString(), false);
             Snapshot_Delta_Attributes.Clear();
 
             Last_Delta_Html = html;

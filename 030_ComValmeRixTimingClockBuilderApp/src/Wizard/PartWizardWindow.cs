@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
             Height = Host_Window.MinHeight = Host_Window.MaxHeight = 715d;
             Image_Preferences.MouseDown += UIUtils.Show_Context_Menu_On_Left_Click;
             Host_Window.Closing += Host_Window_Closing;
-            if (options.Embedded.Enabled && options.Embedded.Opts.Mode == (CBProModalDesignEditorMode)0) {
+            if (options.Embedded.Enabled && options.Embedded.Opts.Mode == CBProModalDesignEditorMode.Profile) {
                 Grid_Banner.Background = new ImageBrush(UIUtils.Get_Bitmap_Source_From_Resource(A.GQ.ZZ(4186)));
             }
         }
@@ -203,7 +203,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
                 CBProWizardEngine engine = previous.Wizard as CBProWizardEngine;
                 // Hint value 1 sends the previous engine back to its welcome page before it is
                 // reshown.
-                if (engine != null && hint == (WizardExitHint)1) {
+                if (engine != null && hint == WizardExitHint.Abandon) {
                     engine.Simple_Goto(CBProWizardPageID.Welcome);
                 }
                 // Show_Wizard runs before Goto so that the restored context is on top when its
@@ -249,7 +249,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
             A.ActionHandlerList<WindowAction> actions = new A.ActionHandlerList<WindowAction>(wizard_stack.Select(c => c.Wizard));
             // Closing is cancelled unless every stacked wizard agrees to the action, so any one of
             // them can hold the window open.
-            e.Cancel = !actions.Poll((WindowAction)0);
+            e.Cancel = !actions.Poll(WindowAction.Close);
         }
 
         private void TimingAPI_ProtectedFeatureEnableChanged(object sender, A.ZRL.VBL e) {
@@ -400,7 +400,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
             IPySingleDeviceDesignWithPlan py_design = Design as IPySingleDeviceDesignWithPlan;
             // Source type 4 is the one case treated as custom code; a design without Py gives
             // false and hides the link.
-            bool uses_custom_code = py_design?.Py?.Source_Type == (PyFreqPlannerCodeSource)4;
+            bool uses_custom_code = py_design?.Py?.Source_Type == PyFreqPlannerCodeSource.Custom;
             Text_Custom_Py_Code.SetVisible(uses_custom_code);
             if (uses_custom_code) {
                 Text_Custom_Py_Code.ToolTip = ((A.TNK)py_design.Py).Source_Dir + A.GQ.ZZ(3597);
@@ -501,7 +501,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
                     if (return_to_intro) {
                         // The header is reset only when a dashboard already exists; the request
                         // still counts as handled even if the return is refused.
-                        if (engine.Attempt_Return_To_Intro((WizardExitHint)1) && dashboard.IsValueCreated) {
+                        if (engine.Attempt_Return_To_Intro(WizardExitHint.Abandon) && dashboard.IsValueCreated) {
                             Wizard.Set_Header(A.GQ.ZZ(33710), null);
                         }
                         handled = true;

@@ -369,7 +369,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.Controls
             this.Last_Calc_Busy_End = DateTime.Now;
             // The check runs on a pool thread so the UI stays responsive; the counter changes
             // before and after the await, on the calling context.
-            await Task.Run(() => this.Design.Check((DeviceTarget)1, limited_check, false, true));
+            await Task.Run(() => this.Design.Check(DeviceTarget.CustomerVolatile, limited_check, false, true));
             this.Calculating_Busy_Async_Count--;
         }
 
