@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp
     /// </summary>
     public static class WindowTitleExtensions
     {
-        public static string RA(this string label)
+        public static string To_Window_Title(this string label)
         {
             return label + " - " + SiApp.Engine.Title_Text;
         }

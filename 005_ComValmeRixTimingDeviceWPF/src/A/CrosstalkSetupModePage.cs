@@ -53,7 +53,7 @@ namespace A {
             if(!this.Manual_Mode && this.Wizard.Goto_Direction == WizardDirection.Forward) {
                 CrosstalkWizardEngine wiz = this.Wizard as CrosstalkWizardEngine;
                 if(wiz != null) {
-                    wiz.KS();
+                    wiz.Refine_Outputs();
                 }
             }
         }
@@ -65,7 +65,7 @@ namespace A {
         private async void Auto_Detect_Setup() {
             CrosstalkWizardEngine wiz = this.Wizard as CrosstalkWizardEngine;
             if(wiz != null) {
-                bool test_equip_detected = await wiz.LS(true);
+                bool test_equip_detected = await wiz.Can_Improve_Crosstalk(true);
 
                 this.Everest_Side_by_Side_Warning_TB.SetVisible(!test_equip_detected, false);
             }

@@ -43,7 +43,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             this.Disabled_State_Member = disabled_state_member;
             this.Format_Mode_Member = driver_format_mode_member;
             this.Output = output;
-            disabled_state_member.GZ(new EventHandler<PropertyChangedEventArgs>(Disabled_State_Obj_PropertyChanged));
+            disabled_state_member.Add_Changed_Handler(new EventHandler<PropertyChangedEventArgs>(Disabled_State_Obj_PropertyChanged));
             // Any change on the clock output refreshes the display, because both the mode and the
             // format feed the enabled state and the flag.
             ACL.GZ(output, new EventHandler<PropertyChangedEventArgs>(Clock_Object_PropertyChanged));

@@ -294,7 +294,6 @@ Do you want to proceed?
         /// the users typed the same variable in differing cases
         /// </summary>
         internal CaseInsensitiveStringList Overrides_Autocomplete;
-        internal CaseInsensitiveStringList KZ { get { return Overrides_Autocomplete; } }
 
         #region Event Eventing, like event, eventually
         private void Unlink_Row(PyVariableOverrideRowControl row)

@@ -128,9 +128,6 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
       {
       return Design.Config.Outputs.Minimize_Crosstalk (true);
       }
-    // The setup page's names.
-    internal void KS ( ) { Refine_Outputs ( ); }
-    internal Task <bool> LS (bool useOriginal) { return Can_Improve_Crosstalk (useOriginal); }
     // ■■■■■
     }
   }

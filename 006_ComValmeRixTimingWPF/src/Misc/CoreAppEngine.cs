@@ -52,9 +52,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         /// <summary>The product's name and version (Long_Version), as the base-part creator's index names its maker.</summary>
         public String App_Name_And_Version { get { return Long_Version; } }
         /// <summary>The process's memory in use, for the EVB window's status bar: the working set in megabytes, read when asked.</summary>
-        public String NZ { get { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:N0} MB", Environment.WorkingSet / (1024 * 1024)); } }
-        /// <summary>The program's name as the software-update window shows it.</summary>
-        public String ZZ { get { return Product_Name; } }
+        public String Memory_In_Use { get { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:N0} MB", Environment.WorkingSet / (1024 * 1024)); } }
 
         /// <summary>Version and build time of the scripting server the program carries: its own assembly's.</summary>
         public virtual String XVersion { get { return App_Version.ToString(); } }

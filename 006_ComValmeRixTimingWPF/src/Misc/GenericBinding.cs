@@ -86,7 +86,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
         public void Set(object value) => Set_With_Exceptions(value);
 
         /// <summary>Calls handler as well when the member changes (the popup editors' name for it).</summary>
-        public void GZ(EventHandler<PropertyChangedEventArgs> handler)
+        public void Add_Changed_Handler(EventHandler<PropertyChangedEventArgs> handler)
         {
             if (Object is INotifyPropertyChanged npc)
                 npc.PropertyChanged += (sender, e) => { if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == Path[0]) handler(sender, e); };

@@ -44,9 +44,9 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
             this.prefs = prefs;
 
             Icon = SiApp.Engine.Icon;
-            Title = SiApp.Engine.ZZ + A.HJL.ZZ(6882);
+            Title = SiApp.Engine.Product_Name + A.HJL.ZZ(6882);
 
-            text_Intro.Text = text_Intro.Text.Replace(A.HJL.ZZ(6917), SiApp.Engine.ZZ);
+            text_Intro.Text = text_Intro.Text.Replace(A.HJL.ZZ(6917), SiApp.Engine.Product_Name);
             text_Current_Version.Text = A.IBL.AF(updater.Opts.Prog_Version);
             text_New_Version.Text = A.IBL.AF(release_info.Version);
 
@@ -169,7 +169,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
             {
                 run_File_Name.Text = Path.GetFileName(installer_path);
                 run_Version.Text = A.IBL.AF(release.Version);
-                run_Program_Name.Text = SiApp.Engine.ZZ;
+                run_Program_Name.Text = SiApp.Engine.Product_Name;
                 link_Download_Folder.Text = prefs.Save_To_Folder;
 
                 prefs.Version_To_Skip = release.Version;

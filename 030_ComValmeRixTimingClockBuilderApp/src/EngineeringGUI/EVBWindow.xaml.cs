@@ -37,14 +37,14 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI
 
 			Helper.Window = this;
 
-			Title = EVB_GUI.API.Board_Label_Short.RA();
+			Title = EVB_GUI.API.Board_Label_Short.To_Window_Title();
 
 			this.Loaded += This_Loaded;
 			Closed += This_Closed;
 
 			Activated += CEVBWindow_Activated;
 
-			RamView.Content = Com.ValmeRix.Timing.WPF.Misc.SiApp.Engine.NZ;
+			RamView.Content = Com.ValmeRix.Timing.WPF.Misc.SiApp.Engine.Memory_In_Use;
 
 			if (Helper.Show_Status_Bar_Panel(StatusBarPanelID.Activity))
 			{

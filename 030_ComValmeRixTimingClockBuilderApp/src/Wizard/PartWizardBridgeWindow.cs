@@ -54,7 +54,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         protected override bool User_DRC_Override_Detected
         {
             // An open design rule check window counts as the user overriding checks.
-            get {  return (m_Window.EGUI.DRC_Window_Tracker.Window != null); }
+            get {  return (m_Window.Design_Status.DRC_Window_Tracker.Window != null); }
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         /// </summary>
         protected override Exception Plan_Exception
         {
-            get { return m_Window.EGUI.Plan_Exception;  }
+            get { return m_Window.Design_Status.Plan_Exception;  }
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         /// </summary>
         protected override Task Plan_Calc_Finished()
         {
-            return m_Window.EGUI.Plan_Calc_Finished();
+            return m_Window.Design_Status.Plan_Calc_Finished();
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         /// </summary>
         protected override Task Run_DRC( Boolean force_full_check )
         {
-            return m_Window.EGUI.Run_DRC(force_full_check);
+            return m_Window.Design_Status.Run_DRC(force_full_check);
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         /// </summary>
         protected override void Refresh_DRC()
         {
-            m_Window.EGUI.Refresh_DRC();
+            m_Window.Design_Status.Refresh_DRC();
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         protected override void Set_Status_Visibility( Visibility visibility )
         {
             // Only the status panel's visibility changes; the wizard window itself is unaffected.
-            m_Window.EGUI.Visibility = visibility;
+            m_Window.Design_Status.Visibility = visibility;
         }
 
         /// <summary>
@@ -143,7 +143,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         /// </summary>
         protected override Task Plan_Calc_Error( Exception ex )
         {
-            return m_Window.EGUI.Plan_Calc_Error(ex);
+            return m_Window.Design_Status.Plan_Calc_Error(ex);
         }
 
         /// <summary>
@@ -151,7 +151,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         /// </summary>
         protected override Task Calculating()
         {
-            return m_Window.EGUI.Calculating();
+            return m_Window.Design_Status.Calculating();
         }
 
         /// <summary>
@@ -178,7 +178,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         /// </summary>
         protected override Task Update_Power()
         {
-            return m_Window.EGUI.Update_Power();
+            return m_Window.Design_Status.Update_Power();
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard
         /// </summary>
         protected override void Dismiss_Popup_Windows()
         {
-            m_Window.EGUI.Dismiss_Popup_Windows();
+            m_Window.Design_Status.Dismiss_Popup_Windows();
         }
     }
 }

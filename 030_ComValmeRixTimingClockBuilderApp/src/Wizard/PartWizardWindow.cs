@@ -23,8 +23,6 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
     public partial class PartWizardWindow : Window, IWizardControl, IPartWizardWindow {
         private readonly Stack<WizardContext> wizard_stack = new Stack<WizardContext>();
 
-        /// <summary>The design status bar (Design_Status) under the name the window's bridge gives it.</summary>
-        internal DesignStatusControl EGUI { get { return Design_Status; } }
         /// <summary>The design status bar (Design_Status), which shows the plan, under the name the dashboard gives it.</summary>
         internal DesignStatusControl Design_Plan_Viewer { get { return Design_Status; } }
 

@@ -123,7 +123,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.Internal
             // The combo text is set during this block, and the validator must not treat that as a
             // user rename.
             this.IgnoreChanges++;
-            this.Combo_Eng_Name.ItemsSource = this.Control.KZ;
+            this.Combo_Eng_Name.ItemsSource = this.Control.Overrides_Autocomplete;
             this.Update_Eng_Name_Setting_Table(false);
             this.Update_Labels();
             this.IgnoreChanges--;
@@ -161,7 +161,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls.Internal
 
             // A name not found in the available list flags the row invalid, yet the name has
             // already been written to Override above.
-            if (!this.Control.KZ.Contains(newName))
+            if (!this.Control.Overrides_Autocomplete.Contains(newName))
             {
                 e.IsValid = false;
                 e.ErrorContent = JEK.ZZ(72831);
