@@ -394,7 +394,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
 
-    public abstract class SiAppEngineWithPrefsAndOpts<TPrefs, TOpt> : A.JGL where TPrefs : WindowAppPrefs, new() where TOpt : CommandLineProgramOptions, new()
+    public abstract class SiAppEngineWithPrefsAndOpts<TPrefs, TOpt> : A.WindowedAppEngine where TPrefs : WindowAppPrefs, new() where TOpt : CommandLineProgramOptions, new()
     {
         private TPrefs Prefs_;
         protected class ApplicationProgram : WindowsProgram<TOpt>

@@ -33,7 +33,7 @@ namespace A {
       /// Returning true marks the click as handled.
       /// </summary>
       public override bool Custom_Clicked( WizardButtonID id ) {
-         UIUtils.Launch_URL( ( (JGL)SiApp.Engine ).FZ, XUZ.ZZ(10962) );
+         UIUtils.Launch_URL( ( (WindowedAppEngine)SiApp.Engine ).Support_URL, XUZ.ZZ(10962) );
          return true;
       }
 

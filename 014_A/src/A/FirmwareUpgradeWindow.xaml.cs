@@ -37,9 +37,9 @@ namespace A
             InitializeComponent();
 
             this.Icon = SiApp.Engine.Icon;
-            // The title suffix is read from the engine cast to JGL, so the app engine must be a
-            // JGL or construction throws.
-            this.Title = this.Title + JWZ.ZZ(3392) + ((JGL)SiApp.Engine).WA;
+            // The title suffix is read from the engine cast to WindowedAppEngine, so the app engine must be a
+            // WindowedAppEngine or construction throws.
+            this.Title = this.Title + JWZ.ZZ(3392) + ((WindowedAppEngine)SiApp.Engine).Model_Number;
 
             // Runs before the event hookups below, so the initial enabled state is set once even
             // if nothing changes later; at this point it still reads the field-initialised

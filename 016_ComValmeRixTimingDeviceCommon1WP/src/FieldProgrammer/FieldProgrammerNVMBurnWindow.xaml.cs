@@ -12,7 +12,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.WPF.FieldProgrammer;
 using SocketChangedEventArgs = Com.ValmeRix.Timing.Device.IO.FieldProgrammer.SocketChangedEventArgs;
-using Common1Engine = A.JGL;
+using Common1Engine = A.WindowedAppEngine;
 
 namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
 {

@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
 
             if ((int)ZRL.IZ == 2096895)
             {
-                var version = ((JGL)SiApp.Engine).PZ;
+                var version = ((WindowedAppEngine)SiApp.Engine).App_Version;
                 item = new MenuItem() { Header = String.Format(GQ.ZZ(29477), version) };
                 item.Click += (sender, args) => Show_LabAPI_Installer(version);
                 this.Items.Add(item);

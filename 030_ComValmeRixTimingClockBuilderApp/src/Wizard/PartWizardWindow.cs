@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
 
         internal PartWizardWindow(PartWizardEngineOptions options) {
             InitializeComponent();
-            Text_Version.Text = A.GQ.ZZ(4183) + ((A.JGL)MyApp.Engine).XZ;
+            Text_Version.Text = A.GQ.ZZ(4183) + ((A.WindowedAppEngine)MyApp.Engine).Version;
             Freq_Plan_Calc_Busy(false);
             MyApp.Engine.Register_Window(this);
             A.ZRL.WZ += TimingAPI_ProtectedFeatureEnableChanged;

@@ -8,14 +8,9 @@ namespace A
 	/// the program's version, the model named in the tool windows' titles and the support address.
 	/// The field programmer windows name it Common1Engine.
 	/// </summary>
-	public class JGL : DeviceAppEngine
+	public class WindowedAppEngine : DeviceAppEngine
 	{
 		/// <summary>The model the tool windows name in their titles: the program's product name.</summary>
 		public virtual String Model_Number { get { return Product_Name; } }
-
-		public Version PZ { get { return App_Version; } }
-		public String XZ { get { return Version; } }
-		public String WA { get { return Model_Number; } }
-		public String FZ { get { return Support_URL; } }
 	}
 }
