@@ -1,10 +1,6 @@
 // The feature locks' readable name, which this assembly's files use with or without importing Com.ValmeRix.Timing.WPF.
 global using TimingAPI = Com.ValmeRix.Timing.WPF.TimingAPI;
 global using Privilege = Com.ValmeRix.Timing.WPF.Privilege;
-// The phase-noise wizard's name for the OPN client.
-global using CTZ = Com.ValmeRix.Timing.Device.OPN.OPNClient;
-// The export window's name for the text builder of its description page.
-global using SB = System.Text.StringBuilder;
 // The status helpers' names for the HTML text builder and the base library's HTML encoder.
 global using HtmlStringBuilder = System.Text.StringBuilder;
 global using HtmlText = A.HtmlText;

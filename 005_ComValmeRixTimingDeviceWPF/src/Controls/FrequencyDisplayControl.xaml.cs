@@ -5,7 +5,6 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls {
   using System.Windows.Controls;
 
   using dcl = Com.ValmeRix.Timing.Device.Data;
-  using M = A.PropertyChangedListener;
   using System.ComponentModel;
   using Com.ValmeRix.Timing.WPF.Misc;
   using Com.ValmeRix.Timing.Device.Data;
@@ -54,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls {
       } else {
         this.IsEnabled = true;
         // Watches the clock so the text refreshes when its properties change.
-        M clock_change_watch = M.New((INotifyPropertyChanged) clock, this.Clock_PropertyChanged);
+        A.PropertyChangedListener clock_change_watch = A.PropertyChangedListener.New((INotifyPropertyChanged) clock, this.Clock_PropertyChanged);
       }
       this.UpdateDisplay();
     }

@@ -9,7 +9,7 @@ using Com.ValmeRix.Timing.WPF.Wizard;
 using Com.ValmeRix.Timing.WPF.Inline;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.WPF.Crosstalk;
-using UIK = A.CrosstalkOutputListViewItem;
+using A;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
   {
@@ -34,14 +34,14 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
       Wizard [WizardButtonID.Finish]    = WizardButtonState.Hidden;
 
       List_Outputs.Items.Clear ( );
-      PelsaRelViewItem <IDesignCrosstalkativeClockOutputConfig>.Initialize_ListView (List_Outputs, new UIK (null, null, null, false));
+      PelsaRelViewItem <IDesignCrosstalkativeClockOutputConfig>.Initialize_ListView (List_Outputs, new CrosstalkOutputListViewItem (null, null, null, false));
 
       CrosstalkWizardEngine engine = Wizard as CrosstalkWizardEngine;
       if (engine != null)
         {
         // Shows the working order from the engine, with every row marked not relocatable so it
         // reads as fixed.
-        foreach (IDesignCrosstalkativeClockOutputConfig deIn in engine.Refined_Outputs) List_Outputs.Items.Add (new UIK (List_Outputs, engine.Design, deIn, false));
+        foreach (IDesignCrosstalkativeClockOutputConfig deIn in engine.Refined_Outputs) List_Outputs.Items.Add (new CrosstalkOutputListViewItem (List_Outputs, engine.Design, deIn, false));
         }
       }
     // ■■■■■

@@ -14,7 +14,7 @@ using Com.ValmeRix.Timing.WPF.Wizard;
 using Com.ValmeRix.Timing.WPF.Inline;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.WPF.Crosstalk;
-using UIK = A.CrosstalkOutputListViewItem;
+using A;
 
 namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
   {
@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
 
       List_Outputs.Items.Clear ( );
       // The template item passed here uses null design data and marks relocatable as true.
-      PelsaRelViewItem <IDesignCrosstalkativeClockOutputConfig>.Initialize_ListView (List_Outputs, new UIK (null, null, null, true));
+      PelsaRelViewItem <IDesignCrosstalkativeClockOutputConfig>.Initialize_ListView (List_Outputs, new CrosstalkOutputListViewItem (null, null, null, true));
 
       CrosstalkWizardEngine engine = Wizard as CrosstalkWizardEngine;
       if (engine != null)
@@ -62,7 +62,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
 
         // Always rebuilt from the original order, so returning to this page discards earlier
         // manual edits.
-        foreach (IDesignCrosstalkativeClockOutputConfig deIn in engine.Original_Outputs) List_Outputs.Items.Add (new UIK (List_Outputs, engine.Design, deIn, Is_Relocatable (deIn)));
+        foreach (IDesignCrosstalkativeClockOutputConfig deIn in engine.Original_Outputs) List_Outputs.Items.Add (new CrosstalkOutputListViewItem (List_Outputs, engine.Design, deIn, Is_Relocatable (deIn)));
         // Clears any leftover drop marker from an earlier visit.
         Mark_Drop_Target (null, false);
         }
@@ -70,7 +70,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
     // ■■■■■ Drag, Drop
     private object Capture_Drag_Data (MouseEventArgs e, ref bool cancel)
       {
-      UIK deTarget = UIUtils.Find_Item_At_Point <UIK> (List_Outputs, e.GetPosition (List_Outputs));
+      CrosstalkOutputListViewItem deTarget = UIUtils.Find_Item_At_Point <CrosstalkOutputListViewItem> (List_Outputs, e.GetPosition (List_Outputs));
       // A press on empty space gives null, which is not relocatable, so no drag starts.
       cancel = (Is_Relocatable (deTarget) == false);
 
@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
       // --------------------------------------------------
       if (args.Coarse_Drag_Source == List_Outputs)
         {
-        UIK dePointed  = UIUtils.Find_Item_At_Point <UIK> (List_Outputs, args.Get_Position (List_Outputs));
+        CrosstalkOutputListViewItem dePointed  = UIUtils.Find_Item_At_Point <CrosstalkOutputListViewItem> (List_Outputs, args.Get_Position (List_Outputs));
         // Fixed outputs are never drop targets, so a drag cannot place an item before them.
         if (Is_Relocatable (dePointed))
           {
@@ -103,8 +103,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
       // --------------------------------------------------
       if (args.Coarse_Drag_Source == List_Outputs)
         {
-        UIK deSource    = args.Get_Data <UIK> ( );
-        UIK dePointed   = UIUtils.Find_Item_At_Point <UIK> (List_Outputs, args.Get_Position (List_Outputs));
+        CrosstalkOutputListViewItem deSource    = args.Get_Data <CrosstalkOutputListViewItem> ( );
+        CrosstalkOutputListViewItem dePointed   = UIUtils.Find_Item_At_Point <CrosstalkOutputListViewItem> (List_Outputs, args.Get_Position (List_Outputs));
         // A drop on itself or on empty space does nothing and reports no effect.
         if (deSource != null && dePointed != null && deSource != dePointed)
           {
@@ -135,17 +135,17 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
         {
         CrosstalkWizardEngine engine = Wizard as CrosstalkWizardEngine;
         if (engine != null)
-          engine.Refine_Outputs (List_Outputs.Items.OfType <UIK> ( ).Select (item => item.Data));
+          engine.Refine_Outputs (List_Outputs.Items.OfType <CrosstalkOutputListViewItem> ( ).Select (item => item.Data));
         }
       }
     // ■■■■■
-    private void Mark_Drop_Target (UIK target, Boolean below)
+    private void Mark_Drop_Target (CrosstalkOutputListViewItem target, Boolean below)
       {
       // The green line goes under the target when dropping after the last item, and over it
       // otherwise.
       Thickness deThickness = below ? new Thickness (0, 0, 0, 2) : new Thickness (0, 2, 0, 0);
 
-      foreach (UIK deUIK in List_Outputs.Items.OfType <UIK> ( ))
+      foreach (CrosstalkOutputListViewItem deUIK in List_Outputs.Items.OfType <CrosstalkOutputListViewItem> ( ))
         {
         // Items with no generated container, such as ones scrolled out of view, are skipped.
         ListViewItem deLVItem  = List_Outputs.ItemContainerGenerator.ContainerFromItem (deUIK) as ListViewItem;
@@ -173,9 +173,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
     /// </summary>
     private void Shift_Items (Boolean up)
       {
-      IEnumerable <UIK> UIKS  = List_Outputs.Items.OfType <UIK> ( );
+      IEnumerable <CrosstalkOutputListViewItem> UIKS  = List_Outputs.Items.OfType <CrosstalkOutputListViewItem> ( );
 
-      UIK    deUIK            = up ? UIKS.FirstOrDefault ( ) : UIKS.LastOrDefault ( );
+      CrosstalkOutputListViewItem    deUIK            = up ? UIKS.FirstOrDefault ( ) : UIKS.LastOrDefault ( );
       if (deUIK != null)
         {
         Boolean seSelected        = (deUIK == List_Outputs.SelectedItem);
@@ -195,13 +195,13 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
     /// Only the last item can take a drop after it, and only when the pointer is in its lower
     /// quarter, e.g. below 30 px on a 40 px row.
     /// </summary>
-    private Boolean Is_Drop_After_Last (UIK item, SimpleDragDrop.SimpleDropArgs args)
+    private Boolean Is_Drop_After_Last (CrosstalkOutputListViewItem item, SimpleDragDrop.SimpleDropArgs args)
       {
       Boolean deOut = false;
       if (args != null)
         {
         // Last() throws on an empty list; callers only reach here with an item found in the list.
-        if (item == List_Outputs.Items.OfType <UIK> ( ).Last ( ))
+        if (item == List_Outputs.Items.OfType <CrosstalkOutputListViewItem> ( ).Last ( ))
           {
           ListViewItem dePresenter   = List_Outputs.ItemContainerGenerator.ContainerFromItem (item) as ListViewItem;
           if (dePresenter != null) deOut = args.Get_Position (dePresenter).Y > 0.75 * dePresenter.ActualHeight;
@@ -210,7 +210,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
       return deOut;
       }
 
-    private static Boolean Is_Relocatable (UIK item)
+    private static Boolean Is_Relocatable (CrosstalkOutputListViewItem item)
       {
       if (item != null) return Is_Relocatable (item.Data);
 
@@ -218,7 +218,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Crosstalk
       }
 
     /// <summary>
-    /// Expects a non-null output; the UIK overload does the null check.
+    /// Expects a non-null output; the CrosstalkOutputListViewItem overload does the null check.
     /// </summary>
     private static Boolean Is_Relocatable (IDesignCrosstalkativeClockOutputConfig output)
       {

@@ -357,7 +357,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.PhaseNoiseRequest
 			{
 				// The third-party flag and request info come from the prefs the classification and
 				// info pages edit.
-				CTZ.SubmitNoOPNCallParams request = new CTZ.SubmitNoOPNCallParams()
+				Com.ValmeRix.Timing.Device.OPN.OPNClient.SubmitNoOPNCallParams request = new Com.ValmeRix.Timing.Device.OPN.OPNClient.SubmitNoOPNCallParams()
 				{
 					AZ = this.Prefs.Info,
 					WZ = this.Design,

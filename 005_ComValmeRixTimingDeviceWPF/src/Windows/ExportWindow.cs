@@ -108,7 +108,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Windows
             }
 
             //  Fill in Description Tab
-            var sb = new SB();
+            var sb = new System.Text.StringBuilder();
 
             sb.Append("<span class=\"PageTitle\">");
             sb.Append("Fabrikam Clock Platform Export Tools</span>");

@@ -11,7 +11,6 @@ using Com.ValmeRix.Timing.Core;
 using System.IO;
 using Ookii.Dialogs.Wpf;
 using System.Net;
-using X = A.FileX;
 using MessageButtonConfiguration = Com.ValmeRix.Timing.WPF.Windows.MessageWindow.MessageButtons;
 
 namespace Com.ValmeRix.Timing.WPF.Windows {
@@ -140,7 +139,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows {
 			}
 
 			if( e.Error != null ) {
-				X.Delete_File( downloaded_file_path, true );
+				A.FileX.Delete_File( downloaded_file_path, true );
 
 				Show_Download_Error_Dialog( e.Error );
 				Close();

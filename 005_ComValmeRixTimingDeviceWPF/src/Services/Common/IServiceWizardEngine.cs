@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common
     {
         ServicePrefs Prefs { get; }
         ISingleDeviceDesignWithPlan Design { get; }
-        CTZ Client { get;  }
+        OPNClient Client { get;  }
         UpdateCheckResult    Update_Check_Result { get; }
         SoftwareUpdater      Software_Updater    { get; }
         /// <summary>
