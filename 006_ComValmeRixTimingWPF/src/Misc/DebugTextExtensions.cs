@@ -26,7 +26,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
     }
 
     /// <summary>Debug output of several values on one line.</summary>
-    public static class D
+    public static class DebugValues
     {
         public static void WriteLine(params object[] values)
         {

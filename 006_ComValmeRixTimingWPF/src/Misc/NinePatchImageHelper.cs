@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
                 Scale_y = DPI_y / 96.0 ;
 
                 // The word count limit means the DPI is written twice after the label, x then y.
-                D.WriteLine ( "Screen DPI is " , DPI_x , DPI_y ) ;
+                DebugValues.WriteLine ( "Screen DPI is " , DPI_x , DPI_y ) ;
             }
         }
 

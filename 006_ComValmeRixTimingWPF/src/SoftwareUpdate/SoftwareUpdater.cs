@@ -124,7 +124,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
         {
             if (m_Timer == null)
             {
-                L.Write("starting");
+                UpdaterLog.Write("starting");
 
                 var interval = Opts.Delay_Before_First_Check.TotalMilliseconds;
                 // System.Timers.Timer rejects an interval of zero, so a short 250 ms delay is used
@@ -161,7 +161,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
             {
                 if (m_Timer != null)
                 {
-                    L.Write("stopping");
+                    UpdaterLog.Write("stopping");
 
                     m_Timer.Stop();
                     m_Timer.Elapsed -= M_Timer_Elapsed;
@@ -181,7 +181,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
             var result = Do_Check_For_Update(false);
             if (result.Code == UpdateCheckResultCode.Error)
             {
-                L.Write(result.Exception, "check error");
+                UpdaterLog.Write(result.Exception, "check error");
                 // The timer does not auto-repeat, so each outcome must re-arm it. After an error
                 // the shorter error delay is used, by default 3 h.
                 m_Timer.Interval = Opts.Delay_Between_Checks_When_Error.TotalMilliseconds;
@@ -197,7 +197,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
                 return;
             }
 
-            L.Write("check result: {0}", result.Code);
+            UpdaterLog.Write("check result: {0}", result.Code);
             m_Timer.Interval = Opts.Delay_Between_Checks_When_Success.TotalMilliseconds;
             m_Timer.Start();
         }
@@ -262,7 +262,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
                                     result.Code = UpdateCheckResultCode.NewVersionAvailable;
                                 }
                                 
-                                L.Write("check result for {0}: remote {1} => {2}", pi.Name, pr.Version, result.Code);
+                                UpdaterLog.Write("check result for {0}: remote {1} => {2}", pi.Name, pr.Version, result.Code);
                                 return result;
                             }
                         }
@@ -289,7 +289,7 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
             // restarted here.
             Stop(true);                                      // we've got the info, and the UX software update window is now activated; therefore stop our timer, so we won't accidentally start another instance of the window!
 
-            L.Write("On_New_Version(): {0}", pr.Version);
+            UpdaterLog.Write("On_New_Version(): {0}", pr.Version);
 
             // Only silent notifications wait. An interactive check (counter above zero) shows its
             // result right away.
