@@ -27,7 +27,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
   {
     Profile,
     Standard,
-    // The app's modal editor's mode in which its owner follows it (the ClockBuilder app): a value of its own, which nothing here sets.
+    // The ClockBuilder app's modal editor's mode in which its owner follows it: a value of its own, which nothing here sets.
     Overlay
   }
 

@@ -19,7 +19,7 @@ namespace Com.ValmeRix.Timing.WPF.Windows
         Minimize,
         Maximize,
         Dock,
-        // The app's close of every window once the user has accepted it (the ClockBuilder app): a value of its own, which no
+        // The ClockBuilder app's close of every window once the user has accepted it: a value of its own, which no
         // wizard vetoes (they veto Close alone).
         Close_All_USER_ACCEPTED
     }

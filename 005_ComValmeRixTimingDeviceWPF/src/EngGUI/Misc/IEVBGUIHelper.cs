@@ -72,7 +72,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc
         SPARE_2,
         // The Si55xx CEVB helper hides it on USBiO_1a boards
         MCU_VELOCITY,
-        // The app's EVB window's status items (the ClockBuilder app): two of their own (activity, the port lock)
+        // The ClockBuilder app's EVB window's status items: two of their own (activity, the port lock)
         Activity = MCU_VELOCITY + 1,
         LockPort
     }
