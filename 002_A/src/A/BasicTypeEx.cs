@@ -1611,7 +1611,7 @@ namespace A
 
         }
 
-        /// <summary> SetBits under the name 022's output feature editor uses. </summary>
+        /// <summary> SetBits under the name the Si535x output feature editor uses. </summary>
         public static T SetFlags<T>(this System.Enum type, T bits, bool set)
         {
             return type.SetBits(bits, set);

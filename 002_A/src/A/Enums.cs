@@ -81,7 +81,7 @@ namespace Com.ValmeRix.Timing.Logging
     // The EVB test tool's failed test: shown as an error, never filtered out (its own value, so the
     // other levels keep their names).
     Fail = 6,
-    // The Si538x EVB panels' UI event and entry/exit traces (028): software-internal detail, values of their own.
+    // The Si538x EVB panels' UI event and entry/exit traces: software-internal detail, values of their own.
     UIEvent = -3,
     EntryExit = -4,
     }
@@ -149,9 +149,9 @@ namespace Com.ValmeRix.Timing.Misc
     Setting = 4,
     Windows = 5,
     Columnar = 6,
-    // The Si5332 setup report's C-code form (018); its layout is not in the code, so it is written as the default.
+    // The Si5332 setup report's C-code form; its layout is not in the code, so it is written as the default.
     C_CODE = 7,
-    // The design debugger's settings dump (030): the C-code form.
+    // The design debugger's settings dump: the C-code form.
     Inline_Code_C_Macro = C_CODE,
     // Names the Si538x code uses: values of their own
     ExcelCompatible = 100,

@@ -1637,7 +1637,7 @@ namespace A
             public static extern int SHOpenFolderAndSelectItems(IntPtr folder, uint count, IntPtr items, uint flags);
         }
 
-        // The Si538x register map's names (026, as GC_Utils).
+        // The Si538x register map's names (as GC_Utils).
         public static List<T> Enum_Values<T>() where T : struct { return GetEnumValues<T>().ToList(); }
         public static String Bool_To_Str(Boolean value) { return FormatYesNo(value); }
         public static void Log(String format, params Object[] args) { Com.ValmeRix.Timing.Misc.Log.Info(format, args); }

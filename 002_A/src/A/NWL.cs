@@ -50,7 +50,7 @@ namespace A
 		/// <summary>DZ under the name the Si538x firmware downloader calls.</summary>
 		public void Write(Format format, string filename) { DZ(format, filename); }
 
-		// The Si538x firmware builders' names (026).
+		// The Si538x firmware builders' names.
 		public List<Block> Blocks { get { return Block_List; } }
 		public void SetByte(uint address, byte value) { Set_Byte(address, value); }
 		public bool Has_Data_At_Address(uint address) { return Is_Address_Defined(address); }

@@ -13,9 +13,9 @@ namespace A
 	/// <summary>GeneralUtils under the short names the base library's files call.</summary>
 	public static partial class IBL
 	{
-		/// <summary>The Si5332 family's name for GeneralUtils.Repo_Top_Dir (018).</summary>
+		/// <summary>The Si5332 family's name for GeneralUtils.Repo_Top_Dir.</summary>
 		public static string Repo_Top_Dir { get { return GeneralUtils.Repo_Top_Dir; } }
-		/// <summary>The text of an embedded resource, by name (the Si5332 LOL patch frames, 018).</summary>
+		/// <summary>The text of an embedded resource, by name (the Si5332 LOL patch frames).</summary>
 		public static string XL(string name) { return GeneralUtils.ReadResourceText(name); }
 		public static bool PL(Type type, Type target) { return GeneralUtils.IsAssignableTo(type, target); }
 		public static bool CL(Type type) { return type.IsEnum; }
@@ -99,7 +99,7 @@ namespace A
 		public static short CZ(byte[] bytes) { return BasicTypeEx.ToInt16(bytes); }
 		public static ulong DZ(int num_bits) { return BasicTypeEx.MaxUnsigned(num_bits); }
 		public static int JA(long mask) { return BasicTypeEx.CountSetBits((ulong)mask); }
-		// The Si5332 NVM file's names (018).
+		// The Si5332 NVM file's names.
 		public static byte[] ZA(uint value) { return BasicTypeEx.UInt32ToBytes(value); }
 		public static byte[] NZ(int value) { return BasicTypeEx.Int32ToBytes(value); }
 		public static byte[] KA(float value) { return BasicTypeEx.SingleToBytes(value); }
@@ -107,9 +107,9 @@ namespace A
 		public static byte WF(string hex) { return Convert.ToByte(hex, 16); }
 		/// <summary>The byte with the bits given set in its upper three bits (the PROG2 page marker).</summary>
 		public static byte HA(int bits, byte value) { return (byte)(value | (bits << 5)); }
-		/// <summary>The enum value with the given bits set (022's output feature editor).</summary>
+		/// <summary>The enum value with the given bits set (the Si535x output feature editor's).</summary>
 		public static T ZZ<T>(T value, T bits) where T : struct, Enum { return ((Enum)(object)value).SetBits(bits, true); }
-		/// <summary>Sets bit index of the byte to the check box's state (unchecked or unknown clears it); the I2C address control's name (038).</summary>
+		/// <summary>Sets bit index of the byte to the check box's state (unchecked or unknown clears it); the Si5332 I2C address control's name.</summary>
 		public static void UA(int index, ref byte value, bool? bit_value) { Com.ValmeRix.Timing.Misc.BitUtils.Set_Bit((byte)index, ref value, bit_value == true); }
 	}
 
@@ -253,7 +253,7 @@ namespace A
 		public void GZ() { AppendLine(); }
 		public void GZ(string text) { AppendLine(text); }
 		public void GZ(string format, params object[] args) { AppendLine(format, args); }
-		// The Si5332 NVM file's forms (018): a number on its own, and a fresh text.
+		// The Si5332 NVM file's forms: a number on its own, and a fresh text.
 		public void GZ(int value) { AppendLine(value); }
 		public void OZ(int value) { Append(value); }
 		public void BZ() { Clear(); }
@@ -269,7 +269,7 @@ namespace A
 		public MGL AppendText(string text) { Append(text); return this; }
 		/// <summary>A section heading, underlined.</summary>
 		public void DZ(string heading) { AppendUnderlined(heading); }
-		// The Si538x plans' blank line (026).
+		// The Si538x plans' blank line.
 		public MGL Lines() { AppendLine(); return this; }
 		public MGL WriteLine() { AppendLine(); return this; }
 	}
@@ -326,7 +326,7 @@ namespace A
 			return value;
 		}
 
-		// The Si5332 solver's names for the least common multiple (018).
+		// The Si5332 solver's names for the least common multiple.
 		public static Com.ValmeRix.Timing.Misc.RationalFraction LCM(Com.ValmeRix.Timing.Misc.RationalFraction a, Com.ValmeRix.Timing.Misc.RationalFraction b) { return Com.ValmeRix.Timing.Misc.RationalFraction.LCM(a, b); }
 		public static Com.ValmeRix.Timing.Misc.RationalFraction LCM(System.Collections.Generic.IList<Com.ValmeRix.Timing.Misc.RationalFraction> values) { return Com.ValmeRix.Timing.Misc.RationalFraction.LCM(values); }
 	}

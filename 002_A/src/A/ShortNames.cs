@@ -337,7 +337,7 @@ namespace A
 		public static string QA(string hex) { return TextFunctions.HexToChar(hex).ToString(); }
 		public static string QZ(object value, string indent) { return TextFunctions.Indent(value, indent); }
 		public static bool WA(string text) { return string.IsNullOrWhiteSpace(text); }
-		// The Si5332 checks' forms (018).
+		// The Si5332 checks' forms.
 		public static string JZ(double amount, string unit) { return TextFunctions.Pluralize(amount, unit); }
 		public static string JZ(int amount, string singular, string plural) { return TextFunctions.Pluralize(amount, singular, plural); }
 		public static string FA(System.Collections.IList values) { return TextFunctions.ListText(values); }

@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Misc
             return v;
         }
 
-        // The Si538x PTE NVM file reader's names (026): hex text with or without 0x.
+        // The Si538x PTE NVM file reader's names: hex text with or without 0x.
         public static uint Parse_Hex_UInt(string hex) { return System.Convert.ToUInt32(Strip_0x(hex), 16); }
         public static byte Parse_Hex_Byte(string hex) { return System.Convert.ToByte(Strip_0x(hex), 16); }
         private static string Strip_0x(string hex) { hex = hex.Trim(); return hex.StartsWith("0x", System.StringComparison.OrdinalIgnoreCase) ? hex.Substring(2) : hex; }
@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing.Misc
         public static void Set_Bit(byte bit_index, ref byte value, bool bit_value) { value = (byte)Set_Bit(bit_index, (ulong)value, bit_value); }
         public static bool HasBit(this uint value, int bit_index) { return (value & (1u << bit_index)) != 0; }
 
-        // The Si538x NVM export's size count (026): the bytes a value needs, at least one.
+        // The Si538x NVM export's size count: the bytes a value needs, at least one.
         public static int Byte_Count(ulong value)
         {
             int count = 1;

@@ -27,9 +27,9 @@ namespace Com.ValmeRix.Timing.Misc
         public void AddLine() { Add(""); }
         public void AddLine(string line) { Add(line); }
         public void WRITE(string text) { Add(text); }
-        // The Si5332 family's formatted form (018).
+        // The Si5332 family's formatted form.
         public void AddLine(string format, params object[] args) { Add(string.Format(format, args)); }
-        // The Si538x DCO report's form (026): a formatted line; with no arguments the text as it is.
+        // The Si538x DCO report's form: a formatted line; with no arguments the text as it is.
         public void Add(string format, params object[] args) { base.Add(args == null || args.Length == 0 ? format : string.Format(format, args)); }
     }
 

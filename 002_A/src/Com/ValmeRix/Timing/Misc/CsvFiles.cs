@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Misc
     }
 
     /// <summary>A CSV stream read line by line (A.CsvReader).</summary>
-    /// <summary>The Si5332 design's name for the CSV reader (018).</summary>
+    /// <summary>The Si5332 design's name for the CSV reader.</summary>
     public class CsvFileReader : CSVReader
     {
         public CsvFileReader(string file) : base(file) { }

@@ -13,7 +13,7 @@ namespace Com.ValmeRix.Timing.Misc
 
         ValueLabel2,
 
-        // The Si55xx combos' sources (036): the value's name in the code.
+        // The Si55xx combos' sources: the value's name in the code.
         CODE,
         Enum_Value_Name
     }

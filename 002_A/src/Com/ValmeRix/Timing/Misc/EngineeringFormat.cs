@@ -4,7 +4,7 @@ using System.Linq.Expressions;
 
 namespace Com.ValmeRix.Timing.Misc
 {
-    /// <summary>Numbers in engineering form, as the Si538x PLL view (028) shows its I/O delays.</summary>
+    /// <summary>Numbers in engineering form, as the Si538x PLL view shows its I/O delays.</summary>
     public static class EngineeringFormat
     {
         /// <summary>The value scaled to its metric prefix (HKL's table) with the given decimals and the prefix, no unit: 1500 gives "1.5k".</summary>

@@ -39,7 +39,7 @@ namespace Com.ValmeRix.Timing.Misc
             return (T)member;
         }
 
-        // The Si538x design meta's name (026, as EnumerationHelper).
+        // The Si538x design meta's name (as EnumerationHelper).
         public static IEnumerable<T> Get_Enum_Values<T>() where T : struct { return Values<T>(); }
     }
 }

@@ -15,7 +15,7 @@ namespace Com.ValmeRix.Timing.Misc
         public FormattedException(Exception innerException, string format, params object[] args) : base(string.Format(format, args), innerException) { }
     }
 
-    /// <summary>The Si5332 offline DUT's error for a request it cannot carry out (018).</summary>
+    /// <summary>The Si5332 offline DUT's error for a request it cannot carry out.</summary>
     public class TimingUtilsException : FormattedException
     {
         public TimingUtilsException(string format, params object[] args) : base(format, args) { }

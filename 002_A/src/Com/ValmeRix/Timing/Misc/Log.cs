@@ -120,7 +120,7 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>An exception the program carries on after: logged as an error with the message.</summary>
         public static void HandleNonFatalException(Exception ex, string format, params object[] args) { Log.Error(ex, format, args); }
 
-        // The Si538x device and EVB tests' names (026).
+        // The Si538x device and EVB tests' names.
         public static void Info(string format, params object[] args) { Log.Info(format, args); }
         public static void Debug_Exception(Exception ex, string format, params object[] args) { Log.Error(ex, format, args); }
 

@@ -10,7 +10,7 @@ namespace Com.ValmeRix.Timing.Misc
         {
             /// <summary>The message, as it is, at the debug level.</summary>
             public void Debug(string message) { Log.Debug("{0}", message); }
-            // The Si5383 firmware configuration's (026).
+            // The Si5383 firmware configuration's.
             public void InfoFormat(string format, params object[] args) { Log.Info(format, args); }
             public void ErrorFormat(Exception ex, string format, params object[] args) { Log.Error(ex, format, args); }
         }

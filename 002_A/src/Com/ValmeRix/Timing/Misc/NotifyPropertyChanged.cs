@@ -235,12 +235,12 @@ namespace Com.ValmeRix.Timing.Misc
         public bool SetProp<T>(string key, T value) { return Set_Property(key, value); }
         public T GetProp<T>([CallerMemberName] string key = null) { return Get_Property<T>(key); }
         public bool Put<T>(string key, T value) { return Set_Property(key, value); }
-        // The Si538x NVM fix window's prefs (028).
+        // The Si538x NVM fix window's prefs.
         public T Get_Or_Create<T>([CallerMemberName] string key = null) { return Do_Getter_And_Lazy_Init<T>(key); }
         public bool Set_Notify<T>(string key, T value) { return Set_Property(key, value); }
         public bool SetNotify<T>(string key, T value) { return Set_Property(key, value); }
         public bool SetAndVerify<T>(string key, T value) { return Set_Property(key, value); }
-        // The Si5332 family's names (018).
+        // The Si5332 family's names.
         public bool Set_Object<T>(string key, T value) { return Set_Property(key, value); }
         public void Notify_Changed(string property) { OnPropertyChanged(property); }
         public bool TestAndSetProperty<T>(string key, T value) { return Set_Property(key, value); }
@@ -254,7 +254,7 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>The property named by its accessor (MethodBase.GetCurrentMethod() in a get_ or set_).</summary>
         public T GetPropertyValue<T>(System.Reflection.MethodBase accessor) { return Get_Property<T>(accessor.Name.Substring(accessor.Name.IndexOf('_') + 1)); }
         public bool SetPropertyValue<T>(System.Reflection.MethodBase accessor, T value) { return Set_Property(accessor.Name.Substring(accessor.Name.IndexOf('_') + 1), value); }
-        // The Si538x DCO settings' names (026): the key is the property's name, given as NameOf(() => Property).
+        // The Si538x DCO settings' names: the key is the property's name, given as NameOf(() => Property).
         public T Property<T>(string key) { return Get_Property<T>(key); }
         public bool TSP<T>(string key, T value) { return Set_Property(key, value); }
         public T Get_Pref<T>(string key) { return Get_Property<T>(key); }

@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing.Misc
             g6,
             /// <summary>The exact fraction "n / d" for a value that is not whole.</summary>
             Fractional,
-            // Members the callers name that the first commit lacks, with values of their own (written as Normal).
+            // Members that callers name, with values of their own (written as Normal).
             Default,
             Simple,
             ENGINEERING,
@@ -59,12 +59,12 @@ namespace Com.ValmeRix.Timing.Misc
             OmitTrailing,
             /// <summary>The decimal digits and the exact fraction with numerator and denominator in hex (the LCM tool's).</summary>
             HexDouble,
-            // The FOTF report's frequency format (026): a value of its own (written as Normal).
+            // The FOTF report's frequency format: a value of its own (written as Normal).
             FractionExactDigitsWithPrefix,
             // The Si538x DCO view's reference frequency format: a value of its own (written as Normal).
             NumeratorOnly,
             Auto = Verbose,
-            // Members the callers name that the first commit lacks (aliases: the same value where only the spelling differs).
+            // Members that callers name (aliases: the same value where only the spelling differs).
             Automatic = Auto,
             NORMAL = Normal,
             // The Si512x plan's names: Scientific_Notation is Scientific; Commas is written as Decimal.
@@ -76,9 +76,9 @@ namespace Com.ValmeRix.Timing.Misc
             Design_Specification_Verbose = Verbose,
             // The PTP module's input page's name.
             Only_Exact = Exact,
-            // The Si5332 family's names (018).
+            // The Si5332 family's names.
             Show_Fractional = Fractional,
-            // The Si538x (026) plans' names: same-word spellings share the value, the others have their own (written as Verbose).
+            // The Si538x plans' names: same-word spellings share the value, the others have their own (written as Verbose).
             B = 100, BRIEF, Compact, FREQUENCY, Finest, Number, POINT_OH_HERTZ, Real, ValueWithUnit, WMC_Style,
             // The Si535x frequency edit's names (written as Verbose: decimal digits, then the fraction when they are not exact).
             NormalizedFractionOnly, NormalizedFractionAndIEEEString32,
@@ -103,17 +103,17 @@ namespace Com.ValmeRix.Timing.Misc
             Pretty_Freq = NonZeroUnit,
             // The Si512x frequency caption's name: the unit steps by thousands (kHz, MHz).
             Units_On_Even_Thousands = NonZeroUnit,
-            // The Si5332 clock panels' name (038): decimal digits, not padded with zeros.
+            // The Si5332 clock panels' name: decimal digits, not padded with zeros.
             Delete_Trailing_Zeros_OLD = Decimal,
-            // The Si533x output and multisynth views' names (035): decimal digits then the fraction when they
+            // The Si533x output and multisynth views' names: decimal digits then the fraction when they
             // are not exact; decimal digits and the fraction of a value that is not whole.
             DecFrac = Verbose,
             RationalAndDecimal = FullDenomSeparator,
-            // The Si55xx output-selects caption (036).
+            // The Si55xx output-selects caption.
             DECIMAL = Decimal,
             // The phase delay divider editor's spelling of Short: the same value
             SHORT = Short,
-            // The Si538x clock frequency caption's name (028): the frequency in Hz.
+            // The Si538x clock frequency caption's name: the frequency in Hz.
             Hz = Si_Hz,
         }
 
@@ -128,7 +128,7 @@ namespace Com.ValmeRix.Timing.Misc
             /// <summary>A repeating cycle found within the places is written in parentheses: 0.1(6).</summary>
             RepeatingDecimals,
             UKNAH,
-            // Members the callers name that the first commit lacks (values of their own; written as Limit_To_Max_Decimal_Places).
+            // Members that callers name, with values of their own (written as Limit_To_Max_Decimal_Places).
             High,
             PAF,
             ImproperUnlessInteger,
@@ -137,17 +137,17 @@ namespace Com.ValmeRix.Timing.Misc
             // The Si535x reports' names (written as Limit_To_Max_Decimal_Places).
             Integer_Output_Divider,
             Decimal,
-            // The Si5332 family's names (018).
+            // The Si5332 family's names.
             Specify_Output_Type,
             Compact,
             NoSpace,
-            // The Si538x (026) plans' names (written as Limit_To_Max_Decimal_Places).
+            // The Si538x plans' names (written as Limit_To_Max_Decimal_Places).
             B, Int, One, Percent, Round, SPECIFIC, kHz,
             // The frequency list popup's name (written as Limit_To_Max_Decimal_Places).
             ERROR_AMT_RELATIVE_LESS_THAN_ONE,
-            // The Si533x multisynth view's name (035; written as Limit_To_Max_Decimal_Places).
+            // The Si533x multisynth view's name (written as Limit_To_Max_Decimal_Places).
             HOLn,
-            // The Si55xx output and PHMON captions' names (036; written as Limit_To_Max_Decimal_Places).
+            // The Si55xx output and PHMON captions' names (written as Limit_To_Max_Decimal_Places).
             ONES,
             Frequency,
             Auto = Limit_To_Max_Decimal_Places,
@@ -158,7 +158,7 @@ namespace Com.ValmeRix.Timing.Misc
             Hertz = Hz,
             // The Si512x frequency caption's name: every digit of a terminating decimal.
             No_Limit = All,
-            // The Si533x output view's name (035): the digits needed, up to the places given.
+            // The Si533x output view's name: the digits needed, up to the places given.
             NecessaryButMax = Limit_To_Max_Decimal_Places,
         }
 

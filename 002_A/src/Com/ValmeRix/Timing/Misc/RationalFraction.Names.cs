@@ -91,7 +91,7 @@ namespace Com.ValmeRix.Timing.Misc
         // Instance names
         public RationalFraction QZ() { return Floor(); }
         public RationalFraction W() { return Floor(); }
-        // The Si5332 planner's name for a copy (018).
+        // The Si5332 planner's name for a copy.
         public RationalFraction GZ() { return Clone(); }
         /// <summary>The higher of two frequencies, as the Si5332 power calculator takes for an output with frequency select.</summary>
         public RationalFraction LCD(RationalFraction other) { return this >= other ? this : other; }

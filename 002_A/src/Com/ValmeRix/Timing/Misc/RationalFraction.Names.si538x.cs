@@ -4,7 +4,7 @@ using System.Numerics;
 namespace Com.ValmeRix.Timing.Misc
 {
     /// <summary>
-    /// The names under which the Si538x plans, solvers and configurations (026) call
+    /// The names under which the Si538x plans, solvers and configurations call
     /// RationalFraction's conversions, operators and tests; each forwards to RationalFraction.cs.
     /// </summary>
     public partial class RationalFraction
@@ -43,7 +43,7 @@ namespace Com.ValmeRix.Timing.Misc
         public bool Is_One() { return this == 1; }
     }
 
-    // More of the Si538x (026) names: tests, parts, conversions and the formatting choices its plans pass.
+    // More of the Si538x names: tests, parts, conversions and the formatting choices its plans pass.
     public partial class RationalFraction
     {
         /// <summary>Where the plans pass a rounding or unit choice in place of HOL (Exact: every digit of a terminating decimal, the phase-noise chart's).</summary>
@@ -80,7 +80,7 @@ namespace Com.ValmeRix.Timing.Misc
         public static RationalFraction Clamp(RationalFraction value, RationalFraction min, RationalFraction max) { return value < min ? min : value > max ? max : value; }
     }
 
-    // The Si538x views (028) make fractions and compare them under these names. The static forms take
+    // The Si538x views make fractions and compare them under these names. The static forms take
     // double? and long, as RationalFraction.cs holds FromDouble(double) and FromInt32(int) for its constructors.
     public partial class RationalFraction
     {

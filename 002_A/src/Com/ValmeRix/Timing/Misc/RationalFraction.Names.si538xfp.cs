@@ -2,7 +2,7 @@ using System;
 
 namespace Com.ValmeRix.Timing.Misc
 {
-    /// <summary>The names under which the Si538x frequency planners (026) call RationalFraction's conversions and tests.</summary>
+    /// <summary>The names under which the Si538x frequency planners call RationalFraction's conversions and tests.</summary>
     public partial class RationalFraction
     {
         /// <summary>True for no value (null).</summary>

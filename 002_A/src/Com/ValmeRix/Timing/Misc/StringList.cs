@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing.Misc
             return Join(Environment.NewLine);
         }
 
-        // The Si538x names (026): a formatted line, and the lines joined by a separator.
+        // The Si538x names: a formatted line, and the lines joined by a separator.
         public void Add_Format(string format, params object[] args) { AddFormat(format, args); }
         public string To_String(string separator) { return Join(separator); }
         public string Delimited(string separator) { return Join(separator); }

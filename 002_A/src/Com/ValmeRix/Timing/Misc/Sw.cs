@@ -12,7 +12,7 @@ namespace Com.ValmeRix.Timing.Misc
         public AutoStopwatch(bool start) : base(start) { }
     }
 
-    /// <summary>The app's dashboard's name for it (030): a stopwatch started on creation when asked.</summary>
+    /// <summary>The ClockBuilder app's dashboard's name for it: a stopwatch started on creation when asked.</summary>
     public class OperationDurationStopwatch : AutoStopwatch
     {
         public OperationDurationStopwatch(bool start) : base(start) { }

@@ -15,11 +15,11 @@ namespace Com.ValmeRix.Timing.Misc
         {
             Default,
             Underlined,
-            // The FOTF report's style (026): a value of its own.
+            // The FOTF report's style: a value of its own.
             SimpleBordered,
         }
 
-        // The FOTF report's names (026): TTS its styles, AddHeader, AddRow, EndRow.
+        // The FOTF report's names: TTS its styles, AddHeader, AddRow, EndRow.
         public static class TTS { public const TableStyle SimpleBordered = TableStyle.SimpleBordered; }
 
         public enum OutputFormat

@@ -54,7 +54,7 @@ namespace Com.ValmeRix.Timing.Misc
             return line == null ? null : line.Split(',');
         }
 
-        // The Si538x mapping file's form (026): lines split into cells as LineOutputFormat wrote them
+        // The Si538x mapping file's form: lines split into cells as LineOutputFormat wrote them
         // (comma-separated for CSV, else tab-separated), as LineInputFormat reads them.
         private readonly char separator = ',';
 

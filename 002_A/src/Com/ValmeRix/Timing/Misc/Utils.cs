@@ -12,7 +12,7 @@ namespace Com.ValmeRix.Timing.Misc
 
         /// <summary>The messages of the exception and its inner ones (the Si55xx phase-delay report).</summary>
         public static string Signal_Message(Exception ex) { return Com.ValmeRix.Timing.Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
-        // The FOTF tool's names (026): an enum member by its name, an exception's messages.
+        // The FOTF tool's names: an enum member by its name, an exception's messages.
         public static T Parse_Enum<T>(string text) { return CommonExtensions.Parse_Enum<T>(text); }
         public static string AsStr(Exception ex) { return A.GeneralUtils.GetExceptionMessages(ex); }
 
