@@ -44,7 +44,7 @@ namespace A
 
         static void WZ(string[] args)
         {
-            APK shell = new APK(false);
+            ExpressionShell shell = new ExpressionShell(false);
             shell.OZ += new FPK(ZZ);
 
             // The loop runs until the exit word is typed, compared in lower case; a closed input

@@ -413,8 +413,8 @@ namespace A
 
 namespace A
 {
-	/// <summary>A part of an evaluated expression (GE and its sub-expressions): I its text, P its value.</summary>
-	public interface DE
+	/// <summary>A part of an evaluated expression (ExpressionEvaluator and its sub-expressions): I its text, P its value.</summary>
+	public interface IExpressionPart
 	{
 		string I { get; set; }
 		object P();

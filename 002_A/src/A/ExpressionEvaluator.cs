@@ -7,7 +7,7 @@ using ZE = A.StatusEventHandler;
 
 namespace A {
     // Evaluates a string expression
-    public class GE : DE {
+    public class ExpressionEvaluator : IExpressionPart {
         /// <summary>
         /// Shared by reference with every bracketed sub-expression built during parsing, so
         /// variables added or changed later are seen by all of them.
@@ -20,11 +20,11 @@ namespace A {
         private string expression = "";
         private int nextVariableNumber = 1;
 
-        public GE (bool E = false) {
+        public ExpressionEvaluator (bool E = false) {
             this.flag = E;
         }
 
-        public GE (string E, bool H = false): this (H) {
+        public ExpressionEvaluator (string E, bool H = false): this (H) {
             this.I = E;
         }
 
@@ -70,12 +70,12 @@ namespace A {
         }
 
         public static object P (string E) {
-            var a = new GE (E);
+            var a = new ExpressionEvaluator (E);
             return a.P ();
         }
 
         public static object P (string E, ZE H) {
-            GE evaluator = new GE (E);
+            ExpressionEvaluator evaluator = new ExpressionEvaluator (E);
             evaluator.T += H;
             return evaluator.P ();
         }
@@ -134,43 +134,43 @@ namespace A {
             Match best = null;
             int next = start;
             object token = null;
-            // A match of FE.QX at the current position is consumed without adding a token.
-            Match match = FE.QX.Match (this.I, start);
+            // A match of ExpressionTokenPatterns.QX at the current position is consumed without adding a token.
+            Match match = ExpressionTokenPatterns.QX.Match (this.I, start);
             if (match.Success) {
                 if (match.Index == start) return start + match.Length;
             }
-            // Matches of FE.MX and FE.EX carry no token; when the matched text passes the bracket
+            // Matches of ExpressionTokenPatterns.MX and ExpressionTokenPatterns.EX carry no token; when the matched text passes the bracket
             // test below, a sub-expression is built instead.
-            match = FE.MX.Match (this.I, start);
+            match = ExpressionTokenPatterns.MX.Match (this.I, start);
             if (match.Success) best = match;
             if (best is null || best.Index > start) {
-                match = FE.EX.Match (this.I, start);
+                match = ExpressionTokenPatterns.EX.Match (this.I, start);
                 if (match.Success) {
                     if (best is null || match.Index < best.Index) best = match;
                 }
             }
             if (best is null || best.Index > start) {
-                match = FE.HX.Match (this.I, start);
+                match = ExpressionTokenPatterns.HX.Match (this.I, start);
                 if (match.Success) {
                     if (best is null || match.Index < best.Index) {
                         best = match;
-                        token = new BE (match.Groups[LN.H (434)].Value, this.U);
+                        token = new Variable (match.Groups[LN.H (434)].Value, this.U);
                     }
                 }
             }
             if (best is null || best.Index > start) {
                 // unary operator
-                match = FE.SX.Match (this.I, start);
+                match = ExpressionTokenPatterns.SX.Match (this.I, start);
                 if (match.Success) {
                     if (best is null || match.Index < best.Index) {
                         best = match;
-                        token = new VE (match.Value);
+                        token = new UnaryOperator (match.Value);
                     }
                 }
             }
             if (best is null || best.Index > start) {
                 // hex integer
-                match = FE.P.Match (this.I, start);
+                match = ExpressionTokenPatterns.P.Match (this.I, start);
                 if (match.Success) {
                     if (best is null || match.Index < best.Index) {
                         best = match;
@@ -183,7 +183,7 @@ namespace A {
             }
             if (best is null || best.Index > start) {
                 // boolean
-                match = FE.W.Match (this.I, start);
+                match = ExpressionTokenPatterns.W.Match (this.I, start);
                 if (match.Success) {
                     if (best is null || match.Index < best.Index) {
                         best = match;
@@ -194,7 +194,7 @@ namespace A {
             }
             if (best is null || best.Index > start) {
                 // datetime
-                match = FE.AX.Match (this.I, start);
+                match = ExpressionTokenPatterns.AX.Match (this.I, start);
                 if (match.Success) {
                     if (best is null || match.Index < best.Index) {
                         best = match;
@@ -206,7 +206,7 @@ namespace A {
             }
             if (best is null || best.Index > start) {
                 // timespan
-                match = FE.KX.Match (this.I, start);
+                match = ExpressionTokenPatterns.KX.Match (this.I, start);
                 if (match.Success) {
                     if (best is null || match.Index < best.Index) {
                         best = match;
@@ -217,7 +217,7 @@ namespace A {
                 }
             }
             if (best is null || best.Index > start) {
-                match = FE.I.Match (this.I, start);
+                match = ExpressionTokenPatterns.I.Match (this.I, start);
                 if (match.Success) {
                     // This pattern can match empty text, so empty matches are skipped; the next
                     // non-empty one may start past start and then fails the position check below.
@@ -231,7 +231,7 @@ namespace A {
                 }
             }
             if (best is null || best.Index > start) {
-                match = FE.YX.Match (this.I, start);
+                match = ExpressionTokenPatterns.YX.Match (this.I, start);
                 if (match.Success) {
                     if (best is null || match.Index < best.Index) {
                         best = match;
@@ -241,11 +241,11 @@ namespace A {
             }
             if (best is null || best.Index > start) {
                 // binary operator
-                match = FE.XX.Match (this.I, start);
+                match = ExpressionTokenPatterns.XX.Match (this.I, start);
                 if (match.Success) {
                     if (best is null || match.Index < best.Index) {
                         best = match;
-                        token = new JE (match.Value);
+                        token = new BinaryOperator (match.Value);
                     }
                 }
             }
@@ -288,7 +288,7 @@ namespace A {
                     // Drops one character at each end of the scanned span. For example, a match at
                     // index 4 with next at 11 gives Substring(5, 5). The child parses this text
                     // only when it is evaluated.
-                    var D = new GE (this.I.Substring (best.Index + 1, next - best.Index - 2));
+                    var D = new ExpressionEvaluator (this.I.Substring (best.Index + 1, next - best.Index - 2));
                     // Handlers are copied at parse time, so ones added to this instance afterwards
                     // do not reach existing children.
                     if (this.handlers != null) D.T += this.handlers;
@@ -296,7 +296,7 @@ namespace A {
                     this.tokens.Add (D);
                 } else {
                     // The braced text is passed with its delimiters included.
-                    var D = new NE (this.I.Substring (best.Index, next - best.Index));
+                    var D = new FunctionCall (this.I.Substring (best.Index, next - best.Index));
                     if (this.handlers != null) D.T += this.handlers;
                     D.U = this.U; // include variables
                     this.tokens.Add (D);
@@ -313,32 +313,32 @@ namespace A {
             // evaluation.
             var items = (ArrayList) this.tokens.Clone ();
             for (int E = 0; E < items.Count; E++)
-                if (items[E] is VE) {
+                if (items[E] is UnaryOperator) {
                     // Each unary operator is folded into the item after it, which is then removed;
                     // a unary operator in last position makes items[E+1] out of range.
-                    items[E] = ApplyUnary ((VE) items[E], items[E+1]);
+                    items[E] = ApplyUnary ((UnaryOperator) items[E], items[E+1]);
                     items.RemoveAt (E+1);
                 }
             // Built after unary folding, so it holds only binary operators, ordered by rank.
-            var queue = new CE (items);
+            var queue = new OperatorQueue (items);
             // Check for missing operators
             var errors = "";
             // Operands must sit at even positions and operators at odd ones. On a mismatch the
             // pair is recorded and E-- shifts the check by one so scanning continues, and all such
             // pairs are reported together. An operator in last position throws at once.
             for (int E = 1; E < items.Count; E += 2)
-                if (! (items[E] is JE)) {
+                if (! (items[E] is BinaryOperator)) {
                     errors += string.Format (LN.H (854), items[E-1] is string ? LN.H (568) + items[E-1] + LN.H (568) : items[E-1], items[E] is string ? LN.H (568) + items[E] + LN.H (568) : items[E]);
                     E--;
                 } else if ((E+1) == items.Count) {
                     throw new ArgumentException (LN.H (758) + items[E].ToString () + LN.H (851));
                 }
             if (errors != "") throw new ArgumentException (LN.H (879) + errors);
-            for (JE op = queue.K (); op != null; op = queue.K ()) {
-                // JE does not override Equals, so IndexOf finds this exact instance even when the
+            for (BinaryOperator op = queue.K (); op != null; op = queue.K ()) {
+                // BinaryOperator does not override Equals, so IndexOf finds this exact instance even when the
                 // same symbol repeats.
                 int index = items.IndexOf (op);
-                object value = this.ApplyOperator ((JE) items[index], items[index-1], items[index+1]);
+                object value = this.ApplyOperator ((BinaryOperator) items[index], items[index-1], items[index+1]);
                 // The result replaces the left operand, then the operator and right operand are
                 // removed at the same index: [a, op1, b, op2, c] becomes [r, op2, c].
                 items[index-1] = value;
@@ -347,14 +347,14 @@ namespace A {
             }
             object result = null;
             // One item remains here; a lone bracketed or variable item is evaluated now.
-            if (items[0] is DE) result = ((DE)(items[0])).P ();
+            if (items[0] is IExpressionPart) result = ((IExpressionPart)(items[0])).P ();
             else result = items[0];
             return result;
         }
 
         /// <summary>
         /// Lower ranks are applied first, so rank 0 binds tightest. Unknown symbols throw, and
-        /// because JE calls this in its constructor, that happens while tokenizing.
+        /// because BinaryOperator calls this in its constructor, that happens while tokenizing.
         /// </summary>
         private static int GetPrecedence (string symbol) {
             if (symbol == LN.H (930) || symbol == LN.H (933) || symbol == LN.H (936)) return 0;
@@ -371,12 +371,12 @@ namespace A {
             throw new ArgumentException (LN.H (1003) + symbol + LN.H (1022));
         }
 
-        private object ApplyOperator (JE op, object left, object right) {
+        private object ApplyOperator (BinaryOperator op, object left, object right) {
             // Bracketed and variable operands are evaluated only now, then both sides are
             // converted to RationalFraction whatever their parsed type.
-            var a = left as DE;
+            var a = left as IExpressionPart;
             if (! (a is null)) left = a.P ();
-            a = right as DE;
+            a = right as IExpressionPart;
             if (! (a is null)) right = a.P ();
             var first = new RationalFraction (left);
             var second = new RationalFraction (right);
@@ -397,8 +397,8 @@ namespace A {
             throw new ArgumentException (LN.H (1047) + op.K + LN.H (706));
         }
 
-        private static object ApplyUnary (VE op, object operand) {
-            var _ = operand as DE;
+        private static object ApplyUnary (UnaryOperator op, object operand) {
+            var _ = operand as IExpressionPart;
             if (! (_ is null)) operand = _.P ();
             var value = new RationalFraction (operand);
             string symbol = op.H;
@@ -433,11 +433,11 @@ namespace A {
             }
         }
 
-        internal class JE {
+        internal class BinaryOperator {
             private string symbol;
             private int precedence;
 
-            public JE (string E) {
+            public BinaryOperator (string E) {
                 this.symbol = E;
                 // The rank is fixed at construction, so an unknown symbol fails during tokenizing.
                 this.precedence = GetPrecedence (E);
@@ -460,24 +460,24 @@ namespace A {
             }
         }
 
-        internal class CE {
+        internal class OperatorQueue {
             private ArrayList items = new ArrayList ();
 
-            public CE (ArrayList E) {
-                // Items that are not JE become null here and are ignored by H.
-                foreach (var _ in E) this.H(_ as JE);
+            public OperatorQueue (ArrayList E) {
+                // Items that are not BinaryOperator become null here and are ignored by H.
+                foreach (var _ in E) this.H(_ as BinaryOperator);
             }
 
             /// <summary>
             /// Inserts before the first strictly higher rank, so equal ranks keep arrival order and
             /// apply left to right. Example: ranks 2, 0, 2 are queued as 0, first 2, second 2.
             /// </summary>
-            public void H (JE E) {
+            public void H (BinaryOperator E) {
                 if (E is null) return;
                 bool a = false;
                 int i = 0;
                 while (i < this.items.Count && ! a) {
-                    if (((JE)this.items[i]).Q > E.Q) {
+                    if (((BinaryOperator)this.items[i]).Q > E.Q) {
                         this.items.Insert (i, E);
                         a = true;
                     }
@@ -489,9 +489,9 @@ namespace A {
             /// <summary>
             /// Returns null when empty, which ends the calculation loop.
             /// </summary>
-            public JE K () {
+            public BinaryOperator K () {
                 if (this.items.Count == 0) return null;
-                var _ = (JE)this.items[0];
+                var _ = (BinaryOperator)this.items[0];
                 this.items.RemoveAt (0);
                 return _;
             }
@@ -503,10 +503,10 @@ namespace A {
             }
         }
 
-        internal class VE {
+        internal class UnaryOperator {
             private string symbol;
 
-            public VE (string E) {
+            public UnaryOperator (string E) {
                 this.symbol = E;
             }
 
@@ -517,11 +517,11 @@ namespace A {
             }
         }
 
-        internal class BE : DE {
+        internal class Variable : IExpressionPart {
             private string name;
             private Hashtable variables;
 
-            internal BE (string E, Hashtable H) {
+            internal Variable (string E, Hashtable H) {
                 this.name = E;
                 this.variables = H;
             }

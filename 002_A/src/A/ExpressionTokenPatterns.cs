@@ -6,11 +6,11 @@ using System.Text.RegularExpressions;
 namespace A
 {
 	/// <summary>
-	/// The token patterns of the expression evaluator (GE), tried in GE.ParseToken's order: blanks,
+	/// The token patterns of the expression evaluator, tried in ExpressionEvaluator.ParseToken's order: blanks,
 	/// an opening parenthesis, a function call, a variable, a unary operator, a hex integer, a
 	/// boolean, a date, a time span, a number, a quoted string and a binary operator.
 	/// </summary>
-	internal static class FE
+	internal static class ExpressionTokenPatterns
 	{
 		internal static readonly Regex QX = new Regex(@"\s+");
 		internal static readonly Regex MX = new Regex(@"\(");
@@ -31,12 +31,12 @@ namespace A
 	/// expression of its own, then the handlers (T) are asked for the value, the first to set one
 	/// giving it.
 	/// </summary>
-	internal class NE : DE
+	internal class FunctionCall : IExpressionPart
 	{
 		private StatusEventHandler handlers;
 		internal Hashtable U = new Hashtable();
 
-		public NE(string text)
+		public FunctionCall(string text)
 		{
 			I = text;
 		}
@@ -57,7 +57,7 @@ namespace A
 			var arguments = new List<object>();
 			foreach (string text in Split_Arguments(inner))
 			{
-				var argument = new GE(text);
+				var argument = new ExpressionEvaluator(text);
 				if (handlers != null) argument.T += handlers;
 				argument.U = U;
 				arguments.Add(argument.P());
@@ -97,18 +97,18 @@ namespace A
 		}
 	}
 
-	/// <summary>GE under the name its function handlers see it: UZ sets a variable.</summary>
-	public class KPK : GE
+	/// <summary>ExpressionEvaluator under the name its function handlers see it: UZ sets a variable.</summary>
+	public class KPK : ExpressionEvaluator
 	{
 		public KPK(bool E = false) : base(E) { }
 
 		public void UZ(string name, object value) { KX(name, value); }
 	}
 
-	/// <summary>The expression shell (GE): IZ the text typed, DZ evaluates it, OZ the function handlers.</summary>
-	public class APK : KPK
+	/// <summary>The expression shell: IZ the text typed, DZ evaluates it, OZ the function handlers.</summary>
+	public class ExpressionShell : KPK
 	{
-		public APK(bool E = false) : base(E) { }
+		public ExpressionShell(bool E = false) : base(E) { }
 
 		public string IZ { get { return I; } set { I = value; } }
 
