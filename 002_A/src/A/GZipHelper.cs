@@ -63,7 +63,7 @@ namespace A
 					MemoryStream decompressedBytes = new MemoryStream();
 					try
 					{
-						DT.XX(gzipStream, decompressedBytes, true, true);
+						FileTools.XX(gzipStream, decompressedBytes, true, true);
 						return decompressedBytes.ToArray();
 					}
 					finally

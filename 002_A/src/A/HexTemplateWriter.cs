@@ -24,7 +24,7 @@ namespace A
 			finally
 			{
 				// The temporary copy is deleted even if loading or saving fails.
-				DT.J(text);
+				FileTools.J(text);
 			}
 		}
 	}

@@ -862,13 +862,13 @@ namespace A
                         throw new IO("File output did not exist.");
                     // The target is deleted first because File.Move fails if the destination
                     // exists.
-                    DT.J(file_path, false);
+                    FileTools.J(file_path, false);
                     System.IO.File.Move(temp_file, file_path);
                 }
                 finally
                 {
                     // In some cases this will be done during the try.
-                    DT.J(temp_file, true);
+                    FileTools.J(temp_file, true);
                 }
             }
             catch (Exception O)
@@ -877,7 +877,7 @@ namespace A
             }
             finally
             {
-                DT.J(temp_file_cosmac, true);
+                FileTools.J(temp_file_cosmac, true);
             }
         }
 
@@ -904,7 +904,7 @@ namespace A
             }
             finally
             {
-                DT.J(temp, true);
+                FileTools.J(temp, true);
             }
         }
 
@@ -953,7 +953,7 @@ namespace A
                     }
                     finally
                     {
-                        DT.J(temp, true);
+                        FileTools.J(temp, true);
                     }
                 default:
                     throw new Exception("Unsupported type");

@@ -228,7 +228,7 @@ namespace A
 
 	  	protected void Setup(string s,Action a)
 		{
-			s	= DT.U( Environment.CurrentDirectory, s );
+			s	= FileTools.U( Environment.CurrentDirectory, s );
 			Source_Dir	= s;
 			On_Ready	= a;
 		}

@@ -70,7 +70,7 @@ namespace A {
                 return;
 
             } catch {
-                DT.J(path);
+                FileTools.J(path);
                 throw;
             } finally {
                 Release_Mutex();
@@ -99,7 +99,7 @@ namespace A {
                     try {
                         if (Archive_Dequeued_Messages) {
                             string archived = Path.Combine(archive_directory, Path.GetFileName(file));
-                            DT.J(archived);
+                            FileTools.J(archived);
                             File.Move(file, archived);
                         } else {
                             File.Delete(file);

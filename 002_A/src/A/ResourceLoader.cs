@@ -107,7 +107,7 @@ namespace A {
         }
 
         public string Get_Embedded_Text(string name, bool qualify) {
-            return DT.QX(Get_Stream(name, qualify), Encoding.ASCII, false);
+            return FileTools.QX(Get_Stream(name, qualify), Encoding.ASCII, false);
         }
 
         private string Qualify_Name(string name)

@@ -226,7 +226,7 @@ namespace A
         {
         // Runs on the temp name first, so a leftover temp file from an earlier run does not block
         // the write.
-        DT.J(new_filename);
+        FileTools.J(new_filename);
 
         // With no key the data is plain XML; with a key it goes through JL, which is closed with
         // O() so the output is complete before the move.
@@ -248,7 +248,7 @@ namespace A
         // Move tmp to filename
         if(Filename == "Console")
           {
-          DT.YX(new_filename, Console.Out, true);
+          FileTools.YX(new_filename, Console.Out, true);
 
           File.Delete(new_filename);
           }
@@ -256,7 +256,7 @@ namespace A
           {
           // Runs on the target before the move, because File.Move fails when the destination
           // already exists.
-          DT.J(Filename);
+          FileTools.J(Filename);
 
           // Writing to a temp name and moving it last means a failed serialization leaves the old
           // target file untouched.
@@ -494,12 +494,12 @@ namespace A
             {
             // Returns the raw file text without building a T, using the same decryption choice as
             // Restore.
-            return DT.QX(FI, true);
+            return FileTools.QX(FI, true);
             }
 
           using (JL JL_Obj = JL.J(Encryption_Key, FI, true))
             {
-            string retval = DT.QX(JL_Obj.U, true);
+            string retval = FileTools.QX(JL_Obj.U, true);
 
             JL_Obj.O();
 

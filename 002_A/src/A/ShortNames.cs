@@ -194,7 +194,7 @@ namespace A
 	/// <summary>File helpers of Binary_File.</summary>
 	public static class FileX
 	{
-		public static void Delete_File(string path, bool quiet) { DT.J(path, quiet); }
+		public static void Delete_File(string path, bool quiet) { FileTools.J(path, quiet); }
 	}
 
 	/// <summary>Parsing helpers of Binary_File.</summary>

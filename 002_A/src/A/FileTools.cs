@@ -169,9 +169,9 @@ namespace A {
 	//	****************************************************************
 	//	****************************************************************
 
-	public class DT {
+	public class FileTools {
 
-		public DT() { }
+		public FileTools() { }
 
 		/// <summary>
 		/// Remove the filetype extension from the path
@@ -239,7 +239,7 @@ namespace A {
 			if ( recursive ) {
 				foreach ( DirectoryInfo subdirectory in subdirectories ) {
 					String target = Path.Combine( destination, subdirectory.Name );
-					DT.Q( subdirectory.FullName, target, recursive, overwrite );
+					FileTools.Q( subdirectory.FullName, target, recursive, overwrite );
 				}
 			}
 		}
@@ -259,11 +259,11 @@ namespace A {
 		/// <summary>
 		/// Read a whole file together with its detected encoding
 		/// </summary>
-		public static BT L( string path ) {
+		public static FileContents L( string path ) {
 			// The encoding is read only after ReadToEnd, because StreamReader detects it from the
 			// byte-order mark while reading.
 			using ( StreamReader reader = new StreamReader( path ) ) {
-				BT contents =  new BT( reader );
+				FileContents contents =  new FileContents( reader );
 				reader.Close();
 				return contents;
 			}
@@ -284,7 +284,7 @@ namespace A {
 			}
 			if ( Directory.Exists( destination ) ) {
 				if ( !overwrite ) {
-					throw new GT( LN.H(26442) );
+					throw new DestinationExistsException( LN.H(26442) );
 				}
 				// Directory.Delete can return before the folder is really gone. The loop waits in
 				// 25 ms steps, so the default 2000 ms allows up to 80 checks before a
@@ -347,14 +347,14 @@ namespace A {
 			if ( !Directory.Exists( source ) ) {
 				throw new ArgumentException( LN.H(26905), LN.H(7806) );
 			}
-			DT.V( destination );
+			FileTools.V( destination );
 			foreach ( String file in Directory.GetFiles( source ) ) {
 				String name = Path.GetFileName( file );
 				if ( name != null ) {
 					String target = Path.Combine( destination, name );
 					// Copies only the top-level files; subdirectories are not copied. Existing
 					// targets are replaced.
-					DT.P( file, target );
+					FileTools.P( file, target );
 				}
 			}
 		}
@@ -372,7 +372,7 @@ namespace A {
 		}
 
 		public static void J( string path ) {
-			DT.J( path, false );
+			FileTools.J( path, false );
 		}
 
 		public static void W( string directory ) {
@@ -409,11 +409,11 @@ namespace A {
 		}
 
 		public static int XX( Stream input, Stream output, bool leaveInputOpen ) {
-			return DT.XX( input, output, leaveInputOpen, false );
+			return FileTools.XX( input, output, leaveInputOpen, false );
 		}
 
 		public static int XX( Stream input, Stream output ) {
-			return DT.XX( input, output, false, false );
+			return FileTools.XX( input, output, false, false );
 		}
 
 		/// <summary>
@@ -469,7 +469,7 @@ namespace A {
 			// GetTempFileName creates an empty file. The input is then written over it and closed.
 			// The caller owns the file and must delete it.
 			path = Path.GetTempFileName();
-			int written = DT.AX( input, path );
+			int written = FileTools.AX( input, path );
 			return path;
 		}
 
@@ -480,11 +480,11 @@ namespace A {
 		/// <param name="writer">Output writer</param>
 		/// <param name="leaveReaderOpen">Leave the reader open when done?</param>
 		public static void EX( TextReader reader, TextWriter writer, bool leaveReaderOpen ) {
-			DT.EX( reader, writer, leaveReaderOpen, false );
+			FileTools.EX( reader, writer, leaveReaderOpen, false );
 		}
 
 		public static void EX( TextReader reader, TextWriter writer ) {
-			DT.EX( reader, writer, false, false );
+			FileTools.EX( reader, writer, false, false );
 		}
 
 		public static void EX( TextReader reader, TextWriter writer, bool leaveReaderOpen, bool leaveWriterOpen ) {
@@ -532,13 +532,13 @@ namespace A {
 		/// <param name="path"></param>
 		/// <returns></returns>
 		public static int AX( Stream input, string path ) {
-			return DT.AX( input, path, false );
+			return FileTools.AX( input, path, false );
 		}
 
 		public static int AX( Stream input, string path, bool leaveInputOpen ) {
 			// File.Create truncates an existing file. The output stream is always closed by XX.
 			FileStream output = File.Create( path );
-			return DT.XX( input, output, leaveInputOpen, false );
+			return FileTools.XX( input, output, leaveInputOpen, false );
 		}
 
 		/// <summary>
@@ -547,13 +547,13 @@ namespace A {
 		/// <param name="path"></param>
 		/// <param name="output"></param>
 		public static void KX( string path, Stream output ) {
-			DT.KX( path, output, false );
+			FileTools.KX( path, output, false );
 		}
 
 		public static void KX( string path, Stream output, bool leaveOutputOpen ) {
 			// The file stream is always closed here. Only the output's lifetime is up to the
 			// caller.
-			DT.XX( File.OpenRead( path ), output, false, leaveOutputOpen );
+			FileTools.XX( File.OpenRead( path ), output, false, leaveOutputOpen );
 		}
 
 		/// <summary>
@@ -562,7 +562,7 @@ namespace A {
 		/// <param name="path"></param>
 		/// <param name="writer"></param>
 		public static void YX( string path, TextWriter writer ) {
-			DT.YX( path, writer, false );
+			FileTools.YX( path, writer, false );
 		}
 
 		public static void YX( string path, TextWriter writer, bool leaveWriterOpen ) {
@@ -576,7 +576,7 @@ namespace A {
 		/// <param name="leaveOpen"></param>
 		/// <returns></returns>
 		public static string QX( Stream input, bool leaveOpen ) {
-			return DT.QX( input, null, leaveOpen );
+			return FileTools.QX( input, null, leaveOpen );
 		}
 
 		public static string QX( Stream input, Encoding encoding, bool leaveOpen ) {
@@ -638,7 +638,7 @@ namespace A {
 		}
 
 		public static StreamWriter TX( string path ) {
-			return DT.TX( path, false );
+			return FileTools.TX( path, false );
 		}
 
 		public static StreamWriter TX( string path, bool append ) {
@@ -781,10 +781,10 @@ namespace A {
 		//	****************************************************************
 		//	****************************************************************
 
-		public class BT {
+		public class FileContents {
 			public readonly string E;
 			public readonly Encoding H;
-			public BT( StreamReader reader ) {
+			public FileContents( StreamReader reader ) {
 				// A null reader leaves both the text and the encoding null.
 				if ( reader != null ) {
 					this.E = reader.ReadToEnd();
@@ -797,8 +797,8 @@ namespace A {
 		//	****************************************************************
 		//	****************************************************************
 
-		public class GT : Exception {
-			public GT( String message ) : base( message ) { }
+		public class DestinationExistsException : Exception {
+			public DestinationExistsException( String message ) : base( message ) { }
 		}
 
 		//	****************************************************************
@@ -824,14 +824,14 @@ namespace A {
 	//	****************************************************************
 	//	****************************************************************
 
-	public class PT {
+	public class FileChangePoller {
 		/// <summary>
 		/// K is the delay before each event is raised. Q is the polling interval, 2 seconds by
 		/// default.
 		/// </summary>
 		public TimeSpan K = new TimeSpan( 0 );
 		public TimeSpan Q = new TimeSpan( 0, 0, 2 );
-		public event EventHandler<FT> E;
+		public event EventHandler<FileChangedEventArgs> E;
 		private string filename;
 		private DateTime lastWriteTime;
 		private string lastHash;
@@ -840,17 +840,17 @@ namespace A {
 			get { return this.filename; }
 			set { this.filename = value; }
 		}
-		public enum IT {
+		public enum ChangeKind {
 			E,
 			H,
 			K
 		}
-		public class FT : EventArgs {
+		public class FileChangedEventArgs : EventArgs {
 			public string E;
-			public IT H;
+			public ChangeKind H;
 		}
-		public PT() { }
-		public PT( string filename ) {
+		public FileChangePoller() { }
+		public FileChangePoller( string filename ) {
 			this.Filename = filename;
 		}
 		public void O() {
@@ -863,7 +863,7 @@ namespace A {
 			if ( this.fileExists ) {
 				try {
 					this.lastWriteTime = System.IO.File.GetLastWriteTime( this.Filename );
-					this.lastHash = DT.SX( this.Filename );
+					this.lastHash = FileTools.SX( this.Filename );
 				} catch ( System.Exception X ) {
 					throw new System.Exception(LN.H(27176), X);
 				}
@@ -871,13 +871,13 @@ namespace A {
 			// Poll never returns, so the queued work runs for the life of the process.
 			QB.EE( new Action(Poll) );
 		}
-		protected virtual void J( IT change ) {
-			EventHandler<FT> handler = this.E;
+		protected virtual void J( ChangeKind change ) {
+			EventHandler<FileChangedEventArgs> handler = this.E;
 			if ( handler != null ) {
 				// The delay runs on the polling thread, so it also holds back the next check.
 				// Handlers run on that thread too.
 				System.Threading.Thread.Sleep( this.K );
-				FT args = new FT();
+				FileChangedEventArgs args = new FileChangedEventArgs();
 				args.E = this.Filename;
 				args.H = change;
 				handler( this, args );
@@ -890,9 +890,9 @@ namespace A {
 					if ( System.IO.File.Exists( this.Filename ) ) {
 						if ( !this.fileExists ) {
 							this.lastWriteTime = System.IO.File.GetLastWriteTime( this.Filename );
-							this.lastHash = DT.SX( this.Filename );
+							this.lastHash = FileTools.SX( this.Filename );
 							this.fileExists = true;
-							this.J( IT.E );
+							this.J( ChangeKind.E );
 						} else {
 							DateTime writeTime = System.IO.File.GetLastWriteTime( this.Filename );
 							// The file is hashed only when its write time moves. Change is raised
@@ -900,16 +900,16 @@ namespace A {
 							// raises nothing.
 							if ( !writeTime.Equals( this.lastWriteTime ) ) {
 								this.lastWriteTime = writeTime;
-								string hash = DT.SX( this.Filename );
+								string hash = FileTools.SX( this.Filename );
 								if ( hash != this.lastHash ) {
 									this.lastHash = hash;
-									this.J( IT.K );
+									this.J( ChangeKind.K );
 								}
 							}
 						}
 					} else if ( this.fileExists ) {
 						this.fileExists = false;
-						this.J( IT.H );
+						this.J( ChangeKind.H );
 					}
 				} catch ( Exception X ) {
 					YH.P(X, LN.H(27223), new object[] {
