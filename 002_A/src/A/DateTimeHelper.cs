@@ -20,7 +20,7 @@ public class DateTimeHelper {
 	public static string FormatDuration (TimeSpan duration, DurationFormat format) {
 		string result = null;
 		result = "";
-		YYL parts = new YYL ();
+		MultiLineText parts = new MultiLineText ();
 		if (duration.Days > 0) {
 			parts.WA (HYL.JZ (duration.Days, "day", true));
 		}

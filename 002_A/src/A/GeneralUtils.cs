@@ -828,8 +828,8 @@ namespace A
             return numbers;
         }
 
-        public static YYL CompareCollections<T>(String firstName, ICollection<T> first, String secondName, ICollection<T> second) {
-            YYL differences = new YYL();
+        public static MultiLineText CompareCollections<T>(String firstName, ICollection<T> first, String secondName, ICollection<T> second) {
+            MultiLineText differences = new MultiLineText();
             foreach (T item in first) {
                 if (!second.Contains(item)) {
                     differences.WA(IIL.ZZ(38636), new object[] { item, firstName, secondName });
@@ -994,7 +994,7 @@ namespace A
 
         public static void ConvertImage(ProcessorID processor, String inputPath, String outputPath) {
             String tool = ExtractResourceIfNewer(Assembly.GetExecutingAssembly(), IIL.ZZ(39380), IIL.ZZ(39380));
-            YYL arguments = new YYL();
+            MultiLineText arguments = new MultiLineText();
             arguments.Add(new String[] { inputPath });
             // Processor values 0 to 2 need no extra tool arguments. Gecko adds its own pair of
             // arguments, and any other processor is unsupported.

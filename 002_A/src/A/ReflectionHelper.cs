@@ -724,8 +724,8 @@ namespace A
             ///    Generate a debug string of all public instance fields and properties and their values.
             ///<summary>
 
-            YYL names;
-            names = new YYL();
+            MultiLineText names;
+            names = new MultiLineText();
             foreach (MemberInfo member in instance.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance))
                 if (member.MemberType == MemberTypes.Field || member.MemberType == MemberTypes.Property)
                     names.Add(member.Name);

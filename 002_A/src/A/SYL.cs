@@ -91,7 +91,7 @@ namespace A
 			}
 
 			if (!allowUnresolved) {
-				var unresolved = new YYL();
+				var unresolved = new MultiLineText();
 				// Any placeholder still present after all tags have been applied is collected and,
 				// unless allowed, reported in an exception.
 				foreach (Match match in Regex.Matches(result, IIL.ZZ(14867) + this.WZ + IIL.ZZ(47216) + this.ZZ)) {

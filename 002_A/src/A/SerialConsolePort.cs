@@ -111,7 +111,7 @@ namespace A
 		{
 			List<SerialConsolePort> previous;
 			PortsChangedEventArgs changes;
-			YYL message;
+			MultiLineText message;
 			lock (syncRoot)
 			{
 				previous = Ports.ToList();
@@ -138,7 +138,7 @@ namespace A
 				}
 				changes.Removed.AddRange((IEnumerable<SerialConsolePort>)previous);
 				Ports.Sort();
-				message = new YYL();
+				message = new MultiLineText();
 				if (changes.Added.Count > 0)
 				{
 					message.WA("Added 1: InvariantCulture", (object)(QGL.LZ(changes.Added, ",")));

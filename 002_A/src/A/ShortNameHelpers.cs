@@ -473,7 +473,7 @@ namespace A
 		public void GA(string text) { WriteNote(text); }
 		public void PZ(JLL row) { WriteCells(row); }
 		/// <summary>A row of the texts of a list (the FOTF comparison sheets).</summary>
-		public void UZ(YYL row) { Row(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<object>(row))); }
+		public void UZ(MultiLineText row) { Row(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Cast<object>(row))); }
 
 		public class JLL : CellList
 		{
@@ -580,8 +580,8 @@ namespace A
 		public const string CB = ")";
 	}
 
-	/// <summary>Lines of text, one per AddF, joined with line breaks (YYL).</summary>
-	public class MString : YYL
+	/// <summary>Lines of text, one per AddF, joined with line breaks (MultiLineText).</summary>
+	public class MString : MultiLineText
 	{
 		public void AddF(string format, params object[] args) { WA(format, args); }
 	}

@@ -10,7 +10,7 @@ using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.WPF.Misc;
 using DevExpress.Xpf.Editors;
 using Com.ValmeRix.Timing.WPF.Controls;
-using YYL = A.YYL;
+using MultiLineText = A.MultiLineText;
 using UAL = A.UAL;
 
 
@@ -112,7 +112,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
                 Clock_Type = ClockType.Unknown;
             ((UAL)Clock).Add_PropertyChanged_Weak_Handler(Data_PropertyChanged);
             // Bind_State is reset on each Bind.
-            Bind_State = new YYL();
+            Bind_State = new MultiLineText();
 
             Adjust_Controls();
         }
@@ -154,7 +154,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
         protected ComboBoxEdit Combo_Special_Disabled;
         protected FrequencyTextEntryAndDisplayPopupEdit Freq_Popup_Edit;
         protected ClockFrequencyComboEditControl Combo_Frequency;
-        private YYL Bind_State;
+        private MultiLineText Bind_State;
 
         /// <summary>
         /// Each editor is created lazily on first need and then reused; only the one matching the

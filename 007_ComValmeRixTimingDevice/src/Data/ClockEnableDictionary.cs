@@ -89,7 +89,7 @@ namespace Com.ValmeRix.Timing.Device.Data
 
 		void IXmlSerializable.WriteXml(XmlWriter writer)
 		{
-			var sb = new YYL();
+			var sb = new MultiLineText();
 			foreach (var pair in this)
 				sb.WA(LN.ZZ(88015), pair.Key, (pair.Value) ? LN.ZZ(13197) : LN.ZZ(13194));
 

@@ -49,7 +49,7 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
             throw new NotSupportedException("The dummy planner cannot solve.");
         }
 
-        protected override void Do_Validate(YYL errors)
+        protected override void Do_Validate(MultiLineText errors)
         {
             throw new NotSupportedException("The dummy planner cannot validate.");
         }

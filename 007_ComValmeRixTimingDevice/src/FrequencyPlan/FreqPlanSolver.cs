@@ -223,13 +223,13 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 		{
 			// Do_Validate adds one message per problem; any message makes the plan unrealizable
 			// and the whole list travels with the exception.
-			var errors = new A.YYL ();
+			var errors = new A.MultiLineText ();
 			Do_Validate (errors);
 			if (errors.Count > 0)
 				throw new FrequencyPlanUnrealizableException (L.TX (29206, "Invalid clock combination"), errors);
 		}
 
-		protected abstract void Do_Validate (A.YYL errors);
+		protected abstract void Do_Validate (A.MultiLineText errors);
 
 		private bool solve_method_has_been_called;
 		#endregion Helpers

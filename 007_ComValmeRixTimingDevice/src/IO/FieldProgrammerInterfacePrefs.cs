@@ -109,7 +109,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 		} // ToStringExtra
 
         public string ToString(ToStringExtra extra, string sep = "; ") {
-            var list = new A.YYL();
+            var list = new A.MultiLineText();
             // The family label is left out quietly when the ID is not in the global table, unlike
             // Family, which the caller would see as null.
             if ((extra & ToStringExtra.Family) != 0) {

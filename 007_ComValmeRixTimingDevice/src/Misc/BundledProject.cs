@@ -1,4 +1,4 @@
-using YieldLine = A.YYL;
+using YieldLine = A.MultiLineText;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -22,14 +22,14 @@ namespace Com.ValmeRix.Timing.Device.Misc
             return list.W(depth == CloneDepth.Deep ? A.IXK.ZZ : A.IXK.E);
         }
 
-        public static A.YYL Clone(this A.YYL list)
+        public static A.MultiLineText Clone(this A.MultiLineText list)
         {
-            return new A.YYL(list);
+            return new A.MultiLineText(list);
         }
 
-        public static object Clone(this A.YYL list, CloneDepth depth)
+        public static object Clone(this A.MultiLineText list, CloneDepth depth)
         {
-            return new A.YYL(list);
+            return new A.MultiLineText(list);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 {
     using Com.ValmeRix.Timing.Misc;
     using Com.ValmeRix.Timing.Device.IO;
-    using PelsaRel = A.YYL;
+    using PelsaRel = A.MultiLineText;
     using System;
 
     //----------------------------------------------------------------------

@@ -1,4 +1,4 @@
-using ErrorList = A.YYL;
+using ErrorList = A.MultiLineText;
 using System;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Newtonsoft.Json;

@@ -58,8 +58,8 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// By default the plan is recalculated before export, so a call with default arguments can
         /// be slow and can change the plan state.
         /// </summary>
-        A.YYL Export_Debug_To_Folder(string folder_path, bool force_plan_calc = true, bool WriteOnlyFactoryRecords = false);
-        A.YYL Export_Debug_To_ZIP(string zip_pathname, bool force_plan_calc = true, bool WriteOnlyFactoryRecords = false);
+        A.MultiLineText Export_Debug_To_Folder(string folder_path, bool force_plan_calc = true, bool WriteOnlyFactoryRecords = false);
+        A.MultiLineText Export_Debug_To_ZIP(string zip_pathname, bool force_plan_calc = true, bool WriteOnlyFactoryRecords = false);
         /// <summary>
         /// With include_factory_only set to false, the export leaves out factory-only content.
         /// </summary>

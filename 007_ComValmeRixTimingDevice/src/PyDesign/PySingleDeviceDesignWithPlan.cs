@@ -1,4 +1,4 @@
-using NoteList = A.YYL;
+using NoteList = A.MultiLineText;
 using GlobalUtils = A.GeneralUtils;
 using SiTable = A.SiTable;
 using MemoG = Com.ValmeRix.Timing.Device.Misc.ManagedStringBuilder;

@@ -589,7 +589,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
         /// All problems are added to errors rather than thrown, so one pass reports every one of
         /// them.
         /// </summary>
-        protected override void Do_Validate(_A.YYL errors)
+        protected override void Do_Validate(_A.MultiLineText errors)
         {
             RationalFraction quotient = RationalFraction.HZ(Solution.Fvco, Solution.Fpfd);
             if (RationalFraction.LA(quotient, Solution.M))
@@ -757,7 +757,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
             return true;
         }
 
-        internal void Validate_Solution(_A.YYL errors)
+        internal void Validate_Solution(_A.MultiLineText errors)
         {
             Do_Validate(errors);
         }

@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.Misc
                 RMS_Fractional_Phase_Jitter = 0.4e-9, // From PDF with minimal loop BW.
                 PLL_Bandwidth_Range = new HertzRangeDouble(0.1, 4e3),
                 Package_Label = "32-Lead QFN (5x5 mm)",
-                Applications = new A.YYL("Consumer video, networking, optical transport", "carrier and data center switch and router, industrial and healthcare equipment"),
+                Applications = new A.MultiLineText("Consumer video, networking, optical transport", "carrier and data center switch and router, industrial and healthcare equipment"),
                 Inputs = new ClockInputList("IN0", "IN1", "IN2", "XA/XB"),
                 Outputs = new ClockOutputList("OUT0", 0, "OUT1", 3, "OUT2", 1, "OUT3", 2),
                 Has_Input_Select_Pins = false,

@@ -399,7 +399,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
             }
             return true;
         }
-        internal void Validate(YYL errors)
+        internal void Validate(MultiLineText errors)
         {
             Do_Validate(errors);
         }
@@ -407,7 +407,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
         /// Errors are collected and do not throw. This method assumes Fvco and Fpfd are set, so it
         /// is only meaningful after a solve completes.
         /// </summary>
-        protected override void Do_Validate(YYL errors)
+        protected override void Do_Validate(MultiLineText errors)
         {
             var M_actual = RationalFraction.HZ(Solution.Fvco, Solution.Fpfd);
             // A mismatch here means the third pass of Solve_Fpfd_Px_M stored a bit-fitted M.

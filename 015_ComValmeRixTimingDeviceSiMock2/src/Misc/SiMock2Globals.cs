@@ -70,8 +70,8 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
             string basename;
             string short_descr;
             string long_descr;
-            YYL typ_apps;
-            YYL freqs;
+            MultiLineText typ_apps;
+            MultiLineText freqs;
 
             SiMock2BundledProject new_bp;
 
@@ -82,11 +82,11 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
             long_descr = "This project simulates the Si5332A with its input connected to its internal 27 MHz " +
                   "oscillator. Its input clock is available as a buffered output and its DCXO is " +
                   "operational.";
-            typ_apps = new YYL("Wired Networking", "Low BER" );
+            typ_apps = new MultiLineText("Wired Networking", "Low BER" );
 
             // The list alternates frequency and label, so this gives two pairs: 156.25 MHz with
             // Low Phase Jitter, 125 MHz with Low BER.
-            freqs = new YYL( "156.25 MHz", "Low Phase Jitter", "125 MHz", "Low BER" );
+            freqs = new MultiLineText( "156.25 MHz", "Low Phase Jitter", "125 MHz", "Low BER" );
             new_bp = new SiMock2BundledProject { Board_Targets = board_targets, 
                                                    Part_ID = part_id, 
                                                Basename = basename, 
@@ -103,10 +103,10 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
             long_descr = "This project simulates the Si5332B with its input connected to its internal 27 MHz " +
                   "oscillator. Its input clock is available as a buffered output and its DCXO is " +
                   "operational.";
-            typ_apps = new YYL("Wired Networking", "Low BER" );
+            typ_apps = new MultiLineText("Wired Networking", "Low BER" );
 
             // The -B sample carries one frequency pair where the -A sample has two.
-            freqs = new YYL( "156.25 MHz", "Low Phase Jitter" );
+            freqs = new MultiLineText( "156.25 MHz", "Low Phase Jitter" );
             new_bp = new SiMock2BundledProject { Board_Targets = board_targets, 
                                                    Part_ID = part_id, 
                                                Basename = basename, 
@@ -122,7 +122,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
 		/// </summary>
 		public static int Min_Baseline_ID_For_Project_Write;
 
-        public static Dictionary<ClockType, YYL> Sample_Expressions = new Dictionary<ClockType, YYL>();
+        public static Dictionary<ClockType, MultiLineText> Sample_Expressions = new Dictionary<ClockType, MultiLineText>();
         /// <summary>
         /// Projects are populated before the expressions, so both are ready once any static member
         /// is touched.
@@ -131,15 +131,15 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
         {
             Populate_Bundled_Projects();
 
-            var sample = new YYL("EXPR1", "EXPR2", "C1", "EXPR3", "C2", "NVM1");
+            var sample = new MultiLineText("EXPR1", "EXPR2", "C1", "EXPR3", "C2", "NVM1");
             // Each assignment goes through the indexer, so setting the same clock type again
             // replaces its list instead of throwing.
             Sample_Expressions[ClockType.NVM] = sample;
 
-            sample = new YYL("EXPR1", "EXPR2", "EXPR3", "NVM2", "C3", "EXPR4", "NVM1");
+            sample = new MultiLineText("EXPR1", "EXPR2", "EXPR3", "NVM2", "C3", "EXPR4", "NVM1");
             Sample_Expressions[ClockType.Config] = sample;
 
-            sample = new YYL("X1", "X2", "C1", "EXPR3", "C2", "NVM1");
+            sample = new MultiLineText("X1", "X2", "C1", "EXPR3", "C2", "NVM1");
             Sample_Expressions[ClockType.CRAM] = sample;
         }
 

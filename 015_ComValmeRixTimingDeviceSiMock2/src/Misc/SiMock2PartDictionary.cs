@@ -32,7 +32,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.Misc
 			p.PLL_Bandwidth_Range = new HertzRangeDouble( 0.1, 4000 );
 			
 			p.Package_Label = "9x11 mm";
-            p.Applications = new YYL("Wired Networking", "Low BER");
+            p.Applications = new MultiLineText("Wired Networking", "Low BER");
 
             p.Inputs = new ClockInputList
                 ("IN0", 

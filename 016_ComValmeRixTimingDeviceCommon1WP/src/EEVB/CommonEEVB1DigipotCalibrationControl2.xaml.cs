@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 	{
 		private DigipotOffsets _offsets;
 
-		private YYL _errors;
+		private MultiLineText _errors;
 
 		private RegulatorInfo Selected_Regulator
 		{
@@ -278,7 +278,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.EEVB
 		{
 			// Errors are gathered fresh for each run; the worker adds to this list and the dialog
 			// below reports it once the run ends.
-			_errors = new YYL();
+			_errors = new MultiLineText();
 			progress.Show();
 			try
 			{

@@ -1,4 +1,4 @@
-using ErrorBuilder = A.YYL;
+using ErrorBuilder = A.MultiLineText;
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Data;

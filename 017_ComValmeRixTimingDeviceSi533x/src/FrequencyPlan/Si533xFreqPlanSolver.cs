@@ -1,5 +1,5 @@
 using FrequencyRangeList = A.FrequencyRangeList;
-using Error_List = A.YYL;
+using Error_List = A.MultiLineText;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -531,7 +531,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
         #region ===== ValidateData
 
 
-        protected override void Do_Validate(YYL errors)
+        protected override void Do_Validate(MultiLineText errors)
         {
             var outs = Config.Outputs.Where((Si5332ClockOutputConfig rcc) => rcc.Mode != 0);
             if (outs.All(rcc => rcc.Input_Source != Si5332InputSource.PLL)) { return; }
@@ -654,7 +654,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
         #region ===== Expose For Testing
         
 
-        internal void Do_Validate_Test_Hook(YYL errors)
+        internal void Do_Validate_Test_Hook(MultiLineText errors)
         {
             Do_Validate(errors);
         }

@@ -291,7 +291,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             }
         }
         public static int Min_Baseline_ID_For_Project_Write;
-        public static Dictionary<ClockType, YYL> Sample_Expressions = new Dictionary<ClockType, YYL>();
+        public static Dictionary<ClockType, MultiLineText> Sample_Expressions = new Dictionary<ClockType, MultiLineText>();
         public static int Frac_Divider_Scaler;
         public static int Frac_Divider_Min;
         /// <summary>
@@ -412,9 +412,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             Output_Range_Info = new PartOutputRangeInfo();
             Control_Function_Info = new ControlFunctionInfoList();
             Pin_Map = new PinRegisterMap();
-            // Each clock type gets its own YYL built from shared literals. Clock_Source_LOS reuses
+            // Each clock type gets its own MultiLineText built from shared literals. Clock_Source_LOS reuses
             // several of the Clock_Source entries, and all three lists end with the same item.
-            Sample_Expressions[ClockType.Clock_Source] = new YYL(new string[]
+            Sample_Expressions[ClockType.Clock_Source] = new MultiLineText(new string[]
             {
                 Literals.B7377,
                 Literals.B7388,
@@ -423,7 +423,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                 Literals.B7437,
                 Literals.B7482
             });
-            Sample_Expressions[ClockType.Clock_Source_LOS] = new YYL(new string[]
+            Sample_Expressions[ClockType.Clock_Source_LOS] = new MultiLineText(new string[]
             {
                 Literals.B7377,
                 Literals.B7388,
@@ -433,7 +433,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
                 Literals.B7545,
                 Literals.B7482
             });
-            Sample_Expressions[ClockType.Output] = new YYL(new string[]
+            Sample_Expressions[ClockType.Output] = new MultiLineText(new string[]
             {
                 Literals.B7588,
                 Literals.B7595,
@@ -572,14 +572,14 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             project.Basename = Literals.B1269;
             project.Short_Descr = Literals.B1270;
             project.Long_Descr = Literals.B1271;
-            project.Typical_Applications = new YYL(new string[]
+            project.Typical_Applications = new MultiLineText(new string[]
             {
                 Literals.B1272,
                 Literals.B1273,
                 Literals.B1274,
                 Literals.B1275
             });
-            project.Sample_Frequencies = new YYL(new string[]
+            project.Sample_Frequencies = new MultiLineText(new string[]
             {
                 Literals.B1276,
                 Literals.B1277,
@@ -598,14 +598,14 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             project.Basename = Literals.B1282;
             project.Short_Descr = Literals.B1283;
             project.Long_Descr = Literals.B1284;
-            project.Typical_Applications = new YYL(new string[]
+            project.Typical_Applications = new MultiLineText(new string[]
             {
                 Literals.B1272,
                 Literals.B1273,
                 Literals.B1274,
                 Literals.B1275
             });
-            project.Sample_Frequencies = new YYL(new string[]
+            project.Sample_Frequencies = new MultiLineText(new string[]
             {
                 Literals.B1276,
                 Literals.B1277,
@@ -622,14 +622,14 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
             project.Basename = Literals.B1285;
             project.Short_Descr = Literals.B1286;
             project.Long_Descr = Literals.B1287;
-            project.Typical_Applications = new YYL(new string[]
+            project.Typical_Applications = new MultiLineText(new string[]
             {
                 Literals.B1272,
                 Literals.B1273,
                 Literals.B1274,
                 Literals.B1275
             });
-            project.Sample_Frequencies = new YYL(new string[]
+            project.Sample_Frequencies = new MultiLineText(new string[]
             {
                 Literals.B1276,
                 Literals.B1277,

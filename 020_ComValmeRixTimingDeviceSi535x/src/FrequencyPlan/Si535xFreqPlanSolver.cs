@@ -13,7 +13,7 @@ using NativeInterop;
 using EnumHelper = NativeInterop.EnumHelper;
 
 using C_=Com.ValmeRix.Timing.Device.Si535x.Data.ClockOutputFeature;
-using ErrorCollector = A.YYL;
+using ErrorCollector = A.MultiLineText;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan {
 	/**

@@ -13,7 +13,7 @@ using System.Linq;
 using System.Numerics;
 using System.Text;
 using RangeList = A.FrequencyRangeList;
-using ErrorCollector = A.YYL;
+using ErrorCollector = A.MultiLineText;
 
 namespace Com.ValmeRix.Timing.Device.Si535x.Misc
 {

@@ -8,7 +8,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
         /// Returns this input's clock configuration for the given PLL.
         /// </summary>
         Si55xxInputClockPLLConfig PLL_Config(Si55xxPLLID pll_id);
-        A.YYL PLLs_Assigned_To_Names();
+        A.MultiLineText PLLs_Assigned_To_Names();
         List<Si55xxPLLConfig> PLLs_Assigned_To();
 
         /// <summary>

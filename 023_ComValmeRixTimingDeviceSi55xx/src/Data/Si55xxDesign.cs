@@ -472,7 +472,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     if (input.Frequency_User_Is_Expression_Different_Than_Frac_Representation)
                         sb.GZ(Resources.JSON.Text_Report_Heading_Mixed_Fraction_With_Input, "", input.Frequency_User);
 
-                    var parts = new A.YYL();
+                    var parts = new A.MultiLineText();
                     if (input.Is_ZDB)
                         parts.Add("ZDB");
                     parts.Add(input.Buffer_Mode_Label);
@@ -572,7 +572,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 {
                     if (output.Include_In_Freq_Plan)
                     {
-                        var tags = new A.YYL();
+                        var tags = new A.MultiLineText();
                         var tag = tags.Any() ? " [" + tags.LZ("/") + "]" : "";
                         sb.GZ("  Output {0} [{1}]{2}", output.Name, this.Format_Freq(output), tag);
                         if (output.Frequency_User_Is_Expression_Different_Than_Frac_Representation)
@@ -789,7 +789,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             d.BZ(header);
             foreach (Si55xxOutputConfig output in Config.Outputs)
             {
-                var row = new A.YYL();
+                var row = new A.MultiLineText();
                 var label = output.ToStringWithLabel(RationalFraction.FormatMode.Short, 6);
                 row.Add(label);
 

@@ -494,7 +494,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             return this.Helper.PLL_Config(pll_id);
         }
 
-        public A.YYL PLLs_Assigned_To_Names()
+        public A.MultiLineText PLLs_Assigned_To_Names()
         {
             return this.Helper.PLLs_Assigned_To_Names();
         }

@@ -28,9 +28,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             return A.ClassExtensions.GetValueOrDefault(Design.Config.PLLs, pll_id)?.Inputs[Clock.Name];
         }
 
-        public A.YYL PLLs_Assigned_To_Names()
+        public A.MultiLineText PLLs_Assigned_To_Names()
         {
-            A.YYL names = new A.YYL();
+            A.MultiLineText names = new A.MultiLineText();
 
             foreach (Si55xxPLLConfig pll in (PLLs_Assigned_To()))
             {

@@ -9,7 +9,7 @@ using Com.ValmeRix.Timing.Device.API;
 using Com.ValmeRix.Timing.Device.Data;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.PyDesign;
-using MultiLineText = A.YYL;
+using MultiLineText = A.MultiLineText;
 using Utils = Com.ValmeRix.Timing.Misc.Utils;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.Misc

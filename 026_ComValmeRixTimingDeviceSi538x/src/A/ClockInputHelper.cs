@@ -35,9 +35,9 @@ namespace A
             return pllConfig.Inputs[this.Clock.Name];
         }
 
-        public YYL PLLs_Assigned_To_Names()
+        public MultiLineText PLLs_Assigned_To_Names()
         {
-            YYL names = new YYL();
+            MultiLineText names = new MultiLineText();
             foreach (Si538xPLLConfig pll in this.PLLs_Assigned_To())
             {
                 ((PelsaRel<string>)names).Add(new[] { pll.Name });

@@ -11,7 +11,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     public interface ISi538xClockInputHelper
     {
         Si538xClockInputPLLConfig PLL_Config(int pll_index);
-        A.YYL PLLs_Assigned_To_Names();
+        A.MultiLineText PLLs_Assigned_To_Names();
         List<Si538xPLLConfig> PLLs_Assigned_To();
         /// <summary>
         /// The int overload checks one PLL; the parameterless form checks any PLL.

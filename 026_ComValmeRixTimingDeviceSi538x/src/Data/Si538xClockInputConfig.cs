@@ -345,7 +345,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			return Helper.PLL_Config(pll_index);
 		}
 
-		public YYL PLLs_Assigned_To_Names()
+		public MultiLineText PLLs_Assigned_To_Names()
 		{
 			return Helper.PLLs_Assigned_To_Names();
 		}

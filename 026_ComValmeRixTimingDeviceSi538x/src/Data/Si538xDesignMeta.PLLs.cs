@@ -118,9 +118,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             // unused PLLs are returned too.
             return from pll in Config.PLLs where configurable_only ? pll.Is_Configurable : true where include_free_run ? true : pll.Is_Used select pll;
         }
-        public A.YYL Assigned_PLL_Names()
+        public A.MultiLineText Assigned_PLL_Names()
         {
-            return new A.YYL(from pll in Assigned_PLLs(true) select pll.Name);
+            return new A.MultiLineText(from pll in Assigned_PLLs(true) select pll.Name);
         }
 
         public List<Si538xPLLConfig> PLLs_Needing_Assignment_To_Output()
@@ -142,10 +142,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             return ret;
         }
 
-        public A.YYL PLL_Names_Needing_Assignment_To_Output()
+        public A.MultiLineText PLL_Names_Needing_Assignment_To_Output()
         {
             List<Si538xPLLConfig> l = PLLs_Needing_Assignment_To_Output();
-            return new A.YYL(from pll in l select pll.Name);
+            return new A.MultiLineText(from pll in l select pll.Name);
         }
         #endregion
 

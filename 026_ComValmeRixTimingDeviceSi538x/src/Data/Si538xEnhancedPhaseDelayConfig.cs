@@ -270,7 +270,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
             SB.GZ("{0} dynamic position add &  enable    {1}", IU_header, Format_Register_Value(LBL + ".R126.DEC_STEP", RegisterValueFormat.Raw, ref dut));
             SB.GZ("{0} dynamic position add num  steps   {1}", IU_header, Format_Register_Value(LBL + ".R126.INC_STEP", RegisterValueFormat.Raw, ref dut));
             SB.GZ();
-            var directions = new YYL();
+            var directions = new MultiLineText();
             // An IncOnly direction lists UP only, and DecOnly lists DOWN only. Any other direction
             // lists both.
             if (delay_tuning.Dynamic.Direction != Si538xEnhancedPhaseDelayForDivider.DynamicDirection.DecOnly) { directions.Add($"{IU_header}.STEPS_DIR.UP"); }

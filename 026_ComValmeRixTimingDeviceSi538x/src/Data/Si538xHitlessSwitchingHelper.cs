@@ -282,7 +282,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
             }
 
             // Check for dual switch functionality
-            YYL switchversaloonlies = new YYL();
+            MultiLineText switchversaloonlies = new MultiLineText();
 
             // An input is flagged when the PLLs using the helper on it include at least one
             // External and at least one Internal switch type.

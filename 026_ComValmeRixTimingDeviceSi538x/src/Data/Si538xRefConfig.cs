@@ -10,7 +10,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     using System.Xml.Serialization;
     using ClockHelpers = global::A.ClockInputHelper;
     using FrequencyRangeList = global::A.FrequencyRangeList;
-    using YYL = global::A.YYL;
+    using MultiLineText = global::A.MultiLineText;
 
     /// <summary>
     /// The configuration of REF
@@ -256,7 +256,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
             return this.Helper.PLL_Config(pll_index);
         }
 
-        public YYL PLLs_Assigned_To_Names()
+        public MultiLineText PLLs_Assigned_To_Names()
         {
             return this.Helper.PLLs_Assigned_To_Names();
         }

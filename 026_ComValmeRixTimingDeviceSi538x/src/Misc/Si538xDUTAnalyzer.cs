@@ -105,12 +105,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             /// <summary>
             /// Issues found, if any 
             /// </summary>
-            public YYL Issues = new YYL();
+            public MultiLineText Issues = new MultiLineText();
 
             /// <summary>
             /// Non-issue notes to bring to attention
             /// </summary>
-            public YYL Notes = new YYL();
+            public MultiLineText Notes = new MultiLineText();
 
             /// <summary>
             /// Directory that all files in this result were saved in

@@ -1,4 +1,4 @@
-using StringList = A.YYL;
+using StringList = A.MultiLineText;
 using EZNumerics = Com.ValmeRix.Timing.Misc.NumberUtils;
 using System; 
 using System.Collections.Generic;

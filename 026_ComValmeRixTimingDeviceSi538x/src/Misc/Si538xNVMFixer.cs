@@ -139,7 +139,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
         {
             OnMessage("Validating OK...");
 
-            YYL error_messages = new YYL();
+            MultiLineText error_messages = new MultiLineText();
 
             foreach (DUTSetting exp in expected_settings)
             {

@@ -158,9 +158,9 @@ namespace A {
 
                 Step_Pct_Actual_Text.Text = Has_Valid_Plan ? Divider.Step_Pct_Actual.ToPctString(default, default, 3) : YUF.ZZ(12038);
 
-                YYL Output_Names = new YYL();
-                YYL Output_Frequencies = new YYL();
-                YYL Stepped_Frequencies = new YYL();
+                MultiLineText Output_Names = new MultiLineText();
+                MultiLineText Output_Frequencies = new MultiLineText();
+                MultiLineText Stepped_Frequencies = new MultiLineText();
                 foreach (Si538xClockOutputConfig Si_Out in Divider.Outputs) {
                     Output_Names.Add(Si_Out.Name);
                     Output_Frequencies.Add(Format_Frequency(Si_Out.Frequency));

@@ -14,7 +14,7 @@ using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Misc;
 using ReportBuilder = System.Text.StringBuilder;
-using ApplicationList = A.YYL;
+using ApplicationList = A.MultiLineText;
 
 
 namespace Com.ValmeRix.Timing.Device.Si512x.FrequencyPlan

@@ -780,7 +780,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 
         //-------------------------------------------------------------------------------------------------------------------
         //-------------------------------------------------------------------------------------------------------------------
-        protected void Validate_Exact_MAXAB(A.YYL errors)
+        protected void Validate_Exact_MAXAB(A.MultiLineText errors)
         {
             RationalFraction fm = RationalFraction.HZ(Solution.Fvco, Solution.Fpfdi);
             // An error is only added when a fixed grade M_Inner is present. Without fixed grade
@@ -936,15 +936,15 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
         internal void Solve_Or_Throw(bool is_compostition_solver)
         {
             Do_Solve(is_compostition_solver);
-            var errors = new A.YYL();
+            var errors = new A.MultiLineText();
             Do_Validate(errors);
             if (errors.Count > 0)
                 throw new FrequencyPlanUnrealizableException("Invalid clock combination", errors);
         }
 
         // The checks of a composed solver's plan, added to the composing solver's list.
-        internal void Validate(A.YYL errors) { Do_Validate(errors); }
-        internal void Validate_Solution_FpfdPLLGroups(A.YYL errors) { Do_Validate(errors); }
+        internal void Validate(A.MultiLineText errors) { Do_Validate(errors); }
+        internal void Validate_Solution_FpfdPLLGroups(A.MultiLineText errors) { Do_Validate(errors); }
 
         // Names the solvers use: one megahertz, and the debug messages' prefix (the solver's name).
         protected const double MHz = 1e6;

@@ -11,7 +11,7 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
-using ErrorList = A.YYL;
+using ErrorList = A.MultiLineText;
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 	[Serializable]
 	public class Si5341FreqPlanSolver : Si538xMultiNFreqPlanSolver {

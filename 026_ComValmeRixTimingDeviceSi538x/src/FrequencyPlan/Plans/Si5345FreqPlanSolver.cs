@@ -9,7 +9,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
-using Lister = A.YYL;
+using Lister = A.MultiLineText;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 {   

@@ -1,6 +1,6 @@
 #region
 
-using StrList = A.YYL;
+using StrList = A.MultiLineText;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -128,7 +128,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 	
 	protected 
 	override 
-	void Do_Validate(YYL 
+	void Do_Validate(MultiLineText 
 			errors)
 	{
 		Validate_Exact_MAXAB(errors);

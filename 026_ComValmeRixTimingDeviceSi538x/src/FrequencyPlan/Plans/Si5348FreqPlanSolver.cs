@@ -10,7 +10,7 @@ using Com.ValmeRix.Timing.Device.Si538x;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.Data;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
-using ValidationErrors = A.YYL;
+using ValidationErrors = A.MultiLineText;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 {

@@ -81,7 +81,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 			return new Si5380FreqPlan(Design);
 		}
 
-		protected override void Do_Validate(YYL errors)
+		protected override void Do_Validate(MultiLineText errors)
 		{
 			base.Do_Validate(errors);
 

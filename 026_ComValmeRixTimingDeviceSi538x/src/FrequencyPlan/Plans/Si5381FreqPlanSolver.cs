@@ -8,7 +8,7 @@ using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
-using YYL = global::A.YYL;
+using MultiLineText = global::A.MultiLineText;
 using Si5347_Solver_47 = Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans.Si5347FreqPlanSolver;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
@@ -210,7 +210,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans {
 			return res;
 		}
 
-		protected override void Do_Validate(YYL errors) {
+		protected override void Do_Validate(MultiLineText errors) {
 			Validate_Exact_MAXAB(errors);
 			if (Planner_47 != null) { Planner_47.Validate_Solution_FpfdPLLGroups(errors); }
 			Planner_PLL_B.Validate_Solution_FpfdPLLGroups(errors);

@@ -88,9 +88,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.Divider
       if (hasOutputs)
       {
         this.stepPctActualText.Text = hasValidPlan ? this.divider.Step_Pct_Actual.ToPctString(max_decimal_places: 5) : YFK.ZZ(5940);
-        YYL names = new YYL();
-        YYL frequencies = new YYL();
-        YYL stepFrequencies = new YYL();
+        MultiLineText names = new MultiLineText();
+        MultiLineText frequencies = new MultiLineText();
+        MultiLineText stepFrequencies = new MultiLineText();
         foreach (Si55xxOutputConfig outputConfig in this.divider.Outputs)
         {
           ((PelsaRel<string>) names).Add(new string[1]{((ClockConfig) outputConfig).Name});

@@ -247,7 +247,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.OutputSkew {
                     TB_Actual.Text = Delay_Dynamic.Actual_Formatted;
                 }
                 else {
-                    A.YYL actual_strings = new YYL(), offset_strings = new YYL();
+                    A.MultiLineText actual_strings = new MultiLineText(), offset_strings = new MultiLineText();
                     actual_strings.Add(Delay_Static.Actual_Formatted);
                     offset_strings.Add(Output.JESD204.Sysref_Offset_From_DCLK_Formatted);
                     TB_Actual.Text = A.QGL.LZ(actual_strings, Environment.NewLine);

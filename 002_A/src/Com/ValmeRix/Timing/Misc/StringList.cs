@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Misc
         public string ToCommaList(string separator = ", ") { return string.Join(separator, this); }
         public string To_Delimited(string separator) { return string.Join(separator, this); }
         public void Add_Items(IEnumerable<string> items) { AddRange(items); }
-        /// <summary>Adds each item's text (A.YYL's name for the same job).</summary>
+        /// <summary>Adds each item's text (A.MultiLineText's name for the same job).</summary>
         public void AA(System.Collections.IEnumerable items)
         {
             if (items is string text) { Add(text); return; }

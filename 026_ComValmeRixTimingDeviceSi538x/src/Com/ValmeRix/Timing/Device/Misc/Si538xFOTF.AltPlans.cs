@@ -169,8 +169,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
             list.AddRange(Enumerable.Select<Si538xFOTF.AltPlan, Si538xDesign>(plans, Si538xFOTF.c.PZ ?? (Si538xFOTF.c.PZ = new Func<Si538xFOTF.AltPlan, Si538xDesign>(Si538xFOTF.c.WZ.VA))));
             List<Si538xDesign> si538xDesigns = list;
             DesignComparer.CompareResult compareResult = DesignComparer.Compare(si538xDesigns);
-            YYL registerTable = new YYL(new string[] { A.XDF.ZZ(112309), A.XDF.ZZ(112324) });
-            YYL settingTable = new YYL(new string[] { A.XDF.ZZ(112333), A.XDF.ZZ(112324) });
+            MultiLineText registerTable = new MultiLineText(new string[] { A.XDF.ZZ(112309), A.XDF.ZZ(112324) });
+            MultiLineText settingTable = new MultiLineText(new string[] { A.XDF.ZZ(112333), A.XDF.ZZ(112324) });
             // Adds one header column per alternate plan after the two fixed columns, so the column
             // count matches the comparison values.
             foreach (Si538xFOTF.AltPlan plan in plans)
@@ -198,7 +198,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                     eLL.BA(A.XDF.ZZ(112476), new object[0]);
                     foreach (RegisterScriptWrite list11 in list1)
                     {
-                        YYL yYL = new YYL();
+                        MultiLineText yYL = new MultiLineText();
                         yYL.WA(A.XDF.ZZ(108674), new object[] { list11.WZ });
                         foreach (Si538xDesign si538xDesign in si538xDesigns)
                         {
@@ -210,7 +210,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 eLL.BA(A.XDF.ZZ(112525), new object[0]);
                 foreach (DesignComparer.RegisterInfo registerInfo in Enumerable.Where<DesignComparer.RegisterInfo>(compareResult.Registers, Si538xFOTF.c.XZ ?? (Si538xFOTF.c.XZ = new Func<DesignComparer.RegisterInfo, bool>(Si538xFOTF.c.WZ.WF))))
                 {
-                    YYL yYL1 = new YYL();
+                    MultiLineText yYL1 = new MultiLineText();
                     yYL1.WA(A.XDF.ZZ(108674), new object[] { registerInfo.Address });
                     foreach (byte? value in registerInfo.Values)
                     {
@@ -221,7 +221,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 eLL.BA(A.XDF.ZZ(112568), new object[0]);
                 foreach (RegisterScriptWrite registerOnlySetting in this.Get_Variable_Settings(this.Base_Design, target, compareResult.Settings))
                 {
-                    YYL yYL2 = new YYL();
+                    MultiLineText yYL2 = new MultiLineText();
                     yYL2.WA(A.XDF.ZZ(108674), new object[] { registerOnlySetting.WZ });
                     foreach (Si538xDesign si538xDesign1 in si538xDesigns)
                     {
@@ -265,7 +265,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 eLL.BA(A.XDF.ZZ(112525), new object[0]);
                 foreach (DesignComparer.RegisterInfo registerInfo1 in Enumerable.Where<DesignComparer.RegisterInfo>(compareResult.Registers, Si538xFOTF.c.VZ ?? (Si538xFOTF.c.VZ = new Func<DesignComparer.RegisterInfo, bool>(Si538xFOTF.c.WZ.ZF))))
                 {
-                    YYL yYL3 = new YYL();
+                    MultiLineText yYL3 = new MultiLineText();
                     yYL3.WA(A.XDF.ZZ(108674), new object[] { registerInfo1.Address });
                     yYL3.WA(A.XDF.ZZ(108689), new object[] { registerInfo1.Values[i] });
                     if (target.Type == Si538xFOTF.EditTargetType.DSPLL)
@@ -316,7 +316,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             // column then follows the same base-then-plans order.
             foreach (DesignComparer.SettingInfo settingInfo in Enumerable.Where<DesignComparer.SettingInfo>(compareResult.Settings, Si538xFOTF.c.NZ ?? (Si538xFOTF.c.NZ = new Func<DesignComparer.SettingInfo, bool>(Si538xFOTF.c.WZ.AF))))
             {
-                YYL yYL4 = new YYL();
+                MultiLineText yYL4 = new MultiLineText();
                 string str5 = this.Base_Design.Reg_Map.Customer_Display_Name(this.Base_Design.Part_ID, settingInfo.Name);
                 yYL4.Add(new string[] { str5 });
                 foreach (ulong? nullable1 in settingInfo.Values)

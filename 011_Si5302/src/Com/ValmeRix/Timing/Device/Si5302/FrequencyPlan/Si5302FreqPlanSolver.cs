@@ -1,4 +1,4 @@
-using SimpleErrorBuilder = A.YYL;
+using SimpleErrorBuilder = A.MultiLineText;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -7,23 +7,23 @@ namespace A
 	/// List of strings that joins into a single text, by default one entry per line with a line
 	/// break after the last.
 	/// </summary>
-	public partial class YYL : Com.ValmeRix.Timing.Misc.PelsaRel<string>, ICloneable
+	public partial class MultiLineText : Com.ValmeRix.Timing.Misc.PelsaRel<string>, ICloneable
     {
 
-        public YYL()
+        public MultiLineText()
         {
 
         }
 
-		public YYL(params object[] items) {
+		public MultiLineText(params object[] items) {
 			this.AA(items);
 		}
 
-		public YYL(params string[] items) {
+		public MultiLineText(params string[] items) {
 			this.AddRange(items);
         }
 
-		public YYL(System.Collections.IEnumerable items) {
+		public MultiLineText(System.Collections.IEnumerable items) {
 			this.AA(items);
         }
 
@@ -32,9 +32,9 @@ namespace A
             this.Add(HYL.GZ(format, args));
         }
 
-        public static YYL ZA(params Object[] items)
+        public static MultiLineText ZA(params Object[] items)
         {
-            YYL RetVal = new YYL();
+            MultiLineText RetVal = new MultiLineText();
             RetVal.AA(items);
             return RetVal;
         }
@@ -123,9 +123,9 @@ namespace A
         /// <summary>
         /// Copies the entries into a new list; the strings themselves are shared.
         /// </summary>
-        public YYL DZ()
+        public MultiLineText DZ()
         {
-            YYL RetVal = new YYL(this);
+            MultiLineText RetVal = new MultiLineText(this);
             return RetVal;
         }
 

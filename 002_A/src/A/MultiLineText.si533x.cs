@@ -1,11 +1,11 @@
 namespace A
 {
-	public partial class YYL
+	public partial class MultiLineText
 	{
 		/// <summary>A StringList (the readable list of lines) taken as the same lines.</summary>
-		public static implicit operator YYL(Com.ValmeRix.Timing.Misc.StringList list)
+		public static implicit operator MultiLineText(Com.ValmeRix.Timing.Misc.StringList list)
 		{
-			return list == null ? null : new YYL(list.ToArray());
+			return list == null ? null : new MultiLineText(list.ToArray());
 		}
 
 		/// <summary>Adds a formatted line (an error of a check list).</summary>

@@ -1,6 +1,6 @@
 namespace A
 {
-	public partial class YYL
+	public partial class MultiLineText
 	{
 		/// <summary>The entries joined with separator, or the empty text (BZ) when there are none.</summary>
 		public string ToXstrings(string separator) { return AZ(separator); }
