@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Free.Misc;
+using Com.ValmeRix.Timing.Misc;
 
 namespace A {
     public class MessageEventArgs : EventArgs,MC {
@@ -116,7 +117,7 @@ namespace A {
                     worker.Abort();
                     aborted = true;
                 } catch(Exception exception) {
-                    YH.I(LN.H(0x811A),exception.Message);
+                    Log.I(LN.H(0x811A),exception.Message);
                 }
             }
             if(!aborted) {
@@ -195,9 +196,9 @@ namespace A {
                 if(run != null)
                     run();
             } catch(ThreadAbortException) {
-                YH.O(LN.H(0x81BB),task);
+                Log.O(LN.H(0x81BB),task);
             } catch(Exception exception) {
-                YH.P(exception,LN.H(0x81FA),task);
+                Log.P(exception,LN.H(0x81FA),task);
                 task.State = TaskState.Failed;
                 Running_Task = null;
                 RemoveFirst();
@@ -221,7 +222,7 @@ namespace A {
                 task.Post();
                 task.State = TaskState.Completed;
             } catch(Exception exception) {
-                YH.P(exception,LN.H(0x8339),task);
+                Log.P(exception,LN.H(0x8339),task);
                 task.State = TaskState.Failed;
             }
             Running_Task = null;

@@ -181,7 +181,7 @@ namespace A
         private void OnParserError(QW parser, UW args)
         {
             Errors.Add(args.H);
-            YH.I(args.H);
+            Log.I(args.H);
         }
 
         /// <summary>

@@ -854,7 +854,7 @@ namespace A {
 			this.Filename = filename;
 		}
 		public void O() {
-			YH.O(LN.H(27157), new object[] {
+			Log.O(LN.H(27157), new object[] {
 				this.Filename
 			} );
 			// The baseline is taken before polling starts, so a file already present raises no
@@ -912,7 +912,7 @@ namespace A {
 						this.J( ChangeKind.H );
 					}
 				} catch ( Exception X ) {
-					YH.P(X, LN.H(27223), new object[] {
+					Log.P(X, LN.H(27223), new object[] {
 						this.Filename
 					} );
 				}

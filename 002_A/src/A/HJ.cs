@@ -48,7 +48,7 @@ namespace A
                 // of each kind of rejection and the current candidate.
                 if (++iterations % 100000 == 0)
                 {
-                    YH.O(LN.H(27296), new object[]
+                    Log.O(LN.H(27296), new object[]
                     {
                         iterations,
                         lowerRejects,

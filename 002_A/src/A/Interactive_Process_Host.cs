@@ -110,7 +110,7 @@ namespace A
 										                           	try
 										                           	{d.Add(new FileInfo(x.Location).DirectoryName);}
 										                           	catch(Exception e)
-										                           	{YH.P(e,LN.H(14352),x);}
+										                           	{Log.P(e,LN.H(14352),x);}
 										                           } } ;
 										a ( Assembly.GetEntryAssembly() );
 										a ( Assembly.GetExecutingAssembly() );
@@ -178,7 +178,7 @@ namespace A
 																	}
 																	catch(Exception x)
 																	{
-																		YH.P(x,LN.H(14566));
+																		Log.P(x,LN.H(14566));
 																		Unavailable_Reason = LN.H(14645)+Source_Dir+LN.H(14099)+QB.YX(x);
 																	}
 																}
@@ -189,7 +189,7 @@ namespace A
 
 
 
-		    						YH.O(LN.H(13287),Worker.StartInfo.FileName,Worker.StartInfo.Arguments);
+		    						Log.O(LN.H(13287),Worker.StartInfo.FileName,Worker.StartInfo.Arguments);
 
 
 
@@ -205,7 +205,7 @@ namespace A
 
 
 									Wait_Until_Ready();
-									YH.O(LN.H(13334));
+									Log.O(LN.H(13334));
 
 									On_Ready?.Invoke();
 
@@ -213,7 +213,7 @@ namespace A
 								}
 								catch (Exception e)
 								{
-									YH.P(e,LN.H(13353));
+									Log.P(e,LN.H(13353));
 									{Unavailable_Reason = LN.H(13422)+QB.YX(e);}
 	    							throw new Exception(Unavailable_Reason);
 								}
@@ -264,7 +264,7 @@ namespace A
 				{
 					if (Worker!=null)
 					{	
-						YH.O(LN.H(13665));
+						Log.O(LN.H(13665));
 						try
 						{
 							Worker.Kill();
@@ -272,9 +272,9 @@ namespace A
 
 							Release();
 							
-							YH.O(LN.H(13750));
+							Log.O(LN.H(13750));
 						}
-						catch(Exception z) {YH.O(LN.H(13773)+QB.YX(z));Release();}
+						catch(Exception z) {Log.O(LN.H(13773)+QB.YX(z));Release();}
 					}
 
 					Disposed = true;
@@ -297,7 +297,7 @@ namespace A
 			}
 			catch(Exception w)
 			{
-				YH.P(w,LN.H(13800));
+				Log.P(w,LN.H(13800));
 			}
 
 			Worker	= null;
@@ -322,13 +322,13 @@ namespace A
 		{
 			try
 			{
-				YH.O(LN.H(13893)+s);
+				Log.O(LN.H(13893)+s);
 
 				return a();
 			}
 			catch(PythonTimeoutException x)
 			{
-				YH.O(LN.H(13918)+s);
+				Log.O(LN.H(13918)+s);
 
 
 				try
@@ -337,7 +337,7 @@ namespace A
 				}
 				catch(Exception e)
 				{
-					YH.I(LN.H(14035)+QB.YX(e));
+					Log.I(LN.H(14035)+QB.YX(e));
 				}
 
 				throw new Exception( LN.H(14070) + s + LN.H(14099) + x.Message );

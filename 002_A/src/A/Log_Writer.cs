@@ -1,5 +1,6 @@
 using System;
 using Com.ValmeRix.Timing.Logging;
+using Com.ValmeRix.Timing.Misc;
 
 namespace A {
 	public static class Log_Writer {
@@ -20,7 +21,7 @@ namespace A {
 
 		public static void WriteLine(LogLevel level, string message, params object[] args) {
 			
-			YH.L(level, message, args);
+			Log.L(level, message, args);
 
 			var handler = Log_Writer.Message_Logged;
 			if (handler != null) {

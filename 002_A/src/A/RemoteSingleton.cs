@@ -11,6 +11,7 @@ using System.Runtime.Remoting.Channels.Ipc;
 using System.Runtime.CompilerServices;
 using System.Runtime.Remoting.Messaging;
 using System.Security.Principal;
+using Com.ValmeRix.Timing.Misc;
 
 namespace A {
     // T must be derived from MarshalByRefObject
@@ -96,7 +97,7 @@ namespace A {
 
                     // We are now the server
                     Info.J = true;
-                    YH.O("Server:  We are the id-{0} singleton server (Instance() created)", typeof(T));
+                    Log.O("Server:  We are the id-{0} singleton server (Instance() created)", typeof(T));
 
                     // Create the properties we need to configure the channel
                     var values = new Hashtable();
@@ -122,7 +123,7 @@ namespace A {
 
                     // Set the values that the client needs to create its own channel
                     Info.J = false;
-                    YH.O("Server:  We are the id-{0} singleton client (Instance() obtained)", typeof(T));
+                    Log.O("Server:  We are the id-{0} singleton client (Instance() obtained)", typeof(T));
 
                     var values = new Hashtable();
                     values["portName"] = Guid.NewGuid().ToString(); // Use a random channel name on the clients so that they have their own channels to avoid confusion

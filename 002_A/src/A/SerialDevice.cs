@@ -1,3 +1,5 @@
+using Com.ValmeRix.Timing.Misc;
+
 namespace A {
     using System.Collections.Generic;
     using System.Diagnostics;
@@ -141,7 +143,7 @@ namespace A {
                             SerialDevice.Refresh();
                         }
                         catch (Exception ex) {
-                            YH.P(ex, "AA!", new object[0]);
+                            Log.P(ex, "AA!", new object[0]);
                         }
                     }
                 }

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
 using A;
+using Com.ValmeRix.Timing.Misc;
 
 #endregion
 
@@ -266,14 +267,14 @@ namespace A
       catch(Exception t_Exc)
         {
         // Do not need to handle this, it is caught and logged in the outer exception handler.
-        YH.P(t_Exc,"Error saving '{0}' to file '{1}'", Description_For_Serialization, Filename);
+        Log.P(t_Exc,"Error saving '{0}' to file '{1}'", Description_For_Serialization, Filename);
 
         // Rethrowing with throw t_Exc resets the stack trace to this line.
         throw t_Exc;
         }
       finally
         {
-        YH.O("Time elapsed: {0} to save setup: {1}", watch.Elapsed, Description_For_Serialization);
+        Log.O("Time elapsed: {0} to save setup: {1}", watch.Elapsed, Description_For_Serialization);
         }
       }
 
@@ -359,7 +360,7 @@ namespace A
         }
       catch (Exception t_Exc)
         {
-        YH.P(t_Exc, LN.H(49103));
+        Log.P(t_Exc, LN.H(49103));
 
         // Any read or decrypt failure is logged and rethrown as a SerializationException; the
         // cause is passed only as formatted text.
@@ -418,7 +419,7 @@ namespace A
           }
         finally
           {
-          YH.O("Fields Time elapsed: {0} to load setup: {1}", watch.Elapsed, Description_For_Serialization);
+          Log.O("Fields Time elapsed: {0} to load setup: {1}", watch.Elapsed, Description_For_Serialization);
           }
         }
 
@@ -509,7 +510,7 @@ namespace A
         }
       catch (Exception t_Exc)
         {
-        YH.P(t_Exc, LN.H(49103));
+        Log.P(t_Exc, LN.H(49103));
 
         throw new SerializationException(GZ.J(LN.H(49152), new object[]{ Description_For_Serialization, Filename, QB.YX(t_Exc) }));
         }
@@ -581,7 +582,7 @@ namespace A
         }
       catch(Exception t_Exception)
         {
-        YH.P(t_Exception, "Error generating XmlSerialization wrapper.");
+        Log.P(t_Exception, "Error generating XmlSerialization wrapper.");
 
         throw t_Exception;
         }
@@ -608,7 +609,7 @@ namespace A
         }
       catch(Exception t_Exception)
         {
-        YH.P(t_Exception, "Error writing XML data for '{0}'",Description_For_Serialization);
+        Log.P(t_Exception, "Error writing XML data for '{0}'",Description_For_Serialization);
 
         throw t_Exception;
         }
@@ -625,7 +626,7 @@ namespace A
       bool ret = Ignore_Restore_Error && Regex.IsMatch(t_Exc.Message, "Error restoring object", RegexOptions.IgnoreCase);
       if(ret)
         {
-        YH.P(t_Exc, "Error restoring '{0}'", Description_For_Serialization);
+        Log.P(t_Exc, "Error restoring '{0}'", Description_For_Serialization);
         }
       return ret;
       }
@@ -639,7 +640,7 @@ namespace A
 
     private Type[] Find_Exported_Types()
       {
-      YH.O("Serialization_Helper.Find_Exported_Types() : Searching for exported inner classes for '{0}'.", typeof(T).FullName);
+      Log.O("Serialization_Helper.Find_Exported_Types() : Searching for exported inner classes for '{0}'.", typeof(T).FullName);
 
       List<Type> Holder = new List<Type>();
 
@@ -689,16 +690,16 @@ namespace A
           }
         catch(Exception t_Exc)
           {
-          YH.F("Serialization_Helper.Find_Exported_Types() : Exception in assembly '{0}': {1}", the_assembly.FullName, t_Exc.Message);
+          Log.F("Serialization_Helper.Find_Exported_Types() : Exception in assembly '{0}': {1}", the_assembly.FullName, t_Exc.Message);
           // A bad assembly is logged and skipped, so one load failure does not stop the search;
           // loader exceptions hold the real causes.
           if (t_Exc is ReflectionTypeLoadException)
             {
             Exception[] UER = (t_Exc as ReflectionTypeLoadException).LoaderExceptions;
-            YH.F("Serialization_Helper.Find_Exported_Types() : Loader exceptions: ");
+            Log.F("Serialization_Helper.Find_Exported_Types() : Loader exceptions: ");
             foreach (Exception e in UER)
               {
-              YH.F(e);
+              Log.F(e);
               }
             }
           }

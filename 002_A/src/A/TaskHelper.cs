@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Com.ValmeRix.Timing.Misc;
 
 namespace A
 {
@@ -39,7 +40,7 @@ namespace A
         /// <summary>
         /// Runs the action on a pool thread and reports failure through the return value instead of
         /// throwing: null on success, otherwise the caught exception after it has been passed to
-        /// YH.P with the message.
+        /// Log.P with the message.
         /// </summary>
         public static async Task<Exception> RunSafeAsync(string message, Action action)
         {
@@ -50,7 +51,7 @@ namespace A
             }
             catch (Exception ex)
             {
-                YH.P(ex, message);
+                Log.P(ex, message);
                 return ex;
             }
         }

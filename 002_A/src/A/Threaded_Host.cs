@@ -42,7 +42,7 @@ namespace A
 		{
 			Dir	= d;
 
-			YH.O(LN.H(12346),d);
+			Log.O(LN.H(12346),d);
 
 			// In in-process mode, FG.EX being set is treated as a fatal condition before anything
 			// is loaded.
@@ -103,7 +103,7 @@ namespace A
 				try
 				{
 
-					YH.O(LN.H(12781),s);
+					Log.O(LN.H(12781),s);
 					Time_Last_Used = DateTime.UtcNow;
 
 
@@ -157,18 +157,18 @@ namespace A
 					// Clearing Pending stops a call that has not yet been picked up from running
 					// after its caller has given up.
 					Pending	= null;
-					YH.P(e);
+					Log.P(e);
 					throw e;
 				}
 				catch(Exception e)
 				{
 					Pending	= null;
-					YH.P(e);
+					Log.P(e);
 					throw Wrap(e);
 				}
 				finally
 				{
-					YH.O(LN.H(12867),s);
+					Log.O(LN.H(12867),s);
 				}
 			}
 
@@ -190,7 +190,7 @@ namespace A
 		#region cross process
 		private void Worker_Loop()
 		{
-			YH.O(LN.H(12921));
+			Log.O(LN.H(12921));
 
 			// The thread never ends; it is a background thread, so it does not keep the process
 			// alive after work is finished.
@@ -199,7 +199,7 @@ namespace A
 				var p = Interlocked.Exchange(ref Pending, null);
 				if (p!=null)
 				{
-					YH.O(LN.H(12978));
+					Log.O(LN.H(12978));
 					p();
 				}
 			
