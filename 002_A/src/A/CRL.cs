@@ -768,20 +768,20 @@ namespace A
                 throw new Exception(QGL.LZ(task.Result.LZ, "\n"));
         }
 
-        public static void ConvertFile(NWL.Format inputFormat, string inputFile, NWL.Format outputFormat, string outputFile)
+        public static void ConvertFile(FirmwareImage.Format inputFormat, string inputFile, FirmwareImage.Format outputFormat, string outputFile)
         {
             Run(inputFile, "--format=" + FormatName(inputFormat), "--output", outputFile, "--format=" + FormatName(outputFormat));
         }
 
-        public static string FormatName(NWL.Format format)
+        public static string FormatName(FirmwareImage.Format format)
         {
             switch (format)
             {
-                case NWL.Format.HexDump: return "hex";
-                case NWL.Format.IntelHex: return "intel";
-                case NWL.Format.SRecord: return "srecord";
-                case NWL.Format.Binary: return "binary";
-                case NWL.Format.Cosmac: return "cosmac";
+                case FirmwareImage.Format.HexDump: return "hex";
+                case FirmwareImage.Format.IntelHex: return "intel";
+                case FirmwareImage.Format.SRecord: return "srecord";
+                case FirmwareImage.Format.Binary: return "binary";
+                case FirmwareImage.Format.Cosmac: return "cosmac";
                 default:
                     throw new AGL("{0} not supported", new object[] { format });
             }

@@ -1016,15 +1016,15 @@ namespace A
             }
         }
 
-        public static void ConvertImage(ProcessorID processor, String inputPath, NWL.Format format, String outputPath) {
+        public static void ConvertImage(ProcessorID processor, String inputPath, FirmwareImage.Format format, String outputPath) {
             String binaryPath = "";
             try {
                 // A temporary file is used only when a non-binary format must be produced by a
                 // second conversion step. GetTempFileName creates that file at once.
-                binaryPath = format == NWL.Format.Binary ? outputPath : System.IO.Path.GetTempFileName();
+                binaryPath = format == FirmwareImage.Format.Binary ? outputPath : System.IO.Path.GetTempFileName();
                 ConvertImage(processor, inputPath, binaryPath);
-                if (format != NWL.Format.Binary) {
-                    GFL.ZZ(NWL.Format.Binary, binaryPath, format, outputPath);
+                if (format != FirmwareImage.Format.Binary) {
+                    GFL.ZZ(FirmwareImage.Format.Binary, binaryPath, format, outputPath);
                 }
             } finally {
                 // Only the temporary intermediate is deleted. The requested output file is never
@@ -1035,12 +1035,12 @@ namespace A
             }
         }
 
-        public static void ConvertImage(ProcessorID processor, NWL image, NWL.Format format, String outputPath) {
+        public static void ConvertImage(ProcessorID processor, FirmwareImage image, FirmwareImage.Format format, String outputPath) {
             String hexPath = System.IO.Path.GetTempFileName();
             try {
                 // The image is first written as Intel hex, because the tool path above takes a
                 // file as input. The hex file is always deleted afterwards.
-                image.DZ(NWL.Format.IntelHex, hexPath);
+                image.DZ(FirmwareImage.Format.IntelHex, hexPath);
                 ConvertImage(processor, hexPath, format, outputPath);
             } finally {
                 WKL.GZ(hexPath, true);

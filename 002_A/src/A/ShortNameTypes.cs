@@ -3,7 +3,7 @@ global using MAL = A.INotifyingObject;
 global using OL = A.INotifyingObject;
 // The parts' files name these without importing A.
 global using MGL = A.MGL;
-global using NWL = A.NWL;
+global using FirmwareImage = A.FirmwareImage;
 global using XRL = A.XRL;
 
 using System;

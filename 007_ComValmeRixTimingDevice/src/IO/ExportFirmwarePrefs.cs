@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Device.IO
         {
             Contents = FlashContents.Both;
             Type = FirmwareExportType.BootRecord;
-            Format = NWL.Format.Nuvoton_Intel_HEX;
+            Format = FirmwareImage.Format.Nuvoton_Intel_HEX;
         }
 
         public static readonly string Project_File_Key = LN.ZZ(16995);
@@ -31,9 +31,9 @@ namespace Com.ValmeRix.Timing.Device.IO
         /// These static key fields are never assigned. The properties use their keys directly.
         /// </summary>
         public static string Format_Key;
-        public NWL.Format Format
+        public FirmwareImage.Format Format
         {
-            get { return SLZ<NWL.Format>(LN.ZZ(17978)); }
+            get { return SLZ<FirmwareImage.Format>(LN.ZZ(17978)); }
             set { TLZ(LN.ZZ(17978), value); }
         }
 

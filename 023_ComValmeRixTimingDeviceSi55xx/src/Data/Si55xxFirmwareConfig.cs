@@ -88,11 +88,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
       }
     }
 
-    public List<NWL.Block> Firmware_Custom
+    public List<FirmwareImage.Block> Firmware_Custom
     {
       get
       {
-        return SLZ<List<NWL.Block>>(Si55xxFirmwareConfig.Firmware_Custom_Key);
+        return SLZ<List<FirmwareImage.Block>>(Si55xxFirmwareConfig.Firmware_Custom_Key);
       }
       set
       {
@@ -124,7 +124,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
     public void Clear_Custom_Firmware()
     {
-      Firmware_Custom = (List<NWL.Block>) null;
+      Firmware_Custom = (List<FirmwareImage.Block>) null;
       Firmware_Custom_Release = (Si55xxFirmwareSpecification) null;
     }
 
@@ -134,7 +134,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
     /// </summary>
     public void Set_Custom_Firmware(string standalone_hexfile)
     {
-      NWL nwl = new NWL(standalone_hexfile);
+      FirmwareImage nwl = new FirmwareImage(standalone_hexfile);
       Firmware_Custom_Release = new Si55xxFirmwareSpecification(nwl);
       Firmware_Custom = nwl.ZZ;
     }
@@ -147,7 +147,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
       // look the same to every later reader.
       if (Firmware_Custom == null || Firmware_Custom.Count != 0)
         return;
-      Firmware_Custom = (List<NWL.Block>) null;
+      Firmware_Custom = (List<FirmwareImage.Block>) null;
     }
 
     protected virtual void Set_Defaults()

@@ -1,5 +1,5 @@
 using System;
-using HexImage = A.NWL;
+using HexImage = A.FirmwareImage;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 {

@@ -8,7 +8,7 @@ using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.IO;
 using Com.ValmeRix.Timing.Device.Si55xx.Misc;
 using Com.ValmeRix.Timing.Misc;
-using HexImage = A.NWL;
+using HexImage = A.FirmwareImage;
 
 namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 {

@@ -76,7 +76,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
 		/// <summary>
 		/// Building from this source is not supported and always throws.
 		/// </summary>
-		public Si55xxFirmwareSpecification(NWL firmware)
+		public Si55xxFirmwareSpecification(FirmwareImage firmware)
 		{
 			throw new NotSupportedException();
 		}

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
-using Si538xFlashBuilder = A.NWL;
+using Si538xFlashBuilder = A.FirmwareImage;
 using WriteCommand = A.RegisterScriptWrite;
 
 

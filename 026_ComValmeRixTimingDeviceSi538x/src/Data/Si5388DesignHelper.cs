@@ -5,7 +5,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core;
-using Si538xFlashBuilder = A.NWL;
+using Si538xFlashBuilder = A.FirmwareImage;
 using WriteCommand = A.RegisterScriptWrite;
 
 

@@ -1,4 +1,4 @@
-using HexFile = A.NWL;
+using HexFile = A.FirmwareImage;
 using WriteCommand = A.RegisterScriptWrite;
 using ScriptCommand = A.RegisterScriptItem;
 using Com.ValmeRix.Timing.Device.Data;
@@ -164,7 +164,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         /// Gets the firmware image from the embedded release.
         /// </summary>
         /// <param name="fw_spec">Firmware specification.</param>
-        /// <returns>NWL.</returns>
+        /// <returns>FirmwareImage.</returns>
         public HexFile Firmware_Embedded(Si538xFirmwareSpecification fw_spec)
         {
             return FileToNWL(Firmware_Resource_Filename(fw_spec));

@@ -1,4 +1,4 @@
-using HexFile = A.NWL;
+using HexFile = A.FirmwareImage;
 using System;
 using System.Collections.Generic;
 using Com.ValmeRix.Timing.Misc;

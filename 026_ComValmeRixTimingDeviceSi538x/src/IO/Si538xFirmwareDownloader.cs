@@ -1,4 +1,4 @@
-using Bin = A.NWL;
+using Bin = A.FirmwareImage;
 using BinUtils = A.GFL;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System;

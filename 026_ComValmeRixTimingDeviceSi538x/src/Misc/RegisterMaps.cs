@@ -1,6 +1,6 @@
 using System.IO;
 using Com.ValmeRix.Timing.Device.Misc;
-using HexFile = A.NWL;
+using HexFile = A.FirmwareImage;
 
 namespace Com.ValmeRix.Timing.Device.Si538x
 {

@@ -8,7 +8,7 @@ using Com.ValmeRix.Timing.Device.Si538x.Data;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Misc
 {
-	using Firmware = global::A.NWL;
+	using Firmware = global::A.FirmwareImage;
 	
 	[Serializable]
 	public class Si538xFirmwareRelease: Si538xFirmwareSpecification

@@ -1,5 +1,5 @@
 using TimeUtils = Com.ValmeRix.Timing.Misc.GeneratedFileInfo;
-using EpromImage = A.NWL;
+using EpromImage = A.FirmwareImage;
 using EpromRecord = Com.ValmeRix.Timing.Misc.RegisterData;
 using MathNet.Numerics;
 using System;

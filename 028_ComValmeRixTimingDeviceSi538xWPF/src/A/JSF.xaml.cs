@@ -28,7 +28,7 @@ namespace A {
             //  public properties
             //
 
-            public NWL Script;
+            public FirmwareImage Script;
             public byte[] BootRecord;
             public Si538xDesign Design;
             public string Hash;
@@ -39,7 +39,7 @@ namespace A {
             public bool IsSelected { get { return (Script != null) || (BootRecord != null); } }
 
             // The field programmer's firmware download panel's names for the same selection.
-            public NWL Firmware_Data { get { return Script; } }
+            public FirmwareImage Firmware_Data { get { return Script; } }
             public byte[] Boot_Record_Data { get { return BootRecord; } }
             public bool Has_File { get { return IsSelected; } }
             public string Checksum { get { return Hash; } }
@@ -224,7 +224,7 @@ namespace A {
                         // A failed rule check leaves Script null, so IsSelected stays false and
                         // nothing can be programmed from a design that fails its checks.
                         if (!await DRC.Update_With_DRC(D, true)) { break; }
-                        Selection.Script = await Task.Run<NWL>(() => D.FW.Gen_Custom_Firmware(FlashContents.Both));
+                        Selection.Script = await Task.Run<FirmwareImage>(() => D.FW.Gen_Custom_Firmware(FlashContents.Both));
                     } catch (Exception ex) { DRC.Update_With_Error(IBL.XZ(ex)); }
                     break;
 
@@ -243,7 +243,7 @@ namespace A {
                     }
                         
                     try {
-                        NWL Script = new NWL(Prefs.Firmware_File);
+                        FirmwareImage Script = new FirmwareImage(Prefs.Firmware_File);
                         // The spec parse rejects files that do not fit the sample part's
                         // processor; Script is assigned only after it succeeds, so a bad file
                         // leaves nothing selected.
@@ -279,7 +279,7 @@ namespace A {
                             string S = Path.GetTempFileName();
                             // Hex input is converted to binary in a temp file, then read back so
                             // that both branches yield raw bytes.
-                            GFL.ZZ(NWL.Format.Hex, Prefs.Bootrecord_File, NWL.Format.Binary, S);
+                            GFL.ZZ(FirmwareImage.Format.Hex, Prefs.Bootrecord_File, FirmwareImage.Format.Binary, S);
                             Selection.BootRecord = File.ReadAllBytes(S);
                         }
                         else { throw new Exception(YUF.ZZ(144675)); }

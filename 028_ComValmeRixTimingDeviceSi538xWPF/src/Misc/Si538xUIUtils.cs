@@ -29,7 +29,7 @@ using Free.Ports.USB.API;
 using Com.ValmeRix.Timing.Device.Common1.Options;
 using System.Collections.Generic;
 using Com.ValmeRix.Timing.WPF;
-using BinRecordDocument = A.NWL;
+using BinRecordDocument = A.FirmwareImage;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
 {

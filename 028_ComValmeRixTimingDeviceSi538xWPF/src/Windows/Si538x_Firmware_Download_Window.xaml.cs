@@ -15,7 +15,7 @@ using System.Media;
 using System.Threading.Tasks;
 using System.Windows;
 using WpfPageTransitions;
-using FirmwareData = A.NWL;
+using FirmwareData = A.FirmwareImage;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 {

@@ -11,7 +11,7 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.IO;
 using Com.ValmeRix.Timing.Device.Data;
-using Formats = A.NWL.Format;
+using Formats = A.FirmwareImage.Format;
 using Com.ValmeRix.Timing.Device.WPF.Windows;
 using Com.ValmeRix.Timing.WPF.Markup;
 using Si55xx = Com.ValmeRix.Timing.Device.Si55xx;

@@ -8,7 +8,7 @@ namespace A
 	/// exports it. Its formats name Intel HEX also as Hex and, for the Nuvoton MCU's tools, as
 	/// Nuvoton_Intel_HEX.
 	/// </summary>
-	public class NWL : Binary_File
+	public class FirmwareImage : Binary_File
 	{
 		public new enum Format
 		{
@@ -29,11 +29,11 @@ namespace A
 			INTEL_HEX = IntelHex,
 		}
 
-		public NWL() { }
+		public FirmwareImage() { }
 
-		public NWL(IEnumerable<Block> blocks) : base(blocks) { }
+		public FirmwareImage(IEnumerable<Block> blocks) : base(blocks) { }
 
-		public NWL(string filename) : base(filename) { }
+		public FirmwareImage(string filename) : base(filename) { }
 
 		public List<Block> ZZ
 		{
@@ -61,7 +61,7 @@ namespace A
 		public void Add16(uint address, ushort value) { Set_Byte(address, (byte)(value >> 8)); Set_Byte(address + 1, (byte)value); }
 		/// <summary>The bytes at start_address on; throws where the image holds no data.</summary>
 		public byte[] Get_Bytes(uint start_address, int expected_length) { return Get_BytesReadN(start_address, expected_length, null); }
-		public new NWL Clone() { return new NWL(base.Clone().Block_List); }
+		public new FirmwareImage Clone() { return new FirmwareImage(base.Clone().Block_List); }
 		/// <summary>The document's MD5 hash (Get_MD5Hash), as the Si538x firmware selector hashes a script.</summary>
 		public byte[] UZ() { return Get_MD5Hash(); }
 		public enum RecordFilter { ALL }
@@ -84,12 +84,12 @@ namespace A
 	/// <summary>HexFileConverter.ConvertFile under the short name its callers use.</summary>
 	public static class GFL
 	{
-		public static void ZZ(NWL.Format inputFormat, string inputFile, NWL.Format outputFormat, string outputFile)
+		public static void ZZ(FirmwareImage.Format inputFormat, string inputFile, FirmwareImage.Format outputFormat, string outputFile)
 		{
 			HexFileConverter.ConvertFile(inputFormat, inputFile, outputFormat, outputFile);
 		}
 
 		/// <summary>ZZ under the name the Si538x firmware downloader calls (as BinUtils).</summary>
-		public static void SaveFile(NWL.Format inputFormat, string inputFile, NWL.Format outputFormat, string outputFile) { ZZ(inputFormat, inputFile, outputFormat, outputFile); }
+		public static void SaveFile(FirmwareImage.Format inputFormat, string inputFile, FirmwareImage.Format outputFormat, string outputFile) { ZZ(inputFormat, inputFile, outputFormat, outputFile); }
 	}
 }
