@@ -69,7 +69,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
         /// Shared lock object for the board, kept so that multi-step hardware sequences are not
         /// interleaved.
         /// </summary>
-        A.XRL Mutex { get; }
+        A.NamedMutex Mutex { get; }
         int Fast_Mode { get; set; }
 
         CommonEEVBBoardIdentificationType Board_Identification_Type { get; }

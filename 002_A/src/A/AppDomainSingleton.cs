@@ -6,7 +6,7 @@ public class AppDomainSingleton <T> : MarshalByRefObject {
 	}
 	static AppDomainSingleton () {
 		App_Domain_Name = "Domain_For_" + typeof (T).FullName;
-		DomainLock = new XRL (App_Domain_Name);
+		DomainLock = new NamedMutex (App_Domain_Name);
 	}
 	private static string appDomainName;
 	public static string App_Domain_Name { get {
@@ -43,6 +43,6 @@ public class AppDomainSingleton <T> : MarshalByRefObject {
 		}
 		}
 	}
-	private static XRL DomainLock;
+	private static NamedMutex DomainLock;
 }
 }

@@ -129,7 +129,7 @@ namespace A
         }
         private UYL<T> xmlSerializer;
         private MemoryMappedFile mappedFile;
-        private XRL accessLock = new XRL(IIL.ZZ(34937) /* "security thread for sharedObject" */);
+        private NamedMutex accessLock = new NamedMutex(IIL.ZZ(34937) /* "security thread for sharedObject" */);
 
         public void Dispose()
         {

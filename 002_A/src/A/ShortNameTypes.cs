@@ -4,7 +4,7 @@ global using OL = A.INotifyingObject;
 // The parts' files name these without importing A.
 global using MGL = A.MGL;
 global using FirmwareImage = A.FirmwareImage;
-global using XRL = A.XRL;
+global using NamedMutex = A.NamedMutex;
 
 using System;
 using System.Collections.Generic;
@@ -171,15 +171,15 @@ namespace A
 	}
 
 	/// <summary>
-	/// A held lock, released when disposed: of a named mutex (XRL), or the cross-process lock of
+	/// A held lock, released when disposed: of a named mutex (NamedMutex), or the cross-process lock of
 	/// the USB bridge that a device API hands on.
 	/// </summary>
 	public class JUK : IDisposable
 	{
-		private XRL mutex;
+		private NamedMutex mutex;
 		private IDisposable held;
 
-		public JUK(XRL mutex)
+		public JUK(NamedMutex mutex)
 		{
 			this.mutex = mutex;
 		}
@@ -215,8 +215,8 @@ namespace A
 		public HE(IG mutex) : base(mutex) { }
 	}
 
-	/// <summary>XRL under the short names of its other callers: Q takes it, U releases it, K tries it.</summary>
-	public class IG : XRL
+	/// <summary>NamedMutex under the short names of its other callers: Q takes it, U releases it, K tries it.</summary>
+	public class IG : NamedMutex
 	{
 		public IG(string name) : base(name) { }
 
@@ -246,9 +246,9 @@ namespace A
 		public static readonly Dictionary<string, SFL> YZ = new Dictionary<string, SFL>();
 
 		/// <summary>The lock held while the instance is made or reset.</summary>
-		public XRL AZ;
+		public NamedMutex AZ;
 		/// <summary>The mutex that the server holds for as long as it runs.</summary>
-		public XRL ZZ;
+		public NamedMutex ZZ;
 		/// <summary>True in the process that serves the instance.</summary>
 		public bool GZ;
 		/// <summary>The instance or the proxy to it.</summary>
@@ -269,8 +269,8 @@ namespace A
 			RZ = noRemoting;
 			KZ = name;
 			LZ = name + ".rem";
-			AZ = new XRL(name + "_lock");
-			ZZ = new XRL(name + "_server");
+			AZ = new NamedMutex(name + "_lock");
+			ZZ = new NamedMutex(name + "_server");
 		}
 	}
 

@@ -115,7 +115,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
       /// </summary>
       void Clear_ID();
       // This should be locked by the firmware
-      XRL Mutex { get; }
+      NamedMutex Mutex { get; }
 
       // write project and assign to external port
       void Write_Settings_File(string script_file_name, bool soft_reset_on_success, bool validate = false);

@@ -159,7 +159,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
 
 
 
-        A.XRL Mutex { get; }
+        A.NamedMutex Mutex { get; }
         /// <summary>
         /// Declared here and on IFieldProgrammerMCU with the same type, so the board and its MCU
         /// expose matching members.
@@ -322,7 +322,7 @@ namespace Com.ValmeRix.Timing.Device.IO {
         bool Is_Offline { get; }
         bool Is_Online { get; }
         USBXpressDevice USB { get; }
-        A.XRL Mutex { get; }
+        A.NamedMutex Mutex { get; }
         int Fast_Mode { get; set; }
         /// <summary>
         /// Lock and Release come as a pair, so every Lock needs a matching Release, including on

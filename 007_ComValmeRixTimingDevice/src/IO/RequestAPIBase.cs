@@ -27,7 +27,7 @@ namespace Com.ValmeRix.Timing.Device.IO
         /// <summary>
         /// concurrency lock for the class
         /// </summary>
-        public XRL Mutex { get; private set; }
+        public NamedMutex Mutex { get; private set; }
 
         // constructors
 
@@ -73,7 +73,7 @@ namespace Com.ValmeRix.Timing.Device.IO
             }
             else
             {
-                return new XRL(typeof(USBXpressDevice).GetType().ToString()).FZ();
+                return new NamedMutex(typeof(USBXpressDevice).GetType().ToString()).FZ();
             }
         }
 
@@ -190,7 +190,7 @@ namespace Com.ValmeRix.Timing.Device.IO
         {
             this.USB = usb;
             // The lock name comes from the device link name, so USB must be set first.
-            this.Mutex = new XRL("API of " + this.USB.Strings.LinkName);
+            this.Mutex = new NamedMutex("API of " + this.USB.Strings.LinkName);
 
         }
     }

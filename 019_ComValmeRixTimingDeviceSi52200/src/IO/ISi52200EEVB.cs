@@ -23,7 +23,7 @@ namespace Com.ValmeRix.Timing.Device.Si52200.IO {
 		DUTBoardActualInfo DUT_Board { get; }
 
 		// From ILockable
-		A.XRL Mutex { get; }
+		A.NamedMutex Mutex { get; }
 
 		// From ICommonEEVB1
 		CommonMCU1 MCU { get; }

@@ -111,7 +111,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         /// <summary>
         /// Mutex to ensure mutually exclusively acccess to dll and eevb objects.
         /// </summary>
-        A.XRL Mutex { get; }
+        A.NamedMutex Mutex { get; }
         /// <summary>
         /// 0 - No Fast Mode
         /// 1 - Minimal API Calls.

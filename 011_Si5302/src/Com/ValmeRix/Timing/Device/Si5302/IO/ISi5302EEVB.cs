@@ -95,7 +95,7 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
 		#endregion
 
 		#region USB Devices
-		XRL Mutex { get; }
+		NamedMutex Mutex { get; }
 		USBXpressDevice USB { get; }
 		#endregion
 

@@ -9,12 +9,12 @@ namespace A
     /// <summary>
     /// Named system mutex used to serialise work across processes.
     /// </summary>
-    public class XRL
+    public class NamedMutex
     {
         public string WZ;
         private Mutex mutex;
 
-        public XRL(string name)
+        public NamedMutex(string name)
         {
             // Characters matched by the pattern are stripped, so differing names can map to the
             // same mutex.
