@@ -7,23 +7,15 @@ namespace A
     /// Task queue run on dedicated threads, with a limit on how many run at once and a callback
     /// when each task completes.
     /// </summary>
-    public class LYL
+    public class TaskQueue
     {
-        public enum VRL
+        public enum QueueMode
         {
             WZ,
             ZZ,
         }
 
-        public enum NRL
-        {
-            WZ,
-            ZZ,
-            AZ,
-            FZ,
-        }
-
-        public enum WYL
+        public enum TaskStage
         {
             WZ,
             ZZ,
@@ -31,7 +23,15 @@ namespace A
             FZ,
         }
 
-        public class ZYL
+        public enum TaskResult
+        {
+            WZ,
+            ZZ,
+            AZ,
+            FZ,
+        }
+
+        public class TaskEntry
         {
             /// <summary>
             /// Shared counter for numbering tasks; the pre-increment means the first task gets 1.
@@ -40,7 +40,7 @@ namespace A
             private ulong taskNum;
             private DateTime created = DateTime.Now;
             
-            public ZYL() {
+            public TaskEntry() {
                 this.Task_Num = ++ lastTaskNum;
             }
 
@@ -52,11 +52,11 @@ namespace A
 
             public string ZZ;
             public object AZ;
-            public WYL FZ;
+            public TaskResult FZ;
             public Exception KZ;
             public Action LZ;
             public Action OZ;
-            internal NRL GZ;
+            internal TaskStage GZ;
             
             public override string ToString()
             {
@@ -70,7 +70,7 @@ namespace A
 
         public class AYL : EventArgs
         {
-            public ZYL WZ;
+            public TaskEntry WZ;
         }
 
         private Action<AYL> completedHandlers;
@@ -115,9 +115,9 @@ namespace A
             }
         }
 
-        private VRL queueMode;
+        private QueueMode queueMode;
 
-        public VRL Queue_Mode
+        public QueueMode Queue_Mode
         {
             get { return queueMode; }
             set { queueMode = value; }
@@ -132,12 +132,12 @@ namespace A
         }
 
         private int runningThreads;
-        private Com.ValmeRix.Timing.Misc.PelsaRel<ZYL> queue = new Com.ValmeRix.Timing.Misc.PelsaRel<ZYL>();
+        private Com.ValmeRix.Timing.Misc.PelsaRel<TaskEntry> queue = new Com.ValmeRix.Timing.Misc.PelsaRel<TaskEntry>();
         private object syncRoot = new object();
 
-        public LYL() { }
+        public TaskQueue() { }
 
-        public LYL(VRL queueMode, int maxNumThreads)
+        public TaskQueue(QueueMode queueMode, int maxNumThreads)
         {
             this.Queue_Mode = queueMode;
             this.Max_Num_Threads = maxNumThreads;
@@ -145,7 +145,7 @@ namespace A
 
         public void YZ(string name, object state, Action action, Action completed = null)
         {
-            ZYL task = new ZYL()
+            TaskEntry task = new TaskEntry()
             {
                 ZZ = name,
                 AZ = state,
@@ -181,7 +181,7 @@ namespace A
                 if (runningThreads >= this.Max_Num_Threads)
                     return;
             }
-            ZYL task;
+            TaskEntry task;
             lock (syncRoot)
             {
                 // A worker that finds nothing left to take retires and decrements the running
@@ -194,13 +194,13 @@ namespace A
                 }
 
                 // The queue mode picks which end of the list the next task is taken from.
-                if (Queue_Mode == VRL.WZ)
+                if (Queue_Mode == QueueMode.WZ)
                     task = queue.MZ();
                 else
                     task = queue.UZ();
             }
 
-            task.GZ = NRL.ZZ;
+            task.GZ = TaskStage.ZZ;
             if (!fromWorker)
             {
                 runningThreads++;
@@ -215,45 +215,45 @@ namespace A
             }
         }
 
-        private void QZ(ZYL task)
+        private void QZ(TaskEntry task)
         {
             try
             {
                 task.LZ();
-                task.FZ = WYL.WZ;
+                task.FZ = TaskResult.WZ;
             }
             catch (System.Threading.ThreadAbortException)
             {
-                task.FZ = WYL.FZ;
+                task.FZ = TaskResult.FZ;
                 EPK.BZ(IIL.ZZ(33084), task);
             }
             catch (Exception ex)
             {
                 EPK.DZ(ex, IIL.ZZ(33147), task);
-                task.FZ = WYL.ZZ;
+                task.FZ = TaskResult.ZZ;
                 task.KZ = ex;
             }
 
             // The completion action runs only when the task succeeded; failed tasks go straight to
             // the completed handlers.
-            if (task.FZ == WYL.WZ)
+            if (task.FZ == TaskResult.WZ)
             {
                 if (task.OZ != null)
                 {
                     Action completion = delegate ()
                     {
-                        task.GZ = NRL.AZ;
+                        task.GZ = TaskStage.AZ;
                         try
                         {
                             task.OZ();
                         }
                         catch (Exception ex)
                         {
-                            task.FZ = WYL.AZ;
+                            task.FZ = TaskResult.AZ;
                             task.KZ = ex;
                             EPK.DZ(ex, IIL.ZZ(33466), task);
                         }
-                        task.GZ = NRL.FZ;
+                        task.GZ = TaskStage.FZ;
                         GZ(task);
                     };
                     // Completion is dispatched through RZ, which subclasses can redirect, for
@@ -271,7 +271,7 @@ namespace A
         /// <summary>
         /// Raises the completed event with the finished task, on whichever thread calls it.
         /// </summary>
-        protected virtual void GZ(ZYL task)
+        protected virtual void GZ(TaskEntry task)
         {
             if (completedHandlers != null)
             {
@@ -283,7 +283,7 @@ namespace A
             }
         }
 
-        protected virtual void BZ(ZYL task)
+        protected virtual void BZ(TaskEntry task)
         {
             if (this.WZ != null)
             {
