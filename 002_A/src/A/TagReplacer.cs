@@ -7,23 +7,23 @@ namespace A
 	/// Replaces placeholders written between the open delimiter WZ and the close delimiter ZZ with
 	/// tag values.
 	/// </summary>
-	public class SYL {
-		public abstract class IYL {
+	public class TagReplacer {
+		public abstract class ReplacementTag {
 			public string WZ;
 			public abstract string AZ();
 
-			public IYL() {
+			public ReplacementTag() {
 			}
 
-			public IYL(string name) {
+			public ReplacementTag(string name) {
 				this.WZ = name;
 			}
 		}
 
-		public class DYL : IYL {
+		public class TextTag : ReplacementTag {
 			private string text;
 
-			public DYL(string name, string text) : base() {
+			public TextTag(string name, string text) : base() {
 				this.WZ = name;
 				this.text = text;
 			}
@@ -33,7 +33,7 @@ namespace A
 			}
 		}
 
-		private class CurrentTimeTag : IYL {
+		private class CurrentTimeTag : ReplacementTag {
 			public CurrentTimeTag(string name) : base(name) {
 			}
 
@@ -44,7 +44,7 @@ namespace A
 			}
 		}
 
-		private class CurrentTimeAltTag : IYL {
+		private class CurrentTimeAltTag : ReplacementTag {
 			public CurrentTimeAltTag(string name) : base(name) {
 			}
 
@@ -56,16 +56,16 @@ namespace A
 
 		public string WZ = IIL.ZZ(47286);
 		public string ZZ = IIL.ZZ(16669);
-		private Com.ValmeRix.Timing.Misc.PelsaRel<IYL> tags = new Com.ValmeRix.Timing.Misc.PelsaRel<IYL>();
+		private Com.ValmeRix.Timing.Misc.PelsaRel<ReplacementTag> tags = new Com.ValmeRix.Timing.Misc.PelsaRel<ReplacementTag>();
 
-		public void FZ(IYL tag) {
+		public void FZ(ReplacementTag tag) {
 			this.tags.Add(tag);
 		}
 
 		public void FZ(string name, object value) {
 			// Null values are replaced by a fixed text; otherwise the value is captured as text
 			// when the tag is added.
-			this.tags.Add(new DYL(name, value == null ? IIL.ZZ(28063) : value.ToString()));
+			this.tags.Add(new TextTag(name, value == null ? IIL.ZZ(28063) : value.ToString()));
 		}
 
 		public void KZ(string name) {
@@ -83,7 +83,7 @@ namespace A
 			// replacement and any unresolved check.
 			string result = GZ(template, this.WZ, openEscape);
 			result = GZ(result, this.ZZ, closeEscape);
-			foreach (IYL item in this.tags) {
+			foreach (ReplacementTag item in this.tags) {
 				// Delimiters and tag names are placed in the pattern without escaping, so regex
 				// metacharacters in them change what matches.
 				result = Regex.Replace(result, IIL.ZZ(14867) + this.WZ + item.WZ + IIL.ZZ(14867) + this.ZZ,
