@@ -6,21 +6,21 @@ namespace A
     /// Pairs a value with a display name; ordering is by name, and a null name throws when
     /// compared.
     /// </summary>
-    public class GYL : IComparable<GYL>
+    public class NamedValue : IComparable<NamedValue>
     {
         public object WZ;
         public string ZZ;
 
-        public int CompareTo(GYL other)
+        public int CompareTo(NamedValue other)
         {
             // Uses culture-sensitive string comparison.
             return this.ZZ.CompareTo(other.ZZ);
         }
     }
 
-    public class BYL : Com.ValmeRix.Timing.Misc.PelsaRel<GYL>
+    public class NamedValueList : Com.ValmeRix.Timing.Misc.PelsaRel<NamedValue>
     {
-        public BYL()
+        public NamedValueList()
         {
 
         }
@@ -35,7 +35,7 @@ namespace A
 
         public void YZ(object item, string name)
         {
-            GYL entry = new GYL();
+            NamedValue entry = new NamedValue();
             entry.WZ = item;
             entry.ZZ = name;
             this.Add(entry);
@@ -56,9 +56,9 @@ namespace A
         }
     }
 
-    public class RYL<T> : Com.ValmeRix.Timing.Misc.PelsaRel<GYL>
+    public class NamedValueList<T> : Com.ValmeRix.Timing.Misc.PelsaRel<NamedValue>
     {
-        public RYL()
+        public NamedValueList()
         {
 
         }
@@ -70,7 +70,7 @@ namespace A
 
         public void YZ(T item, string name)
         {
-            GYL entry = new GYL();
+            NamedValue entry = new NamedValue();
             entry.WZ = item;
             entry.ZZ = name;
             this.Add(entry);
