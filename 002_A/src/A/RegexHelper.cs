@@ -8,7 +8,7 @@ namespace A
     /// Helpers that run .NET regular expressions and copy match groups into dictionaries or objects
     /// by group name.
     /// </summary>
-    public static class MRL
+    public static class RegexHelper
     {
         public static ZGL<string, string> WZ(System.Text.RegularExpressions.Regex regex, System.Text.RegularExpressions.Match match)
         {
@@ -62,17 +62,17 @@ namespace A
 
         public static string AZ(string input, string pattern, string replacement, System.Text.RegularExpressions.RegexOptions options)
         {
-            return System.Text.RegularExpressions.Regex.Replace(input, pattern, MRL.ZZ(replacement), options);
+            return System.Text.RegularExpressions.Regex.Replace(input, pattern, RegexHelper.ZZ(replacement), options);
         }
 
         public static string AZ(string input, string pattern, string replacement)
         {
-            return System.Text.RegularExpressions.Regex.Replace(input, pattern, MRL.ZZ(replacement));
+            return System.Text.RegularExpressions.Regex.Replace(input, pattern, RegexHelper.ZZ(replacement));
         }
 
         public static string AZ(string input, System.Text.RegularExpressions.Regex regex, string replacement)
         {
-            return regex.Replace(input, MRL.ZZ(replacement));
+            return regex.Replace(input, RegexHelper.ZZ(replacement));
         }
 
         /// <summary>
