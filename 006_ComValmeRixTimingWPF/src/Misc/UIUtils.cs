@@ -1202,7 +1202,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 
     public static void Tweak_Fonts_For_XP(params FrameworkElement[] parent_elements)
     {
-      if (!A.PRL.IZ)
+      if (!A.PlatformInfo.IZ)
         return;
       foreach (FrameworkElement parentElement in UIUtils.Find_Controls<FrameworkElement>(parent_elements))
       {

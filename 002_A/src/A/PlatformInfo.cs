@@ -4,7 +4,7 @@ namespace A {
 	using System.Runtime.InteropServices;
 	using Microsoft.Win32;
 
-	public class PRL {
+	public class PlatformInfo {
 		public static OSType AZ {
 			get {
 				// The detected value is cached in a static field, so the drive and directory
@@ -69,11 +69,11 @@ namespace A {
 		}
 
 		public static bool LZ {
-			get { return KZ == PRL.CLRType.Mono; }
+			get { return KZ == PlatformInfo.CLRType.Mono; }
 		}
 
 		public static bool OZ {
-			get { return KZ == PRL.CLRType.Microsoft; }
+			get { return KZ == PlatformInfo.CLRType.Microsoft; }
 		}
 
 		public static bool GZ {
