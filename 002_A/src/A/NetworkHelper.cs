@@ -4,7 +4,7 @@ using System.Net.Sockets;
 
 namespace A
 {
-    public static class UB
+    public static class NetworkHelper
     {
         /// <summary>
         /// Returns the first IPv4 address the local host name resolves to, or null when it resolves
