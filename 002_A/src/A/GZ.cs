@@ -44,7 +44,7 @@ namespace A
 		/// <summary>
 		/// 供各函数使用的随机数发生器
 		/// </summary>
-		private static IH random = new IH();
+		private static RandomEx random = new RandomEx();
 
 		/// <summary>
 		/// 格式化占位符计数
@@ -469,7 +469,7 @@ namespace A
 		/// <date>2004年11月6日</date>
 		public static string JoinList(char separator, IList values)
 		{
-			return AI.Q(separator, values);
+			return CsvWriter.PackLine(separator, values);
 		}
 
 		#endregion
@@ -499,7 +499,7 @@ namespace A
 		/// <date>2004年5月18日</date>
 		public static string[] SplitList(char separator, string text)
 		{
-			return EI.L(separator, text);
+			return CsvReader.ParseLine(separator, text);
 		}
 
 		#endregion
@@ -1777,7 +1777,7 @@ namespace A
 				// parameters are then fed through Set, so SkipEmpty applies to them as well.
 				scriptName = Regex.Replace(value, @"\?.*", "");
 
-				IDictionaryEnumerator EnumHt = LA.F(value, false, true).GetEnumerator();
+				IDictionaryEnumerator EnumHt = QueryUri.ParseQuery(value, false, true).GetEnumerator();
 
 				while (EnumHt.MoveNext())
 				{

@@ -141,7 +141,7 @@ namespace A {
         /// <param name="Line">The line to parse.</param>
         /// <returns></returns>
         public static string[] T(string Line) {
-            return EI.L(',', Line);
+            return CsvReader.ParseLine(',', Line);
         } // function
 
         /// <summary>

@@ -39,14 +39,6 @@ namespace A
 
 namespace A
 {
-	/// <summary>RandomEx under the name TextFunctions uses for its generator.</summary>
-	public class IH : RandomEx
-	{
-	}
-}
-
-namespace A
-{
 	/// <summary>BasicTypeEx under the short names its callers use.</summary>
 	public static partial class OA
 	{
@@ -59,18 +51,6 @@ namespace A
 		public static ulong W(int bits) { return BasicTypeEx.MaxUnsigned(bits); }
 		public static string U(params byte?[] bytes) { return BasicTypeEx.ToHexString(bytes); }
 		public static long XX(string number) { return (long)BasicTypeEx.ParseUInt64(number); }
-	}
-
-	/// <summary>CsvWriter.PackLine under the name TextFunctions calls.</summary>
-	public static class AI
-	{
-		public static string Q(char separator, IList values) { return CsvWriter.PackLine(separator, values); }
-	}
-
-	/// <summary>CsvReader.ParseLine under the name its callers use.</summary>
-	public static class EI
-	{
-		public static string[] L(char separator, string line) { return CsvReader.ParseLine(separator, line); }
 	}
 
 	/// <summary>
@@ -147,15 +127,6 @@ namespace A
 		/// <summary>Rounds to the given number of decimal places.</summary>
 		public static double CH(double value, int digits) { return Math.Round(value, digits); }
 		public static double CH(double value) { return Math.Round(value); }
-	}
-}
-
-namespace A
-{
-	/// <summary>QueryUri.ParseQuery under the name TextFunctions' QueryString calls.</summary>
-	public static class LA
-	{
-		public static Hashtable F(string query, bool lowerCaseKeys, bool extractFromUrl) { return QueryUri.ParseQuery(query, lowerCaseKeys, extractFromUrl); }
 	}
 }
 
