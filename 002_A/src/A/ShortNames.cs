@@ -24,7 +24,7 @@ namespace A
 	/// Equality helper: the same object is equal, a null or an object of another type is not,
 	/// else same decides.
 	/// </summary>
-	public static class KM
+	public static class EqualityHelper
 	{
 		public static bool Q<T>(T self, object other, Func<T, T, bool> same) where T : class
 		{

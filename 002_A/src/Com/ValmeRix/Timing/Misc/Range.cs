@@ -70,11 +70,11 @@ namespace Com.ValmeRix.Timing.Misc
 
         public override bool Equals(object obj)
         {
-            return KM.Q(this, obj, Range<TValue>.SameBounds);
+            return EqualityHelper.Q(this, obj, Range<TValue>.SameBounds);
         }
 
         public bool Equals(Range<TValue> other) {
-            return KM.Q(this, other, Range<TValue>.SameBounds);
+            return EqualityHelper.Q(this, other, Range<TValue>.SameBounds);
         }
 
         public override int GetHashCode()
