@@ -18,7 +18,7 @@ namespace A
 	/// </summary>
 	public class SerialConsolePort : IDisposable, IComparable<SerialConsolePort>
 	{
-		public class PortsChangedEventArgs : BOL
+		public class PortsChangedEventArgs : SerialPortMessageEventArgs
 		{
 			public readonly List<SerialConsolePort> Unchanged = new List<SerialConsolePort>();
 			public readonly List<SerialConsolePort> Added = new List<SerialConsolePort>();

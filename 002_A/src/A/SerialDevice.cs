@@ -458,7 +458,7 @@ namespace A {
                 }
             }
         }
-        public class PortsChangedEventArgs : XO {
+        public class PortsChangedEventArgs : SerialPortMessageEventArgs {
             public PortsChangedEventArgs() {
             }
             public readonly List<SerialDevice> Unchanged = new List<SerialDevice>();

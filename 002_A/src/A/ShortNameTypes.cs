@@ -300,12 +300,7 @@ namespace A
 	}
 
 	/// <summary>Event data carrying a message, as the serial port monitors raise it.</summary>
-	public class BOL : MessageEventArgs
-	{
-	}
-
-	/// <summary>BOL under the name SerialDevice uses.</summary>
-	public class XO : MessageEventArgs
+	public class SerialPortMessageEventArgs : MessageEventArgs
 	{
 	}
 
