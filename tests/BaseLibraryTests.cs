@@ -285,7 +285,7 @@ namespace Tests
 		public void Frequencies_are_written_in_each_format_mode()
 		{
 			var third = new RationalFraction(1, 3);
-			var hz = HKL.UnitID.Hertz;
+			var hz = Units.UnitID.Hertz;
 			Assert.Equal("0.3333 (1 / 3)", third.ToFormattedString(RationalFraction.FormatMode.Verbose, hz, RationalFraction.JOL.Wrap_In_Parens, RationalFraction.HOL.Limit_To_Max_Decimal_Places, 4));
 			Assert.Equal("0.3333", third.ToFormattedString(RationalFraction.FormatMode.Verbose, hz, RationalFraction.JOL.Suppress, RationalFraction.HOL.Limit_To_Max_Decimal_Places, 4));
 			Assert.Equal("0.333...", third.ToFormattedString(RationalFraction.FormatMode.Decimal, hz, RationalFraction.JOL.Suppress, RationalFraction.HOL.Ellipsis, 3));

@@ -7,7 +7,7 @@ global using HtmlText = A.HtmlText;
 // The regulators panel's name for the UI's awaitable catch-and-report runner.
 global using AsyncTaskUtils = Com.ValmeRix.Timing.WPF.Misc.WindowAsyncUtils;
 // The crosstalk list's name for the base library's unit formatter.
-global using HKL = Com.ValmeRix.Timing.Misc.HKL;
+global using Units = Com.ValmeRix.Timing.Misc.Units;
 // The setting editors' names for the privilege check and its privileges.
 global using Access = Com.ValmeRix.Timing.WPF.TimingAPI;
 global using Access_Right = Com.ValmeRix.Timing.WPF.Privilege;

@@ -59,7 +59,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
                 return string.Empty;
             if (double.IsNaN(value.Value) || double.IsInfinity(value.Value))
                 return value.Value.ToString(CultureInfo.InvariantCulture);
-            HKL.DKL scaled = HKL.GetPrefix(value.Value);
+            Units.DKL scaled = Units.GetPrefix(value.Value);
             string format = "0." + new string('0', min_decimals) + new string('#', Math.Max(0, max_decimals - min_decimals));
             return scaled.Value.ToString(format, CultureInfo.InvariantCulture) + " " + scaled.Prefix.Name;
         }
@@ -67,8 +67,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static string ToMetric_Prefix(this double? value, int min_decimals, int max_decimals) { return ToFormattedString(value, min_decimals, max_decimals); }
         public static string To_String(this double value, int min_decimals, int max_decimals) { return ToFormattedString(value, min_decimals, max_decimals); }
         public static string RoundEng(this double value) { return ToFormattedString(value); }
-        public static string ToVoltText(this double volts) { return HKL.GetVolt(volts); }
-        public static string ToSecondsPerSecondText(this double seconds_per_second) { return HKL.GetUnitValue(seconds_per_second, HKL.UnitID.SecondsPerSecond); }
+        public static string ToVoltText(this double volts) { return Units.GetVolt(volts); }
+        public static string ToSecondsPerSecondText(this double seconds_per_second) { return Units.GetUnitValue(seconds_per_second, Units.UnitID.SecondsPerSecond); }
         public static string ToReportDate(this DateTime date) { return date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
 
         // Files and resources.

@@ -236,11 +236,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
         public static string WL(this bool value) { return AL(value); }
         public static string YesOrNo(this bool value) { return AL(value); }
         public static string OA(this double value) { return value.ToString(CultureInfo.InvariantCulture); }
-        public static string OA(this double value, int decimals) { return HKL.BZ(value, decimals); }
+        public static string OA(this double value, int decimals) { return Units.BZ(value, decimals); }
         public static string OA(this System.Enum value) { return value == null ? string.Empty : value.ToString(); }
-        public static string CZ(this double value) { return HKL.CZ(value); }
-        public static string CZ(this double value, int decimals) { return HKL.CZ(value, decimals); }
-        public static string FA(this RationalFraction value, int decimals) { return decimals < 0 ? value.ToString() : HKL.BZ(value.GetDouble(), decimals); }
+        public static string CZ(this double value) { return Units.CZ(value); }
+        public static string CZ(this double value, int decimals) { return Units.CZ(value, decimals); }
+        public static string FA(this RationalFraction value, int decimals) { return decimals < 0 ? value.ToString() : Units.BZ(value.GetDouble(), decimals); }
         public static string LZ(this IEnumerable<string> items) { return string.Join(", ", items); }
         public static string LZ(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
         public static string JoinString(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }

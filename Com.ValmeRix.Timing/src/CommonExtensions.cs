@@ -115,7 +115,7 @@ namespace Com.ValmeRix.Timing
         }
         public static long RoundToLong(this double value) { return (long)Math.Round(value); }
         /// <summary>A time in seconds with its SI prefix (2 ms), or "Not a Value".</summary>
-        public static string SecondsString(this double? value) { return value.HasValue ? HKL.GetntValue(value, -1, HKL.UnitID.Seconds) : HKL.GetntValue(value); }
+        public static string SecondsString(this double? value) { return value.HasValue ? Units.GetntValue(value, -1, Units.UnitID.Seconds) : Units.GetntValue(value); }
 
         public static T ToEnum<T>(this string text) { return (T)Enum.Parse(typeof(T), text, true); }
         public static T ParseEnum<T>(this string text) { return ToEnum<T>(text); }
@@ -239,11 +239,11 @@ namespace Com.ValmeRix.Timing
         public static string ToStringTrimNull(this double value) { return value.ToString("0.##########", CultureInfo.InvariantCulture); }
         public static string To_String(this double value) { return value.ToString(CultureInfo.InvariantCulture); }
         /// <summary>The value with decimals places; null or NaN gives the empty text.</summary>
-        public static string Dbl_Str(this double? value, int decimals) { return HKL.GetntValue(value, decimals); }
+        public static string Dbl_Str(this double? value, int decimals) { return Units.GetntValue(value, decimals); }
         /// <summary>The value in volts (or mV) with decimals places.</summary>
-        public static string Volt_Str(this double? value, int decimals) { return HKL.GetVolt(value, decimals); }
+        public static string Volt_Str(this double? value, int decimals) { return Units.GetVolt(value, decimals); }
         /// <summary>The value in amperes (or mA) with decimals places.</summary>
-        public static string Amp_Str(this double? value, int decimals) { return HKL.GetAmp(value, decimals); }
+        public static string Amp_Str(this double? value, int decimals) { return Units.GetAmp(value, decimals); }
         /// <summary>The remainder of value / modulus, from 0 to modulus - 1 also for a negative value.</summary>
         public static uint Mod(this int value, int modulus) { return (uint)(((value % modulus) + modulus) % modulus); }
         public static RationalFraction ToRationalFraction(this int value) { return new RationalFraction(value); }
@@ -351,7 +351,7 @@ namespace Com.ValmeRix.Timing
         /// <summary>The items' texts joined by the separator (a list of any items).</summary>
         public static string ToDelimitedString(this IEnumerable items, string separator) { return string.Join(separator, items.Cast<object>()); }
         /// <summary>A frequency in Hz with a metric prefix and decimals places ("10 kHz", "1.5 MHz"; the chart labels).</summary>
-        public static string ToString_Freq_Pretty(this double value, int decimals) { return HKL.GetHertz(value, decimals); }
+        public static string ToString_Freq_Pretty(this double value, int decimals) { return Units.GetHertz(value, decimals); }
 
         public static string Join_Strings(this IEnumerable<string> items, string separator) { return string.Join(separator, items); }
         public static bool Is_Not_Empty(this string text) { return !string.IsNullOrEmpty(text); }

@@ -58,10 +58,10 @@ namespace Com.ValmeRix.Timing
         public static double kHz(this double value) { return value * 1e3; }
         public static double kHz(this int value) { return value * 1e3; }
             // Value formats the Si538x output formats, PLL and delay settings print.
-        public static string ToVoltageString(this double value) { return Misc.HKL.GetUnitValue(value, Misc.HKL.UnitID.Volt); }
-        public static string ToResistance(this double value) { return Misc.HKL.GetUnitValue(value, Misc.HKL.UnitID.Ohm); }
+        public static string ToVoltageString(this double value) { return Misc.Units.GetUnitValue(value, Misc.Units.UnitID.Volt); }
+        public static string ToResistance(this double value) { return Misc.Units.GetUnitValue(value, Misc.Units.UnitID.Ohm); }
         /// <summary>With the given decimals; -1 leaves the value unrounded.</summary>
-        public static string ToResistance(this double value, int precision) { return Misc.HKL.GetUnitValue(value, precision, Misc.HKL.UnitID.Ohm); }
+        public static string ToResistance(this double value, int precision) { return Misc.Units.GetUnitValue(value, precision, Misc.Units.UnitID.Ohm); }
         public static string ToFrequencyString(this double? value) { return value.ToFreqString(); }
         public static string ToCSVString(this IEnumerable<double> values) { return string.Join(", ", System.Linq.Enumerable.Select(values, v => v.ToString(CultureInfo.InvariantCulture))); }
         public static string To_Fixed_String(this double value, int decimals) { return value.ToString("F" + decimals, CultureInfo.InvariantCulture); }
@@ -170,6 +170,6 @@ namespace Com.ValmeRix.Timing
         public static bool EQ(this Misc.RationalFraction a, Misc.RationalFraction b) { return Misc.RationalFraction.EQ(a, b); }
         public static Misc.RationalFraction Divide(this Misc.RationalFraction value, Misc.RationalFraction divisor) { return Misc.RationalFraction.Divide(value, divisor); }
         /// <summary>The value in the unit, as the unit's table formats it.</summary>
-        public static string To(this Misc.RationalFraction value, Misc.HKL.UnitID unit) { return Misc.HKL.GetUnitValue((double?)value, unit); }
+        public static string To(this Misc.RationalFraction value, Misc.Units.UnitID unit) { return Misc.Units.GetUnitValue((double?)value, unit); }
     }
 }

@@ -458,7 +458,7 @@ namespace A
                     double number = double.Parse(match.Result(IIL.ZZ(4883)), NumberStyles.Any, CultureInfo.InvariantCulture.NumberFormat);
                     // The prefix text is resolved to a multiplier. Any failure in the number or
                     // the prefix lookup yields null rather than an exception.
-                    HKL.SKL prefix = HKL.ZZ.BZ(match.Result(IIL.ZZ(4888)));
+                    Units.SKL prefix = Units.ZZ.BZ(match.Result(IIL.ZZ(4888)));
                     return number * prefix.ZZ;
                 } catch {
                     return null;
@@ -1343,7 +1343,7 @@ namespace A
 
         public static double RoundDigits(double value, int digits) {
             // The formatted text is parsed back with the current culture.
-            return double.Parse(HKL.BZ(value, digits));
+            return double.Parse(Units.BZ(value, digits));
         }
 
         public static double RoundOutwardToMultiple(double value, int step) {
@@ -1404,20 +1404,20 @@ namespace A
             return up;
         }
 
-        public static double RoundValue(double value, int digits, HKL.UnitID unit) {
-            return HKL.DZ(value, digits, unit);
+        public static double RoundValue(double value, int digits, Units.UnitID unit) {
+            return Units.DZ(value, digits, unit);
         }
 
-        public static double RoundValue(double value, int digits, HKL.PrefixID prefix) {
-            return HKL.DZ(value, digits, prefix);
+        public static double RoundValue(double value, int digits, Units.PrefixID prefix) {
+            return Units.DZ(value, digits, prefix);
         }
 
         public static double RoundValue(double value, int digits) {
-            return HKL.DZ(value, digits);
+            return Units.DZ(value, digits);
         }
 
-        public static double RoundValue(double value, HKL.UnitID unit) {
-            return HKL.DZ(value, unit);
+        public static double RoundValue(double value, Units.UnitID unit) {
+            return Units.DZ(value, unit);
         }
 
         public static int FloorToInt(double value) {

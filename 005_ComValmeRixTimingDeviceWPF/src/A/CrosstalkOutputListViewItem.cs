@@ -135,7 +135,7 @@ namespace A {
             // Returns null when the check against null fails, so an absent frequency leaves the
             // cell to the fallback text.
             if(Com.ValmeRix.Timing.Misc.RationalFraction.LA(frequency, (Com.ValmeRix.Timing.Misc.RationalFraction)null)) {
-                retval = frequency.KF(0, HKL.UnitID.Hertz, Com.ValmeRix.Timing.Misc.RationalFraction.JOL.Normal, Com.ValmeRix.Timing.Misc.RationalFraction.HOL.NoSpace, 4, "");
+                retval = frequency.KF(0, Units.UnitID.Hertz, Com.ValmeRix.Timing.Misc.RationalFraction.JOL.Normal, Com.ValmeRix.Timing.Misc.RationalFraction.HOL.NoSpace, 4, "");
             }
 
             return retval;

@@ -47,7 +47,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             public RowItem(RationalFraction rational, int max_decimal_places)
             {
                 this.Rational = rational;
-                this.Pieces = rational.BF(HKL.UnitID.MHz, RationalFraction.JOL.INCLUDE_ALL, RationalFraction.HOL.ERROR_AMT_RELATIVE_LESS_THAN_ONE, max_decimal_places, "");
+                this.Pieces = rational.BF(Units.UnitID.MHz, RationalFraction.JOL.INCLUDE_ALL, RationalFraction.HOL.ERROR_AMT_RELATIVE_LESS_THAN_ONE, max_decimal_places, "");
             }
         }
         private class ColumnWidths

@@ -127,12 +127,12 @@ namespace Com.ValmeRix.Timing.Device.IO {
             } // case
 
             case FieldProgrammerCommMode.SPI3Wire: {
-                list.WA(A.LN.ZZ(14150), new object[] { HKL.CZ(SPI_Speed) });
+                list.WA(A.LN.ZZ(14150), new object[] { Units.CZ(SPI_Speed) });
                 break;
             } // case
 
             case FieldProgrammerCommMode.SPI4Wire: {
-                list.WA(A.LN.ZZ(14179), new object[] { HKL.CZ(SPI_Speed) });
+                list.WA(A.LN.ZZ(14179), new object[] { Units.CZ(SPI_Speed) });
                 break;
             } // case
 

@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
 using Com.ValmeRix.Timing.Device.Data;
-using UnitID = Com.ValmeRix.Timing.Misc.HKL.UnitID;
+using UnitID = Com.ValmeRix.Timing.Misc.Units.UnitID;
 
 namespace Com.ValmeRix.Timing.Device.Misc
 {

@@ -140,7 +140,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
         public static UnitPrefix ExactParse(string prefix)
         {
-            foreach (HKL.SKL p in HKL.Prefix.Values)
+            foreach (Units.SKL p in Units.Prefix.Values)
             {
                 if (p.Name == prefix || p.Abbreviation == prefix)
                 {

@@ -415,7 +415,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
             if (Detailed_Tone_Logging)
                 A.EPK.BZ("Start: {0} / {1}; {2}; M?{3}; FE?{4}; MTS?{5}; IBW={6}; IBWM{7}; IBWE{8}",
                     opts.Freq_Into_Divider.ToFreqString(), opts.Divider,
-                    divider_value, opts.M_Mode, opts.Frac_Exact_Is_Tone, opts.Multiple_Tone_Scheme, HKL.CZ(opts.IBW), opts.IBW_Multiplier, HKL.CZ(opts.IBW_Extra_Base));
+                    divider_value, opts.M_Mode, opts.Frac_Exact_Is_Tone, opts.Multiple_Tone_Scheme, Units.CZ(opts.IBW), opts.IBW_Multiplier, Units.CZ(opts.IBW_Extra_Base));
 
             // Handle frac_exact
             if (!opts.Frac_Exact_Is_Tone)
@@ -443,7 +443,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
 
                 if (Detailed_Tone_Logging)
                     A.EPK.BZ("Exact {0}/{1}; IBWE {2} Er {3} IBW{4}",
-                        row.Numerator, row.Denominator, HKL.CZ(IBW_Extra), HKL.CZ(error), HKL.CZ(IBW));
+                        row.Numerator, row.Denominator, Units.CZ(IBW_Extra), Units.CZ(error), Units.CZ(IBW));
 
                 // Find if close to a multiple
                 if (error <= IBW)
@@ -463,7 +463,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
                         score *= Math.Sqrt(1.0 / (1.0 + Math.Pow(IBW_Error / opts.IBW, 2)));
 
                         if (Detailed_Tone_Logging)
-                            A.EPK.BZ("\tIBWE {0} Sc{1}", HKL.CZ(IBW_Error), score);
+                            A.EPK.BZ("\tIBWE {0} Sc{1}", Units.CZ(IBW_Error), score);
                     }
                     else
                     {

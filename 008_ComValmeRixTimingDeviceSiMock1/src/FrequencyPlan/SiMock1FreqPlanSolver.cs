@@ -168,8 +168,8 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
                 );
                 Debug_Quotients(
                     Fpfd_Quotients, 0, false, _A.YKK.ZZ(6144),
-                    HKL.CZ((double)RationalFraction.GA(Fpfd_Min), 3),
-                    HKL.CZ((double)RationalFraction.GA(Fpfd_Max), 3)
+                    Units.CZ((double)RationalFraction.GA(Fpfd_Min), 3),
+                    Units.CZ((double)RationalFraction.GA(Fpfd_Max), 3)
                 );
                 if (Fpfd_Quotients.WZ == 0)
                     throw new FrequencyPlanUnrealizableException(_A.YKK.ZZ(
@@ -495,7 +495,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
             ), solution.Plan.P.Count(p => RationalFraction.LA(p, (RationalFraction)null) && p.IZ()));
             OnDebugMessage(_A.YKK.ZZ(
                 7160
-            ), HKL.CZ(n_dividers.Sum(n_divider => (double)RationalFraction.GA(n_divider.Fid))));
+            ), Units.CZ(n_dividers.Sum(n_divider => (double)RationalFraction.GA(n_divider.Fid))));
 
             OnDebugMessage(_A.YKK.ZZ(7189
             ), solution.Tones.M_Score, solution.Tones.Max_Output_Tone_Score, solution.Num_Integer_N, solution.Num_Integer_N_Outputs);

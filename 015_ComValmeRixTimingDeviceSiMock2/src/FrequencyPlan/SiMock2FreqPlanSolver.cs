@@ -162,8 +162,8 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
             {
                 Fpfd_Quotients = FreqUtils.Common_Quotients(Inputs, Fpfd_Min, Fpfd_Max);
                 Debug_Quotients(Fpfd_Quotients, FidSolveOrder.IGNORE, append_stats: false, prefix: "Q Fpfd: Range is {0} - {1}",
-                    parameters: new object[] { HKL.CZ((double)RationalFraction.GA(Fpfd_Min), 3),
-                                               HKL.CZ((double)RationalFraction.GA(Fpfd_Max), 3) });
+                    parameters: new object[] { Units.CZ((double)RationalFraction.GA(Fpfd_Min), 3),
+                                               Units.CZ((double)RationalFraction.GA(Fpfd_Max), 3) });
 
                 // With at least one input but no common quotient inside the Fpfd range, no single
                 // Fpfd serves every input, so the plan cannot be realized.
@@ -343,7 +343,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
             OnDebugMessage("  Fpfd   = {0}", solution.Plan.Fpfd.ToFreqString());
             OnDebugMessage("  Mscpll = {0}", solution.Plan.M.ToDividerString());
             OnDebugMessage("  Num Int P  = {0}", solution.Plan.P.Count(x => x != null && x.IZ()));
-            OnDebugMessage("  Attn       = {0}", HKL.CZ(used.Sum(x => (double)RationalFraction.GA(x.Fid))));
+            OnDebugMessage("  Attn       = {0}", Units.CZ(used.Sum(x => (double)RationalFraction.GA(x.Fid))));
         }
 
 

@@ -401,7 +401,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
 
             if (!Frequency_Ranges().FZ(frequency_double))
             {
-                string error = KSA.ZZ(76383) + HKL.CZ(frequency_double) + KSA.ZZ(76404);
+                string error = KSA.ZZ(76383) + Units.CZ(frequency_double) + KSA.ZZ(76404);
                 if (Frequency_Ranges().Count > 0)
                     error += KSA.ZZ(76425) + Frequency_Ranges().ToString();
                 return error;

@@ -164,7 +164,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
                     // only these.
                     Fpfd_Quotients      = FreqUtils.Common_Quotients(new IClockConfig[] { Design.Meta.PLL_Input_Source }, Fpfd_Min, Fpfd_Max);
 
-                    Debug_Quotients(Fpfd_Quotients, 0, false, "Input clock to fPFD ratios for input {0:0.###-} MHz - {1:0.###} MHz", HKL.CZ(RationalFraction.GA(Fpfd_Min), 3), HKL.CZ(RationalFraction.GA(Fpfd_Max), 3));
+                    Debug_Quotients(Fpfd_Quotients, 0, false, "Input clock to fPFD ratios for input {0:0.###-} MHz - {1:0.###} MHz", Units.CZ(RationalFraction.GA(Fpfd_Min), 3), Units.CZ(RationalFraction.GA(Fpfd_Max), 3));
                     // An empty quotient set means no input divider can land the input clock inside
                     // the phase detector window, so no plan can exist.
                     if (Fpfd_Quotients.WZ == 0)                                  { throw new FrequencyPlanUnrealizableException("PLL input clock does not match available divider settings: Available[{0}]", QGL.LZ(Inputs.Select(rcc => rcc.Name), ", ")); }
@@ -521,7 +521,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
             OnDebugMessage("    Fpfd                                          {0} ", ID.Plan.Fpfd.ToFreqString());
             OnDebugMessage("    M                                             {0} ", ID.Plan.M.ToDividerString());
             OnDebugMessage("    P                                             {0} ", ID.Plan.P.Count(rf => RationalFraction.LA(rf, null) && rf.IZ()));
-            OnDebugMessage("    Combined Stages {0:0.##}",                                     HKL.CZ(integer.Sum(d => RationalFraction.GA(d.Fid))));
+            OnDebugMessage("    Combined Stages {0:0.##}",                                     Units.CZ(integer.Sum(d => RationalFraction.GA(d.Fid))));
         }
 
 

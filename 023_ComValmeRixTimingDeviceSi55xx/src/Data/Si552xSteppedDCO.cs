@@ -16,7 +16,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data {
 
         public RationalFraction Step_Frequency { get { return RationalFraction.PZ( New_Frequency, Base_Frequency ); } }
 
-        public string Step_Pct_Formatted { get { return HKL.FA( Step_Pct, 3 ); } }
+        public string Step_Pct_Formatted { get { return Units.FA( Step_Pct, 3 ); } }
     }
 
     /// <summary>

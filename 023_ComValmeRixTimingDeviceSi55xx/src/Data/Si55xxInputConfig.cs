@@ -583,7 +583,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         {
                             if (RationalFraction.WA(this.Frequency, f_min) == true)
                             {
-                                Vp pp6 = result.Add_Error(Vn.Plan, this.Name + A.FNF.ZZ(22592) + HKL.CZ(f_min) + A.FNF.ZZ(7276));
+                                Vp pp6 = result.Add_Error(Vn.Plan, this.Name + A.FNF.ZZ(22592) + Units.CZ(f_min) + A.FNF.ZZ(7276));
                             }
                         }
                     }
@@ -627,7 +627,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         // example, 20 MHz fails and 10 MHz passes.
                         if (this.Is_Holdover_Reference == true && RationalFraction.FA(this.Frequency, frdb_max_1) == true)
                         {
-                            Vp pp3 = result.Add_Error(Vn.Plan, this.Name + A.FNF.ZZ(22874) + HKL.CZ(frdb_max_1) + A.FNF.ZZ(22937));
+                            Vp pp3 = result.Add_Error(Vn.Plan, this.Name + A.FNF.ZZ(22874) + Units.CZ(frdb_max_1) + A.FNF.ZZ(22937));
                         }
                     }
                 }    

@@ -103,7 +103,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     if (RationalFraction.EQ_OA(Goal, 0))
                         return "--";
 
-                    return HKL.OA(Goal.Value_Double, 3);
+                    return Units.OA(Goal.Value_Double, 3);
                 }
             }
 
@@ -132,9 +132,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 {
                     return A.HYL.GZ("Output {0} {1} phase delay goal {2} cannot be set. Valid values are {3}-{4} seconds.",
                                     Divider.Index, Label,
-                                    HKL.OA(Goal.Value_Double, 3), 
-                                    HKL.OA(Min_Delay.Value_Double, 3),
-                                    HKL.OA(Max_Delay.Value_Double, 3)
+                                    Units.OA(Goal.Value_Double, 3), 
+                                    Units.OA(Min_Delay.Value_Double, 3),
+                                    Units.OA(Max_Delay.Value_Double, 3)
                                     );
                 }
 

@@ -238,7 +238,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 				}
 				if (this.Type == Si55xxRefType.VCXO)
 				{
-					res.Check_In_Range(PlanCalc.Input, A.FNF.ZZ(50669), this.VCXO_Fullscale_Tuning_Voltage, this.VCXO_Fullscale_Tuning_Voltage_Range, "", (double voltage) => HKL.QZ(voltage));
+					res.Check_In_Range(PlanCalc.Input, A.FNF.ZZ(50669), this.VCXO_Fullscale_Tuning_Voltage, this.VCXO_Fullscale_Tuning_Voltage_Range, "", (double voltage) => Units.QZ(voltage));
 					res.Check_In_Range(PlanCalc.Input, A.FNF.ZZ(50738), this.VCXO_Fullscale_Tuning_Gain, this.VCXO_Fullscale_Tuning_Gain_Range, "", (double gain) => gain.ToString() + A.FNF.ZZ(55276));
 				}
 				if (!this.ILBW_Percent_Range.OZ(this.ILBW_Percent))
@@ -252,7 +252,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 				{
 					if (base.Design.Config.Outputs.Items.Any(this.Is_VCXO_CMOS_Output_Too_Fast))
 					{
-						string max_cmos_fout = HKL.CZ(base.Design.Meta.Max_CMOS_Fout);
+						string max_cmos_fout = Units.CZ(base.Design.Meta.Max_CMOS_Fout);
 						res.Add_Error(PlanCalc.Variable, A.FNF.ZZ(50884) + this.Clock.Frequency.ToFreqString(RationalFraction.FormatMode.Fixed_Width, RationalFraction.HOL.Auto, 16) + A.FNF.ZZ(50925) + max_cmos_fout, new object[0]);
 					}
 				}
@@ -356,7 +356,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 			log.GZ(A.FNF.ZZ(51674), new object[1] { this.Clock.Buffer_Mode_Label });
 			if (this.Type == Si55xxRefType.VCXO)
 			{
-				log.GZ(A.FNF.ZZ(51679), new object[1] { HKL.QZ(this.VCXO_Fullscale_Tuning_Voltage) });
+				log.GZ(A.FNF.ZZ(51679), new object[1] { Units.QZ(this.VCXO_Fullscale_Tuning_Voltage) });
 				log.GZ(A.FNF.ZZ(51746), new object[1] { this.VCXO_Fullscale_Tuning_Gain });
 			}
 			log.GZ();

@@ -49,7 +49,7 @@ namespace A
 
 namespace Com.ValmeRix.Timing.Misc
 {
-	public partial class HKL
+	public partial class Units
 	{
 		public static string BA(double value, int decimals) { return OA(value, decimals); }
 		/// <summary>The value with at least min and at most max decimals.</summary>

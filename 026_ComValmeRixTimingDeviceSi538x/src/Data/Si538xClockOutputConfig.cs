@@ -679,7 +679,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 {
                     if (this.Frequency_Double < this.Design.Part.Freq_Out_Ranges.Min)
                     {
-                        return HYL.GZ(XDF.ZZ(267669), this.Name, HKL.CZ(this.Design.Part.Freq_Out_Ranges.Min), HKL.CZ(this.Design.Part.Freq_Out_Ranges.Max), this.Frequency.ToFreqString());
+                        return HYL.GZ(XDF.ZZ(267669), this.Name, Units.CZ(this.Design.Part.Freq_Out_Ranges.Min), Units.CZ(this.Design.Part.Freq_Out_Ranges.Max), this.Frequency.ToFreqString());
                     }
                 }
             }
@@ -699,7 +699,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                         }
                         if (this_clock.Frequency_Double > this.Max_Cascade_Out_In_1Hz_Mode)
                         {
-                            return XDF.ZZ(267893) + this.Design.Meta.One_Hertz_Capable_Output_Names + XDF.ZZ(121655) + this_clock.Name + XDF.ZZ(267936) + HKL.CZ(this.Max_Cascade_Out_In_1Hz_Mode);
+                            return XDF.ZZ(267893) + this.Design.Meta.One_Hertz_Capable_Output_Names + XDF.ZZ(121655) + this_clock.Name + XDF.ZZ(267936) + Units.CZ(this.Max_Cascade_Out_In_1Hz_Mode);
                         }
                     }
                 }
@@ -759,7 +759,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                     // present.
                     if (this.Design.FW1pps == null || this.Index != 5)
                     {
-                        string minFreqText = HKL.CZ(300_000d);
+                        string minFreqText = Units.CZ(300_000d);
                         retval.Add_Warning(PlanCalc.Unknown, XDF.ZZ(269051), this.Name, minFreqText).Footnote = XDF.ZZ(269104) + minFreqText + XDF.ZZ(269175) + minFreqText + XDF.ZZ(269567);
                     }
 

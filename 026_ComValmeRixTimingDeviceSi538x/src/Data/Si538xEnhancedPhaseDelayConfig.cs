@@ -100,7 +100,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
       if (delay_sec == 0) return "SYNC";
 
       var d = IBL.FL((double)RationalFraction.GA(delay_sec) * 1e12) / 1e12;
-      return HKL.OA(d, 0, Design.Meta.Supports_High_Resolution_Phase_Delay ? 3 : 2);
+      return Units.OA(d, 0, Design.Meta.Supports_High_Resolution_Phase_Delay ? 3 : 2);
     }
 
     /// <summary>
@@ -300,9 +300,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
           foreach (var delay_tuning in Delays.Where(tuning => tuning.N_Divider().Is_Used)) {
             SB.GZ("Nd{0} Static_IO_Delay_Goal = {1} ({2})", delay_tuning.N_Divider().Name, To_Decimal_String(delay_tuning.Static.Goal), To_Fixed_String(delay_tuning.Static.Goal / fvco));
             SB.GZ("Tune_IO_Delay_For_Plan = {0} ({1})", To_Decimal_String(delay_tuning.Static.IO_Delay_For_Plan_Tvco * fvco), To_Fixed_String(delay_tuning.Static.IO_Delay_For_Plan_Tvco));
-            // This line prints IO_Delay_Desired_Tvco through HKL.BA directly, and so does the next
+            // This line prints IO_Delay_Desired_Tvco through Units.BA directly, and so does the next
             // line through To_Decimal_String.
-            SB.GZ("Tune_IO_Delay_Adjusted = {0} ({1})", HKL.BA((double)RationalFraction.GA(delay_tuning.Static.IO_Delay_Desired_Tvco * fvco), 3), To_Fixed_String(delay_tuning.Static.IO_Delay_Desired_Tvco));
+            SB.GZ("Tune_IO_Delay_Adjusted = {0} ({1})", Units.BA((double)RationalFraction.GA(delay_tuning.Static.IO_Delay_Desired_Tvco * fvco), 3), To_Fixed_String(delay_tuning.Static.IO_Delay_Desired_Tvco));
             SB.GZ("Tune_IO_Delay_Desired = {0} ({1})", To_Decimal_String(delay_tuning.Static.IO_Delay_Desired_Tvco * fvco), To_Fixed_String(delay_tuning.Static.IO_Delay_Desired_Tvco));
             SB.GZ("Tune_IO_Delay_Programmed = {0} ({1})", To_Decimal_String(delay_tuning.Static.IO_Delay_Programmed_Tvco * fvco), To_Fixed_String(delay_tuning.Static.IO_Delay_Programmed_Tvco));
             SB.GZ();
@@ -317,7 +317,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
       };
       return SB.ToString();
     }
-    string To_Decimal_String (RationalFraction value) { return HKL.BA((double)RationalFraction.GA(value), 3); }
+    string To_Decimal_String (RationalFraction value) { return Units.BA((double)RationalFraction.GA(value), 3); }
     string To_Fixed_String (RationalFraction value) { var d = (double)RationalFraction.GA(value); return d.ToString("F3"); }
     #region private -----------------------------------------------------------
     internal void VY (Si538xDesign design) {

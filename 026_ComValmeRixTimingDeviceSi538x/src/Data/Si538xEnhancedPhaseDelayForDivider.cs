@@ -426,7 +426,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 							return ("Disable Enhanced Delay");
 					}
 					else
-						return HKL.OA(RationalFraction.GA(Goal), Divider.Design.Meta.Supports_High_Resolution_Phase_Delay ? 3 : 2);
+						return Units.OA(RationalFraction.GA(Goal), Divider.Design.Meta.Supports_High_Resolution_Phase_Delay ? 3 : 2);
 				}
 			}
 
@@ -438,7 +438,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 			{
 				if (RationalFraction.WA(Goal, Min_Delay) || RationalFraction.FA(Goal, Max_Delay))
 					return HYL.GZ(("N{0}.{1}.Delay must be between {2} and {3}"),
-						Divider.Index, Label, HKL.OA(RationalFraction.GA(Min_Delay), 3), HKL.OA(RationalFraction.GA(Max_Delay), 3));
+						Divider.Index, Label, Units.OA(RationalFraction.GA(Min_Delay), 3), Units.OA(RationalFraction.GA(Max_Delay), 3));
 				// The range check runs first. After that, an exception thrown by Compute_Actual
 				// becomes the error text, and NotImplementedException counts as no error. Static's
 				// Compute_Actual returns NaN, so only its range check can fail.
@@ -745,7 +745,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 					if (Actual == 0)
 						return ("0");
 					else if (!double.IsNaN(Actual))
-						return HKL.OA(Actual, Divider.Design.Meta.Supports_High_Resolution_Phase_Delay ? 3 : 2);
+						return Units.OA(Actual, Divider.Design.Meta.Supports_High_Resolution_Phase_Delay ? 3 : 2);
 					else
 						return ("n/a");
 				}

@@ -312,9 +312,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
             // holdover history). A custom range of 10 matches entry 3 or 7 for any Fpfd. A NaN
             // range fails both "<= 5" and "> 5", so it never matches any entry.
             var match_entries = Table.Where( entry => entry.Match.Switch == pllc.Switch_Type && entry.Match.Range_Test( pllc.Range ) && entry.Match.Fpfd_Test( cs_fpfd ) );
-            if( !match_entries.Any() ) throw new AGL( string.Format( "Range {0} and Fpfd {1} of PLL {2} does not match any entry in the hitless switching helper table.", HKL.CZ( cs_fpfd ), pllc.Range, pllc.PLL.User_Name ) );
+            if( !match_entries.Any() ) throw new AGL( string.Format( "Range {0} and Fpfd {1} of PLL {2} does not match any entry in the hitless switching helper table.", Units.CZ( cs_fpfd ), pllc.Range, pllc.PLL.User_Name ) );
             if( match_entries.Count() > 1 ) throw new AGL( string.Format( "Range {0}, Fpfd {1} and Switch Type {2} of PLL {3} matches {0} entries in the Hitless Switching Helper table. The matching table numbers are {4}",
-                                                                    new object[] { match_entries.Count(), HKL.CZ( cs_fpfd ), pllc.Range, pllc.PLL.User_Name, QGL.LZ( match_entries.Select( entry => entry.Match.Number ), ", " ) } ) );
+                                                                    new object[] { match_entries.Count(), Units.CZ( cs_fpfd ), pllc.Range, pllc.PLL.User_Name, QGL.LZ( match_entries.Select( entry => entry.Match.Number ), ", " ) } ) );
             // Reached only when exactly one entry matched, so First is that entry.
             return match_entries.First();
         }

@@ -258,7 +258,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
         // Returns an empty string when no ideal frequencies apply, which is every part but a W
         // part.
         if(!ifs.Any()) { return ""; }
-        List<String> vals = ifs.Select(freq => HKL.CZ(freq)).ToList();
+        List<String> vals = ifs.Select(freq => Units.CZ(freq)).ToList();
         if(use_and) {
             return HYL.FA(vals);
         }

@@ -392,7 +392,7 @@ vertical-align: top;
 
         private string Bandwidth_String(double Value)
         {
-            return HKL.CZ(Value, 3);
+            return Units.CZ(Value, 3);
         }
 
         /// <summary>

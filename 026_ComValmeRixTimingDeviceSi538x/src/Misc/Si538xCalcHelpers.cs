@@ -17,12 +17,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
     {
         public static string Hz(double value)
         {
-            return HKL.GetUnitValue(value, HKL.UnitID.Hertz);
+            return Units.GetUnitValue(value, Units.UnitID.Hertz);
         }
 
         public static string Hz(double value, int precision)
         {
-            return HKL.GetUnitValue(value, precision, HKL.UnitID.Hertz);
+            return Units.GetUnitValue(value, precision, Units.UnitID.Hertz);
         }
     }
 

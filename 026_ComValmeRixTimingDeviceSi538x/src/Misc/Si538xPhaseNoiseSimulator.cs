@@ -165,7 +165,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc {
 			double fOut_max = 10.0e+6;
 			// The output frequency is compared with 10 MHz here, before any scheme work begins.
 			if (RationalFraction.WA(config.Output.Frequency, fOut_max)) {
-				throw new AGL(XDF.ZZ(121760), HKL.CZ(fOut_max));
+				throw new AGL(XDF.ZZ(121760), Units.CZ(fOut_max));
 			}
 			var bw = Output.PLL_Config.Bandwith;
 			var bw_actual = Output.PLL_Config.Bandwidth_Actual;
@@ -180,13 +180,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc {
 						PN_Interpolator = Interpolator_For(XDF.ZZ(121902));
 						if (bw_actual > 400) {
 							var fBW = bw_actual * 30;
-							result.Notes.Add(XDF.ZZ(121949) + HKL.CZ(fBW, 0) + XDF.ZZ(122060) +
+							result.Notes.Add(XDF.ZZ(121949) + Units.CZ(fBW, 0) + XDF.ZZ(122060) +
 									Output.PLL_Config.User_Name +
 									XDF.ZZ(122091));
 						}
 						result.Notes.Add(XDF.ZZ(122152),
-							HKL.CZ(Offset_Range.WZ),
-							HKL.CZ(Offset_Range.ZZ));
+							Units.CZ(Offset_Range.WZ),
+							Units.CZ(Offset_Range.ZZ));
 							result.Notes.Add(XDF.ZZ(122251));
 						break;
 					}
@@ -201,7 +201,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc {
 						// The requested bandwidth is checked against Bandwidth_Range, which the
 						// constructor narrowed to the PLL's allowed values.
 						if (!Bandwidth_Range.FZ(bw)) {
-							throw new AGL(XDF.ZZ(122907), HKL.CZ(Bandwidth_Range.WZ), HKL.CZ(Bandwidth_Range.ZZ));
+							throw new AGL(XDF.ZZ(122907), Units.CZ(Bandwidth_Range.WZ), Units.CZ(Bandwidth_Range.ZZ));
 						}
 
 						{
@@ -230,8 +230,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc {
 							// no note; 105 gives about 18%, so a note.
 							if (Math.Abs(nearest.Bandwidth - bw_actual) / nearest.Bandwidth * 100.0 >= 15.0) {
 								result.Notes.Add(XDF.ZZ(123419),
-									HKL.CZ(bw_actual, 3),
-									HKL.CZ(nearest.Bandwidth, 3));
+									Units.CZ(bw_actual, 3),
+									Units.CZ(nearest.Bandwidth, 3));
 							}
 						}
 						break;

@@ -55,7 +55,7 @@ namespace A
 		private void Show_Actual(TextBlock text, double value)
 		{
 			// The value is shown with 3 as the format argument and a kHz unit suffix.
-			text.Text = "→" + HKL.OA(value, 3) + " [kHz]";
+			text.Text = "→" + Units.OA(value, 3) + " [kHz]";
 		}
 	}
 }

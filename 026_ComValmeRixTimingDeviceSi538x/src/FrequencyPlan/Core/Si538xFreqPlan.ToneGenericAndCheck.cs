@@ -35,7 +35,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
         , n.ToDividerString()
         , fvco.ToFreqString()
         , fdco.ToFreqString()
-        , HKL.FA(dco_peak_pct, -1)
+        , Units.FA(dco_peak_pct, -1)
         );
 
       // A positive DCO peak makes an exact fraction count as a tone and keeps only the worst tone
@@ -80,9 +80,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
         , opts.Source
         , opts.Frac_Exact_Is_Tone
         , opts.Multiple_Tone_Scheme
-        , HKL.CZ(opts.IBW)
+        , Units.CZ(opts.IBW)
         , opts.IBW_Multiplier
-        , HKL.CZ(opts.IBW_Extra_Base)
+        , Units.CZ(opts.IBW_Extra_Base)
         );
 
       #region >>>>> SEE IF PERFECT TONE <<<<<
@@ -115,9 +115,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
           "  {0}/{1}   bw_add_extra: {2}   bw_delta: {3}  IBW: {4}"
           , tone.N
           , tone.D
-          , HKL.CZ(bw_extra, 0, 5)
-          , HKL.CZ(bw, 0, 5)
-          , HKL.CZ(ibw, 0, 5)
+          , Units.CZ(bw_extra, 0, 5)
+          , Units.CZ(bw, 0, 5)
+          , Units.CZ(ibw, 0, 5)
           );
 
         // A tone counts only when its offset falls inside the widened integration bandwidth; tones
@@ -136,7 +136,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
             // the score is scaled by sqrt(1/2), about 0.707.
             var final_bw = (bw <= bw_extra) ? 0.0 : (bw - bw_extra);
             score *= Math.Sqrt(1.0 / (1.0 + Math.Pow(final_bw / opts.IBW, 2)));
-            opts.Logger?.GZ("    HAS    final_bw: {0}   new score: {1}", HKL.CZ(final_bw, 0, 5), score);
+            opts.Logger?.GZ("    HAS    final_bw: {0}   new score: {1}", Units.CZ(final_bw, 0, 5), score);
           }
 
           if (opts.Multiple_Tone_Scheme == MultipleToneScoringScheme.UseBiggestTone) {

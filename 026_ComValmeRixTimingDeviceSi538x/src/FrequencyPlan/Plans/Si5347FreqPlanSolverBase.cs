@@ -728,8 +728,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 						FidSolveOrder.Increasing, 
 						false,
 						XDF.ZZ(206533), 
-						HKL.CZ((double)RationalFraction.GA(group.Fpfd_Min), 3), 
-						HKL.CZ((double)RationalFraction.GA(group.Fpfd_Max), 3)
+						Units.CZ((double)RationalFraction.GA(group.Fpfd_Min), 3), 
+						Units.CZ((double)RationalFraction.GA(group.Fpfd_Max), 3)
 					);
 				}
 			}

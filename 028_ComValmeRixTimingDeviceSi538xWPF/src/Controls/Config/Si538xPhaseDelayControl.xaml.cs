@@ -62,7 +62,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
                 {
                     if (design.Plan.Has_Error == false)
                     {
-                        RY.Text += HKL.OA((double)RationalFraction.GA(RationalFraction.HZ(RationalFraction.OA(1), design.Plan.Fvco)), 0);
+                        RY.Text += Units.OA((double)RationalFraction.GA(RationalFraction.HZ(RationalFraction.OA(1), design.Plan.Fvco)), 0);
                     }
                 }
                 RY.Text += "Hz";

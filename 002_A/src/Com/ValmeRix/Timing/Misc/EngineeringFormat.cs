@@ -7,10 +7,10 @@ namespace Com.ValmeRix.Timing.Misc
     /// <summary>Numbers in engineering form, as the Si538x PLL view shows its I/O delays.</summary>
     public static class EngineeringFormat
     {
-        /// <summary>The value scaled to its metric prefix (HKL's table) with the given decimals and the prefix, no unit: 1500 gives "1.5k".</summary>
+        /// <summary>The value scaled to its metric prefix (the Units table) with the given decimals and the prefix, no unit: 1500 gives "1.5k".</summary>
         public static string GetEnggMagHzStringInSerial(double value, int decimals)
         {
-            HKL.DKL scaled = HKL.GetPrefix(value);
+            Units.DKL scaled = Units.GetPrefix(value);
             return scaled.Value.ToString("F" + decimals, CultureInfo.InvariantCulture) + scaled.Prefix.Name;
         }
     }

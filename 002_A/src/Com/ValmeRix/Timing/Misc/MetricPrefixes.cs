@@ -6,10 +6,10 @@ using System.Text.RegularExpressions;
 namespace Com.ValmeRix.Timing.Misc
 {
     /// <summary>
-    /// HKL's units and metric prefixes under the names that RationalFraction uses: Unit and
-    /// PrefixKind are UnitID and PrefixID, and the tables are read from HKL.Unit and HKL.Prefix.
+    /// The units and metric prefixes of Units under the names that RationalFraction uses: Unit and
+    /// PrefixKind are UnitID and PrefixID, and the tables are read from Units.Unit and Units.Prefix.
     /// </summary>
-    public class MetricPrefixes : HKL
+    public class MetricPrefixes : Units
     {
         public new enum Unit
         {
@@ -69,12 +69,12 @@ namespace Com.ValmeRix.Timing.Misc
 
         public class PrefixTable
         {
-            public PrefixInfo this[PrefixKind kind] { get { return new PrefixInfo(HKL.Prefix[(PrefixID)kind]); } }
+            public PrefixInfo this[PrefixKind kind] { get { return new PrefixInfo(Misc.Units.Prefix[(PrefixID)kind]); } }
 
             /// <summary>The prefix written as its symbol or its plain abbreviation, or null.</summary>
             public PrefixInfo Find(string prefix)
             {
-                SKL p = HKL.Prefix.FindPrefix(prefix);
+                SKL p = Misc.Units.Prefix.FindPrefix(prefix);
                 return p == null ? null : new PrefixInfo(p);
             }
         }
@@ -86,7 +86,7 @@ namespace Com.ValmeRix.Timing.Misc
                 get
                 {
                     IKL info;
-                    HKL.Unit.TryGetValue((UnitID)unit, out info);
+                    Misc.Units.Unit.TryGetValue((UnitID)unit, out info);
                     return new UnitInfo(info);
                 }
             }
@@ -106,7 +106,7 @@ namespace Com.ValmeRix.Timing.Misc
         {
             get
             {
-                return string.Join("|", HKL.Prefix.Values
+                return string.Join("|", Misc.Units.Prefix.Values
                     .SelectMany(p => new[] { p.Name, p.Abbreviation })
                     .Where(n => !string.IsNullOrEmpty(n))
                     .Distinct()
@@ -114,7 +114,7 @@ namespace Com.ValmeRix.Timing.Misc
             }
         }
 
-        /// <summary>The largest prefix that leaves a magnitude of at least one (HKL.GetPrefix).</summary>
+        /// <summary>The largest prefix that leaves a magnitude of at least one (Units.GetPrefix).</summary>
         public static ScaledValue Scale(double value)
         {
             DKL d = GetPrefix(value);

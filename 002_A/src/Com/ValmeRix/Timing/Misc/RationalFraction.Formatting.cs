@@ -165,13 +165,13 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>The value as an entry box shows it, in a form that reads back: the exact decimal, else "n/d".</summary>
         public string To_Display_String()
         {
-            return ToFormattedString( FormatMode.ExactTimingGuru, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, 16 );
+            return ToFormattedString( FormatMode.ExactTimingGuru, Units.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, 16 );
         }
 
         /// <summary>The frequency in Hz with at most sigs significant digits (the frequency caption).</summary>
         public string ToFreqString( int sigs, FormatMode mode = FormatMode.Reduced )
         {
-            return ToFormattedString( mode, HKL.UnitID.Hertz, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, sigs );
+            return ToFormattedString( mode, Units.UnitID.Hertz, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, sigs );
         }
 
         /// <summary>The value rounded to max_chars significant digits, so that its decimal text fits an entry.</summary>
@@ -189,13 +189,13 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>The value in a notation, with up to 16 decimals.</summary>
         public string As_String( Notation notation )
         {
-            return As_String( FormatMode.Normal, HKL.UnitID.None, notation, Grouping.None, -1, "" );
+            return As_String( FormatMode.Normal, Units.UnitID.None, notation, Grouping.None, -1, "" );
         }
 
         /// <summary>The frequency in Hz in a notation (the Si538x DCO views'): As_String with the Hertz unit.</summary>
         public string ToFreqString( FormatMode numFmt, Notation notation = Notation.Decimal, int max_decimal_places = 16 )
         {
-            return As_String( numFmt, HKL.UnitID.Hertz, notation, Grouping.None, max_decimal_places, "" );
+            return As_String( numFmt, Units.UnitID.Hertz, notation, Grouping.None, max_decimal_places, "" );
         }
 
         /// <summary>
@@ -203,10 +203,10 @@ namespace Com.ValmeRix.Timing.Misc
         /// mantissa and a power of ten (Engineering's a multiple of three); Decimal the mode's digits, scaled
         /// by a metric prefix with the unit's symbol when a unit is given (Auto: Hertz). The suffix goes last.
         /// </summary>
-        public string As_String( FormatMode mode, HKL.UnitID unit, Notation notation, Grouping grouping, int max_decimal_places, string suffix )
+        public string As_String( FormatMode mode, Units.UnitID unit, Notation notation, Grouping grouping, int max_decimal_places, string suffix )
         {
-            HKL.UnitID symbol_unit = unit == HKL.UnitID.Auto ? HKL.UnitID.Hertz : unit;
-            string symbol = HKL.Unit.ContainsKey( symbol_unit ) ? " " + HKL.Unit[ symbol_unit ].Abbreviation : "";
+            Units.UnitID symbol_unit = unit == Units.UnitID.Auto ? Units.UnitID.Hertz : unit;
+            string symbol = Units.Unit.ContainsKey( symbol_unit ) ? " " + Units.Unit[ symbol_unit ].Abbreviation : "";
             string s;
             switch (notation)
             {
@@ -226,7 +226,7 @@ namespace Com.ValmeRix.Timing.Misc
                     }
                     break;
                 default:
-                    s = symbol_unit == HKL.UnitID.None
+                    s = symbol_unit == Units.UnitID.None
                         ? Group( ToFormattedString( mode, unit, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places ), grouping )
                         : ToFormattedString( FormatMode.NonZeroUnit, symbol_unit, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places );
                     break;
@@ -339,12 +339,12 @@ namespace Com.ValmeRix.Timing.Misc
 
         public string ToFreqString( FormatMode mode, int width )
         {
-            return ToFormattedString( mode, HKL.UnitID.Hertz, JOL.Wrap_In_Parens, HOL.Limit_To_Max_Decimal_Places, width );
+            return ToFormattedString( mode, Units.UnitID.Hertz, JOL.Wrap_In_Parens, HOL.Limit_To_Max_Decimal_Places, width );
         }
 
         public string ToFreqString( FormatMode mode, FreqUnit unit, int max_decimal_places )
         {
-            return ( this / BigInteger.Pow( 1000, (int)unit ) ).ToFormattedString( mode, HKL.UnitID.Hertz, JOL.Wrap_In_Parens, HOL.Limit_To_Max_Decimal_Places, max_decimal_places );
+            return ( this / BigInteger.Pow( 1000, (int)unit ) ).ToFormattedString( mode, Units.UnitID.Hertz, JOL.Wrap_In_Parens, HOL.Limit_To_Max_Decimal_Places, max_decimal_places );
         }
 
         public string ToFreqString( FormatMode mode, Prefix prefix, int max_decimal_places )
@@ -359,7 +359,7 @@ namespace Com.ValmeRix.Timing.Misc
 
         public string ToScientificString( FormatMode mode, Notation notation, int max_decimal_places )
         {
-            return ToFormattedString( FormatMode.Scientific, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places );
+            return ToFormattedString( FormatMode.Scientific, Units.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places );
         }
 
         /// <summary>
@@ -367,7 +367,7 @@ namespace Com.ValmeRix.Timing.Misc
         /// A negative max_decimal_places means 16. The unit is written only by NonZeroUnit (other
         /// modes write the value in the unit itself). The suffix goes at the end.
         /// </summary>
-        public string ToFormattedString( FormatMode mode, HKL.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix = "" )
+        public string ToFormattedString( FormatMode mode, Units.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix = "" )
         {
             int places = max_decimal_places < 0 ? 16 : max_decimal_places;
             bool exact;
@@ -402,9 +402,9 @@ namespace Com.ValmeRix.Timing.Misc
                     break;
                 case FormatMode.NonZeroUnit:
                     {
-                        HKL.DKL p = HKL.GetPrefix( (double)this );
+                        Units.DKL p = Units.GetPrefix( (double)this );
                         RationalFraction scaled = p.Prefix == null || p.Prefix.Factor == 0 ? this : this / new RationalFraction( (decimal)p.Prefix.Factor );
-                        string sym = HKL.Unit.ContainsKey( unit ) ? HKL.Unit[ unit ].Abbreviation : "";
+                        string sym = Units.Unit.ContainsKey( unit ) ? Units.Unit[ unit ].Abbreviation : "";
                         s = scaled.Decimal_Text( places, repeating_decimal_mode, out exact ) + " " + ( p.Prefix == null ? "" : p.Prefix.Abbreviation ) + sym;
                     }
                     break;
@@ -520,9 +520,9 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>Whether the decimal of the value repeats (does not end).</summary>
         public bool DZ() { return !Terminates( D ); }
 
-        public EOL BF( HKL.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix )
+        public EOL BF( Units.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix )
         {
-            RationalFraction v = unit == HKL.UnitID.MHz ? this / 1000000 : this;
+            RationalFraction v = unit == Units.UnitID.MHz ? this / 1000000 : this;
             string s = v.Decimal_Text( max_decimal_places < 0 ? 16 : max_decimal_places, repeating_decimal_mode, out bool exact );
             int dot = s.IndexOf( '.' );
             EOL pieces = new EOL();

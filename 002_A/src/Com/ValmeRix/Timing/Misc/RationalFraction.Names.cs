@@ -82,7 +82,7 @@ namespace Com.ValmeRix.Timing.Misc
         public static bool AA(RationalFraction a, RationalFraction b) { return a >= b; }
         public static bool CX(RationalFraction a, RationalFraction b) { return a >= b; }
 
-        // Readable names used by HKL and the parts
+        // Readable names used by Units and the parts
         public static RationalFraction Create(RationalFraction value) { return value; }
         public static RationalFraction DivideBy(RationalFraction a, RationalFraction b) { return a / b; }
         public static Converted GetValue(RationalFraction value) { return new Converted(value); }
@@ -118,11 +118,11 @@ namespace Com.ValmeRix.Timing.Misc
         public string DM(int remainderLength, bool localize) { return GetRemainderAfterDot(remainderLength, localize); }
         public string ToNString(int remainderLength, bool localize) { return GetRemainderAfterDot(remainderLength, localize); }
         // The crosstalk list's name.
-        public string KF(FormatMode mode, HKL.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix = "") { return ToFormattedString(mode, unit, frac_mode, repeating_decimal_mode, max_decimal_places, suffix); }
+        public string KF(FormatMode mode, Units.UnitID unit, JOL frac_mode, HOL repeating_decimal_mode, int max_decimal_places, string suffix = "") { return ToFormattedString(mode, unit, frac_mode, repeating_decimal_mode, max_decimal_places, suffix); }
         // The crosstalk indicator's name for a frequency's text (the crosstalk list's form).
-        public string Format_QMN() { return KF(0, HKL.UnitID.Hertz, JOL.Normal, HOL.NoSpace, 4, ""); }
+        public string Format_QMN() { return KF(0, Units.UnitID.Hertz, JOL.Normal, HOL.NoSpace, 4, ""); }
         // The percent entry's name for the decimal with at most max_decimal_places places.
-        public string Format(int max_decimal_places) { return ToFormattedString(FormatMode.Normal, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places); }
+        public string Format(int max_decimal_places) { return ToFormattedString(FormatMode.Normal, Units.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places); }
         // The Si535x frequency edit's form: the value rounded to max_decimal_places places (Round) or cut there (Truncate), then written in Hz.
         public enum RoundingMode { Round, Truncate }
         public string ToFreqString(FormatMode mode, RoundingMode rounding, int max_decimal_places)

@@ -70,10 +70,10 @@ namespace Com.ValmeRix.Timing.Misc
         public RationalFraction Fit(int numeratorBits, int denominatorBits) { return Best_Fit(numeratorBits, denominatorBits); }
         public string FormatE(int digits = -1) { return ((double)this).ToString(digits < 0 ? "E" : "E" + digits); }
         public string Format_Pct() { return ((double)this * 100).ToString("G6") + "%"; }
-        public string ToExactString() { return ToFormattedString(FormatMode.Exact, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, 16); }
-        public string ToShortString(int max_decimal_places, bool show_fraction) { return ToFormattedString(show_fraction ? FormatMode.Verbose : FormatMode.Decimal, HKL.UnitID.None, show_fraction ? JOL.Wrap_In_Parens : JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places); }
+        public string ToExactString() { return ToFormattedString(FormatMode.Exact, Units.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, 16); }
+        public string ToShortString(int max_decimal_places, bool show_fraction) { return ToFormattedString(show_fraction ? FormatMode.Verbose : FormatMode.Decimal, Units.UnitID.None, show_fraction ? JOL.Wrap_In_Parens : JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, max_decimal_places); }
         public string To_Decimal_String(int max_decimal_places, bool show_fraction) { return ToShortString(max_decimal_places, show_fraction); }
-        public string KF(JOL frac_mode) { return ToFormattedString(FormatMode.Verbose, HKL.UnitID.None, frac_mode, HOL.Limit_To_Max_Decimal_Places, 16); }
+        public string KF(JOL frac_mode) { return ToFormattedString(FormatMode.Verbose, Units.UnitID.None, frac_mode, HOL.Limit_To_Max_Decimal_Places, 16); }
 
         public static bool IsNull(RationalFraction value) { return ReferenceEquals(value, null); }
         public static RationalFraction Convert(double value) { return new RationalFraction(value); }

@@ -7,7 +7,7 @@ namespace Com.ValmeRix.Timing.Misc
 
         public string ToFreqString( FormatMode mode, HOL repeating_decimal_mode, int max_decimal_places )
         {
-            return ToFormattedString( mode, HKL.UnitID.Hertz, JOL.Wrap_In_Parens, repeating_decimal_mode, max_decimal_places );
+            return ToFormattedString( mode, Units.UnitID.Hertz, JOL.Wrap_In_Parens, repeating_decimal_mode, max_decimal_places );
         }
 
         public string ToFreqString( FormatMode mode, UnitStyle style, int max_decimal_places )

@@ -28,13 +28,13 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>Decimal digits: exactly so many places when fixed_places is set, else up to so many.</summary>
         public string To_Decimal_Text_String( int places, bool fixed_places )
         {
-            return ToFormattedString( fixed_places ? FormatMode.Fixed : FormatMode.Decimal, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, places );
+            return ToFormattedString( fixed_places ? FormatMode.Fixed : FormatMode.Decimal, Units.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, places );
         }
 
         /// <summary>The value scaled by a metric prefix so its whole part is not zero, with the prefix's symbol.</summary>
         public string To_SI_Prefix_String()
         {
-            return ToFormattedString( FormatMode.NonZeroUnit, HKL.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, 9 ).Trim();
+            return ToFormattedString( FormatMode.NonZeroUnit, Units.UnitID.None, JOL.Suppress, HOL.Limit_To_Max_Decimal_Places, 9 ).Trim();
         }
 
         /// <summary>

@@ -65,15 +65,15 @@ namespace Com.ValmeRix.Timing.Misc
         }
     }
 
-    /// <summary>The metric prefixes (HKL's table) as the time entry fields read and write them.</summary>
+    /// <summary>The metric prefixes (the Units table) as the time entry fields read and write them.</summary>
     public static class PrefixUtils
     {
-        public static HKL.JKL Prefixes { get { return HKL.Prefix; } }
+        public static Units.JKL Prefixes { get { return Units.Prefix; } }
 
         /// <summary>Seconds with the largest prefix that leaves a number of at least 1: 1.09e-8 gives "10.9ns".</summary>
         public static string SecToString(double value)
         {
-            HKL.DKL scaled = HKL.GetPrefix(value);
+            Units.DKL scaled = Units.GetPrefix(value);
             return scaled.Value.ToString("g4", CultureInfo.InvariantCulture) + scaled.Prefix.Name + "s";
         }
     }

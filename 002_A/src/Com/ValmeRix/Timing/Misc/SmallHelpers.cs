@@ -97,7 +97,7 @@ namespace Com.ValmeRix.Timing.Misc
         /// </summary>
         public static string To_String_N(double seconds, int decimals)
         {
-            var scaled = HKL.GetPrefix(seconds);
+            var scaled = Units.GetPrefix(seconds);
             return scaled.Value.ToString("F" + decimals, CultureInfo.InvariantCulture) + " " + scaled.Prefix.Name + "s";
         }
     }

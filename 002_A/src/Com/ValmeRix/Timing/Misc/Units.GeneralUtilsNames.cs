@@ -1,7 +1,7 @@
 namespace Com.ValmeRix.Timing.Misc
 {
     /// <summary>The short names GeneralUtils calls: ZZ the prefix table, BZ a trimmed number text, DZ a rounded value.</summary>
-    public partial class HKL
+    public partial class Units
     {
         public static JKL ZZ { get { return Prefix; } }
 

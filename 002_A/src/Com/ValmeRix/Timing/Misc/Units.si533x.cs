@@ -1,6 +1,6 @@
 namespace Com.ValmeRix.Timing.Misc
 {
-    public partial class HKL
+    public partial class Units
     {
         /// <summary>The value in engineering form (GetntValue), with the given precision.</summary>
         public static string CZ(double value) { return GetntValue(value); }

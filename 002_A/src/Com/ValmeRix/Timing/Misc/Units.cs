@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 
 namespace Com.ValmeRix.Timing.Misc
 {
-    public partial class HKL
+    public partial class Units
     {
         public enum PrefixID
         {
@@ -552,7 +552,7 @@ namespace Com.ValmeRix.Timing.Misc
             // The caller fixes the prefix here instead of GetPrefix choosing it. For example, 0.25
             // with Milli prints as 250 followed by "mW" for watts.
             double? adjustedValue = value / prefixObj.Factor;
-            return GetntValue(adjustedValue, Precision, minPrecision, HKL.NoValue) + " " + prefixObj.Name + unitObj.Abbreviation;
+            return GetntValue(adjustedValue, Precision, minPrecision, Units.NoValue) + " " + prefixObj.Name + unitObj.Abbreviation;
         }
 
         public static string GetUnitValue(double? value, UnitID unit)
@@ -694,7 +694,7 @@ namespace Com.ValmeRix.Timing.Misc
         {
             // Each value is divided by 1e6 to show MHz, and the values are joined with the
             // separator under a single unit label.
-            return value.Select(s => HKL.GetntValue(s / 1e6)).Join(seperatorString) + " MHz";
+            return value.Select(s => Units.GetntValue(s / 1e6)).Join(seperatorString) + " MHz";
         }
 
         public static string GetMultiplyHertz(IEnumerable<RationalFraction> value, string seperatorString = "/")
@@ -981,12 +981,12 @@ namespace Com.ValmeRix.Timing.Misc
 
             valueAbs = RationalFraction.Abs(RationalFraction.Multiply(value, RationalFraction.Create(1e9)));
 
-            if (Math2.Round((double)RationalFraction.GetValue(valueAbs), precision) >= 0.1) { return new EKL(RationalFraction.Multiply(RationalFraction.Create(sign), valueAbs), HKL.Prefix[PrefixID.Nano].Abbreviation); }
+            if (Math2.Round((double)RationalFraction.GetValue(valueAbs), precision) >= 0.1) { return new EKL(RationalFraction.Multiply(RationalFraction.Create(sign), valueAbs), Units.Prefix[PrefixID.Nano].Abbreviation); }
 
             // Anything smaller than the nano threshold falls through to pico, however small it is.
             valueAbs = RationalFraction.Abs(RationalFraction.Multiply(value, RationalFraction.Create(1e12)));
 
-            return new EKL(RationalFraction.Multiply(RationalFraction.Create(sign), valueAbs), HKL.Prefix[PrefixID.Pico].Abbreviation);
+            return new EKL(RationalFraction.Multiply(RationalFraction.Create(sign), valueAbs), Units.Prefix[PrefixID.Pico].Abbreviation);
         }
 
         /// <summary>
@@ -1002,11 +1002,7 @@ namespace Com.ValmeRix.Timing.Misc
 
             return false;    
         }
-    }
 
-    /// <summary>HKL under the name the frequency views use (Units.UnitID).</summary>
-    public class Units : HKL
-    {
         // The unit the Si538x DCO settings format their percentages with (RationalFraction.To).
         public const UnitID Percent = UnitID.Percent;
     }
