@@ -10,7 +10,7 @@ namespace A {
         private string message;
         public MessageEventArgs() {}
         public MessageEventArgs(string message, params object[] args) {
-            Message = GZ.J(message, args);
+            Message = TextFunctions.Format(message, args);
         }
         public string Message {
             get {

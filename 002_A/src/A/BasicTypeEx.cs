@@ -1279,7 +1279,7 @@ namespace A
 
             //confirm value fits
             if (!FitsInSigned(value, bitWidth))
-                throw new Exception(GZ.J(LN.H(7097), value, bitWidth));
+                throw new Exception(TextFunctions.Format(LN.H(7097), value, bitWidth));
 
             // GetBytes gives little endian bytes. Reverse puts the most significant byte first,
             // which is the layout the bit writer indexes through TA.
@@ -1332,7 +1332,7 @@ namespace A
                 throw new Exception(LN.H(7166));
 
             if (start + valArray.Length > byteArray.Length)
-                throw new Exception(GZ.J(LN.H(7219), valArray.Length, start, byteArray.Length));
+                throw new Exception(TextFunctions.Format(LN.H(7219), valArray.Length, start, byteArray.Length));
 
             int j = 0;
             for (int i = start; i < start + valArray.Length; i++)
@@ -1414,7 +1414,7 @@ namespace A
             int len = end - start + 1;
             // A value wider than the field is rejected instead of being silently truncated.
             if (value > BasicTypeEx.MaxUnsigned(len))
-                throw new Exception(GZ.J(LN.H(7097), value, len));
+                throw new Exception(TextFunctions.Format(LN.H(7097), value, len));
 
 
             // The bytes are reversed so that source bit indices resolve the same way as the
@@ -1606,7 +1606,7 @@ namespace A
 
             public override string ToString()
             {
-                return GZ.J(LN.H(7702), Address, DataOffset, ByteCount);
+                return TextFunctions.Format(LN.H(7702), Address, DataOffset, ByteCount);
             }
 
         }

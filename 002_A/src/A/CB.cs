@@ -73,7 +73,7 @@ namespace A
                 }
                 // The value is divided by Divisor before formatting, so with Divisor 1000 an
                 // argument of 2500 is formatted as 2.5.
-                return GZ.J(LN.H(40641) + scale.Decimals.ToString() + LN.H(16796), new object[] { value / scale.Divisor }) + LN.H(4733) + scale.Unit;
+                return TextFunctions.Format(LN.H(40641) + scale.Decimals.ToString() + LN.H(16796), new object[] { value / scale.Divisor }) + LN.H(4733) + scale.Unit;
             }
             if (quantity != null)
             {

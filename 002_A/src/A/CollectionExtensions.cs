@@ -60,7 +60,7 @@ namespace A
 
         public static void AddFormat(this ICollection<string> messages, string message, params object[] formatItems)
         {
-            messages.Add(GZ.J(message, formatItems));
+            messages.Add(TextFunctions.Format(message, formatItems));
         }
 
         public static bool SequencesMatch<T>(IEnumerable<T> left, IEnumerable<T> right, bool strictOrdering)

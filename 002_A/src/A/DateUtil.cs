@@ -29,15 +29,15 @@ namespace A {
 
 			UZ segs = new UZ();
 			if (span.Days > 0)
-				segs.JX(GZ.MX(span.Days, "day", true));
+				segs.JX(TextFunctions.Pluralize(span.Days, "day", true));
 			if (span.Hours > 0)
-				segs.JX(GZ.MX((double)span.Hours, "hour", true));
+				segs.JX(TextFunctions.Pluralize((double)span.Hours, "hour", true));
 			if (span.Minutes > 0)
-				segs.JX(GZ.MX(span.Minutes, "minute", true));
+				segs.JX(TextFunctions.Pluralize(span.Minutes, "minute", true));
 
 			// If there are no other segments, or if the seconds are non-zero then show seconds
 			if (segs.Count == 0 || span.Seconds > 0)
-				segs.JX(GZ.MX(span.Seconds, "second", true));
+				segs.JX(TextFunctions.Pluralize(span.Seconds, "second", true));
 
 
 

@@ -809,7 +809,7 @@ namespace A {
 			public DateTime AccessTime;
 			public string FilePath;
 			public override string ToString() {
-				return GZ.J( LN.H(27142), new object[] { AccessTime, FilePath } );
+				return TextFunctions.Format( LN.H(27142), new object[] { AccessTime, FilePath } );
 			}
 			public int CompareTo( AccessedFile other ) {
 				// other is compared with this, giving descending order, newest access first.

@@ -8,7 +8,7 @@ namespace A {
 		public FormattedArgumentException(string message) : base(message) {
 		}
 
-		public FormattedArgumentException(string format, params object[] args) : base(GZ.J(format, args)) {
+		public FormattedArgumentException(string format, params object[] args) : base(TextFunctions.Format(format, args)) {
 		}
 
 		public FormattedArgumentException(string message, Exception innerException) : base(message, innerException) {
@@ -21,7 +21,7 @@ namespace A {
 		public FormattedArgumentException(Exception innerException, string message) : base(message, innerException) {
 		}
 
-		public FormattedArgumentException(Exception innerException, string format, params object[] args) : base(GZ.J(format, args), innerException) {
+		public FormattedArgumentException(Exception innerException, string format, params object[] args) : base(TextFunctions.Format(format, args), innerException) {
 		}
 	}
 }

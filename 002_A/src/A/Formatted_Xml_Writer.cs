@@ -32,7 +32,7 @@ namespace A
 
     public void Write_Element(string Name, string Format, params object[] Args)
       {
-      WriteElementString(Name, GZ.J(Format, Args));
+      WriteElementString(Name, TextFunctions.Format(Format, Args));
       }
 
     //---------------------------------------------------------------------------
@@ -44,7 +44,7 @@ namespace A
 
     public void Write_Attribute(string Name, string Format, params object[] Args)
       {
-      WriteAttributeString(Name, GZ.J(Format, Args));
+      WriteAttributeString(Name, TextFunctions.Format(Format, Args));
       }
 
     //---------------------------------------------------------------------------

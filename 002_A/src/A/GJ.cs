@@ -62,21 +62,21 @@ namespace A {
                 if(len < Ranges.K || len > Ranges.Q) {
                     string msg;
                     if(Ranges.K == Ranges.Q) {
-                        msg = LN.H(28844) + GZ.MX(Ranges.K, LN.H(8767), true);
+                        msg = LN.H(28844) + TextFunctions.Pluralize(Ranges.K, LN.H(8767), true);
                     } else {
-                        msg = LN.H(28875) + GZ.MX(Ranges.K, LN.H(8767), true) + LN.H(24200) + GZ.MX(Ranges.Q, LN.H(8767), true);
+                        msg = LN.H(28875) + TextFunctions.Pluralize(Ranges.K, LN.H(8767), true) + LN.H(24200) + TextFunctions.Pluralize(Ranges.Q, LN.H(8767), true);
                     } // else
                     return BJ.Q(msg);
                 } // if
             } // if
             // min
             if(Ranges.K != 0 && len < Ranges.K) {
-                return BJ.Q(LN.H(28922) + GZ.MX(Ranges.K, LN.H(8767), true));
+                return BJ.Q(LN.H(28922) + TextFunctions.Pluralize(Ranges.K, LN.H(8767), true));
             } // if
             // max
             if(Ranges.Q != 0) {
                 if(len > Ranges.Q) {
-                    return BJ.Q(LN.H(28971) + GZ.MX(Ranges.Q, LN.H(8767), true));
+                    return BJ.Q(LN.H(28971) + TextFunctions.Pluralize(Ranges.Q, LN.H(8767), true));
                 } // if
             } // if
             // numeric

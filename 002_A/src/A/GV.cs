@@ -13,7 +13,7 @@ namespace A
             public override string ToString()
             {
                 return
-                    GZ.J(LN.H(36948)
+                    TextFunctions.Format(LN.H(36948)
                         , E, H);
             }
 

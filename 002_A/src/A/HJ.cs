@@ -84,7 +84,7 @@ namespace A
             public Free.BigRational U;
             public override string ToString()
             {
-                return GZ.J(LN.H(27421), new object[]
+                return TextFunctions.Format(LN.H(27421), new object[]
                 {
                     this.E,
                     this.H.E.E,
@@ -144,7 +144,7 @@ namespace A
             public ulong U;
             public override string ToString()
             {
-                return GZ.J(LN.H(27530), new object[]
+                return TextFunctions.Format(LN.H(27530), new object[]
                 {
                     this.K,
                     this.H,

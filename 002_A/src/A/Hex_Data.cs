@@ -248,7 +248,7 @@ namespace A
 
             public override string ToString()
             {
-                return GZ.J("Address = 0x%08X, (%d) bytes of data is %s", Starting_Address, OA.U(Data));
+                return TextFunctions.Format("Address = 0x%08X, (%d) bytes of data is %s", Starting_Address, OA.U(Data));
             }
 
             /// <summary>
@@ -926,7 +926,7 @@ namespace A
 
                     foreach (Block B in this.Data)
                     {
-                        lines.J(format_sig + "Data Bytes = {1}, Length = {2} ({3} bytes)", B.Starting_Address, OA.U(B.Data), B.Length, GZ.MX(B.Length, "Byte"));
+                        lines.J(format_sig + "Data Bytes = {1}, Length = {2} ({3} bytes)", B.Starting_Address, OA.U(B.Data), B.Length, TextFunctions.Pluralize(B.Length, "Byte"));
                     }
                     break;
                 case Hex_Data.Display_Type.Intel_Byte_Format:

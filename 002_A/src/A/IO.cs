@@ -15,7 +15,7 @@ namespace A
         /// <summary>
         /// Creates an A.IO exception
         /// </summary>
-        public IO(string format, params object[] args) : base(A.GZ.J(format, args)) { }
+        public IO(string format, params object[] args) : base(A.TextFunctions.Format(format, args)) { }
     
         /// <summary>
         /// Creates an A.IO exception
@@ -30,6 +30,6 @@ namespace A
         /// <summary>
         /// Creates an A.IO exception
         /// </summary>
-        public IO(Exception innerException, string format, params object[] args) : base(GZ.J(format, args), innerException) { }
+        public IO(Exception innerException, string format, params object[] args) : base(TextFunctions.Format(format, args), innerException) { }
     }
 }

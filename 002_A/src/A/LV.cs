@@ -192,7 +192,7 @@ namespace A {
                     if (driveInfo.IsReady) {
                         // Percentage uses integer arithmetic on longs, so it rounds down; the
                         // IsReady check avoids drives that throw on size access.
-                        report.J(LN.H(36492), driveInfo.Name, GZ.GM(driveInfo.TotalSize, 1), GZ.GM(driveInfo.TotalFreeSpace, 1), GZ.GM(driveInfo.AvailableFreeSpace, 1), 100 * driveInfo.AvailableFreeSpace / driveInfo.TotalSize);
+                        report.J(LN.H(36492), driveInfo.Name, TextFunctions.FormatBytes(driveInfo.TotalSize, 1), TextFunctions.FormatBytes(driveInfo.TotalFreeSpace, 1), TextFunctions.FormatBytes(driveInfo.AvailableFreeSpace, 1), 100 * driveInfo.AvailableFreeSpace / driveInfo.TotalSize);
                     }
                 }
             } catch {

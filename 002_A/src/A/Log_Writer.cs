@@ -26,7 +26,7 @@ namespace A {
 			var handler = Log_Writer.Message_Logged;
 			if (handler != null) {
 				var event_args = new Log_Event_Args();
-				event_args.Message = GZ.J(message, args);
+				event_args.Message = TextFunctions.Format(message, args);
 				event_args.Level = level;
 				handler(null, event_args);
 			}

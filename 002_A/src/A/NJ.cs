@@ -66,17 +66,17 @@ namespace A {
             } // if
 
             // Ampersand - First thing to allow correct processing of next items
-            GZ.HX(ref Text, LN.H(29224), LN.H(29233));
+            TextFunctions.RegexReplace(ref Text, LN.H(29224), LN.H(29233));
             // Ampersand - check for ampersand characters that are not for html escape char
-            GZ.HX(ref Text, LN.H(29248), LN.H(29257));
+            TextFunctions.RegexReplace(ref Text, LN.H(29248), LN.H(29257));
             // less than
-            GZ.HX(ref Text, LN.H(29272), LN.H(29281));
+            TextFunctions.RegexReplace(ref Text, LN.H(29272), LN.H(29281));
             // greater than
-            GZ.HX(ref Text, LN.H(29296), LN.H(29305));
+            TextFunctions.RegexReplace(ref Text, LN.H(29296), LN.H(29305));
             // Turn LBX into one and only one linebreak, RBX into one and only one space.
-            GZ.HX(ref Text, LN.H(29320), LN.H(29329));
+            TextFunctions.RegexReplace(ref Text, LN.H(29320), LN.H(29329));
             // Both patterns share one replacement, so either form ends up as the same text.
-            GZ.HX(ref Text, LN.H(29344), LN.H(29329));
+            TextFunctions.RegexReplace(ref Text, LN.H(29344), LN.H(29329));
 
             return Text;
         } // func
@@ -151,7 +151,7 @@ namespace A {
         public static void V(string OmitPart, ref string Input) {
             string part = LN.H(29384);
             // The same part is placed in four of the format slots, around OmitPart.
-            string pattern = GZ.J(LN.H(29395), part, part, part, OmitPart, part);
+            string pattern = TextFunctions.Format(LN.H(29395), part, part, part, OmitPart, part);
             Input = Regex.Replace(Input, pattern, "", RegexOptions.IgnoreCase);
         } // func
 
@@ -253,7 +253,7 @@ namespace A {
             // argument and is not wrapped in the font markup.
             if (FontColor.HasValue) { font = LN.H(29729) + O(FontColor.Value) + LN.H(706); } // if
 
-            return GZ.J(LN.H(29760), quote, font, Stamp, Label, Msg);
+            return TextFunctions.Format(LN.H(29760), quote, font, Stamp, Label, Msg);
         } // func
 
         #endregion

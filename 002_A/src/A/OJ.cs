@@ -276,7 +276,7 @@ namespace A
             {
                 return LN.H(25367);
             }
-            return LN.H(27767) + GZ.I(LN.H(472), E) + GZ.I(LN.H(25831), H - E);
+            return LN.H(27767) + TextFunctions.Repeat(LN.H(472), E) + TextFunctions.Repeat(LN.H(25831), H - E);
         }
         /// <summary>
         /// A negative E means no fixed digit count. In that case nonzero and zero values get
@@ -299,7 +299,7 @@ namespace A
             string text = LN.H(27826);
             if (E > 0)
             {
-                text = text + LN.H(3439) + GZ.I(LN.H(472), E);
+                text = text + LN.H(3439) + TextFunctions.Repeat(LN.H(472), E);
             }
             return text;
         }
@@ -485,7 +485,7 @@ namespace A
             {
                 string text = OJ.U(H, E.Value);
                 OJ.YJ yj = OJ.H.J(E.Value);
-                return GZ.J(LN.H(28134) + text + LN.H(28139), new object[]
+                return TextFunctions.Format(LN.H(28134) + text + LN.H(28139), new object[]
                 {
                     yj.E,
                     yj.H.K,
@@ -508,7 +508,7 @@ namespace A
             {
                 string text = OJ.U(H, K, E.Value);
                 OJ.YJ yj = OJ.H.J(E.Value);
-                return GZ.J(LN.H(28134) + text + LN.H(28139), new object[]
+                return TextFunctions.Format(LN.H(28134) + text + LN.H(28139), new object[]
                 {
                     yj.E,
                     yj.H.K,

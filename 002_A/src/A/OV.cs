@@ -54,7 +54,7 @@ namespace A {
         }
 
         public void T(string format, params object[] args) {
-            Q.Append(GZ.J(format, args));
+            Q.Append(TextFunctions.Format(format, args));
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace A {
         public void P(string title, string underline = "=") {
             J(title);
             // Underline length matches the title, for instance five "=" under "Title".
-            J(GZ.I(underline, title.Length));
+            J(TextFunctions.Repeat(underline, title.Length));
         }
 
         private string GetIndent(int level) {

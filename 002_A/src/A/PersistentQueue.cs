@@ -133,7 +133,7 @@ namespace A {
             try {
                 using (FileStream fs = new FileStream(mutex_path, FileMode.CreateNew, FileAccess.Write, FileShare.None))
                 using (StreamWriter w = new StreamWriter(fs))
-                    w.Write(GZ.J("QUEUED AT {0:s} by thread id {1}", DateTime.Now, System.Threading.Thread.CurrentThread.ManagedThreadId));
+                    w.Write(TextFunctions.Format("QUEUED AT {0:s} by thread id {1}", DateTime.Now, System.Threading.Thread.CurrentThread.ManagedThreadId));
                 return;
             } catch (IOException) {
                if ( DateTime.Now.Subtract(dt).TotalMilliseconds > Mutex_Timeout)

@@ -190,7 +190,7 @@ namespace A
 
         private static string DecodeMatch(Match match)
         {
-            return GZ.AX(match.Result(LN.H(4883))).ToString();
+            return TextFunctions.HexToChar(match.Result(LN.H(4883))).ToString();
         }
     }
 }

@@ -348,7 +348,7 @@ namespace A
       // A missing file throws here, unlike Restore_Or_Create, which makes a new object instead.
       if (File.Exists(Filename) == false)
         {
-        throw new SerializationException(GZ.J(LN.H(49058), new object[]{ Filename }));
+        throw new SerializationException(TextFunctions.Format(LN.H(49058), new object[]{ Filename }));
         }
 
       try
@@ -364,7 +364,7 @@ namespace A
 
         // Any read or decrypt failure is logged and rethrown as a SerializationException; the
         // cause is passed only as formatted text.
-        throw new SerializationException(GZ.J(LN.H(49152), new object[]{ Description_For_Serialization, Filename, QB.YX(t_Exc) }));
+        throw new SerializationException(TextFunctions.Format(LN.H(49152), new object[]{ Description_For_Serialization, Filename, QB.YX(t_Exc) }));
         }
       }
 
@@ -483,7 +483,7 @@ namespace A
 
       if (File.Exists(Filename) == false)
         {
-        throw new SerializationException(GZ.J(LN.H(49058), new object[]{ Filename }));
+        throw new SerializationException(TextFunctions.Format(LN.H(49058), new object[]{ Filename }));
         }
 
       try
@@ -512,7 +512,7 @@ namespace A
         {
         Log.P(t_Exc, LN.H(49103));
 
-        throw new SerializationException(GZ.J(LN.H(49152), new object[]{ Description_For_Serialization, Filename, QB.YX(t_Exc) }));
+        throw new SerializationException(TextFunctions.Format(LN.H(49152), new object[]{ Description_For_Serialization, Filename, QB.YX(t_Exc) }));
         }
       }
 

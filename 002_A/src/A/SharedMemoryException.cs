@@ -8,7 +8,7 @@ namespace A {
 		/// The base message is fixed, while the formatted specifics go into Details.
 		/// </summary>
 		public SharedMemoryException(string format, params object[] args) : base(LN.H(35166)) {
-			this.Details = GZ.J(format, args);
+			this.Details = TextFunctions.Format(format, args);
 		}
 	}
 }

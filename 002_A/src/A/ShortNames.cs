@@ -7,20 +7,6 @@ using System.Reflection;
 namespace A
 {
 	/// <summary>
-	/// TextFunctions under the short name and member names that the base library's files call.
-	/// </summary>
-	public static class GZ
-	{
-		public static string J(string format, params object[] args) { return TextFunctions.Format(format, args); }
-		public static string MX(double amount, string unit, bool showAmount) { return TextFunctions.Pluralize(amount, unit, showAmount); }
-		public static string MX(double amount, string unit) { return TextFunctions.Pluralize(amount, unit); }
-		public static void HX(ref string text, string pattern, string replacement) { TextFunctions.RegexReplace(ref text, pattern, replacement); }
-		public static string I(string text, int count) { return TextFunctions.Repeat(text, count); }
-		public static string GM(long bytes, int decimals) { return TextFunctions.FormatBytes(bytes, decimals); }
-		public static char AX(string hex) { return TextFunctions.HexToChar(hex); }
-	}
-
-	/// <summary>
 	/// Equality helper: the same object is equal, a null or an object of another type is not,
 	/// else same decides.
 	/// </summary>

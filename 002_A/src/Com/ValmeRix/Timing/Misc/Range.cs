@@ -84,7 +84,7 @@ namespace Com.ValmeRix.Timing.Misc
 
         public override string ToString()
         {
-            return GZ.J(LN.H(41504), new object[] {Min, Max});
+            return TextFunctions.Format(LN.H(41504), new object[] {Min, Max});
         }
 
         object ICloneable.Clone()
