@@ -405,7 +405,7 @@ namespace A {
 			// The MD5 digest is formatted as compact hex. The stream is read from its current
 			// position to the end.
 			System.Security.Cryptography.MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-			return OA.U( HexFormat.Compact, md5.ComputeHash( stream ) );
+			return BasicTypeEx.ToHexString( HexFormat.Compact, md5.ComputeHash( stream ) );
 		}
 
 		public static int XX( Stream input, Stream output, bool leaveInputOpen ) {

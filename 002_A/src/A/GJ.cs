@@ -29,7 +29,7 @@ namespace A {
 
         /// <summary>
         /// Return an object which tells us if the string sent is valid based on the Ranges property.
-        /// Note!  Any err propagates from OA.TM, returned via the Err_Msg property.
+        /// Note!  Any err propagates from BasicTypeEx.HexStringToBytes, returned via the Err_Msg property.
         /// </summary>
         /// <param name="Str"></param>
         /// <returns>Returns valid = false if anything goes wrong.  Returns the byte[] converted from input, if valid, in Val.</returns>
@@ -37,7 +37,7 @@ namespace A {
             try {
                 // The string is converted first, then checked by the byte[] overload; any
                 // exception thrown while converting becomes a failed result carrying its message.
-                return H(OA.TM(Str, true, false));
+                return H(BasicTypeEx.HexStringToBytes(Str, true, false));
             } catch(Exception e) {
                 return BJ.Q(e.Message);
             } // catch
@@ -51,7 +51,7 @@ namespace A {
         public BJ H(byte[] Data) {
 
             // A null array is treated as length zero for the length checks, but is still passed on
-            // as null to OA.MX and to the result.
+            // as null to BasicTypeEx.ToUInt64 and to the result.
             int len = Data == null ? 0 : Data.Length;
             // no ranges, everything is allowed
             if(Ranges == null) {
@@ -87,7 +87,7 @@ namespace A {
                     return BJ.Q(LN.H(29028));
                 }
 
-                ulong value = OA.MX(Data);
+                ulong value = BasicTypeEx.ToUInt64(Data);
                 // Because only one numeric bound may be set, a zero H leaves the maximum
                 // unbounded.
                 if((Ranges.H != 0 && value > Ranges.H) || value < Ranges.E) {

@@ -15,7 +15,7 @@ namespace A
         {
             HJ.EJ result = new HJ.EJ();
             Free.BigRational candidate = Free.BigRational.YM(E.K.H);
-            Free.BigRational step = new Free.BigRational((BigInteger)1, (BigInteger)OA.W(8));
+            Free.BigRational step = new Free.BigRational((BigInteger)1, (BigInteger)BasicTypeEx.MaxUnsigned(8));
             int iterations = 0;
             int lowerRejects = 0;
             int upperRejects = 0;
@@ -98,7 +98,7 @@ namespace A
             }
         }
         /// <summary>
-        /// H is filled from OA.W(E) once, in the constructor, so changing E afterwards leaves H
+        /// H is filled from BasicTypeEx.MaxUnsigned(E) once, in the constructor, so changing E afterwards leaves H
         /// unchanged.
         /// </summary>
         public class RT
@@ -108,7 +108,7 @@ namespace A
             public RT(int E)
             {
                 this.E = E;
-                this.H = OA.W(E);
+                this.H = BasicTypeEx.MaxUnsigned(E);
             }
         }
         /// <summary>

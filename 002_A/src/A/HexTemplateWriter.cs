@@ -14,7 +14,7 @@ namespace A
 				// Loads a fixed hex template, copied to a temporary file, writes the two bytes of
 				// value at two neighbouring addresses, and saves the result to path.
 				ZQ hexFile = new ZQ(ZQ.Format.IntelHex, text);
-				byte[] bytes = OA.LX(value);
+				byte[] bytes = BasicTypeEx.UInt16ToBytes(value);
 				ushort address = 0xA98;
 				hexFile.YX(address, bytes[0]);
 				hexFile.YX((ushort)(address + 1), bytes[1]);

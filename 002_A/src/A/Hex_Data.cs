@@ -248,7 +248,7 @@ namespace A
 
             public override string ToString()
             {
-                return TextFunctions.Format("Address = 0x%08X, (%d) bytes of data is %s", Starting_Address, OA.U(Data));
+                return TextFunctions.Format("Address = 0x%08X, (%d) bytes of data is %s", Starting_Address, BasicTypeEx.ToHexString(Data));
             }
 
             /// <summary>
@@ -765,7 +765,7 @@ namespace A
         /// <param name="data"></param>
         public void Add(uint starting_address, string data)
         {
-            this.Add(starting_address, OA.TM(data, false, false));
+            this.Add(starting_address, BasicTypeEx.HexStringToBytes(data, false, false));
         }
 
         public void Add(uint starting_address, uint ending_address, byte value)
@@ -833,7 +833,7 @@ namespace A
                             End_Address = B.Ending_Address;
 
                         byte[] Bytes = B.Get((uint)Start_Address, (uint)End_Address, 0xFF);
-                        Cosmac_Lines.JX("{0:X04} DATA = {1}", Start_Address, OA.U(HexFormat.Compact, Bytes));
+                        Cosmac_Lines.JX("{0:X04} DATA = {1}", Start_Address, BasicTypeEx.ToHexString(HexFormat.Compact, Bytes));
                         Start_Address += 0x10;
                     }
                 }
@@ -926,7 +926,7 @@ namespace A
 
                     foreach (Block B in this.Data)
                     {
-                        lines.J(format_sig + "Data Bytes = {1}, Length = {2} ({3} bytes)", B.Starting_Address, OA.U(B.Data), B.Length, TextFunctions.Pluralize(B.Length, "Byte"));
+                        lines.J(format_sig + "Data Bytes = {1}, Length = {2} ({3} bytes)", B.Starting_Address, BasicTypeEx.ToHexString(B.Data), B.Length, TextFunctions.Pluralize(B.Length, "Byte"));
                     }
                     break;
                 case Hex_Data.Display_Type.Intel_Byte_Format:
@@ -1141,8 +1141,8 @@ namespace A
             /// </summary>
             public void Store(string address, string data)
             {
-                long start = OA.XX(address);
-                byte[] bytes = OA.TM(data, false, false);
+                long start = (long)BasicTypeEx.ParseUInt64(address);
+                byte[] bytes = BasicTypeEx.HexStringToBytes(data, false, false);
 
                 if (start < Lowest)
                     Lowest = start;

@@ -536,11 +536,6 @@ namespace A
 		public static string[] LZ(char separator, string line) { return CsvReader.ParseLine(separator, line); }
 	}
 
-	public static partial class OA
-	{
-		public static bool J(byte value) { return BasicTypeEx.IsPrintable(value); }
-	}
-
 	/// <summary>Marks the assembly of the main timing application (TimingToolVersion.FromAssembly).</summary>
 	[AttributeUsage(AttributeTargets.Assembly)]
 	public class BA : AssemblyMarkerAttribute

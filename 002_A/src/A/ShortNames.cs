@@ -25,20 +25,6 @@ namespace A
 
 namespace A
 {
-	/// <summary>BasicTypeEx under the short names its callers use.</summary>
-	public static partial class OA
-	{
-		public static string U(params byte[] bytes) { return BasicTypeEx.ToHexString(bytes); }
-		public static string U(HexFormat format, params byte[] bytes) { return BasicTypeEx.ToHexString(format, bytes); }
-		public static ulong PM(byte[] data, int end, int start) { return BasicTypeEx.ReadBits(data, end, start); }
-		public static void IM(byte[] data, int end, int start, ulong value) { BasicTypeEx.WriteField(data, end, start, value); }
-		public static byte[] TM(string hex, bool returnEmptyOnEmptyValue, bool tagReturnOnAnyError) { return BasicTypeEx.HexStringToBytes(hex, returnEmptyOnEmptyValue, tagReturnOnAnyError); }
-		public static ulong MX(params byte[] bytes) { return BasicTypeEx.ToUInt64(bytes); }
-		public static ulong W(int bits) { return BasicTypeEx.MaxUnsigned(bits); }
-		public static string U(params byte?[] bytes) { return BasicTypeEx.ToHexString(bytes); }
-		public static long XX(string number) { return (long)BasicTypeEx.ParseUInt64(number); }
-	}
-
 	/// <summary>
 	/// A StringList under the short names of the base library: K joins, JX adds a formatted line.
 	/// </summary>
@@ -141,11 +127,6 @@ namespace A
 		public static T XH<T>(bool ignoreCase, string text) where T : struct { return Util.Parse<T>(ignoreCase, text); }
 		public static T XH<T>(string text) where T : struct { return Util.Parse<T>(false, text); }
 		public static string YX(Exception ex) { return Com.ValmeRix.Timing.Core.Misc.Utils.Get_Inner_Exceptions_Messages(ex); }
-	}
-
-	public static partial class OA
-	{
-		public static byte[] LX(ushort value) { return BasicTypeEx.UInt16ToBytes(value); }
 	}
 
 	/// <summary>File helpers of Binary_File.</summary>

@@ -442,7 +442,7 @@ namespace A
 				// hashing.
 				byte[] bytes = ToAsciiBytes(text);
 
-				return OA.U(md5.ComputeHash(bytes));
+				return BasicTypeEx.ToHexString(md5.ComputeHash(bytes));
 			}
 		}
 

@@ -318,7 +318,7 @@ namespace Com.ValmeRix.Timing.Misc
 
 		public static string ToAsciiText(this byte value)
 		{
-			if (!OA.J(value)) {
+			if (!BasicTypeEx.IsPrintable(value)) {
 				return LN.H(35447);
 			}
 			return Encoding.ASCII.GetString(new byte[] {

@@ -21,7 +21,7 @@ namespace Com.ValmeRix.Timing.Misc
         {
             data = data.Reverse().ToArray();
             // A zero tool field maps to ClockBuilderPro. Any other tool value leaves Tool null.
-            if ((byte)A.OA.PM(data, 23, 21) == 0)
+            if ((byte)A.BasicTypeEx.ReadBits(data, 23, 21) == 0)
             {
                 Tool = TimingToolID.ClockBuilderPro;
             }
@@ -29,10 +29,10 @@ namespace Com.ValmeRix.Timing.Misc
             {
                 Tool = null;
             }
-            byte major = (byte)A.OA.PM(data, 20, 17);
-            byte minor = (byte)A.OA.PM(data, 16, 8);
-            byte build = (byte)A.OA.PM(data, 7, 4);
-            byte minorRev = (byte)A.OA.PM(data, 3, 0);
+            byte major = (byte)A.BasicTypeEx.ReadBits(data, 20, 17);
+            byte minor = (byte)A.BasicTypeEx.ReadBits(data, 16, 8);
+            byte build = (byte)A.BasicTypeEx.ReadBits(data, 7, 4);
+            byte minorRev = (byte)A.BasicTypeEx.ReadBits(data, 3, 0);
 
             Version = new Version(major, minor, build, minorRev);
         }
@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing.Misc
         {
             byte[] retVal = new byte[3];
 
-            A.OA.IM(retVal, 23, 21, (byte)Tool.Value);
+            A.BasicTypeEx.WriteField(retVal, 23, 21, (byte)Tool.Value);
 
             // Major has 4 bits, so only 0 to 15 fit. Larger values throw rather than being
             // truncated.
@@ -49,22 +49,22 @@ namespace Com.ValmeRix.Timing.Misc
             {
                 throw new A.IO(A.LN.H(45746), Version.Major, Version);
             }
-            A.OA.IM(retVal, 20, 17, (byte)Version.Major);
+            A.BasicTypeEx.WriteField(retVal, 20, 17, (byte)Version.Major);
 
             // Minor has 9 bits, so the range is 0 to 511.
             if (Version.Minor < 0 || Version.Minor >= 512)
             {
                 throw new A.IO(A.LN.H(45863), Version.Minor, Version);
             }
-            A.OA.IM(retVal, 16, 8, (ushort)Version.Minor);
+            A.BasicTypeEx.WriteField(retVal, 16, 8, (ushort)Version.Minor);
 
             // Build and revision are passed through A.WC.T with bounds 0 and 15 rather than being
             // rejected like major and minor.
             int build = A.WC.T(0, Version.Build, 15);
-            A.OA.IM(retVal, 7, 4, (byte)build);
+            A.BasicTypeEx.WriteField(retVal, 7, 4, (byte)build);
 
             int minorRev = A.WC.T(0, Version.MinorRevision, 15);
-            A.OA.IM(retVal, 3, 0, (byte)minorRev);
+            A.BasicTypeEx.WriteField(retVal, 3, 0, (byte)minorRev);
 
             return retVal;
         }
