@@ -72,7 +72,7 @@ public class AssemblyResources {
 		return Image.FromStream (GetManifestStream (name, qualify));
 	}
 	public string GetManifestText (string name, bool qualify) {
-		return WKL.XZ (GetManifestStream (name, qualify), Encoding.ASCII, false);
+		return FileAndStreamHelpers.XZ (GetManifestStream (name, qualify), Encoding.ASCII, false);
 	}
 	private string QualifyName (string name) {
 		name = Regex.Replace (name, "/", ".");

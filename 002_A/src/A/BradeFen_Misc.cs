@@ -157,7 +157,7 @@ namespace A
             var folder = Path.Combine(Top_Folder, label);
             // The per-label folder is prepared before the file path is built, so the writer can
             // open a file inside it.
-            WKL.RZ(folder);
+            FileAndStreamHelpers.RZ(folder);
 
             var extension = ELL.TA(format);
 

@@ -45,7 +45,7 @@ public class FileMessageQueue <T> where T : class  {
 		try {
 			serializer.IZ (message, file);
 		} catch {
-			WKL.GZ (file);
+			FileAndStreamHelpers.GZ (file);
 			throw;
 		} finally {
 			ReleaseLockFile ();
@@ -72,7 +72,7 @@ public class FileMessageQueue <T> where T : class  {
 				try {
 					if (Archive_Dequeued_Messages) {
 						string archived = Path.Combine (archiveDirectory, Path.GetFileName (file));
-						WKL.GZ (archived);
+						FileAndStreamHelpers.GZ (archived);
 						File.Move (file, archived);
 					} else {
 						File.Delete (file);

@@ -1030,7 +1030,7 @@ namespace A
                 // Only the temporary intermediate is deleted. The requested output file is never
                 // removed here, even on failure.
                 if (binaryPath != outputPath && !String.IsNullOrEmpty(binaryPath)) {
-                    WKL.GZ(binaryPath, true);
+                    FileAndStreamHelpers.GZ(binaryPath, true);
                 }
             }
         }
@@ -1043,7 +1043,7 @@ namespace A
                 image.DZ(FirmwareImage.Format.IntelHex, hexPath);
                 ConvertImage(processor, hexPath, format, outputPath);
             } finally {
-                WKL.GZ(hexPath, true);
+                FileAndStreamHelpers.GZ(hexPath, true);
             }
         }
 
@@ -1548,11 +1548,11 @@ namespace A
         #region RESOURCES
 
         public static String ReadResourceText(String name) {
-            return WKL.XZ(GetResourceStream(Assembly.GetCallingAssembly(), name), false);
+            return FileAndStreamHelpers.XZ(GetResourceStream(Assembly.GetCallingAssembly(), name), false);
         }
 
         public static byte[] ReadResourceBytes(String name) {
-            return WKL.VZ(GetResourceStream(Assembly.GetCallingAssembly(), name), false);
+            return FileAndStreamHelpers.VZ(GetResourceStream(Assembly.GetCallingAssembly(), name), false);
         }
 
         public static System.IO.Stream GetResourceStream(String name) {
@@ -1584,7 +1584,7 @@ namespace A
 
         public static void ExtractResource(Assembly assembly, String name, String path) {
             using (System.IO.Stream stream = GetResourceStream(assembly, name)) {
-                WKL.MZ(stream, path, false);
+                FileAndStreamHelpers.MZ(stream, path, false);
             }
         }
 
@@ -1652,7 +1652,7 @@ namespace A
         }
 
         public static String FL_Read_Resource_Text(String name) {
-            return WKL.XZ(GetResourceStream(typeof(GeneralUtils).Assembly, name), false);
+            return FileAndStreamHelpers.XZ(GetResourceStream(typeof(GeneralUtils).Assembly, name), false);
         }
     }
 }

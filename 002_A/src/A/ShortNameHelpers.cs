@@ -119,7 +119,7 @@ namespace A
 	/// flag is given, true closes the stream read (XZ, VZ), ignores a failure to delete (GZ),
 	/// appends (MZ) or flushes the writer (PZ).
 	/// </summary>
-	public static class WKL
+	public static class FileAndStreamHelpers
 	{
 		public static void GZ(string path) { GZ(path, false); }
 

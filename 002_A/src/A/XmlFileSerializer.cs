@@ -181,7 +181,7 @@ namespace A
 			OYL timer = new OYL(observe_threshold_start: true);
 			try
 			{
-				WKL.GZ(text);
+				FileAndStreamHelpers.GZ(text);
 				if (string.IsNullOrEmpty(Password))
 				{
 					StreamWriter streamWriter = new StreamWriter(text);
@@ -198,12 +198,12 @@ namespace A
 				// file.
 				if (filename == IIL.ZZ(942))
 				{
-					WKL.PZ(text, Console.Out, true);
+					FileAndStreamHelpers.PZ(text, Console.Out, true);
 					File.Delete(text);
 				}
 				else
 				{
-					WKL.GZ(filename);
+					FileAndStreamHelpers.GZ(filename);
 					File.Move(text, filename);
 				}
 			}
@@ -377,11 +377,11 @@ namespace A
 				{
 					if (string.IsNullOrEmpty(Password) || mode == ReadMode.Plain || (CheckHeader && HasEncryptHeader(fileStream)))
 					{
-						return WKL.XZ(fileStream, true);
+						return FileAndStreamHelpers.XZ(fileStream, true);
 					}
 					using (HAL encrypted = HAL.GZ(Password, fileStream, true))
 					{
-						string result = WKL.XZ(encrypted.KZ, true);
+						string result = FileAndStreamHelpers.XZ(encrypted.KZ, true);
 						encrypted.BZ();
 						return result;
 					}

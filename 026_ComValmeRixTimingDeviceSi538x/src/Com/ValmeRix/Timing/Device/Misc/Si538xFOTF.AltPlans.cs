@@ -151,7 +151,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
         /// <summary>
         /// Writes the comparison outputs for one target: a summary sheet (or, for a DSPLL, the call
-        /// on WKL instead), one sheet per design, a settings sheet, and a text file. All file names
+        /// on FileAndStreamHelpers instead), one sheet per design, a settings sheet, and a text file. All file names
         /// start from the run folder prefix plus the target name.
         /// </summary>
         private void Generate_Performance_Report(IList<Si538xFOTF.AltPlan> plans, Si538xFOTF.EditTarget target)
@@ -184,7 +184,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             // DSPLL targets skip the combined summary sheet built in the else branch.
             if (target.Type == Si538xFOTF.EditTargetType.DSPLL)
             {
-                WKL.GZ(str);
+                FileAndStreamHelpers.GZ(str);
             }
             else
             {
