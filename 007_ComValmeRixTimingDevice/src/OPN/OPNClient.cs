@@ -4,8 +4,8 @@ using Com.ValmeRix.Timing.Device.Data;
 namespace Com.ValmeRix.Timing.Device.OPN
 {
     /// <summary>
-    /// The wizards' name for the OPN service manager (ESX.OPN.OPNManager), called CTZ in the phase-noise
-    /// wizard: the same login, progress, revision list and order submission, under the names the wizards call.
+    /// The wizards' name for the OPN service manager (ESX.OPN.OPNManager), which the phase-noise
+    /// wizard uses too: the same login, progress, revision list and order submission, under the names the wizards call.
     /// </summary>
     public class OPNClient : ESX.OPN.OPNManager
     {
