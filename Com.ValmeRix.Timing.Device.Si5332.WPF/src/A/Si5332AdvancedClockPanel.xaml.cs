@@ -28,16 +28,16 @@ namespace A
             Column_6.Width=new GridLength(54);
             Column_7.Width=new GridLength(25);
             
-            Clock_Panel.RZ(design);
+            Clock_Panel.Bind(design, true);
             
             // Banks 0 to 5 each get their output names for the current package type, so the rows
             // shown depend on the package.
-            Bank_0.DA(design,0,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,0));
-            Bank_1.DA(design,1,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,1));
-            Bank_2.DA(design,2,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,2));
-            Bank_3.DA(design,3,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,3));
-            Bank_4.DA(design,4,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,4));
-            Bank_5.DA(design,5,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,5));
+            Bank_0.Bind(design,0,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,0));
+            Bank_1.Bind(design,1,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,1));
+            Bank_2.Bind(design,2,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,2));
+            Bank_3.Bind(design,3,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,3));
+            Bank_4.Bind(design,4,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,4));
+            Bank_5.Bind(design,5,Si5332Utils.Get_Bank_Output_Names(design.Config.Misc.Package_Type,5));
         }
     }
 }

@@ -17,29 +17,6 @@ namespace A
     }
 
     /// <summary>
-    /// One bank of outputs (ClockOutputBankControl) under the name the advanced clock panel binds
-    /// it by: DA is its Bind.
-    /// </summary>
-    internal class QGA : ClockOutputBankControl
-    {
-        public void DA(Si5332Design design, int index, params string[] output_names)
-        {
-            Bind(design, index, output_names);
-        }
-    }
-
-    /// <summary>
-    /// The clock panel of the advanced clock panel: the design's input clocks.
-    /// </summary>
-    public class CBA : Si5332InputClockControl
-    {
-        public void RZ(Si5332Design design)
-        {
-            Bind(design, true);
-        }
-    }
-
-    /// <summary>
     /// The divider features of the outputs CGA edits together: each output's name and divider.
     /// </summary>
     public class LBA : StackPanel
