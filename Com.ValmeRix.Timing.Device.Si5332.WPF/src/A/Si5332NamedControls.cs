@@ -61,28 +61,6 @@ namespace A
             Display(design);
         }
     }
-
-    /// <summary>
-    /// One free-running output of the outputs control (Si3332Si5332C_Freerunning_UserControl) under
-    /// the names it is called by: JZ binds, EZ applies and CZ cancels its frequency.
-    /// </summary>
-    internal class BOA : Si3332Si5332C_Freerunning_UserControl
-    {
-        public void JZ(Si5332Design design, Si5332API api, string output_name, int output_index, string name)
-        {
-            Bind(design, api, output_name, output_index, name);
-        }
-
-        public void EZ()
-        {
-            ApplyFrequency();
-        }
-
-        public void CZ()
-        {
-            CancelFrequency();
-        }
-    }
 }
 
 namespace A

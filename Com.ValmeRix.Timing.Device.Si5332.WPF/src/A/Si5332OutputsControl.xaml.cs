@@ -28,14 +28,14 @@ namespace A
     /// </summary>
     public void Set_Design(Si5332Design design, Si5332API api)
     {
-      OUT0_Control.JZ(design, api, "OUTA", 0, "GL_TabItem_OUT0");
-      OUT1_Control.JZ(design, api, "OUTB", 1, "GL_TabItem_OUT1");
-      OUT2_Control.JZ(design, api, "OUTC", 3, "GL_TabItem_OUT2");
-      OUT3_Control.JZ(design, api, "OUTD", 4, "GL_TabItem_OUT3");
-      OUT4_Control.JZ(design, api, "OUTE", 6, "GL_TabItem_OUT4");
-      OUT5_Control.JZ(design, api, "OUTF", 7, "GL_TabItem_OUT5");
-      DIV0_Control.JZ(design, api, "DIV4", 0, "GL_TabItem_DIV0");
-      DIV1_Control.JZ(design, api, "DIV5", 1, "GL_TabItem_DIV1");
+      OUT0_Control.Bind(design, api, "OUTA", 0, "GL_TabItem_OUT0");
+      OUT1_Control.Bind(design, api, "OUTB", 1, "GL_TabItem_OUT1");
+      OUT2_Control.Bind(design, api, "OUTC", 3, "GL_TabItem_OUT2");
+      OUT3_Control.Bind(design, api, "OUTD", 4, "GL_TabItem_OUT3");
+      OUT4_Control.Bind(design, api, "OUTE", 6, "GL_TabItem_OUT4");
+      OUT5_Control.Bind(design, api, "OUTF", 7, "GL_TabItem_OUT5");
+      DIV0_Control.Bind(design, api, "DIV4", 0, "GL_TabItem_DIV0");
+      DIV1_Control.Bind(design, api, "DIV5", 1, "GL_TabItem_DIV1");
     }
 
     #endregion
@@ -47,14 +47,14 @@ namespace A
     /// </summary>
     private void Apply_Button_OnClick(object sender, EventArgs e)
     {
-      DIV0_Control.EZ();
-      DIV1_Control.EZ();
+      DIV0_Control.ApplyFrequency();
+      DIV1_Control.ApplyFrequency();
     }
 
     private void Reset_Button_OnClick(object sender, EventArgs e)
     {
-      DIV0_Control.CZ();
-      DIV1_Control.CZ();
+      DIV0_Control.CancelFrequency();
+      DIV1_Control.CancelFrequency();
     }
 
     #endregion
