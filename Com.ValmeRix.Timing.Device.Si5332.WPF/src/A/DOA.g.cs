@@ -25,7 +25,7 @@ namespace A
         internal KRA pinPanel;
         internal System.Windows.Controls.TextBlock pinNameText;
         internal System.Windows.Controls.TextBlock noteText;
-        internal EBA settingsPanel;
+        internal PartNameView settingsPanel;
         internal Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox secondGroupBox;
         private bool _contentLoaded;
 
@@ -44,7 +44,7 @@ namespace A
         {
             this.design = design;
             pinPanel.DZ(design);
-            settingsPanel.FZ(design);
+            settingsPanel.Bind(design);
             this.design.Config.Misc.Add_PropertyChanged_Weak_Handler(Misc_Config_PropertyChanged);
             UpdateDoaText();
         }
@@ -146,7 +146,7 @@ namespace A
                     this.noteText = ((System.Windows.Controls.TextBlock)(target));
                     return;
                 case 7:
-                    this.settingsPanel = ((EBA)(target));
+                    this.settingsPanel = ((PartNameView)(target));
                     return;
                 case 8:
                     this.secondGroupBox = ((Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox)(target));

@@ -30,17 +30,6 @@ namespace A
     }
 
     /// <summary>
-    /// The design's part name view (PartNameView) under the name DOA binds it by: FZ is its Bind.
-    /// </summary>
-    internal class EBA : PartNameView
-    {
-        public void FZ(Si5332Design design)
-        {
-            Bind(design);
-        }
-    }
-
-    /// <summary>
     /// The frequency of one crystal input (XA, XB), found by its name: DZ binds it.
     /// </summary>
     public class VGA : Com.ValmeRix.Timing.Device.WPF.Controls.ClockFrequencyControl
