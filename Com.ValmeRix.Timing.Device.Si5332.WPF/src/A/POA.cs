@@ -31,11 +31,11 @@ namespace A
     {
       this.mainGrid.IsEnabled = isEnabled;
 
-      VFA.AZ(design, this.mainGrid);
+      Com.ValmeRix.Timing.Device.Si5332.WPF.Misc.Si5332UI.Bind_Clock_Controls(design, this.mainGrid);
       // The handlers and Actualize methods below read this input config, so it must be fetched
       // before they run.
       this.m_clockInputConfig = design.Config.Inputs[SIA.ZZ(9967)];
-      this.designInfoControl.OZ(design);
+      this.designInfoControl.Bind(design);
 
       // More than two inputs means line A stands alone; otherwise A and B share the line title.
       if (design.Config.Inputs.Count > 2)
@@ -54,7 +54,7 @@ namespace A
       this.m_design.Config.Add_PropertyChanged_Weak_Handler(Config_PropertyChanged);
       this.m_design.Config.Misc.Add_PropertyChanged_Weak_Handler(Misc_Config_PropertyChanged);
 
-      this.clockInputModeControl.XR(this.m_clockInputConfig);
+      this.clockInputModeControl.Bind(this.m_clockInputConfig);
       this.m_clockInputConfig.Add_PropertyChanged_Weak_Handler(Xtal_PropertyChanged);
 
       this.ballCountControl.XR(this.m_design);

@@ -20,7 +20,7 @@ namespace A {
         internal System.Windows.Controls.ColumnDefinition column8;
         internal Com.ValmeRix.Timing.WPF.Controls.HelpTooltipControl frequencyRangeHelp;
         internal System.Windows.Controls.Label label1;
-        internal MRA clockInputModeControl;
+        internal Com.ValmeRix.Timing.Device.Si5332.WPF.Si5332ClockInputTypeEditor clockInputModeControl;
         internal QRA xtalControl;
         internal UOA inputFrequencyControl;
         internal System.Windows.Controls.Label label2;
@@ -32,7 +32,7 @@ namespace A {
         internal URA ballCountNAControl;
         internal System.Windows.Documents.Run partInfoRun;
         internal System.Windows.Documents.Run inputLineTitleRun;
-        internal HBA designInfoControl;
+        internal ChipOutputsView designInfoControl;
         private bool _contentLoaded;
         /// <summary>
         /// InitializeComponent
@@ -104,7 +104,7 @@ namespace A {
             this.label1 = ((System.Windows.Controls.Label)(target));
             return;
             case 14:
-            this.clockInputModeControl = ((MRA)(target));
+            this.clockInputModeControl = ((Com.ValmeRix.Timing.Device.Si5332.WPF.Si5332ClockInputTypeEditor)(target));
             return;
             case 15:
             this.xtalControl = ((QRA)(target));
@@ -140,7 +140,7 @@ namespace A {
             this.inputLineTitleRun = ((System.Windows.Documents.Run)(target));
             return;
             case 26:
-            this.designInfoControl = ((HBA)(target));
+            this.designInfoControl = ((ChipOutputsView)(target));
             return;
             }
             this._contentLoaded = true;

@@ -76,39 +76,6 @@ namespace A
 namespace A
 {
     /// <summary>
-    /// Binds the clock controls of a panel to the design (Si5332UI.Bind_Clock_Controls).
-    /// </summary>
-    internal static class VFA
-    {
-        public static void AZ(Si5332Design design, System.Windows.Controls.Panel panel)
-        {
-            Com.ValmeRix.Timing.Device.Si5332.WPF.Misc.Si5332UI.Bind_Clock_Controls(design, panel);
-        }
-    }
-
-    /// <summary>
-    /// The design's outputs view (ChipOutputsView) under the name the input panel binds it by.
-    /// </summary>
-    internal class HBA : ChipOutputsView
-    {
-        public void OZ(Si5332Design design)
-        {
-            Bind(design);
-        }
-    }
-
-    /// <summary>
-    /// The input type editor (Si5332ClockInputTypeEditor) under the name the input panel binds it by.
-    /// </summary>
-    public class MRA : Com.ValmeRix.Timing.Device.Si5332.WPF.Si5332ClockInputTypeEditor
-    {
-        public void XR(Si5332ClockInputConfig config)
-        {
-            Bind(config);
-        }
-    }
-
-    /// <summary>
     /// The crystal's frequency on the input panel (bound by its clock name with the panel's clocks).
     /// </summary>
     public class QRA : Com.ValmeRix.Timing.Device.WPF.Controls.ClockFrequencyControl
