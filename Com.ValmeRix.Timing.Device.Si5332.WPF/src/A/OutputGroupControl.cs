@@ -90,25 +90,25 @@ namespace A
             // The labels are filled with user names here, but UpdateLabels overwrites all three
             // whenever Output_Index changes. Whichever runs last decides the text.
             label1.Content = outputs[0].User_Name;
-            Output1_Edit_A.KZ(outputs[0]);
-            Output1_Edit_B.XR(outputs[0]);
-            Output1_Edit_C.XR(outputs[0]);
+            Output1_Edit_A.Bind(outputs[0]);
+            Output1_Edit_B.Bind_Output(outputs[0]);
+            Output1_Edit_C.Bind_Format(outputs[0].Format);
             // Rows 2 and 3 are only bound when the lookup returned that many outputs. Their
             // editors keep whatever they had before, but Number_Of_Outputs has already collapsed
             // those rows.
             if(outputs.Length > 1)
             {
                 LabelOut2.Content = outputs[1].User_Name;
-                Output2_Edit_A.KZ(outputs[1]);
-                Output2_Edit_B.XR(outputs[1]);
-                Output2_Edit_C.XR(outputs[1]);
+                Output2_Edit_A.Bind(outputs[1]);
+                Output2_Edit_B.Bind_Output(outputs[1]);
+                Output2_Edit_C.Bind_Format(outputs[1].Format);
             }
             if(outputs.Length > 2)
             {
                 LabelOut3.Content = outputs[2].User_Name;
-                Output3_Edit_A.KZ(outputs[2]);
-                Output3_Edit_B.XR(outputs[2]);
-                Output3_Edit_C.XR(outputs[2]);
+                Output3_Edit_A.Bind(outputs[2]);
+                Output3_Edit_B.Bind_Output(outputs[2]);
+                Output3_Edit_C.Bind_Format(outputs[2].Format);
             }
 
         }

@@ -9,17 +9,6 @@ using Com.ValmeRix.Timing.Device.Si5332.WPF.UI.ConfigPanes.SpreadSpectrum;
 namespace A
 {
     /// <summary>
-    /// The output clock editor (OutputClockEditor) under the name the output group binds it by.
-    /// </summary>
-    public class JGA : OutputClockEditor
-    {
-        public void KZ(Si5332ClockOutputConfig clock)
-        {
-            Bind(clock);
-        }
-    }
-
-    /// <summary>
     /// The output clock editor under the name the output bank panel binds it by (its options).
     /// </summary>
     public class XRA : OutputClockEditor
@@ -27,28 +16,6 @@ namespace A
         public void XR(Si5332ClockOutputConfig clock)
         {
             Bind(clock);
-        }
-    }
-
-    /// <summary>
-    /// The driver strength combo of one output.
-    /// </summary>
-    internal class DBA : DriverStrengthComboEdit
-    {
-        public void XR(Si5332ClockOutputConfig clock)
-        {
-            Bind_Output(clock);
-        }
-    }
-
-    /// <summary>
-    /// The termination type combo of one output's format.
-    /// </summary>
-    public class RBA : TerminationTypeComboEdit
-    {
-        public void XR(Si5332ClockOutputConfig clock)
-        {
-            Bind_Format(clock.Format);
         }
     }
 
