@@ -9,17 +9,6 @@ using Com.ValmeRix.Timing.Device.Si5332.WPF.UI.ConfigPanes.SpreadSpectrum;
 namespace A
 {
     /// <summary>
-    /// The output clock editor under the name the output bank panel binds it by (its options).
-    /// </summary>
-    public class XRA : OutputClockEditor
-    {
-        public void XR(Si5332ClockOutputConfig clock)
-        {
-            Bind(clock);
-        }
-    }
-
-    /// <summary>
     /// The spread profile being edited: its spread direction.
     /// </summary>
     internal class NGA : ControlDropDown

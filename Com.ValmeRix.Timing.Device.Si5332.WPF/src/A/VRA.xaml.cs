@@ -114,7 +114,7 @@ namespace A
 
             firstOutputModeControl.Bind(outputs[0]);
             firstOutputClockControl.Bind(design, outputs[0]);
-            firstOutputOptionsControl.XR(outputs[0]);
+            firstOutputOptionsControl.Bind(outputs[0]);
             SetupCrosstalkIndicator(firstOutputCrosstalkIndicator, outputs[0]);
             firstOutputLabel.Content = outputs[0].User_Name;
 
@@ -125,7 +125,7 @@ namespace A
             {
                 secondOutputModeControl.Bind(outputs[1]);
                 secondOutputClockControl.Bind(design, outputs[1]);
-                secondOutputOptionsControl.XR(outputs[1]);
+                secondOutputOptionsControl.Bind(outputs[1]);
                 SetupCrosstalkIndicator(secondOutputCrosstalkIndicator, outputs[1]);
                 secondOutputLabel.Content = outputs[1].User_Name;
             }
@@ -134,7 +134,7 @@ namespace A
             {
                 thirdOutputModeControl.Bind(outputs[2]);
                 thirdOutputClockControl.Bind(design, outputs[2]);
-                thirdOutputOptionsControl.XR(outputs[2]);
+                thirdOutputOptionsControl.Bind(outputs[2]);
                 SetupCrosstalkIndicator(thirdOutputCrosstalkIndicator, outputs[2]);
                 thirdOutputLabel.Content = outputs[2].User_Name;
             }
