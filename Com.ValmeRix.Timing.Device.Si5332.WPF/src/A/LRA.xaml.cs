@@ -36,7 +36,7 @@ namespace A
 			descriptionText.Text = string.Format(A.SIA.ZZ(0x5472), design.Part_Name, design.Meta.Max_Num_Profiles, design.Meta.Max_Num_Profile_Pins);
 
 			enableMultiprofileCheck.Bind(this.design.Config, A.SIA.ZZ(0x561E));
-			profilesControl.XR(this.design);
+			profilesControl.Display(this.design);
 			pinFunctionsControl.RZ(design);
 
 

@@ -39,17 +39,6 @@ namespace A
             Bind(design, clock_name);
         }
     }
-
-    /// <summary>
-    /// The multiprofile profiles control: the number of profiles of the design.
-    /// </summary>
-    public class RRA : Si5332_Profiles_Display
-    {
-        public void XR(Si5332Design design)
-        {
-            Display(design);
-        }
-    }
 }
 
 namespace A
