@@ -9,17 +9,6 @@ using Com.ValmeRix.Timing.Device.Si5332.WPF.UI.ConfigPanes.SpreadSpectrum;
 namespace A
 {
     /// <summary>
-    /// The spread profile being edited: its spread direction.
-    /// </summary>
-    internal class NGA : ControlDropDown
-    {
-        public void OZ(Si5332SpreadSpectrumProfile profile)
-        {
-            Bind(profile, Si5332SpreadSpectrumProfile.Direction_Key);
-        }
-    }
-
-    /// <summary>
     /// One spread profile of the frequency select description: its direction and modulation.
     /// </summary>
     public class ZBA : TextBlock
