@@ -26,7 +26,7 @@ namespace A
             EPK.BZ("{CBE13E78-9FC8-43B3-A042-39B4B2C17B76}");
 
             // Inject common UC dependecy
-            fieldProgrammerControl.UQ(api);
+            fieldProgrammerControl.Set_VBC(api);
             // Reads the serial number once, at injection time; later refreshes do not update this
             // text box.
             serialNumberTextBox.Text = api.Board.MCU_Board_Serial_Number;
