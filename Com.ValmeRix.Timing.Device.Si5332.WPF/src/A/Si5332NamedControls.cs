@@ -44,27 +44,6 @@ namespace A
 namespace A
 {
     /// <summary>
-    /// The frequency editor of one Si5332 output: JI is its caption mode, XR binds it to the
-    /// output.
-    /// </summary>
-    public class GBA : Com.ValmeRix.Timing.Device.WPF.Controls.FrequencyTextEntryAndDisplayPopupEdit
-    {
-        public CaptionMode JI
-        {
-            get { return Caption_Mode; }
-            set { Caption_Mode = value; }
-        }
-
-        public void XR(Si5332ClockOutputConfig clock)
-        {
-            Bind(clock);
-        }
-    }
-}
-
-namespace A
-{
-    /// <summary>
     /// The crystal's frequency on the input panel (bound by its clock name with the panel's clocks).
     /// </summary>
     public class QRA : Com.ValmeRix.Timing.Device.WPF.Controls.ClockFrequencyControl

@@ -16,7 +16,7 @@ namespace A
 	/// </summary>
 	public class Si5332OutputFrequencyControl : ClockFrequencyControl
 	{
-        protected GBA Frequency_Edit;
+        protected FrequencyTextEntryAndDisplayPopupEdit Frequency_Edit;
 
 		public Si5332OutputFrequencyControl()
 		{
@@ -79,11 +79,11 @@ namespace A
             // clock.
             if(Frequency_Edit==null)
             {
-                Frequency_Edit=new GBA{JI=FrequencyTextEntryAndDisplayPopupEdit.CaptionMode.Bandwidth};
+                Frequency_Edit=new FrequencyTextEntryAndDisplayPopupEdit{Caption_Mode=FrequencyTextEntryAndDisplayPopupEdit.CaptionMode.Bandwidth};
                 int index=Children.Add(Frequency_Edit);
-                Frequency_Edit.XR(Output_Clock);
+                Frequency_Edit.Bind(Output_Clock);
             }
-            Frequency_Edit.XR(Clock as Si5332ClockOutputConfig);
+            Frequency_Edit.Bind(Clock as Si5332ClockOutputConfig);
             Frequency_Edit.SetVisible(true);
             // The null check covers the case where the base class never created the disabled
             // combo.
