@@ -34,7 +34,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.Misc
             return new EVBGUIPanel()
             {
                 Caption = "General",
-                Control = new WLA(this, API, true),
+                Control = new Com.ValmeRix.Timing.WPF.OS.Device.Si5338_Si5332.Debugging_and_Forensics_Control(this, API, true),
                 HAlignment = HorizontalAlignment.Center,
             };
         }

@@ -78,12 +78,12 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.Misc
         {
             // Passes false where the EEVB panel passes true, so the same control is built in its
             // field-programmer form.
-            return new WLA(EVB_GUI_Helper, API, false);
+            return new Com.ValmeRix.Timing.WPF.OS.Device.Si5338_Si5332.Debugging_and_Forensics_Control(EVB_GUI_Helper, API, false);
         }
 
         public override Control Create_Status_Registers_Panel_Control()
         {
-            return new NKA(EVB_GUI_Helper, (IDUTEVBDeviceAPI)API);
+            return new Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls.LOLMasterControl(EVB_GUI_Helper, (IDUTEVBDeviceAPI)API);
         }
 
         public override IFieldProgrammerNVMBurnControl Create_NVM_Burn_Control(Window owner, FieldProgrammerDeviceAPI api,
