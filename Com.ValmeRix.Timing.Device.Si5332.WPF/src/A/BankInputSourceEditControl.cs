@@ -15,10 +15,10 @@ using Com.ValmeRix.Timing.Device.Data;
 
 
 namespace A {
-	internal class ZYA  : PopupEditControlWithManager <WYA> { 
+	internal class BankInputSourceEditControl  : PopupEditControlWithManager <BankInputSourceComboBox> { 
 
 		// constructor :
-		public ZYA () {
+		public BankInputSourceEditControl () {
 			// The manager's control is given the current outputs just before each popup, so it
 			// always shows the latest group.
 			this.Manager.BeforePopup += new EventHandler (Manager_BeforePopup);
@@ -27,7 +27,7 @@ namespace A {
 		#region --- WPF ---
 
 		// Priority :
-		public static DependencyProperty Priority_Property = DependencyProperty.Register (SIA.ZZ(24665), typeof (int), typeof (ZYA), new FrameworkPropertyMetadata ((int) 0, FrameworkPropertyMetadataOptions.None, new PropertyChangedCallback ((d, e) => ((ZYA) d).On_Priority_Changed (e)))); 
+		public static DependencyProperty Priority_Property = DependencyProperty.Register (SIA.ZZ(24665), typeof (int), typeof (BankInputSourceEditControl), new FrameworkPropertyMetadata ((int) 0, FrameworkPropertyMetadataOptions.None, new PropertyChangedCallback ((d, e) => ((BankInputSourceEditControl) d).On_Priority_Changed (e)))); 
 		[System.ComponentModel.Description ("Priority of the control, comes into play when to banks belong to the same O/N divider")]
 		[Category ("ValmeRix")]
 		public int Priority {

@@ -23,11 +23,11 @@ namespace A
     /// The popup of the output source: the input source of the outputs it edits, set on all of
     /// them.
     /// </summary>
-    public class WYA : ComboBox
+    public class BankInputSourceComboBox : ComboBox
     {
         private Si5332ClockOutputConfig[] Outputs = new Si5332ClockOutputConfig[0];
 
-        public WYA()
+        public BankInputSourceComboBox()
         {
             this.ItemsSource = ((Si5332InputSource[])Enum.GetValues(typeof(Si5332InputSource))).Distinct();
             this.SelectionChanged += (sender, args) =>
