@@ -12,13 +12,13 @@ namespace A {
     /// Drop-down that picks which input pin carries one controlled function, offering only pins
     /// whose function selection is GPIOpin and whose index fits the package.
     /// </summary>
-    public class VOA : ComboEditControl<Si5332PinConfig> {
+    public class FunctionPinComboEdit : ComboEditControl<Si5332PinConfig> {
         private int _selectionChangeDepth;
         private Si5332PinControlledFunction _controlledFunction;
         private Com.ValmeRix.Timing.WPF.Misc.GenericBinding _pinWatcher;
         private Si5332Design _design;
 
-        public VOA() {
+        public FunctionPinComboEdit() {
         }
 
         private Si5332Design Design {

@@ -12,13 +12,13 @@ namespace A {
     /// Same pin picker, but offering Alias pins and driven by the spread-spectrum control state
     /// instead of pin settings.
     /// </summary>
-    public class WGA : ComboEditControl<Si5332PinConfig> {
+    public class SpreadSpectrumFunctionPinComboEdit : ComboEditControl<Si5332PinConfig> {
         private int _selectionChangeDepth;
         private Si5332PinControlledFunction _controlledFunction;
         private Com.ValmeRix.Timing.WPF.Misc.GenericBinding _pinWatcher;
         private Si5332SpreadSpectrumConfig _spreadSpectrumConfig;
 
-        public WGA() {
+        public SpreadSpectrumFunctionPinComboEdit() {
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace A {
             // Only the spread-spectrum config is watched here; pin changes do not refresh this
             // control.
             _spreadSpectrumConfig.Add_PropertyChanged_Weak_Handler(SS_Config_PropertyChanged);
-            // Unlike VOA, RefreshState is not called on setup, so enabled state and Input_Needed
+            // Unlike FunctionPinComboEdit, RefreshState is not called on setup, so enabled state and Input_Needed
             // stay as set above until the watched property changes.
             InitItems();
         }
