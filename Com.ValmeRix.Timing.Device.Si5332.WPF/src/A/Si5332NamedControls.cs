@@ -17,7 +17,7 @@ namespace A
     }
 
     /// <summary>
-    /// The divider features of the outputs CGA edits together: each output's name and divider.
+    /// The divider features of the outputs OutputDividerSelector edits together: each output's name and divider.
     /// </summary>
     public class LBA : StackPanel
     {
@@ -81,15 +81,5 @@ namespace A
         {
             this.Text = this.Caption_NA;
         }
-    }
-}
-
-namespace A
-{
-    /// <summary>
-    /// The divider edit of an output group (MGA); it names no member of its own.
-    /// </summary>
-    public interface JFA
-    {
     }
 }

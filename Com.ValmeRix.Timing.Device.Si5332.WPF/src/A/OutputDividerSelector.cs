@@ -9,9 +9,9 @@ using Com.ValmeRix.Timing.WPF.Controls;
 namespace A
 {
 	/// <summary>
-	/// Interaction logic for CGA.xaml
+	/// Interaction logic for OutputDividerSelector.xaml
 	/// </summary>
-	public partial class CGA : UserControl
+	public partial class OutputDividerSelector : UserControl
 	{
 		/// <summary>
 		/// All outputs edited together; the first one supplies the design and the initial
@@ -20,7 +20,7 @@ namespace A
 		Si5332ClockOutputConfig[] _OCs;
 		RadioButtonWithTextWrap[] _Radios;
 
-		public CGA() {
+		public OutputDividerSelector() {
 			InitializeComponent();
 
 			// Radio_Auto is kept out of this list because it maps to no divider and has its own

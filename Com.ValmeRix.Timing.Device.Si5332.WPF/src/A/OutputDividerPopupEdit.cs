@@ -9,11 +9,11 @@ using Com.ValmeRix.Timing.Device.Si5332.Data;
 namespace A
 {
 	/// <summary>
-	/// Shows the chosen divider as a caption and opens CGA for editing all bound outputs at once.
+	/// Shows the chosen divider as a caption and opens OutputDividerSelector for editing all bound outputs at once.
 	/// </summary>
-	public class MGA : Com.ValmeRix.Timing.WPF.Controls.PopupEditControlWithManager<CGA>, JFA, Com.ValmeRix.Timing.Device.WPF.Misc.IBindClock<Si5332Design>
+	public class OutputDividerPopupEdit : Com.ValmeRix.Timing.WPF.Controls.PopupEditControlWithManager<OutputDividerSelector>, Com.ValmeRix.Timing.Device.WPF.Misc.IBindClock<Si5332Design>
 	{
-		public MGA() {
+		public OutputDividerPopupEdit() {
 			Manager.BeforePopup += Manager_BeforePopup;
 			Manager.PopupClosed += Manager_PopupClosed;
 		}
