@@ -12,11 +12,11 @@ namespace A
   /// Creates its advanced clock panel child on the first VZ call and adds it once; later calls only
   /// reconfigure that same child.
   /// </summary>
-  public class HOA : Grid, ISi5332DesignView
+  public class Si5332AdvancedClockPanelHost : Grid, ISi5332DesignView
   {
     ISi5332DesignView TabC;
 
-    public HOA()
+    public Si5332AdvancedClockPanelHost()
     {
     }
 
