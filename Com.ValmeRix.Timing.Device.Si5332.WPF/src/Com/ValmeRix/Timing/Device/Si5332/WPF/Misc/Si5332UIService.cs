@@ -83,7 +83,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.Misc
             // the window shows no extra tab.
             if(ZRL.MZ(ZRL.UBL.Export_NVM_Tab_On_Export_Window, WXK.On))
             {
-                QFA control = new QFA();
+                Si5332NVMBurnExportTab control = new Si5332NVMBurnExportTab();
                 // The control writes to the shared NVM_Export_Window preferences, so choices made
                 // here persist between sessions.
                 control.BZ(window, si5332_design, Prefs.NVM_Export_Window);

@@ -14,14 +14,14 @@ namespace A
     /// writes the design's NVM burn file (Export_For_PTE) to the file named in the saved
     /// preferences.
     /// </summary>
-    internal class QFA : UserControl
+    internal class Si5332NVMBurnExportTab : UserControl
     {
         private readonly TextBox File_Box = new TextBox() { MinWidth = 300 };
         private Window Owner_Window;
         private Si5332Design Design;
         private Si5332NVMBurnExportPrefs Prefs;
 
-        public QFA()
+        public Si5332NVMBurnExportTab()
         {
             Button browse = new Button() { Content = "Browse...", Margin = new Thickness(4, 0, 0, 0) };
             browse.Click += Browse_Click;
