@@ -22,12 +22,12 @@ namespace A {
         internal System.Windows.Controls.Label label1;
         internal Com.ValmeRix.Timing.Device.Si5332.WPF.Si5332ClockInputTypeEditor clockInputModeControl;
         internal QRA xtalControl;
-        internal UOA inputFrequencyControl;
+        internal InputFrequencyControl inputFrequencyControl;
         internal System.Windows.Controls.Label label2;
         internal System.Windows.Controls.Label label3;
         internal DRA settingsControl1;
         internal JRA settingsControl2;
-        internal UOA frequencyControl2;
+        internal InputFrequencyControl frequencyControl2;
         internal URA ballCountControl;
         internal URA ballCountNAControl;
         internal System.Windows.Documents.Run partInfoRun;
@@ -110,7 +110,7 @@ namespace A {
             this.xtalControl = ((QRA)(target));
             return;
             case 16:
-            this.inputFrequencyControl = ((UOA)(target));
+            this.inputFrequencyControl = ((InputFrequencyControl)(target));
             return;
             case 17:
             this.label2 = ((System.Windows.Controls.Label)(target));
@@ -125,7 +125,7 @@ namespace A {
             this.settingsControl2 = ((JRA)(target));
             return;
             case 21:
-            this.frequencyControl2 = ((UOA)(target));
+            this.frequencyControl2 = ((InputFrequencyControl)(target));
             return;
             case 22:
             this.ballCountControl = ((URA)(target));

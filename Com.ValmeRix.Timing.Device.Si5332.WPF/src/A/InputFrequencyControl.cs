@@ -5,9 +5,9 @@ namespace A
   /// <summary>
   /// Frequency control; adds nothing to its base.
   /// </summary>
-  internal class UOA : ClockFrequencyControl
+  internal class InputFrequencyControl : ClockFrequencyControl
   {
-    public UOA()
+    public InputFrequencyControl()
     {
     }
   }

@@ -5,9 +5,9 @@ namespace A
   /// <summary>
   /// Output mode control; adds nothing to its base.
   /// </summary>
-  public class COA : ClockOutputConfigModeControl
+  public class OutputModeControl : ClockOutputConfigModeControl
   {
-    public COA()
+    public OutputModeControl()
     {
     }
   }

@@ -5,9 +5,9 @@ namespace A
   /// <summary>
   /// Input mode control; adds nothing to its base.
   /// </summary>
-  public class MOA : ClockInputConfigModeControl
+  public class InputModeControl : ClockInputConfigModeControl
   {
-    public MOA() : base()
+    public InputModeControl() : base()
     {
     }
   }
