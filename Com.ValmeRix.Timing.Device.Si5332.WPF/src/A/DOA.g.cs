@@ -22,7 +22,7 @@ namespace A
         internal System.Windows.Controls.Grid rootGrid;
         internal Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox mainGroupBox;
         internal System.Windows.Controls.TextBlock headerText;
-        internal KRA pinPanel;
+        internal I2CAddressBitsControl pinPanel;
         internal System.Windows.Controls.TextBlock pinNameText;
         internal System.Windows.Controls.TextBlock noteText;
         internal PartNameView settingsPanel;
@@ -137,7 +137,7 @@ namespace A
                     this.headerText = ((System.Windows.Controls.TextBlock)(target));
                     return;
                 case 4:
-                    this.pinPanel = ((KRA)(target));
+                    this.pinPanel = ((I2CAddressBitsControl)(target));
                     return;
                 case 5:
                     this.pinNameText = ((System.Windows.Controls.TextBlock)(target));

@@ -10,7 +10,7 @@ using Com.ValmeRix.Timing.Device.Si5332.Data;
 
 namespace A
 {
-	internal partial class KRA : UserControl
+	internal partial class I2CAddressBitsControl : UserControl
 	{
 		/// <summary>
 		/// Counter rather than flag, so nested loads stay suppressed until the outermost one
@@ -33,7 +33,7 @@ namespace A
 
 
 
-		public KRA()
+		public I2CAddressBitsControl()
 		{
 			InitializeComponent();
 		}
