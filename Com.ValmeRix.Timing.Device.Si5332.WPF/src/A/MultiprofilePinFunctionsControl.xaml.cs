@@ -7,11 +7,11 @@ using Com.ValmeRix.Timing.Device.Si5332.Data.Multiprofile;
 
 namespace A
 {
-	internal partial class ORA : UserControl
+	internal partial class MultiprofilePinFunctionsControl : UserControl
 	{
 		private Si5332Design design;
 
-		public ORA()
+		public MultiprofilePinFunctionsControl()
 		{
 			InitializeComponent();
 		}
