@@ -10,13 +10,13 @@ using Com.ValmeRix.Timing.WPF.Misc;
 
 namespace A
 {
-	internal partial class LRA : UserControl
+	internal partial class MultiprofilePanel : UserControl
 	{
 
 		private Si5332Design design;
 
 
-		public LRA()
+		public MultiprofilePanel()
 		{
 			InitializeComponent();
 		}
