@@ -10,11 +10,11 @@ using System.Windows.Controls;
 
 namespace A
 {
-    internal partial class VRA : UserControl
+    internal partial class OutputBankPanel : UserControl
     {
         private Si5332Design design;
 
-        public VRA()
+        public OutputBankPanel()
             : base()
         {
             InitializeComponent();
@@ -27,12 +27,12 @@ namespace A
         public static DependencyProperty Number_Of_Outputs_Property = DependencyProperty.Register(
                 name: SIA.ZZ(13242),
                 propertyType: typeof(int),
-                ownerType: typeof(VRA),
+                ownerType: typeof(OutputBankPanel),
                 typeMetadata:  // property metadata
                     new FrameworkPropertyMetadata(
                         0,  // defaultValue
                         FrameworkPropertyMetadataOptions.None,
-                        (o, e) => ((VRA)o).OnNumberOfOutputsChanged(e)  // propertyChangedCallback
+                        (o, e) => ((OutputBankPanel)o).OnNumberOfOutputsChanged(e)  // propertyChangedCallback
                     )
                 );
 
@@ -51,12 +51,12 @@ namespace A
         public static DependencyProperty Output_Index_Property = DependencyProperty.Register(
                 name: SIA.ZZ(13277),
                 propertyType: typeof(int),
-                ownerType: typeof(VRA),
+                ownerType: typeof(OutputBankPanel),
                 typeMetadata:  // property metadata
                     new FrameworkPropertyMetadata(
                         0,  // defaultValue
                         FrameworkPropertyMetadataOptions.None,
-                        (o, e) => ((VRA)o).OnOutputIndexChanged(e)  // propertyChangedCallback
+                        (o, e) => ((OutputBankPanel)o).OnOutputIndexChanged(e)  // propertyChangedCallback
                     )
                 );
 
