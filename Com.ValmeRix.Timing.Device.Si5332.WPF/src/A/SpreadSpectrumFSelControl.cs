@@ -10,13 +10,13 @@ using Com.ValmeRix.Timing.WPF;
 namespace A
 {
 	/// <summary>
-	/// Interaction logic for UGA.xaml
+	/// Interaction logic for SpreadSpectrumFSelControl.xaml
 	/// </summary>
-	internal partial class UGA : UserControl
+	internal partial class SpreadSpectrumFSelControl : UserControl
 	{
 		Si5332SpreadSpectrumConfig _SS;
 
-		public UGA() {
+		public SpreadSpectrumFSelControl() {
 			InitializeComponent();
 		}
 
