@@ -71,7 +71,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.WPF.Misc
 
         public override Control Create_Info_Panel_Control()
         {
-            return new AKA(API);
+            return new Si5332FieldProgrammerInfoPanel(API);
         }
 
         public override Control Create_Control_Panel_Control()

@@ -8,15 +8,15 @@ using System.Windows.Controls;
 
 namespace A
 {
-    internal partial class AKA : EVBUserControl
+    internal partial class Si5332FieldProgrammerInfoPanel : EVBUserControl
     {
-        public AKA()
+        public Si5332FieldProgrammerInfoPanel()
         {
             // Must run before UQ, since UQ uses the named controls created here.
             InitializeComponent();
         }
 
-        public AKA(FieldProgrammerDeviceAPI api) : this()
+        public Si5332FieldProgrammerInfoPanel(FieldProgrammerDeviceAPI api) : this()
         {
             UQ(api);
         }

@@ -1,8 +1,0 @@
-namespace A
-{
-    /// <summary>
-    /// AKA
-    /// </summary>
-    internal partial class AKA {
-    }
-}
