@@ -6,7 +6,7 @@ namespace A {
     /// <summary>
     /// EOA_XGA
     /// </summary>
-    internal partial class EOA : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    internal partial class XtalInputPanel : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         internal System.Windows.Controls.Grid mainGrid;
         internal Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox inputsGroupBox;
         internal VGA inputXaControl;

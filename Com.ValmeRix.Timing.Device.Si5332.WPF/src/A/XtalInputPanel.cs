@@ -16,7 +16,7 @@ namespace A
   /// <summary>
   /// Interaction logic for EOA_XGA.xaml
   /// </summary>
-  internal partial class EOA : UserControl
+  internal partial class XtalInputPanel : UserControl
   {
     /// <summary>
     /// Set only in Configure; Actualize_Caption_Info reads it, so it must be called after this is
@@ -24,7 +24,7 @@ namespace A
     /// </summary>
     Si5332Design m_design;
 
-    public EOA()
+    public XtalInputPanel()
     {
       InitializeComponent();
     }
