@@ -16,12 +16,12 @@ namespace A
   /// <summary>
   /// Interaction logic for POA_XGA.xaml
   /// </summary>
-  public partial class POA : UserControl
+  public partial class ClockInputPanel : UserControl
   {
     Si5332Design m_design;
     Si5332ClockInputConfig m_clockInputConfig;
 
-    public POA()
+    public ClockInputPanel()
     {
       InitializeComponent();
       frequencyRangeHelp.ToolTip = "Frequency Range:\n" + "Non-Prefiltered: 10MHz to 1.5GHz\n" + "PreFiltered: 470MHz to 1.5GHz";

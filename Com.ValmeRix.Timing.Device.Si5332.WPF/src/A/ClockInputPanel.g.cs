@@ -6,7 +6,7 @@ namespace A {
     /// <summary>
     /// POA_XGA
     /// </summary>
-    public partial class POA : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public partial class ClockInputPanel : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         internal System.Windows.Controls.Grid mainGrid;
         internal System.Windows.Controls.Grid inputGrid;
         internal System.Windows.Controls.ColumnDefinition column0;
