@@ -12,7 +12,7 @@ using DevExpress.Xpf.Core;
 namespace Com.ValmeRix.Timing.Device.Si5332.WPF.TableForms
 {
     /// <summary>
-    /// Interaction logic for NZA.xaml
+    /// Interaction logic for BankOutputsPage.xaml
     /// </summary>
     public partial class BankOutputsPage : UserControl, IDesignView
     {
