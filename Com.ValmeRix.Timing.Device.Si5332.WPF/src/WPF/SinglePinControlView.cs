@@ -29,7 +29,7 @@ namespace WPF {
                 return;
             }
             
-            this.PinModeView.XR(this.pinConfig);
+            this.PinModeView.SetPinConfig(this.pinConfig);
             
             this.UpdatePinName();
         }
