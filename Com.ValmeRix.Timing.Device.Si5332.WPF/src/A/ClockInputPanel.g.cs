@@ -21,12 +21,12 @@ namespace A {
         internal Com.ValmeRix.Timing.WPF.Controls.HelpTooltipControl frequencyRangeHelp;
         internal System.Windows.Controls.Label label1;
         internal Com.ValmeRix.Timing.Device.Si5332.WPF.Si5332ClockInputTypeEditor clockInputModeControl;
-        internal QRA xtalControl;
+        internal Com.ValmeRix.Timing.Device.WPF.Controls.ClockFrequencyControl xtalControl;
         internal InputFrequencyControl inputFrequencyControl;
         internal System.Windows.Controls.Label label2;
         internal System.Windows.Controls.Label label3;
-        internal DRA settingsControl1;
-        internal JRA settingsControl2;
+        internal System.Windows.Controls.ContentControl settingsControl1;
+        internal System.Windows.Controls.ContentControl settingsControl2;
         internal InputFrequencyControl frequencyControl2;
         internal URA ballCountControl;
         internal URA ballCountNAControl;
@@ -107,7 +107,7 @@ namespace A {
             this.clockInputModeControl = ((Com.ValmeRix.Timing.Device.Si5332.WPF.Si5332ClockInputTypeEditor)(target));
             return;
             case 15:
-            this.xtalControl = ((QRA)(target));
+            this.xtalControl = ((Com.ValmeRix.Timing.Device.WPF.Controls.ClockFrequencyControl)(target));
             return;
             case 16:
             this.inputFrequencyControl = ((InputFrequencyControl)(target));
@@ -119,10 +119,10 @@ namespace A {
             this.label3 = ((System.Windows.Controls.Label)(target));
             return;
             case 19:
-            this.settingsControl1 = ((DRA)(target));
+            this.settingsControl1 = ((System.Windows.Controls.ContentControl)(target));
             return;
             case 20:
-            this.settingsControl2 = ((JRA)(target));
+            this.settingsControl2 = ((System.Windows.Controls.ContentControl)(target));
             return;
             case 21:
             this.frequencyControl2 = ((InputFrequencyControl)(target));

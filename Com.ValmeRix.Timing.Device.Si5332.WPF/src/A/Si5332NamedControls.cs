@@ -44,27 +44,6 @@ namespace A
 namespace A
 {
     /// <summary>
-    /// The crystal's frequency on the input panel (bound by its clock name with the panel's clocks).
-    /// </summary>
-    public class QRA : Com.ValmeRix.Timing.Device.WPF.Controls.ClockFrequencyControl
-    {
-    }
-
-    /// <summary>
-    /// The first settings area of the input panel (the code names no content of it).
-    /// </summary>
-    public class DRA : ContentControl
-    {
-    }
-
-    /// <summary>
-    /// The second settings area of the input panel (the code names no content of it).
-    /// </summary>
-    public class JRA : ContentControl
-    {
-    }
-
-    /// <summary>
     /// The ball count of the input panel: the design's package, or the not-applicable caption
     /// (Caption_NA) that AD shows.
     /// </summary>
