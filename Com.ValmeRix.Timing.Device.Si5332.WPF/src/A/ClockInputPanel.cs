@@ -57,7 +57,7 @@ namespace A
       this.clockInputModeControl.Bind(this.m_clockInputConfig);
       this.m_clockInputConfig.Add_PropertyChanged_Weak_Handler(Xtal_PropertyChanged);
 
-      this.ballCountControl.XR(this.m_design);
+      this.ballCountControl.Show_Package_Type(this.m_design);
 
       // The Actualize calls need m_design and m_clockInputConfig, both set above.
       Actualize_External_XTAL_Mode();
@@ -130,7 +130,7 @@ namespace A
       {
         // Set the caption before AD so AD sees the new text.
         this.ballCountNAControl.Caption_NA = isHidden ? "CKIN<i> Only" : "LA_LB";
-        this.ballCountNAControl.AD();
+        this.ballCountNAControl.Show_Caption_NA();
         this.ballCountControl.Visibility = Visibility.Collapsed;
         this.ballCountNAControl.Visibility = Visibility.Visible;
       }

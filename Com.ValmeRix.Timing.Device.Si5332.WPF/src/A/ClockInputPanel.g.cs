@@ -28,8 +28,8 @@ namespace A {
         internal System.Windows.Controls.ContentControl settingsControl1;
         internal System.Windows.Controls.ContentControl settingsControl2;
         internal InputFrequencyControl frequencyControl2;
-        internal URA ballCountControl;
-        internal URA ballCountNAControl;
+        internal BallCountText ballCountControl;
+        internal BallCountText ballCountNAControl;
         internal System.Windows.Documents.Run partInfoRun;
         internal System.Windows.Documents.Run inputLineTitleRun;
         internal ChipOutputsView designInfoControl;
@@ -128,10 +128,10 @@ namespace A {
             this.frequencyControl2 = ((InputFrequencyControl)(target));
             return;
             case 22:
-            this.ballCountControl = ((URA)(target));
+            this.ballCountControl = ((BallCountText)(target));
             return;
             case 23:
-            this.ballCountNAControl = ((URA)(target));
+            this.ballCountNAControl = ((BallCountText)(target));
             return;
             case 24:
             this.partInfoRun = ((System.Windows.Documents.Run)(target));

@@ -45,18 +45,18 @@ namespace A
 {
     /// <summary>
     /// The ball count of the input panel: the design's package, or the not-applicable caption
-    /// (Caption_NA) that AD shows.
+    /// (Caption_NA) that Show_Caption_NA shows.
     /// </summary>
-    public class URA : TextBlock
+    public class BallCountText : TextBlock
     {
         public string Caption_NA { get; set; }
 
-        public void XR(Si5332Design design)
+        public void Show_Package_Type(Si5332Design design)
         {
             this.Text = design.Config.Misc.Package_Type.ToString();
         }
 
-        public void AD()
+        public void Show_Caption_NA()
         {
             this.Text = this.Caption_NA;
         }
