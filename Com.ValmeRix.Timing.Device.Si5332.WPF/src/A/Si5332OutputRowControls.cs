@@ -11,9 +11,9 @@ namespace A
     /// <summary>
     /// One spread profile of the frequency select description: its direction and modulation.
     /// </summary>
-    public class ZBA : TextBlock
+    public class SpreadProfileText : TextBlock
     {
-        public void XR(Si5332Design design, Si5332SpreadSpectrumProfile profile)
+        public void Show_Profile(Si5332Design design, Si5332SpreadSpectrumProfile profile)
         {
             this.Text = profile.Direction + " " + profile.Modulation;
         }

@@ -23,8 +23,8 @@ namespace A
 		public void Init(Si5332SpreadSpectrumConfig ss) {
 			_SS = ss;
 
-			Profile_1.XR(ss.Design, ss.Profile1);
-			Profile_2.XR(ss.Design, ss.Profile2);
+			Profile_1.Show_Profile(ss.Design, ss.Profile1);
+			Profile_2.Show_Profile(ss.Design, ss.Profile2);
 
 			// Divider index 0 is driven by the FSel0 pin, any other index by FSel1.
 			Si5332PinControlledFunction function = _SS.N_Divider_Index == 0 ? Si5332PinControlledFunction.Frequency_Select_N0 : Si5332PinControlledFunction.Frequency_Select_N1;
