@@ -31,7 +31,7 @@ namespace A {
         /// is watched, not just candidates, because any pin's selection change can enable or
         /// disable the control.
         /// </summary>
-        public void XR(Si5332PinControlledFunction function, Si5332Design design) {
+        public void Bind_Function(Si5332PinControlledFunction function, Si5332Design design) {
             Design = design;
             base.Auto_Set_Input_Needed = false;
             base.Input_Needed = false;

@@ -28,7 +28,7 @@ namespace A
 
 			// Divider index 0 is driven by the FSel0 pin, any other index by FSel1.
 			Si5332PinControlledFunction function = _SS.N_Divider_Index == 0 ? Si5332PinControlledFunction.Frequency_Select_N0 : Si5332PinControlledFunction.Frequency_Select_N1;
-			Pin_Function.XR(function, _SS);
+			Pin_Function.Bind_Function(function, _SS);
 			Editing_Profile.Bind(_SS.Profile1, Si5332SpreadSpectrumProfile.Direction_Key);
 			Spread_Output.Bind(_SS, nameof(Si5332SpreadSpectrumConfig.Profile1_Output));
 

@@ -22,11 +22,11 @@ namespace A {
         }
 
         /// <summary>
-        /// Throws until XR has stored the config.
+        /// Throws until Bind_Function has stored the config.
         /// </summary>
         private Si5332Design Design => _spreadSpectrumConfig.Design;
 
-        public void XR(Si5332PinControlledFunction function, Si5332SpreadSpectrumConfig config) {
+        public void Bind_Function(Si5332PinControlledFunction function, Si5332SpreadSpectrumConfig config) {
             _spreadSpectrumConfig = config;
             base.Auto_Set_Input_Needed = false;
             base.Input_Needed = false;
