@@ -50,7 +50,7 @@ namespace A {
 		#region --- interface ---
 
 		// show :
-		public void XR (Si5332Design design, int priority, params Si5332ClockOutputConfig [] outputs) {
+		public void Initialize (Si5332Design design, int priority, params Si5332ClockOutputConfig [] outputs) {
 			Design = design;
 			this.Priority = priority;
 			Outputs = outputs;
@@ -70,7 +70,7 @@ namespace A {
 
 		// ui handlers :
 		private void Manager_BeforePopup (Object sender, EventArgs e) {
-			base.Manager.Control.GZ (this.Outputs);
+			base.Manager.Control.Set_Outputs (this.Outputs);
 		}
 		private void Inputs_PropertyChanged (Object sender, PropertyChangedEventArgs args) {
 			// Only a change of an input's mode can turn Input_Needed on or off, so other input
@@ -92,7 +92,7 @@ namespace A {
 		private void Populate () {
 			// Every output in the group is assumed to share one input source, so only Outputs[0]
 			// is read below; an empty outputs array would throw here, since Populate always runs
-			// after XR.
+			// after Initialize.
 			Boolean Any_Enabled = Outputs.Any (output => output.Mode != ClockConfigMode.Off);
 			Si5332InputSource Source = Outputs[0].Input_Source;
 

@@ -139,7 +139,7 @@ namespace A
                 thirdOutputLabel.Content = outputs[2].User_Name;
             }
 
-            bankControl.XR(design, index, outputs);
+            bankControl.Initialize(design, index, outputs);
         }
 
 

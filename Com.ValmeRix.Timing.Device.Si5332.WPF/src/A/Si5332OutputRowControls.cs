@@ -38,7 +38,7 @@ namespace A
             };
         }
 
-        public void GZ(Si5332ClockOutputConfig[] outputs)
+        public void Set_Outputs(Si5332ClockOutputConfig[] outputs)
         {
             this.Outputs = new Si5332ClockOutputConfig[0];
             this.SelectedItem = outputs.Length > 0 ? (object)outputs[0].Input_Source : null;
