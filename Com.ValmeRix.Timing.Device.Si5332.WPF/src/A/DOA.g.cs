@@ -43,7 +43,7 @@ namespace A
         public void IZ(Si5332Design design)
         {
             this.design = design;
-            pinPanel.DZ(design);
+            pinPanel.Bind(design);
             settingsPanel.Bind(design);
             this.design.Config.Misc.Add_PropertyChanged_Weak_Handler(Misc_Config_PropertyChanged);
             UpdateDoaText();

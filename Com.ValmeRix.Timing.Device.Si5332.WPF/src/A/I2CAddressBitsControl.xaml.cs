@@ -23,7 +23,7 @@ namespace A
 		{
 			get
 			{
-				// Returns null until DZ supplies a design, so members that read Misc fail before
+				// Returns null until Bind supplies a design, so members that read Misc fail before
 				// then.
 				if (design == null)
 					return null;
@@ -43,7 +43,7 @@ namespace A
 		/// Must be called before any checkbox or property event fires; the counter blocks the
 		/// writes back to the design that loading the checkboxes would trigger.
 		/// </summary>
-		public void DZ(Si5332Design design)
+		public void Bind(Si5332Design design)
 		{
 			updating++;
 			this.design = design;
