@@ -24,7 +24,7 @@ namespace A
 
 
 
-		public void YZ(Si5332Design design)
+		public void Bind(Si5332Design design)
 		{
 			this.design = design;
 
@@ -37,7 +37,7 @@ namespace A
 
 			enableMultiprofileCheck.Bind(this.design.Config, A.SIA.ZZ(0x561E));
 			profilesControl.Display(this.design);
-			pinFunctionsControl.RZ(design);
+			pinFunctionsControl.Bind(design);
 
 
 

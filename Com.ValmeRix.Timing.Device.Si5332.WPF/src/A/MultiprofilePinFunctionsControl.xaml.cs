@@ -22,7 +22,7 @@ namespace A
 		/// Binds one scope selector per multiprofile pin function; each selector reads and writes
 		/// that function's scope in the given design.
 		/// </summary>
-		public void RZ(Si5332Design design)
+		public void Bind(Si5332Design design)
 		{
 			this.design = design;
 
