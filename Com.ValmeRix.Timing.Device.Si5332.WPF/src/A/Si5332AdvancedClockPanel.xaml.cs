@@ -19,7 +19,7 @@ namespace A
         /// Widths of columns 4 to 7 are fixed so the bank rows line up under the header, which is
         /// shown only once a design is bound.
         /// </summary>
-        public void VZ(Si5332Design design)
+        public void Bind(Si5332Design design)
         {
             Text_Header.Visibility=Visibility.Visible;
             

@@ -9,7 +9,7 @@ using System.Windows.Media.Media3D;
 namespace A
 {
   /// <summary>
-  /// Creates its advanced clock panel child on the first VZ call and adds it once; later calls only
+  /// Creates its advanced clock panel child on the first Bind call and adds it once; later calls only
   /// reconfigure that same child.
   /// </summary>
   public class Si5332AdvancedClockPanelHost : Grid, ISi5332DesignView
@@ -20,18 +20,18 @@ namespace A
     {
     }
 
-    public void VZ(Si5332Design design)
+    public void Bind(Si5332Design design)
     {
       if (TabC == null)
       {
         TabC = new Si5332AdvancedClockPanel();
-        TabC.VZ(design);
+        TabC.Bind(design);
         // The cast to Control throws if the ISi5332DesignView instance is not a Control.
         this.Children.Add((Control)TabC);
       }
       else
       {
-        TabC.VZ(design);
+        TabC.Bind(design);
       }
     }
 

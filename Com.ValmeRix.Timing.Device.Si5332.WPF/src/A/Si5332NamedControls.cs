@@ -9,11 +9,11 @@ using Com.ValmeRix.Timing.Device.Si5332.WPF.Timing_Tool_Wizards.Wizard_Pages;
 namespace A
 {
     /// <summary>
-    /// A design view that a tab shows (Si5332AdvancedClockPanelHost, the advanced clock panel): VZ binds it to the design.
+    /// A design view that a tab shows (Si5332AdvancedClockPanelHost, the advanced clock panel): Bind binds it to the design.
     /// </summary>
     public interface ISi5332DesignView
     {
-        void VZ(Si5332Design design);
+        void Bind(Si5332Design design);
     }
 
     /// <summary>
