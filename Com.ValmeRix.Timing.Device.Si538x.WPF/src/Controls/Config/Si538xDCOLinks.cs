@@ -30,20 +30,3 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
     internal void Open_Mini_Report() => Button_Plan_Info_Click();
   }
 }
-
-namespace A
-{
-  using Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config;
-
-  /// <summary>The DCO links helper under the short name the DCO-via-XA/XB control uses.</summary>
-  internal class GCF : Si538xDCOControlHelper
-  {
-    public GCF(UserControl owner, Si538xDesign design) : base(owner, design) { }
-
-    internal void AZ(TextBlock text_block, Span link) => Update_App_Note_Link(text_block, link);
-    internal void FZ() => DCO_App_Note_Name_Hyperlink_Request_Navigate();
-    internal void KZ() => DCO_KF_URL_MouseDown();
-    internal void LZ() => Additional_Info_Link_MouseLeftButtonDown();
-    internal void OZ() => Button_Plan_Info_Click();
-  }
-}

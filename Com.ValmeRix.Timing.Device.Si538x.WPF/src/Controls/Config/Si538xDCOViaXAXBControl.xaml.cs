@@ -22,7 +22,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
         /// displayed.
         /// </summary>
         Si538xDesign _design;
-        A.GCF _links;
+        Si538xDCOControlHelper _links;
         Si538xDCOForDivider _divider;
 
         public Si538xDCOViaXAXBControl()
@@ -35,7 +35,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
             _design = design;
 
             // Determine dividers to work with.
-            _links = new A.GCF(this, design);
+            _links = new Si538xDCOControlHelper(this, design);
             var DCO = design.Config.DCO;
             // Only the first divider is used, so a design with no DCO dividers would fail here.
             _divider = DCO.Dividers[0];
@@ -52,7 +52,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
             // own limit.
             pctMaxRangeError.Max_Value = RationalFraction.OA(_divider.Max_Range_Pct_Error);
             pctMaxRangeError.Bind(_divider, A.YUF.ZZ(98117));
-            _links.AZ(tblLinkInfo, spnAppNote);
+            _links.Update_App_Note_Link(tblLinkInfo, spnAppNote);
             // Draws the initial state directly because Bind runs before any change event has
             // fired.
             Update_Display();
@@ -60,22 +60,22 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
 
         private void Link_App_Note_Click(object sender, RoutedEventArgs e)
         {
-            _links.FZ();
+            _links.DCO_App_Note_Name_Hyperlink_Request_Navigate();
         }
 
         private void Link_FRM_Click(object sender, RoutedEventArgs e)
         {
-            _links.KZ();
+            _links.DCO_KF_URL_MouseDown();
         }
 
         private void Link_Video_Click(object sender, RoutedEventArgs e)
         {
-            _links.LZ();
+            _links.Additional_Info_Link_MouseLeftButtonDown();
         }
 
         private void Link_Mini_Report_Click(object sender, RoutedEventArgs e)
         {
-            _links.OZ();
+            _links.Button_Plan_Info_Click();
         }
 
         /// <summary>
