@@ -7,11 +7,11 @@ using Com.ValmeRix.Timing.Device.WPF.Misc;
 namespace A {
 #pragma warning disable CS1591
 	/// <summary>
-	/// Interaction logic for VEF.xaml
+	/// Interaction logic for Si5391INTRUserControl.xaml
 	/// </summary>
     [DesignTimeVisible(false)]
-	internal partial class VEF : Si538xINTRUserControl {
-		public VEF() {
+	internal partial class Si5391INTRUserControl : Si538xINTRUserControl {
+		public Si5391INTRUserControl() {
 			this.InitializeComponent();
 		}
 

@@ -80,7 +80,7 @@ namespace A
         }
 
         /// <summary>
-        /// Maps the part to an editor type. Any part not listed falls to CHF.
+        /// Maps the part to an editor type. Any part not listed falls to Si538xINTRDefaultUserControl.
         /// </summary>
         Type Get_INTR_Control_Type(Si538xDesign design)
         {
@@ -101,40 +101,40 @@ namespace A
                 case Com.ValmeRix.Timing.Device.Misc.PartID.Si5389:
                 case Com.ValmeRix.Timing.Device.Misc.PartID.Si5395:
                 case Com.ValmeRix.Timing.Device.Misc.PartID.Si5397:
-                    return typeof(MHF);
+                    return typeof(Si5375INTRUserControl);
 
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5368:
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5369:
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5394S:
-                    return typeof(HHF);
+                    return typeof(Si5368INTRUserControl);
 
                 case Com.ValmeRix.Timing.Device.Misc.PartID.Si5381:
-                    // For SI5381 the write revision decides the editor: C5 or later gets GHF and
-                    // earlier revisions get YHF.
+                    // For SI5381 the write revision decides the editor: C5 or later gets
+                    // Si5381C5INTRUserControl and earlier revisions get Si5381PreC5INTRUserControl.
                     if(design.Die_Revision_For_Write >= Com.ValmeRix.Timing.Device.Misc.Revision.C5)
                     {
-                        return typeof(GHF);
+                        return typeof(Si5381C5INTRUserControl);
                     }
                     else
                     {
-                        return typeof(YHF);
+                        return typeof(Si5381PreC5INTRUserControl);
                     }
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5387:
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5393:
-                    return typeof(OHF);
+                    return typeof(Si5387INTRUserControl);
 
                 case Com.ValmeRix.Timing.Device.Misc.PartID.Si5391:
-                    return typeof(VEF);
+                    return typeof(Si5391INTRUserControl);
 
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5385:
-                    return typeof(LHF);
+                    return typeof(Si5385INTRUserControl);
 
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5376:
                 case Com.ValmeRix.Timing.Device.Misc.PartID.SI5378:
-                    return typeof(DHF);
+                    return typeof(Si5376INTRUserControl);
 
                 default:
-                    return typeof(CHF);
+                    return typeof(Si538xINTRDefaultUserControl);
             }
 
         }

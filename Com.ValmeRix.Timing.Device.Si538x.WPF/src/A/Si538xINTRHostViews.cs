@@ -8,33 +8,33 @@ namespace A
 
 	/// <summary>The Si5375/83/89/95/97 interrupt-mask editor.</summary>
 	[System.ComponentModel.DesignTimeVisible(false)]
-	internal class MHF : Si538xINTRUserControl { }
+	internal class Si5375INTRUserControl : Si538xINTRUserControl { }
 
 	/// <summary>The Si5368/69/94S interrupt-mask editor.</summary>
 	[System.ComponentModel.DesignTimeVisible(false)]
-	internal class HHF : Si538xINTRUserControl { }
+	internal class Si5368INTRUserControl : Si538xINTRUserControl { }
 
 	/// <summary>The Si5381 interrupt-mask editor from die revision C5.</summary>
 	[System.ComponentModel.DesignTimeVisible(false)]
-	internal class GHF : Si538xINTRUserControl { }
+	internal class Si5381C5INTRUserControl : Si538xINTRUserControl { }
 
 	/// <summary>The Si5381 interrupt-mask editor before die revision C5.</summary>
 	[System.ComponentModel.DesignTimeVisible(false)]
-	internal class YHF : Si538xINTRUserControl { }
+	internal class Si5381PreC5INTRUserControl : Si538xINTRUserControl { }
 
 	/// <summary>The Si5387/93 interrupt-mask editor.</summary>
 	[System.ComponentModel.DesignTimeVisible(false)]
-	internal class OHF : Si538xINTRUserControl { }
+	internal class Si5387INTRUserControl : Si538xINTRUserControl { }
 
 	/// <summary>The Si5385 interrupt-mask editor.</summary>
 	[System.ComponentModel.DesignTimeVisible(false)]
-	internal class LHF : Si538xINTRUserControl { }
+	internal class Si5385INTRUserControl : Si538xINTRUserControl { }
 
 	/// <summary>The Si5376/78 interrupt-mask editor.</summary>
 	[System.ComponentModel.DesignTimeVisible(false)]
-	internal class DHF : Si538xINTRUserControl { }
+	internal class Si5376INTRUserControl : Si538xINTRUserControl { }
 
 	/// <summary>The interrupt-mask editor of every other part.</summary>
 	[System.ComponentModel.DesignTimeVisible(false)]
-	internal class CHF : Si538xINTRUserControl { }
+	internal class Si538xINTRDefaultUserControl : Si538xINTRUserControl { }
 }
