@@ -54,12 +54,12 @@ namespace A
 
 		private void Si538xClockInputRowControl_Loaded(object sender, RoutedEventArgs e)
 		{
-			state_Tracker.KZ();
+			state_Tracker.Start();
 		}
 
 		private void Si538xClockInputRowControl_Unloaded(object sender, RoutedEventArgs e)
 		{
-			state_Tracker.LZ();
+			state_Tracker.Stop();
 		}
 	}
 }

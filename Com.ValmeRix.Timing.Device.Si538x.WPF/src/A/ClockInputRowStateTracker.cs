@@ -8,8 +8,8 @@ namespace A
 {
 	/// <summary>
 	/// A clock input row's state tracker (ClockInputRowControl): the config state editor edits the
-	/// input's mode; while started (KZ, on Loaded) the gapped clock editor is enabled only for an
-	/// input in use; LZ (on Unloaded) stops following the input.
+	/// input's mode; while started (Start, on Loaded) the gapped clock editor is enabled only for
+	/// an input in use; Stop (on Unloaded) stops following the input.
 	/// </summary>
 	internal class ClockInputRowStateTracker
 	{
@@ -23,13 +23,13 @@ namespace A
 			config_state_edit.Bind(clock_config);
 		}
 
-		internal void KZ()
+		internal void Start()
 		{
 			this.clock_Config.PropertyChanged += this.Clock_Config_PropertyChanged;
 			this.Update_State();
 		}
 
-		internal void LZ()
+		internal void Stop()
 		{
 			this.clock_Config.PropertyChanged -= this.Clock_Config_PropertyChanged;
 		}
