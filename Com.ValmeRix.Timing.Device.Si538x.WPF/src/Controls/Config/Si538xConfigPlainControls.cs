@@ -36,12 +36,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
 	}
 
 	/// <summary>
-	/// The phase delay view's diagram (its markup's UG): WZ shows the part's phase delay diagram, chosen as the
-	/// diagram host of Si538xPhaseDelayControl.cs (a repeated name, kept out of the build) chooses it.
+	/// The phase delay view's diagram (its markup's UG): Show_Diagram shows the part's phase delay diagram,
+	/// chosen as the diagram host in Si538xPhaseDelayControl.cs (a repeated copy, kept out of the build) chooses it.
 	/// </summary>
 	public class Si538xPhaseDelayDiagramHost : Grid
 	{
-		public void WZ(Si538xDesign design)
+		public void Show_Diagram(Si538xDesign design)
 		{
 			Children.Clear();
 			UserControl child = Create_Diagram(design);

@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config
 		/// </summary>
 		public void Bind(Si538xDesign design)
 		{
-            UG.WZ(design);
+            UG.Show_Diagram(design);
 			// Old divider editors are removed first; without this each rebind would append a
 			// second set of editors.
 			UIUtils.Clear_Children(HB);
