@@ -36,7 +36,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
         public void Bind(Si538xDesign design)
         {
             Si538xUIUtils.Bind_Output_Controls(design, Grid_Main);
-            Control_Output_Settings.KZ(design);
+            Control_Output_Settings.Bind(design);
 
             // The wiring note depends on the architecture; any architecture other than BX or FA
             // gets the generic text.

@@ -6,12 +6,12 @@ using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
 {
     /// <summary>
-    /// The output settings panel of the EVB's outputs view (BEF): KZ binds the output editors it
+    /// The output settings panel of the EVB's outputs view (BEF): Bind binds the output editors it
     /// holds to the design (Si538xUIUtils.Bind_Output_Controls).
     /// </summary>
     internal class BEFOutputSettingsControl : Grid
     {
-        public void KZ(Si538xDesign design)
+        public void Bind(Si538xDesign design)
         {
             Si538xUIUtils.Bind_Output_Controls(design, this);
         }
