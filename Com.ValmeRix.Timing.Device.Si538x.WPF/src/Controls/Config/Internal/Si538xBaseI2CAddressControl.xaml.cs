@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
 	/// <summary>
 	/// Si5348NCF.xaml 的交互逻辑
 	/// </summary>
-	internal partial class NCF : UserControl
+	internal partial class Si538xBaseI2CAddressControl : UserControl
 	{
 		/// <summary>
 		/// Counter, not a flag, so nested Update calls stay guarded until the outermost one
@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls.Config.Internal
 			}
 		}
 
-		public NCF()
+		public Si538xBaseI2CAddressControl()
 		{
 			InitializeComponent();
 			// Runs before any design is bound, so Misc is null and the warning stays hidden.
