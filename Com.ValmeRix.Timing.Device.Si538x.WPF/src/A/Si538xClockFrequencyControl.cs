@@ -7,7 +7,6 @@ namespace A {
     using Com.ValmeRix.Timing.Device.Si538x.Misc;
     using Com.ValmeRix.Timing.Device.WPF.Controls;
     using Com.ValmeRix.Timing.Misc;
-    using MAL = Com.ValmeRix.Timing.Misc.NotifyPropertyChanged;
 
     /// <summary>
     /// Frequency display for a Si538x clock that locks itself, with an explanatory caption, while
@@ -32,11 +31,11 @@ namespace A {
             // change on one of them re-raises the change notice on this clock.
             if (this.Clock == this.Design.Meta.One_Hertz_Fanout_Output)
                 foreach (var output in this.Design.Meta.One_Hertz_Capable_Outputs)
-                    output.PropertyChanged += (sender, args) => ((MAL)clock).OnPropertyChanged(YUF.ZZ(145619));
+                    output.PropertyChanged += (sender, args) => ((NotifyPropertyChanged)clock).OnPropertyChanged(YUF.ZZ(145619));
             // These handlers are strong subscriptions that are never removed, and each Bind call
             // adds another pair.
             if (this.Design.Planner_Config != null)
-                this.Design.Planner_Config.PropertyChanged += (sender, args) => ((MAL)clock).OnPropertyChanged(YUF.ZZ(145619));
+                this.Design.Planner_Config.PropertyChanged += (sender, args) => ((NotifyPropertyChanged)clock).OnPropertyChanged(YUF.ZZ(145619));
         }
 
         private void ZDB_PropertyChanged(object sender, PropertyChangedEventArgs e) {
