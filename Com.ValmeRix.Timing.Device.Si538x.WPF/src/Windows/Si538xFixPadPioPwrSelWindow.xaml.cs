@@ -21,7 +21,6 @@ using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
 using Com.ValmeRix.Timing.WPF.DepProp.Control;
 using SiLogger = Com.ValmeRix.Timing.Misc.Log;
-using Log = Com.ValmeRix.Timing.Core.EventArgsBase;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
 {
@@ -46,7 +45,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
     {
       if (e.Source == LogSource.Device)
       {
-        SiLogger.Message(((Log)e).Message);
+        SiLogger.Message(e.Message);
       }
     }
 
