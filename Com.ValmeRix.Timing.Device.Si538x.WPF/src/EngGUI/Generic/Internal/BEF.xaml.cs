@@ -100,7 +100,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
             {
                 case PartID.Si5332:
                 case PartID.Si5338:
-                    return new VCF();
+                    return new Si5338ClockOutputsDiagram();
                 case PartID.Si5382:
                     return new Si5382ClockOutputsDiagram();
                 case PartID.Si5396:
