@@ -17,32 +17,32 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
         [Display(Name = "Network Environment", Description = "This adjusts the loop control algorithm behavior according to the underlying network characteristics.")]
         [DefaultValue(PTPNetworkEnvironment.Generic)]
         [Required]
-        public PTPNetworkEnvironment? Network_Env { get => SL<PTPNetworkEnvironment?>(); set => TL(value); }
+        public PTPNetworkEnvironment? Network_Env { get => Get_Property<PTPNetworkEnvironment?>(); set => Set_Property(value); }
 
         [Category("Network")]
         [RefreshProperties(RefreshProperties.All)]
         [Display(Name = "SyncE", Description = "Select whether to enable SyncE for the device.")]
         [Required]
-        public Boolean SyncE { get => SL<Boolean>(); set => TL(value); }
+        public Boolean SyncE { get => Get_Property<Boolean>(); set => Set_Property(value); }
 
         [Category("Network")]
         [RefreshProperties(RefreshProperties.All)]
         [Display(Name = "Use Both Master Ports", Description = "Unlocks both ports 1 and 2 as configurable master ports.")]
         [PTPAdvancedFeature()]
-        public Boolean Use_All_Master_Ports { get => SL<Boolean>(); set => TL(value); }
+        public Boolean Use_All_Master_Ports { get => Get_Property<Boolean>(); set => Set_Property(value); }
 
         [Category("Network")]
         [RefreshProperties(RefreshProperties.All)]
         [Display(Name = "Master Port", Description = "Select which port should be the master port.")]
         [Required]
-        public MxxPort? Master_Port { get => SL<MxxPort?>(); set => TL(value); }
+        public MxxPort? Master_Port { get => Get_Property<MxxPort?>(); set => Set_Property(value); }
 
         [Category("Network")]
         [RefreshProperties(RefreshProperties.All)]
         [Display(Name = "Slave Port", Description = "Select which port should be the slave port for the slave clock. The other port will not be configured.")]
         [DefaultValue(MxxPort.Port1)]
         [Required]
-        public MxxPort? Slave_Port { get => SL<MxxPort?>(); set => TL(value); }
+        public MxxPort? Slave_Port { get => Get_Property<MxxPort?>(); set => Set_Property(value); }
 
         /// <summary>
         /// Every rule added here is a hide condition for the named property, and several rules may

@@ -22,7 +22,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
                         "OCXO board that will plug into the M88, select that here. For your system board configuration, select " +
                         "Custom and supply the required parameters of your chosen oscillator.")]
         [DefaultValue(MxxOscillator.OnboardTCXO)]
-        public MxxOscillator Oscillator { get => SL<MxxOscillator>(); set => TL(value); }
+        public MxxOscillator Oscillator { get => Get_Property<MxxOscillator>(); set => Set_Property(value); }
 
         [Category("Oscillator")]
         [Display(Name = "Slave Main Time Constant",
@@ -33,7 +33,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
                         "For networks with unknown or high traffic load it is better to use long time constant (e.g. 300 sec).")]
         [Range(0, Int32.MaxValue)]
         [DefaultValue(100)]
-        public Int32 Slave_Main_Time_Const { get => SL<Int32>(); set => TL(value); }
+        public Int32 Slave_Main_Time_Const { get => Get_Property<Int32>(); set => Set_Property(value); }
 
         /// <summary>
         /// 0 means the main time constant is also used during startup. For example, Main=300 and
@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
                         "eliminate any positive effects of shorter time constant.")]
         [Range(0, Int32.MaxValue)]
         [DefaultValue(0)]
-        public Int32 Slave_Startup_Time_Constant { get => SL<Int32>(); set => TL(value); }
+        public Int32 Slave_Startup_Time_Constant { get => Get_Property<Int32>(); set => Set_Property(value); }
 
         [Category("Oscillator")]
         [Display(Name = "Master Main Time Constant",
@@ -59,7 +59,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
                         "For networks with unknown or high traffic load it is better to use long time constant (e.g. 300 sec).")]
         [Range(0, Int32.MaxValue)]
         [DefaultValue(3)]
-        public Int32 Master_Main_Time_Const { get => SL<Int32>(); set => TL(value); }
+        public Int32 Master_Main_Time_Const { get => Get_Property<Int32>(); set => Set_Property(value); }
 
         /// <summary>
         /// This works the same way as the slave constant: 0 means Master_Main_Time_Const, default
@@ -74,7 +74,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
                         "eliminate any positive effects of shorter time constant.")]
         [Range(0, Int32.MaxValue)]
         [DefaultValue(0)]
-        public Int32 Master_Startup_Time_Const { get => SL<Int32>(); set => TL(value); }
+        public Int32 Master_Startup_Time_Const { get => Get_Property<Int32>(); set => Set_Property(value); }
 
 
         [Category("Oscillator")]
@@ -84,7 +84,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
         [Range(0, double.PositiveInfinity)]
         [DefaultValue(1000)]
         [PTPAdvancedFeature()]
-        public Int32 Holdover_Period { get => SL<Int32>(); set => TL(value); }
+        public Int32 Holdover_Period { get => Get_Property<Int32>(); set => Set_Property(value); }
 
         protected override void Add_Hide_Conditions()
         {

@@ -11,13 +11,9 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
     public abstract class TypeDescriptorNotifyPropertyChanged : NotifyPropertyChanged, ICustomTypeDescriptor
     {
 
-        // The short forms the module's settings use: SL reads and TL writes the calling property,
-        // and TLZ takes three more flags where the Mxx settings pass them.
-        protected T SL<T>([System.Runtime.CompilerServices.CallerMemberName] string key = null) { return SLZ<T>(key); }
-        protected bool TL<T>(T value, [System.Runtime.CompilerServices.CallerMemberName] string key = null) { return TLZ(key, value); }
+        // The Mxx settings pass TLZ three more flags.
         protected bool TLZ<T>(string key, T value, bool flag1, bool flag2, bool flag3) { return TLZ(key, value); }
         // Object-valued settings (a class map, an output list) are written the same way.
-        protected bool OL<T>(T value, [System.Runtime.CompilerServices.CallerMemberName] string key = null) { return TLZ(key, value); }
         protected bool Set_Object_Prop<T>(string key, T value) { return TLZ(key, value); }
 
         public abstract PropertyDescriptorCollection GetProperties();
