@@ -231,10 +231,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx
     /// </summary>
     public static class Si55xxReportFormat
     {
-        public static string AL(this bool value) { return value ? "Yes" : "No"; }
-        public static string VK(this bool value) { return AL(value); }
-        public static string WL(this bool value) { return AL(value); }
-        public static string YesOrNo(this bool value) { return AL(value); }
+        public static string YesOrNo(this bool value) { return value ? "Yes" : "No"; }
         public static string OA(this double value) { return value.ToString(CultureInfo.InvariantCulture); }
         public static string OA(this double value, int decimals) { return Units.BZ(value, decimals); }
         public static string OA(this System.Enum value) { return value == null ? string.Empty : value.ToString(); }

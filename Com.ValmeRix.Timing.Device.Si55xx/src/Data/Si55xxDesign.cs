@@ -459,7 +459,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             
             sb.DZ("Anti-Pulling");
             sb.GZ();
-            sb.GZ("Enable: {0}", Config.Topology.Anti_PTP_Enable.AL());
+            sb.GZ("Enable: {0}", Config.Topology.Anti_PTP_Enable.YesOrNo());
             sb.GZ();
 
             sb.DZ("Declared Device Frequencies");
@@ -495,7 +495,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             foreach (var pair in Config.PHRD.Pairs)
             {
                 d.YZ(pair.Label_Long,
-                    pair.Enable.AL(),
+                    pair.Enable.YesOrNo(),
                     pair.Enable ? pair.Reference_Clock.Label() : N_A,
                     pair.Enable ? pair.Comparison_Clock.Label() : N_A);
             }
@@ -618,8 +618,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     sb.GZ("  Bandwidth: {0}", pll.Bandwidth.CZ());
                     sb.GZ("  Bandwidth Actual: {0}", pll.Bandwidth_Actual.CZ(2));
                     sb.GZ("Lock Acquisition");                    
-                    sb.GZ("  Fastlock Enable: {0}", pll.Fastlock_Enable.WL());
-                    sb.GZ("  Midlock Enable: {0}", pll.Midlock_Enable.WL());
+                    sb.GZ("  Fastlock Enable: {0}", pll.Fastlock_Enable.YesOrNo());
+                    sb.GZ("  Midlock Enable: {0}", pll.Midlock_Enable.YesOrNo());
                     sb.GZ("  Ramp on Initial Lock: {0}", pll.Ramp_Initial_Lock.ToDetailedString());
                     sb.GZ("Input Switching");
                     sb.GZ("  Clock-to-Clock Switching: {0}", pll.Clock_Switch_Mode.ToStringLong());
@@ -627,7 +627,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     sb.GZ("  PPI Slope: {0}", (pll.Supports_PPI_Slope ? pll.PPI_Slope.ToSecondsPerSecondText() : "(unsupported)"));
                     sb.GZ("Holdover");
                     sb.GZ("  Ramping on Holdover Exit: {0}", pll.Ramp_Holdover_Exit.ToDetailedString() );
-                    sb.GZ("  Set on Exit: {0}", pll.Auto_Set_Holdover.WL());
+                    sb.GZ("  Set on Exit: {0}", pll.Auto_Set_Holdover.YesOrNo());
                     sb.GZ("  Averaging: {0}, {1}", pll.Holdover_Average.OA(), pll.Holdover_Average_Actual.OA(3));
                     sb.GZ("  Delay: {0}, {1}", pll.Holdover_Delay.OA(), pll.Holdover_Delay_Actual.OA(3));
                 }
@@ -648,11 +648,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 else
                 {
                     d.YZ(input.Label(), 
-                        config.Enable.AL(), 
+                        config.Enable.YesOrNo(), 
                         config.Enable ? config.Short_Period_Offset.FA(-1) : N_A, 
                         config.Enable ? config.Long_Period_Offset.FA(-1) : N_A,
                         config.Enable ? config.Clear_Periods.ToString() : N_A, 
-                        config.Enable ? config.Auto_Set.VK() : N_A);
+                        config.Enable ? config.Auto_Set.YesOrNo() : N_A);
                 }
             }
             sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
@@ -672,9 +672,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 else
                 {
                     d.YZ(input.Label(),
-                       config.Enable.AL(),
+                       config.Enable.YesOrNo(),
                        config.Enable ? config.Threshold.OA(-1) : N_A,
-                       config.Enable ? config.Auto_Set.VK() : N_A);
+                       config.Enable ? config.Auto_Set.YesOrNo() : N_A);
                 }
             }
             sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
@@ -696,10 +696,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 else
                 {
                     d.YZ(input.Label(),
-                        config.Enable.AL(),
+                        config.Enable.YesOrNo(),
                         config.Enable ? config.Clear_Threshold.FA(-1) : N_A,
                         config.Enable ? config.Set_Threshold.FA(-1) : N_A,
-                        config.Enable ? config.Auto_Set.VK() : N_A);
+                        config.Enable ? config.Auto_Set.YesOrNo() : N_A);
                 }
             }
             sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
@@ -719,7 +719,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 else
                 {
                     d.YZ(input.Label(),
-                        config.Enable.AL(),
+                        config.Enable.YesOrNo(),
                         config.Enable ? config.Time.OA(-1) : N_A);
                 }            
             }
@@ -737,7 +737,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 else
                 {
                     var f = pll.Frequency_LOL;
-                    d.YZ(pll.User_Name, f.Clear_Threshold.FA(-1), f.Set_Threshold.FA(-1), f.Auto_Set_Thresholds.VK(), f.STB_Enable.AL(), f.STB_Enable ? f.STB3.FA(-1) : N_A, f.STB_Enable ? f.STB2.FA(-1) : N_A, f.STB_Enable ? f.STB1.FA(-1) : N_A, f.STB_Enable ? f.STB0.FA(-1) : N_A);
+                    d.YZ(pll.User_Name, f.Clear_Threshold.FA(-1), f.Set_Threshold.FA(-1), f.Auto_Set_Thresholds.YesOrNo(), f.STB_Enable.YesOrNo(), f.STB_Enable ? f.STB3.FA(-1) : N_A, f.STB_Enable ? f.STB2.FA(-1) : N_A, f.STB_Enable ? f.STB1.FA(-1) : N_A, f.STB_Enable ? f.STB0.FA(-1) : N_A);
                 }
             }
             sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
@@ -754,7 +754,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 else
                 {
                     var f = pll.Phase_LOL;
-                    d.YZ(pll.User_Name, f.Enable.AL(), f.Enable ? f.Clear_Threshold.OA(-1) : N_A, f.Enable ? f.Set_Threshold.OA(-1) : N_A, f.Enable ? f.Auto_Set_Thresholds.VK() : N_A, f.Enable ? f.Enable_Cycle_Slip_Detect.AL() : N_A);
+                    d.YZ(pll.User_Name, f.Enable.YesOrNo(), f.Enable ? f.Clear_Threshold.OA(-1) : N_A, f.Enable ? f.Set_Threshold.OA(-1) : N_A, f.Enable ? f.Auto_Set_Thresholds.YesOrNo() : N_A, f.Enable ? f.Enable_Cycle_Slip_Detect.YesOrNo() : N_A);
                 }
             }
             sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
