@@ -9,7 +9,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.AdvancedModes
       {
       #region Design
 
-      private Si55xxDesign DA;
+      private Si55xxDesign _design;
 
       #endregion
 
@@ -24,10 +24,10 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.AdvancedModes
 
       public void Bind(Si55xxDesign design)
          {
-         DA = design;
+         _design = design;
 
          // Binds the checkbox to Topology.Enable_Anti_PTP.
-         Anti_PTP.Bind(DA.Config.Topology, "Enable_Anti_PTP");
+         Anti_PTP.Bind(_design.Config.Topology, "Enable_Anti_PTP");
 
          Update_UI_State();
          }
@@ -36,7 +36,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.AdvancedModes
          {
          // Evaluated only at Bind, so a later change to Anti_PTP_Supported does not update the
          // checkbox until Bind runs again.
-         Anti_PTP.IsEnabled = DA.Config.Topology.Anti_PTP_Supported;
+         Anti_PTP.IsEnabled = _design.Config.Topology.Anti_PTP_Supported;
          }
       }
    }

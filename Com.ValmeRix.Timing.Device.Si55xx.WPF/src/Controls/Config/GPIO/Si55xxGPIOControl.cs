@@ -14,7 +14,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.GPIO
    /// </summary>
    public partial class Si55xxGPIOControl : UserControl, ISi55xxDesignBind
       {
-      private Si55xxDesign DA;
+      private Si55xxDesign _design;
 
       public Si55xxGPIOControl()
          {
@@ -25,9 +25,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.GPIO
          {
          // A Bind with a new design builds the grid for that design's pins. Later calls with the
          // same design only refresh the existing rows.
-         if (DA != design)
+         if (_design != design)
             {
-            DA = design;
+            _design = design;
 
             Grid.Init<MyRow>(GridFullyDynamicControl.GridMode.Matrix_View_With_Resizable_Columns);
 
@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.GPIO
             // cells.
             gh.Add_Sized_Cols("Pin", "Supports", "", "Function", "Descr.", "", "Comments", "Icon", "");
 
-            foreach (Si55xxGPIOPinInfo info in DA.Config.GPIO.All_Pins)
+            foreach (Si55xxGPIOPinInfo info in _design.Config.GPIO.All_Pins)
                {
                MyRow row = new MyRow(design, info);
                gh.Add_Cells(row.Name_Long_TB, row.Supports_Label_TB, row.Function_Selector_CBX);

@@ -14,8 +14,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.GPIO
       {
       
       
-      private Si55xxDesign DA;
-      private Si55xxGPIOPinInfo DB;
+      private Si55xxDesign _design;
+      private Si55xxGPIOPinInfo _pin_info;
         //Constructor
           public Si55xxGPIOPinFunctionSelector()
          : base()
@@ -25,13 +25,13 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.GPIO
          //Design access
          private Si55xxGPIOConfig Config
             {
-            get { return DA.Config.GPIO; }
+            get { return _design.Config.GPIO; }
             }
 
          public void Bind(Si55xxDesign design, Si55xxGPIOPinInfo pinInfo)
          {
-            DA = design;
-            DB = pinInfo;
+            _design = design;
+            _pin_info = pinInfo;
 
             // Turns off Auto_Set_Input_Needed before Init; the flag belongs to the base control.
             Auto_Set_Input_Needed = false;
@@ -63,7 +63,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.GPIO
 
          protected override String Caption_Fixed(ComboEditCaptionMode mode, string item)
             {
-            if (DB.Is_Fixed_Function)
+            if (_pin_info.Is_Fixed_Function)
                return item;
 
             // Looks up the function by Py_ID to build its "Label - Descr_Long" caption; unknown
@@ -82,8 +82,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.GPIO
 
             // Writes the choice back to the design by pin Py_ID; choosing NONE stores null, and
             // fixed pins never write.
-            if (!DB.Is_Fixed_Function)
-               Config.Pin_To_Function[DB.Py_ID] = Selection?.Item;
+            if (!_pin_info.Is_Fixed_Function)
+               Config.Pin_To_Function[_pin_info.Py_ID] = Selection?.Item;
             }
       }
    }

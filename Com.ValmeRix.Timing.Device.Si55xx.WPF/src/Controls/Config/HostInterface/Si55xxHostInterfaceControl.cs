@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.HostInterface
    {
       #region Design
 
-      private Si55xxHostInterfaceConfig DA;
+      private Si55xxHostInterfaceConfig _config;
 
       #endregion
 
@@ -40,16 +40,16 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.HostInterface
       #endregion
 
       /// <summary>
-      /// Attaches the host config and wires its controls; DA must be set first, since the
+      /// Attaches the host config and wires its controls; _config must be set first, since the
       /// PropertyChanged handler and Update_UI_State both read it.
       /// </summary>
       public void Bind(Si55xxDesign design)
          {
-         DA = design.Config.Host;
+         _config = design.Config.Host;
 
          // Any change to the host config refreshes the base address display and re-evaluates which
          // choices are locked.
-         DA.PropertyChanged += Config_PropertyChanged;
+         _config.PropertyChanged += Config_PropertyChanged;
          
          HostInterfaceDiagram.Customize(design);
 
@@ -57,19 +57,19 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.HostInterface
          Part_Name.Text = design.Part_Name;
 
          //Host Interface
-         RadioButtonWithTextWrapBinder<Si55xxHostInterfaceModeID> T = new RadioButtonWithTextWrapBinder<Si55xxHostInterfaceModeID>(DA, "Mode");
+         RadioButtonWithTextWrapBinder<Si55xxHostInterfaceModeID> T = new RadioButtonWithTextWrapBinder<Si55xxHostInterfaceModeID>(_config, "Mode");
          // Each radio button maps to one Mode value; Mode_Other writes Use_Registers.
          T.Add(Mode_SPI, Si55xxHostInterfaceModeID.SPI4Wire);
          T.Add(Mode_Other, Si55xxHostInterfaceModeID.Use_Registers);
          T.Add(Mode_I2C, Si55xxHostInterfaceModeID.I2C);
 
-         Enable_A0.Bind(DA, "Enable_A0");
-         Enable_A1.Bind(DA, "Enable_A1");
-         Enable_Secondary_SPI.Bind(DA, "Enable_Secondary_SPI");
+         Enable_A0.Bind(_config, "Enable_A0");
+         Enable_A1.Bind(_config, "Enable_A1");
+         Enable_Secondary_SPI.Bind(_config, "Enable_Secondary_SPI");
          // The helper lets the address control see which address bits are driven by the A0/A1
          // pins.
-         Base_Address.Bind(DA, Si55xxHostInterfaceConfig.I2C_Base_Address_Key, new MyControlHelper(DA));
-         SDO_CMOS.Bind(DA, "SDO_CMOS", false);
+         Base_Address.Bind(_config, Si55xxHostInterfaceConfig.I2C_Base_Address_Key, new MyControlHelper(_config));
+         SDO_CMOS.Bind(_config, "SDO_CMOS", false);
 
          Update_UI_State();
          }
@@ -82,16 +82,16 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.HostInterface
 
       private void Update_UI_State()
          {
-         I2C_GroupBox.IsEnabled = (DA.Mode == Si55xxHostInterfaceModeID.I2C);
+         I2C_GroupBox.IsEnabled = (_config.Mode == Si55xxHostInterfaceModeID.I2C);
          // I2C stays selectable when the Internal feature is unlocked, or when the design is
          // already in I2C, so a loaded design can still show its current mode.
-         Mode_I2C.IsEnabled = TimingAPI.Is_Locked_Feature_Enabled(LockedFeatureID.Internal) || (DA.Mode == Si55xxHostInterfaceModeID.I2C);
+         Mode_I2C.IsEnabled = TimingAPI.Is_Locked_Feature_Enabled(LockedFeatureID.Internal) || (_config.Mode == Si55xxHostInterfaceModeID.I2C);
          // The warning appears exactly when I2C is locked out.
          I2C_Warning.SetVisible(!Mode_I2C.IsEnabled);
 
          // Same rule as I2C: the secondary SPI option stays enabled only if it is unlocked or
          // already switched on.
-         Enable_Secondary_SPI.IsEnabled = TimingAPI.Is_Locked_Feature_Enabled(LockedFeatureID.Internal) || DA.Enable_Secondary_SPI;
+         Enable_Secondary_SPI.IsEnabled = TimingAPI.Is_Locked_Feature_Enabled(LockedFeatureID.Internal) || _config.Enable_Secondary_SPI;
          Secondary_Warning.SetVisible(!Enable_Secondary_SPI.IsEnabled);
          }
 
@@ -107,19 +107,19 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.HostInterface
       /// </summary>
       private class MyControlHelper : BaseI2CAddressControl.ControlHelper
          {
-         private readonly Si55xxHostInterfaceConfig DA;
+         private readonly Si55xxHostInterfaceConfig _config;
 
          public MyControlHelper(Si55xxHostInterfaceConfig config)
             {
-            DA = config;
+            _config = config;
             }
 
          public override Boolean Is_Bit_Pin_Controlled(Int32 bit_i)
             {
             // Bit 0 is pin controlled when Enable_A0 is set and bit 1 when Enable_A1 is set; every
             // other bit comes from the base address.
-            if ((bit_i == 0) && DA.Enable_A0)  return true;
-            if ((bit_i == 1) && DA.Enable_A1)  return true;
+            if ((bit_i == 0) && _config.Enable_A0)  return true;
+            if ((bit_i == 1) && _config.Enable_A1)  return true;
             return false;
             }
 
@@ -131,7 +131,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.HostInterface
          public override String Address_Range_Configured()
             {
             // Lists the valid addresses joined by commas, e.g. three addresses give "a,b,c".
-            return DA.Valid_I2C_Addresses_Strings.list_elems(",");
+            return _config.Valid_I2C_Addresses_Strings.list_elems(",");
             }
          }
       #endregion

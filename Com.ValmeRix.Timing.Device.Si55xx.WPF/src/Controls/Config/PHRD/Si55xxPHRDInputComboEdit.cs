@@ -14,22 +14,22 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.PHRD
   /// </summary>
   public class Si55xxPHRDInputComboEdit : NoneCaptionedComboEditControl<string>
   {
-    private Si55xxPHRDPair RO;
+    private Si55xxPHRDPair _phrd_pair;
     public Si55xxPHRDInputComboEdit() : base()
     {
     }
 
     /// <summary>
-    /// Must run before any caption is drawn, since the caption overrides read RO without a null
+    /// Must run before any caption is drawn, since the caption overrides read _phrd_pair without a null
     /// check.
     /// </summary>
     public void Bind(Si55xxPHRDPair phrd_pair, string property) 
     {
-      RO = phrd_pair;
+      _phrd_pair = phrd_pair;
 
       // Only assigned inputs are offered; the list is taken once here, so later assignment changes
       // are not reflected in the items.
-      var tmp_strs = RO.Design.Meta.Assigned_Inputs().Select(e => e.Name);
+      var tmp_strs = _phrd_pair.Design.Meta.Assigned_Inputs().Select(e => e.Name);
       base.Bind(phrd_pair, property, tmp_strs, false, false);
       phrd_pair.PropertyChanged += PHRD_Pair_PropertyChanged;
     }
@@ -37,7 +37,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.PHRD
     protected override string Caption_Fixed(ComboEditCaptionMode mode, string item)
     {
       // Falls back to the raw name when the item is no longer among the assigned inputs.
-      var tmp_input = RO.Design.Meta.Assigned_Inputs().FirstOrDefault(rr => rr.Name == item);
+      var tmp_input = _phrd_pair.Design.Meta.Assigned_Inputs().FirstOrDefault(rr => rr.Name == item);
       if (tmp_input != null)
       {
         return tmp_input.Label();
@@ -47,7 +47,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.Controls.Config.PHRD
 
     protected override string Caption_For_None(ComboEditCaptionMode mode)
     {
-      if (!RO.Enable) {return "None (output disabled)";}  
+      if (!_phrd_pair.Enable) {return "None (output disabled)";}  
       return base.Caption_For_None(mode);
     }
 

@@ -25,7 +25,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.CEVB.Internal
    Com.ValmeRix.Timing.WPF.Controls.EnumComboEditControl<CEVBRegulatorVoltageID?>
   {
     #region Fields
-      private Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxCEVB RZ;
+      private Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxCEVB _cevb;
     #endregion
     #region Constructors
     public Si55xxCEVBRegulatorVoltageLevelEnumComboEdit()
@@ -46,8 +46,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.CEVB.Internal
           { return null ; }
 
         // The lookup must cast through the EVB tables type to reach the CEVB regulator voltage
-        // table. It throws if Bind has not run, because RZ is still null.
-        return (((CEVBTables.CEVBInfoTables) ((EVBTables) this.RZ).Tables).Regulator_Voltages)[this.Selection.Item.Value];
+        // table. It throws if Bind has not run, because _cevb is still null.
+        return (((CEVBTables.CEVBInfoTables) ((EVBTables) this._cevb).Tables).Regulator_Voltages)[this.Selection.Item.Value];
       }
 
     }
@@ -62,11 +62,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.EngGUI.CEVB.Internal
     /// </summary>
     public void Bind(Com.ValmeRix.Timing.Device.Si55xx.IO.Si55xxCEVB eevb)
     {
-      this.RZ = eevb;
+      this._cevb = eevb;
       // The null entry comes first so "leave the same" heads the list, ahead of the levels in
       // table order.
       this.Add_None( null , "None (leave the same)" ) ;
-      foreach (CEVBTables.RegulatorVoltageInfo level in (((CEVBTables.CEVBInfoTables) ((EVBTables) RZ).Tables).Regulator_Voltages).Values)
+      foreach (CEVBTables.RegulatorVoltageInfo level in (((CEVBTables.CEVBInfoTables) ((EVBTables) _cevb).Tables).Regulator_Voltages).Values)
       {
         this.Add(level.ID, level.Description);
       }
