@@ -20,7 +20,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer {
   /// </summary>
   public class Si538xEVBGUIHelperForFieldProgrammerPart : EVBGUIHelperForFieldProgrammerPart {
 
-    private Si538xAPIWrapper WZ;
+    private Si538xAPIWrapper api_wrapper;
 
     /// <summary>
     /// Index 0 holds the chip part number and index 1 the design ID; Scan_Report addresses the
@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer {
     string[] Scan_Report_Labels = { "Chip:", "DESIGN_ID" };
 
     public Si538xEVBGUIHelperForFieldProgrammerPart(FieldProgrammerDeviceAPI api, IEVBGUIHelperWithPrefs evb_gui_helper) : base(api, evb_gui_helper) {
-      WZ = new Si538xAPIWrapper((API.IDUTEVBDeviceAPI)api);
+      api_wrapper = new Si538xAPIWrapper((API.IDUTEVBDeviceAPI)api);
     }
 
     /// <returns>the scan report labels</returns>
@@ -41,11 +41,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer {
       ScanReport Z_device_config = new ScanReport(Scan_Report_Labels);
       // An unknown part ID is reported as an error without reading the ID settings, so the chip is
       // only queried once its part is known.
-      if (WZ.DUT.Part_ID == PartID.Unknown) {
+      if (api_wrapper.DUT.Part_ID == PartID.Unknown) {
         Z_device_config.Set_Error(0, "Unknown");
       } else {
         try {
-          Z_device_config.Set_OK(0, WZ.DUT.Read_ID_Settings().Part_Number);
+          Z_device_config.Set_OK(0, api_wrapper.DUT.Read_ID_Settings().Part_Number);
         } catch {
           Z_device_config.Set_Error(0, "Unknown");
         }
@@ -53,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer {
       // The design ID is read even when the part number failed, so each slot reports its own
       // result and one failure never hides the other.
       try {
-        string id = WZ.DUT.Read_DESIGN_ID();
+        string id = api_wrapper.DUT.Read_DESIGN_ID();
         // A null or empty design ID still counts as a successful read and is shown as "(None)",
         // while an exception shows "Unknown".
         if (string.IsNullOrEmpty(id)) id = "(None)";
