@@ -25,19 +25,19 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
             /// <summary>
             /// Field values saved before the NVM unlock, written back by Relock_NVM.
             /// </summary>
-            internal Dictionary<Si5380Field, byte> WZ = new Dictionary<Si5380Field, byte>();
+            internal Dictionary<Si5380Field, byte> Saved_Values = new Dictionary<Si5380Field, byte>();
         }
 
-        MemoryType GG;
-        NVMWriteOfVolatileOnlyRegisterAction BG;
-        byte RG;
-        byte YG;
-        Si538xArchID IG;
-        Si538xDieRevision DG;
-        string QG;
-        string TG;
+        MemoryType memory_Target;
+        NVMWriteOfVolatileOnlyRegisterAction nvm_Write_Of_Volatile_Only_Register_Action;
+        byte nvm_Internal_Bank;
+        byte nvm_User_Bank;
+        Si538xArchID variant_ID;
+        Si538xDieRevision die_Revision;
+        string die_Revision_Unknown_Reason;
+        string part_ID_Unknown_Reason;
         public readonly Si538xAPI API;
-        byte? SG;
+        byte? nvm_Reload_Detect_Value;
         readonly Si538xDUTDump JG;
 
         public Si538xDUT(Si538xAPI api)
@@ -101,26 +101,26 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
         public MemoryType Memory_Target
         {
-            get { return GG; }
-            private set { GG = value; }
+            get { return memory_Target; }
+            private set { memory_Target = value; }
         }
 
         public NVMWriteOfVolatileOnlyRegisterAction NVM_Write_Of_Volatile_Only_Register_Action
         {
-            get { return BG; }
-            private set { BG = value; }
+            get { return nvm_Write_Of_Volatile_Only_Register_Action; }
+            private set { nvm_Write_Of_Volatile_Only_Register_Action = value; }
         }
 
         public byte NVM_Internal_Bank
         {
-            get { return RG; }
-            private set { RG = value; }
+            get { return nvm_Internal_Bank; }
+            private set { nvm_Internal_Bank = value; }
         }
 
         public byte NVM_User_Bank
         {
-            get { return YG; }
-            private set { YG = value; }
+            get { return nvm_User_Bank; }
+            private set { nvm_User_Bank = value; }
         }
 
         public override string Chip_Type
@@ -135,26 +135,26 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
         public Si538xArchID Variant_ID
         {
-            get { return IG; }
-            protected set { IG = value; }
+            get { return variant_ID; }
+            protected set { variant_ID = value; }
         }
 
         public Si538xDieRevision Die_Revision
         {
-            get { return DG; }
-            protected set { DG = value; }
+            get { return die_Revision; }
+            protected set { die_Revision = value; }
         }
 
         public string Die_Revision_Unknown_Reason
         {
-            get { return QG; }
-            protected set { QG = value; }
+            get { return die_Revision_Unknown_Reason; }
+            protected set { die_Revision_Unknown_Reason = value; }
         }
 
         public string Part_ID_Unknown_Reason
         {
-            get { return TG; }
-            protected set { TG = value; }
+            get { return part_ID_Unknown_Reason; }
+            protected set { part_ID_Unknown_Reason = value; }
         }
 
         public string Part_Name_Without_Grade
@@ -567,7 +567,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     Si5380Field.REGMAP_CLKGATE_EN, Si5380Field.NVMC_PD_1P0_EN, Si5380Field.NVMC_PD_2P5_EN
                 })
             {
-                state.WZ[field] = (byte)Read_Setting(field);
+                state.Saved_Values[field] = (byte)Read_Setting(field);
             }
 
             Write_Setting(Si5380Field.CRCTL_SEL_RINGO_FRC, 1);
@@ -585,10 +585,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         {
             // Restores every saved field in the dictionary's order; only values are written, so
             // the dictionary is not changed while it is enumerated.
-            foreach (Si5380Field key in state.WZ.Keys)
+            foreach (Si5380Field key in state.Saved_Values.Keys)
             {
                 // in C#; changing collection during enumeration will raise exception
-                Write_Setting(key, state.WZ[key]);
+                Write_Setting(key, state.Saved_Values[key]);
             }
         }
 
@@ -709,9 +709,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 }
 
                 Write_Setting(NVM_RELOAD_DETECT, initial_val);
-                // Storing the written value arms reload detection; while SG is null
-                // Is_NVM_Reloaded always returns false.
-                SG = initial_val;
+                // Storing the written value arms reload detection; while nvm_Reload_Detect_Value is
+                // null Is_NVM_Reloaded always returns false.
+                nvm_Reload_Detect_Value = initial_val;
                 Patch_Volatile();
             }
             finally
@@ -1019,14 +1019,14 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
         bool INVMReloadDetectDUT.Is_NVM_Reloaded()
         {
-            if (SG.HasValue)
+            if (nvm_Reload_Detect_Value.HasValue)
             {
                 if (Device_Ready())
                 {
                     ulong new_val = Read_Setting(NVM_RELOAD_DETECT);
                     // Any difference from the armed value means NVM was reloaded; it is checked
                     // only once the device reports ready.
-                    return new_val != (ulong?)SG;
+                    return new_val != (ulong?)nvm_Reload_Detect_Value;
                 }
             }
             return false;
