@@ -38,7 +38,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         string part_ID_Unknown_Reason;
         public readonly Si538xAPI API;
         byte? nvm_Reload_Detect_Value;
-        readonly Si538xDUTDump JG;
+        readonly Si538xDUTDump dut_Dump;
 
         public Si538xDUT(Si538xAPI api)
             : base(PartFamilyID.Si538x_4x, api.RP)
@@ -94,7 +94,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         public Si538xDUT(Si538xDUTDump dump)
             : base(PartFamilyID.Si538x_4x, null)
         {
-            this.JG = dump;
+            this.dut_Dump = dump;
             Part_ID = PartID.OFFLINE;
             Variant_ID = Si538xArchID.Unknown;
         }
@@ -856,7 +856,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
         protected override void Write_DUT_Byte(uint address, byte data)
         {
-            if (JG != null)
+            if (dut_Dump != null)
                 throw new NotSupportedException("This is a dump device");
             // Control registers 0x1019..0x101F always go straight to the chip, even in NVM mode,
             // because the NVM access sequence itself is driven through them; routing them to NVM
@@ -896,9 +896,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         {
             // A dump-backed device answers reads only from the stored volatile values and throws
             // for any address the dump lacks.
-            if (JG != null)
+            if (dut_Dump != null)
             {
-                byte? val = JG.Value((ushort)address, Si538xDUTDump.ValueField.Volatile);
+                byte? val = dut_Dump.Value((ushort)address, Si538xDUTDump.ValueField.Volatile);
                 if (val == null)
                     throw new Exception("Address is missing at '" + address + "'");
                 return (byte)val;
