@@ -84,17 +84,17 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
             yield return new MetaDataItem( "FIRMWARE_VERSION_BUILD", fv.Build );
 
             Version pv = Design.Planner_Version;
-            // A null planner version makes each field "n/r" through LZ instead of throwing.
-            yield return new MetaDataItem( "PLANNER_VERSION_MAJOR", LZ( pv?.Major ) );
-            yield return new MetaDataItem( "PLANNER_VERSION_MINOR", LZ( pv?.Minor ) );
-            yield return new MetaDataItem( "PLANNER_VERSION_BUILD", LZ( pv?.Build ) );
-            yield return new MetaDataItem( "PLANNER_VERSION_REVISION", LZ( pv?.Revision ) );
+            // A null planner version makes each field "n/r" through Value_Or_NR instead of throwing.
+            yield return new MetaDataItem( "PLANNER_VERSION_MAJOR", Value_Or_NR( pv?.Major ) );
+            yield return new MetaDataItem( "PLANNER_VERSION_MINOR", Value_Or_NR( pv?.Minor ) );
+            yield return new MetaDataItem( "PLANNER_VERSION_BUILD", Value_Or_NR( pv?.Build ) );
+            yield return new MetaDataItem( "PLANNER_VERSION_REVISION", Value_Or_NR( pv?.Revision ) );
         }
 
         /// <summary>
         /// Null maps to "n/r"; anything else uses its own ToString.
         /// </summary>
-        internal static string LZ( object o ) { return o == null ? "n/r" : o.ToString(); }
+        internal static string Value_Or_NR( object o ) { return o == null ? "n/r" : o.ToString(); }
 
         //////////////////////////////////////////////////////
 
