@@ -19,12 +19,12 @@ using System.Windows.Documents;
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
 {
     /// <summary>
-    /// Interaction logic for BEF.xaml
+    /// Interaction logic for Si538xEVBClockOutputsControl.xaml
     /// </summary>
     [DesignTimeVisible(false)]
-    internal partial class BEF : UserControl, ISi538xBindDesign
+    internal partial class Si538xEVBClockOutputsControl : UserControl, ISi538xBindDesign
     {
-        public BEF()
+        public Si538xEVBClockOutputsControl()
         {
             InitializeComponent();
         }

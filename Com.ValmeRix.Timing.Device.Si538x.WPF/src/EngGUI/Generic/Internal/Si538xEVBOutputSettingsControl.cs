@@ -6,10 +6,10 @@ using Com.ValmeRix.Timing.Device.Si538x.WPF.Misc;
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
 {
     /// <summary>
-    /// The output settings panel of the EVB's outputs view (BEF): Bind binds the output editors it
-    /// holds to the design (Si538xUIUtils.Bind_Output_Controls).
+    /// The output settings panel of the EVB's outputs view (Si538xEVBClockOutputsControl): Bind
+    /// binds the output editors it holds to the design (Si538xUIUtils.Bind_Output_Controls).
     /// </summary>
-    internal class BEFOutputSettingsControl : Grid
+    internal class Si538xEVBOutputSettingsControl : Grid
     {
         public void Bind(Si538xDesign design)
         {
@@ -18,10 +18,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
     }
 
     /// <summary>
-    /// The P divider of the EVB's outputs view (BEF): the design's two settings, multiplier over
-    /// denominator ("mult / den"); a setting the design does not hold shows blank.
+    /// The P divider of the EVB's outputs view (Si538xEVBClockOutputsControl): the design's two
+    /// settings, multiplier over denominator ("mult / den"); a setting the design does not hold
+    /// shows blank.
     /// </summary>
-    internal class BEFDividerControl : TextBlock
+    internal class Si538xEVBPDividerControl : TextBlock
     {
         public void Bind(Si538xDesign design, string mult_setting, string den_setting)
         {
