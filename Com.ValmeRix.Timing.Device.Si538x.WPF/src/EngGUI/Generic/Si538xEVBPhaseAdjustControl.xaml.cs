@@ -7,6 +7,7 @@ using Com.ValmeRix.Timing.Device.WPF.EngGUI.Misc;
 using Com.ValmeRix.Timing.Device.WPF.Misc;
 
 using Com.ValmeRix.Timing.WPF.Misc;
+using Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic {
   internal partial class Si538xEVBPhaseAdjustControl:UserControl, IUnbindableControl, IRefreshableEVBControl, ISetDUTIdentificationState {

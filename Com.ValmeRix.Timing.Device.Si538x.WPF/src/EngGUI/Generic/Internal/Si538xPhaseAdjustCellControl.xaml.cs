@@ -16,22 +16,22 @@ using AGL = A.AGL;
 namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
 {
     /// <summary>
-    /// Interaction logic for GEF.xaml
+    /// Interaction logic for Si538xPhaseAdjustCellControl.xaml
     /// </summary>
-    internal partial class GEF : UserControl
+    internal partial class Si538xPhaseAdjustCellControl : UserControl
     {
         /// <summary>
         /// The change callback makes every change to Show_Top_Border, including the first one set
         /// from XAML, update the top border rectangle.
         /// </summary>
-        public static DependencyProperty Show_Top_Border_Property = DependencyProperty.Register("Show_Top_Border", typeof(System.Boolean), typeof(GEF), new FrameworkPropertyMetadata(true, new PropertyChangedCallback((d, e) => ((GEF)d).On_Properties_Changed(e))));
+        public static DependencyProperty Show_Top_Border_Property = DependencyProperty.Register("Show_Top_Border", typeof(System.Boolean), typeof(Si538xPhaseAdjustCellControl), new FrameworkPropertyMetadata(true, new PropertyChangedCallback((d, e) => ((Si538xPhaseAdjustCellControl)d).On_Properties_Changed(e))));
 
         [global::System.ComponentModel.Description("")]
         [global::System.ComponentModel.Category("ValmeRix")]
         public System.Boolean Show_Top_Border
         { get { return (System.Boolean)GetValue(Show_Top_Border_Property); } set { SetValue(Show_Top_Border_Property, value); } }
 
-        public GEF()
+        public Si538xPhaseAdjustCellControl()
         {
             InitializeComponent();
         }
@@ -40,7 +40,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
         /// Must run before either button is clicked, because the click handler builds every setting
         /// name from DUT and Clock_Output_Index.
         /// </summary>
-        public void Init(Si538xDUT dut, int clockOutputIndex)
+        public void Update_UI(Si538xDUT dut, int clockOutputIndex)
         {
             DUT = dut;
             Clock_Output_Index = clockOutputIndex;
@@ -137,16 +137,5 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic.Internal
             /// </summary>
             INC, DEC
         }
-    }
-}
-
-namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic
-{
-    /// <summary>
-    /// The phase adjust panel's name for this cell (the Mi index's step buttons); Update_UI is Init.
-    /// </summary>
-    internal class Si538xPhaseAdjustCellControl : Internal.GEF
-    {
-        public void Update_UI(Si538xDUT dut, int clock_output_index) => Init(dut, clock_output_index);
     }
 }
