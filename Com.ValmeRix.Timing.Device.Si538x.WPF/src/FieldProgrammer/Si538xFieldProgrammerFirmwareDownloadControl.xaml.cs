@@ -69,7 +69,7 @@ public partial class Si538xFieldProgrammerFirmwareDownloadControl : UserControl,
 		Update_Counts();
 		Update_Burn_Controls();
 
-		Firmware_Selector.BusyStateChanged			+= new EventHandler<Si538xFirmwareSelectorControl.BusyStateEventArgs>(Firmware_Selector_BusyStateChanged);
+		Firmware_Selector.BusyStateChanged			+= new EventHandler<A.Si538xFirmwareSelectorControl.BusyStateEventArgs>(Firmware_Selector_BusyStateChanged);
 		Firmware_Selector.FirmwareSelectionChanged += new EventHandler(Firmware_Selector_FirmwareSelectionChanged);
 
 		// The fixed bootloader address option is shown only to production users working with the
@@ -166,7 +166,7 @@ public partial class Si538xFieldProgrammerFirmwareDownloadControl : UserControl,
 	/// The whole control is disabled while the selector is busy. This is separate from the Disabled
 	/// counter.
 	/// </summary>
-	private void Firmware_Selector_BusyStateChanged(object? sender, Si538xFirmwareSelectorControl.BusyStateEventArgs e)
+	private void Firmware_Selector_BusyStateChanged(object? sender, A.Si538xFirmwareSelectorControl.BusyStateEventArgs e)
 		=> IsEnabled = !e.Is_Busy;
 	#endregion
 
@@ -318,7 +318,7 @@ public partial class Si538xFieldProgrammerFirmwareDownloadControl : UserControl,
 		Button_Burn_NVM.IsEnabled = has_file;
 		UIElementDepProps.SetInput_Needed(Button_Burn_NVM, has_file);
 
-		Si538xFirmwareSelectorControl.FirmwareSelection? sel = Firmware_Selector.Selection;
+		A.Si538xFirmwareSelectorControl.FirmwareSelection? sel = Firmware_Selector.Selection;
 		if (!string.IsNullOrEmpty(sel?.Checksum))
 			{
 			Checksum_Control.Set_Checksum(Firmware_Selector.Selection!.Checksum);

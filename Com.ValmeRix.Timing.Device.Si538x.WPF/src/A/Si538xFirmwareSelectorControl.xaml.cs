@@ -16,7 +16,7 @@ using Com.ValmeRix.Timing.WPF.DepProp;
 using Com.ValmeRix.Timing.WPF.Misc;
 
 namespace A {
-    internal partial class JSF : UserControl {
+    internal partial class Si538xFirmwareSelectorControl : UserControl {
 
         //
         // Selection classes, interfaces
@@ -63,7 +63,7 @@ namespace A {
         // init
         //
 
-        public JSF() {
+        public Si538xFirmwareSelectorControl() {
             InitializeComponent();
             Selection = new FirmwareSelection();
         }
@@ -86,11 +86,11 @@ namespace A {
         // public methods
         //
 
-        public async Task Attach(Si538xFieldProgrammerFirmwareDownloadPrefs NewPrefs) {
+        public async Task Load(Si538xFieldProgrammerFirmwareDownloadPrefs NewPrefs) {
 
-            // Unhooks any previous prefs first, so that calling Attach again never leaves two
+            // Unhooks any previous prefs first, so that calling Load again never leaves two
             // subscriptions active.
-            Detach();
+            Unload();
 
             Prefs = NewPrefs;
 
@@ -107,7 +107,7 @@ namespace A {
             Prefs.PropertyChanged += Prefs_PropertyChanged;
         }
 
-        public void Detach() {
+        public void Unload() {
             if (Prefs != null) { Prefs.PropertyChanged -= Prefs_PropertyChanged; }
         }
 
@@ -325,19 +325,5 @@ namespace A {
 
         private Si538xFieldProgrammerFirmwareDownloadPrefs Prefs;
 
-    }
-}
-
-namespace Com.ValmeRix.Timing.Device.Si538x.WPF.FieldProgrammer
-{
-    /// <summary>
-    /// The field programmer's firmware download panel's name for this selector (its selection, busy
-    /// state and change events).
-    /// </summary>
-    internal class Si538xFirmwareSelectorControl : A.JSF
-    {
-        /// <summary>The panel's names for Attach and Detach.</summary>
-        public System.Threading.Tasks.Task Load(Si538xFieldProgrammerFirmwareDownloadPrefs prefs) { return Attach(prefs); }
-        public void Unload() { Detach(); }
     }
 }
