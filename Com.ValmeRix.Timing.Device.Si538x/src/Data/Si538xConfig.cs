@@ -53,8 +53,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     {
       ((SingleDeviceDesign<Si538xPartFamilyService, Si538xDesign, Si538xConfig, Si538xDesignMeta, Si538xRegisterMap, Si538xRegmapRevision, Si538xDeviceRevision, Si5380Field, Si538xPart, Si538xRegmapSetting, Si538xRegmapRegister>) design).Config = this;
       this.XA_XB = new Si538xXAXBConfig(design);
-      // UC is called right after XA_XB is built and before the inputs, outputs and PLLs exist.
-      this.XA_XB.UC();
+      // Set_Defaults is called right after XA_XB is built and before the inputs, outputs and PLLs exist.
+      this.XA_XB.Set_Defaults();
       if (this.Design.Arch_ID == Si538xArchID.Si5348)
         this.Ref = new Si538xRefConfig(design);
       this.Inputs = new Si538xDesignClockInputConfigList(design);

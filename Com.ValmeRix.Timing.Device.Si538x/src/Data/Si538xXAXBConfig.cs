@@ -443,7 +443,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
     /// Gen1 wireless embedded-crystal parts return before the single-grade reference pass at the
     /// end.
     /// </summary>
-    internal void UC() {
+    internal void Set_Defaults() {
         if(Design.Meta.Is_W_Part) {
             Mode = ModeID.ExtClock;
             Frequency = RationalFraction.OA(48.0e+6);
@@ -530,8 +530,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
         // The AGile XA/XB view's names: the crystal (as the reference panel's crystal radio takes it) and the external clock
         XTAL = XO_External, External = External_Clock, }
 
-    // The design's names when it is made or read from a file: the defaults for the part, and the design set again.
-    internal void Set_Defaults() { UC(); }
+    // The design's name when it is read from a file: the design set again.
 
     internal void Post_Deserialize(Si538xDesign design) { Design = design; }
 }
