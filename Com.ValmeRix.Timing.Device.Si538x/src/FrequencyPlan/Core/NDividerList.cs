@@ -31,7 +31,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core
 		}
 
 		public void Update(Si538xPLLConfig pll, RationalFraction fvco, RationalFraction fdco) { Set(pll, fvco, fdco); }
-		public void WZ(Si538xPLLConfig pll, RationalFraction fvco, RationalFraction fdco) { Set(pll, fvco, fdco); }
 
 		public NDividerList(Si538xDesign design, int count)
 			: base(design, count)

@@ -573,7 +573,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 
                 // N is derived from Fvco and Fdco before R, and each output's R divider is Fdco /
                 // Fout. For example, an Fdco of 1 GHz and an output of 100 MHz give R = 10.
-                Plan.N.WZ(PLL, Plan.Fvco, Fdco);
+                Plan.N.Set(PLL, Plan.Fvco, Fdco);
 
                 // Generate R divider list
 
