@@ -82,13 +82,13 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         }
 
         /// <summary>
-        /// Set_Defaults runs before Hook_Init, but base(WZ) has already assigned Design, so the
+        /// Set_Defaults runs before Hook_Init, but base(design) has already assigned Design, so the
         /// embedded-release default applies on this path.
         /// </summary>
-        internal Si538xFirmwareMCUConfig(Si538xDesign WZ): base(WZ)
+        internal Si538xFirmwareMCUConfig(Si538xDesign design): base(design)
         {
             Set_Defaults();
-            Hook_Init(WZ);
+            Hook_Init(design);
         }
 
         public virtual DesignCheckResult Check(bool ignore_incomplete_data_entry)
@@ -147,9 +147,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
         }
 
 
-        internal virtual void Hook_Init(Si538xDesign WZ)
+        internal virtual void Hook_Init(Si538xDesign design)
         {
-            Design = WZ;
+            Design = design;
             Design.PropertyChanged += Design_PropertyChanged;
 
             // An empty block list is normalized to null, so null is the only "no custom firmware"
