@@ -15,7 +15,7 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.WPF.CBPro {
   //------------------------------------------------------------------------------------------------------
 
   internal class PartFamilyWizardHelper : Com.ValmeRix.Timing.Device.WPF.CBPro.PartFamilyWizardHelper<PTPModuleDesign, ICommonDeviceAPI1, PTPModuleWizardPageID> {
-    internal PartFamilyWizardHelper(IPartWizardEngine<PTPModuleDesign, ICommonDeviceAPI1, PTPModuleWizardPageID> WZ) : base(WZ) { }
+    internal PartFamilyWizardHelper(IPartWizardEngine<PTPModuleDesign, ICommonDeviceAPI1, PTPModuleWizardPageID> wizard) : base(wizard) { }
 
 
     protected override IEnumerable<PTPModuleWizardPageID> Intro_Pages { get { yield return PTPModuleWizardPageID.NewDesignIntro; } }

@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.CBPro
 {
     internal class Si55xxPartWizardHelper : PartFamilyWizardHelper<Si55xxDesign, Si55xxAPI, Si55xxWizardPageID >
     {
-        internal Si55xxPartWizardHelper(IPartWizardEngine<Si55xxDesign, Si55xxAPI, Si55xxWizardPageID> WZ) : base(WZ)
+        internal Si55xxPartWizardHelper(IPartWizardEngine<Si55xxDesign, Si55xxAPI, Si55xxWizardPageID> wizard) : base(wizard)
         {
         }
 
