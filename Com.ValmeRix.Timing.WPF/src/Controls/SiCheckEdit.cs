@@ -242,7 +242,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             }
         }
 
-        // The names the Si535x pin-control editor (EUD) sets in its markup: a caption before the box,
+        // The names the Si535x pin-control editor (PinControlEditor) sets in its markup: a caption before the box,
         // and the box's own text (Content).
         private TextBlock Caption_Block;
 

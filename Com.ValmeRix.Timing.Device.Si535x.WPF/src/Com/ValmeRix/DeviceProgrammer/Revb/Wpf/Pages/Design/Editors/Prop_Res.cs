@@ -1,8 +1,8 @@
 namespace Com.ValmeRix.DeviceProgrammer.Revb.Wpf.Pages.Design.Editors
 {
-    // The editors' string resources (ENA, ESI, EUD), which this code lacks: blank placeholders,
+    // The editors' string resources (SupplyAndReferenceEditor, DefaultPinsView, PinControlEditor), which this code lacks: blank placeholders,
     // every entry empty.
-    internal static class ENA_Prop_Res
+    internal static class SupplyAndReferenceEditor_Prop_Res
     {
         public static string Header_SupplyAndRef { get { return string.Empty; } }
         public static string Header_Pin_Controlled_Functions { get { return string.Empty; } }
@@ -21,14 +21,14 @@ namespace Com.ValmeRix.DeviceProgrammer.Revb.Wpf.Pages.Design.Editors
         public static string Text_GANG_TUNING_TABLE { get { return string.Empty; } }
     }
 
-    internal static class ESI_Prop_Res
+    internal static class DefaultPinsView_Prop_Res
     {
         public static string Text_PinDefault64QFP { get { return string.Empty; } }
         public static string Text_PinDefault50QFN { get { return string.Empty; } }
         public static string Text_PinDefault40QFN { get { return string.Empty; } }
     }
 
-    internal static class EUD_Prop_Res
+    internal static class PinControlEditor_Prop_Res
     {
         public static string CheckBoxText_Yes { get { return string.Empty; } }
         public static string ToolTip_PinControl { get { return string.Empty; } }

@@ -10,13 +10,13 @@ using Com.ValmeRix.Timing.WPF.Controls;
 namespace Com.ValmeRix.DeviceProgrammer.Revb.Wpf.Pages.Design.Editors
 {
     /// <summary>
-    /// Interaction logic for ENA.xaml
+    /// Interaction logic for SupplyAndReferenceEditor.xaml
     /// </summary>
-    public partial class ENA : UserControl
+    public partial class SupplyAndReferenceEditor : UserControl
     {
         Si535xDesign Design;
 
-        public ENA(): base()
+        public SupplyAndReferenceEditor(): base()
         {
             InitializeComponent();
         }

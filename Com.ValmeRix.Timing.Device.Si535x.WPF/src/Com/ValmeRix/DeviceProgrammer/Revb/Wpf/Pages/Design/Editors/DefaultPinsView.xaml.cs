@@ -4,9 +4,9 @@ using Com.ValmeRix.Timing.Device.Si535x.Data;
 
 namespace Com.ValmeRix.DeviceProgrammer.Revb.Wpf.Pages.Design.Editors
 {
-    internal partial class ESI : UserControl
+    internal partial class DefaultPinsView : UserControl
     {
-        public ESI()
+        public DefaultPinsView()
             : base()
         {
             InitializeComponent();

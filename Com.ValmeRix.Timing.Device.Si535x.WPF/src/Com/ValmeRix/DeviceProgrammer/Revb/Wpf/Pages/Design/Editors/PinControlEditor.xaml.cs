@@ -11,7 +11,7 @@ using System.ComponentModel;
 
 namespace Com.ValmeRix.DeviceProgrammer.Revb.Wpf.Pages.Design.Editors
 {
-    internal partial class EUD : UserControl, IBindClock<Si535xDesign>
+    internal partial class PinControlEditor : UserControl, IBindClock<Si535xDesign>
     {
         Si535xDesign SessionDesign;
         /// <summary>
@@ -20,7 +20,7 @@ namespace Com.ValmeRix.DeviceProgrammer.Revb.Wpf.Pages.Design.Editors
         /// </summary>
         Si535xClockOutputConfig config;
 
-        public EUD()
+        public PinControlEditor()
             : base()
         {
             InitializeComponent();
