@@ -15,7 +15,7 @@ using Com.ValmeRix.Timing.WPF.Misc;
 namespace Com.ValmeRix.Timing.Device.Si535x.WPF
 {
     /// <summary>
-    /// Interaction logic for PJ.xaml
+    /// Interaction logic for OutputPinMapView.xaml
     /// </summary>
     internal partial class OutputPinMapView : UserControl
     {
