@@ -46,7 +46,7 @@ using Ookii.Dialogs.Wpf;
 
 namespace A
 {
-	public class LNA : UserControl, IComponentConnector
+	public class Si535xInputConfigPanel : UserControl, IComponentConnector
 	{
 		private Si535xDesign design;
 
@@ -100,7 +100,7 @@ namespace A
 
 		private bool contentLoaded;
 
-		public LNA()
+		public Si535xInputConfigPanel()
 		{
 			InitializeComponent();
 		}
