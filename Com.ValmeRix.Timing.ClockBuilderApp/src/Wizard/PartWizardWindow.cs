@@ -401,7 +401,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard {
             bool uses_custom_code = py_design?.Py?.Source_Type == PyFreqPlannerCodeSource.Custom;
             Text_Custom_Py_Code.SetVisible(uses_custom_code);
             if (uses_custom_code) {
-                Text_Custom_Py_Code.ToolTip = ((A.TNK)py_design.Py).Source_Dir + A.GQ.ZZ(3597);
+                Text_Custom_Py_Code.ToolTip = ((A.IPlannerSourceDir)py_design.Py).Source_Dir + A.GQ.ZZ(3597);
             }
         }
 

@@ -298,7 +298,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign {
             return Newtonsoft.Json.JsonConvert.DeserializeObject<PyVariableMap>(Get_Input_Vars());
         }
 
-        string A.TNK.Source_Dir {
+        string A.IPlannerSourceDir.Source_Dir {
             get {
                 return m_source_dir;
             }

@@ -28,7 +28,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
     }
 
     public partial interface IPyCBProEngine
-        : A.TNK
+        : A.IPlannerSourceDir
     {
         PyFreqPlannerCodeSource Source_Type { get; }
         PyVariableMap Get_Input_Vars();

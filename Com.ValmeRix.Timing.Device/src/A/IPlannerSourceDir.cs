@@ -3,7 +3,7 @@ namespace A
 	/// <summary>
 	/// A planner engine that runs code from a folder: the folder it was started from.
 	/// </summary>
-	public interface TNK
+	public interface IPlannerSourceDir
 	{
 		string Source_Dir { get; }
 	}
