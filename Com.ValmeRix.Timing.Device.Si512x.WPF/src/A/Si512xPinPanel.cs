@@ -56,7 +56,7 @@ namespace A {
             // The handler is attached only when the design has this input clock.
             if (inputClock != null)
             {
-                ((UAL)inputClock).Add_PropertyChanged_Weak_Handler(IN0_PropertyChanged);
+                ((IWeakPropertyChanged)inputClock).Add_PropertyChanged_Weak_Handler(IN0_PropertyChanged);
             }
             if ((this.design as Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Si512xPartFamilyService, Si512xDesign, Si512xConfig, Si512xDesignMeta, Com.ValmeRix.Timing.Device.Si512x.IO.Si512xRegisterMap, Si512xRegmapRevision, Si512xDeviceRevision, Si512xField, Si512xPart, Com.ValmeRix.Timing.Device.StandardRegmapSetting, Com.ValmeRix.Timing.Device.StandardRegmapRegister>).Part_ID == ExtendedDividerPartId && this.pin.Pad_Number == 2)
             {

@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     /// <summary>
     /// Holdover settings; the Values arrays list the allowed choices for the setters.
     /// </summary>
-    public interface ISi538xHoldoverConfig : A.UAL
+    public interface ISi538xHoldoverConfig : A.IWeakPropertyChanged
     {
         double Holdover_Delay { get; set; }
         double[] Holdover_Delay_Values { get; }
@@ -51,7 +51,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     /// <summary>
     /// Port-level data for an input clock, including its detector indices and port type.
     /// </summary>
-    public interface ISi538xInputPortClock : IClock, IClockFrequency, MAL, INotifyPropertyChanged, A.YLL, A.UAL
+    public interface ISi538xInputPortClock : IClock, IClockFrequency, MAL, INotifyPropertyChanged, A.ICollectionNotifier, A.IWeakPropertyChanged
     {
         Si538xDesign Design2 { get; }
         Si538xInputPortID Port_ID { get; }
@@ -74,7 +74,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
     /// Full input or reference configuration for a design, combining port, detector and
     /// PLL-assignment data.
     /// </summary>
-    public interface ISi538xRefOrInputConfig : IDesignClockInputConfig, IClockIndexedConfig, IDesignClockConfig, IClockConfig, IClock, IClockFrequency, MAL, INotifyPropertyChanged, A.YLL, A.UAL, IDesignCheck, A.LLL, IPostDeserializeIndexedClock, ISi538xInputPortClock, ISi538xClockInputHelper
+    public interface ISi538xRefOrInputConfig : IDesignClockInputConfig, IClockIndexedConfig, IDesignClockConfig, IClockConfig, IClock, IClockFrequency, MAL, INotifyPropertyChanged, A.ICollectionNotifier, A.IWeakPropertyChanged, IDesignCheck, A.IValidatable, IPostDeserializeIndexedClock, ISi538xInputPortClock, ISi538xClockInputHelper
     {
         bool Is_Assigned_To_ZDB { get; }
         /// <summary>

@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {
 	[Serializable]
 	[VT]
-	public partial class Si538xClockInputConfig : DesignClockInputConfig<Si538xDesign>, ISi538xDesignComponent, ISi538xRefOrInputConfig, IDesignClockInputConfig, IClockIndexedConfig, IDesignClockConfig, IClockConfig, IClock, IClockFrequency, MAL, INotifyPropertyChanged, YLL, UAL, IDesignCheck, LLL, IPostDeserializeIndexedClock, ISi538xInputPortClock, ISi538xClockInputHelper, ISi538xInputBufferMode
+	public partial class Si538xClockInputConfig : DesignClockInputConfig<Si538xDesign>, ISi538xDesignComponent, ISi538xRefOrInputConfig, IDesignClockInputConfig, IClockIndexedConfig, IDesignClockConfig, IClockConfig, IClock, IClockFrequency, MAL, INotifyPropertyChanged, ICollectionNotifier, IWeakPropertyChanged, IDesignCheck, IValidatable, IPostDeserializeIndexedClock, ISi538xInputPortClock, ISi538xClockInputHelper, ISi538xInputBufferMode
 	{
 		private ERF Helper;
 

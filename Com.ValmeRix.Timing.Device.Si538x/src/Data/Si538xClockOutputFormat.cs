@@ -8,7 +8,7 @@ using Com.ValmeRix.Timing.Device.Si538x.IO;
 using Com.ValmeRix.Timing.Misc;
 using Com.ValmeRix.Timing.Device.Si538x.Misc;
 using DesignObjectAttribute = global::A.VTAttribute;
-using IDesignObject = global::A.UAL;
+using IDesignObject = global::A.IWeakPropertyChanged;
 
 namespace Com.ValmeRix.Timing.Device.Si538x.Data
 {

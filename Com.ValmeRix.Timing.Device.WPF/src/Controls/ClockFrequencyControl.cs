@@ -11,7 +11,6 @@ using Com.ValmeRix.Timing.WPF.Misc;
 using DevExpress.Xpf.Editors;
 using Com.ValmeRix.Timing.WPF.Controls;
 using MultiLineText = A.MultiLineText;
-using UAL = A.UAL;
 
 
 namespace Com.ValmeRix.Timing.Device.WPF.Controls
@@ -110,7 +109,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
                 Clock_Type = ClockType.Output;
             else
                 Clock_Type = ClockType.Unknown;
-            ((UAL)Clock).Add_PropertyChanged_Weak_Handler(Data_PropertyChanged);
+            ((A.IWeakPropertyChanged)Clock).Add_PropertyChanged_Weak_Handler(Data_PropertyChanged);
             // Bind_State is reset on each Bind.
             Bind_State = new MultiLineText();
 

@@ -15,7 +15,7 @@ public interface IClock:
 /// Overview of how a Clock's configuration is designed, including whether it is enabled, and how the enablement was deduced.
 /// </summary>
 public interface IClockConfig:
-  IClock, IClockFrequency, INotifyPropertyChanged, Misc.IFindEquivalent, Misc.IMergeWith, IDesignCheck, A.LLL, LXL.Utility.ICopyable
+  IClock, IClockFrequency, INotifyPropertyChanged, Misc.IFindEquivalent, Misc.IMergeWith, IDesignCheck, A.IValidatable, LXL.Utility.ICopyable
 {
   string Suffix {get;}
 

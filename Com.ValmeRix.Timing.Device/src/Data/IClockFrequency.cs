@@ -8,7 +8,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
    /// Contract for a clock's frequency: the stored rational value, the text the user typed, and the
    /// validation state derived from both.
    /// </summary>
-   public interface IClockFrequency : MAL, YLL {
+   public interface IClockFrequency : MAL, ICollectionNotifier, IWeakPropertyChanged {
       /// <summary>
       /// Returns the error text for the named property, so callers can report problems per field.
       /// </summary>

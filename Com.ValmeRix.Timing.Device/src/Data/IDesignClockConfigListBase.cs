@@ -8,7 +8,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
    /// Shared contract for input and output lists: it reports collection and property changes and
    /// can be checked as a whole.
    /// </summary>
-   public interface IDesignClockConfigListBase : INotifyCollectionChanged, IDesignCheck, LLL, DNK, INotifyPropertyChanged {
+   public interface IDesignClockConfigListBase : INotifyCollectionChanged, IDesignCheck, IValidatable, DNK, INotifyPropertyChanged {
       /// <summary>
       /// Counts for enabled clocks and for those in the plan; the two may differ.
       /// </summary>

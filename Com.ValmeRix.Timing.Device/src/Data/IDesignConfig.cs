@@ -5,7 +5,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
    /// Top-level configuration: inputs, outputs and profiles; checking it covers the whole
    /// configuration.
    /// </summary>
-   public interface IDesignConfig : MAL, YLL, IDesignCheck, LLL {
+   public interface IDesignConfig : MAL, ICollectionNotifier, IWeakPropertyChanged, IDesignCheck, IValidatable {
       IDesignClockInputConfigList Inputs { get; }
       IDesignClockOutputConfigList Outputs { get; }
       /// <summary>

@@ -6,7 +6,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
    /// <summary>
    /// The set of profiles in a multiprofile design and how each function is shared across them.
    /// </summary>
-   public interface IDesignProfiles : MAL, YLL {
+   public interface IDesignProfiles : MAL, ICollectionNotifier, IWeakPropertyChanged {
       /// <summary>
       /// Raised when a copy or an import replaces a profile's design, so views holding the old
       /// design can refresh.

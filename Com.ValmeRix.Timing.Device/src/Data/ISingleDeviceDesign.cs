@@ -15,7 +15,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
    /// A complete design for one device: configuration, checks, exports, saving, reports and writing
    /// to hardware. Dispose of it when finished.
    /// </summary>
-   public interface ISingleDeviceDesign : LLL, UAL, INotifyPropertyChanged, ICloneable, IDisposable {
+   public interface ISingleDeviceDesign : IValidatable, IWeakPropertyChanged, INotifyPropertyChanged, ICloneable, IDisposable {
       string Filename { get; set; }
 
       void Export_For_PTE(string outfile);

@@ -8,7 +8,7 @@ namespace Com.ValmeRix.Timing.Device.Data {
    /// A single-device design that can carry a frequency plan and a power estimate. It raises
    /// property-change notifications and can be cloned and disposed.
    /// </summary>
-   public interface ISingleDeviceDesignWithPlan: ISingleDeviceDesign, A.LLL, A.UAL, System.ComponentModel.INotifyPropertyChanged, ICloneable, IDisposable {
+   public interface ISingleDeviceDesignWithPlan: ISingleDeviceDesign, A.IValidatable, A.IWeakPropertyChanged, System.ComponentModel.INotifyPropertyChanged, ICloneable, IDisposable {
 
       event EventHandler<FreqPlanNeedsCalcEventArgs> FreqPlanNeedsCalc; // Alert user of changes to the design that will cause frequency plan to no longer match the design
       /// <summary>
