@@ -559,7 +559,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
         private string Wrap_Text(string text)
         {
             // Text is wrapped at 76 columns.
-            return A.CYL.KZ(text, 76);
+            return Com.ValmeRix.Timing.Device.SiMock2.Parser.StringParser.Indent(text, 76);
         }
 
         private static string Output_Mode_Suffix(SiMock1Design design)
