@@ -44,7 +44,7 @@ namespace Tests
 			var q = MultipleFinder.Find_Common_Quotients(new List<RationalFraction> { MHz(25), MHz(10) }, MHz(1), MHz(6));
 			Assert.Equal(5, q.Count);
 			Assert.Equal(new[] { MHz(1), MHz(5, 4), MHz(5, 3), MHz(5, 2), MHz(5) }, q.Enumerate(FidSolveOrder.Increasing).ToArray());
-			Assert.Equal(MHz(5), q.OZ(FidSolveOrder.Descending).First());
+			Assert.Equal(MHz(5), q.Enumerate(FidSolveOrder.Descending).First());
 
 			// no common quotient inside the range: the planners refuse the inputs on WZ == 0
 			var none = MultipleFinder.Find_Common_Quotients(new List<RationalFraction> { MHz(25), MHz(10) }, MHz(6), MHz(7));

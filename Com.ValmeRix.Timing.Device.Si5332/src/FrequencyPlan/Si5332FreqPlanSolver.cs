@@ -434,7 +434,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
             // preference: first an M divider for which YZ holds and that can be stored, then any M
             // that can be stored, then any M inside the range, rounded to what the register bits
             // can hold, with the exact ratio kept as M_Desired.
-            foreach (var fpfd in Fpfd_Quotients.OZ(0).Take(1000))
+            foreach (var fpfd in Fpfd_Quotients.Enumerate(0).Take(1000))
             {
                 var m               = RationalFraction.HZ(Solution.Fvco, fpfd);
                 if (m.YZ() && M_Limits.Can_Store(m))
@@ -446,7 +446,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
 
             if (RationalFraction.KA(Solution.M, null))
             {
-                foreach (var fpfd in Fpfd_Quotients.OZ(0).Take(1000))
+                foreach (var fpfd in Fpfd_Quotients.Enumerate(0).Take(1000))
                 {
                     var m           = RationalFraction.HZ(Solution.Fvco, fpfd);
                     if (M_Limits.Can_Store(m))
@@ -459,7 +459,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.FrequencyPlan
 
             if (RationalFraction.KA(Solution.M, null))
             {
-                foreach (var fpfd in Fpfd_Quotients.OZ(0).Take(1000))
+                foreach (var fpfd in Fpfd_Quotients.Enumerate(0).Take(1000))
                 {
                     var m           = RationalFraction.HZ(Solution.Fvco, fpfd);
                     if (M_Limits.Can_Store(m, DividerLimitCheckMode.RangeOnly))

@@ -162,12 +162,12 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Misc
         private A.SiTable Compare_Settings()
         {
             var table = new A.SiTable();
-            table.BZ(new object[] { "Setting" }.Concat(profiles.Select(p => (object)("Profile " + p.Pin_Value))).ToArray());
+            table.Add_Header(new object[] { "Setting" }.Concat(profiles.Select(p => (object)("Profile " + p.Pin_Value))).ToArray());
             foreach (var setting in Si5332Globals.Reg_Map.Settings)
             {
                 var values = profiles.Select(p => Setting_Value(p.Registers, setting)).ToList();
                 if (values.Distinct().Count() > 1)
-                    table.YZ(new object[] { setting.Name }.Concat(values.Select(v => (object)string.Format("0x{0:X}", v))).ToArray());
+                    table.Add_Row(new object[] { setting.Name }.Concat(values.Select(v => (object)string.Format("0x{0:X}", v))).ToArray());
             }
             return table;
         }

@@ -399,7 +399,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
             if (HYL.WA(frequency_user) || frequency_user == KSA.ZZ(76376))
                 return "";
 
-            if (!Frequency_Ranges().FZ(frequency_double))
+            if (!Frequency_Ranges().Is_In_Ranges(frequency_double))
             {
                 string error = KSA.ZZ(76383) + Units.CZ(frequency_double) + KSA.ZZ(76404);
                 if (Frequency_Ranges().Count > 0)

@@ -192,19 +192,19 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
       var LZ = new SiTable();
       // The header has ten columns. Each divider row and each output row also fills ten cells, so
       // the cells stay aligned with the header.
-      LZ.BZ(new object[] {
+      LZ.Add_Header(new object[] {
         "\\t", "Target",
         "IO delay default", "IO delay desired\t", "IO delay chosen\t", "IO delay ACTUAL",  "\t",
         "OO delay chosen\t", "OO delay ACTUAL\t", "OO delay\t"
       });
       // Unused dividers get no rows.
       foreach (var delay_tuning in Delays.Where(tuning => tuning.N_Divider().Is_Used)) {
-        LZ.YZ(new object[] {
+        LZ.Add_Row(new object[] {
           "Nd_" + delay_tuning.Index,"",
           ZV(delay_tuning.Static.Goal / fvco), ZV(delay_tuning.Static.IO_Delay_For_Plan_Tvco), ZV(delay_tuning.Static.IO_Delay_Adjusted_Tvco), ZV(delay_tuning.Static.IO_Delay_Desired_Tvco), ZV(delay_tuning.Static.IO_Delay_Programmed_Tvco),"","",""
         });
         foreach (var output in delay_tuning.N_Divider().Outputs) {
-          LZ.YZ(new object[] {
+          LZ.Add_Row(new object[] {
             "", output.Name, "", ZV(output.JESD204.Static_IO_Delay_For_Plan_Tvco),"", "", "", ZV(output.JESD204.Actual_IO_Delay_Tvco), ZV(output.JESD204.OO_Delay_Tvco), ZV(output.JESD204.OO_Delay_Reported_Tvco)
           });
         };
@@ -213,7 +213,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
       // Target_Static_IO_Delay starts at 0 and is only shown here and in the debug block.
       SB.GZ(@"'" + "Tvco/step &  Tvco under ACTUAL are approximate due to error from scaling by integer #steps.  (Delay errors are not cumulative.)  Target: " + ZV(Target_Static_IO_Delay));
       SB.GZ();
-      SB.GZ(LZ.HZ(format));
+      SB.GZ(LZ.To_String(format));
       return SB.ToString();
     }
     public string ToTextReport () {

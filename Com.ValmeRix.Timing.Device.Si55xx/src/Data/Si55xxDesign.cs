@@ -491,21 +491,21 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             sb.DZ("Phase Readback (PHRD)");
             sb.GZ();
             var d = new SiTable();
-            d.BZ("Pair", "Enabled", "Reference Clock", "Comparison Clock");
+            d.Add_Header("Pair", "Enabled", "Reference Clock", "Comparison Clock");
             foreach (var pair in Config.PHRD.Pairs)
             {
-                d.YZ(pair.Label_Long,
+                d.Add_Row(pair.Label_Long,
                     pair.Enable.YesOrNo(),
                     pair.Enable ? pair.Reference_Clock.Label() : N_A,
                     pair.Enable ? pair.Comparison_Clock.Label() : N_A);
             }
-            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
+            sb.OZ(d.To_String(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("PLL Inputs");
             sb.GZ();
             d = new SiTable();
-            d.BZ("PLL", "Mode", "Enabled Inputs");
+            d.Add_Header("PLL", "Mode", "Enabled Inputs");
             foreach (var pll in Config.PLLs.Values)
             {
                 if (pll.Enabled)
@@ -526,20 +526,20 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     {
                         enabled.Append("N/A");
                     }
-                    d.YZ(pll.User_Name, select_mode_string, enabled);
+                    d.Add_Row(pll.User_Name, select_mode_string, enabled);
                 }
                 else
                 {
-                    d.YZ(pll.User_Name, "(disabled pll)", "");
+                    d.Add_Row(pll.User_Name, "(disabled pll)", "");
                 }
             }
-            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
+            sb.OZ(d.To_String(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("PLL Outputs");
             sb.GZ();
             d = new SiTable();
-            d.BZ("PLL", "Enabled Outputs");
+            d.Add_Header("PLL", "Enabled Outputs");
             foreach (var pll in Config.PLLs.Values)
             {
                 var label = new List<string>();
@@ -552,9 +552,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 if (pll.Enabled)
                     foreach (var die in Meta.Output_Dividers_Enabled().Where(x => x.PLL_ID == pll.ID && x.Divider_ID != Si55xxOutputDividerID.NONE))
                         label.Add(die.Divider_ID.OA());
-                d.YZ(pll.User_Name, label.LZ(", "));
+                d.Add_Row(pll.User_Name, label.LZ(", "));
             }
-            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
+            sb.OZ(d.To_String(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Output Groups");
@@ -637,17 +637,17 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             sb.DZ("Loss-of-signal (LOS)");
             sb.GZ();
             d = new SiTable();
-            d.BZ("Input Clock", "Enabled", "Short (Integer)", "Long (Integer)", "Clears", "Auto-Set");
+            d.Add_Header("Input Clock", "Enabled", "Short (Integer)", "Long (Integer)", "Clears", "Auto-Set");
             foreach (Si55xxInputConfig input in Config.Inputs)
             {
                 var config = input.LOS;
                 if (!input.Supports_LOS || !input.Include_In_Freq_Plan)
                 {
-                    d.YZ(input.Label(), N_A, N_A, N_A, N_A, N_A);
+                    d.Add_Row(input.Label(), N_A, N_A, N_A, N_A, N_A);
                 }
                 else
                 {
-                    d.YZ(input.Label(), 
+                    d.Add_Row(input.Label(), 
                         config.Enable.YesOrNo(), 
                         config.Enable ? config.Short_Period_Offset.FA(-1) : N_A, 
                         config.Enable ? config.Long_Period_Offset.FA(-1) : N_A,
@@ -655,29 +655,29 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         config.Enable ? config.Auto_Set.YesOrNo() : N_A);
                 }
             }
-            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
+            sb.OZ(d.To_String(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Post Iir Phase MONitor");
             sb.GZ();
             d = new SiTable();
-            d.BZ("Input Clock", "Enabled", "Threshold", "Auto-Set");
+            d.Add_Header("Input Clock", "Enabled", "Threshold", "Auto-Set");
             foreach (Si55xxInputConfig input in Config.Inputs)
             {
                 var config = input.PHMON;
                 if (!input.Supports_PHMON || !input.Include_In_Freq_Plan)
                 {
-                    d.YZ(input.Label(), N_A, N_A, N_A);
+                    d.Add_Row(input.Label(), N_A, N_A, N_A);
                 }
                 else
                 {
-                    d.YZ(input.Label(),
+                    d.Add_Row(input.Label(),
                        config.Enable.YesOrNo(),
                        config.Enable ? config.Threshold.OA(-1) : N_A,
                        config.Enable ? config.Auto_Set.YesOrNo() : N_A);
                 }
             }
-            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
+            sb.OZ(d.To_String(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Out-of-frequency (OOF) Monitor");
@@ -685,79 +685,79 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             sb.GZ("Measurement Clock Frequency: {0}", Config.Misc.OOF_Reference_Label);
             sb.GZ();
             d = new SiTable();
-            d.BZ("Input Clock", "Enabled", "Clears", "Sets", "Auto-Set");
+            d.Add_Header("Input Clock", "Enabled", "Clears", "Sets", "Auto-Set");
             foreach (Si55xxInputConfig input in Config.Inputs)
             {
                 var config = input.OOF;
                 if (!input.Supports_OOF || !input.Include_In_Freq_Plan)
                 {
-                    d.YZ(input.Label(), N_A, N_A, N_A, N_A);
+                    d.Add_Row(input.Label(), N_A, N_A, N_A, N_A);
                 }
                 else
                 {
-                    d.YZ(input.Label(),
+                    d.Add_Row(input.Label(),
                         config.Enable.YesOrNo(),
                         config.Enable ? config.Clear_Threshold.FA(-1) : N_A,
                         config.Enable ? config.Set_Threshold.FA(-1) : N_A,
                         config.Enable ? config.Auto_Set.YesOrNo() : N_A);
                 }
             }
-            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
+            sb.OZ(d.To_String(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Stuck Here Timer");
             sb.GZ();            
             d = new SiTable();
-            d.BZ("Input Clock", "Enabled", "Time (ms)");
+            d.Add_Header("Input Clock", "Enabled", "Time (ms)");
             foreach (Si55xxInputConfig input in Config.Inputs)
             {
                 var config = input.STHO;
                 if (!input.Include_In_Freq_Plan)
                 {
-                    d.YZ(input.Label(), N_A, N_A);
+                    d.Add_Row(input.Label(), N_A, N_A);
                 }
                 else
                 {
-                    d.YZ(input.Label(),
+                    d.Add_Row(input.Label(),
                         config.Enable.YesOrNo(),
                         config.Enable ? config.Time.OA(-1) : N_A);
                 }            
             }
-            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
+            sb.OZ(d.To_String(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Frequency Lock Loss (LOL)");
             sb.GZ();
             d = new SiTable();
-            d.BZ("PLL", "Clears", "Sets", "Auto-Set", "Leaky Integrator Enable", "STB3", "STB2", "STB1", "STB0");
+            d.Add_Header("PLL", "Clears", "Sets", "Auto-Set", "Leaky Integrator Enable", "STB3", "STB2", "STB1", "STB0");
             foreach (Si55xxPLLConfig pll in Config.PLLs.Values)
             {
                 if (!pll.Enabled)
-                    d.YZ(pll.User_Name, "(disabled pll)");
+                    d.Add_Row(pll.User_Name, "(disabled pll)");
                 else
                 {
                     var f = pll.Frequency_LOL;
-                    d.YZ(pll.User_Name, f.Clear_Threshold.FA(-1), f.Set_Threshold.FA(-1), f.Auto_Set_Thresholds.YesOrNo(), f.STB_Enable.YesOrNo(), f.STB_Enable ? f.STB3.FA(-1) : N_A, f.STB_Enable ? f.STB2.FA(-1) : N_A, f.STB_Enable ? f.STB1.FA(-1) : N_A, f.STB_Enable ? f.STB0.FA(-1) : N_A);
+                    d.Add_Row(pll.User_Name, f.Clear_Threshold.FA(-1), f.Set_Threshold.FA(-1), f.Auto_Set_Thresholds.YesOrNo(), f.STB_Enable.YesOrNo(), f.STB_Enable ? f.STB3.FA(-1) : N_A, f.STB_Enable ? f.STB2.FA(-1) : N_A, f.STB_Enable ? f.STB1.FA(-1) : N_A, f.STB_Enable ? f.STB0.FA(-1) : N_A);
                 }
             }
-            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
+            sb.OZ(d.To_String(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("Time Error (TAF) Lock Loss");
             sb.GZ();
             d = new SiTable();
-            d.BZ("PLL", "Enable", "Clears", "Sets", "Auto-Set", "Enable Cycle Slip Detect");
+            d.Add_Header("PLL", "Enable", "Clears", "Sets", "Auto-Set", "Enable Cycle Slip Detect");
             foreach (Si55xxPLLConfig pll in Config.PLLs.Values)
             {
                 if (!pll.Enabled)
-                    d.YZ(pll.User_Name, "(disabled pll)");
+                    d.Add_Row(pll.User_Name, "(disabled pll)");
                 else
                 {
                     var f = pll.Phase_LOL;
-                    d.YZ(pll.User_Name, f.Enable.YesOrNo(), f.Enable ? f.Clear_Threshold.OA(-1) : N_A, f.Enable ? f.Set_Threshold.OA(-1) : N_A, f.Enable ? f.Auto_Set_Thresholds.YesOrNo() : N_A, f.Enable ? f.Enable_Cycle_Slip_Detect.YesOrNo() : N_A);
+                    d.Add_Row(pll.User_Name, f.Enable.YesOrNo(), f.Enable ? f.Clear_Threshold.OA(-1) : N_A, f.Enable ? f.Set_Threshold.OA(-1) : N_A, f.Enable ? f.Auto_Set_Thresholds.YesOrNo() : N_A, f.Enable ? f.Enable_Cycle_Slip_Detect.YesOrNo() : N_A);
                 }
             }
-            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
+            sb.OZ(d.To_String(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             sb.DZ("GPIO Settings");
@@ -786,7 +786,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 for (int i = 1; i < Meta.Num_PHC_Groups - 1; i++)
                     header.Add($"PHC{i}");
             }
-            d.BZ(header);
+            d.Add_Header(header);
             foreach (Si55xxOutputConfig output in Config.Outputs)
             {
                 var row = new A.MultiLineText();
@@ -807,9 +807,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     }
                 }
                 
-                d.YZ(row);
+                d.Add_Row(row);
             }
-            sb.OZ(d.HZ(SiTable.OutputFormat.Fixed_Width));
+            sb.OZ(d.To_String(SiTable.OutputFormat.Fixed_Width));
             sb.GZ();
 
             return sb.ToString();

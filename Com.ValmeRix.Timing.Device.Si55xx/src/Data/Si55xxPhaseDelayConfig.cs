@@ -89,15 +89,15 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             if (!Design.Has_Plan) { return FNF.ZZ(28138); }
 
             SiTable table = new SiTable();
-            table.BZ(FNF.ZZ(34425), FNF.ZZ(42361), FNF.ZZ(42374), FNF.ZZ(42395), FNF.ZZ(42416), FNF.ZZ(42433));
+            table.Add_Header(FNF.ZZ(34425), FNF.ZZ(42361), FNF.ZZ(42374), FNF.ZZ(42395), FNF.ZZ(42416), FNF.ZZ(42433));
             foreach (Si55xxPhaseDelayForDivider item in this.Delays_Used)
             {
                 Si55xxOutputConfig output = item.Output;
-                table.YZ(output.JESD204_Label, output.JESD204.SYSREF_Pulser_Mode_Label, item.Static.Fine_Delay_Enable ? FNF.ZZ(28272) : FNF.ZZ(17316), item.Static.Goal_Formatted, item.Static.Actual_Formatted, output.JESD204.Sysref_Offset_From_DCLK_Formatted);
+                table.Add_Row(output.JESD204_Label, output.JESD204.SYSREF_Pulser_Mode_Label, item.Static.Fine_Delay_Enable ? FNF.ZZ(28272) : FNF.ZZ(17316), item.Static.Goal_Formatted, item.Static.Actual_Formatted, output.JESD204.Sysref_Offset_From_DCLK_Formatted);
             }
 
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine(table.HZ(SiTable.OutputFormat.ZZ));
+            sb.AppendLine(table.To_String(SiTable.OutputFormat.ZZ));
             sb.AppendLine();
             sb.AppendLine(HYL.PA(FNF.ZZ(42460), 90));
             return sb.ToString();

@@ -22,7 +22,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         /// </summary>
         public static string FPB_Variables(ISingleDeviceDesignWithPlan idesign)
         {
-            return ((IPySingleDeviceDesignWithPlan)idesign).Export_Variable_State().HZ(A.SiTable.OutputFormat.FPB);
+            return ((IPySingleDeviceDesignWithPlan)idesign).Export_Variable_State().To_String(A.SiTable.OutputFormat.FPB);
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Misc
         /// </summary>
         public static string FPB_DUT_Settings(ISingleDeviceDesignWithPlan idesign)
         {
-            return ((IPySingleDeviceDesignWithPlan)idesign).Plan.Settings_As_Table().HZ(A.SiTable.OutputFormat.FPB);
+            return ((IPySingleDeviceDesignWithPlan)idesign).Plan.Settings_As_Table().To_String(A.SiTable.OutputFormat.FPB);
         }
     }
 }

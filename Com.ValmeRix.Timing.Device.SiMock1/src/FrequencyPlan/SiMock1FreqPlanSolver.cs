@@ -391,7 +391,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
         {
             /* Prefer an integer M with an Fpfd of at least 30 MHz.
              */
-            foreach (var fpfd0 in Fpfd_Quotients.OZ(0).Take(1000)) {
+            foreach (var fpfd0 in Fpfd_Quotients.Enumerate(0).Take(1000)) {
                 var M0 = RationalFraction.HZ(Solution.Fvco, fpfd0);
                 if (!M0.YZ()) continue;
 
@@ -402,7 +402,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock1.FrequencyPlan
 
             /* No luck choosing an integer M. Try fractions */
             if (RationalFraction.KA(Solution.M, (RationalFraction)null)) {
-                foreach (var fpfd0 in Fpfd_Quotients.OZ(0).Take(1000)) {
+                foreach (var fpfd0 in Fpfd_Quotients.Enumerate(0).Take(1000)) {
                     var M0 = RationalFraction.HZ(Solution.Fvco, fpfd0);
                     if (!M_Limits.Can_Store(M0)) continue;
 

@@ -243,7 +243,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
         {
             IEnumerator<RationalFraction> enu;
             //First try to find an Fpfd that gives an integer M divider
-            foreach (var fpfd in Fpfd_Quotients.OZ(FidSolveOrder.IGNORE).Take(1000))
+            foreach (var fpfd in Fpfd_Quotients.Enumerate(FidSolveOrder.IGNORE).Take(1000))
             {
                 var Fscpll = fpfd;
                 var Mscpll = RationalFraction.HZ(Solution.Fvco, Fscpll);
@@ -257,7 +257,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
             //Then accept any M divider the limits can store
             if (Solution.M == null)
             {
-                using (enu = Fpfd_Quotients.OZ(FidSolveOrder.IGNORE).Take(1000).GetEnumerator())
+                using (enu = Fpfd_Quotients.Enumerate(FidSolveOrder.IGNORE).Take(1000).GetEnumerator())
                 {
                     while (enu.MoveNext())
                     {
@@ -276,7 +276,7 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
             //so ignore the resolution and fit the M divider into the available bits
             if (Solution.M == null)
             {
-                using (enu = Fpfd_Quotients.OZ(FidSolveOrder.IGNORE).Take(1000).GetEnumerator())
+                using (enu = Fpfd_Quotients.Enumerate(FidSolveOrder.IGNORE).Take(1000).GetEnumerator())
                 {
                     while (enu.MoveNext())
                     {

@@ -30,10 +30,8 @@ namespace A
 		/// </summary>
 		public new FrequencyRangeList Clone() { return new FrequencyRangeList(base.Clone()); }
 
-		public FrequencyRangeList BZ() { return Clone(); }
 
 		public bool Is_In_Ranges(double value) { return Contains(value); }
-		public bool FZ(double value) { return Contains(value); }
 
 		public new FrequencyRangeList Merge_Overlapping() { return new FrequencyRangeList(base.Merge_Overlapping()); }
 

@@ -41,10 +41,8 @@ namespace A
 		public void Header_Entries(params object[] cells) { Add_Header(cells); }
 		public void Header_Add(params object[] cells) { Header.AddRange(cells.Select(Cell)); }
 		public void Add_Headers(params object[] cells) { Add_Header(cells); }
-		public void BZ(params object[] cells) { Add_Header(cells); }
 
 		public void Add_Row(params object[] cells) { Rows.Add(cells.Select(Cell).ToList()); }
-		public void YZ(params object[] cells) { Add_Row(cells); }
 
 		public int Count { get { return Rows.Count; } }
 
@@ -95,7 +93,6 @@ namespace A
 		}
 
 		public string To_Output_String(OutputFormat format) { return To_String(format); }
-		public string HZ(OutputFormat format) { return To_String(format); }
 		public string Output_Format_String(OutputFormat format) { return To_String(format); }
 
 		public override string ToString() { return To_String(OutputFormat.Fixed_Width); }

@@ -165,7 +165,7 @@ namespace Com.ValmeRix.Timing.Device.Data
         {
             // The part's output frequency ranges take priority over the base ranges whenever a
             // part is attached.
-            if(Design != null && Design.Part != null)   return Design.Part.Freq_Out_Ranges.BZ();
+            if(Design != null && Design.Part != null)   return Design.Part.Freq_Out_Ranges.Clone();
             return base.Frequency_Ranges();
         }
 

@@ -145,7 +145,6 @@ namespace Com.ValmeRix.Timing.Device.Misc
             }
         }
 
-        public IEnumerable<RationalFraction> OZ(FidSolveOrder order) { return Enumerate(order); }
         public IEnumerable<RationalFraction> At(FidSolveOrder order) { return Enumerate(order); }
 
         public override string ToString()

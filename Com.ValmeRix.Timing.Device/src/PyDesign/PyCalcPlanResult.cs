@@ -264,7 +264,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
             // The header row has six columns: the name, the diff flag, and the four dictionary
             // values.
             var wl = new A.SiTable();
-            wl.BZ(new object[] { A.LN.ZZ(2054), A.LN.ZZ(2063), A.LN.ZZ(2078), A.LN.ZZ(2091), A.LN.ZZ(2108), A.LN.ZZ(2117) });
+            wl.Add_Header(new object[] { A.LN.ZZ(2054), A.LN.ZZ(2063), A.LN.ZZ(2078), A.LN.ZZ(2091), A.LN.ZZ(2108), A.LN.ZZ(2117) });
 
             // Variables are listed first, then register settings. A name present in both lists
             // gets two rows.
@@ -301,7 +301,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
                 // flagged. For example, Inputs "5", Vars "5" and Overrides "6" gives two distinct
                 // values and sets diff_found to true.
                 bool diff_found = cas.Where(s => !String.IsNullOrEmpty(s)).Distinct().Count() > 1;
-                wl.YZ(new object[] { local_v, A.IBL.VK(diff_found), cvi, cvs, cvv, cvo });
+                wl.Add_Row(new object[] { local_v, A.IBL.VK(diff_found), cvi, cvs, cvv, cvo });
             }
 
             return wl;

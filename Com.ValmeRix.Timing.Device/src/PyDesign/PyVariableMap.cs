@@ -76,9 +76,9 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         public A.SiTable As_Table()
         {
             var rows = new A.SiTable();
-            rows.BZ(A.LN.ZZ(3703),A.LN.ZZ(2054),A.LN.ZZ(4242)); // header
+            rows.Add_Header(A.LN.ZZ(3703),A.LN.ZZ(2054),A.LN.ZZ(4242)); // header
             foreach (var vi in Variables)
-                rows.YZ(vi.Bank,vi.Name,vi.Type);
+                rows.Add_Row(vi.Bank,vi.Name,vi.Type);
             return rows;
         }
         #endregion

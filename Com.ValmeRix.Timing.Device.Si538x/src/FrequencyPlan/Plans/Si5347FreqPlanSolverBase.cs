@@ -497,7 +497,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
 	IEnumerable<RationalFraction> 
 		Fpfds()
 	{
-		return CQs.OZ(FidSolveOrder.Increasing);
+		return CQs.Enumerate(FidSolveOrder.Increasing);
 	}
 	
 	public 
