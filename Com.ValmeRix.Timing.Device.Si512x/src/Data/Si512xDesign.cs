@@ -268,40 +268,40 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 		public override string ToPlanRelatedString()
 		{
 			var sb = new ReportBuilder();
-			sb.GZ(StringDecoder.GetString(12168), Config.Inputs);
-			sb.GZ(StringDecoder.GetString(12168), Config.Outputs);
+			sb.AppendLine(StringDecoder.GetString(12168), Config.Inputs);
+			sb.AppendLine(StringDecoder.GetString(12168), Config.Outputs);
 			return sb.ToString();
 		}
 
 		public override string ToString()
 		{
 			var sb = new ReportBuilder();
-			sb.GZ(StringDecoder.GetString(16715));
+			sb.AppendLine(StringDecoder.GetString(16715));
 			foreach (Si512xClockInputConfig input in Config.Inputs)
 			{
 				if (input.Include_In_Freq_Plan)
 				{
-					sb.GZ(StringDecoder.GetString(16730), input.Name, Format_Freq(input));
+					sb.AppendLine(StringDecoder.GetString(16730), input.Name, Format_Freq(input));
 					if (input.Frequency_User_Is_Expression_Different_Than_Frac_Representation)
-						sb.GZ(StringDecoder.GetString(16747), "", input.Frequency_User);
+						sb.AppendLine(StringDecoder.GetString(16747), "", input.Frequency_User);
 				}
 				else
 				{
-					sb.GZ(StringDecoder.GetString(16768), input.Name);
+					sb.AppendLine(StringDecoder.GetString(16768), input.Name);
 				}
 			}
 
-			sb.GZ(StringDecoder.GetString(16793));
+			sb.AppendLine(StringDecoder.GetString(16793));
 			foreach (Si512xIOPin pin in Config.IO_Pins)
 			{
-				sb.GZ(StringDecoder.GetString(16810), pin);
+				sb.AppendLine(StringDecoder.GetString(16810), pin);
 			}
 
 			if (Meta.Is_SSON_Enabled() || Meta.Is_SS_Enabled())
 			{
-				sb.GZ(StringDecoder.GetString(16817));
-				sb.GZ(Meta.Is_SS_Enabled() ? StringDecoder.GetString(16889) : StringDecoder.GetString(16852));
-				sb.GZ(StringDecoder.GetString(16916), Si512xSpreadSpectrumModulation.Modulation_Type_To_String(Config.Misc.Spread_Spectrum_Modulation_Type));
+				sb.AppendLine(StringDecoder.GetString(16817));
+				sb.AppendLine(Meta.Is_SS_Enabled() ? StringDecoder.GetString(16889) : StringDecoder.GetString(16852));
+				sb.AppendLine(StringDecoder.GetString(16916), Si512xSpreadSpectrumModulation.Modulation_Type_To_String(Config.Misc.Spread_Spectrum_Modulation_Type));
 			}
 			return sb.ToString();
 		}
@@ -312,9 +312,9 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 			{
 				if (Plan.Power != null)
 				{
-					sb.GZ(StringDecoder.GetString(16953));
-					sb.GZ(StringDecoder.GetString(16984));
-					sb.GZ(Plan.Power.Text_Report());
+					sb.AppendLine(StringDecoder.GetString(16953));
+					sb.AppendLine(StringDecoder.GetString(16984));
+					sb.AppendLine(Plan.Power.Text_Report());
 				}
 			}
 		}
@@ -331,9 +331,9 @@ namespace Com.ValmeRix.Timing.Device.Si512x.Data
 			if (AppInfo.CZ(FeatureFlag.Internal))
 			{
 				var sb = new ReportBuilder();
-				sb.GZ();
-				sb.GZ(StringDecoder.GetString(17015));
-				sb.GZ(StringDecoder.GetString(17034));
+				sb.AppendLine();
+				sb.AppendLine(StringDecoder.GetString(17015));
+				sb.AppendLine(StringDecoder.GetString(17034));
 				try
 				{
 					var edut = new Si512xEasyDUT(Part_ID);

@@ -1497,30 +1497,30 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
             if ((Part_Grading_Scheme != DeviceGradeScheme.Speed_Grade_0_To_5) || Has_Fixed_Grade)
                 return;
 
-            sb.GZ("Design Notes");
-            sb.GZ("   The planner auto-computes the highest speed grade (e.g. \"0\") for which the design will be compatible, and the design does not use any frequencies that would require a higher or lower speed grade than the highest speed grade number.  Lower speed grades are also supporte");
+            sb.AppendLine("Design Notes");
+            sb.AppendLine("   The planner auto-computes the highest speed grade (e.g. \"0\") for which the design will be compatible, and the design does not use any frequencies that would require a higher or lower speed grade than the highest speed grade number.  Lower speed grades are also supporte");
 
             if (!Has_No_Freq_Plan_Inputs_And_Outputs)
             {
                 if (this.Plan == null || this.Plan.Has_Error)
-                    sb.GZ(TimingUtils.Wrap("Planning erros exist.  Additional configuration information is not available."));
+                    sb.AppendLine(TimingUtils.Wrap("Planning erros exist.  Additional configuration information is not available."));
                 else
-                    sb.OZ(Plan.ToGradeString(Design_Text_Report_Opts.Report_Use == DesignTextReportOpts.ReportUse.Customer_Distribution));
+                    sb.Append(Plan.ToGradeString(Design_Text_Report_Opts.Report_Use == DesignTextReportOpts.ReportUse.Customer_Distribution));
             }
-            sb.GZ();
+            sb.AppendLine();
         }
 
         protected override void Add_Plan_Summary_To_Design_Report(ManagedStringBuilder sb, DesignTextReportOpts opts)
         {
             if (opts.Is_Engineering_Mode)
                 return;
-            sb.GZ("");
-            sb.OZ("Selected Device Part Number: ");
+            sb.AppendLine("");
+            sb.Append("Selected Device Part Number: ");
             if (opts.Include_Settings)
-                sb.OZ("See \"Settings\" tab below to view optimal device OPN combinations and voltage configuration.");
+                sb.Append("See \"Settings\" tab below to view optimal device OPN combinations and voltage configuration.");
 
-            sb.GZ("See also the \"Frequency Plan Summaries\" and \"Setting Dumps\" sections below for more detailed distribution types.");
-            sb.GZ();
+            sb.AppendLine("See also the \"Frequency Plan Summaries\" and \"Setting Dumps\" sections below for more detailed distribution types.");
+            sb.AppendLine();
         }
 
 

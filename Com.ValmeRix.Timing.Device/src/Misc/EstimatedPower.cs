@@ -221,9 +221,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
     public static string Style_Html(HtmlReportOptions opts, string html)
     {
       var sb = new MacroStrSB();
-      sb.GZ("<table style=\"font-family: {0}; font-size: {1};\">", opts.Font_Family, opts.Font_Size);
-      sb.GZ(html);
-      sb.GZ("</table>");
+      sb.AppendLine("<table style=\"font-family: {0}; font-size: {1};\">", opts.Font_Family, opts.Font_Size);
+      sb.AppendLine(html);
+      sb.AppendLine("</table>");
       return sb.ToString();
     }
 
@@ -236,12 +236,12 @@ namespace Com.ValmeRix.Timing.Device.Misc
     public virtual string ToTextReport()
     {
       var sb = new MacroStrSB();
-      sb.OZ(Assumptions_Text());
-      sb.GZ(ToString());
-      sb.GZ();
-      sb.OZ(Create_Text_Report_Table());
-      sb.GZ();
-      sb.GZ(Footnote(FootnoteFormat.TextBullets));
+      sb.Append(Assumptions_Text());
+      sb.AppendLine(ToString());
+      sb.AppendLine();
+      sb.Append(Create_Text_Report_Table());
+      sb.AppendLine();
+      sb.AppendLine(Footnote(FootnoteFormat.TextBullets));
       return sb.ToString();
     }
 
@@ -484,14 +484,14 @@ namespace Com.ValmeRix.Timing.Device.Misc
     {
       // Name and format are left-aligned and the other columns right-aligned. Each number column
       // is 8 wide.
-      sb.GZ("{0} {1} {2} {3} {4} {5}", name.PadRight(6), freq.PadLeft(Max_Freq), format.PadRight(Max_Format), volt.PadLeft(8), idd.PadLeft(8), pwr.PadLeft(8));
+      sb.AppendLine("{0} {1} {2} {3} {4} {5}", name.PadRight(6), freq.PadLeft(Max_Freq), format.PadRight(Max_Format), volt.PadLeft(8), idd.PadLeft(8), pwr.PadLeft(8));
     }
 
     protected virtual string Create_Core_Html_Report(HtmlReportOptions opts)
     {
       var sb = new MacroStrSB();
       if(opts.Include_Assumptions)
-        sb.OZ(Assumptions_Html());
+        sb.Append(Assumptions_Html());
 
       var overall = new StringsVB();
       if(Design.Power_Helper.Total_Power)
@@ -502,23 +502,23 @@ namespace Com.ValmeRix.Timing.Device.Misc
       if(Design.Power_Helper.Tj)
         overall.WA("Tj ({0})", Tjunction);
       // The summary line comes first, then any error or warning, then the table.
-      sb.GZ("<br>{0}", overall.LA("  "));
+      sb.AppendLine("<br>{0}", overall.LA("  "));
 
       if(Has_Temp_Error)
-        sb.GZ("<br><b><font color=\"{0}\">ERROR:</font></b> {1}", "red", Temp_Status_Explain(true));
+        sb.AppendLine("<br><b><font color=\"{0}\">ERROR:</font></b> {1}", "red", Temp_Status_Explain(true));
 
       if(Has_Temp_Warning)
-        sb.GZ("<br><b><font color=\"{0}\">WARNING:</font></b> {1}", "blue", Temp_Status_Explain(true));
+        sb.AppendLine("<br><b><font color=\"{0}\">WARNING:</font></b> {1}", "blue", Temp_Status_Explain(true));
 
-      sb.OZ(Create_HTML_Report_Table());
-      if(opts.Include_Footnote) sb.GZ(Footnote(FootnoteFormat.HTMLBullets));
+      sb.Append(Create_HTML_Report_Table());
+      if(opts.Include_Footnote) sb.AppendLine(Footnote(FootnoteFormat.HTMLBullets));
       return sb.ToString();
     }
 
     protected virtual string Create_HTML_Report_Table()
     {
       var sb = new MacroStrSB();
-      sb.GZ("<br>" +
+      sb.AppendLine("<br>" +
             "<TABLE border=\"1\" style=\"cellspacing:0; border-collapse:collapse; width:100%\">" +
             "<TR>" +
                 "<TH>Regulator</TH>" +
@@ -528,27 +528,27 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 "<TH>Current</TH>" +
                 "<TH>Power</TH>" +
           "</TR>");
-      sb.GZ(@"<TR><TD>VDD</TD><TD colspan=""2""></TD><TD>{0}</TD><TD>{1}</TD><TD>{2} </TD></TR>", Volt(VDD), Amp(IDD_VDD), Watt(Power_VDD));
-      sb.GZ(@"<TR><TD>VDDA</TD><TD colspan=""2""></TD><TD>{0}</TD><TD>{1}</TD><TD>{2}</TD></TR>", Volt(VDDA), Amp(IDD_VDDA), Watt(Power_VDDA));
+      sb.AppendLine(@"<TR><TD>VDD</TD><TD colspan=""2""></TD><TD>{0}</TD><TD>{1}</TD><TD>{2} </TD></TR>", Volt(VDD), Amp(IDD_VDD), Watt(Power_VDD));
+      sb.AppendLine(@"<TR><TD>VDDA</TD><TD colspan=""2""></TD><TD>{0}</TD><TD>{1}</TD><TD>{2}</TD></TR>", Volt(VDDA), Amp(IDD_VDDA), Watt(Power_VDDA));
 
       foreach(var output in Design.Config.Outputs)
       {
         var reg = "VDDO" + output.Suffix;
         if(output.Mode == OutputMode.Disabled)
         {
-          sb.GZ(@"<TR><TD>{0}</TD><TD align=""center"">N</TD><TD></TD><TD></TD><TD></TD><TD></TD></TR>", reg);
+          sb.AppendLine(@"<TR><TD>{0}</TD><TD align=""center"">N</TD><TD></TD><TD></TD><TD></TD><TD></TD></TR>", reg);
         }
         else //if OutputMode.Enabled
         {
           var est = Outputs[output.Index];
-          sb.GZ(@"<TR><TD>{0}</TD><TD>{1}</TD><TD>{2}</TD><TD>{3}</TD><TD>{4}</TD><TD>{5}</TD></TR>", reg, output.Frequency.ToFreqString(RationalFraction.FormatMode.FullDenomSeparator),
+          sb.AppendLine(@"<TR><TD>{0}</TD><TD>{1}</TD><TD>{2}</TD><TD>{3}</TD><TD>{4}</TD><TD>{5}</TD></TR>", reg, output.Frequency.ToFreqString(RationalFraction.FormatMode.FullDenomSeparator),
             output.Format.Mode_String_Short, Volt(est.Voltage), Amp(est.IDDO), Watt(est.Power));
         }
       }
 
-      sb.GZ(@"<TR><TD></TD><TD colspan=""2""></TD><TD colspan=""2""><b>Total:</b></TD><TD><b>{0} / {1}</b></TD></TR>", Amp(Total_Current), Watt(Total_Power));
+      sb.AppendLine(@"<TR><TD></TD><TD colspan=""2""></TD><TD colspan=""2""><b>Total:</b></TD><TD><b>{0} / {1}</b></TD></TR>", Amp(Total_Current), Watt(Total_Power));
 
-      sb.GZ("</TABLE>");
+      sb.AppendLine("</TABLE>");
       return sb.ToString();
     }
 

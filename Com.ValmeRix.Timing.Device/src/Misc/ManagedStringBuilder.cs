@@ -7,8 +7,8 @@ namespace Com.ValmeRix.Timing.Device.Misc
 {
 	/// <summary>
 	/// Text of a design report or export, built line by line. A format with no arguments is taken
-	/// as plain text, so braces in it stay as they are. L and GZ are the report code's short names
-	/// for AppendLine, NL for an empty line, OZ for Append.
+	/// as plain text, so braces in it stay as they are. L is the report code's short name for
+	/// AppendLine, NL for an empty line.
 	/// </summary>
 	public class ManagedStringBuilder
 	{
@@ -33,9 +33,6 @@ namespace Com.ValmeRix.Timing.Device.Misc
 		public ManagedStringBuilder Heading(string text) { return AppendLine(text); }
 		public ManagedStringBuilder AppendFormatLine(string format, params object[] args) { return AppendLine(format, args); }
 		public ManagedStringBuilder NL() { return AppendLine(); }
-		public ManagedStringBuilder GZ(string format, params object[] args) { return AppendLine(format, args); }
-		public ManagedStringBuilder GZ() { return AppendLine(); }
-		public ManagedStringBuilder OZ(string text) { return Append(text); }
 
 		public override string ToString() { return sb.ToString(); }
 		/// <summary>The text written so far, as the StringBuilder it is kept in (writes to it add to this report).</summary>
