@@ -557,7 +557,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 this.Design?.Config?.Si5388?.Update_From_Outputs();
                 if (setter_fired)
                 {
-                    this.Design?.HH(XDF.ZZ(267545));
+                    this.Design?.OnFreqPlanNeedsCalc(XDF.ZZ(267545));
                 }
             }
         }

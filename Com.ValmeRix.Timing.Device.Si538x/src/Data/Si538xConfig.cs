@@ -275,7 +275,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
       set
       {
         // Same guard as the other mode setters. Unless TLZ returns true and the design exists and
-        // is not being built or loaded, TN and HH are skipped.
+        // is not being built or loaded, TN and OnFreqPlanNeedsCalc are skipped.
         if (!this.TLZ(XDF.ZZ(273147), (object) value))
           return;
         Si538xDesign design = this.Design;
@@ -286,10 +286,10 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
           flag = !design.Is_Constructing_Or_Deserializing;
         if (!flag)
           return;
-        // TN runs before HH, so the grade-fixed frequencies, inputs and reference mode are already
-        // updated when HH is called.
+        // TN runs before OnFreqPlanNeedsCalc, so the grade-fixed frequencies, inputs and reference mode are already
+        // updated when OnFreqPlanNeedsCalc is called.
         this.TN();
-        this.Design.HH(XDF.ZZ(273176));
+        this.Design.OnFreqPlanNeedsCalc(XDF.ZZ(273176));
       }
     }
 
@@ -314,7 +314,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
       set
       {
         // When TLZ returns false, none of the follow-up work below runs. Nothing is propagated and
-        // HH is not called.
+        // OnFreqPlanNeedsCalc is not called.
         if (!this.TLZ(XDF.ZZ(273248), (object) value))
           return;
         Si538xDesign design = this.Design;
@@ -335,7 +335,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
           foreach (Si538xClockOutputConfig clockOutputConfig in (Collection<Si538xClockOutputConfig>) ((SingleDeviceDesign<Si538xPartFamilyService, Si538xDesign, Si538xConfig, Si538xDesignMeta, Si538xRegisterMap, Si538xRegmapRevision, Si538xDeviceRevision, Si5380Field, Si538xPart, Si538xRegmapSetting, Si538xRegmapRegister>) this.Design).Config.Outputs)
             clockOutputConfig.N_Divider = clockOutputConfig.Fixed_N_Divider;
         }
-        this.Design.HH(XDF.ZZ(273287));
+        this.Design.OnFreqPlanNeedsCalc(XDF.ZZ(273287));
       }
     }
 
@@ -365,7 +365,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
           si538xPllConfig.OLPD_Gain = new int?();
           si538xPllConfig.Fzero_Scale = 1;
         }
-        this.Design.HH(XDF.ZZ(273391));
+        this.Design.OnFreqPlanNeedsCalc(XDF.ZZ(273391));
       }
     }
 

@@ -94,7 +94,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
         // Any change, including disabling, invalidates the plan, so the plan is notified even when
         // the follow-up steps were skipped.
         if (changed)
-          Design?.HH(nameof(Design.Plan));
+          Design?.OnFreqPlanNeedsCalc(nameof(Design.Plan));
       }
     }
     public bool Is_Used {
@@ -134,7 +134,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data {
 
         if (this.TSP(NameOf(() => Range_Pct), value))
           if (Design != null)
-            Design.HH(nameof(Design.Plan));
+            Design.OnFreqPlanNeedsCalc(nameof(Design.Plan));
       }
     }
     public string Range_Pct_Formatted => Range_Pct.To(Units.Percent);

@@ -88,7 +88,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 {
                     if (Design != null)
                     {
-                        Design.HH("Si538xPlannerPriority.Mode");
+                        Design.OnFreqPlanNeedsCalc("Si538xPlannerPriority.Mode");
                     }
                 }
             }
@@ -113,7 +113,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                         // other modes skip the notification.
                         if (this.Mode == ModeID.LowestSpurOutput || this.Mode == ModeID.LowestJitterOutput)
                         {
-                            Design.HH("Si538xPlannerPriority.Prioritized_Output_Name");
+                            Design.OnFreqPlanNeedsCalc("Si538xPlannerPriority.Prioritized_Output_Name");
                         }
                     }
                 }
@@ -135,7 +135,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 {
                     if (Design != null)
                     {
-                        Design.HH("Si538xPlannerPriority.Clock_Affinity");
+                        Design.OnFreqPlanNeedsCalc("Si538xPlannerPriority.Clock_Affinity");
                     }
                 }
             }

@@ -66,7 +66,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
 				// and when no design is attached yet, since a null design yields null, not false.
 				if(Design?.Is_Constructing_Or_Deserializing == false) {
 					Design.Config.TN();
-					Design.HH(XDF.ZZ (257692));
+					Design.OnFreqPlanNeedsCalc(XDF.ZZ (257692));
 				}
 			}
 		}
@@ -80,7 +80,7 @@ public class Si538xXAXBConfig : ClockFrequency, ISi538xInputPortClock {
 			if(TLZ(XDF.ZZ (257743), value)) {
 				if(Design?.Is_Constructing_Or_Deserializing == false) {
 					Design.Config.TN();
-					Design.HH(XDF.ZZ (257766));
+					Design.OnFreqPlanNeedsCalc(XDF.ZZ (257766));
 				}
 			}
 		}

@@ -107,7 +107,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
                 if (Enable)
                 {
                     Update_ZDB_Frequency();
-                    Design.HH("ZDB frequency has changed due to the new Input selected.");
+                    Design.OnFreqPlanNeedsCalc("ZDB frequency has changed due to the new Input selected.");
                 }
             }
         }

@@ -123,7 +123,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     if (Design?.Is_Constructing_Or_Deserializing == false) 
                     {
                         NotifyPropertyChangedMulti(DCO.Dividers, Enable_Key);
-                        Design.HH("Si55xxDCODivider Enable Changed.");
+                        Design.OnFreqPlanNeedsCalc("Si55xxDCODivider Enable Changed.");
                     }
                 }
             }
@@ -180,7 +180,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     if (Design?.Is_Constructing_Or_Deserializing == false)
                     {
                         NotifyPropertyChangedMulti(DCO.Dividers, Step_Pct_Goal_Key);
-                        Design.HH("Si55xxDCODivider Step Goal Changed.");
+                        Design.OnFreqPlanNeedsCalc("Si55xxDCODivider Step Goal Changed.");
                     }
                 }
             }
@@ -221,7 +221,7 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                     if (Design?.Is_Constructing_Or_Deserializing == false)
                     {
                         NotifyPropertyChangedMulti(DCO.Dividers, Range_Pct_Key);
-                        Design.HH("Si55xxDCODivider Range Changed.");
+                        Design.OnFreqPlanNeedsCalc("Si55xxDCODivider Range Changed.");
                     }
                 }
             }

@@ -816,8 +816,6 @@ namespace Com.ValmeRix.Timing.Device.Data
 
 		/// <summary>The plan is stale, for no reason worth naming.</summary>
 		public void OnFreqPlanNeedsCalc() { OnFreqPlanNeedsCalc(string.Empty); }
-		/// <summary>The name the Si538x and Si55xx settings call OnFreqPlanNeedsCalc by.</summary>
-		public void HH(string reason) { OnFreqPlanNeedsCalc(reason); }
 
 		public virtual void OnFreqPlanNeedsCalc(string reason, params object[] args)
 		{

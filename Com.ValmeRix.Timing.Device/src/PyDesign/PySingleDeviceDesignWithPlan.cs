@@ -89,8 +89,7 @@ namespace Com.ValmeRix.Timing.Device.PyDesign
         /// <summary>What the design report shows for a value of a disabled item.</summary>
         protected const string N_A = "N/A";
 
-        /// <summary>A setting the planner reads changed (HH and DirtyTag are the configs' names): the plan is stale.</summary>
-        public void HH(string reason) { OnFreqPlanNeedsCalc(reason); }
+        /// <summary>A setting the planner reads changed (DirtyTag is the configs' name): the plan is stale.</summary>
         public void DirtyTag(string reason) { OnFreqPlanNeedsCalc(reason); }
 
         #endregion
