@@ -202,7 +202,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Misc {
       if (extra_rows != null) {
         foreach (var row in extra_rows) {
           if (row.Description.Any()) {
-            sb.OAL(/*<a>*/@"<table style=""border-spacing: 0; border-collapse: collapse; background-color: #D0D0D0;"" class=""prettytable"">
+            sb.AppendLine(/*<a>*/@"<table style=""border-spacing: 0; border-collapse: collapse; background-color: #D0D0D0;"" class=""prettytable"">
             <tr> <th>{0}</th> <th colspan=""2""></th> </tr>
             <tr> <td colspan=""3"">",
             row.Title);
