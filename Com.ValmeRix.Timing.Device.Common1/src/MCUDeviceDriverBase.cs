@@ -173,7 +173,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                 throw new ArgumentException(GRZ.ZZ(79001));
             }
 
-            Stopwatch watch = new OYL(true);
+            Stopwatch watch = new StopwatchEx(true);
             while (true)
             {
                 var reply = REPLY(num_bytes);

@@ -912,7 +912,7 @@ namespace A
 
         public static void Benchmark(String name, int iterations, int unused, Action action) {
             EPK.BZ(IIL.ZZ(38775), new object[] { name });
-            OYL stopwatch = new OYL(true);
+            StopwatchEx stopwatch = new StopwatchEx(true);
             for (int i = 1; i <= iterations; i++) {
                 action();
             }

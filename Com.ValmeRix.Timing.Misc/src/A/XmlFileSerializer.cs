@@ -178,7 +178,7 @@ namespace A
 			// Output goes to a .tmp sibling first. The target is replaced only after serialization
 			// has completed.
 			string text = filename + ".tmp";
-			OYL timer = new OYL(observe_threshold_start: true);
+			StopwatchEx timer = new StopwatchEx(observe_threshold_start: true);
 			try
 			{
 				FileAndStreamHelpers.GZ(text);
@@ -294,10 +294,10 @@ namespace A
 		/// </summary>
 		public T Read(Stream stream, ReadMode mode)
 		{
-			OYL timer;
+			StopwatchEx timer;
 			lock (readLock)
 			{
-				timer = new OYL(observe_threshold_start: true);
+				timer = new StopwatchEx(observe_threshold_start: true);
 				try
 				{
 					if (string.IsNullOrEmpty(Password) || mode == ReadMode.Plain || (CheckHeader && HasEncryptHeader(stream)))

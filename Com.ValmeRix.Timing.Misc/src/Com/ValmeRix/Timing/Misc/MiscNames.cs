@@ -17,7 +17,7 @@ namespace Com.ValmeRix.Timing.Misc
     }
 
     /// <summary>A stopwatch that starts on creation when asked.</summary>
-    public class Stopwatch : A.OYL
+    public class Stopwatch : A.StopwatchEx
     {
         public Stopwatch() { }
         public Stopwatch(bool start) : base(start) { }

@@ -5,12 +5,12 @@ namespace A
 	/// <summary>
 	/// Stopwatch whose ToString shows whether it is running together with the elapsed time.
 	/// </summary>
-	public class OYL : Stopwatch
+	public class StopwatchEx : Stopwatch
     {
 
-        public OYL(bool observe_threshold_start) { if (observe_threshold_start) this.Start();}
+        public StopwatchEx(bool observe_threshold_start) { if (observe_threshold_start) this.Start();}
 
-		public OYL()
+		public StopwatchEx()
         {
             
         }
