@@ -310,11 +310,11 @@ namespace A
             if (data == null)
                 return LN.H(4969);
 
-            ZQ w = new ZQ();
+            Hex_Data w = new Hex_Data();
 
-            w.F((uint)0, data.ToArray());
+            w.Add((uint)0, data.ToArray());
 
-            return w.W(ZQ.Format.HexDump);            
+            return w.To_String(Hex_Data.Format.HexDump);            
         }
 
 

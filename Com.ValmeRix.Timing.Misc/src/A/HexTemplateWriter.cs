@@ -13,12 +13,12 @@ namespace A
 			{
 				// Loads a fixed hex template, copied to a temporary file, writes the two bytes of
 				// value at two neighbouring addresses, and saves the result to path.
-				ZQ hexFile = new ZQ(ZQ.Format.IntelHex, text);
+				Hex_Data hexFile = new Hex_Data(Hex_Data.Format.IntelHex, text);
 				byte[] bytes = BasicTypeEx.UInt16ToBytes(value);
 				ushort address = 0xA98;
-				hexFile.YX(address, bytes[0]);
-				hexFile.YX((ushort)(address + 1), bytes[1]);
-				hexFile.P(ZQ.Format.IntelHex, path);
+				hexFile.Set(address, bytes[0]);
+				hexFile.Set((ushort)(address + 1), bytes[1]);
+				hexFile.Save_To_File_CosmacOnly(Hex_Data.Format.IntelHex, path);
 
 			}
 			finally
