@@ -205,9 +205,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
         {
             using (var iter = A.IBL.NL("538x_Pin_Mux.txt"))
             {
-                A.LCL txt = new A.LCL(iter);
+                A.CsvReader txt = new A.CsvReader(iter);
                 Dictionary<PartID, int> available_columns = new Dictionary<PartID,int>();
-                string[] parts = txt.KZ();
+                string[] parts = txt.NextLine();
                 // Header names that do not parse as a PartID are ignored. Those columns are never
                 // read, and that part gets no dictionary, so Find_Pad throws for it.
                 for (int i = 1; i < parts.Length; i++)
@@ -227,7 +227,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 }
                 string[] fields;
                 int row = 1;
-                while ((fields = txt.KZ()) != null)
+                while ((fields = txt.NextLine()) != null)
                 {
                     row++;
                     PinMuxRegisterID mux_id;

@@ -719,7 +719,7 @@ namespace A
                 throw new ArgumentException(IIL.ZZ(40116));
             }
             if (!System.IO.Directory.Exists(directory)) {
-                throw new FGL(IIL.ZZ(40139), new object[] { directory });
+                throw new AGL(IIL.ZZ(40139), new object[] { directory });
             }
             // This is an iterator, so the directory checks above run at the first MoveNext, not
             // when FindFiles is called. Files of a directory come before those of its

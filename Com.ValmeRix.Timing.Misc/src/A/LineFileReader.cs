@@ -86,7 +86,7 @@ namespace A {
         }
 
         public static string [] SplitCsv(string text) {
-            return LCL.LZ(',', text);
+            return CsvReader.ParseLine(',', text);
         }
 
         public static string [] SplitTabs(string text) {

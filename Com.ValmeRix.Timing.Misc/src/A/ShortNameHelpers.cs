@@ -422,18 +422,6 @@ namespace A
 		public Stream KZ { get { return Data_Stream; } }
 		public void BZ() { Close(); }
 	}
-
-	/// <summary>TT (a string writer that reports its encoding) under the name XmlFileSerializer uses.</summary>
-	public class EFL : TT
-	{
-		public EFL(Encoding encoding) : base(encoding) { }
-	}
-
-	/// <summary>An exception whose message is built from a format and its arguments.</summary>
-	public class FGL : AGL
-	{
-		public FGL(string format, params object[] args) : base(format, args) { }
-	}
 }
 
 namespace A
@@ -515,25 +503,6 @@ namespace A
 	public static class FG
 	{
 		public static bool EX;
-	}
-
-	/// <summary>QueryUri.ParseQuery under the name UrlBuilder calls.</summary>
-	public static class MXK
-	{
-		public static Hashtable YZ(string query, bool lowerCaseKeys, bool extractFromUrl) { return QueryUri.ParseQuery(query, lowerCaseKeys, extractFromUrl); }
-	}
-
-	/// <summary>
-	/// CsvReader under its short name: LZ parses a line (as LineFileReader calls it), KZ reads the
-	/// next row of the stream (null at its end).
-	/// </summary>
-	public class LCL : CsvReader
-	{
-		public LCL(System.IO.Stream stream) : base(stream) { }
-
-		public string[] KZ() { return NextLine(); }
-
-		public static string[] LZ(char separator, string line) { return CsvReader.ParseLine(separator, line); }
 	}
 
 	/// <summary>Marks the assembly of the main timing application (TimingToolVersion.FromAssembly).</summary>

@@ -36,7 +36,7 @@ namespace A
 				// Parameters parsed from the same value then go through Add, so the current
 				// SkipEmptyValues and RawQuery settings apply to them.
 				baseUrl = Regex.Replace(value, IIL.ZZ(48218), "");
-				IDictionaryEnumerator dictionaryEnumerator = MXK.YZ(value, false, true).GetEnumerator();
+				IDictionaryEnumerator dictionaryEnumerator = QueryUri.ParseQuery(value, false, true).GetEnumerator();
 				try
 				{
 					while (dictionaryEnumerator.MoveNext())

@@ -231,7 +231,7 @@ namespace A
 
 		public string SaveToString(T value)
 		{
-			using (EFL writer = new EFL(Encoding.UTF8))
+			using (TT writer = new TT(Encoding.UTF8))
 			{
 				Save(value, writer);
 				return writer.ToString();
