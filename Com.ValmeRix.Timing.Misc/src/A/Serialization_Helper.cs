@@ -295,10 +295,10 @@ namespace A
     public string Save_To_String(T Item)
       {
       // Save the configuration data into a new, in memory string of XML, and return it.
-      using (TT xml_writer = new TT(Encoding.UTF8))
+      using (EncodingStringWriter xml_writer = new EncodingStringWriter(Encoding.UTF8))
         {
         Save(Item,xml_writer);
-        // Assumes TT is a text writer whose ToString returns the text written to it.
+        // Assumes EncodingStringWriter is a text writer whose ToString returns the text written to it.
         return xml_writer.ToString();
         }
       }

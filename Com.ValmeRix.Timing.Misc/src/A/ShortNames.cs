@@ -226,10 +226,10 @@ namespace A
 	}
 
 	/// <summary>A string writer that reports the given encoding, so that XML written to it declares that encoding.</summary>
-	public class TT : System.IO.StringWriter
+	public class EncodingStringWriter : System.IO.StringWriter
 	{
 		readonly System.Text.Encoding encoding;
-		public TT(System.Text.Encoding encoding) { this.encoding = encoding; }
+		public EncodingStringWriter(System.Text.Encoding encoding) { this.encoding = encoding; }
 		public override System.Text.Encoding Encoding { get { return encoding; } }
 	}
 

@@ -231,7 +231,7 @@ namespace A
 
 		public string SaveToString(T value)
 		{
-			using (TT writer = new TT(Encoding.UTF8))
+			using (EncodingStringWriter writer = new EncodingStringWriter(Encoding.UTF8))
 			{
 				Save(value, writer);
 				return writer.ToString();
