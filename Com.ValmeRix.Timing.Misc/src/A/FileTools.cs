@@ -753,13 +753,13 @@ namespace A {
 			first = first.Replace( LN.H(933), LN.H(14994) );
 			second = second.Replace( LN.H(933), LN.H(14994) );
 			string arguments = QB.MX( new string[] { first, second } );
-			AP result = MP.H( new ProcessStartInfo( LN.H(27086), LN.H(27093) + arguments ) {
+			Free.Misc.ProcessResult result = Free.Misc.ProcessRunner.Run( new ProcessStartInfo( LN.H(27086), LN.H(27093) + arguments ) {
 				UseShellExecute = false
 			}, null );
 			// Only a non-zero exit code throws. The message joins both output collections, with
 			// matching lines blanked by the multiline regex.
-			if ( result.Q.ExitCode != 0 ) {
-				throw new Exception( Regex.Replace( YV.J( result.U, Environment.NewLine ) + Environment.NewLine + YV.J( result.L, Environment.NewLine ), LN.H(27108), LN.H(3439), RegexOptions.Multiline ) );
+			if ( result.Process.ExitCode != 0 ) {
+				throw new Exception( Regex.Replace( YV.J( result.StandardOutput, Environment.NewLine ) + Environment.NewLine + YV.J( result.StandardError, Environment.NewLine ), LN.H(27108), LN.H(3439), RegexOptions.Multiline ) );
 			}
 		}
 

@@ -159,21 +159,6 @@ namespace A
 
 namespace A
 {
-	/// <summary>ProcessResult under the short names: Q the process, U its output lines, L its error lines.</summary>
-	public class AP : Free.Misc.ProcessResult
-	{
-		public AP(Free.Misc.ProcessResult result) : base(result.Process, result.StandardOutput, result.StandardError) { }
-		public System.Diagnostics.Process Q { get { return Process; } }
-		public List<string> U { get { return StandardOutput; } }
-		public List<string> L { get { return StandardError; } }
-	}
-
-	/// <summary>ProcessRunner under its short name.</summary>
-	public static class MP
-	{
-		public static AP H(System.Diagnostics.ProcessStartInfo startInfo, Free.Misc.ProcessOutputCallback outputCallback) { return new AP(Free.Misc.ProcessRunner.Run(startInfo, outputCallback)); }
-	}
-
 	public static partial class QB
 	{
 		/// <summary>The arguments as one command line, each quoted where it holds a space or a quote.</summary>
