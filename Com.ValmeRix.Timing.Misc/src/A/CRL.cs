@@ -762,10 +762,10 @@ namespace A
             var toolPath = IBL.KK(Assembly.GetExecutingAssembly(), "C", "WindowsApplication4.exe");
             var commandLine = IBL.HZ(arguments);
 
-            var task = LML.WZ(toolPath, commandLine, null);
+            var task = Free.Misc.ProcessRunner.RunAsync(toolPath, commandLine, null);
             task.Wait();
-            if (task.Result.FZ.ExitCode != 0)
-                throw new Exception(QGL.LZ(task.Result.LZ, "\n"));
+            if (task.Result.Process.ExitCode != 0)
+                throw new Exception(QGL.LZ(task.Result.StandardOutput, "\n"));
         }
 
         public static void ConvertFile(FirmwareImage.Format inputFormat, string inputFile, FirmwareImage.Format outputFormat, string outputFile)

@@ -617,7 +617,7 @@ namespace A
                 if (member.MemberType != MemberTypes.Field && member.MemberType != MemberTypes.Property) {
                     continue;
                 }
-                QUK.ZZ(target, member.Name, QUK.WZ(source, member.Name));
+                ReflectionHelper.SetMemberValue(target, member.Name, ReflectionHelper.GetValue(source, member.Name));
             }
         }
 
@@ -1007,12 +1007,12 @@ namespace A
             }
             arguments.AA(new object[] { IIL.ZZ(39419), outputPath });
             String commandLine = QuoteArguments(arguments.ToArray());
-            Task<BML> run = LML.WZ(tool, commandLine, (ProcessOutputCallback)null);
+            Task<ProcessResult> run = ProcessRunner.RunAsync(tool, commandLine, (ProcessOutputCallback)null);
             run.Wait();
             // A non-zero exit code of the tool throws, with the tool's collected output as the
             // message.
-            if (run.Result.FZ.ExitCode != 0) {
-                throw new Exception(QGL.LZ((IEnumerable)run.Result.LZ, IIL.ZZ(15602)));
+            if (run.Result.Process.ExitCode != 0) {
+                throw new Exception(QGL.LZ((IEnumerable)run.Result.StandardOutput, IIL.ZZ(15602)));
             }
         }
 
@@ -1150,7 +1150,7 @@ namespace A
         }
 
         public static uint ComputeChecksum(byte[] data) {
-            return YML.OZ(data);
+            return Crc32.Compute(data);
         }
 
         private static NumberedName GetNumberedName(String name) {

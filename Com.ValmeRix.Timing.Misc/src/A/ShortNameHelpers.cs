@@ -274,42 +274,11 @@ namespace A
 		public MGL WriteLine() { AppendLine(); return this; }
 	}
 
-	/// <summary>ProcessRunner under the short name: WZ runs a tool with arguments and gives its result.</summary>
-	public static class LML
-	{
-		public static Task<BML> WZ(string fileName, string arguments, Free.Misc.ProcessOutputCallback outputCallback)
-		{
-			return Free.Misc.ProcessRunner.RunAsync(fileName, arguments, outputCallback).ContinueWith(t => new BML(t.Result));
-		}
-	}
-
-	/// <summary>ProcessResult under the short names: FZ the process, LZ its output lines, KZ its error lines.</summary>
-	public class BML : Free.Misc.ProcessResult
-	{
-		public BML(Free.Misc.ProcessResult result) : base(result.Process, result.StandardOutput, result.StandardError) { }
-		public System.Diagnostics.Process FZ { get { return Process; } }
-		public List<string> LZ { get { return StandardOutput; } }
-		public List<string> KZ { get { return StandardError; } }
-	}
-
 	/// <summary>BU.Q under the name its other callers use.</summary>
 	public static class PZL
 	{
 		public static object FZ(object value, Type type) { return BU.Q(value, type); }
 		public static T FZ<T>(object value) { return (T)BU.Q(value, typeof(T)); }
-	}
-
-	/// <summary>Crc32.Compute under the name GeneralUtils calls.</summary>
-	public static class YML
-	{
-		public static uint OZ(byte[] data) { return Free.Misc.Crc32.Compute(data); }
-	}
-
-	/// <summary>Reads (WZ) and writes (ZZ) a named member of an object.</summary>
-	public static class QUK
-	{
-		public static object WZ(object instance, string name) { return ReflectionHelper.GetValue(instance, name); }
-		public static void ZZ(object instance, string name, object value) { ReflectionHelper.SetMemberValue(instance, name, value); }
 	}
 
 	/// <summary>OZ clamps a value to a range.</summary>
