@@ -305,20 +305,20 @@ namespace A
 	}
 
 	/// <summary>A register write with the mask of the bits it sets (O makes one from a register and a mask).</summary>
-	public class IL : RegisterData
+	public class MaskedRegisterData : RegisterData
 	{
 		public byte Mask { get; set; }
 
-		public IL() { }
+		public MaskedRegisterData() { }
 
-		public IL(uint address, byte value, byte mask) : base(address, value)
+		public MaskedRegisterData(uint address, byte value, byte mask) : base(address, value)
 		{
 			Mask = mask;
 		}
 
-		public static IL O(RegisterData register, byte mask)
+		public static MaskedRegisterData O(RegisterData register, byte mask)
 		{
-			return new IL(register.Address, register.Value, mask);
+			return new MaskedRegisterData(register.Address, register.Value, mask);
 		}
 	}
 

@@ -263,18 +263,18 @@ namespace Com.ValmeRix.Timing.Misc
 			}
 		}
 
-		public static void AddRegister(this IList<IL> list, RegisterData register)
+		public static void AddRegister(this IList<MaskedRegisterData> list, RegisterData register)
 		{
 			// AddRegisters passes the same byte.MaxValue; keep the two in step.
-			list.Add(IL.O(register, byte.MaxValue));
+			list.Add(MaskedRegisterData.O(register, byte.MaxValue));
 		}
 
-		public static void AddRegisters(this IList<IL> list, IEnumerable<RegisterData> registers)
+		public static void AddRegisters(this IList<MaskedRegisterData> list, IEnumerable<RegisterData> registers)
 		{
 			using (IEnumerator<RegisterData> enumerator = registers.GetEnumerator()) {
 				while (enumerator.MoveNext()) {
 					RegisterData register = enumerator.Current;
-					list.Add(IL.O(register, byte.MaxValue));
+					list.Add(MaskedRegisterData.O(register, byte.MaxValue));
 				}
 			}
 		}
