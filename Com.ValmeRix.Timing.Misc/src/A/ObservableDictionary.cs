@@ -15,36 +15,36 @@ namespace A
     /// It reads and writes itself as XML, one element per entry, each holding a key element and a
     /// value element.
     /// </summary>
-    public class GB<TKey, TValue> :
+    public class ObservableDictionary<TKey, TValue> :
         IDictionary<TKey, TValue>, ICollection<KeyValuePair<TKey, TValue>>, IEnumerable<KeyValuePair<TKey, TValue>>,
         IEnumerable, INotifyCollectionChanged, INotifyPropertyChanged, IXmlSerializable
     {
-        public GB()
+        public ObservableDictionary()
         {
             this.dictionary = new Dictionary<TKey, TValue>();
         }
 
-        public GB(IDictionary<TKey, TValue> items)
+        public ObservableDictionary(IDictionary<TKey, TValue> items)
         {
             dictionary = new Dictionary<TKey, TValue>(items);
         }
 
-        public GB(IEqualityComparer<TKey> comparer)
+        public ObservableDictionary(IEqualityComparer<TKey> comparer)
         {
             dictionary = new Dictionary<TKey, TValue>(comparer);
         }
 
-        public GB(int capacity)
+        public ObservableDictionary(int capacity)
         {
             dictionary = new Dictionary<TKey, TValue>(capacity);
         }
 
-        public GB(IDictionary<TKey, TValue> items, IEqualityComparer<TKey> comparer)
+        public ObservableDictionary(IDictionary<TKey, TValue> items, IEqualityComparer<TKey> comparer)
         {
             dictionary = new Dictionary<TKey, TValue>(items, comparer);
         }
 
-        public GB(int capacity, IEqualityComparer<TKey> comparer)
+        public ObservableDictionary(int capacity, IEqualityComparer<TKey> comparer)
         {
             dictionary = new Dictionary<TKey, TValue>(capacity, comparer);
         }
