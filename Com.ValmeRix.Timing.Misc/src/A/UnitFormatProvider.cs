@@ -6,13 +6,13 @@ namespace A
     /// The constructor used decides the output. A fixed scale takes precedence over a quantity
     /// kind, and with neither set Format throws.
     /// </summary>
-    public class CB : IFormatProvider, ICustomFormatter
+    public class UnitFormatProvider : IFormatProvider, ICustomFormatter
     {
         private Scale scale;
 
         private JB quantity;
 
-        public CB(double divisor, int decimals, string unit)
+        public UnitFormatProvider(double divisor, int decimals, string unit)
         {
             this.scale = new Scale
             {
@@ -22,7 +22,7 @@ namespace A
             };
         }
 
-        public CB(int decimals, OJ.AJ kind)
+        public UnitFormatProvider(int decimals, OJ.AJ kind)
         {
             this.quantity = new JB
             {
@@ -34,7 +34,7 @@ namespace A
         /// <summary>
         /// Decimals keeps the JB default of 3.
         /// </summary>
-        public CB(OJ.AJ kind)
+        public UnitFormatProvider(OJ.AJ kind)
         {
             quantity = new JB
             {
