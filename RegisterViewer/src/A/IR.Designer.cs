@@ -76,7 +76,7 @@ namespace A
             //
             //Panel1
             //
-            this.Panel1.BackgroundImage = A.FR.header3;
+            this.Panel1.BackgroundImage = A.ViewerImages.header3;
             this.Panel1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.Panel1.Controls.Add(this.Support);
             this.Panel1.Controls.Add(this.OscillatorsLink);

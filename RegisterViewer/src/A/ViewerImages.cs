@@ -4,7 +4,7 @@ namespace A
     /// The typed image resources of the viewer forms. The images are not shipped: each is a blank
     /// placeholder of its size.
     /// </summary>
-    internal static class FR
+    internal static class ViewerImages
     {
         internal static System.Drawing.Bitmap header3
         {
