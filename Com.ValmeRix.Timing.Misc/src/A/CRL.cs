@@ -410,7 +410,7 @@ namespace A
         {
             RangeDoubleList result = new RangeDoubleList();
             foreach (var x in this)
-                result.Add(x.WZ());
+                result.Add(x.Clone());
             return result;
         }
     }

@@ -402,12 +402,6 @@ namespace A
 		public static T UZ<T>(this PelsaRel<T> list) { return list.YX(); }
 	}
 
-	/// <summary>The copy of a range under the name RangeDoubleList calls.</summary>
-	public static class RangeDoubleCopy
-	{
-		public static RangeDouble WZ(this RangeDouble range) { return range.Clone(); }
-	}
-
 	public partial class ELL
 	{
 		/// <summary>The file extension of format, with its dot.</summary>
