@@ -57,7 +57,7 @@ namespace A {
 
 			// track user changes :
 			foreach (Si5332ClockOutputConfig output in this.Outputs) {
-				ACL.GZ (output, new EventHandler<PropertyChangedEventArgs> (Output_PropertyChanged));
+				PropertyChangedListener.Create (output, new EventHandler<PropertyChangedEventArgs> (Output_PropertyChanged));
 			}
 
 			// track inputs :

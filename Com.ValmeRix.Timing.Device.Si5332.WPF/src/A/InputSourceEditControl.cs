@@ -53,7 +53,7 @@ namespace A
       this.Priority = priority;
       this.outputs = outputs;
       foreach (Si5332ClockOutputConfig clockOutputConfig in this.outputs)
-        ACL.GZ((INotifyPropertyChanged) clockOutputConfig, new EventHandler<PropertyChangedEventArgs>(this.Output_PropertyChanged));
+        PropertyChangedListener.Create((INotifyPropertyChanged) clockOutputConfig, new EventHandler<PropertyChangedEventArgs>(this.Output_PropertyChanged));
       // Any input's Mode change can make the current choice unavailable, so every input is
       // watched.
       using (IEnumerator<Si5332ClockInputConfig> enumerator = ((IEnumerable<Si5332ClockInputConfig>) this.design.Config.Inputs).GetEnumerator())

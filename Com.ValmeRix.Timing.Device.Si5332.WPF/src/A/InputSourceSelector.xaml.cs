@@ -43,7 +43,7 @@ namespace A
       this.UpdateEnabledInputs();
       // Re-subscribed on each SetOutputs call, so a control that pops up many times adds a handler
       // each time.
-      ACL.GZ((INotifyPropertyChanged) this.Design.Config.Inputs, new EventHandler<PropertyChangedEventArgs>(this.Inputs_PropertyChanged));
+      PropertyChangedListener.Create((INotifyPropertyChanged) this.Design.Config.Inputs, new EventHandler<PropertyChangedEventArgs>(this.Inputs_PropertyChanged));
       ((NotifyPropertyChanged) this.outputs[0]).Add_PropertyChanged_Weak_Handler(new EventHandler<PropertyChangedEventArgs>(this.Output_PropertyChanged));
     }
 

@@ -31,7 +31,7 @@ namespace A
 
 			// subscribe to property changes
 			foreach (Si5332ClockOutputConfig oc in ocs)
-				ACL.GZ(oc, Output_PropertyChanged);
+				PropertyChangedListener.Create(oc, Output_PropertyChanged);
 
 			UpdateBinding();
 		}

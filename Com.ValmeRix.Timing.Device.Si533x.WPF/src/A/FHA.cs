@@ -43,7 +43,7 @@ namespace A
             // Each config is registered so that divider or mode edits refresh the caption.
             foreach (var i in configs)
             {
-                ACL.GZ(i, Output_PropertyChanged);
+                PropertyChangedListener.Create(i, Output_PropertyChanged);
             }
 
             Update_Caption();

@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls {
             // Subscribes to the reference's entry in every loop so the caption follows any
             // assignment change.
             for (var i = 0; i < design.Part.Num_PLLs; i++) {
-                ACL.GZ(design.Config.PLLs[i].Inputs[this.bound_design.Config.Ref.Name], this.Clock_PLL_Config_PropertyChanged);
+                PropertyChangedListener.Create(design.Config.PLLs[i].Inputs[this.bound_design.Config.Ref.Name], this.Clock_PLL_Config_PropertyChanged);
             }
         }
 

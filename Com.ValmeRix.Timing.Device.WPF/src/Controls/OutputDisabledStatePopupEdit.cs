@@ -46,7 +46,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.Controls
             disabled_state_member.Add_Changed_Handler(new EventHandler<PropertyChangedEventArgs>(Disabled_State_Obj_PropertyChanged));
             // Any change on the clock output refreshes the display, because both the mode and the
             // format feed the enabled state and the flag.
-            ACL.GZ(output, new EventHandler<PropertyChangedEventArgs>(Clock_Object_PropertyChanged));
+            PropertyChangedListener.Create(output, new EventHandler<PropertyChangedEventArgs>(Clock_Object_PropertyChanged));
             this.Update_Display();
         }
         private void Manager_BeforePopup(object sender, EventArgs e)

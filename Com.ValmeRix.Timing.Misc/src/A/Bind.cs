@@ -9,7 +9,7 @@ namespace A {
     public class TV : IDisposable, INotifyPropertyChanged {
         private object target;
         private string propertyName;
-        private SI subscription;
+        private PropertyChangedListener subscription;
         public TV(object target, string propertyName, EventHandler<PropertyChangedEventArgs> handler = null) {
             if (target == null) {
                 throw new ArgumentNullException(LN.H(9708));
@@ -25,16 +25,16 @@ namespace A {
             INotifyPropertyChanged notifier = Object as INotifyPropertyChanged;
             // Source changes are forwarded only when the target itself raises PropertyChanged.
             if (notifier != null) {
-                SI.J(notifier, OnSourcePropertyChanged);
+                PropertyChangedListener.Create(notifier, OnSourcePropertyChanged);
                 if (handler != null) {
-                    subscription = SI.J(this, handler);
+                    subscription = PropertyChangedListener.Create(this, handler);
                 }
             }
 
             if (Object is OL) {
-                SI.J(notifier, OnSourcePropertyChanged);
+                PropertyChangedListener.Create(notifier, OnSourcePropertyChanged);
                 if (handler != null) {
-                    subscription = SI.J(this, handler);
+                    subscription = PropertyChangedListener.Create(this, handler);
                 }
             }
         }
@@ -85,7 +85,7 @@ namespace A {
         }
 
         public void J(EventHandler<PropertyChangedEventArgs> handler) {
-            SI.J(Object as INotifyPropertyChanged, handler);
+            PropertyChangedListener.Create(Object as INotifyPropertyChanged, handler);
         }
 
         private void OnSourcePropertyChanged(object sender, PropertyChangedEventArgs args) {

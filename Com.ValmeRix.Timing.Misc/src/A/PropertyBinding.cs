@@ -31,23 +31,23 @@ namespace A
 
             if (inpc !=  null)
             {
-                obj_event = ACL.GZ(inpc, new EventHandler<PropertyChangedEventArgs>(Object_Changed));
+                obj_event = PropertyChangedListener.Create(inpc, new EventHandler<PropertyChangedEventArgs>(Object_Changed));
 
                 // This subscription is kept in inpc_event and the Object_Changed subscription in
                 // obj_event, so Dispose removes both.
                 if (OnObjChanged != null) 
                 {
-                    inpc_event = ACL.GZ((INotifyPropertyChanged)this, OnObjChanged);
+                    inpc_event = PropertyChangedListener.Create((INotifyPropertyChanged)this, OnObjChanged);
                 }
             }
 
             else if (Object is MAL) 
             {
-                obj_event = ACL.GZ(inpc, new EventHandler<PropertyChangedEventArgs>(Object_Changed));
+                obj_event = PropertyChangedListener.Create(inpc, new EventHandler<PropertyChangedEventArgs>(Object_Changed));
 
                 if (OnObjChanged != null) 
                 {
-                    inpc_event = ACL.GZ((INotifyPropertyChanged)this, OnObjChanged);
+                    inpc_event = PropertyChangedListener.Create((INotifyPropertyChanged)this, OnObjChanged);
                 }
             }
         }
@@ -85,12 +85,12 @@ namespace A
             return HRL.VZ<T>(this.Object, this.Property);
         }
 
-        private ACL inpc_event;
-        private ACL obj_event;
+        private PropertyChangedListener inpc_event;
+        private PropertyChangedListener obj_event;
 
         public void OnValueChanged(EventHandler<PropertyChangedEventArgs> valueUpdated) 
         {
-            ACL.GZ(this.Object as INotifyPropertyChanged, valueUpdated);
+            PropertyChangedListener.Create(this.Object as INotifyPropertyChanged, valueUpdated);
         }
 
         void Object_Changed(object sender, PropertyChangedEventArgs e)

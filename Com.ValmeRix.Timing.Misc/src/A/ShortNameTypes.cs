@@ -41,28 +41,6 @@ namespace A
 	{
 	}
 
-	/// <summary>PropertyChangedListener under the short name its callers use: GZ attaches a handler.</summary>
-	public class ACL : PropertyChangedListener
-	{
-		protected ACL(INotifyPropertyChanged source, EventHandler<PropertyChangedEventArgs> handler) : base(source, handler) { }
-
-		public static ACL GZ(INotifyPropertyChanged source, EventHandler<PropertyChangedEventArgs> handler)
-		{
-			return new ACL(source, handler);
-		}
-	}
-
-	/// <summary>ACL under the name the binding classes call.</summary>
-	public class SI : ACL
-	{
-		private SI(INotifyPropertyChanged source, EventHandler<PropertyChangedEventArgs> handler) : base(source, handler) { }
-
-		public static SI J(INotifyPropertyChanged source, EventHandler<PropertyChangedEventArgs> handler)
-		{
-			return new SI(source, handler);
-		}
-	}
-
 	/// <summary>
 	/// The limits a byte buffer is checked against (BufferValidator): its length in bytes and its
 	/// value as an unsigned number; a zero limit is no limit.
