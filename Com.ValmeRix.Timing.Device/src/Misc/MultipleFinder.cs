@@ -13,7 +13,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
     public delegate bool DevDsg_MultipleOKTestDelegate(RationalFraction multiple);
 
     /// <summary>
-    /// The frequency utilities' names for the base library's multiple and divider searches (WC):
+    /// The frequency utilities' names for the base library's multiple and divider searches (NumberHelpers):
     /// common multiples of two frequencies, the whole multipliers of one, the common quotients of
     /// several, and the abort check the long searches make.
     /// </summary>
@@ -30,9 +30,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// <summary>The whole multipliers that keep a frequency times the multiplier in range.</summary>
         public class Multiples
         {
-            private readonly WC.GC range;
+            private readonly NumberHelpers.GC range;
 
-            internal Multiples(WC.GC range) { this.range = range; }
+            internal Multiples(NumberHelpers.GC range) { this.range = range; }
 
             public BigInteger Min { get { return range.Min; } }
             public BigInteger Max { get { return range.Max; } }
@@ -43,7 +43,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
 
         public static void Check_Abort()
         {
-            WC.J();
+            NumberHelpers.J();
         }
 
         /// <summary>
@@ -53,23 +53,23 @@ namespace Com.ValmeRix.Timing.Device.Misc
         /// </summary>
         public static IEnumerable<RangeMultiple> Find_Range_Multiples(RationalFraction first, RationalFraction second, RationalFraction min, RationalFraction max, ulong modulo, int max_num_multiples, FidSolveOrder order, DevDsg_MultipleOKTestDelegate multiple_ok_test)
         {
-            WC.NC filter = null;
+            NumberHelpers.NC filter = null;
             if (multiple_ok_test != null)
             {
                 filter = (value, product, multiplier) => multiple_ok_test(product);
             }
-            return WC.F(first, second, min, max, modulo, max_num_multiples, order == FidSolveOrder.FindLeastCommonMultiple ? YT.H : YT.E, filter)
+            return NumberHelpers.F(first, second, min, max, modulo, max_num_multiples, order == FidSolveOrder.FindLeastCommonMultiple ? YT.H : YT.E, filter)
                 .Select(pair => new RangeMultiple { First_Multiplier = pair.E, Second_Multiplier = pair.H, Multiple = pair.K });
         }
 
         public static Multiples Find_Multiples(RationalFraction frequency, RationalFraction min, RationalFraction max, ulong modulo)
         {
-            return new Multiples(WC.V(frequency, min, max, modulo));
+            return new Multiples(NumberHelpers.V(frequency, min, max, modulo));
         }
 
         public static Quotients Find_Common_Quotients(IList<RationalFraction> frequencies, RationalFraction min, RationalFraction max)
         {
-            return new Quotients(WC.W(frequencies), min, max);
+            return new Quotients(NumberHelpers.W(frequencies), min, max);
         }
     }
 
@@ -92,7 +92,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
             Divisor = divisor;
             Min = min;
             Max = max;
-            WC.GC dividers = RationalFraction.TX(max, min) || divisor.N.IsZero ? null : WC.I(divisor, min, max);
+            NumberHelpers.GC dividers = RationalFraction.TX(max, min) || divisor.N.IsZero ? null : NumberHelpers.I(divisor, min, max);
             if (dividers == null)
             {
                 first_divider = BigInteger.One;

@@ -91,7 +91,7 @@ namespace A
 	}
 
 	/// <summary>
-	/// A common divisor of fractions with the two limits it is checked against (WC.SX).
+	/// A common divisor of fractions with the two limits it is checked against (NumberHelpers.SX).
 	/// </summary>
 	public class HK
 	{

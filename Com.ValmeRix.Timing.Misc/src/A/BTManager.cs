@@ -264,7 +264,7 @@ namespace A {
                 Post = post;
                 created = DateTimeOffset.Now;
                 DateTimeOffset dateTimeOffset = created;
-                TimeSpan timeSpan = WC.T(TimeSpan.Zero,delay,delay);
+                TimeSpan timeSpan = NumberHelpers.T(TimeSpan.Zero,delay,delay);
                 DueTime = dateTimeOffset.Add(timeSpan);
                 // The counter is static, so Ids run across every manager's tasks, starting at 1.
                 Id = ++lastId;

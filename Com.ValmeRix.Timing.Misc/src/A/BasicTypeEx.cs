@@ -1062,9 +1062,9 @@ namespace A
                 Double Value;
                 if (Double.TryParse(numString, out Value))
                 {
-                    // Floating point input with a non-zero part reported by WC.TX is rejected, not
+                    // Floating point input with a non-zero part reported by NumberHelpers.TX is rejected, not
                     // truncated.
-                    if (WC.TX(Value) != 0)
+                    if (NumberHelpers.TX(Value) != 0)
                     {
                         throw new Exception(LN.H(6038));
                     }

@@ -93,9 +93,9 @@ namespace A {
         }
 
         public OV V(int count) {
-            // Removes up to count characters from the end; WC.T keeps the new length between 0 and
+            // Removes up to count characters from the end; NumberHelpers.T keeps the new length between 0 and
             // the current length.
-            Q.Length = WC.T(0, Q.Length - count, Q.Length);
+            Q.Length = NumberHelpers.T(0, Q.Length - count, Q.Length);
             return this;
         }
 

@@ -8,7 +8,7 @@ using System.Numerics;
 namespace Com.ValmeRix.Timing.Misc
 {
     /// <summary>
-    /// The number helpers under the names that RationalFraction uses; the work is done by WC.
+    /// The number helpers under the names that RationalFraction uses; the work is done by NumberHelpers.
     /// </summary>
     public static class NumberUtils
     {
@@ -43,8 +43,8 @@ namespace Com.ValmeRix.Timing.Misc
         /// </summary>
         public class CanonicalForm
         {
-            public readonly WC.OC Form;
-            public CanonicalForm(WC.OC form) { Form = form; }
+            public readonly NumberHelpers.OC Form;
+            public CanonicalForm(NumberHelpers.OC form) { Form = form; }
             public string Digits { get { return Form.H; } }
             public int Overflow { get { return Form.U ? 1 : 0; } }
             public bool InfinitePresentation { get { return Form.L; } }
@@ -58,29 +58,29 @@ namespace Com.ValmeRix.Timing.Misc
 
         public static CanonicalForm Canonicalize(BigRational value, int maxDigits, bool detectPeriodic)
         {
-            return new CanonicalForm(WC.HX(value, maxDigits, detectPeriodic));
+            return new CanonicalForm(NumberHelpers.HX(value, maxDigits, detectPeriodic));
         }
 
         public static CanonicalForm Canonicalize(BigInteger numerator, BigInteger denominator, int maxDigits, bool detectPeriodic)
         {
-            return new CanonicalForm(WC.HX(numerator, denominator, maxDigits, detectPeriodic));
+            return new CanonicalForm(NumberHelpers.HX(numerator, denominator, maxDigits, detectPeriodic));
         }
 
         public static RationalFraction LCM(IList values)
         {
-            return new RationalFraction(WC.LCM(values));
+            return new RationalFraction(NumberHelpers.LCM(values));
         }
 
         public static RationalFraction FindLCM(RationalFraction first, RationalFraction second)
         {
-            return WC.LCM(first, second);
+            return NumberHelpers.LCM(first, second);
         }
 
         public static RationalFraction FindLCM(IList<RationalFraction> values)
         {
             RationalFraction result = values[0];
             for (int i = 1; i < values.Count; i++)
-                result = WC.LCM(result, values[i]);
+                result = NumberHelpers.LCM(result, values[i]);
             return result;
         }
 

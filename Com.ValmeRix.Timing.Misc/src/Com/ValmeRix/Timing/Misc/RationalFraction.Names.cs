@@ -61,7 +61,7 @@ namespace Com.ValmeRix.Timing.Misc
         public static RationalFraction CA(RationalFraction a, RationalFraction b) { return Min(a, b); }
         public static RationalFraction HF(RationalFraction a, RationalFraction b) { return Min(a, b); }
         public static RationalFraction HA(RationalFraction a, RationalFraction b) { return Max(a, b); }
-        public static RationalFraction GCD(RationalFraction a, RationalFraction b) { return A.WC.P(a, b); }
+        public static RationalFraction GCD(RationalFraction a, RationalFraction b) { return A.NumberHelpers.P(a, b); }
 
         // Comparisons
         public static bool KA(RationalFraction a, RationalFraction b) { return a == b; }

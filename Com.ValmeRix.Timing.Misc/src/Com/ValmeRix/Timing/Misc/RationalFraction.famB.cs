@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.Misc
         /// <summary>The least common multiple of the values: each of them divides it a whole number of times.</summary>
         public static RationalFraction Lcm(IEnumerable<RationalFraction> values)
         {
-            return values.Aggregate((a, b) => A.WC.LCM(a, b));
+            return values.Aggregate((a, b) => A.NumberHelpers.LCM(a, b));
         }
     }
 }

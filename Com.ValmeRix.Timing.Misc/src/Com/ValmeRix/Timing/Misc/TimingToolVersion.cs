@@ -58,12 +58,12 @@ namespace Com.ValmeRix.Timing.Misc
             }
             A.BasicTypeEx.WriteField(retVal, 16, 8, (ushort)Version.Minor);
 
-            // Build and revision are passed through A.WC.T with bounds 0 and 15 rather than being
+            // Build and revision are passed through A.NumberHelpers.T with bounds 0 and 15 rather than being
             // rejected like major and minor.
-            int build = A.WC.T(0, Version.Build, 15);
+            int build = A.NumberHelpers.T(0, Version.Build, 15);
             A.BasicTypeEx.WriteField(retVal, 7, 4, (byte)build);
 
-            int minorRev = A.WC.T(0, Version.MinorRevision, 15);
+            int minorRev = A.NumberHelpers.T(0, Version.MinorRevision, 15);
             A.BasicTypeEx.WriteField(retVal, 3, 0, (byte)minorRev);
 
             return retVal;

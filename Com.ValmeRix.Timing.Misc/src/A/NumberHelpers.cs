@@ -11,8 +11,8 @@ using System.Numerics;
 using System.Runtime.CompilerServices;
 
 namespace A {
-    public static class WC {
-        static WC() {
+    public static class NumberHelpers {
+        static NumberHelpers() {
         }
         public static bool E;
         public static readonly long H;
@@ -241,14 +241,14 @@ namespace A {
             if (i + 2 == numbers.Count) return __LCM(numbers[i], numbers[i + 1]);
             // Recursive call for next argument
             if (listLcmSite == null) listLcmSite = CreateSite(LN.H(32132), CSharpArgumentInfoFlags.UseCompileTimeType);
-            return listLcmSite.Target(listLcmSite, typeof(WC), numbers[i], LCM(numbers, i + 1));
+            return listLcmSite.Target(listLcmSite, typeof(NumberHelpers), numbers[i], LCM(numbers, i + 1));
         }
         private static object __LCM(object a, object b) {
             if (pairLcmSite == null) pairLcmSite = CreateSite(LN.H(32143), CSharpArgumentInfoFlags.None);
-            return pairLcmSite.Target(pairLcmSite, typeof(WC), a, b);
+            return pairLcmSite.Target(pairLcmSite, typeof(NumberHelpers), a, b);
         }
         private static CallSite<Func<CallSite, Type, object, object, object>> CreateSite(string name, CSharpArgumentInfoFlags firstArgument) {
-            return CallSite<Func<CallSite, Type, object, object, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.None, name, null, typeof(WC), new[] {
+            return CallSite<Func<CallSite, Type, object, object, object>>.Create(Binder.InvokeMember(CSharpBinderFlags.None, name, null, typeof(NumberHelpers), new[] {
                 CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.UseCompileTimeType | CSharpArgumentInfoFlags.IsStaticType, null),
                 CSharpArgumentInfo.Create(firstArgument, null),
                 CSharpArgumentInfo.Create(CSharpArgumentInfoFlags.None, null)
