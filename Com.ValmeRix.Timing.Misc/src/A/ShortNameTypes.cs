@@ -63,7 +63,7 @@ namespace A
 		}
 	}
 
-	/// <summary>KLL under the short names GJ uses: K and Q the byte counts, E and H the values.</summary>
+	/// <summary>KLL under the short names MibEntryValidator uses: K and Q the byte counts, E and H the values.</summary>
 	public class RJ : KLL
 	{
 		public int K { get { return Min_Num_Bytes; } set { Min_Num_Bytes = value; } }

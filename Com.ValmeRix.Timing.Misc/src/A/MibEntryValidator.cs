@@ -4,14 +4,14 @@ namespace A {
     /// <summary>
     /// All the information and functions needed to validate data to be entered into the MIB.
     /// </summary>
-    public class GJ
+    public class MibEntryValidator
     {
         private A.RJ ranges;
         /// <summary>
         /// The default constructor
         /// </summary>
         /// <param name="Ranges">The ranges to which any entry must conform.  If you supply "NULL," then everything will be allowed.</param>
-        public GJ(A.RJ Ranges = null) {
+        public MibEntryValidator(A.RJ Ranges = null) {
             this.Ranges = Ranges; 
         } // constructor
 
