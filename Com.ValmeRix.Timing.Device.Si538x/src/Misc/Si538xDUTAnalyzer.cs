@@ -198,9 +198,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc
             this.opts = opts;
 
             // The tester window follows the same reports under its progress bar's names.
-            Process_Begun += (s, e) => ProgressBarStart?.Invoke(this, new ProgressBarStartEventArgs { Minimum = (int)e.ZZ, Maximum = (int)e.AZ, Message = e.FZ });
-            Some_Progress += (s, e) => ProgressBarValueUpdate?.Invoke(this, new ProgressBarValueEventArgs { Value = (int)e.FZ });
-            Status_Changed += (s, e) => ProgressBarMessageUpdate?.Invoke(this, new ProgressBarMessageEventArgs { Message = e.ZZ });
+            Process_Begun += (s, e) => ProgressBarStart?.Invoke(this, new ProgressBarStartEventArgs { Minimum = (int)e.Minimum, Maximum = (int)e.Maximum, Message = e.Description });
+            Some_Progress += (s, e) => ProgressBarValueUpdate?.Invoke(this, new ProgressBarValueEventArgs { Value = (int)e.Position });
+            Status_Changed += (s, e) => ProgressBarMessageUpdate?.Invoke(this, new ProgressBarMessageEventArgs { Message = e.Status });
         }
 
         /// <summary>The process begun, progress and status reports, as the tester window's progress bar names them.</summary>

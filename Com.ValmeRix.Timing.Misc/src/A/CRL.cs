@@ -623,17 +623,17 @@ namespace A
         /// <summary>
         /// Event to signal the start of a process.
         /// </summary>
-        public event EventHandler<DXK> Process_Begun;
+        public event EventHandler<ProcessBegunEventArgs> Process_Begun;
 
         /// <summary>
         /// Event to signal the completion of a step.
         /// </summary>
-        public event EventHandler<TXK> Some_Progress;
+        public event EventHandler<ProcessProgressEventArgs> Some_Progress;
 
         /// <summary>
         /// Event to signal a change of status in the work in progress.
         /// </summary>
-        public event EventHandler<SXK> Status_Changed;
+        public event EventHandler<StatusChangedEventArgs> Status_Changed;
 
         /// <summary>
         /// Signals a cancellation in ongoing work.
@@ -660,10 +660,10 @@ namespace A
             var handler = Process_Begun;
             if (handler != null)
             {
-                DXK args = new DXK();
-                args.ZZ = minimum;
-                args.AZ = maximum;
-                args.FZ = process_description;
+                ProcessBegunEventArgs args = new ProcessBegunEventArgs();
+                args.Minimum = minimum;
+                args.Maximum = maximum;
+                args.Description = process_description;
                 handler(null, args);
             }
         }
@@ -684,7 +684,7 @@ namespace A
             var handler = Some_Progress;
             if (handler != null)
             {
-                TXK args = new TXK() { FZ = new_progress_position, ZZ = progressMinimum, AZ = progressMaximum };
+                ProcessProgressEventArgs args = new ProcessProgressEventArgs() { Position = new_progress_position, Minimum = progressMinimum, Maximum = progressMaximum };
                 handler(null, args);
             }
         }
@@ -698,8 +698,8 @@ namespace A
             var handler = Status_Changed;
             if (handler != null)
             {
-                SXK args = new SXK();
-                args.ZZ = status;
+                StatusChangedEventArgs args = new StatusChangedEventArgs();
+                args.Status = status;
                 handler(null, args);
             }
         }

@@ -72,26 +72,26 @@ namespace A
 		public ulong H { get { return Maximum; } set { Maximum = value; } }
 	}
 
-	/// <summary>A process begins (EventSender): ZZ and AZ the progress range, FZ what it does.</summary>
-	public class DXK : EventArgs
+	/// <summary>A process begins (EventSender): Minimum and Maximum the progress range, Description what it does.</summary>
+	public class ProcessBegunEventArgs : EventArgs
 	{
-		public double ZZ;
-		public double AZ;
-		public string FZ;
+		public double Minimum;
+		public double Maximum;
+		public string Description;
 	}
 
-	/// <summary>Progress of a process (EventSender): FZ the position within ZZ .. AZ.</summary>
-	public class TXK : EventArgs
+	/// <summary>Progress of a process (EventSender): Position the position within Minimum .. Maximum.</summary>
+	public class ProcessProgressEventArgs : EventArgs
 	{
-		public double FZ;
-		public double ZZ;
-		public double AZ;
+		public double Position;
+		public double Minimum;
+		public double Maximum;
 	}
 
-	/// <summary>A new status of a process (EventSender): ZZ its text.</summary>
-	public class SXK : EventArgs
+	/// <summary>A new status of a process (EventSender): Status its text.</summary>
+	public class StatusChangedEventArgs : EventArgs
 	{
-		public string ZZ;
+		public string Status;
 	}
 
 	/// <summary>How a shared object is stored: ZZ binary, WZ XML text.</summary>
