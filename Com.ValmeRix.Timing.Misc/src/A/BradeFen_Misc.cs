@@ -75,7 +75,7 @@ namespace A
             } while (shell.IZ.ToLower() != IIL.ZZ(3238));
         }
 
-        static void ZZ(object sender, XUK args)
+        static void ZZ(object sender, FunctionCallEventArgs args)
         {
             object[] values = args.LZ();
             string name = args.FZ;

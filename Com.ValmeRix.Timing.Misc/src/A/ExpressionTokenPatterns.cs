@@ -62,7 +62,7 @@ namespace A
 				argument.U = U;
 				arguments.Add(argument.P());
 			}
-			var call = new XUK(name, arguments.ToArray());
+			var call = new FunctionCallEventArgs(name, arguments.ToArray());
 			if (handlers != null)
 			{
 				foreach (StatusEventHandler handler in handlers.GetInvocationList())

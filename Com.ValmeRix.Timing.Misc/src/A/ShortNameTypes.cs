@@ -318,11 +318,11 @@ namespace A
 	/// A call of a named function from an evaluated expression: FZ the name, LZ its arguments, KZ
 	/// the value the handler gives back.
 	/// </summary>
-	public class XUK : EventArgs
+	public class FunctionCallEventArgs : EventArgs
 	{
 		private readonly object[] arguments;
 
-		public XUK(string name, object[] arguments)
+		public FunctionCallEventArgs(string name, object[] arguments)
 		{
 			FZ = name;
 			this.arguments = arguments ?? new object[0];
