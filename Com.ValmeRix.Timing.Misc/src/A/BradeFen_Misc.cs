@@ -16,7 +16,6 @@ using FlexCel.Report;
 using FlexCel.XlsAdapter;
 using Newtonsoft.Json;
 
-using FPK = A.StatusEventHandler;
 
 namespace A
 {
@@ -45,7 +44,7 @@ namespace A
         static void WZ(string[] args)
         {
             ExpressionShell shell = new ExpressionShell(false);
-            shell.OZ += new FPK(ZZ);
+            shell.OZ += new StatusEventHandler(ZZ);
 
             // The loop runs until the exit word is typed, compared in lower case; a closed input
             // returns null and ToLower then throws.

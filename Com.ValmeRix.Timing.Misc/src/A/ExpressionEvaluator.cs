@@ -3,7 +3,6 @@ using System.Collections;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Com.ValmeRix.Timing.Misc;
-using ZE = A.StatusEventHandler;
 
 namespace A {
     // Evaluates a string expression
@@ -15,7 +14,7 @@ namespace A {
         internal Hashtable U = new Hashtable ();
         private bool flag;
         private bool parsed;
-        private ZE handlers;
+        private StatusEventHandler handlers;
         private ArrayList tokens = new ArrayList ();
         private string expression = "";
         private int nextVariableNumber = 1;
@@ -74,7 +73,7 @@ namespace A {
             return a.P ();
         }
 
-        public static object P (string E, ZE H) {
+        public static object P (string E, StatusEventHandler H) {
             ExpressionEvaluator evaluator = new ExpressionEvaluator (E);
             evaluator.T += H;
             return evaluator.P ();
@@ -409,25 +408,25 @@ namespace A {
             throw new ArgumentException (LN.H (1092) + op.H + LN.H (1022));
         }
 
-        public event ZE T {
+        public event StatusEventHandler T {
             // Lock-free add: retries until no other thread changed handlers between the read and
             // the CompareExchange.
             add {
-                ZE expected;
+                StatusEventHandler expected;
                 var current = this.handlers;
                 do {
                     expected = current;
-                    var combined = (ZE) Delegate.Combine (expected, value);
+                    var combined = (StatusEventHandler) Delegate.Combine (expected, value);
                     current = System.Threading.Interlocked.CompareExchange (ref this.handlers, combined, expected);
                 } while (! (object.ReferenceEquals (current, expected)));
             }
             // Same retry loop for removal.
             remove {
-                ZE expected;
+                StatusEventHandler expected;
                 var current = this.handlers;
                 do {
                     expected = current;
-                    var reduced = (ZE) Delegate.Remove (expected, value);
+                    var reduced = (StatusEventHandler) Delegate.Remove (expected, value);
                     current = System.Threading.Interlocked.CompareExchange (ref this.handlers, reduced, expected);
                 } while (! (object.ReferenceEquals (current, expected)));
             }
