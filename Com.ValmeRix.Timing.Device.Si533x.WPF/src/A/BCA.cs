@@ -31,7 +31,7 @@ namespace A
         }
 
         /// <summary>
-        /// The name the spread-spectrum view (CEA) binds it by.
+        /// The name the spread-spectrum view (SpreadSpectrumView) binds it by.
         /// </summary>
         public void XR(Si533xDesign design, int profile_index)
         {

@@ -30,7 +30,7 @@ namespace A
         [V.PageControlClassName      (typeof (OutputFreqsPage))]     [V.PageTitle ("Output Frequencies")]              Output_Freqs,
         [V.PageControlClassName      (typeof (OutputDriverPage))]    [V.PageTitle ("Output Driver")]                   Output_Driver,
         [V.PageControlClassName      (typeof (FreqPhaseOffsetPage))] [V.PageTitle ("Frequency and Phase Offset")]      Freq_Phase_Offset,
-        [V.PageControlClassName      (typeof (SMA))]                 [V.PageTitle ("Spread Spectrum")]                 Spread_Spectrum,
+        [V.PageControlClassName      (typeof (SpreadSpectrumPage))]  [V.PageTitle ("Spread Spectrum")]                 Spread_Spectrum,
         /// <summary>
         /// The three profile members share ProfilePage, which picks the profile index from the
         /// current page ID. Renaming or adding one means updating the switch in ProfilePage.Show,

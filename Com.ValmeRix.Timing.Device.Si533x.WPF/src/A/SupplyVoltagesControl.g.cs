@@ -3,7 +3,7 @@
 namespace A {
     
     
-    internal class XEA : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    internal class SupplyVoltagesControl : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
         internal System.Windows.Controls.Grid layoutRoot;
 
@@ -17,7 +17,7 @@ namespace A {
 
         private bool _contentLoaded;
 
-        public XEA() {
+        public SupplyVoltagesControl() {
             this.InitializeComponent();
         }
 

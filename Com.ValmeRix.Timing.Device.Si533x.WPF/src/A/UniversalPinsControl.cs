@@ -6,9 +6,9 @@ using System.Windows.Threading;
 
 namespace A
 {
-    internal class VEA : Grid, ISi533xDesignControl
+    internal class UniversalPinsControl : Grid, ISi533xDesignControl
     {
-        public VEA()
+        public UniversalPinsControl()
         {
 
         }

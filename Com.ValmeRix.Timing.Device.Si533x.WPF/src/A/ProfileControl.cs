@@ -13,7 +13,7 @@ using Button = System.Windows.Controls.Button;
 
 
 namespace A {
-    internal class UEA : Grid {
+    internal class ProfileControl : Grid {
         #region Members
         /// <summary>
         /// Copied into a newly created profile view; later changes do not reach a view that already
@@ -49,7 +49,7 @@ namespace A {
         /// <summary>
         /// Constructor
         /// </summary>
-        public UEA() {
+        public ProfileControl() {
 
         }
 

@@ -3,7 +3,7 @@
 namespace A {
     
     
-    internal class MEA : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    internal class FreqPhaseOffsetControl : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
         internal System.Windows.Controls.Grid layoutRoot;
 
@@ -31,7 +31,7 @@ namespace A {
 
         private bool _contentLoaded;
 
-        public MEA() {
+        public FreqPhaseOffsetControl() {
             this.InitializeComponent();
         }
         

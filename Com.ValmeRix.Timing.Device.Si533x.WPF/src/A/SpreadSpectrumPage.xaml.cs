@@ -8,9 +8,9 @@ using Com.ValmeRix.Timing.Device.Si533x.Data;
 
 namespace A
 {
-    public partial class SMA : Si533xWizardPageControl
+    public partial class SpreadSpectrumPage : Si533xWizardPageControl
     {
-        public SMA()
+        public SpreadSpectrumPage()
         {
 
             InitializeComponent();

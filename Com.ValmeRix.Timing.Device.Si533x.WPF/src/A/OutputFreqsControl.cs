@@ -6,9 +6,9 @@ using System.Windows.Threading;
 
 namespace A
 {
-    public class WHA : Grid, ISi533xDesignControl
+    public class OutputFreqsControl : Grid, ISi533xDesignControl
     {
-        public WHA()
+        public OutputFreqsControl()
         {
 
         }

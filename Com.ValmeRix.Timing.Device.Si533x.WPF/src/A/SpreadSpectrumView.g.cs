@@ -5,7 +5,7 @@ using System.Linq;
 namespace A {
     
     
-    internal class CEA : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    internal class SpreadSpectrumView : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
         
         private Com.ValmeRix.Timing.Device.Si533x.Data.Si533xDesign design;
 
@@ -44,7 +44,7 @@ namespace A {
         private bool _contentLoaded;
 
         
-        public CEA() {
+        public SpreadSpectrumView() {
             this.InitializeComponent();
         }
 
