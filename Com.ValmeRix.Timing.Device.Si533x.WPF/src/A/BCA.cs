@@ -30,14 +30,6 @@ namespace A
             Update_Caption();
         }
 
-        /// <summary>
-        /// The name the spread-spectrum view (SpreadSpectrumView) binds it by.
-        /// </summary>
-        public void XR(Si533xDesign design, int profile_index)
-        {
-            Bind(design, profile_index);
-        }
-
         private void Output_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "SS_NVM_Enabled")

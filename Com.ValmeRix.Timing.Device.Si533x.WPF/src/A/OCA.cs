@@ -21,14 +21,6 @@ namespace A
             Update_Status();
         }
 
-        /// <summary>
-        /// The name the spread-spectrum editor (RCA) binds it by.
-        /// </summary>
-        public void XR(Si533xClockOutputConfig output)
-        {
-            Bind(output);
-        }
-
         private void Output_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == "SS_Enabled")

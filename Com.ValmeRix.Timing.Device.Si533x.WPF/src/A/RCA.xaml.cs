@@ -36,7 +36,7 @@ namespace A
 			this.Profile.Add_PropertyChanged_Weak_Handler(Profile_PropertyChanged);
 			this.SwitchCheckEdit.Bind(this.output, nameof(this.output.SS_Enabled));
 			this.SpreadPercentagePpmEdit.Bind(this.output, nameof(this.output.SS_Spread_Percentage));
-			this.OffsetControl.XR(output);
+			this.OffsetControl.Bind(output);
 			this.SpreadPercentageUnit.Bind(this.output, nameof(this.output.SS_Spread_Percentage));
 			// Sets the initial layout, since no property change has fired yet for this output.
 			this.UpdateVisibility();
