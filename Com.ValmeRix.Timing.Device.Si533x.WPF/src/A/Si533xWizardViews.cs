@@ -176,7 +176,7 @@ namespace A
             var output = clock as Si533xClockOutputConfig;
             if (output == null)
                 return base.Row(design, clock);
-            var spread = new YCA();
+            var spread = new SpreadSpectrumPopup();
             spread.SetOutput(output, Profile);
             return new FrameworkElement[] { spread };
         }

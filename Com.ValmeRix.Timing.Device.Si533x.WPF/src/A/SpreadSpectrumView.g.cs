@@ -13,7 +13,7 @@ namespace A {
 
         internal Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox inputGroupBox;
 
-        internal A.BCA clockInput;
+        internal A.SpreadSpectrumOutputsPopup clockInput;
 
         internal Com.ValmeRix.Timing.WPF.Controls.SpinEditControl profileSpinEdit;
 
@@ -113,7 +113,7 @@ namespace A {
                 this.inputGroupBox = ((Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox)(target));
                 return;
             case 3:
-                this.clockInput = ((A.BCA)(target));
+                this.clockInput = ((A.SpreadSpectrumOutputsPopup)(target));
                 return;
             case 4:
                 this.profileSpinEdit = ((Com.ValmeRix.Timing.WPF.Controls.SpinEditControl)(target));

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 
 namespace A
 {
-	internal partial class RCA : UserControl
+	internal partial class SpreadSpectrumEditControl : UserControl
 	{
 		/// <summary>
 		/// Output whose spread-spectrum settings this popup edits; set by SetOutput before any
@@ -18,7 +18,7 @@ namespace A
 
 		// Constructor
 
-		public RCA()
+		public SpreadSpectrumEditControl()
 		{
 			InitializeComponent();
 		}
@@ -93,7 +93,7 @@ namespace A
 	}
 
 	[SuppressMessage("Design", "CA1001:Types that own disposable fields should be disposable", Justification = "<Pending>")]
-	internal class YCA : Com.ValmeRix.Timing.WPF.Controls.PopupEditControlWithManager<RCA>
+	internal class SpreadSpectrumPopup : Com.ValmeRix.Timing.WPF.Controls.PopupEditControlWithManager<SpreadSpectrumEditControl>
 	{
 		private int ProfileIndex;
 		private Si533xProfile Profile;
@@ -101,7 +101,7 @@ namespace A
 
 		// Constructor
 
-		public YCA()
+		public SpreadSpectrumPopup()
 		{
 			this.Manager.BeforePopup += this.Manager_BeforePopup;
 		}

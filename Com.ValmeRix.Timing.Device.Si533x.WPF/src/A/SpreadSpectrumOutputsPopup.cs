@@ -8,12 +8,12 @@ namespace A
     /// <summary>
     /// Popup summarising which drivers have spread spectrum stored.
     /// </summary>
-    internal class BCA : PopupEditControlWithManager<GCA>
+    internal class SpreadSpectrumOutputsPopup : PopupEditControlWithManager<SpreadSpectrumOutputsControl>
     {
         private Si533xDesign Design;
         private int Profile_Index;
 
-        public BCA()
+        public SpreadSpectrumOutputsPopup()
         {
             // The popup contents are bound lazily, just before each opening, with the current
             // design and profile.

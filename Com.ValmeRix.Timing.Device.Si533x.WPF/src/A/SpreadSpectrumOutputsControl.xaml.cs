@@ -10,12 +10,12 @@ using Com.ValmeRix.Timing.WPF.Controls;
 
 namespace A
 {
-    internal partial class GCA : UserControl
+    internal partial class SpreadSpectrumOutputsControl : UserControl
     {
         private Si533xDesign Design;
         private Si533xProfile Profile;
 
-        public GCA()
+        public SpreadSpectrumOutputsControl()
         {
             InitializeComponent();
         }

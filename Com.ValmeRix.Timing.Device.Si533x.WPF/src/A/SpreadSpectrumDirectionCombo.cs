@@ -8,7 +8,7 @@ namespace A
     /// <summary>
     /// Spread-spectrum direction picker, editable only while spread spectrum is on for its output.
     /// </summary>
-    internal class OCA : ComboEditControl<Si533xSpreadSpectrumDirection>
+    internal class SpreadSpectrumDirectionCombo : ComboEditControl<Si533xSpreadSpectrumDirection>
     {
         private Si533xClockOutputConfig Output;
 
