@@ -11,7 +11,7 @@ namespace A
     /// <summary>
     /// 输出 时钟 配置 界面
     /// </summary>
-    internal partial class OutputClockPanel : UserControl, MJA, IBindClock<Si533xDesign>
+    internal partial class OutputClockPanel : UserControl, IOutputClockEditor, IBindClock<Si533xDesign>
     {
         /// <summary>
         /// 输出 配置

@@ -138,7 +138,7 @@ namespace A
             var mode = new LHA();
             mode.Bind(clock);
             yield return mode;
-            var divider = new FHA();
+            var divider = new DividerChoicePopup();
             divider.Bind(design, clock.Name);
             yield return divider;
         }

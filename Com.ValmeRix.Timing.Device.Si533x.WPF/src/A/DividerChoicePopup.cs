@@ -9,12 +9,12 @@ using System.Linq;
 
 namespace A
 {
-    public class FHA : PopupEditControlWithManager<AHA>, MJA, IBindClock<Si533xDesign>
+    public class DividerChoicePopup : PopupEditControlWithManager<DividerChoiceControl>, IOutputClockEditor, IBindClock<Si533xDesign>
     {
         private Si533xClockOutputConfig[] Outputs;
         private Si533xDesign Bound_Design;
 
-        public FHA()
+        public DividerChoicePopup()
         {
             Manager.BeforePopup += Manager_BeforePopup;
         }

@@ -7,12 +7,12 @@ using System.Windows;
 
 namespace A
 {
-    public partial class AHA : System.Windows.Controls.UserControl
+    public partial class DividerChoiceControl : System.Windows.Controls.UserControl
     {
         Si533xClockOutputConfig[] Outputs;
         RadioButtonWithTextWrap[] Dividers;
 
-        public AHA()
+        public DividerChoiceControl()
         {
             InitializeComponent();
 
