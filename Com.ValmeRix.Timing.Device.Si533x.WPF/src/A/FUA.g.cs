@@ -13,11 +13,11 @@ namespace A {
 		}
 
 		public RegulatorSummaryControl(Si533xAPI api) : this() {
-			Regulator_1.UQ(api);
-			Regulator_2.UQ(api);
-			Regulator_3.UQ(api);
-			Regulator_4.UQ(api);
-			Regulator_5.UQ(api);
+			Regulator_1.Setup(api);
+			Regulator_2.Setup(api);
+			Regulator_3.Setup(api);
+			Regulator_4.Setup(api);
+			Regulator_5.Setup(api);
 		}
 
 		private async void Button_Read_All_Click(object sender, RoutedEventArgs e) {
@@ -26,11 +26,11 @@ namespace A {
 
 		public async Task Read_All() {
 			try {
-				RegulatorMeasurement registrarDeco = await Regulator_1.HS(false);
-				RegulatorMeasurement registrarTel = await Regulator_2.HS(false);
-				RegulatorMeasurement registrarSD = await Regulator_3.HS(false);
-				RegulatorMeasurement registrarSL = await Regulator_4.HS(false);
-				RegulatorMeasurement registrarCLK = await Regulator_5.HS(false);
+				RegulatorMeasurement registrarDeco = await Regulator_1.Update_Measurement(false);
+				RegulatorMeasurement registrarTel = await Regulator_2.Update_Measurement(false);
+				RegulatorMeasurement registrarSD = await Regulator_3.Update_Measurement(false);
+				RegulatorMeasurement registrarSL = await Regulator_4.Update_Measurement(false);
+				RegulatorMeasurement registrarCLK = await Regulator_5.Update_Measurement(false);
 				double singleCurrentA = registrarDeco.Current + registrarTel.Current + registrarSD.Current + registrarSL.Current + registrarCLK.Current;
 				double singlePowerW = registrarDeco.Power + registrarTel.Power + registrarSD.Power + registrarSL.Power + registrarCLK.Power;
 				Label_Total_Current.Value_Double = singleCurrentA;
