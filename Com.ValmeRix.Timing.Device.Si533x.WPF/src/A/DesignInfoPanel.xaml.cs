@@ -23,7 +23,7 @@ namespace A
         public void Show_Design(Si533xDesign design)
         {
             // Root_Grid is handed over whole, with both the info and note groups inside it.
-            VJA.AZ(design, Root_Grid);
+            Com.ValmeRix.Timing.Device.WPF.Misc.TimingUIUtils.Bind_Clock_Controls(design, Root_Grid);
         }
     }
 }

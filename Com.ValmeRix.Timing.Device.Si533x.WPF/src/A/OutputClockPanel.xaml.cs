@@ -76,7 +76,7 @@ namespace A
 
             /// 驱动
 
-            Drive_Combo.XR(Output);
+            Drive_Combo.Bind(Output);
 
             /// 格式
 
@@ -85,7 +85,7 @@ namespace A
 
 
             /// 模式        
-            Mode_Panel.XR(output);
+            Mode_Panel.Bind_Output(output);
 
 
             /// 禁用 输出状态

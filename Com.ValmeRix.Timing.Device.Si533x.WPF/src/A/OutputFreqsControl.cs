@@ -34,7 +34,7 @@ namespace A
                             break;
                         case PartID.Si5339:
                         case PartID.Si5311:
-                            control = new CHA();
+                            control = new Si533xOutputClocksView();
                             break;
                         default:
                             // Unlisted parts throw NotSupportedException and no child is added.

@@ -59,7 +59,7 @@ namespace A {
                     switch(design.Part_ID) {
                         case PartID.Si5338D:
                         case PartID.Si5338F: {
-                                this.profileView = new GMA();
+                                this.profileView = new Si533xInputClocksView();
                                 break;
                             }
                         case PartID.Si5339B:
@@ -70,7 +70,7 @@ namespace A {
                                 break;
                             }
                         case PartID.Si5340: {
-                                this.profileView = new OMA();
+                                this.profileView = new Si533xInputClocksView();
                                 break;
                             }
                         default:

@@ -32,7 +32,7 @@ namespace A
 
 		public void SetOutput(Si533xClockOutputConfig output)
 		{
-			this.ClockNameControl.XR(output);
+			this.ClockNameControl.Bind(output);
 			this.FormatControl.LZ(output, false);
 			this.InputPermissionControl.SetOutput(output);
 			this.SlewRateControl.Bind(output, nameof(Si533xClockOutputConfig.Slew_Rate));

@@ -14,28 +14,6 @@ namespace A
     // (each page shows one and binds it to the current design).
 
     /// <summary>
-    /// Binds the clock controls inside a panel (each names its clock in its Tag) to the design.
-    /// </summary>
-    internal static class VJA
-    {
-        internal static void AZ(Si533xDesign design, Panel panel)
-        {
-            TimingUIUtils.Bind_Clock_Controls(design, panel);
-        }
-    }
-
-    /// <summary>
-    /// The name of an output clock, first column of the output panels.
-    /// </summary>
-    internal class ZCA : ClockNameControl
-    {
-        public void XR(Si533xClockOutputConfig output)
-        {
-            Bind(output);
-        }
-    }
-
-    /// <summary>
     /// The format of an output clock, following its changes.
     /// </summary>
     internal class NHA : Label
@@ -63,17 +41,6 @@ namespace A
         {
             var format = Output.Format;
             Content = format == null ? string.Empty : (Short ? format.Mode_String_Short : format.Mode_String) + " " + format.IO_Voltage + " V";
-        }
-    }
-
-    /// <summary>
-    /// The mode of an output clock (its output mode and voltage panel).
-    /// </summary>
-    internal class UCA : OutputModeVoltagePanel
-    {
-        public void XR(Si533xClockOutputConfig output)
-        {
-            Bind_Output(output);
         }
     }
 
@@ -145,20 +112,6 @@ namespace A
     }
 
     /// <summary>
-    /// The inputs page of Si5338D/F.
-    /// </summary>
-    internal class GMA : Si533xInputClocksView
-    {
-    }
-
-    /// <summary>
-    /// The inputs page of Si5340.
-    /// </summary>
-    internal class OMA : Si533xInputClocksView
-    {
-    }
-
-    /// <summary>
     /// A profile's view (the profile pages, and the inputs page of Si5339B/C): the inputs, then each
     /// output's spread spectrum in that profile.
     /// </summary>
@@ -211,20 +164,6 @@ namespace A
     }
 
     /// <summary>
-    /// The output frequencies of Si5339 and Si5311.
-    /// </summary>
-    internal class CHA : Si533xOutputClocksView
-    {
-    }
-
-    /// <summary>
-    /// The design part of the output frequencies view of Si5338, Si5310 and Si5340 (BHA).
-    /// </summary>
-    internal class PHA : Si533xOutputClocksView
-    {
-    }
-
-    /// <summary>
     /// The configuration part of BHA: each output's format and spread spectrum (ICA).
     /// </summary>
     internal class ACA : StackPanel
@@ -255,17 +194,6 @@ namespace A
                 panel.Bind_Output(output);
                 Children.Add(panel);
             }
-        }
-    }
-
-    /// <summary>
-    /// The inputs of the supply page's diagram.
-    /// </summary>
-    internal class XCA : Si533xInputClocksView
-    {
-        public void OZ(Si533xDesign design)
-        {
-            VF(design);
         }
     }
 

@@ -9,7 +9,7 @@ namespace A {
 
         internal Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox diagramGroupBox;
 
-        internal A.XCA inputView;
+        internal A.Si533xInputClocksView inputView;
 
         internal A.NCA outputView;
 
@@ -22,7 +22,7 @@ namespace A {
         }
 
         public void GZ(Com.ValmeRix.Timing.Device.Si533x.Data.Si533xDesign design) {
-            this.inputView.OZ(design);
+            this.inputView.VF(design);
             this.outputView.IZ(design);
         }
         
@@ -54,7 +54,7 @@ namespace A {
                 this.diagramGroupBox = ((Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox)(target));
                 return;
             case 3:
-                this.inputView = ((A.XCA)(target));
+                this.inputView = ((A.Si533xInputClocksView)(target));
                 return;
             case 4:
                 this.outputView = ((A.NCA)(target));
