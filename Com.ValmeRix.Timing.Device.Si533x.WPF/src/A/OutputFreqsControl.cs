@@ -16,7 +16,7 @@ namespace A
         private ISi533xDesignControl control;
 
         /// <summary>
-        /// The panel is chosen once from the first design's Part_ID. Si5340 shares the BHA panel
+        /// The panel is chosen once from the first design's Part_ID. Si5340 shares the OutputFreqsView panel
         /// with Si5338 and Si5310 here.
         /// </summary>
         public void VF(Si533xDesign design)
@@ -30,7 +30,7 @@ namespace A
                         case PartID.Si5338:
                         case PartID.Si5310:
                         case PartID.Si5340:
-                            control = new BHA();
+                            control = new OutputFreqsView();
                             break;
                         case PartID.Si5339:
                         case PartID.Si5311:

@@ -62,7 +62,7 @@ namespace A {
         public void FZ(Si533xDesign design, int profile) {
             using (DispatcherProcessingDisabled disabled = this.Dispatcher.DisableProcessing()) {
                 if (this.profileView == null) {
-                    AMA view = new AMA() {
+                    Si533xProfileView view = new Si533xProfileView() {
                         First_Bind = First_Bind,
                         Profile = profile
                     };

@@ -16,13 +16,13 @@ namespace A
     /// <summary>
     /// The format of an output clock, following its changes.
     /// </summary>
-    internal class NHA : Label
+    internal class Si533xOutputFormatLabel : Label
     {
         private Si533xClockOutputConfig Output;
         private bool Short;
 
         /// <summary>
-        /// with_spread: the row also shows the spread-spectrum setting (ICA), so the mode takes its short name.
+        /// with_spread: the row also shows the spread-spectrum setting (OutputSpreadSpectrumPanel), so the mode takes its short name.
         /// </summary>
         public void LZ(Si533xClockOutputConfig output, bool with_spread)
         {
@@ -102,7 +102,7 @@ namespace A
 
         protected override IEnumerable<FrameworkElement> Row(Si533xDesign design, ClockConfig clock)
         {
-            var mode = new LHA();
+            var mode = new Si533xOutputConfigModeControl();
             mode.Bind(clock);
             yield return mode;
             var divider = new DividerChoicePopup();
@@ -115,7 +115,7 @@ namespace A
     /// A profile's view (the profile pages, and the inputs page of Si5339B/C): the inputs, then each
     /// output's spread spectrum in that profile.
     /// </summary>
-    internal class AMA : Si533xInputClocksView
+    internal class Si533xProfileView : Si533xInputClocksView
     {
         public int Profile { get; set; }
 
@@ -138,7 +138,7 @@ namespace A
     /// <summary>
     /// The universal pins of Si5338 and Si5310: each pin's function.
     /// </summary>
-    internal class IHA : StackPanel, ISi533xDesignControl
+    internal class Si533xUniversalPinsView : StackPanel, ISi533xDesignControl
     {
         public void VF(Si533xDesign design)
         {
@@ -158,22 +158,22 @@ namespace A
     /// <summary>
     /// The universal pins of Si5339 and Si5311.
     /// </summary>
-    internal class JHA : IHA
+    internal class Si5339UniversalPinsView : Si533xUniversalPinsView
     {
         public bool First_Bind { get; set; }
     }
 
     /// <summary>
-    /// The configuration part of BHA: each output's format and spread spectrum (ICA).
+    /// The configuration part of OutputFreqsView: each output's format and spread spectrum (OutputSpreadSpectrumPanel).
     /// </summary>
-    internal class ACA : StackPanel
+    internal class Si533xOutputConfigsView : StackPanel
     {
         public void OZ(Si533xDesign design)
         {
             Children.Clear();
             foreach (var output in design.Config.Outputs)
             {
-                var panel = new ICA();
+                var panel = new OutputSpreadSpectrumPanel();
                 panel.SetOutput(output);
                 Children.Add(panel);
             }
@@ -183,7 +183,7 @@ namespace A
     /// <summary>
     /// The output driver page's view: a driver panel (drive, format, mode, disabled state) per output.
     /// </summary>
-    internal class JCA : StackPanel
+    internal class Si533xOutputDriversView : StackPanel
     {
         public void SZ(Si533xDesign design)
         {
@@ -198,16 +198,16 @@ namespace A
     }
 
     /// <summary>
-    /// The outputs of the supply page's diagram: each output's format and slew rate (QCA).
+    /// The outputs of the supply page's diagram: each output's format and slew rate (SupplyOutputPanel).
     /// </summary>
-    internal class NCA : StackPanel
+    internal class Si533xSupplyOutputsView : StackPanel
     {
         public void IZ(Si533xDesign design)
         {
             Children.Clear();
             foreach (var output in design.Config.Outputs)
             {
-                var panel = new QCA();
+                var panel = new SupplyOutputPanel();
                 panel.SetOutput(output);
                 Children.Add(panel);
             }

@@ -11,7 +11,7 @@ namespace A {
 
         internal A.Si533xInputClocksView inputView;
 
-        internal A.NCA outputView;
+        internal A.Si533xSupplyOutputsView outputView;
 
         internal Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox notesGroupBox;
 
@@ -57,7 +57,7 @@ namespace A {
                 this.inputView = ((A.Si533xInputClocksView)(target));
                 return;
             case 4:
-                this.outputView = ((A.NCA)(target));
+                this.outputView = ((A.Si533xSupplyOutputsView)(target));
                 return;
             case 5:
                 this.notesGroupBox = ((Com.ValmeRix.Timing.WPF.Controls.CustomGroupBox)(target));

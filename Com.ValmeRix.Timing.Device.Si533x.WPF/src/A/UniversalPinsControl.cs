@@ -37,13 +37,13 @@ namespace A
                     {
                         case PartID.Si5338:
                         case PartID.Si5310:
-                            control = new IHA();
+                            control = new Si533xUniversalPinsView();
                             break;
                         case PartID.Si5339:
                         case PartID.Si5311:
                             // First_Bind is copied only when the panel is created; later changes
                             // do not reach it.
-                            control = new JHA()
+                            control = new Si5339UniversalPinsView()
                             {
                                 First_Bind = First_Bind
                             };

@@ -469,7 +469,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
         }
 
         /// <summary>
-        /// The output's slew rate, as the supply page's output panel (QCA) edits it; kept under its own key.
+        /// The output's slew rate, as the supply page's output panel (SupplyOutputPanel) edits it; kept under its own key.
         /// </summary>
         public static string Slew_Rate_Key = ":Slew_Rate";
         public double Slew_Rate { get { return SLZ<double>(Slew_Rate_Key); } set { TLZ(Slew_Rate_Key, value); } }

@@ -2,9 +2,9 @@ using Com.ValmeRix.Timing.Device.Si533x.Data;
 
 namespace A
 {
-    public partial class BHA : System.Windows.Controls.UserControl, ISi533xDesignControl
+    public partial class OutputFreqsView : System.Windows.Controls.UserControl, ISi533xDesignControl
     {
-        public BHA()
+        public OutputFreqsView()
         {
             InitializeComponent();
         }

@@ -18,7 +18,7 @@ namespace A {
     /// <summary>
     /// Chooses the profile view type from the design's part ID and binds the design to it.
     /// </summary>
-    public class PEA : Grid, ISi533xDesignControl {
+    public class InputClocksControl : Grid, ISi533xDesignControl {
         #region members
 
         private bool firstBind;
@@ -45,7 +45,7 @@ namespace A {
         /// <summary>
         /// Constructor
         /// </summary>
-        public PEA() {
+        public InputClocksControl() {
 
         }
 
@@ -64,7 +64,7 @@ namespace A {
                             }
                         case PartID.Si5339B:
                         case PartID.Si5339C: {
-                                this.profileView = new AMA() {
+                                this.profileView = new Si533xProfileView() {
                                     First_Bind = First_Bind,
                                 };
                                 break;

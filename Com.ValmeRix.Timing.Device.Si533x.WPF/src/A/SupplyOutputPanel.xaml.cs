@@ -6,13 +6,13 @@ using System.Windows.Controls;
 
 namespace A
 {
-	internal partial class QCA : UserControl, IBindClock<Si533xDesign>
+	internal partial class SupplyOutputPanel : UserControl, IBindClock<Si533xDesign>
 	{
 		private Si533xClockOutputConfig output;
 
 		// Constructor
 
-		public QCA()
+		public SupplyOutputPanel()
 		{
 			InitializeComponent();
 		}
@@ -21,7 +21,7 @@ namespace A
 
 		public void Bind(Si533xDesign design, string clock_name)
 		{
-			// A missing clock name is an error here, unlike TCA.Bind, which returns silently.
+			// A missing clock name is an error here, unlike PhaseOffsetEditControl.Bind, which returns silently.
 			var output = design.Config.Outputs[clock_name] ?? throw new InvalidOperationException(clock_name + " was not found");
 			SetOutput(output);
 		}
@@ -65,13 +65,13 @@ namespace A
 		}
 	}
 
-	internal partial class TCA : UserControl, IBindClock<Si533xDesign>
+	internal partial class PhaseOffsetEditControl : UserControl, IBindClock<Si533xDesign>
 	{
 		private Si533xClockOutputConfig output;
 
 		// Constructor
 
-		public TCA()
+		public PhaseOffsetEditControl()
 		{
 			this.InitializeComponent();
 		}
@@ -104,13 +104,13 @@ namespace A
 	}
 
 	[System.Diagnostics.CodeAnalysis.SuppressMessage("Design", "CA1001:Types that own disposable fields should be disposable", Justification = "<Pending>")]
-	internal class SCA : Com.ValmeRix.Timing.WPF.Controls.PopupEditControlWithManager<TCA>
+	internal class PhaseOffsetPopup : Com.ValmeRix.Timing.WPF.Controls.PopupEditControlWithManager<PhaseOffsetEditControl>
 	{
 		private Si533xClockOutputConfig output;
 
 		// Constructor
 
-		public SCA()
+		public PhaseOffsetPopup()
 		{
 			this.Manager.BeforePopup += this.Manager_BeforePopup;
 		}

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 
 namespace A
 {
-    public class LHA : ClockOutputConfigModeControl
+    public class Si533xOutputConfigModeControl : ClockOutputConfigModeControl
     {
-        public LHA()
+        public Si533xOutputConfigModeControl()
         {
         }
 

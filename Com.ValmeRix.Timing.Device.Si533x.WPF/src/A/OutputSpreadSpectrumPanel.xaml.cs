@@ -6,13 +6,13 @@ using System.Windows.Controls;
 
 namespace A
 {
-	internal partial class ICA : UserControl, IBindClock<Si533xDesign>
+	internal partial class OutputSpreadSpectrumPanel : UserControl, IBindClock<Si533xDesign>
 	{
 		private Si533xClockOutputConfig output;
 
 		// Constructor
 
-		public ICA()
+		public OutputSpreadSpectrumPanel()
 		{
 			this.InitializeComponent();
 		}
