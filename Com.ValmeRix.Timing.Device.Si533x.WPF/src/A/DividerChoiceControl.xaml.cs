@@ -34,7 +34,7 @@ namespace A
         /// Needs at least one output. The first output sets the checked state, but a change is
         /// written to every output passed.
         /// </summary>
-        public void DZ(params Si533xClockOutputConfig[] outputs)
+        public void Bind_Outputs(params Si533xClockOutputConfig[] outputs)
         {
             this.Outputs = outputs;
             var output = outputs[0];

@@ -26,15 +26,15 @@ namespace A
 
         public void Bind(Si533xDesign design, string clock_name)
         {
-            XR(design, clock_name);
+            Bind_Outputs(design, clock_name);
         }
 
-        public void XR(Si533xDesign design, params string[] names)
+        public void Bind_Outputs(Si533xDesign design, params string[] names)
         {
-            XR(design, design.Config.Outputs.Find_By_Names(names));
+            Bind_Outputs(design, design.Config.Outputs.Find_By_Names(names));
         }
 
-        public void XR(Si533xDesign design, params Si533xClockOutputConfig[] configs)
+        public void Bind_Outputs(Si533xDesign design, params Si533xClockOutputConfig[] configs)
         {
             Bound_Design = design;
 
@@ -65,7 +65,7 @@ namespace A
         /// </summary>
         private void Manager_BeforePopup(object sender, System.EventArgs e)
         {
-            Manager.Control.DZ(Outputs);
+            Manager.Control.Bind_Outputs(Outputs);
         }
 
         void Update_Caption()

@@ -49,7 +49,7 @@ namespace A {
 
         }
 
-        public void VF(Si533xDesign design) {
+        public void Bind_Design(Si533xDesign design) {
             using (DispatcherProcessingDisabled disabled = this.Dispatcher.DisableProcessing()) {
                 // The view type is fixed by the first design bound. A later design with a
                 // different part ID is still passed to that same view.
@@ -83,7 +83,7 @@ namespace A {
 
                 }
 
-                this.profileView.VF(design);
+                this.profileView.Bind_Design(design);
             }
         }
 

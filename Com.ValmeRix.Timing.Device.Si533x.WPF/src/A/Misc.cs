@@ -62,7 +62,7 @@ namespace A
       // First_Bind has to be set before the bind call so the control can tell a first visit from a
       // return visit.
       pinsControl.First_Bind = mode == WizardShowPageMode.FirstTime;
-      pinsControl.VF (Design);
+      pinsControl.Bind_Design (Design);
       Update_Next_Button();
     }
 
@@ -90,7 +90,7 @@ namespace A
     public override void Show (WizardShowPageMode mode)
     {
       base.Show (mode);
-      supplyControl.GZ (Design);
+      supplyControl.Bind_Design (Design);
       Update_Next_Button();
     }
 
@@ -114,7 +114,7 @@ namespace A
     {
       base.Show (mode);
       inputsControl.First_Bind = mode == WizardShowPageMode.FirstTime;
-      inputsControl.VF (Design);
+      inputsControl.Bind_Design (Design);
       Update_Next_Button();
     }
 
@@ -137,7 +137,7 @@ namespace A
     public override void Show (WizardShowPageMode mode)
     {
       base.Show (mode);
-      freqsControl.VF (Design);
+      freqsControl.Bind_Design (Design);
       // A handler is added on every Show. Leaving_Page must remove it, or repeat visits stack
       // handlers and each change updates the button several times.
       Config.PropertyChanged += Config_PropertyChanged;
@@ -188,7 +188,7 @@ namespace A
       // The Next state is evaluated once on Show. Nothing here tracks later changes, so edits on
       // this page do not re-enable or disable it.
       Wizard.Set_Button_Enable (WizardButtonID.Next, Config.Outputs.Is_Freqs_Valid);
-      driverControl.SZ (Design);
+      driverControl.Bind_Design (Design);
     }
   };
   //------------------------------------------------------------------------------------------------------
@@ -205,7 +205,7 @@ namespace A
       base.Show (mode);
       // As on the driver page, the Next state is set once per Show and does not follow edits.
       Wizard.Set_Button_Enable (WizardButtonID.Next, Config.Outputs.Is_Freqs_Valid);
-      offsetControl.SZ (Design);
+      offsetControl.Bind_Design (Design);
     }
   };
   //------------------------------------------------------------------------------------------------------
@@ -233,7 +233,7 @@ namespace A
       Wizard.Set_Button_Enable (WizardButtonID.Next, true);
       // First_Bind is set before binding so the control sees first-visit state for this profile.
       profileControl.First_Bind = mode == WizardShowPageMode.FirstTime;
-      profileControl.FZ (Design, profile);
+      profileControl.Bind_Design (Design, profile);
     }
   };
   //------------------------------------------------------------------------------------------------------

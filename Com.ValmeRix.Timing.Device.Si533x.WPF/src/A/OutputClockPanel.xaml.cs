@@ -81,7 +81,7 @@ namespace A
             /// 格式
 
 
-            Format_Panel.LZ(output, false);
+            Format_Panel.Bind_Output(output, false);
 
 
             /// 模式        

@@ -19,7 +19,7 @@ namespace A
         /// The panel is chosen once from the first design's Part_ID. Si5340 shares the OutputFreqsView panel
         /// with Si5338 and Si5310 here.
         /// </summary>
-        public void VF(Si533xDesign design)
+        public void Bind_Design(Si533xDesign design)
         {
             using (this.Dispatcher.DisableProcessing())
             {
@@ -44,7 +44,7 @@ namespace A
                     int z = Children.Add((Control)control);
                 }
 
-                control.VF(design);
+                control.Bind_Design(design);
             }
         }
     }

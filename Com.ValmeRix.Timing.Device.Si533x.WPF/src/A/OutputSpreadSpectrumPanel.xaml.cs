@@ -35,7 +35,7 @@ namespace A
 			this.output = output;
 			// The label is set once from User_Name and does not follow later renames.
 			this.ClockLabel.Content = this.output.User_Name;
-			this.FormatControl.LZ(output, true);
+			this.FormatControl.Bind_Output(output, true);
 			// Spread-spectrum settings on this panel always use the first profile.
 			this.SpreadSpectrumControl.SetOutput(output, 0);
 		}

@@ -59,7 +59,7 @@ namespace A {
         /// one later has no effect. Dispatcher processing is disabled so layout and rendering wait
         /// until binding finishes.
         /// </summary>
-        public void FZ(Si533xDesign design, int profile) {
+        public void Bind_Design(Si533xDesign design, int profile) {
             using (DispatcherProcessingDisabled disabled = this.Dispatcher.DisableProcessing()) {
                 if (this.profileView == null) {
                     Si533xProfileView view = new Si533xProfileView() {
@@ -71,7 +71,7 @@ namespace A {
                     int num = this.Children.Add(view);
                 }
 
-                this.profileView.VF(design);
+                this.profileView.Bind_Design(design);
             }
         }
         #endregion

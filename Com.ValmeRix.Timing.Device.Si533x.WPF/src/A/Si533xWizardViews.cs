@@ -24,7 +24,7 @@ namespace A
         /// <summary>
         /// with_spread: the row also shows the spread-spectrum setting (OutputSpreadSpectrumPanel), so the mode takes its short name.
         /// </summary>
-        public void LZ(Si533xClockOutputConfig output, bool with_spread)
+        public void Bind_Output(Si533xClockOutputConfig output, bool with_spread)
         {
             Output = output;
             Short = with_spread;
@@ -46,7 +46,7 @@ namespace A
 
     /// <summary>
     /// A view of one row per clock of the design: the clock's name, then the controls that the row
-    /// maker gives it. Each VF makes the rows again for the design given.
+    /// maker gives it. Each Bind_Design makes the rows again for the design given.
     /// </summary>
     public abstract class Si533xClockRowsView : StackPanel, ISi533xDesignControl
     {
@@ -54,7 +54,7 @@ namespace A
 
         protected abstract IEnumerable<FrameworkElement> Row(Si533xDesign design, ClockConfig clock);
 
-        public void VF(Si533xDesign design)
+        public void Bind_Design(Si533xDesign design)
         {
             Children.Clear();
             foreach (var clock in Clocks(design))
@@ -140,7 +140,7 @@ namespace A
     /// </summary>
     internal class Si533xUniversalPinsView : StackPanel, ISi533xDesignControl
     {
-        public void VF(Si533xDesign design)
+        public void Bind_Design(Si533xDesign design)
         {
             Children.Clear();
             foreach (var pin in design.Config.Misc.Pins)
@@ -168,7 +168,7 @@ namespace A
     /// </summary>
     internal class Si533xOutputConfigsView : StackPanel
     {
-        public void OZ(Si533xDesign design)
+        public void Bind_Design(Si533xDesign design)
         {
             Children.Clear();
             foreach (var output in design.Config.Outputs)
@@ -185,7 +185,7 @@ namespace A
     /// </summary>
     internal class Si533xOutputDriversView : StackPanel
     {
-        public void SZ(Si533xDesign design)
+        public void Bind_Design(Si533xDesign design)
         {
             Children.Clear();
             foreach (var output in design.Config.Outputs)
@@ -202,7 +202,7 @@ namespace A
     /// </summary>
     internal class Si533xSupplyOutputsView : StackPanel
     {
-        public void IZ(Si533xDesign design)
+        public void Bind_Design(Si533xDesign design)
         {
             Children.Clear();
             foreach (var output in design.Config.Outputs)

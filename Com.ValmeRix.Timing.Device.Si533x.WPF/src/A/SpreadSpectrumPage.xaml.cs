@@ -34,7 +34,7 @@ namespace A
 
             // The design view is refreshed after the base show, so it always reflects the current
             // design.
-            Design_View.MZ(Design);
+            Design_View.Bind_Design(Design);
 
         }
     }

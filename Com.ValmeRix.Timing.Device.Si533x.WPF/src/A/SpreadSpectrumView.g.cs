@@ -48,7 +48,7 @@ namespace A {
             this.InitializeComponent();
         }
 
-        public void MZ(Com.ValmeRix.Timing.Device.Si533x.Data.Si533xDesign design) {
+        public void Bind_Design(Com.ValmeRix.Timing.Device.Si533x.Data.Si533xDesign design) {
             Com.ValmeRix.Timing.Device.WPF.Misc.TimingUIUtils.Bind_Clock_Controls(design, layoutRoot);
             this.design = design;
             partIdRun.Text = partIdRun.Text.Replace(QUA.ZZ(1893), ((Com.ValmeRix.Timing.Device.Data.SingleDeviceDesign<Com.ValmeRix.Timing.Device.Si533x.Misc.Si533xPartFamilyService, Com.ValmeRix.Timing.Device.Si533x.Data.Si533xDesign, Com.ValmeRix.Timing.Device.Si533x.Data.Si533xConfig, Com.ValmeRix.Timing.Device.Si533x.Data.Si533xDesignMeta, Com.ValmeRix.Timing.Device.Si533x.IO.Si533xRegisterMap, Com.ValmeRix.Timing.Device.Si533x.Misc.Si533xRegmapRevision, Com.ValmeRix.Timing.Device.Si533x.Misc.Si533xDeviceRevision, Com.ValmeRix.Timing.Device.Si533x.IO.Si533xField, Com.ValmeRix.Timing.Device.Si533x.Misc.Si533xPart, Com.ValmeRix.Timing.Device.Si533x.IO.Si533xRegmapSetting, Com.ValmeRix.Timing.Device.Si533x.IO.Si533xRegmapRegister>)(design)).Part_ID.ToString());

@@ -33,7 +33,7 @@ namespace A
 		public void SetOutput(Si533xClockOutputConfig output)
 		{
 			this.ClockNameControl.Bind(output);
-			this.FormatControl.LZ(output, false);
+			this.FormatControl.Bind_Output(output, false);
 			this.InputPermissionControl.SetOutput(output);
 			this.SlewRateControl.Bind(output, nameof(Si533xClockOutputConfig.Slew_Rate));
 

@@ -21,9 +21,9 @@ namespace A {
             this.InitializeComponent();
         }
 
-        public void GZ(Com.ValmeRix.Timing.Device.Si533x.Data.Si533xDesign design) {
-            this.inputView.VF(design);
-            this.outputView.IZ(design);
+        public void Bind_Design(Com.ValmeRix.Timing.Device.Si533x.Data.Si533xDesign design) {
+            this.inputView.Bind_Design(design);
+            this.outputView.Bind_Design(design);
         }
         
         [System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -61,7 +61,7 @@ namespace A
         /// <summary>
         /// Page controls call this with the current design each time their page is shown.
         /// </summary>
-        void VF (Si533xDesign design);
+        void Bind_Design (Si533xDesign design);
     };
 
     //------------------------------------------------------------------------------------------------------

@@ -26,7 +26,7 @@ namespace A
         /// Only the first call picks the panel, by that design's Part_ID; later calls reuse it and
         /// just rebind, whatever their part.
         /// </summary>
-        public void VF(Si533xDesign design)
+        public void Bind_Design(Si533xDesign design)
         {
             // Dispatcher processing stays suspended while the child is created, added and bound.
             using (this.Dispatcher.DisableProcessing())
@@ -56,7 +56,7 @@ namespace A
                     Children.Add((Control)control);
                 }
 
-                control.VF(design);
+                control.Bind_Design(design);
             }
         }
     }

@@ -96,8 +96,8 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF
 
         public void Bind(Si533xDesign design)
         {
-            Inputs.VF(design);
-            Outputs.VF(design);
+            Inputs.Bind_Design(design);
+            Outputs.Bind_Design(design);
         }
     }
 
