@@ -8,9 +8,9 @@ namespace A
     /// <summary>
     /// Panel shown only while zero-delay mode is on in the first profile; it never takes input.
     /// </summary>
-    internal class FCA : GHA
+    internal class ZdmClockFrequencyControl : Si533xClockFrequencyControl
     {
-        public FCA()
+        public ZdmClockFrequencyControl()
         {
             // The panel is read-only, so it stays disabled for its whole lifetime.
             IsEnabled = false;
@@ -22,7 +22,7 @@ namespace A
 
         #endregion
 
-        #region GHA implementation
+        #region Si533xClockFrequencyControl implementation
 
         public override void Bind(ISingleDeviceDesign design, IClock clock)
         {

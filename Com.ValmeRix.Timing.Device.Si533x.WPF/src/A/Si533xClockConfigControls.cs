@@ -6,16 +6,16 @@ namespace A
     /// <summary>
     /// Both classes add no members to their base controls.
     /// </summary>
-    public class OHA : ClockInputConfigModeControl
+    public class Si533xClockInputConfigModeControl : ClockInputConfigModeControl
     {
-        public OHA()
+        public Si533xClockInputConfigModeControl()
         {
         }
     }
 
-    internal class GHA : ClockFrequencyControl
+    internal class Si533xClockFrequencyControl : ClockFrequencyControl
     {
-        public GHA()
+        public Si533xClockFrequencyControl()
         {
         }
     }

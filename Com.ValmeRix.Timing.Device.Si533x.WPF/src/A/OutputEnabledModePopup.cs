@@ -12,9 +12,9 @@ namespace A
     /// <summary>
     /// Picks which of a driver's two pins carry the clock; labels name the concrete pin numbers.
     /// </summary>
-    internal class LCA : EnumRadioPopupEditControl2<Si533xClockOutputEnabledMode>, IBindClock
+    internal class OutputEnabledModePopup : EnumRadioPopupEditControl2<Si533xClockOutputEnabledMode>, IBindClock
     {
-        public LCA()
+        public OutputEnabledModePopup()
         {
             Popup_Width = 300;
         }
