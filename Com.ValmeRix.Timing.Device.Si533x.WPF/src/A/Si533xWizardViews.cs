@@ -10,8 +10,7 @@ using Com.ValmeRix.Timing.Device.WPF.Misc;
 
 namespace A
 {
-    // The views of the Si533x wizard pages that the page files name by their short names
-    // (each page shows one and binds it to the current design).
+    // The views of the Si533x wizard pages (each page shows one and binds it to the current design).
 
     /// <summary>
     /// The format of an output clock, following its changes.
