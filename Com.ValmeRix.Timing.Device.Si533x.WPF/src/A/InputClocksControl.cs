@@ -79,7 +79,7 @@ namespace A {
 
                     // The view is added as a child only once, inside the null check, so repeated
                     // calls never stack views.
-                    int num = this.Children.Add((UIElement)this.profileView);
+                    this.Children.Add((UIElement)this.profileView);
 
                 }
 

@@ -41,7 +41,7 @@ namespace A
                             throw new NotSupportedException();
                     }
 
-                    int z = Children.Add((Control)control);
+                    Children.Add((Control)control);
                 }
 
                 control.Bind_Design(design);

@@ -68,7 +68,7 @@ namespace A {
                     };
 
                     this.profileView = view;
-                    int num = this.Children.Add(view);
+                    this.Children.Add(view);
                 }
 
                 this.profileView.Bind_Design(design);
