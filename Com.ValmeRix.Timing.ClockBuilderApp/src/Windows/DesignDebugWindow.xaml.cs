@@ -29,7 +29,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
         public DesignDebugWindow(Device.WPF.CBPro.IPartWizardEngine wizard)
         {
             InitializeComponent();
-            WZ = wizard;           
+            Wizard = wizard;           
 
             // In some cases, it may be desireable to have the checks and the exported text run on a "delay"
             // so that they don't run so frequently, esp. when the design is reloaded - which fires a lot of 
@@ -54,7 +54,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
             TimingAPI.ProtectedFeatureEnableChanged += TimingAPI_ProtectedFeatureEnableChanged;
 
             // Use SyncContext capture here
-            DCE = new TimedProcessingDelayed(typeof(DesignDebugWindow).ToString() + "DCE", TimedProcessingDelayed.DurationFilter.Throttle, false, System.Threading.SynchronizationContext.Current);            
+            Delayed_Check_Timer = new TimedProcessingDelayed(typeof(DesignDebugWindow).ToString() + "DCE", TimedProcessingDelayed.DurationFilter.Throttle, false, System.Threading.SynchronizationContext.Current);            
 
             // Suppress script errors in the browser
             UIUtils.Supress_Script_Errors(Export_Browser.Browser, true);
@@ -102,13 +102,13 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
         }
 
         /// <summary>
-        /// Always read through WZ so the window follows whatever design the wizard currently holds.
+        /// Always read through Wizard so the window follows whatever design the wizard currently holds.
         /// </summary>
         private Device.Data.ISingleDeviceDesignWithPlan Design
         {
             get
             {
-                return WZ.Design_Common;
+                return Wizard.Design_Common;
             }
         }
 
@@ -186,9 +186,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
             }
 
             // The label update runs synchronously on the UI thread, while the heavier check is
-            // throttled to at most one run per 500 ms through DCE.
+            // throttled to at most one run per 500 ms through Delayed_Check_Timer.
             UIUtils.Run_On_UI_Thread_Sync(Export_Context_Changed);
-            DCE.Do(TimeSpan.FromMilliseconds(500.0), new Action(Delayed_Exportable_Content_Evaluator), null);
+            Delayed_Check_Timer.Do(TimeSpan.FromMilliseconds(500.0), new Action(Delayed_Exportable_Content_Evaluator), null);
         }
 
 
@@ -196,9 +196,9 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
         // Window closed
         private void DesignDebugWindow_Closed(object sender, EventArgs e)
         {
-            // DCE is disposed first so no delayed check fires after the handlers below are
+            // Delayed_Check_Timer is disposed first so no delayed check fires after the handlers below are
             // removed.
-            DCE.Dispose();
+            Delayed_Check_Timer.Dispose();
             Design.PropertyChanged -= new PropertyChangedEventHandler(Design_PropertyChanged);
 
             // TimingLogger and TimingAPI events are static, so without these removals they would
@@ -243,7 +243,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
         {
             Logger_Control.Clear();
             UIUtils.Cursor_Busy();
-            await WZ.Recalc_Freq_Plan();
+            await Wizard.Recalc_Freq_Plan();
             // Not in a finally block, so if the recalculation throws the cursor stays busy.
             UIUtils.Cursor_Normal();
         }
@@ -252,10 +252,10 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
 
         #region "Members"
 
-        readonly Device.WPF.CBPro.IPartWizardEngine WZ;
+        readonly Device.WPF.CBPro.IPartWizardEngine Wizard;
 
         // Time tracking
-        readonly Misc.TimedProcessingDelayed DCE;
+        readonly Misc.TimedProcessingDelayed Delayed_Check_Timer;
         string Last_Design_Export;
         /// <summary>
         /// Set after a failed check so the next good check redraws the diff even when its export
