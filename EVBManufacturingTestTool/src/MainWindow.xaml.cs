@@ -21,7 +21,6 @@ using Com.ValmeRix.Timing.USBXp;
 using Com.ValmeRix.Timing.WPF.Controls;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Windows;
-using Enums = Com.ValmeRix.Timing.Device.Misc.PartFamilyID;
 
 namespace EVBManufacturingTestTool.Windows
 {
@@ -203,7 +202,7 @@ namespace EVBManufacturingTestTool.Windows
 
 		void ComboEdit_Part_SelectedItemChanged(object sender, EventArgs e)
 		{
-			if (Opts.Part_Family == Enums.None) return;
+			if (Opts.Part_Family == PartFamilyID.None) return;
 
 			// Re-discover.
 			USBXpressDevice.Stop_Auto_Discover();
@@ -343,7 +342,7 @@ namespace EVBManufacturingTestTool.Windows
 			// Rebuild the list of tests.
 			UIUtils.Clear_Children(Panel_Tests);
 
-			if (Opts.Part_Family == Enums.None)
+			if (Opts.Part_Family == PartFamilyID.None)
 			{
 				TextBlock_Tests_Message.Text = "Please Select a Part Family";
 				return;
@@ -437,7 +436,7 @@ namespace EVBManufacturingTestTool.Windows
 			// Run is disabled unless at least one optional test is checked, a USB device is
 			// chosen, a family is set and no run is in progress. A family with only mandatory
 			// tests cannot be started.
-			if (chks.Select(chk => chk.Content).IsNullOrEmpty(false) || Opts.USB == null || Opts.Part_Family == Enums.None || _tests_running)
+			if (chks.Select(chk => chk.Content).IsNullOrEmpty(false) || Opts.USB == null || Opts.Part_Family == PartFamilyID.None || _tests_running)
 				Button_Run_Tests.IsEnabled = false;
 			else
 				Button_Run_Tests.IsEnabled = true;
@@ -451,7 +450,7 @@ namespace EVBManufacturingTestTool.Windows
 		{
 			switch (Opts.Part_Family)
 			{
-				case Enums.Si538x_4x:
+				case PartFamilyID.Si538x_4x:
 					if (hook)
 					{
 						Si538xPartFamilyEVBTests.LogMessage += EVBTests_Log_Message;
@@ -463,7 +462,7 @@ namespace EVBManufacturingTestTool.Windows
 						Si538xPartFamilyEVBTests.PromptMessage -= Test_Message_Prompt;
 					}
 					return;
-				case Enums.Si533x:
+				case PartFamilyID.Si533x:
 					if (hook)
 					{
 						Si5332PartFamilyEVBTests.LogMessage += EVBTests_Log_Message;
