@@ -582,7 +582,7 @@ namespace EVBManufacturingTestTool.Windows
 					Margin = new Thickness(5),
 					Content = API.Board_Label_Long,
 				};
-				var n = Panel_Group.Children.Add(btn);
+				Panel_Group.Children.Add(btn);
 				btn.Checked += RadioButton_EVB_Checked;
 				btn.IsChecked = Opts.API == API;
 			}
@@ -595,7 +595,7 @@ namespace EVBManufacturingTestTool.Windows
 					Content = USB.ToString(),
 				};
 
-				var n = Panel_Group.Children.Add(btn);
+				Panel_Group.Children.Add(btn);
 				btn.Checked += RadioButton_Unknown_EVB_Checked;
 				btn.IsChecked = Opts.USB == USB;
 			}

@@ -361,7 +361,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.EngineeringGUI
 				{
 					if (!ShownAlready)
 					{
-						var t = (V.Control as IRefreshableEVBControl).Refresh();
+						(V.Control as IRefreshableEVBControl).Refresh();
 						ShownAlready = true;
 					}
 				};

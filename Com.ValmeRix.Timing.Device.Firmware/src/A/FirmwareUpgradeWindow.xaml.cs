@@ -269,7 +269,7 @@ namespace A
         {
             // Throws if no board is selected or the ID is not a key of Board_ID_Table; the EEPROM button is
             // enabled only with a non-empty ID.
-            var j = Adapter_Local.Perform_Board_Ini(Adapter_Local.Board_ID_Table[Controller_Data.EEPROM_Board_ID], 0);
+            Adapter_Local.Perform_Board_Ini(Adapter_Local.Board_ID_Table[Controller_Data.EEPROM_Board_ID], 0);
         }
 
         private void Clone_Firmware()

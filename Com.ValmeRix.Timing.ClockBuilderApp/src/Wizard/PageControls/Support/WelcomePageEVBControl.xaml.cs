@@ -169,7 +169,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Wizard.PageControls.Support
                     // earlier design steps are reset first.
                     var z = new CBWizardBridgeForOnlyOpenTheGUI((PartWizardWindow)_wizard.Host_Window);
                     var wizardOption = new PartWizardEngineOptions(string.Empty, WizardDesignMode.EVB);
-                    var k = PartFamilyUIServices.Create_Wizard(_wizard.Wizard_Control, design, z, wizardOption, true);//We have the engine do it.
+                    PartFamilyUIServices.Create_Wizard(_wizard.Wizard_Control, design, z, wizardOption, true);//We have the engine do it.
                 }
             }
             catch (Exception ex)
