@@ -22,15 +22,6 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Common
         }
     }
 
-    /// <summary>The app's log (App_Logger) under the short name the design debugger and the PTP stack GUI give it.</summary>
-    public static class msg
-    {
-        public static void Error(Exception ex, string format, params object[] args)
-        {
-            App_Logger.Error(ex, format, args);
-        }
-    }
-
     /// <summary>
     /// The dashboard's checks of states that should not happen: Assert logs the state as an error,
     /// Catch an exception that the caller carries on after.

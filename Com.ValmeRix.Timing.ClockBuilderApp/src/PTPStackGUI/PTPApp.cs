@@ -121,7 +121,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI
                 }
                 catch (Exception ex)
                 {
-                    msg.Error(ex, "Open PTP Solution file release failure.");
+                    App_Logger.Error(ex, "Open PTP Solution file release failure.");
                     MessageWindow.Do_Show_Ex_Messages_Dialog("Failed to load the following " + PTPApp.Solution_File_Filter + ".\r\n\r\n" + o.FileName + ".", ex, "", "", "");
                     result.Exception = ex;
                     result.Result = OpenFileResultID.Error;
@@ -163,7 +163,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.PTPStackGUI
                 }
                 catch (Exception ex)
                 {
-                    msg.Error(ex, "Save PTP Solution file release failure.");
+                    App_Logger.Error(ex, "Save PTP Solution file release failure.");
                     MessageWindow.Do_Show_Ex_Messages_Dialog("Failed to save the following solution file.\r\n\r\n" + dlg.FileName + ".", ex, "", "", "");
                     result.Result = SaveProjectResultID.Error;
                     result.Exception = ex;

@@ -306,7 +306,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.Windows
                 // Captured before logging so the on-screen message carries the exception text and
                 // code.
                 var inner = err.ToMessageAndCodeString();
-                msg.Error(err, "Design check failed.");
+                App_Logger.Error(err, "Design check failed.");
                 return new DesignCheck { Error_Detected = true, Export = "Design check detected error: " + inner + "." };
             }
         }
