@@ -1,7 +1,7 @@
 namespace A
 {
 	/// <summary>
-	/// Blank placeholder for this part's hidden string table: every entry reads as empty.
+	/// Blank placeholder for the hidden string table: every entry reads as empty.
 	/// </summary>
 	internal static class GQ
 	{
