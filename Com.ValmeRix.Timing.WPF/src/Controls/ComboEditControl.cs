@@ -390,7 +390,7 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
 
       // Input_Needed is refreshed after every selection change, including the nested call made for
       // an unknown value.
-      DS();
+      Update_Input_Needed();
       Previous_Selected_Value = old_value;
 
       if (Program_Select_Recursion == 0)
@@ -471,7 +471,7 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
          Combo_Edit.RefreshItemsSource();
          }
 
-      DS();
+      Update_Input_Needed();
       // Pending UI work is processed before the bound member is written, so the new selection has
       // settled before the model sees it.
       UIUtils.Do_Events();
@@ -597,7 +597,7 @@ public class ComboEditControl<TItem> : Grid, IInputNeeded
 
    //---------------------------------------------------------------------
 
-   private void DS()
+   private void Update_Input_Needed()
       {
       if (Auto_Set_Input_Needed)
          Input_Needed = (Selection != null && Selection.Is_None);
