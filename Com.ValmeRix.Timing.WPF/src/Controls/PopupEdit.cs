@@ -20,7 +20,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         public ComboBoxEdit Combo { get; private set; }
 
-        string TL = "";
+        string _Validation_Error = "";
 
         public PopupEditControl()
         {
@@ -46,7 +46,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             // Fixed height of the host; the combo fills it because its own Height is NaN.
             Height = 24;
 
-            // Validation result depends only on TL, so any non-empty Validation_Error marks the
+            // Validation result depends only on the stored error, so any non-empty Validation_Error marks the
             // combo invalid.
             Combo.Validate += new ValidateEventHandler( Combo_Validate );
         }
@@ -60,12 +60,12 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         public string Validation_Error
         {
-            get { return TL; }
+            get { return _Validation_Error; }
             set
             {
                 // The value is stored before DoValidate runs, because Combo_Validate reads it;
                 // setting null or "" clears the error on that pass.
-                TL = value;
+                _Validation_Error = value;
                 Combo.DoValidate();
             }
         }
@@ -82,7 +82,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
         void Combo_Validate( object sender, ValidationEventArgs e )
         {
             // Leaves e untouched when there is no error, so the editor's own result stands.
-            if ( !string.IsNullOrEmpty( TL ) )
+            if ( !string.IsNullOrEmpty( _Validation_Error ) )
             {
                 e.IsValid = false;
                 e.ErrorContent = Validation_Error;
