@@ -11,7 +11,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 {
   public class VoltageRegulatorVoltageLevelEnumComboEdit : ComboEditControl <ISupportedRegulatorVoltage>
   {
-    private IVoltageRegulator TO;
+    private IVoltageRegulator Regulator;
 
     
     public VoltageRegulatorVoltageLevelEnumComboEdit()
@@ -21,8 +21,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 
     public void Bind (IVoltageRegulator regulator)
     {
-      TO = regulator;
-      // Refresh reads TO, so Bind must run before any Refresh call.
+      Regulator = regulator;
+      // Refresh reads Regulator, so Bind must run before any Refresh call.
       base.Init(regulator.Supported_Levels, false, false, null);
       Refresh();
     }
@@ -31,7 +31,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
     {
       // A null reading means no current level is known, so the selection is cleared and the None
       // caption shows instead of a stale item.
-      double? level = TO.Read_Level();
+      double? level = Regulator.Read_Level();
       
       if (!level.HasValue)
       {
@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 
       // Exact double equality: a reading that differs slightly from every supported value finds no
       // match and selects null.
-      ISupportedRegulatorVoltage match = TO.Supported_Levels.FirstOrDefault(_ => _.Value == level);
+      ISupportedRegulatorVoltage match = Regulator.Supported_Levels.FirstOrDefault(_ => _.Value == level);
       Select(match);
     }
     private void Handle_Loaded(object sender, RoutedEventArgs e)
