@@ -67,15 +67,15 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 		#region Private/Protected Member Data
 
 		/// <summary>
-		/// HS is the total number of configure steps, used with CS in the header caption.
+		/// The total number of configure steps, used with Current_Configure_Step in the header caption.
 		/// </summary>
-		uint HS => (uint) Get_Page_Flow(false).Count(Is_Configure_Step);
+		uint Configure_Step_Count => (uint) Get_Page_Flow(false).Count(Is_Configure_Step);
 		/// <summary>
-		/// CS is the 1-based index of the current page among configure steps. For example, with
+		/// The 1-based index of the current page among configure steps. For example, with
 		/// flow [Intro, A, B] and current page B it returns 2. It returns 0 when the current page
 		/// is not in the flow.
 		/// </summary>
-		uint CS
+		uint Current_Configure_Step
 		{
 			get
             {
@@ -573,10 +573,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.CBPro
 		public void Refresh_Header()
 		{
 			var plldb = wzData?.PLL_Tag;
-            var page_info = Page_Info(Current_Page_ID, CS, plldb);
+            var page_info = Page_Info(Current_Page_ID, Current_Configure_Step, plldb);
             string subtitle = Embedded.Enabled ? Embedded.Opts.Subtitle : Default_Subtitle;
 			string overall_subtitle = Is_Configure_Step(Current_Page_ID) ? subtitle : null;
-            Set_Header(page_info.Format_Long_Caption(HS), overall_subtitle);
+            Set_Header(page_info.Format_Long_Caption(Configure_Step_Count), overall_subtitle);
 		}
 
 		bool IPartWizardEngineBaggage.Show_Page_For_Each_PLL(string page_id_token)
