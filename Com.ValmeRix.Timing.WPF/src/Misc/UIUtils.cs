@@ -174,12 +174,12 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 
     public static void Set_Visible(bool visible, params UIElement[] controls)
     {
-      A.UFL.WZ<UIElement>(((IEnumerable<UIElement>) controls).Where<UIElement>(control => control != null), control => control.SetVisible(visible));
+      A.UFL.WZ<UIElement>(controls.Where<UIElement>(control => control != null), control => control.SetVisible(visible));
     }
 
     public static void Set_Enabled(bool enabled, params UIElement[] controls)
     {
-      A.UFL.WZ<UIElement>(((IEnumerable<UIElement>) controls).Where<UIElement>(control => control != null), control => control.IsEnabled = enabled);
+      A.UFL.WZ<UIElement>(controls.Where<UIElement>(control => control != null), control => control.IsEnabled = enabled);
     }
 
     public static T Find_Item_At_Point<T>(ItemsControl host, Point pt) where T : class
@@ -210,14 +210,14 @@ namespace Com.ValmeRix.Timing.WPF.Misc
           typeof (TreeViewItem)
         };
         DependencyObject obj2 = element;
-        DependencyObject dependencyObject = (DependencyObject) null;
+        DependencyObject dependencyObject = null;
         // The walk goes from the hit element up to the host and keeps overwriting the match. The
         // container kept is therefore the outermost one below the host, which matters for nested
         // TreeViewItems.
         for (; obj2 != null && obj2 != items_control; obj2 = VisualTreeHelper.GetParent(obj2))
         {
           Type element_type = obj2.GetType();
-          if (((IEnumerable<Type>) source).Any<Type>(container_type => container_type.IsAssignableFrom(element_type)))
+          if (source.Any<Type>(container_type => container_type.IsAssignableFrom(element_type)))
             dependencyObject = obj2;
         }
         if (dependencyObject != null)
@@ -1009,7 +1009,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
       FieldInfo field = typeof (System.Windows.Controls.WebBrowser).GetField(A.HJL.ZZ(16203), BindingFlags.Instance | BindingFlags.NonPublic);
       if (field == (FieldInfo) null)
         return;
-      object obj = field.GetValue((object) browser);
+      object obj = field.GetValue(browser);
       // When the inner object is not created yet, the call retries on Loaded. Each such call adds
       // another handler.
       if (obj != null)
