@@ -133,7 +133,7 @@ namespace A
             {
                 /// 关联 指定 输出 模式
 
-                XR(Output.Format);
+                Bind_Format(Output.Format);
 
                 /// 恢复 锁定 状态
                 IsEnabled = true;
@@ -144,7 +144,7 @@ namespace A
         /// <summary>
         /// 关联 指定 输出 格式: the combo edits the format's disabled state, any of the states.
         /// </summary>
-        void XR(Si533xClockOutputFormat format)
+        void Bind_Format(Si533xClockOutputFormat format)
         {
             Bind(format, "Disabled_State", System.Linq.Enumerable.Distinct((Si533xOutputDisabledStateID[])System.Enum.GetValues(typeof(Si533xOutputDisabledStateID))));
         }
