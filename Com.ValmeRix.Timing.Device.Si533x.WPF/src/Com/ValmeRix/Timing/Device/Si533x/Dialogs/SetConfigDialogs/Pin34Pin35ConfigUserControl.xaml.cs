@@ -108,7 +108,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Dialogs.SetConfigDialogs
         void Pin_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs args)
         {
             // Only Control_Function changes refresh the buttons; other pin properties are ignored.
-            if (args.PropertyName == Si533xPinConfig.NM("Control_Function"))
+            if (args.PropertyName == nameof(Si533xPinConfig.Control_Function))
             {
                 initializeControls();
             }
