@@ -8,12 +8,12 @@ namespace A {
     /// Static helpers that check for an attached debugger through several independent probes and
     /// let a caller abort when one is found.
     /// </summary>
-    internal class IUA {
+    internal class Si533xDebuggerDetector {
         internal static uint reservedValue1;
         internal static uint reservedValue2;
         internal static int reservedCount;
         /// <summary>
-        /// Set by EnumWindowCallback during a window enumeration; MZ resets it to false before each
+        /// Set by EnumWindowCallback during a window enumeration; IsDebuggerDetected resets it to false before each
         /// enumeration.
         /// </summary>
         private static bool debuggerWindowFound;
@@ -29,21 +29,21 @@ namespace A {
         [DllImport("kernel32.dll", EntryPoint = "LoadLibrary", CharSet = CharSet.Auto, SetLastError = true)]
         internal static extern IntPtr LoadLibrary(string fileName);
         [DllImport("kernel32.dll", EntryPoint = "GetProcAddress", ExactSpelling = true, CharSet = CharSet.Ansi)]
-        internal static extern IUA.QueryInformationProcessHandler GetQueryInformationProcess(IntPtr module, string procName);
+        internal static extern Si533xDebuggerDetector.QueryInformationProcessHandler GetQueryInformationProcess(IntPtr module, string procName);
         [DllImport("kernel32.dll", EntryPoint = "GetProcAddress", ExactSpelling = true, CharSet = CharSet.Ansi)]
-        internal static extern IUA.QueryDebugPortHandler GetQueryDebugPort(IntPtr module, string procName);
+        internal static extern Si533xDebuggerDetector.QueryDebugPortHandler GetQueryDebugPort(IntPtr module, string procName);
         [DllImport("kernel32.dll", EntryPoint = "GetProcAddress", ExactSpelling = true, CharSet = CharSet.Ansi)]
-        internal static extern IUA.CheckRemoteDebuggerPresentHandler GetCheckRemoteDebuggerPresent(IntPtr module, string procName);
+        internal static extern Si533xDebuggerDetector.CheckRemoteDebuggerPresentHandler GetCheckRemoteDebuggerPresent(IntPtr module, string procName);
         [DllImport("kernel32.dll", EntryPoint = "GetProcAddress", ExactSpelling = true, CharSet = CharSet.Ansi)]
-        internal static extern IUA.IsDebuggerPresentHandler GetIsDebuggerPresent(IntPtr module, string procName);
+        internal static extern Si533xDebuggerDetector.IsDebuggerPresentHandler GetIsDebuggerPresent(IntPtr module, string procName);
         [DllImport("kernel32.dll", EntryPoint = "GetProcAddress", ExactSpelling = true, CharSet = CharSet.Ansi)]
-        internal static extern IUA.OutputDebugStringHandler GetOutputDebugString(IntPtr module, string procName);
+        internal static extern Si533xDebuggerDetector.OutputDebugStringHandler GetOutputDebugString(IntPtr module, string procName);
         [DllImport("kernel32.dll", EntryPoint = "GetProcAddress", ExactSpelling = true, CharSet = CharSet.Ansi)]
-        internal static extern IUA.EnumWindowsHandler GetEnumWindows(IntPtr module, string procName);
+        internal static extern Si533xDebuggerDetector.EnumWindowsHandler GetEnumWindows(IntPtr module, string procName);
         [DllImport("user32.dll", EntryPoint = "GetClassName", CharSet = CharSet.Auto)]
         internal static extern int GetClassName(IntPtr hWnd, StringBuilder className, int maxCount);
 
-        public IUA() {
+        public Si533xDebuggerDetector() {
         }
 
         /// <summary>
@@ -73,11 +73,11 @@ namespace A {
         }
 
         /// <summary>
-        /// Throws when MZ reports a debugger, so callers must be ready for an exception rather than
+        /// Throws when IsDebuggerDetected reports a debugger, so callers must be ready for an exception rather than
         /// a return value.
         /// </summary>
-        internal static void CZ() {
-            if (MZ()) {
+        internal static void ThrowIfDebuggerAttached() {
+            if (IsDebuggerDetected()) {
                 string text = QUA.ZZ(17712);
                 throw new Exception(string.Format(QUA.ZZ(17729), text));
             }
@@ -88,7 +88,7 @@ namespace A {
         /// managed check to window enumeration. Any exception from a probe is swallowed, and the
         /// method then returns false.
         /// </summary>
-        internal static bool MZ() {
+        internal static bool IsDebuggerDetected() {
             try {
                 if (System.Diagnostics.Debugger.IsAttached) {
                     return true;
@@ -97,7 +97,7 @@ namespace A {
                 // The same module handle is reused later for the remote-debugger check, so it must
                 // be loaded before that step.
                 IntPtr kernel = LoadLibrary(QUA.ZZ(17856));
-                IUA.IsDebuggerPresentHandler isDebuggerPresent = GetIsDebuggerPresent(kernel, QUA.ZZ(17881));
+                Si533xDebuggerDetector.IsDebuggerPresentHandler isDebuggerPresent = GetIsDebuggerPresent(kernel, QUA.ZZ(17881));
                 // A null delegate means the export was not found, and this probe is skipped.
                 if (isDebuggerPresent != null && isDebuggerPresent() != 0) {
                     return true;
@@ -109,7 +109,7 @@ namespace A {
                 IntPtr process = OpenProcess(1024u, 0, processId);
                 if (process != IntPtr.Zero) {
                     try {
-                        IUA.CheckRemoteDebuggerPresentHandler checkRemoteDebuggerPresent = GetCheckRemoteDebuggerPresent(kernel, QUA.ZZ(17916));
+                        Si533xDebuggerDetector.CheckRemoteDebuggerPresentHandler checkRemoteDebuggerPresent = GetCheckRemoteDebuggerPresent(kernel, QUA.ZZ(17916));
                         if (checkRemoteDebuggerPresent != null) {
                             int debuggerPresent = 0;
                             // Both the call result and the flag must be nonzero. A failed call
@@ -139,12 +139,12 @@ namespace A {
 
                 try {
                     IntPtr user = LoadLibrary(QUA.ZZ(17969));
-                    IUA.EnumWindowsHandler enumWindows = GetEnumWindows(user, QUA.ZZ(17990));
+                    Si533xDebuggerDetector.EnumWindowsHandler enumWindows = GetEnumWindows(user, QUA.ZZ(17990));
                     if (enumWindows != null) {
                         // Reset before each enumeration so an earlier run cannot leave a stale
                         // true.
                         debuggerWindowFound = false;
-                        enumWindows(new IUA.EnumWindowsProc(EnumWindowCallback), IntPtr.Zero);
+                        enumWindows(new Si533xDebuggerDetector.EnumWindowsProc(EnumWindowCallback), IntPtr.Zero);
                         if (debuggerWindowFound) {
                             return true;
                         }
@@ -171,10 +171,10 @@ namespace A {
 
         internal delegate int CheckRemoteDebuggerPresentHandler(IntPtr hProcess, ref int pbDebuggerPresent);
         internal delegate void OutputDebugStringHandler([MarshalAs(UnmanagedType.LPStr)] string lpOutputString);
-        internal delegate int QueryInformationProcessHandler(IntPtr ProcessHandle, int ProcessInformationClass, IUA.ProcessBasicInformation ProcessInformation, uint ProcessInformationLength, out uint ReturnLength);
+        internal delegate int QueryInformationProcessHandler(IntPtr ProcessHandle, int ProcessInformationClass, Si533xDebuggerDetector.ProcessBasicInformation ProcessInformation, uint ProcessInformationLength, out uint ReturnLength);
         internal delegate int QueryDebugPortHandler(IntPtr ProcessHandle, int ProcessInformationClass, out uint debugPort, uint ProcessInformationLength, out uint ReturnLength);
         internal delegate int IsDebuggerPresentHandler();
         internal delegate int EnumWindowsProc(IntPtr wnd, IntPtr lParam);
-        internal delegate int EnumWindowsHandler(IUA.EnumWindowsProc lpEnumFunc, IntPtr lParam);
+        internal delegate int EnumWindowsHandler(Si533xDebuggerDetector.EnumWindowsProc lpEnumFunc, IntPtr lParam);
     }
 }
