@@ -22,7 +22,7 @@ using Ext = Com.ValmeRix.Timing.Device.Si533x.WPF.Extensions;
 using Com.ValmeRix.Timing.Device;
 using Com.ValmeRix.Timing.Device.IO;
 
-using LXK = Com.ValmeRix.Timing.Misc.Logging.Log_Context_Keeper;
+using Com.ValmeRix.Timing.Misc.Logging;
 using LegacyEVB = Com.ValmeRix.Timing.Device.Common1.IO.CommonLegacyEVB1<Com.ValmeRix.Timing.Device.Si533x.Data.Si533xDesign, Com.ValmeRix.Timing.Device.Si533x.IO.Si533xCEVBMCU, Com.ValmeRix.Timing.Device.Si533x.IO.Si533xCEVB.RegulatorID, Com.ValmeRix.Timing.Device.Si533x.IO.Si533xCEVB.SignalID>;
 
 namespace Com.ValmeRix.Timing.Device.Si533x.WPF.EngGUI.Test.Supply
@@ -96,7 +96,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF.EngGUI.Test.Supply
                 {
                     // Regulator is copied into a local before the lambda so the dependency property is
                     // read on the UI thread only.
-                    await LXK.Execute_Async_Context("Read the regulator enable" + Regulator.ToString(), () => {
+                    await Log_Context_Keeper.Execute_Async_Context("Read the regulator enable" + Regulator.ToString(), () => {
                         Is_Enabled = this.Si533x.CEVB.Read_Voltage_Regulator_Enable(Regulator);
                     });
                     Enable_Checkbox.IsChecked = Is_Enabled;
@@ -132,7 +132,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.WPF.EngGUI.Test.Supply
             {
                 // Any failure here shows a dialog and blanks all three readings, then returns
                 // null; callers treat null as "no measurement".
-                var Measurement = await LXK.Execute_Async_Context_With_Result(
+                var Measurement = await Log_Context_Keeper.Execute_Async_Context_With_Result(
                                                                         () => ((LegacyEVB)Si533x.CEVB).Measure_Regulator(Regulator));
 
                 Voltage__Value.Value_Double = Measurement.Voltage_Reg;
