@@ -180,7 +180,7 @@ namespace A
 
 		[DebuggerNonUserCode]
 		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		internal Delegate KA(Type delegateType, string handler)
+		internal Delegate _CreateDelegate(Type delegateType, string handler)
 		{
 			return Delegate.CreateDelegate(delegateType, this, handler);
 		}
