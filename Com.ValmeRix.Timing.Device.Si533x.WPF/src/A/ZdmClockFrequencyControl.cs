@@ -18,7 +18,7 @@ namespace A
 
         #region Device-specific convenience members
 
-        private Si533xDesign DD => (Si533xDesign)Design;
+        private Si533xDesign Si533x_Design => (Si533xDesign)Design;
 
         #endregion
 
@@ -45,7 +45,7 @@ namespace A
 
         private void Update_Visibility()
         {
-            Visibility = DD.Config.Misc.Profiles[0].Enable_ZDM ? Visibility.Visible : Visibility.Collapsed;
+            Visibility = Si533x_Design.Config.Misc.Profiles[0].Enable_ZDM ? Visibility.Visible : Visibility.Collapsed;
         }
     }
 }
