@@ -53,7 +53,7 @@ namespace A
 		{
 			// When slew rate does not apply, the value is forced to 0 as well as locked. This
 			// writes 0 back through the binding on every refresh while the condition holds.
-			if (this.output.Mode == Com.ValmeRix.Timing.Device.Data.ClockConfigMode.Disabled || this.output.Source == Si533xClockOutputSource.SAWB || (int)this.output.Design.Part_ID == 23)
+			if (this.output.Mode == Com.ValmeRix.Timing.Device.Data.ClockConfigMode.Disabled || this.output.Source == Si533xClockOutputSource.SAWB || this.output.Design.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.Si5356)
 			{
 				this.SlewRateControl.Value = 0;
 				this.SlewRateControl.IsEnabled = false;
@@ -85,7 +85,7 @@ namespace A
 			this.OffsetStepSizeControl.Bind(this.output, nameof(this.output.Phase_Offset_Step_Size));
 
 			// For this part the step size stays bound and visible, but cannot be edited.
-			if ((int)this.output.Design.Part_ID == 23)
+			if (this.output.Design.Part_ID == Com.ValmeRix.Timing.Device.Misc.PartID.Si5356)
 			{
 				this.OffsetStepSizeControl.IsEnabled = false;
 			}
