@@ -10,15 +10,15 @@ using System.Windows.Controls;
 namespace A {
     public partial class Si512xPinPanel : UserControl, ITaggedControl
     {
-        private const Com.ValmeRix.Timing.Device.Misc.PartID ExtendedDividerPartId = (Com.ValmeRix.Timing.Device.Misc.PartID)71;
+        private const Com.ValmeRix.Timing.Device.Misc.PartID ExtendedDividerPartId = Com.ValmeRix.Timing.Device.Misc.PartID.Si51218;
 
-        private const Si512xIOPinMode FrequencySelectMode = (Si512xIOPinMode)1;
+        private const Si512xIOPinMode FrequencySelectMode = Si512xIOPinMode.Freq_Select;
 
-        private const Com.ValmeRix.Timing.Device.Data.ClockConfigMode NoFrequencyMode = (Com.ValmeRix.Timing.Device.Data.ClockConfigMode)0;
+        private const Com.ValmeRix.Timing.Device.Data.ClockConfigMode NoFrequencyMode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode.Unused;
 
-        private const Com.ValmeRix.Timing.Device.Data.ClockConfigMode FixedFrequencyMode = (Com.ValmeRix.Timing.Device.Data.ClockConfigMode)1;
+        private const Com.ValmeRix.Timing.Device.Data.ClockConfigMode FixedFrequencyMode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode.Enabled;
 
-        private const Com.ValmeRix.Timing.Misc.RationalFraction.HOL FrequencyStringRounding = (Com.ValmeRix.Timing.Misc.RationalFraction.HOL)1;
+        private const Com.ValmeRix.Timing.Misc.RationalFraction.HOL FrequencyStringRounding = Com.ValmeRix.Timing.Misc.RationalFraction.HOL.All;
 
         private Si512xDesign design;
 
