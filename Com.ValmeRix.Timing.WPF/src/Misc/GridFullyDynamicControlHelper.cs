@@ -29,10 +29,10 @@ namespace Com.ValmeRix.Timing.WPF.Misc
             // Row 1 is a spacer of 8 between the header text row and the body.
             UIUtils.Add_Grid_Row(control.Headers_Grid, "8");
 
-            if (mode == GridFullyDynamicControl.GridMode.ScrollableBody)
+            if (mode != GridFullyDynamicControl.GridMode.ScrollableBody)
             {
-                // In ScrollableBody mode the body grid is taken out of the middle grid and every
-                // column added to the headers grid is mirrored into it, so the two stay aligned.
+                // Outside ScrollableBody mode the body grid is taken out of the middle grid and the
+                // body rows share the columns of the headers grid.
                 control.Outer_Middle_Grid.Children.Remove(control.Grid);
 
                 // Body cells start at row 2 of the headers grid, below the header row and the
@@ -42,7 +42,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
                 // same grid.
                 UIUtils.Set_Grid_Row_Height(control.Headers_Grid, 1, "1");
             }
-            else  // ConstantHeight
+            else  // ScrollableBody: every column added to the headers grid is mirrored into the body grid, so the two stay aligned.
             {
                 Construct(control.Grid, 0);
             }
