@@ -48,7 +48,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
           }
         }
   
-        // An empty or null stored grade clears the combo selection, which keeps Prev disabled
+        // An empty or null stored grade clears the combo selection, which keeps Next disabled
         // until the user picks one.
         if (string.IsNullOrEmpty(Wizard2.Device_Grade))
           Combo_Grade.Selection = null;
@@ -100,8 +100,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
 
     private void Update_State()
     {
-      // The Prev button, not Next, is enabled once a grade is chosen.
-      Wizard.Set_Button_Enable(WizardButtonID.Previous, Combo_Grade.Selection != null);
+      // Next is enabled once a grade is chosen.
+      Wizard.Set_Button_Enable(WizardButtonID.Next, Combo_Grade.Selection != null);
     }
   }
 }

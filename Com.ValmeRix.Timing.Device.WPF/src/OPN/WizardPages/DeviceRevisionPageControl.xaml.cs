@@ -25,6 +25,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
       public DeviceRevisionPageControl()
     {
       InitializeComponent();
+      Combo_Revision.SelectedRevisionChanged += Combo_Revision_SelectedRevisionChanged;
     }
 
     //------------------------------------------------------------------------------------------
@@ -84,9 +85,9 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
 
     void Update_State()
     {
-      // Prev is enabled only once a revision is stored, whether chosen automatically or from the
+      // Next is enabled only once a revision is stored, whether chosen automatically or from the
       // combo.
-      Wizard.Set_Button_Enable(WizardButtonID.Previous, Wizard2.Device_Revision != null);
+      Wizard.Set_Button_Enable(WizardButtonID.Next, Wizard2.Device_Revision != null);
     }
   }
 }
