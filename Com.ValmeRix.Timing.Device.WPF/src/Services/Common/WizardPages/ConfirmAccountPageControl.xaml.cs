@@ -42,7 +42,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.Services.Common.WizardPages
 
         public override bool Custom_Clicked( WizardButtonID id )
         {
-            _Go_To_Login();
+            // Confirming the shown account goes on as Next does.
+            Wizard.Goto_Next();
 
             return true;
         }
