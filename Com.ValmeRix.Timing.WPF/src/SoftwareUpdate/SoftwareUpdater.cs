@@ -310,13 +310,15 @@ namespace Com.ValmeRix.Timing.WPF.SoftwareUpdate
                 }
             }
 
+            // The mode is read now: the queued call runs after Check_For_Update has reset the counter.
+            var check_mode = (m_Call_OnUpdateAvailable_Counter > 0 ? UpdateCheckMode.Foreground : UpdateCheckMode.Background);
             // Raised asynchronously on the UI thread, so handlers can touch WPF objects directly.
             UIUtils.Run_On_UI_Thread_Async(() =>                                                                                // must be called on main thread for host apps using WPF!
             {
                 var args = new UpdateAvailableEventArgs()
                 {
                     Info = pr,
-                    Check_Mode = (m_Call_OnUpdateAvailable_Counter > 0 ? UpdateCheckMode.Foreground : UpdateCheckMode.Background)
+                    Check_Mode = check_mode
                 };
                 OnUpdateAvailable(args);
             });
