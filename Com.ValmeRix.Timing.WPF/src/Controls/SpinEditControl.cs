@@ -448,8 +448,9 @@ namespace Com.ValmeRix.Timing.WPF.Controls
 
         private void Apply_Decimal_Places_Format()
         {
-            // Decimal_Places 0 uses the Default_Decimal_Places mask and format. Any other value,
-            // including -1, clears the mask and uses the "f" format with that count.
+            // Decimal_Places 0 uses the Default_Decimal_Places mask and format. Any other value
+            // clears the mask and uses the "f" format with that count; -1 leaves the format empty,
+            // so a number shows as many digits as it needs.
             if (Decimal_Places == 0)
             {
                 this.SiSpinEdit.Mask = Default_Decimal_Places.ToString();
@@ -458,7 +459,7 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             else
             {
                 this.SiSpinEdit.Mask = string.Empty;
-                this.SiSpinEdit.DisplayFormatString = "f" + Decimal_Places.ToString();
+                this.SiSpinEdit.DisplayFormatString = Decimal_Places < 0 ? string.Empty : "f" + Decimal_Places.ToString();
             }
         }
 
