@@ -24,15 +24,15 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
 
       Wizard.Set_Header("Device Grade", null);
 
-      // Everything below runs only when arriving via Next; other show modes keep the existing
-      // combo, handler and text.
+      // Everything below runs only on the first show; a return visit keeps the existing combo
+      // and text and only adds the handler back.
       if (mode == WizardShowPageMode.FirstTime)
       {
         Wizard[WizardButtonID.Next] = WizardButtonState.Disabled;
         Wizard[WizardButtonID.Previous] = WizardButtonState.Enabled;
 
         Combo_Grade.Init(Wizard2.Design);
-        // The handler is added on each forward show and removed in Leaving_Page; the two must stay
+        // The handler is added on each show and removed in Leaving_Page; the two must stay
         // paired or it would fire more than once.
         Combo_Grade.SelectedItemChanged += new EventHandler(Combo_Grade_SelectedItemChanged);
 
@@ -80,7 +80,10 @@ namespace Com.ValmeRix.Timing.Device.WPF.OPN.WizardPages
 
         Update_State();
       }
-
+      else
+      {
+        Combo_Grade.SelectedItemChanged += new EventHandler(Combo_Grade_SelectedItemChanged);
+      }
     }
 
     protected override void Leaving_Page()
