@@ -136,3 +136,22 @@ namespace Tests
 		}
 	}
 }
+
+namespace Tests
+{
+	using Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB;
+
+	// The part 009 (Si533x legacy planner).
+	public class FamiliesCTests
+	{
+		// Legacy plan: a cloned plan's output channels are its own, so editing one leaves the original as it was.
+		[Fact]
+		public void Legacy_plan_clone_has_its_own_output_channels()
+		{
+			var plan = new FreqPlanComponents(new LegacyRationalFraction(25000000L), new LegacyRationalFraction(25000000L), new LegacyRationalFraction(2500000000L), 1);
+			var copy = (FreqPlanComponents)plan.Clone();
+			copy.GetOutputChannel(0).dividerOD = 4;
+			Assert.Equal(1, plan.GetOutputChannel(0).dividerOD);
+		}
+	}
+}

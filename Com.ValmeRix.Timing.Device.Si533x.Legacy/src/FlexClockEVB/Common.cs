@@ -139,9 +139,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.FrequencyPlan.Legacy.FlexClockEVB
 			copy.muxOutFb = this.muxOutFb;
 			copy.muxOutRef = this.muxOutRef;
 			copy.order = this.order;
-			// Array Clone is shallow, so both plans share the same OutputClockComponents objects;
-			// changing a channel through one changes the other.
-			copy.outClks = (OutputClockComponents[])this.outClks.Clone();
+			// Each channel is cloned too, so changing a channel of the copy leaves this plan as it
+			// is.
+			copy.outClks = Array.ConvertAll(this.outClks, c => (OutputClockComponents)c?.Clone());
 			copy.pfdInFrac = (RationalFraction)this.pfdInFrac.Clone();
 			copy.useInternalFB = this.useInternalFB;
 			copy.usePLL = this.usePLL;
