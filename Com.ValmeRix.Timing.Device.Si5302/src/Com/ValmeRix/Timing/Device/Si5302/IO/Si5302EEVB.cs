@@ -1073,9 +1073,9 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
 
       private Si5302PinID Get_Dynamic_DUT_Signal_Name (Int32 dut_num)
       {
-         // The signal is looked up by matching a signal ID's name to this composed text. If no ID
-         // has that name, the call throws.
-         var signal_name = "Unsupported DUT Signal for DUT" + dut_num.ToString () + ", Target" + DUT_Target.ToString ();
+         // The signal is looked up by matching a signal ID's name to this composed text, e.g.
+         // PIN1_DUT2 for DP1 on target 2. If no ID has that name, the call throws.
+         var signal_name = "PIN" + dut_num.ToString () + "_DUT" + DUT_Target.ToString ();
          var signal = Tables.DUT_Signals.Values.FirstOrDefault (i => i.ID.ToString () == signal_name);
          if (signal == null)
             throw new DeviceException ("Unsupported DUT Signal for DUT{0}, Target{1} ({2}).", dut_num, DUT_Target, DUT_Board.Type);
