@@ -327,11 +327,13 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                         SignalState enable_2p5 = MCU.Read_GPI(level_info.Port_2p5, level_info.Pin_2p5);
                         SignalState enable_3p3 = MCU.Read_GPI(level_info.Port_3p3, level_info.Pin_3p3);
 
+                        // Decoding mirrors the MCU GPIO write: the low pin selects the level, both
+                        // high select 1.8 V.
                         if ((enable_3p3 == SignalState.Logic1) && (enable_2p5 == SignalState.Logic0))
-                            return V(3.3);
-                        else if ((enable_3p3 == SignalState.Logic0) && (enable_2p5 == SignalState.Logic1))
                             return V(2.5);
-                        else if ((enable_3p3 == SignalState.Logic0) && (enable_2p5 == SignalState.Logic0))
+                        else if ((enable_3p3 == SignalState.Logic0) && (enable_2p5 == SignalState.Logic1))
+                            return V(3.3);
+                        else if ((enable_3p3 == SignalState.Logic1) && (enable_2p5 == SignalState.Logic1))
                             return V(1.8);
                         else
                             return null;
