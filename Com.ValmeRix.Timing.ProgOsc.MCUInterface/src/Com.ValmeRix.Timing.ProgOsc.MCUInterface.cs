@@ -924,10 +924,11 @@ namespace Com.ValmeRix.Timing.ProgOsc.MCUInterface
 					try 
 					{
 						checkResponse = USBXpress.Check_RX_Queue(_mcuHandle);			
+						numRXBytes = checkResponse.NumBytesInQueue;
 						if (checkResponse.Status == USBXpress.RxCode.AllBytesReady)
 						{
-							// numRXBytes is never updated, so this only passes when numBytesToRead
-							// is 0. The loop otherwise runs until the timeout ends.
+							// Stops waiting as soon as the queue holds the whole reply. The loop
+							// otherwise runs until the timeout ends.
 							if (numRXBytes >= numBytesToRead)
 							{
 								break;
