@@ -322,5 +322,22 @@ namespace Tests
 			Assert.Equal(1f, red.Saturation);
 			Assert.Equal(255, Free.HLSRGB.HLstoRGB(0f, 0.5f, 1f).A);
 		}
+
+		public class FieldDumpNode
+		{
+			public FieldDumpNode Parent;
+			public FieldDumpNode Child;
+			public TimeSpan Wait;
+		}
+
+		[Fact]
+		public void Field_dump_names_a_back_reference_and_a_time_span_without_endless_descent()
+		{
+			var root = new FieldDumpNode { Child = new FieldDumpNode() };
+			root.Child.Parent = root;
+			string text = ZG.GetAllChildInfo(root, new string[0], ZG.UG.H);
+			Assert.Contains("Parent", text);
+			Assert.Contains("Wait", text);
+		}
 	}
 }

@@ -37,10 +37,17 @@ namespace A
 		/// <summary>
 		/// Lists the public fields of obj as indented lines and recurses into complex values.
 		/// Collection items are printed under their zero-based index. filterNames only applies to
-		/// the top level, because nested calls pass an empty list.
+		/// the top level, because nested calls pass an empty list. A value equal to one of the
+		/// objects it is nested in (a back-reference, or a static field of the value's own type)
+		/// is named but not entered again.
 		/// </summary>
-		public static string GetAllChildInfo(object obj, IEnumerable<string> filterNames, UG mode, int nestLayer = 0, bool newLineForHasMember = true, bool toExcel = false)
+		public static string GetAllChildInfo(object obj, IEnumerable<string> filterNames, UG mode, int nestLayer = 0, bool newLineForHasMember = true, bool toExcel = false, HashSet<object> path = null)
 		{
+			path = path ?? new HashSet<object>();
+			if (!path.Add(obj))
+			{
+				return "";
+			}
 			// In mode H the indent is four spaces per level. In other modes it is built from 20
 			// units per level, so level 2 gives 40.
 			string Indent(int layer)
@@ -106,7 +113,7 @@ namespace A
 						{
 							// Complex items sit two levels deeper than the field name: one level
 							// for the index line and one for the item.
-							oV.T(GetAllChildInfo(current, Enumerable.Empty<string>(), mode, nestLayer + 2, newLineForHasMember: true));
+							oV.T(GetAllChildInfo(current, Enumerable.Empty<string>(), mode, nestLayer + 2, newLineForHasMember: true, path: path));
 						}
 						num++;
 					}
@@ -114,9 +121,10 @@ namespace A
 				}
 				else if (value != null)
 				{
-					oV.T(GetAllChildInfo(value, Enumerable.Empty<string>(), mode, nestLayer + 1, newLineForHasMember: true));
+					oV.T(GetAllChildInfo(value, Enumerable.Empty<string>(), mode, nestLayer + 1, newLineForHasMember: true, path: path));
 				}
 			}
+			path.Remove(obj);
 			return oV.ToString();
 		}
 
