@@ -339,5 +339,33 @@ namespace Tests
 			Assert.Contains("Parent", text);
 			Assert.Contains("Wait", text);
 		}
+
+		[Fact]
+		public void Task_queue_fed_from_many_threads_runs_no_more_tasks_at_once_than_its_limit()
+		{
+			var queue = new TaskQueue(TaskQueue.QueueMode.WZ, 1);
+			int running = 0, most = 0;
+			for (int round = 0; round < 50; round++)
+			{
+				var gate = new System.Threading.ManualResetEventSlim();
+				var done = new System.Threading.CountdownEvent(8);
+				for (int i = 0; i < 8; i++)
+					new System.Threading.Thread(() =>
+					{
+						gate.Wait();
+						queue.YZ("task", null, () =>
+						{
+							int now = System.Threading.Interlocked.Increment(ref running);
+							lock (queue) most = Math.Max(most, now);
+							System.Threading.Thread.Sleep(2);
+							System.Threading.Interlocked.Decrement(ref running);
+							done.Signal();
+						});
+					}).Start();
+				gate.Set();
+				Assert.True(done.Wait(10000));
+			}
+			Assert.Equal(1, most);
+		}
 	}
 }

@@ -174,16 +174,13 @@ namespace A
 
         private void DZ(bool fromWorker = false)
         {
-            if (!fromWorker)
-            {
-                // The limit check is made outside the lock, so near the limit an extra thread can
-                // start.
-                if (runningThreads >= this.Max_Num_Threads)
-                    return;
-            }
             TaskEntry task;
             lock (syncRoot)
             {
+                // The limit check and the count of a new worker are made under the lock, so no
+                // extra thread starts near the limit and the count stays exact.
+                if (!fromWorker && runningThreads >= this.Max_Num_Threads)
+                    return;
                 // A worker that finds nothing left to take retires and decrements the running
                 // count; a direct call just returns.
                 if (queue.Count == 0)
@@ -198,12 +195,13 @@ namespace A
                     task = queue.MZ();
                 else
                     task = queue.UZ();
+                if (!fromWorker)
+                    runningThreads++;
             }
 
             task.GZ = TaskStage.ZZ;
             if (!fromWorker)
             {
-                runningThreads++;
                 System.Threading.Thread thread = new System.Threading.Thread(() => QZ(task));
                 thread.Start();
             }
