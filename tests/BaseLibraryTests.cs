@@ -367,5 +367,15 @@ namespace Tests
 			}
 			Assert.Equal(1, most);
 		}
+
+		[Fact]
+		public void Hex_block_shifts_up_past_its_start_and_refuses_to_shift_below_zero()
+		{
+			var block = new Hex_Data.Block(0x10, new byte[] { 1 });
+			block.Shift(0x20);
+			Assert.Equal(0x30u, block.Starting_Address);
+			Assert.Throws<IO>(() => block.Shift(-0x40));
+			Assert.Equal(0x30u, block.Starting_Address);
+		}
 	}
 }

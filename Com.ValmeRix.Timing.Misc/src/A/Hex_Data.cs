@@ -221,10 +221,9 @@ namespace A
             /// <param name="E"></param>
             public void Shift(long E)
             {
-                // The unsigned subtraction is cast to long. A wrapped result is a large positive
-                // value, so the negative check does not trip on uint underflow. The new address is
-                // truncated back to uint.
-                if ((long)(Starting_Address - E) < 0)
+                // The new address is checked in long, so a downward shift below zero is caught
+                // before the cast back to uint would wrap.
+                if ((long)Starting_Address + E < 0)
                     throw new IO("Shifting by {0} causes address {1} to be negative!", E, Starting_Address);
                 this.Starting_Address = (uint)(this.Starting_Address + E);
             }
