@@ -377,5 +377,14 @@ namespace Tests
 			Assert.Throws<IO>(() => block.Shift(-0x40));
 			Assert.Equal(0x30u, block.Starting_Address);
 		}
+
+		[Fact]
+		public void Buffer_validator_with_only_a_minimum_passes_values_at_or_above_it()
+		{
+			var validator = new BufferValidator(new KLL(0, 0, 5));
+			Assert.True(validator.Validate(new byte[] { 200 }).Success);
+			Assert.True(validator.Validate(new byte[] { 5 }).Success);
+			Assert.False(validator.Validate(new byte[] { 4 }).Success);
+		}
 	}
 }

@@ -65,9 +65,8 @@ namespace A {
                     return ValidationResult.Fail(IIL.ZZ(28901));
                 }
                 ulong value = VXK.JZ(buffer);
-                // Both bounds apply together, so with Maximum left at zero any nonzero value
-                // fails.
-                if ((value > this.Ranges.Maximum) || (value < this.Ranges.Minimum)) {
+                // A zero Maximum leaves the value unbounded above, as a zero byte limit does.
+                if (((this.Ranges.Maximum != 0UL) && (value > this.Ranges.Maximum)) || (value < this.Ranges.Minimum)) {
                     return ValidationResult.Fail(IIL.ZZ(28972) + this.Ranges.Minimum.ToString() + IIL.ZZ(24073) + this.Ranges.Maximum.ToString());
                 }
             }
