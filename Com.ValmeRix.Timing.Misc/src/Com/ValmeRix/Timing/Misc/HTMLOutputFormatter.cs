@@ -378,14 +378,13 @@ namespace Com.ValmeRix.Timing.Misc
             return SB.ToString();
         }
         /// <summary>
-        /// Text with HTML escapes is replaced as a whole by the literal template string shown, not
-        /// by the text itself.
+        /// Text with HTML escapes is wrapped in small type.
         /// </summary>
         private string Escape_Format(string Ss)
         {
             if (!Ss.Has_HTML_Escapes())
                 return Ss;
-            return "<small>{0}</small>";
+            return "<small>{0}</small>".i(Ss);
         }
         private void Write_Line(IList Tokens)
         {
