@@ -31,12 +31,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Controls
             // Listen to changes in the design to update control as necessary
             for (int pll_index = 0; pll_index < design.Part.Num_PLLs; pll_index++)
                 {
-                // PLL input listeners are attached only for inputs that support LOS, so assignment
-                // changes on other inputs do not refresh the caption.
-                if (design.Meta.Supports_LOS(clock.Index))
-                    {
-                    WeakPropertyChangedListener.Create(design.Config.PLLs[pll_index].Inputs[clock_name], new EventHandler<System.ComponentModel.PropertyChangedEventArgs>(Clock_PLL_Config_PropertyChanged));
-                    }
+                WeakPropertyChangedListener.Create(design.Config.PLLs[pll_index].Inputs[clock_name], new EventHandler<System.ComponentModel.PropertyChangedEventArgs>(Clock_PLL_Config_PropertyChanged));
                 }
             // Only the mode change triggers an update; other property changes on the input are
             // ignored.
