@@ -68,8 +68,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.EngGUI.Generic {
     }
     public async Task Refresh( EVBControlRefreshReason reason ) {
       // On the S5348B board only a DUT change refreshes; && binds tighter than ||, so a null API
-      // always returns.
-      if( _evbDeviceAPI == null || _evbDeviceAPI.Board_Type == BoardTypeID.S5348B_BOARD && reason != EVBControlRefreshReason.DUT_CHANGED ) {
+      // or a missing field helper (no part layout built) always returns.
+      if( _evbDeviceAPI == null || Status_Helper == null || _evbDeviceAPI.Board_Type == BoardTypeID.S5348B_BOARD && reason != EVBControlRefreshReason.DUT_CHANGED ) {
         return;
       }
       // The initial update is skipped because Fill_Out_Part_Specific_Panel already performs the
