@@ -239,9 +239,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Misc
                     next_project_baseline_id = api.DUT.Read_BASELINE_ID();
                 });
 
-                // BASELINE_ID values 0xFF and 0x7F stop the write outright, with no option to
+                // BASELINE_ID values 0xFF, 0x7F and 0xFE stop the write outright, with no option to
                 // continue. Lower-than-minimum values only ask for confirmation further down.
-                if (next_project_baseline_id == 0xFF || next_project_baseline_id == 0x7F)
+                if (next_project_baseline_id == 0xFF || next_project_baseline_id == 0x7F || next_project_baseline_id == 0xFE)
                 {
                     MessageWindow.Do_Show_Error_Html_Dialog(
                         "Unable to program device: Device BASELINE_ID is " + next_project_baseline_id + " (0xFE may indicate that a future BASELINE_ID was programmed to the device so it's not supported in Timing Explorer).  The device needs to be replaced with another device to proceed.",
