@@ -40,10 +40,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.PageControls
 		{
 			base.Show( mode );
 
-			// The handler is attached only when arriving Forward, while Leaving_Page always
-			// detaches it, so a return by Prev runs without a live handler.
-			if( mode == WizardShowPageMode.FirstTime )
-				this.Design.Config.Si5388.PropertyChanged += Si5388_PropertyChanged;
+			// The handler is attached on every showing, and Leaving_Page detaches it again.
+			this.Design.Config.Si5388.PropertyChanged += Si5388_PropertyChanged;
 
 			this.ModeControl.Bind( this.Design.Config.Si5388 );
 			
