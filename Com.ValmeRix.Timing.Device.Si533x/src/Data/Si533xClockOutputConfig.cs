@@ -430,14 +430,14 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
             switch (Output_Mode)
             {
                 case Si533xClockOutputEnabledMode.Normal:
-                    // Normal maps to Disabled, and the three power-down modes map to
-                    // Custom_Frequency.
-                    Mode = ClockConfigMode.Disabled;
+                    // Normal maps to Custom_Frequency, and the three power-down modes map to
+                    // Disabled.
+                    Mode = ClockConfigMode.Custom_Frequency;
                     break;
                 case Si533xClockOutputEnabledMode.Dis_w_PDN_KPDN:
                 case Si533xClockOutputEnabledMode.Dis_w_PDN_HZ:
                 case Si533xClockOutputEnabledMode.Dis_w_PDN_LZ:
-                    Mode = ClockConfigMode.Custom_Frequency;
+                    Mode = ClockConfigMode.Disabled;
                     break;
             }
         }
