@@ -86,14 +86,14 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Data
                 {
                     if (Misc.Pins.Items.All(x => x.Control_Function != Si533xPinControlledFunction.FDBK))
                     {
-                        Result.Add_Error(PlanCalc.None, "IN4 is selected to be the input clock source.  It requires the CLKIN pin to be enabled.");
+                        Result.Add_Error(PlanCalc.None, "IN4 is selected to be the input clock source.  It requires the FDBK pin to be enabled.");
                     }
                 }
                 if (Inputs.Items.Any(x => x.Input_Pin == Si533xClockInputPin.IN3))
                 {
                     if (Misc.Pins.Items.All(x => x.Control_Function != Si533xPinControlledFunction.CLKIN))
                     {
-                        var issue = Result.Add_Error(PlanCalc.None, "IN3 is selected to be the input clock source.  It requires the FDBK pin to be enabled.");
+                        var issue = Result.Add_Error(PlanCalc.None, "IN3 is selected to be the input clock source.  It requires the CLKIN pin to be enabled.");
                     }
                 }
             }
