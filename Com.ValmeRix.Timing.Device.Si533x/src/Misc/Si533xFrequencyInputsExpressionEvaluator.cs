@@ -58,9 +58,9 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
                 if ( cc.Profile == ProfileName.DEFAULT )
                 {
                     Add_Profile_Base_Name( name );
-
-                    name    += cc.Profile;
                 }
+
+                name    += cc.Profile;
 
                 Add( name, cc );
             }
@@ -79,8 +79,7 @@ namespace Com.ValmeRix.Timing.Device.Si533x.Misc
                     Add_Profile_Base_Name( name );
                 }
 
-                // Outputs always get their profile appended, unlike inputs, which are suffixed
-                // only in the DEFAULT profile.
+                // Outputs, like inputs, always get their profile appended.
                 name    += cc.Profile;
 
                 Add( name, cc );
