@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using A;
 using Com.ValmeRix.Timing.Device.FrequencyPlan;
+using Com.ValmeRix.Timing.Device.IO;
 using Com.ValmeRix.Timing.Device.Misc;
+using Com.ValmeRix.Timing.Device.SiMock1.IO;
 using Com.ValmeRix.Timing.Misc;
 using Xunit;
 
@@ -172,6 +174,27 @@ namespace Tests
 			{
 				Com.ValmeRix.Timing.Device.API.MasterDeviceAPIFactory.Simulate = false;
 			}
+		}
+
+		class Pin_Mode_Board : SiMock1CEVB
+		{
+			public List<F32xGPIOMode> Modes = new List<F32xGPIOMode>();
+			public Pin_Mode_Board() : base(new SiMock1CEVBMCU(true)) { }
+			public override void Configure_DUT_Signal(SiMock1PinID id, F32xGPIOMode mode) { Modes.Add(mode); }
+			public void Configure_All() { Configure_DUT_Signals(); }
+		}
+
+		// EVB DUT signals: a table output driven push-pull (or CMOS) is configured as a push-pull output,
+		// an open-drain one as open-drain.
+		[Fact]
+		public void EVB_table_outputs_are_configured_in_their_GPO_mode()
+		{
+			var board = new Pin_Mode_Board();
+			board.Tables.DUT_Signals.Add(SiMock1PinID.FDEC, "", "FDEC", 0, 1, 1, 1, SignalDirection.Output, null, GPOMode.PushPull);
+			board.Tables.DUT_Signals.Add(SiMock1PinID.FINC, "", "FINC", 0, 2, 2, 2, SignalDirection.Output, null, GPOMode.CMOS);
+			board.Tables.DUT_Signals.Add(SiMock1PinID.INTR, "", "INTR", 0, 3, 3, 3, SignalDirection.Output, null, GPOMode.OpenDrain);
+			board.Configure_All();
+			Assert.Equal("PushPullOutput, PushPullOutput, InputOrOpenDrainOutput", string.Join(", ", board.Modes));
 		}
 	}
 }

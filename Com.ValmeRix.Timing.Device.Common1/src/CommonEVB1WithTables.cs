@@ -368,13 +368,14 @@ namespace Com.ValmeRix.Timing.Device.Common1.IO
                                     "Unsupported GPO signal type.  Signal ID {0} is a"
                                     + " nullable enum.  Code is missing case",
                                     signal.ID);
+                            case GPOMode.PushPull:
                             case GPOMode.CMOS:
                                 Configure_DUT_Signal(
                                     signal.ID,
-                                    F32xGPIOMode.InputOrOpenDrainOutput);
+                                    F32xGPIOMode.PushPullOutput);
                                 break;
-                            // Every non-null GPO mode other than CMOS falls here and is configured
-                            // as open-drain.
+                            // Every non-null GPO mode other than push-pull or CMOS falls here and
+                            // is configured as open-drain.
                             default:
                                 // GPOMode.OpenDrain:
                                 Configure_DUT_Signal(
