@@ -25,8 +25,8 @@ namespace A
         /// <summary>
         /// There are three states. If the clock is not ready, the field is disabled with a fixed
         /// caption. If the clock is ready and the user value passes HYL.WA, the field is enabled
-        /// and flagged as needing input. Otherwise the field is disabled and the caption shows the
-        /// frequency.
+        /// and flagged as needing input. Otherwise the field stays enabled, so the frequency can be
+        /// edited again, and the caption shows the frequency.
         /// </summary>
         protected override void Update_Custom_Caption()
         {
@@ -44,7 +44,7 @@ namespace A
             }
             else
             {
-                base.IsEnabled = false;
+                base.IsEnabled = true;
                 base.Input_Needed = false;
                 // Roughly how many characters fit, taken from the width divided by the font size,
                 // then limited to the range 4 to 16. For example, 120 px at size 12 gives 10
