@@ -92,16 +92,15 @@ namespace Com.ValmeRix.Timing.Device.Si512x.WPF.Controls
         }
 
         /// <summary>
-        /// Only the pin that changed is checked here, unlike the checkbox handler, which checks
-        /// every pin.
+        /// Every pin is checked here, as in the checkbox handler, so the panel stays enabled while
+        /// any pin is still in SSCLK mode.
         /// </summary>
         private void Pin_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == nameof(Si512xIOPin.Pin_Mode))
             {
-                Si512xIOPin pin = sender as Si512xIOPin;
                 this.NonEssentialSettingsPanel.IsEnabled = this.SpreadSpectrumCheckbox.IsChecked.Value ||
-                                                           pin.Pin_Mode == Si512xIOPinMode.SS_On;
+                                                           this.Design.Config.IO_Pins.Any(pin => pin.Pin_Mode == Si512xIOPinMode.SS_On);
             }
         }
     }
