@@ -147,7 +147,7 @@ namespace Com.ValmeRix.Timing.ClockBuilderApp.CommandLineTools.Core
                 if (design == null && es != null && opts.Family_ID != FieldProgrammerDeviceFamilyID.None && opts.Family_ID != es.Family_ID)
                     this.Die("The detected device is the wrong part family.");
 
-                if (es != null && design != null && opts.Family_ID != FieldProgrammerDeviceFamilyID.None && es.Family_ID != design.Field_Programmer_Family_ID)
+                if (es != null && design != null && es.Family_ID != design.Field_Programmer_Family_ID)
                     this.Die("In design {1} you are configuring, the socket contains a {0}, which is the wrong part number.", es.Label, design.Part_Name);
 
                 // Precedence for the family: the design first, then the detected part, then the
