@@ -50,6 +50,15 @@ namespace Tests
             Assert.Null(Record.Exception(() => project.GenerateCode("Sweep")));
         }
 
+        // D3 Timing Lab: a script's source holds its imports, its module name and its code in Main.
+        [Fact]
+        public void Lab_script_source_holds_the_code()
+        {
+            string source = Com.ValmeRix.Timing.Lab.Scripting.ScriptEngine.BuildSource(new[] { "System.Linq" }, "Script", "Console.WriteLine(1)");
+            Assert.Contains("Imports System.Linq\n", source);
+            Assert.Contains("Public Module Script\n    Public Sub Main()\nConsole.WriteLine(1)\n", source);
+        }
+
         // OPN: the client reaches the service named by the endpoint setting; a login is answered,
         // an OPN is reserved, its file uploaded and the order taken.
         [Fact]
