@@ -280,10 +280,10 @@ namespace Com.ValmeRix.Timing.Device.Si5332.Data
 
         public void Import(Si5332ClockInputConfig input)
         {
+            Clock_Input_Type = input.Clock_Input_Type;
             Mode = input.Mode;
             Input_Use = input.Input_Use;
             Frequency_User = input.Frequency_User;
-            Clock_Input_Type = input.Clock_Input_Type;
             Load_Capacitance = input.Load_Capacitance;
         }
 
