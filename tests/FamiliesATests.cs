@@ -71,6 +71,28 @@ namespace Tests
 			Assert.Equal(RationalFraction.OA(100e6), divider.Calc_To_Step(output, 0).New_Frequency);
 		}
 
+		// Si535x export: the ppm offset is actual minus nominal, relative to the actual frequency,
+		// so 100.0001 MHz against a 100 MHz plan is +1.000 and the reverse is negative.
+		[Fact]
+		public void Si535x_exported_ppm_offset_is_positive_when_actual_is_above_nominal()
+		{
+			var design = new Com.ValmeRix.Timing.Device.Si535x.Data.Si535xDesign { Config = new Com.ValmeRix.Timing.Device.Si535x.Data.Si535xConfig { Outputs = new Com.ValmeRix.Timing.Device.Si535x.Data.Si535xClockOutputConfigList() } };
+			var config = new Com.ValmeRix.Timing.Device.Si535x.Data.Si535xClockOutputConfig();
+			design.Config.Outputs.Add(config);
+			var output = (Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan.Si535xFreqPlanOutput)Activator.CreateInstance(typeof(Com.ValmeRix.Timing.Device.Si535x.FrequencyPlan.Si535xFreqPlanOutput), true);
+			output.Index = config.Index;
+			var method = typeof(Com.ValmeRix.Timing.Device.Si535x.IO.Si535xImportExportUtils).GetMethod("Get_Frequency_Advanced", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			Func<double, double, string> ppm = (actual, nominal) =>
+			{
+				config.Frequency = RationalFraction.OA(actual);
+				output.Frequency = RationalFraction.OA(nominal);
+				return (string)method.Invoke(null, new object[] { output, design, Com.ValmeRix.Timing.Device.Si535x.IO.Si535xImportExportUtils.OutputFsIdentifier.None });
+			};
+
+			Assert.Equal(1.0, double.Parse(ppm(100000100, 100e6), System.Globalization.CultureInfo.InvariantCulture), 3);
+			Assert.True(double.Parse(ppm(100e6, 100000100), System.Globalization.CultureInfo.InvariantCulture) < 0);
+		}
+
 		// Starts the part's planner server the way its engine does (CrossProcessSingleton.Initialize).
 		class Si55xxPlannerServerStarter : Si55xxPyCrossProcessSingleton
 		{

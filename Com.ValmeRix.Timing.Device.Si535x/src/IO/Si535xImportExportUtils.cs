@@ -259,11 +259,11 @@ namespace Com.ValmeRix.Timing.Device.Si535x.IO
             RationalFraction actualFreq = fsIdt == OutputFsIdentifier.FS1 ? outputPinout.Clock_Config_FS.Frequency : outputPinout.Frequency;
             RationalFraction nominalFreq = fsIdt == OutputFsIdentifier.FS1 ? output.FSel_Frequency : output.Frequency;
             RationalFraction fractionalDifference;
-            // The sign choice always compares the base frequencies, even when FS1 values are being
-            // reported, so for FS1 the sign may not follow the FS1 pair.
+            // Both branches give the actual minus the nominal frequency, so the offset is positive
+            // when the actual frequency is above the nominal one, for the FS1 pair as well.
             if (outputPinout.Frequency.Is_Greater_Than(output.Frequency))
             {
-                fractionalDifference = (nominalFreq - actualFreq).Convert_To_Reduced_Decimal(actualFreq);
+                fractionalDifference = (actualFreq - nominalFreq).Convert_To_Reduced_Decimal(actualFreq);
             }
             else
             {
