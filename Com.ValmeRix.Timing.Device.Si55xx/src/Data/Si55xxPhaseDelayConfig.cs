@@ -127,9 +127,9 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                         vars.Set(string.Format(FNF.ZZ(43503), output.Index), ((int)j.SYSREF_Pulser_Mode));
                     }
                 }
-                // Static.Goal is divided by 1e12 before it is passed on, so a goal of 500 becomes
-                // 5e-10; read as picoseconds, that is seconds.
-                RationalFraction goal = pdelay.Static.Goal.Divide(RationalFraction.To_RationalFraction(1E12)).Reduce();
+                // Static.Goal is already in seconds, as its range check and the delay page use,
+                // so it is passed on unscaled.
+                RationalFraction goal = pdelay.Static.Goal.Reduce();
                 vars.Set(string.Format(FNF.ZZ(43536), output.Index), goal.To_Double());
                 vars.Set(string.Format(FNF.ZZ(43559), output.Index), pdelay.Static.Fine_Delay_Enable);
             }
