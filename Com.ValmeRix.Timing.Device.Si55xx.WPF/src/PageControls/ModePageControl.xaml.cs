@@ -19,14 +19,18 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 
             this.ModeCtl.Fill_Meta(Design);
 
-            // Subscribing only on Jump keeps one Topology handler per page instead of one per
-            // Show.
-            if (mode == WizardShowPageMode.FirstTime)
-            {
-                Design.Config.Topology.PropertyChanged += new PropertyChangedEventHandler(Topology_PropertyChanged);
-            }
+            // Subscribed on every Show and removed in Leaving_Page, so each visit holds exactly
+            // one Topology handler.
+            Design.Config.Topology.PropertyChanged += new PropertyChangedEventHandler(Topology_PropertyChanged);
 
             Update_Buttons();
+        }
+
+        protected override void Leaving_Page()
+        {
+            base.Leaving_Page();
+
+            Design.Config.Topology.PropertyChanged -= Topology_PropertyChanged;
         }
 
         void Topology_PropertyChanged(object sender, PropertyChangedEventArgs e)
