@@ -29,16 +29,20 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 
             this.RefPageCtl.Fill_Meta(Design);
 
-            // Handlers are attached only on a Jump show; showing the page in another mode relies
-            // on handlers already attached, and attaching them again would make each change update
-            // the buttons more than once.
-            if (mode == WizardShowPageMode.FirstTime)
-            {
-                Design.Config.Reference.PropertyChanged += new PropertyChangedEventHandler(Reference_PropertyChanged);
-                Design.Config.Topology.PropertyChanged += new PropertyChangedEventHandler(Topology_PropertyChanged);
-            }
+            // Handlers are attached on every Show and removed in Leaving_Page, so each visit
+            // holds exactly one of each.
+            Design.Config.Reference.PropertyChanged += new PropertyChangedEventHandler(Reference_PropertyChanged);
+            Design.Config.Topology.PropertyChanged += new PropertyChangedEventHandler(Topology_PropertyChanged);
 
             Update_Buttons();
+        }
+
+        protected override void Leaving_Page()
+        {
+            base.Leaving_Page();
+
+            Design.Config.Reference.PropertyChanged -= Reference_PropertyChanged;
+            Design.Config.Topology.PropertyChanged -= Topology_PropertyChanged;
         }
 
         void Topology_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -55,8 +59,8 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.WPF.PageControls
 
         void Update_Buttons()
         {
-            // Reference and Topology events keep arriving after the user leaves this page, so
-            // updates are ignored unless this page owns the wizard buttons.
+            // Reference and Topology are shared with other pages, so updates are ignored unless
+            // this page owns the wizard buttons.
             if (!this.Is_Current_Page) return;
 
             // Next needs a reference set with no check errors and a dual-reference choice made,
