@@ -90,12 +90,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
       Si538xAPI api = (Si538xAPI)data.API;
 
       if (Si538xGlobals.Parts[api.Part_ID].EVB_May_Have_XTAL_Or_XO) {
-        // Answering Yes ("XTAL based") selects ExtClock and No selects XTAL; the mapping is
-        // inverted against the wording of the question, so keep the two together if either
-        // changes.
+        // Answering Yes ("XTAL based") selects XTAL and No selects ExtClock; keep the two
+        // together if either changes.
         var mode_id = SPrompt(PromptMessageEventArgs.Buttons.YesNo, "Is this EVB XTAL Based?")
-          ? Si538xXAXBConfig.ModeID.ExtClock
-          : Si538xXAXBConfig.ModeID.XTAL;
+          ? Si538xXAXBConfig.ModeID.XTAL
+          : Si538xXAXBConfig.ModeID.ExtClock;
         Set_EVB_XA_XB_Mode(api, mode_id);
         // Both branches write the EVB test design back to volatile memory before returning, so
         // later tests start from the same configuration.
