@@ -210,7 +210,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
                                 throw_error = true;
                                 continue;
                             }
-                            Fvco_Min = new_fvco_max;
                             if (R == 1)
                             {
                                 if (!Allow_R_Equals_1)
@@ -222,6 +221,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Plans
                                     continue;
                                 }
                             }
+                            Fvco_Min = new_fvco_max;
                             return;
                         }
                     }
