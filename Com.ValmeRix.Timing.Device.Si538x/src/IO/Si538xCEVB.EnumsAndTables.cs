@@ -106,6 +106,7 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 else
                 {
                     Add(I2CBus.Bus1, I2CDevice.Expander1, 0x21);
+                    Add(I2CBus.Bus1, I2CDevice.Expander2, 0x22);
                     Add(I2CBus.Bus1, I2CDevice.VoltageMux1, 0x4c);
                     Add(I2CBus.Bus1, I2CDevice.VoltageMux2, 0x4d);
                     // Only ten-output variants carry the third expander and the upper two voltage
@@ -113,7 +114,6 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                     // be looked up.
                     if (evb.Board.Variant_ID == BoardVariantID.TenOutput)
                     {
-                        Add(I2CBus.Bus1, I2CDevice.Expander2, 0x22);
                         Add(I2CBus.Bus1, I2CDevice.Expander3, 0x23);
                         Add(I2CBus.Bus1, I2CDevice.VoltageMux3, 0x4e);
                         Add(I2CBus.Bus1, I2CDevice.VoltageMux4, 0x4f);
