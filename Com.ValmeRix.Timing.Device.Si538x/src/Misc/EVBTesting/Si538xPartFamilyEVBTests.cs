@@ -819,11 +819,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Misc.EVBTesting {
     private static bool INT_GPIO_Test(EVBTesterData data) {
       Si538xAPI api = data.API as Si538xAPI;
       List<RegisterValue> registers = new List<RegisterValue>();
-      // Only one RegisterValue object is created and added eight times. If RegisterValue is a
-      // reference type, every entry ends up at address 626; if it is a struct, each entry is a
-      // separate copy covering 619 to 626.
-      RegisterValue register = new RegisterValue();
+      // A new RegisterValue is made for each address, so the entries cover 619 to 626.
       for (uint address = 619; address <= 626; address++) {
+        RegisterValue register = new RegisterValue();
         register.Address = address;
         register.Value = 255;
         registers.Add(register);
