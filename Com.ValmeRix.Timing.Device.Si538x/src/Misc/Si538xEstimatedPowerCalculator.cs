@@ -160,14 +160,14 @@ Use raw I/O rail current provided for PCB IR drop and power supply analysis";
                                       : (1.47131 * Config.AMPL + 2.42009) * ffreq / 1500)
                                     * adj_33
                                     * voltage_adj
-                                    * voltage_adj;
+                                    * voltage_adj
+                                    * iddopre_adj;
 
                     rv_calc.IDDOBuf = (fmt_uint == 4 || fmt_uint == 5 || fmt_uint == 6
                                        ? 2.0 * (6.75 + v * ffreq / 122.88)
                                        : 8.85 + Config.AMPL * 2.19)
                                     * adj_33
-                                    * voltage_adj
-                                    * iddopre_adj;
+                                    * voltage_adj;
 
                     rv_calc.IDDO = rv_calc.IDDOpre + rv_calc.IDDOBuf;
 
