@@ -107,9 +107,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                         Format = LineOutputFormat.Mimi_Return_To_Mimi,
                         Setting_Name_Mode = SettingNameMode.Name_Only,
                     };
-                    dump.Report(options, settingsFile);
-                    options.Format = LineOutputFormat.Setting_With_Nondefault;
                     dump.Report(options, characterizationFile);
+                    options.Format = LineOutputFormat.Setting_With_Nondefault;
+                    dump.Report(options, settingsFile);
                     options.Format = LineOutputFormat.Table_View_And_Text;
                     dump.Report(options, decodedFile);
 
