@@ -8,6 +8,7 @@ using Com.ValmeRix.Timing.Device.Misc;
 using Com.ValmeRix.Timing.Device.SiMock1.IO;
 using Com.ValmeRix.Timing.Misc;
 using Xunit;
+using PTP = Com.ValmeRix.Timing.Device.PTPModule.Data;
 
 namespace Tests
 {
@@ -195,6 +196,23 @@ namespace Tests
 			board.Tables.DUT_Signals.Add(SiMock1PinID.INTR, "", "INTR", 0, 3, 3, 3, SignalDirection.Output, null, GPOMode.OpenDrain);
 			board.Configure_All();
 			Assert.Equal("PushPullOutput, PushPullOutput, InputOrOpenDrainOutput", string.Join(", ", board.Modes));
+		}
+
+		// A boundary clock with SyncE on and Port1 as frequency source selects port 1 and clears port 2,
+		// each on its own port's command, so the second line does not undo the first.
+		[Fact]
+		public void PTP_boundary_clock_writes_each_port_frequency_select_on_its_own_command()
+		{
+			var design = (PTP.PTPModuleDesign)new Com.ValmeRix.Timing.Device.PTPModule.Misc.PTPModulePartFamilyService().Create_New_Design(PartID.M88);
+			design.Config.Role_Config.Clock_Role = PTP.PTPClockRole.BC;
+			design.Config.Role_Config.Clock_Profile = PTP.PTPClockProfile.Default;
+			design.Config.Network_Config.SyncE = true;
+			design.Config.SyncE_Config.Set_Frequency_Source = PTP.MxxPort.Port1;
+			string[] lines = PTP.PTPModuleConfigWriter.Configuration_API_Test(design).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
+			var selects = lines.Where(l => l.StartsWith("SYNCEEECLKSCFG")).ToArray();
+			Assert.Equal(2, selects.Length);
+			Assert.Equal(2, selects.Select(l => l.Substring(0, l.LastIndexOf(','))).Distinct().Count());
+			Assert.EndsWith(",1", selects[0]);
 		}
 	}
 }

@@ -269,8 +269,8 @@ namespace Com.ValmeRix.Timing.Device.PTPModule.Data
             // Initialize
             string cmd = "SYNCE";
 
-            string cmd1 = cmd + "EECLKSCFG";
-            string cmd2 = cmd + "EECLKSCFG";
+            string cmd1 = cmd + "EECLKSCFG1";
+            string cmd2 = cmd + "EECLKSCFG2";
 
             // Program Frequency Select
             switch (c.Role_Config.Clock_Role)
