@@ -807,7 +807,7 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
                      if (config.DP2 == PinMode.NC)
                      {
                         MCU.Set_GPO (3, 4, false);
-                        MCU.Configure_GPIO (2, 4, F32xGPIOMode.InputOrOpenDrainOutput);
+                        MCU.Configure_GPIO (2, 5, F32xGPIOMode.InputOrOpenDrainOutput);
                         MCU.Set_GPO (3, 6, false);
                         MCU.Set_GPO (3, 7, true);
                      }
