@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 
+using Com.ValmeRix.Timing.Core;
 using Com.ValmeRix.Timing.WPF;
 using Com.ValmeRix.Timing.WPF.Misc;
 using Com.ValmeRix.Timing.WPF.Controls;
@@ -169,8 +170,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
             }
             else if(m_Binding.Property_Type == typeof(ulong))
             {
-                // The value travels as a double, which holds integers exactly only up to 2^53.
-                m_Syncer.Value_Double = (double)(ulong)m_Binding.Get();
+                // The value travels as bytes, so all 64 bits are kept.
+                m_Syncer.Value_Bytes = ((ulong)m_Binding.Get()).To_Bytes(m_Syncer.Num_Bytes);
             }
             else
             {
@@ -198,8 +199,8 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
             }
             else if(m_Binding.Property_Type == typeof(ulong))
             {
-                // The cast to ulong drops any fractional part of the double.
-                WPFExtensionMethods.Set_With_Catch(m_Binding, (ulong)Value_Double);
+                // Read back from the bytes (least significant first), so all 64 bits are kept.
+                WPFExtensionMethods.Set_With_Catch(m_Binding, Com.ValmeRix.Timing.Misc.BitUtils.Bytes_To_Unsigned(Value_Bytes ?? new byte[0]));
             }
             else
             {
