@@ -163,10 +163,10 @@ namespace A
 
                 Controller_Data.Clone_File_Path = o.FileName;
 
-                await Run_Action_Async(Clone_Firmware);
-                // Shown after Run_Action_Async returns, even when the clone threw and was already
+                // Shown only when the clone ran without an exception; a failed clone was already
                 // reported as an error.
-                MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Complete, JWZ.ZZ(4025) + Controller_Data.Clone_File_Path, JWZ.ZZ(4072), "");
+                if (await Run_Action_Async(Clone_Firmware))
+                    MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OK, DialogPictureID.Complete, JWZ.ZZ(4025) + Controller_Data.Clone_File_Path, JWZ.ZZ(4072), "");
 
             }
         }
@@ -212,18 +212,21 @@ namespace A
 
         /// <summary>
         /// Runs the action on a pool thread and keeps the whole window disabled until it ends; any
-        /// exception is reported here, so callers never see it.
+        /// exception is reported here, so callers never see it, and the result says whether the
+        /// action ran without one.
         /// </summary>
-        private async System.Threading.Tasks.Task Run_Action_Async(Action action)
+        private async System.Threading.Tasks.Task<bool> Run_Action_Async(Action action)
         {
             try
             {
                 Window_Root.IsEnabled = false;
                 await System.Threading.Tasks.Task.Run(action);
+                return true;
             }
             catch (Exception ex)
             {
                 Handle_Exception(ex);
+                return false;
             }
             finally
             {
