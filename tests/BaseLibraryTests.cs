@@ -386,5 +386,14 @@ namespace Tests
 			Assert.True(validator.Validate(new byte[] { 5 }).Success);
 			Assert.False(validator.Validate(new byte[] { 4 }).Success);
 		}
+
+		[Fact]
+		public void Hex_data_text_shows_the_addresses()
+		{
+			Hex_Data data = new Hex_Data();
+			data.Add(0x10, new byte[] { 0x01, 0x02 });
+			Assert.StartsWith("10: Data Bytes = ", data.ToString());
+			Assert.Contains("\"Length\"  = 2", data.To_String(Hex_Data.Display_Type.Summary_Format_Version_1));
+		}
 	}
 }

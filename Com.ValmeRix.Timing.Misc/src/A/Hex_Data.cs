@@ -917,7 +917,7 @@ namespace A
             uint highest = this.Data.Last().Ending_Address;
             // Every address is printed with the hex width of the highest end address.
             int alignment = highest.ToString("X").Length;
-            string format_sig = "X" + alignment.ToString() + ": ";
+            string format_sig = "{0:X" + alignment.ToString() + "}: ";
 
             switch (display_type)
             {
@@ -940,8 +940,7 @@ namespace A
                 case Hex_Data.Display_Type.Summary_Format_Version_1:
                     lines.J("StartAddr = " + format_sig, this.Starting_Address);
                     lines.J("EndAddr   = " + format_sig, this.Ending_Address);
-                    // This line has no format placeholder for the count.
-                    lines.J("\"Length\"  = ", this.Count);
+                    lines.J("\"Length\"  = {0}", this.Count);
                     break;
                 case Hex_Data.Display_Type.Dump_Of_Data:
                     string temp = System.IO.Path.GetTempFileName();
