@@ -395,5 +395,11 @@ namespace Tests
 			Assert.StartsWith("10: Data Bytes = ", data.ToString());
 			Assert.Contains("\"Length\"  = 2", data.To_String(Hex_Data.Display_Type.Summary_Format_Version_1));
 		}
+
+		[Fact]
+		public void Member_info_gives_a_blank_line_for_a_null_name()
+		{
+			Assert.Equal(3, ZG.Info("", new Version(1, 2), "Major", null).Split('\n').Length);
+		}
 	}
 }

@@ -628,7 +628,7 @@ namespace A
 			{
 				// Names are right-aligned to the longest one, so the separators line up. A null or
 				// empty name gives a blank line.
-				if (text.Length > num)
+				if (text?.Length > num)
 				{
 					num = text.Length;
 				}
