@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Numerics;
 using A;
 using Com.ValmeRix.Timing.Misc;
@@ -400,6 +401,15 @@ namespace Tests
 		public void Member_info_gives_a_blank_line_for_a_null_name()
 		{
 			Assert.Equal(3, ZG.Info("", new Version(1, 2), "Major", null).Split('\n').Length);
+		}
+
+		[Fact]
+		public void Tool_version_of_another_tool_encodes_back_to_its_bytes()
+		{
+			byte[] data = { 0x21, 0x03, 0x20 };
+			TimingToolVersion version = new TimingToolVersion(data);
+			Assert.Null(version.Tool);
+			Assert.Equal(data, version.ToBytes().Reverse());
 		}
 	}
 }

@@ -41,7 +41,7 @@ namespace Com.ValmeRix.Timing.Misc
         {
             byte[] retVal = new byte[3];
 
-            A.BasicTypeEx.WriteField(retVal, 23, 21, (byte)Tool.Value);
+            A.BasicTypeEx.WriteField(retVal, 23, 21, (byte)(Tool ?? TimingToolID.Other));
 
             // Major has 4 bits, so only 0 to 15 fit. Larger values throw rather than being
             // truncated.
