@@ -411,5 +411,16 @@ namespace Tests
 			Assert.Null(version.Tool);
 			Assert.Equal(data, version.ToBytes().Reverse());
 		}
+
+		[Fact]
+		public void Regmap_csv_flags_read_only_fields_and_not_write_only_ones()
+		{
+			string csv = System.IO.Path.GetTempFileName(), xml = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllText(csv, "Addr,,,,,Name,Access,Description\n5,,,,,RO_FIELD,R/O,a\n6,,,,,WO_FIELD,W/O,b\n");
+			Com.ValmeRix.Timing.Device.Build.RegmapDataFromCsv.Parse_Csv(new Com.ValmeRix.Timing.Device.Build.RegmapDataFromCsv.Options { Input_Csv_File_Path = csv, Output_Xml_File_Path = xml });
+			var regmap = (Com.ValmeRix.Timing.Device.StandardRegmapData)new System.Xml.Serialization.XmlSerializer(typeof(Com.ValmeRix.Timing.Device.StandardRegmapData)).Deserialize(new System.IO.StringReader(System.IO.File.ReadAllText(xml)));
+			System.IO.File.Delete(csv); System.IO.File.Delete(xml);
+			Assert.Equal(new[] { true, false }, regmap.Settings.Select(s => s.Is_Read_Only));
+		}
 	}
 }

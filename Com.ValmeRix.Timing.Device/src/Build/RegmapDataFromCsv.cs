@@ -128,7 +128,7 @@ namespace Com.ValmeRix.Timing.Device.Build {
                currentField = new StandardRegmapSetting() {
                   Description = row[7],
                   Name = currentFieldName,
-                  Is_Read_Only = readOnly == "W/O",
+                  Is_Read_Only = readOnly == "R/O",
                   Registers = new List<StandardRegmapRegister>()
                };
 
