@@ -91,6 +91,26 @@ namespace Tests
 			Assert.Equal((double)ulong.MaxValue, sync.Maximum);
 		}
 
+		public class LiveBits : Com.ValmeRix.Timing.WPF.Controls.IBitEditor
+		{
+			public event EventHandler<Com.ValmeRix.Timing.WPF.Controls.ValueUpdatedEventArgs> ValueUpdated;
+			public ushort Value { get; set; }
+			public int Num_Bits { get; set; }
+			public bool IsEnabled { get; set; }
+			public void Edit() { ValueUpdated?.Invoke(this, new Com.ValmeRix.Timing.WPF.Controls.ValueUpdatedEventArgs()); }
+		}
+
+		// A 16-bit bit editor never takes a wider value, so a bit edit can't cut its upper bits.
+		[Fact]
+		public void Hex_bin_dec_sync_keeps_bits_above_16_from_the_bit_editor()
+		{
+			var bits = new LiveBits();
+			var sync = new SyncHexBinDecEditors { Num_Bits = 24, Bit_Editor = bits };
+			sync.Start(0x123456);
+			bits.Edit();
+			Assert.Equal(0x123456, sync.Value_Double);
+		}
+
 		// E1: the app reaches a family's wizard and EVB window through its registered UI service; a
 		// family that nothing registered is refused by name, never handed on as null.
 		[Fact]

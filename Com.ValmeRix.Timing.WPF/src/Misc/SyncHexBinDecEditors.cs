@@ -24,8 +24,8 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 		#region non-DPs
 
 		/// <summary>
-		/// -1 means no cap: every bit width is handed to the bit editor. Any other value makes
-		/// widths above it disable the bit editor.
+		/// -1 means no cap but the bit editor's own 16 bits. Any other value makes widths above
+		/// it disable the bit editor.
 		/// </summary>
 		public int Max_Num_Bits_In_Bit_Editor = -1;
 		private bool _Syncing;
@@ -141,7 +141,7 @@ namespace Com.ValmeRix.Timing.WPF.Misc
 		{
 			// With Max_Num_Bits_In_Bit_Editor = 16 and Num_Bits = 24 this is true, and the bit
 			// editor is disabled and kept at 0.
-			get { return Max_Num_Bits_In_Bit_Editor != -1 && Num_Bits > Max_Num_Bits_In_Bit_Editor; }
+			get { return Num_Bits > 16 || Max_Num_Bits_In_Bit_Editor != -1 && Num_Bits > Max_Num_Bits_In_Bit_Editor; }
 		}
 
 		public double Minimum
