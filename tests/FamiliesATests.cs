@@ -93,6 +93,16 @@ namespace Tests
 			Assert.True(double.Parse(ppm(100e6, 100000100), System.Globalization.CultureInfo.InvariantCulture) < 0);
 		}
 
+		// Si55xx input label: an input in use whose frequency is not known yet is labelled
+		// without a frequency instead of failing.
+		[Fact]
+		public void Si55xx_input_label_leaves_out_a_frequency_not_yet_known()
+		{
+			var input = new Si55xxInputConfig { Mode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode.PLL };
+
+			Assert.Equal(input.Label(Si55xxInputConfig.LabelComponent.Name), input.Label(Si55xxInputConfig.LabelComponent.Name | Si55xxInputConfig.LabelComponent.Frequency));
+		}
+
 		// Starts the part's planner server the way its engine does (CrossProcessSingleton.Initialize).
 		class Si55xxPlannerServerStarter : Si55xxPyCrossProcessSingleton
 		{

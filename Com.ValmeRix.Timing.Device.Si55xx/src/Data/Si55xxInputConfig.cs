@@ -760,16 +760,15 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
                 }
             }
 
-            // An unused input shows only its name and a marker, never a frequency. Frequency is
-            // dereferenced without a null test, so a ZDB input with nothing to track cannot be
-            // labelled with the Frequency flag.
+            // An unused input shows only its name and a marker, never a frequency. A frequency not
+            // yet known, or a ZDB input with nothing to track, leaves the frequency out.
             if (this.Mode == ClockConfigMode.None)
             {
                 list.Add(A.FNF.ZZ(23652));
             }
             else
             {
-                if (components.HasFlag(LabelComponent.Frequency))
+                if (components.HasFlag(LabelComponent.Frequency) && this.Frequency != null)
                 {
                     list.Add(this.Frequency.ToFreqString(Ux.PA, repeating_decimal_mode, frequency_max_decimal_places));
                 }
