@@ -662,11 +662,11 @@ namespace Com.ValmeRix.Timing.Device.Si55xx.Data
 
 		protected override CrosstalkDescriptor Describe_Crosstalk(IDesignCrosstalkativeClockOutputConfig aggressor, IDesignCrosstalkativeClockOutputConfig victim)
 		{
-			// Outputs with at least one corner between them are always reported as having
-			// crosstalk, with a value of 0.0; otherwise the base estimate is used.
+			// Outputs with at least one corner between them are reported as having no crosstalk,
+			// with a value of 0.0; otherwise the base estimate is used.
 			if (base.Design.Meta.Mesure_Gaps((Si55xxOutputConfig)aggressor, (Si55xxOutputConfig)victim).Num_Corners >= 1)
 			{
-				return new CrosstalkDescriptor(aggressor, victim, CrosstalkState.Present, 0.0);
+				return new CrosstalkDescriptor(aggressor, victim, CrosstalkState.None, 0.0);
 			}
 			return base.Describe_Crosstalk(aggressor, victim);
 		}
