@@ -189,13 +189,13 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
             Solution.R = ds.R;
             foreach (var divider in ds.Dividers)
             {
-                // Dividers are dispatched by Base_Name. Any name other than "N" or "O" aborts the
-                // solve.
+                // Dividers are dispatched by Base_Name. Any name other than those of NDivider
+                // and ODivider aborts the solve.
                 if (divider.Base_Name == "N")
                 {
                     Solution.N[divider.Index] = (NDivider)(object)divider;
                 }
-                else if (divider.Base_Name == "O")
+                else if (divider.Base_Name == new ODivider().Base_Name)
                 {
                     Solution.O[divider.Index] = (ODivider)(object)divider;
                 }
