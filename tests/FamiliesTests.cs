@@ -134,6 +134,19 @@ namespace Tests
 			Assert.Equal(1UL, edut.Get("BYP1_EN"));
 			Assert.Equal(100UL, edut.Get("M_NUM"));
 		}
+
+		// SiMock2 plan with no input in it: the 250 MHz output gets its divider, then the solve
+		// reports an unrealizable plan instead of failing on the divider's name or a null reference.
+		[Fact]
+		public void SiMock2_plan_without_inputs_is_unrealizable()
+		{
+			var d = (Com.ValmeRix.Timing.Device.SiMock2.Data.SiMock2Design)new Com.ValmeRix.Timing.Device.SiMock2.Misc.SiMock2PartFamilyService().Create_New_Design(Com.ValmeRix.Timing.Device.Misc.PartID.Si5332B_SiMock);
+			foreach (var clock in d.Config.Inputs.Items.Cast<Com.ValmeRix.Timing.Device.Data.ClockConfig>().Concat(d.Config.Outputs.Items))
+				clock.Mode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode.Disabled;
+			d.Config.Outputs.Items[0].Mode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode.Enabled;
+			d.Config.Outputs.Items[0].Frequency = new Com.ValmeRix.Timing.Misc.RationalFraction(2.5e8);
+			Assert.Throws<Com.ValmeRix.Timing.Device.FrequencyPlan.FrequencyPlanUnrealizableException>(() => d.Create_Freq_Plan_Solver().Solve());
+		}
 	}
 }
 

@@ -242,6 +242,11 @@ namespace Com.ValmeRix.Timing.Device.SiMock2.FrequencyPlan
         protected void Solve_Fpfd_Px_M()
         {
             IEnumerator<RationalFraction> enu;
+            // With no input in the plan no Fpfd quotients were built, so there is no Fpfd to choose.
+            if (Fpfd_Quotients == null)
+            {
+                throw new FrequencyPlanUnrealizableException("No input clock is included in the frequency plan");
+            }
             //First try to find an Fpfd that gives an integer M divider
             foreach (var fpfd in Fpfd_Quotients.Enumerate(FidSolveOrder.IGNORE).Take(1000))
             {
