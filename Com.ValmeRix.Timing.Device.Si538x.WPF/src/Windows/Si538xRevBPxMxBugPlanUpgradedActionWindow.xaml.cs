@@ -54,6 +54,18 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
             // Escape) reports Cancel to the caller.
             Action = PlanRecalcAction.CancelOpen;
             Loaded += Window_Loaded;
+
+            // Compute_Plans leaves the design on Rev D, so a Cancel, however the window closes,
+            // puts back the plan, revision and workaround flag the design came in with.
+            var revision = design.Device_Revision;
+            var avoid_bug = design.Config.Misc.Avoid_RevB_Px_Mx_Bug;
+            Closed += delegate
+            {
+                if (Action != PlanRecalcAction.CancelOpen) return;
+                _design.Plan = _plans[Si538xRevBDivBugPlanType.FullFixRevB];
+                _design.Device_Revision = revision;
+                _design.Config.Misc.Avoid_RevB_Px_Mx_Bug = avoid_bug;
+            };
         }
         #endregion
 
@@ -174,8 +186,8 @@ namespace Com.ValmeRix.Timing.Device.Si538x.WPF.Windows
                 _design.Compute_Freq_Plan();
                 _plans[Si538xRevBDivBugPlanType.DitherFixOnly] = _design.Plan;
                 // From here on the design is left on Rev D with the Rev D plan; each button
-                // handler must set Plan and Device_Revision again, since the design no longer
-                // holds what the caller passed in.
+                // handler must set Plan and Device_Revision again, and a Cancel puts back what the
+                // caller passed in.
                 _design.Device_Revision = Si538xDeviceRevision.D;
                 _design.Compute_Freq_Plan();
                 _plans[Si538xRevBDivBugPlanType.FullFixRevD] = _design.Plan;
