@@ -370,6 +370,19 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Task_queue_worker_runs_a_long_backlog_without_exhausting_its_stack()
+		{
+			var queue = new TaskQueue(TaskQueue.QueueMode.ZZ, 1);
+			var gate = new System.Threading.ManualResetEventSlim();
+			var done = new System.Threading.CountdownEvent(10000);
+			queue.YZ("first", null, () => gate.Wait());
+			for (int i = 0; i < 10000; i++)
+				queue.YZ("task", null, () => done.Signal());
+			gate.Set();
+			Assert.True(done.Wait(60000));
+		}
+
+		[Fact]
 		public void Hex_block_shifts_up_past_its_start_and_refuses_to_shift_below_zero()
 		{
 			var block = new Hex_Data.Block(0x10, new byte[] { 1 });

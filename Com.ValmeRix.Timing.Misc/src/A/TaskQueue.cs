@@ -207,9 +207,9 @@ namespace A
             }
             else
             {
-                // A worker keeps the same thread and runs the next task inline, so the running
-                // count stays unchanged.
-                QZ(task);
+                // A worker hands the next task to a fresh thread and lets its own thread end, so the
+                // running count stays unchanged and a long queue does not deepen one thread's stack.
+                new System.Threading.Thread(() => QZ(task)).Start();
             }
         }
 
