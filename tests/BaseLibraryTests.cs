@@ -86,6 +86,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Line_output_text_table_without_a_header_lays_out_its_rows()
+		{
+			var text = LineOutput.Create(LineOutputFormat.Text);
+			text.Add("0x10", 1);
+			text.Add("0x1234", 255);
+			text.Finish();
+			string[] lines = text.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+			Assert.Equal(2, lines.Length);
+			Assert.Equal(lines[0].IndexOf('|'), lines[1].IndexOf('|'));
+		}
+
+		[Fact]
 		public void Text_table_keeps_its_rows_for_any_format_and_pads_short_rows()
 		{
 			var table = new TextTable(TextTable.TableStyle.Underlined, LineOutputFormat.Text);

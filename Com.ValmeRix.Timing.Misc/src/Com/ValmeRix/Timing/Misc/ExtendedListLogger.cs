@@ -223,8 +223,8 @@ namespace Com.ValmeRix.Timing.Misc
 
 			if (Line_Format == LineOutputFormat.Text)
 			{
-				// In Text mode the header is only stored; WriteTextTable needs it to be set before
-				// Close and checks every row against its cell count.
+				// In Text mode the header is only stored; WriteTextTable writes it on Close and
+				// checks every row against its cell count.
 				_header = new TextRow(items);
 			}
 			else
@@ -665,32 +665,37 @@ namespace Com.ValmeRix.Timing.Misc
 		private void WriteTextTable()
 		{
 			var builder = new TextBuffer();
+			// Without a header (WriteHeader never called) the first row fixes the column count, as
+			// in the other formats, and the table is written without a header line or rule.
+			var header = _header ?? new TextRow(new string[_rows.Count > 0 ? _rows[0].Count : 0]);
 
 			for (var i = 0; i < _rows.Count; i++)
 			{
-				// Every row must have exactly as many cells as the header; a null header
-				// (WriteHeader never called) throws here.
-				if (_header.Count != _rows[i].Count)
+				// Every row must have exactly as many cells as the header.
+				if (header.Count != _rows[i].Count)
 				{
 					throw new FormattedException("Line {0} has different number of columns than first line", i + 1);
 				}
 			}
 
-			var columnCount = _header.Count;
+			var columnCount = header.Count;
 			var widths = new int[columnCount];
 
 			for (var column = 0; column < columnCount; column++)
 			{
 				// Width is the longest text in the column, header included; for example a header
 				// "Id" with cells "7" and "1234" gives a width of 4.
-				widths[column] = Math.Max(widths[column], _header[column].Length);
+				widths[column] = Math.Max(widths[column], header[column].Length);
 				foreach (var row in _rows)
 				{
 					widths[column] = Math.Max(widths[column], row[column] == null ? 0 : row[column].Length);
 				}
 			}
 
-			AppendTextRow(builder, widths, _header);
+			if (_header != null)
+			{
+				AppendTextRow(builder, widths, _header);
+			}
 
 			var separator = new TextRow();
 
@@ -700,7 +705,10 @@ namespace Com.ValmeRix.Timing.Misc
 				separator.AddFormat(StringUtil.Repeat("-", width));
 			}
 
-			AppendTextRow(builder, widths, separator);
+			if (_header != null)
+			{
+				AppendTextRow(builder, widths, separator);
+			}
 
 
 			foreach (var row in _rows)
