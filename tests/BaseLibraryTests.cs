@@ -64,6 +64,12 @@ namespace Tests
 		}
 
 		[Fact]
+		public void Text_format_numbers_its_tokens_in_order()
+		{
+			Assert.Equal("a|b", TextFunctions.Format(@"@\1|@\2", "a", "b"));
+		}
+
+		[Fact]
 		public void Line_output_lays_out_text_and_csv_tables()
 		{
 			var text = LineOutput.Create(LineOutputFormat.Text);

@@ -1448,10 +1448,10 @@ namespace A
 		private static string NumberPlaceholder(Match match)
 		{
 			// The string is built before the finally block raises the counter, so the first match
-			// gets 0, the second 1, and so on.
+			// gets 0, the second 1, and so on; the digits after the token take no part in it.
 			try
 			{
-				return "{" + placeholderIndex.ToString() + match.Groups[1].ToString() + "}";
+				return "{" + placeholderIndex.ToString() + "}";
 			}
 			finally
 			{
