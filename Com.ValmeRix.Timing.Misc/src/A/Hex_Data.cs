@@ -1019,8 +1019,9 @@ namespace A
                     Match match = Regex.Match(line, "Cosmac datafile loaded at (.{2}.{2}) increment");
                     if (match.Success)
                     {
-                        // The header pattern has one capture group, so $2 has nothing to refer to.
-                        B.Store(match.Result("$1"), match.Result("$2"));
+                        // The header holds the load address and no data, so it only sets where the
+                        // next store goes.
+                        B.Next = (long)BasicTypeEx.ParseUInt64(match.Result("$1"));
                     }
                     else if (Regex.IsMatch(line, "DATA"))
                         has_address = true;
