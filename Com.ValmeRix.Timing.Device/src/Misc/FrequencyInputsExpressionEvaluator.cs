@@ -53,7 +53,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
         private Dictionary<string, RationalFraction> constants = new Dictionary<string, RationalFraction>();
         
         public void Add_Constant(string name, RationalFraction f) {
-            this.constants[name] = f;
+            this.constants[name.ToUpper()] = f;
         }
 
         public void Add_Constant(string name, double value) {
