@@ -356,13 +356,14 @@ namespace Com.ValmeRix.Timing.Device.Misc {
             public void Calculate_Initialize(FrequencyExpressionEvaluator apr, bool map_milli_to_mega) {
 
                 // Only clocks in expression edit mode, or with user text, are computed. All other
-                // clocks start out resolved and are never evaluated.
+                // clocks start out resolved with their own frequency and are never evaluated.
                 if (this.Clock.Edit_Mode == ClockEditMode.Expression || !string.IsNullOrEmpty(this.Clock.Frequency_User)) {
                     this.Resolved = false;
                     this.Raw_Expression = this.Clock.Frequency_User;
                 } else {
                     this.Resolved = true;
                     this.Raw_Expression = "";
+                    apr.Set_Reference_Value(this.Normalized_Name, this.Clock.Frequency);
                 }
                 // Clears errors from any earlier run, so that only the errors of this run remain.
                 this.Clock.Frequency_User_Error = null;
