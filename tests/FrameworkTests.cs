@@ -40,6 +40,27 @@ namespace Tests
 			Assert.Throws<DivideByZeroException>(() => apr.Calculate());
 		}
 
+		class Fixed_Clock : Com.ValmeRix.Timing.Device.Data.ClockFrequency
+		{
+			public Fixed_Clock() : base(MHz(25), "") { }
+			public override IEnumerable<RationalFraction> Fixed_Frequencies { get { return new[] { MHz(25) }; } }
+		}
+
+		// An expression sees a clock fixed from its list and a named constant, and an Auto clock does not stall the pass.
+		[Fact]
+		public void D1_input_expressions_see_fixed_clocks_and_constants_beside_an_auto_clock()
+		{
+			var ev = new FrequencyInputsExpressionEvaluator(false);
+			var output = new Com.ValmeRix.Timing.Device.Data.ClockFrequency();
+			ev.Add("IN0", new Fixed_Clock());
+			ev.Add("OUT0", output);
+			ev.Add("OUT1", new Com.ValmeRix.Timing.Device.Data.ClockConfig { Mode = Com.ValmeRix.Timing.Device.Data.ClockConfigMode.Auto });
+			ev.Add_Constant("Pdivf", MHz(50));
+			output.Frequency_User = "<IN0> * 2 + <Pdivf>";
+			ev.Calculate();
+			Assert.Equal(MHz(100), output.Frequency);
+		}
+
 		[Fact]
 		public void D1_common_phase_detector_frequencies_of_the_inputs()
 		{

@@ -205,7 +205,7 @@ namespace Com.ValmeRix.Timing.Device.Misc {
                 }
 
 				// Check if it's time to bail
-                var now_resolved_count = this.fes.Count(fe => fe.Resolved);
+                var now_resolved_count = this.fes.Count(fe => fe.Resolved || this.Is_Auto_Frequency_Mode(fe));
 				if (now_resolved_count == this.fes.Count) break;
 
 				// A pass that resolved nothing new means the remaining entries refer to each other
