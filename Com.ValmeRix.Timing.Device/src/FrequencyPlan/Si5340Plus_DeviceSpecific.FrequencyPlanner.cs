@@ -699,6 +699,9 @@ namespace Com.ValmeRix.Timing.Device.FrequencyPlan
 
                     }
 
+                    // The multiple group is shared with the other combinations, so the clocks
+                    // are taken out of this combination's own copy of it.
+                    divider_group.Fid_CMG = divider_group.Fid_CMG.Clone();
                     foreach (var c in clocks_out_of_range)
                     {
                         divider_group.Clocks.Remove(c);
