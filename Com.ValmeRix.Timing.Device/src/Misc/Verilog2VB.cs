@@ -191,9 +191,9 @@ namespace Com.ValmeRix.Timing.Device.Misc
             {
                 lut_type = @"RegisterType.Pipeline";
                 return_value_name = m.Result(@"$1");
-                // These patterns define only one capture group, so $2 has nothing to substitute;
-                // check what Match.Result yields here before relying on function_parameters.
-                function_parameters = m.Result(@"$2");
+                // These patterns define only one capture group, so group 2 is empty and
+                // function_parameters stays empty.
+                function_parameters = m.Groups[2].Value;
             }
             else
             {
@@ -202,7 +202,7 @@ namespace Com.ValmeRix.Timing.Device.Misc
                 {
                     lut_type = @"RegisterType.Pipeline";
                     return_value_name = m.Result(@"$1");
-                    function_parameters = m.Result(@"$2");
+                    function_parameters = m.Groups[2].Value;
                 }
             }
 
