@@ -24,10 +24,9 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
             tb.Foreground = new SolidColorBrush(Colors.Black);
         }
 
-        public static void Show_Socket_Connected_In_Wire_Mode_Message ()
+        /// <returns>True when the user chose Continue, false on Cancel.</returns>
+        public static bool Show_Socket_Connected_In_Wire_Mode_Message ()
         {
-            // The choice is read into result but not returned, so the caller cannot tell Continue
-            // from Cancel.
             var result = MessageWindow.Do_Show_Dialog(MessageWindow.MessageButtons.OKCancel, DialogPictureID.Warning,
                                                       "The socketed board is connected to this field programmer via a wire." 
                                                       + System.Environment.NewLine
@@ -38,6 +37,7 @@ namespace Com.ValmeRix.Timing.Device.Common1.WPF.EngGUI.FieldProgrammer
                                                       + "It is best to disconnect the wire from the socketed board. Continue?",
                                                       "Continue"
                                                       );
+            return result == MessageWindow.ResultID.OK;
         }
 
     }
