@@ -162,8 +162,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 
         /// <summary>
         /// Takes the snapshot on a worker thread and applies it back on the calling thread.
-        /// Take_Snapshot logs its own errors and returns null, so a failed read does not reach this
-        /// catch.
+        /// A failed read reaches this catch, so it can be shown to the user.
         /// </summary>
         public async Task Update_From_UI(bool show_exceptions_to_user)
         {
@@ -173,7 +172,7 @@ namespace Com.ValmeRix.Timing.Device.WPF.EngGUI.Controls
 
                 IStatusSnapshot snap = await new Func<IStatusSnapshot>(() =>
                 {
-                    return Take_Snapshot();
+                    return Status_Map.Take_Snapshot(DUT);
                 }).Run_Async();
 
                 Update_From_Snapshot(snap);
