@@ -5,6 +5,7 @@ using System.Windows;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Data;
+using System.Globalization;
 using Free.Misc;
 using Free.WPF;
 using CategoryAttribute = System.ComponentModel.CategoryAttribute;
@@ -42,17 +43,34 @@ namespace Com.ValmeRix.Timing.WPF.Controls
             _InnerControl.ValueChanged += Up_Down_ValueChanged;
             _InnerControl.LostFocus += SiSpinEdit_LostFocus;
 
-            // Two-way bindings keep Maximum, Minimum and Increment in step with the inner spinner
-            // in both directions. These bounds are compared with the displayed, scaled value, not
-            // with Value.
-            Binding binding = new Binding() { Source = this, Path = new PropertyPath(nameof(Maximum)), Mode = BindingMode.TwoWay };
-            var x = _InnerControl.SetBinding(Xceed.Wpf.Toolkit.DoubleUpDown.MaximumProperty, binding);
+            // Bindings keep Maximum, Minimum and Increment in step with the inner spinner. These
+            // bounds are compared with the displayed, scaled value, not with Value. Minimum and
+            // Maximum both zero pass the inner spinner its widest range, as that means no bounds.
+            var x = _InnerControl.SetBinding(Xceed.Wpf.Toolkit.DoubleUpDown.MaximumProperty, Bounds_Binding(nameof(Maximum), double.MaxValue));
 
-            binding = new Binding() { Source = this, Path = new PropertyPath(nameof(Minimum)), Mode = BindingMode.TwoWay };
-            _InnerControl.SetBinding(Xceed.Wpf.Toolkit.DoubleUpDown.MinimumProperty, binding);
+            _InnerControl.SetBinding(Xceed.Wpf.Toolkit.DoubleUpDown.MinimumProperty, Bounds_Binding(nameof(Minimum), double.MinValue));
 
-            binding = new Binding() { Source = this, Path = new PropertyPath(nameof(Increment)), Mode = BindingMode.TwoWay };
+            Binding binding = new Binding() { Source = this, Path = new PropertyPath(nameof(Increment)), Mode = BindingMode.TwoWay };
             _InnerControl.SetBinding(Xceed.Wpf.Toolkit.DoubleUpDown.IncrementProperty, binding);
+        }
+
+        /// <summary>
+        /// Binds a bound of the inner spinner to this control's own, or to unbounded while
+        /// Minimum and Maximum are both zero.
+        /// </summary>
+        MultiBinding Bounds_Binding(string bound, double unbounded)
+        {
+            var multi = new MultiBinding() { Converter = new Bounds_Converter(), ConverterParameter = unbounded };
+            multi.Bindings.Add(new Binding(bound) { Source = this });
+            multi.Bindings.Add(new Binding(nameof(Minimum)) { Source = this });
+            multi.Bindings.Add(new Binding(nameof(Maximum)) { Source = this });
+            return multi;
+        }
+
+        class Bounds_Converter : IMultiValueConverter
+        {
+            public object Convert(object[] values, Type target_type, object unbounded, CultureInfo culture) => (double)values[1] == 0 && (double)values[2] == 0 ? unbounded : values[0];
+            public object[] ConvertBack(object value, Type[] target_types, object parameter, CultureInfo culture) => throw new NotSupportedException();
         }
 
         #region Format_String
