@@ -265,25 +265,19 @@ namespace Com.ValmeRix.Timing.Device.Si538x.Data
 
         public virtual DesignCheckResult Check(bool ignore_incomplete_data_entry)
         {
-            // Zero means off, so only positive thresholds must be in Threshold_Values. Clear must
-            // be below Set, because the two thresholds form a hysteresis band.
+            // Both thresholds must be in Threshold_Values, since the write looks each one up there.
+            // Clear must be below Set, because the two thresholds form a hysteresis band.
             var rslt = new DesignCheckResult();
             if (!Ignore_LOL)
             {
-                if (Set_Threshold > 0)
+                if (!Threshold_Values.Contains(Set_Threshold))
                 {
-                    if (!Threshold_Values.Contains(Set_Threshold))
-                    {
-                        rslt.Add_Error(PlanCalc.None, "Set Threshold must be 0 or one of: " + String.Join(", ", Threshold_Values.Select(e => e.ToString("0.0#")).ToArray()) + ".");
-                    }
+                    rslt.Add_Error(PlanCalc.None, "Set Threshold must be one of: " + String.Join(", ", Threshold_Values.Select(e => e.ToString("0.0#")).ToArray()) + ".");
                 }
 
-                if (Clear_Threshold > 0)
+                if (!Threshold_Values.Contains(Clear_Threshold))
                 {
-                    if (!Threshold_Values.Contains(Clear_Threshold))
-                    {
-                        rslt.Add_Error(PlanCalc.None, "Clear Threshold must be 0 or one of: " + String.Join(", ", Threshold_Values.Select(e => e.ToString("0.0#")).ToArray()) + ".");
-                    }
+                    rslt.Add_Error(PlanCalc.None, "Clear Threshold must be one of: " + String.Join(", ", Threshold_Values.Select(e => e.ToString("0.0#")).ToArray()) + ".");
                 }
 
                 if (Set_Threshold > 0 && Clear_Threshold >= Set_Threshold)
