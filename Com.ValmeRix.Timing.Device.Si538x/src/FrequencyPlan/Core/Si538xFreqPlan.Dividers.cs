@@ -102,10 +102,12 @@ namespace Com.ValmeRix.Timing.Device.Si538x.FrequencyPlan.Core {
 				return new Si5347FreqPlan( design );
 			case Si538xArchID.Si5348:
 				return new Si5348FreqPlan( design );
+			case Si538xArchID.Si5380:
+				return new Si5380FreqPlan( design );
 			case Si538xArchID.Si5381:
 				return new Si5381FreqPlan( design );
 			default:
-				// Any architecture without a case here, including Si5380, throws.
+				// Any architecture without a case here throws.
 				throw new Exception( "Unknown architecture" );
 			}
 		}
