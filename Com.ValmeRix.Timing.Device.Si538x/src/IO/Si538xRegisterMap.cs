@@ -934,9 +934,9 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
                 }
             }
 
-            // These parts also get INPUT_FREQ_SEL, INPUT_FREQ_NOM and INPUT_FREQ_INVERT for
-            // IN0–IN2. Each customer name can belong to only one engineering name, so a second INx
-            // match for the same name is recorded as an error instead of overwriting the first.
+            // These parts also get INPUTn_FREQ_SEL, INPUTn_FREQ_NOM and INPUTn_FREQ_INVERT for
+            // INn, n 0–2. Each customer name can belong to only one engineering name, so a name the
+            // file already gave is recorded as an error instead of overwriting the first.
             foreach (PartID part_id in new PartID[] { PartID.Si5384P, PartID.Si5384R, PartID.Si5384U, PartID.Si5385A })
             {
                 if (Name_Maps.ContainsKey(part_id))
@@ -945,11 +945,11 @@ namespace Com.ValmeRix.Timing.Device.Si538x.IO
 
                     foreach (Si538xRegmapSetting setting in Settings)
                     {
-                        Match m = Regex.Match(setting.Name, @"^(IN[0-2]_(FREQ_SEL|FREQ_NOM|FREQ_INVERT))$");
+                        Match m = Regex.Match(setting.Name, @"^IN([0-2])_(FREQ_SEL|FREQ_NOM|FREQ_INVERT)$");
 
                         if (m.Success)
                         {
-                            string cust_name = m.Result("INPUT_$2");
+                            string cust_name = m.Result("INPUT$1_$2");
 
                             if (name_map.Cust_To_Eng_Name.ContainsKey(cust_name))
                                 error_report.Add(string.Format(@"For part {0}, customer name '{2}' was already assigned in map. Its first engineering name was '{1}' and now '{3}'",
