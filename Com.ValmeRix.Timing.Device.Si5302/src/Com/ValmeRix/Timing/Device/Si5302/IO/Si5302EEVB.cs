@@ -647,9 +647,9 @@ namespace Com.ValmeRix.Timing.Device.Si5302.IO
                      }
 
                      // comm mode
-                     if ((DUT_Comm_Mode == Si5302CommMode.C1) && (DUT_Target == 0))
+                     if ((config.DP1 == PinMode.C1) && (DUT_Target == 0))
                         MCU.Set_GPO (2, 3, false); // C1 mode
-                     if ((DUT_Comm_Mode == Si5302CommMode.I2C) && (DUT_Target == 0))
+                     if ((config.DP1 == PinMode.I2C) && (DUT_Target == 0))
                         MCU.Set_GPO (2, 3, true); // I2C mode
                      if ((DUT_Comm_Mode == Si5302CommMode.I2C) && (DUT_Target == 1))
                         MCU.Set_GPO (2, 3, false);
