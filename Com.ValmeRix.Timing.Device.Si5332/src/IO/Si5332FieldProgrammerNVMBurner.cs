@@ -728,9 +728,9 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
                 // Unlock the part.
                 this.dut_helper.Unlock_NVM();
 
-                // Both reads ask for 0xFF bytes, so each covers 0x4000 to 0x40FE (or 0x4100 to
-                // 0x41FE) and stops one byte short of the next 0x100 boundary.
-                byte[] cfg = this.dut_helper.I2EAR_Read_DUT_Bytes(0x4000, 0xFF);
+                // The CFG read takes the whole 0x4000 to 0x40FF page; the 0x4100 read asks for
+                // 0xFF bytes (0x4100 to 0x41FE).
+                byte[] cfg = this.dut_helper.I2EAR_Read_DUT_Bytes(0x4000, 0x100);
                 byte[] pre = this.dut_helper.I2EAR_Read_DUT_Bytes(0x4100, 0xFF);
 
                 Dictionary<uint, byte> data_frame_bytes = new Dictionary<uint, byte>();
@@ -738,7 +738,7 @@ namespace Com.ValmeRix.Timing.Device.Si5332.IO
                 // Only the CFG bytes feed the map, keyed by absolute address; for example i = 0x10
                 // stores cfg[0x10] under 0x4010. The bytes read from 0x4100 are not used in this
                 // method.
-                for (uint i = 0; i < 0xFF; i++)
+                for (uint i = 0; i < 0x100; i++)
                 {
                     uint addr = 0x4000 + i;
 
