@@ -442,9 +442,8 @@ namespace Com.ValmeRix.Timing.Device.Firmware
             foreach (MemoryImage.Block Block in First.Blocks)
             {
                 uint i;
-                // The loop stops before Ending_Address, so the byte at Ending_Address itself is
-                // never compared.
-                for (i = Block.Starting_Address; i < Block.Ending_Address; i++)
+                // Ending_Address is the block's last byte, so it is compared too.
+                for (i = Block.Starting_Address; i <= Block.Ending_Address; i++)
                 {
                     if (!Second.Contains_Address(i))
                         return false;
