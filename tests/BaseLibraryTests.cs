@@ -83,24 +83,21 @@ namespace Tests
 			Assert.StartsWith("0x1234", lines[3]);
 			Assert.Equal(2, text.Count);
 
+			// Without a header the first row fixes the columns, and no header line or rule is written.
+			var bare = LineOutput.Create(LineOutputFormat.Text);
+			bare.Add("0x10", 1);
+			bare.Add("0x1234", 255);
+			bare.Finish();
+			lines = bare.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+			Assert.Equal(2, lines.Length);
+			Assert.Equal(lines[0].IndexOf('|'), lines[1].IndexOf('|'));
+
 			var csv = new LineOutput(LineOutput.LineOutputType.GeneralReport, LineOutputFormat.CSV);
 			csv.Post_Headers(new List<string> { "Address", "Value" });
 			csv.Add_Line(new List<string> { "0x10", "1" });
 			csv.Finish_Output_Construction();
 			Assert.Contains("0x10,1", csv.String_Builder.ToString());
 			Assert.Equal("csv", LineOutput.File_Extension(LineOutputFormat.CSV));
-		}
-
-		[Fact]
-		public void Line_output_text_table_without_a_header_lays_out_its_rows()
-		{
-			var text = LineOutput.Create(LineOutputFormat.Text);
-			text.Add("0x10", 1);
-			text.Add("0x1234", 255);
-			text.Finish();
-			string[] lines = text.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-			Assert.Equal(2, lines.Length);
-			Assert.Equal(lines[0].IndexOf('|'), lines[1].IndexOf('|'));
 		}
 
 		[Fact]
